@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace Torravio.Mobile.Componennts
+{
+    /// <summary>
+    /// Platform hook that sets the native status bar colour.
+    /// </summary>
+    public interface IStatusBarPlatformSpecific
+    {
+        void SetStatusBarColor(Color color);
+    }
+}

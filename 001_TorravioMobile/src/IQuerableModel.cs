@@ -1,0 +1,30 @@
+using Torravio.Mobile.Common;
+using Torravio.Mobile.Services;
+using System;
+using System.Threading.Tasks;
+
+namespace Torravio.Mobile
+{
+    /// <summary>
+    /// View model for a searchable list backed by an item collection.
+    /// </summary>
+    public interface IQuerableModel
+    {
+        Task FilterData(string filter);
+        IItems Items { get; }
+        bool SearchVisible { get; set; }
+        bool IsSearchView { get; }
+        string SearchFilter { get; set; }
+        Type DataType { get; }
+        /// <summary>
+        /// Record chosen in a search view, handed back to the caller.
+        /// </summary>
+        object Item2Return { get; set; }
+
+        /// <summary>
+        /// When true, loading is deferred until the page has appeared.
+        /// </summary>
+        bool LoadAfterAppeared { get; set; }
+        Task Load();
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Alvilia.Komunikace.Core.Client;
+
+namespace Alvilia.Komunikace.Core.Model
+{ 
+    /// <summary>
+    /// Validity period of one ZivnostBezOz entry, held in the ZivnostBezOz list of Zivnost and
+    /// ZivnostZaklad.
+    /// </summary>
+    [DataContract(Name = "ZivnostBezOZ")]
+    public class ZivnostBezOZ : IValidatableObject
+    {
+        /// <summary>
+        /// Omitted dates become DateTime.MinValue.
+        /// </summary>
+        public ZivnostBezOZ(DateTime platnostOd = default(DateTime), DateTime platnostDo = default(DateTime))
+        {
+            PlatnostOd = platnostOd;
+            PlatnostDo = platnostDo;
+        }
+
+        /// <summary>
+        /// Gets or Sets PlatnostOd
+        /// </summary>
+        [DataMember(Name = "platnostOd", EmitDefaultValue = true)]
+        [JsonConverter(typeof(OpenAPIDateConverter))]
+        public DateTime PlatnostOd { get; set; }
+
+        /// <summary>
+        /// Gets or Sets PlatnostDo
+        /// </summary>
+        [DataMember(Name = "platnostDo", EmitDefaultValue = true)]
+        [JsonConverter(typeof(OpenAPIDateConverter))]
+        public DateTime PlatnostDo { get; set; }
+
+        /// <summary>
+        /// Returns the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        public override string ToString()
+        {
+            // Dates print in the current culture's format, so this text differs between machines
+            // and is unsuitable for parsing.
+            StringBuilder sb = new StringBuilder();
+            sb.Append("class ZivnostBezOZ {\n");
+            sb.Append("  PlatnostOd: ").Append(PlatnostOd).Append("\n");
+            sb.Append("  PlatnostDo: ").Append(PlatnostDo).Append("\n");
+            sb.Append("}\n");
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Returns the JSON string presentation of the object
+        /// </summary>
+        /// <returns>JSON string presentation of the object</returns>
+        public virtual string ToJson()
+        {
+            return JsonConvert.SerializeObject(this, Newtonsoft.Json.Formatting.Indented);
+        }
+        /// <summary>
+        /// To validate all properties of the instance
+        /// </summary>
+        /// <param name="validationContext">Validation context</param>
+        /// <returns>Validation Result</returns>
+        IEnumerable<ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
+        {
+            // There are no constraints on the two dates, including their order: PlatnostOd later
+            // than PlatnostDo is accepted.
+            yield break;
+        }
+    }
+
+}

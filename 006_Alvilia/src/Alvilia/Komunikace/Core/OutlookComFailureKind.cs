@@ -1,0 +1,14 @@
+namespace Alvilia.Komunikace.Core;
+
+/// <summary>
+/// Unexpected is first, so a default value means an unclassified failure.
+/// </summary>
+public enum OutlookComFailureKind
+{
+   Unexpected,
+   NotRegistered,
+   ServerStartFailed,
+   ServerUnavailable,
+   CallRejected,
+   DialogOpen
+}

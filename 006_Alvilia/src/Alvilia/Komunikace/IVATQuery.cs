@@ -1,0 +1,10 @@
+namespace Alvilia.Komunikace
+{
+   public interface IVATQuery
+   {
+      /// <summary>
+      /// The country and the number are passed separately.
+      /// </summary>
+      Task<VATCheckerResult> CheckVATNumberAsync(string country, string vatNumber, CancellationToken cancellationToken = default);
+   }
+}

@@ -1,0 +1,18 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using Alvilia.Aplikace.Forms;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>Akce vazeb se používá pro příkazy z tlačítek s ikonkami nebo položek v rozbalovacích seznamech. 
+    /// Předávané bookmark je "filtrVazeb" s typem <see cref="CriteriaOperator"/></summary>
+    [AXProxy]
+    public class AkceZmenyObjektu : PojmenovanaAkceVazby<ZmenaObjektu>
+    {
+        /// <summary>Vrací filtr změn objektů podle Oid vybraných dat volajícího prvku</summary>
+        public override CriteriaOperator DejFiltrVazby()
+            => new InOperator(nameof(ZmenaObjektu.OidObjektu), DejOidVybranychDatVolajicihoPrvku());
+    }
+}

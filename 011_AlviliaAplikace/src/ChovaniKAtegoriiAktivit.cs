@@ -1,0 +1,15 @@
+using Torravio.UI;
+using DevExpress.Data.Filtering;
+using Alvilia.Aplikace.Forms;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Uses only the inherited behaviour for activity categories.
+    /// </summary>
+    [AXProxy(typeof(KategorieAktivity))]
+    public class ChovaniKAtegoriiAktivit : ChovaniDatVAplikaci
+    {
+
+    }
+}

@@ -1,0 +1,22 @@
+using Alvilia.Aplikace.Forms;
+using Klasik.Common.Utils.Helpers;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Task that opens the generic code list form for KN units used by Intrastat.
+    /// </summary>
+    public class CiselnikJednotekKN : Uloha
+    {
+        public CiselnikJednotekKN()
+        {
+            Name = "CiselnikJednotekKN";
+            Caption = "Jednotky KN pro Intrastat";
+        }
+
+        protected override object GetFormInternal()
+        {
+            return new FormCiselnik<JednotkaKN>();
+        }
+    }
+}

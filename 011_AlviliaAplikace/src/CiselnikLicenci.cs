@@ -1,0 +1,19 @@
+using Torravio.Framework;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Core.Kalkulace;
+
+namespace Alvilia.Aplikace
+{
+
+    public class CiselnikLicenci : Uloha
+    {
+        #region Protected Methods
+        /// <summary>
+        /// Opens the generic list form for LicenceUzivatele records; the constructor receives null.
+        /// </summary>
+        protected override object GetFormInternal() =>
+            new Forms.FormCiselnik<LicenceUzivatele>(null);
+
+        #endregion
+    }
+}

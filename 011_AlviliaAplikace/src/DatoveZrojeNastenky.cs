@@ -1,0 +1,26 @@
+using Torravio.Framework;
+using DevExpress.Xpo;
+using DevExpress.XtraRichEdit;
+using Alvilia.Aplikace.Global;
+using System.Net.Http;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Windows.Forms;
+using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
+
+namespace Alvilia.Aplikace
+{
+    public static partial class DatoveZrojeNastenky
+    {
+        /// <summary>
+        /// Starts false, so loading stays blocked until something sets this switch; it is shared by
+        /// the whole application.
+        /// </summary>
+        public static bool IsLoadingEnabled = false;
+
+        /// <summary>
+        /// Private and never assigned here.
+        /// </summary>
+        private static AXSpace DataSpace;
+    }
+}

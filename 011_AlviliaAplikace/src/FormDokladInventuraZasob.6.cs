@@ -1,0 +1,84 @@
+using System.Linq;
+using Torravio.Graphics;
+using Torravio.Framework.Application;
+using Torravio.Framework.Help;
+using DevExpress.XtraEditors;
+using Torravio.Framework.Controls;
+using DevExpress.XtraBars;
+using Torravio.Framework.Excel;
+using Torravio.Framework.Etiket;
+using Alvilia.Komunikace.Tiskarny.Zebra;
+using Torravio.Framework.Auto;
+using SkiaSharp;
+using Alvilia.Dokumenty.Core;
+using DevExpress.XtraEditors.Controls;
+using Alvilia.Aplikace.Forms;
+
+namespace Alvilia.Aplikace;
+
+public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
+{
+    /// <summary>
+    /// Re-evaluates which inventory actions are available after the base menu refresh, from the
+    /// edit mode and the inventory's system state. Buttons that are null are left alone.
+    /// </summary>
+    public override void PriAktualizaciMenu()
+    {
+        base.PriAktualizaciMenu();
+        // Falls back to Ukoncovana when Data is not an InventuraZasob. In that case the body is
+        // skipped and no button state changes.
+        SystemovyStavInventuryZasobEnum saveStavSystemovyStav = SystemovyStavInventuryZasobEnum.Ukoncovana;
+
+        if (Data is InventuraZasob dok)
+        {
+            saveStavSystemovyStav = dok.SystemovyStav;
+
+            if (TlacitkoNastavSoupis != null)
+            {
+                // The count sheet can only be set up while the document is being created or edited
+                // and the inventory is still Nova.
+                TlacitkoNastavSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova;
+            }
+            if (TlacitkoAktualizujSoupis != null)
+            {
+                TlacitkoAktualizujSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Ukoncovana);
+            }
+            if (TlacitkoNactiZMobilu != null)
+            {
+                // Mobile counts need at least one user row, in addition to an editable Nova
+                // inventory.
+                TlacitkoNactiZMobilu.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.RadkyUzivatele.Any();
+            }
+            if (TlacitkoNactiZustatky != null)
+            {
+                // Balances can still be loaded after the inventory has started, but not once it is
+                // Ukoncovana.
+                TlacitkoNactiZustatky.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena);
+            }
+            if (TlacitkoVytvorVydejku != null)
+            {
+                // Issues and the remaining actions run only in browse mode, so they never act on
+                // unsaved edits. Of these, only issues also require the Zahajena state.
+                TlacitkoVytvorVydejku.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena;
+            }
+            if (TlacitkoVytvorPrijemku != null)
+            {
+                TlacitkoVytvorPrijemku.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+            }
+            if (TlacitkoRozdelInventuru != null)
+            {
+                TlacitkoRozdelInventuru.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+            }
+            if (TlacitkoRozdilovaInventura != null)
+            {
+                TlacitkoRozdilovaInventura.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+            }
+            if (TlacitkoUpravLokace != null)
+            {
+                // Location editing requires an inventory warehouse with MaLokace set. A null
+                // SkladInventury disables the button.
+                TlacitkoUpravLokace.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.SkladInventury?.MaLokace == true;
+            }
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB.Helpers;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Alvilia.Aplikace.Validace;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Svg;
+using Svg.Skia;
+using SkiaSharp;
+using DevExpress.XtraPrinting;
+using System.Drawing.Design;
+using BalikoBot;
+using System.Net.NetworkInformation;
+using Torravio.Framework.Debug;
+using Alvilia.Aplikace.Reporting;
+using DevExpress.XtraPrinting.Native;
+using Torravio.Framework.Storage;
+using Alvilia.Aplikace.Forms;
+using System.Drawing.Drawing2D;
+using DevExpress.Data.Filtering;
+using DevExpress.Utils.About;
+
+namespace Alvilia.Aplikace
+{
+    public partial class FormEshopVychystaniPreprava : FormEshopVychystaniObjednavek
+    {
+        public FormEshopVychystaniPreprava(AXFormTask task = null) : 
+            
+            base(task, x => x.ZpusobDodani.Typ != ZpusobDodani.ZpusobyDodani.OsobniOdber, "Vyskladnit a odeslat") { }
+
+        
+        protected override async void AkceClicked(object sender, EventArgs e) {
+            try
+            {
+                // Selected keys are cast to int, so every key must be an int Oid.
+                var dodakyfaktury = ChovaniObjednavekDoslych.HromadneVybaveniObjednavekDodacimiListy(Tabulka.SelectedDataObjects.Select(x => (int)x.Key).ToArray(), SkladOid);
+                // Local invoices are created only when shipping produced invoices; Task.Run keeps
+                // the UI thread free meanwhile.
+                if(dodakyfaktury.faktury?.Any() == true) 
+                {
+                    await Task.Run(() => VytvorLokalniFaktury(dodakyfaktury));
+                }
+                // The reload runs after invoicing so the shipped orders no longer pass the filter.
+                SupervisorCore.ShowWaitWindow("Probíhá znovunačtení objednávek", null);
+                Collection.Filters.SystemFilters["filtrkvybaveni"] = DejDiltrAkce();
+                SupervisorCore.HideWaitForm();
+                if (SupervisorAlviliaCore.JeBrirovan) { // pokud je Brirovan, pošli data o skladu do média Ypsilon.
+                    // The two exports run in order, catalogue before stock; Wait inside Task.Run
+                    // blocks only a pool thread, and any fault surfaces through the outer await
+                    // into the catch.
+                    await Task.Run(() => { BLYpsilon.ExportKataloguAsync().Wait(); BLYpsilon.ExportStavuAsync().Wait(); });
+                }
+            }
+            catch (Exception ex)
+            {
+                SupervisorCore.ShowException(ex);
+            }
+            finally
+            {
+                // Closes the wait window even when the reload threw before reaching its own
+                // HideWaitForm.
+                SupervisorCore.HideWaitForm();
+            }
+
+        }
+    }
+}

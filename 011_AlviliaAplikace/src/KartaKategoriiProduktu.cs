@@ -1,0 +1,24 @@
+using Torravio.Core;
+using Torravio.Framework.Application;
+using Alvilia.Aplikace.Forms;
+using Klasik.Descriptors;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Task that opens the product category card; it sets no Name.
+    /// </summary>
+    public class KartaKategoriiProduktu : Uloha
+    {
+        public KartaKategoriiProduktu()
+        {
+            Caption = "Kategorie produktů";
+        }
+
+        protected override object GetFormInternal()
+        {
+            // Unlike most cards, this one is given the task itself.
+            return new FormKarta<KategorieProduktu>(this);
+        }
+    }
+}

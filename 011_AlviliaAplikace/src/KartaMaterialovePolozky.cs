@@ -1,0 +1,26 @@
+using Torravio.Core;
+using Torravio.Framework.Application;
+using DevExpress.Utils.Extensions;
+using Alvilia.Aplikace.Forms;
+using Klasik.Descriptors;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Task captioned as a material item; its card edits Produkt records.
+    /// </summary>
+    public class KartaMaterialovePolozky : Uloha
+    {
+        public KartaMaterialovePolozky()
+        {
+            Name = "KartaMaterialovePolozky";
+            Caption = "Materiálová položka";
+        }
+
+        protected override object GetFormInternal()
+        {
+            // The same generic product card type serves material items.
+            return new FormKarta<Produkt>();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Torravio.Core;
+using Torravio.Framework.Application;
+using Alvilia.Aplikace.Forms;
+using Klasik.Descriptors;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Task that opens a work or service item card.
+    /// </summary>
+    public class KartaPolozkyPrace : Uloha
+    {
+        public KartaPolozkyPrace()
+        {
+            Name = "KartaPolozkyPrace";
+            Caption = "Práce - služba";
+        }
+
+        protected override object GetFormInternal()
+        {
+            // Shares its record type PolozkaPrace with the work obstacle card.
+            return new FormKarta<PolozkaPrace>();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Model;
+using Torravio.Scheduler;
+using System.Windows.Forms;
+using Torravio.Framework.Serialization;
+using Alvilia.Aplikace.Forms;
+using Torravio.Framework.Utils;
+using Torravio.Graphics;
+using Svg;
+
+namespace Alvilia.Aplikace;
+
+/// <summary>
+/// Task entry for a machine card. It sets no Name here, unlike most other entries.
+/// </summary>
+public class KartaStroje : Uloha
+{
+    public KartaStroje()
+    {
+        Caption = "Karta stroje";
+    }
+
+    protected override object GetFormInternal()
+    {
+        return new FormKarta<Stroj>(null);
+    }
+}

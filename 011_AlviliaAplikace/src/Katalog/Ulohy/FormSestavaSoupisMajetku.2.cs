@@ -1,0 +1,38 @@
+using System;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.Data;
+using Torravio.OverseeTables;
+using Alvilia.Aplikace.Application;
+using Alvilia.Aplikace.Forms;
+using Klasik.DataModel.Workstation;
+using Klasik.Dokumenty.Doklady;
+using Klasik.Dokumenty.Parametry;
+using Klasik.Dokumenty.Tiskovky;
+using Klasik.Katalog.Doklady;
+
+namespace Alvilia.Aplikace.Katalog.Ulohy
+{
+    public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetku>
+    {
+        public FormSestavaSoupisMajetku()
+            : base(null)
+        {
+        }
+
+        /// <summary>
+        /// Builds the object describing the report settings: the chosen asset kind as text, the
+        /// filter criteria and the cut-off date. The cast throws if the date field is empty.
+        /// </summary>
+        public override object DejObjektPopisu()
+        {
+            var o = new
+                {
+                    DruhMajetku = comboDruhMajetku.Data.ToString(),
+                    Criteria = DejPopisCriteria(),
+                    DatumDo = (DateTime)datetimeEditControlDo.Data,
+                };
+            return o;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
+using DevExpress.Data.Linq;
+using DevExpress.Data.Linq.Helpers;
+using DevExpress.Xpo;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Aplikace.Sestavy;
+using Klasik.Prostredi;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+using SupervisorKlasikCore;
+using DevExpress.Data.PLinq;
+using DevExpress.Data;
+using SkiaSharp;
+using Alvilia.Aplikace.SkriptCallbacks;
+using Alvilia.Aplikace.Sestavy.Prispevkove;
+using DevExpress.Charts.Native;
+using Alvilia.Aplikace.Forms.Tisky;
+using DevExpress.Charts.Native.Implementation;
+using Alvilia.Aplikace.Reporting.Core;
+
+namespace Alvilia.Aplikace.Katalog.Ulohy
+{
+    /// <summary>
+    /// Catalogue task for the wage component report; it only supplies its form.
+    /// </summary>
+    public class SestavaMzdoveSlozky : Uloha
+    {
+        protected override object GetFormInternal()
+        {
+            // A new form instance is returned on every call, so no state is shared between
+            // openings.
+            return new FormSestavaMzdoveSlozky();
+            
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Windows.Forms;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using SupervisorKlasikCore;
+using SupervisorKlasikCore.Katalogy;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Xpo;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Aplikace.Xpo.Utils;
+
+using Alvilia.Aplikace.Reporting;
+using Alvilia.Aplikace.Properties;
+
+namespace Alvilia.Aplikace.Katalog.Ulohy
+{
+    public class SestavaVykazDochazkySmen : Uloha
+    {
+
+		public SestavaVykazDochazkySmen()
+		{
+			// Caption shown for this task.
+			Caption = "Měsíční docházka";
+		}
+
+		/// <summary>
+		/// Each call creates a new form instance, so no report state carries over between openings.
+		/// </summary>
+		protected override object GetFormInternal()
+        {
+            return new FormSestavaVykazDochazkySmen();
+        }
+    }
+}

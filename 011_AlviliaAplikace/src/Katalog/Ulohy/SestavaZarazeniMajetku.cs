@@ -1,0 +1,36 @@
+using Torravio.Graphics.Tisk;
+using Alvilia.Aplikace.Core;
+using Alvilia.Aplikace.Core.Ulohy;
+using Alvilia.Aplikace.Serveni.Dokumenty;
+using Klasik.Podnikani;
+using Klasik.Podnikani.Controller;
+using Klasik.Podnikani.Generovani;
+
+namespace Alvilia.Aplikace.Katalog.Ulohy
+{
+    /// <summary>
+    /// Zobrazuje sestavu zařazeného majetku.<br></br>
+    /// Obsahuje parametry, které lze měnit.
+    /// </summary>
+    public class SestavaZarazeniMajetku : Uloha
+    {
+        /// <summary>
+        /// Zobrazuje sestavu zařazeného majetku.<br></br>
+        /// Obsahuje parametry, které lze měnit.
+        /// </summary>
+        public SestavaZarazeniMajetku()
+        {
+            // The title is fixed here and never depends on report parameters.
+            Caption = "Zařazení dlouhodobého majetku";
+        }
+
+        /// <summary>
+        /// Returns a new form on every call, so each opening of the task starts with the report's
+        /// own parameters rather than values kept from an earlier opening.
+        /// </summary>
+        protected override object? GetFormInternal()
+        {
+            return new FormSestavaZarazeniMajetku();
+        }
+    }
+}

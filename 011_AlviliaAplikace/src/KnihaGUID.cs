@@ -1,0 +1,23 @@
+using Torravio.Framework.Application;
+using Alvilia.Aplikace.Forms;
+using Klasik.Descriptors;
+
+namespace Alvilia.Aplikace;
+
+/// <summary>
+/// Task for global search over AXGUID records.
+/// </summary>
+public class KnihaGUID : Uloha
+{
+    public KnihaGUID()
+    {
+        Name = "KnihaGUID";
+        Caption = "Globální hledání";
+    }
+    
+    protected override object GetFormInternal()
+    {
+        // The book is given the task itself.
+        return new FormKniha<AXGUID>(this);
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.SupervisorCore;
+
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+
+
+namespace Alvilia.Aplikace
+{
+  
+  public class KnihaPohybuPrace : Uloha
+  {
+    public KnihaPohybuPrace()
+    {
+      Name = "KnihaPohybuPrace";
+      Caption = "Pohyby práce";
+    }
+
+    protected override object GetFormInternal()
+    {
+      // The task sets no form logic of its own; the generic list form for PohybPrace shows the
+      // records.
+      return new FormKniha<PohybPrace>();
+    }
+  }
+}

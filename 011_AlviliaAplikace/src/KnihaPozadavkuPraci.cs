@@ -1,0 +1,29 @@
+using System.Windows.Forms;
+
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.SupervisorCore;
+
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+
+
+namespace Alvilia.Aplikace
+{
+  
+  public class KnihaPozadavkuPraci : Uloha
+  {  
+    public KnihaPozadavkuPraci()
+    {
+      Name = "KnihaPozadavkuPraci";
+      Caption = "Požadavky na práci";
+    }
+    protected override object GetFormInternal()
+    {
+      // The task sets no form logic of its own; the generic list form for PozadavekNaPraci shows
+      // the records.
+      return new FormKniha<PozadavekNaPraci>();
+
+    }
+  }
+} 

@@ -1,0 +1,30 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.Serialization;
+using Torravio.Model;
+using Torravio.Scheduler;
+using DevExpress.Xpo;
+using Alvilia.Aplikace.Forms;
+using Klasik.Dokumenty.Core;
+using SkiaSharp;
+using System.Reflection.Metadata;
+using System.Windows.Forms;
+
+namespace Alvilia.Aplikace;
+
+/// <summary>
+/// Task entry that opens the list of series.
+/// </summary>
+public class KnihaSerii : Uloha
+{
+    public KnihaSerii()
+    {
+        Name    = nameof(KnihaSerii);
+        Caption = "Série";
+    }
+
+    protected override object GetFormInternal()
+    {
+        return new FormKniha<Serie>(null);
+    }
+}

@@ -1,0 +1,27 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.AXForm;
+using Torravio.Framework.AXPlugins;
+using Alvilia.Aplikace.Core.Forms;
+using Alvilia.Aplikace.Core.Katalog;
+using Alvilia.Aplikace.Forms;
+
+namespace Alvilia.Aplikace
+{
+  public class KnihaSouhrnnychHlaseniDPH : Uloha
+  {
+    public KnihaSouhrnnychHlaseniDPH()
+    {
+      Name = nameof(KnihaSouhrnnychHlaseniDPH);
+      Caption = "Kniha souhrnných hlášení";
+    }
+    /// <summary>
+    /// Opens the ledger form over summary statement records.
+    /// </summary>
+    protected override object GetFormInternal()
+    {
+      return new FormKniha<SouhrnneHlaseniDPH>();
+    }
+
+  }
+}

@@ -1,0 +1,26 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.AXForm;
+using Torravio.Framework.AXPlugins;
+using Alvilia.Aplikace.Core;
+using Alvilia.Aplikace.Core.Katalog;
+using Alvilia.Aplikace.Forms;
+
+namespace Alvilia.Aplikace
+{
+  public class KnihaZavazku : Uloha
+  {
+    public KnihaZavazku()
+    {
+      Name = nameof(KnihaZavazku);
+      Caption = "Závazky";
+
+    }
+    protected override object GetFormInternal()
+    {
+      // Liabilities are the open items whose Druh code falls in the range 10 to 19.
+      return new FormKniha<PolozkaSaldokonta>(x => (int)x.Druh >= 10 && (int)x.Druh < 20);
+    }
+
+  }
+}

@@ -1,0 +1,23 @@
+using UglyToad.PdfPig.Content;
+using DevExpress.Data.Filtering;
+
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Třída popisující akci pro podformulář
+    /// </summary>
+    public class PozadavkyNaProduktNaDokladuAkce : PojmenovanaAkceVazby<PozadavekNaProdukt>
+    {
+        /// <summary>
+        /// Funkce, která se asynchronně volá v procesu delegátu
+        /// </summary>
+        /// <returns>Vrací filtr vazby pro hledané položky</returns>
+        public override CriteriaOperator DejFiltrVazby()
+        {
+            // Returns requests whose document is one of the records selected in the calling
+            // control.
+            return new InOperator("Doklad.Oid", this.DejKliceVybranychDatVolajicihoPrvku());
+        }
+    }
+}

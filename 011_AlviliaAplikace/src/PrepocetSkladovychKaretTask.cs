@@ -1,0 +1,24 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.Serialization;
+using Alvilia.Aplikace.Forms;
+using Klasik.Dokumenty.Core;
+
+namespace Alvilia.Aplikace;
+
+/// <summary>
+/// Task entry for checking and repairing stock cards. It passes itself to the form.
+/// </summary>
+public class PrepocetSkladovychKaretTask : Uloha
+{
+    public PrepocetSkladovychKaretTask()
+    {
+        Name    = nameof(PrepocetSkladovychKaretTask);
+        Caption = "Kontrola skladových karet";
+    }
+
+    protected override object GetFormInternal()
+    {
+        return new PrepocetSkladovychKaretForm(this);
+    }
+}

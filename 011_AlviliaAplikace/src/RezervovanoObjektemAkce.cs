@@ -1,0 +1,19 @@
+using DevExpress.Xpo;
+using DevExpress.Data.Filtering;
+using SupervisorKlasikCore;
+using SupervisorKlasikCore.Report;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+
+namespace Alvilia.Aplikace
+{
+    public class RezervovanoObjektemAkce : PojmenovanaAkceVazby<Rezervace>
+    {      
+        public override CriteriaOperator DejFiltrVazby()
+        {
+            // Shows reservations whose reserving party is among the caller's selected rows.
+            return new InOperator("Kdo.GUID", DejGuidVybranychDatVolajicihoPrvku());
+        }
+     
+    }
+}

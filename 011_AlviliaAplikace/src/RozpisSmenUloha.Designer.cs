@@ -1,0 +1,28 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.Core;
+using Torravio.Graphics;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using Alvilia.Aplikace.Forms;
+using Torravio.Graphics.Application;
+using BalikoBot;
+using DevExpress.XtraReports.UI;
+using Alvilia.Aplikace.Reporting;
+using DevExpress.XtraRichEdit;
+
+namespace Alvilia.Aplikace
+{
+	public class RozpisSmenUloha : Uloha
+	{
+		public RozpisSmenUloha()
+		{
+			this.Caption = "Rozpis směn";
+		}
+
+		protected override object GetFormInternal()
+		{
+			return new ProhlaseniKDaniForm(this);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using Alvilia.Aplikace.PracovniSeznamy;
+
+
+namespace Alvilia.Aplikace.Ulohy
+{
+    using BL = Alvilia.Aplikace.BusinessLayer;
+    using BD = Alvilia.Aplikace.BusinessData;
+    using Db = Alvilia.Aplikace.Database;
+
+    /// <summary>
+    /// Task that opens the VAT records comparison report, shown under the caption set in the
+    /// constructor.
+    /// </summary>
+    public class SestavaPorovnaniDPH : Uloha
+    {
+        public SestavaPorovnaniDPH()
+        {
+            Caption = "Porovnání evidence DPH";
+        }
+
+        protected override object GetFormInternal()
+        {
+            // A new form is created on every call, passing null.
+            return new FormSestavaPorovnaniDPH(null);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.Model;
+using Alvilia.Aplikace.Forms;
+
+namespace Alvilia.Aplikace.Zakazky.Ulohy
+{
+    public class SestavaVysledovkaZakazek : Uloha
+    {
+        public SestavaVysledovkaZakazek()
+        {
+            Caption = "Výsledovka za zakázky";
+        }
+
+        protected override object GetFormInternal()
+        {
+            return new FormSestavaVysledovkaZakazek(null);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Icon severity used by formatting.
+    /// </summary>
+    public enum AxFormatIconTypeEnum
+    {
+        Success,
+        Info,
+        Warning,
+        Error,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Grouping variant.
+    /// </summary>
+    public enum TypSeskupeniDSEnum
+    {
+        Standartní,
+        TypMístoPoložky
+    }
+}

@@ -1,0 +1,10 @@
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Schedule for the night job.
+    /// </summary>
+    public enum VariantaSpusteniNocniUlohy
+    {
+        Nikdy, Každou_noc, V_neděli
+    }
+}

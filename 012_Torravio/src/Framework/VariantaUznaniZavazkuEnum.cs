@@ -1,0 +1,10 @@
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Commitment recognition variant.
+    /// </summary>
+    public enum VariantaUznaniZavazkuEnum
+    {
+        Operativní, Účetní
+    }
+}

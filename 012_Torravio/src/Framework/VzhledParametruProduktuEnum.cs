@@ -1,0 +1,13 @@
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Control type used for a product parameter.
+    /// </summary>
+    public enum VzhledParametruProduktuEnum
+    {
+        multichoice,
+        singlechoice,
+        slider,
+      
+    }
+}

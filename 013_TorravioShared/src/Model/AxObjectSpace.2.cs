@@ -1,0 +1,4 @@
+using System.Web;
+using Torravio.Shared.WinERP;
+
+namespace Torravio.Shared.Model;

@@ -1,0 +1,73 @@
+namespace ManipulationServices
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.1.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://isds.czechpoint.cz/v20")]
+    public partial class tDisableExternallyInput {
+        
+        private tDbOwnerInfo dbOwnerInfoField;
+        
+        private System.Nullable<System.DateTime> dbOwnerDisableDateField;
+        
+        private System.Nullable<bool> dbApprovedField;
+        
+        private bool dbApprovedFieldSpecified;
+        
+        private string dbExternRefNumberField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
+        public tDbOwnerInfo dbOwnerInfo {
+            get {
+                return this.dbOwnerInfoField;
+            }
+            set {
+                this.dbOwnerInfoField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(DataType="date", IsNullable=true, Order=1)]
+        public System.Nullable<System.DateTime> dbOwnerDisableDate {
+            get {
+                return this.dbOwnerDisableDateField;
+            }
+            set {
+                this.dbOwnerDisableDateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=2)]
+        public System.Nullable<bool> dbApproved {
+            get {
+                return this.dbApprovedField;
+            }
+            set {
+                this.dbApprovedField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool dbApprovedSpecified {
+            get {
+                return this.dbApprovedFieldSpecified;
+            }
+            set {
+                this.dbApprovedFieldSpecified = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=3)]
+        public string dbExternRefNumber {
+            get {
+                return this.dbExternRefNumberField;
+            }
+            set {
+                this.dbExternRefNumberField = value;
+            }
+        }
+    }
+}

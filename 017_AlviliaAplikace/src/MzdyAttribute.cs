@@ -1,0 +1,14 @@
+using System;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Marker attribute with no members.
+    /// </summary>
+    public class MzdyAttribute : Attribute
+    {
+        public MzdyAttribute()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Marker attribute; no members.
+    /// </summary>
+    public class NegenerujGUIDAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using DevExpress.Xpo;
+using System;
+using System.Collections.Generic;
+using System.Reflection.Metadata.Ecma335;
+using Torravio.Framework;
+
+namespace Alvilia.Aplikace;
+
+
+[AXProxy(typeof(Nabidka))]
+public class ODNabidka : DokladMetadataBase<Nabidka>
+{
+    public override IList<Type> GetAssignableDataTypes(string propertyName = null)
+    {
+        // Only offers can be assigned here, whatever property is asked for.
+        return new List<Type>() { typeof(Nabidka) };
+
+    }
+}

@@ -1,0 +1,15 @@
+using Torravio.Framework;
+using Torravio.Service.Iface;
+
+
+namespace Alvilia.Aplikace
+{
+    [AXProxy(typeof(PorizeniPujcovna))]
+    public class PravaPorizeniPujcovny : PravaKDokladu
+    {
+        /// <summary>
+        /// Adds no rules of its own; all rights come from PravaKDokladu.
+        /// </summary>
+        public PravaPorizeniPujcovny(AXSpace dataSpace) : base(dataSpace) { }
+    }
+}

@@ -1,0 +1,410 @@
+namespace SearchServices
+{
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.1.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://isds.czechpoint.cz/v20")]
+    public class tDbOwnerInfoExt2
+    {
+        
+        private string dbIDField;
+        
+        private System.Nullable<bool> aifoIsdsField;
+        
+        private bool aifoIsdsFieldSpecified;
+        
+        private System.Nullable<tDbType> dbTypeField;
+        
+        private string icField;
+        
+        private string pnGivenNamesField;
+        
+        private string pnLastNameField;
+        
+        private string firmNameField;
+        
+        private System.Nullable<System.DateTime> biDateField;
+        
+        private string biCityField;
+        
+        private string biCountyField;
+        
+        private string biStateField;
+        
+        private string adCodeField;
+        
+        private string adCityField;
+        
+        private string adDistrictField;
+        
+        private string adStreetField;
+        
+        private string adNumberInStreetField;
+        
+        private string adNumberInMunicipalityField;
+        
+        private string adZipCodeField;
+        
+        private string adStateField;
+        
+        private string nationalityField;
+        
+        private string dbIdOVMField;
+        
+        private string dbStateField;
+        
+        private System.Nullable<bool> dbOpenAddressingField;
+        
+        private string dbUpperIDField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=0)]
+        public string dbID
+        {
+            get
+            {
+                return this.dbIDField;
+            }
+            set
+            {
+                this.dbIDField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=1)]
+        public System.Nullable<bool> aifoIsds
+        {
+            get
+            {
+                return this.aifoIsdsField;
+            }
+            set
+            {
+                this.aifoIsdsField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool aifoIsdsSpecified
+        {
+            get
+            {
+                return this.aifoIsdsFieldSpecified;
+            }
+            set
+            {
+                this.aifoIsdsFieldSpecified = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=2)]
+        public System.Nullable<tDbType> dbType
+        {
+            get
+            {
+                return this.dbTypeField;
+            }
+            set
+            {
+                this.dbTypeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=3)]
+        public string ic
+        {
+            get
+            {
+                return this.icField;
+            }
+            set
+            {
+                this.icField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=4)]
+        public string pnGivenNames
+        {
+            get
+            {
+                return this.pnGivenNamesField;
+            }
+            set
+            {
+                this.pnGivenNamesField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=5)]
+        public string pnLastName
+        {
+            get
+            {
+                return this.pnLastNameField;
+            }
+            set
+            {
+                this.pnLastNameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=6)]
+        public string firmName
+        {
+            get
+            {
+                return this.firmNameField;
+            }
+            set
+            {
+                this.firmNameField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(DataType="date", IsNullable=true, Order=7)]
+        public System.Nullable<System.DateTime> biDate
+        {
+            get
+            {
+                return this.biDateField;
+            }
+            set
+            {
+                this.biDateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=8)]
+        public string biCity
+        {
+            get
+            {
+                return this.biCityField;
+            }
+            set
+            {
+                this.biCityField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=9)]
+        public string biCounty
+        {
+            get
+            {
+                return this.biCountyField;
+            }
+            set
+            {
+                this.biCountyField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=10)]
+        public string biState
+        {
+            get
+            {
+                return this.biStateField;
+            }
+            set
+            {
+                this.biStateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=11)]
+        public string adCode
+        {
+            get
+            {
+                return this.adCodeField;
+            }
+            set
+            {
+                this.adCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=12)]
+        public string adCity
+        {
+            get
+            {
+                return this.adCityField;
+            }
+            set
+            {
+                this.adCityField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=13)]
+        public string adDistrict
+        {
+            get
+            {
+                return this.adDistrictField;
+            }
+            set
+            {
+                this.adDistrictField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=14)]
+        public string adStreet
+        {
+            get
+            {
+                return this.adStreetField;
+            }
+            set
+            {
+                this.adStreetField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=15)]
+        public string adNumberInStreet
+        {
+            get
+            {
+                return this.adNumberInStreetField;
+            }
+            set
+            {
+                this.adNumberInStreetField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=16)]
+        public string adNumberInMunicipality
+        {
+            get
+            {
+                return this.adNumberInMunicipalityField;
+            }
+            set
+            {
+                this.adNumberInMunicipalityField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=17)]
+        public string adZipCode
+        {
+            get
+            {
+                return this.adZipCodeField;
+            }
+            set
+            {
+                this.adZipCodeField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=18)]
+        public string adState
+        {
+            get
+            {
+                return this.adStateField;
+            }
+            set
+            {
+                this.adStateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=19)]
+        public string nationality
+        {
+            get
+            {
+                return this.nationalityField;
+            }
+            set
+            {
+                this.nationalityField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=20)]
+        public string dbIdOVM
+        {
+            get
+            {
+                return this.dbIdOVMField;
+            }
+            set
+            {
+                this.dbIdOVMField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(DataType="integer", IsNullable=true, Order=21)]
+        public string dbState
+        {
+            get
+            {
+                return this.dbStateField;
+            }
+            set
+            {
+                this.dbStateField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=22)]
+        public System.Nullable<bool> dbOpenAddressing
+        {
+            get
+            {
+                return this.dbOpenAddressingField;
+            }
+            set
+            {
+                this.dbOpenAddressingField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true, Order=23)]
+        public string dbUpperID
+        {
+            get
+            {
+                return this.dbUpperIDField;
+            }
+            set
+            {
+                this.dbUpperIDField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace SearchServices
+{
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.1.0")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://isds.czechpoint.cz/v20")]
+    public class tDbOwnersArray
+    {
+        private tDbOwnerInfoExt[] dbOwnerInfoField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute("dbOwnerInfo", Order=0)]
+        public tDbOwnerInfoExt[] dbOwnerInfo
+        {
+            get
+            {
+                return this.dbOwnerInfoField;
+            }
+            set
+            {
+                this.dbOwnerInfoField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class AXFce
+    {
+    }
+}

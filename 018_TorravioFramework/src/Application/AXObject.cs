@@ -1,0 +1,14 @@
+namespace Torravio.Framework.Application
+{
+    /// <summary>
+    /// Represents the base AXObject class.
+    /// </summary>
+    public class AXObject
+    {
+        public AXObject()
+        {
+
+        }
+
+    }
+}

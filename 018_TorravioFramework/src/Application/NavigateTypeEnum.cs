@@ -1,0 +1,7 @@
+namespace Torravio.Framework.Application
+{
+    /// <summary>
+    /// Record navigation directions.
+    /// </summary>
+    public enum NavigateTypeEnum { First, Previous, Next, Last }
+}

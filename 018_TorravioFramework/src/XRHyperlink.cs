@@ -1,0 +1,17 @@
+using DevExpress.XtraPrinting;
+using DevExpress.XtraReports.UI;
+using Torravio.Framework.Reporting;
+
+namespace Torravio.Framework
+{
+    /// <summary>
+    /// Report label that renders as a HyperlinkBrick instead of the label's default brick.
+    /// </summary>
+    public class XRHyperlink : XRLabel
+    {
+        protected override VisualBrick CreateBrick(VisualBrick[] childrenBricks)
+        {
+            return new HyperlinkBrick(this);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Alvilia.ZalriVel.DotykovyTerminal;
+
+public interface IAXNavigatable
+{
+	void NavigatedTo();
+}

@@ -1,0 +1,65 @@
+namespace Torravio.Framework;
+
+public enum AXDefaultOperatorEnum
+{
+    Default = 0,
+    Equals = 1,
+    StartsWith = 2,
+    Contains = 3,
+    Less = 4,
+    LessOrEqual = 5,
+    Greater = 6,
+    GreaterOrEqual = 7,
+}
+
+public enum AXOperationIdempotency
+{
+    NonIdempotent = 0,
+    Idempotent = 1,
+}
+
+/// <summary>
+/// Values are powers of two so reasons can be combined as flags; All is 127, every flag from
+/// Created to Saved.
+/// </summary>
+public enum IAXObjectChangedReasonEnum
+{
+    None = 0,
+    Created = 1,
+    Loaded = 2,
+    Updated = 4,
+    PropertyChanged = 8,
+    Validation = 16,
+    Deleted = 32,
+    Saved = 64,
+    All = 127,
+}
+
+public enum LogSeverityEnum
+{
+    /// <summary>
+    /// Ordered so higher numbers mean more severe; None sits far below Low.
+    /// </summary>
+    None = -99,
+    Low = -1,
+    Normal = 0,
+    High = 1,
+    Critical = 99,
+}
+
+/// <summary>
+/// Before is negative and After positive, so sorting by value runs Before groups ahead of After
+/// groups.
+/// </summary>
+public enum SavingGroupOrderEnum
+{
+    Default = 0,
+    Before = -1,
+    After = 1,
+}
+
+public delegate void IAXObjectChangedHandler(object sender, IAXObjectChangedEventArgs e);
+
+public delegate void SavedHandler(object sender, SavedArgs e);
+
+public delegate void SavingExceptionHandler(object sender, SavingExceptionArgs e);

@@ -1,0 +1,7 @@
+namespace Torravio.Framework;
+
+/// <summary>
+/// Marker attribute with no members; any meaning comes from code that reads it.
+/// </summary>
+public class AXNonPersistentAttribute : Attribute{
+}
