@@ -1,0 +1,31 @@
+// Stand-in for DevExpress.Utils.ImageCollection (DevExpress isn't served): a component holding
+// named images of one size.
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+
+namespace DevExpress.Utils
+{
+    public class ImageCollection : Component
+    {
+        public ImageCollection() { }
+
+        public ImageCollection(IContainer container) => container?.Add(this);
+
+        public Size ImageSize { get; set; } = new Size(16, 16);
+
+        public Images Images { get; } = new Images();
+    }
+
+    /// <summary>The images of an ImageCollection, each under its name.</summary>
+    public class Images
+    {
+        private readonly Dictionary<string, Image> byName = new Dictionary<string, Image>();
+
+        public ICollection<string> Keys => byName.Keys;
+
+        public Image this[string name] => byName.TryGetValue(name, out Image image) ? image : null;
+
+        public void Add(Image image, string name) => byName[name] = image;
+    }
+}
