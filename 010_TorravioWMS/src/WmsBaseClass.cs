@@ -26,7 +26,7 @@ namespace Torravio.WMS
         {
             if (ObjectStore != null)
             {
-                var result = ObjectStore?.GetObjectByKey<T>(id);
+                var result = ObjectStore.GetObjectByKey<T>(id);
                 
                 return result;
             }

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Shared.Reference;
 using System;
 using System.Runtime.Serialization;
 

@@ -74,16 +74,16 @@ namespace Torravio.Shared.Model
         /// These computed members carry no DataMember, so they are never serialized. The IAxSubject
         /// helpers recompute them from the address objects on each read.
         /// </summary>
-        public string AddressCity => IAxSubject.GetAddressCity(this);
-        public string AddressCountryCode => IAxSubject.GetAddressContryCode(this);
-        public string AddressPostalCode => IAxSubject.GetAddressPostalCode(this);
-        public string AddressStreet => IAxSubject.GetAddressStreet(this);
-        public string AddressStreetNumber => IAxSubject.GetAddressStreetNumber(this);
+        public string AddressCity => AxSubjectHelper.GetAddressCity(this);
+        public string AddressCountryCode => AxSubjectHelper.GetAddressContryCode(this);
+        public string AddressPostalCode => AxSubjectHelper.GetAddressPostalCode(this);
+        public string AddressStreet => AxSubjectHelper.GetAddressStreet(this);
+        public string AddressStreetNumber => AxSubjectHelper.GetAddressStreetNumber(this);
 
         /// <summary>
         /// Not serialized either. It is derived from Email through IAxSubject on each read.
         /// </summary>
-        public string EmailAddress => IAxSubject.GetEmailAddress(this);
+        public string EmailAddress => AxSubjectHelper.GetEmailAddress(this);
 
         [DataMember(Order = 10)] public int? PhoneId { get; set; }
         AxPhoneNumber _Phone;
@@ -120,7 +120,7 @@ namespace Torravio.Shared.Model
         /// <summary>
         /// Derived on each read and not serialized.
         /// </summary>
-        public string PhoneNumber => IAxSubject.GetPhoneNumber(this);
+        public string PhoneNumber => AxSubjectHelper.GetPhoneNumber(this);
 
         [DataMember(Order = 14)] public int? RegisteredAddressId { get; set; }
         AxPostalAddress _RegisteredAddress;

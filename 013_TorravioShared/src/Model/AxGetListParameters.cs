@@ -1,4 +1,3 @@
-using Torravio.Serialization.Json;
 using Torravio.WMS;
 using System.Runtime.Serialization;
 

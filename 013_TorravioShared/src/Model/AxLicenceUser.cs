@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Torravio.Shared.Data;
-using Torravio.Shared.Core.Enums;
 using System.Runtime.Serialization;
 
 namespace Torravio.Shared.Model

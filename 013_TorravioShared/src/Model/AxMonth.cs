@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Torravio.Framework;
-using Torravio.Engine.Framework.Collections;
 
 namespace Torravio.Shared.Model
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Torravio.Framework;
-using Torravio.Engine.Framework.Collections;
 
 namespace Torravio.Shared.Model
 {
@@ -101,13 +100,13 @@ namespace Torravio.Shared.Model
         /// These computed values carry no DataMember, so they are not serialized and are rebuilt
         /// from the linked records by IAxSubject helpers.
         /// </summary>
-        public String AddressCity => IAxSubject.GetAddressCity(this);
-        public String AddressCountryCode => IAxSubject.GetAddressContryCode(this);
-        public String AddressPostalCode => IAxSubject.GetAddressPostalCode(this);
-        public String AddressStreet => IAxSubject.GetAddressStreet(this);
-        public String AddressStreetNumber => IAxSubject.GetAddressStreetNumber(this);
-        public String EmailAddress => IAxSubject.GetEmailAddress(this);
-        public String PhoneNumber => IAxSubject.GetPhoneNumber(this);
+        public String AddressCity => AxSubjectHelper.GetAddressCity(this);
+        public String AddressCountryCode => AxSubjectHelper.GetAddressContryCode(this);
+        public String AddressPostalCode => AxSubjectHelper.GetAddressPostalCode(this);
+        public String AddressStreet => AxSubjectHelper.GetAddressStreet(this);
+        public String AddressStreetNumber => AxSubjectHelper.GetAddressStreetNumber(this);
+        public String EmailAddress => AxSubjectHelper.GetEmailAddress(this);
+        public String PhoneNumber => AxSubjectHelper.GetPhoneNumber(this);
         
 		[DataMember(Order = 16)]
 		public String ShortName { get; set; }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Torravio.Framework;
-using Torravio.Engine.Framework.Collections;
 
 namespace Torravio.Shared.Model
 {
@@ -65,8 +64,8 @@ namespace Torravio.Shared.Model
         /// Computed by an IAxPostalAddress helper and not serialized; StreetNumber2 calls the same
         /// helper with the same argument.
         /// </summary>
-        public String StreetNumber => IAxPostalAddress.GetStreetNumber(this);
-        public String StreetNumber2 => IAxPostalAddress.GetStreetNumber(this);
+        public String StreetNumber => AxPostalAddressHelper.GetStreetNumber(this);
+        public String StreetNumber2 => AxPostalAddressHelper.GetStreetNumber(this);
         #endregion
     }
 }

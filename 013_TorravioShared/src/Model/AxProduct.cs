@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using Torravio.Framework;
-using Torravio.Engine.Framework.Collections;
 
 namespace Torravio.Shared.Model
 {

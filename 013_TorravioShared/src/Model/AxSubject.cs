@@ -1,4 +1,3 @@
-using Torravio.Shared.Reference;
 using System;
 using System.Runtime.Serialization;
 
@@ -133,32 +132,32 @@ public class AxSubject : AxDataObjectBase<IAxSubject>, IAxSubject
     public string AddressCity {
         get {
             // Reading this may touch the address references and so trigger their lazy resolution.
-            return IAxSubject.GetAddressCity(this);
+            return AxSubjectHelper.GetAddressCity(this);
         }
     }
 
     public string AddressCountryCode {
         get {
             // Calls GetAddressContryCode, spelled as the helper is declared.
-            return IAxSubject.GetAddressContryCode(this);
+            return AxSubjectHelper.GetAddressContryCode(this);
         }
     }
 
     public string AddressPostalCode {
         get {
-            return IAxSubject.GetAddressPostalCode(this);
+            return AxSubjectHelper.GetAddressPostalCode(this);
         }
     }
 
     public string AddressStreet {
         get {
-            return IAxSubject.GetAddressStreet(this);
+            return AxSubjectHelper.GetAddressStreet(this);
         }
     }
 
     public string AddressStreetNumber {
         get {
-            return IAxSubject.GetAddressStreetNumber(this);
+            return AxSubjectHelper.GetAddressStreetNumber(this);
         }
     }
 
@@ -166,13 +165,13 @@ public class AxSubject : AxDataObjectBase<IAxSubject>, IAxSubject
         get {
             // Derived from the Email reference. AxUser, by contrast, carries EmailAddress as its
             // own serialized string.
-            return IAxSubject.GetEmailAddress(this);
+            return AxSubjectHelper.GetEmailAddress(this);
         }
     }
 
     public string PhoneNumber {
         get {
-            return IAxSubject.GetPhoneNumber(this);
+            return AxSubjectHelper.GetPhoneNumber(this);
         }
     }
 

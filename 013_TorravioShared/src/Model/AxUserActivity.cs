@@ -1,4 +1,3 @@
-using Torravio.Shared.Reference;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

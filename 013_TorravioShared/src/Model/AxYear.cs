@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
-using Torravio.Shared.Core.Enums;
 
 namespace Torravio.Shared.Model
 {
