@@ -1,0 +1,170 @@
+// Stand-in for DevExpress XPO (not served here): the mapping attributes the project's classes carry,
+// read by the stand-in metadata (XPClassInfo/XPMemberInfo).
+using System;
+
+namespace DevExpress.Xpo
+{
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class PersistentAttribute : Attribute
+    {
+        public PersistentAttribute() { }
+        public PersistentAttribute(string mapTo) { MapTo = mapTo; }
+        public string MapTo { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class NonPersistentAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class PersistentAliasAttribute : Attribute
+    {
+        public PersistentAliasAttribute(string aliasExpression) { AliasExpression = aliasExpression; }
+        public string AliasExpression { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class AssociationAttribute : Attribute
+    {
+        public AssociationAttribute() { }
+        public AssociationAttribute(string name) { Name = name; }
+        public AssociationAttribute(string name, Type elementType) { Name = name; ElementType = elementType; }
+        public string Name { get; }
+        public Type ElementType { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class AggregatedAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class SizeAttribute : Attribute
+    {
+        public const int DefaultStringMappingFieldSize = 100;
+        public const int Unlimited = -1;
+        public SizeAttribute(int size) { Size = size; }
+        public int Size { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
+    public class IndexedAttribute : Attribute
+    {
+        public IndexedAttribute() { }
+        public IndexedAttribute(string additionalFields) { AdditionalFields = additionalFields; }
+        public string AdditionalFields { get; }
+        public bool Unique { get; set; }
+        public string Name { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
+    public class IndicesAttribute : Attribute
+    {
+        public IndicesAttribute(params string[] indices) { Indices = indices; }
+        public string[] Indices { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class KeyAttribute : Attribute
+    {
+        public KeyAttribute() { }
+        public KeyAttribute(bool autoGenerate) { AutoGenerate = autoGenerate; }
+        public bool AutoGenerate { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class DbTypeAttribute : Attribute
+    {
+        public DbTypeAttribute(string dbColumnTypeName) { DbColumnTypeName = dbColumnTypeName; }
+        public string DbColumnTypeName { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class ColumnDefaultValueAttribute : Attribute
+    {
+        public ColumnDefaultValueAttribute(object value) { Value = value; }
+        public object Value { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class DelayedAttribute : Attribute
+    {
+        public DelayedAttribute() { }
+        public DelayedAttribute(bool updateModifiedOnly) { UpdateModifiedOnly = updateModifiedOnly; }
+        public DelayedAttribute(string fieldName) { FieldName = fieldName; }
+        public string FieldName { get; }
+        public bool UpdateModifiedOnly { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class ValueConverterAttribute : Attribute
+    {
+        public ValueConverterAttribute(Type converterType) { ConverterType = converterType; }
+        public Type ConverterType { get; }
+        public DevExpress.Xpo.Metadata.ValueConverter Converter =>
+            (DevExpress.Xpo.Metadata.ValueConverter)Activator.CreateInstance(ConverterType);
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Class, Inherited = true)]
+    public class MemberDesignTimeVisibilityAttribute : Attribute
+    {
+        public MemberDesignTimeVisibilityAttribute() : this(true) { }
+        public MemberDesignTimeVisibilityAttribute(bool isVisible) { IsVisible = isVisible; }
+        public bool IsVisible { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class OptimisticLockingAttribute : Attribute
+    {
+        public OptimisticLockingAttribute() : this(true) { }
+        public OptimisticLockingAttribute(bool enabled) { Enabled = enabled; }
+        public bool Enabled { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class DeferredDeletionAttribute : Attribute
+    {
+        public DeferredDeletionAttribute() : this(true) { }
+        public DeferredDeletionAttribute(bool enabled) { Enabled = enabled; }
+        public bool Enabled { get; }
+    }
+
+    public enum MapInheritanceType { ParentTable, OwnTable }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public class MapInheritanceAttribute : Attribute
+    {
+        public MapInheritanceAttribute(MapInheritanceType mapType) { MapType = mapType; }
+        public MapInheritanceType MapType { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = true)]
+    public class CustomAttribute : Attribute
+    {
+        public CustomAttribute(string name, string value) { Name = name; Value = value; }
+        public string Name { get; }
+        public string Value { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class NoForeignKeyAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class ExplicitLoadingAttribute : Attribute
+    {
+        public ExplicitLoadingAttribute() : this(1) { }
+        public ExplicitLoadingAttribute(int depth) { Depth = depth; }
+        public int Depth { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class NullValueAttribute : Attribute
+    {
+        public NullValueAttribute(object value) { Value = value; }
+        public object Value { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class NullableAttribute : Attribute
+    {
+        public NullableAttribute(bool isNullable) { IsNullable = isNullable; }
+        public bool IsNullable { get; }
+    }
+}

@@ -1,0 +1,85 @@
+// Stand-in for DevExpress XPO (not served here): data layers and default connections; every data
+// layer reads and writes the in-memory store of its database.
+using System;
+using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
+
+namespace DevExpress.Xpo
+{
+    public interface IDataLayer : IDisposable
+    {
+        XPDictionary Dictionary { get; }
+        IDataStore ConnectionProvider { get; }
+    }
+
+    public interface IObjectLayer
+    {
+        XPDictionary Dictionary { get; }
+    }
+
+    public class SimpleDataLayer : IDataLayer
+    {
+        public SimpleDataLayer(IDataStore provider) : this(null, provider) { }
+
+        public SimpleDataLayer(XPDictionary dictionary, IDataStore provider)
+        {
+            Dictionary = dictionary ?? XpoDefault.Dictionary;
+            ConnectionProvider = provider;
+            Store = InMemoryDataStore.Resolve(provider);
+        }
+
+        public XPDictionary Dictionary { get; }
+        public IDataStore ConnectionProvider { get; }
+        internal InMemoryDataStore Store { get; }
+
+        public virtual void Dispose()
+        {
+            (ConnectionProvider as IDisposable)?.Dispose();
+        }
+    }
+
+    public class ThreadSafeDataLayer : SimpleDataLayer
+    {
+        public ThreadSafeDataLayer(IDataStore provider) : base(provider) { }
+        public ThreadSafeDataLayer(XPDictionary dictionary, IDataStore provider) : base(dictionary, provider) { }
+    }
+
+    public class SimpleObjectLayer : IObjectLayer
+    {
+        public SimpleObjectLayer(IDataLayer dataLayer)
+        {
+            DataLayer = dataLayer;
+        }
+
+        public IDataLayer DataLayer { get; }
+        public XPDictionary Dictionary => DataLayer.Dictionary;
+    }
+
+    public static class XpoDefault
+    {
+        private static XPDictionary dictionary;
+
+        public static XPDictionary Dictionary
+        {
+            get => dictionary ??= new ReflectionDictionary();
+            set => dictionary = value;
+        }
+
+        public static IDataLayer DataLayer { get; set; }
+
+        public static string ConnectionString { get; set; }
+
+        public static IDataStore GetConnectionProvider(string connectionString, AutoCreateOption defaultAutoCreateOption) =>
+            new ConnectionStringDataStore(connectionString, defaultAutoCreateOption);
+
+        public static IDataLayer GetDataLayer(string connectionString, AutoCreateOption defaultAutoCreateOption) =>
+            new SimpleDataLayer(GetConnectionProvider(connectionString, defaultAutoCreateOption));
+
+        public static IDataLayer GetDataLayer(string connectionString, XPDictionary dictionary, AutoCreateOption defaultAutoCreateOption) =>
+            new SimpleDataLayer(dictionary, GetConnectionProvider(connectionString, defaultAutoCreateOption));
+
+        /// <summary>The data layer a session made without one uses.</summary>
+        internal static IDataLayer GetDefaultDataLayer() =>
+            DataLayer ??= GetDataLayer(ConnectionString, AutoCreateOption.DatabaseAndSchema);
+    }
+}

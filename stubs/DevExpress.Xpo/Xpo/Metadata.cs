@@ -1,0 +1,476 @@
+// Stand-in for DevExpress XPO (not served here): metadata built from reflection and the mapping
+// attributes; XPDictionary/ReflectionDictionary, XPClassInfo, XPMemberInfo.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace DevExpress.Xpo.Metadata
+{
+    /// <summary>Something that carries attributes (a class or a member).</summary>
+    public abstract class XPTypeInfo
+    {
+        private List<Attribute> attributes;
+
+        protected abstract IEnumerable<Attribute> ReadAttributes();
+
+        private List<Attribute> AttributeList => attributes ??= ReadAttributes().ToList();
+
+        public Attribute[] Attributes => AttributeList.ToArray();
+
+        public bool HasAttribute(Type attributeType) => FindAttributeInfo(attributeType) != null;
+
+        public Attribute FindAttributeInfo(Type attributeType) =>
+            AttributeList.FirstOrDefault(a => attributeType.IsInstanceOfType(a));
+
+        public Attribute FindAttributeInfo(string attributeName) =>
+            AttributeList.FirstOrDefault(a => a.GetType().Name == attributeName || a.GetType().Name == attributeName + "Attribute");
+
+        public Attribute GetAttributeInfo(Type attributeType) =>
+            FindAttributeInfo(attributeType) ?? throw new InvalidOperationException(attributeType.Name + " missing on " + this);
+
+        public void AddAttribute(Attribute attribute)
+        {
+            AttributeList.Add(attribute);
+            DropCache();
+        }
+
+        public void RemoveAttribute(Type attributeType)
+        {
+            AttributeList.RemoveAll(a => attributeType.IsInstanceOfType(a));
+            DropCache();
+        }
+
+        /// <summary>Forgets what was computed from the attributes.</summary>
+        protected virtual void DropCache() { }
+    }
+
+    /// <summary>Converts a member's value to the type that is stored and back.</summary>
+    public abstract class ValueConverter
+    {
+        public abstract Type StorageType { get; }
+        public abstract object ConvertToStorageType(object value);
+        public abstract object ConvertFromStorageType(object value);
+    }
+
+    public abstract class XPDictionary
+    {
+        private readonly Dictionary<Type, XPClassInfo> classes = new Dictionary<Type, XPClassInfo>();
+        private readonly object sync = new object();
+
+        public ICollection Classes
+        {
+            get { lock (sync) return classes.Values.ToList(); }
+        }
+
+        public XPClassInfo GetClassInfo(Type classType)
+        {
+            if (classType == null) throw new ArgumentNullException(nameof(classType));
+            lock (sync)
+            {
+                if (!classes.TryGetValue(classType, out var ci))
+                {
+                    ci = new XPClassInfo(this, classType);
+                    classes[classType] = ci;
+                }
+                return ci;
+            }
+        }
+
+        public XPClassInfo GetClassInfo(object theObject) =>
+            theObject is PersistentBase pb && pb.ClassInfo != null ? pb.ClassInfo : GetClassInfo(theObject.GetType());
+
+        public XPClassInfo GetClassInfo(string assemblyName, string className) =>
+            QueryClassInfo(assemblyName, className) ?? throw new InvalidOperationException("Class " + className + " not found");
+
+        public XPClassInfo QueryClassInfo(Type classType) => classType == null || !classType.IsClass ? null : GetClassInfo(classType);
+
+        public XPClassInfo QueryClassInfo(object theObject) => theObject == null ? null : GetClassInfo(theObject);
+
+        public XPClassInfo QueryClassInfo(string assemblyName, string className)
+        {
+            lock (sync)
+            {
+                var known = classes.Values.FirstOrDefault(c => c.FullName == className);
+                if (known != null) return known;
+            }
+            var type = FindType(assemblyName, className);
+            return type == null ? null : GetClassInfo(type);
+        }
+
+        internal static Type FindType(string assemblyName, string className)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (!string.IsNullOrEmpty(assemblyName) && asm.GetName().Name != assemblyName) continue;
+                var t = asm.GetType(className, false);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        /// <summary>Registers the persistent classes of the given assemblies.</summary>
+        public void CollectClassInfos(params Assembly[] assemblies)
+        {
+            foreach (var asm in assemblies)
+            {
+                Type[] types;
+                try { types = asm.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (var t in types)
+                    if (t.IsClass && typeof(PersistentBase).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
+                        GetClassInfo(t);
+            }
+        }
+
+        public XPClassInfo[] CollectClassInfos(bool includeNonPersistent, params Assembly[] assemblies)
+        {
+            CollectClassInfos(assemblies);
+            return Classes.Cast<XPClassInfo>().Where(c => assemblies.Contains(c.ClassType.Assembly) && (includeNonPersistent || c.IsPersistent)).ToArray();
+        }
+    }
+
+    public class ReflectionDictionary : XPDictionary
+    {
+    }
+
+    public class XPClassInfo : XPTypeInfo
+    {
+        private List<XPMemberInfo> ownMembers;
+        private XPMemberInfo keyProperty;
+        private bool keySearched;
+
+        public XPClassInfo(XPDictionary dictionary, Type classType)
+        {
+            Dictionary = dictionary;
+            ClassType = classType;
+        }
+
+        public XPDictionary Dictionary { get; }
+        public Type ClassType { get; }
+        public string FullName => ClassType.FullName;
+        public string AssemblyName => ClassType.Assembly.GetName().Name;
+        public bool IsAbstract => ClassType.IsAbstract;
+
+        protected override IEnumerable<Attribute> ReadAttributes() => ClassType.GetCustomAttributes(true).OfType<Attribute>();
+
+        public XPClassInfo BaseClass =>
+            ClassType.BaseType == null || ClassType.BaseType == typeof(object) ? null : Dictionary.GetClassInfo(ClassType.BaseType);
+
+        /// <summary>A class is persistent unless it itself says NonPersistent.</summary>
+        public bool IsPersistent =>
+            !ClassType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Any()
+            && (typeof(PersistentBase).IsAssignableFrom(ClassType) || ClassType.GetCustomAttributes(typeof(PersistentAttribute), false).Any());
+
+        public bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
+
+        public string TableName
+        {
+            get
+            {
+                var attr = ClassType.GetCustomAttributes(typeof(PersistentAttribute), false).OfType<PersistentAttribute>().FirstOrDefault();
+                return string.IsNullOrEmpty(attr?.MapTo) ? ClassType.Name : attr.MapTo;
+            }
+        }
+
+        /// <summary>The topmost persistent class of this class's hierarchy; its table holds the rows of all.</summary>
+        internal XPClassInfo RootClass
+        {
+            get
+            {
+                var root = this;
+                for (var c = BaseClass; c != null; c = c.BaseClass)
+                    if (c.IsPersistent && c.KeyProperty != null) root = c;
+                return root;
+            }
+        }
+
+        public ICollection<XPMemberInfo> OwnMembers
+        {
+            get
+            {
+                if (ownMembers == null)
+                {
+                    var list = new List<XPMemberInfo>();
+                    const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                    bool ownAssembly = ClassType.Assembly == typeof(XPClassInfo).Assembly;
+                    foreach (var p in ClassType.GetProperties(flags))
+                    {
+                        if (p.GetIndexParameters().Length > 0) continue;
+                        bool isPublic = p.GetGetMethod() != null;
+                        bool marked = p.IsDefined(typeof(PersistentAttribute), true) || p.IsDefined(typeof(KeyAttribute), true);
+                        if (!isPublic && !marked) continue;
+                        if (ownAssembly && !marked) continue;
+                        if (p.Name.Contains(".")) continue;
+                        if (list.Any(m => m.Name == p.Name)) continue;
+                        list.Add(new ReflectionPropertyInfo(this, p));
+                    }
+                    foreach (var f in ClassType.GetFields(flags))
+                    {
+                        if (!f.IsDefined(typeof(PersistentAttribute), true) && !f.IsDefined(typeof(KeyAttribute), true)) continue;
+                        var name = f.Name;
+                        if (list.Any(m => m.Name == name)) continue;
+                        list.Add(new ReflectionFieldInfo(this, f));
+                    }
+                    ownMembers = list;
+                }
+                return ownMembers;
+            }
+        }
+
+        public void AddMember(XPMemberInfo member)
+        {
+            OwnMembers.Add(member);
+        }
+
+        public ICollection<XPMemberInfo> Members
+        {
+            get
+            {
+                var result = new List<XPMemberInfo>();
+                var chain = new List<XPClassInfo>();
+                for (var c = this; c != null; c = c.BaseClass) chain.Insert(0, c);
+                foreach (var c in chain)
+                    foreach (var m in c.OwnMembers)
+                    {
+                        int i = result.FindIndex(x => x.Name == m.Name);
+                        if (i >= 0) result[i] = m; else result.Add(m);
+                    }
+                return result;
+            }
+        }
+
+        public IEnumerable<XPMemberInfo> PersistentProperties => Members.Where(m => m.IsPersistent);
+
+        public IEnumerable<XPMemberInfo> ObjectProperties => Members.Where(m => m.IsPersistent && m.ReferenceType != null);
+
+        public IEnumerable<XPMemberInfo> CollectionProperties => Members.Where(m => m.IsAssociationList);
+
+        public XPMemberInfo KeyProperty
+        {
+            get
+            {
+                if (!keySearched)
+                {
+                    keyProperty = Members.FirstOrDefault(m => m.IsKey);
+                    keySearched = true;
+                }
+                return keyProperty;
+            }
+        }
+
+        public XPMemberInfo FindMember(string memberName)
+        {
+            if (string.IsNullOrEmpty(memberName)) return null;
+            var m = Members.FirstOrDefault(x => x.Name == memberName);
+            if (m != null || !memberName.Contains(".")) return m;
+            // a path: the last member of it
+            var path = MemberInfoCollection.ParsePath(this, memberName);
+            return path.Count > 0 ? path[path.Count - 1] : null;
+        }
+
+        public XPMemberInfo GetMember(string memberName) =>
+            FindMember(memberName) ?? throw new InvalidOperationException("Member '" + memberName + "' not found in " + FullName);
+
+        public XPMemberInfo GetPersistentMember(string memberName)
+        {
+            var m = GetMember(memberName);
+            return m.IsPersistent ? m : throw new InvalidOperationException("Member '" + memberName + "' of " + FullName + " is not persistent");
+        }
+
+        public object CreateNewObject(Session session)
+        {
+            var ctor = ClassType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Session) }, null);
+            if (ctor != null) return ctor.Invoke(new object[] { session });
+            return Activator.CreateInstance(ClassType, true);
+        }
+
+        public object GetId(object theObject) => KeyProperty?.GetValue(theObject);
+
+        protected override void DropCache()
+        {
+            ownMembers = null;
+            keySearched = false;
+        }
+
+        public override string ToString() => FullName;
+    }
+
+    public abstract class XPMemberInfo : XPTypeInfo
+    {
+        protected XPMemberInfo(XPClassInfo owner)
+        {
+            Owner = owner;
+        }
+
+        public XPClassInfo Owner { get; }
+        public abstract string Name { get; }
+        public abstract Type MemberType { get; }
+        public abstract bool IsPublic { get; }
+        public abstract bool IsReadOnly { get; }
+        public abstract object GetValue(object theObject);
+        public abstract void SetValue(object theObject, object theValue);
+
+        public string DisplayName =>
+            (FindAttributeInfo(typeof(System.ComponentModel.DisplayNameAttribute)) as System.ComponentModel.DisplayNameAttribute)?.DisplayName ?? Name;
+
+        public ValueConverter Converter => (FindAttributeInfo(typeof(ValueConverterAttribute)) as ValueConverterAttribute)?.Converter;
+
+        /// <summary>The type the store holds: the converter's storage type, the key type of a reference, else the member type.</summary>
+        public Type StorageType =>
+            Converter?.StorageType ?? (ReferenceType != null ? ReferenceType.KeyProperty?.StorageType ?? typeof(object) : MemberType);
+
+        public bool IsKey => HasAttribute(typeof(KeyAttribute));
+
+        public bool IsAutoGenerate => (FindAttributeInfo(typeof(KeyAttribute)) as KeyAttribute)?.AutoGenerate == true;
+
+        public bool IsAliased => HasAttribute(typeof(PersistentAliasAttribute));
+
+        public string AliasExpression => (FindAttributeInfo(typeof(PersistentAliasAttribute)) as PersistentAliasAttribute)?.AliasExpression;
+
+        public bool IsDelayed => HasAttribute(typeof(DelayedAttribute));
+
+        public bool IsAssociation => HasAttribute(typeof(AssociationAttribute));
+
+        public bool IsAggregated => HasAttribute(typeof(AggregatedAttribute));
+
+        public bool IsCollection => typeof(XPBaseCollection).IsAssignableFrom(MemberType);
+
+        public bool IsAssociationList => IsCollection && IsAssociation;
+
+        public bool IsManyToMany => IsAssociationList && GetAssociatedMember()?.IsAssociationList == true;
+
+        public int MappingFieldSize => (FindAttributeInfo(typeof(SizeAttribute)) as SizeAttribute)?.Size ?? SizeAttribute.DefaultStringMappingFieldSize;
+
+        public string MappingField
+        {
+            get
+            {
+                var attr = FindAttributeInfo(typeof(PersistentAttribute)) as PersistentAttribute;
+                return string.IsNullOrEmpty(attr?.MapTo) ? Name : attr.MapTo;
+            }
+        }
+
+        /// <summary>Stored in the data store: not aliased, not NonPersistent, not a collection; writable or marked Persistent.</summary>
+        public virtual bool IsPersistent
+        {
+            get
+            {
+                if (HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
+                if (HasAttribute(typeof(PersistentAttribute)) || IsKey) return true;
+                if (IsReadOnly) return false;
+                return IsStorableType(MemberType);
+            }
+        }
+
+        internal static bool IsStorableType(Type t)
+        {
+            t = Nullable.GetUnderlyingType(t) ?? t;
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime)
+                || t == typeof(Guid) || t == typeof(TimeSpan) || t == typeof(DateTimeOffset) || t == typeof(byte[])) return true;
+            return t.IsClass && typeof(PersistentBase).IsAssignableFrom(t);
+        }
+
+        /// <summary>The class info of a reference member's persistent type.</summary>
+        public XPClassInfo ReferenceType =>
+            !IsCollection && MemberType.IsClass && typeof(PersistentBase).IsAssignableFrom(MemberType) ? Owner.Dictionary.GetClassInfo(MemberType) : null;
+
+        /// <summary>The element class of an association collection.</summary>
+        public XPClassInfo CollectionElementType
+        {
+            get
+            {
+                if (!IsCollection) return null;
+                var et = (FindAttributeInfo(typeof(AssociationAttribute)) as AssociationAttribute)?.ElementType;
+                if (et == null)
+                    for (var t = MemberType; t != null && et == null; t = t.BaseType)
+                        if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(XPCollection<>)) et = t.GetGenericArguments()[0];
+                return et == null ? null : Owner.Dictionary.GetClassInfo(et);
+            }
+        }
+
+        public string AssociationName => (FindAttributeInfo(typeof(AssociationAttribute)) as AssociationAttribute)?.Name;
+
+        /// <summary>The member at the other end of this member's association.</summary>
+        public XPMemberInfo GetAssociatedMember()
+        {
+            var name = AssociationName;
+            if (name == null) return null;
+            var other = IsCollection ? CollectionElementType : ReferenceType;
+            return other?.Members.FirstOrDefault(m => m != this && m.IsAssociation && m.AssociationName == name
+                && (m.IsCollection ? m.CollectionElementType?.ClassType.IsAssignableFrom(Owner.ClassType) == true
+                                   : m.MemberType.IsAssignableFrom(Owner.ClassType)));
+        }
+
+        public IList<XPMemberInfo> SubMembers => new List<XPMemberInfo>();
+
+        public override string ToString() => Name;
+    }
+
+    /// <summary>A member read through a property.</summary>
+    public class ReflectionPropertyInfo : XPMemberInfo
+    {
+        private readonly PropertyInfo property;
+
+        public ReflectionPropertyInfo(XPClassInfo owner, PropertyInfo property) : base(owner)
+        {
+            this.property = property;
+        }
+
+        public override string Name => property.Name;
+        public override Type MemberType => property.PropertyType;
+        public override bool IsPublic => property.GetGetMethod() != null;
+        public override bool IsReadOnly => property.GetSetMethod(true) == null;
+        protected override IEnumerable<Attribute> ReadAttributes() => property.GetCustomAttributes(true).OfType<Attribute>();
+        public override object GetValue(object theObject) => property.GetValue(theObject, null);
+
+        public override void SetValue(object theObject, object theValue)
+        {
+            if (property.GetSetMethod(true) != null) property.SetValue(theObject, theValue, null);
+            else if (theObject is PersistentBase pb) pb.SetPropertyValue(Name, theValue);
+        }
+    }
+
+    /// <summary>A field marked Persistent.</summary>
+    public class ReflectionFieldInfo : XPMemberInfo
+    {
+        private readonly FieldInfo fieldInfo;
+
+        public ReflectionFieldInfo(XPClassInfo owner, FieldInfo fieldInfo) : base(owner)
+        {
+            this.fieldInfo = fieldInfo;
+        }
+
+        public override string Name => fieldInfo.Name;
+        public override Type MemberType => fieldInfo.FieldType;
+        public override bool IsPublic => fieldInfo.IsPublic;
+        public override bool IsReadOnly => fieldInfo.IsInitOnly;
+        protected override IEnumerable<Attribute> ReadAttributes() => fieldInfo.GetCustomAttributes(true).OfType<Attribute>();
+        public override object GetValue(object theObject) => fieldInfo.GetValue(theObject);
+        public override void SetValue(object theObject, object theValue) => fieldInfo.SetValue(theObject, theValue);
+    }
+
+    public class MemberInfoCollection : List<XPMemberInfo>
+    {
+        public MemberInfoCollection() { }
+        public MemberInfoCollection(XPClassInfo classInfo) { }
+        public MemberInfoCollection(XPClassInfo classInfo, IEnumerable<XPMemberInfo> members) : base(members) { }
+
+        /// <summary>The members along a dotted path such as "Customer.Address.City".</summary>
+        public static MemberInfoCollection ParsePath(XPClassInfo classInfo, string path)
+        {
+            var result = new MemberInfoCollection();
+            var ci = classInfo;
+            foreach (var part in (path ?? "").Trim('[', ']').Split('.'))
+            {
+                if (ci == null) break;
+                var m = ci.Members.FirstOrDefault(x => x.Name == part);
+                if (m == null) break;
+                result.Add(m);
+                ci = m.ReferenceType ?? m.CollectionElementType;
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,292 @@
+// Stand-in for DevExpress XPO (not served here): the persistent object bases (PersistentBase,
+// XPBaseObject, XPCustomObject, XPObject, XPLiteObject) with property storage, change notification
+// and the life-cycle hooks the session calls.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo.Metadata;
+
+namespace DevExpress.Xpo
+{
+    public class ObjectChangeEventArgs : EventArgs
+    {
+        public ObjectChangeEventArgs(object theObject, string propertyName, object oldValue, object newValue)
+        {
+            Object = theObject;
+            PropertyName = propertyName;
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
+        public ObjectChangeEventArgs(Session session, object theObject, string propertyName, object oldValue, object newValue)
+            : this(theObject, propertyName, oldValue, newValue)
+        {
+            Session = session;
+        }
+
+        public Session Session { get; }
+        public object Object { get; }
+        public string PropertyName { get; }
+        public object OldValue { get; }
+        public object NewValue { get; }
+    }
+
+    public delegate void ObjectChangeEventHandler(object sender, ObjectChangeEventArgs e);
+
+    [NonPersistent]
+    public abstract class PersistentBase : INotifyPropertyChanged
+    {
+        private readonly Dictionary<string, object> propertyValues = new Dictionary<string, object>();
+        private Dictionary<string, XPBaseCollection> collections;
+        private XPClassInfo classInfo;
+        internal bool loading;
+        internal bool deleted;
+
+        protected PersistentBase() : this(null) { }
+
+        protected PersistentBase(Session session) : this(session, null) { }
+
+        protected PersistentBase(Session session, XPClassInfo classInfo)
+        {
+            Session = session ?? Session.DefaultSession;
+            this.classInfo = classInfo;
+            // A session that is loading objects builds this one from the store; otherwise it is new.
+            if (!Session.IsObjectsLoading)
+                Session.RegisterNewObject(this);
+        }
+
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public Session Session { get; private set; }
+
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public XPClassInfo ClassInfo => classInfo ??= Session.GetClassInfo(GetType());
+
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public bool IsLoading => loading;
+
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public bool IsDeleted => deleted;
+
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public bool IsInvalidated { get; internal set; }
+
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public object This => this;
+
+        public event ObjectChangeEventHandler Changed;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>Called once when a new object has been constructed in its session.</summary>
+        public virtual void AfterConstruction() { }
+
+        protected virtual void OnLoading() { }
+
+        protected virtual void OnLoaded() { }
+
+        protected virtual void OnSaving() { }
+
+        protected virtual void OnSaved() { }
+
+        protected virtual void OnDeleting() { }
+
+        protected virtual void OnDeleted() { }
+
+        protected virtual void OnSessionProcessingProcessProcessed() { }
+
+        internal void CallAfterConstruction() => AfterConstruction();
+        internal void CallOnLoading() => OnLoading();
+        internal void CallOnLoaded() => OnLoaded();
+        internal void CallOnSaving() => OnSaving();
+        internal void CallOnSaved() => OnSaved();
+        internal void CallOnDeleting() => OnDeleting();
+        internal void CallOnDeleted() => OnDeleted();
+
+        protected void OnChanged() => OnChanged(null, null, null);
+
+        protected void OnChanged(string propertyName) => OnChanged(propertyName, null, null);
+
+        /// <summary>Notifies listeners and the session of a changed member (not while loading).</summary>
+        protected virtual void OnChanged(string propertyName, object oldValue, object newValue)
+        {
+            if (loading) return;
+            var args = new ObjectChangeEventArgs(Session, this, propertyName, oldValue, newValue);
+            Changed?.Invoke(this, args);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            Session.OnObjectChangedCore(this, args);
+        }
+
+        protected void RaisePropertyChangedEvent(string propertyName) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        public object GetPropertyValue(string propertyName) =>
+            propertyValues.TryGetValue(propertyName, out var v) ? v : null;
+
+        public T GetPropertyValue<T>(string propertyName) =>
+            propertyValues.TryGetValue(propertyName, out var v) && v is T t ? t : default(T);
+
+        internal bool HasPropertyValue(string propertyName) => propertyValues.ContainsKey(propertyName);
+
+        public bool SetPropertyValue(string propertyName, object newValue)
+        {
+            var old = GetPropertyValue(propertyName);
+            if (Equals(old, newValue) && propertyValues.ContainsKey(propertyName)) return false;
+            propertyValues[propertyName] = newValue;
+            AfterMemberSet(propertyName, old, newValue);
+            return true;
+        }
+
+        public bool SetPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
+
+        public bool SetPropertyValue<T>(string propertyName, ref T propertyValueHolder, T newValue)
+        {
+            if (EqualityComparer<T>.Default.Equals(propertyValueHolder, newValue)) return false;
+            var old = propertyValueHolder;
+            propertyValueHolder = newValue;
+            AfterMemberSet(propertyName, old, newValue);
+            return true;
+        }
+
+        public T GetDelayedPropertyValue<T>(string propertyName)
+        {
+            if (!propertyValues.ContainsKey(propertyName))
+                propertyValues[propertyName] = Session.LoadDelayedValue(this, propertyName);
+            return GetPropertyValue<T>(propertyName);
+        }
+
+        public object GetDelayedPropertyValue(string propertyName) => GetDelayedPropertyValue<object>(propertyName);
+
+        public bool SetDelayedPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
+
+        /// <summary>Keeps association collections in step with a changed reference, then notifies.</summary>
+        private void AfterMemberSet(string propertyName, object oldValue, object newValue)
+        {
+            if (loading) return;
+            if (propertyName != null && (oldValue is PersistentBase || newValue is PersistentBase))
+            {
+                var member = ClassInfo.FindMember(propertyName);
+                if (member != null && member.IsAssociation && !member.IsCollection)
+                    Session.AssociationReferenceChanged(this, member, oldValue as PersistentBase, newValue as PersistentBase);
+            }
+            OnChanged(propertyName, oldValue, newValue);
+        }
+
+        public object GetMemberValue(string propertyName) => ClassInfo.GetMember(propertyName).GetValue(this);
+
+        public void SetMemberValue(string propertyName, object newValue) => ClassInfo.GetMember(propertyName).SetValue(this, newValue);
+
+        /// <summary>The value of a PersistentAlias member, computed from its expression on this object.</summary>
+        public object EvaluateAlias(string memberName)
+        {
+            var member = ClassInfo.GetMember(memberName);
+            var expression = member.AliasExpression
+                ?? throw new InvalidOperationException("'" + memberName + "' of " + ClassInfo.FullName + " is not a PersistentAlias");
+            return Session.Evaluate(this, AliasCache.Get(expression));
+        }
+
+        public object Evaluate(CriteriaOperator expression) => Session.Evaluate(this, expression);
+
+        public object Evaluate(string expression) => Session.Evaluate(this, CriteriaOperator.Parse(expression));
+
+        public bool Fit(CriteriaOperator condition) => Session.Fit(this, condition);
+
+        /// <summary>The collection of an association (or a plain collection) member, loaded from the session on first use.</summary>
+        protected XPCollection<T> GetCollection<T>(string propertyName) where T : class
+        {
+            collections ??= new Dictionary<string, XPBaseCollection>();
+            if (!collections.TryGetValue(propertyName, out var c))
+            {
+                var member = ClassInfo.GetMember(propertyName);
+                collections[propertyName] = c = new XPCollection<T>(Session, this, member);
+            }
+            return (XPCollection<T>)c;
+        }
+
+        protected XPCollection GetCollection(string propertyName)
+        {
+            collections ??= new Dictionary<string, XPBaseCollection>();
+            if (!collections.TryGetValue(propertyName, out var c))
+            {
+                var member = ClassInfo.GetMember(propertyName);
+                collections[propertyName] = c = new XPCollection(Session, this, member);
+            }
+            return (XPCollection)c;
+        }
+
+        /// <summary>An association collection of this object if it has been loaded.</summary>
+        internal XPBaseCollection FindLoadedCollection(string propertyName) =>
+            collections != null && collections.TryGetValue(propertyName, out var c) ? c : null;
+
+        internal void ForgetCollections() => collections = null;
+
+        internal void ClearDelayedValues(IEnumerable<XPMemberInfo> delayedMembers)
+        {
+            foreach (var m in delayedMembers) propertyValues.Remove(m.Name);
+        }
+
+        public virtual void Save() => Session.Save(this);
+
+        public virtual void Delete() => Session.Delete(this);
+
+        public virtual void Reload() => Session.Reload(this);
+
+        private static class AliasCache
+        {
+            private static readonly Dictionary<string, CriteriaOperator> parsed = new Dictionary<string, CriteriaOperator>();
+
+            public static CriteriaOperator Get(string expression)
+            {
+                lock (parsed)
+                {
+                    if (!parsed.TryGetValue(expression, out var op)) parsed[expression] = op = CriteriaOperator.Parse(expression);
+                    return op;
+                }
+            }
+        }
+    }
+
+    [NonPersistent]
+    public abstract class XPBaseObject : PersistentBase
+    {
+        protected XPBaseObject() { }
+        protected XPBaseObject(Session session) : base(session) { }
+        protected XPBaseObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
+    }
+
+    /// <summary>A persistent object whose class declares its own key.</summary>
+    [NonPersistent]
+    public abstract class XPCustomObject : XPBaseObject
+    {
+        protected XPCustomObject() { }
+        protected XPCustomObject(Session session) : base(session) { }
+        protected XPCustomObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
+    }
+
+    /// <summary>Like XPCustomObject, without deferred deletion or optimistic locking.</summary>
+    [NonPersistent]
+    public abstract class XPLiteObject : XPBaseObject
+    {
+        protected XPLiteObject() { }
+        protected XPLiteObject(Session session) : base(session) { }
+        protected XPLiteObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
+    }
+
+    /// <summary>A persistent object keyed by an auto-generated int Oid (-1 until first saved).</summary>
+    [NonPersistent]
+    public abstract class XPObject : XPCustomObject
+    {
+        private int oid = -1;
+
+        protected XPObject() { }
+        protected XPObject(Session session) : base(session) { }
+        protected XPObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
+
+        [Key(true), Persistent("OID")]
+        public int Oid
+        {
+            get => oid;
+            set => SetPropertyValue(nameof(Oid), ref oid, value);
+        }
+    }
+}

@@ -1,0 +1,847 @@
+// Stand-in for DevExpress XPO (not served here): Session and UnitOfWork over the in-memory data store.
+// A session keeps an identity map of the objects it has loaded, tracks new, changed and deleted
+// objects, and writes snapshots of their member values to the store when changes are flushed.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
+using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
+
+namespace DevExpress.Xpo
+{
+    public enum IdentityMapBehavior { Default, Weak, Strong }
+
+    public enum LockingOption { None, Optimistic }
+
+    public class ObjectManipulationEventArgs : EventArgs
+    {
+        public ObjectManipulationEventArgs(object theObject) { Object = theObject; }
+        public ObjectManipulationEventArgs(Session session, object theObject) : this(theObject) { Session = session; }
+        public Session Session { get; }
+        public object Object { get; }
+    }
+
+    public delegate void ObjectManipulationEventHandler(object sender, ObjectManipulationEventArgs e);
+
+    public class SessionManipulationEventArgs : EventArgs
+    {
+        public SessionManipulationEventArgs(Session session) { Session = session; }
+        public Session Session { get; }
+    }
+
+    public delegate void SessionManipulationEventHandler(object sender, SessionManipulationEventArgs e);
+
+    public delegate void AsyncLoadObjectsCallback(ICollection[] result, Exception ex);
+
+    public delegate void AsyncCommitCallback(Exception ex);
+
+    /// <summary>One query of Session.GetObjects(ObjectsQuery[]).</summary>
+    public class ObjectsQuery
+    {
+        public ObjectsQuery(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords, int topSelectedRecords, bool force)
+        {
+            ClassInfo = classInfo;
+            Criteria = criteria;
+            Sorting = sorting;
+            SkipSelectedRecords = skipSelectedRecords;
+            TopSelectedRecords = topSelectedRecords;
+            Force = force;
+        }
+
+        public XPClassInfo ClassInfo { get; }
+        public CriteriaOperator Criteria { get; }
+        public SortingCollection Sorting { get; }
+        public int SkipSelectedRecords { get; }
+        public int TopSelectedRecords { get; }
+        public bool Force { get; }
+    }
+
+    public class Session : Component
+    {
+        internal const string TypeColumn = "\u0001ObjectType";
+
+        private readonly Dictionary<(string table, object key), PersistentBase> identityMap = new Dictionary<(string, object), PersistentBase>();
+        private readonly List<PersistentBase> newObjects = new List<PersistentBase>();
+        private readonly List<PersistentBase> toSave = new List<PersistentBase>();
+        private readonly List<PersistentBase> toDelete = new List<PersistentBase>();
+        private readonly List<(string table, PersistentBase a, PersistentBase b, bool add)> linkChanges = new List<(string, PersistentBase, PersistentBase, bool)>();
+        private List<(string table, object key, Dictionary<string, object> row)> explicitChanges;
+        private XPDictionary dictionary;
+        private int loadingCount;
+        private bool inTransaction;
+
+        static Session()
+        {
+            XpoEvaluation.Install();
+        }
+
+        private static Session defaultSession;
+
+        public static Session DefaultSession
+        {
+            get => defaultSession ??= new Session();
+            set => defaultSession = value;
+        }
+
+        public Session() : this((IDataLayer)null) { }
+
+        public Session(IContainer container) : this((IDataLayer)null)
+        {
+            container?.Add(this);
+        }
+
+        public Session(XPDictionary dictionary) : this((IDataLayer)null)
+        {
+            this.dictionary = dictionary;
+        }
+
+        public Session(IDataLayer layer, params IDisposable[] disposeOnDisconnect)
+        {
+            DataLayer = layer;
+            DisposeOnDisconnect = disposeOnDisconnect;
+        }
+
+        public Session(IObjectLayer layer, params IDisposable[] disposeOnDisconnect)
+            : this((layer as SimpleObjectLayer)?.DataLayer, disposeOnDisconnect)
+        {
+            ObjectLayer = layer;
+            dictionary = layer?.Dictionary;
+        }
+
+        private IDataLayer dataLayer;
+        private IDisposable[] DisposeOnDisconnect { get; }
+
+        public IDataLayer DataLayer
+        {
+            get => dataLayer ??= XpoDefault.GetDefaultDataLayer();
+            private set => dataLayer = value;
+        }
+
+        public IObjectLayer ObjectLayer { get; }
+
+        public XPDictionary Dictionary => dictionary ??= DataLayer?.Dictionary ?? XpoDefault.Dictionary;
+
+        internal InMemoryDataStore Store => (DataLayer as SimpleDataLayer)?.Store ?? InMemoryDataStore.Resolve(DataLayer?.ConnectionProvider);
+
+        public IdentityMapBehavior IdentityMapBehavior { get; set; }
+
+        public LockingOption LockingOption { get; set; } = LockingOption.Optimistic;
+
+        public bool IsConnected => DataLayer != null;
+
+        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection;
+
+        public string ConnectionString { get; set; }
+
+        public bool IsObjectsLoading => loadingCount > 0;
+
+        public bool IsObjectsSaving { get; private set; }
+
+        /// <summary>True while changes are collected instead of being written at once.</summary>
+        public virtual bool InTransaction => inTransaction;
+
+        public bool TrackingChanges => InTransaction;
+
+        public bool IsUnitOfWork => this is UnitOfWork;
+
+        public event ObjectManipulationEventHandler ObjectSaving;
+        public event ObjectManipulationEventHandler ObjectSaved;
+        public event ObjectManipulationEventHandler ObjectDeleting;
+        public event ObjectManipulationEventHandler ObjectDeleted;
+        public event ObjectManipulationEventHandler ObjectLoaded;
+        public event ObjectChangeEventHandler ObjectChanged;
+        public event SessionManipulationEventHandler BeforeCommitTransaction;
+        public event SessionManipulationEventHandler AfterCommitTransaction;
+        public event SessionManipulationEventHandler AfterRollbackTransaction;
+
+        #region metadata
+
+        public XPClassInfo GetClassInfo(Type classType) => Dictionary.GetClassInfo(classType);
+        public XPClassInfo GetClassInfo<T>() => Dictionary.GetClassInfo(typeof(T));
+        public XPClassInfo GetClassInfo(object theObject) => theObject is Type t ? GetClassInfo(t) : Dictionary.GetClassInfo(theObject);
+        public XPClassInfo GetClassInfo(string assemblyName, string className) => Dictionary.GetClassInfo(assemblyName, className);
+
+        public CriteriaOperator ParseCriteria(string criteria, params object[] parameters) => CriteriaOperator.Parse(criteria, parameters);
+
+        public object GetKeyValue(object theObject)
+        {
+            if (theObject == null) return null;
+            var key = GetClassInfo(theObject).KeyProperty;
+            return key?.GetValue(theObject);
+        }
+
+        public bool IsNewObject(object theObject) => theObject is PersistentBase pb && newObjects.Contains(pb);
+
+        public bool IsObjectToSave(object theObject) => theObject is PersistentBase pb && toSave.Contains(pb);
+
+        public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
+
+        public ICollection GetObjectsToSave() => toSave.ToList();
+
+        public ICollection GetObjectsToDelete() => toDelete.ToList();
+
+        /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
+        public void UpdateSchema(params Type[] types) { }
+
+        public void UpdateSchema() { }
+
+        #endregion
+
+        #region new objects, changes
+
+        internal void RegisterNewObject(PersistentBase obj)
+        {
+            newObjects.Add(obj);
+            if (TrackingChanges) toSave.Add(obj);
+            obj.CallAfterConstruction();
+        }
+
+        internal void OnObjectChangedCore(PersistentBase obj, ObjectChangeEventArgs args)
+        {
+            ObjectChanged?.Invoke(this, args);
+            if (TrackingChanges && !obj.IsDeleted && !IsObjectsLoading && !toSave.Contains(obj))
+                toSave.Add(obj);
+        }
+
+        #endregion
+
+        #region loading
+
+        private static object NormalizeKey(XPClassInfo ci, object key)
+        {
+            if (key == null) return null;
+            if (key is PersistentBase pb) return pb.Session.GetKeyValue(pb);
+            var keyType = ci.RootClass.KeyProperty?.MemberType;
+            if (keyType == null) return key;
+            keyType = Nullable.GetUnderlyingType(keyType) ?? keyType;
+            if (keyType.IsInstanceOfType(key)) return key;
+            if (keyType == typeof(Guid)) return key is string s ? Guid.Parse(s) : key;
+            try { return Convert.ChangeType(key, keyType); }
+            catch (Exception e) when (e is InvalidCastException || e is FormatException || e is OverflowException) { return key; }
+        }
+
+        private XPClassInfo ClassOfRow(Dictionary<string, object> row, XPClassInfo fallback)
+        {
+            if (row.TryGetValue(TypeColumn, out var name) && name is string typeName && typeName != fallback.FullName)
+            {
+                var ci = XpoEvaluation.FindClass(Dictionary, typeName);
+                if (ci != null) return ci;
+            }
+            return fallback;
+        }
+
+        /// <summary>The object of a stored row: the one this session already holds, else built from the row.</summary>
+        private PersistentBase Materialize(XPClassInfo root, object key, Dictionary<string, object> row)
+        {
+            if (identityMap.TryGetValue((root.TableName, key), out var known)) return known;
+            var ci = ClassOfRow(row, root);
+            PersistentBase obj;
+            loadingCount++;
+            try
+            {
+                obj = (PersistentBase)ci.CreateNewObject(this);
+                obj.loading = true;
+                identityMap[(root.TableName, key)] = obj;
+                obj.CallOnLoading();
+                ApplyRow(obj, ci, row);
+            }
+            finally
+            {
+                loadingCount--;
+            }
+            obj.loading = false;
+            obj.CallOnLoaded();
+            OnObjectLoaded(new ObjectManipulationEventArgs(this, obj));
+            return obj;
+        }
+
+        private void ApplyRow(PersistentBase obj, XPClassInfo ci, Dictionary<string, object> row)
+        {
+            obj.ClearDelayedValues(ci.PersistentProperties.Where(m => m.IsDelayed));
+            foreach (var m in ci.PersistentProperties)
+            {
+                if (m.IsDelayed || !row.TryGetValue(m.Name, out var value)) continue;
+                if (m.ReferenceType != null)
+                    value = value == null ? null : GetObjectByKey(m.ReferenceType, value);
+                else if (m.Converter != null)
+                    value = m.Converter.ConvertFromStorageType(value);
+                m.SetValue(obj, value);
+            }
+        }
+
+        internal object LoadDelayedValue(PersistentBase obj, string memberName)
+        {
+            if (IsNewObject(obj)) return null;
+            var ci = obj.ClassInfo;
+            var row = Store.ReadRow(ci.RootClass.TableName, GetKeyValue(obj));
+            if (row == null || !row.TryGetValue(memberName, out var value)) return null;
+            var m = ci.FindMember(memberName);
+            if (m?.ReferenceType != null) return value == null ? null : GetObjectByKey(m.ReferenceType, value);
+            return m?.Converter != null ? m.Converter.ConvertFromStorageType(value) : value;
+        }
+
+        public object GetObjectByKey(XPClassInfo classInfo, object id) => GetObjectByKey(classInfo, id, false);
+
+        public object GetObjectByKey(XPClassInfo classInfo, object id, bool alwaysGetFromDb)
+        {
+            if (id == null) return null;
+            var root = classInfo.RootClass;
+            var key = NormalizeKey(classInfo, id);
+            if (identityMap.TryGetValue((root.TableName, key), out var known))
+            {
+                if (alwaysGetFromDb) Reload(known);
+                return known.IsDeleted || !classInfo.ClassType.IsInstanceOfType(known) ? null : known;
+            }
+            var row = Store.ReadRow(root.TableName, key);
+            if (row == null) return null;
+            var obj = Materialize(root, key, row);
+            return classInfo.ClassType.IsInstanceOfType(obj) ? obj : null;
+        }
+
+        public object GetObjectByKey(Type classType, object id) => GetObjectByKey(GetClassInfo(classType), id, false);
+
+        public object GetObjectByKey(Type classType, object id, bool alwaysGetFromDb) => GetObjectByKey(GetClassInfo(classType), id, alwaysGetFromDb);
+
+        public T GetObjectByKey<T>(object id) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, false);
+
+        public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, alwaysGetFromDb);
+
+        public Task<object> GetObjectByKeyAsync(Type classType, object id, CancellationToken cancellationToken = default) =>
+            Task.FromResult(GetObjectByKey(classType, id));
+
+        public Task<T> GetObjectByKeyAsync<T>(object id, CancellationToken cancellationToken = default) =>
+            Task.FromResult(GetObjectByKey<T>(id));
+
+        /// <summary>The stored objects of a class and its descendants, as this session's instances.</summary>
+        internal List<PersistentBase> LoadAll(XPClassInfo classInfo, bool selectDeleted)
+        {
+            var root = classInfo.RootClass;
+            var result = new List<PersistentBase>();
+            foreach (var pair in Store.ReadRows(root.TableName))
+            {
+                if (!identityMap.TryGetValue((root.TableName, pair.Key), out var obj))
+                {
+                    var rowClass = ClassOfRow(pair.Value, root);
+                    if (!rowClass.IsAssignableTo(classInfo)) continue;
+                    obj = Materialize(root, pair.Key, pair.Value);
+                }
+                if (!classInfo.ClassType.IsInstanceOfType(obj)) continue;
+                if (obj.IsDeleted && !selectDeleted) continue;
+                result.Add(obj);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The objects of a class whose reference member points at the owner now: stored rows that
+        /// hold the owner's key, and objects of this session set to the owner meanwhile.
+        /// </summary>
+        internal List<object> LoadReferencing(XPClassInfo classInfo, XPMemberInfo reference, PersistentBase owner)
+        {
+            var result = new List<object>();
+            if (!IsNewObject(owner))
+            {
+                var root = classInfo.RootClass;
+                var ownerKey = GetKeyValue(owner);
+                foreach (var pair in Store.ReadRows(root.TableName))
+                {
+                    if (!pair.Value.TryGetValue(reference.Name, out var refKey) || !Equals(refKey, ownerKey)) continue;
+                    if (!identityMap.TryGetValue((root.TableName, pair.Key), out var obj))
+                    {
+                        if (!ClassOfRow(pair.Value, root).IsAssignableTo(classInfo)) continue;
+                        obj = Materialize(root, pair.Key, pair.Value);
+                    }
+                    if (!obj.IsDeleted && classInfo.ClassType.IsInstanceOfType(obj) && ReferenceEquals(reference.GetValue(obj), owner)) result.Add(obj);
+                }
+            }
+            foreach (var obj in identityMap.Values.Concat(newObjects))
+                if (!obj.IsDeleted && classInfo.ClassType.IsInstanceOfType(obj) && !result.Contains(obj) && ReferenceEquals(reference.GetValue(obj), owner))
+                    result.Add(obj);
+            return result;
+        }
+
+        /// <summary>New objects of a class that this session has not written yet.</summary>
+        internal IEnumerable<PersistentBase> NewObjectsOf(XPClassInfo classInfo) =>
+            newObjects.Where(o => classInfo.ClassType.IsInstanceOfType(o) && !o.IsDeleted).ToList();
+
+        public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords, int topSelectedRecords, bool selectDeleted, bool force)
+        {
+            IEnumerable<object> objects = LoadAll(classInfo, selectDeleted);
+            if (!ReferenceEquals(criteria, null)) objects = objects.Where(o => Fit(o, criteria)).ToList();
+            objects = Sort(objects, sorting);
+            if (skipSelectedRecords > 0) objects = objects.Skip(skipSelectedRecords);
+            if (topSelectedRecords > 0) objects = objects.Take(topSelectedRecords);
+            return objects.ToList();
+        }
+
+        public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int topSelectedRecords, bool selectDeleted, bool force) =>
+            GetObjects(classInfo, criteria, sorting, 0, topSelectedRecords, selectDeleted, force);
+
+        public ICollection GetObjects(Type classType, CriteriaOperator criteria, SortingCollection sorting, int topSelectedRecords, bool selectDeleted, bool force) =>
+            GetObjects(GetClassInfo(classType), criteria, sorting, 0, topSelectedRecords, selectDeleted, force);
+
+        public virtual ICollection[] GetObjects(ObjectsQuery[] queries) =>
+            queries.Select(q => GetObjects(q.ClassInfo, q.Criteria, q.Sorting, q.SkipSelectedRecords, q.TopSelectedRecords, false, q.Force)).ToArray();
+
+        /// <summary>Loads at once and hands the result to the callback.</summary>
+        public virtual object GetObjectsAsync(ObjectsQuery[] queries, AsyncLoadObjectsCallback callback)
+        {
+            ICollection[] result = null;
+            Exception error = null;
+            try { result = GetObjects(queries); }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(result, error);
+            return result;
+        }
+
+        internal IEnumerable<object> Sort(IEnumerable<object> objects, SortingCollection sorting)
+        {
+            if (sorting == null || sorting.Count == 0) return objects;
+            IOrderedEnumerable<object> ordered = null;
+            foreach (SortProperty sp in sorting)
+            {
+                if (ReferenceEquals(sp.Property, null)) continue;
+                var evaluator = XpoEvaluation.CreateEvaluator(sp.Property);
+                Func<object, object> keyOf = o => evaluator.Evaluate(o);
+                bool desc = sp.Direction == SortingDirection.Descending;
+                ordered = ordered == null
+                    ? (desc ? objects.OrderByDescending(keyOf, XpoEvaluation.ValueComparer) : objects.OrderBy(keyOf, XpoEvaluation.ValueComparer))
+                    : (desc ? ordered.ThenByDescending(keyOf, XpoEvaluation.ValueComparer) : ordered.ThenBy(keyOf, XpoEvaluation.ValueComparer));
+            }
+            return ordered ?? objects;
+        }
+
+        public object FindObject(XPClassInfo classInfo, CriteriaOperator criteria, bool selectDeleted = false) =>
+            GetObjects(classInfo, criteria, null, 0, 1, selectDeleted, false).Cast<object>().FirstOrDefault();
+
+        public object FindObject(Type classType, CriteriaOperator criteria) => FindObject(GetClassInfo(classType), criteria, false);
+
+        public object FindObject(Type classType, CriteriaOperator criteria, bool selectDeleted) => FindObject(GetClassInfo(classType), criteria, selectDeleted);
+
+        public T FindObject<T>(CriteriaOperator criteria) => (T)FindObject(GetClassInfo(typeof(T)), criteria, false);
+
+        public T FindObject<T>(CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(GetClassInfo(typeof(T)), criteria, selectDeleted);
+
+        public Task<T> FindObjectAsync<T>(CriteriaOperator criteria, CancellationToken cancellationToken = default) =>
+            Task.FromResult(FindObject<T>(criteria));
+
+        public XPQuery<T> Query<T>() => new XPQuery<T>(this);
+
+        /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
+        public object Evaluate(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
+        {
+            var objects = GetObjects(classInfo, criteria, null, 0, 0, false, false);
+            return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+        }
+
+        public object Evaluate(Type objType, CriteriaOperator expression, CriteriaOperator criteria) =>
+            Evaluate(GetClassInfo(objType), expression, criteria);
+
+        public object Evaluate<T>(CriteriaOperator expression, CriteriaOperator criteria) =>
+            Evaluate(GetClassInfo(typeof(T)), expression, criteria);
+
+        internal object Evaluate(object theObject, CriteriaOperator expression) =>
+            XpoEvaluation.CreateEvaluator(expression).Evaluate(theObject);
+
+        internal bool Fit(object theObject, CriteriaOperator condition) =>
+            ReferenceEquals(condition, null) || XpoEvaluation.CreateEvaluator(condition).Fit(theObject);
+
+        /// <summary>Reads the object's members from the store again; unsaved changes of it are dropped.</summary>
+        public void Reload(object theObject)
+        {
+            if (!(theObject is PersistentBase obj) || IsNewObject(obj)) return;
+            var ci = obj.ClassInfo;
+            var row = Store.ReadRow(ci.RootClass.TableName, GetKeyValue(obj));
+            toSave.Remove(obj);
+            if (row == null) return;
+            obj.loading = true;
+            loadingCount++;
+            try
+            {
+                obj.CallOnLoading();
+                ApplyRow(obj, ci, row);
+                obj.ForgetCollections();
+            }
+            finally
+            {
+                loadingCount--;
+                obj.loading = false;
+            }
+            obj.CallOnLoaded();
+        }
+
+        public void Reload(object theObject, bool forceAggregatesReload) => Reload(theObject);
+
+        public void DropIdentityMap()
+        {
+            identityMap.Clear();
+        }
+
+        /// <summary>Forgets the collected changes without writing them.</summary>
+        public void DropChanges()
+        {
+            toSave.Clear();
+            toDelete.Clear();
+            linkChanges.Clear();
+        }
+
+        #endregion
+
+        #region save, delete, transactions
+
+        public void Save(object theObject)
+        {
+            if (!(theObject is PersistentBase obj) || obj.IsDeleted) return;
+            if (!toSave.Contains(obj)) toSave.Add(obj);
+            if (!TrackingChanges) FlushChanges();
+        }
+
+        public void Save(ICollection objects)
+        {
+            foreach (var o in objects.Cast<object>().ToList()) Save(o);
+        }
+
+        public void Delete(object theObject)
+        {
+            if (!(theObject is PersistentBase obj) || obj.IsDeleted) return;
+            DeleteCore(obj);
+            if (!TrackingChanges) FlushChanges();
+        }
+
+        public void Delete(ICollection objects)
+        {
+            foreach (var o in objects.Cast<object>().ToList()) Delete(o);
+        }
+
+        public Task DeleteAsync(object theObject, CancellationToken cancellationToken = default)
+        {
+            Delete(theObject);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Deletes the object, its aggregated parts, and unlinks the objects that refer to it through an association.</summary>
+        private void DeleteCore(PersistentBase obj)
+        {
+            obj.CallOnDeleting();
+            OnObjectDeleting(new ObjectManipulationEventArgs(this, obj));
+            var ci = obj.ClassInfo;
+            foreach (var m in ci.Members.Where(x => x.IsAssociation || x.IsAggregated).ToList())
+            {
+                if (m.IsCollection)
+                {
+                    var items = ((IEnumerable)m.GetValue(obj))?.Cast<object>().ToList() ?? new List<object>();
+                    var back = m.GetAssociatedMember();
+                    foreach (var child in items.OfType<PersistentBase>())
+                    {
+                        if (m.IsAggregated) { if (!child.IsDeleted) DeleteCore(child); }
+                        else if (back != null && back.IsCollection) ((XPBaseCollection)m.GetValue(obj)).BaseRemove(child);
+                        else if (back != null && !child.IsDeleted) back.SetValue(child, null);
+                    }
+                }
+                else if (m.ReferenceType != null)
+                {
+                    var target = m.GetValue(obj) as PersistentBase;
+                    if (target == null) continue;
+                    if (m.IsAggregated && !target.IsDeleted) DeleteCore(target);
+                    else if (m.IsAssociation)
+                    {
+                        var back = m.GetAssociatedMember();
+                        if (back != null) target.FindLoadedCollection(back.Name)?.BaseRemoveSilently(obj);
+                    }
+                }
+            }
+            obj.deleted = true;
+            toSave.Remove(obj);
+            if (newObjects.Remove(obj)) { }
+            else if (!toDelete.Contains(obj)) toDelete.Add(obj);
+            obj.CallOnDeleted();
+            OnObjectDeleted(new ObjectManipulationEventArgs(this, obj));
+        }
+
+        public virtual void BeginTransaction()
+        {
+            inTransaction = true;
+        }
+
+        public virtual void CommitTransaction()
+        {
+            BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+            FlushChanges();
+            inTransaction = false;
+            AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        }
+
+        public virtual Task CommitTransactionAsync(CancellationToken cancellationToken = default)
+        {
+            CommitTransaction();
+            return Task.CompletedTask;
+        }
+
+        public void CommitTransactionAsync(AsyncCommitCallback callback)
+        {
+            Exception error = null;
+            try { CommitTransaction(); }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error);
+        }
+
+        /// <summary>Forgets the collected changes; changed and deleted objects get their stored values back.</summary>
+        public virtual void RollbackTransaction()
+        {
+            var changed = toSave.Concat(toDelete).Where(o => !IsNewObject(o)).Distinct().ToList();
+            DropChanges();
+            foreach (var o in changed)
+            {
+                o.deleted = false;
+                Reload(o);
+            }
+            inTransaction = false;
+            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
+        }
+
+        /// <summary>From here on, flushed changes wait for ExplicitCommitTransaction before reaching the store.</summary>
+        public void ExplicitBeginTransaction()
+        {
+            explicitChanges = new List<(string, object, Dictionary<string, object>)>();
+        }
+
+        public void ExplicitBeginTransaction(System.Data.IsolationLevel isolationLevel) => ExplicitBeginTransaction();
+
+        public void ExplicitCommitTransaction()
+        {
+            FlushChanges();
+            var pending = explicitChanges;
+            explicitChanges = null;
+            if (pending != null) Store.Apply(pending);
+        }
+
+        public void ExplicitRollbackTransaction()
+        {
+            var pending = explicitChanges;
+            explicitChanges = null;
+            RollbackTransaction();
+            if (pending == null) return;
+            foreach (var (table, key, _) in pending)
+                if (identityMap.TryGetValue((table, key), out var obj)) Reload(obj);
+        }
+
+        protected virtual void OnBeforeFlushChanges() { }
+
+        protected virtual void OnAfterFlushChanges() { }
+
+        /// <summary>Returns whether the failure was handled; an unhandled one is thrown on.</summary>
+        protected virtual bool OnFailedFlushChanges(Exception ex) => false;
+
+        protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) => ObjectSaving?.Invoke(this, e);
+        protected virtual void OnObjectSaved(ObjectManipulationEventArgs e) => ObjectSaved?.Invoke(this, e);
+        protected virtual void OnObjectDeleting(ObjectManipulationEventArgs e) => ObjectDeleting?.Invoke(this, e);
+        protected virtual void OnObjectDeleted(ObjectManipulationEventArgs e) => ObjectDeleted?.Invoke(this, e);
+        protected virtual void OnObjectLoaded(ObjectManipulationEventArgs e) => ObjectLoaded?.Invoke(this, e);
+
+        /// <summary>The members written for an object (all persistent ones).</summary>
+        protected virtual MemberInfoCollection GetPropertiesListForUpdateInsert(object theObject, bool isUpdate, bool addDelayedReference) =>
+            new MemberInfoCollection(GetClassInfo(theObject), GetClassInfo(theObject).PersistentProperties);
+
+        /// <summary>Writes the objects to save and removes the deleted ones, in one step.</summary>
+        protected void FlushChanges()
+        {
+            if (toSave.Count == 0 && toDelete.Count == 0 && linkChanges.Count == 0) return;
+            OnBeforeFlushChanges();
+            var saved = new List<PersistentBase>();
+            try
+            {
+                IsObjectsSaving = true;
+                for (int i = 0; i < toSave.Count; i++)
+                {
+                    var o = toSave[i];
+                    if (o.IsDeleted || saved.Contains(o)) continue;
+                    o.CallOnSaving();
+                    OnObjectSaving(new ObjectManipulationEventArgs(this, o));
+                    saved.Add(o);
+                    AddUnsavedReferences(o);
+                }
+                var store = Store;
+                var wasNew = saved.Where(IsNewObject).ToList();
+                foreach (var o in wasNew) AssignKey(o, store);
+                var changes = new List<(string table, object key, Dictionary<string, object> row)>();
+                foreach (var o in saved)
+                {
+                    var ci = o.ClassInfo;
+                    var table = ci.RootClass.TableName;
+                    var key = GetKeyValue(o);
+                    bool isNew = wasNew.Contains(o);
+                    var row = isNew ? new Dictionary<string, object>() : store.ReadRow(table, key) ?? new Dictionary<string, object>();
+                    row[TypeColumn] = ci.FullName;
+                    foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
+                    {
+                        if (m.IsDelayed && !o.HasPropertyValue(m.Name)) continue;
+                        var value = m.IsDelayed ? o.GetPropertyValue(m.Name) : m.GetValue(o);
+                        if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
+                        else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
+                        row[m.Name] = value;
+                    }
+                    changes.Add((table, key, row));
+                    XPObjectType.Register(store, ci, changes);
+                }
+                foreach (var o in toDelete)
+                    changes.Add((o.ClassInfo.RootClass.TableName, GetKeyValue(o), null));
+                foreach (var (table, a, b, add) in linkChanges)
+                {
+                    object ka = GetKeyValue(a), kb = GetKeyValue(b);
+                    changes.Add((table, ka + "|" + kb, add ? new Dictionary<string, object> { ["A"] = ka, ["B"] = kb } : null));
+                }
+                if (explicitChanges != null) explicitChanges.AddRange(changes);
+                else store.Apply(changes);
+
+                foreach (var o in saved)
+                {
+                    newObjects.Remove(o);
+                    identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
+                }
+                foreach (var o in toDelete)
+                    identityMap.Remove((o.ClassInfo.RootClass.TableName, GetKeyValue(o)));
+                toSave.Clear();
+                toDelete.Clear();
+                linkChanges.Clear();
+                IsObjectsSaving = false;
+                foreach (var o in saved)
+                {
+                    o.CallOnSaved();
+                    OnObjectSaved(new ObjectManipulationEventArgs(this, o));
+                }
+                OnAfterFlushChanges();
+            }
+            catch (Exception ex)
+            {
+                IsObjectsSaving = false;
+                if (!OnFailedFlushChanges(ex)) throw;
+            }
+        }
+
+        /// <summary>New objects referenced by a saved object are saved with it.</summary>
+        private void AddUnsavedReferences(PersistentBase o)
+        {
+            foreach (var m in o.ClassInfo.ObjectProperties)
+                if (!m.IsDelayed && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
+                    toSave.Add(target);
+        }
+
+        /// <summary>Gives a new object an auto-generated key (next int, new Guid) when it has none.</summary>
+        private void AssignKey(PersistentBase o, InMemoryDataStore store)
+        {
+            var ci = o.ClassInfo;
+            var keyMember = ci.RootClass.KeyProperty ?? ci.KeyProperty
+                ?? throw new InvalidOperationException(ci.FullName + " has no key member");
+            var current = keyMember.GetValue(o);
+            var type = Nullable.GetUnderlyingType(keyMember.MemberType) ?? keyMember.MemberType;
+            object next = null;
+            if (type == typeof(Guid) && (current == null || (Guid)current == Guid.Empty)) next = Guid.NewGuid();
+            else if ((type == typeof(int) || type == typeof(long)) && (current == null || Convert.ToInt64(current) <= 0))
+                next = Convert.ChangeType(store.NextIdentity(ci.RootClass.TableName), type);
+            if (next == null) return;
+            o.loading = true;
+            try { keyMember.SetValue(o, next); }
+            finally { o.loading = false; }
+        }
+
+        #endregion
+
+        #region associations
+
+        /// <summary>A reference of an association changed: the old owner's collection loses the object, the new one's gains it.</summary>
+        internal void AssociationReferenceChanged(PersistentBase child, XPMemberInfo member, PersistentBase oldOwner, PersistentBase newOwner)
+        {
+            var back = member.GetAssociatedMember();
+            if (back == null) return;
+            oldOwner?.FindLoadedCollection(back.Name)?.BaseRemoveSilently(child);
+            newOwner?.FindLoadedCollection(back.Name)?.BaseAddSilently(child);
+        }
+
+        private static string LinkTable(XPMemberInfo member) => "\u0001Link:" + member.AssociationName;
+
+        /// <summary>Whether the member is the first side of its many-to-many association (the "A" column).</summary>
+        private static bool IsFirstSide(XPMemberInfo member)
+        {
+            var other = member.GetAssociatedMember();
+            return string.CompareOrdinal(member.Owner.FullName + "." + member.Name, other.Owner.FullName + "." + other.Name) <= 0;
+        }
+
+        /// <summary>The objects linked to the owner through a many-to-many member.</summary>
+        internal List<PersistentBase> LoadLinked(PersistentBase owner, XPMemberInfo member)
+        {
+            var result = new List<PersistentBase>();
+            if (IsNewObject(owner)) return result;
+            var ownerKey = GetKeyValue(owner);
+            string mine = IsFirstSide(member) ? "A" : "B", theirs = mine == "A" ? "B" : "A";
+            foreach (var pair in Store.ReadRows(LinkTable(member)))
+                if (Equals(pair.Value[mine], ownerKey) && GetObjectByKey(member.CollectionElementType, pair.Value[theirs]) is PersistentBase o && !o.IsDeleted)
+                    result.Add(o);
+            return result;
+        }
+
+        /// <summary>Records a many-to-many link (or its removal); written with the next flush.</summary>
+        internal void ChangeLink(PersistentBase owner, XPMemberInfo member, PersistentBase other, bool add)
+        {
+            var back = member.GetAssociatedMember();
+            if (add) other.FindLoadedCollection(back.Name)?.BaseAddSilently(owner);
+            else other.FindLoadedCollection(back.Name)?.BaseRemoveSilently(owner);
+            bool first = IsFirstSide(member);
+            linkChanges.Add((LinkTable(member), first ? owner : other, first ? other : owner, add));
+            if (!toSave.Contains(owner)) toSave.Add(owner);
+            if (!toSave.Contains(other)) toSave.Add(other);
+            if (!TrackingChanges) FlushChanges();
+        }
+
+        #endregion
+
+        #region raw SQL
+
+        private NotSupportedException NoServer() =>
+            (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.NoServer()
+            ?? new NotSupportedException("No SQL server here: SQL commands can't run against the in-memory data store.");
+
+        public int ExecuteNonQuery(string sql) => throw NoServer();
+        public int ExecuteNonQuery(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
+        public int ExecuteNonQuery(string sql, params object[] parameterValues) => throw NoServer();
+        public object ExecuteScalar(string sql) => throw NoServer();
+        public object ExecuteScalar(string sql, params object[] parameterValues) => throw NoServer();
+        public object ExecuteScalar(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
+        public SelectedData ExecuteQuery(string sql) => throw NoServer();
+        public SelectedData ExecuteQuery(string sql, params object[] parameterValues) => throw NoServer();
+        public SelectedData ExecuteQuery(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
+        public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters) => throw NoServer();
+
+        #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && DisposeOnDisconnect != null)
+                foreach (var d in DisposeOnDisconnect) d?.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>A session that collects every change and writes them all with CommitChanges.</summary>
+    public class UnitOfWork : Session
+    {
+        public UnitOfWork() { }
+        public UnitOfWork(IContainer container) : base(container) { }
+        public UnitOfWork(XPDictionary dictionary) : base(dictionary) { }
+        public UnitOfWork(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
+        public UnitOfWork(IObjectLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
+
+        public override bool InTransaction => true;
+
+        public void CommitChanges() => CommitTransaction();
+
+        public Task CommitChangesAsync(CancellationToken cancellationToken = default) => CommitTransactionAsync(cancellationToken);
+
+        public void ReloadChangedObjects() => RollbackTransaction();
+    }
+}
