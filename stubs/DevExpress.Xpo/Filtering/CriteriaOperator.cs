@@ -121,7 +121,7 @@ namespace DevExpress.Data.Filtering
         {
             if (ReferenceEquals(this, obj)) return true;
             var other = obj as CriteriaOperator;
-            if (ReferenceEquals(other, null) || other.GetType() != GetType()) return false;
+            if (ReferenceEquals(other, null)) return false;
             return ToString() == other.ToString();
         }
 

@@ -317,6 +317,11 @@ namespace DevExpress.Data.Filtering
 
         public CriteriaOperator Condition { get; set; }
 
+        /// <summary>For Aggregate.Custom: the aggregate's name and operands ("Coll.StringAgg(Name, ',')").</summary>
+        internal string CustomAggregateName { get; set; }
+
+        internal CriteriaOperatorCollection CustomAggregateOperands { get; } = new CriteriaOperatorCollection();
+
         public bool IsTopLevel
         {
             get { return ReferenceEquals(CollectionProperty, null) || string.IsNullOrEmpty(CollectionProperty.PropertyName); }
