@@ -1,0 +1,44 @@
+// Stand-in for DevExpress.Utils image options and tool tips (DevExpress isn't served): they keep the image,
+// SVG image and tip the code sets; SVG images are not drawn.
+using System.Drawing;
+using DevExpress.Utils.Svg;
+
+namespace DevExpress.Utils
+{
+    public class ImageOptions
+    {
+        public Image Image { get; set; }
+        public SvgImage SvgImage { get; set; }
+        public Size SvgImageSize { get; set; }
+        public int ImageIndex { get; set; } = -1;
+        public object Images { get; set; }
+        public ImageLocation Location { get; set; }
+        public ImageAlignToText ImageToTextAlignment { get; set; }
+    }
+
+    public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
+
+    public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
+
+    public enum ToolTipAnchor { Default, Object, Cursor }
+
+    public enum ToolTipIconType { None, Application, Asterisk, Error, Exclamation, Hand, Information, Question, Warning, WindLogo }
+
+    public class KeyShortcut
+    {
+        public static readonly KeyShortcut Empty = new KeyShortcut(System.Windows.Forms.Keys.None);
+
+        public KeyShortcut(System.Windows.Forms.Keys key) => Key = key;
+
+        public System.Windows.Forms.Keys Key { get; }
+    }
+
+    public class SuperToolTip
+    {
+        public System.Collections.Generic.List<object> Items { get; } = new System.Collections.Generic.List<object>();
+    }
+
+    public class SerializableAppearanceObject : AppearanceObject
+    {
+    }
+}

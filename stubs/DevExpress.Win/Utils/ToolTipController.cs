@@ -1,0 +1,97 @@
+// Stand-in for DevExpress.Utils tool tips and hyperlink events (DevExpress isn't served): tips go to a
+// WinForms ToolTip; GetActiveObjectInfo lets the code choose the text shown.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevExpress.Utils
+{
+    public class HyperlinkClickEventArgs : EventArgs
+    {
+        public string Link { get; set; }
+        public string Text { get; set; }
+        public MouseEventArgs MouseArgs { get; set; }
+    }
+
+    public delegate void HyperlinkClickEventHandler(object sender, HyperlinkClickEventArgs e);
+
+    public class ToolTipControlInfo
+    {
+        public ToolTipControlInfo() { }
+        public ToolTipControlInfo(object obj, string text) { Object = obj; Text = text; }
+        public ToolTipControlInfo(object obj, string text, string title) : this(obj, text) => Title = title;
+
+        public object Object { get; set; }
+        public string Text { get; set; }
+        public string Title { get; set; }
+        public SuperToolTip SuperTip { get; set; }
+        public ToolTipIconType IconType { get; set; }
+        public ToolTipType ToolTipType { get; set; }
+    }
+
+    public enum ToolTipType { Default, Standard, SuperTip, Flyout }
+
+    public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs
+    {
+        public ToolTipControllerGetActiveObjectInfoEventArgs(Control control, object selectedObject, ToolTipControlInfo info, Point controlMousePosition)
+        {
+            SelectedControl = control; SelectedObject = selectedObject; Info = info; ControlMousePosition = controlMousePosition;
+        }
+
+        public Control SelectedControl { get; }
+        public object SelectedObject { get; }
+        public ToolTipControlInfo Info { get; set; }
+        public Point ControlMousePosition { get; }
+    }
+
+    public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
+
+    public class ToolTipController : Component
+    {
+        private readonly ToolTip tip = new ToolTip();
+
+        public ToolTipController() { }
+
+        public ToolTipController(IContainer container) => container?.Add(this);
+
+        public static ToolTipController DefaultController { get; } = new ToolTipController();
+
+        public int InitialDelay { get => tip.InitialDelay; set => tip.InitialDelay = value; }
+
+        public int AutoPopDelay { get => tip.AutoPopDelay; set => tip.AutoPopDelay = value; }
+
+        public bool Active { get => tip.Active; set => tip.Active = value; }
+
+        public ToolTipType ToolTipType { get; set; }
+
+        public bool AllowHtmlText { get; set; }
+
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+
+        public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
+
+        public void SetToolTip(Control control, string text) => tip.SetToolTip(control, text);
+
+        public void ShowHint(string text, Point location) => tip.Show(text, Form.ActiveForm, location);
+
+        public void ShowHint(ToolTipControlInfo info) => ShowHint(info.Text, Cursor.Position);
+
+        public void HideHint() { foreach (Form f in Application.OpenForms) tip.Hide(f); }
+
+        /// <summary>Asks the GetActiveObjectInfo handlers what the control shows at the point, and shows it.</summary>
+        public void ShowFor(Control control, Point point)
+        {
+            var e = new ToolTipControllerGetActiveObjectInfoEventArgs(control, null, null, point);
+            GetActiveObjectInfo?.Invoke(this, e);
+            if (e.Info != null)
+                tip.Show(e.Info.Text, control, point.X, point.Y + 16);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) tip.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,252 @@
+// Stand-in for DevExpress.XtraEditors.BaseEdit (DevExpress isn't served): the common editor. It hosts the
+// nearest System.Windows.Forms control (a TextBox, CheckBox, ComboBox...) filling it, keeps EditValue,
+// raises EditValueChanging/EditValueChanged, and takes its settings from its repository item (Properties).
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Registrator;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    public class BaseEdit : Control
+    {
+        private object editValue;
+        private RepositoryItem properties;
+        private Control inner;
+        private bool updatingInner;
+
+        public BaseEdit()
+        {
+            properties = CreateProperties();
+            properties.OwnerEdit = this;
+            Size = new Size(100, 20);
+        }
+
+        private RepositoryItem CreateProperties()
+        {
+            EditorClassInfo info = EditorRegistrationInfo.Default.Editors.Find(EditorTypeName, GetType());
+            return info != null && info.PropertiesType != null
+                ? (RepositoryItem)Activator.CreateInstance(info.PropertiesType)
+                : new RepositoryItem();
+        }
+
+        /// <summary>The name this editor is registered under; custom editors override it.</summary>
+        [Browsable(false)]
+        public virtual string EditorTypeName => GetType().Name;
+
+        public RepositoryItem Properties => properties;
+
+        /// <summary>The WinForms control that shows the value and takes the input.</summary>
+        protected Control InnerControl
+        {
+            get => inner;
+            set
+            {
+                inner = value;
+                inner.Dock = DockStyle.Fill;
+                inner.KeyDown += (s, e) => OnKeyDown(e);
+                inner.KeyUp += (s, e) => OnKeyUp(e);
+                inner.KeyPress += (s, e) => OnKeyPress(e);
+                inner.MouseDown += (s, e) => OnMouseDown(e);
+                inner.MouseUp += (s, e) => OnMouseUp(e);
+                inner.MouseMove += (s, e) => OnMouseMove(e);
+                inner.MouseEnter += (s, e) => OnMouseEnter(e);
+                inner.MouseLeave += (s, e) => OnMouseLeave(e);
+                inner.Click += (s, e) => OnClick(e);
+                inner.DoubleClick += (s, e) => OnDoubleClick(e);
+                inner.GotFocus += (s, e) => OnGotFocus(e);
+                inner.LostFocus += (s, e) => OnLostFocus(e);
+                inner.TextChanged += (s, e) => { if (!updatingInner) OnInnerTextChanged(); };
+                Controls.Add(inner);
+                ApplyProperties();
+                UpdateInner();
+            }
+        }
+
+        [Bindable(true), DefaultValue(null)]
+        public virtual object EditValue
+        {
+            get => editValue;
+            set
+            {
+                if (Equals(editValue, value))
+                    return;
+                var changing = new ChangingEventArgs(editValue, value);
+                OnEditValueChanging(changing);
+                if (changing.Cancel)
+                {
+                    UpdateInner();
+                    return;
+                }
+                editValue = changing.NewValue;
+                UpdateInner();
+                OnEditValueChanged();
+            }
+        }
+
+        public virtual object OldEditValue { get; private set; }
+
+        public bool IsModified { get; set; }
+
+        public event ChangingEventHandler EditValueChanging;
+
+        public event EventHandler EditValueChanged;
+
+        public event CustomDisplayTextEventHandler CustomDisplayText;
+
+        protected virtual void OnEditValueChanging(ChangingEventArgs e)
+        {
+            OldEditValue = editValue;
+            EditValueChanging?.Invoke(this, e);
+            Properties.RaiseEditValueChanging(this, e);
+        }
+
+        protected virtual void OnEditValueChanged()
+        {
+            IsModified = true;
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
+            Properties.RaiseEditValueChanged(this);
+        }
+
+        public virtual bool ReadOnly
+        {
+            get => Properties.ReadOnly;
+            set => Properties.ReadOnly = value;
+        }
+
+        public override string Text
+        {
+            get => inner != null ? inner.Text : DisplayText;
+            set
+            {
+                if (inner is TextBoxBase)
+                    inner.Text = value;
+                else
+                    EditValue = value;
+            }
+        }
+
+        /// <summary>The value as the editor shows it: formatted, then passed to CustomDisplayText.</summary>
+        public virtual string DisplayText
+        {
+            get
+            {
+                var e = new CustomDisplayTextEventArgs(editValue, Properties.GetDisplayText(editValue));
+                CustomDisplayText?.Invoke(this, e);
+                Properties.RaiseCustomDisplayText(this, e);
+                return e.DisplayText;
+            }
+        }
+
+        /// <summary>Called when the inner control's text changes by input.</summary>
+        protected virtual void OnInnerTextChanged() => OnTextChanged(EventArgs.Empty);
+
+        /// <summary>Sets the value from the user's input without refreshing the inner control.</summary>
+        protected void SetValueFromInput(object value)
+        {
+            updatingInner = true;
+            try { EditValue = value; }
+            finally { updatingInner = false; }
+        }
+
+        /// <summary>Shows the current value in the inner control.</summary>
+        protected void UpdateInner()
+        {
+            if (inner == null || updatingInner)
+                return;
+            updatingInner = true;
+            try { ShowValue(editValue); }
+            finally { updatingInner = false; }
+        }
+
+        /// <summary>Puts the value into the inner control; each editor does it its own way.</summary>
+        protected virtual void ShowValue(object value)
+        {
+            inner.Text = DisplayText;
+        }
+
+        /// <summary>Applies the repository item's settings to the inner control.</summary>
+        protected internal virtual void ApplyProperties()
+        {
+            if (inner == null)
+                return;
+            var appearance = Properties.Appearance;
+            if (appearance.Options.UseBackColor || !appearance.BackColor.IsEmpty)
+                inner.BackColor = appearance.BackColor.IsEmpty ? SystemColors.Window : appearance.BackColor;
+            if (!appearance.ForeColor.IsEmpty)
+                inner.ForeColor = appearance.ForeColor;
+            if (appearance.Font != null && appearance.Options.UseFont)
+                inner.Font = appearance.Font;
+            if (inner is TextBoxBase box)
+                box.ReadOnly = Properties.ReadOnly;
+            else
+                inner.Enabled = !Properties.ReadOnly;
+        }
+
+        public virtual void SelectAll() => (inner as TextBoxBase)?.SelectAll();
+
+        public virtual void Reset() => EditValue = null;
+
+        public virtual bool DoValidate()
+        {
+            var e = new CancelEventArgs();
+            OnValidating(e);
+            if (!e.Cancel)
+                OnValidated(EventArgs.Empty);
+            return !e.Cancel;
+        }
+
+        public virtual void SendKey(Message msg, KeyEventArgs e) => OnKeyDown(e);
+
+        public Utils.Menu.IDXMenuManager MenuManager { get; set; }
+
+        public string ErrorText
+        {
+            get => errorText;
+            set { errorText = value; errorProvider.SetError(this, value); }
+        }
+        private string errorText;
+        private static readonly ErrorProvider errorProvider = new ErrorProvider();
+
+        public bool EnterMoveNextControl { get; set; }
+
+        public BorderStyles BorderStyle { get; set; }
+
+        public Utils.ToolTipController ToolTipController { get; set; }
+
+        public string ToolTip { get; set; }
+
+        public string ToolTipTitle { get; set; }
+
+        public Utils.ToolTipIconType ToolTipIconType { get; set; }
+
+        public Utils.SuperToolTip SuperTip { get; set; }
+
+        public bool AllowHtmlTextInToolTip { get; set; }
+
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (inner != null && !inner.Focused)
+                inner.Focus();
+        }
+
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!e.Handled && e.KeyCode == Keys.Enter && EnterMoveNextControl)
+            {
+                Parent?.SelectNextControl(this, true, true, true, true);
+                e.Handled = true;
+            }
+        }
+    }
+}

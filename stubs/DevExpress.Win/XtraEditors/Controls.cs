@@ -1,0 +1,334 @@
+// Stand-in for DevExpress.XtraEditors forms and plain controls (DevExpress isn't served): XtraForm is a
+// Form, XtraUserControl a UserControl, LabelControl a Label, SimpleButton a Button, PanelControl a Panel,
+// GroupControl a GroupBox, SplitContainerControl a SplitContainer. Appearance settings apply to them.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using DevExpress.LookAndFeel;
+using DevExpress.Utils;
+using DevExpress.XtraEditors.Controls;
+
+namespace DevExpress.XtraEditors
+{
+    public class XtraForm : Form
+    {
+        public XtraForm()
+        {
+            LookAndFeel = new UserLookAndFeel(this);
+        }
+
+        public UserLookAndFeel LookAndFeel { get; }
+
+        public IconOptions IconOptions { get; } = new IconOptions();
+
+        public AppearanceObject Appearance => appearance ?? (appearance = Track(new AppearanceObject()));
+        private AppearanceObject appearance;
+
+        private AppearanceObject Track(AppearanceObject a)
+        {
+            a.Changed += (s, e) => AppearanceApply.To(this, a);
+            return a;
+        }
+
+        public bool ShowMdiChildCaptionInParentTitle { get; set; }
+
+        public FormBorderEffect FormBorderEffect { get; set; }
+    }
+
+    public enum FormBorderEffect { Default, None, Shadow, Glow }
+
+    /// <summary>The icon of an XtraForm; an SVG icon isn't drawn.</summary>
+    public class IconOptions
+    {
+        public Icon Icon { get; set; }
+        public Image Image { get; set; }
+        public Utils.Svg.SvgImage SvgImage { get; set; }
+        public bool ShowIcon { get; set; } = true;
+    }
+
+    public class XtraUserControl : UserControl
+    {
+        public AppearanceObject Appearance => appearance ?? (appearance = AppearanceApply.Track(this));
+        private AppearanceObject appearance;
+
+        public UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this));
+        private UserLookAndFeel lookAndFeel;
+    }
+
+    /// <summary>Puts an appearance's colours and font on a WinForms control.</summary>
+    internal static class AppearanceApply
+    {
+        public static AppearanceObject Track(Control control)
+        {
+            var a = new AppearanceObject();
+            a.Changed += (s, e) => To(control, a);
+            return a;
+        }
+
+        public static void To(Control control, AppearanceObject a)
+        {
+            if (a.Options.UseBackColor && !a.BackColor.IsEmpty) control.BackColor = a.BackColor;
+            if (a.Options.UseForeColor && !a.ForeColor.IsEmpty) control.ForeColor = a.ForeColor;
+            if (a.Options.UseFont && a.Font != null) control.Font = a.Font;
+        }
+
+        public static ContentAlignment Alignment(AppearanceObject a)
+        {
+            HorzAlignment h = a.TextOptions.HAlignment;
+            VertAlignment v = a.TextOptions.VAlignment;
+            int col = h == HorzAlignment.Center ? 1 : h == HorzAlignment.Far ? 2 : 0;
+            int row = v == VertAlignment.Top ? 0 : v == VertAlignment.Bottom ? 2 : 1;
+            return (ContentAlignment)(1 << (row * 4 + col));
+        }
+    }
+
+    public class LabelControl : Label
+    {
+        public LabelControl()
+        {
+            AutoSize = true;
+            Appearance = AppearanceApply.Track(this);
+            Appearance.Changed += (s, e) => TextAlign = AppearanceApply.Alignment(Appearance);
+        }
+
+        public AppearanceObject Appearance { get; }
+
+        public LabelAutoSizeMode AutoSizeMode
+        {
+            get => autoSizeMode;
+            set { autoSizeMode = value; AutoSize = value != LabelAutoSizeMode.None; }
+        }
+        private LabelAutoSizeMode autoSizeMode = LabelAutoSizeMode.Default;
+
+        public bool AllowHtmlString { get; set; }
+
+        public LabelLineStyle LineVisible { get; set; }
+
+        public ImageOptions ImageOptions { get; } = new ImageOptions();
+
+        public ImageAlignToText ImageAlignToText { get; set; }
+
+        public BorderStyles BorderStyle { get; set; }
+
+        public event HyperlinkClickEventHandler HyperlinkClick;
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            Match href = Regex.Match(Text ?? "", "href\\s*=\\s*[\"']?([^\"'>]*)", RegexOptions.IgnoreCase);
+            if (AllowHtmlString && href.Success)
+                HyperlinkClick?.Invoke(this, new HyperlinkClickEventArgs { Link = href.Groups[1].Value, Text = Text });
+        }
+    }
+
+    public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
+
+    public enum LabelLineStyle { Default, None }
+
+    public class HyperlinkLabelControl : LabelControl
+    {
+    }
+
+    public class SimpleButton : Button
+    {
+        public SimpleButton()
+        {
+            Appearance = AppearanceApply.Track(this);
+            ImageOptions.Changed += (s, e) => Image = ImageOptions.Image;
+        }
+
+        public new AppearanceObject Appearance { get; }
+
+        public SimpleButtonImageOptions ImageOptions { get; } = new SimpleButtonImageOptions();
+
+        public new Image Image
+        {
+            get => base.Image;
+            set { base.Image = value; if (value != null) TextImageRelation = TextImageRelation.ImageBeforeText; }
+        }
+
+        public bool AllowFocus { get => TabStop; set => TabStop = value; }
+
+        public bool AllowGlyphSkinning { get; set; }
+
+        public bool AllowHtmlDraw { get; set; }
+
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this));
+        private UserLookAndFeel lookAndFeel;
+
+        public DevExpress.Utils.Menu.IDXDropDownControl DropDownControl { get; set; }
+
+        public BorderStyles ButtonStyle { get; set; }
+
+        public PaintStyles PaintStyle { get; set; }
+
+        public DefaultBoolean ShowFocusRectangle { get; set; }
+    }
+
+    public enum PaintStyles { Default, Light }
+
+    public class SimpleButtonImageOptions : ImageOptions
+    {
+        internal event EventHandler Changed;
+
+        public new Image Image
+        {
+            get => base.Image;
+            set { base.Image = value; Changed?.Invoke(this, EventArgs.Empty); }
+        }
+    }
+
+    public class CheckButton : SimpleButton
+    {
+        private bool isChecked;
+
+        public bool Checked
+        {
+            get => isChecked;
+            set
+            {
+                if (isChecked == value) return;
+                isChecked = value;
+                FlatStyle = value ? FlatStyle.Flat : FlatStyle.Standard;
+                CheckedChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public int GroupIndex { get; set; } = -1;
+
+        public event EventHandler CheckedChanged;
+
+        protected override void OnClick(EventArgs e)
+        {
+            Checked = GroupIndex >= 0 || !Checked;
+            base.OnClick(e);
+        }
+    }
+
+    public class PanelControl : Panel
+    {
+        public PanelControl()
+        {
+            Appearance = AppearanceApply.Track(this);
+        }
+
+        public AppearanceObject Appearance { get; }
+
+        public new BorderStyles BorderStyle
+        {
+            get => borderStyle;
+            set { borderStyle = value; base.BorderStyle = value == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
+        }
+        private BorderStyles borderStyle;
+
+        public UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this));
+        private UserLookAndFeel lookAndFeel;
+    }
+
+    public class GroupControl : GroupBox
+    {
+        public GroupControl()
+        {
+            Appearance = AppearanceApply.Track(this);
+        }
+
+        public AppearanceObject Appearance { get; }
+
+        public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
+
+        public bool ShowCaption
+        {
+            get => showCaption;
+            set { showCaption = value; base.Text = value ? caption : ""; }
+        }
+        private bool showCaption = true;
+
+        public override string Text
+        {
+            get => caption;
+            set { caption = value; base.Text = showCaption ? value : ""; }
+        }
+        private string caption = "";
+
+        public BorderStyles BorderStyle { get; set; }
+
+        public GroupElementLocation CaptionLocation { get; set; }
+    }
+
+    public enum GroupElementLocation { Default, Top, Bottom, Left, Right }
+
+    public class XtraScrollableControl : Panel
+    {
+        public XtraScrollableControl()
+        {
+            AutoScroll = true;
+        }
+
+        public AppearanceObject Appearance => appearance ?? (appearance = AppearanceApply.Track(this));
+        private AppearanceObject appearance;
+    }
+
+    public enum SplitFixedPanel { Panel1, Panel2, None }
+
+    public enum SplitPanelVisibility { Both, Panel1, Panel2 }
+
+    public class SplitGroupPanel : Panel
+    {
+        public string Text2 { get; set; }
+
+        public bool ShowCaption { get; set; }
+    }
+
+    public class SplitContainerControl : Control
+    {
+        private readonly SplitContainer split = new SplitContainer { Dock = DockStyle.Fill };
+
+        public SplitContainerControl()
+        {
+            Panel1 = new SplitGroupPanel { Dock = DockStyle.Fill };
+            Panel2 = new SplitGroupPanel { Dock = DockStyle.Fill };
+            split.Panel1.Controls.Add(Panel1);
+            split.Panel2.Controls.Add(Panel2);
+            Controls.Add(split);
+            split.SplitterMoved += (s, e) => SplitterPositionChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public SplitGroupPanel Panel1 { get; }
+
+        public SplitGroupPanel Panel2 { get; }
+
+        public bool Horizontal
+        {
+            get => split.Orientation == Orientation.Vertical;
+            set => split.Orientation = value ? Orientation.Vertical : Orientation.Horizontal;
+        }
+
+        public int SplitterPosition
+        {
+            get => split.SplitterDistance;
+            set { if (value > 0) try { split.SplitterDistance = value; } catch (InvalidOperationException) { } }
+        }
+
+        public SplitFixedPanel FixedPanel
+        {
+            get => split.FixedPanel == System.Windows.Forms.FixedPanel.Panel1 ? SplitFixedPanel.Panel1 : split.FixedPanel == System.Windows.Forms.FixedPanel.Panel2 ? SplitFixedPanel.Panel2 : SplitFixedPanel.None;
+            set => split.FixedPanel = value == SplitFixedPanel.Panel1 ? System.Windows.Forms.FixedPanel.Panel1 : value == SplitFixedPanel.Panel2 ? System.Windows.Forms.FixedPanel.Panel2 : System.Windows.Forms.FixedPanel.None;
+        }
+
+        public SplitPanelVisibility PanelVisibility
+        {
+            get => split.Panel1Collapsed ? SplitPanelVisibility.Panel2 : split.Panel2Collapsed ? SplitPanelVisibility.Panel1 : SplitPanelVisibility.Both;
+            set { split.Panel1Collapsed = value == SplitPanelVisibility.Panel2; split.Panel2Collapsed = value == SplitPanelVisibility.Panel1; }
+        }
+
+        public bool Collapsed
+        {
+            get => split.Panel1Collapsed || split.Panel2Collapsed;
+            set => split.Panel1Collapsed = value && FixedPanel == SplitFixedPanel.Panel1 || value && FixedPanel != SplitFixedPanel.Panel2;
+        }
+
+        public event EventHandler SplitterPositionChanged;
+    }
+}

@@ -1,0 +1,428 @@
+// Stand-in for DevExpress.XtraEditors popup editors (DevExpress isn't served): PopupBaseEdit shows a popup
+// below the editor in a ToolStripDropDown; ComboBoxEdit, ImageComboBoxEdit, MRUEdit and LookUpEdit show a
+// WinForms ComboBox over their items or data source; DateEdit/TimeEdit a DateTimePicker; PopupContainerEdit
+// its PopupContainerControl; CheckedComboBoxEdit a CheckedListBox.
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    public class PopupBaseEdit : ButtonEdit
+    {
+        private ToolStripDropDown dropDown;
+
+        public new RepositoryItemPopupBase Properties => (RepositoryItemPopupBase)base.Properties;
+
+        public override string EditorTypeName => "PopupBaseEdit";
+
+        public bool IsPopupOpen => dropDown != null && dropDown.Visible;
+
+        public event CancelEventHandler QueryPopUp;
+
+        public event EventHandler Popup;
+
+        public event CloseUpEventHandler CloseUp;
+
+        public event ClosedEventHandler Closed;
+
+        /// <summary>The control the popup shows; null shows none.</summary>
+        protected virtual Control GetPopupContent() => null;
+
+        public virtual void ShowPopup()
+        {
+            var e = new CancelEventArgs();
+            QueryPopUp?.Invoke(this, e);
+            Properties.RaiseQueryPopUp(this, e);
+            if (e.Cancel)
+                return;
+            Control content = GetPopupContent();
+            if (content == null)
+                return;
+            dropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
+            content.Width = Math.Max(content.Width, Width);
+            dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Size = content.Size, Margin = Padding.Empty });
+            dropDown.Closed += (s, a) =>
+            {
+                dropDown = null;
+                OnPopupClosed(a.CloseReason == ToolStripDropDownCloseReason.ItemClicked ? PopupCloseMode.Normal : PopupCloseMode.Cancel);
+            };
+            dropDown.Show(this, new Point(0, Height));
+            Popup?.Invoke(this, EventArgs.Empty);
+            Properties.RaisePopup(this);
+        }
+
+        public virtual void ClosePopup() => ClosePopup(PopupCloseMode.Normal);
+
+        public void CancelPopup() => ClosePopup(PopupCloseMode.Cancel);
+
+        protected virtual void ClosePopup(PopupCloseMode closeMode)
+        {
+            if (dropDown == null)
+                return;
+            ToolStripDropDown d = dropDown;
+            dropDown = null;
+            d.Close();
+            OnPopupClosed(closeMode);
+        }
+
+        /// <summary>Raises CloseUp (which may accept a value) and Closed.</summary>
+        protected virtual void OnPopupClosed(PopupCloseMode closeMode)
+        {
+            var e = new CloseUpEventArgs(GetPopupValue(), closeMode != PopupCloseMode.Cancel, closeMode);
+            CloseUp?.Invoke(this, e);
+            Properties.RaiseCloseUp(this, e);
+            if (e.AcceptValue && e.Value != null)
+                EditValue = e.Value;
+            Closed?.Invoke(this, new ClosedEventArgs(closeMode));
+            Properties.RaiseClosed(this, new ClosedEventArgs(closeMode));
+        }
+
+        /// <summary>The value the popup holds when it closes.</summary>
+        protected virtual object GetPopupValue() => null;
+
+        protected override void OnClickButton(ButtonPressedEventArgs e)
+        {
+            base.OnClickButton(e);
+            if (e.Button.Kind == ButtonPredefines.Combo || e.Button.Kind == ButtonPredefines.DropDown)
+            {
+                if (IsPopupOpen) ClosePopup(); else ShowPopup();
+            }
+        }
+    }
+
+    public class PopupContainerEdit : PopupBaseEdit
+    {
+        public new RepositoryItemPopupContainerEdit Properties => (RepositoryItemPopupContainerEdit)base.Properties;
+
+        public override string EditorTypeName => "PopupContainerEdit";
+
+        protected override Control GetPopupContent() => Properties.PopupControl;
+
+        protected override void ClosePopup(PopupCloseMode closeMode) => base.ClosePopup(closeMode);
+
+        /// <summary>Lets a derived editor see messages of its text box first; the stand-in passes them on.</summary>
+        protected virtual bool OnMaskBoxPreWndProc(ref Message msg) => false;
+    }
+
+    /// <summary>The panel a PopupContainerEdit shows as its popup.</summary>
+    public class PopupContainerControl : PanelControl
+    {
+        public PopupContainerEdit OwnerEdit { get; set; }
+    }
+
+    public class ComboBoxEdit : PopupBaseEdit
+    {
+        public ComboBoxEdit()
+        {
+            Combo.SelectedIndexChanged += (s, e) =>
+            {
+                SetValueFromInput(Combo.SelectedItem ?? Combo.Text);
+                OnSelectedIndexChanged(EventArgs.Empty);
+            };
+            Properties.Items.CollectionChanged += (s, e) => FillItems();
+        }
+
+        protected override Control CreateInner() => new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, FlatStyle = FlatStyle.Flat };
+
+        protected ComboBox Combo => (ComboBox)InnerControl;
+
+        public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
+
+        public override string EditorTypeName => "ComboBoxEdit";
+
+        public event EventHandler SelectedIndexChanged;
+
+        public event EventHandler SelectedValueChanged;
+
+        protected virtual void OnSelectedIndexChanged(EventArgs e)
+        {
+            SelectedIndexChanged?.Invoke(this, e);
+            SelectedValueChanged?.Invoke(this, e);
+            Properties.RaiseSelectedIndexChanged(this, e);
+        }
+
+        public int SelectedIndex
+        {
+            get => Combo.SelectedIndex;
+            set => Combo.SelectedIndex = value;
+        }
+
+        public object SelectedItem
+        {
+            get => Combo.SelectedItem;
+            set => EditValue = value;
+        }
+
+        protected override bool ShowsButton(EditorButton button) =>
+            button.Kind != ButtonPredefines.Combo && button.Kind != ButtonPredefines.DropDown;
+
+        public override void ShowPopup() => Combo.DroppedDown = true;
+
+        protected override void ClosePopup(PopupCloseMode closeMode) => Combo.DroppedDown = false;
+
+        protected virtual void FillItems()
+        {
+            Combo.BeginUpdate();
+            Combo.Items.Clear();
+            foreach (object item in Properties.Items)
+                Combo.Items.Add(item);
+            Combo.EndUpdate();
+            UpdateInner();
+        }
+
+        protected override void ShowValue(object value)
+        {
+            int index = Combo.Items.IndexOf(value);
+            if (index >= 0)
+                Combo.SelectedIndex = index;
+            else
+            {
+                Combo.SelectedIndex = -1;
+                Combo.Text = DisplayText;
+            }
+        }
+
+        protected internal override void ApplyProperties()
+        {
+            base.ApplyProperties();
+            Combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
+            Combo.Enabled = !Properties.ReadOnly;
+            if (Combo.Items.Count != Properties.Items.Count)
+                FillItems();
+        }
+    }
+
+    public class MRUEdit : ComboBoxEdit
+    {
+        public new RepositoryItemMRUEdit Properties => (RepositoryItemMRUEdit)base.Properties;
+
+        public override string EditorTypeName => "MRUEdit";
+    }
+
+    public class ImageComboBoxEdit : ComboBoxEdit
+    {
+        public new RepositoryItemImageComboBox Properties => (RepositoryItemImageComboBox)base.Properties;
+
+        public override string EditorTypeName => "ImageComboBoxEdit";
+
+        protected override Control CreateInner() => new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat };
+
+        public ImageComboBoxItem SelectedItem
+        {
+            get => Combo.SelectedItem as ImageComboBoxItem;
+            set => EditValue = value?.Value;
+        }
+
+        protected override void FillItems()
+        {
+            base.FillItems();
+        }
+
+        protected override void OnInnerTextChanged() => OnTextChanged(EventArgs.Empty);
+
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            SetValueFromInput((Combo.SelectedItem as ImageComboBoxItem)?.Value);
+            base.OnSelectedIndexChanged(e);
+        }
+
+        protected override void ShowValue(object value)
+        {
+            Combo.SelectedItem = Properties.Items.Cast<object>().OfType<ImageComboBoxItem>().FirstOrDefault(i => Equals(i.Value, value));
+        }
+
+        protected internal override void ApplyProperties()
+        {
+            base.ApplyProperties();
+            Combo.DropDownStyle = ComboBoxStyle.DropDownList;
+        }
+    }
+
+    public class LookUpEdit : PopupBaseEdit
+    {
+        private bool binding;
+
+        public LookUpEdit()
+        {
+            Combo.SelectedIndexChanged += (s, e) =>
+            {
+                if (!binding && Combo.SelectedIndex >= 0)
+                    SetValueFromInput(string.IsNullOrEmpty(Properties.ValueMember) ? Combo.SelectedItem : Combo.SelectedValue);
+            };
+        }
+
+        protected override Control CreateInner() => new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat };
+
+        private ComboBox Combo => (ComboBox)InnerControl;
+
+        public new RepositoryItemLookUpEdit Properties => (RepositoryItemLookUpEdit)base.Properties;
+
+        public override string EditorTypeName => "LookUpEdit";
+
+        public object GetSelectedDataRow() => Combo.SelectedItem;
+
+        protected override bool ShowsButton(EditorButton button) =>
+            button.Kind != ButtonPredefines.Combo && button.Kind != ButtonPredefines.DropDown;
+
+        protected override void OnInnerTextChanged() => OnTextChanged(EventArgs.Empty);
+
+        protected override void ShowValue(object value)
+        {
+            if (Combo.DataSource == null)
+                return;
+            if (value == null) Combo.SelectedIndex = -1;
+            else if (string.IsNullOrEmpty(Properties.ValueMember)) Combo.SelectedItem = value;
+            else Combo.SelectedValue = value;
+        }
+
+        protected internal override void ApplyProperties()
+        {
+            base.ApplyProperties();
+            if (Properties == null || ReferenceEquals(Combo.DataSource, Properties.DataSource) && Combo.DisplayMember == (Properties.DisplayMember ?? ""))
+                return;
+            binding = true;
+            try
+            {
+                Combo.DataSource = null;
+                Combo.DisplayMember = Properties.DisplayMember ?? "";
+                Combo.ValueMember = Properties.ValueMember ?? "";
+                Combo.DataSource = Properties.DataSource;
+            }
+            finally { binding = false; }
+            UpdateInner();
+        }
+    }
+
+    public class DateEdit : PopupBaseEdit
+    {
+        private bool showing;
+
+        public DateEdit()
+        {
+            Picker.ValueChanged += (s, e) => { if (!showing) SetValueFromInput(Picker.Checked ? (object)Picker.Value : null); };
+        }
+
+        protected override Control CreateInner() => new DateTimePicker { Format = DateTimePickerFormat.Short, ShowCheckBox = true, Checked = false };
+
+        protected DateTimePicker Picker => (DateTimePicker)InnerControl;
+
+        public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
+
+        public override string EditorTypeName => "DateEdit";
+
+        public DateTime DateTime
+        {
+            get => EditValue is DateTime d ? d : DateTime.MinValue;
+            set => EditValue = value;
+        }
+
+        protected override bool ShowsButton(EditorButton button) =>
+            button.Kind != ButtonPredefines.Combo && button.Kind != ButtonPredefines.DropDown;
+
+        protected override void OnInnerTextChanged() => OnTextChanged(EventArgs.Empty);
+
+        protected override void ShowValue(object value)
+        {
+            showing = true;
+            try
+            {
+                if (value is DateTime d && d >= Picker.MinDate && d <= Picker.MaxDate)
+                {
+                    Picker.Value = d;
+                    Picker.Checked = true;
+                }
+                else
+                    Picker.Checked = false;
+            }
+            finally { showing = false; }
+        }
+
+        protected internal override void ApplyProperties()
+        {
+            base.ApplyProperties();
+            string format = Properties.DisplayFormat.FormatString;
+            if (!string.IsNullOrEmpty(format) && format.Length > 1)
+            {
+                Picker.Format = DateTimePickerFormat.Custom;
+                Picker.CustomFormat = format;
+            }
+            else if (Properties.CalendarTimeEditing == Utils.DefaultBoolean.True || Properties.VistaEditTime == Utils.DefaultBoolean.True)
+            {
+                Picker.Format = DateTimePickerFormat.Custom;
+                Picker.CustomFormat = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " HH:mm";
+            }
+        }
+    }
+
+    public class TimeEdit : DateEdit
+    {
+        public TimeEdit()
+        {
+            Picker.Format = DateTimePickerFormat.Time;
+            Picker.ShowUpDown = true;
+        }
+
+        public new RepositoryItemTimeEdit Properties => (RepositoryItemTimeEdit)base.Properties;
+
+        public override string EditorTypeName => "TimeEdit";
+
+        public DateTime Time
+        {
+            get => DateTime;
+            set => DateTime = value;
+        }
+
+        protected internal override void ApplyProperties()
+        {
+            base.ApplyProperties();
+            Picker.Format = DateTimePickerFormat.Time;
+        }
+    }
+
+    public class CheckedComboBoxEdit : PopupContainerEdit
+    {
+        private CheckedListBox list;
+
+        public new RepositoryItemCheckedComboBoxEdit Properties => (RepositoryItemCheckedComboBoxEdit)base.Properties;
+
+        public override string EditorTypeName => "CheckedComboBoxEdit";
+
+        protected override Control GetPopupContent()
+        {
+            list = new CheckedListBox { CheckOnClick = true, Height = 160, BorderStyle = System.Windows.Forms.BorderStyle.None };
+            foreach (CheckedListBoxItem item in Properties.GetItems())
+                list.Items.Add(item, item.CheckState == CheckState.Checked);
+            return list;
+        }
+
+        protected override object GetPopupValue()
+        {
+            if (list == null)
+                return null;
+            for (int i = 0; i < list.Items.Count; i++)
+                ((CheckedListBoxItem)list.Items[i]).CheckState = list.GetItemChecked(i) ? CheckState.Checked : CheckState.Unchecked;
+            return Properties.GetCheckedItems();
+        }
+
+        /// <summary>Checks the items whose values stand in EditValue.</summary>
+        public void RefreshEditValue() => Properties.SetCheckedFromValue(EditValue);
+
+        public void CheckAll() { foreach (CheckedListBoxItem i in Properties.GetItems()) i.CheckState = CheckState.Checked; EditValue = Properties.GetCheckedItems(); }
+
+        public void SetEditValue(object value) => EditValue = value;
+
+        protected override void ShowValue(object value)
+        {
+            Properties.SetCheckedFromValue(value);
+            base.ShowValue(value);
+        }
+
+        protected override bool ShowsButton(EditorButton button) => true;
+    }
+}
