@@ -1,0 +1,417 @@
+// Stand-in for DevExpress.XtraLayout items and groups (DevExpress isn't served). Items keep their caption,
+// control, size and place; LayoutControl lays them out: items placed by designer code (Location/Size) stay
+// where they were put, items added by code stack in order, table groups follow their rows and columns.
+// Each captioned item shows its caption as a WinForms Label before (or above) its control.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraLayout.Utils;
+using Padding = DevExpress.XtraLayout.Utils.Padding;
+
+namespace DevExpress.XtraLayout
+{
+    public enum SizeConstraintsType { Default, SupportHorzAlignment, Custom }
+
+    public enum TextAlignModeItem { UseParentOptions, AutoSize, CustomSize }
+
+    public enum TextAlignModeGroup { UseParentOptions, AlignLocal, AlignWithChildren, AutoSize, CustomSize }
+
+    public enum TextAlignMode { AlignInLayoutControl, AlignInGroups, AlignInGroupsRecursive, AutoSize, CustomSize }
+
+    public enum TextLocation { Default, Top, Bottom, Left, Right }
+
+    public enum ItemVisibility { Always, Never }
+
+    public class OptionsTableLayoutItem
+    {
+        public int RowIndex { get; set; }
+        public int ColumnIndex { get; set; }
+        public int RowSpan { get; set; } = 1;
+        public int ColumnSpan { get; set; } = 1;
+    }
+
+    public class ColumnDefinition
+    {
+        public ColumnDefinition() { }
+        public ColumnDefinition(double width, SizeType sizeType) { Width = width; SizeType = sizeType; }
+        public SizeType SizeType { get; set; } = SizeType.Percent;
+        public double Width { get; set; } = 100;
+    }
+
+    public class RowDefinition
+    {
+        public RowDefinition() { }
+        public RowDefinition(double height, SizeType sizeType) { Height = height; SizeType = sizeType; }
+        public SizeType SizeType { get; set; } = SizeType.AutoSize;
+        public double Height { get; set; } = 24;
+    }
+
+    public class ColumnDefinitions : Collection<ColumnDefinition>
+    {
+        public void AddRange(ColumnDefinition[] items) { foreach (var i in items) Add(i); }
+    }
+
+    public class RowDefinitions : Collection<RowDefinition>
+    {
+        public void AddRange(RowDefinition[] items) { foreach (var i in items) Add(i); }
+    }
+
+    public class OptionsTableLayoutGroup
+    {
+        public ColumnDefinitions ColumnDefinitions { get; } = new ColumnDefinitions();
+        public RowDefinitions RowDefinitions { get; } = new RowDefinitions();
+        public void AddColumn() => ColumnDefinitions.Add(new ColumnDefinition());
+        public void AddRow() => RowDefinitions.Add(new RowDefinition());
+    }
+
+    public class OptionsItemText
+    {
+        public TextAlignMode TextAlignMode { get; set; }
+        public bool AlignControlsWithHiddenText { get; set; }
+        public int TextToControlDistance { get; set; } = 5;
+    }
+
+    public class OptionsPrintItem
+    {
+        public AppearanceObject AppearanceItemCaption { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceGroupCaption { get; } = new AppearanceObject();
+        public bool AllowPrint { get; set; } = true;
+    }
+
+    public class OptionsCustomizationForm
+    {
+        public Rectangle DesignTimeCustomizationFormPositionAndSize { get; set; }
+        public bool ShowPropertyGrid { get; set; }
+        public bool ShowLoadButton { get; set; } = true;
+        public bool ShowSaveButton { get; set; } = true;
+    }
+
+    public abstract class BaseLayoutItem : Component
+    {
+        private string text;
+        private bool textVisible = true;
+        private LayoutVisibility visibility;
+        private Size size;
+        private Point location;
+        private Label caption;
+
+        internal bool Placed { get; private set; }
+
+        [Browsable(false)]
+        public LayoutGroup Parent { get; internal set; }
+
+        public LayoutControl Owner => Parent?.Owner ?? ownerOfRoot;
+        internal LayoutControl ownerOfRoot;
+
+        public string Name { get; set; }
+
+        public virtual string Text
+        {
+            get => text ?? Name ?? "";
+            set { text = value; Invalidate(); }
+        }
+
+        public string CustomizationFormText { get; set; }
+
+        public virtual bool TextVisible
+        {
+            get => textVisible;
+            set { textVisible = value; Invalidate(); }
+        }
+
+        public Size TextSize { get; set; }
+
+        public TextLocation TextLocation { get; set; }
+
+        public int TextToControlDistance { get; set; } = 5;
+
+        public TextAlignModeItem TextAlignMode { get; set; }
+
+        public LayoutVisibility Visibility
+        {
+            get => visibility;
+            set { visibility = value; Invalidate(); }
+        }
+
+        public bool Visible => visibility != LayoutVisibility.Never && visibility != LayoutVisibility.OnlyInCustomization;
+
+        public Size Size
+        {
+            get => size;
+            set { size = value; Placed = true; Invalidate(); }
+        }
+
+        public Point Location
+        {
+            get => location;
+            set { location = value; Placed = true; Invalidate(); }
+        }
+
+        public int Width { get => size.Width; set => Size = new Size(value, size.Height); }
+
+        public int Height { get => size.Height; set => Size = new Size(size.Width, value); }
+
+        public Rectangle Bounds => new Rectangle(location, size);
+
+        public Padding Padding { get; set; } = new Padding(2);
+
+        public Padding Spacing { get; set; }
+
+        public Size MinSize { get; set; }
+
+        public Size MaxSize { get; set; }
+
+        public SizeConstraintsType SizeConstraintsType { get; set; }
+
+        public bool AllowHotTrack { get; set; }
+
+        public bool AllowHide { get; set; } = true;
+
+        public bool ShowInCustomizationForm { get; set; } = true;
+
+        public bool Enabled { get; set; } = true;
+
+        public object Tag { get; set; }
+
+        public AppearanceObject AppearanceItemCaption { get; } = new AppearanceObject();
+
+        public ImageOptions ImageOptions { get; } = new ImageOptions();
+
+        public OptionsTableLayoutItem OptionsTableLayoutItem { get; } = new OptionsTableLayoutItem();
+
+        public OptionsPrintItem OptionsPrint { get; } = new OptionsPrintItem();
+
+        public SuperToolTip OptionsToolTip { get; set; }
+
+        public bool IsHidden => !Visible;
+
+        public bool IsGroup => this is LayoutGroup;
+
+        public void HideToCustomization() => Visibility = LayoutVisibility.OnlyInCustomization;
+
+        public void RestoreFromCustomization() => Visibility = LayoutVisibility.Always;
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
+        protected void Invalidate() => Owner?.PerformLayout();
+
+        /// <summary>The label showing the caption, made when first needed.</summary>
+        internal Label CaptionLabel(LayoutControl owner)
+        {
+            if (caption == null)
+            {
+                caption = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true };
+                owner.Controls.Add(caption);
+            }
+            caption.Text = Text;
+            if (AppearanceItemCaption.Options.UseFont && AppearanceItemCaption.Font != null)
+                caption.Font = AppearanceItemCaption.Font;
+            if (!AppearanceItemCaption.ForeColor.IsEmpty)
+                caption.ForeColor = AppearanceItemCaption.ForeColor;
+            return caption;
+        }
+
+        internal void HideCaption() { if (caption != null) caption.Visible = false; }
+
+        /// <summary>Shows the item in the rectangle, or hides it.</summary>
+        internal abstract void Arrange(LayoutControl owner, Rectangle bounds, bool shown);
+
+        /// <summary>The height the item wants when stacked with the others.</summary>
+        internal abstract int PreferredHeight(int width);
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) caption?.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    public class LayoutControlItem : BaseLayoutItem
+    {
+        private Control control;
+
+        public LayoutControlItem() { }
+
+        public LayoutControlItem(LayoutControl layoutControl, Control control)
+        {
+            layoutControl?.Root.Add(this);
+            Control = control;
+        }
+
+        public Control Control
+        {
+            get => control;
+            set
+            {
+                control = value;
+                if (control != null && Owner != null && control.Parent != Owner)
+                    Owner.Controls.Add(control);
+                Invalidate();
+            }
+        }
+
+        public ContentAlignment ControlAlignment { get; set; }
+
+        public bool TrimClientAreaToControl { get; set; } = true;
+
+        public Size ControlMaxSize { get; set; }
+
+        public Size ControlMinSize { get; set; }
+
+        public ImageOptions ContentImageOptions => ImageOptions;
+
+        public bool ContentVisible
+        {
+            get => control?.Visible ?? false;
+            set { if (control != null) control.Visible = value; }
+        }
+
+        private bool ShowsCaption => TextVisible && !string.IsNullOrEmpty(Text);
+
+        internal override int PreferredHeight(int width)
+        {
+            int h = control?.Height ?? 20;
+            if (SizeConstraintsType == SizeConstraintsType.Custom && MinSize.Height > 0)
+                h = Math.Max(h, MinSize.Height);
+            if (ShowsCaption && (TextLocation == TextLocation.Top || TextLocation == TextLocation.Bottom))
+                h += 18;
+            return h + 4;
+        }
+
+        internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown)
+        {
+            shown = shown && Visible;
+            if (control != null && control.Parent == null)
+                owner.Controls.Add(control);
+            if (!shown)
+            {
+                HideCaption();
+                if (control != null) control.Visible = false;
+                return;
+            }
+            Rectangle area = Rectangle.Inflate(bounds, -2, -2);
+            if (ShowsCaption)
+            {
+                Label label = CaptionLabel(owner);
+                label.Visible = true;
+                if (TextLocation == TextLocation.Top)
+                {
+                    label.Bounds = new Rectangle(area.X, area.Y, area.Width, 16);
+                    area = new Rectangle(area.X, area.Y + 18, area.Width, Math.Max(0, area.Height - 18));
+                }
+                else
+                {
+                    int w = TextSize.Width > 0 ? TextSize.Width : TextRenderer.MeasureText(Text, label.Font).Width + 4;
+                    w = Math.Min(w, area.Width / 2);
+                    label.Bounds = new Rectangle(area.X, area.Y, w, Math.Min(area.Height, 22));
+                    area = new Rectangle(area.X + w + 4, area.Y, Math.Max(0, area.Width - w - 4), area.Height);
+                }
+            }
+            else
+                HideCaption();
+            if (control != null)
+            {
+                int height = control is TextBoxBase tb && !tb.Multiline || control is DevExpress.XtraEditors.BaseEdit && !(control is DevExpress.XtraEditors.MemoEdit)
+                    ? Math.Min(area.Height, Math.Max(control.Height, 20)) : area.Height;
+                if (MaxSize.Width > 0 && SizeConstraintsType == SizeConstraintsType.Custom)
+                    area.Width = Math.Min(area.Width, MaxSize.Width);
+                control.Bounds = new Rectangle(area.X, area.Y, area.Width, Math.Max(height, 1));
+                control.Visible = true;
+            }
+        }
+    }
+
+    public class EmptySpaceItem : BaseLayoutItem
+    {
+        public EmptySpaceItem() { }
+
+        public EmptySpaceItem(LayoutControlGroup parent) => parent?.Add(this);
+
+        public override bool TextVisible { get => false; set { } }
+
+        internal override int PreferredHeight(int width) => MinSize.Height > 0 ? MinSize.Height : 10;
+
+        internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown) { }
+    }
+
+    public class SimpleLabelItem : BaseLayoutItem
+    {
+        internal override int PreferredHeight(int width) => 22;
+
+        internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown)
+        {
+            if (!(shown && Visible)) { HideCaption(); return; }
+            Label label = CaptionLabel(owner);
+            label.Visible = true;
+            label.Bounds = Rectangle.Inflate(bounds, -2, -2);
+        }
+    }
+
+    public class SimpleSeparator : BaseLayoutItem
+    {
+        public override bool TextVisible { get => false; set { } }
+
+        internal override int PreferredHeight(int width) => 4;
+
+        internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown) { }
+    }
+
+    public class SplitterItem : SimpleSeparator
+    {
+    }
+
+    /// <summary>The items of a group, in the order they were added.</summary>
+    public class LayoutGroupItemCollection : Collection<BaseLayoutItem>
+    {
+        private readonly LayoutGroup owner;
+
+        internal LayoutGroupItemCollection(LayoutGroup owner) => this.owner = owner;
+
+        public void AddRange(BaseLayoutItem[] items)
+        {
+            foreach (BaseLayoutItem item in items)
+                Add(item);
+        }
+
+        public BaseLayoutItem FindByName(string name) => this.FirstOrDefault(i => i.Name == name);
+
+        public void BeginUpdate() { }
+
+        public void EndUpdate() => owner.Owner?.PerformLayout();
+
+        protected override void InsertItem(int index, BaseLayoutItem item)
+        {
+            item.Parent = owner;
+            base.InsertItem(index, item);
+            if (item is LayoutControlItem lci && lci.Control != null && owner.Owner != null && lci.Control.Parent != owner.Owner)
+                owner.Owner.Controls.Add(lci.Control);
+            owner.Owner?.PerformLayout();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Arrange(owner.Owner, Rectangle.Empty, false);
+            this[index].Parent = null;
+            base.RemoveItem(index);
+            owner.Owner?.PerformLayout();
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (BaseLayoutItem item in this)
+            {
+                if (owner.Owner != null) item.Arrange(owner.Owner, Rectangle.Empty, false);
+                item.Parent = null;
+            }
+            base.ClearItems();
+            owner.Owner?.PerformLayout();
+        }
+    }
+}
