@@ -8,6 +8,14 @@ namespace DevExpress.Utils
 {
     public class ImageCollection : Component
     {
+        public object ImageStream { get; set; }
+
+        public void AddImage(Image image) => Images.Add(image, "image" + Images.Keys.Count);
+
+        public void AddImage(Image image, string name) => Images.Add(image, name);
+
+        public void Clear() => Images.Clear();
+
         public ImageCollection() { }
 
         public ImageCollection(IContainer container) => container?.Add(this);
@@ -20,6 +28,11 @@ namespace DevExpress.Utils
     /// <summary>The images of an ImageCollection, each under its name.</summary>
     public class Images
     {
+        public void Clear() => byName.Clear();
+
+        /// <summary>Designer code names images by index; the stand-in keeps names only.</summary>
+        public void SetKeyName(int index, string name) { }
+
         private readonly Dictionary<string, Image> byName = new Dictionary<string, Image>();
 
         public ICollection<string> Keys => byName.Keys;

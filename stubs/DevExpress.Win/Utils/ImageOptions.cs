@@ -7,6 +7,12 @@ namespace DevExpress.Utils
 {
     public class ImageOptions
     {
+        public int ImageToTextDistance { get; set; }
+
+        public DxImageUri ImageUri { get; set; } = new DxImageUri();
+
+        public DefaultBoolean AllowGlyphSkinning { get; set; }
+
         public Image Image { get; set; }
         public SvgImage SvgImage { get; set; }
         public Size SvgImageSize { get; set; }
@@ -35,10 +41,34 @@ namespace DevExpress.Utils
 
     public class SuperToolTip
     {
+        public DefaultBoolean AllowHtmlText { get; set; }
+
         public System.Collections.Generic.List<object> Items { get; } = new System.Collections.Generic.List<object>();
     }
 
     public class SerializableAppearanceObject : AppearanceObject
+    {
+    }
+}
+
+namespace DevExpress.Utils
+{
+    /// <summary>The name of a built-in image; the stand-in keeps it and shows no image for it.</summary>
+    public class DxImageUri
+    {
+        public DxImageUri() { }
+
+        public DxImageUri(string uri) => Uri = uri;
+
+        public string Uri { get; set; }
+
+        public static implicit operator DxImageUri(string uri) => new DxImageUri(uri);
+    }
+
+    public enum GroupStyle { Default, Title, Card, Inherited, Light }
+
+    /// <summary>Something that gives editors a common style (a LayoutControl).</summary>
+    public interface IStyleController
     {
     }
 }

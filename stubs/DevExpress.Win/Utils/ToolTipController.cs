@@ -49,6 +49,14 @@ namespace DevExpress.Utils
 
     public class ToolTipController : Component
     {
+        public int ReshowDelay { get => tip.ReshowDelay; set => tip.ReshowDelay = value; }
+
+        public void SetTitle(Control control, string title) => tip.ToolTipTitle = title;
+
+        public void SetSuperTip(Control control, SuperToolTip superTip) { }
+
+        public void SetToolTipIconType(Control control, ToolTipIconType type) { }
+
         private readonly ToolTip tip = new ToolTip();
 
         public ToolTipController() { }

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
@@ -279,6 +280,8 @@ namespace DevExpress.XtraBars
 
     public class BarStaticItem : BarItem
     {
+        public BorderStyles Border { get; set; }
+
         public StringAlignment TextAlignment { get; set; }
 
         public bool AutoSize { get; set; } = true;
@@ -300,6 +303,8 @@ namespace DevExpress.XtraBars
     /// <summary>An item with an editor made from its repository item.</summary>
     public class BarEditItem : BarItem
     {
+        public bool CausesValidation { get; set; }
+
         private object editValue;
         private RepositoryItem edit;
         private readonly List<BaseEdit> editors = new List<BaseEdit>();
@@ -396,6 +401,8 @@ namespace DevExpress.XtraBars
     /// <summary>An item with items of its own, shown as a drop-down.</summary>
     public class BarLinkContainerItem : BarItem
     {
+        public void ClearLinks() { ItemLinks.Clear(); LinksPersistInfo.Clear(); }
+
         public BarLinkContainerItem()
         {
             ItemLinks = new BarItemLinkCollection(this);
@@ -448,6 +455,8 @@ namespace DevExpress.XtraBars
 
     public class BarButtonGroup : BarLinkContainerItem
     {
+        public BorderStyles Border { get; set; }
+
     }
 
     public class BarItemLink

@@ -16,6 +16,14 @@ namespace DevExpress.XtraBars
 {
     public class BarManager : Component, ISupportInitialize, IDXMenuManager
     {
+        public bool AllowMoveBarOnToolbar { get; set; }
+
+        public bool TransparentEditors { get; set; }
+
+        public event KeyEventHandler EditorKeyDown;
+
+        public event KeyPressEventHandler EditorKeyPress;
+
         private Control form;
         private int updateCount;
 
@@ -186,6 +194,10 @@ namespace DevExpress.XtraBars
 
     public class Bar
     {
+        public int BarItemVertIndent { get; set; }
+
+        public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
+
         public Bar()
         {
             ItemLinks = new BarItemLinkCollection(this);
@@ -232,6 +244,8 @@ namespace DevExpress.XtraBars
 
     public class OptionsBar
     {
+        public bool DrawBorder { get; set; } = true;
+
         public bool DrawDragBorder { get; set; } = true;
         public bool UseWholeRow { get; set; }
         public bool MultiLine { get; set; }
@@ -307,6 +321,10 @@ namespace DevExpress.XtraBars
 
     public class BarManagerProperties
     {
+        public Size DefaultGlyphSize { get; set; } = new Size(16, 16);
+
+        public Size DefaultLargeGlyphSize { get; set; } = new Size(32, 32);
+
         public bool AllowLinkLighting { get; set; }
         public Utils.DefaultBoolean ScaleIcons { get; set; }
         public Utils.DefaultBoolean ShowLinkKeyTips { get; set; }
@@ -315,6 +333,10 @@ namespace DevExpress.XtraBars
     /// <summary>A menu of bar items shown where the code asks, as a ContextMenuStrip.</summary>
     public class PopupMenu : Component, IDXDropDownControl
     {
+        public object Tag { get; set; }
+
+        public void ClearLinks() { ItemLinks.Clear(); LinksPersistInfo.Clear(); }
+
         private ContextMenuStrip strip;
 
         public PopupMenu()
@@ -405,4 +427,10 @@ namespace DevExpress.XtraBars
 
         void IDXDropDownControl.Hide() => HidePopup();
     }
+}
+
+namespace DevExpress.XtraBars
+{
+    [Flags]
+    public enum BarCanDockStyle { None = 0, Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
 }

@@ -13,6 +13,10 @@ namespace DevExpress.XtraEditors
 {
     public class BaseEdit : Control
     {
+        public Utils.IStyleController StyleController { get; set; }
+
+        public bool AutoSizeInLayoutControl { get; set; }
+
         private object editValue;
         private RepositoryItem properties;
         private Control inner;

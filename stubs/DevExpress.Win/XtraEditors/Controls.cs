@@ -86,6 +86,8 @@ namespace DevExpress.XtraEditors
 
     public class LabelControl : Label
     {
+        public IStyleController StyleController { get; set; }
+
         public LabelControl()
         {
             AutoSize = true;
@@ -133,6 +135,12 @@ namespace DevExpress.XtraEditors
 
     public class SimpleButton : Button
     {
+        public IStyleController StyleController { get; set; }
+
+        public bool AutoWidthInLayoutControl { get; set; }
+
+        public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
+
         public SimpleButton()
         {
             Appearance = AppearanceApply.Track(this);
@@ -276,6 +284,10 @@ namespace DevExpress.XtraEditors
 
     public class SplitGroupPanel : Panel
     {
+        public int MinSize { get; set; }
+
+        public GroupElementLocation CaptionLocation { get; set; }
+
         public string Text2 { get; set; }
 
         public bool ShowCaption { get; set; }
@@ -283,6 +295,8 @@ namespace DevExpress.XtraEditors
 
     public class SplitContainerControl : Control
     {
+        public event EventHandler SplitGroupPanelCollapsed;
+
         private readonly SplitContainer split = new SplitContainer { Dock = DockStyle.Fill };
 
         public SplitContainerControl()

@@ -14,6 +14,18 @@ namespace DevExpress.XtraLayout
 {
     public class LayoutGroup : BaseLayoutItem
     {
+        public ImageOptions CaptionImageOptions { get; } = new ImageOptions();
+
+        public ImageOptions ContentImageOptions => ImageOptions;
+
+        public DevExpress.XtraLayout.Utils.LayoutType DefaultLayoutType { get; set; } = DevExpress.XtraLayout.Utils.LayoutType.Vertical;
+
+        public GroupStyle GroupStyle { get; set; }
+
+        public bool IsInTabbedGroup => Parent is TabbedGroup;
+
+        public TabbedGroup ParentTabbedGroup => Parent as TabbedGroup;
+
         private bool groupBordersVisible = true;
         private Label header;
 
@@ -319,8 +331,18 @@ namespace DevExpress.XtraLayout
 
     public delegate void LayoutTabPageChangedEventHandler(object sender, LayoutTabPageChangedEventArgs e);
 
-    public class LayoutControl : Panel, ISupportInitialize
+    public class LayoutControl : Panel, ISupportInitialize, IStyleController
     {
+        public OptionsPrintControl OptionsPrint { get; } = new OptionsPrintControl();
+
+        public LayoutControlItem AddItem(string text, Control control) => Root.AddItem(text, control);
+
+        public LayoutControlItem AddItem() => Root.AddItem();
+
+        public void Clear() => Root.Clear();
+
+        public List<BaseLayoutItem> HiddenItems => Items.Where(i => !i.Visible).ToList();
+
         private int updateCount;
 
         public LayoutControl()
@@ -431,5 +453,15 @@ namespace DevExpress.XtraLayout
         public bool EnableIndentsInGroupsWithoutBorders { get; set; }
         public bool UseDefaultDragAndDropRendering { get; set; }
         public bool AlwaysScrollActiveControlIntoView { get; set; }
+    }
+}
+
+namespace DevExpress.XtraLayout
+{
+    public class OptionsPrintControl
+    {
+        public AppearanceObject AppearanceGroupCaption { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceItemCaption { get; } = new AppearanceObject();
+        public bool OldPrinting { get; set; }
     }
 }

@@ -93,6 +93,10 @@ namespace DevExpress.XtraLayout
 
     public abstract class BaseLayoutItem : Component
     {
+        public HorzAlignment ContentHorzAlignment { get; set; }
+
+        public VertAlignment ContentVertAlignment { get; set; }
+
         private string text;
         private bool textVisible = true;
         private LayoutVisibility visibility;
@@ -235,6 +239,10 @@ namespace DevExpress.XtraLayout
 
     public class LayoutControlItem : BaseLayoutItem
     {
+        public Image Image { get => ImageOptions.Image; set => ImageOptions.Image = value; }
+
+        public ContentAlignment ImageAlignment { get; set; }
+
         private Control control;
 
         public LayoutControlItem() { }

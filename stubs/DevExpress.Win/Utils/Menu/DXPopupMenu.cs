@@ -73,6 +73,8 @@ namespace DevExpress.Utils.Menu
 
     public class DXMenuItemCollection : Collection<DXMenuItem>
     {
+        public void AddRange(DXMenuItem[] items) { foreach (DXMenuItem item in items) Add(item); }
+
     }
 
     public class DXSubMenuItem : DXMenuItem

@@ -32,6 +32,8 @@ namespace DevExpress.XtraBars.Ribbon
 
     public class RibbonControl : Control, ISupportInitialize
     {
+        public BarEditItem SearchEditItem { get; } = new BarEditItem();
+
         private readonly TabControl tabs = new TabControl { Dock = DockStyle.Fill };
         private int updateCount;
         private bool minimized;

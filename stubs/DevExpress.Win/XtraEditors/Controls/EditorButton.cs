@@ -8,6 +8,8 @@ namespace DevExpress.XtraEditors.Controls
 {
     public class EditorButton
     {
+        public System.Drawing.Image Image { get => ImageOptions.Image; set => ImageOptions.Image = value; }
+
         private bool enabled = true, visible = true;
         private string caption = "";
 

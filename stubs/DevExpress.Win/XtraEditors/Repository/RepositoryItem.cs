@@ -12,6 +12,10 @@ namespace DevExpress.XtraEditors.Repository
     [ToolboxItem(false)]
     public class RepositoryItem : Component, ISupportInitialize
     {
+        public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
+
+        public DefaultBoolean AllowGlyphSkinning { get; set; }
+
         private bool readOnly;
         private int updateCount;
 

@@ -10,6 +10,8 @@ namespace DevExpress.XtraEditors.Repository
 {
     public class RepositoryItemCheckEdit : RepositoryItem
     {
+        public bool AutoWidth { get; set; }
+
         private string caption = "";
 
         public string Caption { get => caption; set { caption = value; Changed(); } }
@@ -65,6 +67,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPictureEdit : RepositoryItem
     {
+        public System.Drawing.Size SvgImageSize { get; set; }
+
         public PictureSizeMode SizeMode { get; set; }
 
         public bool ShowMenu { get; set; } = true;
@@ -82,6 +86,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemProgressBar : RepositoryItem
     {
+        public bool PercentView { get; set; } = true;
+
         public int Minimum { get; set; }
         public int Maximum { get; set; } = 100;
         public int Step { get; set; } = 10;

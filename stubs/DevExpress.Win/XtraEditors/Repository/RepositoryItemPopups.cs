@@ -155,6 +155,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemLookUpEdit : RepositoryItemLookUpEditBase
     {
+        public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
+
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
@@ -261,4 +263,32 @@ namespace DevExpress.XtraEditors.Repository
     }
 
     public enum EditValueTypeCollection { CSV, List }
+}
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public class LookUpColumnInfo
+    {
+        public LookUpColumnInfo() { }
+        public LookUpColumnInfo(string fieldName) => FieldName = fieldName;
+        public LookUpColumnInfo(string fieldName, string caption) : this(fieldName) => Caption = caption;
+        public LookUpColumnInfo(string fieldName, string caption, int width) : this(fieldName, caption) => Width = width;
+
+        public string FieldName { get; set; }
+        public string Caption { get; set; }
+        public int Width { get; set; }
+        public bool Visible { get; set; } = true;
+    }
+
+    public class LookUpColumnInfoCollection : System.Collections.ObjectModel.Collection<LookUpColumnInfo>
+    {
+        public void Add(string fieldName, string caption) => Add(new LookUpColumnInfo(fieldName, caption));
+
+        public void AddRange(LookUpColumnInfo[] columns) { foreach (var c in columns) Add(c); }
+    }
+}
+
+namespace DevExpress.XtraEditors.Repository
+{
+    public enum EditValueChangedFiringMode { Default, Buffered }
 }

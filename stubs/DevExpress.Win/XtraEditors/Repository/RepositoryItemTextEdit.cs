@@ -71,6 +71,10 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
+        public BorderStyles ButtonsStyle { get; set; }
+
+        public bool UseParentBackground { get; set; }
+
         private readonly EditorButton defaultButton = new EditorButton();
 
         public RepositoryItemButtonEdit()
