@@ -1,3 +1,7 @@
+using System;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Serialization;

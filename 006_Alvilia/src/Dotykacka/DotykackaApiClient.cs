@@ -1,3 +1,5 @@
+using System;
+using System.Net.Http;
 using System.Net.Http.Json;
 
 namespace Dotykacka;

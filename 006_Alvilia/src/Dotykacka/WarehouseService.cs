@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Text.Json.Nodes;
-using Dotykacka.Models;
 
 namespace Dotykacka;
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Security.Cryptography.X509Certificates;
 using Alvilia.Komunikace.Core.Raiffeisenbank;
 

@@ -1,3 +1,4 @@
+using System;
 namespace Alvilia.Komunikace;
 
 public class GpeHeader

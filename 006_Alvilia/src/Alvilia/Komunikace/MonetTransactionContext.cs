@@ -1,3 +1,4 @@
+using System;
 namespace Alvilia.Komunikace;
 
 public sealed class MonetTransactionContext

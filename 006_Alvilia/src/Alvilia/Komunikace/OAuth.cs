@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using IdentityModel.Client;
 
 namespace Alvilia.Komunikace;

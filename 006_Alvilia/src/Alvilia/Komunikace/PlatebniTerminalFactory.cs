@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 namespace Alvilia.Komunikace;
 
 public static class PlatebniTerminalFactory

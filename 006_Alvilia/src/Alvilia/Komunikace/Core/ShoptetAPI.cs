@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 
 namespace Alvilia.Komunikace.Core;

@@ -14,14 +14,14 @@ namespace Alvilia.Komunikace.Core.Api
     public class EkonomickeSubjektyNrpzsApi
         : IEkonomickeSubjektyNrpzsApi,
             IEkonomickeSubjektyNrpzsApiSync,
-            Klasik.Komunikace.Core.Client.IApiAccessor,
+            Alvilia.Komunikace.Core.Client.IApiAccessor,
             IEkonomickeSubjektyNrpzsApiAsync
     {
         /// <summary>
         /// Starts as a factory that never yields an exception, so a response is passed through
         /// as-is until a constructor installs the default factory.
         /// </summary>
-        private Klasik.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="EkonomickeSubjektyNrpzsApi"/> class
@@ -42,28 +42,28 @@ namespace Alvilia.Komunikace.Core.Api
             // The merged result, not the argument alone, is what both clients are built from. A
             // null base path from the parameterless constructor still goes through this merge with
             // the global instance.
-            this.Configuration = Klasik.Komunikace.Core.Client.Configuration.MergeConfigurations(
-                Klasik.Komunikace.Core.Client.GlobalConfiguration.Instance,
-                new Klasik.Komunikace.Core.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Both clients receive the base path only once, here. Replacing Configuration later
             // does not rebuild them.
-            this.Client = new Klasik.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // This is a separate client instance from the synchronous one, even though it is built
             // from the same base path.
-            this.AsynchronousClient = new Klasik.Komunikace.Core.Client.ApiClient(
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(
                 this.Configuration.BasePath
             );
             // This replaces the pass-through factory from the field initializer, so non-success
             // responses can become exceptions.
-            this.ExceptionFactory = Klasik.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="EkonomickeSubjektyNrpzsApi"/> class
         /// </summary>
         /// <returns></returns>
-        public EkonomickeSubjektyNrpzsApi(Klasik.Komunikace.Core.Client.Configuration configuration)
+        public EkonomickeSubjektyNrpzsApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // The check comes before the merge, so a null configuration fails here with the
             // parameter name rather than inside the merge.
@@ -72,17 +72,17 @@ namespace Alvilia.Komunikace.Core.Api
 
             // Values from the supplied configuration are combined with the global instance. This
             // instance then holds the merged object, not the caller's.
-            this.Configuration = Klasik.Komunikace.Core.Client.Configuration.MergeConfigurations(
-                Klasik.Komunikace.Core.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
             // The clients take the merged base path, so a base path set only globally still
             // reaches them.
-            this.Client = new Klasik.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Klasik.Komunikace.Core.Client.ApiClient(
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(
                 this.Configuration.BasePath
             );
-            ExceptionFactory = Klasik.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -93,9 +93,9 @@ namespace Alvilia.Komunikace.Core.Api
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
         public EkonomickeSubjektyNrpzsApi(
-            Klasik.Komunikace.Core.Client.ISynchronousClient client,
-            Klasik.Komunikace.Core.Client.IAsynchronousClient asyncClient,
-            Klasik.Komunikace.Core.Client.IReadableConfiguration configuration
+            Alvilia.Komunikace.Core.Client.ISynchronousClient client,
+            Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient,
+            Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration
         )
         {
             // All three dependencies are checked before any of them is assigned, so a failed
@@ -114,7 +114,7 @@ namespace Alvilia.Komunikace.Core.Api
             this.Configuration = configuration;
             // The default exception factory is installed here too, as in the other constructors,
             // so injected clients still get the same error handling.
-            this.ExceptionFactory = Klasik.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -132,24 +132,24 @@ namespace Alvilia.Komunikace.Core.Api
         /// Gets or sets the asynchronous client
         /// </summary>
         /// <value>The asynchronous client</value>
-        public Klasik.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// Gets or sets the synchronous client
         /// </summary>
         /// <value>The synchronous client.</value>
-        public Klasik.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Klasik.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Klasik.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -177,7 +177,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla organizace (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaného identifikačního čísla organizace (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo organizace (IČO) musí obsahovat přesný počet znaků a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickySubjektNrpzs</returns>
@@ -185,7 +185,7 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // Only the deserialized body is returned. Status code and headers stay in the full
             // response, which is available through the WithHttpInfo variant.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
                 VratEkonomickySubjektNrpzsWithHttpInfo(ico);
             // Data comes straight from the response. No null check is made here, so an empty body
             // surfaces as whatever the client deserialized.
@@ -195,32 +195,32 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla organizace (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaného identifikačního čísla organizace (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo organizace (IČO) musí obsahovat přesný počet znaků a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickySubjektNrpzs</returns>
-        public Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> VratEkonomickySubjektNrpzsWithHttpInfo(
+        public Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> VratEkonomickySubjektNrpzsWithHttpInfo(
             string ico,
             int operationIndex = 0
         )
         {
             // verify the required parameter 'ico' is set
             if (ico == null)
-                throw new Klasik.Komunikace.Core.Client.ApiException(
+                throw new Alvilia.Komunikace.Core.Client.ApiException(
                     400,
                     "Missing required parameter 'ico' when calling EkonomickeSubjektyNrpzsApi->VratEkonomickySubjektNrpzs"
                 );
 
             // A fresh options object is built per call, so headers and parameters never carry over
             // between requests.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The GET request sends no body, so no content type is offered.
             string[] _contentTypes = new string[] {};
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -235,7 +235,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -248,7 +248,7 @@ namespace Alvilia.Komunikace.Core.Api
             // earlier, so an empty or malformed ico still reaches the server.
             localVarRequestOptions.PathParameters.Add(
                 "ico",
-                Klasik.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
+                Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
             ); // path parameter
 
             // The operation is labelled by class and method name; the client receives it with the
@@ -271,7 +271,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -296,7 +296,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
                 this.Client.Get<EkonomickySubjektNrpzs>(
                     "/ekonomicke-subjekty-nrpzs/{ico}",
                     localVarRequestOptions,
@@ -324,7 +324,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla organizace (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaného identifikačního čísla organizace (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo organizace (IČO) musí obsahovat přesný počet znaků a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -337,7 +337,7 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context, which avoids deadlocks when a caller blocks on this task.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
                 await VratEkonomickySubjektNrpzsWithHttpInfoAsync(ico, operationIndex, cancellationToken)
                     .ConfigureAwait(false);
             // As in the synchronous variant, only the body is returned and the status and headers
@@ -348,13 +348,13 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla organizace (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaného identifikačního čísla organizace (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo organizace (IČO) musí obsahovat přesný počet znaků a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (EkonomickySubjektNrpzs)</returns>
         public async System.Threading.Tasks.Task<
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs>
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs>
         > VratEkonomickySubjektNrpzsWithHttpInfoAsync(
             string ico,
             int operationIndex = 0,
@@ -363,21 +363,21 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // verify the required parameter 'ico' is set
             if (ico == null)
-                throw new Klasik.Komunikace.Core.Client.ApiException(
+                throw new Alvilia.Komunikace.Core.Client.ApiException(
                     400,
                     "Missing required parameter 'ico' when calling EkonomickeSubjektyNrpzsApi->VratEkonomickySubjektNrpzs"
                 );
 
             // The steps from here on mirror the synchronous method. Only the transport call
             // differs, so changes to headers or authentication must be made in both.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // As a GET, this request carries no body and needs no content type.
             string[] _contentTypes = new string[] {};
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -389,7 +389,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -402,7 +402,7 @@ namespace Alvilia.Komunikace.Core.Api
             // not this validation.
             localVarRequestOptions.PathParameters.Add(
                 "ico",
-                Klasik.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
+                Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
             ); // path parameter
 
             // The asynchronous path uses the same operation label as the synchronous one, so both
@@ -424,7 +424,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -448,7 +448,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektNrpzs> localVarResponse =
                 await this.AsynchronousClient.GetAsync<EkonomickySubjektNrpzs>(
                     "/ekonomicke-subjekty-nrpzs/{ico}",
                     localVarRequestOptions,
@@ -476,7 +476,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník lůžková péče ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickeSubjektyNrpzsSeznam</returns>
@@ -486,7 +486,7 @@ namespace Alvilia.Komunikace.Core.Api
         )
         {
             // Only the filter is forwarded. A null filter means the search runs without criteria.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
                 VyhledejSeznamEkonomickychSubjektuNrpzsWithHttpInfo(ekonomickeSubjektyRegistraceFiltr);
             // Only the list body is returned. A caller that needs the status code should use the
             // WithHttpInfo variant.
@@ -496,26 +496,26 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník lůžková péče ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickeSubjektyNrpzsSeznam</returns>
-        public Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> VyhledejSeznamEkonomickychSubjektuNrpzsWithHttpInfo(
+        public Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> VyhledejSeznamEkonomickychSubjektuNrpzsWithHttpInfo(
             EkonomickeSubjektyRegistraceFiltr ekonomickeSubjektyRegistraceFiltr = null,
             int operationIndex = 0
         )
         {
             // A new options object per call keeps the body and headers of one search away from the
             // next.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Unlike the lookup by ico, this is a POST with a JSON body, so a JSON content type is
             // declared.
             string[] _contentTypes = new string[] { "application/json" };
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -528,7 +528,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -561,7 +561,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -586,7 +586,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
                 this.Client.Post<EkonomickeSubjektyNrpzsSeznam>(
                     "/ekonomicke-subjekty-nrpzs/vyhledat",
                     localVarRequestOptions,
@@ -612,7 +612,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník lůžková péče ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -625,7 +625,7 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // ConfigureAwait(false) means the result is not marshalled back to the caller's
             // context.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
                 await VyhledejSeznamEkonomickychSubjektuNrpzsWithHttpInfoAsync(
                         ekonomickeSubjektyRegistraceFiltr,
                         operationIndex,
@@ -639,13 +639,13 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v NRPZS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník lůžková péče ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-nrpzs/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (EkonomickeSubjektyNrpzsSeznam)</returns>
         public async System.Threading.Tasks.Task<
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam>
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam>
         > VyhledejSeznamEkonomickychSubjektuNrpzsWithHttpInfoAsync(
             EkonomickeSubjektyRegistraceFiltr ekonomickeSubjektyRegistraceFiltr = null,
             int operationIndex = 0,
@@ -654,14 +654,14 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // From here the steps match the synchronous search step for step, so the two must be
             // kept in line.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The filter is sent as a JSON body, which requires a JSON content type.
             string[] _contentTypes = new string[] { "application/json" };
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -673,7 +673,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -702,7 +702,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -726,7 +726,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyNrpzsSeznam> localVarResponse =
                 await this.AsynchronousClient.PostAsync<EkonomickeSubjektyNrpzsSeznam>(
                     "/ekonomicke-subjekty-nrpzs/vyhledat",
                     localVarRequestOptions,

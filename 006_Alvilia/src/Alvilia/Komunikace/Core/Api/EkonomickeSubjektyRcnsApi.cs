@@ -14,14 +14,14 @@ namespace Alvilia.Komunikace.Core.Api
     public class EkonomickeSubjektyRcnsApi
         : IEkonomickeSubjektyRcnsApi,
             IEkonomickeSubjektyRcnsApiSync,
-            Klasik.Komunikace.Core.Client.IApiAccessor,
+            Alvilia.Komunikace.Core.Client.IApiAccessor,
             IEkonomickeSubjektyRcnsApiAsync
     {
         /// <summary>
         /// Starts as a factory that never yields an exception, so responses pass through unchanged
         /// until a constructor replaces it.
         /// </summary>
-        private Klasik.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="EkonomickeSubjektyRcnsApi"/> class
@@ -41,27 +41,27 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // Both clients are created from this merged configuration, not from the raw argument.
             // A null base path still goes through the merge with the global instance.
-            this.Configuration = Klasik.Komunikace.Core.Client.Configuration.MergeConfigurations(
-                Klasik.Komunikace.Core.Client.GlobalConfiguration.Instance,
-                new Klasik.Komunikace.Core.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // The base path is fixed into this client here, and later changes to Configuration do
             // not reach it.
-            this.Client = new Klasik.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // The asynchronous client is a separate instance built from the same base path.
-            this.AsynchronousClient = new Klasik.Komunikace.Core.Client.ApiClient(
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(
                 this.Configuration.BasePath
             );
             // This swaps in the default factory so that non-success responses can be turned into
             // exceptions.
-            this.ExceptionFactory = Klasik.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="EkonomickeSubjektyRcnsApi"/> class
         /// </summary>
         /// <returns></returns>
-        public EkonomickeSubjektyRcnsApi(Klasik.Komunikace.Core.Client.Configuration configuration)
+        public EkonomickeSubjektyRcnsApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // A null configuration is rejected before merging, with the parameter name in the
             // exception.
@@ -70,17 +70,17 @@ namespace Alvilia.Komunikace.Core.Api
 
             // The global instance and the supplied configuration are merged, and the property
             // keeps the merged result rather than the caller's object.
-            this.Configuration = Klasik.Komunikace.Core.Client.Configuration.MergeConfigurations(
-                Klasik.Komunikace.Core.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
             // The clients take the base path from the merged result, so a path set only globally
             // still applies.
-            this.Client = new Klasik.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Klasik.Komunikace.Core.Client.ApiClient(
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(
                 this.Configuration.BasePath
             );
-            ExceptionFactory = Klasik.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -91,9 +91,9 @@ namespace Alvilia.Komunikace.Core.Api
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
         public EkonomickeSubjektyRcnsApi(
-            Klasik.Komunikace.Core.Client.ISynchronousClient client,
-            Klasik.Komunikace.Core.Client.IAsynchronousClient asyncClient,
-            Klasik.Komunikace.Core.Client.IReadableConfiguration configuration
+            Alvilia.Komunikace.Core.Client.ISynchronousClient client,
+            Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient,
+            Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration
         )
         {
             // All arguments are checked before anything is assigned, so failed construction leaves
@@ -112,7 +112,7 @@ namespace Alvilia.Komunikace.Core.Api
             this.Configuration = configuration;
             // Injected clients still get the default exception factory, the same as in the other
             // constructors.
-            this.ExceptionFactory = Klasik.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -130,24 +130,24 @@ namespace Alvilia.Komunikace.Core.Api
         /// Gets or sets the asynchronous client
         /// </summary>
         /// <value>The asynchronous client</value>
-        public Klasik.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// Gets or sets the synchronous client
         /// </summary>
         /// <value>The synchronous client.</value>
-        public Klasik.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Klasik.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Klasik.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -174,14 +174,14 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla osoby (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaného identifikačního čísla osoby (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo osoby (IČO) musí obsahovat přesný počet číslic a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickySubjektRcns</returns>
         public EkonomickySubjektRcns VratEkonomickySubjektRcns(string ico, int operationIndex = 0)
         {
             // Only the body is returned to the caller; status and headers are dropped here.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
                 VratEkonomickySubjektRcnsWithHttpInfo(ico);
             // Data is returned without a null check, so an empty body comes through as whatever
             // the client produced.
@@ -191,31 +191,31 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla osoby (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaného identifikačního čísla osoby (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo osoby (IČO) musí obsahovat přesný počet číslic a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickySubjektRcns</returns>
-        public Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> VratEkonomickySubjektRcnsWithHttpInfo(
+        public Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> VratEkonomickySubjektRcnsWithHttpInfo(
             string ico,
             int operationIndex = 0
         )
         {
             // verify the required parameter 'ico' is set
             if (ico == null)
-                throw new Klasik.Komunikace.Core.Client.ApiException(
+                throw new Alvilia.Komunikace.Core.Client.ApiException(
                     400,
                     "Missing required parameter 'ico' when calling EkonomickeSubjektyRcnsApi->VratEkonomickySubjektRcns"
                 );
 
             // Options are built fresh for every call, so nothing leaks from a previous request.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No content types are offered because this GET sends no body.
             string[] _contentTypes = new string[] {};
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -230,7 +230,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -243,7 +243,7 @@ namespace Alvilia.Komunikace.Core.Api
             // null check and is still sent.
             localVarRequestOptions.PathParameters.Add(
                 "ico",
-                Klasik.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
+                Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
             ); // path parameter
 
             // This label names the class and method for the client, alongside the operation index.
@@ -264,7 +264,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -289,7 +289,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
                 this.Client.Get<EkonomickySubjektRcns>(
                     "/ekonomicke-subjekty-rcns/{ico}",
                     localVarRequestOptions,
@@ -314,7 +314,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla osoby (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaného identifikačního čísla osoby (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo osoby (IČO) musí obsahovat přesný počet číslic a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -327,7 +327,7 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // ConfigureAwait(false) avoids resuming on the caller's context, which avoids
             // deadlocks for callers that block on the task.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
                 await VratEkonomickySubjektRcnsWithHttpInfoAsync(ico, operationIndex, cancellationToken)
                     .ConfigureAwait(false);
             // Only the body is returned from the asynchronous lookup.
@@ -337,13 +337,13 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamu o ekonomickém subjektu dle identifikačního čísla osoby (IČO). Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaného identifikačního čísla osoby (IČO). Lze získat jediný záznam dle zadaného parametru. Identifikační číslo osoby (IČO) musí obsahovat přesný počet číslic a musí být dle pravidel vypočítáno a biti platné.  Jednu kritérii -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/78054771
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (EkonomickySubjektRcns)</returns>
         public async System.Threading.Tasks.Task<
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns>
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns>
         > VratEkonomickySubjektRcnsWithHttpInfoAsync(
             string ico,
             int operationIndex = 0,
@@ -352,21 +352,21 @@ namespace Alvilia.Komunikace.Core.Api
         {
             // verify the required parameter 'ico' is set
             if (ico == null)
-                throw new Klasik.Komunikace.Core.Client.ApiException(
+                throw new Alvilia.Komunikace.Core.Client.ApiException(
                     400,
                     "Missing required parameter 'ico' when calling EkonomickeSubjektyRcnsApi->VratEkonomickySubjektRcns"
                 );
 
             // The rest of this method mirrors the synchronous lookup except for the transport
             // call, so the two have to change together.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // As a GET, this request has no body and therefore no content type.
             string[] _contentTypes = new string[] {};
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -378,7 +378,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -391,7 +391,7 @@ namespace Alvilia.Komunikace.Core.Api
             // call, not this setup.
             localVarRequestOptions.PathParameters.Add(
                 "ico",
-                Klasik.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
+                Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(ico, null)
             ); // path parameter
 
             // Both the synchronous and asynchronous lookups report the same operation label.
@@ -412,7 +412,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -436,7 +436,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickySubjektRcns> localVarResponse =
                 await this.AsynchronousClient.GetAsync<EkonomickySubjektRcns>(
                     "/ekonomicke-subjekty-rcns/{ico}",
                     localVarRequestOptions,
@@ -464,7 +464,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník pohřebišť nebo krematorií ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickeSubjektyRcnsSeznam</returns>
@@ -474,7 +474,7 @@ namespace Alvilia.Komunikace.Core.Api
         )
         {
             // Only the filter is forwarded. A null filter means the search runs without criteria.
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
                 VyhledejSeznamEkonomickychSubjektuRcnsWithHttpInfo(ekonomickeSubjektyRegistraceFiltr);
             // Only the deserialized list comes back from this call; the status code is not
             // exposed.
@@ -484,24 +484,24 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník pohřebišť nebo krematorií ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickeSubjektyRcnsSeznam</returns>
-        public Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> VyhledejSeznamEkonomickychSubjektuRcnsWithHttpInfo(
+        public Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> VyhledejSeznamEkonomickychSubjektuRcnsWithHttpInfo(
             EkonomickeSubjektyRegistraceFiltr ekonomickeSubjektyRegistraceFiltr = null,
             int operationIndex = 0
         )
         {
             // The search builds its own options object, independent of any other call.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The filter travels as a JSON body, so the POST declares a JSON content type.
             string[] _contentTypes = new string[] { "application/json" };
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -514,7 +514,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -547,7 +547,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -571,7 +571,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
                 this.Client.Post<EkonomickeSubjektyRcnsSeznam>(
                     "/ekonomicke-subjekty-rcns/vyhledat",
                     localVarRequestOptions,
@@ -597,7 +597,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník pohřebišť nebo krematorií ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -609,7 +609,7 @@ namespace Alvilia.Komunikace.Core.Api
         )
         {
             // The continuation runs off the caller's context because of ConfigureAwait(false).
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
                 await VyhledejSeznamEkonomickychSubjektuRcnsWithHttpInfoAsync(
                         ekonomickeSubjektyRegistraceFiltr,
                         operationIndex,
@@ -623,13 +623,13 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Metoda pro vyhledání záznamů o ekonomických subjektech dle zadaných kritérií. Metoda zajišťuje zpřístupnění dat o ekonomickém subjektu v RCNS dle zadaných kritérií. Lze získat seznam všech záznamů, nebo pouze záznamů dle zadaných kritérií.  Vlastník pohřebišť nebo krematorií ve Středočeském kraji -  127.0.0.1/respapi-test/ekonomicke-subjekty-rcns/vyhledat
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (EkonomickeSubjektyRcnsSeznam)</returns>
         public async System.Threading.Tasks.Task<
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam>
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam>
         > VyhledejSeznamEkonomickychSubjektuRcnsWithHttpInfoAsync(
             EkonomickeSubjektyRegistraceFiltr ekonomickeSubjektyRegistraceFiltr = null,
             int operationIndex = 0,
@@ -637,14 +637,14 @@ namespace Alvilia.Komunikace.Core.Api
         )
         {
             // These steps repeat the synchronous search and must be kept consistent with it.
-            Klasik.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
-                new Klasik.Komunikace.Core.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions =
+                new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The body is JSON, so a JSON content type is declared.
             string[] _contentTypes = new string[] { "application/json" };
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Klasik
+            string localVarHttpContentType = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -656,7 +656,7 @@ namespace Alvilia.Komunikace.Core.Api
             string[] _accepts = new string[] { "application/json" };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Klasik
+            string localVarHttpHeaderAccept = Alvilia
                 .Komunikace
                 .Core
                 .Client
@@ -685,7 +685,7 @@ namespace Alvilia.Komunikace.Core.Api
                 localVarRequestOptions.HeaderParameters.Add(
                     "Authorization",
                     "Basic "
-                        + Klasik
+                        + Alvilia
                             .Komunikace
                             .Core
                             .Client
@@ -709,7 +709,7 @@ namespace Alvilia.Komunikace.Core.Api
             }
 
             // make the HTTP request
-            Klasik.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
+            Alvilia.Komunikace.Core.Client.ApiResponse<EkonomickeSubjektyRcnsSeznam> localVarResponse =
                 await this.AsynchronousClient.PostAsync<EkonomickeSubjektyRcnsSeznam>(
                     "/ekonomicke-subjekty-rcns/vyhledat",
                     localVarRequestOptions,

@@ -144,7 +144,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickySubjektRs</returns>
@@ -159,7 +159,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickySubjektRs</returns>
@@ -228,7 +228,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -245,7 +245,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -313,7 +313,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RS, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickeSubjektyRsSeznam</returns>
@@ -327,7 +327,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RS, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickeSubjektyRsSeznam</returns>
@@ -390,7 +390,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RS, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -407,7 +407,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RS, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>

@@ -141,7 +141,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickySubjektRzp</returns>
@@ -156,7 +156,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickySubjektRzp</returns>
@@ -224,7 +224,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -240,7 +240,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vrať informace o ekonomickém subjektu, které lze využít pro ztotožnění ekonomického subjektu v jiném IS 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ico"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -303,7 +303,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RZP, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>EkonomickeSubjektyRzpSeznam</returns>
@@ -317,7 +317,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RZP, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of EkonomickeSubjektyRzpSeznam</returns>
@@ -378,7 +378,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RZP, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -394,7 +394,7 @@ namespace Alvilia.Komunikace.Core.Api
         /// <summary>
         /// Vyhledávací služba pro ekonomické subjekty v RZP, tato služba vybere ekonomické subjekty na základě filtru filter.  Tato akce nevyžaduje žádná jména proměnných. Vyhodnocuje pouze query string / JSON body při volání  Pokud nebyl uveden parametr sorter, je výsledný seznam vrácen v pořadí podle vnitřního ID automatizované evidence Ministerstva financí statistiky (MFS). 
         /// </summary>
-        /// <exception cref="Klasik.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="ekonomickeSubjektyRegistraceFiltr">  (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>

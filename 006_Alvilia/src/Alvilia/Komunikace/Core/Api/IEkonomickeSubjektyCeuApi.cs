@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.Model;
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System.ComponentModel.DataAnnotations;
-using FileParameter = Alvilia.Komunikace.Core.Client.FileParameter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.ComponentModel.DataAnnotations;
-using FileParameter = Alvilia.Komunikace.Core.Client.FileParameter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

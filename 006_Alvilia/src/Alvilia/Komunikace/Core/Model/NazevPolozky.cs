@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
-using FileParameter = Alvilia.Komunikace.Core.Client.FileParameter;
 using OpenAPIDateConverter = Alvilia.Komunikace.Core.Client.OpenAPIDateConverter;
 
 namespace Alvilia.Komunikace.Core.Model

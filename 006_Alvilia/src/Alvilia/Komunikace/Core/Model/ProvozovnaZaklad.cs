@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Alvilia.Komunikace.Core.Client;
-using FileParameter = Alvilia.Komunikace.Core.Client.FileParameter;
 using OpenAPIDateConverter = Alvilia.Komunikace.Core.Client.OpenAPIDateConverter;
 
 namespace Alvilia.Komunikace.Core.Model

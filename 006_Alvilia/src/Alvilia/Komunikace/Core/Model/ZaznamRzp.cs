@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;
-using Alvilia.Komunikace.Core.Client.Model;
 using Alvilia.Komunikace.Core.Client;
 using Newtonsoft.Json.Linq;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace Alvilia.Komunikace.Core.AI.Invoices;
 
 public static class AiInvoiceSchema

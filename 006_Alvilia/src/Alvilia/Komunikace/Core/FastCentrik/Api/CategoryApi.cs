@@ -3,7 +3,7 @@ using System.Net;
 using System.Net.Mime;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api {
@@ -18,7 +18,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// default factory, so this lambda only matters if a constructor is added that skips that
         /// assignment.
         /// </summary>
-        private Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CategoryApi"/> class
@@ -37,23 +37,23 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             // The global configuration is merged with a configuration that sets only BasePath, so
             // every other setting, including the API key, comes from GlobalConfiguration.Instance.
             // A null basePath means the global base path is used.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.FastCentrik.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // The synchronous and asynchronous clients are two separate instances built from the
             // same merged base path. Both are public and settable, so one can be replaced without
             // affecting the other.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CategoryApi"/> class
         /// using the supplied configuration object.
         /// </summary>
-        public CategoryApi(Alvilia.Komunikace.Core.FastCentrik.Client.Configuration configuration)
+        public CategoryApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // The null check has to come before the merge, so a null argument fails here instead
             // of being passed on to MergeConfigurations.
@@ -62,19 +62,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             // Values in the supplied configuration are merged over GlobalConfiguration.Instance.
             // The result is stored in this.Configuration and is not the object the caller passed,
             // so later changes to the caller's object do not reach this instance.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CategoryApi"/> class
         /// </summary>
-        public CategoryApi(Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient client, Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration configuration) 
+        public CategoryApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration) 
         {
             // This constructor skips the merge with the global configuration, so the given
             // configuration alone supplies the base path, the API key and the other settings. The
@@ -89,20 +89,20 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             this.Configuration = configuration;
             // The exception factory is the only piece not injected; it is always the default
             // factory and can be replaced later through the ExceptionFactory property.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Gets the async client.
         /// </summary>
         /// <value>The async client</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// Gets the client.
         /// </summary>
         /// <value>The client.</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path.
@@ -114,12 +114,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             // This getter is read twice at every call site, once for the null check and once for
             // the call. A concurrent set between those two reads could therefore switch to a
@@ -147,7 +147,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCategory</returns>
@@ -155,26 +155,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         {
             // Only Data is returned, so the status code and headers are dropped. Callers that need
             // them must use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = OpenApiCategoryCreateWithHttpInfo(model, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = OpenApiCategoryCreateWithHttpInfo(model, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCategory</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryCreateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryCreateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0)
         {
             // verify the required parameter 'model' is set
             if (model == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryCreate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryCreate");
 
             // A new RequestOptions is built on every call, so headers and parameters never carry
             // over from one request to the next.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Several content types are listed. SelectHeaderContentType chooses which of them
             // becomes the Content-Type header, and the same choice decides how Data is serialized.
@@ -191,11 +191,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
 
             // When the selector returns null, no Content-Type header is sent and the HTTP client's
             // default applies.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -221,7 +221,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             }
 
             // make the HTTP request
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = this.Client.Post<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>("/openapi/category", localVarRequestOptions, this.Configuration);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = this.Client.Post<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>("/openapi/category", localVarRequestOptions, this.Configuration);
             // The HTTP client returns a response object rather than throwing on error status
             // codes, so this is the only place a failed call becomes an exception. If the factory
             // is null, or it returns null for this response, the response is returned as it is and
@@ -241,7 +241,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -251,7 +251,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             // ConfigureAwait(false) stops the continuation from returning to a captured
             // synchronization context. Without it, a caller that blocks on the task from a UI or
             // legacy ASP.NET context could deadlock.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = await OpenApiCategoryCreateWithHttpInfoAsync(model, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = await OpenApiCategoryCreateWithHttpInfoAsync(model, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -259,18 +259,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCategory)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>> OpenApiCategoryCreateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>> OpenApiCategoryCreateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'model' is set
             if (model == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryCreate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryCreate");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -283,11 +283,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -319,7 +319,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         public void OpenApiCategoryDelete(string code, int operationIndex = 0)
@@ -333,17 +333,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Object(void)</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Object> OpenApiCategoryDeleteWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Object> OpenApiCategoryDeleteWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryDelete");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryDelete");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The empty array means the request has no body. The content-type selector is still
             // called, and a null result leaves the Content-Type header out.
@@ -353,11 +353,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -365,7 +365,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             // "/openapi/category/{code}". Only null is rejected above, so an empty string is still
             // accepted and sent. Any escaping of characters such as '/' happens in the client when
             // it builds the URL, not here.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CategoryApi.OpenApiCategoryDelete";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -377,7 +377,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             }
 
             // make the HTTP request
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Object> localVarResponse = this.Client.Delete<Object>("/openapi/category/{code}", localVarRequestOptions, this.Configuration);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Object> localVarResponse = this.Client.Delete<Object>("/openapi/category/{code}", localVarRequestOptions, this.Configuration);
             if (ExceptionFactory != null)
             {
                 Exception _exception = ExceptionFactory("OpenApiCategoryDelete", localVarResponse);
@@ -390,7 +390,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -403,18 +403,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Object>> OpenApiCategoryDeleteWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Object>> OpenApiCategoryDeleteWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryDelete");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryDelete");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -422,15 +422,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CategoryApi.OpenApiCategoryDelete";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -455,13 +455,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCategory</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory OpenApiCategoryGet(string code, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = OpenApiCategoryGetWithHttpInfo(code, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = OpenApiCategoryGetWithHttpInfo(code, operationIndex);
             // For a read, the category is inside OkResponseOfCategory and is not returned
             // directly. A missing code is reported by the factory only if it maps that status to
             // an exception; otherwise Data may be null.
@@ -471,17 +471,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCategory</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryGetWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryGetWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryGet");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryGet");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -489,17 +489,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // Get and Delete use the same path template and differ only in the HTTP verb, so
             // changes to the path must be made in both places.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CategoryApi.OpenApiCategoryGet";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -511,7 +511,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             }
 
             // make the HTTP request
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = this.Client.Get<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>("/openapi/category/{code}", localVarRequestOptions, this.Configuration);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = this.Client.Get<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>("/openapi/category/{code}", localVarRequestOptions, this.Configuration);
             if (ExceptionFactory != null)
             {
                 Exception _exception = ExceptionFactory("OpenApiCategoryGet", localVarResponse);
@@ -524,14 +524,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of OkResponseOfCategory</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryGetAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = await OpenApiCategoryGetWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = await OpenApiCategoryGetWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -539,18 +539,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Unique key for Category</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCategory)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>> OpenApiCategoryGetWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>> OpenApiCategoryGetWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryGet");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CategoryApi->OpenApiCategoryGet");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -558,15 +558,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CategoryApi.OpenApiCategoryGet";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -591,7 +591,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -601,14 +601,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <returns>CategoryListResponse</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse OpenApiCategoryList(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = OpenApiCategoryListWithHttpInfo(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = OpenApiCategoryListWithHttpInfo(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -616,12 +616,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <param name="page">Pagination control, sets the current page. (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CategoryListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> OpenApiCategoryListWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> OpenApiCategoryListWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // No parameter is required here, so there is no null check. Calling with every
             // argument left out sends a request with no query string, and the server's defaults
             // decide filtering and paging.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -629,11 +629,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -641,18 +641,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             // "filter by null". For disabled, false is a real filter: it is sent and it is
             // different from leaving the argument out.
             if (createdFrom != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (disabled != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             // itemsOnPage and page are sent exactly as given. Zero and negative values are not
             // checked here, and the server decides how to treat them. For example, itemsOnPage=50
             // with page=2 asks the server for its second page of 50 items.
             if (itemsOnPage != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
 
             // The list operation's name goes into both Operation and the factory call, keeping
             // hooks and error mapping consistent for this endpoint.
@@ -666,7 +666,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             }
 
             // make the HTTP request
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = this.Client.Get<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>("/openapi/category", localVarRequestOptions, this.Configuration);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = this.Client.Get<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>("/openapi/category", localVarRequestOptions, this.Configuration);
             if (ExceptionFactory != null)
             {
                 Exception _exception = ExceptionFactory("OpenApiCategoryList", localVarResponse);
@@ -679,7 +679,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -690,7 +690,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <returns>Task of CategoryListResponse</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> OpenApiCategoryListAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = await OpenApiCategoryListWithHttpInfoAsync(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = await OpenApiCategoryListWithHttpInfoAsync(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -698,7 +698,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -707,9 +707,9 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CategoryListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>> OpenApiCategoryListWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>> OpenApiCategoryListWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -717,24 +717,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (createdFrom != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (disabled != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             if (itemsOnPage != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
 
             localVarRequestOptions.Operation = "CategoryApi.OpenApiCategoryList";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -759,7 +759,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -770,14 +770,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         [Obsolete]
         public Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse OpenApiCategoryListObsolete(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = OpenApiCategoryListObsoleteWithHttpInfo(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = OpenApiCategoryListObsoleteWithHttpInfo(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -786,9 +786,9 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CategoryListResponse</returns>
         [Obsolete]
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> OpenApiCategoryListObsoleteWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> OpenApiCategoryListObsoleteWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -796,24 +796,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (createdFrom != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (disabled != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             if (itemsOnPage != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
 
             // The obsolete list takes the same parameters and returns the same response type as
             // OpenApiCategoryList, but calls "/openapi/category/list" instead. Both paths have to
@@ -828,7 +828,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             }
 
             // make the HTTP request
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = this.Client.Get<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>("/openapi/category/list", localVarRequestOptions, this.Configuration);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = this.Client.Get<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>("/openapi/category/list", localVarRequestOptions, this.Configuration);
             if (ExceptionFactory != null)
             {
                 Exception _exception = ExceptionFactory("OpenApiCategoryListObsolete", localVarResponse);
@@ -841,7 +841,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -853,7 +853,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         [Obsolete]
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> OpenApiCategoryListObsoleteAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = await OpenApiCategoryListObsoleteWithHttpInfoAsync(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse> localVarResponse = await OpenApiCategoryListObsoleteWithHttpInfoAsync(createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -861,7 +861,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Fetches categories that satisfy filtering criteria. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Fetches categories that were created after the provided timestamp. (optional)</param>
         /// <param name="createdTo">Fetches categories that were created before the provided timestamp. (optional)</param>
         /// <param name="disabled">Fetches categories based on provided availability status. (optional)</param>
@@ -871,11 +871,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CategoryListResponse)</returns>
         [Obsolete]
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>> OpenApiCategoryListObsoleteWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CategoryListResponse>> OpenApiCategoryListObsoleteWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // The async obsolete variant builds its query the same way as the sync one. Any change
             // to filter handling must be made in all four list methods.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -883,24 +883,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (createdFrom != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (disabled != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             if (itemsOnPage != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
 
             localVarRequestOptions.Operation = "CategoryApi.OpenApiCategoryListObsolete";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -925,7 +925,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCategory</returns>
@@ -933,24 +933,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         {
             // Update accepts the same Category model as Create. Which category gets changed
             // depends on what the model contains; nothing in the URL selects it.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = OpenApiCategoryUpdateWithHttpInfo(model, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = OpenApiCategoryUpdateWithHttpInfo(model, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCategory</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryUpdateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryUpdateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0)
         {
             // verify the required parameter 'model' is set
             if (model == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryUpdate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryUpdate");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -963,11 +963,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -985,7 +985,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
             }
 
             // make the HTTP request
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = this.Client.Put<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>("/openapi/category", localVarRequestOptions, this.Configuration);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = this.Client.Put<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>("/openapi/category", localVarRequestOptions, this.Configuration);
             if (ExceptionFactory != null)
             {
                 Exception _exception = ExceptionFactory("OpenApiCategoryUpdate", localVarResponse);
@@ -998,7 +998,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -1006,7 +1006,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> OpenApiCategoryUpdateAsync(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // The async wrapper returns only Data, in the same way as its synchronous counterpart.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = await OpenApiCategoryUpdateWithHttpInfoAsync(model, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory> localVarResponse = await OpenApiCategoryUpdateWithHttpInfoAsync(model, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -1014,18 +1014,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// <summary>
         /// Create, update, read or delete single category. 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="model"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCategory)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>> OpenApiCategoryUpdateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCategory>> OpenApiCategoryUpdateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.Category model, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'model' is set
             if (model == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryUpdate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'model' when calling CategoryApi->OpenApiCategoryUpdate");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -1038,11 +1038,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 

@@ -11,42 +11,42 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
     /// <summary>
     /// Represents a collection of functions to interact with the API endpoints
     /// </summary>
-    public partial class CommodityApi : ICommodityApi, ICommodityApiSync, Alvilia.Komunikace.Core.FastCentrik.Client.IApiAccessor, ICommodityApiAsync
+    public partial class CommodityApi : ICommodityApi, ICommodityApiSync, Alvilia.Komunikace.Core.Client.IApiAccessor, ICommodityApiAsync
     {
         /// <summary>
         /// Gets or sets the asynchronous client
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
         /// <summary>
         /// Gets or sets the synchronous client
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
         /// <summary>
         /// Gets or sets the configuration object
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory { get; set; }
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory { get; set; }
 
         /// <summary>
         /// Posts the related items of the product identified by code and returns the full response,
         /// with status, headers and body, to the caller. Both arguments are required, and a null
         /// for either throws ApiException with code 400 before any request is built or sent.
         /// </summary>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects>> OpenApiCommoditySaveCommodityRelatedWithHttpInfoAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.RelatedObjects related, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects>> OpenApiCommoditySaveCommodityRelatedWithHttpInfoAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.RelatedObjects related, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
             // verify the required parameter 'related' is set
             if (related == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'related' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'related' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
 
             // A fresh options object is built for each call, so headers and parameters from one
             // request never leak into another on the same CommodityApi instance.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // This is the list of body formats the endpoint accepts. The helper picks one from it,
             // and the order matters if the helper prefers earlier entries.
@@ -65,18 +65,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
 
             // The Content-Type header is set only when the helper returns a value. If it returns
             // null, the header is left for the client to decide.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
             // Accept is limited to JSON because the response is deserialized into a typed model.
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the route passed to PostAsync
             // below. If either one is renamed alone, the request goes out with an unfilled path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The whole RelatedObjects instance becomes the request body. The null check above
             // guarantees a body is always present.
             requestOptions.Data = related;
@@ -120,7 +120,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource OpenApiCommoditySaveCommodityResources(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityResource> resources, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource> localVarResponse = OpenApiCommoditySaveCommodityResourcesWithHttpInfo(code, resources);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource> localVarResponse = OpenApiCommoditySaveCommodityResourcesWithHttpInfo(code, resources);
             return localVarResponse.Data;
         }
 
@@ -129,18 +129,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// response arrives. A null code or a null list throws ApiException with code 400. An empty
         /// list passes the check and is sent as is.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource> OpenApiCommoditySaveCommodityResourcesWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityResource> resources, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource> OpenApiCommoditySaveCommodityResourcesWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityResource> resources, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
             // verify the required parameter 'resources' is set
             if (resources == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'resources' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'resources' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
 
             // A new options object is created for each call, so nothing is shared between
             // concurrent requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -157,17 +157,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
 
             // The Content-Type header is added only when the helper picks a type from the list
             // above.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" has to match {code} in the "/openapi/commodity/{code}/resources"
             // route.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = resources;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityResources";
             requestOptions.OperationIndex = operationIndex;
@@ -200,7 +200,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         {
             // ConfigureAwait(false) avoids resuming on the caller's synchronization context, so a
             // caller that blocks on this task does not deadlock on that context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource> localVarResponse = await OpenApiCommoditySaveCommodityResourcesWithHttpInfoAsync(code, resources, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource> localVarResponse = await OpenApiCommoditySaveCommodityResourcesWithHttpInfoAsync(code, resources, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
@@ -208,16 +208,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// This is the asynchronous twin of the synchronous resources call. Validation, headers and
         /// route must stay identical between the two, or the sync and async paths will diverge.
         /// </summary>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource>> OpenApiCommoditySaveCommodityResourcesWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityResource> resources, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityResource>> OpenApiCommoditySaveCommodityResourcesWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityResource> resources, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
             // verify the required parameter 'resources' is set
             if (resources == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'resources' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'resources' when calling CommodityApi->OpenApiCommoditySaveCommodityResources");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -232,16 +232,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" fills the {code} placeholder in the resources route.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = resources;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityResources";
             requestOptions.OperationIndex = operationIndex;
@@ -270,7 +270,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit OpenApiCommoditySaveCommodityUnits(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnit> units, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> localVarResponse = OpenApiCommoditySaveCommodityUnitsWithHttpInfo(code, units);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> localVarResponse = OpenApiCommoditySaveCommodityUnitsWithHttpInfo(code, units);
             return localVarResponse.Data;
         }
 
@@ -279,16 +279,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// ApiException with code 400 before any I/O happens, while an empty list is sent
         /// unchanged.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> OpenApiCommoditySaveCommodityUnitsWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnit> units, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> OpenApiCommoditySaveCommodityUnitsWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnit> units, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
             // verify the required parameter 'units' is set
             if (units == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'units' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'units' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -303,16 +303,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match {code} in "/openapi/commodity/{code}/units".
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = units;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityUnits";
             requestOptions.OperationIndex = operationIndex;
@@ -339,7 +339,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> OpenApiCommoditySaveCommodityUnitsAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnit> units, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> localVarResponse = await OpenApiCommoditySaveCommodityUnitsWithHttpInfoAsync(code, units, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit> localVarResponse = await OpenApiCommoditySaveCommodityUnitsWithHttpInfoAsync(code, units, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
@@ -347,16 +347,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// This is the asynchronous counterpart of the units save. Keep its checks and route in
         /// step with the synchronous version.
         /// </summary>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit>> OpenApiCommoditySaveCommodityUnitsWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnit> units, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit>> OpenApiCommoditySaveCommodityUnitsWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnit> units, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
             // verify the required parameter 'units' is set
             if (units == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'units' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'units' when calling CommodityApi->OpenApiCommoditySaveCommodityUnits");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -371,16 +371,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" is substituted into the units route.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = units;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityUnits";
             requestOptions.OperationIndex = operationIndex;
@@ -409,7 +409,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl OpenApiCommoditySaveCommodityUrl(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrl> models, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> localVarResponse = OpenApiCommoditySaveCommodityUrlWithHttpInfo(code, models);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> localVarResponse = OpenApiCommoditySaveCommodityUrlWithHttpInfo(code, models);
             return localVarResponse.Data;
         }
 
@@ -417,16 +417,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// Posts the list of web addresses for the product identified by code. A null code or a
         /// null list throws ApiException with code 400, and an empty list is still sent.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> OpenApiCommoditySaveCommodityUrlWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrl> models, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> OpenApiCommoditySaveCommodityUrlWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrl> models, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
             // verify the required parameter 'models' is set
             if (models == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'models' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'models' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -441,16 +441,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match {code} in the url route.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = models;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityUrl";
             requestOptions.OperationIndex = operationIndex;
@@ -478,23 +478,23 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> OpenApiCommoditySaveCommodityUrlAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrl> models, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> localVarResponse = await OpenApiCommoditySaveCommodityUrlWithHttpInfoAsync(code, models, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl> localVarResponse = await OpenApiCommoditySaveCommodityUrlWithHttpInfoAsync(code, models, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// This is the asynchronous twin of the url save, and must be kept in step with it.
         /// </summary>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl>> OpenApiCommoditySaveCommodityUrlWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrl> models, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl>> OpenApiCommoditySaveCommodityUrlWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrl> models, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
             // verify the required parameter 'models' is set
             if (models == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'models' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'models' when calling CommodityApi->OpenApiCommoditySaveCommodityUrl");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -509,15 +509,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = models;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityUrl";
             requestOptions.OperationIndex = operationIndex;
@@ -547,7 +547,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty OpenApiCommoditySaveCommodityWarranty(string code, Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarranty warranty, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> localVarResponse = OpenApiCommoditySaveCommodityWarrantyWithHttpInfo(code, warranty);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> localVarResponse = OpenApiCommoditySaveCommodityWarrantyWithHttpInfo(code, warranty);
             return localVarResponse.Data;
         }
 
@@ -555,16 +555,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// Posts the warranty for the product identified by code. A null argument for either
         /// parameter throws ApiException with code 400 before a request is built.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> OpenApiCommoditySaveCommodityWarrantyWithHttpInfo(string code, Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarranty warranty, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> OpenApiCommoditySaveCommodityWarrantyWithHttpInfo(string code, Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarranty warranty, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
             // verify the required parameter 'warranty' is set
             if (warranty == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'warranty' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'warranty' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -579,16 +579,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match {code} in the warranty route.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = warranty;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityWarranty";
             requestOptions.OperationIndex = operationIndex;
@@ -616,23 +616,23 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> OpenApiCommoditySaveCommodityWarrantyAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarranty warranty, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> localVarResponse = await OpenApiCommoditySaveCommodityWarrantyWithHttpInfoAsync(code, warranty, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty> localVarResponse = await OpenApiCommoditySaveCommodityWarrantyWithHttpInfoAsync(code, warranty, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// This is the asynchronous twin of the warranty save, with the same checks and route.
         /// </summary>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty>> OpenApiCommoditySaveCommodityWarrantyWithHttpInfoAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarranty warranty, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty>> OpenApiCommoditySaveCommodityWarrantyWithHttpInfoAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarranty warranty, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
             // verify the required parameter 'warranty' is set
             if (warranty == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'warranty' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'warranty' when calling CommodityApi->OpenApiCommoditySaveCommodityWarranty");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -647,15 +647,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = warranty;
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityWarranty";
             requestOptions.OperationIndex = operationIndex;
@@ -685,7 +685,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnitsResponse OpenApiCommodityUnits(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnitsResponse> localVarResponse = OpenApiCommodityUnitsWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUnitsResponse> localVarResponse = OpenApiCommodityUnitsWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
     }

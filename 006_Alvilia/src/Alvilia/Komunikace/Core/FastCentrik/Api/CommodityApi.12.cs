@@ -5,7 +5,7 @@ using System.Net;
 using System.Net.Mime;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -13,7 +13,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
     /// <summary>
     /// Represents a collection of functions to interact with the API endpoints
     /// </summary>
-    public partial class CommodityApi : ICommodityApi, ICommodityApiSync, Alvilia.Komunikace.Core.FastCentrik.Client.IApiAccessor, ICommodityApiAsync
+    public partial class CommodityApi : ICommodityApi, ICommodityApiSync, Alvilia.Komunikace.Core.Client.IApiAccessor, ICommodityApiAsync
     {
         /// <summary>
         /// Purpose: get URLs of specified commodities
@@ -41,7 +41,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // ConfigureAwait(false) lets the continuation run on any thread pool thread instead of
             // the caller's captured context. Without it, a caller that blocks on this task from a
             // single-threaded context can deadlock.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrlsResponse> localVarResponse = await OpenApiCommodityUrlsWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrlsResponse> localVarResponse = await OpenApiCommodityUrlsWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the deserialized body is returned, so the status code and headers are dropped
             // here. Callers that need them should use OpenApiCommodityUrlsWithHttpInfoAsync
             // directly.
@@ -68,11 +68,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Pagination - fetch results from a concrete page (optional, default to 1)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityUrlsResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrlsResponse> OpenApiCommodityUrlsWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrlsResponse> OpenApiCommodityUrlsWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // A fresh options object is built for every call, so headers and query parameters
             // never carry over from one request to the next.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // This is a GET with no body, so no content types are declared. The Content-Type
             // header is added only if SelectHeaderContentType still returns a value for an empty
@@ -81,7 +81,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The null guard keeps a null value from being added as a header.
             if (localVarRequestOptions_ContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarRequestOptions_ContentType);
@@ -92,7 +92,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
             // Only JSON is listed, so the response is expected to deserialize from JSON into
             // CommodityUrlsResponse.
-            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarRequestOptions_Accept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarRequestOptions_Accept);
 
@@ -105,48 +105,48 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 // The time window is not checked here. A range wider than the documented one hour,
                 // or createdTo earlier than createdFrom, is sent as given, and the server decides
                 // how to handle it.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // The list filters use the "multi" collection format, while the scalar filters use the
             // empty format. The null check does not catch an empty list, so an empty categoryCode
             // list is still handed to ParameterToMultiMap.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             // If categoryCode, commodityCode and masterCommodityCode are all null, the request is
             // still sent. The documented result is then empty, not an error.
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             // masterCommodityCode is a single string and is not split here. An empty string is not
             // null, so it is still added to the query.
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Paging is left to the caller. Each call fetches exactly one page, so reading
             // everything means raising page until a short or empty page comes back.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // authentication (BearerAuth) required
@@ -203,12 +203,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityUrlsResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrlsResponse>> OpenApiCommodityUrlsWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityUrlsResponse>> OpenApiCommodityUrlsWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // The async variant builds its request exactly like OpenApiCommodityUrlsWithHttpInfo.
             // A change to the headers or filters there must be mirrored here, or the two paths
             // will send different queries.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No request body is sent, so no content types are listed. The guard below decides
             // whether a Content-Type header appears.
@@ -216,7 +216,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarRequestOptions_ContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarRequestOptions_ContentType);
 
@@ -225,7 +225,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // The request accepts JSON only, to match the CommodityUrlsResponse model.
-            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarRequestOptions_Accept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarRequestOptions_Accept);
 
@@ -234,43 +234,43 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // split by the caller.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Category and commodity codes go through the "multi" collection format. An empty list
             // is not null and is still passed on.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // One call fetches a single page. The caller walks page numbers until the results run
             // out.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // authentication (BearerAuth) required
@@ -320,7 +320,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse OpenApiCommodityWarranties(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // The synchronous wrapper blocks the calling thread for the whole HTTP round trip.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse> localVarResponse = OpenApiCommodityWarrantiesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse> localVarResponse = OpenApiCommodityWarrantiesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             // Only Data is returned, and status and headers are discarded. Use
             // OpenApiCommodityWarrantiesWithHttpInfo to see them.
             return localVarResponse.Data;
@@ -346,7 +346,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) avoids resuming on a captured context, which prevents
             // deadlocks when callers block on the task.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse> localVarResponse = await OpenApiCommodityWarrantiesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse> localVarResponse = await OpenApiCommodityWarrantiesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // The wrapper unwraps Data only, and the HTTP status and headers are lost here.
             return localVarResponse.Data;
         }
@@ -366,18 +366,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Pagination - fetch results from a concrete page (optional, default to 1)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityWarrantiesResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse> OpenApiCommodityWarrantiesWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse> OpenApiCommodityWarrantiesWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // The warranties request is assembled the same way as the URLs request. Only the path
             // and operation name differ, so shared changes belong in both.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // A GET carries no body, so no content types are declared.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarRequestOptions_ContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarRequestOptions_ContentType);
 
@@ -386,7 +386,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // The request asks for JSON only, to deserialize into CommodityWarrantiesResponse.
-            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarRequestOptions_Accept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarRequestOptions_Accept);
 
@@ -394,44 +394,44 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // defaults. No range or date validation happens before sending.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // List filters use the "multi" format. An empty list passes the null check and is
             // still processed.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             // With no category, commodity or master code given, the request still goes out and the
             // documented result is empty.
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Paging is the caller's job, since each call returns a single page.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // authentication (BearerAuth) required
@@ -479,17 +479,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityWarrantiesResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse>> OpenApiCommodityWarrantiesWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityWarrantiesResponse>> OpenApiCommodityWarrantiesWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // This mirrors OpenApiCommodityWarrantiesWithHttpInfo step for step, apart from the
             // async client and the cancellation token. Keep the two in step.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarRequestOptions_ContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarRequestOptions_ContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarRequestOptions_ContentType);
 
@@ -497,7 +497,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             string[] _accepts = new string[] {
                     "application/json"
                 };
-            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarRequestOptions_Accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarRequestOptions_Accept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarRequestOptions_Accept);
 
@@ -505,42 +505,42 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // window is not validated here.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Category codes use the "multi" collection format. An empty list is still passed
             // along.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Each call fetches one page, and the caller iterates the page numbers.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // authentication (BearerAuth) required

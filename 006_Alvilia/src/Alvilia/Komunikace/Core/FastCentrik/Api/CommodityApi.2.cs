@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http.Json;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -15,7 +15,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get categories and commodity data Get extended data about categories and commodities. You can specify both categories and commodities filter.  It brings only commodities and categories which meet next conditions:  * it is not deleted - \&quot;deleted\&quot; flag is false * it is visible - \&quot;visible\&quot; flag is true * in future it will be also possible to filter just changes since given  timestamp (: &#x60;updatedAt&#x60; parameter)  Commodities are paginable.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -27,17 +27,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">required page number (optional, default to 1)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityCategoriesResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCategoriesResponse> OpenApiCommodityExtendedWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCategoriesResponse> OpenApiCommodityExtendedWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // One options object is built per call and carries the headers, query values,
             // operation name and index into the HTTP client, so nothing is shared between
             // concurrent requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // A GET to this endpoint sends no body, so no content type is listed here.
             string[] localVarHttpContentTypes = new string[] {
             };
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             // Content-Type is added only when a type was selected; with the empty list above, the
             // request goes out without it unless the selector returns a value.
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
@@ -47,7 +47,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             string[] localVarHttpHeaderAccepts = new string[] {
                 "application/json"
             };
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             // Accept is added only when the selector returns a value.
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
@@ -58,54 +58,54 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             {
                 // The empty collection format means a scalar value becomes a single createdFrom
                 // entry in the query.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             // createdFrom and createdTo are independent, so either bound may be sent alone to get
             // an open-ended range.
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             // A false value still passes the null check and is sent, which differs from leaving
             // the filter out.
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // The "multi" format repeats the key once per list element, for example
             // categoryCode=A&categoryCode=B for the list ["A", "B"]. An empty list still passes
             // the null check.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             // Commodity codes use the same repeated-key form as category codes, so several
             // commodities can be requested in one call.
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             // A false value is sent explicitly, just as a true one is.
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Per the parameter docs, the server accepts 10 to 1000 items and uses 500 when this
             // is left out. No range check is done here, so an out-of-range value reaches the
             // server unchanged.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             // When page is left out, the server returns its default first page. To read all
             // results, the caller has to raise this value on each call.
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -144,7 +144,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get categories and commodity data Get extended data about categories and commodities. You can specify both categories and commodities filter.  It brings only commodities and categories which meet next conditions:  * it is not deleted - \&quot;deleted\&quot; flag is false * it is visible - \&quot;visible\&quot; flag is true * in future it will be also possible to filter just changes since given  timestamp (: &#x60;updatedAt&#x60; parameter)  Commodities are paginable.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -161,7 +161,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context, so blocking on this task from a UI or legacy context does not deadlock.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCategoriesResponse> localVarResponse = await OpenApiCommodityExtendedWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCategoriesResponse> localVarResponse = await OpenApiCommodityExtendedWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the deserialized body is returned. Status and headers are dropped, so callers
             // that need them must use the WithHttpInfo variant.
             return localVarResponse.Data;
@@ -170,7 +170,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get categories and commodity data Get extended data about categories and commodities. You can specify both categories and commodities filter.  It brings only commodities and categories which meet next conditions:  * it is not deleted - \&quot;deleted\&quot; flag is false * it is visible - \&quot;visible\&quot; flag is true * in future it will be also possible to filter just changes since given  timestamp (: &#x60;updatedAt&#x60; parameter)  Commodities are paginable.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -183,65 +183,65 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityCategoriesResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCategoriesResponse>> OpenApiCommodityExtendedWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCategoriesResponse>> OpenApiCommodityExtendedWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // This is the asynchronous twin of OpenApiCommodityExtendedWithHttpInfo. It builds the
             // same query, so any change to one request must be copied to the other.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // A GET carries no body, so no content type is listed.
             string[] localVarHttpContentTypes = new string[] {
             };
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             string[] localVarHttpHeaderAccepts = new string[] {
                 "application/json"
             };
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             // As in the synchronous version, a filter is added only when it is non-null.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // The repeated-key "multi" form is used here as well; an empty list still passes the
             // null check.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Per the parameter docs, the allowed range is 10 to 1000, with 500 as the default;
             // nothing is checked on this side.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -273,7 +273,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get attributes of a commodity Get attributes of a commodity - only not deleted, but also disabled commodities
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -288,7 +288,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse OpenApiCommodityGetAttributes(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // The synchronous data-only call returns just the body of the full-response call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> localVarResponse = OpenApiCommodityGetAttributesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> localVarResponse = OpenApiCommodityGetAttributesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             // Status and headers are discarded here.
             return localVarResponse.Data;
         }
@@ -296,7 +296,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get attributes of a commodity Get attributes of a commodity - only not deleted, but also disabled commodities
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -308,23 +308,23 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">required page number (optional, default to 1)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityAttributesResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> OpenApiCommodityGetAttributesWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> OpenApiCommodityGetAttributesWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // This builds the request for /openapi/commodity/attributes. It takes the same filters
             // as the extended endpoint, and per the summary it also includes disabled, non-deleted
             // commodities.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // A GET carries no body, so no content type is listed.
             string[] localVarHttpContentTypes = new string[] {
             };
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             string[] localVarHttpHeaderAccepts = new string[] {
                 "application/json"
             };
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
@@ -332,41 +332,41 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // their meaning.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Each category code becomes its own repeated query entry.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Per the parameter docs, the allowed range is 10 to 1000, with 500 as the default.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -398,7 +398,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get attributes of a commodity Get attributes of a commodity - only not deleted, but also disabled commodities
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -414,7 +414,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> OpenApiCommodityGetAttributesAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // ConfigureAwait(false) avoids resuming on the caller's context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> localVarResponse = await OpenApiCommodityGetAttributesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse> localVarResponse = await OpenApiCommodityGetAttributesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the body is returned.
             return localVarResponse.Data;
         }
@@ -422,7 +422,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get attributes of a commodity Get attributes of a commodity - only not deleted, but also disabled commodities
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -435,60 +435,60 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityAttributesResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse>> OpenApiCommodityGetAttributesWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityAttributesResponse>> OpenApiCommodityGetAttributesWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // This is the asynchronous twin of the attributes request; its query building must
             // stay in step with the synchronous version.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] localVarHttpContentTypes = new string[] {
             };
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             string[] localVarHttpHeaderAccepts = new string[] {
                 "application/json"
             };
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Category codes use the repeated-key "multi" form.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -518,7 +518,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get availabilities of commodities 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -533,14 +533,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse OpenApiCommodityGetAvailabilities(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // The synchronous data-only call for stock availabilities returns just the body.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> localVarResponse = OpenApiCommodityGetAvailabilitiesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> localVarResponse = OpenApiCommodityGetAvailabilitiesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Get availabilities of commodities 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -552,63 +552,63 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">required page number (optional, default to 1)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityStockAvailabilityResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> OpenApiCommodityGetAvailabilitiesWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> OpenApiCommodityGetAvailabilitiesWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // This builds the request for /openapi/commodity/stock-availabilities, with the same
             // filter set as the other list endpoints.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // A GET carries no body, so no content type is listed.
             string[] localVarHttpContentTypes = new string[] {
             };
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             string[] localVarHttpHeaderAccepts = new string[] {
                 "application/json"
             };
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Each category code becomes its own query entry.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             // Per the parameter docs, the allowed range is 10 to 1000, with 500 as the default;
             // the value is not checked here.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -639,7 +639,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get availabilities of commodities 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -655,7 +655,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> OpenApiCommodityGetAvailabilitiesAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // ConfigureAwait(false) avoids resuming on the caller's context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> localVarResponse = await OpenApiCommodityGetAvailabilitiesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse> localVarResponse = await OpenApiCommodityGetAvailabilitiesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the deserialized body reaches the caller.
             return localVarResponse.Data;
         }
@@ -663,7 +663,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get availabilities of commodities 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">filter for commodities by time of insert into the database (local time) - bottom limit (optional)</param>
         /// <param name="createdTo">filter for commodities by time of insert into the database (local time) - upper limit (optional)</param>
         /// <param name="disabled">filter for disabled (not displayed) commodities (optional)</param>
@@ -676,60 +676,60 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityStockAvailabilityResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse>> OpenApiCommodityGetAvailabilitiesWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityStockAvailabilityResponse>> OpenApiCommodityGetAvailabilitiesWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? disabled = null, List<string> categoryCode = null, List<string> commodityCode = null, bool? excludeVariants = null, string masterCommodityCode = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // This is the asynchronous twin of the availabilities request; keep its query building
             // the same as in the synchronous version.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] localVarHttpContentTypes = new string[] {
             };
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             string[] localVarHttpHeaderAccepts = new string[] {
                 "application/json"
             };
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Category codes are sent in the repeated-key "multi" form.
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -759,7 +759,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get a single commodity availability This endpoint provides availabilities of all variations of a commodity with a given code. The provided code is case-sensitive.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfStockAvailabilityInfo</returns>
@@ -767,7 +767,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // This single-commodity lookup takes a case-sensitive code and returns availabilities
             // for all variations of that commodity.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfStockAvailabilityInfo> localVarResponse = OpenApiCommodityGetAvailabilityWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfStockAvailabilityInfo> localVarResponse = OpenApiCommodityGetAvailabilityWithHttpInfo(code);
             // Only the body is returned; status and headers are dropped.
             return localVarResponse.Data;
         }

@@ -3,7 +3,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -13,18 +13,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
     /// </summary>
     public partial class CommodityApi : ICommodityApi
     {
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfStockAvailabilityInfo</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfStockAvailabilityInfo> OpenApiCommodityGetAvailabilityWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfStockAvailabilityInfo> OpenApiCommodityGetAvailabilityWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetAvailability");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetAvailability");
 
             // Fresh options are built on every call, so headers and path values from one request
             // never carry over into the next.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No content types are listed because this GET sends no body; if the selector returns
             // null for an empty list, no Content-Type header is added.
@@ -32,7 +32,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The header is added only for a non-null selection, so an empty candidate list never
             // produces an empty Content-Type value.
             if (_contentType != null)
@@ -44,14 +44,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
             // With "application/json" as the only candidate, the Accept header asks for JSON,
             // which the typed response model is deserialised from.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // A null selection leaves Accept out entirely rather than sending an empty value.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // This name is shared with the async variant, so anything keyed on it treats both
             // paths as one operation.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetAvailability";
@@ -90,7 +90,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfStockAvailabilityInfo;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of Any</returns>
@@ -99,24 +99,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // ConfigureAwait(false) stops the continuation from resuming on the caller's captured
             // context, which keeps callers that block on this task from deadlocking on that
             // context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfStockAvailabilityInfo> localVarResponse = await OpenApiCommodityGetAvailabilityWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfStockAvailabilityInfo> localVarResponse = await OpenApiCommodityGetAvailabilityWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the deserialised body is returned; status code and headers are dropped, and
             // Data may be null if the body was empty.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfStockAvailabilityInfo)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfStockAvailabilityInfo>> OpenApiCommodityGetAvailabilityWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfStockAvailabilityInfo>> OpenApiCommodityGetAvailabilityWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetAvailability");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetAvailability");
 
             // Built fresh per call, so concurrent async requests never share header or path state.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Empty because this GET carries no body; a null selection means no Content-Type
             // header is sent.
@@ -124,7 +124,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Skipped when nothing was selected, so no empty Content-Type goes out.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -134,14 +134,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON is the only accepted type because the result is read into a typed JSON model.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // A null selection leaves Accept out rather than sending it blank.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The same name as the synchronous variant, so both paths are identified alike.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetAvailability";
             // This carries through whatever index the caller passed, zero by default.
@@ -176,36 +176,36 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfStockAvailabilityInfo;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Any</returns>
         public OkResponseOfCommodity OpenApiCommodityGetCommodity(string code, int operationIndex = 0)
         {
             // Only code is passed on, so the inner call always runs with operationIndex at its
             // default of zero.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodity> localVarResponse = OpenApiCommodityGetCommodityWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodity> localVarResponse = OpenApiCommodityGetCommodityWithHttpInfo(code);
             // Drops status and headers; Data may be null when the body is empty.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Any</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodity> OpenApiCommodityGetCommodityWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodity> OpenApiCommodityGetCommodityWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodity");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodity");
 
             // A new options object per call keeps each request's headers separate.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body is sent with this GET, so there are no content types to offer.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Added only when a type was selected, which with an empty list it may not be.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -215,14 +215,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON is requested because the body is deserialised into a JSON model.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Left out when the selection is null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Matches the async variant's name, so both count as one operation.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodity";
             // The index reaching this point is zero when the call came through the plain wrapper.
@@ -253,7 +253,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodity;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of Any</returns>
@@ -261,30 +261,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) avoids resuming on the caller's context; unlike the sync
             // wrapper, index and token are both passed on.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodity> localVarResponse = await OpenApiCommodityGetCommodityWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodity> localVarResponse = await OpenApiCommodityGetCommodityWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Data only; it may be null for an empty body.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodity)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodity>> OpenApiCommodityGetCommodityWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodity>> OpenApiCommodityGetCommodityWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodity");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodity");
 
             // Per-call options, never shared between concurrent requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Empty because this GET has no request body.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // No Content-Type header is sent when the selection is null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -294,14 +294,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // Only JSON is offered, matching the typed model the response is read into.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted rather than sent blank when nothing was selected.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Same name as the synchronous call, so both paths share one identity.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodity";
             // This holds the caller's index, zero by default.
@@ -333,35 +333,35 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodity;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Any</returns>
         public OkResponseOfCommodityAttribute OpenApiCommodityGetCommodityAttributes(string code, int operationIndex = 0)
         {
             // The index is not forwarded, so the inner call always records zero.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = OpenApiCommodityGetCommodityAttributesWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = OpenApiCommodityGetCommodityAttributesWithHttpInfo(code);
             // Status and headers are dropped; Data can be null.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Any</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute> OpenApiCommodityGetCommodityAttributesWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute> OpenApiCommodityGetCommodityAttributesWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityAttributes");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityAttributes");
 
             // Fresh options per call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body on this GET, hence no content types.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Skipped on a null selection.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -371,14 +371,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only, to match the attribute model being deserialised.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when nothing is selected.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Shared with the async variant.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityAttributes";
             // Zero when reached through the plain wrapper.
@@ -408,7 +408,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityAttribute;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of Any</returns>
@@ -416,30 +416,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's context; the index and
             // token are forwarded.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = await OpenApiCommodityGetCommodityAttributesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = await OpenApiCommodityGetCommodityAttributesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Data only, possibly null.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityAttribute)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute>> OpenApiCommodityGetCommodityAttributesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute>> OpenApiCommodityGetCommodityAttributesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityAttributes");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityAttributes");
 
             // Per-call options, so concurrent calls stay separate.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // This GET has no body.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // No header on a null selection.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -449,14 +449,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Left out when the selection is null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Same name as the sync path.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityAttributes";
             // Caller's index, zero by default.
@@ -487,35 +487,35 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityAttribute;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Any</returns>
         public OkResponseOfCommodityCategory OpenApiCommodityGetCommodityCategories(string code, int operationIndex = 0)
         {
             // The index is not forwarded, so zero is recorded.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = OpenApiCommodityGetCommodityCategoriesWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = OpenApiCommodityGetCommodityCategoriesWithHttpInfo(code);
             // Data only, possibly null.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Any</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory> OpenApiCommodityGetCommodityCategoriesWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory> OpenApiCommodityGetCommodityCategoriesWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCategories");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCategories");
 
             // Fresh options per call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body on this GET.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Skipped when null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -525,14 +525,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only, for the category model.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Shared with the async variant.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityCategories";
             // Zero when reached through the wrapper.
@@ -562,7 +562,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityCategory;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of Any</returns>
@@ -570,30 +570,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Forwards index and token; ConfigureAwait(false) avoids resuming on the caller's
             // context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = await OpenApiCommodityGetCommodityCategoriesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = await OpenApiCommodityGetCommodityCategoriesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Data only.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityCategory)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory>> OpenApiCommodityGetCommodityCategoriesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory>> OpenApiCommodityGetCommodityCategoriesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCategories");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCategories");
 
             // Per-call options.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No request body.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // No header on null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -603,14 +603,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Same name as the sync path.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityCategories";
             // Caller's index.
@@ -641,35 +641,35 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityCategory;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Any</returns>
         public OkResponseOfCommodityCharge OpenApiCommodityGetCommodityCharges(string code, int operationIndex = 0)
         {
             // The index is not forwarded, so zero is recorded.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = OpenApiCommodityGetCommodityChargesWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = OpenApiCommodityGetCommodityChargesWithHttpInfo(code);
             // Data only.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Any</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge> OpenApiCommodityGetCommodityChargesWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge> OpenApiCommodityGetCommodityChargesWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCharges");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCharges");
 
             // Fresh options.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body on this GET.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Skipped when null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -679,14 +679,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only, for the charge model.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Shared with the async variant.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityCharges";
             // Zero through the wrapper.
@@ -716,37 +716,37 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityCharge;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of Any</returns>
         public async System.Threading.Tasks.Task<OkResponseOfCommodityCharge> OpenApiCommodityGetCommodityChargesAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // Index and token forwarded; the continuation does not resume on the caller's context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = await OpenApiCommodityGetCommodityChargesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = await OpenApiCommodityGetCommodityChargesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Data only.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityCharge)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge>> OpenApiCommodityGetCommodityChargesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge>> OpenApiCommodityGetCommodityChargesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCharges");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityCharges");
 
             // Per-call options.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // No header on null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -756,14 +756,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Same name as the sync path.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityCharges";
             // Caller's index.
@@ -794,35 +794,35 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityCharge;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Any</returns>
         public OkResponseOfCommodityGift OpenApiCommodityGetCommodityGifts(string code, int operationIndex = 0)
         {
             // The index is not forwarded, so zero is recorded.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityGift> localVarResponse = OpenApiCommodityGetCommodityGiftsWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityGift> localVarResponse = OpenApiCommodityGetCommodityGiftsWithHttpInfo(code);
             // Data only.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Any</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityGift> OpenApiCommodityGetCommodityGiftsWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityGift> OpenApiCommodityGetCommodityGiftsWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityGifts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityGifts");
 
             // Fresh options.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body on this GET.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Skipped when null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -832,14 +832,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only, for the gift model.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Shared with the async variant.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityGifts";
             // Zero through the wrapper.
@@ -869,37 +869,37 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityGift;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of Any</returns>
         public async System.Threading.Tasks.Task<OkResponseOfCommodityGift> OpenApiCommodityGetCommodityGiftsAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // Index and token forwarded; ConfigureAwait(false) applies here too.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityGift> localVarResponse = await OpenApiCommodityGetCommodityGiftsWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityGift> localVarResponse = await OpenApiCommodityGetCommodityGiftsWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Data only.
             return localVarResponse.Data;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityGift)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityGift>> OpenApiCommodityGetCommodityGiftsWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityGift>> OpenApiCommodityGetCommodityGiftsWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityGifts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityGifts");
 
             // Per-call options.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No body.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string _contentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string _contentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // No header on null.
             if (_contentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", _contentType);
@@ -909,14 +909,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     "application/json"
                 };
             // JSON only.
-            string _accept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string _accept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Omitted when null.
             if (_accept != null)
                 requestOptions.HeaderParameters.Add("Accept", _accept);
 
 
             // path parameters
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Same name as the sync path.
             requestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityGifts";
             // Caller's index.
@@ -947,13 +947,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             return kResponseOfCommodityGift;
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Any</returns>
         public OkResponseOfCommodityLink OpenApiCommodityGetCommodityLinks(string code, int operationIndex = 0)
         {
             // Only code is passed, so the link request always records operationIndex zero.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityLink> localVarResponse = OpenApiCommodityGetCommodityLinksWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityLink> localVarResponse = OpenApiCommodityGetCommodityLinksWithHttpInfo(code);
             // Status and headers are dropped; Data may be null for an empty body.
             return localVarResponse.Data;
         }

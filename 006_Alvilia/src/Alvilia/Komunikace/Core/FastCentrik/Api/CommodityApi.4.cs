@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -38,7 +38,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity links for a commodity. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCommodityLink</returns>
@@ -57,7 +57,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The Content-Type header is added only when the selection yields a value. With the
             // empty list above, whether it is sent depends on SelectHeaderContentType.
             if (localVarContentType != null)
@@ -69,13 +69,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the request path. Only null is
             // rejected above, so an empty code still reaches this line and is sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // This operation name identifies the call on the request options. It must stay
             // consistent with the name passed to ExceptionFactory below.
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityLinks";
@@ -112,7 +112,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity links for a commodity. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -121,7 +121,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. Any exception from the ExceptionFactory propagates through this await.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityLink> localVarResponse = await OpenApiCommodityGetCommodityLinksWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityLink> localVarResponse = await OpenApiCommodityGetCommodityLinksWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -129,27 +129,27 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity links for a commodity. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityLink)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityLink>> OpenApiCommodityGetCommodityLinksWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityLink>> OpenApiCommodityGetCommodityLinksWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityLinks");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityLinks");
 
             // A fresh options object is built for every call, so headers and path parameters never
             // carry over between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // This is a GET request with no body, so no content types are listed.
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The Content-Type header is added only when the selection yields a value. With the
             // empty list above, whether it is sent depends on SelectHeaderContentType.
             if (localVarContentType != null)
@@ -161,13 +161,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the request path. Only null is
             // rejected above, so an empty code still reaches this line and is sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // This operation name identifies the call on the request options. It must stay
             // consistent with the name passed to ExceptionFactory below.
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityLinks";
@@ -205,7 +205,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity parameters for a commodity. Returns HTTP status 404 if commodity not found. Notes are no longer returned. Use update and GetCommodityNotesPaged.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityParameter</returns>
@@ -213,14 +213,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the Data payload is returned here. The status code and headers from the full
             // response are dropped, so callers that need them should use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityParameter> localVarResponse = OpenApiCommodityGetCommodityParametersWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityParameter> localVarResponse = OpenApiCommodityGetCommodityParametersWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Returns commodity parameters for a commodity. Returns HTTP status 404 if commodity not found. Notes are no longer returned. Use update and GetCommodityNotesPaged.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCommodityParameter</returns>
@@ -236,7 +236,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -245,13 +245,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the parameters path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityParameters";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -282,7 +282,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity parameters for a commodity. Returns HTTP status 404 if commodity not found. Notes are no longer returned. Use update and GetCommodityNotesPaged.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -291,7 +291,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. The cancellation token flows through to the HTTP call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityParameter> localVarResponse = await OpenApiCommodityGetCommodityParametersWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityParameter> localVarResponse = await OpenApiCommodityGetCommodityParametersWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -299,24 +299,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity parameters for a commodity. Returns HTTP status 404 if commodity not found. Notes are no longer returned. Use update and GetCommodityNotesPaged.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityParameter)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityParameter>> OpenApiCommodityGetCommodityParametersWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityParameter>> OpenApiCommodityGetCommodityParametersWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityParameters");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityParameters");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -325,13 +325,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the parameters path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityParameters";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -363,7 +363,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity related persons overrides. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityPerson</returns>
@@ -371,14 +371,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the Data payload is returned here. The status code and headers from the full
             // response are dropped, so callers that need them should use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityPerson> localVarResponse = OpenApiCommodityGetCommodityPersonsWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityPerson> localVarResponse = OpenApiCommodityGetCommodityPersonsWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Returns commodity related persons overrides. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCommodityPerson</returns>
@@ -394,7 +394,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -403,13 +403,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the persons path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityPersons";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -440,7 +440,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity related persons overrides. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -449,7 +449,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. The cancellation token flows through to the HTTP call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityPerson> localVarResponse = await OpenApiCommodityGetCommodityPersonsWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityPerson> localVarResponse = await OpenApiCommodityGetCommodityPersonsWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -457,24 +457,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity related persons overrides. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityPerson)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityPerson>> OpenApiCommodityGetCommodityPersonsWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityPerson>> OpenApiCommodityGetCommodityPersonsWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityPersons");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityPersons");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -483,13 +483,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the persons path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityPersons";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -521,7 +521,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity prices. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfPrices</returns>
@@ -529,14 +529,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the Data payload is returned here. The status code and headers from the full
             // response are dropped, so callers that need them should use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfPrices> localVarResponse = OpenApiCommodityGetCommodityPricesWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfPrices> localVarResponse = OpenApiCommodityGetCommodityPricesWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Returns commodity prices. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfPrices</returns>
@@ -552,7 +552,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -561,13 +561,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the prices path. An empty string
             // passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityPrices";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -598,7 +598,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity prices. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -607,7 +607,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. The cancellation token flows through to the HTTP call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfPrices> localVarResponse = await OpenApiCommodityGetCommodityPricesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfPrices> localVarResponse = await OpenApiCommodityGetCommodityPricesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -615,24 +615,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity prices. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfPrices)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfPrices>> OpenApiCommodityGetCommodityPricesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfPrices>> OpenApiCommodityGetCommodityPricesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityPrices");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityPrices");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -641,13 +641,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the prices path. An empty string
             // passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityPrices";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -679,7 +679,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns a commodity pricing. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfPricing</returns>
@@ -687,14 +687,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the Data payload is returned here. The status code and headers from the full
             // response are dropped, so callers that need them should use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfPricing> localVarResponse = OpenApiCommodityGetCommodityPricingWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfPricing> localVarResponse = OpenApiCommodityGetCommodityPricingWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Returns a commodity pricing. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfPricing</returns>
@@ -710,7 +710,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -719,13 +719,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the pricing path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityPricing";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -756,7 +756,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns a commodity pricing. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -765,7 +765,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. The cancellation token flows through to the HTTP call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfPricing> localVarResponse = await OpenApiCommodityGetCommodityPricingWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfPricing> localVarResponse = await OpenApiCommodityGetCommodityPricingWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -773,24 +773,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns a commodity pricing. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfPricing)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfPricing>> OpenApiCommodityGetCommodityPricingWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfPricing>> OpenApiCommodityGetCommodityPricingWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityPricing");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -799,13 +799,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the pricing path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityPricing";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -837,7 +837,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity related objects. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfRelatedObjects</returns>
@@ -845,14 +845,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the Data payload is returned here. The status code and headers from the full
             // response are dropped, so callers that need them should use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfRelatedObjects> localVarResponse = OpenApiCommodityGetCommodityRelatedWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfRelatedObjects> localVarResponse = OpenApiCommodityGetCommodityRelatedWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Returns commodity related objects. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfRelatedObjects</returns>
@@ -868,7 +868,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -877,13 +877,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the related path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityRelated";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -914,7 +914,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity related objects. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -923,7 +923,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. The cancellation token flows through to the HTTP call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfRelatedObjects> localVarResponse = await OpenApiCommodityGetCommodityRelatedWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfRelatedObjects> localVarResponse = await OpenApiCommodityGetCommodityRelatedWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -931,24 +931,24 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity related objects. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfRelatedObjects)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfRelatedObjects>> OpenApiCommodityGetCommodityRelatedWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfRelatedObjects>> OpenApiCommodityGetCommodityRelatedWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityRelated");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityRelated");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
-            string localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -957,13 +957,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
             // to determine the Accept header
-            string localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the {code} placeholder in the related path. An empty
             // string passes the null check and is still sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityRelated";
             localVarRequestOptions.OperationIndex = operationIndex;
 
@@ -995,7 +995,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns commodity resources paging infromation and headers. Returns HTTP status 404 if commodity not found.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Commodity code</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityResource</returns>
@@ -1003,7 +1003,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the Data payload is returned here. The status code and headers from the full
             // response are dropped, so callers that need them should use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityResource> localVarResponse = OpenApiCommodityGetCommodityResourcesWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityResource> localVarResponse = OpenApiCommodityGetCommodityResourcesWithHttpInfo(code);
             return localVarResponse.Data;
         }
     }

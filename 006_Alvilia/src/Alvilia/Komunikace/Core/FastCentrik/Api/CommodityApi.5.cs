@@ -4,7 +4,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -17,19 +17,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns enum values for commodity resources.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityResource</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityResource> OpenApiCommodityGetCommodityResourcesWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityResource> OpenApiCommodityGetCommodityResourcesWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityResources");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityResources");
 
             // Each call builds its own RequestOptions, so headers and parameters from one request
             // never leak into another.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The list is empty because this GET sends no body. The Content-Type header is added
             // below only if the selector returns a non-null value.
@@ -44,18 +44,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // Check for null before adding the header, so an empty content-type list adds no
             // Content-Type header.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
             // Accept is set from the list above, so the service is asked for JSON.
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The converted code fills the {code} placeholder in the route template below. Only
             // null is rejected above, so an empty string still gets this far.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             // This name and the index tag the request with this operation. The same pair is used
             // in the asynchronous form, so both forms carry the same tag.
@@ -91,7 +91,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns enum values for commodity resources.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -100,7 +100,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context. This avoids deadlocks when a caller blocks on the task.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityResource> localVarResponse = await OpenApiCommodityGetCommodityResourcesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityResource> localVarResponse = await OpenApiCommodityGetCommodityResourcesWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the body is returned. Failures surface only through the null-code check and
             // ExceptionFactory.
             return localVarResponse.Data;
@@ -110,20 +110,20 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Returns enum values for commodity resources.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityResource)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityResource>> OpenApiCommodityGetCommodityResourcesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityResource>> OpenApiCommodityGetCommodityResourcesWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityResources");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityResources");
 
             // Each call builds its own RequestOptions, so concurrent calls on one instance do not
             // share header or parameter collections.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The list is empty because this GET sends no body.
             string[] _contentTypes = new string[] {
@@ -137,17 +137,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // Content-Type is added only for a non-null selection, so the empty list above adds
             // nothing.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The converted code replaces {code} in the route. A null code was already rejected
             // with a 400 ApiException before any request is sent.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityResources";
             // The tag matches the blocking form, so both forms are reported as the same operation.
@@ -179,14 +179,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity units Gets the list of units and their IDs or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityUnit</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUnit OpenApiCommodityGetCommodityUnits(string code, int operationIndex = 0)
         {
             // Only the code is passed on; operationIndex stays at the callee's default of 0.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUnit> localVarResponse = OpenApiCommodityGetCommodityUnitsWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUnit> localVarResponse = OpenApiCommodityGetCommodityUnitsWithHttpInfo(code);
             // Only the body is returned. A response accepted by ExceptionFactory, or seen when no
             // factory is set, yields whatever Data holds.
             return localVarResponse.Data;
@@ -195,19 +195,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity units Gets the list of units and their IDs or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityUnit</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUnit> OpenApiCommodityGetCommodityUnitsWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUnit> OpenApiCommodityGetCommodityUnitsWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUnits");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUnits");
 
             // Fresh options per call keep header and parameter collections from being shared
             // between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -220,16 +220,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // Content-Type is added only when the selector returns non-null. This GET lists no
             // content types.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The code fills {code} in the units route. Only null is rejected above.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityUnits";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -258,7 +258,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity units Gets the list of units and their IDs or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -267,7 +267,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) detaches the continuation from the caller's context. Here the
             // index and token are forwarded.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUnit> localVarResponse = await OpenApiCommodityGetCommodityUnitsWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUnit> localVarResponse = await OpenApiCommodityGetCommodityUnitsWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -275,19 +275,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity units Gets the list of units and their IDs or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityUnit)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUnit>> OpenApiCommodityGetCommodityUnitsWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUnit>> OpenApiCommodityGetCommodityUnitsWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUnits");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUnits");
 
             // Fresh options per call keep concurrent requests independent.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -298,16 +298,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The code fills {code} in the units route.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityUnits";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -334,33 +334,33 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity URL Gets commodity URL or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityUrl</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityUrl OpenApiCommodityGetCommodityUrl(string code, int operationIndex = 0)
         {
             // Only the code is passed on; operationIndex stays at the callee's default of 0.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUrl> localVarResponse = OpenApiCommodityGetCommodityUrlWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUrl> localVarResponse = OpenApiCommodityGetCommodityUrlWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets commodity URL Gets commodity URL or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityUrl</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUrl> OpenApiCommodityGetCommodityUrlWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUrl> OpenApiCommodityGetCommodityUrlWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUrl");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUrl");
 
             // Fresh options per call keep header and parameter collections from being shared
             // between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -371,16 +371,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The code fills {code} in the url route. Only null is rejected above.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityUrl";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -407,7 +407,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity URL Gets commodity URL or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -416,7 +416,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's context, and the token
             // is passed through to the request.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUrl> localVarResponse = await OpenApiCommodityGetCommodityUrlWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUrl> localVarResponse = await OpenApiCommodityGetCommodityUrlWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -424,19 +424,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity URL Gets commodity URL or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityUrl)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityUrl>> OpenApiCommodityGetCommodityUrlWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityUrl>> OpenApiCommodityGetCommodityUrlWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUrl");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityUrl");
 
             // Fresh options per call keep concurrent requests independent.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -447,16 +447,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The code fills {code} in the url route.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityUrl";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -483,33 +483,33 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity warranty period Gets commodity warranty period or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityWarranty</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityWarranty OpenApiCommodityGetCommodityWarranty(string code, int operationIndex = 0)
         {
             // Only the code is passed on; operationIndex stays at the callee's default of 0.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityWarranty> localVarResponse = OpenApiCommodityGetCommodityWarrantyWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityWarranty> localVarResponse = OpenApiCommodityGetCommodityWarrantyWithHttpInfo(code);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets commodity warranty period Gets commodity warranty period or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfCommodityWarranty</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityWarranty> OpenApiCommodityGetCommodityWarrantyWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityWarranty> OpenApiCommodityGetCommodityWarrantyWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityWarranty");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityWarranty");
 
             // Fresh options per call keep header and parameter collections from being shared
             // between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -520,16 +520,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The code fills {code} in the warranty route. Only null is rejected above.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityWarranty";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -556,7 +556,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity warranty period Gets commodity warranty period or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -565,7 +565,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's context, and the token
             // is passed through to the request.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityWarranty> localVarResponse = await OpenApiCommodityGetCommodityWarrantyWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityWarranty> localVarResponse = await OpenApiCommodityGetCommodityWarrantyWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -573,19 +573,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity warranty period Gets commodity warranty period or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityWarranty)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityWarranty>> OpenApiCommodityGetCommodityWarrantyWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityWarranty>> OpenApiCommodityGetCommodityWarrantyWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityWarranty");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommodityGetCommodityWarranty");
 
             // Fresh options per call keep concurrent requests independent.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -596,16 +596,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The code fills {code} in the warranty route.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGetCommodityWarranty";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -632,7 +632,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity gifts Gets gifts or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">(optional)</param>
         /// <param name="createdTo">(optional)</param>
         /// <param name="disabled">(optional)</param>
@@ -648,14 +648,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // All nine filters are forwarded in order, but operationIndex is not. Keep the
             // argument order in step with the callee's parameter list.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityGiftsResponse> localVarResponse = OpenApiCommodityGiftsWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CommodityGiftsResponse> localVarResponse = OpenApiCommodityGiftsWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets commodity gifts Gets gifts or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">(optional)</param>
         /// <param name="createdTo">(optional)</param>
         /// <param name="disabled">(optional)</param>
@@ -667,11 +667,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">integer (int32) (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>CommodityGiftsResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityGiftsResponse> OpenApiCommodityGiftsWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<CommodityGiftsResponse> OpenApiCommodityGiftsWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // Unlike the code-based calls, nothing here is required, so there is no null check
             // before building the request.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -682,38 +682,38 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // Each filter is added only when it is non-null, so leaving every argument at its
             // default asks for the unfiltered list.
             if (createdFrom != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (disabled != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             // The "multi" format repeats the key once per list element. For example, categoryCode
             // ["a","b"] becomes categoryCode=a&categoryCode=b.
             if (categoryCode != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             if (commodityCode != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             if (excludeVariants != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             if (masterCommodityCode != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             // Paging is sent only when it is set. With both values null, the page size and
             // starting page are left to the service.
             if (itemsOnPage != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
 
             // The name and index tag this request with this operation.
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGifts";
@@ -741,7 +741,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity gifts Gets gifts or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">(optional)</param>
         /// <param name="createdTo">(optional)</param>
         /// <param name="disabled">(optional)</param>
@@ -758,14 +758,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Unlike the blocking wrapper, this one forwards operationIndex and the cancellation
             // token as well as the filters.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityGiftsResponse> localVarResponse = await OpenApiCommodityGiftsWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CommodityGiftsResponse> localVarResponse = await OpenApiCommodityGiftsWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets commodity gifts Gets gifts or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">(optional)</param>
         /// <param name="createdTo">(optional)</param>
         /// <param name="disabled">(optional)</param>
@@ -778,10 +778,10 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityGiftsResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityGiftsResponse>> OpenApiCommodityGiftsWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<CommodityGiftsResponse>> OpenApiCommodityGiftsWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // No parameter is required here, so the request is built without any null check.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -792,34 +792,34 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // A null filter is left out of the query entirely rather than sent empty.
             if (createdFrom != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (disabled != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             // The list filters use the "multi" format, which repeats the key for each element.
             if (categoryCode != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             if (commodityCode != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             if (excludeVariants != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             if (masterCommodityCode != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             if (itemsOnPage != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
 
             localVarRequestOptions.Operation = "CommodityApi.OpenApiCommodityGifts";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -846,7 +846,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets commodity links Gets links or throws an error.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">(optional)</param>
         /// <param name="createdTo">(optional)</param>
         /// <param name="disabled">(optional)</param>
@@ -862,7 +862,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // The filters are forwarded positionally, so their order must match the callee's
             // parameter list. operationIndex is not passed on.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityLinksResponse> localVarResponse = OpenApiCommodityLinksWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CommodityLinksResponse> localVarResponse = OpenApiCommodityLinksWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
     }

@@ -7,7 +7,7 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Web;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -25,11 +25,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Čísla stránev (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityPersonsResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPersonsResponse> OpenApiCommodityPersonsWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPersonsResponse> OpenApiCommodityPersonsWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // Built fresh on every call, so headers and query values from one request never reach
             // another.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The GET sends no body, so no request content type is offered here.
             string[] _contentTypes = new string[] {
@@ -42,7 +42,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The Content-Type header is added only when the selection returns a value; with
             // nothing offered, the request may go out without it.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
@@ -50,7 +50,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // Asks for a JSON reply so the response can be deserialized into
             // CommodityPersonsResponse.
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -62,19 +62,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             {
                 // createdFrom and createdTo form a creation-date window, and either end may be
                 // given alone for an open-ended range.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
 
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
 
             if (disabled != null)
             {
                 // Passing false differs from passing null: false is sent as a value, while null
                 // leaves the parameter out entirely.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
 
             // A null list leaves the filter out, but an empty list is not null and is still handed
@@ -83,40 +83,40 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             {
                 // The "multi" format is used for list parameters so each code is encoded as its
                 // own value under the same name rather than joined into one.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
 
             if (commodityCode != null)
             {
                 // Several product codes can be requested at once through the same "multi" encoding
                 // as categoryCode.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
 
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
 
             // masterCommodityCode is a single string, so it uses the plain format rather than
             // "multi".
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
 
             // The client passes itemsOnPage through without checking it; any range or default is
             // left to the server.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
 
             // Pages are fetched one per call. For example, 2500 matches at 1000 per page take
             // three calls with successive page values.
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -170,7 +170,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) means the continuation does not need the caller's
             // synchronization context, which avoids deadlocks when callers block on the task.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPersonsResponse> localVarResponse = await OpenApiCommodityPersonsWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPersonsResponse> localVarResponse = await OpenApiCommodityPersonsWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the deserialized body is handed back; status and headers are dropped, so
             // callers who need them should use the WithHttpInfo variant.
             return localVarResponse.Data;
@@ -192,11 +192,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityPersonsResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPersonsResponse>> OpenApiCommodityPersonsWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPersonsResponse>> OpenApiCommodityPersonsWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // The asynchronous twin of the synchronous builder above. Keep the parameter handling
             // in both identical so both paths send the same query.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -208,13 +208,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // No request body is sent, so the Content-Type header is added only if the selection
             // still returns something.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -224,49 +224,49 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // encoding.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
 
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
 
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
 
             if (categoryCode != null)
             {
                 // List filters use "multi" so each category code is sent as a separate value.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
 
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
 
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
 
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
 
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
 
             if (page != null)
             {
                 // Page selection is left entirely to the server when page is null.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -318,15 +318,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="pricings">Ceny artiklů/variant</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Object(void)</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<object> OpenApiCommodityPostOpenapiCommodityPricingWithHttpInfo(List<CommodityPricing> pricings, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<object> OpenApiCommodityPostOpenapiCommodityPricingWithHttpInfo(List<CommodityPricing> pricings, int operationIndex = 0)
         {
             // verify the required parameter 'pricings' is set
             if (pricings == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'pricings' when calling CommodityApi->OpenApiCommodityPostOpenapiCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'pricings' when calling CommodityApi->OpenApiCommodityPostOpenapiCommodityPricing");
 
             // The pricing upload sends its list as the body, so unlike the GET calls it offers
             // several content types.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // These are the body formats the endpoint accepts; the selection below picks the one
             // used for the Content-Type header.
@@ -345,13 +345,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // Unlike the GETs, this list is non-empty, so a Content-Type header is expected to be
             // set for the body.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -408,14 +408,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<object>> OpenApiCommodityPostOpenapiCommodityPricingWithHttpInfoAsync(List<CommodityPricing> pricings, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<object>> OpenApiCommodityPostOpenapiCommodityPricingWithHttpInfoAsync(List<CommodityPricing> pricings, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'pricings' is set
             if (pricings == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'pricings' when calling CommodityApi->OpenApiCommodityPostOpenapiCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'pricings' when calling CommodityApi->OpenApiCommodityPostOpenapiCommodityPricing");
 
             // This must mirror the synchronous upload so both send the same body and headers.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Same accepted body formats as the synchronous upload. Change both together.
             string[] _contentTypes = new string[] {
@@ -431,13 +431,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -489,7 +489,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Returns only the body of the price query. The full response, with status, is
             // available from OpenApiCommodityPricesWithHttpInfo.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse> localVarResponse = OpenApiCommodityPricesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse> localVarResponse = OpenApiCommodityPricesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
@@ -508,11 +508,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Číslo stránky (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityPricesResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse> OpenApiCommodityPricesWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse> OpenApiCommodityPricesWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // The price query builds its request the same way as the personalised-product query,
             // against a different path.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -522,13 +522,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -537,52 +537,52 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // Null filters are left out so the server applies its own defaults.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
 
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
 
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
 
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
 
             // Codes go out one per value through the "multi" format, so a code containing a
             // wildcard is passed on unchanged for the server to expand.
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
 
             // excludeVariants is sent only when set; null and false are not the same request.
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
 
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
 
             // The client does not enforce the 1000-item maximum per page that the parameter
             // description states.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
 
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -630,7 +630,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Awaits the full response and then unwraps its body, without capturing the caller's
             // context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse> localVarResponse = await OpenApiCommodityPricesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse> localVarResponse = await OpenApiCommodityPricesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
@@ -650,10 +650,10 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CommodityPricesResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse>> OpenApiCommodityPricesWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPricesResponse>> OpenApiCommodityPricesWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // The asynchronous price query must send the same query as the synchronous one.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -663,13 +663,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -678,49 +678,49 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // Each optional filter appears in the query only when non-null.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
 
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
 
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
 
             if (categoryCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
 
             if (commodityCode != null)
             {
                 // List parameters keep the "multi" encoding here as well, so mixed sync and async
                 // callers get the same results.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
 
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
 
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
 
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
 
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -766,7 +766,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Returns only the body of the related-product query. Use the WithHttpInfo variant
             // when status or headers matter.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityRelatedResponse> localVarResponse = OpenApiCommodityRelatedWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityRelatedResponse> localVarResponse = OpenApiCommodityRelatedWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
@@ -785,11 +785,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Číslo stránky (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityRelatedResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityRelatedResponse> OpenApiCommodityRelatedWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityRelatedResponse> OpenApiCommodityRelatedWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, List<string>? categoryCode = default, List<string>? commodityCode = default, bool? excludeVariants = default, string? masterCommodityCode = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // The related-product query builds its request like the other reads, against the
             // related path.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -801,13 +801,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // There is no body on this GET, so a Content-Type header is set only if the selection
             // returns one.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -816,49 +816,49 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // Creation-date bounds are optional and may be given independently.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
 
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
 
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
 
             if (categoryCode != null)
             {
                 // Category codes are sent as repeated values through the "multi" format.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode));
             }
 
             if (commodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode));
             }
 
             if (excludeVariants != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants));
             }
 
             if (masterCommodityCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode));
             }
 
             // The page size is passed through unchecked.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
 
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
 
@@ -905,7 +905,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Delegates to the asynchronous WithHttpInfo variant and keeps only the deserialized
             // body.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityRelatedResponse> localVarResponse = await OpenApiCommodityRelatedWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityRelatedResponse> localVarResponse = await OpenApiCommodityRelatedWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Mime;
 
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -18,7 +18,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Get related commodities to master commodity (1:N)
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Vybere pouze informace o zboží zanesené do databáze po 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="createdTo">Vybere pouze informace o zboží zanesené do databáze do 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="disabled">Vybere pouze informace o zboží vyřazené(nebo nevyřazené) z distribuce. (optional)</param>
@@ -32,7 +32,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of ApiResponse (CommodityRelatedResponse)</returns>
         public async System.Threading.Tasks.Task<ApiResponse<CommodityRelatedResponse>> OpenApiCommodityRelatedWithHttpInfoAsync(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // This GET has no body, so the content-type list is empty. The null check below then
             // leaves the Content-Type header off.
@@ -45,33 +45,33 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // SelectHeaderContentType picks one entry from the candidate list. When it returns
             // null, no Content-Type header is added.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // Optional filters are added only when set, so a null leaves the filter out entirely
             // and the service applies its own default rather than receiving an empty value.
-            if (createdFrom != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom)); }
-            if (createdTo != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo)); }
-            if (disabled != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled)); }
+            if (createdFrom != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom)); }
+            if (createdTo != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo)); }
+            if (disabled != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled)); }
             // The "multi" format sends each list element as its own repeated categoryCode query
             // pair rather than one joined value. An empty list still passes the null check but may
             // add no pairs.
-            if (categoryCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode)); }
+            if (categoryCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode)); }
             // commodityCode also uses the "multi" format, so two codes become two commodityCode
             // entries in the query string.
-            if (commodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode)); }
-            if (excludeVariants != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants)); }
-            if (masterCommodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode)); }
-            if (itemsOnPage != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage)); }
-            if (page != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page)); }
+            if (commodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode)); }
+            if (excludeVariants != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants)); }
+            if (masterCommodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode)); }
+            if (itemsOnPage != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage)); }
+            if (page != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page)); }
 
 
             // Operation and OperationIndex go to the shared client along with the request, so any
@@ -112,7 +112,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Seznam identifikátorů bohatého popisu zboží Pomocí volání seznamu zbožových karet lze přiřadit příslušné identifikátory &#x60;resources&lt;/code&gt; ke konkrétnímu zboží.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Vybere pouze informace o zboží zanesené do databáze po 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="createdTo">Vybere pouze informace o zboží zanesené do databáze do 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="disabled">Vybere pouze informace o zboží vyřazené(nebo nevyřazené) z distribuce. (optional)</param>
@@ -129,14 +129,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The blocking wrapper hands back only the body, so the status code and headers are
             // dropped; callers that need them should call OpenApiCommodityResourcesWithHttpInfo
             // directly.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityResourcesResponse> localVarResponse = OpenApiCommodityResourcesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CommodityResourcesResponse> localVarResponse = OpenApiCommodityResourcesWithHttpInfo(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Seznam identifikátorů bohatého popisu zboží Pomocí volání seznamu zbožových karet lze přiřadit příslušné identifikátory &#x60;resources&lt;/code&gt; ke konkrétnímu zboží.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Vybere pouze informace o zboží zanesené do databáze po 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="createdTo">Vybere pouze informace o zboží zanesené do databáze do 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="disabled">Vybere pouze informace o zboží vyřazené(nebo nevyřazené) z distribuce. (optional)</param>
@@ -148,11 +148,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Pro stránkování (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CommodityResourcesResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityResourcesResponse> OpenApiCommodityResourcesWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<CommodityResourcesResponse> OpenApiCommodityResourcesWithHttpInfo(DateTime? createdFrom = default(DateTime?), DateTime? createdTo = default(DateTime?), bool? disabled = default(bool?), List<string> categoryCode = default(List<string>), List<string> commodityCode = default(List<string>), bool? excludeVariants = default(bool?), string masterCommodityCode = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // Each call builds a fresh RequestOptions, so parameters and headers never carry over
             // between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -161,28 +161,28 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // Nullable dates and flags are sent only when they have a value. ParameterToMultiMap
             // with an empty format emits a single name/value pair.
-            if (createdFrom != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom)); }
-            if (createdTo != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo)); }
-            if (disabled != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled)); }
-            if (categoryCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode)); }
-            if (commodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode)); }
-            if (excludeVariants != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants)); }
-            if (masterCommodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode)); }
-            if (itemsOnPage != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage)); }
-            if (page != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page)); }
+            if (createdFrom != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom)); }
+            if (createdTo != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo)); }
+            if (disabled != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled)); }
+            if (categoryCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode)); }
+            if (commodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode)); }
+            if (excludeVariants != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants)); }
+            if (masterCommodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode)); }
+            if (itemsOnPage != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage)); }
+            if (page != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page)); }
 
 
             // The blocking and non-blocking forms share this operation name, so both are handled
@@ -217,7 +217,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Seznam identifikátorů bohatého popisu zboží Pomocí volání seznamu zbožových karet lze přiřadit příslušné identifikátory &#x60;resources&lt;/code&gt; ke konkrétnímu zboží.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Vybere pouze informace o zboží zanesené do databáze po 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="createdTo">Vybere pouze informace o zboží zanesené do databáze do 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="disabled">Vybere pouze informace o zboží vyřazené(nebo nevyřazené) z distribuce. (optional)</param>
@@ -233,7 +233,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) lets the continuation run on any thread, so a caller that
             // blocks on this task from a single-threaded context does not deadlock.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CommodityResourcesResponse> localVarResponse = await OpenApiCommodityResourcesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CommodityResourcesResponse> localVarResponse = await OpenApiCommodityResourcesWithHttpInfoAsync(createdFrom, createdTo, disabled, categoryCode, commodityCode, excludeVariants, masterCommodityCode, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -241,7 +241,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Seznam identifikátorů bohatého popisu zboží Pomocí volání seznamu zbožových karet lze přiřadit příslušné identifikátory &#x60;resources&lt;/code&gt; ke konkrétnímu zboží.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Vybere pouze informace o zboží zanesené do databáze po 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="createdTo">Vybere pouze informace o zboží zanesené do databáze do 24.10.2022 v 06:36. Zadejte ve formátu ISO. (optional)</param>
         /// <param name="disabled">Vybere pouze informace o zboží vyřazené(nebo nevyřazené) z distribuce. (optional)</param>
@@ -257,7 +257,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // This method mirrors the blocking form, except that it uses AsynchronousClient and
             // forwards the cancellation token.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -266,26 +266,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
-            if (createdFrom != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom)); }
-            if (createdTo != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo)); }
-            if (disabled != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled)); }
-            if (categoryCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode)); }
-            if (commodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode)); }
-            if (excludeVariants != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants)); }
-            if (masterCommodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode)); }
-            if (itemsOnPage != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage)); }
-            if (page != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page)); }
+            if (createdFrom != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom)); }
+            if (createdTo != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo)); }
+            if (disabled != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled)); }
+            if (categoryCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "categoryCode", categoryCode)); }
+            if (commodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "commodityCode", commodityCode)); }
+            if (excludeVariants != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "excludeVariants", excludeVariants)); }
+            if (masterCommodityCode != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "masterCommodityCode", masterCommodityCode)); }
+            if (itemsOnPage != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage)); }
+            if (page != null) { localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page)); }
 
 
             // The operation name matches the blocking variant on purpose.
@@ -319,7 +319,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="attributes">Atributy, které se mají uložit k tomuto zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -328,30 +328,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // As with the other blocking wrappers, only Data is returned, so a null body yields
             // null.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = OpenApiCommoditySaveCommodityAttributesWithHttpInfo(code, attributes);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = OpenApiCommoditySaveCommodityAttributesWithHttpInfo(code, attributes);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="attributes">Atributy, které se mají uložit k tomuto zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCommodityAttribute</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute> OpenApiCommoditySaveCommodityAttributesWithHttpInfo(string code, List<CommodityAttribute> attributes, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute> OpenApiCommoditySaveCommodityAttributesWithHttpInfo(string code, List<CommodityAttribute> attributes, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
             // verify the required parameter 'attributes' is set
             if (attributes == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'attributes' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'attributes' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
 
             // Both required arguments have been checked by this point, so the path parameter and
             // the body below are never null.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Several body formats are offered, and SelectHeaderContentType picks one of them for
             // the Content-Type header.
@@ -367,20 +367,20 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // The code is inserted into the {code} placeholder of the route, so it must name a
             // single product.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The attribute list becomes the request body as a whole. An empty list is still sent,
             // since only null is rejected above.
             localVarRequestOptions.Data = attributes;
@@ -417,7 +417,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="attributes">Atributy, které se mají uložit k tomuto zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -425,7 +425,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public async System.Threading.Tasks.Task<OkResponseOfCommodityAttribute> OpenApiCommoditySaveCommodityAttributesAsync(string code, List<CommodityAttribute> attributes, int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
         {
             // The async wrapper forwards operationIndex and the token, then unwraps Data.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = await OpenApiCommoditySaveCommodityAttributesWithHttpInfoAsync(code, attributes, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute> localVarResponse = await OpenApiCommoditySaveCommodityAttributesWithHttpInfoAsync(code, attributes, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -433,23 +433,23 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="attributes">Atributy, které se mají uložit k tomuto zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityAttribute)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityAttribute>> OpenApiCommoditySaveCommodityAttributesWithHttpInfoAsync(string code, List<CommodityAttribute> attributes, int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityAttribute>> OpenApiCommoditySaveCommodityAttributesWithHttpInfoAsync(string code, List<CommodityAttribute> attributes, int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
             // verify the required parameter 'attributes' is set
             if (attributes == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'attributes' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'attributes' when calling CommodityApi->OpenApiCommoditySaveCommodityAttributes");
 
             // The null checks above throw ApiException with status 400 before any request is
             // built, so nothing is sent for missing arguments.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -463,19 +463,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // The path parameter fills {code} in "/openapi/commodity/{code}/attributes".
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The list object itself is assigned as the body, so later changes to it before
             // serialization show up in the request.
             localVarRequestOptions.Data = attributes;
@@ -511,7 +511,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="categories">Kategorie, ke kterým tento produkt chcete vyambulovat. Kategorie musí být už v systému založeny, v opačném případě se kategorizace nedoplní. Jde o napojení na externí seznam kategorií.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -519,30 +519,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public OkResponseOfCommodityCategory OpenApiCommoditySaveCommodityCategories(string code, List<CommodityCategory> categories, int operationIndex = 0)
         {
             // Only the body of the categories save is returned to the caller.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = OpenApiCommoditySaveCommodityCategoriesWithHttpInfo(code, categories);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = OpenApiCommoditySaveCommodityCategoriesWithHttpInfo(code, categories);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="categories">Kategorie, ke kterým tento produkt chcete vyambulovat. Kategorie musí být už v systému založeny, v opačném případě se kategorizace nedoplní. Jde o napojení na externí seznam kategorií.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCommodityCategory</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory> OpenApiCommoditySaveCommodityCategoriesWithHttpInfo(string code, List<CommodityCategory> categories, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory> OpenApiCommoditySaveCommodityCategoriesWithHttpInfo(string code, List<CommodityCategory> categories, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
             // verify the required parameter 'categories' is set
             if (categories == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'categories' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'categories' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
 
             // Categories are posted to the product's categories route. The list is required, but
             // it may be empty.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Content types are offered in the same order as for the other save calls.
             string[] _contentTypes = new string[] {
@@ -557,19 +557,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // The product code goes into {code} in "/openapi/commodity/{code}/categories".
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The category list is the whole request body.
             localVarRequestOptions.Data = categories;
 
@@ -604,7 +604,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="categories">Kategorie, ke kterým tento produkt chcete vyambulovat. Kategorie musí být už v systému založeny, v opačném případě se kategorizace nedoplní. Jde o napojení na externí seznam kategorií.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -612,7 +612,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public async System.Threading.Tasks.Task<OkResponseOfCommodityCategory> OpenApiCommoditySaveCommodityCategoriesAsync(string code, List<CommodityCategory> categories, int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
         {
             // The awaited result is unwrapped, so status and headers are discarded.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = await OpenApiCommoditySaveCommodityCategoriesWithHttpInfoAsync(code, categories, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory> localVarResponse = await OpenApiCommoditySaveCommodityCategoriesWithHttpInfoAsync(code, categories, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -620,22 +620,22 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="categories">Kategorie, ke kterým tento produkt chcete vyambulovat. Kategorie musí být už v systému založeny, v opačném případě se kategorizace nedoplní. Jde o napojení na externí seznam kategorií.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityCategory)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCategory>> OpenApiCommoditySaveCommodityCategoriesWithHttpInfoAsync(string code, List<CommodityCategory> categories, int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCategory>> OpenApiCommoditySaveCommodityCategoriesWithHttpInfoAsync(string code, List<CommodityCategory> categories, int operationIndex = 0, CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
             // verify the required parameter 'categories' is set
             if (categories == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'categories' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'categories' when calling CommodityApi->OpenApiCommoditySaveCommodityCategories");
 
             // Missing arguments are rejected locally with status 400 before this point.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -649,19 +649,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // The code fills the {code} segment of the categories route.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Data = categories;
 
 
@@ -694,7 +694,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="charges">Ceny zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -702,30 +702,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public OkResponseOfCommodityCharge OpenApiCommoditySaveCommodityCharges(string code, List<CommodityCharge> charges, int operationIndex = 0)
         {
             // Only the body of the charges save is returned.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = OpenApiCommoditySaveCommodityChargesWithHttpInfo(code, charges);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = OpenApiCommoditySaveCommodityChargesWithHttpInfo(code, charges);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="charges">Ceny zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCommodityCharge</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge> OpenApiCommoditySaveCommodityChargesWithHttpInfo(string code, List<CommodityCharge> charges, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge> OpenApiCommoditySaveCommodityChargesWithHttpInfo(string code, List<CommodityCharge> charges, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
             // verify the required parameter 'charges' is set
             if (charges == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'charges' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'charges' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
 
             // Prices are posted to the product's charges route. The list must not be null, but an
             // empty list is still sent.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -739,19 +739,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
             }
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
             {
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
             }
             // The code fills {code} in "/openapi/commodity/{code}/charges".
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The list of prices is serialized as the whole request body.
             localVarRequestOptions.Data = charges;
 
@@ -787,7 +787,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Bohatý popis zboží Umožní obohatit produktové stránky o další text, moc detailní text, my ale doporučujeme pro psaní daleko větší cíl. Pokud se vám text do popisu zboží nevejde nebo pokud jej chcete obsah sdílet mezi více než jedním produktem/variantou použijte volání &#x60;/openapi/commodity/{code}/resources&#x60; případně &#x60;/openapi/category/{code}/resources&#x60;. Pokud můžete zajistěte krátký nepřeformátovaný obsah, v provozu provádíme HTML filtrování pro nevhodné odkazy.
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="code">Kód produktu.</param>
         /// <param name="charges">Ceny zboží.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -796,7 +796,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // The non-blocking charges save passes operationIndex and the cancellation token
             // through, then returns Data.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = await OpenApiCommoditySaveCommodityChargesWithHttpInfoAsync(code, charges, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCommodityCharge> localVarResponse = await OpenApiCommoditySaveCommodityChargesWithHttpInfoAsync(code, charges, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }

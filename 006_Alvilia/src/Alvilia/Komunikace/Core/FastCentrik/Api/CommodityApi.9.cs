@@ -13,19 +13,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Null arguments are rejected locally with status 400 before any request is built, so
         /// nothing is sent for them.
         /// </summary>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityCharge>> OpenApiCommoditySaveCommodityChargesWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCharge> charges, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityCharge>> OpenApiCommoditySaveCommodityChargesWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityCharge> charges, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
 
             // verify the required parameter 'charges' is set
             if (charges == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'charges' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'charges' when calling CommodityApi->OpenApiCommoditySaveCommodityCharges");
 
             // A fresh options object per call keeps headers and path values from leaking between
             // requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -42,18 +42,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The first entry in the list is the preferred body type, so reordering the list can
             // change how the body is sent. When the helper returns null, no Content-Type header is
             // added.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key "code" must match the "{code}" placeholder in the request path, or the
             // placeholder is not filled. An empty string passes the null check above and is still
             // inserted.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The list becomes the request body as given. An empty list passes the null check and
             // is still posted.
             requestOptions.Data = charges;
@@ -99,21 +99,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // This returns only the body of the reply. Status and headers are dropped, so callers
             // that need them use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift> localVarResponse = OpenApiCommoditySaveCommodityGiftsWithHttpInfo(code, gifts);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift> localVarResponse = OpenApiCommoditySaveCommodityGiftsWithHttpInfo(code, gifts);
             return localVarResponse.Data;
         }
 
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift> OpenApiCommoditySaveCommodityGiftsWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityGift> gifts, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift> OpenApiCommoditySaveCommodityGiftsWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityGift> gifts, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
 
             // verify the required parameter 'gifts' is set
             if (gifts == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'gifts' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'gifts' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -128,17 +128,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match "{code}" in the gifts path. Only null is rejected earlier, so an
             // empty code is still sent.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // An empty gift list is not rejected here and is posted as the body.
             requestOptions.Data = gifts;
 
@@ -175,26 +175,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's captured context. The
             // body is returned as received and may be null if the reply had none.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift> localVarResponse = await OpenApiCommoditySaveCommodityGiftsWithHttpInfoAsync(code, gifts, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift> localVarResponse = await OpenApiCommoditySaveCommodityGiftsWithHttpInfoAsync(code, gifts, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityGift)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift>> OpenApiCommoditySaveCommodityGiftsWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityGift> gifts, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityGift>> OpenApiCommoditySaveCommodityGiftsWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityGift> gifts, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
 
             // verify the required parameter 'gifts' is set
             if (gifts == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'gifts' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'gifts' when calling CommodityApi->OpenApiCommoditySaveCommodityGifts");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -209,16 +209,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the gifts path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // An empty gift list is not rejected here and is posted as the body.
             requestOptions.Data = gifts;
 
@@ -257,21 +257,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter OpenApiCommoditySaveCommodityParameters(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityParameter> parameters, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> localVarResponse = OpenApiCommoditySaveCommodityParametersWithHttpInfo(code, parameters);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> localVarResponse = OpenApiCommoditySaveCommodityParametersWithHttpInfo(code, parameters);
             return localVarResponse.Data;
         }
 
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> OpenApiCommoditySaveCommodityParametersWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityParameter> parameters, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> OpenApiCommoditySaveCommodityParametersWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityParameter> parameters, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
 
             // verify the required parameter 'parameters' is set
             if (parameters == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'parameters' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'parameters' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -286,17 +286,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the parameters path. An empty code
             // passes the null check.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // An empty parameter list is not rejected here and is posted as the body.
             requestOptions.Data = parameters;
 
@@ -331,26 +331,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OkResponseOfCommodityParameter</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> OpenApiCommoditySaveCommodityParametersAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityParameter> parameters, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> localVarResponse = await OpenApiCommoditySaveCommodityParametersWithHttpInfoAsync(code, parameters, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter> localVarResponse = await OpenApiCommoditySaveCommodityParametersWithHttpInfoAsync(code, parameters, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityParameter)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter>> OpenApiCommoditySaveCommodityParametersWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityParameter> parameters, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityParameter>> OpenApiCommoditySaveCommodityParametersWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityParameter> parameters, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
 
             // verify the required parameter 'parameters' is set
             if (parameters == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'parameters' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'parameters' when calling CommodityApi->OpenApiCommoditySaveCommodityParameters");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -365,16 +365,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the parameters path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // An empty parameter list is not rejected here and is posted as the body.
             requestOptions.Data = parameters;
 
@@ -410,21 +410,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson OpenApiCommoditySaveCommodityPersons(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPerson> persons, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> localVarResponse = OpenApiCommoditySaveCommodityPersonsWithHttpInfo(code, persons);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> localVarResponse = OpenApiCommoditySaveCommodityPersonsWithHttpInfo(code, persons);
             return localVarResponse.Data;
         }
 
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> OpenApiCommoditySaveCommodityPersonsWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPerson> persons, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> OpenApiCommoditySaveCommodityPersonsWithHttpInfo(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPerson> persons, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
 
             // verify the required parameter 'persons' is set
             if (persons == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'persons' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'persons' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -439,16 +439,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the persons path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // An empty person list is not rejected here and is posted as the body.
             requestOptions.Data = persons;
 
@@ -483,26 +483,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OkResponseOfCommodityPerson</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> OpenApiCommoditySaveCommodityPersonsAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPerson> persons, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> localVarResponse = await OpenApiCommoditySaveCommodityPersonsWithHttpInfoAsync(code, persons, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson> localVarResponse = await OpenApiCommoditySaveCommodityPersonsWithHttpInfoAsync(code, persons, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCommodityPerson)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson>> OpenApiCommoditySaveCommodityPersonsWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPerson> persons, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfCommodityPerson>> OpenApiCommoditySaveCommodityPersonsWithHttpInfoAsync(string code, List<Alvilia.Komunikace.Core.FastCentrik.Model.CommodityPerson> persons, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
 
             // verify the required parameter 'persons' is set
             if (persons == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'persons' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'persons' when calling CommodityApi->OpenApiCommoditySaveCommodityPersons");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -517,16 +517,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the persons path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // An empty person list is not rejected here and is posted as the body.
             requestOptions.Data = persons;
 
@@ -562,21 +562,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing OpenApiCommoditySaveCommodityPricing(string code, Alvilia.Komunikace.Core.FastCentrik.Model.Pricing dto, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> localVarResponse = OpenApiCommoditySaveCommodityPricingWithHttpInfo(code, dto);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> localVarResponse = OpenApiCommoditySaveCommodityPricingWithHttpInfo(code, dto);
             return localVarResponse.Data;
         }
 
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> OpenApiCommoditySaveCommodityPricingWithHttpInfo(string code, Alvilia.Komunikace.Core.FastCentrik.Model.Pricing dto, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> OpenApiCommoditySaveCommodityPricingWithHttpInfo(string code, Alvilia.Komunikace.Core.FastCentrik.Model.Pricing dto, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
 
             // verify the required parameter 'dto' is set
             if (dto == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'dto' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'dto' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -591,16 +591,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the pricing path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Pricing is a single object rather than a list, posted as the body.
             requestOptions.Data = dto;
 
@@ -634,26 +634,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OkResponseOfPricing</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> OpenApiCommoditySaveCommodityPricingAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.Pricing dto, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> localVarResponse = await OpenApiCommoditySaveCommodityPricingWithHttpInfoAsync(code, dto, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing> localVarResponse = await OpenApiCommoditySaveCommodityPricingWithHttpInfoAsync(code, dto, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
 
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfPricing)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing>> OpenApiCommoditySaveCommodityPricingWithHttpInfoAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.Pricing dto, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfPricing>> OpenApiCommoditySaveCommodityPricingWithHttpInfoAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.Pricing dto, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
 
             // verify the required parameter 'dto' is set
             if (dto == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'dto' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'dto' when calling CommodityApi->OpenApiCommoditySaveCommodityPricing");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -668,16 +668,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the pricing path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             requestOptions.Data = dto;
 
             requestOptions.Operation = "CommodityApi.OpenApiCommoditySaveCommodityPricing";
@@ -712,21 +712,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// </summary>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects OpenApiCommoditySaveCommodityRelated(string code, Alvilia.Komunikace.Core.FastCentrik.Model.RelatedObjects related, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> localVarResponse = OpenApiCommoditySaveCommodityRelatedWithHttpInfo(code, related);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> localVarResponse = OpenApiCommoditySaveCommodityRelatedWithHttpInfo(code, related);
             return localVarResponse.Data;
         }
 
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> OpenApiCommoditySaveCommodityRelatedWithHttpInfo(string code, Alvilia.Komunikace.Core.FastCentrik.Model.RelatedObjects related, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> OpenApiCommoditySaveCommodityRelatedWithHttpInfo(string code, Alvilia.Komunikace.Core.FastCentrik.Model.RelatedObjects related, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
 
             // verify the required parameter 'related' is set
             if (related == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'related' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'related' when calling CommodityApi->OpenApiCommoditySaveCommodityRelated");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions requestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                     "application/json",
@@ -741,16 +741,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The list order sets which body type is preferred. A null result leaves the
             // Content-Type header off.
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the "{code}" placeholder in the related path.
-            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            requestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // Related items are sent as a single object, posted as the body.
             requestOptions.Data = related;
 
@@ -784,7 +784,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OkResponseOfRelatedObjects</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> OpenApiCommoditySaveCommodityRelatedAsync(string code, Alvilia.Komunikace.Core.FastCentrik.Model.RelatedObjects related, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> localVarResponse = await OpenApiCommoditySaveCommodityRelatedWithHttpInfoAsync(code, related, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfRelatedObjects> localVarResponse = await OpenApiCommoditySaveCommodityRelatedWithHttpInfoAsync(code, related, operationIndex, cancellationToken).ConfigureAwait(false);
             // This may be null when the reply carried no body, so callers should check it.
             return localVarResponse.Data;
 

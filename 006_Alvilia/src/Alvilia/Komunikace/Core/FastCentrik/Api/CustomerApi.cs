@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -16,7 +16,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Configuration.DefaultExceptionFactory, so it only applies if no constructor assignment
         /// runs.
         /// </summary>
-        private Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CustomerApi"/> class
@@ -39,19 +39,19 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The per-instance configuration is merged over GlobalConfiguration.Instance. From the
             // parameterless constructor, basePath is null, and the merge decides what BasePath
             // ends up being.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.FastCentrik.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Both transport clients are built from the merged BasePath at construction. Changing
             // Configuration later does not rebuild them.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
             // This is a separate ApiClient instance from Client, so the sync and async paths share
             // no client state.
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
             // Replaces the no-op field initializer. Non-success responses are then turned into
             // exceptions, as decided by DefaultExceptionFactory.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -60,25 +60,25 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// </summary>
         /// <param name="configuration">An instance of Configuration</param>
         /// <returns></returns>
-        public CustomerApi(Alvilia.Komunikace.Core.FastCentrik.Client.Configuration configuration)
+        public CustomerApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // Rejected before the merge, so a null configuration never silently falls back to the
             // global settings.
             if (configuration == null) throw new ArgumentNullException("configuration");
             // The caller's configuration is layered over GlobalConfiguration.Instance rather than
             // used as given. Global values still apply wherever the merge keeps them.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
             // The transport clients use the merged BasePath, not necessarily the one on the
             // configuration argument.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
 
             // The same default exception factory as the other constructors, so a caller-supplied
             // configuration does not change error handling.
-            ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public CustomerApi(Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient client, Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration configuration)
+        public CustomerApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are required. A null here would otherwise only fail on the
             // first request.
@@ -106,18 +106,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             this.Configuration = configuration;
             // The caller can still replace or clear this through the ExceptionFactory setter after
             // construction.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -134,12 +134,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -171,7 +171,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // Only the payload is returned; status code and headers from the full response are
             // dropped. Errors still surface as exceptions from the inner call when the factory
             // produces one.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCustomer> localVarResponse = OpenApiCustomerGetWithHttpInfo(code);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCustomer> localVarResponse = OpenApiCustomerGetWithHttpInfo(code);
             // Data can be null if the response carried no deserialisable body and the exception
             // factory returned no exception.
             return localVarResponse.Data;
@@ -184,22 +184,22 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="code"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfCustomer</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCustomer> OpenApiCustomerGetWithHttpInfo(string code, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCustomer> OpenApiCustomerGetWithHttpInfo(string code, int operationIndex = 0)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CustomerApi->OpenApiCustomerGet");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CustomerApi->OpenApiCustomerGet");
 
             // A fresh options object is used per call, so headers and parameters never leak
             // between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // A GET with no request body, so no content types are offered.
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The Content-Type header is only added when a value was selected, which keeps it off
             // body-less requests.
             if (localVarContentType != null)
@@ -211,7 +211,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
             // The only accepted response type is JSON, matching the typed deserialisation into
             // OkResponseOfCustomer.
-            String localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Accept is sent only when SelectHeaderAccept yields a value.
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -219,7 +219,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The key "code" must match the {code} placeholder in the request path, or the
             // placeholder is left unfilled. Only null is rejected above, so an empty code still
             // reaches this point.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             // The operation name and index are handed to the client with the request options. They
             // must stay in step with the method name if it is renamed.
             localVarRequestOptions.Operation = "CustomerApi.OpenApiCustomerGet";
@@ -271,7 +271,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // ConfigureAwait(false) avoids resuming on the caller's synchronisation context, so
             // blocking callers on such a context do not deadlock. Here operationIndex and
             // cancellationToken are passed through.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCustomer> localVarResponse = await OpenApiCustomerGetWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCustomer> localVarResponse = await OpenApiCustomerGetWithHttpInfoAsync(code, operationIndex, cancellationToken).ConfigureAwait(false);
             // Only the payload is kept, as in the synchronous version.
             return localVarResponse.Data;
 
@@ -285,21 +285,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfCustomer)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<OkResponseOfCustomer>> OpenApiCustomerGetWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<OkResponseOfCustomer>> OpenApiCustomerGetWithHttpInfoAsync(string code, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'code' is set
             if (code == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'code' when calling CustomerApi->OpenApiCustomerGet");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'code' when calling CustomerApi->OpenApiCustomerGet");
 
             // Request construction mirrors the synchronous method step for step. A change to
             // headers, parameters or auth must be made in both.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Content-Type is added only when selected from the empty list above.
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
@@ -308,13 +308,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             String[] _accepts = new String[] {
                     "application/json"
                 };
-            String localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Accept is limited to JSON, as in the synchronous path.
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The path parameter name must match {code} in the template passed to GetAsync.
-            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(code)); // path parameter
+            localVarRequestOptions.PathParameters.Add("code", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(code)); // path parameter
             localVarRequestOptions.Operation = "CustomerApi.OpenApiCustomerGet";
             // The operationIndex argument is recorded here as given.
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -364,7 +364,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Every filter is passed straight through. A null filter results in no query parameter
             // at all.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CustomerListResponse> localVarResponse = OpenApiCustomerListWithHttpInfo(createdFrom, createdTo, newsletterRegistered, disabled, consentGiven, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CustomerListResponse> localVarResponse = OpenApiCustomerListWithHttpInfo(createdFrom, createdTo, newsletterRegistered, disabled, consentGiven, itemsOnPage, page);
             // The page payload only; paging is driven by the page and itemsOnPage arguments.
             return localVarResponse.Data;
         }
@@ -382,17 +382,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Číslo stránky (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of CustomerListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CustomerListResponse> OpenApiCustomerListWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? newsletterRegistered = default, bool? disabled = default, bool? consentGiven = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<CustomerListResponse> OpenApiCustomerListWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, bool? newsletterRegistered = default, bool? disabled = default, bool? consentGiven = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // New options per call, so filters from one call never carry into the next.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No request body on this GET, hence no content types.
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Added only when a content type was selected.
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
@@ -401,7 +401,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             String[] _accepts = new String[] {
                     "application/json"
                 };
-            String localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // JSON is the only accepted response format.
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -412,36 +412,36 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             {
                 // The empty collection-format argument applies to single values like this one. The
                 // key name must match what the service expects, since it is sent as written.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             // Nullable bools keep three states apart: null sends nothing, while true and false
             // each send a parameter.
             if (newsletterRegistered != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "newsletterRegistered", newsletterRegistered));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "newsletterRegistered", newsletterRegistered));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             if (consentGiven != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "consentGiven", consentGiven));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "consentGiven", consentGiven));
             }
             // The value is sent as given with no range check here. Zero or negative values reach
             // the service unchanged.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             // Page is also unchecked. Leaving it null leaves the choice of page to the service.
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
             // Operation name for the list call; keep it in step with the method name.
             localVarRequestOptions.Operation = "CustomerApi.OpenApiCustomerList";
@@ -494,7 +494,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Passes operationIndex and cancellationToken through. ConfigureAwait(false) keeps the
             // continuation off the caller's context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CustomerListResponse> localVarResponse = await OpenApiCustomerListWithHttpInfoAsync(createdFrom, createdTo, newsletterRegistered, disabled, consentGiven, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<CustomerListResponse> localVarResponse = await OpenApiCustomerListWithHttpInfoAsync(createdFrom, createdTo, newsletterRegistered, disabled, consentGiven, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             // The list payload only.
             return localVarResponse.Data;
 
@@ -514,16 +514,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (CustomerListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<CustomerListResponse>> OpenApiCustomerListWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? newsletterRegistered = default, bool? disabled = default, bool? consentGiven = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<CustomerListResponse>> OpenApiCustomerListWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, bool? newsletterRegistered = default, bool? disabled = default, bool? consentGiven = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // Must mirror the synchronous list method: same filters, same names, same auth.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // Content-Type only when selected.
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
@@ -532,7 +532,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             String[] _accepts = new String[] {
                     "application/json"
                 };
-            String localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Accept only when selected.
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
@@ -540,32 +540,32 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // Only filters that have a value are sent, exactly as in the synchronous version.
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (newsletterRegistered != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "newsletterRegistered", newsletterRegistered));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "newsletterRegistered", newsletterRegistered));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             if (consentGiven != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "consentGiven", consentGiven));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "consentGiven", consentGiven));
             }
             // Paging values are forwarded unchecked.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
             // Shares its operation name with the synchronous list call.
             localVarRequestOptions.Operation = "CustomerApi.OpenApiCustomerList";

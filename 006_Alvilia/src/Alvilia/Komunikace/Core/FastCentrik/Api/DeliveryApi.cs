@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -14,7 +14,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// No-op fallback. The constructors overwrite it with DefaultExceptionFactory.
         /// </summary>
-        private Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="DeliveryApi"/> class
@@ -36,16 +36,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Merges GlobalConfiguration.Instance with a configuration holding only basePath,
             // which is null from the parameterless constructor.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.FastCentrik.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Two independent ApiClient instances are bound to the merged BasePath at
             // construction.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
             // Replaces the no-op fallback so failed responses can become exceptions.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -54,20 +54,20 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// </summary>
         /// <param name="configuration">An instance of Configuration</param>
         /// <returns></returns>
-        public DeliveryApi(Alvilia.Komunikace.Core.FastCentrik.Client.Configuration configuration)
+        public DeliveryApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // Rejected up front rather than silently falling back to the global settings.
             if (configuration == null) throw new ArgumentNullException("configuration");
             // The caller's settings are layered over the global instance.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(Configuration.BasePath);
 
             // Error mapping is the same as in the other constructors.
-            ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public DeliveryApi(Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient client, Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration configuration)
+        public DeliveryApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             if (client == null) throw new ArgumentNullException("client");
             if (asyncClient == null) throw new ArgumentNullException("asyncClient");
@@ -88,18 +88,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             this.AsynchronousClient = asyncClient;
             // Used as given, not merged with GlobalConfiguration.Instance.
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -114,12 +114,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -150,7 +150,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public DeliveryListResponse OpenApiDeliveryList(string languageCode = default, DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // Returns just the payload of the delivery list page.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<DeliveryListResponse> localVarResponse = OpenApiDeliveryListWithHttpInfo(languageCode, createdFrom, createdTo, disabled, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<DeliveryListResponse> localVarResponse = OpenApiDeliveryListWithHttpInfo(languageCode, createdFrom, createdTo, disabled, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
@@ -166,16 +166,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Číslo stránky (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of DeliveryListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<DeliveryListResponse> OpenApiDeliveryListWithHttpInfo(string languageCode = default, DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<DeliveryListResponse> OpenApiDeliveryListWithHttpInfo(string languageCode = default, DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
             // Fresh request options for each call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -183,7 +183,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             String[] _accepts = new String[] {
                     "application/json"
                 };
-            String localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -191,29 +191,29 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // empty languageCode value.
             if (languageCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "languageCode", languageCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "languageCode", languageCode));
             }
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             // A null bool sends no filter; false is sent and filters for that case.
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             // Paging values are forwarded without range checks.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
             // Keep this operation name in step with the method name.
             localVarRequestOptions.Operation = "DeliveryApi.OpenApiDeliveryList";
@@ -260,7 +260,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         public async System.Threading.Tasks.Task<DeliveryListResponse> OpenApiDeliveryListAsync(string languageCode = default, DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // Passes operationIndex and cancellationToken through, with ConfigureAwait(false).
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<DeliveryListResponse> localVarResponse = await OpenApiDeliveryListWithHttpInfoAsync(languageCode, createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<DeliveryListResponse> localVarResponse = await OpenApiDeliveryListWithHttpInfoAsync(languageCode, createdFrom, createdTo, disabled, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -278,16 +278,16 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (DeliveryListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<DeliveryListResponse>> OpenApiDeliveryListWithHttpInfoAsync(string languageCode = default, DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<DeliveryListResponse>> OpenApiDeliveryListWithHttpInfoAsync(string languageCode = default, DateTime? createdFrom = default, DateTime? createdTo = default, bool? disabled = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // Must mirror the synchronous delivery list method step for step.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -295,7 +295,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             String[] _accepts = new String[] {
                     "application/json"
                 };
-            String localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -303,27 +303,27 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // sent.
             if (languageCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "languageCode", languageCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "languageCode", languageCode));
             }
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (disabled != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "disabled", disabled));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
             // Shares its operation name with the synchronous call.
             localVarRequestOptions.Operation = "DeliveryApi.OpenApiDeliveryList";

@@ -1,4 +1,5 @@
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using System;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api

@@ -1,5 +1,5 @@
 using System;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
 {

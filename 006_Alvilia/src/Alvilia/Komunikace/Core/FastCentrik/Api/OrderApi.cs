@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -9,14 +9,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
     /// <summary>
     /// Represents a collection of functions to interact with the API endpoints
     /// </summary>
-    public class OrderApi : IOrderApi, IOrderApiSync, Alvilia.Komunikace.Core.FastCentrik.Client.IApiAccessor, IOrderApiAsync
+    public class OrderApi : IOrderApi, IOrderApiSync, Alvilia.Komunikace.Core.Client.IApiAccessor, IOrderApiAsync
     {
         /// <summary>
         /// This placeholder returns null, which means "no exception", so any response passes. Every
         /// constructor replaces it with Configuration.DefaultExceptionFactory. Setting the property
         /// to null later skips the response check entirely.
         /// </summary>
-        private Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="OrderApi"/> class
@@ -37,23 +37,23 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The global instance is merged with a Configuration that carries only the given base
             // path. When basePath is null, as with the parameterless constructor, the result
             // depends on how the merge treats a null value.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.FastCentrik.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // The synchronous and asynchronous clients are separate objects built from the same
             // merged base path. Replacing one through its setter leaves the other pointing where
             // it was.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="OrderApi"/> class
         /// </summary>
         /// <returns></returns>
-        public OrderApi(Alvilia.Komunikace.Core.FastCentrik.Client.Configuration configuration)
+        public OrderApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // This check runs before the merge, so a null configuration fails here and never
             // reaches the global defaults.
@@ -61,13 +61,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // The caller's configuration is merged with the global instance rather than used as
             // given. The client and the base path are taken from the merged result.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public OrderApi(Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient client, Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration configuration)
+        public OrderApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are required because every operation uses Configuration, and
             // each uses either Client or AsynchronousClient.
@@ -93,18 +93,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             this.Configuration = configuration;
             // The default factory is still installed here, so injected clients get the same error
             // handling as the other constructors.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -122,12 +122,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -150,7 +150,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Creates a new order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfOrder</returns>
@@ -158,26 +158,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only Data is returned. The status code and headers are dropped, so callers that need
             // them must use the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = OpenApiOrderCreateWithHttpInfo(request, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = OpenApiOrderCreateWithHttpInfo(request, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Creates a new order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfOrder</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderCreateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.CreateOrderRequest request, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderCreateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.CreateOrderRequest request, int operationIndex = 0)
         {
             // verify the required parameter 'request' is set
             if (request == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderCreate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderCreate");
 
             // A fresh options object is built on each call, so headers, path values and query
             // values never carry over between calls.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // These are the body types the endpoint accepts. ClientUtils.SelectHeaderContentType
             // picks one of them, and a null result means no Content-Type header is sent.
@@ -194,11 +194,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -244,7 +244,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Creates a new order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
@@ -253,7 +253,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) avoids resuming on the caller's synchronization context, so
             // code after this await must not rely on that context.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = await OpenApiOrderCreateWithHttpInfoAsync(request, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = await OpenApiOrderCreateWithHttpInfoAsync(request, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -261,20 +261,20 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Creates a new order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfOrder)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder>> OpenApiOrderCreateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.CreateOrderRequest request, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder>> OpenApiOrderCreateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.CreateOrderRequest request, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'request' is set
             if (request == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderCreate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderCreate");
 
             // The asynchronous variant repeats the request setup step for step, so any change to
             // the headers or parameters must be made in both variants.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -288,11 +288,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -323,31 +323,31 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfOrder</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder OpenApiOrderGet(string orderNumber, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = OpenApiOrderGetWithHttpInfo(orderNumber, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = OpenApiOrderGetWithHttpInfo(orderNumber, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfOrder</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderGetWithHttpInfo(string orderNumber, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderGetWithHttpInfo(string orderNumber, int operationIndex = 0)
         {
             // verify the required parameter 'orderNumber' is set
             if (orderNumber == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderGet");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderGet");
 
             // This is a GET with no body, so the content-type list is empty.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // With an empty list, SelectHeaderContentType may return null, and then the null check
             // keeps Content-Type off the request.
@@ -357,18 +357,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The order number fills the {orderNumber} placeholder in the route. A null order
             // number is rejected before this point, but an empty string is not and still reaches
             // the route.
-            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
+            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderGet";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -394,14 +394,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of OkResponseOfOrder</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderGetAsync(string orderNumber, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = await OpenApiOrderGetWithHttpInfoAsync(orderNumber, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = await OpenApiOrderGetWithHttpInfoAsync(orderNumber, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -409,18 +409,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfOrder)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder>> OpenApiOrderGetWithHttpInfoAsync(string orderNumber, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder>> OpenApiOrderGetWithHttpInfoAsync(string orderNumber, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'orderNumber' is set
             if (orderNumber == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderGet");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderGet");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -429,15 +429,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
+            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderGet";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -464,7 +464,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets list of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -482,14 +482,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>OrderListResponse</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse OpenApiOrderList(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> localVarResponse = OpenApiOrderListWithHttpInfo(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> localVarResponse = OpenApiOrderListWithHttpInfo(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets list of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -505,11 +505,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OrderListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> OpenApiOrderListWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> OpenApiOrderListWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // Every filter is optional, so there is no required-parameter check. With all
             // arguments null, the list is requested without any query string.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -517,11 +517,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -531,58 +531,58 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             {
                 // The empty first argument is the collection format. Each call adds that
                 // parameter's name and values to the shared query collection.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (paid != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
             }
             if (orderNumber != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
             }
             if (email != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "email", email));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "email", email));
             }
             if (phone != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
             }
             if (statusCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
             }
             if (sortBy != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
             }
             if (sortDescending != null)
             {
                 // sortDescending is sent on its own, whether or not sortBy is set.
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
             }
             if (lastChangeFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
             }
             if (lastChangeTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
             }
             // itemsOnPage and page are sent as given, and no range is checked here. Zero or
             // negative values reach the server unchanged.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // The list and statuses operations take the same filter set but are separate endpoints
@@ -611,7 +611,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets list of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -630,7 +630,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OrderListResponse</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> OpenApiOrderListAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> localVarResponse = await OpenApiOrderListWithHttpInfoAsync(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse> localVarResponse = await OpenApiOrderListWithHttpInfoAsync(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -638,7 +638,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets list of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -655,11 +655,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OrderListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse>> OpenApiOrderListWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderListResponse>> OpenApiOrderListWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // This repeats the synchronous list setup. The filters must stay in the same order and
             // under the same names in both variants.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -668,65 +668,65 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (paid != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
             }
             if (orderNumber != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
             }
             if (email != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "email", email));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "email", email));
             }
             if (phone != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
             }
             if (statusCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
             }
             if (sortBy != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
             }
             if (sortDescending != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
             }
             if (lastChangeFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
             }
             if (lastChangeTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderList";
@@ -754,37 +754,37 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Save the order status
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="dto"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfOrderStatus</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus OpenApiOrderSaveOrderStatus(string orderNumber, Alvilia.Komunikace.Core.FastCentrik.Model.SetOrderStatus dto, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> localVarResponse = OpenApiOrderSaveOrderStatusWithHttpInfo(orderNumber, dto, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> localVarResponse = OpenApiOrderSaveOrderStatusWithHttpInfo(orderNumber, dto, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Save the order status
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="dto"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfOrderStatus</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> OpenApiOrderSaveOrderStatusWithHttpInfo(string orderNumber, Alvilia.Komunikace.Core.FastCentrik.Model.SetOrderStatus dto, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> OpenApiOrderSaveOrderStatusWithHttpInfo(string orderNumber, Alvilia.Komunikace.Core.FastCentrik.Model.SetOrderStatus dto, int operationIndex = 0)
         {
             // verify the required parameter 'orderNumber' is set
             if (orderNumber == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderSaveOrderStatus");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderSaveOrderStatus");
             // verify the required parameter 'dto' is set
             if (dto == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'dto' when calling OrderApi->OpenApiOrderSaveOrderStatus");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'dto' when calling OrderApi->OpenApiOrderSaveOrderStatus");
 
             // Both required parameters are checked before any request state is built, so a null
             // order number or dto never sends a request.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -797,17 +797,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // This is the only operation that combines a path parameter with a body. The order
             // number selects the order, and dto carries the new status.
-            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
+            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
             // The dto is serialized as the POST body with one of the listed content types.
             localVarRequestOptions.Data = dto;
 
@@ -835,7 +835,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Save the order status
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="dto"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -843,7 +843,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OkResponseOfOrderStatus</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> OpenApiOrderSaveOrderStatusAsync(string orderNumber, Alvilia.Komunikace.Core.FastCentrik.Model.SetOrderStatus dto, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> localVarResponse = await OpenApiOrderSaveOrderStatusWithHttpInfoAsync(orderNumber, dto, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus> localVarResponse = await OpenApiOrderSaveOrderStatusWithHttpInfoAsync(orderNumber, dto, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -851,22 +851,22 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Save the order status
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="dto"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfOrderStatus)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus>> OpenApiOrderSaveOrderStatusWithHttpInfoAsync(string orderNumber, Alvilia.Komunikace.Core.FastCentrik.Model.SetOrderStatus dto, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrderStatus>> OpenApiOrderSaveOrderStatusWithHttpInfoAsync(string orderNumber, Alvilia.Komunikace.Core.FastCentrik.Model.SetOrderStatus dto, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'orderNumber' is set
             if (orderNumber == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderSaveOrderStatus");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderSaveOrderStatus");
             // verify the required parameter 'dto' is set
             if (dto == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'dto' when calling OrderApi->OpenApiOrderSaveOrderStatus");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'dto' when calling OrderApi->OpenApiOrderSaveOrderStatus");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -880,15 +880,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
+            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
             localVarRequestOptions.Data = dto;
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderSaveOrderStatus";
@@ -916,32 +916,32 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets status of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OrderStatuses</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses OpenApiOrderStatus(string orderNumber, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> localVarResponse = OpenApiOrderStatusWithHttpInfo(orderNumber, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> localVarResponse = OpenApiOrderStatusWithHttpInfo(orderNumber, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets status of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OrderStatuses</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> OpenApiOrderStatusWithHttpInfo(string orderNumber, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> OpenApiOrderStatusWithHttpInfo(string orderNumber, int operationIndex = 0)
         {
             // verify the required parameter 'orderNumber' is set
             if (orderNumber == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderStatus");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderStatus");
 
             // This reads the status of one order. The filtered, paged form is
             // OpenApiOrderStatuses.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -949,15 +949,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
+            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderStatus";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -983,14 +983,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets status of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of OrderStatuses</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> OpenApiOrderStatusAsync(string orderNumber, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> localVarResponse = await OpenApiOrderStatusWithHttpInfoAsync(orderNumber, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses> localVarResponse = await OpenApiOrderStatusWithHttpInfoAsync(orderNumber, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -998,18 +998,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets status of order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="orderNumber"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OrderStatuses)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses>> OpenApiOrderStatusWithHttpInfoAsync(string orderNumber, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatuses>> OpenApiOrderStatusWithHttpInfoAsync(string orderNumber, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'orderNumber' is set
             if (orderNumber == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderStatus");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'orderNumber' when calling OrderApi->OpenApiOrderStatus");
 
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -1018,15 +1018,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
+            localVarRequestOptions.PathParameters.Add("orderNumber", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(orderNumber)); // path parameter
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderStatus";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -1053,7 +1053,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets list of order statuses
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -1071,14 +1071,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>OrderStatusesResponse</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse OpenApiOrderStatuses(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> localVarResponse = OpenApiOrderStatusesWithHttpInfo(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> localVarResponse = OpenApiOrderStatusesWithHttpInfo(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets list of order statuses
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -1094,11 +1094,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page"></param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OrderStatusesResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> OpenApiOrderStatusesWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> OpenApiOrderStatusesWithHttpInfo(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0)
         {
             // The filters match OpenApiOrderList, but the response type is OrderStatusesResponse
             // rather than the full order list.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -1106,65 +1106,65 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (paid != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
             }
             if (orderNumber != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
             }
             if (email != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "email", email));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "email", email));
             }
             if (phone != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
             }
             if (statusCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
             }
             if (sortBy != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
             }
             if (sortDescending != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
             }
             if (lastChangeFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
             }
             if (lastChangeTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderStatuses";
@@ -1191,7 +1191,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets list of order statuses
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -1210,7 +1210,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OrderStatusesResponse</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> OpenApiOrderStatusesAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> localVarResponse = await OpenApiOrderStatusesWithHttpInfoAsync(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse> localVarResponse = await OpenApiOrderStatusesWithHttpInfoAsync(createdFrom, createdTo, paid, orderNumber, email, phone, statusCode, sortBy, sortDescending, lastChangeFrom, lastChangeTo, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -1218,7 +1218,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets list of order statuses
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom"></param>
         /// <param name="createdTo"></param>
         /// <param name="paid"></param>
@@ -1235,9 +1235,9 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OrderStatusesResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse>> OpenApiOrderStatusesWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OrderStatusesResponse>> OpenApiOrderStatusesWithHttpInfoAsync(DateTime? createdFrom = null, DateTime? createdTo = null, bool? paid = null, string orderNumber = null, string email = null, string phone = null, string statusCode = null, string sortBy = null, bool? sortDescending = null, DateTime? lastChangeFrom = null, DateTime? lastChangeTo = null, int? itemsOnPage = null, int? page = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -1246,65 +1246,65 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (createdFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             }
             if (createdTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             }
             if (paid != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "paid", paid));
             }
             if (orderNumber != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "orderNumber", orderNumber));
             }
             if (email != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "email", email));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "email", email));
             }
             if (phone != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "phone", phone));
             }
             if (statusCode != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "statusCode", statusCode));
             }
             if (sortBy != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortBy", sortBy));
             }
             if (sortDescending != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "sortDescending", sortDescending));
             }
             if (lastChangeFrom != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeFrom", lastChangeFrom));
             }
             if (lastChangeTo != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "lastChangeTo", lastChangeTo));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             localVarRequestOptions.Operation = "OrderApi.OpenApiOrderStatuses";
@@ -1332,34 +1332,34 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Updates order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="fields">comma separated list of fields to update, e.g. &lt;em&gt;contact.lastname,company,note&lt;/em&gt;</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfOrder</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder OpenApiOrderUpdate(Alvilia.Komunikace.Core.FastCentrik.Model.UpdateOrderRequest request, string fields = null, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = OpenApiOrderUpdateWithHttpInfo(request, fields, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = OpenApiOrderUpdateWithHttpInfo(request, fields, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Updates order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="fields">comma separated list of fields to update, e.g. &lt;em&gt;contact.lastname,company,note&lt;/em&gt;</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfOrder</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderUpdateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.UpdateOrderRequest request, string fields = null, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderUpdateWithHttpInfo(Alvilia.Komunikace.Core.FastCentrik.Model.UpdateOrderRequest request, string fields = null, int operationIndex = 0)
         {
             // verify the required parameter 'request' is set
             if (request == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderUpdate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderUpdate");
 
             // Only the request object is required. Leaving fields null sends the update with no
             // "fields" query parameter.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -1372,11 +1372,11 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
@@ -1384,7 +1384,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // not split or validated here. An empty string is still sent.
             if (fields != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "fields", fields));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "fields", fields));
             }
 
             // The update body goes to the same route as create, "/openapi/order", and the HTTP
@@ -1415,7 +1415,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Updates order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="fields">comma separated list of fields to update, e.g. &lt;em&gt;contact.lastname,company,note&lt;/em&gt;</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
@@ -1423,7 +1423,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <returns>Task of OkResponseOfOrder</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> OpenApiOrderUpdateAsync(Alvilia.Komunikace.Core.FastCentrik.Model.UpdateOrderRequest request, string fields = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = await OpenApiOrderUpdateWithHttpInfoAsync(request, fields, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder> localVarResponse = await OpenApiOrderUpdateWithHttpInfoAsync(request, fields, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -1431,21 +1431,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Updates order
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="request"></param>
         /// <param name="fields">comma separated list of fields to update, e.g. &lt;em&gt;contact.lastname,company,note&lt;/em&gt;</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfOrder)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder>> OpenApiOrderUpdateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.UpdateOrderRequest request, string fields = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfOrder>> OpenApiOrderUpdateWithHttpInfoAsync(Alvilia.Komunikace.Core.FastCentrik.Model.UpdateOrderRequest request, string fields = null, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // verify the required parameter 'request' is set
             if (request == null)
-                throw new Alvilia.Komunikace.Core.FastCentrik.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderUpdate");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'request' when calling OrderApi->OpenApiOrderUpdate");
 
             // This repeats the synchronous update setup. The fields handling and the body must
             // stay identical in both variants.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json",
@@ -1459,17 +1459,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             if (fields != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "fields", fields));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "fields", fields));
             }
 
             localVarRequestOptions.Data = request;

@@ -4,7 +4,7 @@ using System.Net;
 using System.Net.Mime;
 using System.Threading;
 using System.Threading.Tasks;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -18,7 +18,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// This placeholder returns null for every response, so nothing would be thrown. Every
         /// constructor replaces it with Configuration.DefaultExceptionFactory.
         /// </summary>
-        private Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PricelistApi"/> class
@@ -38,15 +38,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The global settings are merged first and the per-instance object second, so values
             // given here override GlobalConfiguration.Instance. A null basePath carries no value
             // of its own.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.FastCentrik.Client.Configuration { BasePath = basePath }
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // The synchronous and asynchronous clients are separate instances built from the same
             // merged base path. Replacing one through its property leaves the other unchanged.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// using Configuration object
         /// </summary>
         /// <param name="configuration">An instance of Configuration</param>
-        public PricelistApi(Alvilia.Komunikace.Core.FastCentrik.Client.Configuration configuration)
+        public PricelistApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // Fail fast here, before merging, so that a null configuration is rejected even when
             // global settings exist.
@@ -62,13 +62,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
             // Explicit settings override the global ones in the same way as in the basePath
             // constructor.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public PricelistApi(Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient client, Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration configuration)
+        public PricelistApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are required, because the request methods use each of them
             // without further null checks.
@@ -91,18 +91,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -120,12 +120,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -147,7 +147,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Ceník seznam
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Datum od (optional)</param>
         /// <param name="createdTo">Datum do (optional)</param>
         /// <param name="code">Kódy položek ceníku (optional)</param>
@@ -159,14 +159,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Only the data is returned, so status and headers are discarded. Error handling has
             // already happened inside the WithHttpInfo call.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse> localVarResponse = OpenApiPricelistListWithHttpInfo(createdFrom, createdTo, code, itemsOnPage, page);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse> localVarResponse = OpenApiPricelistListWithHttpInfo(createdFrom, createdTo, code, itemsOnPage, page);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Ceník seznam
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Datum od (optional)</param>
         /// <param name="createdTo">Datum do (optional)</param>
         /// <param name="code">Kódy položek ceníku (optional)</param>
@@ -174,9 +174,9 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="page">Číslo stránky (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of PricelistListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse> OpenApiPricelistListWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, List<string> code = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse> OpenApiPricelistListWithHttpInfo(DateTime? createdFrom = default, DateTime? createdTo = default, List<string> code = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0)
         {
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The GET request has no body, so no content types are offered. The Content-Type
             // header is added only when the selector returns a value.
@@ -184,7 +184,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                 };
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarHttpContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
@@ -195,30 +195,30 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             // query parameters
             if (createdFrom != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             // The "multi" format repeats the parameter once per item, for example code=A&code=B
             // for two codes. An empty list is not null, so it still goes through this branch.
             if (code != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "code", code));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "code", code));
             // itemsOnPage and page are forwarded unchecked. Zero or negative values reach the
             // service as given.
             if (itemsOnPage != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));    // authentication (apiKey) required
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));    // authentication (apiKey) required
             // The header is added only when the configured key, with any prefix, is non-empty.
             // Without a key the request is sent without Authorization rather than failing locally.
             if (!String.IsNullOrEmpty(this.Configuration.GetApiKeyWithPrefix("Authorization")))
@@ -252,7 +252,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Ceník seznam
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Datum od (optional)</param>
         /// <param name="createdTo">Datum do (optional)</param>
         /// <param name="code">Kódy položek ceníku (optional)</param>
@@ -265,7 +265,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // ConfigureAwait(false) avoids resuming on the caller's synchronization context, so
             // blocking callers on a UI or legacy context do not deadlock here.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse> localVarResponse = await OpenApiPricelistListWithHttpInfoAsync(createdFrom, createdTo, code, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse> localVarResponse = await OpenApiPricelistListWithHttpInfoAsync(createdFrom, createdTo, code, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -273,7 +273,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Ceník seznam
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="createdFrom">Datum od (optional)</param>
         /// <param name="createdTo">Datum do (optional)</param>
         /// <param name="code">Kódy položek ceníku (optional)</param>
@@ -282,17 +282,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (PricelistListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse>> OpenApiPricelistListWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, List<string> code = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.PricelistListResponse>> OpenApiPricelistListWithHttpInfoAsync(DateTime? createdFrom = default, DateTime? createdTo = default, List<string> code = default, int? itemsOnPage = default, int? page = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // This builds the same request as the synchronous variant. Changes to headers,
             // parameters or authentication must be made in both places to keep the two in step.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 };
 
             // to determine the Content-Type header
-            string localVarHttpContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            string localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarHttpContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
@@ -301,26 +301,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
                     };
 
             // to determine the Accept header
-            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            string localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             // query parameters
             if (createdFrom != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdFrom", createdFrom));
             if (createdTo != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "createdTo", createdTo));
             if (code != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("multi", "code", code));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("multi", "code", code));
             if (itemsOnPage != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             if (page != null)
                 localVarRequestOptions.QueryParameters.Add(
-                    Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));    // authentication (apiKey) required
+                    Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));    // authentication (apiKey) required
             // The key is read on every call, so a key changed in Configuration applies to the next
             // request.
             if (!String.IsNullOrEmpty(this.Configuration.GetApiKeyWithPrefix("Authorization")))

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using System.Net;
 using System.Net.Mime;
 using System.Runtime.CompilerServices;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 
 namespace Alvilia.Komunikace.Core.FastCentrik.Api
@@ -26,7 +26,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// exception. Every constructor replaces it with Configuration.DefaultExceptionFactory, so
         /// this value is only seen if that assignment is removed.
         /// </summary>
-        private Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ResourceApi"/> class
@@ -46,26 +46,26 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // Combines the process-wide GlobalConfiguration.Instance with a configuration that
             // holds only the base path. A null basePath here leaves the base path to whatever the
             // merge produces from the global instance.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.FastCentrik.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Builds the synchronous and asynchronous clients as two separate ApiClient instances.
             // Both take the merged base path, so they point at the same server. Replacing one
             // through its property does not affect the other.
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // Must use the same merged BasePath as the synchronous client. Otherwise the sync and
             // async methods would reach different servers.
-            AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
+            AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // Enables failure reporting. Without this line, failed calls would return their
             // response without throwing, because of the field's null-returning default.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ResourceApi"/> class
         /// </summary>
-        public ResourceApi(Alvilia.Komunikace.Core.FastCentrik.Client.Configuration configuration)
+        public ResourceApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // Checked before merging, so a missing configuration fails here rather than inside
             // MergeConfigurations.
@@ -74,13 +74,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // The caller's configuration is layered together with the global instance rather than
             // used alone. Settings the caller leaves unset can still come from
             // GlobalConfiguration.
-            this.Configuration = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.FastCentrik.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            AsynchronousClient = new Alvilia.Komunikace.Core.FastCentrik.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public ResourceApi(Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient client, Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration configuration)
+        public ResourceApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are required. Each request method dereferences Client or
             // AsynchronousClient and Configuration without checking for null.
@@ -105,18 +105,18 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // path is whatever the caller built them with, not necessarily Configuration.BasePath.
             this.Configuration = configuration;
             // Set even when clients are injected, so failed calls still throw by default.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.FastCentrik.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -133,12 +133,12 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -163,7 +163,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all files from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
@@ -173,7 +173,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Delegates to the WithHttpInfo variant so that the request building and failure check
             // live in one place.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = OpenApiResourceListFilesWithHttpInfo(folderPath, itemsOnPage, page, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = OpenApiResourceListFilesWithHttpInfo(folderPath, itemsOnPage, page, operationIndex);
             // Only the deserialized body is returned; status code and headers are dropped. Use the
             // WithHttpInfo variant when those are needed. If the exception factory returned null
             // for a failed call, Data can be unpopulated here.
@@ -183,17 +183,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all files from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of ResourceListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> OpenApiResourceListFilesWithHttpInfo(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> OpenApiResourceListFilesWithHttpInfo(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // A fresh RequestOptions is created per call, so headers and query values never carry
             // over between requests.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // No request content types are declared for this GET. Content-Type is added only if
             // SelectHeaderContentType returns non-null for the empty list.
@@ -204,7 +204,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             String[] _contentType = _contentTypes;
             // With an empty list, no Content-Type header is expected. The null check keeps a null
             // from being added as a header value.
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -216,7 +216,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             // Accept is added only when a value was selected, so a null result never becomes a
             // header.
             if (localVarHttpHeaderAccept != null)
@@ -228,17 +228,17 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // is still sent.
             if (folderPath != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
             }
             // Zero or negative values are not rejected here. They are passed to the server as
             // given.
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // The operation name and index travel with the request options so the client layer can
@@ -272,7 +272,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all files from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
@@ -284,7 +284,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // ConfigureAwait(false) avoids resuming on the caller's synchronization context.
             // Without it, a caller blocking on the returned task under such a context could
             // deadlock.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = await OpenApiResourceListFilesWithHttpInfoAsync(folderPath, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = await OpenApiResourceListFilesWithHttpInfoAsync(folderPath, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -292,25 +292,25 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all files from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (ResourceListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse>> OpenApiResourceListFilesWithHttpInfoAsync(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse>> OpenApiResourceListFilesWithHttpInfoAsync(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // Async twin of OpenApiResourceListFilesWithHttpInfo. Headers, query rules and
             // authorization must be kept identical to the synchronous version.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -320,7 +320,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
@@ -328,15 +328,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // or zero values are sent.
             if (folderPath != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // Uses the same operation name as the synchronous call, so both paths report as one
@@ -367,7 +367,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all images from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
@@ -377,31 +377,31 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Same shape as the files listing, but targets the images endpoint and reports under
             // the images operation name.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = OpenApiResourceListImagesWithHttpInfo(folderPath, itemsOnPage, page, operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = OpenApiResourceListImagesWithHttpInfo(folderPath, itemsOnPage, page, operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Gets all images from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of ResourceListResponse</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> OpenApiResourceListImagesWithHttpInfo(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> OpenApiResourceListImagesWithHttpInfo(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0)
         {
             // Identical request building to the files listing. Only the path and operation name
             // differ, so changes to one should be mirrored in the other.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -411,7 +411,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
@@ -419,15 +419,15 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
             // numbers are sent unchanged.
             if (folderPath != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // The name must match this method, not the files listing, so the client layer can tell
@@ -457,7 +457,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all images from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
@@ -468,7 +468,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         {
             // Continues without the caller's context, like the other async wrappers. Only Data is
             // handed back.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = await OpenApiResourceListImagesWithHttpInfoAsync(folderPath, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse> localVarResponse = await OpenApiResourceListImagesWithHttpInfoAsync(folderPath, itemsOnPage, page, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -476,25 +476,25 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Gets all images from the given folder 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="folderPath">The virtual folder path (eg. media/pictures) (optional)</param>
         /// <param name="itemsOnPage">How many item will be on single page (optional)</param>
         /// <param name="page">Number of page to load (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (ResourceListResponse)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse>> OpenApiResourceListImagesWithHttpInfoAsync(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.ResourceListResponse>> OpenApiResourceListImagesWithHttpInfoAsync(string folderPath = default(string), int? itemsOnPage = default(int?), int? page = default(int?), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // Async twin of OpenApiResourceListImagesWithHttpInfo. Keep it in step with the
             // synchronous version.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -504,21 +504,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             if (folderPath != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "folderPath", folderPath));
             }
             if (itemsOnPage != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "itemsOnPage", itemsOnPage));
             }
             if (page != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             }
 
             // Same operation name as the synchronous images listing.
@@ -548,35 +548,35 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Upload a file 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfResourceList</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList OpenApiResourceUploadFile(int operationIndex = 0)
         {
             // Returns only the body of the upload response. Status and headers are available
             // through the WithHttpInfo variant.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = OpenApiResourceUploadFileWithHttpInfo(operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = OpenApiResourceUploadFileWithHttpInfo(operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Upload a file 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfResourceList</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> OpenApiResourceUploadFileWithHttpInfo(int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> OpenApiResourceUploadFileWithHttpInfo(int operationIndex = 0)
         {
             // The upload builds its request from headers alone. No query or body parameters are
             // added in this method, and no content type is declared.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -587,7 +587,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
@@ -619,14 +619,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Upload a file 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of OkResponseOfResourceList</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> OpenApiResourceUploadFileAsync(int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // Async wrapper. It passes the cancellation token through and returns only Data.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = await OpenApiResourceUploadFileWithHttpInfoAsync(operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = await OpenApiResourceUploadFileWithHttpInfoAsync(operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -634,21 +634,21 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Upload a file 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfResourceList)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList>> OpenApiResourceUploadFileWithHttpInfoAsync(int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList>> OpenApiResourceUploadFileWithHttpInfoAsync(int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // Async twin of the file upload. It uses the same path and the same header rules.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -658,7 +658,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
@@ -689,33 +689,33 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Upload an image 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>OkResponseOfResourceList</returns>
         public Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList OpenApiResourceUploadImage(int operationIndex = 0)
         {
             // Image upload. The body is returned without status or headers.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = OpenApiResourceUploadImageWithHttpInfo(operationIndex);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = OpenApiResourceUploadImageWithHttpInfo(operationIndex);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// Upload an image 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of OkResponseOfResourceList</returns>
-        public Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> OpenApiResourceUploadImageWithHttpInfo(int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> OpenApiResourceUploadImageWithHttpInfo(int operationIndex = 0)
         {
             // As with the file upload, only headers are set before posting.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -725,7 +725,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
@@ -757,14 +757,14 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Upload an image 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of OkResponseOfResourceList</returns>
         public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> OpenApiResourceUploadImageAsync(int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // Resumes without the caller's context and returns only the body.
-            Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = await OpenApiResourceUploadImageWithHttpInfoAsync(operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList> localVarResponse = await OpenApiResourceUploadImageWithHttpInfoAsync(operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -772,22 +772,22 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
         /// <summary>
         /// Upload an image 
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.FastCentrik.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (OkResponseOfResourceList)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.FastCentrik.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList>> OpenApiResourceUploadImageWithHttpInfoAsync(int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.FastCentrik.Model.OkResponseOfResourceList>> OpenApiResourceUploadImageWithHttpInfoAsync(int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(CancellationToken))
         {
             // Async twin of the image upload. Keep headers and path matching the synchronous
             // version.
-            Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.FastCentrik.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
 
             // to determine the Content-Type header
             String[] _contentType = _contentTypes;
-            String localVarContentType = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderContentType(_contentType);
+            String localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentType);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
@@ -797,7 +797,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
 
 
             // to determine the Accept header
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.FastCentrik.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 

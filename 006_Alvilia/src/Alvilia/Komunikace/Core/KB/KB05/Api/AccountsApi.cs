@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RestSharp;
-using Alvilia.Komunikace.Core.KB.KB05.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.KB.KB05.Model;
 
 namespace Alvilia.Komunikace.Core.KB.KB05.Api
@@ -16,7 +16,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// turned into an exception. Every constructor below replaces it with
         /// Configuration.DefaultExceptionFactory.
         /// </summary>
-        private Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AccountsApi"/> class
@@ -36,23 +36,23 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             // Combines the process-wide GlobalConfiguration with a configuration that carries only
             // the base path. A null base path here comes from the parameterless constructor, so
             // the global settings supply everything else, including tokens and keys.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.KB.KB05.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // The blocking and asynchronous calls each get their own ApiClient. Both point at the
             // same merged base path, so both forms of a call reach the same server.
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // Installs the shared default mapping from response to exception, so errors from the
             // server surface as thrown exceptions and not as a returned response.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AccountsApi"/> class
         /// </summary>
-        public AccountsApi(Alvilia.Komunikace.Core.KB.KB05.Client.Configuration configuration)
+        public AccountsApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // A null configuration is rejected before merging, so a caller cannot silently fall
             // back to global settings alone.
@@ -60,13 +60,13 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
 
             // The caller's configuration is merged over the global one. The result is a new object
             // held by this instance, and the base path for both clients is read from it.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public AccountsApi(Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient client, Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration configuration)
+        public AccountsApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are mandatory because every call dereferences one client plus
             // the configuration, with no fallback.
@@ -90,18 +90,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -116,12 +116,12 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -146,7 +146,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // Returns only the deserialized body. Status code and headers are dropped; use
             // GetAccountsWithHttpInfo when they are needed.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Account>> localVarResponse = GetAccountsWithHttpInfo(xCorrelationId);
+            Alvilia.Komunikace.Core.Client.ApiResponse<List<Account>> localVarResponse = GetAccountsWithHttpInfo(xCorrelationId);
             return localVarResponse.Data;
         }
 
@@ -155,15 +155,15 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// </summary>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of List&lt;Account&gt;</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Account>> GetAccountsWithHttpInfo(string xCorrelationId, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<List<Account>> GetAccountsWithHttpInfo(string xCorrelationId, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling AccountsApi->GetAccounts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling AccountsApi->GetAccounts");
 
             // A fresh options object per call keeps headers from one request out of the next, so
             // instances can serve several calls.
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // The request has no body, so no Content-Type is offered. The header is added below
             // only if the selector still returns a value.
@@ -173,17 +173,17 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The correlation ID is checked only for null above; an empty string passes and is
             // sent as an empty header.
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             // Operation name and index tag the request for the client layer. They do not change
             // the URL or the headers sent.
@@ -226,7 +226,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context, so blocking on this task from a UI thread does not deadlock here.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Account>> localVarResponse = await GetAccountsWithHttpInfoAsync(xCorrelationId, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<List<Account>> localVarResponse = await GetAccountsWithHttpInfoAsync(xCorrelationId, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
@@ -236,13 +236,13 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Token that enables callers to cancel the request.</param>
         /// <returns>Task of ApiResponse (List&lt;Account&gt;)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Account>>> GetAccountsWithHttpInfoAsync(string xCorrelationId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<List<Account>>> GetAccountsWithHttpInfoAsync(string xCorrelationId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling AccountsApi->GetAccounts");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling AccountsApi->GetAccounts");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -250,15 +250,15 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "AccountsApi.GetAccounts";
             localVarRequestOptions.OperationIndex = operationIndex;

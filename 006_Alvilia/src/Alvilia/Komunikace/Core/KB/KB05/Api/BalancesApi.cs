@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RestSharp;
-using Alvilia.Komunikace.Core.KB.KB05.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.KB.KB05.Model;
 
 namespace Alvilia.Komunikace.Core.KB.KB05.Api
@@ -15,7 +15,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Fallback until a constructor assigns the default factory: it returns null, which means
         /// no exception is raised.
         /// </summary>
-        private Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="BalancesApi"/> class
@@ -34,34 +34,34 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // The parameterless constructor passes a null base path, so the base path and
             // credentials come from GlobalConfiguration.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.KB.KB05.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Separate clients for the blocking and asynchronous calls, both bound to the merged
             // base path.
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="BalancesApi"/> class
         /// </summary>
-        public BalancesApi(Alvilia.Komunikace.Core.KB.KB05.Client.Configuration configuration)
+        public BalancesApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // A null configuration is refused outright and not treated as "use global".
             if (configuration == null) throw new ArgumentNullException("configuration");
 
             // The caller's settings are merged over GlobalConfiguration into a new configuration
             // owned by this instance.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public BalancesApi(Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient client, Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration configuration)
+        public BalancesApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // Each dependency is required, since every call uses one of the clients together with
             // the configuration.
@@ -84,18 +84,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -110,12 +110,12 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -138,7 +138,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         public List<AccountBalance> GetBalances(string xCorrelationId, string accountId, int operationIndex = 0)
         {
             // Returns the body alone. Use GetBalancesWithHttpInfo for the status code and headers.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<AccountBalance>> localVarResponse = GetBalancesWithHttpInfo(xCorrelationId, accountId);
+            Alvilia.Komunikace.Core.Client.ApiResponse<List<AccountBalance>> localVarResponse = GetBalancesWithHttpInfo(xCorrelationId, accountId);
             return localVarResponse.Data;
         }
 
@@ -147,17 +147,17 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// </summary>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of List&lt;AccountBalance&gt;</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<AccountBalance>> GetBalancesWithHttpInfo(string xCorrelationId, string accountId, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<List<AccountBalance>> GetBalancesWithHttpInfo(string xCorrelationId, string accountId, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling BalancesApi->GetBalances");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling BalancesApi->GetBalances");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling BalancesApi->GetBalances");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling BalancesApi->GetBalances");
 
             // New options per call, so path, header and auth entries never leak between requests.
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -165,19 +165,19 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key matches the {accountId} placeholder in the route. If the two names drift
             // apart, the placeholder is not filled. The ID is only checked for null, so an empty
             // string is passed through into the path.
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             // Tags the request for the client layer only; it does not affect the wire format.
             localVarRequestOptions.Operation = "BalancesApi.GetBalances";
@@ -218,7 +218,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // ConfigureAwait(false) avoids resuming on the caller's context and so avoids
             // sync-over-async deadlocks.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<AccountBalance>> localVarResponse = await GetBalancesWithHttpInfoAsync(xCorrelationId, accountId, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<List<AccountBalance>> localVarResponse = await GetBalancesWithHttpInfoAsync(xCorrelationId, accountId, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
@@ -228,16 +228,16 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Token that enables callers to cancel the request.</param>
         /// <returns>Task of ApiResponse (List&lt;AccountBalance&gt;)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<AccountBalance>>> GetBalancesWithHttpInfoAsync(string xCorrelationId, string accountId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<List<AccountBalance>>> GetBalancesWithHttpInfoAsync(string xCorrelationId, string accountId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling BalancesApi->GetBalances");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling BalancesApi->GetBalances");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling BalancesApi->GetBalances");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling BalancesApi->GetBalances");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -245,16 +245,16 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "BalancesApi.GetBalances";
             localVarRequestOptions.OperationIndex = operationIndex;

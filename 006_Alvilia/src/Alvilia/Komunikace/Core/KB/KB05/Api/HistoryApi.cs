@@ -1,6 +1,6 @@
 using System;
 using RestSharp;
-using Alvilia.Komunikace.Core.KB.KB05.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.KB.KB05.Model;
 
 namespace Alvilia.Komunikace.Core.KB.KB05.Api
@@ -14,7 +14,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Placeholder factory until a constructor runs. It returns null, so it never raises an
         /// exception.
         /// </summary>
-        private Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="HistoryApi"/> class
@@ -33,34 +33,34 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // A null base path from the parameterless constructor leaves the endpoint and
             // credentials to GlobalConfiguration.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.KB.KB05.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Blocking and asynchronous calls use distinct ApiClient instances on the same base
             // path.
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="HistoryApi"/> class
         /// </summary>
-        public HistoryApi(Alvilia.Komunikace.Core.KB.KB05.Client.Configuration configuration)
+        public HistoryApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // A null configuration is rejected before merging.
             if (configuration == null) throw new ArgumentNullException("configuration");
 
             // The caller's configuration is merged over the global one into a new object owned by
             // this instance.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public HistoryApi(Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient client, Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration configuration)
+        public HistoryApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are required; there is no fallback for any of them.
             if (client == null) throw new ArgumentNullException("client");
@@ -81,18 +81,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -107,12 +107,12 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -139,7 +139,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // Returns only the PageSlice body. The page number is 1-based, and it is sent as given
             // without being checked here.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<PageSlice> localVarResponse = GetTransactionsWithHttpInfo(xCorrelationId, accountId, page, fromDate, toDate, size);
+            Alvilia.Komunikace.Core.Client.ApiResponse<PageSlice> localVarResponse = GetTransactionsWithHttpInfo(xCorrelationId, accountId, page, fromDate, toDate, size);
             return localVarResponse.Data;
         }
 
@@ -151,18 +151,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="size">Items per page (max 200) (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of PageSlice</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<PageSlice> GetTransactionsWithHttpInfo(string xCorrelationId, string accountId, int page, DateOnly? fromDate = default, DateOnly? toDate = default, int? size = default, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<PageSlice> GetTransactionsWithHttpInfo(string xCorrelationId, string accountId, int page, DateOnly? fromDate = default, DateOnly? toDate = default, int? size = default, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling HistoryApi->GetTransactions");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling HistoryApi->GetTransactions");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling HistoryApi->GetTransactions");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling HistoryApi->GetTransactions");
 
             // Fresh options per call, so query parameters from one page request never carry over
             // to the next.
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -170,41 +170,41 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // Fills the {accountId} route placeholder. This key must match the name used in the
             // route string.
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
             // Each filter is added only when it has a value. A date left null adds no query entry,
             // so no filter is sent for that bound. Both bounds are inclusive, so fromDate and
             // toDate of 2024-03-01 select a single day.
             if (fromDate != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "fromDate", fromDate));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "fromDate", fromDate));
             }
             if (toDate != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "toDate", toDate));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "toDate", toDate));
             }
             // page is always sent, even 0 or a negative value, because the client does no range
             // check and the server decides.
-            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             // size is optional: null sends nothing and leaves the page size to the server. Pages
             // are 1-based, so page 3 with size 50 covers items 101 to 150 in postedAt-descending
             // order.
             if (size != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "size", size));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "size", size));
             }
             // The correlation ID header is added after path and query values; this order is not
             // significant to the request.
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "HistoryApi.GetTransactions";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -246,7 +246,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // ConfigureAwait(false) avoids capturing the caller's context; all paging and filter
             // arguments are passed through unchanged.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<PageSlice> localVarResponse = await GetTransactionsWithHttpInfoAsync(xCorrelationId, accountId, page, fromDate, toDate, size, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<PageSlice> localVarResponse = await GetTransactionsWithHttpInfoAsync(xCorrelationId, accountId, page, fromDate, toDate, size, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
         }
 
@@ -259,16 +259,16 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Token that enables callers to cancel the request.</param>
         /// <returns>Task of ApiResponse (PageSlice)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<PageSlice>> GetTransactionsWithHttpInfoAsync(string xCorrelationId, string accountId, int page, DateOnly? fromDate = default, DateOnly? toDate = default, int? size = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<PageSlice>> GetTransactionsWithHttpInfoAsync(string xCorrelationId, string accountId, int page, DateOnly? fromDate = default, DateOnly? toDate = default, int? size = default, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling HistoryApi->GetTransactions");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling HistoryApi->GetTransactions");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling HistoryApi->GetTransactions");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling HistoryApi->GetTransactions");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
             };
@@ -276,33 +276,33 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
             // As in the blocking form, a null bound adds no query entry and the range is left open
             // on that side.
             if (fromDate != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "fromDate", fromDate));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "fromDate", fromDate));
             }
             if (toDate != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "toDate", toDate));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "toDate", toDate));
             }
             // page is always sent as given; there is no local check for values below 1.
-            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "page", page));
+            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "page", page));
             // A null size omits the parameter, so the server's default page size applies.
             if (size != null)
             {
-                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "size", size));
+                localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "size", size));
             }
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "HistoryApi.GetTransactions";
             localVarRequestOptions.OperationIndex = operationIndex;

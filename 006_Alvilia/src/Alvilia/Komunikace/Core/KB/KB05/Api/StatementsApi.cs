@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Alvilia.Komunikace.Core.KB.KB05.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.KB.KB05.Model;
 
 namespace Alvilia.Komunikace.Core.KB.KB05.Api
@@ -15,7 +15,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// no exception. Every constructor shown replaces it, so it only matters if the setter is
         /// later given this same kind of delegate.
         /// </summary>
-        private Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="StatementsApi"/> class
@@ -35,23 +35,23 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             // The given base path is merged over the global configuration, so settings not given
             // here, such as tokens and keys, come from GlobalConfiguration.Instance. A null base
             // path falls back to the global one.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.KB.KB05.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // The synchronous and asynchronous clients are separate instances built from the same
             // merged base path. Replacing one through its property later does not change the
             // other.
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="StatementsApi"/> class
         /// </summary>
         /// <param name="configuration">The configuration object.</param>
-        public StatementsApi(Alvilia.Komunikace.Core.KB.KB05.Client.Configuration configuration)
+        public StatementsApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // The null check must come before the merge, so that a missing configuration is
             // reported by name rather than failing inside MergeConfigurations.
@@ -59,13 +59,13 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
 
             // The caller's configuration is layered over the global one, with the global values
             // filling any gaps it leaves.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public StatementsApi(Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient client, Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration configuration)
+        public StatementsApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three dependencies are checked up front, so a half-built instance is never
             // returned.
@@ -89,18 +89,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -117,12 +117,12 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -166,22 +166,22 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="dateFrom">Datum od</param>
         /// <param name="operationIndex">Index of the operation (optional)</param>
         /// <returns>ApiResponse of List&lt;Statement&gt;</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Statement>> GetAccountStatementsWithHttpInfo(string xCorrelationId, string accountId, DateTime dateFrom, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<List<Statement>> GetAccountStatementsWithHttpInfo(string xCorrelationId, string accountId, DateTime dateFrom, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetAccountStatements");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetAccountStatements");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetAccountStatements");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetAccountStatements");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarHttpContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The list of content types is empty because these are GET requests with no body. The
             // header is added only if the selector still returns a value.
             if (localVarHttpContentType != null)
@@ -193,19 +193,19 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             };
             // Only JSON is accepted, because the response is deserialized into a list of
             // Statement.
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             // The value fills the {accountId} placeholder in the path template passed to the
             // client, so the key must match that placeholder exactly.
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
             // The empty collection format means dateFrom is sent as a single query value. Its text
             // form comes from ParameterToString's handling of DateTime.
-            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "dateFrom", dateFrom));
+            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "dateFrom", dateFrom));
             // The correlation ID is required, so it is always sent, even when it is an empty
             // string; only null is rejected above.
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
 
             // Operation and OperationIndex label the request for the client, for example when it
@@ -266,7 +266,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context, which avoids deadlocks when a caller blocks on the task.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Statement>> localVarResponse = await GetAccountStatementsWithHttpInfoAsync(xCorrelationId, accountId, dateFrom, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<List<Statement>> localVarResponse = await GetAccountStatementsWithHttpInfoAsync(xCorrelationId, accountId, dateFrom, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -281,22 +281,22 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="operationIndex">Index of the operation (optional)</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (List&lt;Statement&gt;)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<List<Statement>>> GetAccountStatementsWithHttpInfoAsync(string xCorrelationId, string accountId, DateTime dateFrom, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<List<Statement>>> GetAccountStatementsWithHttpInfoAsync(string xCorrelationId, string accountId, DateTime dateFrom, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetAccountStatements");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetAccountStatements");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetAccountStatements");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetAccountStatements");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarHttpContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarHttpContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
@@ -304,13 +304,13 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             String[] _accepts = new String[] {
                 "application/json"
             };
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToMultiMap("", "dateFrom", dateFrom));
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.QueryParameters.Add(Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToMultiMap("", "dateFrom", dateFrom));
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "StatementsApi.GetAccountStatements";
             // The caller's operationIndex is forwarded here, so the async form honours a non-zero
@@ -371,22 +371,22 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="statementId">ID výpisu</param>
         /// <param name="operationIndex">Index of the operation (optional)</param>
         /// <returns>ApiResponse of System.IO.Stream</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<System.IO.Stream> GetStatementPDFWithHttpInfo(string xCorrelationId, string accountId, long statementId, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<System.IO.Stream> GetStatementPDFWithHttpInfo(string xCorrelationId, string accountId, long statementId, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetStatementPDF");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetStatementPDF");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetStatementPDF");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetStatementPDF");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarHttpContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarHttpContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
@@ -397,15 +397,15 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             };
             // Both PDF and JSON are offered, so the service can answer with a PDF on success or a
             // JSON error body; the selector decides which value actually goes into the header.
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
             // The long statementId is converted to text to fill the {statementId} placeholder in
             // the path template.
-            localVarRequestOptions.PathParameters.Add("statementId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(statementId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("statementId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(statementId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
 
             localVarRequestOptions.Operation = "StatementsApi.GetStatementPDF";
@@ -450,7 +450,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // The wrapper unwraps Data the same way as the list call, passing the cancellation
             // token through.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<System.IO.Stream> localVarResponse = await GetStatementPDFWithHttpInfoAsync(xCorrelationId, accountId, statementId, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<System.IO.Stream> localVarResponse = await GetStatementPDFWithHttpInfoAsync(xCorrelationId, accountId, statementId, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -465,22 +465,22 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="operationIndex">Index of the operation (optional)</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (System.IO.Stream)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<System.IO.Stream>> GetStatementPDFWithHttpInfoAsync(string xCorrelationId, string accountId, long statementId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<System.IO.Stream>> GetStatementPDFWithHttpInfoAsync(string xCorrelationId, string accountId, long statementId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetStatementPDF");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling StatementsApi->GetStatementPDF");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetStatementPDF");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling StatementsApi->GetStatementPDF");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             String[] _contentTypes = new String[] {
             };
 
             // to determine the Content-Type header
-            String localVarHttpContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            String localVarHttpContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarHttpContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
@@ -489,13 +489,13 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/pdf",
                 "application/json"
             };
-            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            String localVarHttpHeaderAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarHttpHeaderAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.PathParameters.Add("statementId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(statementId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("statementId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(statementId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "StatementsApi.GetStatementPDF";
             localVarRequestOptions.OperationIndex = operationIndex;

@@ -3,7 +3,7 @@ using System;
 using System.Net;
 using System.Net.Mime;
 
-using Alvilia.Komunikace.Core.KB.KB05.Client;
+using Alvilia.Komunikace.Core.Client;
 
 namespace Alvilia.Komunikace.Core.KB.KB05.Api
 {
@@ -17,7 +17,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// replaces this one with Configuration.DefaultExceptionFactory, so this value is only the
         /// field's starting point.
         /// </summary>
-        private Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
+        private Alvilia.Komunikace.Core.Client.ExceptionFactory _exceptionFactory = (name, response) => null;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SubscriptionsApi"/> class
@@ -36,19 +36,19 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             // Combines GlobalConfiguration.Instance with a Configuration that carries only
             // basePath. The merged result, not basePath itself, decides the base path that both
             // clients receive below.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
-                new Alvilia.Komunikace.Core.KB.KB05.Client.Configuration { BasePath = basePath }
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
+                new Alvilia.Komunikace.Core.Client.Configuration { BasePath = basePath }
             );
             // Both clients take the merged BasePath once, here. Assigning a new Configuration
             // later does not rebuild them.
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // The async methods use a separate instance, so replacing Client leaves
             // AsynchronousClient untouched, and the other way round.
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
             // This factory decides which responses become exceptions. Set ExceptionFactory to null
             // to get responses back without that check.
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -56,20 +56,20 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// using a Configuration object.
         /// </summary>
         /// <param name="configuration">An instance of Configuration.</param>
-        public SubscriptionsApi(Alvilia.Komunikace.Core.KB.KB05.Client.Configuration configuration)
+        public SubscriptionsApi(Alvilia.Komunikace.Core.Client.Configuration configuration)
         {
             // Rejected before the merge, so a null argument never reaches MergeConfigurations.
             if (configuration == null) throw new ArgumentNullException("configuration");
 
             // This uses the same merge as the basePath constructor: the caller's object is
             // combined with GlobalConfiguration.Instance rather than stored directly.
-            this.Configuration = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.MergeConfigurations(
-                Alvilia.Komunikace.Core.KB.KB05.Client.GlobalConfiguration.Instance,
+            this.Configuration = Alvilia.Komunikace.Core.Client.Configuration.MergeConfigurations(
+                Alvilia.Komunikace.Core.Client.GlobalConfiguration.Instance,
                 configuration
             );
-            this.Client = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            this.AsynchronousClient = new Alvilia.Komunikace.Core.KB.KB05.Client.ApiClient(this.Configuration.BasePath);
-            ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.Client = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            this.AsynchronousClient = new Alvilia.Komunikace.Core.Client.ApiClient(this.Configuration.BasePath);
+            ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <param name="client">The client interface for synchronous API access.</param>
         /// <param name="asyncClient">The client interface for asynchronous API access.</param>
         /// <param name="configuration">The configuration object.</param>
-        public SubscriptionsApi(Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient client, Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration configuration)
+        public SubscriptionsApi(Alvilia.Komunikace.Core.Client.ISynchronousClient client, Alvilia.Komunikace.Core.Client.IAsynchronousClient asyncClient, Alvilia.Komunikace.Core.Client.IReadableConfiguration configuration)
         {
             // All three arguments are required; none is replaced by a default when null.
             if (client == null) throw new ArgumentNullException("client");
@@ -92,18 +92,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Alvilia.Komunikace.Core.KB.KB05.Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = Alvilia.Komunikace.Core.Client.Configuration.DefaultExceptionFactory;
         }
 
         /// <summary>
         /// The client for accessing this underlying API asynchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IAsynchronousClient AsynchronousClient { get; set; }
+        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
 
         /// <summary>
         /// The client for accessing this underlying API synchronously.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ISynchronousClient Client { get; set; }
+        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
 
         /// <summary>
         /// Gets the base path of the API client.
@@ -121,12 +121,12 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// Gets or sets the configuration object
         /// </summary>
         /// <value>An instance of the Configuration</value>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.IReadableConfiguration Configuration { get; set; }
+        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
 
         /// <summary>
         /// Provides a factory method hook for the creation of exceptions.
         /// </summary>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ExceptionFactory ExceptionFactory
+        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory
         {
             get
             {
@@ -148,7 +148,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// založení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionRequest"> (optional)</param>
@@ -158,33 +158,33 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // Returns Data without looking at the status. Turning a failed call into an exception
             // is left to ExceptionFactory inside the called method.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = CreateSubscriptionWithHttpInfo(xCorrelationId, accountId, subscriptionRequest);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = CreateSubscriptionWithHttpInfo(xCorrelationId, accountId, subscriptionRequest);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// založení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionRequest"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of SubscriptionInfo</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> CreateSubscriptionWithHttpInfo(string xCorrelationId, string accountId, Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest subscriptionRequest = default(Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest), int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> CreateSubscriptionWithHttpInfo(string xCorrelationId, string accountId, Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest subscriptionRequest = default(Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest), int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->CreateSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->CreateSubscription");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->CreateSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->CreateSubscription");
 
             // Only null is rejected above, and that rejection raises ApiException with 400 without
             // sending anything. An empty accountId or correlation id passes the checks and is not
             // rejected here. A fresh options object is built per call, so nothing carries over
             // between requests.
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Media types the request body may use; the helper picks the Content-Type value from
             // this list.
@@ -196,19 +196,19 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             // The header is added only when the helper selected a value.
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The key must match the {accountId} placeholder in the path template. For example,
             // account "123" gives /accounts/123/transactions/event-subscriptions.
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
             // May be null, since subscriptionRequest is optional; the client decides how a null
             // body is sent.
             localVarRequestOptions.Data = subscriptionRequest;
@@ -253,7 +253,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// založení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionRequest"> (optional)</param>
@@ -265,7 +265,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             // ConfigureAwait(false) keeps the continuation off the caller's synchronization
             // context, so a caller that blocks on this task does not deadlock on it. This wrapper
             // forwards operationIndex and cancellationToken.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = await CreateSubscriptionWithHttpInfoAsync(xCorrelationId, accountId, subscriptionRequest, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = await CreateSubscriptionWithHttpInfoAsync(xCorrelationId, accountId, subscriptionRequest, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -273,25 +273,25 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// založení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionRequest"> (optional)</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (SubscriptionInfo)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo>> CreateSubscriptionWithHttpInfoAsync(string xCorrelationId, string accountId, Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest subscriptionRequest = default(Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo>> CreateSubscriptionWithHttpInfoAsync(string xCorrelationId, string accountId, Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest subscriptionRequest = default(Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionRequest), int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->CreateSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->CreateSubscription");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->CreateSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->CreateSubscription");
 
             // The same null checks and request shape as the synchronous variant. Keep the two in
             // step when headers, media types or the path change.
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             string[] _contentTypes = new string[] {
                 "application/json"
@@ -303,16 +303,16 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
 
 
             // The header is added only when the helper selected a value from _contentTypes.
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
             // May be null, since subscriptionRequest is optional.
             localVarRequestOptions.Data = subscriptionRequest;
 
@@ -347,7 +347,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// zrušení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
@@ -362,25 +362,25 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// zrušení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of Object(void)</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Object> DeleteSubscriptionWithHttpInfo(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Object> DeleteSubscriptionWithHttpInfo(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->DeleteSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->DeleteSubscription");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->DeleteSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->DeleteSubscription");
             // verify the required parameter 'subscriptionId' is set
             if (subscriptionId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->DeleteSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->DeleteSubscription");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Empty, because this request sets no Data and so has no body.
             string[] _contentTypes = new string[] {
@@ -390,20 +390,20 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
             // Both keys must match the placeholders {accountId} and {subscriptionId}. For example,
             // account "123" and subscription "abc" give
             // /accounts/123/transactions/event-subscriptions/abc.
-            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             // Operation keeps the class prefix; ExceptionFactory below receives only
             // "DeleteSubscription".
@@ -438,7 +438,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// zrušení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
@@ -455,26 +455,26 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// zrušení event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Object>> DeleteSubscriptionWithHttpInfoAsync(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Object>> DeleteSubscriptionWithHttpInfoAsync(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->DeleteSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->DeleteSubscription");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->DeleteSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->DeleteSubscription");
             // verify the required parameter 'subscriptionId' is set
             if (subscriptionId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->DeleteSubscription");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->DeleteSubscription");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Empty, as this request carries no body.
             string[] _contentTypes = new string[] {
@@ -485,18 +485,18 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // The same two placeholders as the synchronous delete, in the same template.
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "SubscriptionsApi.DeleteSubscription";
             localVarRequestOptions.OperationIndex = operationIndex;
@@ -528,7 +528,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// informace o event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
@@ -538,32 +538,32 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // Returns Data without looking at the status; errors come only from ExceptionFactory
             // in the called method.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = GetSubscriptionInfoWithHttpInfo(xCorrelationId, accountId, subscriptionId);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = GetSubscriptionInfoWithHttpInfo(xCorrelationId, accountId, subscriptionId);
             return localVarResponse.Data;
         }
 
         /// <summary>
         /// informace o event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <returns>ApiResponse of SubscriptionInfo</returns>
-        public Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> GetSubscriptionInfoWithHttpInfo(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0)
+        public Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> GetSubscriptionInfoWithHttpInfo(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0)
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->GetSubscriptionInfo");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->GetSubscriptionInfo");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->GetSubscriptionInfo");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->GetSubscriptionInfo");
             // verify the required parameter 'subscriptionId' is set
             if (subscriptionId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->GetSubscriptionInfo");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->GetSubscriptionInfo");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Empty, as a GET here carries no body.
             string[] _contentTypes = new string[] {
@@ -573,19 +573,19 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
                 "application/json"
             };
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // This uses the same template and keys as DeleteSubscription; only the HTTP method
             // differs, so both must change together.
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             // Operation keeps the class prefix; ExceptionFactory below receives only
             // "GetSubscriptionInfo".
@@ -619,7 +619,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// informace o event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
@@ -630,7 +630,7 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         {
             // ConfigureAwait(false) again; operationIndex and cancellationToken are forwarded to
             // the inner call.
-            Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = await GetSubscriptionInfoWithHttpInfoAsync(xCorrelationId, accountId, subscriptionId, operationIndex, cancellationToken).ConfigureAwait(false);
+            Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo> localVarResponse = await GetSubscriptionInfoWithHttpInfoAsync(xCorrelationId, accountId, subscriptionId, operationIndex, cancellationToken).ConfigureAwait(false);
             return localVarResponse.Data;
 
         }
@@ -638,26 +638,26 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
         /// <summary>
         /// informace o event subscription
         /// </summary>
-        /// <exception cref="Alvilia.Komunikace.Core.KB.KB05.Client.ApiException">Thrown when fails to make API call</exception>
+        /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>
         /// <param name="xCorrelationId">(optional client generated trace id)</param>
         /// <param name="accountId">Account id.</param>
         /// <param name="subscriptionId">Subscription id.</param>
         /// <param name="operationIndex">Index associated with the operation.</param>
         /// <param name="cancellationToken">Cancellation Token to cancel the request.</param>
         /// <returns>Task of ApiResponse (SubscriptionInfo)</returns>
-        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.KB.KB05.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo>> GetSubscriptionInfoWithHttpInfoAsync(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
+        public async System.Threading.Tasks.Task<Alvilia.Komunikace.Core.Client.ApiResponse<Alvilia.Komunikace.Core.KB.KB05.Model.SubscriptionInfo>> GetSubscriptionInfoWithHttpInfoAsync(string xCorrelationId, string accountId, string subscriptionId, int operationIndex = 0, System.Threading.CancellationToken cancellationToken = default(System.Threading.CancellationToken))
         {
             // verify the required parameter 'xCorrelationId' is set
             if (xCorrelationId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->GetSubscriptionInfo");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'xCorrelationId' when calling SubscriptionsApi->GetSubscriptionInfo");
             // verify the required parameter 'accountId' is set
             if (accountId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->GetSubscriptionInfo");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'accountId' when calling SubscriptionsApi->GetSubscriptionInfo");
             // verify the required parameter 'subscriptionId' is set
             if (subscriptionId == null)
-                throw new Alvilia.Komunikace.Core.KB.KB05.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->GetSubscriptionInfo");
+                throw new Alvilia.Komunikace.Core.Client.ApiException(400, "Missing required parameter 'subscriptionId' when calling SubscriptionsApi->GetSubscriptionInfo");
 
-            Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.KB.KB05.Client.RequestOptions();
+            Alvilia.Komunikace.Core.Client.RequestOptions localVarRequestOptions = new Alvilia.Komunikace.Core.Client.RequestOptions();
 
             // Empty, as no Data is set for this GET.
             string[] _contentTypes = new string[] {
@@ -668,17 +668,17 @@ namespace Alvilia.Komunikace.Core.KB.KB05.Api
             };
 
 
-            var localVarContentType = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null)
                 localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = Alvilia.Komunikace.Core.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null)
                 localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(accountId)); // path parameter
-            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.KB.KB05.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
+            localVarRequestOptions.PathParameters.Add("accountId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(accountId)); // path parameter
+            localVarRequestOptions.PathParameters.Add("subscriptionId", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(subscriptionId)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("x-correlation-id", Alvilia.Komunikace.Core.Client.ClientUtils.ParameterToString(xCorrelationId)); // header parameter
 
             localVarRequestOptions.Operation = "SubscriptionsApi.GetSubscriptionInfo";
             localVarRequestOptions.OperationIndex = operationIndex;

@@ -13,12 +13,12 @@ public static class DataApi
     /// <summary>
     /// Vytvoří konfiguraci s produkční bází.
     /// </summary>
-    public static Alvilia.Komunikace.Core.KB.KB05.Client.Configuration CreateConfiguration()
+    public static Alvilia.Komunikace.Core.Client.Configuration CreateConfiguration()
     {
         // A new instance is created on each call, carrying only BasePath. Credentials still have
         // to be set on it, and passing it to the SubscriptionsApi(Configuration) constructor
         // merges it with GlobalConfiguration.Instance.
-        return new Alvilia.Komunikace.Core.KB.KB05.Client.Configuration
+        return new Alvilia.Komunikace.Core.Client.Configuration
         {
             BasePath = BaseAddress
         };
