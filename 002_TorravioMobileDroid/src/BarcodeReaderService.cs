@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Android.OS;
-using Torravio.Mobile.Droid.Scanners;
 using Symbol.XamarinEMDK;
 using Symbol.XamarinEMDK.Barcode;
 using Xamarin.Forms;

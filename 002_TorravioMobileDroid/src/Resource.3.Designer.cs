@@ -3,7 +3,6 @@ namespace Torravio.Mobile.Droid {
     ///  Značka, kterou používá Xamarin.Android.Build.Tasks k odkazování na přiřazené prostředky
     ///  v kódu. Nemusí se upravovat.
     /// </summary>
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
     public partial class Resource {
 
         public partial class Styleable {

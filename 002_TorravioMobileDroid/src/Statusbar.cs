@@ -1,9 +1,4 @@
-using Android.App;
-using Android.Content;
 using Android.OS;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Torravio.Mobile.Componennts;
 using Xamarin.Forms.Platform.Android;
 using AColor = Android.Graphics.Color;

@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.Common;
 using Xamarin.Forms;
 
 namespace Torravio.Mobile.Componennts
