@@ -112,9 +112,8 @@ namespace DevExpress.Data.Filtering
             return ReferenceEquals(operand, null) ? null : new NotOperator(operand);
         }
 
-        // Plain values stand as constants where an operand is expected.
+        // Text stands as a constant where an operand is expected: new[] { Parse("ThisString"), filter }.
         public static implicit operator CriteriaOperator(string value) { return new OperandValue(value); }
-        public static implicit operator CriteriaOperator(DateTime value) { return new OperandValue(value); }
 
         /// <summary>Two criteria are equal when they write the same text.</summary>
         public override bool Equals(object obj)

@@ -122,7 +122,9 @@ namespace DevExpress.Data.Filtering
                     int end = text.IndexOf('}', i + 1);
                     if (end < 0) throw new CriteriaParserException("Criteria '" + text + "': unterminated guid");
                     token.Kind = Kind.Guid;
-                    token.Value = new Guid(text.Substring(i + 1, end - i - 1));
+                    if (!Guid.TryParse(text.Substring(i + 1, end - i - 1), out Guid guid))
+                        throw new CriteriaParserException("Criteria '" + text + "': bad guid " + text.Substring(i, end + 1 - i));
+                    token.Value = guid;
                     token.Text = text.Substring(i, end + 1 - i);
                     i = end + 1;
                 }
@@ -257,7 +259,7 @@ namespace DevExpress.Data.Filtering
                 int comma = data.LastIndexOf(',');
                 if (comma > 0)
                 {
-                    var type = FindType(data.Substring(0, comma).Trim());
+                    var type = EnumProcessingHelper.Find(data.Substring(0, comma).Trim());
                     if (type != null && type.IsEnum) return Enum.Parse(type, data.Substring(comma + 1).Trim());
                 }
             }
@@ -545,10 +547,14 @@ namespace DevExpress.Data.Filtering
             }
         }
 
+        /// <summary>The value of the next '?'; a '?' beyond the given values stands for null.</summary>
         object NextParameter(string token)
         {
             if (parameterIndex >= parameters.Length)
-                throw Error("no value given for parameter " + (parameterIndex + 1));
+            {
+                parameterIndex++;
+                return null;
+            }
             return parameters[parameterIndex++];
         }
 

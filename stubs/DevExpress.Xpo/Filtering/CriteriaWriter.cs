@@ -254,6 +254,7 @@ namespace DevExpress.Data.Filtering
                     sb.Append(b ? "True" : "False");
                     return;
                 case Enum e:
+                    EnumProcessingHelper.Remember(e.GetType());
                     sb.Append("##Enum#").Append(e.GetType().FullName).Append(',').Append(e.ToString()).Append('#');
                     return;
                 case int i:

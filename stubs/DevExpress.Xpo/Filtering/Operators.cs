@@ -119,6 +119,12 @@ namespace DevExpress.Data.Filtering
         {
         }
 
+        /// <summary>Property compared with a text (the text is a value, not a property).</summary>
+        public BinaryOperator(string propertyName, string value, BinaryOperatorType type)
+            : this(new OperandProperty(propertyName), new OperandValue(value), type)
+        {
+        }
+
         public CriteriaOperator LeftOperand { get; set; }
 
         public CriteriaOperator RightOperand { get; set; }
@@ -246,6 +252,12 @@ namespace DevExpress.Data.Filtering
             TestExpression = testExpression;
             BeginExpression = beginExpression;
             EndExpression = endExpression;
+        }
+
+        /// <summary>A value (e.g. a date) tested against two expressions.</summary>
+        public BetweenOperator(object testValue, CriteriaOperator beginExpression, CriteriaOperator endExpression)
+            : this(testValue as CriteriaOperator ?? new OperandValue(testValue), beginExpression, endExpression)
+        {
         }
 
         public BetweenOperator(string testProperty, CriteriaOperator beginExpression, CriteriaOperator endExpression)
