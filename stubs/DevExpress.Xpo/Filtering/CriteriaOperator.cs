@@ -86,11 +86,6 @@ namespace DevExpress.Data.Filtering
             return new NotOperator(this);
         }
 
-        public static CriteriaOperator Or(params CriteriaOperator[] operands)
-        {
-            return GroupOperator.Combine(GroupOperatorType.Or, operands);
-        }
-
         public static CriteriaOperator Or(IEnumerable<CriteriaOperator> operands)
         {
             return GroupOperator.Combine(GroupOperatorType.Or, operands);

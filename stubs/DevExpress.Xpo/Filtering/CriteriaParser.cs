@@ -575,7 +575,6 @@ namespace DevExpress.Data.Filtering
                         pos++;
                         object value = NextParameter(t.Text);
                         if (value is CriteriaOperator criteria) return criteria;
-                        if (t.Text.Length > 1) return new OperandParameter(t.Text.Substring(1), value);
                         return new OperandValue(value);
                     }
                 case Kind.Property:

@@ -27,7 +27,7 @@ namespace DevExpress.Data.Filtering
         MethodInfo GetMethodInfo();
     }
 
-    public enum FunctionCategory { DateTime, Logical, Math, Text, All }
+    public enum FunctionCategory { Logical, Math, All }
 
     /// <summary>A custom function shown in the expression editors.</summary>
     public interface ICustomFunctionOperatorBrowsable : ICustomFunctionOperator

@@ -37,24 +37,15 @@ namespace DevExpress.Data.Filtering
     {
         public CriteriaOperatorCollection() { }
 
-        public CriteriaOperatorCollection(IEnumerable<CriteriaOperator> operands) : base(operands) { }
-
         /// <summary>A property path (or any criteria text) read with Parse.</summary>
         public void Add(string criteria)
         {
             Add(CriteriaOperator.Parse(criteria));
         }
-
-        public override string ToString()
-        {
-            return string.Join("; ", this.Select(o => CriteriaOperator.ToString(o)));
-        }
     }
 
     public class OperandProperty : CriteriaOperator
     {
-        public OperandProperty() { }
-
         public OperandProperty(string propertyName)
         {
             PropertyName = propertyName;
@@ -73,8 +64,6 @@ namespace DevExpress.Data.Filtering
 
     public class OperandValue : CriteriaOperator
     {
-        public OperandValue() { }
-
         public OperandValue(object value)
         {
             Value = value;
@@ -85,27 +74,11 @@ namespace DevExpress.Data.Filtering
 
     public class ConstantValue : OperandValue
     {
-        public ConstantValue() { }
-
         public ConstantValue(object value) : base(value) { }
-    }
-
-    public class OperandParameter : OperandValue
-    {
-        public OperandParameter() { }
-
-        public OperandParameter(string parameterName, object value) : base(value)
-        {
-            ParameterName = parameterName;
-        }
-
-        public string ParameterName { get; set; }
     }
 
     public class BinaryOperator : CriteriaOperator
     {
-        public BinaryOperator() { }
-
         public BinaryOperator(CriteriaOperator leftOperand, CriteriaOperator rightOperand, BinaryOperatorType type)
         {
             LeftOperand = leftOperand;
@@ -134,17 +107,10 @@ namespace DevExpress.Data.Filtering
 
     public class UnaryOperator : CriteriaOperator
     {
-        public UnaryOperator() { }
-
         public UnaryOperator(UnaryOperatorType operatorType, CriteriaOperator operand)
         {
             OperatorType = operatorType;
             Operand = operand;
-        }
-
-        public UnaryOperator(UnaryOperatorType operatorType, string propertyName)
-            : this(operatorType, new OperandProperty(propertyName))
-        {
         }
 
         public CriteriaOperator Operand { get; set; }
@@ -155,17 +121,13 @@ namespace DevExpress.Data.Filtering
     /// <summary>"X Is Null".</summary>
     public class NullOperator : UnaryOperator
     {
-        public NullOperator() : base(UnaryOperatorType.IsNull, (CriteriaOperator)null) { }
-
         public NullOperator(CriteriaOperator operand) : base(UnaryOperatorType.IsNull, operand) { }
 
-        public NullOperator(string propertyName) : base(UnaryOperatorType.IsNull, propertyName) { }
+        public NullOperator(string propertyName) : base(UnaryOperatorType.IsNull, new OperandProperty(propertyName)) { }
     }
 
     public class NotOperator : UnaryOperator
     {
-        public NotOperator() : base(UnaryOperatorType.Not, (CriteriaOperator)null) { }
-
         public NotOperator(CriteriaOperator operand) : base(UnaryOperatorType.Not, operand) { }
     }
 
@@ -173,13 +135,9 @@ namespace DevExpress.Data.Filtering
     {
         readonly CriteriaOperatorCollection operands = new CriteriaOperatorCollection();
 
-        public GroupOperator() { }
-
-        public GroupOperator(params CriteriaOperator[] operands) : this(GroupOperatorType.And, operands) { }
-
         public GroupOperator(GroupOperatorType type, params CriteriaOperator[] operands) : this(type, (IEnumerable<CriteriaOperator>)operands) { }
 
-        public GroupOperator(GroupOperatorType type, IEnumerable<CriteriaOperator> operands)
+        internal GroupOperator(GroupOperatorType type, IEnumerable<CriteriaOperator> operands)
         {
             OperatorType = type;
             if (operands != null) this.operands.AddRange(operands);
@@ -219,11 +177,9 @@ namespace DevExpress.Data.Filtering
     {
         readonly CriteriaOperatorCollection operands = new CriteriaOperatorCollection();
 
-        public InOperator() { }
-
         public InOperator(CriteriaOperator leftOperand, params CriteriaOperator[] operands) : this(leftOperand, (IEnumerable<CriteriaOperator>)operands) { }
 
-        public InOperator(CriteriaOperator leftOperand, IEnumerable<CriteriaOperator> operands)
+        internal InOperator(CriteriaOperator leftOperand, IEnumerable<CriteriaOperator> operands)
         {
             LeftOperand = leftOperand;
             if (operands != null) this.operands.AddRange(operands);
@@ -245,8 +201,6 @@ namespace DevExpress.Data.Filtering
 
     public class BetweenOperator : CriteriaOperator
     {
-        public BetweenOperator() { }
-
         public BetweenOperator(CriteriaOperator testExpression, CriteriaOperator beginExpression, CriteriaOperator endExpression)
         {
             TestExpression = testExpression;
@@ -281,18 +235,16 @@ namespace DevExpress.Data.Filtering
     {
         readonly CriteriaOperatorCollection operands = new CriteriaOperatorCollection();
 
-        public FunctionOperator() { }
-
         public FunctionOperator(FunctionOperatorType type, params CriteriaOperator[] operands) : this(type, (IEnumerable<CriteriaOperator>)operands) { }
 
-        public FunctionOperator(FunctionOperatorType type, IEnumerable<CriteriaOperator> operands)
+        internal FunctionOperator(FunctionOperatorType type, IEnumerable<CriteriaOperator> operands)
         {
             OperatorType = type;
             if (operands != null) this.operands.AddRange(operands);
         }
 
         /// <summary>A call of a custom function by name.</summary>
-        public FunctionOperator(string customFunctionName, params CriteriaOperator[] operands)
+        internal FunctionOperator(string customFunctionName, params CriteriaOperator[] operands)
             : this(FunctionOperatorType.Custom, new CriteriaOperator[] { new OperandValue(customFunctionName) }.Concat(operands ?? new CriteriaOperator[0]))
         {
         }
@@ -334,7 +286,7 @@ namespace DevExpress.Data.Filtering
 
         internal CriteriaOperatorCollection CustomAggregateOperands { get; } = new CriteriaOperatorCollection();
 
-        public bool IsTopLevel
+        internal bool IsTopLevel
         {
             get { return ReferenceEquals(CollectionProperty, null) || string.IsNullOrEmpty(CollectionProperty.PropertyName); }
         }
@@ -343,8 +295,6 @@ namespace DevExpress.Data.Filtering
     /// <summary>"[Collection][Condition]": true when an element of the collection fits the condition.</summary>
     public class ContainsOperator : AggregateOperand
     {
-        public ContainsOperator() { AggregateType = Aggregate.Exists; }
-
         public ContainsOperator(OperandProperty collectionProperty, CriteriaOperator condition)
             : base(collectionProperty, null, Aggregate.Exists, condition)
         {
@@ -359,8 +309,6 @@ namespace DevExpress.Data.Filtering
     /// <summary>"[&lt;Type&gt;][Condition].Aggregate(Expression)": an aggregate over all objects of a type.</summary>
     public class JoinOperand : CriteriaOperator
     {
-        public JoinOperand() { }
-
         public JoinOperand(string joinTypeName, CriteriaOperator condition, Aggregate type, CriteriaOperator aggregatedExpression)
         {
             JoinTypeName = joinTypeName;
