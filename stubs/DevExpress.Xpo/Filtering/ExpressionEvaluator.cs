@@ -1,6 +1,8 @@
 // Stand-in for DevExpress.Data.Filtering.Helpers.ExpressionEvaluator: evaluates a criteria tree on
 // objects, reading their properties by reflection (paths null-safe, ^. for the enclosing object),
-// aggregates over collections and classes, functions and registered custom functions.
+// aggregates over collections and classes, functions and registered custom functions. Text is
+// compared ignoring case (as the program's SQL Server collation does), numbers across their types,
+// enums as numbers, persistent objects by key.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -432,7 +434,7 @@ namespace DevExpress.Data.Filtering.Helpers
             }
             Align(ref a, ref b);
             if (IsNumeric(a) && IsNumeric(b)) return CompareNumbers(a, b) == 0;
-            if (a is string s1 && b is string s2) return string.Equals(s1, s2, StringComparison.Ordinal);
+            if (a is string s1 && b is string s2) return string.Equals(s1, s2, StringComparison.OrdinalIgnoreCase);
             if (a.GetType() == b.GetType()) return a.Equals(b);
             if (a is IComparable ca)
             {
@@ -450,7 +452,7 @@ namespace DevExpress.Data.Filtering.Helpers
             if (a == null || b == null) return null;
             Align(ref a, ref b);
             if (IsNumeric(a) && IsNumeric(b)) return CompareNumbers(a, b);
-            if (a is string s1 && b is string s2) return string.Compare(s1, s2, StringComparison.CurrentCulture);
+            if (a is string s1 && b is string s2) return string.Compare(s1, s2, StringComparison.CurrentCultureIgnoreCase);
             if (a is IComparable ca)
             {
                 try { return ca.CompareTo(b); }
