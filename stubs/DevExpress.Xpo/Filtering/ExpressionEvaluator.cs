@@ -688,7 +688,13 @@ namespace DevExpress.Data.Filtering.Helpers
                 case FunctionOperatorType.Trim: return Text(a[0]).Trim();
                 case FunctionOperatorType.Len: return Text(a[0]).Length;
                 case FunctionOperatorType.Substring:
-                    return a.Length > 2 ? Text(a[0]).Substring(ToInt(a[1]), ToInt(a[2])) : Text(a[0]).Substring(ToInt(a[1]));
+                    {
+                        // Past the end of the text gives what is there, as on the database.
+                        string text = Text(a[0]);
+                        int start = Math.Min(Math.Max(ToInt(a[1]), 0), text.Length);
+                        int length = a.Length > 2 ? Math.Min(Math.Max(ToInt(a[2]), 0), text.Length - start) : text.Length - start;
+                        return text.Substring(start, length);
+                    }
                 case FunctionOperatorType.Upper: return Text(a[0]).ToUpper();
                 case FunctionOperatorType.Lower: return Text(a[0]).ToLower();
                 case FunctionOperatorType.ToStr: return Text(a[0]);
