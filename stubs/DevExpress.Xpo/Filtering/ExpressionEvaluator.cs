@@ -346,6 +346,7 @@ namespace DevExpress.Data.Filtering.Helpers
         {
             if (value == null || pattern == null) return null;
             string p = Convert.ToString(pattern, CultureInfo.InvariantCulture);
+            if (likePatterns.Count > 1000) likePatterns.Clear();
             var regex = likePatterns.GetOrAdd(p, key =>
             {
                 var sb = new StringBuilder("^");
@@ -390,8 +391,8 @@ namespace DevExpress.Data.Filtering.Helpers
         static void Align(ref object a, ref object b)
         {
             if (a is Enum && b is Enum && a.GetType() == b.GetType()) return;
-            if (a is Enum && b is string sb1) { a = a.ToString(); return; }
-            if (b is Enum && a is string sa1) { b = b.ToString(); return; }
+            if (a is Enum && b is string) { a = a.ToString(); return; }
+            if (b is Enum && a is string) { b = b.ToString(); return; }
             if (a is Enum) a = Convert.ToInt64(a, CultureInfo.InvariantCulture);
             if (b is Enum) b = Convert.ToInt64(b, CultureInfo.InvariantCulture);
             bool plainA = IsPlainValue(a), plainB = IsPlainValue(b);
