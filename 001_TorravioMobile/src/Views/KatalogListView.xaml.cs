@@ -1,10 +1,4 @@
 using System.ComponentModel;
-using Torravio.Framework.Core.Repository;
-using Torravio.Mobile.Shared.Extensions;
-using Torravio.Mobile.Shared.Services;
-using Torravio.Mobile.Shared.Support;
-using Torravio.Mobile.Shared.Views;
-using Torravio.Skladove.ViewModels;
 using DevExpress.Xpo;
 using Xamarin.Essentials;
 using Xamarin.Forms;
