@@ -15,6 +15,7 @@ namespace DevExpress.XamarinForms.DataGrid
     public enum FullSwipeMode { Default, None, Start, End, Both }
     public enum GridTotalSummaryVisibility { None, Always }
     public enum SummaryType { None, Sum, Min, Max, Count, Average }
+    public enum GridSortMode { None, Single, Multiple }
 
     public class DataGridView : ContentView
     {
@@ -30,6 +31,13 @@ namespace DevExpress.XamarinForms.DataGrid
         public static readonly BindableProperty GroupRowStyleProperty = Bind.Create<DataGridView, GroupRowStyle>(nameof(GroupRowStyle));
         public static readonly BindableProperty TotalSummaryStyleProperty = Bind.Create<DataGridView, TotalSummaryStyle>(nameof(TotalSummaryStyle));
         public static readonly BindableProperty SwipeItemStyleProperty = Bind.Create<DataGridView, SwipeItemStyle>(nameof(SwipeItemStyle));
+        public static readonly BindableProperty ColumnHeaderStyleProperty = Bind.Create<DataGridView, ColumnHeaderStyle>(nameof(ColumnHeaderStyle), changed: (b, o, n) => ((DataGridView)b).Refresh());
+        public static readonly BindableProperty RowHeightProperty = Bind.Create<DataGridView, double>(nameof(RowHeight), -1d, changed: (b, o, n) => ((DataGridView)b).Refresh());
+        public static readonly BindableProperty VerticalLineThicknessProperty = Bind.Create<DataGridView, double>(nameof(VerticalLineThickness), 1d);
+        public static readonly BindableProperty SortModeProperty = Bind.Create<DataGridView, GridSortMode>(nameof(SortMode), GridSortMode.Single);
+        public static readonly BindableProperty AllowSortProperty = Bind.Create<DataGridView, bool>(nameof(AllowSort), true);
+        public static readonly BindableProperty IsPullToRefreshEnabledProperty = Bind.Create<DataGridView, bool>(nameof(IsPullToRefreshEnabled), changed: (b, o, n) => ((DataGridView)b).list.IsPullToRefreshEnabled = (bool)n);
+        public static readonly BindableProperty IsRefreshingProperty = Bind.Create<DataGridView, bool>(nameof(IsRefreshing), mode: BindingMode.TwoWay, changed: (b, o, n) => ((DataGridView)b).list.IsRefreshing = (bool)n);
 
         public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
@@ -43,6 +51,13 @@ namespace DevExpress.XamarinForms.DataGrid
         public GroupRowStyle GroupRowStyle { get => (GroupRowStyle)GetValue(GroupRowStyleProperty); set => SetValue(GroupRowStyleProperty, value); }
         public TotalSummaryStyle TotalSummaryStyle { get => (TotalSummaryStyle)GetValue(TotalSummaryStyleProperty); set => SetValue(TotalSummaryStyleProperty, value); }
         public SwipeItemStyle SwipeItemStyle { get => (SwipeItemStyle)GetValue(SwipeItemStyleProperty); set => SetValue(SwipeItemStyleProperty, value); }
+        public ColumnHeaderStyle ColumnHeaderStyle { get => (ColumnHeaderStyle)GetValue(ColumnHeaderStyleProperty); set => SetValue(ColumnHeaderStyleProperty, value); }
+        public double RowHeight { get => (double)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
+        public double VerticalLineThickness { get => (double)GetValue(VerticalLineThicknessProperty); set => SetValue(VerticalLineThicknessProperty, value); }
+        public GridSortMode SortMode { get => (GridSortMode)GetValue(SortModeProperty); set => SetValue(SortModeProperty, value); }
+        public bool AllowSort { get => (bool)GetValue(AllowSortProperty); set => SetValue(AllowSortProperty, value); }
+        public bool IsPullToRefreshEnabled { get => (bool)GetValue(IsPullToRefreshEnabledProperty); set => SetValue(IsPullToRefreshEnabledProperty, value); }
+        public bool IsRefreshing { get => (bool)GetValue(IsRefreshingProperty); set => SetValue(IsRefreshingProperty, value); }
 
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
         public ObservableCollection<GridColumnSummary> TotalSummaries { get; } = new ObservableCollection<GridColumnSummary>();
@@ -51,6 +66,7 @@ namespace DevExpress.XamarinForms.DataGrid
 
         public event EventHandler<DataGridGestureEventArgs> Tap;
         public event EventHandler<DataGridGestureEventArgs> TapConfirmed;
+        public event EventHandler<DataGridGestureEventArgs> LongPress;
 
         readonly ListView list = new ListView(ListViewCachingStrategy.RetainElement) { HasUnevenRows = true };
         readonly Grid header = new Grid();
@@ -61,21 +77,14 @@ namespace DevExpress.XamarinForms.DataGrid
         {
             list.ItemTemplate = new DataTemplate(() => new RowCell(this));
             list.ItemTapped += (s, e) => OnRowTapped(e.Item, null);
+            list.Refreshing += (s, e) => IsRefreshing = true;
             Columns.CollectionChanged += (s, e) => Refresh();
             TotalSummaries.CollectionChanged += (s, e) => Refresh();
             Content = new StackLayout { Spacing = 0, Children = { header, list, totals } };
         }
 
-        /// <summary>Number of rows shown.</summary>
-        public int VisibleRowCount => rows.Count;
-
-        /// <summary>The row object at a row handle (its index), or null.</summary>
-        public object GetItem(int rowHandle) => rowHandle >= 0 && rowHandle < rows.Count ? rows[rowHandle] : null;
-
-        public int GetRowHandle(object item) => rows.IndexOf(item);
-
-        /// <summary>Reads the source again and redraws the rows and totals.</summary>
-        public void RefreshData() => Refresh();
+        /// <summary>The row handle (index) of a row object.</summary>
+        internal int GetRowHandle(object item) => rows.IndexOf(item);
 
         internal void OnRowTapped(object item, string fieldName)
         {
@@ -117,7 +126,11 @@ namespace DevExpress.XamarinForms.DataGrid
             LayOut(header, columns);
             header.IsVisible = IsColumnHeaderVisible;
             for (int i = 0; i < columns.Length; i++)
-                header.Children.Add(new Label { Text = columns[i].Caption ?? columns[i].FieldName, FontAttributes = FontAttributes.Bold }, i, 0);
+            {
+                var caption = new Label { Text = columns[i].Caption ?? columns[i].FieldName, FontAttributes = FontAttributes.Bold };
+                ColumnHeaderStyle?.Apply(caption);
+                header.Children.Add(caption, i, 0);
+            }
 
             totals.Children.Clear();
             LayOut(totals, columns);
@@ -127,15 +140,12 @@ namespace DevExpress.XamarinForms.DataGrid
                 int index = Array.FindIndex(columns, c => c.FieldName == summary.FieldName);
                 if (index < 0) continue;
                 var label = new Label { Text = summary.Compute(rows) };
-                if (TotalSummaryStyle != null)
-                {
-                    label.FontAttributes = TotalSummaryStyle.FontAttributes;
-                    if (TotalSummaryStyle.FontSize > 0) label.FontSize = TotalSummaryStyle.FontSize;
-                    label.Margin = TotalSummaryStyle.Padding;
-                }
+                TotalSummaryStyle?.Apply(label);
                 totals.Children.Add(label, index, 0);
             }
 
+            list.HasUnevenRows = RowHeight <= 0;
+            if (RowHeight > 0) list.RowHeight = (int)RowHeight;
             list.ItemsSource = null;
             list.ItemsSource = rows;
         }
@@ -158,9 +168,15 @@ namespace DevExpress.XamarinForms.DataGrid
                 var row = new Grid { ColumnSpacing = 0 };
                 if (grid.CellStyle != null) row.Padding = grid.CellStyle.Padding;
                 LayOut(row, columns);
+                row.ColumnSpacing = grid.VerticalLineThickness;
                 for (int i = 0; i < columns.Length; i++)
                 {
                     var cell = columns[i].CreateCell(item);
+                    if (cell is Label label && grid.CellStyle != null)
+                    {
+                        label.FontAttributes = grid.CellStyle.FontAttributes;
+                        if (grid.CellStyle.FontSize > 0) label.FontSize = grid.CellStyle.FontSize;
+                    }
                     var field = columns[i].FieldName;
                     var tap = new TapGestureRecognizer();
                     tap.Tapped += (s, e) => grid.OnRowTapped(item, field);
@@ -168,6 +184,12 @@ namespace DevExpress.XamarinForms.DataGrid
                     row.Children.Add(cell, i, 0);
                 }
                 ContextActions.Clear();
+                if (grid.LongPress != null)
+                {
+                    var press = new MenuItem { Text = "…" };
+                    press.Clicked += (o, e) => grid.LongPress?.Invoke(grid, new DataGridGestureEventArgs(item, grid.GetRowHandle(item), null));
+                    ContextActions.Add(press);
+                }
                 foreach (var swipe in grid.StartSwipeItems.Concat(grid.EndSwipeItems))
                 {
                     var action = new MenuItem { Text = swipe.Caption, BindingContext = swipe.BindingContext };

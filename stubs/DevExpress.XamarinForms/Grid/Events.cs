@@ -34,7 +34,7 @@ namespace DevExpress.XamarinForms.DataGrid
     }
 
     /// <summary>An action offered on a row (shown as the row's context action).</summary>
-    public class SwipeItem : BindableObject
+    public class SwipeItem : Element
     {
         public static readonly BindableProperty CaptionProperty = Bind.Create<SwipeItem, string>(nameof(Caption));
         public static readonly BindableProperty BackgroundColorProperty = Bind.Create<SwipeItem, Color>(nameof(BackgroundColor), Color.Default);

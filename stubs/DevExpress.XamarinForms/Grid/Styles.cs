@@ -12,20 +12,32 @@ namespace DevExpress.XamarinForms.DataGrid
     public class CellStyle : BindableObject
     {
         public static readonly BindableProperty PaddingProperty = Bind.Create<CellStyle, Thickness>(nameof(Padding));
+        public static readonly BindableProperty FontSizeProperty = Bind.Create<CellStyle, double>(nameof(FontSize));
+        public static readonly BindableProperty FontAttributesProperty = Bind.Create<CellStyle, FontAttributes>(nameof(FontAttributes));
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
+
+        /// <summary>Gives a label of the grid this style's font and margin.</summary>
+        internal void Apply(Label label)
+        {
+            label.FontAttributes = FontAttributes;
+            if (FontSize > 0) label.FontSize = FontSize;
+            label.Margin = Padding;
+        }
     }
 
     public class GroupRowStyle : CellStyle
     {
     }
 
+    public class ColumnHeaderStyle : CellStyle
+    {
+    }
+
     public class TotalSummaryStyle : CellStyle
     {
-        public static readonly BindableProperty FontSizeProperty = Bind.Create<TotalSummaryStyle, double>(nameof(FontSize));
-        public static readonly BindableProperty FontAttributesProperty = Bind.Create<TotalSummaryStyle, FontAttributes>(nameof(FontAttributes));
-        [TypeConverter(typeof(FontSizeConverter))]
-        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
     }
 
     public class SwipeItemStyle : BindableObject
