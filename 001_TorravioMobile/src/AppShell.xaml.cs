@@ -13,7 +13,6 @@ using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
 using Microsoft.AppCenter.Crashes;
 using System.Net;
-using DevExpress.XamarinForms.Navigation.Internal;
 using Torravio.Framework;
 using Alvilia.Komunikace;
 

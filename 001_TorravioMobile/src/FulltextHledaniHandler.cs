@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Torravio.Framework;
-using Torravio.Mobile.Controls;
-using Torravio.Mobile.Pages;
 using Torravio.Mobile.Services;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;

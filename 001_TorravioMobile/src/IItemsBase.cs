@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Common;
 using Torravio.Mobile.Views;
 
 namespace Torravio.Mobile

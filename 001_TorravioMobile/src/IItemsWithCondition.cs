@@ -1,13 +1,9 @@
 using Torravio.Framework;
-using Torravio.Framework.Common;
 using Torravio.Mobile.Components;
 using Torravio.Mobile.Views;
 using DevExpress.Data.Async;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Common;
-using Alvilia.Komunikace.Dotazy;
-using Alvilia.Komunikace.Operace;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using System;

@@ -1,4 +1,3 @@
-using Torravio.Mobile.Common;
 using Torravio.Mobile.Services;
 using System;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.LicenceUzivatele;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Xamarin.Forms;
 using static Torravio.Mobile.AppShell;
-using DevExpress.XamarinForms.Grid;
 using Torravio.Mobile.ViewModels;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -10,7 +10,6 @@ using DevExpress.XamarinForms.DataGrid;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Utils;
 using Torravio.Mobile.Views;
 
 namespace Torravio.Mobile.Components

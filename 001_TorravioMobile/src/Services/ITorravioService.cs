@@ -1,8 +1,5 @@
 using Torravio.Framework;
-using Torravio.Framework.Common;
 using Alvilia.Aplikace;
-using Alvilia.Komunikace.Dotazy;
-using Alvilia.Komunikace.Operace;
 using System.Linq;
 using System.Threading.Tasks;
 

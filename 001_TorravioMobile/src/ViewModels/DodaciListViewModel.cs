@@ -1,8 +1,6 @@
 using Alvilia.Aplikace;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Torravio.Mobile.Pages;
-using Alvilia.Aplikace.Pomocne;
 using Alvilia.Komunikace;
 using DevExpress.Xpo;
 

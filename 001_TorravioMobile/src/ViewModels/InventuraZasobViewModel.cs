@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Torravio.Framework;
 using Xamarin.Forms;
 using Torravio.Mobile.Componennts;
-using Alvilia.Aplikace.Enumy;
 using Torravio.Mobile.Services;
 
 namespace Torravio.Mobile.ViewModels

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Torravio.Mobile.Models;
 using Torravio.Mobile.Views;
 using Xamarin.Forms;
 using Plugin.Media;
-using Klasik.Data;
 using Alvilia.Komunikace;
 using System.Linq;
 using Torravio.Mobile.Services;

@@ -1,7 +1,6 @@
 using Torravio.Mobile.Views;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Role;
 using System;
 using System.Collections.Generic;
 using System.Linq;

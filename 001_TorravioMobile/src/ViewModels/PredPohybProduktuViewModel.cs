@@ -8,7 +8,6 @@ using Torravio.Framework;
 using Torravio.Mobile.Componennts;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.Views;
-using DevExpress.XamarinForms.Grid.Internal;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Alvilia.Aplikace;
 using DevExpress.XamarinForms.Navigation;
-using DevExpress.XamarinForms.Grid;
 using DevExpress.XamarinForms.CollectionView;
 using Xamarin.Forms;
 using Torravio.Mobile.Views;

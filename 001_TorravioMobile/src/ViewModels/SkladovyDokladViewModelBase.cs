@@ -15,11 +15,7 @@ using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework;
 using System.Reflection;
-using Torravio.Mobile.ViewComponents;
-using Torravio.Mobile.Componnents;
-using Torravio.Mobile.Helpers;
 using Alvilia.Aplikace;
-using Torravio.Mobile.DataWrappers;
 
 namespace Torravio.Mobile.ViewModels
 {

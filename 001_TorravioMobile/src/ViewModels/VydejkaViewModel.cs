@@ -3,8 +3,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Torravio.Mobile.Pages;
-using Alvilia.Aplikace.Pomocne;
 using Alvilia.Komunikace;
 using DevExpress.Xpo;
 

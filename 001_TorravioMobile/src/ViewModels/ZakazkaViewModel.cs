@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Torravio.Mobile.Shared.Auxilary;
 using Torravio.Mobile.ViewModels;
 using DevExpress.Xpo;
-using DevExpress.XamarinForms.Core.Collections.Group;
 using Alvilia.Aplikace;
 
 namespace Torravio.Mobile.ViewModels

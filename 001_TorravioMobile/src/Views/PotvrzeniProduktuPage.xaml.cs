@@ -6,15 +6,11 @@ using System.ComponentModel;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using DevExpress.Xpo;
-using Torravio.Mobile.Command;
 using Acr.UserDialogs;
 using Alvilia.Aplikace;
 using Xamarin.Essentials;
-using Torravio.Mobile.Controls;
 using DevExpress.XamarinForms.Editors;
-using Torravio.Mobile.Utils;
 using Torravio.Mobile.ViewModels;
-using Torravio.Framework.Core.Commands.Skladove;
 
 namespace Torravio.Mobile.Views
 {

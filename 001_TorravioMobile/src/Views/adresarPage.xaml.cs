@@ -1,11 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Torravio.Mobile.Models;
 using Torravio.Mobile.Views;
 using Torravio.Mobile.ViewModels;
 using Torravio.Mobile.Services;
 using Alvilia.Aplikace;
-using Klasik.Mvvm;
 
 namespace Torravio.Mobile.Views
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Torravio.Framework.Controls.Elementy;
 using Torravio.Mobile.ViewModels;
 using DevExpress.XamarinForms.Navigation;
 using Alvilia.Aplikace;

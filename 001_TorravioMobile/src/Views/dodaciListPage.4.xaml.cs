@@ -1,6 +1,5 @@
 using Torravio.Mobile.Components;
 using Torravio.Mobile.ViewModels;
-using Alvilia.Aplikace.Core.Application;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -2,7 +2,6 @@ using Acr.UserDialogs;
 using Torravio.Framework;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
-using DevExpress.XamarinForms.NavigationDrawer;
 using Alvilia.Aplikace;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Torravio.Mobile.Components;
-using Torravio.Mobile.Themes;
 using Torravio.Mobile.ViewModels;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;

@@ -1,8 +1,3 @@
-using Torravio.Framework.Data;
-using Torravio.Framework.XPO;
-using Torravio.Mobile.Modules.Firma;
-using Torravio.Mobile.Modules.Portal;
-using Torravio.Mobile.Modules.Sklad;
 using DevExpress.XamarinForms.DataGrid;
 using DevExpress.XamarinForms.Navigation;
 using DevExpress.Xpo;

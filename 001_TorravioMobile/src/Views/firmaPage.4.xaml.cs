@@ -3,11 +3,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Alvilia.Aplikace.Core;
-using Torravio.Mobile.Models;
 using Torravio.Mobile.Services;
-using Torravio.Framework.Core.Plugins;
 using Acr.UserDialogs;
-using Torravio.Mobile.Components.Grid;
 
 namespace Torravio.Mobile.Views
 {

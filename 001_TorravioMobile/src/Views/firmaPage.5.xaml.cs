@@ -1,15 +1,6 @@
-using Torravio.Framework.Core.Models.Sklad;
-using Torravio.Framework.Core.Models.TZ;
-using Torravio.Framework.Core.Models.Firma;
-using Torravio.Framework.Core.Services.TZ;
-using Torravio.Framework.Core.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Torravio.Mobile.Services;
-using Torravio.Mobile.Helpers;
-using Torravio.Mobile.Models;
-using Torravio.Framework.Core.Model.Common;
-using Alvilia.Aplikace.Core.Generic;
 
 namespace Torravio.Mobile.Views
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using DevExpress.XamarinForms.DataGrid;
-using Torravio.Mobile.Helpers;
 using Alvilia.Aplikace;
 using System.Linq.Expressions;
 using ZXing.Net.Mobile.Forms;

@@ -1,5 +1,4 @@
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.SqliteDatabase;
 
 using Alvilia.Komunikace.Core;
 using System.ComponentModel;

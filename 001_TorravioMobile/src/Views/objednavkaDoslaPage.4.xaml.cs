@@ -1,14 +1,4 @@
-using Torravio.Mobile.Common;
 using Torravio.Mobile.Components;
-using Torravio.Mobile.Controllers;
-using Torravio.Mobile.Controls;
-using Torravio.Mobile.Data;
-using Torravio.Mobile.Helpers;
-using Torravio.Mobile.Helpers.Lang;
-using Torravio.Mobile.Helpers.Notifications;
-using Torravio.Mobile.Repository;
-using Torravio.Mobile.Repository.Pipelines;
-using Torravio.Mobile.Repository.Sklady;
 using Torravio.Mobile.Services;
 using Alvilia.Aplikace.Core;
 using System.ComponentModel;

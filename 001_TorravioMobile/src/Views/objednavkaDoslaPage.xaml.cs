@@ -16,7 +16,6 @@ using DevExpress.XamarinForms.Navigation;
 using DevExpress.XamarinForms.DataGrid;
 
 using DevExpress.XamarinForms.CollectionView;
-using DevExpress.XamarinForms.EditorsCore;
 using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace.Core;
 using static DevExpress.XamarinForms.DataGrid.DataGridView;

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
-using Torravio.Mobile.Windows;
 using Alvilia.Aplikace;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

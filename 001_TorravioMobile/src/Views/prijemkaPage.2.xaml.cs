@@ -6,13 +6,6 @@ using ZXing;
 using ZXing.Net.Mobile.Forms;
 
 using Alvilia.Komunikace.Core.Client;
-using Alvilia.Aplikace.Core.Model;
-using Torravio.Mobile.Spravce;
-using Torravio.Mobile.Othery;
-using Alvilia.Aplikace.TorravioApp.Spravce;
-using Torravio.Mobile.ViewModel;
-using Torravio.Mobile.Klienti;
-using Torravio.Mobile.Shared;
 using Torravio.Mobile.Components;
 using Xamarin.Essentials;
 using Plugin.Media.Abstractions;

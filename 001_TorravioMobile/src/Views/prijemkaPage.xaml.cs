@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace;
 
-using Torravio.Mobile.Models;
 using Torravio.Mobile.ViewModels;
 using DevExpress.XamarinForms.Navigation;
 using Torravio.Mobile.Services;

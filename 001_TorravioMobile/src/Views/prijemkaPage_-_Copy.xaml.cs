@@ -8,7 +8,6 @@ using Xamarin.Essentials;
 using System.ComponentModel;
 using Xamarin.Forms.Internals;
 using Alvilia.Aplikace;
-using Klasik.Logovani;
 using Torravio.Mobile.ViewModels;
 using ZXing.Net.Mobile.Forms;
 using Acr.UserDialogs;
@@ -17,7 +16,6 @@ using DevExpress.Data.Filtering;
 using Torravio.Mobile.Services;
 using DevExpress.XamarinForms.Navigation;
 using DevExpress.Xpo;
-using DevExpress.XamarinForms.Navigation.FloatingActionButton;
 
 namespace Torravio.Mobile.Views
 {

@@ -2,11 +2,9 @@ namespace Torravio.Mobile.Views
 {
     using System;
     using Torravio.Mobile.Components;
-    using Torravio.Mobile.Extensions;
     using DevExpress.Utils;
     using DevExpress.XamarinForms.DataGrid;
     using DevExpress.XamarinForms.Navigation;
-    using Alvilia.Aplikace.Core.View;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 

@@ -1,16 +1,6 @@
-using Torravio.App.Core.Extensions;
-using Torravio.App.Core.Engines;
-using Torravio.App.Core.SearchEngines;
-using Torravio.App.Core.SettingsEngines;
-using Torravio.Mobile.SearchEngines;
-using Torravio.App.Core.Interfaces;
 using Torravio.Model;
-using Torravio.Model.ListItems;
 using Torravio.Mobile.Components;
-using Torravio.Mobile.Helpers;
-using Torravio.Mobile.Navigation;
 using Torravio.Mobile.ViewModels;
-using Alvilia.Komunikace.Core.ArgObjects;
 using DevExpress.XamarinForms.CollectionView;
 using DevExpress.Xpo;
 using Xamarin.Essentials;

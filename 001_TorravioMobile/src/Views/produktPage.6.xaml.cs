@@ -1,8 +1,6 @@
 using Torravio.Mobile.ViewModels;
-using Torravio.Mobile.Views.Templates;
 using DevExpress.XamarinForms.CollectionView;
 using DevExpress.XamarinForms.Editors;
-using Alvilia.Komunikace.Services.Storages;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

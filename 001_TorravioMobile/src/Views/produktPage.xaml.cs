@@ -1,13 +1,9 @@
 using Acr.UserDialogs;
-using Torravio.Mobile.Extensions;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
-using Torravio.Mobile.Views.Dialogs;
 using DevExpress.XamarinForms.DataGrid;
 using DevExpress.XamarinForms.Navigation;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Services;
-using Alvilia.Komunikace.Models;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

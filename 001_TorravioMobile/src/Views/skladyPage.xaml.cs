@@ -1,6 +1,5 @@
  using Torravio.Mobile.ViewModels;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Analyzy;
 using Alvilia.Komunikace;
 using System;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Acr.UserDialogs;
 using Torravio.Mobile.Components;
-using Torravio.Mobile.Models;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
 using Torravio.Mobile.Views;

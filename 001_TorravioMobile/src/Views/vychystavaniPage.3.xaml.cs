@@ -1,6 +1,5 @@
 using Torravio.Mobile.ViewModels;
 using Torravio.Mobile.Services;
-using Torravio.Mobile.Extensions;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Torravio.Data.Core;
 using Torravio.Mobile.Components;
 using Torravio.Mobile.ViewModels;
 using Alvilia.Komunikace;

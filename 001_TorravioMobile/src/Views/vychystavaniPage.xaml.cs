@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Xamarin.Forms;
-using Torravio.Mobile.Models;
 using Torravio.Mobile.Views;
 using Torravio.Mobile.ViewModels;
 using Alvilia.Aplikace;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DevExpress.Xpo;
-using Alvilia.Komunikace.Convertor;
 using Torravio.Mobile.Components;
 using System.Xml.Serialization;
 using Alvilia.Komunikace;
@@ -11,7 +10,6 @@ using Torravio.Framework.Core;
 using Xamarin.Essentials;
 using Acr.UserDialogs;
 using Torravio.Mobile.ViewModels;
-using Torravio.Framework.Core.SPL.Interface;
 using DevExpress.XamarinForms.Navigation;
 using DevExpress.XamarinForms.Editors;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Torravio.Data;
 using Aplikace = Alvilia.Aplikace;
 using Torravio.Mobile.Services;
 using DevExpress.Xpo;
@@ -10,7 +9,6 @@ using DevExpress.Xpo.Metadata;
 using Xamarin.Essentials;
 using Alvilia.Aplikace;
 using Torravio.Mobile.ViewModels;
-using Alvilia.Aplikace.Extensions;
 using Xamarin.Forms.Xaml;
 using static Acr.UserDialogs.UserDialogs;
 using static Torravio.Framework.XF.AppSettingsWrapper;
@@ -19,12 +17,9 @@ using static Torravio.Data.Constants;
 using Torravio.Framework;
 using Torravio.Framework.Core;
 using System.Collections.Concurrent;
-using Torravio.Framework.UI.Forms;
-using Torravio.Mobile.Views.Templates;
 using DevExpress.Data.Filtering;
 using static Aplikace.AToPLInterop;
 using static Torravio.Mobile.NFCDevice;
-using Torravio.Framework.XF;
 using static Aplikace.Rada;
 
 

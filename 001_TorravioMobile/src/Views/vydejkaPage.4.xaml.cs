@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Torravio.Mobile.Components;
-using Torravio.Mobile.Core;
 using Alvilia.Komunikace;
 using Xamarin.Forms; 
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Torravio.Mobile.ViewModels;
 using Alvilia.Aplikace;
-using Torravio.Mobile.Models;
 
 namespace Torravio.Mobile.Views
 {

@@ -2,7 +2,6 @@ namespace Torravio.Mobile.Views
 {
     using System.ComponentModel;
 
-    using Torravio.Mobile.Models;
     using Torravio.Mobile.ViewModels;
 
     using Alvilia.Aplikace;

@@ -1,10 +1,6 @@
 using System;
 using Acr.UserDialogs;
-using Torravio.Framework.Xaml;
-using Torravio.Mobile.Security;
 using Torravio.Mobile.ViewModels;
-using Torravio.Mobile.Watchdog;
-using Torravio.Mobile.XAML;
 using DevExpress.XamarinForms.DataGrid;
 using Alvilia.Aplikace;
 using Xamarin.Forms;
