@@ -2,11 +2,16 @@ using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Essentials;
+using Torravio.Mobile.Services;
 
 namespace Torravio.Mobile.ViewModels
 {
     public class NastaveniViewModel : BaseViewModel
     {
+        // The settings go through the app's preferences service: Essentials' Preferences needs its
+        // platform part, which the device registers and a host replaces.
+        static IPreferencesService Preferences => DependencyService.Get<IPreferencesService>();
+
         public NastaveniViewModel()
         {
             Title = "Nastavení aplikace";
