@@ -44,6 +44,11 @@ namespace Android.App
 
 namespace Android.OS
 {
+    /// <summary>Saved state handed to an activity; the host keeps none.</summary>
+    public class Bundle : Java.Lang.Object
+    {
+    }
+
     public enum BuildVersionCodes
     {
         Base = 1,
