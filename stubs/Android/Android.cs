@@ -84,8 +84,6 @@ namespace Android.Graphics
         public byte G { get; }
         public byte B { get; }
         public byte A { get; }
-
-        public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
     }
 }
 
@@ -139,12 +137,9 @@ namespace Android.Runtime
 {
     public static class ResourceIdManager
     {
-        static bool updated;
-
-        /// <summary>Fills the generated resource ids once; there are no Android resources here.</summary>
+        /// <summary>Fills the generated resource ids; there are no Android resources here, so nothing changes.</summary>
         public static void UpdateIdValues()
         {
-            updated = true;
         }
     }
 }

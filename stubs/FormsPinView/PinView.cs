@@ -41,8 +41,8 @@ namespace FormsPinView.Core
             Content = new StackLayout { Children = { shown, keys } };
         }
 
-        /// <summary>Takes one digit, as a key press does.</summary>
-        public void Press(char digit)
+        /// <summary>Takes one digit of a key press.</summary>
+        void Press(char digit)
         {
             if (!IsEnabled) return;
             digits.Add(digit);

@@ -7,8 +7,6 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static string UserId { get; private set; }
-
         public static void Start(string appSecret, params Type[] services)
         {
             Trace.WriteLine("AppCenter stand-in started (nothing is sent).");
@@ -16,7 +14,7 @@ namespace Microsoft.AppCenter
 
         public static void SetUserId(string userId)
         {
-            UserId = userId;
+            Trace.WriteLine("AppCenter stand-in, user: " + userId);
         }
     }
 }

@@ -11,8 +11,6 @@ namespace Plugin.Media.Abstractions
     public class StoreCameraMediaOptions
     {
         public bool AllowCropping { get; set; }
-        public string Directory { get; set; }
-        public string Name { get; set; }
     }
 
     /// <summary>A picked or taken photo, kept as a file.</summary>
@@ -30,7 +28,6 @@ namespace Plugin.Media.Abstractions
 
     public interface IMedia
     {
-        bool IsCameraAvailable { get; }
         Task<List<MediaFile>> PickPhotosAsync();
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
     }
@@ -44,7 +41,6 @@ namespace Plugin.Media
 
         class NoMedia : IMedia
         {
-            public bool IsCameraAvailable => false;
             public Task<List<MediaFile>> PickPhotosAsync() => Task.FromResult<List<MediaFile>>(null);
             public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult<MediaFile>(null);
         }

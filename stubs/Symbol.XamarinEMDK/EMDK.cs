@@ -75,7 +75,6 @@ namespace Symbol.XamarinEMDK.Barcode
     public sealed class ScannerResults
     {
         public static ScannerResults Success { get; } = new ScannerResults("SUCCESS");
-        public static ScannerResults Failure { get; } = new ScannerResults("FAILURE");
 
         readonly string name;
         ScannerResults(string name) { this.name = name; }
@@ -97,8 +96,6 @@ namespace Symbol.XamarinEMDK.Barcode
         public sealed class LabelType
         {
             public static LabelType Qrcode { get; } = new LabelType("QRCODE");
-            public static LabelType Ean13 { get; } = new LabelType("EAN13");
-            public static LabelType Code128 { get; } = new LabelType("CODE128");
 
             readonly string name;
             LabelType(string name) { this.name = name; }
@@ -173,7 +170,10 @@ namespace Symbol.XamarinEMDK.Barcode
 
         ScannerConfig config = new ScannerConfig();
 
+        // No reader here delivers data, so Data is never raised.
+#pragma warning disable CS0067
         public event EventHandler<DataEventArgs> Data;
+#pragma warning restore CS0067
         public event EventHandler<StatusEventArgs> Status;
 
         public bool IsEnabled { get; private set; }

@@ -26,7 +26,10 @@ namespace ZXing.Net.Mobile.Forms
         public bool IsAnalyzing { get => (bool)GetValue(IsAnalyzingProperty); set => SetValue(IsAnalyzingProperty, value); }
         public ZXing.Mobile.MobileBarcodeScanningOptions Options { get; set; } = new ZXing.Mobile.MobileBarcodeScanningOptions();
 
+        // No camera here delivers a frame, so OnScanResult is never raised.
+#pragma warning disable CS0067
         public event ScanResultDelegate OnScanResult;
+#pragma warning restore CS0067
     }
 
     /// <summary>The texts over the camera picture.</summary>

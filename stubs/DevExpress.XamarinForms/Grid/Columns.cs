@@ -102,25 +102,20 @@ namespace DevExpress.XamarinForms.DataGrid
             if (DisplayTemplate == null) return base.CreateCell(item);
             var template = DisplayTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, this) : DisplayTemplate;
             var view = template.CreateContent() as View ?? new ContentView();
-            view.BindingContext = new CellData(item, FieldName, FieldValue.Get(item, FieldName));
+            view.BindingContext = new CellData(item);
             return view;
         }
     }
 
-    /// <summary>What a template cell is bound to: the row's object and this column's value.</summary>
+    /// <summary>What a template cell is bound to: the row's object.</summary>
     public class CellData
     {
-        public CellData(object item, string fieldName, object value)
+        public CellData(object item)
         {
             Item = item;
-            FieldName = fieldName;
-            Value = value;
         }
 
         public object Item { get; }
-        public string FieldName { get; }
-        public object Value { get; }
-        public string DisplayText => Convert.ToString(Value, CultureInfo.CurrentCulture);
     }
 
     public class GridColumnCollection : ObservableCollection<GridColumn>

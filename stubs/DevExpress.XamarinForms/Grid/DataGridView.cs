@@ -20,7 +20,6 @@ namespace DevExpress.XamarinForms.DataGrid
     public class DataGridView : ContentView
     {
         public static readonly BindableProperty ItemsSourceProperty = Bind.Create<DataGridView, object>(nameof(ItemsSource), changed: (b, o, n) => ((DataGridView)b).OnItemsSourceChanged(o, n));
-        public static readonly BindableProperty SelectedItemProperty = Bind.Create<DataGridView, object>(nameof(SelectedItem), mode: BindingMode.TwoWay);
         public static readonly BindableProperty IsReadOnlyProperty = Bind.Create<DataGridView, bool>(nameof(IsReadOnly));
         public static readonly BindableProperty IsColumnHeaderVisibleProperty = Bind.Create<DataGridView, bool>(nameof(IsColumnHeaderVisible), true, changed: (b, o, n) => ((DataGridView)b).Refresh());
         public static readonly BindableProperty EditorShowModeProperty = Bind.Create<DataGridView, EditorShowMode>(nameof(EditorShowMode));
@@ -40,7 +39,6 @@ namespace DevExpress.XamarinForms.DataGrid
         public static readonly BindableProperty IsRefreshingProperty = Bind.Create<DataGridView, bool>(nameof(IsRefreshing), mode: BindingMode.TwoWay, changed: (b, o, n) => ((DataGridView)b).list.IsRefreshing = (bool)n);
 
         public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
         public bool IsColumnHeaderVisible { get => (bool)GetValue(IsColumnHeaderVisibleProperty); set => SetValue(IsColumnHeaderVisibleProperty, value); }
         public EditorShowMode EditorShowMode { get => (EditorShowMode)GetValue(EditorShowModeProperty); set => SetValue(EditorShowModeProperty, value); }
@@ -61,7 +59,6 @@ namespace DevExpress.XamarinForms.DataGrid
 
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
         public ObservableCollection<GridColumnSummary> TotalSummaries { get; } = new ObservableCollection<GridColumnSummary>();
-        public ObservableCollection<SwipeItem> StartSwipeItems { get; } = new ObservableCollection<SwipeItem>();
         public ObservableCollection<SwipeItem> EndSwipeItems { get; } = new ObservableCollection<SwipeItem>();
 
         public event EventHandler<DataGridGestureEventArgs> Tap;
@@ -88,7 +85,6 @@ namespace DevExpress.XamarinForms.DataGrid
 
         internal void OnRowTapped(object item, string fieldName)
         {
-            SelectedItem = item;
             var args = new DataGridGestureEventArgs(item, GetRowHandle(item), fieldName);
             Tap?.Invoke(this, args);
             if (!args.Handled) TapConfirmed?.Invoke(this, args);
@@ -190,7 +186,7 @@ namespace DevExpress.XamarinForms.DataGrid
                     press.Clicked += (o, e) => grid.LongPress?.Invoke(grid, new DataGridGestureEventArgs(item, grid.GetRowHandle(item), null));
                     ContextActions.Add(press);
                 }
-                foreach (var swipe in grid.StartSwipeItems.Concat(grid.EndSwipeItems))
+                foreach (var swipe in grid.EndSwipeItems)
                 {
                     var action = new MenuItem { Text = swipe.Caption, BindingContext = swipe.BindingContext };
                     var s = swipe;

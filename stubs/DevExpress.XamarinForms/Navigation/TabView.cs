@@ -21,7 +21,6 @@ namespace DevExpress.XamarinForms.Navigation
 
         public int Index { get; }
         public TabViewItem TabContent { get; }
-        public bool Cancel { get; set; }
     }
 
     /// <summary>One tab: its header text and its content.</summary>
@@ -95,12 +94,11 @@ namespace DevExpress.XamarinForms.Navigation
             Redraw();
         }
 
-        /// <summary>Taps a header as a finger does: tells the listeners, then selects that tab unless they cancel.</summary>
-        public void TapHeader(int index)
+        /// <summary>A tapped header: tells the listeners, then selects that tab.</summary>
+        void TapHeader(int index)
         {
-            var args = new ItemHeaderTappedEventArgs(index, Items[index]);
-            ItemHeaderTapped?.Invoke(this, args);
-            if (!args.Cancel) SelectedItemIndex = index;
+            ItemHeaderTapped?.Invoke(this, new ItemHeaderTappedEventArgs(index, Items[index]));
+            SelectedItemIndex = index;
         }
 
         void ItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
