@@ -168,3 +168,14 @@ namespace DevExpress.Xpo
         public bool IsNullable { get; }
     }
 }
+
+namespace DevExpress.Xpo
+{
+    /// <summary>The caption of a class or member.</summary>
+    [AttributeUsage(AttributeTargets.All, Inherited = true)]
+    public class DisplayNameAttribute : System.ComponentModel.DisplayNameAttribute
+    {
+        public DisplayNameAttribute() { }
+        public DisplayNameAttribute(string displayName) : base(displayName) { }
+    }
+}

@@ -337,6 +337,16 @@ namespace DevExpress.Xpo
 
         public XPCollection(Session session, XPClassInfo objectClassInfo) : this(session, objectClassInfo, null) { }
 
+        public XPCollection(Session session, XPClassInfo objectClassInfo, bool loadingEnabled) : this(session, objectClassInfo, null)
+        {
+            LoadingEnabled = loadingEnabled;
+        }
+
+        public XPCollection(Session session, Type objType, bool loadingEnabled) : this(session, objType, null)
+        {
+            LoadingEnabled = loadingEnabled;
+        }
+
         public XPCollection(Session session, XPClassInfo objectClassInfo, CriteriaOperator theCriteria, params SortProperty[] sortProperties)
             : base(session, objectClassInfo, theCriteria, sortProperties) { }
 
@@ -419,5 +429,32 @@ namespace DevExpress.Xpo
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => base.GetEnumerator();
+    }
+}
+
+namespace DevExpress.Xpo
+{
+    /// <summary>A grid data source over the objects of a class that fit a criteria (loaded through an XPCollection).</summary>
+    public class XPServerCollectionSource : System.ComponentModel.Component, IListSource
+    {
+        private XPCollection list;
+
+        public XPServerCollectionSource(Session session, XPClassInfo objectClassInfo, CriteriaOperator fixedFilterCriteria)
+        {
+            Session = session;
+            ObjectClassInfo = objectClassInfo;
+            FixedFilterCriteria = fixedFilterCriteria;
+        }
+
+        public Session Session { get; }
+        public XPClassInfo ObjectClassInfo { get; }
+        public CriteriaOperator FixedFilterCriteria { get; }
+        public bool AllowEdit { get; set; }
+
+        public void Reload() => list?.Reload();
+
+        bool IListSource.ContainsListCollection => false;
+
+        IList IListSource.GetList() => list ??= new XPCollection(Session, ObjectClassInfo, FixedFilterCriteria);
     }
 }

@@ -149,6 +149,36 @@ namespace DevExpress.Xpo.DB
             new NotSupportedException("No " + ServerName + " server here: SQL commands can't run against the in-memory data store.");
 
         public virtual IDbCommand CreateCommand() => throw NoServer();
+
+        protected virtual IDbCommand CreateCommand(Query query) => throw NoServer();
+
+        /// <summary>Runs SELECT statements on the server; there is none here.</summary>
+        public virtual SelectedData SelectData(params SelectStatement[] selects) => throw NoServer();
+
+        public virtual string FormatTable(string schema, string tableName, string tableAlias) =>
+            (string.IsNullOrEmpty(schema) ? "" : schema + ".") + tableName + (string.IsNullOrEmpty(tableAlias) ? "" : " " + tableAlias);
+
+        public virtual string FormatSelect(string selectedPropertiesSql, string fromSql, string whereSql, string orderBySql,
+            string groupBySql, string havingSql, int topSelectedRecords) =>
+            FormatSelect(selectedPropertiesSql, fromSql, whereSql, orderBySql, groupBySql, havingSql, 0, topSelectedRecords);
+
+        public virtual string FormatSelect(string selectedPropertiesSql, string fromSql, string whereSql, string orderBySql,
+            string groupBySql, string havingSql, int skipSelectedRecords, int topSelectedRecords)
+        {
+            var sql = "select " + selectedPropertiesSql + " from " + fromSql;
+            if (!string.IsNullOrEmpty(whereSql)) sql += " where " + whereSql;
+            if (!string.IsNullOrEmpty(groupBySql)) sql += " group by " + groupBySql;
+            if (!string.IsNullOrEmpty(havingSql)) sql += " having " + havingSql;
+            if (!string.IsNullOrEmpty(orderBySql)) sql += " order by " + orderBySql;
+            if (skipSelectedRecords > 0 || topSelectedRecords > 0)
+                sql += " offset " + skipSelectedRecords + " rows" + (topSelectedRecords > 0 ? " fetch next " + topSelectedRecords + " rows only" : "");
+            return sql;
+        }
+    }
+
+    /// <summary>Watches long-running data store calls on a SQL server; nothing runs long in memory.</summary>
+    public static class DataStoreLongrunnersWatchDog
+    {
     }
 
     public class MSSqlConnectionProvider : ConnectionProviderSql

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DevExpress.Xpo.Metadata.Helpers;
 
 namespace DevExpress.Xpo.Metadata
 {
@@ -13,7 +14,7 @@ namespace DevExpress.Xpo.Metadata
     {
         private List<Attribute> attributes;
 
-        protected abstract IEnumerable<Attribute> ReadAttributes();
+        protected virtual IEnumerable<Attribute> ReadAttributes() => Enumerable.Empty<Attribute>();
 
         private List<Attribute> AttributeList => attributes ??= ReadAttributes().ToList();
 
@@ -67,15 +68,29 @@ namespace DevExpress.Xpo.Metadata
         public XPClassInfo GetClassInfo(Type classType)
         {
             if (classType == null) throw new ArgumentNullException(nameof(classType));
+            return QueryClassInfo(classType) ?? throw new InvalidOperationException(classType.FullName + " is not a class");
+        }
+
+        public virtual XPClassInfo QueryClassInfo(Type classType) =>
+            classType == null || !classType.IsClass ? null : ResolveClassInfoByType(classType);
+
+        /// <summary>The class info of a type, made and registered on first use.</summary>
+        protected virtual XPClassInfo ResolveClassInfoByType(Type classType)
+        {
             lock (sync)
             {
-                if (!classes.TryGetValue(classType, out var ci))
-                {
-                    ci = new XPClassInfo(this, classType);
-                    classes[classType] = ci;
-                }
+                if (classes.TryGetValue(classType, out var ci)) return ci;
+                ci = CreateClassInfo(classType);
+                AddClassInfoCore(ci);
                 return ci;
             }
+        }
+
+        protected virtual XPClassInfo CreateClassInfo(Type classType) => new XPClassInfo(this, classType);
+
+        protected virtual void AddClassInfoCore(XPClassInfo classInfo)
+        {
+            lock (sync) classes[classInfo.ClassType] = classInfo;
         }
 
         public XPClassInfo GetClassInfo(object theObject) =>
@@ -83,8 +98,6 @@ namespace DevExpress.Xpo.Metadata
 
         public XPClassInfo GetClassInfo(string assemblyName, string className) =>
             QueryClassInfo(assemblyName, className) ?? throw new InvalidOperationException("Class " + className + " not found");
-
-        public XPClassInfo QueryClassInfo(Type classType) => classType == null || !classType.IsClass ? null : GetClassInfo(classType);
 
         public XPClassInfo QueryClassInfo(object theObject) => theObject == null ? null : GetClassInfo(theObject);
 
@@ -304,11 +317,25 @@ namespace DevExpress.Xpo.Metadata
             Owner = owner;
         }
 
+        /// <summary>A member made in code rather than read from the class: it joins its owner's members.</summary>
+        protected XPMemberInfo(XPClassInfo owner, bool isCustom) : this(owner)
+        {
+            if (isCustom) owner.AddMember(this);
+        }
+
+        /// <summary>Whether the member can be stored at all.</summary>
+        protected virtual bool CanPersist => true;
+
+        public virtual bool GetModified(object theObject) => false;
+        public virtual object GetOldValue(object theObject) => null;
+        public virtual void ResetModified(object theObject) { }
+        public virtual void SetModified(object theObject, object oldValue) { }
+
         public XPClassInfo Owner { get; }
         public abstract string Name { get; }
         public abstract Type MemberType { get; }
-        public abstract bool IsPublic { get; }
-        public abstract bool IsReadOnly { get; }
+        public virtual bool IsPublic => true;
+        public virtual bool IsReadOnly => false;
         public abstract object GetValue(object theObject);
         public abstract void SetValue(object theObject, object theValue);
 
@@ -357,7 +384,7 @@ namespace DevExpress.Xpo.Metadata
         {
             get
             {
-                if (HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
+                if (!CanPersist || HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
                 if (HasAttribute(typeof(PersistentAttribute)) || IsKey) return true;
                 if (IsReadOnly) return false;
                 return IsStorableType(MemberType);
@@ -450,7 +477,10 @@ namespace DevExpress.Xpo.Metadata
         public override object GetValue(object theObject) => fieldInfo.GetValue(theObject);
         public override void SetValue(object theObject, object theValue) => fieldInfo.SetValue(theObject, theValue);
     }
+}
 
+namespace DevExpress.Xpo.Metadata.Helpers
+{
     public class MemberInfoCollection : List<XPMemberInfo>
     {
         public MemberInfoCollection() { }
@@ -472,5 +502,17 @@ namespace DevExpress.Xpo.Metadata
             }
             return result;
         }
+    }
+
+    /// <summary>Something that has a dictionary of persistent classes.</summary>
+    public interface IXPDictionaryProvider
+    {
+        XPDictionary Dictionary { get; }
+    }
+
+    /// <summary>Something that knows the persistent class it works with.</summary>
+    public interface IXPClassInfoProvider : IXPDictionaryProvider
+    {
+        XPClassInfo ClassInfo { get; }
     }
 }

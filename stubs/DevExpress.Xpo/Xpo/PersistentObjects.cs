@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using DevExpress.Data.Filtering;
+using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Xpo
@@ -34,8 +35,53 @@ namespace DevExpress.Xpo
 
     public delegate void ObjectChangeEventHandler(object sender, ObjectChangeEventArgs e);
 
+    /// <summary>
+    /// The value of a [Delayed] member: holds what the store had (a reference as its key) and
+    /// gives the value on first use.
+    /// </summary>
+    public sealed class XPDelayedProperty
+    {
+        private object _value;
+        private readonly Session session;
+        private readonly XPMemberInfo member;
+
+        internal XPDelayedProperty(Session session, XPMemberInfo member, object storedValue)
+        {
+            this.session = session;
+            this.member = member;
+            _value = storedValue;
+        }
+
+        internal XPDelayedProperty(object value)
+        {
+            _value = value;
+            IsLoaded = true;
+        }
+
+        public bool IsLoaded { get; private set; }
+
+        public object Value
+        {
+            get
+            {
+                if (!IsLoaded)
+                {
+                    if (member?.ReferenceType != null) _value = _value == null ? null : session.GetObjectByKey(member.ReferenceType, _value);
+                    else if (member?.Converter != null) _value = member.Converter.ConvertFromStorageType(_value);
+                    IsLoaded = true;
+                }
+                return _value;
+            }
+            set
+            {
+                _value = value;
+                IsLoaded = true;
+            }
+        }
+    }
+
     [NonPersistent]
-    public abstract class PersistentBase : INotifyPropertyChanged
+    public abstract class PersistentBase : INotifyPropertyChanged, IXPCustomPropertyStore
     {
         private readonly Dictionary<string, object> propertyValues = new Dictionary<string, object>();
         private Dictionary<string, XPBaseCollection> collections;
@@ -126,8 +172,6 @@ namespace DevExpress.Xpo
         public T GetPropertyValue<T>(string propertyName) =>
             propertyValues.TryGetValue(propertyName, out var v) && v is T t ? t : default(T);
 
-        internal bool HasPropertyValue(string propertyName) => propertyValues.ContainsKey(propertyName);
-
         public bool SetPropertyValue(string propertyName, object newValue)
         {
             var old = GetPropertyValue(propertyName);
@@ -148,16 +192,33 @@ namespace DevExpress.Xpo
             return true;
         }
 
-        public T GetDelayedPropertyValue<T>(string propertyName)
-        {
-            if (!propertyValues.ContainsKey(propertyName))
-                propertyValues[propertyName] = Session.LoadDelayedValue(this, propertyName);
-            return GetPropertyValue<T>(propertyName);
-        }
+        public T GetDelayedPropertyValue<T>(string propertyName) =>
+            propertyValues.TryGetValue(propertyName, out var v) && v is XPDelayedProperty dp && dp.Value is T t ? t : default(T);
 
         public object GetDelayedPropertyValue(string propertyName) => GetDelayedPropertyValue<object>(propertyName);
 
-        public bool SetDelayedPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
+        public bool SetDelayedPropertyValue<T>(string propertyName, T newValue)
+        {
+            if (!(propertyValues.TryGetValue(propertyName, out var v) && v is XPDelayedProperty dp))
+                propertyValues[propertyName] = dp = new XPDelayedProperty(null);
+            var old = dp.Value;
+            if (Equals(old, newValue)) return false;
+            dp.Value = newValue;
+            AfterMemberSet(propertyName, old, newValue);
+            return true;
+        }
+
+        /// <summary>Puts the stored value of a delayed member in place, to be read on first use.</summary>
+        internal void SetDelayedStoredValue(XPMemberInfo member, object storedValue) =>
+            propertyValues[member.Name] = new XPDelayedProperty(Session, member, storedValue);
+
+        /// <summary>The raw entry this object keeps for a member (an XPDelayedProperty for delayed ones).</summary>
+        public object GetCustomPropertyValue(XPMemberInfo property) =>
+            propertyValues.TryGetValue(property.Name, out var v) ? v : null;
+
+        public void SetCustomPropertyValue(XPMemberInfo property, object theValue) => propertyValues[property.Name] = theValue;
+
+        public static IXPCustomPropertyStore GetCustomPropertyStore(object theObject) => (IXPCustomPropertyStore)theObject;
 
         /// <summary>Keeps association collections in step with a changed reference, then notifies.</summary>
         private void AfterMemberSet(string propertyName, object oldValue, object newValue)
@@ -219,11 +280,6 @@ namespace DevExpress.Xpo
             collections != null && collections.TryGetValue(propertyName, out var c) ? c : null;
 
         internal void ForgetCollections() => collections = null;
-
-        internal void ClearDelayedValues(IEnumerable<XPMemberInfo> delayedMembers)
-        {
-            foreach (var m in delayedMembers) propertyValues.Remove(m.Name);
-        }
 
         public virtual void Save() => Session.Save(this);
 

@@ -12,6 +12,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
+using DevExpress.Xpo.Metadata.Helpers;
 
 namespace DevExpress.Xpo
 {
@@ -263,27 +264,20 @@ namespace DevExpress.Xpo
 
         private void ApplyRow(PersistentBase obj, XPClassInfo ci, Dictionary<string, object> row)
         {
-            obj.ClearDelayedValues(ci.PersistentProperties.Where(m => m.IsDelayed));
             foreach (var m in ci.PersistentProperties)
             {
-                if (m.IsDelayed || !row.TryGetValue(m.Name, out var value)) continue;
+                if (!row.TryGetValue(m.Name, out var value)) continue;
+                if (m.IsDelayed)
+                {
+                    obj.SetDelayedStoredValue(m, value);
+                    continue;
+                }
                 if (m.ReferenceType != null)
                     value = value == null ? null : GetObjectByKey(m.ReferenceType, value);
                 else if (m.Converter != null)
                     value = m.Converter.ConvertFromStorageType(value);
                 m.SetValue(obj, value);
             }
-        }
-
-        internal object LoadDelayedValue(PersistentBase obj, string memberName)
-        {
-            if (IsNewObject(obj)) return null;
-            var ci = obj.ClassInfo;
-            var row = Store.ReadRow(ci.RootClass.TableName, GetKeyValue(obj));
-            if (row == null || !row.TryGetValue(memberName, out var value)) return null;
-            var m = ci.FindMember(memberName);
-            if (m?.ReferenceType != null) return value == null ? null : GetObjectByKey(m.ReferenceType, value);
-            return m?.Converter != null ? m.Converter.ConvertFromStorageType(value) : value;
         }
 
         public object GetObjectByKey(XPClassInfo classInfo, object id) => GetObjectByKey(classInfo, id, false);
@@ -680,8 +674,8 @@ namespace DevExpress.Xpo
                     row[TypeColumn] = ci.FullName;
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
-                        if (m.IsDelayed && !o.HasPropertyValue(m.Name)) continue;
-                        var value = m.IsDelayed ? o.GetPropertyValue(m.Name) : m.GetValue(o);
+                        if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
+                        var value = m.GetValue(o);
                         if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
                         else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
                         row[m.Name] = value;
@@ -728,7 +722,7 @@ namespace DevExpress.Xpo
         private void AddUnsavedReferences(PersistentBase o)
         {
             foreach (var m in o.ClassInfo.ObjectProperties)
-                if (!m.IsDelayed && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
+                if (!(o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
                     toSave.Add(target);
         }
 

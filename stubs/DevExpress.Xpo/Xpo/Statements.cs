@@ -59,6 +59,12 @@ namespace DevExpress.Xpo.DB
         protected ModificationStatement(DBTable table, string alias) : base(table, alias) { }
     }
 
+    public class UpdateStatement : ModificationStatement
+    {
+        public UpdateStatement() { }
+        public UpdateStatement(DBTable table, string alias) : base(table, alias) { }
+    }
+
     /// <summary>A column of a table of a statement.</summary>
     public class QueryOperand : CriteriaOperator
     {
