@@ -212,6 +212,9 @@ namespace DevExpress.Xpo
 
         public IEnumerator GetEnumerator() => Visible.ToList().GetEnumerator();
 
+        /// <summary>The shown objects as they are now.</summary>
+        internal List<object> Snapshot() => Visible.ToList();
+
         /// <summary>Adds an object; in an association collection this sets the object's back reference (or the link).</summary>
         public virtual int BaseAdd(object newObject)
         {
@@ -411,12 +414,12 @@ namespace DevExpress.Xpo
 
         public void Clear()
         {
-            foreach (var o in this.ToList()) BaseRemove(o);
+            foreach (var o in Snapshot()) BaseRemove(o);
         }
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            foreach (var o in this) array[arrayIndex++] = o;
+            foreach (var o in Snapshot()) array[arrayIndex++] = (T)o;
         }
 
         public bool IsReadOnly => false;
@@ -424,7 +427,7 @@ namespace DevExpress.Xpo
         /// <summary>The loaded object with the given key.</summary>
         public T Lookup(object key) => this.FirstOrDefault(o => Equals(Session.GetKeyValue(o), key) || Equals(Convert.ToString(Session.GetKeyValue(o)), Convert.ToString(key)));
 
-        public new IEnumerator<T> GetEnumerator() => ((IEnumerable)this).Cast<T>().ToList().GetEnumerator();
+        public new IEnumerator<T> GetEnumerator() => Snapshot().Cast<T>().GetEnumerator();
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => GetEnumerator();
 

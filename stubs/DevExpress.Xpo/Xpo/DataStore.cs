@@ -185,7 +185,7 @@ namespace DevExpress.Xpo.DB
     {
         public MSSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
-        protected override string ServerName => "Microsoft SQL Server";
+        protected override string ServerName => "Microsoft SQL";
 
         public static string GetConnectionString(string server, string userId, string password, string database) =>
             $"XpoProvider=MSSqlServer;data source={server};user id={userId};password={password};initial catalog={database};Persist Security Info=true";

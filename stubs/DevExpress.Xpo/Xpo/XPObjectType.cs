@@ -29,14 +29,14 @@ namespace DevExpress.Xpo
             set => SetPropertyValue(nameof(Oid), ref oid, value);
         }
 
-        [Size(254)]
+        [Size(254), Persistent]
         public string TypeName
         {
             get => typeName;
             set => SetPropertyValue(nameof(TypeName), ref typeName, value);
         }
 
-        [Size(254)]
+        [Size(254), Persistent]
         public string AssemblyName
         {
             get => assemblyName;

@@ -29,17 +29,28 @@ namespace DevExpress.Xpo
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
-        /// <summary>Runs queries built on an XPQuery as LINQ to objects (the XPQuery enumerates its objects).</summary>
+        /// <summary>The objects loaded now, as a LINQ to objects source.</summary>
+        internal IQueryable Load() => new EnumerableQuery<T>(this.ToList());
+
+        /// <summary>Runs queries built on an XPQuery as LINQ to objects over the objects it loads.</summary>
         private sealed class XPQueryProvider : IQueryProvider
         {
             public IQueryable CreateQuery(Expression expression) =>
-                (IQueryable)Activator.CreateInstance(typeof(EnumerableQuery<>).MakeGenericType(ElementOf(expression.Type)), expression);
+                (IQueryable)Activator.CreateInstance(typeof(XPQueryable<>).MakeGenericType(ElementOf(expression.Type)), this, expression);
 
-            public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new EnumerableQuery<TElement>(expression);
+            public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new XPQueryable<TElement>(this, expression);
 
-            public object Execute(Expression expression) => ((IQueryProvider)new EnumerableQuery<T>(expression)).Execute(expression);
+            public object Execute(Expression expression)
+            {
+                var loaded = new SourceLoader().Visit(expression);
+                return ((IQueryProvider)new EnumerableQuery<T>(loaded)).Execute(loaded);
+            }
 
-            public TResult Execute<TResult>(Expression expression) => ((IQueryProvider)new EnumerableQuery<T>(expression)).Execute<TResult>(expression);
+            public TResult Execute<TResult>(Expression expression)
+            {
+                var loaded = new SourceLoader().Visit(expression);
+                return ((IQueryProvider)new EnumerableQuery<TResult>(loaded)).Execute<TResult>(loaded);
+            }
 
             private static Type ElementOf(Type seqType)
             {
@@ -48,6 +59,39 @@ namespace DevExpress.Xpo
                     : seqType.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
                 return ienum?.GetGenericArguments()[0] ?? seqType;
             }
+        }
+
+        /// <summary>Puts the loaded objects in place of each XPQuery in an expression.</summary>
+        private sealed class SourceLoader : ExpressionVisitor
+        {
+            protected override Expression VisitConstant(ConstantExpression node)
+            {
+                if (node.Value != null && node.Value.GetType().IsGenericType && node.Value.GetType().GetGenericTypeDefinition() == typeof(XPQuery<>))
+                {
+                    var loaded = (IQueryable)node.Value.GetType().GetMethod(nameof(Load), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(node.Value, null);
+                    return Expression.Constant(loaded, typeof(IQueryable<>).MakeGenericType(loaded.ElementType));
+                }
+                return base.VisitConstant(node);
+            }
+        }
+
+        /// <summary>A query built on an XPQuery; it runs when enumerated.</summary>
+        private sealed class XPQueryable<TElement> : IOrderedQueryable<TElement>
+        {
+            public XPQueryable(IQueryProvider provider, Expression expression)
+            {
+                Provider = provider;
+                Expression = expression;
+            }
+
+            public Type ElementType => typeof(TElement);
+            public Expression Expression { get; }
+            public IQueryProvider Provider { get; }
+
+            public IEnumerator<TElement> GetEnumerator() =>
+                ((IEnumerable<TElement>)new EnumerableQuery<TElement>(new SourceLoader().Visit(Expression))).GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
     }
 }
