@@ -7,12 +7,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using DevExpress.Data.Filtering;
+using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Xpo
 {
-    public enum SortingDirection { Ascending, Descending }
-
     public enum SortDirection { None, Ascending, Descending }
 
     public class SortProperty
@@ -159,6 +158,9 @@ namespace DevExpress.Xpo
         private void RaiseReset() => ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
 
         public void Load() => EnsureLoaded();
+
+        /// <summary>Loads the named members of the collection's objects now.</summary>
+        public void PreFetch(params string[] propertyNames) => Session.PreFetch(Snapshot(), propertyNames);
 
         public void Reload()
         {

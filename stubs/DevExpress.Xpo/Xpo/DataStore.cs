@@ -6,10 +6,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using DevExpress.Xpo.DB.Helpers;
 
 namespace DevExpress.Xpo.DB
 {
     public enum AutoCreateOption { DatabaseAndSchema, SchemaOnly, None, SchemaAlreadyExists }
+
+    public enum SortingDirection { Ascending, Descending }
 
     public interface IDataStore
     {

@@ -10,3 +10,13 @@ namespace DevExpress.Xpo.Helpers
         void SetCustomPropertyValue(XPMemberInfo property, object theValue);
     }
 }
+
+namespace DevExpress.Xpo.Helpers
+{
+    /// <summary>Looks into a session's identity map.</summary>
+    public static class SessionIdentityMap
+    {
+        public static object GetLoadedObjectByKey(Session session, XPClassInfo classInfo, object key) =>
+            session.GetLoadedObjectByKey(classInfo, key);
+    }
+}

@@ -176,6 +176,24 @@ namespace DevExpress.Xpo.Metadata
             !ClassType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Any()
             && (typeof(PersistentBase).IsAssignableFrom(ClassType) || ClassType.GetCustomAttributes(typeof(PersistentAttribute), false).Any());
 
+        /// <summary>The nearest persistent ancestor class; null when there is none.</summary>
+        public XPClassInfo PersistentBaseClass
+        {
+            get
+            {
+                for (var c = BaseClass; c != null; c = c.BaseClass)
+                    if (c.IsPersistent) return c;
+                return null;
+            }
+        }
+
+        private bool? hasDescendants;
+
+        /// <summary>Whether a class of the loaded assemblies derives from this one.</summary>
+        public bool HasDescendants => hasDescendants ??= AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+            .Any(t => t != ClassType && t.IsSubclassOf(ClassType));
+
         public bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
 
         public string TableName

@@ -287,6 +287,18 @@ namespace DevExpress.Xpo
 
         public virtual void Reload() => Session.Reload(this);
 
+        /// <summary>Typed criteria operands of a class's members ("Fields.Kod == x"); nested for paths.</summary>
+        public class FieldsClass : OperandProperty
+        {
+            public FieldsClass() { }
+
+            public FieldsClass(string propertyName) : base(propertyName) { }
+
+            /// <summary>The member's name prefixed with this operand's path, if any.</summary>
+            protected string GetNestedName(string propertyName) =>
+                string.IsNullOrEmpty(PropertyName) ? propertyName : PropertyName + "." + propertyName;
+        }
+
         private static class AliasCache
         {
             private static readonly Dictionary<string, CriteriaOperator> parsed = new Dictionary<string, CriteriaOperator>();

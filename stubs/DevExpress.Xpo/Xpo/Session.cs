@@ -446,6 +446,47 @@ namespace DevExpress.Xpo
         internal bool Fit(object theObject, CriteriaOperator condition) =>
             ReferenceEquals(condition, null) || XpoEvaluation.CreateEvaluator(condition).Fit(theObject);
 
+        /// <summary>The values of expressions for each object that fits the criteria (one row per object).</summary>
+        public List<object[]> SelectData(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting)
+        {
+            var evaluators = properties.Select(XpoEvaluation.CreateEvaluator).ToList();
+            return GetObjects(classInfo, criteria, sorting, 0, topReturnedRecords, selectDeleted, false).Cast<object>()
+                .Select(o => evaluators.Select(e => e.Evaluate(o)).ToArray()).ToList();
+        }
+
+        /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
+        public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
+
+        public void PreFetch(IEnumerable objects, params string[] propertyNames)
+        {
+            foreach (var o in objects.OfType<PersistentBase>().ToList())
+                foreach (var path in propertyNames)
+                    Touch(o, path.Split('.'), 0);
+        }
+
+        private static void Touch(object o, string[] path, int index)
+        {
+            if (index >= path.Length || !(o is PersistentBase pb)) return;
+            var value = pb.ClassInfo.FindMember(path[index])?.GetValue(o);
+            if (value is XPBaseCollection c)
+                foreach (var item in c) Touch(item, path, index + 1);
+            else Touch(value, path, index + 1);
+        }
+
+        public Task PreFetchAsync(XPClassInfo classInfo, IEnumerable objects, CancellationToken cancellationToken, params string[] propertyNames)
+        {
+            PreFetch(objects, propertyNames);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The object of this key if this session holds it already (nothing is loaded).</summary>
+        internal object GetLoadedObjectByKey(XPClassInfo classInfo, object key) =>
+            identityMap.TryGetValue((classInfo.RootClass.TableName, NormalizeKey(classInfo, key)), out var o) ? o : null;
+
+        /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>
+        public void PurgeDeletedObjects() { }
+
         /// <summary>Reads the object's members from the store again; unsaved changes of it are dropped.</summary>
         public void Reload(object theObject)
         {

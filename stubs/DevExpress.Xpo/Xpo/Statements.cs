@@ -111,6 +111,10 @@ namespace DevExpress.Xpo.DB
         public SelectStatementResult[] ResultSet { get; }
     }
 
+}
+
+namespace DevExpress.Xpo.DB.Helpers
+{
     /// <summary>SQL text with its parameters.</summary>
     public class Query
     {

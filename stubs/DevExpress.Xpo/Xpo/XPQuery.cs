@@ -5,6 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace DevExpress.Xpo
 {
@@ -93,5 +95,23 @@ namespace DevExpress.Xpo
 
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
+    }
+
+    /// <summary>Queries over a session, and their async forms (which run at once here).</summary>
+    public static class XPQueryExtensions
+    {
+        public static XPQuery<T> Query<T>(this Session session) => new XPQuery<T>(session);
+
+        public static Task<List<T>> ToListAsync<T>(this IQueryable<T> query, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.ToList());
+
+        public static Task<T[]> ToArrayAsync<T>(this IQueryable<T> query, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.ToArray());
+
+        public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> query, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.FirstOrDefault());
+
+        public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> query, Expression<Func<T, bool>> predicate, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.FirstOrDefault(predicate));
     }
 }
