@@ -41,7 +41,11 @@ namespace DevExpress.Xpo.DB
         public InMemoryDataStore(AutoCreateOption autoCreateOption)
         {
             AutoCreateOption = autoCreateOption;
+            Connection = new StringOnlyConnection("(in memory)");
         }
+
+        /// <summary>A connection that stands for the store; it is never open.</summary>
+        internal IDbConnection Connection { get; private set; }
 
         public AutoCreateOption AutoCreateOption { get; }
 
@@ -52,7 +56,7 @@ namespace DevExpress.Xpo.DB
             lock (databases)
             {
                 if (!databases.TryGetValue(name, out var store))
-                    databases[name] = store = new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema);
+                    databases[name] = store = new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema) { Connection = new StringOnlyConnection(connectionString) };
                 return store;
             }
         }
@@ -216,22 +220,22 @@ namespace DevExpress.Xpo.DB
         }
 
         protected override string ServerName => "SQL";
+    }
 
-        /// <summary>Holds the connection string; it never opens.</summary>
-        private sealed class StringOnlyConnection : IDbConnection
-        {
-            public StringOnlyConnection(string connectionString) { ConnectionString = connectionString; }
-            public string ConnectionString { get; set; }
-            public int ConnectionTimeout => 0;
-            public string Database => InMemoryDataStore.DatabaseName(ConnectionString);
-            public ConnectionState State => ConnectionState.Closed;
-            public IDbTransaction BeginTransaction() => throw new NotSupportedException();
-            public IDbTransaction BeginTransaction(IsolationLevel il) => throw new NotSupportedException();
-            public void ChangeDatabase(string databaseName) => throw new NotSupportedException();
-            public void Close() { }
-            public IDbCommand CreateCommand() => throw new NotSupportedException("No SQL server here.");
-            public void Open() { }
-            public void Dispose() { }
-        }
+    /// <summary>Holds the connection string; it never opens.</summary>
+    internal sealed class StringOnlyConnection : IDbConnection
+    {
+        public StringOnlyConnection(string connectionString) { ConnectionString = connectionString; }
+        public string ConnectionString { get; set; }
+        public int ConnectionTimeout => 0;
+        public string Database => InMemoryDataStore.DatabaseName(ConnectionString);
+        public ConnectionState State => ConnectionState.Closed;
+        public IDbTransaction BeginTransaction() => throw new NotSupportedException();
+        public IDbTransaction BeginTransaction(IsolationLevel il) => throw new NotSupportedException();
+        public void ChangeDatabase(string databaseName) => throw new NotSupportedException();
+        public void Close() { }
+        public IDbCommand CreateCommand() => throw new NotSupportedException("No SQL server here.");
+        public void Open() { }
+        public void Dispose() { }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for DevExpress XPO (not served here): DevExpress.Xpo.Helpers — the per-object store of
-// member values that the project reads raw.
+// member values that the project reads raw, a session's sets of objects to save or delete, and a
+// look into its identity map.
+using System.Collections.Generic;
 using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Xpo.Helpers
@@ -18,5 +20,13 @@ namespace DevExpress.Xpo.Helpers
     {
         public static object GetLoadedObjectByKey(Session session, XPClassInfo classInfo, object key) =>
             session.GetLoadedObjectByKey(classInfo, key);
+    }
+}
+
+namespace DevExpress.Xpo.Helpers
+{
+    /// <summary>A session's own set of objects to save (or delete); clearing it forgets them.</summary>
+    public class ObjectSet : List<PersistentBase>
+    {
     }
 }

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
 
@@ -69,8 +70,9 @@ namespace DevExpress.Xpo
 
         private readonly Dictionary<(string table, object key), PersistentBase> identityMap = new Dictionary<(string, object), PersistentBase>();
         private readonly List<PersistentBase> newObjects = new List<PersistentBase>();
-        private readonly List<PersistentBase> toSave = new List<PersistentBase>();
-        private readonly List<PersistentBase> toDelete = new List<PersistentBase>();
+        private readonly ObjectSet toSave = new ObjectSet();
+        private readonly ObjectSet toDelete = new ObjectSet();
+        private List<PersistentBase> explicitDeleted;
         private readonly List<(string table, PersistentBase a, PersistentBase b, bool add)> linkChanges = new List<(string, PersistentBase, PersistentBase, bool)>();
         private List<(string table, object key, Dictionary<string, object> row)> explicitChanges;
         private XPDictionary dictionary;
@@ -136,7 +138,7 @@ namespace DevExpress.Xpo
 
         public bool IsConnected => DataLayer != null;
 
-        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection;
+        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection ?? Store.Connection;
 
         public string ConnectionString { get; set; }
 
@@ -183,9 +185,10 @@ namespace DevExpress.Xpo
 
         public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
 
-        public ICollection GetObjectsToSave() => toSave.ToList();
+        /// <summary>The session's own set (an ObjectSet): clearing it drops those changes.</summary>
+        public ICollection GetObjectsToSave() => toSave;
 
-        public ICollection GetObjectsToDelete() => toDelete.ToList();
+        public ICollection GetObjectsToDelete() => toDelete;
 
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
@@ -644,6 +647,7 @@ namespace DevExpress.Xpo
         public void ExplicitBeginTransaction()
         {
             explicitChanges = new List<(string, object, Dictionary<string, object>)>();
+            explicitDeleted = new List<PersistentBase>();
         }
 
         public void ExplicitBeginTransaction(System.Data.IsolationLevel isolationLevel) => ExplicitBeginTransaction();
@@ -653,17 +657,34 @@ namespace DevExpress.Xpo
             FlushChanges();
             var pending = explicitChanges;
             explicitChanges = null;
+            explicitDeleted = null;
             if (pending != null) Store.Apply(pending);
         }
 
+        /// <summary>Drops the changes flushed since ExplicitBeginTransaction: objects get their stored state back.</summary>
         public void ExplicitRollbackTransaction()
         {
             var pending = explicitChanges;
+            var deleted = explicitDeleted;
             explicitChanges = null;
+            explicitDeleted = null;
             RollbackTransaction();
             if (pending == null) return;
+            foreach (var o in deleted)
+            {
+                o.deleted = false;
+                identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
+            }
             foreach (var (table, key, _) in pending)
-                if (identityMap.TryGetValue((table, key), out var obj)) Reload(obj);
+            {
+                if (!identityMap.TryGetValue((table, key), out var obj)) continue;
+                if (Store.ReadRow(table, key) == null)
+                {
+                    identityMap.Remove((table, key));
+                    if (!newObjects.Contains(obj)) newObjects.Add(obj);
+                }
+                else Reload(obj);
+            }
         }
 
         protected virtual void OnBeforeFlushChanges() { }
@@ -740,7 +761,10 @@ namespace DevExpress.Xpo
                     identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
                 }
                 foreach (var o in toDelete)
+                {
                     identityMap.Remove((o.ClassInfo.RootClass.TableName, GetKeyValue(o)));
+                    explicitDeleted?.Add(o);
+                }
                 toSave.Clear();
                 toDelete.Clear();
                 linkChanges.Clear();
