@@ -155,7 +155,28 @@ namespace DevExpress.Xpo
             RaiseReset();
         }
 
-        private void RaiseReset() => ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
+        private int suspended;
+        private bool changedWhileSuspended;
+
+        /// <summary>Holds back list change notifications until ResumeChangedEvents, which then sends one reset.</summary>
+        public void SuspendChangedEvents() => suspended++;
+
+        public void ResumeChangedEvents()
+        {
+            if (suspended > 0 && --suspended == 0 && changedWhileSuspended)
+            {
+                changedWhileSuspended = false;
+                RaiseReset();
+            }
+        }
+
+        private void RaiseListChanged(ListChangedType type, int index)
+        {
+            if (suspended > 0) changedWhileSuspended = true;
+            else ListChanged?.Invoke(this, new ListChangedEventArgs(type, index));
+        }
+
+        private void RaiseReset() => RaiseListChanged(ListChangedType.Reset, -1);
 
         public void Load() => EnsureLoaded();
 
@@ -275,7 +296,7 @@ namespace DevExpress.Xpo
             visible = null;
             int index = BaseIndexOf(theObject);
             CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterAdd, theObject, index));
-            if (index >= 0) ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemAdded, index);
         }
 
         internal void BaseRemoveSilently(object theObject)
@@ -286,7 +307,7 @@ namespace DevExpress.Xpo
             items.Remove(theObject);
             visible = null;
             CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterRemove, theObject, index));
-            if (index >= 0) ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemDeleted, index);
         }
 
         public void Dispose() { }

@@ -290,7 +290,7 @@ namespace DevExpress.Xpo
         /// <summary>Typed criteria operands of a class's members ("Fields.Kod == x"); nested for paths.</summary>
         public class FieldsClass : OperandProperty
         {
-            public FieldsClass() { }
+            public FieldsClass() : base(null) { }
 
             public FieldsClass(string propertyName) : base(propertyName) { }
 
