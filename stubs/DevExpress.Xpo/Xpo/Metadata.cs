@@ -255,11 +255,30 @@ namespace DevExpress.Xpo.Metadata
             OwnMembers.Add(member);
         }
 
+        private XPMemberInfo optimisticLockField;
+
+        /// <summary>
+        /// The service member counting the object's saves, for optimistic locking: classes derived from
+        /// XPBaseObject have it (not XPLiteObject ones) unless they say OptimisticLocking(false).
+        /// </summary>
+        public XPMemberInfo OptimisticLockField
+        {
+            get
+            {
+                if (!typeof(XPBaseObject).IsAssignableFrom(ClassType) || typeof(XPLiteObject).IsAssignableFrom(ClassType)
+                    || typeof(XPObjectType).IsAssignableFrom(ClassType)
+                    || (FindAttributeInfo(typeof(OptimisticLockingAttribute)) as OptimisticLockingAttribute)?.Enabled == false)
+                    return null;
+                return optimisticLockField ??= new ServiceMemberInfo(this, "OptimisticLockField", typeof(int));
+            }
+        }
+
         public ICollection<XPMemberInfo> Members
         {
             get
             {
                 var result = new List<XPMemberInfo>();
+                if (OptimisticLockField != null) result.Add(OptimisticLockField);
                 var chain = new List<XPClassInfo>();
                 for (var c = this; c != null; c = c.BaseClass) chain.Insert(0, c);
                 foreach (var c in chain)
@@ -475,6 +494,25 @@ namespace DevExpress.Xpo.Metadata
             if (property.GetSetMethod(true) != null) property.SetValue(theObject, theValue, null);
             else if (theObject is PersistentBase pb) pb.SetPropertyValue(Name, theValue);
         }
+    }
+
+    /// <summary>A member XPO adds to a class itself (such as OptimisticLockField); its value lives in the object's property store.</summary>
+    public class ServiceMemberInfo : XPMemberInfo
+    {
+        private readonly string name;
+        private readonly Type memberType;
+
+        public ServiceMemberInfo(XPClassInfo owner, string name, Type memberType) : base(owner)
+        {
+            this.name = name;
+            this.memberType = memberType;
+        }
+
+        public override string Name => name;
+        public override Type MemberType => memberType;
+        public override bool IsPersistent => true;
+        public override object GetValue(object theObject) => ((PersistentBase)theObject).GetCustomPropertyValue(this);
+        public override void SetValue(object theObject, object theValue) => ((PersistentBase)theObject).SetCustomPropertyValue(this, theValue);
     }
 
     /// <summary>A field marked Persistent.</summary>

@@ -431,10 +431,17 @@ namespace DevExpress.Xpo
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
 
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
+        /// <summary>
+        /// Evaluates an expression over the stored objects that fit the criteria, as the database
+        /// has them (changes not yet written are not seen); top-level aggregates range over them.
+        /// </summary>
         public object Evaluate(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
         {
-            var objects = GetObjects(classInfo, criteria, null, 0, 0, false, false);
-            return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            using (var stored = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
+            {
+                var objects = stored.GetObjects(stored.GetClassInfo(classInfo.ClassType), criteria, null, 0, 0, false, false);
+                return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            }
         }
 
         public object Evaluate(Type objType, CriteriaOperator expression, CriteriaOperator criteria) =>
@@ -734,6 +741,14 @@ namespace DevExpress.Xpo
                     bool isNew = wasNew.Contains(o);
                     var row = isNew ? new Dictionary<string, object>() : store.ReadRow(table, key) ?? new Dictionary<string, object>();
                     row[TypeColumn] = ci.FullName;
+                    var lockField = ci.OptimisticLockField;
+                    if (lockField != null)
+                    {
+                        var stored = isNew ? null : row.TryGetValue(lockField.Name, out var v) ? v : null;
+                        if (!isNew && LockingOption == LockingOption.Optimistic && stored != null && !Equals(stored, lockField.GetValue(o)))
+                            throw new DevExpress.Xpo.DB.Exceptions.LockingException();
+                        lockField.SetValue(o, isNew ? 0 : Convert.ToInt32(stored ?? 0) + 1);
+                    }
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
                         if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
