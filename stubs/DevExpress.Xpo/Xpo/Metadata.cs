@@ -244,15 +244,24 @@ namespace DevExpress.Xpo.Metadata
                         if (list.Any(m => m.Name == name)) continue;
                         list.Add(new ReflectionFieldInfo(this, f));
                     }
+                    list.AddRange(customMembers.Where(c => !list.Any(m => m.Name == c.Name)));
                     ownMembers = list;
                 }
                 return ownMembers;
             }
         }
 
+        private readonly List<XPMemberInfo> customMembers = new List<XPMemberInfo>();
+        private static int metadataVersion;
+        private List<XPMemberInfo> members;
+        private int membersVersion = -1;
+
+        /// <summary>Adds a member made in code to this class.</summary>
         public void AddMember(XPMemberInfo member)
         {
-            OwnMembers.Add(member);
+            customMembers.Add(member);
+            ownMembers = null;
+            System.Threading.Interlocked.Increment(ref metadataVersion);
         }
 
         private XPMemberInfo optimisticLockField;
@@ -277,6 +286,8 @@ namespace DevExpress.Xpo.Metadata
         {
             get
             {
+                if (members != null && membersVersion == metadataVersion) return members;
+                int version = metadataVersion;
                 var result = new List<XPMemberInfo>();
                 if (OptimisticLockField != null) result.Add(OptimisticLockField);
                 var chain = new List<XPClassInfo>();
@@ -287,6 +298,8 @@ namespace DevExpress.Xpo.Metadata
                         int i = result.FindIndex(x => x.Name == m.Name);
                         if (i >= 0) result[i] = m; else result.Add(m);
                     }
+                members = result;
+                membersVersion = version;
                 return result;
             }
         }
@@ -342,6 +355,7 @@ namespace DevExpress.Xpo.Metadata
         {
             ownMembers = null;
             keySearched = false;
+            System.Threading.Interlocked.Increment(ref metadataVersion);
         }
 
         public override string ToString() => FullName;
@@ -354,10 +368,12 @@ namespace DevExpress.Xpo.Metadata
             Owner = owner;
         }
 
-        /// <summary>A member made in code rather than read from the class: it joins its owner's members.</summary>
-        protected XPMemberInfo(XPClassInfo owner, bool isCustom) : this(owner)
+        private readonly bool readOnly;
+
+        /// <summary>A member made in code rather than read from the class (its maker adds it to the owner).</summary>
+        protected XPMemberInfo(XPClassInfo owner, bool isReadOnly) : this(owner)
         {
-            if (isCustom) owner.AddMember(this);
+            readOnly = isReadOnly;
         }
 
         /// <summary>Whether the member can be stored at all.</summary>
@@ -372,7 +388,7 @@ namespace DevExpress.Xpo.Metadata
         public abstract string Name { get; }
         public abstract Type MemberType { get; }
         public virtual bool IsPublic => true;
-        public virtual bool IsReadOnly => false;
+        public virtual bool IsReadOnly => readOnly;
         public abstract object GetValue(object theObject);
         public abstract void SetValue(object theObject, object theValue);
 
@@ -437,7 +453,7 @@ namespace DevExpress.Xpo.Metadata
         }
 
         /// <summary>The class info of a reference member's persistent type.</summary>
-        public XPClassInfo ReferenceType =>
+        public virtual XPClassInfo ReferenceType =>
             !IsCollection && MemberType.IsClass && typeof(PersistentBase).IsAssignableFrom(MemberType) ? Owner.Dictionary.GetClassInfo(MemberType) : null;
 
         /// <summary>The element class of an association collection.</summary>
@@ -494,6 +510,35 @@ namespace DevExpress.Xpo.Metadata
             if (property.GetSetMethod(true) != null) property.SetValue(theObject, theValue, null);
             else if (theObject is PersistentBase pb) pb.SetPropertyValue(Name, theValue);
         }
+    }
+
+    /// <summary>A member added to a class in code; its value lives in the object's property store.</summary>
+    public class XPCustomMemberInfo : XPMemberInfo
+    {
+        private readonly string name;
+        private readonly Type memberType;
+        private readonly XPClassInfo referenceType;
+        private readonly bool nonPersistent;
+        private readonly bool nonPublic;
+
+        public XPCustomMemberInfo(XPClassInfo owner, string propertyName, Type propertyType, XPClassInfo referenceType, bool nonPersistent, bool nonPublic)
+            : base(owner)
+        {
+            name = propertyName;
+            memberType = propertyType ?? referenceType?.ClassType;
+            this.referenceType = referenceType;
+            this.nonPersistent = nonPersistent;
+            this.nonPublic = nonPublic;
+            owner.AddMember(this);
+        }
+
+        public override string Name => name;
+        public override Type MemberType => memberType;
+        public override bool IsPublic => !nonPublic;
+        public override XPClassInfo ReferenceType => referenceType ?? base.ReferenceType;
+        public override bool IsPersistent => !nonPersistent && base.IsPersistent;
+        public override object GetValue(object theObject) => ((PersistentBase)theObject).GetPropertyValue(name);
+        public override void SetValue(object theObject, object theValue) => ((PersistentBase)theObject).SetPropertyValue(name, theValue);
     }
 
     /// <summary>A member XPO adds to a class itself (such as OptimisticLockField); its value lives in the object's property store.</summary>
