@@ -84,3 +84,13 @@ namespace DevExpress.Xpo
             v is int || v is long || v is short || v is byte || v is decimal || v is double || v is float || v is uint || v is ulong || v is ushort || v is sbyte;
     }
 }
+
+namespace DevExpress.Xpo
+{
+    /// <summary>Criteria text of a session's objects parsed back to criteria.</summary>
+    public static class XpoObjectInCriteriaProcessingHelper
+    {
+        public static CriteriaOperator ParseCriteria(Session session, string criteria, params object[] parameters) =>
+            CriteriaOperator.Parse(criteria, parameters);
+    }
+}
