@@ -254,6 +254,7 @@ namespace DevExpress.Xpo.Metadata
         private readonly List<XPMemberInfo> customMembers = new List<XPMemberInfo>();
         private static int metadataVersion;
         private List<XPMemberInfo> members;
+        private Dictionary<string, XPMemberInfo> membersByName;
         private int membersVersion = -1;
 
         /// <summary>Adds a member made in code to this class.</summary>
@@ -299,6 +300,8 @@ namespace DevExpress.Xpo.Metadata
                         if (i >= 0) result[i] = m; else result.Add(m);
                     }
                 members = result;
+                membersByName = new Dictionary<string, XPMemberInfo>();
+                foreach (var m in result) membersByName[m.Name] = m;
                 membersVersion = version;
                 return result;
             }
@@ -326,7 +329,8 @@ namespace DevExpress.Xpo.Metadata
         public XPMemberInfo FindMember(string memberName)
         {
             if (string.IsNullOrEmpty(memberName)) return null;
-            var m = Members.FirstOrDefault(x => x.Name == memberName);
+            _ = Members;
+            membersByName.TryGetValue(memberName, out var m);
             if (m != null || !memberName.Contains(".")) return m;
             // a path: the last member of it
             var path = MemberInfoCollection.ParsePath(this, memberName);
@@ -440,7 +444,7 @@ namespace DevExpress.Xpo.Metadata
                 if (!CanPersist || HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
                 if (HasAttribute(typeof(PersistentAttribute)) || IsKey) return true;
                 if (IsReadOnly) return false;
-                return IsStorableType(MemberType);
+                return Converter != null || IsStorableType(MemberType);
             }
         }
 
@@ -479,9 +483,10 @@ namespace DevExpress.Xpo.Metadata
             if (name == null) return null;
             var other = IsCollection ? CollectionElementType : ReferenceType;
             return other?.Members.FirstOrDefault(m => m != this && m.IsAssociation && m.AssociationName == name
-                && (m.IsCollection ? m.CollectionElementType?.ClassType.IsAssignableFrom(Owner.ClassType) == true
-                                   : m.MemberType.IsAssignableFrom(Owner.ClassType)));
+                && Related(m.IsCollection ? m.CollectionElementType?.ClassType : m.MemberType, Owner.ClassType));
         }
+
+        private static bool Related(Type a, Type b) => a != null && (a.IsAssignableFrom(b) || b.IsAssignableFrom(a));
 
         public IList<XPMemberInfo> SubMembers => new List<XPMemberInfo>();
 

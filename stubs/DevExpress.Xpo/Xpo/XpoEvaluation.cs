@@ -28,7 +28,7 @@ namespace DevExpress.Xpo
             value = null;
             if (!(source is PersistentBase pb)) return false;
             if (memberName == "This") { value = source; return true; }
-            var member = pb.ClassInfo.Members.FirstOrDefault(m => m.Name == memberName);
+            var member = memberName.IndexOf('.') < 0 ? pb.ClassInfo.FindMember(memberName) : null;
             if (member == null) return false;
             value = member.GetValue(source);
             return true;
