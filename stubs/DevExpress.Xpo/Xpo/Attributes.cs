@@ -143,6 +143,10 @@ namespace DevExpress.Xpo
         public string Value { get; }
     }
 
+    /// <summary>A member the database fills: read with the object, never written by the session.</summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    public class FetchOnlyAttribute : Attribute { }
+
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class NoForeignKeyAttribute : Attribute { }
 

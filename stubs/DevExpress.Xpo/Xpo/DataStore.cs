@@ -121,6 +121,16 @@ namespace DevExpress.Xpo.DB
             }
         }
 
+        private long rowVersion;
+
+        /// <summary>The next row version of the database: 8 bytes, big-endian, rising with every write.</summary>
+        internal byte[] NextRowVersion()
+        {
+            var bytes = BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref rowVersion));
+            if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
+            return bytes;
+        }
+
         /// <summary>Writes rows and removes rows in one step; a null row removes the key.</summary>
         internal void Apply(IEnumerable<(string table, object key, Dictionary<string, object> row)> changes)
         {

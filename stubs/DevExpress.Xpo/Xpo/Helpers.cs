@@ -25,6 +25,8 @@ namespace DevExpress.Xpo.Helpers
 
 namespace DevExpress.Xpo.Helpers
 {
+    public delegate void AsyncLoadObjectsCallback(System.Collections.ICollection[] result, System.Exception ex);
+
     /// <summary>A session's own set of objects to save (or delete); clearing it forgets them.</summary>
     public class ObjectSet : List<PersistentBase>
     {

@@ -415,6 +415,11 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsDelayed => HasAttribute(typeof(DelayedAttribute));
 
+        /// <summary>A SQL Server row version column (DbType "RowVersion"/"timestamp").</summary>
+        internal bool IsRowVersion =>
+            (FindAttributeInfo(typeof(DbTypeAttribute)) as DbTypeAttribute)?.DbColumnTypeName is string t
+            && (t.Equals("RowVersion", StringComparison.OrdinalIgnoreCase) || t.Equals("timestamp", StringComparison.OrdinalIgnoreCase));
+
         public bool IsAssociation => HasAttribute(typeof(AssociationAttribute));
 
         public bool IsAggregated => HasAttribute(typeof(AggregatedAttribute));

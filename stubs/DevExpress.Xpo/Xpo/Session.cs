@@ -39,8 +39,6 @@ namespace DevExpress.Xpo
 
     public delegate void SessionManipulationEventHandler(object sender, SessionManipulationEventArgs e);
 
-    public delegate void AsyncLoadObjectsCallback(ICollection[] result, Exception ex);
-
     public delegate void AsyncCommitCallback(Exception ex);
 
     /// <summary>One query of Session.GetObjects(ObjectsQuery[]).</summary>
@@ -751,12 +749,15 @@ namespace DevExpress.Xpo
                     }
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
+                        if (m.HasAttribute(typeof(FetchOnlyAttribute))) continue;
                         if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
                         var value = m.GetValue(o);
                         if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
                         else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
                         row[m.Name] = value;
                     }
+                    // a row version column changes with every write of the row, as the database does it
+                    foreach (var m in ci.PersistentProperties.Where(x => x.IsRowVersion)) row[m.Name] = store.NextRowVersion();
                     changes.Add((table, key, row));
                     XPObjectType.Register(store, ci, changes);
                 }
