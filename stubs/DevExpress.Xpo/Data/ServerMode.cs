@@ -105,8 +105,6 @@ namespace DevExpress.Data.Linq
 
         public Type ElementType => QueryableSource?.ElementType;
 
-        public string KeyExpression { get; set; }
-
         protected virtual LinqServerModeFrontEnd CreateList() => new LinqServerModeFrontEnd(this);
 
         public void Reload() => list = null;
@@ -137,7 +135,6 @@ namespace DevExpress.Data.Linq.Helpers
     {
         Type ElementType { get; }
         IQueryable QueryableSource { get; }
-        string KeyExpression { get; }
     }
 
     /// <summary>The list a LinqServerModeSource hands out: every call goes to its runtime wrapper.</summary>

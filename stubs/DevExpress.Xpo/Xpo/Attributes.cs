@@ -54,13 +54,6 @@ namespace DevExpress.Xpo
         public string Name { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = true)]
-    public class IndicesAttribute : Attribute
-    {
-        public IndicesAttribute(params string[] indices) { Indices = indices; }
-        public string[] Indices { get; }
-    }
-
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class KeyAttribute : Attribute
     {
@@ -118,37 +111,9 @@ namespace DevExpress.Xpo
         public bool Enabled { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
-    public class DeferredDeletionAttribute : Attribute
-    {
-        public DeferredDeletionAttribute() : this(true) { }
-        public DeferredDeletionAttribute(bool enabled) { Enabled = enabled; }
-        public bool Enabled { get; }
-    }
-
-    public enum MapInheritanceType { ParentTable, OwnTable }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public class MapInheritanceAttribute : Attribute
-    {
-        public MapInheritanceAttribute(MapInheritanceType mapType) { MapType = mapType; }
-        public MapInheritanceType MapType { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = true)]
-    public class CustomAttribute : Attribute
-    {
-        public CustomAttribute(string name, string value) { Name = name; Value = value; }
-        public string Name { get; }
-        public string Value { get; }
-    }
-
     /// <summary>A member the database fills: read with the object, never written by the session.</summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class FetchOnlyAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
-    public class NoForeignKeyAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public class ExplicitLoadingAttribute : Attribute
@@ -156,13 +121,6 @@ namespace DevExpress.Xpo
         public ExplicitLoadingAttribute() : this(1) { }
         public ExplicitLoadingAttribute(int depth) { Depth = depth; }
         public int Depth { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
-    public class NullValueAttribute : Attribute
-    {
-        public NullValueAttribute(object value) { Value = value; }
-        public object Value { get; }
     }
 
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]

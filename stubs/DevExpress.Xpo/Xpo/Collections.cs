@@ -99,10 +99,6 @@ namespace DevExpress.Xpo
 
         public bool IsLoaded => items != null;
 
-        public bool SelectDeleted { get; set; }
-
-        public bool DeleteObjectOnRemove { get; set; }
-
         public int TopReturnedObjects { get; set; }
 
         public int SkipReturnedObjects { get; set; }
@@ -200,7 +196,7 @@ namespace DevExpress.Xpo
         private IEnumerable<object> LoadObjects()
         {
             if (ownerMember == null)
-                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, SelectDeleted, false).Cast<object>();
+                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, false, false).Cast<object>();
             IEnumerable<object> objects;
             if (owner == null) objects = Enumerable.Empty<object>();
             else if (ownerMember.IsManyToMany) objects = Session.LoadLinked(owner, ownerMember);
@@ -284,7 +280,6 @@ namespace DevExpress.Xpo
                 }
             }
             else BaseRemoveSilently(theObject);
-            if (DeleteObjectOnRemove) Session.Delete(theObject);
             return true;
         }
 
@@ -474,7 +469,7 @@ namespace DevExpress.Xpo
 
         public Session Session { get; }
         public XPClassInfo ObjectClassInfo { get; }
-        public CriteriaOperator FixedFilterCriteria { get; }
+        private CriteriaOperator FixedFilterCriteria { get; }
         public bool AllowEdit { get; set; }
 
         public void Reload() => list?.Reload();

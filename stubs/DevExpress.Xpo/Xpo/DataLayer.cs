@@ -59,27 +59,21 @@ namespace DevExpress.Xpo
     {
         private static XPDictionary dictionary;
 
-        public static XPDictionary Dictionary
+        internal static XPDictionary Dictionary
         {
             get => dictionary ??= new ReflectionDictionary();
             set => dictionary = value;
         }
 
-        public static IDataLayer DataLayer { get; set; }
+        internal static IDataLayer DataLayer { get; set; }
 
-        public static string ConnectionString { get; set; }
+        internal static string ConnectionString { get; set; }
 
         public static IDataStore GetConnectionProvider(string connectionString, AutoCreateOption defaultAutoCreateOption) =>
             new ConnectionStringDataStore(connectionString, defaultAutoCreateOption);
 
-        public static IDataLayer GetDataLayer(string connectionString, AutoCreateOption defaultAutoCreateOption) =>
-            new SimpleDataLayer(GetConnectionProvider(connectionString, defaultAutoCreateOption));
-
-        public static IDataLayer GetDataLayer(string connectionString, XPDictionary dictionary, AutoCreateOption defaultAutoCreateOption) =>
-            new SimpleDataLayer(dictionary, GetConnectionProvider(connectionString, defaultAutoCreateOption));
-
         /// <summary>The data layer a session made without one uses.</summary>
         internal static IDataLayer GetDefaultDataLayer() =>
-            DataLayer ??= GetDataLayer(ConnectionString, AutoCreateOption.DatabaseAndSchema);
+            DataLayer ??= new SimpleDataLayer(GetConnectionProvider(ConnectionString, AutoCreateOption.DatabaseAndSchema));
     }
 }

@@ -203,12 +203,6 @@ namespace DevExpress.Xpo.DB
         public MSSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
         protected override string ServerName => "Microsoft SQL";
-
-        public static string GetConnectionString(string server, string userId, string password, string database) =>
-            $"XpoProvider=MSSqlServer;data source={server};user id={userId};password={password};initial catalog={database};Persist Security Info=true";
-
-        public static string GetConnectionString(string server, string database) =>
-            $"XpoProvider=MSSqlServer;data source={server};integrated security=SSPI;initial catalog={database}";
     }
 
     public class PostgreSqlConnectionProvider : ConnectionProviderSql
@@ -216,9 +210,6 @@ namespace DevExpress.Xpo.DB
         public PostgreSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
         protected override string ServerName => "PostgreSQL";
-
-        public static string GetConnectionString(string server, string userId, string password, string database) =>
-            $"XpoProvider=Postgres;Server={server};User ID={userId};Password={password};Database={database};Encoding=UNICODE";
     }
 
     /// <summary>A connection string's provider; the store it lands in is that database's.</summary>

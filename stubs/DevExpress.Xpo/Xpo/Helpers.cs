@@ -9,7 +9,6 @@ namespace DevExpress.Xpo.Helpers
     public interface IXPCustomPropertyStore
     {
         object GetCustomPropertyValue(XPMemberInfo property);
-        void SetCustomPropertyValue(XPMemberInfo property, object theValue);
     }
 }
 

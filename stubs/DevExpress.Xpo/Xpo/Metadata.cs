@@ -122,26 +122,6 @@ namespace DevExpress.Xpo.Metadata
             }
             return null;
         }
-
-        /// <summary>Registers the persistent classes of the given assemblies.</summary>
-        public void CollectClassInfos(params Assembly[] assemblies)
-        {
-            foreach (var asm in assemblies)
-            {
-                Type[] types;
-                try { types = asm.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (var t in types)
-                    if (t.IsClass && typeof(PersistentBase).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
-                        GetClassInfo(t);
-            }
-        }
-
-        public XPClassInfo[] CollectClassInfos(bool includeNonPersistent, params Assembly[] assemblies)
-        {
-            CollectClassInfos(assemblies);
-            return Classes.Cast<XPClassInfo>().Where(c => assemblies.Contains(c.ClassType.Assembly) && (includeNonPersistent || c.IsPersistent)).ToArray();
-        }
     }
 
     public class ReflectionDictionary : XPDictionary
@@ -194,7 +174,7 @@ namespace DevExpress.Xpo.Metadata
             .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
             .Any(t => t != ClassType && t.IsSubclassOf(ClassType));
 
-        public bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
+        internal bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
 
         public string TableName
         {
@@ -353,8 +333,6 @@ namespace DevExpress.Xpo.Metadata
             return Activator.CreateInstance(ClassType, true);
         }
 
-        public object GetId(object theObject) => KeyProperty?.GetValue(theObject);
-
         protected override void DropCache()
         {
             ownMembers = null;
@@ -407,8 +385,6 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsKey => HasAttribute(typeof(KeyAttribute));
 
-        public bool IsAutoGenerate => (FindAttributeInfo(typeof(KeyAttribute)) as KeyAttribute)?.AutoGenerate == true;
-
         public bool IsAliased => HasAttribute(typeof(PersistentAliasAttribute));
 
         public string AliasExpression => (FindAttributeInfo(typeof(PersistentAliasAttribute)) as PersistentAliasAttribute)?.AliasExpression;
@@ -428,9 +404,7 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsAssociationList => IsCollection && IsAssociation;
 
-        public bool IsManyToMany => IsAssociationList && GetAssociatedMember()?.IsAssociationList == true;
-
-        public int MappingFieldSize => (FindAttributeInfo(typeof(SizeAttribute)) as SizeAttribute)?.Size ?? SizeAttribute.DefaultStringMappingFieldSize;
+        internal bool IsManyToMany => IsAssociationList && GetAssociatedMember()?.IsAssociationList == true;
 
         public string MappingField
         {

@@ -163,9 +163,6 @@ namespace DevExpress.Xpo
             Session.OnObjectChangedCore(this, args);
         }
 
-        protected void RaisePropertyChangedEvent(string propertyName) =>
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
         public object GetPropertyValue(string propertyName) =>
             propertyValues.TryGetValue(propertyName, out var v) ? v : null;
 
@@ -216,7 +213,7 @@ namespace DevExpress.Xpo
         public object GetCustomPropertyValue(XPMemberInfo property) =>
             propertyValues.TryGetValue(property.Name, out var v) ? v : null;
 
-        public void SetCustomPropertyValue(XPMemberInfo property, object theValue) => propertyValues[property.Name] = theValue;
+        internal void SetCustomPropertyValue(XPMemberInfo property, object theValue) => propertyValues[property.Name] = theValue;
 
         public static IXPCustomPropertyStore GetCustomPropertyStore(object theObject) => (IXPCustomPropertyStore)theObject;
 
@@ -249,8 +246,6 @@ namespace DevExpress.Xpo
         public object Evaluate(CriteriaOperator expression) => Session.Evaluate(this, expression);
 
         public object Evaluate(string expression) => Session.Evaluate(this, CriteriaOperator.Parse(expression));
-
-        public bool Fit(CriteriaOperator condition) => Session.Fit(this, condition);
 
         /// <summary>The collection of an association (or a plain collection) member, loaded from the session on first use.</summary>
         protected XPCollection<T> GetCollection<T>(string propertyName) where T : class

@@ -31,16 +31,6 @@ namespace DevExpress.Xpo
 
     public delegate void ObjectManipulationEventHandler(object sender, ObjectManipulationEventArgs e);
 
-    public class SessionManipulationEventArgs : EventArgs
-    {
-        public SessionManipulationEventArgs(Session session) { Session = session; }
-        public Session Session { get; }
-    }
-
-    public delegate void SessionManipulationEventHandler(object sender, SessionManipulationEventArgs e);
-
-    public delegate void AsyncCommitCallback(Exception ex);
-
     /// <summary>One query of Session.GetObjects(ObjectsQuery[]).</summary>
     public class ObjectsQuery
     {
@@ -111,7 +101,6 @@ namespace DevExpress.Xpo
         public Session(IObjectLayer layer, params IDisposable[] disposeOnDisconnect)
             : this((layer as SimpleObjectLayer)?.DataLayer, disposeOnDisconnect)
         {
-            ObjectLayer = layer;
             dictionary = layer?.Dictionary;
         }
 
@@ -124,8 +113,6 @@ namespace DevExpress.Xpo
             private set => dataLayer = value;
         }
 
-        public IObjectLayer ObjectLayer { get; }
-
         public XPDictionary Dictionary => dictionary ??= DataLayer?.Dictionary ?? XpoDefault.Dictionary;
 
         internal InMemoryDataStore Store => (DataLayer as SimpleDataLayer)?.Store ?? InMemoryDataStore.Resolve(DataLayer?.ConnectionProvider);
@@ -135,6 +122,9 @@ namespace DevExpress.Xpo
         public LockingOption LockingOption { get; set; } = LockingOption.Optimistic;
 
         public bool IsConnected => DataLayer != null;
+
+        /// <summary>The in-memory store needs no connecting.</summary>
+        public void Connect() { }
 
         public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection ?? Store.Connection;
 
@@ -149,17 +139,11 @@ namespace DevExpress.Xpo
 
         public bool TrackingChanges => InTransaction;
 
-        public bool IsUnitOfWork => this is UnitOfWork;
-
         public event ObjectManipulationEventHandler ObjectSaving;
-        public event ObjectManipulationEventHandler ObjectSaved;
         public event ObjectManipulationEventHandler ObjectDeleting;
         public event ObjectManipulationEventHandler ObjectDeleted;
         public event ObjectManipulationEventHandler ObjectLoaded;
         public event ObjectChangeEventHandler ObjectChanged;
-        public event SessionManipulationEventHandler BeforeCommitTransaction;
-        public event SessionManipulationEventHandler AfterCommitTransaction;
-        public event SessionManipulationEventHandler AfterRollbackTransaction;
 
         #region metadata
 
@@ -181,8 +165,6 @@ namespace DevExpress.Xpo
 
         public bool IsObjectToSave(object theObject) => theObject is PersistentBase pb && toSave.Contains(pb);
 
-        public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
-
         /// <summary>The session's own set (an ObjectSet): clearing it drops those changes.</summary>
         public ICollection GetObjectsToSave() => toSave;
 
@@ -190,8 +172,6 @@ namespace DevExpress.Xpo
 
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
-
-        public void UpdateSchema() { }
 
         #endregion
 
@@ -423,9 +403,6 @@ namespace DevExpress.Xpo
 
         public T FindObject<T>(CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(GetClassInfo(typeof(T)), criteria, selectDeleted);
 
-        public Task<T> FindObjectAsync<T>(CriteriaOperator criteria, CancellationToken cancellationToken = default) =>
-            Task.FromResult(FindObject<T>(criteria));
-
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
 
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
@@ -614,24 +591,14 @@ namespace DevExpress.Xpo
 
         public virtual void CommitTransaction()
         {
-            BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
             FlushChanges();
             inTransaction = false;
-            AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         public virtual Task CommitTransactionAsync(CancellationToken cancellationToken = default)
         {
             CommitTransaction();
             return Task.CompletedTask;
-        }
-
-        public void CommitTransactionAsync(AsyncCommitCallback callback)
-        {
-            Exception error = null;
-            try { CommitTransaction(); }
-            catch (Exception e) { error = e; }
-            callback?.Invoke(error);
         }
 
         /// <summary>Forgets the collected changes; changed and deleted objects get their stored values back.</summary>
@@ -645,7 +612,6 @@ namespace DevExpress.Xpo
                 Reload(o);
             }
             inTransaction = false;
-            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>From here on, flushed changes wait for ExplicitCommitTransaction before reaching the store.</summary>
@@ -694,13 +660,10 @@ namespace DevExpress.Xpo
 
         protected virtual void OnBeforeFlushChanges() { }
 
-        protected virtual void OnAfterFlushChanges() { }
-
         /// <summary>Returns whether the failure was handled; an unhandled one is thrown on.</summary>
         protected virtual bool OnFailedFlushChanges(Exception ex) => false;
 
         protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) => ObjectSaving?.Invoke(this, e);
-        protected virtual void OnObjectSaved(ObjectManipulationEventArgs e) => ObjectSaved?.Invoke(this, e);
         protected virtual void OnObjectDeleting(ObjectManipulationEventArgs e) => ObjectDeleting?.Invoke(this, e);
         protected virtual void OnObjectDeleted(ObjectManipulationEventArgs e) => ObjectDeleted?.Invoke(this, e);
         protected virtual void OnObjectLoaded(ObjectManipulationEventArgs e) => ObjectLoaded?.Invoke(this, e);
@@ -785,12 +748,7 @@ namespace DevExpress.Xpo
                 toDelete.Clear();
                 linkChanges.Clear();
                 IsObjectsSaving = false;
-                foreach (var o in saved)
-                {
-                    o.CallOnSaved();
-                    OnObjectSaved(new ObjectManipulationEventArgs(this, o));
-                }
-                OnAfterFlushChanges();
+                foreach (var o in saved) o.CallOnSaved();
             }
             catch (Exception ex)
             {
@@ -890,7 +848,6 @@ namespace DevExpress.Xpo
         public SelectedData ExecuteQuery(string sql) => throw NoServer();
         public SelectedData ExecuteQuery(string sql, params object[] parameterValues) => throw NoServer();
         public SelectedData ExecuteQuery(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
-        public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters) => throw NoServer();
 
         #endregion
 
@@ -914,9 +871,5 @@ namespace DevExpress.Xpo
         public override bool InTransaction => true;
 
         public void CommitChanges() => CommitTransaction();
-
-        public Task CommitChangesAsync(CancellationToken cancellationToken = default) => CommitTransactionAsync(cancellationToken);
-
-        public void ReloadChangedObjects() => RollbackTransaction();
     }
 }

@@ -119,14 +119,8 @@ namespace DevExpress.Xpo.DB.Helpers
     public class Query
     {
         public Query(string sql) { Sql = sql; }
-        public Query(string sql, QueryParameterCollection parameters, IList<string> parametersNames) : this(sql)
-        {
-            Parameters = parameters;
-            ParametersNames = parametersNames;
-        }
         public string Sql { get; }
         public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
-        public IList<string> ParametersNames { get; } = new List<string>();
     }
 
     public class QueryParameterCollection : List<OperandValue> { }

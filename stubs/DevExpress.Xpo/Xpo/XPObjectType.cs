@@ -50,9 +50,6 @@ namespace DevExpress.Xpo
         [NonPersistent]
         public bool IsValidType => SystemType != null;
 
-        [NonPersistent]
-        public XPClassInfo TypeClassInfo => SystemType == null ? null : Session.GetClassInfo(SystemType);
-
         /// <summary>Adds the XPObjectType row of a class to the changes being written, if the store has none yet.</summary>
         internal static void Register(InMemoryDataStore store, XPClassInfo ci, List<(string table, object key, Dictionary<string, object> row)> changes)
         {

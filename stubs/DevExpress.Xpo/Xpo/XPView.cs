@@ -134,7 +134,6 @@ namespace DevExpress.Xpo
         public ViewPropertiesCollection Properties { get; }
         public SortingCollection Sorting { get; set; } = new SortingCollection();
         public int TopReturnedRecords { get; set; }
-        public int SkipReturnedRecords { get; set; }
         public bool IsLoaded => records != null;
 
         public CriteriaOperator Criteria
@@ -220,7 +219,6 @@ namespace DevExpress.Xpo
                     : (desc ? ordered.ThenByDescending(r => r[index], XpoEvaluation.ValueComparer) : ordered.ThenBy(r => r[index], XpoEvaluation.ValueComparer));
             }
             if (ordered != null) sorted = ordered;
-            if (SkipReturnedRecords > 0) sorted = sorted.Skip(SkipReturnedRecords);
             if (TopReturnedRecords > 0) sorted = sorted.Take(TopReturnedRecords);
             return sorted.ToList();
         }
