@@ -347,6 +347,13 @@ namespace DevExpress.Xpo
 
         public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords, int topSelectedRecords, bool selectDeleted, bool force)
         {
+            // "Key = value" reads the one row
+            if (criteria is BinaryOperator b && b.OperatorType == BinaryOperatorType.Equal && b.LeftOperand is OperandProperty p
+                && b.RightOperand is OperandValue v && p.PropertyName == classInfo.KeyProperty?.Name)
+            {
+                var found = GetObjectByKey(classInfo, v.Value);
+                return found == null || skipSelectedRecords > 0 ? new List<object>() : new List<object> { found };
+            }
             IEnumerable<object> objects = LoadAll(classInfo, selectDeleted);
             if (!ReferenceEquals(criteria, null)) objects = objects.Where(o => Fit(o, criteria)).ToList();
             objects = Sort(objects, sorting);
