@@ -176,6 +176,17 @@ namespace DevExpress.Xpo
 
         public void Load() => EnsureLoaded();
 
+        /// <summary>Loads at once and hands the objects to the callback.</summary>
+        public void LoadAsync(DevExpress.Xpo.Helpers.AsyncLoadObjectsCallback callback)
+        {
+            Exception error = null;
+            try { EnsureLoaded(); }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error == null ? new ICollection[] { Snapshot() } : null, error);
+        }
+
+        public XPClassInfo GetObjectClassInfo() => ObjectClassInfo;
+
         /// <summary>Loads the named members of the collection's objects now.</summary>
         public void PreFetch(params string[] propertyNames) => Session.PreFetch(Snapshot(), propertyNames);
 

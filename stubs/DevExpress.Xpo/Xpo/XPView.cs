@@ -170,6 +170,15 @@ namespace DevExpress.Xpo
 
         public void Reload() => Reset();
 
+        /// <summary>Computes the records at once and hands them to the callback.</summary>
+        public void LoadAsync(DevExpress.Xpo.Helpers.AsyncLoadObjectsCallback callback)
+        {
+            Exception error = null;
+            try { _ = Records; }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error == null ? new ICollection[] { Records } : null, error);
+        }
+
         public void Refresh() => Reset();
 
         private List<ViewRecord> Records => records ??= Compute();
