@@ -314,7 +314,7 @@ namespace DevExpress.Xpo.Metadata
             if (m != null || !memberName.Contains(".")) return m;
             // a path: the last member of it
             var path = MemberInfoCollection.ParsePath(this, memberName);
-            return path.Count > 0 ? path[path.Count - 1] : null;
+            return path.Count == memberName.Split('.').Length ? path[path.Count - 1] : null;
         }
 
         public XPMemberInfo GetMember(string memberName) =>
@@ -577,10 +577,10 @@ namespace DevExpress.Xpo.Metadata.Helpers
         {
             var result = new MemberInfoCollection();
             var ci = classInfo;
-            foreach (var part in (path ?? "").Trim('[', ']').Split('.'))
+            foreach (var part in (path ?? "").Split('.'))
             {
                 if (ci == null) break;
-                var m = ci.Members.FirstOrDefault(x => x.Name == part);
+                var m = ci.FindMember(part.Trim().Trim('[', ']'));
                 if (m == null) break;
                 result.Add(m);
                 ci = m.ReferenceType ?? m.CollectionElementType;
