@@ -80,8 +80,14 @@ namespace DevExpress.Xpo
         }
     }
 
+    /// <summary>A persistent object as its session sees it: the hooks can be called from outside.</summary>
+    public interface IXPObject
+    {
+        void OnSaving();
+    }
+
     [NonPersistent]
-    public abstract class PersistentBase : INotifyPropertyChanged, IXPCustomPropertyStore
+    public abstract class PersistentBase : INotifyPropertyChanged, IXPCustomPropertyStore, IXPObject
     {
         private readonly Dictionary<string, object> propertyValues = new Dictionary<string, object>();
         private Dictionary<string, XPBaseCollection> collections;
@@ -145,6 +151,7 @@ namespace DevExpress.Xpo
         internal void CallOnLoading() => OnLoading();
         internal void CallOnLoaded() => OnLoaded();
         internal void CallOnSaving() => OnSaving();
+        void IXPObject.OnSaving() => OnSaving();
         internal void CallOnSaved() => OnSaved();
         internal void CallOnDeleting() => OnDeleting();
         internal void CallOnDeleted() => OnDeleted();
