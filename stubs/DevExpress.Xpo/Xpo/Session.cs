@@ -218,7 +218,12 @@ namespace DevExpress.Xpo
             return fallback;
         }
 
-        /// <summary>The object of a stored row: the one this session already holds, else built from the row.</summary>
+        private readonly List<PersistentBase> loadedPending = new List<PersistentBase>();
+
+        /// <summary>
+        /// The object of a stored row: the one this session already holds, else built from the row.
+        /// Objects loaded with it (its references) get OnLoaded once the whole group has its values.
+        /// </summary>
         private PersistentBase Materialize(XPClassInfo root, object key, Dictionary<string, object> row)
         {
             if (identityMap.TryGetValue((root.TableName, key), out var known)) return known;
@@ -230,16 +235,32 @@ namespace DevExpress.Xpo
                 obj = (PersistentBase)ci.CreateNewObject(this);
                 obj.loading = true;
                 identityMap[(root.TableName, key)] = obj;
+                loadedPending.Add(obj);
                 obj.CallOnLoading();
                 ApplyRow(obj, ci, row);
+            }
+            catch
+            {
+                // a row that can't be loaded leaves nothing half-built behind
+                identityMap.Remove((root.TableName, key));
+                if (loadingCount == 1) loadedPending.Clear();
+                throw;
             }
             finally
             {
                 loadingCount--;
             }
-            obj.loading = false;
-            obj.CallOnLoaded();
-            OnObjectLoaded(new ObjectManipulationEventArgs(this, obj));
+            if (loadingCount == 0)
+            {
+                var group = loadedPending.ToList();
+                loadedPending.Clear();
+                foreach (var o in group) o.loading = false;
+                foreach (var o in group)
+                {
+                    o.CallOnLoaded();
+                    OnObjectLoaded(new ObjectManipulationEventArgs(this, o));
+                }
+            }
             return obj;
         }
 
