@@ -308,9 +308,6 @@ namespace DevExpress.Xpo
 
         public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, alwaysGetFromDb);
 
-        public Task<object> GetObjectByKeyAsync(Type classType, object id, CancellationToken cancellationToken = default) =>
-            Task.FromResult(GetObjectByKey(classType, id));
-
         public Task<T> GetObjectByKeyAsync<T>(object id, CancellationToken cancellationToken = default) =>
             Task.FromResult(GetObjectByKey<T>(id));
 
@@ -391,6 +388,10 @@ namespace DevExpress.Xpo
 
         public virtual ICollection[] GetObjects(ObjectsQuery[] queries) =>
             queries.Select(q => GetObjects(q.ClassInfo, q.Criteria, q.Sorting, q.SkipSelectedRecords, q.TopSelectedRecords, false, q.Force)).ToArray();
+
+        public Task<ICollection> GetObjectsAsync(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords,
+            int topSelectedRecords, bool selectDeleted, bool force, CancellationToken cancellationToken = default) =>
+            Task.FromResult(GetObjects(classInfo, criteria, sorting, skipSelectedRecords, topSelectedRecords, selectDeleted, force));
 
         /// <summary>Loads at once and hands the result to the callback.</summary>
         public virtual object GetObjectsAsync(ObjectsQuery[] queries, AsyncLoadObjectsCallback callback)
@@ -565,12 +566,6 @@ namespace DevExpress.Xpo
         public void Delete(ICollection objects)
         {
             foreach (var o in objects.Cast<object>().ToList()) Delete(o);
-        }
-
-        public Task DeleteAsync(object theObject, CancellationToken cancellationToken = default)
-        {
-            Delete(theObject);
-            return Task.CompletedTask;
         }
 
         /// <summary>Deletes the object, its aggregated parts, and unlinks the objects that refer to it through an association.</summary>
