@@ -29,8 +29,6 @@ namespace DevExpress.Xpo
         public object Object { get; }
     }
 
-    public delegate void ObjectManipulationEventHandler(object sender, ObjectManipulationEventArgs e);
-
     /// <summary>One query of Session.GetObjects(ObjectsQuery[]).</summary>
     public class ObjectsQuery
     {
@@ -57,7 +55,7 @@ namespace DevExpress.Xpo
         internal const string TypeColumn = "\u0001ObjectType";
 
         private readonly Dictionary<(string table, object key), PersistentBase> identityMap = new Dictionary<(string, object), PersistentBase>();
-        private readonly List<PersistentBase> newObjects = new List<PersistentBase>();
+        private readonly ObjectSet newObjects = new ObjectSet();
         private readonly ObjectSet toSave = new ObjectSet();
         private readonly ObjectSet toDelete = new ObjectSet();
         private List<PersistentBase> explicitDeleted;
@@ -128,8 +126,6 @@ namespace DevExpress.Xpo
 
         public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection ?? Store.Connection;
 
-        public string ConnectionString { get; set; }
-
         public bool IsObjectsLoading => loadingCount > 0;
 
         public bool IsObjectsSaving { get; private set; }
@@ -139,10 +135,6 @@ namespace DevExpress.Xpo
 
         public bool TrackingChanges => InTransaction;
 
-        public event ObjectManipulationEventHandler ObjectSaving;
-        public event ObjectManipulationEventHandler ObjectDeleting;
-        public event ObjectManipulationEventHandler ObjectDeleted;
-        public event ObjectManipulationEventHandler ObjectLoaded;
         public event ObjectChangeEventHandler ObjectChanged;
 
         #region metadata
@@ -162,8 +154,6 @@ namespace DevExpress.Xpo
         }
 
         public bool IsNewObject(object theObject) => theObject is PersistentBase pb && newObjects.Contains(pb);
-
-        public bool IsObjectToSave(object theObject) => theObject is PersistentBase pb && toSave.Contains(pb);
 
         /// <summary>The session's own set (an ObjectSet): clearing it drops those changes.</summary>
         public ICollection GetObjectsToSave() => toSave;
@@ -255,11 +245,7 @@ namespace DevExpress.Xpo
                 var group = loadedPending.ToList();
                 loadedPending.Clear();
                 foreach (var o in group) o.loading = false;
-                foreach (var o in group)
-                {
-                    o.CallOnLoaded();
-                    OnObjectLoaded(new ObjectManipulationEventArgs(this, o));
-                }
+                foreach (var o in group) o.CallOnLoaded();
             }
             return obj;
         }
@@ -572,7 +558,6 @@ namespace DevExpress.Xpo
         private void DeleteCore(PersistentBase obj)
         {
             obj.CallOnDeleting();
-            OnObjectDeleting(new ObjectManipulationEventArgs(this, obj));
             var ci = obj.ClassInfo;
             foreach (var m in ci.Members.Where(x => x.IsAssociation || x.IsAggregated).ToList())
             {
@@ -601,10 +586,9 @@ namespace DevExpress.Xpo
             }
             obj.deleted = true;
             toSave.Remove(obj);
-            if (newObjects.Remove(obj)) { }
-            else if (!toDelete.Contains(obj)) toDelete.Add(obj);
+            if (newObjects.Contains(obj)) newObjects.Remove(obj);
+            else toDelete.Add(obj);
             obj.CallOnDeleted();
-            OnObjectDeleted(new ObjectManipulationEventArgs(this, obj));
         }
 
         public virtual void BeginTransaction()
@@ -686,10 +670,7 @@ namespace DevExpress.Xpo
         /// <summary>Returns whether the failure was handled; an unhandled one is thrown on.</summary>
         protected virtual bool OnFailedFlushChanges(Exception ex) => false;
 
-        protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) => ObjectSaving?.Invoke(this, e);
-        protected virtual void OnObjectDeleting(ObjectManipulationEventArgs e) => ObjectDeleting?.Invoke(this, e);
-        protected virtual void OnObjectDeleted(ObjectManipulationEventArgs e) => ObjectDeleted?.Invoke(this, e);
-        protected virtual void OnObjectLoaded(ObjectManipulationEventArgs e) => ObjectLoaded?.Invoke(this, e);
+        protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) { }
 
         /// <summary>The members written for an object (all persistent ones).</summary>
         protected virtual MemberInfoCollection GetPropertiesListForUpdateInsert(object theObject, bool isUpdate, bool addDelayedReference) =>
