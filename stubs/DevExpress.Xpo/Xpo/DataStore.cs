@@ -96,11 +96,12 @@ namespace DevExpress.Xpo.DB
             return t;
         }
 
-        /// <summary>Copies of all rows of a table.</summary>
-        internal List<KeyValuePair<object, Dictionary<string, object>>> ReadRows(string table)
+        /// <summary>Copies of the rows of a table (those the filter, given the stored row to read only, accepts).</summary>
+        internal List<KeyValuePair<object, Dictionary<string, object>>> ReadRows(string table, Func<Dictionary<string, object>, bool> filter = null)
         {
             lock (SyncRoot)
-                return Table(table).Select(r => new KeyValuePair<object, Dictionary<string, object>>(r.Key, Copy(r.Value))).ToList();
+                return Table(table).Where(r => filter == null || filter(r.Value))
+                    .Select(r => new KeyValuePair<object, Dictionary<string, object>>(r.Key, Copy(r.Value))).ToList();
         }
 
         internal Dictionary<string, object> ReadRow(string table, object key)

@@ -302,7 +302,15 @@ namespace DevExpress.Xpo
         {
             var root = classInfo.RootClass;
             var result = new List<PersistentBase>();
-            foreach (var pair in Store.ReadRows(root.TableName))
+            var classCache = new Dictionary<string, bool>();
+            bool OfClass(Dictionary<string, object> row)
+            {
+                var name = row.TryGetValue(TypeColumn, out var n) ? n as string ?? "" : "";
+                if (!classCache.TryGetValue(name, out var fits))
+                    classCache[name] = fits = ClassOfRow(row, root).IsAssignableTo(classInfo);
+                return fits;
+            }
+            foreach (var pair in Store.ReadRows(root.TableName, OfClass))
             {
                 if (!identityMap.TryGetValue((root.TableName, pair.Key), out var obj))
                 {
@@ -328,9 +336,8 @@ namespace DevExpress.Xpo
             {
                 var root = classInfo.RootClass;
                 var ownerKey = GetKeyValue(owner);
-                foreach (var pair in Store.ReadRows(root.TableName))
+                foreach (var pair in Store.ReadRows(root.TableName, r => r.TryGetValue(reference.Name, out var refKey) && Equals(refKey, ownerKey)))
                 {
-                    if (!pair.Value.TryGetValue(reference.Name, out var refKey) || !Equals(refKey, ownerKey)) continue;
                     if (!identityMap.TryGetValue((root.TableName, pair.Key), out var obj))
                     {
                         if (!ClassOfRow(pair.Value, root).IsAssignableTo(classInfo)) continue;
