@@ -1,5 +1,5 @@
-// Stand-in for DevExpress XPO (not served here): DevExpress.Xpo.DB.Exceptions — the error of a save
-// that finds its object changed in the store by someone else.
+// Stand-in for DevExpress XPO (not served here): DevExpress.Xpo.DB.Exceptions — the errors of a save
+// that finds its object changed in the store by someone else, or that breaks a unique index.
 using System;
 
 namespace DevExpress.Xpo.DB.Exceptions
@@ -8,6 +8,13 @@ namespace DevExpress.Xpo.DB.Exceptions
     {
         public LockingException()
             : base("The object was changed in the data store after it was loaded (optimistic locking).")
+        {
+        }
+    }
+
+    public class ConstraintViolationException : Exception
+    {
+        public ConstraintViolationException(string message) : base(message)
         {
         }
     }

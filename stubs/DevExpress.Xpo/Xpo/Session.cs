@@ -705,6 +705,7 @@ namespace DevExpress.Xpo
                 var wasNew = saved.Where(IsNewObject).ToList();
                 foreach (var o in wasNew) AssignKey(o, store);
                 var changes = new List<(string table, object key, Dictionary<string, object> row)>();
+                var lockUpdates = new List<(PersistentBase o, XPMemberInfo field, int value)>();
                 foreach (var o in saved)
                 {
                     var ci = o.ClassInfo;
@@ -719,17 +720,18 @@ namespace DevExpress.Xpo
                         var stored = isNew ? null : row.TryGetValue(lockField.Name, out var v) ? v : null;
                         if (!isNew && LockingOption == LockingOption.Optimistic && stored != null && !Equals(stored, lockField.GetValue(o)))
                             throw new DevExpress.Xpo.DB.Exceptions.LockingException();
-                        lockField.SetValue(o, isNew ? 0 : Convert.ToInt32(stored ?? 0) + 1);
+                        lockUpdates.Add((o, lockField, isNew ? 0 : Convert.ToInt32(stored ?? 0) + 1));
                     }
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
-                        if (m.HasAttribute(typeof(FetchOnlyAttribute))) continue;
+                        if (m.HasAttribute(typeof(FetchOnlyAttribute)) || m.Name == lockField?.Name) continue;
                         if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
                         var value = m.GetValue(o);
                         if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
                         else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
                         row[m.Name] = value;
                     }
+                    if (lockField != null) row[lockField.Name] = lockUpdates[lockUpdates.Count - 1].value;
                     // a row version column changes with every write of the row, as the database does it
                     foreach (var m in ci.PersistentProperties.Where(x => x.IsRowVersion)) row[m.Name] = store.NextRowVersion();
                     changes.Add((table, key, row));
@@ -737,6 +739,7 @@ namespace DevExpress.Xpo
                 }
                 foreach (var o in toDelete)
                     changes.Add((o.ClassInfo.RootClass.TableName, GetKeyValue(o), null));
+                CheckUniqueIndexes(store, changes);
                 foreach (var (table, a, b, add) in linkChanges)
                 {
                     object ka = GetKeyValue(a), kb = GetKeyValue(b);
@@ -744,6 +747,7 @@ namespace DevExpress.Xpo
                 }
                 if (explicitChanges != null) explicitChanges.AddRange(changes);
                 else store.Apply(changes);
+                foreach (var (o, field, value) in lockUpdates) field.SetValue(o, value);
 
                 foreach (var o in saved)
                 {
@@ -765,6 +769,46 @@ namespace DevExpress.Xpo
             {
                 IsObjectsSaving = false;
                 if (!OnFailedFlushChanges(ex)) throw;
+            }
+        }
+
+        /// <summary>
+        /// A unique index ([Indexed(Unique = true)], with its additional fields) may not hold the same
+        /// values twice among the rows of its class, as a database refuses it; rows with a null value
+        /// in the index are not compared.
+        /// </summary>
+        private void CheckUniqueIndexes(InMemoryDataStore store, List<(string table, object key, Dictionary<string, object> row)> changes)
+        {
+            var touched = new HashSet<(string, object)>(changes.Select(c => (c.table, c.key)));
+            foreach (var group in changes.Where(c => c.row != null && c.row.ContainsKey(TypeColumn)).GroupBy(c => c.table))
+            {
+                var indexes = group.Select(c => XpoEvaluation.FindClass(Dictionary, (string)c.row[TypeColumn])).Where(ci => ci != null).Distinct()
+                    .SelectMany(ci => ci.PersistentProperties)
+                    .Where(m => (m.FindAttributeInfo(typeof(IndexedAttribute)) as IndexedAttribute)?.Unique == true)
+                    .GroupBy(m => m.Owner.ClassType.FullName + "." + m.Name).Select(g => g.First()).ToList();
+                if (indexes.Count == 0) continue;
+                var stored = store.ReadRows(group.Key).Where(r => !touched.Contains((group.Key, r.Key))).ToList();
+                foreach (var m in indexes)
+                {
+                    var attr = (IndexedAttribute)m.FindAttributeInfo(typeof(IndexedAttribute));
+                    var fields = new[] { m.Name }.Concat((attr.AdditionalFields ?? "").Split(';').Select(f => f.Trim()).Where(f => f.Length > 0)).ToArray();
+                    bool InScope(Dictionary<string, object> row) =>
+                        row.TryGetValue(TypeColumn, out var t) && XpoEvaluation.FindClass(Dictionary, t as string)?.ClassType is Type rt && m.Owner.ClassType.IsAssignableFrom(rt);
+                    string Values(Dictionary<string, object> row)
+                    {
+                        var values = fields.Select(f => row.TryGetValue(f, out var v) ? v : null).ToArray();
+                        if (values.Any(v => v == null)) return null;
+                        return string.Join("\u0001", values.Select(v => v.GetType().Name + ":" + Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)));
+                    }
+                    var seen = new HashSet<string>(stored.Where(r => InScope(r.Value)).Select(r => Values(r.Value)).Where(v => v != null));
+                    foreach (var c in group.Where(c => InScope(c.row)))
+                    {
+                        var v = Values(c.row);
+                        if (v != null && !seen.Add(v))
+                            throw new DevExpress.Xpo.DB.Exceptions.ConstraintViolationException(
+                                "Unique index " + (attr.Name ?? m.Owner.TableName + "." + string.Join(";", fields)) + " would hold the same values twice.");
+                    }
+                }
             }
         }
 
