@@ -382,8 +382,6 @@ namespace DevExpress.Xpo
         public XPCollection(Session session, XPClassInfo objectClassInfo, CriteriaOperator theCriteria, params SortProperty[] sortProperties)
             : base(session, objectClassInfo, theCriteria, sortProperties) { }
 
-        public XPCollection(Session session, object theOwner, XPMemberInfo refProperty) : base(session, theOwner, refProperty) { }
-
         public int Add(object newObject) => BaseAdd(newObject);
 
         public void Remove(object theObject) => BaseRemove(theObject);

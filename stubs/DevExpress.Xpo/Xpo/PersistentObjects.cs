@@ -252,8 +252,6 @@ namespace DevExpress.Xpo
 
         public object Evaluate(CriteriaOperator expression) => Session.Evaluate(this, expression);
 
-        public object Evaluate(string expression) => Session.Evaluate(this, CriteriaOperator.Parse(expression));
-
         /// <summary>The collection of an association (or a plain collection) member, loaded from the session on first use.</summary>
         protected XPCollection<T> GetCollection<T>(string propertyName) where T : class
         {
@@ -264,17 +262,6 @@ namespace DevExpress.Xpo
                 collections[propertyName] = c = new XPCollection<T>(Session, this, member);
             }
             return (XPCollection<T>)c;
-        }
-
-        protected XPCollection GetCollection(string propertyName)
-        {
-            collections ??= new Dictionary<string, XPBaseCollection>();
-            if (!collections.TryGetValue(propertyName, out var c))
-            {
-                var member = ClassInfo.GetMember(propertyName);
-                collections[propertyName] = c = new XPCollection(Session, this, member);
-            }
-            return (XPCollection)c;
         }
 
         /// <summary>An association collection of this object if it has been loaded.</summary>
