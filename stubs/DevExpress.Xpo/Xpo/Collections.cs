@@ -7,12 +7,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using DevExpress.Data.Filtering;
+using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Xpo
 {
-    public enum SortingDirection { Ascending, Descending }
-
     public enum SortDirection { None, Ascending, Descending }
 
     public class SortProperty
@@ -100,10 +99,6 @@ namespace DevExpress.Xpo
 
         public bool IsLoaded => items != null;
 
-        public bool SelectDeleted { get; set; }
-
-        public bool DeleteObjectOnRemove { get; set; }
-
         public int TopReturnedObjects { get; set; }
 
         public int SkipReturnedObjects { get; set; }
@@ -156,9 +151,44 @@ namespace DevExpress.Xpo
             RaiseReset();
         }
 
-        private void RaiseReset() => ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
+        private int suspended;
+        private bool changedWhileSuspended;
+
+        /// <summary>Holds back list change notifications until ResumeChangedEvents, which then sends one reset.</summary>
+        public void SuspendChangedEvents() => suspended++;
+
+        public void ResumeChangedEvents()
+        {
+            if (suspended > 0 && --suspended == 0 && changedWhileSuspended)
+            {
+                changedWhileSuspended = false;
+                RaiseReset();
+            }
+        }
+
+        private void RaiseListChanged(ListChangedType type, int index)
+        {
+            if (suspended > 0) changedWhileSuspended = true;
+            else ListChanged?.Invoke(this, new ListChangedEventArgs(type, index));
+        }
+
+        private void RaiseReset() => RaiseListChanged(ListChangedType.Reset, -1);
 
         public void Load() => EnsureLoaded();
+
+        /// <summary>Loads at once and hands the objects to the callback.</summary>
+        public void LoadAsync(DevExpress.Xpo.Helpers.AsyncLoadObjectsCallback callback)
+        {
+            Exception error = null;
+            try { EnsureLoaded(); }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error == null ? new ICollection[] { Snapshot() } : null, error);
+        }
+
+        public XPClassInfo GetObjectClassInfo() => ObjectClassInfo;
+
+        /// <summary>Loads the named members of the collection's objects now.</summary>
+        public void PreFetch(params string[] propertyNames) => Session.PreFetch(Snapshot(), propertyNames);
 
         public void Reload()
         {
@@ -177,7 +207,7 @@ namespace DevExpress.Xpo
         private IEnumerable<object> LoadObjects()
         {
             if (ownerMember == null)
-                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, SelectDeleted, false).Cast<object>();
+                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, false, false).Cast<object>();
             IEnumerable<object> objects;
             if (owner == null) objects = Enumerable.Empty<object>();
             else if (ownerMember.IsManyToMany) objects = Session.LoadLinked(owner, ownerMember);
@@ -211,6 +241,9 @@ namespace DevExpress.Xpo
         public int BaseIndexOf(object theObject) => Visible.IndexOf(theObject);
 
         public IEnumerator GetEnumerator() => Visible.ToList().GetEnumerator();
+
+        /// <summary>The shown objects as they are now.</summary>
+        internal List<object> Snapshot() => Visible.ToList();
 
         /// <summary>Adds an object; in an association collection this sets the object's back reference (or the link).</summary>
         public virtual int BaseAdd(object newObject)
@@ -258,7 +291,6 @@ namespace DevExpress.Xpo
                 }
             }
             else BaseRemoveSilently(theObject);
-            if (DeleteObjectOnRemove) Session.Delete(theObject);
             return true;
         }
 
@@ -270,7 +302,7 @@ namespace DevExpress.Xpo
             visible = null;
             int index = BaseIndexOf(theObject);
             CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterAdd, theObject, index));
-            if (index >= 0) ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemAdded, index);
         }
 
         internal void BaseRemoveSilently(object theObject)
@@ -281,7 +313,7 @@ namespace DevExpress.Xpo
             items.Remove(theObject);
             visible = null;
             CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterRemove, theObject, index));
-            if (index >= 0) ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemDeleted, index);
         }
 
         public void Dispose() { }
@@ -337,10 +369,18 @@ namespace DevExpress.Xpo
 
         public XPCollection(Session session, XPClassInfo objectClassInfo) : this(session, objectClassInfo, null) { }
 
+        public XPCollection(Session session, XPClassInfo objectClassInfo, bool loadingEnabled) : this(session, objectClassInfo, null)
+        {
+            LoadingEnabled = loadingEnabled;
+        }
+
+        public XPCollection(Session session, Type objType, bool loadingEnabled) : this(session, objType, null)
+        {
+            LoadingEnabled = loadingEnabled;
+        }
+
         public XPCollection(Session session, XPClassInfo objectClassInfo, CriteriaOperator theCriteria, params SortProperty[] sortProperties)
             : base(session, objectClassInfo, theCriteria, sortProperties) { }
-
-        public XPCollection(Session session, object theOwner, XPMemberInfo refProperty) : base(session, theOwner, refProperty) { }
 
         public int Add(object newObject) => BaseAdd(newObject);
 
@@ -401,12 +441,12 @@ namespace DevExpress.Xpo
 
         public void Clear()
         {
-            foreach (var o in this.ToList()) BaseRemove(o);
+            foreach (var o in Snapshot()) BaseRemove(o);
         }
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            foreach (var o in this) array[arrayIndex++] = o;
+            foreach (var o in Snapshot()) array[arrayIndex++] = (T)o;
         }
 
         public bool IsReadOnly => false;
@@ -414,10 +454,37 @@ namespace DevExpress.Xpo
         /// <summary>The loaded object with the given key.</summary>
         public T Lookup(object key) => this.FirstOrDefault(o => Equals(Session.GetKeyValue(o), key) || Equals(Convert.ToString(Session.GetKeyValue(o)), Convert.ToString(key)));
 
-        public new IEnumerator<T> GetEnumerator() => ((IEnumerable)this).Cast<T>().ToList().GetEnumerator();
+        public new IEnumerator<T> GetEnumerator() => Snapshot().Cast<T>().GetEnumerator();
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => base.GetEnumerator();
+    }
+}
+
+namespace DevExpress.Xpo
+{
+    /// <summary>A grid data source over the objects of a class that fit a criteria (loaded through an XPCollection).</summary>
+    public class XPServerCollectionSource : System.ComponentModel.Component, IListSource
+    {
+        private XPCollection list;
+
+        public XPServerCollectionSource(Session session, XPClassInfo objectClassInfo, CriteriaOperator fixedFilterCriteria)
+        {
+            Session = session;
+            ObjectClassInfo = objectClassInfo;
+            FixedFilterCriteria = fixedFilterCriteria;
+        }
+
+        public Session Session { get; }
+        public XPClassInfo ObjectClassInfo { get; }
+        private CriteriaOperator FixedFilterCriteria { get; }
+        public bool AllowEdit { get; set; }
+
+        public void Reload() => list?.Reload();
+
+        bool IListSource.ContainsListCollection => false;
+
+        IList IListSource.GetList() => list ??= new XPCollection(Session, ObjectClassInfo, FixedFilterCriteria);
     }
 }

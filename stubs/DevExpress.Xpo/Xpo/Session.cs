@@ -11,7 +11,9 @@ using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
+using DevExpress.Xpo.Metadata.Helpers;
 
 namespace DevExpress.Xpo
 {
@@ -26,20 +28,6 @@ namespace DevExpress.Xpo
         public Session Session { get; }
         public object Object { get; }
     }
-
-    public delegate void ObjectManipulationEventHandler(object sender, ObjectManipulationEventArgs e);
-
-    public class SessionManipulationEventArgs : EventArgs
-    {
-        public SessionManipulationEventArgs(Session session) { Session = session; }
-        public Session Session { get; }
-    }
-
-    public delegate void SessionManipulationEventHandler(object sender, SessionManipulationEventArgs e);
-
-    public delegate void AsyncLoadObjectsCallback(ICollection[] result, Exception ex);
-
-    public delegate void AsyncCommitCallback(Exception ex);
 
     /// <summary>One query of Session.GetObjects(ObjectsQuery[]).</summary>
     public class ObjectsQuery
@@ -67,9 +55,10 @@ namespace DevExpress.Xpo
         internal const string TypeColumn = "\u0001ObjectType";
 
         private readonly Dictionary<(string table, object key), PersistentBase> identityMap = new Dictionary<(string, object), PersistentBase>();
-        private readonly List<PersistentBase> newObjects = new List<PersistentBase>();
-        private readonly List<PersistentBase> toSave = new List<PersistentBase>();
-        private readonly List<PersistentBase> toDelete = new List<PersistentBase>();
+        private readonly ObjectSet newObjects = new ObjectSet();
+        private readonly ObjectSet toSave = new ObjectSet();
+        private readonly ObjectSet toDelete = new ObjectSet();
+        private List<PersistentBase> explicitDeleted;
         private readonly List<(string table, PersistentBase a, PersistentBase b, bool add)> linkChanges = new List<(string, PersistentBase, PersistentBase, bool)>();
         private List<(string table, object key, Dictionary<string, object> row)> explicitChanges;
         private XPDictionary dictionary;
@@ -110,7 +99,6 @@ namespace DevExpress.Xpo
         public Session(IObjectLayer layer, params IDisposable[] disposeOnDisconnect)
             : this((layer as SimpleObjectLayer)?.DataLayer, disposeOnDisconnect)
         {
-            ObjectLayer = layer;
             dictionary = layer?.Dictionary;
         }
 
@@ -123,8 +111,6 @@ namespace DevExpress.Xpo
             private set => dataLayer = value;
         }
 
-        public IObjectLayer ObjectLayer { get; }
-
         public XPDictionary Dictionary => dictionary ??= DataLayer?.Dictionary ?? XpoDefault.Dictionary;
 
         internal InMemoryDataStore Store => (DataLayer as SimpleDataLayer)?.Store ?? InMemoryDataStore.Resolve(DataLayer?.ConnectionProvider);
@@ -135,9 +121,10 @@ namespace DevExpress.Xpo
 
         public bool IsConnected => DataLayer != null;
 
-        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection;
+        /// <summary>The in-memory store needs no connecting.</summary>
+        public void Connect() { }
 
-        public string ConnectionString { get; set; }
+        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection ?? Store.Connection;
 
         public bool IsObjectsLoading => loadingCount > 0;
 
@@ -148,17 +135,7 @@ namespace DevExpress.Xpo
 
         public bool TrackingChanges => InTransaction;
 
-        public bool IsUnitOfWork => this is UnitOfWork;
-
-        public event ObjectManipulationEventHandler ObjectSaving;
-        public event ObjectManipulationEventHandler ObjectSaved;
-        public event ObjectManipulationEventHandler ObjectDeleting;
-        public event ObjectManipulationEventHandler ObjectDeleted;
-        public event ObjectManipulationEventHandler ObjectLoaded;
         public event ObjectChangeEventHandler ObjectChanged;
-        public event SessionManipulationEventHandler BeforeCommitTransaction;
-        public event SessionManipulationEventHandler AfterCommitTransaction;
-        public event SessionManipulationEventHandler AfterRollbackTransaction;
 
         #region metadata
 
@@ -178,18 +155,13 @@ namespace DevExpress.Xpo
 
         public bool IsNewObject(object theObject) => theObject is PersistentBase pb && newObjects.Contains(pb);
 
-        public bool IsObjectToSave(object theObject) => theObject is PersistentBase pb && toSave.Contains(pb);
+        /// <summary>The session's own set (an ObjectSet): clearing it drops those changes.</summary>
+        public ICollection GetObjectsToSave() => toSave;
 
-        public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
-
-        public ICollection GetObjectsToSave() => toSave.ToList();
-
-        public ICollection GetObjectsToDelete() => toDelete.ToList();
+        public ICollection GetObjectsToDelete() => toDelete;
 
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
-
-        public void UpdateSchema() { }
 
         #endregion
 
@@ -236,7 +208,12 @@ namespace DevExpress.Xpo
             return fallback;
         }
 
-        /// <summary>The object of a stored row: the one this session already holds, else built from the row.</summary>
+        private readonly List<PersistentBase> loadedPending = new List<PersistentBase>();
+
+        /// <summary>
+        /// The object of a stored row: the one this session already holds, else built from the row.
+        /// Objects loaded with it (its references) get OnLoaded once the whole group has its values.
+        /// </summary>
         private PersistentBase Materialize(XPClassInfo root, object key, Dictionary<string, object> row)
         {
             if (identityMap.TryGetValue((root.TableName, key), out var known)) return known;
@@ -248,42 +225,47 @@ namespace DevExpress.Xpo
                 obj = (PersistentBase)ci.CreateNewObject(this);
                 obj.loading = true;
                 identityMap[(root.TableName, key)] = obj;
+                loadedPending.Add(obj);
                 obj.CallOnLoading();
                 ApplyRow(obj, ci, row);
+            }
+            catch
+            {
+                // a row that can't be loaded leaves nothing half-built behind
+                identityMap.Remove((root.TableName, key));
+                if (loadingCount == 1) loadedPending.Clear();
+                throw;
             }
             finally
             {
                 loadingCount--;
             }
-            obj.loading = false;
-            obj.CallOnLoaded();
-            OnObjectLoaded(new ObjectManipulationEventArgs(this, obj));
+            if (loadingCount == 0)
+            {
+                var group = loadedPending.ToList();
+                loadedPending.Clear();
+                foreach (var o in group) o.loading = false;
+                foreach (var o in group) o.CallOnLoaded();
+            }
             return obj;
         }
 
         private void ApplyRow(PersistentBase obj, XPClassInfo ci, Dictionary<string, object> row)
         {
-            obj.ClearDelayedValues(ci.PersistentProperties.Where(m => m.IsDelayed));
             foreach (var m in ci.PersistentProperties)
             {
-                if (m.IsDelayed || !row.TryGetValue(m.Name, out var value)) continue;
+                if (!row.TryGetValue(m.Name, out var value)) continue;
+                if (m.IsDelayed)
+                {
+                    obj.SetDelayedStoredValue(m, value);
+                    continue;
+                }
                 if (m.ReferenceType != null)
                     value = value == null ? null : GetObjectByKey(m.ReferenceType, value);
                 else if (m.Converter != null)
                     value = m.Converter.ConvertFromStorageType(value);
                 m.SetValue(obj, value);
             }
-        }
-
-        internal object LoadDelayedValue(PersistentBase obj, string memberName)
-        {
-            if (IsNewObject(obj)) return null;
-            var ci = obj.ClassInfo;
-            var row = Store.ReadRow(ci.RootClass.TableName, GetKeyValue(obj));
-            if (row == null || !row.TryGetValue(memberName, out var value)) return null;
-            var m = ci.FindMember(memberName);
-            if (m?.ReferenceType != null) return value == null ? null : GetObjectByKey(m.ReferenceType, value);
-            return m?.Converter != null ? m.Converter.ConvertFromStorageType(value) : value;
         }
 
         public object GetObjectByKey(XPClassInfo classInfo, object id) => GetObjectByKey(classInfo, id, false);
@@ -312,9 +294,6 @@ namespace DevExpress.Xpo
 
         public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, alwaysGetFromDb);
 
-        public Task<object> GetObjectByKeyAsync(Type classType, object id, CancellationToken cancellationToken = default) =>
-            Task.FromResult(GetObjectByKey(classType, id));
-
         public Task<T> GetObjectByKeyAsync<T>(object id, CancellationToken cancellationToken = default) =>
             Task.FromResult(GetObjectByKey<T>(id));
 
@@ -323,7 +302,15 @@ namespace DevExpress.Xpo
         {
             var root = classInfo.RootClass;
             var result = new List<PersistentBase>();
-            foreach (var pair in Store.ReadRows(root.TableName))
+            var classCache = new Dictionary<string, bool>();
+            bool OfClass(Dictionary<string, object> row)
+            {
+                var name = row.TryGetValue(TypeColumn, out var n) ? n as string ?? "" : "";
+                if (!classCache.TryGetValue(name, out var fits))
+                    classCache[name] = fits = ClassOfRow(row, root).IsAssignableTo(classInfo);
+                return fits;
+            }
+            foreach (var pair in Store.ReadRows(root.TableName, OfClass))
             {
                 if (!identityMap.TryGetValue((root.TableName, pair.Key), out var obj))
                 {
@@ -349,9 +336,8 @@ namespace DevExpress.Xpo
             {
                 var root = classInfo.RootClass;
                 var ownerKey = GetKeyValue(owner);
-                foreach (var pair in Store.ReadRows(root.TableName))
+                foreach (var pair in Store.ReadRows(root.TableName, r => r.TryGetValue(reference.Name, out var refKey) && Equals(refKey, ownerKey)))
                 {
-                    if (!pair.Value.TryGetValue(reference.Name, out var refKey) || !Equals(refKey, ownerKey)) continue;
                     if (!identityMap.TryGetValue((root.TableName, pair.Key), out var obj))
                     {
                         if (!ClassOfRow(pair.Value, root).IsAssignableTo(classInfo)) continue;
@@ -372,6 +358,13 @@ namespace DevExpress.Xpo
 
         public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords, int topSelectedRecords, bool selectDeleted, bool force)
         {
+            // "Key = value" reads the one row
+            if (criteria is BinaryOperator b && b.OperatorType == BinaryOperatorType.Equal && b.LeftOperand is OperandProperty p
+                && b.RightOperand is OperandValue v && p.PropertyName == classInfo.KeyProperty?.Name)
+            {
+                var found = GetObjectByKey(classInfo, v.Value);
+                return found == null || skipSelectedRecords > 0 ? new List<object>() : new List<object> { found };
+            }
             IEnumerable<object> objects = LoadAll(classInfo, selectDeleted);
             if (!ReferenceEquals(criteria, null)) objects = objects.Where(o => Fit(o, criteria)).ToList();
             objects = Sort(objects, sorting);
@@ -388,6 +381,10 @@ namespace DevExpress.Xpo
 
         public virtual ICollection[] GetObjects(ObjectsQuery[] queries) =>
             queries.Select(q => GetObjects(q.ClassInfo, q.Criteria, q.Sorting, q.SkipSelectedRecords, q.TopSelectedRecords, false, q.Force)).ToArray();
+
+        public Task<ICollection> GetObjectsAsync(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords,
+            int topSelectedRecords, bool selectDeleted, bool force, CancellationToken cancellationToken = default) =>
+            Task.FromResult(GetObjects(classInfo, criteria, sorting, skipSelectedRecords, topSelectedRecords, selectDeleted, force));
 
         /// <summary>Loads at once and hands the result to the callback.</summary>
         public virtual object GetObjectsAsync(ObjectsQuery[] queries, AsyncLoadObjectsCallback callback)
@@ -428,16 +425,20 @@ namespace DevExpress.Xpo
 
         public T FindObject<T>(CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(GetClassInfo(typeof(T)), criteria, selectDeleted);
 
-        public Task<T> FindObjectAsync<T>(CriteriaOperator criteria, CancellationToken cancellationToken = default) =>
-            Task.FromResult(FindObject<T>(criteria));
-
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
 
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
+        /// <summary>
+        /// Evaluates an expression over the stored objects that fit the criteria, as the database
+        /// has them (changes not yet written are not seen); top-level aggregates range over them.
+        /// </summary>
         public object Evaluate(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
         {
-            var objects = GetObjects(classInfo, criteria, null, 0, 0, false, false);
-            return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            using (var stored = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
+            {
+                var objects = stored.GetObjects(stored.GetClassInfo(classInfo.ClassType), criteria, null, 0, 0, false, false);
+                return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            }
         }
 
         public object Evaluate(Type objType, CriteriaOperator expression, CriteriaOperator criteria) =>
@@ -451,6 +452,47 @@ namespace DevExpress.Xpo
 
         internal bool Fit(object theObject, CriteriaOperator condition) =>
             ReferenceEquals(condition, null) || XpoEvaluation.CreateEvaluator(condition).Fit(theObject);
+
+        /// <summary>The values of expressions for each object that fits the criteria (one row per object).</summary>
+        public List<object[]> SelectData(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting)
+        {
+            var evaluators = properties.Select(XpoEvaluation.CreateEvaluator).ToList();
+            return GetObjects(classInfo, criteria, sorting, 0, topReturnedRecords, selectDeleted, false).Cast<object>()
+                .Select(o => evaluators.Select(e => e.Evaluate(o)).ToArray()).ToList();
+        }
+
+        /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
+        public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
+
+        public void PreFetch(IEnumerable objects, params string[] propertyNames)
+        {
+            foreach (var o in objects.OfType<PersistentBase>().ToList())
+                foreach (var path in propertyNames)
+                    Touch(o, path.Split('.'), 0);
+        }
+
+        private static void Touch(object o, string[] path, int index)
+        {
+            if (index >= path.Length || !(o is PersistentBase pb)) return;
+            var value = pb.ClassInfo.FindMember(path[index])?.GetValue(o);
+            if (value is XPBaseCollection c)
+                foreach (var item in c) Touch(item, path, index + 1);
+            else Touch(value, path, index + 1);
+        }
+
+        public Task PreFetchAsync(XPClassInfo classInfo, IEnumerable objects, CancellationToken cancellationToken, params string[] propertyNames)
+        {
+            PreFetch(objects, propertyNames);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The object of this key if this session holds it already (nothing is loaded).</summary>
+        internal object GetLoadedObjectByKey(XPClassInfo classInfo, object key) =>
+            identityMap.TryGetValue((classInfo.RootClass.TableName, NormalizeKey(classInfo, key)), out var o) ? o : null;
+
+        /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>
+        public void PurgeDeletedObjects() { }
 
         /// <summary>Reads the object's members from the store again; unsaved changes of it are dropped.</summary>
         public void Reload(object theObject)
@@ -519,17 +561,10 @@ namespace DevExpress.Xpo
             foreach (var o in objects.Cast<object>().ToList()) Delete(o);
         }
 
-        public Task DeleteAsync(object theObject, CancellationToken cancellationToken = default)
-        {
-            Delete(theObject);
-            return Task.CompletedTask;
-        }
-
         /// <summary>Deletes the object, its aggregated parts, and unlinks the objects that refer to it through an association.</summary>
         private void DeleteCore(PersistentBase obj)
         {
             obj.CallOnDeleting();
-            OnObjectDeleting(new ObjectManipulationEventArgs(this, obj));
             var ci = obj.ClassInfo;
             foreach (var m in ci.Members.Where(x => x.IsAssociation || x.IsAggregated).ToList())
             {
@@ -558,10 +593,9 @@ namespace DevExpress.Xpo
             }
             obj.deleted = true;
             toSave.Remove(obj);
-            if (newObjects.Remove(obj)) { }
-            else if (!toDelete.Contains(obj)) toDelete.Add(obj);
+            if (newObjects.Contains(obj)) newObjects.Remove(obj);
+            else toDelete.Add(obj);
             obj.CallOnDeleted();
-            OnObjectDeleted(new ObjectManipulationEventArgs(this, obj));
         }
 
         public virtual void BeginTransaction()
@@ -571,24 +605,14 @@ namespace DevExpress.Xpo
 
         public virtual void CommitTransaction()
         {
-            BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
             FlushChanges();
             inTransaction = false;
-            AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         public virtual Task CommitTransactionAsync(CancellationToken cancellationToken = default)
         {
             CommitTransaction();
             return Task.CompletedTask;
-        }
-
-        public void CommitTransactionAsync(AsyncCommitCallback callback)
-        {
-            Exception error = null;
-            try { CommitTransaction(); }
-            catch (Exception e) { error = e; }
-            callback?.Invoke(error);
         }
 
         /// <summary>Forgets the collected changes; changed and deleted objects get their stored values back.</summary>
@@ -602,13 +626,13 @@ namespace DevExpress.Xpo
                 Reload(o);
             }
             inTransaction = false;
-            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>From here on, flushed changes wait for ExplicitCommitTransaction before reaching the store.</summary>
         public void ExplicitBeginTransaction()
         {
             explicitChanges = new List<(string, object, Dictionary<string, object>)>();
+            explicitDeleted = new List<PersistentBase>();
         }
 
         public void ExplicitBeginTransaction(System.Data.IsolationLevel isolationLevel) => ExplicitBeginTransaction();
@@ -618,31 +642,42 @@ namespace DevExpress.Xpo
             FlushChanges();
             var pending = explicitChanges;
             explicitChanges = null;
+            explicitDeleted = null;
             if (pending != null) Store.Apply(pending);
         }
 
+        /// <summary>Drops the changes flushed since ExplicitBeginTransaction: objects get their stored state back.</summary>
         public void ExplicitRollbackTransaction()
         {
             var pending = explicitChanges;
+            var deleted = explicitDeleted;
             explicitChanges = null;
+            explicitDeleted = null;
             RollbackTransaction();
             if (pending == null) return;
+            foreach (var o in deleted)
+            {
+                o.deleted = false;
+                identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
+            }
             foreach (var (table, key, _) in pending)
-                if (identityMap.TryGetValue((table, key), out var obj)) Reload(obj);
+            {
+                if (!identityMap.TryGetValue((table, key), out var obj)) continue;
+                if (Store.ReadRow(table, key) == null)
+                {
+                    identityMap.Remove((table, key));
+                    if (!newObjects.Contains(obj)) newObjects.Add(obj);
+                }
+                else Reload(obj);
+            }
         }
 
         protected virtual void OnBeforeFlushChanges() { }
 
-        protected virtual void OnAfterFlushChanges() { }
-
         /// <summary>Returns whether the failure was handled; an unhandled one is thrown on.</summary>
         protected virtual bool OnFailedFlushChanges(Exception ex) => false;
 
-        protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) => ObjectSaving?.Invoke(this, e);
-        protected virtual void OnObjectSaved(ObjectManipulationEventArgs e) => ObjectSaved?.Invoke(this, e);
-        protected virtual void OnObjectDeleting(ObjectManipulationEventArgs e) => ObjectDeleting?.Invoke(this, e);
-        protected virtual void OnObjectDeleted(ObjectManipulationEventArgs e) => ObjectDeleted?.Invoke(this, e);
-        protected virtual void OnObjectLoaded(ObjectManipulationEventArgs e) => ObjectLoaded?.Invoke(this, e);
+        protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) { }
 
         /// <summary>The members written for an object (all persistent ones).</summary>
         protected virtual MemberInfoCollection GetPropertiesListForUpdateInsert(object theObject, bool isUpdate, bool addDelayedReference) =>
@@ -670,6 +705,7 @@ namespace DevExpress.Xpo
                 var wasNew = saved.Where(IsNewObject).ToList();
                 foreach (var o in wasNew) AssignKey(o, store);
                 var changes = new List<(string table, object key, Dictionary<string, object> row)>();
+                var lockUpdates = new List<(PersistentBase o, XPMemberInfo field, int value)>();
                 foreach (var o in saved)
                 {
                     var ci = o.ClassInfo;
@@ -678,19 +714,32 @@ namespace DevExpress.Xpo
                     bool isNew = wasNew.Contains(o);
                     var row = isNew ? new Dictionary<string, object>() : store.ReadRow(table, key) ?? new Dictionary<string, object>();
                     row[TypeColumn] = ci.FullName;
+                    var lockField = ci.OptimisticLockField;
+                    if (lockField != null)
+                    {
+                        var stored = isNew ? null : row.TryGetValue(lockField.Name, out var v) ? v : null;
+                        if (!isNew && LockingOption == LockingOption.Optimistic && stored != null && !Equals(stored, lockField.GetValue(o)))
+                            throw new DevExpress.Xpo.DB.Exceptions.LockingException();
+                        lockUpdates.Add((o, lockField, isNew ? 0 : Convert.ToInt32(stored ?? 0) + 1));
+                    }
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
-                        if (m.IsDelayed && !o.HasPropertyValue(m.Name)) continue;
-                        var value = m.IsDelayed ? o.GetPropertyValue(m.Name) : m.GetValue(o);
+                        if (m.HasAttribute(typeof(FetchOnlyAttribute)) || m.Name == lockField?.Name) continue;
+                        if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
+                        var value = m.GetValue(o);
                         if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
                         else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
                         row[m.Name] = value;
                     }
+                    if (lockField != null) row[lockField.Name] = lockUpdates[lockUpdates.Count - 1].value;
+                    // a row version column changes with every write of the row, as the database does it
+                    foreach (var m in ci.PersistentProperties.Where(x => x.IsRowVersion)) row[m.Name] = store.NextRowVersion();
                     changes.Add((table, key, row));
                     XPObjectType.Register(store, ci, changes);
                 }
                 foreach (var o in toDelete)
                     changes.Add((o.ClassInfo.RootClass.TableName, GetKeyValue(o), null));
+                CheckUniqueIndexes(store, changes);
                 foreach (var (table, a, b, add) in linkChanges)
                 {
                     object ka = GetKeyValue(a), kb = GetKeyValue(b);
@@ -698,6 +747,7 @@ namespace DevExpress.Xpo
                 }
                 if (explicitChanges != null) explicitChanges.AddRange(changes);
                 else store.Apply(changes);
+                foreach (var (o, field, value) in lockUpdates) field.SetValue(o, value);
 
                 foreach (var o in saved)
                 {
@@ -705,17 +755,15 @@ namespace DevExpress.Xpo
                     identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
                 }
                 foreach (var o in toDelete)
+                {
                     identityMap.Remove((o.ClassInfo.RootClass.TableName, GetKeyValue(o)));
+                    explicitDeleted?.Add(o);
+                }
                 toSave.Clear();
                 toDelete.Clear();
                 linkChanges.Clear();
                 IsObjectsSaving = false;
-                foreach (var o in saved)
-                {
-                    o.CallOnSaved();
-                    OnObjectSaved(new ObjectManipulationEventArgs(this, o));
-                }
-                OnAfterFlushChanges();
+                foreach (var o in saved) o.CallOnSaved();
             }
             catch (Exception ex)
             {
@@ -724,11 +772,51 @@ namespace DevExpress.Xpo
             }
         }
 
+        /// <summary>
+        /// A unique index ([Indexed(Unique = true)], with its additional fields) may not hold the same
+        /// values twice among the rows of its class, as a database refuses it; rows with a null value
+        /// in the index are not compared.
+        /// </summary>
+        private void CheckUniqueIndexes(InMemoryDataStore store, List<(string table, object key, Dictionary<string, object> row)> changes)
+        {
+            var touched = new HashSet<(string, object)>(changes.Select(c => (c.table, c.key)));
+            foreach (var group in changes.Where(c => c.row != null && c.row.ContainsKey(TypeColumn)).GroupBy(c => c.table))
+            {
+                var indexes = group.Select(c => XpoEvaluation.FindClass(Dictionary, (string)c.row[TypeColumn])).Where(ci => ci != null).Distinct()
+                    .SelectMany(ci => ci.PersistentProperties)
+                    .Where(m => (m.FindAttributeInfo(typeof(IndexedAttribute)) as IndexedAttribute)?.Unique == true)
+                    .GroupBy(m => m.Owner.ClassType.FullName + "." + m.Name).Select(g => g.First()).ToList();
+                if (indexes.Count == 0) continue;
+                var stored = store.ReadRows(group.Key).Where(r => !touched.Contains((group.Key, r.Key))).ToList();
+                foreach (var m in indexes)
+                {
+                    var attr = (IndexedAttribute)m.FindAttributeInfo(typeof(IndexedAttribute));
+                    var fields = new[] { m.Name }.Concat((attr.AdditionalFields ?? "").Split(';').Select(f => f.Trim()).Where(f => f.Length > 0)).ToArray();
+                    bool InScope(Dictionary<string, object> row) =>
+                        row.TryGetValue(TypeColumn, out var t) && XpoEvaluation.FindClass(Dictionary, t as string)?.ClassType is Type rt && m.Owner.ClassType.IsAssignableFrom(rt);
+                    string Values(Dictionary<string, object> row)
+                    {
+                        var values = fields.Select(f => row.TryGetValue(f, out var v) ? v : null).ToArray();
+                        if (values.Any(v => v == null)) return null;
+                        return string.Join("\u0001", values.Select(v => v.GetType().Name + ":" + Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)));
+                    }
+                    var seen = new HashSet<string>(stored.Where(r => InScope(r.Value)).Select(r => Values(r.Value)).Where(v => v != null));
+                    foreach (var c in group.Where(c => InScope(c.row)))
+                    {
+                        var v = Values(c.row);
+                        if (v != null && !seen.Add(v))
+                            throw new DevExpress.Xpo.DB.Exceptions.ConstraintViolationException(
+                                "Unique index " + (attr.Name ?? m.Owner.TableName + "." + string.Join(";", fields)) + " would hold the same values twice.");
+                    }
+                }
+            }
+        }
+
         /// <summary>New objects referenced by a saved object are saved with it.</summary>
         private void AddUnsavedReferences(PersistentBase o)
         {
             foreach (var m in o.ClassInfo.ObjectProperties)
-                if (!m.IsDelayed && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
+                if (!(o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
                     toSave.Add(target);
         }
 
@@ -815,7 +903,6 @@ namespace DevExpress.Xpo
         public SelectedData ExecuteQuery(string sql) => throw NoServer();
         public SelectedData ExecuteQuery(string sql, params object[] parameterValues) => throw NoServer();
         public SelectedData ExecuteQuery(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
-        public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters) => throw NoServer();
 
         #endregion
 
@@ -839,9 +926,5 @@ namespace DevExpress.Xpo
         public override bool InTransaction => true;
 
         public void CommitChanges() => CommitTransaction();
-
-        public Task CommitChangesAsync(CancellationToken cancellationToken = default) => CommitTransactionAsync(cancellationToken);
-
-        public void ReloadChangedObjects() => RollbackTransaction();
     }
 }

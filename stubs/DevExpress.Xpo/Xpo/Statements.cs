@@ -59,6 +59,12 @@ namespace DevExpress.Xpo.DB
         protected ModificationStatement(DBTable table, string alias) : base(table, alias) { }
     }
 
+    public class UpdateStatement : ModificationStatement
+    {
+        public UpdateStatement() { }
+        public UpdateStatement(DBTable table, string alias) : base(table, alias) { }
+    }
+
     /// <summary>A column of a table of a statement.</summary>
     public class QueryOperand : CriteriaOperator
     {
@@ -105,18 +111,16 @@ namespace DevExpress.Xpo.DB
         public SelectStatementResult[] ResultSet { get; }
     }
 
+}
+
+namespace DevExpress.Xpo.DB.Helpers
+{
     /// <summary>SQL text with its parameters.</summary>
     public class Query
     {
         public Query(string sql) { Sql = sql; }
-        public Query(string sql, QueryParameterCollection parameters, IList<string> parametersNames) : this(sql)
-        {
-            Parameters = parameters;
-            ParametersNames = parametersNames;
-        }
         public string Sql { get; }
         public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
-        public IList<string> ParametersNames { get; } = new List<string>();
     }
 
     public class QueryParameterCollection : List<OperandValue> { }

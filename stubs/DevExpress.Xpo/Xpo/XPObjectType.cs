@@ -29,14 +29,14 @@ namespace DevExpress.Xpo
             set => SetPropertyValue(nameof(Oid), ref oid, value);
         }
 
-        [Size(254)]
+        [Size(254), Persistent]
         public string TypeName
         {
             get => typeName;
             set => SetPropertyValue(nameof(TypeName), ref typeName, value);
         }
 
-        [Size(254)]
+        [Size(254), Persistent]
         public string AssemblyName
         {
             get => assemblyName;
@@ -49,9 +49,6 @@ namespace DevExpress.Xpo
 
         [NonPersistent]
         public bool IsValidType => SystemType != null;
-
-        [NonPersistent]
-        public XPClassInfo TypeClassInfo => SystemType == null ? null : Session.GetClassInfo(SystemType);
 
         /// <summary>Adds the XPObjectType row of a class to the changes being written, if the store has none yet.</summary>
         internal static void Register(InMemoryDataStore store, XPClassInfo ci, List<(string table, object key, Dictionary<string, object> row)> changes)
