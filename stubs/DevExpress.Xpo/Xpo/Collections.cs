@@ -7,12 +7,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using DevExpress.Data.Filtering;
+using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 
 namespace DevExpress.Xpo
 {
-    public enum SortingDirection { Ascending, Descending }
-
     public enum SortDirection { None, Ascending, Descending }
 
     public class SortProperty
@@ -160,6 +159,9 @@ namespace DevExpress.Xpo
 
         public void Load() => EnsureLoaded();
 
+        /// <summary>Loads the named members of the collection's objects now.</summary>
+        public void PreFetch(params string[] propertyNames) => Session.PreFetch(Snapshot(), propertyNames);
+
         public void Reload()
         {
             Reset();
@@ -211,6 +213,9 @@ namespace DevExpress.Xpo
         public int BaseIndexOf(object theObject) => Visible.IndexOf(theObject);
 
         public IEnumerator GetEnumerator() => Visible.ToList().GetEnumerator();
+
+        /// <summary>The shown objects as they are now.</summary>
+        internal List<object> Snapshot() => Visible.ToList();
 
         /// <summary>Adds an object; in an association collection this sets the object's back reference (or the link).</summary>
         public virtual int BaseAdd(object newObject)
@@ -337,6 +342,16 @@ namespace DevExpress.Xpo
 
         public XPCollection(Session session, XPClassInfo objectClassInfo) : this(session, objectClassInfo, null) { }
 
+        public XPCollection(Session session, XPClassInfo objectClassInfo, bool loadingEnabled) : this(session, objectClassInfo, null)
+        {
+            LoadingEnabled = loadingEnabled;
+        }
+
+        public XPCollection(Session session, Type objType, bool loadingEnabled) : this(session, objType, null)
+        {
+            LoadingEnabled = loadingEnabled;
+        }
+
         public XPCollection(Session session, XPClassInfo objectClassInfo, CriteriaOperator theCriteria, params SortProperty[] sortProperties)
             : base(session, objectClassInfo, theCriteria, sortProperties) { }
 
@@ -401,12 +416,12 @@ namespace DevExpress.Xpo
 
         public void Clear()
         {
-            foreach (var o in this.ToList()) BaseRemove(o);
+            foreach (var o in Snapshot()) BaseRemove(o);
         }
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            foreach (var o in this) array[arrayIndex++] = o;
+            foreach (var o in Snapshot()) array[arrayIndex++] = (T)o;
         }
 
         public bool IsReadOnly => false;
@@ -414,10 +429,37 @@ namespace DevExpress.Xpo
         /// <summary>The loaded object with the given key.</summary>
         public T Lookup(object key) => this.FirstOrDefault(o => Equals(Session.GetKeyValue(o), key) || Equals(Convert.ToString(Session.GetKeyValue(o)), Convert.ToString(key)));
 
-        public new IEnumerator<T> GetEnumerator() => ((IEnumerable)this).Cast<T>().ToList().GetEnumerator();
+        public new IEnumerator<T> GetEnumerator() => Snapshot().Cast<T>().GetEnumerator();
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => base.GetEnumerator();
+    }
+}
+
+namespace DevExpress.Xpo
+{
+    /// <summary>A grid data source over the objects of a class that fit a criteria (loaded through an XPCollection).</summary>
+    public class XPServerCollectionSource : System.ComponentModel.Component, IListSource
+    {
+        private XPCollection list;
+
+        public XPServerCollectionSource(Session session, XPClassInfo objectClassInfo, CriteriaOperator fixedFilterCriteria)
+        {
+            Session = session;
+            ObjectClassInfo = objectClassInfo;
+            FixedFilterCriteria = fixedFilterCriteria;
+        }
+
+        public Session Session { get; }
+        public XPClassInfo ObjectClassInfo { get; }
+        public CriteriaOperator FixedFilterCriteria { get; }
+        public bool AllowEdit { get; set; }
+
+        public void Reload() => list?.Reload();
+
+        bool IListSource.ContainsListCollection => false;
+
+        IList IListSource.GetList() => list ??= new XPCollection(Session, ObjectClassInfo, FixedFilterCriteria);
     }
 }

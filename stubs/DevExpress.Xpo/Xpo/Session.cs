@@ -12,6 +12,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
+using DevExpress.Xpo.Metadata.Helpers;
 
 namespace DevExpress.Xpo
 {
@@ -263,27 +264,20 @@ namespace DevExpress.Xpo
 
         private void ApplyRow(PersistentBase obj, XPClassInfo ci, Dictionary<string, object> row)
         {
-            obj.ClearDelayedValues(ci.PersistentProperties.Where(m => m.IsDelayed));
             foreach (var m in ci.PersistentProperties)
             {
-                if (m.IsDelayed || !row.TryGetValue(m.Name, out var value)) continue;
+                if (!row.TryGetValue(m.Name, out var value)) continue;
+                if (m.IsDelayed)
+                {
+                    obj.SetDelayedStoredValue(m, value);
+                    continue;
+                }
                 if (m.ReferenceType != null)
                     value = value == null ? null : GetObjectByKey(m.ReferenceType, value);
                 else if (m.Converter != null)
                     value = m.Converter.ConvertFromStorageType(value);
                 m.SetValue(obj, value);
             }
-        }
-
-        internal object LoadDelayedValue(PersistentBase obj, string memberName)
-        {
-            if (IsNewObject(obj)) return null;
-            var ci = obj.ClassInfo;
-            var row = Store.ReadRow(ci.RootClass.TableName, GetKeyValue(obj));
-            if (row == null || !row.TryGetValue(memberName, out var value)) return null;
-            var m = ci.FindMember(memberName);
-            if (m?.ReferenceType != null) return value == null ? null : GetObjectByKey(m.ReferenceType, value);
-            return m?.Converter != null ? m.Converter.ConvertFromStorageType(value) : value;
         }
 
         public object GetObjectByKey(XPClassInfo classInfo, object id) => GetObjectByKey(classInfo, id, false);
@@ -451,6 +445,47 @@ namespace DevExpress.Xpo
 
         internal bool Fit(object theObject, CriteriaOperator condition) =>
             ReferenceEquals(condition, null) || XpoEvaluation.CreateEvaluator(condition).Fit(theObject);
+
+        /// <summary>The values of expressions for each object that fits the criteria (one row per object).</summary>
+        public List<object[]> SelectData(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting)
+        {
+            var evaluators = properties.Select(XpoEvaluation.CreateEvaluator).ToList();
+            return GetObjects(classInfo, criteria, sorting, 0, topReturnedRecords, selectDeleted, false).Cast<object>()
+                .Select(o => evaluators.Select(e => e.Evaluate(o)).ToArray()).ToList();
+        }
+
+        /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
+        public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
+
+        public void PreFetch(IEnumerable objects, params string[] propertyNames)
+        {
+            foreach (var o in objects.OfType<PersistentBase>().ToList())
+                foreach (var path in propertyNames)
+                    Touch(o, path.Split('.'), 0);
+        }
+
+        private static void Touch(object o, string[] path, int index)
+        {
+            if (index >= path.Length || !(o is PersistentBase pb)) return;
+            var value = pb.ClassInfo.FindMember(path[index])?.GetValue(o);
+            if (value is XPBaseCollection c)
+                foreach (var item in c) Touch(item, path, index + 1);
+            else Touch(value, path, index + 1);
+        }
+
+        public Task PreFetchAsync(XPClassInfo classInfo, IEnumerable objects, CancellationToken cancellationToken, params string[] propertyNames)
+        {
+            PreFetch(objects, propertyNames);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The object of this key if this session holds it already (nothing is loaded).</summary>
+        internal object GetLoadedObjectByKey(XPClassInfo classInfo, object key) =>
+            identityMap.TryGetValue((classInfo.RootClass.TableName, NormalizeKey(classInfo, key)), out var o) ? o : null;
+
+        /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>
+        public void PurgeDeletedObjects() { }
 
         /// <summary>Reads the object's members from the store again; unsaved changes of it are dropped.</summary>
         public void Reload(object theObject)
@@ -680,8 +715,8 @@ namespace DevExpress.Xpo
                     row[TypeColumn] = ci.FullName;
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
-                        if (m.IsDelayed && !o.HasPropertyValue(m.Name)) continue;
-                        var value = m.IsDelayed ? o.GetPropertyValue(m.Name) : m.GetValue(o);
+                        if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
+                        var value = m.GetValue(o);
                         if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
                         else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
                         row[m.Name] = value;
@@ -728,7 +763,7 @@ namespace DevExpress.Xpo
         private void AddUnsavedReferences(PersistentBase o)
         {
             foreach (var m in o.ClassInfo.ObjectProperties)
-                if (!m.IsDelayed && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
+                if (!(o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) && m.GetValue(o) is PersistentBase target && IsNewObject(target) && !target.IsDeleted && !toSave.Contains(target))
                     toSave.Add(target);
         }
 

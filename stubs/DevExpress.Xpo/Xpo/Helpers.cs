@@ -1,0 +1,22 @@
+// Stand-in for DevExpress XPO (not served here): DevExpress.Xpo.Helpers — the per-object store of
+// member values that the project reads raw.
+using DevExpress.Xpo.Metadata;
+
+namespace DevExpress.Xpo.Helpers
+{
+    public interface IXPCustomPropertyStore
+    {
+        object GetCustomPropertyValue(XPMemberInfo property);
+        void SetCustomPropertyValue(XPMemberInfo property, object theValue);
+    }
+}
+
+namespace DevExpress.Xpo.Helpers
+{
+    /// <summary>Looks into a session's identity map.</summary>
+    public static class SessionIdentityMap
+    {
+        public static object GetLoadedObjectByKey(Session session, XPClassInfo classInfo, object key) =>
+            session.GetLoadedObjectByKey(classInfo, key);
+    }
+}
