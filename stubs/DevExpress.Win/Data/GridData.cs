@@ -1,0 +1,29 @@
+// Stand-in for the grid-side types of DevExpress.Data (DevExpress isn't served): sort order, unbound
+// column types, summary types and the selection-changed event of the data views.
+using System;
+using System.ComponentModel;
+
+namespace DevExpress.Data
+{
+    public enum ColumnSortOrder { None, Ascending, Descending }
+
+    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
+
+    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+
+    public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+
+    public class SelectionChangedEventArgs : EventArgs
+    {
+        public SelectionChangedEventArgs() : this(CollectionChangeAction.Refresh, -2147483648) { }
+
+        public SelectionChangedEventArgs(CollectionChangeAction action, int controllerRow)
+        {
+            Action = action;
+            ControllerRow = controllerRow;
+        }
+
+        public CollectionChangeAction Action { get; }
+        public int ControllerRow { get; }
+    }
+}

@@ -1,0 +1,189 @@
+// Stand-in for DevExpress.XtraGrid.GridControl (DevExpress isn't served): a UserControl hosting a
+// DataGridView that shows the main view's rows through its visible columns.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+
+namespace DevExpress.XtraGrid
+{
+    public class GridControl : XtraEditors.Container.EditorContainer
+    {
+        public const int InvalidRowHandle = -2147483648;
+        public const int NewItemRowHandle = -2147483647;
+        public const int AutoFilterRowHandle = -2147483646;
+
+        private object dataSource;
+        private string dataMember = "";
+        private BaseView mainView;
+        private int updateCount;
+        internal readonly GridHost Host;
+
+        public GridControl()
+        {
+            Host = new GridHost(this) { Dock = DockStyle.Fill };
+            Controls.Add(Host);
+        }
+
+        public event ViewOperationEventHandler ViewRegistered;
+        public event KeyEventHandler EditorKeyUp;
+
+        [DefaultValue(null)]
+        public object DataSource
+        {
+            get => dataSource;
+            set { dataSource = value; RefreshDataSource(); }
+        }
+
+        [DefaultValue("")]
+        public string DataMember
+        {
+            get => dataMember;
+            set { dataMember = value ?? ""; RefreshDataSource(); }
+        }
+
+        public BaseView MainView
+        {
+            get => mainView;
+            set
+            {
+                if (mainView == value) return;
+                mainView = value;
+                if (value != null)
+                {
+                    if (!ViewCollection.Contains(value)) ViewCollection.Add(value);
+                    value.SetGridControl(this);
+                    ViewRegistered?.Invoke(this, new ViewOperationEventArgs(value));
+                }
+                RefreshDataSource();
+            }
+        }
+
+        public BaseView DefaultView => mainView;
+
+        public BaseView FocusedView { get => focusedView ?? mainView; set => focusedView = value; }
+        private BaseView focusedView;
+
+        public ViewRepositoryCollection ViewCollection { get; } = new ViewRepositoryCollection();
+
+        public ViewRepositoryCollection Views => ViewCollection;
+
+        public GridFormatRuleCollection FormatRules => (mainView as ColumnView)?.FormatRules;
+
+        public GridLevelTree LevelTree { get; } = new GridLevelTree();
+
+        public Utils.ToolTipController ToolTipController { get; set; }
+
+        public bool UseEmbeddedNavigator { get; set; }
+
+        public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
+
+        public Utils.ToolTipController GetToolTipController() => ToolTipController ?? (ToolTipController = new Utils.ToolTipController());
+
+        /// <summary>No print preview in the stand-in (no renderer).</summary>
+        public void ShowRibbonPrintPreview() { }
+
+        public void ShowPrintPreview() { }
+
+        protected virtual void OnLoaded() { }
+
+        protected virtual BaseView CreateDefaultView() => CreateView("GridView");
+
+        private bool loaded;
+
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            if (mainView == null) MainView = CreateDefaultView();
+            if (!loaded) { loaded = true; OnLoaded(); }
+        }
+
+        public bool ShowOnlyPredefinedDetails { get; set; }
+
+        /// <summary>Creates a view of the registered kind named (GridView by default).</summary>
+        public BaseView CreateView(string name)
+        {
+            var info = new Registrator.InfoCollection();
+            RegisterAvailableViewsCore(info);
+            foreach (Registrator.BaseInfoRegistrator r in info)
+                if (r.ViewName == name)
+                    return r.CreateView(this);
+            return new GridView(this);
+        }
+
+        protected virtual void RegisterAvailableViewsCore(Registrator.InfoCollection collection)
+        {
+            collection.Add(new Registrator.GridInfoRegistrator());
+        }
+
+        public BaseView ViewByPoint(Point pt) => mainView;
+
+        public BaseView GetViewAt(Point pt) => mainView;
+
+        public void RefreshDataSource()
+        {
+            if (updateCount > 0) return;
+            (mainView as ColumnView)?.RefreshData();
+        }
+
+        public void ForceInitialize() => RefreshDataSource();
+
+        public void BeginUpdate() => updateCount++;
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0) RefreshDataSource();
+        }
+
+        internal void RaiseEditorKeyUp(KeyEventArgs e) => EditorKeyUp?.Invoke(this, e);
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                foreach (BaseView v in ViewCollection.ToArray())
+                    v.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>The navigator bar under a grid (kept, not shown).</summary>
+    public class GridControlNavigator
+    {
+        public System.Windows.Forms.Padding Margin { get; set; }
+        public bool Visible { get; set; }
+    }
+
+    /// <summary>The views a grid holds.</summary>
+    public class ViewRepositoryCollection : System.Collections.Generic.List<BaseView>
+    {
+        public void AddRange(BaseView[] views) => base.AddRange(views);
+    }
+
+    /// <summary>Detail levels of a master-detail grid (none are shown here).</summary>
+    public class GridLevelTree
+    {
+        public GridLevelNodeCollection Nodes { get; } = new GridLevelNodeCollection();
+    }
+
+    public class GridLevelNode
+    {
+        public GridLevelNodeCollection Nodes { get; } = new GridLevelNodeCollection();
+        public bool HasChildren => Nodes.Count > 0;
+        public string RelationName { get; set; }
+        public BaseView LevelTemplate { get; set; }
+    }
+
+    public class GridLevelNodeCollection : System.Collections.Generic.List<GridLevelNode>
+    {
+    }
+
+    public delegate void ViewOperationEventHandler(object sender, ViewOperationEventArgs e);
+
+    public class ViewOperationEventArgs : EventArgs
+    {
+        public ViewOperationEventArgs(BaseView view) { View = view; }
+        public BaseView View { get; }
+    }
+}

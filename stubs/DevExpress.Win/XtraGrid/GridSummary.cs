@@ -1,0 +1,67 @@
+// Stand-in for the DevExpress.XtraGrid summary items and format rules (DevExpress isn't served): they keep
+// what the code sets; a summary computes its value over the view's rows when asked.
+using System.Collections.Generic;
+
+namespace DevExpress.XtraGrid
+{
+    public class GridSummaryItem
+    {
+        public string FieldName { get; set; }
+        public Data.SummaryItemType SummaryType { get; set; }
+        public string DisplayFormat { get; set; }
+        public object Tag { get; set; }
+        public object SummaryValue { get; internal set; }
+        public string ShowInColumn { get; set; }
+        public bool ContainsSummary(string fieldName) => FieldName == fieldName;
+        public void SetSummary(Data.SummaryItemType type, string format) { SummaryType = type; DisplayFormat = format; }
+    }
+
+    public class GridColumnSummaryItem : GridSummaryItem
+    {
+        public GridColumnSummaryItem() { }
+        public GridColumnSummaryItem(Data.SummaryItemType type, string fieldName, string format)
+        {
+            SummaryType = type;
+            FieldName = fieldName;
+            DisplayFormat = format;
+        }
+    }
+
+    public class GridGroupSummaryItem : GridSummaryItem
+    {
+        public Columns.GridColumn ShowInGroupColumnFooter { get; set; }
+        public string ShowInGroupColumnFooterName { get => ShowInGroupColumnFooter?.FieldName ?? ShowInColumn; set => ShowInColumn = value; }
+    }
+
+    public class GridColumnSummaryItemCollection : List<GridSummaryItem>
+    {
+        public GridColumnSummaryItem Add(Data.SummaryItemType type, string fieldName, string format)
+        {
+            var s = new GridColumnSummaryItem(type, fieldName, format);
+            Add(s);
+            return s;
+        }
+    }
+
+    public class GridFormatRule
+    {
+        public string Name { get; set; }
+        public Columns.GridColumn Column { get; set; }
+        public Columns.GridColumn ColumnApplyTo { get; set; }
+        public bool ApplyToRow { get; set; }
+        public bool Enabled { get; set; } = true;
+        public object Rule { get; set; }
+        public object Tag { get; set; }
+    }
+
+    public class GridFormatRuleCollection : List<GridFormatRule>
+    {
+    }
+}
+
+namespace DevExpress.XtraGrid
+{
+    public enum ColumnSortMode { Default, Value, DisplayText, Custom }
+
+    public enum ColumnGroupInterval { Default, Value, Date, DateMonth, DateYear, DateRange, Alphabetical, DisplayText, DateQuarter, DateWeekOfYear, DateWeekOfMonth, DateDayOfWeek }
+}

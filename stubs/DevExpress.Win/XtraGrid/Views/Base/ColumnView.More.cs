@@ -1,0 +1,110 @@
+// Stand-in for DevExpress.XtraGrid.Views.Base.ColumnView (DevExpress isn't served): the filter criteria,
+// behaviour options, data controller and layout persistence of a column view.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.Data.Filtering;
+using DevExpress.XtraGrid.Columns;
+
+namespace DevExpress.XtraGrid.Views.Base
+{
+    public partial class ColumnView
+    {
+        internal ColumnViewOptionsBehavior optionsBehavior = new ColumnViewOptionsBehavior();
+        private CriteriaOperator activeFilterCriteria;
+        private Data.CurrencyDataController dataController;
+
+        public ColumnViewOptionsBehavior OptionsBehavior => optionsBehavior;
+
+        public Data.CurrencyDataController DataController => dataController ?? (dataController = new Data.CurrencyDataController(this));
+
+        /// <summary>The view's filter as criteria; rows are kept where the criteria evaluates true (a criteria the
+        /// evaluator can't handle keeps every row).</summary>
+        public CriteriaOperator ActiveFilterCriteria
+        {
+            get => activeFilterCriteria;
+            set
+            {
+                activeFilterCriteria = value;
+                activeFilterString = ReferenceEquals(value, null) ? "" : value.ToString();
+                UpdateFilterCriteria(value);
+            }
+        }
+
+        internal virtual void UpdateFilterCriteria(CriteriaOperator criteria) => SetRowFilter(criteria);
+
+        internal void SetRowFilter(CriteriaOperator criteria)
+        {
+            if (ReferenceEquals(criteria, null)) RowFilter = null;
+            else
+            {
+                RowFilter = row =>
+                {
+                    try { return new Data.Filtering.Helpers.ExpressionEvaluator(TypeDescriptor.GetProperties(row), criteria).Fit(row); }
+                    catch (Exception) { return true; }
+                };
+            }
+            Rebuild();
+            ColumnFilterChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public int FindRow(object row) => row == null ? GridControl.InvalidRowHandle : GetRowHandleOf(row) is int h && h >= 0 ? h : GridControl.InvalidRowHandle;
+
+        internal virtual bool RaiseCustomDrawCell(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int rowHandle, GridColumn column, object value, string text) => false;
+
+        internal virtual void ApplyCellStyle(int rowHandle, GridColumn column, DataGridViewCellStyle style) { }
+
+        /// <summary>Writes the columns' visibility, order, width and sort as lines of text.</summary>
+        public override void SaveLayoutToStream(Stream stream)
+        {
+            var w = new StreamWriter(stream);
+            foreach (var c in Columns)
+                w.WriteLine(string.Join("\t", c.FieldName, c.Visible, c.VisibleIndex, c.Width, (int)c.SortOrder, c.SortIndex));
+            w.Flush();
+        }
+
+        public override void RestoreLayoutFromStream(Stream stream)
+        {
+            var r = new StreamReader(stream);
+            var sorts = new List<Tuple<int, GridColumn, Data.ColumnSortOrder>>();
+            BeginUpdate();
+            string line;
+            while ((line = r.ReadLine()) != null)
+            {
+                var p = line.Split('\t');
+                if (p.Length < 6) continue;
+                var c = Columns.ColumnByFieldName(p[0]);
+                if (c == null) continue;
+                c.Width = int.Parse(p[3]);
+                c.VisibleIndex = bool.Parse(p[1]) ? int.Parse(p[2]) : -1;
+                if (int.Parse(p[5]) >= 0) sorts.Add(Tuple.Create(int.Parse(p[5]), c, (Data.ColumnSortOrder)int.Parse(p[4])));
+            }
+            SortInfo.ClearCore();
+            foreach (var s in sorts.OrderBy(s => s.Item1)) { s.Item2.SortOrderCore = s.Item3; SortInfo.AddCore(new GridColumnSortInfo(s.Item2, s.Item3)); }
+            EndUpdate();
+        }
+
+        internal override object GetRowCore(int rowHandle) => GetRow(rowHandle);
+
+        internal override int DataRowCountCore => RowCount;
+    }
+
+    public class ColumnViewOptionsBehavior
+    {
+        public bool Editable { get; set; } = true;
+        public bool ReadOnly { get; set; }
+        public bool AllowAddRows { get; set; } = true;
+        public bool AllowDeleteRows { get; set; } = true;
+        public bool AutoPopulateColumns { get; set; } = true;
+        public bool AllowIncrementalSearch { get; set; }
+        public bool AutoSelectAllInEditor { get; set; } = true;
+        public bool CacheValuesOnRowUpdating { get; set; }
+        public bool ImmediateUpdateRowPosition { get; set; } = true;
+        public Utils.EditorShowMode EditorShowMode { get; set; }
+    }
+
+    public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
+}

@@ -1,0 +1,104 @@
+// Stand-in for DevExpress.XtraGrid.Views.Tile.TileView (DevExpress isn't served): a column view whose tile
+// template and options are kept as the code sets them; its rows are shown by the grid like a table.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraEditors.TableLayout;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
+
+namespace DevExpress.XtraGrid.Views.Tile
+{
+    public class TileView : ColumnView
+    {
+        public TileView() { }
+
+        public TileView(GridControl grid) { GridControl = grid; }
+
+        protected override GridColumn CreateColumn() => new TileViewColumn();
+
+        public TileViewOptionsTiles OptionsTiles { get; } = new TileViewOptionsTiles();
+
+        public TileViewOptionsDragDrop OptionsDragDrop { get; } = new TileViewOptionsDragDrop();
+
+        public TileViewOptionsPrint OptionsPrint { get; } = new TileViewOptionsPrint();
+
+        public TileViewColumns ColumnSet { get; } = new TileViewColumns();
+
+        public Utils.ContextItemCollection ContextButtons { get; } = new Utils.ContextItemCollection();
+
+        public List<TileViewItemElement> TileTemplate { get; } = new List<TileViewItemElement>();
+
+        public List<TableColumnDefinition> TileColumns { get; } = new List<TableColumnDefinition>();
+
+        public List<TableRowDefinition> TileRows { get; } = new List<TableRowDefinition>();
+
+        public List<TableSpan> TileSpans { get; } = new List<TableSpan>();
+
+        public event TileViewItemClickEventHandler ItemDoubleClick;
+        public event TileViewItemClickEventHandler ItemClick;
+        public event TileViewItemCustomizeEventHandler ItemCustomize;
+        public event TileViewCustomItemTemplateEventHandler CustomItemTemplate;
+        public event MouseEventHandler MouseDown;
+
+        /// <summary>No print preview in the stand-in (no renderer).</summary>
+        public void ShowPrintPreview() { }
+    }
+
+    public class TileViewColumns
+    {
+        public GridColumn GroupColumn { get; set; }
+        public GridColumn CheckedColumn { get; set; }
+        public GridColumn BackgroundImageColumn { get; set; }
+    }
+
+    public enum TileViewLayoutMode { Default, List, Kanban }
+
+    public class TileViewOptionsTiles
+    {
+        public Size ItemSize { get; set; } = new Size(248, 120);
+        public Padding ItemPadding { get; set; }
+        public Padding Padding { get; set; }
+        public int RowCount { get; set; }
+        public int ColumnCount { get; set; }
+        public TileViewLayoutMode LayoutMode { get; set; }
+        public XtraEditors.TileControlScrollMode ScrollMode { get; set; }
+        public Utils.VertAlignment VerticalContentAlignment { get; set; }
+        public Utils.HorzAlignment HorizontalContentAlignment { get; set; }
+        public Utils.DefaultBoolean ItemBorderVisibility { get; set; }
+        public Orientation Orientation { get; set; }
+    }
+
+    public class TileViewOptionsDragDrop
+    {
+        public bool AllowDrag { get; set; }
+        public bool ShowDropIndicators { get; set; } = true;
+    }
+
+    public class TileViewOptionsPrint
+    {
+        public bool UsePrintStyles { get; set; } = true;
+        public string RtfReportHeader { get; set; } = "";
+    }
+
+    /// <summary>One element of a tile template: a column's value or a text, at a cell of the tile's table.</summary>
+    public class TileViewItemElement
+    {
+        public GridColumn Column { get; set; }
+        public int ColumnIndex { get; set; }
+        public int RowIndex { get; set; }
+        public string Text { get; set; }
+        public XtraEditors.TileItemContentAlignment TextAlignment { get; set; }
+        public TileItemElementImageOptions ImageOptions { get; } = new TileItemElementImageOptions();
+        public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
+    }
+
+    public class TileItemElementImageOptions
+    {
+        public XtraEditors.TileItemContentAlignment ImageAlignment { get; set; }
+        public XtraEditors.TileItemImageScaleMode ImageScaleMode { get; set; }
+        public Size ImageSize { get; set; }
+        public Image Image { get; set; }
+    }
+}

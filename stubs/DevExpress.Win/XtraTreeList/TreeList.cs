@@ -1,0 +1,315 @@
+// Stand-in for DevExpress.XtraTreeList.TreeList (DevExpress isn't served): a TreeView whose nodes carry a
+// value per column; each node shows its visible columns' texts. Nodes come from code, from a data source
+// with key and parent fields, or from the virtual-tree events.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraTreeList.Columns;
+using DevExpress.XtraTreeList.Nodes;
+
+namespace DevExpress.XtraTreeList
+{
+    public class TreeList : TreeView
+    {
+        private object dataSource;
+        private TreeListNode focusedNode;
+        internal bool Syncing;
+
+        public TreeList()
+        {
+            Columns = new TreeListColumnCollection(this);
+            Nodes = new TreeListNodes(this, null);
+            HideSelection = false;
+        }
+
+        protected TreeList(object ignore) : this() { }
+
+        public TreeListColumnCollection Columns { get; }
+
+        public new TreeListNodes Nodes { get; }
+
+        public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
+
+        public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
+
+        public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
+
+        public string KeyFieldName { get; set; } = "ID";
+
+        public string ParentFieldName { get; set; } = "ParentID";
+
+        public object RootValue { get; set; } = 0;
+
+        public string DataMember { get; set; } = "";
+
+        public object DataSource
+        {
+            get => dataSource;
+            set { dataSource = value; RefreshDataSource(); }
+        }
+
+        public event FocusedNodeChangedEventHandler FocusedNodeChanged;
+        public new event BeforeExpandEventHandler BeforeExpand;
+        public new event BeforeCollapseEventHandler BeforeCollapse;
+        public new event NodeEventHandler AfterExpand;
+        public new event NodeEventHandler AfterCollapse;
+        public event NodeEventHandler AfterCheckNode;
+        public event VirtualTreeGetChildNodesEventHandler VirtualTreeGetChildNodes;
+        public event VirtualTreeGetCellValueEventHandler VirtualTreeGetCellValue;
+
+        public TreeListNode FocusedNode
+        {
+            get => focusedNode;
+            set
+            {
+                if (focusedNode == value) return;
+                var old = focusedNode;
+                focusedNode = value;
+                if (!Syncing)
+                {
+                    Syncing = true;
+                    try { SelectedNode = value?.TreeNode; } finally { Syncing = false; }
+                }
+                FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(old, value));
+            }
+        }
+
+        public TreeListColumn FocusedColumn { get; set; }
+
+        private ViewInfo.TreeListViewInfo viewInfo;
+
+        public ViewInfo.TreeListViewInfo ViewInfo => viewInfo ?? (viewInfo = new ViewInfo.TreeListViewInfo(this));
+
+        public Nodes.Operations.TreeListNodesIterator NodesIterator => new Nodes.Operations.TreeListNodesIterator(this);
+
+        public int RowHeight
+        {
+            get => ItemHeight;
+            set { if (value > 0) ItemHeight = value; }
+        }
+
+        public virtual int FixedLineWidth { get; set; } = 2;
+
+        protected virtual Utils.IFindPanel CreateFindPanelCore() => null;
+
+        /// <summary>The node under a point (the column is the first visible one).</summary>
+        public TreeListHitInfo CalcHitInfo(System.Drawing.Point pt)
+        {
+            var info = new TreeListHitInfo { MousePoint = pt };
+            var tn = GetNodeAt(pt);
+            if (tn?.Tag is TreeListNode n)
+            {
+                info.Node = n;
+                info.Bounds = tn.Bounds;
+                info.Column = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).FirstOrDefault();
+                info.HitInfoType = tn.Bounds.Contains(pt) ? HitInfoType.Cell : HitInfoType.Row;
+            }
+            else
+                info.HitInfoType = HitInfoType.Empty;
+            return info;
+        }
+
+        public int AllNodesCount => GetNodeList().Count;
+
+        public List<TreeListNode> GetNodeList()
+        {
+            var list = new List<TreeListNode>();
+            void Walk(TreeListNodes nodes) { foreach (TreeListNode n in nodes) { list.Add(n); Walk(n.Nodes); } }
+            Walk(Nodes);
+            return list;
+        }
+
+        public TreeListNode AppendNode(object nodeData, TreeListNode parentNode) => AppendNode(nodeData, parentNode, null);
+
+        public TreeListNode AppendNode(object nodeData, TreeListNode parentNode, object tag)
+        {
+            var node = new TreeListNode(this);
+            node.Tag = tag;
+            if (nodeData is object[] values)
+                for (int i = 0; i < values.Length && i < Columns.Count; i++) node.SetValueCore(Columns[i], values[i]);
+            else if (nodeData != null)
+                node.DataRow = nodeData;
+            (parentNode?.Nodes ?? Nodes).AddCore(node);
+            return node;
+        }
+
+        public TreeListNode AppendNode(object nodeData, int parentNodeId) => AppendNode(nodeData, FindNodeByID(parentNodeId));
+
+        public TreeListNode FindNodeByID(int nodeID) => GetNodeList().FirstOrDefault(n => n.Id == nodeID);
+
+        public TreeListNode FindNodeByKeyID(object keyID) =>
+            GetNodeList().FirstOrDefault(n => Equals(n.GetValue(KeyFieldName), keyID));
+
+        public TreeListNode FindNodeByFieldValue(string fieldName, object cellValue) =>
+            GetNodeList().FirstOrDefault(n => Equals(n.GetValue(fieldName), cellValue));
+
+        public void DeleteNode(TreeListNode node) => (node?.ParentNode?.Nodes ?? Nodes).Remove(node);
+
+        public void ClearNodes() => Nodes.Clear();
+
+        public object GetDataRecordByNode(TreeListNode node) => node?.DataRow;
+
+        public void SetFocusedNode(TreeListNode node) => FocusedNode = node;
+
+        public TreeListNode[] Selection => SelectedNode is TreeNode tn && tn.Tag is TreeListNode n ? new[] { n } : new TreeListNode[0];
+
+        public void BeginUnboundLoad() => BeginUpdate();
+
+        public void EndUnboundLoad() => EndUpdate();
+
+        public void RefreshNode(TreeListNode node) => node?.UpdateText();
+
+        public void RefreshDataSource()
+        {
+            BeginUpdate();
+            try
+            {
+                Nodes.Clear();
+                if (dataSource == null) return;
+                if (VirtualTreeGetChildNodes != null)
+                {
+                    LoadVirtualChildren(null, dataSource);
+                    return;
+                }
+                IList list = ResolveList(dataSource, DataMember);
+                if (list == null) return;
+                if (Columns.Count == 0) PopulateColumns(list);
+                BuildFromList(list);
+            }
+            finally { EndUpdate(); }
+        }
+
+        private static IList ResolveList(object source, string member)
+        {
+            if (source is IListSource ls) source = ls.GetList();
+            if (!string.IsNullOrEmpty(member) && source != null)
+                source = TypeDescriptor.GetProperties(source).Find(member, true)?.GetValue(source);
+            if (source is IList l) return l;
+            return (source as IEnumerable)?.Cast<object>().ToList();
+        }
+
+        public void PopulateColumns()
+        {
+            var list = ResolveList(dataSource, DataMember);
+            if (list != null) PopulateColumns(list);
+        }
+
+        private void PopulateColumns(IList list)
+        {
+            PropertyDescriptorCollection props = list is ITypedList tl ? tl.GetItemProperties(null)
+                : list.Count > 0 && list[0] != null ? TypeDescriptor.GetProperties(list[0]) : null;
+            if (props == null) return;
+            foreach (PropertyDescriptor p in props)
+            {
+                if (!p.IsBrowsable || p.Name == KeyFieldName || p.Name == ParentFieldName) continue;
+                var c = Columns.AddField(p.Name);
+                c.Caption = p.DisplayName;
+                c.Visible = true;
+            }
+        }
+
+        /// <summary>Nodes from rows whose parent field points at another row's key field.</summary>
+        private void BuildFromList(IList list)
+        {
+            var byKey = new Dictionary<object, TreeListNode>();
+            var pending = new List<Tuple<TreeListNode, object>>();
+            foreach (var row in list)
+            {
+                var node = new TreeListNode(this) { DataRow = row };
+                object key = TreeListNode.ReadField(row, KeyFieldName);
+                if (key != null && !byKey.ContainsKey(key)) byKey[key] = node;
+                pending.Add(Tuple.Create(node, TreeListNode.ReadField(row, ParentFieldName)));
+            }
+            foreach (var p in pending)
+            {
+                if (p.Item2 != null && byKey.TryGetValue(p.Item2, out var parent) && parent != p.Item1)
+                    parent.Nodes.AddCore(p.Item1);
+                else
+                    Nodes.AddCore(p.Item1);
+            }
+        }
+
+        /// <summary>Children of a node (or of the root) asked from the virtual-tree events.</summary>
+        internal void LoadVirtualChildren(TreeListNode parent, object parentData)
+        {
+            var info = new VirtualTreeGetChildNodesInfo(parentData);
+            VirtualTreeGetChildNodes?.Invoke(this, info);
+            if (info.Children == null) return;
+            foreach (var child in info.Children)
+            {
+                var node = new TreeListNode(this) { DataRow = child, IsVirtual = true };
+                foreach (TreeListColumn c in Columns)
+                {
+                    var ci = new VirtualTreeGetCellValueInfo(child, c);
+                    VirtualTreeGetCellValue?.Invoke(this, ci);
+                    node.SetValueCore(c, ci.CellData);
+                }
+                (parent?.Nodes ?? Nodes).AddCore(node);
+                var probe = new VirtualTreeGetChildNodesInfo(child);
+                VirtualTreeGetChildNodes?.Invoke(this, probe);
+                if (probe.Children != null && probe.Children.Cast<object>().Any()) node.AddPlaceholder();
+            }
+        }
+
+        internal void RefreshAllTexts()
+        {
+            foreach (var n in GetNodeList()) n.UpdateText();
+        }
+
+        protected virtual void OnColumnAdded(TreeListColumn column) => RefreshAllTexts();
+
+        internal void RaiseColumnAdded(TreeListColumn column) => OnColumnAdded(column);
+
+        protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
+        {
+            base.OnBeforeExpand(e);
+            if (!(e.Node.Tag is TreeListNode n)) return;
+            var args = new BeforeExpandEventArgs(n);
+            BeforeExpand?.Invoke(this, args);
+            e.Cancel = !args.CanExpand;
+            if (!e.Cancel && n.HasPlaceholder)
+            {
+                n.RemovePlaceholder();
+                LoadVirtualChildren(n, n.DataRow);
+            }
+        }
+
+        protected override void OnBeforeCollapse(TreeViewCancelEventArgs e)
+        {
+            base.OnBeforeCollapse(e);
+            if (!(e.Node.Tag is TreeListNode n)) return;
+            var args = new BeforeCollapseEventArgs(n);
+            BeforeCollapse?.Invoke(this, args);
+            e.Cancel = !args.CanCollapse;
+        }
+
+        protected override void OnAfterExpand(TreeViewEventArgs e)
+        {
+            base.OnAfterExpand(e);
+            if (e.Node.Tag is TreeListNode n) AfterExpand?.Invoke(this, new NodeEventArgs(n));
+        }
+
+        protected override void OnAfterCollapse(TreeViewEventArgs e)
+        {
+            base.OnAfterCollapse(e);
+            if (e.Node.Tag is TreeListNode n) AfterCollapse?.Invoke(this, new NodeEventArgs(n));
+        }
+
+        protected override void OnAfterCheck(TreeViewEventArgs e)
+        {
+            base.OnAfterCheck(e);
+            if (e.Node.Tag is TreeListNode n) AfterCheckNode?.Invoke(this, new NodeEventArgs(n));
+        }
+
+        protected override void OnAfterSelect(TreeViewEventArgs e)
+        {
+            base.OnAfterSelect(e);
+            if (Syncing) return;
+            Syncing = true;
+            try { FocusedNode = e.Node?.Tag as TreeListNode; } finally { Syncing = false; }
+        }
+    }
+}
