@@ -1,0 +1,61 @@
+// Stand-in for DevExpress.XtraReports.Parameters (DevExpress isn't served): report parameters with their
+// values and look-up settings, kept as the code sets them.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+
+namespace DevExpress.XtraReports.Parameters
+{
+    public class Parameter : Component
+    {
+        public string Name { get; set; } = "";
+        public string Description { get; set; } = "";
+        public Type Type { get; set; } = typeof(string);
+        public object Value { get; set; }
+        public bool Visible { get; set; } = true;
+        public bool MultiValue { get; set; }
+        public bool AllowNull { get; set; }
+        public LookUpSettings LookUpSettings { get; set; }
+        public object Tag { get; set; }
+    }
+
+    public class ParameterCollection : Collection<Parameter>
+    {
+        public Parameter this[string name] => this.FirstOrDefault(p => p.Name == name);
+
+        public void AddRange(Parameter[] parameters) { foreach (var p in parameters) Add(p); }
+    }
+
+    public abstract class LookUpSettings
+    {
+        public string FilterString { get; set; } = "";
+    }
+
+    public class DynamicListLookUpSettings : LookUpSettings
+    {
+        public object DataSource { get; set; }
+        public string DataMember { get; set; } = "";
+        public string ValueMember { get; set; } = "";
+        public string DisplayMember { get; set; } = "";
+        public string SortMember { get; set; }
+    }
+
+    public class StaticListLookUpSettings : LookUpSettings
+    {
+        public LookUpValueCollection LookUpValues { get; } = new LookUpValueCollection();
+    }
+
+    public class LookUpValue
+    {
+        public LookUpValue() { }
+        public LookUpValue(object value, string description) { Value = value; Description = description; }
+        public object Value { get; set; }
+        public string Description { get; set; }
+    }
+
+    public class LookUpValueCollection : Collection<LookUpValue>
+    {
+    }
+}
