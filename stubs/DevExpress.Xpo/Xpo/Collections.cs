@@ -99,10 +99,6 @@ namespace DevExpress.Xpo
 
         public bool IsLoaded => items != null;
 
-        public bool SelectDeleted { get; set; }
-
-        public bool DeleteObjectOnRemove { get; set; }
-
         public int TopReturnedObjects { get; set; }
 
         public int SkipReturnedObjects { get; set; }
@@ -155,9 +151,41 @@ namespace DevExpress.Xpo
             RaiseReset();
         }
 
-        private void RaiseReset() => ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.Reset, -1));
+        private int suspended;
+        private bool changedWhileSuspended;
+
+        /// <summary>Holds back list change notifications until ResumeChangedEvents, which then sends one reset.</summary>
+        public void SuspendChangedEvents() => suspended++;
+
+        public void ResumeChangedEvents()
+        {
+            if (suspended > 0 && --suspended == 0 && changedWhileSuspended)
+            {
+                changedWhileSuspended = false;
+                RaiseReset();
+            }
+        }
+
+        private void RaiseListChanged(ListChangedType type, int index)
+        {
+            if (suspended > 0) changedWhileSuspended = true;
+            else ListChanged?.Invoke(this, new ListChangedEventArgs(type, index));
+        }
+
+        private void RaiseReset() => RaiseListChanged(ListChangedType.Reset, -1);
 
         public void Load() => EnsureLoaded();
+
+        /// <summary>Loads at once and hands the objects to the callback.</summary>
+        public void LoadAsync(DevExpress.Xpo.Helpers.AsyncLoadObjectsCallback callback)
+        {
+            Exception error = null;
+            try { EnsureLoaded(); }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error == null ? new ICollection[] { Snapshot() } : null, error);
+        }
+
+        public XPClassInfo GetObjectClassInfo() => ObjectClassInfo;
 
         /// <summary>Loads the named members of the collection's objects now.</summary>
         public void PreFetch(params string[] propertyNames) => Session.PreFetch(Snapshot(), propertyNames);
@@ -179,7 +207,7 @@ namespace DevExpress.Xpo
         private IEnumerable<object> LoadObjects()
         {
             if (ownerMember == null)
-                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, SelectDeleted, false).Cast<object>();
+                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, false, false).Cast<object>();
             IEnumerable<object> objects;
             if (owner == null) objects = Enumerable.Empty<object>();
             else if (ownerMember.IsManyToMany) objects = Session.LoadLinked(owner, ownerMember);
@@ -263,7 +291,6 @@ namespace DevExpress.Xpo
                 }
             }
             else BaseRemoveSilently(theObject);
-            if (DeleteObjectOnRemove) Session.Delete(theObject);
             return true;
         }
 
@@ -275,7 +302,7 @@ namespace DevExpress.Xpo
             visible = null;
             int index = BaseIndexOf(theObject);
             CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterAdd, theObject, index));
-            if (index >= 0) ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemAdded, index);
         }
 
         internal void BaseRemoveSilently(object theObject)
@@ -286,7 +313,7 @@ namespace DevExpress.Xpo
             items.Remove(theObject);
             visible = null;
             CollectionChanged?.Invoke(this, new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterRemove, theObject, index));
-            if (index >= 0) ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemDeleted, index));
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemDeleted, index);
         }
 
         public void Dispose() { }
@@ -453,7 +480,7 @@ namespace DevExpress.Xpo
 
         public Session Session { get; }
         public XPClassInfo ObjectClassInfo { get; }
-        public CriteriaOperator FixedFilterCriteria { get; }
+        private CriteriaOperator FixedFilterCriteria { get; }
         public bool AllowEdit { get; set; }
 
         public void Reload() => list?.Reload();

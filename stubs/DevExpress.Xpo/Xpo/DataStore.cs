@@ -41,7 +41,11 @@ namespace DevExpress.Xpo.DB
         public InMemoryDataStore(AutoCreateOption autoCreateOption)
         {
             AutoCreateOption = autoCreateOption;
+            Connection = new StringOnlyConnection("(in memory)");
         }
+
+        /// <summary>A connection that stands for the store; it is never open.</summary>
+        internal IDbConnection Connection { get; private set; }
 
         public AutoCreateOption AutoCreateOption { get; }
 
@@ -52,7 +56,7 @@ namespace DevExpress.Xpo.DB
             lock (databases)
             {
                 if (!databases.TryGetValue(name, out var store))
-                    databases[name] = store = new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema);
+                    databases[name] = store = new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema) { Connection = new StringOnlyConnection(connectionString) };
                 return store;
             }
         }
@@ -115,6 +119,16 @@ namespace DevExpress.Xpo.DB
                 identities[table] = ++last;
                 return last;
             }
+        }
+
+        private long rowVersion;
+
+        /// <summary>The next row version of the database: 8 bytes, big-endian, rising with every write.</summary>
+        internal byte[] NextRowVersion()
+        {
+            var bytes = BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref rowVersion));
+            if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
+            return bytes;
         }
 
         /// <summary>Writes rows and removes rows in one step; a null row removes the key.</summary>
@@ -189,12 +203,6 @@ namespace DevExpress.Xpo.DB
         public MSSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
         protected override string ServerName => "Microsoft SQL";
-
-        public static string GetConnectionString(string server, string userId, string password, string database) =>
-            $"XpoProvider=MSSqlServer;data source={server};user id={userId};password={password};initial catalog={database};Persist Security Info=true";
-
-        public static string GetConnectionString(string server, string database) =>
-            $"XpoProvider=MSSqlServer;data source={server};integrated security=SSPI;initial catalog={database}";
     }
 
     public class PostgreSqlConnectionProvider : ConnectionProviderSql
@@ -202,9 +210,6 @@ namespace DevExpress.Xpo.DB
         public PostgreSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
         protected override string ServerName => "PostgreSQL";
-
-        public static string GetConnectionString(string server, string userId, string password, string database) =>
-            $"XpoProvider=Postgres;Server={server};User ID={userId};Password={password};Database={database};Encoding=UNICODE";
     }
 
     /// <summary>A connection string's provider; the store it lands in is that database's.</summary>
@@ -216,22 +221,22 @@ namespace DevExpress.Xpo.DB
         }
 
         protected override string ServerName => "SQL";
+    }
 
-        /// <summary>Holds the connection string; it never opens.</summary>
-        private sealed class StringOnlyConnection : IDbConnection
-        {
-            public StringOnlyConnection(string connectionString) { ConnectionString = connectionString; }
-            public string ConnectionString { get; set; }
-            public int ConnectionTimeout => 0;
-            public string Database => InMemoryDataStore.DatabaseName(ConnectionString);
-            public ConnectionState State => ConnectionState.Closed;
-            public IDbTransaction BeginTransaction() => throw new NotSupportedException();
-            public IDbTransaction BeginTransaction(IsolationLevel il) => throw new NotSupportedException();
-            public void ChangeDatabase(string databaseName) => throw new NotSupportedException();
-            public void Close() { }
-            public IDbCommand CreateCommand() => throw new NotSupportedException("No SQL server here.");
-            public void Open() { }
-            public void Dispose() { }
-        }
+    /// <summary>Holds the connection string; it never opens.</summary>
+    internal sealed class StringOnlyConnection : IDbConnection
+    {
+        public StringOnlyConnection(string connectionString) { ConnectionString = connectionString; }
+        public string ConnectionString { get; set; }
+        public int ConnectionTimeout => 0;
+        public string Database => InMemoryDataStore.DatabaseName(ConnectionString);
+        public ConnectionState State => ConnectionState.Closed;
+        public IDbTransaction BeginTransaction() => throw new NotSupportedException();
+        public IDbTransaction BeginTransaction(IsolationLevel il) => throw new NotSupportedException();
+        public void ChangeDatabase(string databaseName) => throw new NotSupportedException();
+        public void Close() { }
+        public IDbCommand CreateCommand() => throw new NotSupportedException("No SQL server here.");
+        public void Open() { }
+        public void Dispose() { }
     }
 }

@@ -122,26 +122,6 @@ namespace DevExpress.Xpo.Metadata
             }
             return null;
         }
-
-        /// <summary>Registers the persistent classes of the given assemblies.</summary>
-        public void CollectClassInfos(params Assembly[] assemblies)
-        {
-            foreach (var asm in assemblies)
-            {
-                Type[] types;
-                try { types = asm.GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (var t in types)
-                    if (t.IsClass && typeof(PersistentBase).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
-                        GetClassInfo(t);
-            }
-        }
-
-        public XPClassInfo[] CollectClassInfos(bool includeNonPersistent, params Assembly[] assemblies)
-        {
-            CollectClassInfos(assemblies);
-            return Classes.Cast<XPClassInfo>().Where(c => assemblies.Contains(c.ClassType.Assembly) && (includeNonPersistent || c.IsPersistent)).ToArray();
-        }
     }
 
     public class ReflectionDictionary : XPDictionary
@@ -194,7 +174,7 @@ namespace DevExpress.Xpo.Metadata
             .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
             .Any(t => t != ClassType && t.IsSubclassOf(ClassType));
 
-        public bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
+        internal bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
 
         public string TableName
         {
@@ -244,22 +224,53 @@ namespace DevExpress.Xpo.Metadata
                         if (list.Any(m => m.Name == name)) continue;
                         list.Add(new ReflectionFieldInfo(this, f));
                     }
+                    list.AddRange(customMembers.Where(c => !list.Any(m => m.Name == c.Name)));
                     ownMembers = list;
                 }
                 return ownMembers;
             }
         }
 
+        private readonly List<XPMemberInfo> customMembers = new List<XPMemberInfo>();
+        private static int metadataVersion;
+        private List<XPMemberInfo> members;
+        private Dictionary<string, XPMemberInfo> membersByName;
+        private int membersVersion = -1;
+
+        /// <summary>Adds a member made in code to this class.</summary>
         public void AddMember(XPMemberInfo member)
         {
-            OwnMembers.Add(member);
+            customMembers.Add(member);
+            ownMembers = null;
+            System.Threading.Interlocked.Increment(ref metadataVersion);
+        }
+
+        private XPMemberInfo optimisticLockField;
+
+        /// <summary>
+        /// The service member counting the object's saves, for optimistic locking: classes derived from
+        /// XPBaseObject have it (not XPLiteObject ones) unless they say OptimisticLocking(false).
+        /// </summary>
+        public XPMemberInfo OptimisticLockField
+        {
+            get
+            {
+                if (!typeof(XPBaseObject).IsAssignableFrom(ClassType) || typeof(XPLiteObject).IsAssignableFrom(ClassType)
+                    || typeof(XPObjectType).IsAssignableFrom(ClassType)
+                    || (FindAttributeInfo(typeof(OptimisticLockingAttribute)) as OptimisticLockingAttribute)?.Enabled == false)
+                    return null;
+                return optimisticLockField ??= new ServiceMemberInfo(this, "OptimisticLockField", typeof(int));
+            }
         }
 
         public ICollection<XPMemberInfo> Members
         {
             get
             {
+                if (members != null && membersVersion == metadataVersion) return members;
+                int version = metadataVersion;
                 var result = new List<XPMemberInfo>();
+                if (OptimisticLockField != null) result.Add(OptimisticLockField);
                 var chain = new List<XPClassInfo>();
                 for (var c = this; c != null; c = c.BaseClass) chain.Insert(0, c);
                 foreach (var c in chain)
@@ -268,6 +279,10 @@ namespace DevExpress.Xpo.Metadata
                         int i = result.FindIndex(x => x.Name == m.Name);
                         if (i >= 0) result[i] = m; else result.Add(m);
                     }
+                members = result;
+                membersByName = new Dictionary<string, XPMemberInfo>();
+                foreach (var m in result) membersByName[m.Name] = m;
+                membersVersion = version;
                 return result;
             }
         }
@@ -294,7 +309,8 @@ namespace DevExpress.Xpo.Metadata
         public XPMemberInfo FindMember(string memberName)
         {
             if (string.IsNullOrEmpty(memberName)) return null;
-            var m = Members.FirstOrDefault(x => x.Name == memberName);
+            _ = Members;
+            membersByName.TryGetValue(memberName, out var m);
             if (m != null || !memberName.Contains(".")) return m;
             // a path: the last member of it
             var path = MemberInfoCollection.ParsePath(this, memberName);
@@ -317,12 +333,11 @@ namespace DevExpress.Xpo.Metadata
             return Activator.CreateInstance(ClassType, true);
         }
 
-        public object GetId(object theObject) => KeyProperty?.GetValue(theObject);
-
         protected override void DropCache()
         {
             ownMembers = null;
             keySearched = false;
+            System.Threading.Interlocked.Increment(ref metadataVersion);
         }
 
         public override string ToString() => FullName;
@@ -335,10 +350,12 @@ namespace DevExpress.Xpo.Metadata
             Owner = owner;
         }
 
-        /// <summary>A member made in code rather than read from the class: it joins its owner's members.</summary>
-        protected XPMemberInfo(XPClassInfo owner, bool isCustom) : this(owner)
+        private readonly bool readOnly;
+
+        /// <summary>A member made in code rather than read from the class (its maker adds it to the owner).</summary>
+        protected XPMemberInfo(XPClassInfo owner, bool isReadOnly) : this(owner)
         {
-            if (isCustom) owner.AddMember(this);
+            readOnly = isReadOnly;
         }
 
         /// <summary>Whether the member can be stored at all.</summary>
@@ -353,7 +370,7 @@ namespace DevExpress.Xpo.Metadata
         public abstract string Name { get; }
         public abstract Type MemberType { get; }
         public virtual bool IsPublic => true;
-        public virtual bool IsReadOnly => false;
+        public virtual bool IsReadOnly => readOnly;
         public abstract object GetValue(object theObject);
         public abstract void SetValue(object theObject, object theValue);
 
@@ -368,13 +385,16 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsKey => HasAttribute(typeof(KeyAttribute));
 
-        public bool IsAutoGenerate => (FindAttributeInfo(typeof(KeyAttribute)) as KeyAttribute)?.AutoGenerate == true;
-
         public bool IsAliased => HasAttribute(typeof(PersistentAliasAttribute));
 
         public string AliasExpression => (FindAttributeInfo(typeof(PersistentAliasAttribute)) as PersistentAliasAttribute)?.AliasExpression;
 
         public bool IsDelayed => HasAttribute(typeof(DelayedAttribute));
+
+        /// <summary>A SQL Server row version column (DbType "RowVersion"/"timestamp").</summary>
+        internal bool IsRowVersion =>
+            (FindAttributeInfo(typeof(DbTypeAttribute)) as DbTypeAttribute)?.DbColumnTypeName is string t
+            && (t.Equals("RowVersion", StringComparison.OrdinalIgnoreCase) || t.Equals("timestamp", StringComparison.OrdinalIgnoreCase));
 
         public bool IsAssociation => HasAttribute(typeof(AssociationAttribute));
 
@@ -384,9 +404,7 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsAssociationList => IsCollection && IsAssociation;
 
-        public bool IsManyToMany => IsAssociationList && GetAssociatedMember()?.IsAssociationList == true;
-
-        public int MappingFieldSize => (FindAttributeInfo(typeof(SizeAttribute)) as SizeAttribute)?.Size ?? SizeAttribute.DefaultStringMappingFieldSize;
+        internal bool IsManyToMany => IsAssociationList && GetAssociatedMember()?.IsAssociationList == true;
 
         public string MappingField
         {
@@ -405,7 +423,7 @@ namespace DevExpress.Xpo.Metadata
                 if (!CanPersist || HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
                 if (HasAttribute(typeof(PersistentAttribute)) || IsKey) return true;
                 if (IsReadOnly) return false;
-                return IsStorableType(MemberType);
+                return Converter != null || IsStorableType(MemberType);
             }
         }
 
@@ -418,7 +436,7 @@ namespace DevExpress.Xpo.Metadata
         }
 
         /// <summary>The class info of a reference member's persistent type.</summary>
-        public XPClassInfo ReferenceType =>
+        public virtual XPClassInfo ReferenceType =>
             !IsCollection && MemberType.IsClass && typeof(PersistentBase).IsAssignableFrom(MemberType) ? Owner.Dictionary.GetClassInfo(MemberType) : null;
 
         /// <summary>The element class of an association collection.</summary>
@@ -444,9 +462,10 @@ namespace DevExpress.Xpo.Metadata
             if (name == null) return null;
             var other = IsCollection ? CollectionElementType : ReferenceType;
             return other?.Members.FirstOrDefault(m => m != this && m.IsAssociation && m.AssociationName == name
-                && (m.IsCollection ? m.CollectionElementType?.ClassType.IsAssignableFrom(Owner.ClassType) == true
-                                   : m.MemberType.IsAssignableFrom(Owner.ClassType)));
+                && Related(m.IsCollection ? m.CollectionElementType?.ClassType : m.MemberType, Owner.ClassType));
         }
+
+        private static bool Related(Type a, Type b) => a != null && (a.IsAssignableFrom(b) || b.IsAssignableFrom(a));
 
         public IList<XPMemberInfo> SubMembers => new List<XPMemberInfo>();
 
@@ -475,6 +494,54 @@ namespace DevExpress.Xpo.Metadata
             if (property.GetSetMethod(true) != null) property.SetValue(theObject, theValue, null);
             else if (theObject is PersistentBase pb) pb.SetPropertyValue(Name, theValue);
         }
+    }
+
+    /// <summary>A member added to a class in code; its value lives in the object's property store.</summary>
+    public class XPCustomMemberInfo : XPMemberInfo
+    {
+        private readonly string name;
+        private readonly Type memberType;
+        private readonly XPClassInfo referenceType;
+        private readonly bool nonPersistent;
+        private readonly bool nonPublic;
+
+        public XPCustomMemberInfo(XPClassInfo owner, string propertyName, Type propertyType, XPClassInfo referenceType, bool nonPersistent, bool nonPublic)
+            : base(owner)
+        {
+            name = propertyName;
+            memberType = propertyType ?? referenceType?.ClassType;
+            this.referenceType = referenceType;
+            this.nonPersistent = nonPersistent;
+            this.nonPublic = nonPublic;
+            owner.AddMember(this);
+        }
+
+        public override string Name => name;
+        public override Type MemberType => memberType;
+        public override bool IsPublic => !nonPublic;
+        public override XPClassInfo ReferenceType => referenceType ?? base.ReferenceType;
+        public override bool IsPersistent => !nonPersistent && base.IsPersistent;
+        public override object GetValue(object theObject) => ((PersistentBase)theObject).GetPropertyValue(name);
+        public override void SetValue(object theObject, object theValue) => ((PersistentBase)theObject).SetPropertyValue(name, theValue);
+    }
+
+    /// <summary>A member XPO adds to a class itself (such as OptimisticLockField); its value lives in the object's property store.</summary>
+    public class ServiceMemberInfo : XPMemberInfo
+    {
+        private readonly string name;
+        private readonly Type memberType;
+
+        public ServiceMemberInfo(XPClassInfo owner, string name, Type memberType) : base(owner)
+        {
+            this.name = name;
+            this.memberType = memberType;
+        }
+
+        public override string Name => name;
+        public override Type MemberType => memberType;
+        public override bool IsPersistent => true;
+        public override object GetValue(object theObject) => ((PersistentBase)theObject).GetCustomPropertyValue(this);
+        public override void SetValue(object theObject, object theValue) => ((PersistentBase)theObject).SetCustomPropertyValue(this, theValue);
     }
 
     /// <summary>A field marked Persistent.</summary>

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
 
@@ -29,18 +30,6 @@ namespace DevExpress.Xpo
     }
 
     public delegate void ObjectManipulationEventHandler(object sender, ObjectManipulationEventArgs e);
-
-    public class SessionManipulationEventArgs : EventArgs
-    {
-        public SessionManipulationEventArgs(Session session) { Session = session; }
-        public Session Session { get; }
-    }
-
-    public delegate void SessionManipulationEventHandler(object sender, SessionManipulationEventArgs e);
-
-    public delegate void AsyncLoadObjectsCallback(ICollection[] result, Exception ex);
-
-    public delegate void AsyncCommitCallback(Exception ex);
 
     /// <summary>One query of Session.GetObjects(ObjectsQuery[]).</summary>
     public class ObjectsQuery
@@ -69,8 +58,9 @@ namespace DevExpress.Xpo
 
         private readonly Dictionary<(string table, object key), PersistentBase> identityMap = new Dictionary<(string, object), PersistentBase>();
         private readonly List<PersistentBase> newObjects = new List<PersistentBase>();
-        private readonly List<PersistentBase> toSave = new List<PersistentBase>();
-        private readonly List<PersistentBase> toDelete = new List<PersistentBase>();
+        private readonly ObjectSet toSave = new ObjectSet();
+        private readonly ObjectSet toDelete = new ObjectSet();
+        private List<PersistentBase> explicitDeleted;
         private readonly List<(string table, PersistentBase a, PersistentBase b, bool add)> linkChanges = new List<(string, PersistentBase, PersistentBase, bool)>();
         private List<(string table, object key, Dictionary<string, object> row)> explicitChanges;
         private XPDictionary dictionary;
@@ -111,7 +101,6 @@ namespace DevExpress.Xpo
         public Session(IObjectLayer layer, params IDisposable[] disposeOnDisconnect)
             : this((layer as SimpleObjectLayer)?.DataLayer, disposeOnDisconnect)
         {
-            ObjectLayer = layer;
             dictionary = layer?.Dictionary;
         }
 
@@ -124,8 +113,6 @@ namespace DevExpress.Xpo
             private set => dataLayer = value;
         }
 
-        public IObjectLayer ObjectLayer { get; }
-
         public XPDictionary Dictionary => dictionary ??= DataLayer?.Dictionary ?? XpoDefault.Dictionary;
 
         internal InMemoryDataStore Store => (DataLayer as SimpleDataLayer)?.Store ?? InMemoryDataStore.Resolve(DataLayer?.ConnectionProvider);
@@ -136,7 +123,10 @@ namespace DevExpress.Xpo
 
         public bool IsConnected => DataLayer != null;
 
-        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection;
+        /// <summary>The in-memory store needs no connecting.</summary>
+        public void Connect() { }
+
+        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection ?? Store.Connection;
 
         public string ConnectionString { get; set; }
 
@@ -149,17 +139,11 @@ namespace DevExpress.Xpo
 
         public bool TrackingChanges => InTransaction;
 
-        public bool IsUnitOfWork => this is UnitOfWork;
-
         public event ObjectManipulationEventHandler ObjectSaving;
-        public event ObjectManipulationEventHandler ObjectSaved;
         public event ObjectManipulationEventHandler ObjectDeleting;
         public event ObjectManipulationEventHandler ObjectDeleted;
         public event ObjectManipulationEventHandler ObjectLoaded;
         public event ObjectChangeEventHandler ObjectChanged;
-        public event SessionManipulationEventHandler BeforeCommitTransaction;
-        public event SessionManipulationEventHandler AfterCommitTransaction;
-        public event SessionManipulationEventHandler AfterRollbackTransaction;
 
         #region metadata
 
@@ -181,16 +165,13 @@ namespace DevExpress.Xpo
 
         public bool IsObjectToSave(object theObject) => theObject is PersistentBase pb && toSave.Contains(pb);
 
-        public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
+        /// <summary>The session's own set (an ObjectSet): clearing it drops those changes.</summary>
+        public ICollection GetObjectsToSave() => toSave;
 
-        public ICollection GetObjectsToSave() => toSave.ToList();
-
-        public ICollection GetObjectsToDelete() => toDelete.ToList();
+        public ICollection GetObjectsToDelete() => toDelete;
 
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
-
-        public void UpdateSchema() { }
 
         #endregion
 
@@ -366,6 +347,13 @@ namespace DevExpress.Xpo
 
         public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords, int topSelectedRecords, bool selectDeleted, bool force)
         {
+            // "Key = value" reads the one row
+            if (criteria is BinaryOperator b && b.OperatorType == BinaryOperatorType.Equal && b.LeftOperand is OperandProperty p
+                && b.RightOperand is OperandValue v && p.PropertyName == classInfo.KeyProperty?.Name)
+            {
+                var found = GetObjectByKey(classInfo, v.Value);
+                return found == null || skipSelectedRecords > 0 ? new List<object>() : new List<object> { found };
+            }
             IEnumerable<object> objects = LoadAll(classInfo, selectDeleted);
             if (!ReferenceEquals(criteria, null)) objects = objects.Where(o => Fit(o, criteria)).ToList();
             objects = Sort(objects, sorting);
@@ -422,16 +410,20 @@ namespace DevExpress.Xpo
 
         public T FindObject<T>(CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(GetClassInfo(typeof(T)), criteria, selectDeleted);
 
-        public Task<T> FindObjectAsync<T>(CriteriaOperator criteria, CancellationToken cancellationToken = default) =>
-            Task.FromResult(FindObject<T>(criteria));
-
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
 
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
+        /// <summary>
+        /// Evaluates an expression over the stored objects that fit the criteria, as the database
+        /// has them (changes not yet written are not seen); top-level aggregates range over them.
+        /// </summary>
         public object Evaluate(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
         {
-            var objects = GetObjects(classInfo, criteria, null, 0, 0, false, false);
-            return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            using (var stored = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
+            {
+                var objects = stored.GetObjects(stored.GetClassInfo(classInfo.ClassType), criteria, null, 0, 0, false, false);
+                return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            }
         }
 
         public object Evaluate(Type objType, CriteriaOperator expression, CriteriaOperator criteria) =>
@@ -606,24 +598,14 @@ namespace DevExpress.Xpo
 
         public virtual void CommitTransaction()
         {
-            BeforeCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
             FlushChanges();
             inTransaction = false;
-            AfterCommitTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         public virtual Task CommitTransactionAsync(CancellationToken cancellationToken = default)
         {
             CommitTransaction();
             return Task.CompletedTask;
-        }
-
-        public void CommitTransactionAsync(AsyncCommitCallback callback)
-        {
-            Exception error = null;
-            try { CommitTransaction(); }
-            catch (Exception e) { error = e; }
-            callback?.Invoke(error);
         }
 
         /// <summary>Forgets the collected changes; changed and deleted objects get their stored values back.</summary>
@@ -637,13 +619,13 @@ namespace DevExpress.Xpo
                 Reload(o);
             }
             inTransaction = false;
-            AfterRollbackTransaction?.Invoke(this, new SessionManipulationEventArgs(this));
         }
 
         /// <summary>From here on, flushed changes wait for ExplicitCommitTransaction before reaching the store.</summary>
         public void ExplicitBeginTransaction()
         {
             explicitChanges = new List<(string, object, Dictionary<string, object>)>();
+            explicitDeleted = new List<PersistentBase>();
         }
 
         public void ExplicitBeginTransaction(System.Data.IsolationLevel isolationLevel) => ExplicitBeginTransaction();
@@ -653,28 +635,42 @@ namespace DevExpress.Xpo
             FlushChanges();
             var pending = explicitChanges;
             explicitChanges = null;
+            explicitDeleted = null;
             if (pending != null) Store.Apply(pending);
         }
 
+        /// <summary>Drops the changes flushed since ExplicitBeginTransaction: objects get their stored state back.</summary>
         public void ExplicitRollbackTransaction()
         {
             var pending = explicitChanges;
+            var deleted = explicitDeleted;
             explicitChanges = null;
+            explicitDeleted = null;
             RollbackTransaction();
             if (pending == null) return;
+            foreach (var o in deleted)
+            {
+                o.deleted = false;
+                identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
+            }
             foreach (var (table, key, _) in pending)
-                if (identityMap.TryGetValue((table, key), out var obj)) Reload(obj);
+            {
+                if (!identityMap.TryGetValue((table, key), out var obj)) continue;
+                if (Store.ReadRow(table, key) == null)
+                {
+                    identityMap.Remove((table, key));
+                    if (!newObjects.Contains(obj)) newObjects.Add(obj);
+                }
+                else Reload(obj);
+            }
         }
 
         protected virtual void OnBeforeFlushChanges() { }
-
-        protected virtual void OnAfterFlushChanges() { }
 
         /// <summary>Returns whether the failure was handled; an unhandled one is thrown on.</summary>
         protected virtual bool OnFailedFlushChanges(Exception ex) => false;
 
         protected virtual void OnObjectSaving(ObjectManipulationEventArgs e) => ObjectSaving?.Invoke(this, e);
-        protected virtual void OnObjectSaved(ObjectManipulationEventArgs e) => ObjectSaved?.Invoke(this, e);
         protected virtual void OnObjectDeleting(ObjectManipulationEventArgs e) => ObjectDeleting?.Invoke(this, e);
         protected virtual void OnObjectDeleted(ObjectManipulationEventArgs e) => ObjectDeleted?.Invoke(this, e);
         protected virtual void OnObjectLoaded(ObjectManipulationEventArgs e) => ObjectLoaded?.Invoke(this, e);
@@ -713,14 +709,25 @@ namespace DevExpress.Xpo
                     bool isNew = wasNew.Contains(o);
                     var row = isNew ? new Dictionary<string, object>() : store.ReadRow(table, key) ?? new Dictionary<string, object>();
                     row[TypeColumn] = ci.FullName;
+                    var lockField = ci.OptimisticLockField;
+                    if (lockField != null)
+                    {
+                        var stored = isNew ? null : row.TryGetValue(lockField.Name, out var v) ? v : null;
+                        if (!isNew && LockingOption == LockingOption.Optimistic && stored != null && !Equals(stored, lockField.GetValue(o)))
+                            throw new DevExpress.Xpo.DB.Exceptions.LockingException();
+                        lockField.SetValue(o, isNew ? 0 : Convert.ToInt32(stored ?? 0) + 1);
+                    }
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
+                        if (m.HasAttribute(typeof(FetchOnlyAttribute))) continue;
                         if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
                         var value = m.GetValue(o);
                         if (m.ReferenceType != null) value = value == null ? null : GetKeyValue(value);
                         else if (m.Converter != null) value = m.Converter.ConvertToStorageType(value);
                         row[m.Name] = value;
                     }
+                    // a row version column changes with every write of the row, as the database does it
+                    foreach (var m in ci.PersistentProperties.Where(x => x.IsRowVersion)) row[m.Name] = store.NextRowVersion();
                     changes.Add((table, key, row));
                     XPObjectType.Register(store, ci, changes);
                 }
@@ -740,17 +747,15 @@ namespace DevExpress.Xpo
                     identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
                 }
                 foreach (var o in toDelete)
+                {
                     identityMap.Remove((o.ClassInfo.RootClass.TableName, GetKeyValue(o)));
+                    explicitDeleted?.Add(o);
+                }
                 toSave.Clear();
                 toDelete.Clear();
                 linkChanges.Clear();
                 IsObjectsSaving = false;
-                foreach (var o in saved)
-                {
-                    o.CallOnSaved();
-                    OnObjectSaved(new ObjectManipulationEventArgs(this, o));
-                }
-                OnAfterFlushChanges();
+                foreach (var o in saved) o.CallOnSaved();
             }
             catch (Exception ex)
             {
@@ -850,7 +855,6 @@ namespace DevExpress.Xpo
         public SelectedData ExecuteQuery(string sql) => throw NoServer();
         public SelectedData ExecuteQuery(string sql, params object[] parameterValues) => throw NoServer();
         public SelectedData ExecuteQuery(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
-        public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters) => throw NoServer();
 
         #endregion
 
@@ -874,9 +878,5 @@ namespace DevExpress.Xpo
         public override bool InTransaction => true;
 
         public void CommitChanges() => CommitTransaction();
-
-        public Task CommitChangesAsync(CancellationToken cancellationToken = default) => CommitTransactionAsync(cancellationToken);
-
-        public void ReloadChangedObjects() => RollbackTransaction();
     }
 }

@@ -134,7 +134,6 @@ namespace DevExpress.Xpo
         public ViewPropertiesCollection Properties { get; }
         public SortingCollection Sorting { get; set; } = new SortingCollection();
         public int TopReturnedRecords { get; set; }
-        public int SkipReturnedRecords { get; set; }
         public bool IsLoaded => records != null;
 
         public CriteriaOperator Criteria
@@ -170,6 +169,15 @@ namespace DevExpress.Xpo
         internal void Reset() => records = null;
 
         public void Reload() => Reset();
+
+        /// <summary>Computes the records at once and hands them to the callback.</summary>
+        public void LoadAsync(DevExpress.Xpo.Helpers.AsyncLoadObjectsCallback callback)
+        {
+            Exception error = null;
+            try { _ = Records; }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error == null ? new ICollection[] { Records } : null, error);
+        }
 
         public void Refresh() => Reset();
 
@@ -220,7 +228,6 @@ namespace DevExpress.Xpo
                     : (desc ? ordered.ThenByDescending(r => r[index], XpoEvaluation.ValueComparer) : ordered.ThenBy(r => r[index], XpoEvaluation.ValueComparer));
             }
             if (ordered != null) sorted = ordered;
-            if (SkipReturnedRecords > 0) sorted = sorted.Skip(SkipReturnedRecords);
             if (TopReturnedRecords > 0) sorted = sorted.Take(TopReturnedRecords);
             return sorted.ToList();
         }
