@@ -21,6 +21,7 @@ namespace DevExpress.XtraEditors
         private RepositoryItem properties;
         private Control inner;
         private bool updatingInner;
+        private bool redocking;
 
         public BaseEdit()
         {
@@ -64,6 +65,16 @@ namespace DevExpress.XtraEditors
                 inner.GotFocus += (s, e) => OnGotFocus(e);
                 inner.LostFocus += (s, e) => OnLostFocus(e);
                 inner.TextChanged += (s, e) => { if (!updatingInner) OnInnerTextChanged(); };
+                // Mono's TextBox sets its first height again when its handle is made; dock it anew.
+                inner.SizeChanged += (s, e) =>
+                {
+                    if (!redocking && inner.Dock == DockStyle.Fill && inner.Height != ClientSize.Height)
+                    {
+                        redocking = true;
+                        PerformLayout();
+                        redocking = false;
+                    }
+                };
                 Controls.Add(inner);
                 ApplyProperties();
                 UpdateInner();
@@ -236,11 +247,6 @@ namespace DevExpress.XtraEditors
             base.OnGotFocus(e);
             if (inner != null && !inner.Focused)
                 inner.Focus();
-        }
-
-        protected override void OnEnabledChanged(EventArgs e)
-        {
-            base.OnEnabledChanged(e);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)

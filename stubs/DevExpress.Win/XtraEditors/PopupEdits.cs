@@ -120,11 +120,8 @@ namespace DevExpress.XtraEditors
     {
         public ComboBoxEdit()
         {
-            Combo.SelectedIndexChanged += (s, e) =>
-            {
-                SetValueFromInput(Combo.SelectedItem ?? Combo.Text);
-                OnSelectedIndexChanged(EventArgs.Empty);
-            };
+            Combo.SelectionChangeCommitted += (s, e) => SetValueFromInput(Combo.SelectedItem ?? Combo.Text);
+            Combo.SelectedIndexChanged += (s, e) => OnSelectedIndexChanged(EventArgs.Empty);
             Properties.Items.CollectionChanged += (s, e) => FillItems();
         }
 
@@ -150,7 +147,7 @@ namespace DevExpress.XtraEditors
         public int SelectedIndex
         {
             get => Combo.SelectedIndex;
-            set => Combo.SelectedIndex = value;
+            set => EditValue = value >= 0 && value < Combo.Items.Count ? Combo.Items[value] : null;
         }
 
         public object SelectedItem
@@ -178,7 +175,7 @@ namespace DevExpress.XtraEditors
 
         protected override void ShowValue(object value)
         {
-            int index = Combo.Items.IndexOf(value);
+            int index = value == null ? -1 : Combo.Items.IndexOf(value);
             if (index >= 0)
                 Combo.SelectedIndex = index;
             else
@@ -226,10 +223,9 @@ namespace DevExpress.XtraEditors
 
         protected override void OnInnerTextChanged() => OnTextChanged(EventArgs.Empty);
 
-        protected override void OnSelectedIndexChanged(EventArgs e)
+        public ImageComboBoxEdit()
         {
-            SetValueFromInput((Combo.SelectedItem as ImageComboBoxItem)?.Value);
-            base.OnSelectedIndexChanged(e);
+            Combo.SelectionChangeCommitted += (s, e) => SetValueFromInput((Combo.SelectedItem as ImageComboBoxItem)?.Value);
         }
 
         protected override void ShowValue(object value)
@@ -250,11 +246,14 @@ namespace DevExpress.XtraEditors
 
         public LookUpEdit()
         {
-            Combo.SelectedIndexChanged += (s, e) =>
+            Combo.SelectionChangeCommitted += (s, e) =>
             {
                 if (!binding && Combo.SelectedIndex >= 0)
                     SetValueFromInput(string.IsNullOrEmpty(Properties.ValueMember) ? Combo.SelectedItem : Combo.SelectedValue);
             };
+            Combo.BindingContextChanged += (s, e) => UpdateInner();
+            Combo.HandleCreated += (s, e) => UpdateInner();
+            Combo.VisibleChanged += (s, e) => UpdateInner();
         }
 
         protected override Control CreateInner() => new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat };
@@ -276,15 +275,21 @@ namespace DevExpress.XtraEditors
         {
             if (Combo.DataSource == null)
                 return;
-            if (value == null) Combo.SelectedIndex = -1;
-            else if (string.IsNullOrEmpty(Properties.ValueMember)) Combo.SelectedItem = value;
-            else Combo.SelectedValue = value;
+            int index = -1;
+            for (int i = 0; value != null && i < Combo.Items.Count; i++)
+            {
+                object row = Combo.Items[i];
+                object rowValue = string.IsNullOrEmpty(Properties.ValueMember) ? row : TypeDescriptor.GetProperties(row)[Properties.ValueMember]?.GetValue(row);
+                if (Equals(rowValue, value)) { index = i; break; }
+            }
+            Combo.SelectedIndex = index;
         }
 
         protected internal override void ApplyProperties()
         {
             base.ApplyProperties();
-            if (Properties == null || ReferenceEquals(Combo.DataSource, Properties.DataSource) && Combo.DisplayMember == (Properties.DisplayMember ?? ""))
+            if (Properties == null || ReferenceEquals(Combo.DataSource, Properties.DataSource) && Combo.DisplayMember == (Properties.DisplayMember ?? "")
+                && Combo.ValueMember == (Properties.ValueMember ?? ""))
                 return;
             binding = true;
             try

@@ -201,11 +201,14 @@ namespace DevExpress.XtraEditors
     {
         public MemoEdit()
         {
-            Box.Multiline = true;
-            Box.AcceptsReturn = true;
-            Box.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             Size = new System.Drawing.Size(100, 96);
         }
+
+        protected override Control CreateInner() => new TextBox
+        {
+            BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle, Multiline = true, AcceptsReturn = true,
+            ScrollBars = System.Windows.Forms.ScrollBars.Vertical, AutoSize = false
+        };
 
         public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
 

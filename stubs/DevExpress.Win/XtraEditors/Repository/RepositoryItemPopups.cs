@@ -161,12 +161,8 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
     {
-        public RepositoryItemDateEdit()
-        {
-            CalendarTimeProperties.Buttons.Clear();
-        }
-
-        public RepositoryItemTimeEdit CalendarTimeProperties => calendarTimeProperties ?? (calendarTimeProperties = new RepositoryItemTimeEdit(false));
+        /// <summary>The settings of the time part of the calendar, made when first asked for.</summary>
+        public RepositoryItemTimeEdit CalendarTimeProperties => calendarTimeProperties ?? (calendarTimeProperties = new RepositoryItemTimeEdit());
         private RepositoryItemTimeEdit calendarTimeProperties;
 
         public DefaultBoolean CalendarTimeEditing { get; set; }
@@ -194,10 +190,6 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemTimeEdit : RepositoryItemDateEdit
     {
-        public RepositoryItemTimeEdit() { }
-
-        internal RepositoryItemTimeEdit(bool nested) : this() { }
-
         public TimeEditStyle TimeEditStyle { get; set; }
     }
 
