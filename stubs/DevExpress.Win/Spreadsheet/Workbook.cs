@@ -37,8 +37,15 @@ namespace DevExpress.Spreadsheet
         /// <summary>A range by a defined name or an A1 reference ("Sheet!A1:B2" or on the active sheet).</summary>
         public WorkbookRangeProvider Range => new WorkbookRangeProvider(this);
 
-        /// <summary>Writes the sheets' text rows to a PDF by PdfPig (no page layout of the cells).</summary>
+        public void ExportToPdf(Stream stream) => ExportToPdf(stream, null, null);
+
         public void ExportToPdf(string fileName, XtraPrinting.PdfExportOptions options, IEnumerable<string> sheetNames)
+        {
+            using (var f = File.Create(fileName)) ExportToPdf(f, options, sheetNames);
+        }
+
+        /// <summary>Writes the sheets' text rows to a PDF by PdfPig (no page layout of the cells).</summary>
+        public void ExportToPdf(Stream stream, XtraPrinting.PdfExportOptions options, IEnumerable<string> sheetNames)
         {
             var rows = new List<string[]>();
             foreach (var ws in Worksheets.Where(w => sheetNames == null || sheetNames.Contains(w.Name)))
@@ -47,7 +54,7 @@ namespace DevExpress.Spreadsheet
                 foreach (var g in cells.GroupBy(c => c.RowIndex).OrderBy(g => g.Key))
                     rows.Add(g.OrderBy(c => c.ColumnIndex).Select(c => c.DisplayText).ToArray());
             }
-            using (var f = File.Create(fileName)) XtraPrinting.Native.DocumentWriters.WritePdf(rows, f);
+            XtraPrinting.Native.DocumentWriters.WritePdf(rows, stream);
         }
 
         public Worksheet ActiveWorksheet
@@ -124,7 +131,7 @@ namespace DevExpress.Spreadsheet
             if (Worksheets.Count == 0) Worksheets.Add("Sheet1");
         }
 
-        private void LoadDelimited(Stream stream, CsvImportOptions options)
+        private void LoadDelimited(Stream stream, XtraSpreadsheet.Import.CsvDocumentImporterOptions options)
         {
             var ws = Worksheets.Add("Sheet1");
             var encoding = options.Encoding ?? Encoding.UTF8;
@@ -240,17 +247,8 @@ namespace DevExpress.Spreadsheet
 
     public class WorkbookImportOptions
     {
-        public CsvImportOptions Csv { get; } = new CsvImportOptions(',');
-        public CsvImportOptions Txt { get; } = new CsvImportOptions('\t');
-    }
-
-    public class CsvImportOptions
-    {
-        public CsvImportOptions(char delimiter) { Delimiter = delimiter; }
-        public Encoding Encoding { get; set; }
-        public bool AutoDetectEncoding { get; set; } = true;
-        public char Delimiter { get; set; }
-        public bool AutoDetectDelimiter { get; set; }
+        public XtraSpreadsheet.Import.CsvDocumentImporterOptions Csv { get; } = new XtraSpreadsheet.Import.CsvDocumentImporterOptions(',');
+        public XtraSpreadsheet.Import.CsvDocumentImporterOptions Txt { get; } = new XtraSpreadsheet.Import.CsvDocumentImporterOptions('\t');
     }
 
     public class WorksheetCollection : IEnumerable<Worksheet>
