@@ -10,6 +10,8 @@ namespace DevExpress.XtraPrinting.Drawing
 
         public ImageSource(Image image, bool useImageResolution) : this(image) { }
 
+        public ImageSource(DevExpress.Drawing.DXImage image) : this(image.Image) { }
+
         public Image Image { get; }
 
         public static ImageSource FromFile(string path) => new ImageSource(Image.FromFile(path));

@@ -64,6 +64,17 @@ namespace DevExpress.XtraReports.UI
             }
         }
 
+        /// <summary>Asks for a printer in the print dialog and prints there; null when cancelled.</summary>
+        public bool? PrintDialog()
+        {
+            using (var dlg = new System.Windows.Forms.PrintDialog { PrinterSettings = PrinterSettings, UseEXDialog = true })
+            {
+                if (dlg.ShowDialog() != DialogResult.OK) return null;
+                Print(PrinterSettings.PrinterName);
+                return true;
+            }
+        }
+
         public void Dispose() { }
     }
 }

@@ -49,7 +49,7 @@ namespace DevExpress.XtraReports.UI
             set { LocationF = value.Location; SizeF = value.Size; }
         }
 
-        public Font Font { get; set; }
+        public Drawing.DXFont Font { get; set; }
 
         public Color ForeColor { get; set; } = Color.Empty;
 
@@ -189,6 +189,8 @@ namespace DevExpress.XtraReports.UI
     {
         public bool Enabled { get; set; }
         public string GroupID { get; set; }
+        public string ID { get; set; }
+        public bool ReadOnly { get; set; }
     }
 
     public delegate void BindingEventHandler(object sender, BindingEventArgs e);

@@ -6,8 +6,10 @@ using DevExpress.XtraRichEdit.Internal;
 
 namespace DevExpress.XtraRichEdit.Model
 {
-    public class DocumentModel
+    public class DocumentModel : System.IDisposable
     {
+        public void Dispose() { }
+
         public DocumentModel(DocumentFormatsDependencies dependencies) { }
 
         internal Document Document { get; } = new Document();

@@ -15,5 +15,14 @@ namespace DevExpress.XtraTreeList.ViewInfo
         public int HierarchyColumnIndent => TreeList.Indent;
 
         public GraphicsInfo GInfo { get; } = new GraphicsInfo();
+
+        public TreeListViewRects ViewRects => new TreeListViewRects(TreeList);
+    }
+
+    public class TreeListViewRects
+    {
+        private readonly TreeList treeList;
+        internal TreeListViewRects(TreeList treeList) { this.treeList = treeList; }
+        public System.Drawing.Rectangle Client => treeList.ClientRectangle;
     }
 }
