@@ -551,7 +551,7 @@ public ComgateCloudPosTerminal(string login, string secret, string? mena = null)
 
     private void ThrowIfDisposed()
     {
-        ObjectDisposedException.ThrowIf(_disposed, this);
+        if (_disposed) throw new ObjectDisposedException(GetType().FullName);
     }
 
     private class ApiOdpoved
