@@ -1,3 +1,4 @@
+using System;
 using Torravio.Framework;
 
 using System.Net.Http;
