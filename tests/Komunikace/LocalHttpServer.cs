@@ -19,6 +19,7 @@ namespace Torravio.Tests.Komunikace
             public string Method;
             public string PathAndQuery;
             public string Authorization;
+            public System.Collections.Specialized.NameValueCollection Headers;
             public string Body;
         }
 
@@ -57,6 +58,7 @@ namespace Torravio.Tests.Komunikace
                     Method = context.Request.HttpMethod,
                     PathAndQuery = context.Request.Url.PathAndQuery,
                     Authorization = context.Request.Headers["Authorization"],
+                    Headers = context.Request.Headers,
                     Body = body,
                 };
                 Requests.Enqueue(request);

@@ -32,7 +32,7 @@ namespace Alvilia.Komunikace.Core.Client
         }
 
         /// <summary>
-        /// A parameter as request text: dates in the configured format, booleans in lower case,
+        /// A parameter as request text: dates (and DateOnly) in the configured format, booleans in lower case,
         /// enums by their JSON name, collections comma-separated.
         /// </summary>
         public static string ParameterToString(object obj, IReadableConfiguration configuration = null)
@@ -48,6 +48,8 @@ namespace Alvilia.Komunikace.Core.Client
                     return dateTime.ToString(format, CultureInfo.InvariantCulture);
                 case DateTimeOffset dateTimeOffset:
                     return dateTimeOffset.ToString(format, CultureInfo.InvariantCulture);
+                case DateOnly dateOnly:
+                    return dateOnly.ToString(format, CultureInfo.InvariantCulture);
                 case bool boolean:
                     return boolean ? "true" : "false";
                 case Enum _:
