@@ -1,0 +1,9 @@
+namespace Alvilia.Komunikace.Core.Model
+{
+    /// <summary>
+    /// Activities of a subject as the public register (VR) records them.
+    /// </summary>
+    public class CinnostiVr
+    {
+    }
+}
