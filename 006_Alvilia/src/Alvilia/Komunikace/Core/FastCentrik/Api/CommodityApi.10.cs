@@ -14,23 +14,6 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api {
     public partial class CommodityApi : ICommodityApi, ICommodityApiSync, Alvilia.Komunikace.Core.Client.IApiAccessor, ICommodityApiAsync
     {
         /// <summary>
-        /// Gets or sets the asynchronous client
-        /// </summary>
-        public Alvilia.Komunikace.Core.Client.IAsynchronousClient AsynchronousClient { get; set; }
-        /// <summary>
-        /// Gets or sets the synchronous client
-        /// </summary>
-        public Alvilia.Komunikace.Core.Client.ISynchronousClient Client { get; set; }
-        /// <summary>
-        /// Gets or sets the configuration object
-        /// </summary>
-        public Alvilia.Komunikace.Core.Client.IReadableConfiguration Configuration { get; set; }
-        /// <summary>
-        /// Provides a factory method hook for the creation of exceptions.
-        /// </summary>
-        public Alvilia.Komunikace.Core.Client.ExceptionFactory ExceptionFactory { get; set; }
-
-        /// <summary>
         /// Posts the related items of the product identified by code and returns the full response,
         /// with status, headers and body, to the caller. Both arguments are required, and a null
         /// for either throws ApiException with code 400 before any request is built or sent.

@@ -12,30 +12,6 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Api
     public partial class CommodityApi : ICommodityApi, ICommodityApiSync, Client.IApiAccessor, ICommodityApiAsync
     {
         /// <summary>
-        /// Gets or sets the asynchronous client
-        /// </summary>
-        /// <value>An instance of the IAsynchronousClient</value>
-        public Client.IAsynchronousClient AsynchronousClient { get; set; }
-
-        /// <summary>
-        /// Gets or sets the synchronous client
-        /// </summary>
-        /// <value>An instance of the ISynchronousClient</value>
-        public Client.ISynchronousClient Client { get; set; }
-
-        /// <summary>
-        /// Gets or sets the configuration object
-        /// </summary>
-        /// <value>An instance of the IReadableConfiguration</value>
-        /// <remarks>Configuration interface to define how to get configuration parameters</remarks>
-        public Client.IReadableConfiguration Configuration { get; set; }
-
-        /// <summary>
-        /// Provides a factory method hook for the creation of exceptions.
-        /// </summary>
-        public Client.ExceptionFactory ExceptionFactory { get; set; }
-
-        /// <summary>
         /// Returns commodity links for a commodity. Returns HTTP status 404 if commodity not found.
         /// </summary>
         /// <exception cref="Alvilia.Komunikace.Core.Client.ApiException">Thrown when fails to make API call</exception>

@@ -1,0 +1,9 @@
+namespace Alvilia.Komunikace.Core.FastCentrik.Model
+{
+    /// <summary>
+    /// Body of the CreateOrder request.
+    /// </summary>
+    public class CreateOrderRequest
+    {
+    }
+}
