@@ -22,7 +22,7 @@ using Alvilia.Komunikace.Core.KB.KB04.Model;
 using Alvilia.Komunikace.Core.KB.KB04.Production;
 using Alvilia.Komunikace.Core.KB.KB05;
 using Alvilia.Komunikace.Core.KB.KB05.Api;
-using Alvilia.Komunikace.Core.KB.KB05.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.KB.KB05.Model;
 using Torravio.Framework;
 using Alvilia.Komunikace.Core.KB;

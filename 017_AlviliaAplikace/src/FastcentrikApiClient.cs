@@ -2,7 +2,7 @@ using Torravio.Framework;
 using DevExpress.Docs;
 using DevExpress.Xpo;
 using Alvilia.Komunikace.Core.FastCentrik.Api;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using Torravio.Model;
 using DevExpress.Xpo;
 using Alvilia.Komunikace.Core;
 using Alvilia.Komunikace.Core.FastCentrik.Api;
-using Alvilia.Komunikace.Core.FastCentrik.Client;
+using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
 using static Alvilia.Komunikace.Core.ShoptetAPI;
 using Newtonsoft.Json;
