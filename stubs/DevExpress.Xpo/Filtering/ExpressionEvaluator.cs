@@ -1,6 +1,8 @@
 // Stand-in for DevExpress.Data.Filtering.Helpers.ExpressionEvaluator: evaluates a criteria tree on
 // objects, reading their properties by reflection (paths null-safe, ^. for the enclosing object),
-// aggregates over collections and classes, functions and registered custom functions.
+// aggregates over collections and classes, functions and registered custom functions. Text is
+// compared ignoring case (as the program's SQL Server collation does), numbers across their types,
+// enums as numbers, persistent objects by key.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -344,6 +346,7 @@ namespace DevExpress.Data.Filtering.Helpers
         {
             if (value == null || pattern == null) return null;
             string p = Convert.ToString(pattern, CultureInfo.InvariantCulture);
+            if (likePatterns.Count > 1000) likePatterns.Clear();
             var regex = likePatterns.GetOrAdd(p, key =>
             {
                 var sb = new StringBuilder("^");
@@ -388,8 +391,8 @@ namespace DevExpress.Data.Filtering.Helpers
         static void Align(ref object a, ref object b)
         {
             if (a is Enum && b is Enum && a.GetType() == b.GetType()) return;
-            if (a is Enum && b is string sb1) { a = a.ToString(); return; }
-            if (b is Enum && a is string sa1) { b = b.ToString(); return; }
+            if (a is Enum && b is string) { a = a.ToString(); return; }
+            if (b is Enum && a is string) { b = b.ToString(); return; }
             if (a is Enum) a = Convert.ToInt64(a, CultureInfo.InvariantCulture);
             if (b is Enum) b = Convert.ToInt64(b, CultureInfo.InvariantCulture);
             bool plainA = IsPlainValue(a), plainB = IsPlainValue(b);
@@ -432,7 +435,7 @@ namespace DevExpress.Data.Filtering.Helpers
             }
             Align(ref a, ref b);
             if (IsNumeric(a) && IsNumeric(b)) return CompareNumbers(a, b) == 0;
-            if (a is string s1 && b is string s2) return string.Equals(s1, s2, StringComparison.Ordinal);
+            if (a is string s1 && b is string s2) return string.Equals(s1, s2, StringComparison.OrdinalIgnoreCase);
             if (a.GetType() == b.GetType()) return a.Equals(b);
             if (a is IComparable ca)
             {
@@ -450,7 +453,7 @@ namespace DevExpress.Data.Filtering.Helpers
             if (a == null || b == null) return null;
             Align(ref a, ref b);
             if (IsNumeric(a) && IsNumeric(b)) return CompareNumbers(a, b);
-            if (a is string s1 && b is string s2) return string.Compare(s1, s2, StringComparison.CurrentCulture);
+            if (a is string s1 && b is string s2) return string.Compare(s1, s2, StringComparison.CurrentCultureIgnoreCase);
             if (a is IComparable ca)
             {
                 try { return ca.CompareTo(b); }
@@ -686,7 +689,13 @@ namespace DevExpress.Data.Filtering.Helpers
                 case FunctionOperatorType.Trim: return Text(a[0]).Trim();
                 case FunctionOperatorType.Len: return Text(a[0]).Length;
                 case FunctionOperatorType.Substring:
-                    return a.Length > 2 ? Text(a[0]).Substring(ToInt(a[1]), ToInt(a[2])) : Text(a[0]).Substring(ToInt(a[1]));
+                    {
+                        // Past the end of the text gives what is there, as on the database.
+                        string text = Text(a[0]);
+                        int start = Math.Min(Math.Max(ToInt(a[1]), 0), text.Length);
+                        int length = a.Length > 2 ? Math.Min(Math.Max(ToInt(a[2]), 0), text.Length - start) : text.Length - start;
+                        return text.Substring(start, length);
+                    }
                 case FunctionOperatorType.Upper: return Text(a[0]).ToUpper();
                 case FunctionOperatorType.Lower: return Text(a[0]).ToLower();
                 case FunctionOperatorType.ToStr: return Text(a[0]);
