@@ -16,7 +16,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.DB.Helpers;
 using DevExpress.Xpo.Helpers;
-using DevExpress.Xpo.Logger;
 
 namespace Alvilia.Komunikace
 {

@@ -67,7 +67,7 @@ public class TorravioDatabaseCredentialsProvider
         catch
         {
             // Chyba (hlavně 401 po rotaci hesla zákazníka) nesmí zůstat v cache navždy.
-            cache.TryRemove(new KeyValuePair<string, Lazy<Task<TorravioDatabaseCredentials>>>(key, entry));
+            ((ICollection<KeyValuePair<string, Lazy<Task<TorravioDatabaseCredentials>>>>)cache).Remove(new KeyValuePair<string, Lazy<Task<TorravioDatabaseCredentials>>>(key, entry));
             throw;
         }
     }
