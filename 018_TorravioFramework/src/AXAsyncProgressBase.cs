@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraWaitForm;
-using DevExpress.Compression;
 
 namespace Torravio.Framework
 {

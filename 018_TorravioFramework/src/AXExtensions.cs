@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Torravio.Framework.Application;
 using DevExpress.Utils;
 using DevExpress.Xpo;
-using DevExpress.XtraEditors.Controls.Rtf;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraRichEdit.Model;

@@ -12,11 +12,11 @@ using System.Threading.Tasks;
 
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
-using Torravio.Framework.Licensing;
 using Torravio.Graphics;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Data.Filtering;
 using System.Windows.Forms;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework
 {
@@ -1839,7 +1839,7 @@ namespace Torravio.Framework
             OnBeforeSerialization(this, new EventArgs());
             EndUpdate(false);
 
-            return ISerializableHelper.SerializeSetting(this, forUserType, null);
+            return ISerializableHelper.SerializeSetting(this, forUserType);
 
 
         }
@@ -2444,7 +2444,7 @@ namespace Torravio.Framework
             foreach (var v in dt)
             {
                 AXDataRight rt = DataSpace.GetIAXObjectRights(v.GetType());
-                if (rt == null || rt.HasDataRight(Licensing.RightEnum.Delete, null, v))
+                if (rt == null || rt.HasDataRight(RightEnum.Delete, null, v))
                     del.Add(v);
             }
             // All permitted objects are deleted in one call; objects without the right are skipped

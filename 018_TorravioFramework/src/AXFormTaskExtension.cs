@@ -3,9 +3,7 @@ using System.Threading.Tasks;
 using DevExpress.Utils.Menu;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraBars.Docking;
 using Torravio.Framework.Application;
-using Torravio.Framework.Excel;
 
 namespace Torravio.Framework
 {

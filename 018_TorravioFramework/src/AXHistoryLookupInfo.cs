@@ -5,8 +5,6 @@ using System.Collections;
 
 namespace Torravio.Framework
 {
-  public delegate CriteriaOperator CustomCriteriaHandler(object sender, CustomCriteriaEventArgs e);
-
   /// <summary>
   /// History lookup: suggests values already stored in one property of DataType, filtered by the
   /// text typed so far.

@@ -6,7 +6,7 @@ namespace Torravio.Framework
   public class CustomCriteriaEventArgs : EventArgs
   {
     public CriteriaOperator Criteria{get;set;}
-    public CustomCriteriaEventArgs(CriteriaOperator op, object data)
+    public CustomCriteriaEventArgs(CriteriaOperator op, object data = null)
     {
       this.Criteria = op;
       this.Data = data;

@@ -1,5 +1,4 @@
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.BrickExporters;
 using DevExpress.XtraPrinting.Native;
 
 namespace Torravio.Framework

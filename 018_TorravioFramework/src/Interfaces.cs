@@ -33,11 +33,6 @@ namespace Torravio.Framework
         void CallBack(object sender, AXInteractionEventArgs e);
     }
 
-    public interface IAXValueInfosHolder
-    {
-        AXValueInfosHolder Values { get; }
-    }
-
     /// <summary>
     /// Lets an async operation ask the listener whether a cancel request is pending.
     /// </summary>

@@ -1,9 +1,7 @@
-using DevExpress.Compression;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection.PortableExecutable;
 
 namespace Torravio.Framework
 {

@@ -1,44 +1,27 @@
 using System.Drawing;
 using System.Xml.Serialization;
-using Torravio.Dashboard;
 using Torravio.Framework.Application;
-using DevExpress.Dashboard;
 using System.Windows.Forms;
 using System.Collections;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Exceptions;
-using DevExpress.Skins;
 using DevExpress.Utils;
-using DevExpress.Xpo.DB.Exceptions;
-using DevExpress.Xpo.Logger.Transport;
-using DevExpress.XtraDiagram.Export;
-using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout;
 using System.Collections.Generic;
 using Torravio.Model;
-using Torravio.Model.CustomCriteria;
 using Torravio.Framework.Classes;
 using Torravio.Framework.Business;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using Torravio.Framework.Controls;
-using Torravio.Framework.Controls.Signature;
 using Torravio.Graphics;
-using Torravio.Framework.Reporting;
-using Torravio.Framework.Wacom;
+using Images = Torravio.Graphics.Images;
 using DevExpress.Utils.Svg;
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using DevExpress.Xpo.Rest;
 using DevExpress.Xpo.Helpers;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.LookAndFeel;
-using DevExpress.Utils.DragDrop;
-using galnotor.Framework.Controls;
-using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid;
 
 namespace Torravio.Framework
 {

@@ -1,6 +1,5 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using Torravio.Framework.Reporting;
 
 namespace Torravio.Framework
 {

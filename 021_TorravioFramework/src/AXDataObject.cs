@@ -387,7 +387,7 @@ namespace Torravio.Framework {
                 AXDataRight right = from.Space.GetIAXObjectRights(from.GetType());
                 // The create right is checked without a property or an instance; any result other
                 // than true, including null, blocks the copy and returns null.
-                if (right != null && right.HasDataRight(RightEnum.Create, null, null) is true) {
+                if (right != null && right.HasDataRight(RightEnum.Create, null, null) == true) {
                     AXDataObject created = (AXDataObject)Activator.CreateInstance(from.GetType(), new object[] { from.Session });
                     CloneObject(from, created);
                     return created;

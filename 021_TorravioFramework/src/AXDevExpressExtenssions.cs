@@ -13,7 +13,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
 using System.Xml.Serialization;
 
 namespace Torravio.Framework

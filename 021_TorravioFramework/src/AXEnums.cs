@@ -33,6 +33,15 @@ public enum IAXObjectChangedReasonEnum
     Deleted = 32,
     Saved = 64,
     All = 127,
+
+    // Names the framework's forms and components use for the same reasons.
+    Changed = PropertyChanged,
+    SetPropertySuccesfull = PropertyChanged,
+    Initialized = Loaded,
+    AfterLoaded = Loaded,
+    ObjectAdded = Created,
+    Reset = Saved,
+    ModificationReset = Saved,
 }
 
 public enum LogSeverityEnum
@@ -45,6 +54,10 @@ public enum LogSeverityEnum
     Normal = 0,
     High = 1,
     Critical = 99,
+
+    // Names the callers use for the same severities.
+    Warning = Normal,
+    Error = High,
 }
 
 /// <summary>
@@ -60,6 +73,3 @@ public enum SavingGroupOrderEnum
 
 public delegate void IAXObjectChangedHandler(object sender, IAXObjectChangedEventArgs e);
 
-public delegate void SavedHandler(object sender, SavedArgs e);
-
-public delegate void SavingExceptionHandler(object sender, SavingExceptionArgs e);

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Reflection;
 using System.Collections.Concurrent;
 using Torravio;
-using Torravio.Core;
 
 namespace Torravio.Framework;
 

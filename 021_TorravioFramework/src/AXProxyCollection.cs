@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
-using Torravio.Core;
 
 namespace Torravio.Framework;
 

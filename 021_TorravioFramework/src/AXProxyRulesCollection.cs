@@ -1,6 +1,5 @@
 using DevExpress.Xpo.Metadata;
 using System;
-using Torravio.Core;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Newtonsoft.Json.Serialization;

@@ -1,6 +1,5 @@
 using System;
 using DevExpress.Xpo.Metadata;
-using Torravio.Core;
 
 namespace Torravio.Framework;
 

@@ -1,5 +1,4 @@
 using System;
-using Torravio.Core;
 
 namespace Torravio.Framework;
 

@@ -7,7 +7,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Helpers;
-using DevExpress.Xpo.Logger;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
 using Microsoft.Data.SqlClient;
@@ -17,14 +16,7 @@ using Timer=System.Timers.Timer;
 using IsolationLevel=System.Data.IsolationLevel;
 using System.ComponentModel;
 using System.Threading;
-using Torravio.Nucleus.Collections;
-using Torravio.Nucleus.Extensions;
-using DevExpress.Xpo.DB.Exceptions;
 
-using static DevExpress.Xpo.DB.DataStoreLongrunnersWatchDog;
-using IAXDataSpaceProvider=Torravio.Framework.Model.Contracts.IAXDataSpaceProvider;
-using XPOCancellationToken=Torravio.Model.Contracts.XPOCancellationToken;
-using Torravio.Framework.Model;
 
 namespace Torravio.Framework;
 

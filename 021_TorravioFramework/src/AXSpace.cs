@@ -1811,6 +1811,31 @@ namespace Torravio.Framework
 
             public CancellationToken CancellationToken => cancellation.Token;
 
+            /// <summary>Loads the collection on a worker thread; the result is the loaded collection.</summary>
+            public Task<ICollection> LoadCollectionAsync(XPBaseCollection collection, CancellationToken cancellationToken)
+            {
+                var token = CancellationTokenSource.CreateLinkedTokenSource(cancellation.Token, cancellationToken).Token;
+                return Task.Run(() =>
+                {
+                    token.ThrowIfCancellationRequested();
+                    collection.Load();
+                    return (ICollection)collection;
+                }, token);
+            }
+
+            /// <summary>Loads the rest of a collection that is loaded only in part; true when it loaded more.</summary>
+            public Task<bool> FetchMoreIfLoadedAsync(XPBaseCollection collection, CancellationToken cancellationToken)
+            {
+                var token = CancellationTokenSource.CreateLinkedTokenSource(cancellation.Token, cancellationToken).Token;
+                return Task.Run(() =>
+                {
+                    token.ThrowIfCancellationRequested();
+                    int before = collection.LoadedRecordsCount;
+                    collection.Reload();
+                    return collection.LoadedRecordsCount > before;
+                }, token);
+            }
+
             /// <summary>
             /// The Exchange makes a second Dispose call a no-op, so the owner's count is
             /// decremented only once.

@@ -2,12 +2,11 @@
 
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Helpers;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.DB.Exceptions;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
+using DevExpress.Xpo.Helpers;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.ComponentModel;

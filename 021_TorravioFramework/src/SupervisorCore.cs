@@ -101,8 +101,10 @@ public partial class SupervisorCore
         DefineModeUser,
         Designer,
         Projektant,
+        ApplicationDeveloper,
         Programmer,
         Programator = Programmer,
+        Developer = Programmer,
         SoftDeveloper,
         Field,
         XmlSerialization,
@@ -666,6 +668,7 @@ public partial class SupervisorCore
 
     public static void DisconnectFromDatabase()
     {
+        objectTypes = null;
         lock (layers)
         {
             foreach (var layer in layers.Values)
@@ -773,6 +776,22 @@ public partial class SupervisorCore
     public static void AddSessionToBag(Session session, string name)
     {
         sessionBag.Add((new WeakReference<Session>(session), name));
+    }
+
+    private static Dictionary<string, XPObjectType> objectTypes;
+
+    /// <summary>The persistent classes registered in the database (its XPObjectType rows), by type name.</summary>
+    public static Dictionary<string, XPObjectType> ObjectTypes
+    {
+        get
+        {
+            if (objectTypes == null)
+            {
+                var session = GetSession();
+                objectTypes = new XPCollection<XPObjectType>(session).ToDictionary(x => x.TypeName);
+            }
+            return objectTypes;
+        }
     }
 
     /// <summary>The database server's time (here the time of the machine that holds the data).</summary>

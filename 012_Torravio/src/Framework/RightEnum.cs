@@ -9,9 +9,14 @@ namespace Torravio.Framework
     public enum RightEnum
     {
         Nothing = 0,
+        None = Nothing,
         Read = 1,
+        View = Read,
         Edit = 2,
+        Write = Edit,
+        Protected = Edit,
         Create = 4,
+        New = Create,
         Delete = 8,
         All = 15
     }

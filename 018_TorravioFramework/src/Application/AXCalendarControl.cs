@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Xml.Serialization;
-using Torravio.Framework.Controls;
 using System;
 using System.Windows.Forms;
 using System.Drawing.Design;

@@ -1,9 +1,6 @@
 using DevExpress.Xpo;
 using System;
 using System.ComponentModel;
-using Torravio.Framework.Authorization;
-using Torravio.Framework.Dialogs;
-using Torravio.Framework.Logging;
 
 namespace Torravio.Framework.Application
 {

@@ -1,6 +1,6 @@
 using DevExpress.Xpo;
 using System.ComponentModel;
-using Torravio.Framework.Logging;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework.Application
 {

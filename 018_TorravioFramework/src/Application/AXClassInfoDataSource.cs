@@ -1,7 +1,5 @@
 using DevExpress.Xpo;
 using System.ComponentModel;
-using Torravio.Framework.Dialogs;
-using Torravio.Framework.Logging;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;

@@ -5,9 +5,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Torravio.Framework.Dialogs;
-using Torravio.Framework.Logging;
-using Torravio.Framework.Utils;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -108,7 +105,7 @@ namespace Torravio.Framework.Application
         {
             try
             {
-                AXSpace.AsyncOperation operation = loadDataSpace.BeginAsyncOperation(cancellation);
+                AXSpace.AsyncOperation operation = loadDataSpace.BeginAsyncOperation(cancellation.Token);
                 try
                 {
                     ICollection data = await operation.LoadCollectionAsync(loadCollection, cancellation.Token).ConfigureAwait(false);
@@ -185,7 +182,7 @@ namespace Torravio.Framework.Application
                    loadCollection.LoadingEnabled &&
                    loadCollection.LoadedRecordsCount != loadCollection.RecordsCount)
             {
-                AXSpace.AsyncOperation operation = DataSpace.BeginAsyncOperation(null);
+                AXSpace.AsyncOperation operation = DataSpace.BeginAsyncOperation();
                 try
                 {
                     _ = await operation.FetchMoreIfLoadedAsync(loadCollection, cancellationToken).ConfigureAwait(false);
@@ -237,6 +234,20 @@ namespace Torravio.Framework.Application
                     this.asynccallback.Invoke(this, new EventArgs());
                 }
             }
+        }
+
+        /// <summary>
+        /// Runs on the owning thread once a load finished: the operation ends, and the loaded data of the
+        /// current load is kept and applied (a superseded load's data is dropped).
+        /// </summary>
+        private void CompleteLoadedOnOwningThread(ICollection data, int loadVersion, XPBaseCollection loadCollection, AXSpace.AsyncOperation operation)
+        {
+            operation.Dispose();
+            if (loadVersion != Volatile.Read(ref asyncLoadVersion))
+                return;
+            loadeddata = loadCollection;
+            loadedDataVersion = loadVersion;
+            loaded2(loadVersion);
         }
 
         private int memberloadingcounter = 0;

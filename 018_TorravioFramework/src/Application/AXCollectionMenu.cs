@@ -1,5 +1,3 @@
-using Torravio.Framework.Dialogs;
-using Torravio.Framework.Logging;
 
 namespace Torravio.Framework.Application
 {

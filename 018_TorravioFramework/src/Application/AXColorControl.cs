@@ -2,9 +2,8 @@ using DevExpress.Xpo;
 using System;
 using System.ComponentModel;
 using System.Xml.Linq;
-using Torravio.Framework.Authorization;
-using Torravio.Framework.Logging;
 using Torravio.Model;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework.Application
 {

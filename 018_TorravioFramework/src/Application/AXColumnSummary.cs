@@ -1,7 +1,6 @@
 using Torravio.Model;
 using DevExpress.Data;
-using SupervisorCore;
-using SupervisorCore.Validators;
+using static Torravio.Framework.SupervisorCore;
 using System.ComponentModel.DataAnnotations;
 using System.Drawing.Design;
 

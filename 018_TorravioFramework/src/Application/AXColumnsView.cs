@@ -8,15 +8,12 @@
   using System.Reflection;
   using DevExpress.Data.Filtering;
   using DevExpress.LookAndFeel;
-  using DevExpress.Skins;
-  using DevExpress.UserSkins;
   using DevExpress.XtraGrid;
   using DevExpress.XtraGrid.Columns;
   using DevExpress.XtraGrid.Views.Base;
   using DevExpress.XtraGrid.Views.Grid;
   using DevExpress.XtraPivotGrid;
   using DevExpress.Utils.Menu;
-  using DevExpress.XtraGrid.Views.Layout;
   using DevExpress.Utils;
   using DevExpress.Xpo;
   using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -24,8 +21,6 @@
   using HorzAlignment = DevExpress.Utils.HorzAlignment;
   using Torravio.Framework;
   using DevExpress.XtraPrinting;
-  using DevExpress.XtraRichEdit.Layout;
-  using SkiaSharp;
  
   namespace Torravio.Framework.Application
   {
@@ -37,6 +32,10 @@
       /// </summary>
       public class AXColumnsView : AXSerializable, IAXInteractive, IAXDataProvider, IAXDataTypeProvider, IAXDataSelectionProvider, IAXFocusedDataProvider
       {
+          public AXColumnsView(AXForm form, string name = null) : base(form, name)
+          {
+          }
+
           public enum AXGridCellColorSchemeEnum
           {
               Default,

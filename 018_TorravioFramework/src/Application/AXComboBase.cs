@@ -1,4 +1,3 @@
-using Supervisor;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -124,7 +123,7 @@ namespace Torravio.Framework.Application
                         // fills.
                         if (this.DataSource != null && ((IAXDataProvider)this.DataSource).DataSourceMetadata != null)
                         {
-                            string image = ((IAXDataProvider)this.DataSource).DataSourceMetadata.EnumToImage((object)status);
+                            string image = ((IAXDataProvider)this.DataSource).DataSourceMetadata.EnumToImage(status);
                             if (image != null)
                                 this.ValueImages.Add(image);
                             else

@@ -1,5 +1,4 @@
-using Supervisor;
-using SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -159,6 +158,12 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
         get;
         set;
     }
+
+    /// <summary>The property's value, the property named by the caller (the getter it is called from).</summary>
+    public T GetMemberValue<T>(ref T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => GetMemberValue(propertyName, ref value);
+
+    /// <summary>Sets the property named by the caller (the setter it is called from).</summary>
+    public bool SetMemberValue<T>(T value, ref T oldValue, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => SetMemberValue(propertyName, value, ref oldValue);
 
     public T GetMemberValue<T>(string propertyName, ref T value)
     {
@@ -352,7 +357,7 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
         {
             this._IsLoading = true;
             this.OnLoading();
-            ISerializableHelper.SetUpObject((IAXSerializableBase)this, this._Serialization);
+            ISerializableHelper.SetUpObject((IAXSerializable)this, this._Serialization);
             this._IsLoaded = true;
             this._IsLoading = false;
             this.OnAfterLoaded((object)this, EventArgs.Empty);
@@ -422,14 +427,14 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
         this.OnBeforeSerialization((object)this, EventArgs.Empty);
         this.EndUpdate(false);
         this._IsBeingSerialized = true;
-        XElement xmlSerialization = ISerializableHelper.SerializeSetting((IAXSerializableBase)this, forUserType, null);
+        XElement xmlSerialization = ISerializableHelper.SerializeSetting((IAXSerializableBase)this, forUserType);
         this._IsBeingSerialized = false;
         return xmlSerialization;
     }
 
     public XElement XMLSerialization
     {
-        get => this.GetXMLSerialization(Supervisor.SupervisorCore.UserMode);
+        get => this.GetXMLSerialization(SupervisorCore.UserMode);
         // Any new value marks the component unloaded, even when CanBeDeserialized rejected storing
         // it; the next member access then reloads from the stored XML.
         set
@@ -527,7 +532,7 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
         get
         {
             if (this._SerializationInfo == null)
-                this._SerializationInfo = new PropertySerializationInfos((IAXSerializableBase)this, false);
+                this._SerializationInfo = new PropertySerializationInfos((IAXSerializable)this, false);
             return this._SerializationInfo;
         }
     }

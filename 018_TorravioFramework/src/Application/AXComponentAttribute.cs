@@ -33,7 +33,7 @@ namespace Torravio.Framework.Application
     {
       get
       {
-        return string.IsNullOrWhiteSpace(this.ImageName) ? (Image) null : Supervisor.SupervisorCore.LargeImages[this.ImageName];
+        return string.IsNullOrWhiteSpace(this.ImageName) ? (Image) null : Supervisor.LargeImages[this.ImageName];
       }
     }
   }

@@ -1,4 +1,4 @@
-using SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System.Xml.Linq;
 
 namespace Torravio.Framework.Application

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.Data.Filtering;
-using DevExpress.Skins;
 using DevExpress.LookAndFeel;
 
 #endregion Using directives

@@ -1,10 +1,8 @@
-using DevExpress.Utils.Serializing;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Core;
 using System;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

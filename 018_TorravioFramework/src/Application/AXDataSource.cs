@@ -1,7 +1,5 @@
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Services;
 using DevExpress.Xpo;
-using Torravio.Framework.Core.Interfaces;
 using System;
 using System.Collections;
 using System.Drawing.Design;

@@ -1,10 +1,10 @@
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.Serializing;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Core;
 using System.ComponentModel;
 using System.Drawing;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework.Application
 {

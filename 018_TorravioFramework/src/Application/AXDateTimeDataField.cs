@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

@@ -1,8 +1,8 @@
-using DevExpress.Utils.Serializing;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Core;
 using System.ComponentModel;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework.Application
 {

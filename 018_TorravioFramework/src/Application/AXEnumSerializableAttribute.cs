@@ -1,7 +1,6 @@
 using System;
 using Torravio.Framework.Core;
 using System.Xml.Linq;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

@@ -4,8 +4,7 @@ using DevExpress.Data;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Interfaces;
-using Torravio.Framework.Core.Services;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework.Application
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

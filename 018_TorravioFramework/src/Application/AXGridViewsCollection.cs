@@ -2,7 +2,6 @@ using System;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

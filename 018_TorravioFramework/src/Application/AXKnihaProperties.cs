@@ -1,8 +1,6 @@
 using System;
 using DevExpress.Xpo;
-using DevExpress.Xpo.SecurityProvider;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

@@ -7,7 +7,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Services;
 
 namespace Torravio.Framework.Application
 {

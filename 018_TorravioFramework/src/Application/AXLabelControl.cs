@@ -2,9 +2,7 @@ namespace Torravio.Framework.Application
 {
   using System;
   using System.ComponentModel;
-  using DevExpress.XtraRichEdit.Layout;
   using ns = Torravio.Framework.Application;
-  using DevExpress.XtraEditors.DXErrorProvider;
 
   /// <summary>
   /// A label that shows fixed text, the display name of its data source type, or its data as text,
@@ -17,7 +15,7 @@ namespace Torravio.Framework.Application
 
     private LabelTypeEnum _LabelType;
 
-    public AXLabelControl(ns::AXForm form, string name = null) : base(form, name)
+    public AXLabelControl(Torravio.Framework.AXForm form, string name = null) : base(form, name)
     {
 
     }

@@ -223,7 +223,7 @@ namespace Torravio.Framework.Application
       e.IsResetOrPropertyName(new string[] { nameof(ClassInfo) });
 
       // Any change to what defines the query rebuilds the data.
-      if (e.IsPropertyChanged(nameof(ClassInfo), nameof(CollectionType), nameof(Criteria), nameof(UserCriteria), nameof(EnableServerMode), nameof(JoinCriteria)))
+      if (e.IsPropertyChanged(nameof(ClassInfo), "CollectionType", nameof(Criteria), nameof(UserCriteria), nameof(EnableServerMode), "JoinCriteria"))
       {
         UpdateData();
       }

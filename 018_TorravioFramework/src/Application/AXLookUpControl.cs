@@ -1,4 +1,3 @@
-using Torravio.Framework.CoreWinForms;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.Metadata;
 using System;

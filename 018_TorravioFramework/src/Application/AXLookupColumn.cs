@@ -7,12 +7,11 @@ namespace Torravio.Framework.Application
   using System;
   using System.Collections.Generic;
   using System.ComponentModel;
-  using static ns.BandedControl;
 
   /// <summary>
   /// A grid column whose values are picked from related records of LookupClassinfo.
   /// </summary>
-  public class AXLookupColumn : ns.AXColumnBase, ns.IAXLookupControl, ns.IAXLookupInfoProvider, ns.IAXDataTypeProvider, ns.IAXInteractive, ns.IAXDataProvider, ns.IAXFocusedDataProvider
+  public class AXLookupColumn : ns.AXColumnBase, ns.IAXLookupControl, ns.IAXLookupInfoProvider, ns.IAXDataTypeProvider, Torravio.Framework.IAXInteractive, ns.IAXDataProvider, ns.IAXFocusedDataProvider
   {
     private object _Value;
 

@@ -1,5 +1,4 @@
 using Torravio.Framework.Core;
-using Torravio.Graphics.Skia.Drawing;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,8 +7,6 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Xml.Serialization;
 using static Torravio.Framework.Application.AXMenuItem;
-using static Torravio.Framework.CoreWinForms.ImageConverter;
-using static Torravio.Graphics.Skia.Drawing.ImageProvider;
 
 namespace Torravio.Framework.Application
 {

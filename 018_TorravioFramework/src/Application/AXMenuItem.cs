@@ -1,11 +1,8 @@
-using Torravio.Framework.Application.Setup;
 using Torravio.Framework.Core;
 using System;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Xml.Serialization;
-using static Torravio.Framework.CoreWinForms.ConvertorHelpers;
-using static Torravio.Framework.CoreWinForms.ImageConverter;
 
 namespace Torravio.Framework.Application
 {

@@ -11,7 +11,6 @@ using DevExpress.Xpo.Metadata;
 
 using DevExpress.Xpo;
 
-using Torravio.Framework.Windows;
 using Torravio.Model;
 
 namespace Torravio.Framework.Application

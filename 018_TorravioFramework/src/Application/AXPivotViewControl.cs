@@ -25,7 +25,7 @@ namespace Torravio.Framework.Application {
 				HledatMenuButton.Enabled=true;
 				HledatMenuButton.BeginGroup=true;
 				HledatMenuButton.BeginButtonGroup=true;
-				HledatMenuButton.ImageVisibility=AXImageVisibilityEnum.Large;
+				HledatMenuButton.ImageVisibility=AXControl.AXImageVisibilityEnum.Large;
 				HledatMenuButton.Clicked+=((s, e)=> ShowReport(false));
 				ToolbarMenu.Add(HledatMenuButton);
 			}
@@ -36,7 +36,7 @@ namespace Torravio.Framework.Application {
 				TlacitkoSloupcu.ImageName="CustomizeGrid";
 				TlacitkoSloupcu.Caption="Definovat rozměry v tabulce";
 				TlacitkoSloupcu.Enabled=true;
-				TlacitkoSloupcu.ImageVisibility=AXImageVisibilityEnum.Large;
+				TlacitkoSloupcu.ImageVisibility=AXControl.AXImageVisibilityEnum.Large;
 				ToolbarMenu.Add(TlacitkoSloupcu);
 			}
 		}

@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using DevExpress.Data.Filtering;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 namespace Torravio.Framework.Application {
 	/// <summary>
 	/// Serializable component. Initialize with <see cref="BeginInit"/> and use <see cref="EndInit"/> within constructor for proper usage with designer.
@@ -316,6 +317,12 @@ namespace Torravio.Framework.Application {
 		/// <param name="propertyName">Property Name</param>
 		/// <param name="value">Field containing property value.</param>
 		/// <returns></returns>
+		/// <summary>The property's value, the property named by the caller (the getter it is called from).</summary>
+		public T GetMemberValue<T>(ref T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => GetMemberValue(propertyName, ref value);
+
+		/// <summary>Sets the property named by the caller (the setter it is called from).</summary>
+		public bool SetMemberValue<T>(T value, ref T oldValue, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => SetMemberValue(propertyName, value, ref oldValue);
+
 		public virtual T GetMemberValue<T>( string propertyName, ref T value){
 
 			// Every bindable getter triggers lazy loading, so reading any property applies the XML

@@ -3,6 +3,7 @@ using DevExpress.Xpo.Metadata;
 using DevExpress.XtraLayout;
 using System.Linq.Expressions;
 using DevExpress.Xpo;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Torravio.Framework.Application
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 using DevExpress.Xpo.Metadata;
-using SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Torravio.Framework.Application
 {

@@ -8,7 +8,7 @@ using DevExpress.Xpo.DB.Helpers;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.Metadata;
-using DevExpress.Xpo.DB.Exceptions;
+
 using DevExpress.Data;
 using Torravio.Framework.Application;
 using System.Data;

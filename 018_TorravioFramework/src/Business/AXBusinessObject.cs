@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using DevExpress.Xpo.DB.Exceptions;
+
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework.Application;
 using System.Xml.Serialization;

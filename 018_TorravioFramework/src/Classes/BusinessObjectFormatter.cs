@@ -1,14 +1,8 @@
 using System;
 using Torravio.Model;
-using Torravio.Model.Customers;
-using Torravio.Model.Documents;
-using Torravio.Model.Inflows;
-using Torravio.Model.Outflows;
-using Torravio.Model.Persons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Torravio.Framework.Business;
-using ResManInt;
 
 namespace Torravio.Framework.Classes
 {

@@ -5,11 +5,7 @@ using System.ComponentModel;
 
 namespace DevExpress.Data
 {
-    public enum ColumnSortOrder { None, Ascending, Descending }
-
-    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
-
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+    // ColumnSortOrder, UnboundColumnType and SummaryItemType come from the DevExpress.Xpo stand-in (Data/ServerMode.cs).
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 

@@ -40,6 +40,18 @@ namespace DevExpress.Utils
 
         public event EventHandler Changed;
 
+        /// <summary>The font appearances without a font of their own use (the program sets it at start).</summary>
+        public static Font DefaultFont { get; set; } = SystemFonts.DefaultFont;
+
+        /// <summary>Takes over the colors and font the other appearance sets (added for 018 AXExtensions.CopyFrom).</summary>
+        public void Combine(AppearanceObject appearance)
+        {
+            if (appearance == null) return;
+            if (!appearance.BackColor.IsEmpty) BackColor = appearance.BackColor;
+            if (!appearance.ForeColor.IsEmpty) ForeColor = appearance.ForeColor;
+            if (appearance.font != null) Font = appearance.font;
+        }
+
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
         public TextOptions TextOptions { get; } = new TextOptions();

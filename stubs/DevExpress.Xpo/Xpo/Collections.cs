@@ -232,6 +232,12 @@ namespace DevExpress.Xpo
 
         public int Count => Visible.Count;
 
+        /// <summary>Objects loaded so far (the stand-in loads a collection whole).</summary>
+        public int LoadedRecordsCount => IsLoaded ? Count : 0;
+
+        /// <summary>Objects the collection holds when loaded.</summary>
+        public int RecordsCount => Count;
+
         public object this[int index]
         {
             get => Visible[index];
@@ -383,6 +389,21 @@ namespace DevExpress.Xpo
             : base(session, objectClassInfo, theCriteria, sortProperties) { }
 
         public XPCollection(Session session, object theOwner, XPMemberInfo refProperty) : base(session, theOwner, refProperty) { }
+
+        /// <summary>A collection of the same class holding the original collection's objects (not loaded again).</summary>
+        public XPCollection(XPBaseCollection originalCollection) : this(originalCollection.Session, originalCollection.ObjectClassInfo, false)
+        {
+            foreach (var o in originalCollection) BaseAdd(o);
+        }
+
+        /// <summary>A collection of the original collection's objects that fit the filter.</summary>
+        public XPCollection(XPBaseCollection originalCollection, CriteriaOperator copyFilter) : this(originalCollection.Session, originalCollection.ObjectClassInfo, false)
+        {
+            var evaluator = ReferenceEquals(copyFilter, null) ? null
+                : new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(TypeDescriptor.GetProperties(originalCollection.ObjectClassInfo.ClassType), copyFilter);
+            foreach (var o in originalCollection)
+                if (evaluator == null || evaluator.Fit(o)) BaseAdd(o);
+        }
 
         public int Add(object newObject) => BaseAdd(newObject);
 

@@ -31,6 +31,8 @@ namespace DevExpress.Xpo
         public string PropertyName { get; }
         public object OldValue { get; }
         public object NewValue { get; }
+        /// <summary>The stand-in raises object changes for member values only.</summary>
+        public ObjectChangeReason Reason { get; set; } = ObjectChangeReason.PropertyChanged;
     }
 
     public delegate void ObjectChangeEventHandler(object sender, ObjectChangeEventArgs e);

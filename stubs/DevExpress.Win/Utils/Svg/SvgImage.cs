@@ -17,6 +17,30 @@ namespace DevExpress.Utils.Svg
         /// <summary>The SVG document as text.</summary>
         public string Content { get; private set; }
 
+        /// <summary>Width of the image as its svg element gives it (its width, else its view box); 0 when unknown.</summary>
+        public double Width => Dimension("width", 2);
+
+        /// <summary>Height of the image as its svg element gives it (its height, else its view box); 0 when unknown.</summary>
+        public double Height => Dimension("height", 3);
+
+        private double Dimension(string attribute, int viewBoxIndex)
+        {
+            try
+            {
+                var root = System.Xml.Linq.XElement.Parse(Content ?? "");
+                var value = ((string)root.Attribute(attribute))?.TrimEnd('p', 'x');
+                if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d))
+                    return d;
+                var box = ((string)root.Attribute("viewBox"))?.Split(new[] { ' ', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+                if (box != null && box.Length == 4 && double.TryParse(box[viewBoxIndex], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+                    return d;
+            }
+            catch (System.Xml.XmlException)
+            {
+            }
+            return 0;
+        }
+
         public static SvgImage FromStream(Stream stream) => new SvgImage(stream);
 
         public static SvgImage FromFile(string path)

@@ -1,0 +1,40 @@
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
+
+namespace Torravio.Framework;
+
+/// <summary>
+/// The data layer a data space works through: the XPO data layer over the connection provider, with the
+/// switches of the framework's cache and of the data API (the API's data layer is not part of these parts;
+/// its switches are kept so the programs can set them).
+/// </summary>
+public class AXDatalayer : ThreadSafeDataLayer
+{
+    public AXDatalayer(XPDictionary dictionary, IDataStore provider) : base(dictionary, provider)
+    {
+    }
+
+    /// <summary>The layer may answer selects of cached tables from the environment's cache.</summary>
+    public bool CacheEnabled { get; set; } = true;
+
+    /// <summary>Tables this layer never answers from the cache.</summary>
+    public List<string> TypesExcluded { get; } = new List<string>();
+
+    public static bool UseAPI2Select { get; set; }
+    public static bool UseAPI2Modify { get; set; }
+    public static bool UseAPI2Prefetch { get; set; }
+    public static bool UseAPICached { get; set; }
+    public static bool APICaching { get; set; }
+    public static int MaximumSelectsNative { get; set; } = int.MaxValue;
+
+    private static readonly HashSet<string> tablesToBeCached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>Tables cached for every layer, besides those the environment caches.</summary>
+    public static ICollection<string> TablesToBeCached => tablesToBeCached;
+
+    public static bool IsTableToBeCachedStatic(string tableName)
+    {
+        return tableName != null && tablesToBeCached.Contains(tableName);
+    }
+}

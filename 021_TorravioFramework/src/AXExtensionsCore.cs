@@ -1,0 +1,258 @@
+using System.Collections;
+using System.ComponentModel;
+using System.IO;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Text;
+using System.Xml.Linq;
+using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
+using DevExpress.Xpo;
+using DevExpress.Xpo.Metadata;
+
+namespace Torravio.Framework;
+
+/// <summary>
+/// The framework's helpers that need no user interface: member paths ("Adresa.Obec"), type names and keys,
+/// attributes, criteria as predicates, XML streams and the rules and rights of a data type. Written from its
+/// callers (static calls and extension calls).
+/// </summary>
+public static class AXExtensionsCore
+{
+    #region Member paths
+
+    /// <summary>"A.B.C" gives "A".</summary>
+    public static string GetFirstPathMember(this string path)
+    {
+        if (path == null) return null;
+        int dot = path.IndexOf('.');
+        return dot < 0 ? path : path.Substring(0, dot);
+    }
+
+    /// <summary>"A.B.C" gives "B.C"; a path of one member gives null.</summary>
+    public static string RemoveFirstPathMember(this string path)
+    {
+        if (path == null) return null;
+        int dot = path.IndexOf('.');
+        return dot < 0 ? null : path.Substring(dot + 1);
+    }
+
+    /// <summary>"A.B.C" gives "A.B"; a path of one member gives null.</summary>
+    public static string RemoveLastPathMember(this string path)
+    {
+        if (path == null) return null;
+        int dot = path.LastIndexOf('.');
+        return dot < 0 ? null : path.Substring(0, dot);
+    }
+
+    /// <summary>Whether the object's class (its XPO class info, a view's columns, or its .NET type) has the member path.</summary>
+    public static bool ContainsPropery(this object obj, string path)
+    {
+        if (obj == null || string.IsNullOrEmpty(path)) return false;
+        if (obj is ViewRecord record)
+            return record.View.Properties.Cast<ViewProperty>().Any(p => p.Name == path);
+
+        XPClassInfo classInfo = (obj as PersistentBase)?.ClassInfo;
+        if (classInfo != null)
+        {
+            foreach (var name in path.Split('.'))
+            {
+                var member = classInfo?.FindMember(name);
+                if (member == null) return false;
+                classInfo = member.ReferenceType ?? member.CollectionElementType;
+            }
+            return true;
+        }
+
+        Type type = obj.GetType();
+        foreach (var name in path.Split('.'))
+        {
+            var property = type?.GetProperty(name);
+            if (property == null) return false;
+            type = property.PropertyType;
+        }
+        return true;
+    }
+
+    /// <summary>The key of a view's row: the value of the view class's key column.</summary>
+    public static object GetKey(this ViewRecord record)
+    {
+        var key = record.View.ObjectClassInfo.KeyProperty;
+        return key == null ? null : record[key.Name];
+    }
+
+    #endregion
+
+    #region Types and attributes
+
+    /// <summary>The type's name as tasks, metadata and rules are known by (its name without namespace).</summary>
+    public static string GetLocalName(this Type type)
+    {
+        return type?.Name;
+    }
+
+    /// <summary>The key a type is registered under in the proxy's collections.</summary>
+    public static string GetKeyName(Type type)
+    {
+        return type?.FullName;
+    }
+
+    public static Type ToBaseTypeIfNullable(this Type type)
+    {
+        return type == null ? null : Nullable.GetUnderlyingType(type) ?? type;
+    }
+
+    public static bool IsNumeric(this Type type)
+    {
+        switch (Type.GetTypeCode(type.ToBaseTypeIfNullable()))
+        {
+            case TypeCode.Byte:
+            case TypeCode.SByte:
+            case TypeCode.Int16:
+            case TypeCode.UInt16:
+            case TypeCode.Int32:
+            case TypeCode.UInt32:
+            case TypeCode.Int64:
+            case TypeCode.UInt64:
+            case TypeCode.Single:
+            case TypeCode.Double:
+            case TypeCode.Decimal:
+                return type != null && !type.ToBaseTypeIfNullable().IsEnum;
+            default:
+                return false;
+        }
+    }
+
+    /// <summary>Whole-number types (and their nullable forms).</summary>
+    public static bool IsNumericNotDecimal(this Type type)
+    {
+        var t = type.ToBaseTypeIfNullable();
+        return t.IsNumeric() && t != typeof(decimal) && t != typeof(double) && t != typeof(float);
+    }
+
+    /// <summary>The element type of a collection type (XPCollection&lt;T&gt;, IList&lt;T&gt;, an array); null for other types.</summary>
+    public static Type GetCollectionType(this Type type)
+    {
+        if (type == null || type == typeof(string)) return null;
+        if (type.IsArray) return type.GetElementType();
+        for (var t = type; t != null; t = t.BaseType)
+            if (t.IsGenericType && typeof(IEnumerable).IsAssignableFrom(t))
+                return t.GetGenericArguments()[0];
+        return type.GetInterfaces()
+            .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+            ?.GetGenericArguments()[0];
+    }
+
+    public static T GetCustomAttribute<T>(this MemberInfo member) where T : Attribute
+    {
+        return member == null ? null : (T)Attribute.GetCustomAttribute(member, typeof(T), true);
+    }
+
+    /// <summary>Whether the assembly is a user's own library (it carries <see cref="UserAssemblyAttribute"/>).</summary>
+    public static bool IsUserAssembly(Assembly assembly)
+    {
+        return assembly?.GetCustomAttributes(typeof(UserAssemblyAttribute), false).Length > 0;
+    }
+
+    public static PropertyInfo GetPropertyInfo<T, R>(this Expression<Func<T, R>> selector)
+    {
+        Expression body = selector.Body;
+        if (body is UnaryExpression unary) body = unary.Operand;
+        return (body as MemberExpression)?.Member as PropertyInfo;
+    }
+
+    #endregion
+
+    #region Values
+
+    public static D Find<K, D>(IDictionary<K, D> dictionary, K key)
+    {
+        return key != null && dictionary.TryGetValue(key, out var value) ? value : default;
+    }
+
+    public static bool IsAnyOf(this string value, params string[] values)
+    {
+        return values.Contains(value);
+    }
+
+    /// <summary>The text with its first letter upper-cased.</summary>
+    public static string ToFirstUpper(this string text)
+    {
+        return string.IsNullOrEmpty(text) ? text : char.ToUpper(text[0]) + text.Substring(1);
+    }
+
+    /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
+    public static string Trim(string text, int length)
+    {
+        return text == null || text.Length <= length ? text : text.Substring(0, length);
+    }
+
+    /// <summary>The exception's type, message and stack with all its inner exceptions.</summary>
+    public static string ToStringAdv(this Exception ex)
+    {
+        var sb = new StringBuilder();
+        for (var e = ex; e != null; e = e.InnerException)
+        {
+            if (sb.Length > 0) sb.AppendLine("---> ");
+            sb.AppendLine($"{e.GetType().FullName}: {e.Message}");
+            if (e.StackTrace != null) sb.AppendLine(e.StackTrace);
+        }
+        return sb.ToString();
+    }
+
+    public static Stream ToStream(this XElement element)
+    {
+        var stream = new MemoryStream();
+        element.Save(stream);
+        stream.Position = 0;
+        return stream;
+    }
+
+    public static XElement ToXml(this Stream stream)
+    {
+        stream.Position = 0;
+        return XElement.Load(stream);
+    }
+
+    #endregion
+
+    #region Criteria, rules and rights
+
+    /// <summary>The criteria written in the text (a filter); an empty text gives null.</summary>
+    public static CriteriaOperator ToCriteria(this string text, AXSpace space = null)
+    {
+        return string.IsNullOrWhiteSpace(text) ? null : CriteriaOperator.Parse(text);
+    }
+
+    /// <summary>The criteria as text, the form <see cref="ToCriteria"/> reads back.</summary>
+    public static string Serialize(this CriteriaOperator criteria)
+    {
+        return ReferenceEquals(criteria, null) ? null : criteria.ToString();
+    }
+
+    /// <summary>Shows the exception to the user through the platform (<see cref="SupervisorCore.ShowException"/>).</summary>
+    public static void ShowException(this Exception ex, LogSeverityEnum severity = LogSeverityEnum.High, object data = null)
+    {
+        SupervisorCore.ShowException(ex, severity, data);
+    }
+
+    /// <summary>The criteria as a predicate over objects of the class (null without criteria).</summary>
+    public static Func<object, bool> CreatePredicate(this CriteriaOperator criteria, Session session, XPClassInfo classInfo, bool caseSensitive = false)
+    {
+        if (ReferenceEquals(criteria, null)) return null;
+        var evaluator = new ExpressionEvaluator(TypeDescriptor.GetProperties(classInfo.ClassType), criteria);
+        return obj => evaluator.Fit(obj);
+    }
+
+    public static AXDataRule GetIAXObjectRules(Type type, AXSpace space)
+    {
+        return SupervisorCore.Proxy.GetDataRules(type, space);
+    }
+
+    public static AXDataRight GetIAXObjectRights(Type type, AXSpace space)
+    {
+        return SupervisorCore.Proxy.GetRights(type, space);
+    }
+
+    #endregion
+}
