@@ -1,0 +1,83 @@
+using System.Linq;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Framework
+{
+    public class TestZakazka : AXDataObject
+    {
+        private string _Nazev;
+        private decimal _Cena;
+
+        public TestZakazka(Session session) : base(session) { }
+
+        [Key(true)]
+        public int Oid { get; set; }
+
+        [AXBindable("Název")]
+        public string Nazev { get { return GetMemberValue<string>("Nazev", ref _Nazev); } set { SetMemberValue<string>("Nazev", value, ref _Nazev); } }
+
+        [AXBindable("Cena", "n2")]
+        public decimal Cena { get { return GetMemberValue<decimal>("Cena", ref _Cena); } set { SetMemberValue<decimal>("Cena", value, ref _Cena); } }
+
+        [NonPersistent, AXBindable("Cena s DPH"), AXCalculated(nameof(Cena))]
+        public decimal CenaSDph => Cena * 1.21m;
+    }
+
+    /// <summary>A data object of the framework tracks the changes of a loaded object against its stored values.</summary>
+    [Collection("SupervisorCore")]
+    public class AXDataObjectTests
+    {
+        private static int SavedZakazka(string nazev, decimal cena)
+        {
+            using (var uow = SupervisorCore.GetSession2(null, DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema, null, true))
+            {
+                var zakazka = new TestZakazka(uow) { Nazev = nazev, Cena = cena };
+                uow.CommitChanges();
+                return (int)uow.GetKeyValue(zakazka);
+            }
+        }
+
+        [Fact]
+        public void ChangeOfALoadedObjectIsTrackedAgainstTheStoredValueUntilItIsSetBack()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oid = SavedZakazka("Oprava střechy", 1000m);
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakazka = session.GetObjectByKey<TestZakazka>(oid);
+                Assert.False(zakazka.IsChanged);
+
+                zakazka.Cena = 1250m;
+
+                var zmena = Assert.Single(zakazka.Values.GetChangedValues());
+                Assert.Equal("Cena", zmena.PropertyName);
+                Assert.Equal(1000m, zmena.OriginalValue);
+                Assert.Equal(1250m, zmena.Value);
+                Assert.True(zakazka.IsChanged);
+                Assert.Equal(1000m, zakazka.GetOriginalValue("Cena"));
+
+                zakazka.Cena = 1000m;
+
+                Assert.Empty(zakazka.Values.GetChangedValues());
+                Assert.False(zakazka.IsChanged);
+            }
+        }
+
+        [Fact]
+        public void ACalculatedMemberIsKnownFromTheMembersItIsCalculatedFrom()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakazka = new TestZakazka(session);
+
+                Assert.True(zakazka.IsCalculatedProperty(nameof(TestZakazka.CenaSDph)));
+                Assert.Equal(new[] { nameof(TestZakazka.CenaSDph) }, zakazka.GetPropertiesToBeCalculated(nameof(TestZakazka.Cena)).ToArray());
+                Assert.Empty(zakazka.GetPropertiesToBeCalculated(nameof(TestZakazka.Nazev)));
+            }
+        }
+    }
+}
