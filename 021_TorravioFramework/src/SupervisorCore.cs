@@ -290,6 +290,47 @@ public partial class SupervisorCore
         return null;
     }
 
+    /// <summary>Signs the user in to the application; false for a wrong name or password.</summary>
+    public virtual bool Login(string userName, string password)
+    {
+        return false;
+    }
+
+    public virtual Task<bool> LoginAsync(string userName, string password)
+    {
+        return Task.FromResult(Login(userName, password));
+    }
+
+    /// <summary>Whether a search checks the full-text index of the data.</summary>
+    public virtual bool KontrolovatFulltext => false;
+
+    /// <summary>The data a report prints: the application shapes the printed objects (and their description) for it.</summary>
+    public virtual object GetReportDataStructure(object data, object description = null)
+    {
+        return data;
+    }
+
+    /// <summary>The application completes the dictionary of persistent classes (its own members, aliases).</summary>
+    public virtual void UpdateDictionary(XPDictionary dictionary)
+    {
+    }
+
+    public virtual void UpdateClassInfo(XPClassInfo info)
+    {
+    }
+
+    /// <summary>The application brings the database schema up to date.</summary>
+    public virtual void UpdateSchema(Session session)
+    {
+        session.UpdateSchema();
+    }
+
+    /// <summary>An image of the platform by its name.</summary>
+    public virtual System.Drawing.Image GetImage(string name)
+    {
+        return null;
+    }
+
     public virtual IEnumerable GetCustomSpreadSheetFunctions()
     {
         return Array.Empty<object>();
@@ -792,6 +833,77 @@ public partial class SupervisorCore
             }
             return objectTypes;
         }
+    }
+
+    /// <summary>The class registered in the database under the object type's id.</summary>
+    public static Type GetDataType(int objectTypeOid)
+    {
+        return ObjectTypes.Values.FirstOrDefault(x => x.Oid == objectTypeOid)?.SystemType;
+    }
+
+    /// <summary>The signed-in user's object in the session (the application knows its users).</summary>
+    public static object GetUser(Session session)
+    {
+        return (ApplicationSupervisor ?? PlatformSuperVisor)?.GetUserInternal(session);
+    }
+
+    protected virtual object GetUserInternal(Session session)
+    {
+        return null;
+    }
+
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Session, string> connectionIds =
+        new System.Runtime.CompilerServices.ConditionalWeakTable<Session, string>();
+    private static readonly List<(string id, WeakReference<Session> session)> connections = new List<(string, WeakReference<Session>)>();
+
+    /// <summary>The id of the session's connection (locks taken by it name it).</summary>
+    public static string GetMyConnectionID(Session session)
+    {
+        lock (connections)
+        {
+            return connectionIds.GetValue(session, s =>
+            {
+                var id = Guid.NewGuid().ToString("N");
+                connections.Add((id, new WeakReference<Session>(s)));
+                s.Disposed += (sender, e) => { lock (connections) connections.RemoveAll(c => c.id == id); };
+                return id;
+            });
+        }
+    }
+
+    /// <summary>The ids of the connections still open; a lock of a closed connection is stale.</summary>
+    public static IEnumerable<string> GetActiveConnectionsIDs(Session session)
+    {
+        lock (connections)
+        {
+            connections.RemoveAll(c => !c.session.TryGetTarget(out _));
+            return connections.Select(c => c.id).ToList();
+        }
+    }
+
+    /// <summary>
+    /// A method the program offers to be called by name ("Class.Method" or just "Method"): a public static
+    /// method of a type of the program's assemblies.
+    /// </summary>
+    public static MethodInfo GetApiMethod(string name)
+    {
+        if (string.IsNullOrWhiteSpace(name)) return null;
+        int dot = name.LastIndexOf('.');
+        string typeName = dot < 0 ? null : name.Substring(0, dot);
+        string methodName = dot < 0 ? name : name.Substring(dot + 1);
+        foreach (var assembly in LoadedAssemblies)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            foreach (var type in types)
+            {
+                if (typeName != null && type.Name != typeName && type.FullName != typeName) continue;
+                var method = type.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
+                if (method != null) return method;
+            }
+        }
+        return null;
     }
 
     /// <summary>The database server's time (here the time of the machine that holds the data).</summary>
