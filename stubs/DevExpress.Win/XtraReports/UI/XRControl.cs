@@ -37,6 +37,12 @@ namespace DevExpress.XtraReports.UI
 
         public PointF LocationF { get; set; }
 
+        public Utils.PointFloat LocationFloat
+        {
+            get => new Utils.PointFloat(LocationF.X, LocationF.Y);
+            set => LocationF = value;
+        }
+
         public SizeF SizeF { get; set; } = new SizeF(100, 23);
 
         public float WidthF { get => SizeF.Width; set => SizeF = new SizeF(value, SizeF.Height); }

@@ -1,0 +1,186 @@
+// Stand-in for the ribbon and bar items of DevExpress.XtraScheduler.UI (DevExpress isn't served): bar
+// items bound to a scheduler by its bar controller; the code handles their clicks like any bar item.
+using System.Collections.Generic;
+using System.ComponentModel;
+using DevExpress.XtraBars;
+
+namespace DevExpress.XtraScheduler.UI
+{
+    public class ViewZoomOutItem : BarButtonItem
+    {
+    }
+
+    public class ViewZoomInItem : BarButtonItem
+    {
+    }
+
+    public class ToggleRecurrenceItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToWorkWeekViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToWeekViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToTimelineViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToMonthViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToGanttViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToFullWeekViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchToDayViewItem : BarCheckItem
+    {
+    }
+
+    public class SwitchTimeScalesCaptionItem : BarCheckItem
+    {
+    }
+
+    public class SwitchShowWorkTimeOnlyItem : BarCheckItem
+    {
+    }
+
+    public class SplitAppointmentItem : BarButtonItem
+    {
+    }
+
+    public class SaveScheduleItem : BarButtonItem
+    {
+    }
+
+    public class PrintPreviewItem : BarButtonItem
+    {
+    }
+
+    public class PrintPageSetupItem : BarButtonItem
+    {
+    }
+
+    public class PrintItem : BarButtonItem
+    {
+    }
+
+    public class OpenScheduleItem : BarButtonItem
+    {
+    }
+
+    public class NewRecurringAppointmentItem : BarButtonItem
+    {
+    }
+
+    public class NewAppointmentItem : BarButtonItem
+    {
+    }
+
+    public class NavigateViewForwardItem : BarButtonItem
+    {
+    }
+
+    public class NavigateViewBackwardItem : BarButtonItem
+    {
+    }
+
+    public class GroupByResourceItem : BarCheckItem
+    {
+    }
+
+    public class GroupByNoneItem : BarCheckItem
+    {
+    }
+
+    public class GroupByDateItem : BarCheckItem
+    {
+    }
+
+    public class EditSeriesUICommandItem : BarButtonItem
+    {
+    }
+
+    public class EditOccurrenceUICommandItem : BarButtonItem
+    {
+    }
+
+    public class EditAppointmentQueryItem : BarSubItem
+    {
+    }
+
+    public class DeleteSeriesItem : BarButtonItem
+    {
+    }
+
+    public class DeleteOccurrenceItem : BarButtonItem
+    {
+    }
+
+    public class DeleteAppointmentsItem : BarSubItem
+    {
+    }
+
+    public class ChangeScaleWidthItem : BarEditItem
+    {
+    }
+
+    public class ChangeAppointmentStatusItem : BarSubItem
+    {
+    }
+
+    public class ChangeAppointmentReminderItem : BarSubItem
+    {
+    }
+
+    public class ChangeAppointmentLabelItem : BarSubItem
+    {
+    }
+
+    public class SwitchTimeScalesItem : BarSubItem
+    {
+    }
+
+    public class SchedulerBarController : Component
+    {
+        public SchedulerBarController() { }
+
+        public SchedulerBarController(IContainer container) => container?.Add(this);
+
+        public SchedulerControl Control { get; set; }
+
+        public List<BarItem> BarItems { get; } = new List<BarItem>();
+    }
+
+    public class SchedulerBar : Bar
+    {
+        public SchedulerControl Control { get; set; }
+    }
+
+    public class ArrangeBar : SchedulerBar { }
+
+    public class LayoutBar : SchedulerBar { }
+
+    public class NavigatorBar : SchedulerBar { }
+
+    public class ActionsBar : SchedulerBar { }
+
+    public class RepositoryItemDuration : XtraEditors.Repository.RepositoryItemComboBox
+    {
+    }
+
+    /// <summary>A tree of the scheduler's resources.</summary>
+    public class ResourcesTree : XtraTreeList.TreeList
+    {
+        public SchedulerControl SchedulerControl { get; set; }
+    }
+}
