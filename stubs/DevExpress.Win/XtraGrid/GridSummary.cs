@@ -63,5 +63,7 @@ namespace DevExpress.XtraGrid
 {
     public enum ColumnSortMode { Default, Value, DisplayText, Custom }
 
+    public enum ColumnFilterMode { Value, DisplayText }
+
     public enum ColumnGroupInterval { Default, Value, Date, DateMonth, DateYear, DateRange, Alphabetical, DisplayText, DateQuarter, DateWeekOfYear, DateWeekOfMonth, DateDayOfWeek }
 }

@@ -106,6 +106,7 @@ namespace DevExpress.XtraScheduler
     {
         public DateTime Start => Count == 0 ? DateTime.MinValue : this.Min(i => i.Start);
         public DateTime End => Count == 0 ? DateTime.MinValue : this.Max(i => i.End);
+        public TimeSpan Duration => End - Start;
     }
 
     public class AppointmentStatus

@@ -59,6 +59,32 @@ namespace DevExpress.XtraTreeList
         public event NodeEventHandler AfterCheckNode;
         public event VirtualTreeGetChildNodesEventHandler VirtualTreeGetChildNodes;
         public event VirtualTreeGetCellValueEventHandler VirtualTreeGetCellValue;
+        public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
+        public event CustomDrawRowEventHandler CustomDrawRow;
+        public event CustomDrawColumnHeaderEventHandler CustomDrawColumnHeader;
+        public event CustomDrawNodeImagesEventHandler CustomDrawNodeImages;
+        public event GetCustomNodeCellEditEventHandler CustomNodeCellEdit;
+        public event CompareNodeValuesEventHandler CompareNodeValues;
+        public event CalcNodeDragImageIndexEventHandler CalcNodeDragImageIndex;
+        public event AfterDropNodeEventHandler AfterDropNode;
+        public event GetStateImageEventHandler GetStateImage;
+        public new event FocusedColumnChangedEventHandler FocusedColumnChanged;
+
+        /// <summary>Asks the handlers for a node's state image.</summary>
+        internal void RaiseGetStateImage(TreeListNode node)
+        {
+            if (GetStateImage == null) return;
+            var e = new GetStateImageEventArgs(node, node.StateImageIndex);
+            GetStateImage(this, e);
+            node.StateImageIndex = e.NodeImageIndex;
+        }
+
+        public TreeListOptionsFind OptionsFind { get; } = new TreeListOptionsFind();
+
+        /// <summary>The data row behind a node by its id.</summary>
+        public object GetRow(int nodeId) => FindNodeByID(nodeId)?.DataRow;
+
+        public IEnumerable<TreeListNode> FindNodes(Func<TreeListNode, bool> predicate) => GetNodeList().Where(predicate);
 
         public TreeListNode FocusedNode
         {
@@ -77,7 +103,19 @@ namespace DevExpress.XtraTreeList
             }
         }
 
-        public TreeListColumn FocusedColumn { get; set; }
+        private TreeListColumn focusedColumn;
+
+        public TreeListColumn FocusedColumn
+        {
+            get => focusedColumn;
+            set
+            {
+                if (focusedColumn == value) return;
+                var old = focusedColumn;
+                focusedColumn = value;
+                FocusedColumnChanged?.Invoke(this, new FocusedColumnChangedEventArgs(old, value));
+            }
+        }
 
         private ViewInfo.TreeListViewInfo viewInfo;
 

@@ -10,6 +10,7 @@ namespace DevExpress.XtraTreeList
         public bool AutoPopulateColumns { get; set; } = true;
         public bool AllowExpandOnDblClick { get; set; } = true;
         public bool KeepSelectedOnClick { get; set; } = true;
+        public bool ExpandNodesOnFiltering { get; set; }
     }
 
     public class TreeListOptionsView
@@ -36,6 +37,16 @@ namespace DevExpress.XtraTreeList
         public bool EnableAppearanceFocusedCell { get; set; } = true;
         public bool EnableAppearanceFocusedRow { get; set; } = true;
     }
+
+    public class TreeListOptionsFind
+    {
+        public FindPanelBehavior Behavior { get; set; }
+        public bool AlwaysVisible { get; set; }
+        public bool AllowFindPanel { get; set; } = true;
+        public int FindDelay { get; set; } = 1000;
+    }
+
+    public enum FindPanelBehavior { Default, Filter, Search }
 
     public enum ShowFilterPanelMode { Default, ShowAlways, Never }
 

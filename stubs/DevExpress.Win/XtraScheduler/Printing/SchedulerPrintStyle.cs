@@ -7,7 +7,17 @@ namespace DevExpress.XtraScheduler.Printing
         public bool PrintAllAppointments { get; set; }
         public bool PrintWeekends { get; set; } = true;
         public string DisplayName { get; set; }
+        public System.Drawing.Printing.PageSettings PageSettings { get; } = new System.Drawing.Printing.PageSettings();
+        public PrintColorConverter ColorConverter { get; set; }
     }
+
+    public class PrintColorConverter
+    {
+    }
+
+    public class FullColorPrintColorConverter : PrintColorConverter { }
+    public class GrayScalePrintColorConverter : PrintColorConverter { }
+    public class BlackAndWhitePrintColorConverter : PrintColorConverter { }
 }
 
 namespace DevExpress.XtraScheduler

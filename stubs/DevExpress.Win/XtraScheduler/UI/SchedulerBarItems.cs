@@ -132,13 +132,14 @@ namespace DevExpress.XtraScheduler.UI
 
     public class ChangeScaleWidthItem : BarEditItem
     {
+        public bool UseCommandCaption { get; set; }
     }
 
     public class ChangeAppointmentStatusItem : BarSubItem
     {
     }
 
-    public class ChangeAppointmentReminderItem : BarSubItem
+    public class ChangeAppointmentReminderItem : BarEditItem
     {
     }
 
@@ -161,8 +162,10 @@ namespace DevExpress.XtraScheduler.UI
         public List<BarItem> BarItems { get; } = new List<BarItem>();
     }
 
-    public class SchedulerBar : Bar
+    public class SchedulerBar : Bar, System.IDisposable
     {
+        public void Dispose() { }
+
         public SchedulerControl Control { get; set; }
     }
 
@@ -176,6 +179,9 @@ namespace DevExpress.XtraScheduler.UI
 
     public class RepositoryItemDuration : XtraEditors.Repository.RepositoryItemComboBox
     {
+        public string DisabledStateText { get; set; }
+        public bool ShowEmptyItem { get; set; }
+        public bool ValidateOnEnterKey { get; set; }
     }
 
     /// <summary>A tree of the scheduler's resources.</summary>

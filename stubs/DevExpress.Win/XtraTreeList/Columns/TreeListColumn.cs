@@ -75,6 +75,8 @@ namespace DevExpress.XtraTreeList.Columns
 
         public XtraGrid.ColumnSortMode SortMode { get; set; }
 
+        public XtraGrid.ColumnFilterMode FilterMode { get; set; }
+
         internal string FormatValue(object value)
         {
             if (value == null) return "";
@@ -151,6 +153,7 @@ namespace DevExpress.XtraTreeList.Columns
         public bool AllowSize { get; set; } = true;
         public bool ShowInCustomizationForm { get; set; } = true;
         public bool FixedWidth { get; set; }
+        public bool AllowMoveToCustomizationForm { get; set; } = true;
     }
 
     public enum FixedStyle { None, Left, Right }

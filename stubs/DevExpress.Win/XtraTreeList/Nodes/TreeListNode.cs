@@ -157,6 +157,7 @@ namespace DevExpress.XtraTreeList.Nodes
         internal void UpdateText()
         {
             var shown = TreeList.Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList();
+            TreeList.RaiseGetStateImage(this);
             TreeNode.Text = shown.Count == 0 ? Convert.ToString(DataRow ?? "") : string.Join("   ", shown.Select(c => GetDisplayText(c)));
         }
 
