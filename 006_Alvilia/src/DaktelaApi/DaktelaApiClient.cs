@@ -1,3 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Net;
 using System.Text;
 using System.Text.Json;

@@ -1,3 +1,8 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Text.Json.Serialization;
 
 namespace DaktelaApi;

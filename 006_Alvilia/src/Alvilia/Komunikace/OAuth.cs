@@ -1,3 +1,5 @@
+using System.Net.Http;
+using System.Threading.Tasks;
 using IdentityModel.Client;
 
 namespace Alvilia.Komunikace;

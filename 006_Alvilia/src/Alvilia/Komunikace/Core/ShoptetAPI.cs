@@ -1,3 +1,8 @@
+using System.Net.Http;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 
 namespace Alvilia.Komunikace.Core;
