@@ -283,8 +283,8 @@ namespace Torravio.Framework
             StringBuilder vystup = new StringBuilder();
             try
             {
-                vystup.AppendLine($"  Stav runtime: cekajicich uloh v ThreadPoolu={ThreadPool.PendingWorkItemCount}, " +
-                    $"dokoncenych={ThreadPool.CompletedWorkItemCount}, " +
+                // .NET Framework counts no thread-pool work items, so only the process's threads are given.
+                vystup.AppendLine($"  Stav runtime: " +
                     $"vlaken v procesu={Process.GetCurrentProcess().Threads.Count}");
                 if (Debugger.IsAttached)
                 {
@@ -315,7 +315,15 @@ namespace Torravio.Framework
             /// Reference equality is used so that distinct objects with overridden Equals are not
             /// merged, and so that no user Equals or GetHashCode code runs during the search.
             /// </summary>
-            private readonly HashSet<object> navstivene = new HashSet<object>(ReferenceEqualityComparer.Instance);
+            private readonly HashSet<object> navstivene = new HashSet<object>(PodleReference.Instance);
+
+            // .NET Framework has no ReferenceEqualityComparer: objects are equal only when they are the same object.
+            private sealed class PodleReference : IEqualityComparer<object>
+            {
+                public static readonly PodleReference Instance = new PodleReference();
+                bool IEqualityComparer<object>.Equals(object x, object y) => ReferenceEquals(x, y);
+                public int GetHashCode(object obj) => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
+            }
             private readonly Queue<(object Uzel, string Cesta, int Hloubka)> fronta = new Queue<(object, string, int)>();
             private readonly Stopwatch stopky = new Stopwatch();
 

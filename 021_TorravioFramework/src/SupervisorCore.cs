@@ -225,8 +225,31 @@ public partial class SupervisorCore
             }
 
             foreach (var type in types)
+            {
+                if (type.IsEnum)
+                    criteriaEnums[type.FullName] = type;
                 TypeReadByReflection?.Invoke(type);
+            }
         }
+    }
+
+    private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, Type> criteriaEnums =
+        new System.Collections.Concurrent.ConcurrentDictionary<string, Type>();
+
+    /// <summary>The enums of the program's assemblies, by full name (criteria name them in their literals).</summary>
+    public static ICollection<Type> CriteriaEnums => criteriaEnums.Values;
+
+    /// <summary>
+    /// Forgets the enums of a collectible context's assemblies (a temporary automaton's library being
+    /// unloaded), so nothing of the framework keeps them.
+    /// </summary>
+    public static void UnregisterCollectibleCriteriaEnums(System.Runtime.Loader.AssemblyLoadContext loadContext)
+    {
+        foreach (var item in criteriaEnums.ToList())
+            if (System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(item.Value.Assembly) == loadContext)
+                criteriaEnums.TryRemove(item.Key, out _);
+        lock (loadedAssemblies)
+            loadedAssemblies.RemoveAll(a => System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(a) == loadContext);
     }
 
     /// <summary>The assemblies whose types the framework reads: the framework's own and the entry assembly.</summary>
