@@ -81,3 +81,35 @@ namespace Torravio.Tests.Framework
         }
     }
 }
+
+namespace Torravio.Tests.Framework
+{
+    [AXProxy(typeof(TestZakazka))]
+    public class TestZakazkaRights : AXDataRight
+    {
+        public TestZakazkaRights(AXSpace dataSpace) : base(dataSpace) { }
+
+        // The price may only be read; the rest of the order may be read and edited, not deleted.
+        protected override RightEnum GetDataRightEnum(string propertyName = null, object data = null)
+            => propertyName == nameof(TestZakazka.Cena) ? RightEnum.Read : RightEnum.Read | RightEnum.Edit;
+    }
+
+    /// <summary>The rights of a data type come from the rights class the proxy registered for it.</summary>
+    [Collection("SupervisorCore")]
+    public class AXDataRightTests
+    {
+        [Fact]
+        public void RegisteredRightsGrantOnlyTheFlagsTheyGiveForTheObjectAndItsMembers()
+        {
+            SupervisorCore.Proxy.AddType(typeof(TestZakazkaRights));
+
+            AXDataRight rights = AXExtensionsCore.GetIAXObjectRights(typeof(TestZakazka), null);
+
+            Assert.IsType<TestZakazkaRights>(rights);
+            Assert.True(rights.HasDataRight(RightEnum.Edit));
+            Assert.False(rights.HasDataRight(RightEnum.Edit | RightEnum.Delete));
+            Assert.True(rights.HasDataRight(RightEnum.Read, nameof(TestZakazka.Cena)));
+            Assert.False(rights.HasDataRight(RightEnum.Edit, nameof(TestZakazka.Cena)));
+        }
+    }
+}
