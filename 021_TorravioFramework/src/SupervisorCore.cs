@@ -807,7 +807,12 @@ public partial class SupervisorCore
     public static Session GetSession(object key = null, AutoCreateOption autoCreateOption = AutoCreateOption.SchemaAlreadyExists,
         XPDictionary dictionary = null, bool ownDataLayer = false, IDataLayer dataLayer = null, bool pooled = true, string name = null)
     {
-        return new Session(dataLayer ?? GetDataLayer(dictionary, autoCreateOption, ownDataLayer || !pooled));
+        if (dataLayer != null)
+            return new Session(dataLayer);
+        bool own = ownDataLayer || !pooled || !IsPoolingEnabled;
+        var layer = GetDataLayer(dictionary, autoCreateOption, own);
+        // A data layer of the session's own goes away with the session.
+        return own ? new Session(layer, layer) : new Session(layer);
     }
 
     public static Session GetSession(AutoCreateOption autoCreateOption)
@@ -824,7 +829,8 @@ public partial class SupervisorCore
     /// <summary>A unit of work on its own data layer (schema updates, database creation).</summary>
     public static UnitOfWork GetSession2(object key, AutoCreateOption autoCreateOption, XPDictionary dictionary, bool ownDataLayer, string name = null)
     {
-        return new UnitOfWork(GetDataLayer(dictionary, autoCreateOption, ownDataLayer));
+        var layer = GetDataLayer(dictionary, autoCreateOption, ownDataLayer);
+        return ownDataLayer || !IsPoolingEnabled ? new UnitOfWork(layer, layer) : new UnitOfWork(layer);
     }
 
     /// <summary>A thread-safe session for background work (caches, search, attendance).</summary>
