@@ -37,13 +37,17 @@ public partial class SupervisorCore
         YesNo,
         yesNo = YesNo,
         YesAndNo = YesNo,
+        ANO_NE = YesNo,
         YesNoCancel,
+        ANO_NE_ZRUSIT = YesNoCancel,
         AllYesNoCancel,
         Yes,
         No,
         Cancel,
         Storno = Cancel,
         Continue,
+        Abort,
+        Retry,
         None,
     }
 
@@ -85,16 +89,23 @@ public partial class SupervisorCore
         Rollback,
     }
 
-    /// <summary>Who is working with the program; it decides which serialization (layouts, settings) applies.</summary>
+    /// <summary>
+    /// Who is working with the program; it decides which serialization (layouts, settings) applies. Ordered
+    /// from the plain user up to the programmer and the whole serialization: a property marked for one of
+    /// them is serialized in that mode and in every later one (AXExtensions.IsSerializable compares them).
+    /// </summary>
     public enum UserTypeEnum
     {
         User,
         Normal = User,
+        Uzivatel = User,
+        Uzivatelska = User,
         VseobecnyUzivatel,
         AllUsers = VseobecnyUzivatel,
         UzivatelskyRezim,
         UserInterface,
         UserAdmin,
+        Podnikova = UserAdmin,
         Administrator,
         Admin = Administrator,
         ServisniRezim,
@@ -107,8 +118,10 @@ public partial class SupervisorCore
         Developer = Programmer,
         SoftDeveloper,
         Field,
+        Boolean = Field,
         XmlSerialization,
         VsechnyKonfigurace,
+        Vse = VsechnyKonfigurace,
     }
 
     /// <summary>Kind of database server the program connects to.</summary>
