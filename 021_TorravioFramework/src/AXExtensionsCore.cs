@@ -1,6 +1,8 @@
 using System.Collections;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
@@ -214,9 +216,108 @@ public static class AXExtensionsCore
         return XElement.Load(stream);
     }
 
+    /// <summary>Every key of both sequences once, with the item of each side that has it (else the default).</summary>
+    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
+        Func<A, B, K, R> projection, A defaultA = default, B defaultB = default)
+    {
+        var aLookup = a.ToLookup(selectKeyA);
+        var bLookup = b.ToLookup(selectKeyB);
+        var keys = new HashSet<K>(aLookup.Select(x => x.Key));
+        keys.UnionWith(bLookup.Select(x => x.Key));
+        return from key in keys
+               from xa in aLookup[key].DefaultIfEmpty(defaultA)
+               from xb in bLookup[key].DefaultIfEmpty(defaultB)
+               select projection(xa, xb, key);
+    }
+
+    /// <summary>The items as an array of T, each converted to T.</summary>
+    public static T[] ToArray<T>(IEnumerable items)
+    {
+        return items?.Cast<object>().Select(x => x is T t ? t : (T)Convert.ChangeType(x, typeof(T))).ToArray() ?? Array.Empty<T>();
+    }
+
+    /// <summary>A size in pixels at 96 DPI scaled to the given DPI (rounded, or cut down).</summary>
+    public static int ToDpiIndependent(int value, int dpi, bool round)
+    {
+        double scaled = value * dpi / 96.0;
+        return round ? (int)Math.Round(scaled) : (int)scaled;
+    }
+
+    public static DevExpress.Utils.DefaultBoolean ToDefaultBoolean(bool value)
+    {
+        return value ? DevExpress.Utils.DefaultBoolean.True : DevExpress.Utils.DefaultBoolean.False;
+    }
+
+    /// <summary>A square of the color, <paramref name="size"/> pixels wide.</summary>
+    public static Image GetColorImage(Color color, int size)
+    {
+        var bitmap = new Bitmap(size, size);
+        using (var g = System.Drawing.Graphics.FromImage(bitmap))
+        using (var brush = new SolidBrush(color))
+            g.FillRectangle(brush, 0, 0, size, size);
+        return bitmap;
+    }
+
+    /// <summary>The stream's content, gzip-compressed.</summary>
+    public static byte[] Compress(Stream input)
+    {
+        using (var output = new MemoryStream())
+        {
+            using (var gzip = new GZipStream(output, CompressionMode.Compress, true))
+                input.CopyTo(gzip);
+            return output.ToArray();
+        }
+    }
+
+    /// <summary>The gzip-compressed bytes as a readable stream of their content.</summary>
+    public static Stream Decompress(byte[] source)
+    {
+        var output = new MemoryStream();
+        using (var gzip = new GZipStream(new MemoryStream(source), CompressionMode.Decompress))
+            gzip.CopyTo(output);
+        output.Position = 0;
+        return output;
+    }
+
     #endregion
 
     #region Criteria, rules and rights
+
+    /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>
+    public static XPMemberInfo GetMemberInfo(XPClassInfo classInfo, string path)
+    {
+        XPMemberInfo member = null;
+        foreach (var name in (path ?? "").Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (classInfo == null) return null;
+            member = classInfo.FindMember(name);
+            if (member == null) return null;
+            classInfo = member.ReferenceType ?? member.CollectionElementType;
+        }
+        return member;
+    }
+
+    /// <summary>A search of the text in the full-text member (null for an empty text).</summary>
+    public static CriteriaOperator GetFulltextCriteria(string text, string fulltextMember)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return null;
+        return new FunctionOperator(FunctionOperatorType.Contains, new OperandProperty(fulltextMember), new OperandValue(text.Trim()));
+    }
+
+    /// <summary>Writes the values straight into the objects that fit the condition and saves them; gives their count.</summary>
+    public static int FastUpdate<T>(Session session, Expression<Func<T, bool>> condition, params (string member, object value)[] values)
+    {
+        int count = 0;
+        foreach (var obj in session.Query<T>().Where(condition).ToList())
+        {
+            var classInfo = session.GetClassInfo(obj);
+            foreach (var (member, value) in values)
+                classInfo.GetMember(member).SetValue(obj, value);
+            session.Save(obj);
+            count++;
+        }
+        return count;
+    }
 
     /// <summary>The criteria written in the text (a filter); an empty text gives null.</summary>
     public static CriteriaOperator ToCriteria(this string text, AXSpace space = null)
