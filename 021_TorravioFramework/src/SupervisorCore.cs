@@ -37,13 +37,17 @@ public partial class SupervisorCore
         YesNo,
         yesNo = YesNo,
         YesAndNo = YesNo,
+        ANO_NE = YesNo,
         YesNoCancel,
+        ANO_NE_ZRUSIT = YesNoCancel,
         AllYesNoCancel,
         Yes,
         No,
         Cancel,
         Storno = Cancel,
         Continue,
+        Abort,
+        Retry,
         None,
     }
 
@@ -85,28 +89,39 @@ public partial class SupervisorCore
         Rollback,
     }
 
-    /// <summary>Who is working with the program; it decides which serialization (layouts, settings) applies.</summary>
+    /// <summary>
+    /// Who is working with the program; it decides which serialization (layouts, settings) applies. Ordered
+    /// from the plain user up to the programmer and the whole serialization: a property marked for one of
+    /// them is serialized in that mode and in every later one (AXExtensions.IsSerializable compares them).
+    /// </summary>
     public enum UserTypeEnum
     {
         User,
         Normal = User,
+        Uzivatel = User,
+        Uzivatelska = User,
         VseobecnyUzivatel,
         AllUsers = VseobecnyUzivatel,
         UzivatelskyRezim,
         UserInterface,
         UserAdmin,
+        Podnikova = UserAdmin,
         Administrator,
         Admin = Administrator,
         ServisniRezim,
         DefineModeUser,
         Designer,
         Projektant,
+        ApplicationDeveloper,
         Programmer,
         Programator = Programmer,
+        Developer = Programmer,
         SoftDeveloper,
         Field,
+        Boolean = Field,
         XmlSerialization,
         VsechnyKonfigurace,
+        Vse = VsechnyKonfigurace,
     }
 
     /// <summary>Kind of database server the program connects to.</summary>
@@ -223,8 +238,31 @@ public partial class SupervisorCore
             }
 
             foreach (var type in types)
+            {
+                if (type.IsEnum)
+                    criteriaEnums[type.FullName] = type;
                 TypeReadByReflection?.Invoke(type);
+            }
         }
+    }
+
+    private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, Type> criteriaEnums =
+        new System.Collections.Concurrent.ConcurrentDictionary<string, Type>();
+
+    /// <summary>The enums of the program's assemblies, by full name (criteria name them in their literals).</summary>
+    public static ICollection<Type> CriteriaEnums => criteriaEnums.Values;
+
+    /// <summary>
+    /// Forgets the enums of a collectible context's assemblies (a temporary automaton's library being
+    /// unloaded), so nothing of the framework keeps them.
+    /// </summary>
+    public static void UnregisterCollectibleCriteriaEnums(System.Runtime.Loader.AssemblyLoadContext loadContext)
+    {
+        foreach (var item in criteriaEnums.ToList())
+            if (System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(item.Value.Assembly) == loadContext)
+                criteriaEnums.TryRemove(item.Key, out _);
+        lock (loadedAssemblies)
+            loadedAssemblies.RemoveAll(a => System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(a) == loadContext);
     }
 
     /// <summary>The assemblies whose types the framework reads: the framework's own and the entry assembly.</summary>
@@ -284,6 +322,47 @@ public partial class SupervisorCore
     public virtual string GetStartPageTaskName => null;
 
     public virtual string GetOLAPConnectionStringToCube(string cubeName)
+    {
+        return null;
+    }
+
+    /// <summary>Signs the user in to the application; false for a wrong name or password.</summary>
+    public virtual bool Login(string userName, string password)
+    {
+        return false;
+    }
+
+    public virtual Task<bool> LoginAsync(string userName, string password)
+    {
+        return Task.FromResult(Login(userName, password));
+    }
+
+    /// <summary>Whether a search checks the full-text index of the data.</summary>
+    public virtual bool KontrolovatFulltext => false;
+
+    /// <summary>The data a report prints: the application shapes the printed objects (and their description) for it.</summary>
+    public virtual object GetReportDataStructure(object data, object description = null)
+    {
+        return data;
+    }
+
+    /// <summary>The application completes the dictionary of persistent classes (its own members, aliases).</summary>
+    public virtual void UpdateDictionary(XPDictionary dictionary)
+    {
+    }
+
+    public virtual void UpdateClassInfo(XPClassInfo info)
+    {
+    }
+
+    /// <summary>The application brings the database schema up to date.</summary>
+    public virtual void UpdateSchema(Session session)
+    {
+        session.UpdateSchema();
+    }
+
+    /// <summary>An image of the platform by its name.</summary>
+    public virtual System.Drawing.Image GetImage(string name)
     {
         return null;
     }
@@ -666,6 +745,7 @@ public partial class SupervisorCore
 
     public static void DisconnectFromDatabase()
     {
+        objectTypes = null;
         lock (layers)
         {
             foreach (var layer in layers.Values)
@@ -740,7 +820,12 @@ public partial class SupervisorCore
     public static Session GetSession(object key = null, AutoCreateOption autoCreateOption = AutoCreateOption.SchemaAlreadyExists,
         XPDictionary dictionary = null, bool ownDataLayer = false, IDataLayer dataLayer = null, bool pooled = true, string name = null)
     {
-        return new Session(dataLayer ?? GetDataLayer(dictionary, autoCreateOption, ownDataLayer || !pooled));
+        if (dataLayer != null)
+            return new Session(dataLayer);
+        bool own = ownDataLayer || !pooled || !IsPoolingEnabled;
+        var layer = GetDataLayer(dictionary, autoCreateOption, own);
+        // A data layer of the session's own goes away with the session.
+        return own ? new Session(layer, layer) : new Session(layer);
     }
 
     public static Session GetSession(AutoCreateOption autoCreateOption)
@@ -757,7 +842,8 @@ public partial class SupervisorCore
     /// <summary>A unit of work on its own data layer (schema updates, database creation).</summary>
     public static UnitOfWork GetSession2(object key, AutoCreateOption autoCreateOption, XPDictionary dictionary, bool ownDataLayer, string name = null)
     {
-        return new UnitOfWork(GetDataLayer(dictionary, autoCreateOption, ownDataLayer));
+        var layer = GetDataLayer(dictionary, autoCreateOption, ownDataLayer);
+        return ownDataLayer || !IsPoolingEnabled ? new UnitOfWork(layer, layer) : new UnitOfWork(layer);
     }
 
     /// <summary>A thread-safe session for background work (caches, search, attendance).</summary>
@@ -773,6 +859,93 @@ public partial class SupervisorCore
     public static void AddSessionToBag(Session session, string name)
     {
         sessionBag.Add((new WeakReference<Session>(session), name));
+    }
+
+    private static Dictionary<string, XPObjectType> objectTypes;
+
+    /// <summary>The persistent classes registered in the database (its XPObjectType rows), by type name.</summary>
+    public static Dictionary<string, XPObjectType> ObjectTypes
+    {
+        get
+        {
+            if (objectTypes == null)
+            {
+                var session = GetSession();
+                objectTypes = new XPCollection<XPObjectType>(session).ToDictionary(x => x.TypeName);
+            }
+            return objectTypes;
+        }
+    }
+
+    /// <summary>The class registered in the database under the object type's id.</summary>
+    public static Type GetDataType(int objectTypeOid)
+    {
+        return ObjectTypes.Values.FirstOrDefault(x => x.Oid == objectTypeOid)?.SystemType;
+    }
+
+    /// <summary>The signed-in user's object in the session (the application knows its users).</summary>
+    public static object GetUser(Session session)
+    {
+        return (ApplicationSupervisor ?? PlatformSuperVisor)?.GetUserInternal(session);
+    }
+
+    protected virtual object GetUserInternal(Session session)
+    {
+        return null;
+    }
+
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Session, string> connectionIds =
+        new System.Runtime.CompilerServices.ConditionalWeakTable<Session, string>();
+    private static readonly List<(string id, WeakReference<Session> session)> connections = new List<(string, WeakReference<Session>)>();
+
+    /// <summary>The id of the session's connection (locks taken by it name it).</summary>
+    public static string GetMyConnectionID(Session session)
+    {
+        lock (connections)
+        {
+            return connectionIds.GetValue(session, s =>
+            {
+                var id = Guid.NewGuid().ToString("N");
+                connections.Add((id, new WeakReference<Session>(s)));
+                s.Disposed += (sender, e) => { lock (connections) connections.RemoveAll(c => c.id == id); };
+                return id;
+            });
+        }
+    }
+
+    /// <summary>The ids of the connections still open; a lock of a closed connection is stale.</summary>
+    public static IEnumerable<string> GetActiveConnectionsIDs(Session session)
+    {
+        lock (connections)
+        {
+            connections.RemoveAll(c => !c.session.TryGetTarget(out _));
+            return connections.Select(c => c.id).ToList();
+        }
+    }
+
+    /// <summary>
+    /// A method the program offers to be called by name ("Class.Method" or just "Method"): a public static
+    /// method of a type of the program's assemblies.
+    /// </summary>
+    public static MethodInfo GetApiMethod(string name)
+    {
+        if (string.IsNullOrWhiteSpace(name)) return null;
+        int dot = name.LastIndexOf('.');
+        string typeName = dot < 0 ? null : name.Substring(0, dot);
+        string methodName = dot < 0 ? name : name.Substring(dot + 1);
+        foreach (var assembly in LoadedAssemblies)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            foreach (var type in types)
+            {
+                if (typeName != null && type.Name != typeName && type.FullName != typeName) continue;
+                var method = type.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
+                if (method != null) return method;
+            }
+        }
+        return null;
     }
 
     /// <summary>The database server's time (here the time of the machine that holds the data).</summary>
