@@ -6,6 +6,10 @@ public class AXValidationException : Exception
     public AXValidationException(string message) : base(message)
     {
     }
+
+    public AXValidationException(string message, Exception innerException) : base(message, innerException)
+    {
+    }
 }
 
 /// <summary>Saving a data space failed (validation, uniqueness, references, text length); it carries how severe it is.</summary>

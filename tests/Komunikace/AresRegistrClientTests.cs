@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Alvilia.Komunikace;
 using Alvilia.Komunikace.Core.Api;
 using Alvilia.Komunikace.Core.Client;
 using Alvilia.Komunikace.Core.Model;
@@ -32,7 +33,7 @@ namespace Torravio.Tests.Komunikace
         }
 
         [Fact]
-        public void NotFoundAnswerBecomesApiExceptionCarryingTheServiceError()
+        public void NotFoundAnswerBecomesApiExceptionThatAresTurnsIntoTheUserMessage()
         {
             const string chyba = "{\"kod\":\"NENALEZENO\",\"subKod\":\"VYSTUP_SUBJEKT_NENALEZEN\",\"popis\":\"Subjekt nenalezen\"}";
             using var server = new LocalHttpServer(r => (404, chyba));
@@ -43,6 +44,8 @@ namespace Torravio.Tests.Komunikace
             Assert.Equal(404, ex.ErrorCode);
             Assert.Equal(chyba, ex.ErrorContent);
             Assert.Equal("Error calling VratEkonomickySubjektRs: " + chyba, ex.Message);
+            Assert.Equal("V ARES nebyl nalezen ekonomický subjekt pro IČO 12345679. Zkontrolujte zadané IČO.",
+                ARES.DejUzivatelskouChybuAres(ex, "12345679"));
         }
     }
 }
