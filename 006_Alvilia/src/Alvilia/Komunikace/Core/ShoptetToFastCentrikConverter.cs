@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using shoptet = ShoptetAPI;
+using shoptet = Alvilia.Komunikace.Core.ShoptetAPI;
 using fastcentrik = Alvilia.Komunikace.Core.FastCentrik.Model;
 using System.Globalization;
-using Upgates = UpgatesEshopAPI;
+using Upgates = Alvilia.Komunikace.Core.UpgatesEshopAPI;
 
 namespace Alvilia.Komunikace.Core
 {
