@@ -1,0 +1,117 @@
+// Stand-in for DevExpress XPO (not served here): XPQuery<T>, LINQ over the objects of a class in a
+// session; the query runs as LINQ to objects over what the session loads from the store.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace DevExpress.Xpo
+{
+    public class XPQuery<T> : IOrderedQueryable<T>
+    {
+        public XPQuery(Session session)
+        {
+            Session = session;
+        }
+
+        public Session Session { get; }
+
+        public Type ElementType => typeof(T);
+
+        public Expression Expression => Expression.Constant(this);
+
+        public IQueryProvider Provider => new XPQueryProvider();
+
+        /// <summary>The stored objects of T in the session.</summary>
+        public IEnumerator<T> GetEnumerator() =>
+            Session.LoadAll(Session.GetClassInfo(typeof(T)), false).OfType<T>().ToList().GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>The objects loaded now, as a LINQ to objects source.</summary>
+        internal IQueryable Load() => new EnumerableQuery<T>(this.ToList());
+
+        /// <summary>Runs queries built on an XPQuery as LINQ to objects over the objects it loads.</summary>
+        private sealed class XPQueryProvider : IQueryProvider
+        {
+            public IQueryable CreateQuery(Expression expression) =>
+                (IQueryable)Activator.CreateInstance(typeof(XPQueryable<>).MakeGenericType(ElementOf(expression.Type)), this, expression);
+
+            public IQueryable<TElement> CreateQuery<TElement>(Expression expression) => new XPQueryable<TElement>(this, expression);
+
+            public object Execute(Expression expression)
+            {
+                var loaded = new SourceLoader().Visit(expression);
+                return ((IQueryProvider)new EnumerableQuery<T>(loaded)).Execute(loaded);
+            }
+
+            public TResult Execute<TResult>(Expression expression)
+            {
+                var loaded = new SourceLoader().Visit(expression);
+                return ((IQueryProvider)new EnumerableQuery<TResult>(loaded)).Execute<TResult>(loaded);
+            }
+
+            private static Type ElementOf(Type seqType)
+            {
+                var ienum = seqType.IsGenericType && seqType.GetGenericTypeDefinition() == typeof(IEnumerable<>)
+                    ? seqType
+                    : seqType.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+                return ienum?.GetGenericArguments()[0] ?? seqType;
+            }
+        }
+
+        /// <summary>Puts the loaded objects in place of each XPQuery in an expression.</summary>
+        private sealed class SourceLoader : ExpressionVisitor
+        {
+            protected override Expression VisitConstant(ConstantExpression node)
+            {
+                if (node.Value != null && node.Value.GetType().IsGenericType && node.Value.GetType().GetGenericTypeDefinition() == typeof(XPQuery<>))
+                {
+                    var loaded = (IQueryable)node.Value.GetType().GetMethod(nameof(Load), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(node.Value, null);
+                    return Expression.Constant(loaded, typeof(IQueryable<>).MakeGenericType(loaded.ElementType));
+                }
+                return base.VisitConstant(node);
+            }
+        }
+
+        /// <summary>A query built on an XPQuery; it runs when enumerated.</summary>
+        private sealed class XPQueryable<TElement> : IOrderedQueryable<TElement>
+        {
+            public XPQueryable(IQueryProvider provider, Expression expression)
+            {
+                Provider = provider;
+                Expression = expression;
+            }
+
+            public Type ElementType => typeof(TElement);
+            public Expression Expression { get; }
+            public IQueryProvider Provider { get; }
+
+            public IEnumerator<TElement> GetEnumerator() =>
+                ((IEnumerable<TElement>)new EnumerableQuery<TElement>(new SourceLoader().Visit(Expression))).GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+    }
+
+    /// <summary>Queries over a session, and their async forms (which run at once here).</summary>
+    public static class XPQueryExtensions
+    {
+        public static XPQuery<T> Query<T>(this Session session) => new XPQuery<T>(session);
+
+        public static Task<List<T>> ToListAsync<T>(this IQueryable<T> query, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.ToList());
+
+        public static Task<T[]> ToArrayAsync<T>(this IQueryable<T> query, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.ToArray());
+
+        public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> query, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.FirstOrDefault());
+
+        public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> query, Expression<Func<T, bool>> predicate, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.FirstOrDefault(predicate));
+    }
+}
