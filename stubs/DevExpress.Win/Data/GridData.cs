@@ -1,16 +1,10 @@
-// Stand-in for the grid-side types of DevExpress.Data (DevExpress isn't served): sort order, unbound
-// column types, summary types and the selection-changed event of the data views.
+// Stand-in for the grid-side types of DevExpress.Data (DevExpress isn't served): the selection-changed
+// event of the data views (sort order, unbound column and summary types come from the XPO stand-in).
 using System;
 using System.ComponentModel;
 
 namespace DevExpress.Data
 {
-    public enum ColumnSortOrder { None, Ascending, Descending }
-
-    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
-
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
-
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
     public class SelectionChangedEventArgs : EventArgs
