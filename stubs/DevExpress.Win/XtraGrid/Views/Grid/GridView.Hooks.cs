@@ -19,6 +19,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowCellStyleEventHandler RowCellStyle;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
         public event KeyEventHandler KeyDown;
+        public event Utils.FilterPopupExcelQueryFilterCriteriaEventHandler FilterPopupExcelQueryFilterCriteria;
+        public event Utils.FilterPopupExcelParseFilterCriteriaEventHandler FilterPopupExcelParseFilterCriteria;
+        public event Utils.FilterPopupExcelDataEventHandler FilterPopupExcelData;
 
         internal void RaiseRowClick(RowClickEventArgs e) => RowClick?.Invoke(this, e);
         internal void RaiseRowCellClick(RowCellClickEventArgs e) => RowCellClick?.Invoke(this, e);

@@ -1,0 +1,208 @@
+// Stand-in for DevExpress.XtraPivotGrid.PivotGridControl (DevExpress isn't served): fields, options and
+// events are kept as the code sets them; the control shows the data source's rows through its fields in
+// a plain grid (no cross-tabulation is computed).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraPivotGrid.Data;
+
+namespace DevExpress.XtraPivotGrid
+{
+    public class PivotGridControl : UserControl
+    {
+        private readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AutoGenerateColumns = false };
+        private object dataSource;
+        private int updateCount;
+
+        public PivotGridControl() : this(null) { }
+
+        protected PivotGridControl(PivotGridViewInfoData viewInfoData)
+        {
+            Data = viewInfoData ?? CreateData();
+            Fields = new PivotGridFieldCollection(this);
+            Controls.Add(grid);
+        }
+
+        internal PivotGridViewInfoData Data { get; }
+
+        protected virtual PivotGridViewInfoData CreateData() => new PivotGridViewInfoData();
+
+        public PivotGridFieldCollection Fields { get; }
+
+        public object DataSource
+        {
+            get => dataSource;
+            set { dataSource = value; RefreshData(); }
+        }
+
+        public string OLAPConnectionString { get; set; }
+
+        public OLAPDataProvider OLAPDataProvider { get; set; }
+
+        public bool IsAsyncInProgress => false;
+
+        public Rectangle CustomizationFormBounds { get; set; }
+
+        public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+
+        public PivotGridOptionsLayout OptionsLayout { get; } = new PivotGridOptionsLayout();
+        public PivotGridOptionsFilterPopup OptionsFilterPopup { get; } = new PivotGridOptionsFilterPopup();
+        public PivotGridOptionsPrint OptionsPrint { get; } = new PivotGridOptionsPrint();
+        public PivotGridOptionsBehavior OptionsBehavior { get; } = new PivotGridOptionsBehavior();
+        public PivotGridOptionsCustomization OptionsCustomization { get; } = new PivotGridOptionsCustomization();
+        public PivotGridOptionsData OptionsData { get; } = new PivotGridOptionsData();
+        public PivotGridOptionsView OptionsView { get; } = new PivotGridOptionsView();
+        public PivotGridOptionsMenu OptionsMenu { get; } = new PivotGridOptionsMenu();
+
+        public event PivotFieldFilterChangingEventHandler FieldFilterChanging;
+        public event PivotFieldEventHandler FieldFilterChanged;
+        public event PivotCustomGroupIntervalEventHandler CustomGroupInterval;
+        public event PivotCellValueEventHandler CustomCellValue;
+        public event PopupMenuShowingEventHandler PopupMenuShowing;
+        public event CustomizationFormShowingEventHandler ShowingCustomizationForm;
+        public event EventHandler DataLoadRequested;
+        public event Utils.FilterPopupExcelQueryFilterCriteriaEventHandler FilterPopupExcelQueryFilterCriteria;
+
+        public void BeginUpdate() => updateCount++;
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0) RefreshData();
+        }
+
+        public void BeginRefresh() => BeginUpdate();
+
+        public void EndRefresh() => EndUpdate();
+
+        public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed)
+        {
+            OLAPConnectionString = connectionString;
+            completed?.Invoke(this);
+        }
+
+        public void ShowCustomization() { }
+
+        public void ShowRibbonPrintPreview() { }
+
+        /// <summary>Shows the rows of the data source through the visible fields.</summary>
+        public void RefreshData()
+        {
+            if (updateCount > 0) return;
+            grid.Columns.Clear();
+            grid.Rows.Clear();
+            var rows = (dataSource is IListSource ls ? ls.GetList() : dataSource as IEnumerable)?.Cast<object>().ToList();
+            if (rows == null) return;
+            var fields = Fields.Where(f => f.Visible && !string.IsNullOrEmpty(f.FieldName)).OrderBy(f => f.Area).ThenBy(f => f.AreaIndex).ToList();
+            foreach (var f in fields) grid.Columns.Add(f.FieldName, string.IsNullOrEmpty(f.Caption) ? f.FieldName : f.Caption);
+            foreach (var row in rows)
+            {
+                var props = TypeDescriptor.GetProperties(row);
+                grid.Rows.Add(fields.Select(f => props.Find(f.FieldName, true)?.GetValue(row)).ToArray());
+            }
+        }
+    }
+
+    public class PivotGridFieldCollection : List<PivotGridField>
+    {
+        private readonly PivotGridControl owner;
+        internal PivotGridFieldCollection(PivotGridControl owner) { this.owner = owner; }
+
+        public PivotGridField this[string fieldName] => this.FirstOrDefault(f => f.FieldName == fieldName);
+
+        public PivotGridField Add(string fieldName, PivotArea area)
+        {
+            var f = new PivotGridField(fieldName, area);
+            Add(f);
+            return f;
+        }
+
+        public new void AddRange(IEnumerable<PivotGridField> fields) { base.AddRange(fields); owner.RefreshData(); }
+
+        public PivotGridField GetFieldByName(string name) => this.FirstOrDefault(f => f.Name == name);
+    }
+
+    public class OLAPDataProvider
+    {
+    }
+
+    public class PivotGridOptionsLayout
+    {
+        public bool StoreAllOptions { get; set; }
+        public bool StoreAppearance { get; set; }
+        public bool StoreDataSettings { get; set; } = true;
+        public bool StoreVisualOptions { get; set; } = true;
+        public bool StoreLayoutOptions { get; set; } = true;
+        public bool AddNewGroups { get; set; }
+        public bool StoreFormatRules { get; set; }
+    }
+
+    public class PivotGridOptionsFilterPopup
+    {
+        public bool AllowContextMenu { get; set; } = true;
+        public bool AllowIncrementalSearch { get; set; } = true;
+        public bool AllowMultiSelect { get; set; } = true;
+        public bool ShowToolbar { get; set; } = true;
+        public bool IsRadioMode { get; set; }
+        public PivotGridFilterPopupMode FilterPopupMode { get; set; }
+    }
+
+    public enum PivotGridFilterPopupMode { Default, Classic, Excel }
+
+    public class PivotGridOptionsPrint
+    {
+        public bool PrintColumnHeaders { get; set; } = true;
+        public bool PrintDataHeaders { get; set; } = true;
+        public bool PrintFilterHeaders { get; set; } = true;
+        public bool PrintRowHeaders { get; set; } = true;
+        public bool PrintHeadersOnEveryPage { get; set; }
+        public bool UsePrintAppearance { get; set; }
+    }
+
+    public class PivotGridOptionsBehavior
+    {
+        public bool BestFitAfterLoad { get; set; }
+        public bool ApplyBestFitOnFieldDragging { get; set; }
+        public bool HorizontalScrolling { get; set; }
+        public bool CopyToClipboardWithFieldValues { get; set; }
+    }
+
+    public class PivotGridOptionsCustomization
+    {
+        public bool AllowDrag { get; set; } = true;
+        public bool AllowFilter { get; set; } = true;
+        public bool AllowSort { get; set; } = true;
+        public bool AllowExpand { get; set; } = true;
+        public bool AllowCustomizationForm { get; set; } = true;
+        public bool AllowHideFields { get; set; } = true;
+    }
+
+    public class PivotGridOptionsData
+    {
+        public bool DataFieldUnboundExpressionMode { get; set; }
+        public bool CaseSensitive { get; set; }
+        public bool AutoExpandGroups { get; set; } = true;
+    }
+
+    public class PivotGridOptionsView
+    {
+        public bool ShowColumnGrandTotals { get; set; } = true;
+        public bool ShowRowGrandTotals { get; set; } = true;
+        public bool ShowColumnTotals { get; set; } = true;
+        public bool ShowRowTotals { get; set; } = true;
+        public bool ShowFilterHeaders { get; set; } = true;
+        public bool ShowDataHeaders { get; set; } = true;
+        public bool ShowColumnHeaders { get; set; } = true;
+        public bool ShowRowHeaders { get; set; } = true;
+    }
+
+    public class PivotGridOptionsMenu
+    {
+        public bool EnableFieldValueMenu { get; set; } = true;
+        public bool EnableHeaderAreaMenu { get; set; } = true;
+        public bool EnableHeaderMenu { get; set; } = true;
+    }
+}

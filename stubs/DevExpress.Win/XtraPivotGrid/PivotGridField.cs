@@ -1,0 +1,100 @@
+// Stand-in for DevExpress.XtraPivotGrid fields and their enums (DevExpress isn't served): a field's area,
+// grouping, summary, top values and filter values, kept as the code sets them.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using DevExpress.XtraPivotGrid.Data;
+
+namespace DevExpress.XtraPivotGrid
+{
+    public enum PivotArea { RowArea, ColumnArea, FilterArea, DataArea }
+    public enum PivotFilterType { Excluded, Included }
+    public enum PivotGroupInterval { Default, Date, DateDay, DateDayOfWeek, DateDayOfYear, DateWeekOfMonth, DateWeekOfYear, DateMonth, DateQuarter, DateYear, YearAge, MonthAge, WeekAge, DayAge, Alphabetical, Numeric, Hour, Custom, DateMonthYear, DateQuarterYear, DateHour, DateHourMinute, DateHourMinuteSecond, Minute, Second, DateWeekYear }
+    public enum PivotTopValueType { Absolute, Percent, Sum }
+    public enum PivotSummaryType { Count, Sum, Min, Max, Average, StdDev, StdDevp, Var, Varp, Custom, CountDistinct, Median, Mode }
+    public enum PivotSortOrder { Ascending, Descending }
+
+    public class PivotGridFieldBase : Component
+    {
+        public PivotGridFieldBase() { FilterValues = new PivotGridFieldFilterValues(this); }
+
+        public PivotGridFieldBase(string fieldName, PivotArea area) : this()
+        {
+            FieldName = fieldName;
+            Area = area;
+        }
+
+        public string Name { get; set; } = "";
+        public string FieldName { get; set; } = "";
+        public string Caption { get; set; } = "";
+        public PivotArea Area { get; set; }
+        public virtual int AreaIndex { get; set; } = -1;
+        public bool Visible { get; set; } = true;
+        public int Width { get; set; } = 100;
+        public PivotGroupInterval GroupInterval { get; set; }
+        public int GroupIntervalNumericRange { get; set; } = 10;
+        public int TopValueCount { get; set; }
+        public PivotTopValueType TopValueType { get; set; }
+        public bool TopValueShowOthers { get; set; }
+        public PivotSummaryType SummaryType { get; set; }
+        public PivotSortOrder SortOrder { get; set; }
+        public global::DevExpress.Data.UnboundColumnType UnboundType { get; set; }
+        public string UnboundExpression { get; set; }
+        public string UnboundFieldName { get; set; }
+        public Type DataType { get; set; } = typeof(object);
+        public bool IsOLAPField => false;
+        public PivotGridFieldFilterValues FilterValues { get; protected set; }
+        public Utils.FormatInfo CellFormat { get; } = new Utils.FormatInfo();
+        public Utils.FormatInfo ValueFormat { get; } = new Utils.FormatInfo();
+        public Utils.FormatInfo TotalValueFormat { get; } = new Utils.FormatInfo();
+        public Utils.FormatInfo GrandTotalCellFormat { get; } = new Utils.FormatInfo();
+    }
+
+    public class PivotGridField : PivotGridFieldBase
+    {
+        public PivotGridField() { }
+        public PivotGridField(PivotGridData data) { Data = data; }
+        public PivotGridField(string fieldName, PivotArea area) : base(fieldName, area) { }
+        internal PivotGridData Data { get; }
+        public PivotGridFieldOptionsEx Options { get; } = new PivotGridFieldOptionsEx();
+        public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
+    }
+
+    public class PivotGridFieldOptionsEx
+    {
+        public bool AllowDrag { get; set; } = true;
+        public bool AllowFilter { get; set; } = true;
+        public bool AllowSort { get; set; } = true;
+        public bool AllowExpand { get; set; } = true;
+        public bool ShowInCustomizationForm { get; set; } = true;
+        public bool ShowGrandTotal { get; set; } = true;
+        public bool ShowTotals { get; set; } = true;
+        public bool ShowValues { get; set; } = true;
+        public bool ReadOnly { get; set; }
+    }
+
+    /// <summary>The values a field's filter lets through (included) or keeps out (excluded).</summary>
+    public class PivotGridFieldFilterValues
+    {
+        public PivotGridFieldFilterValues(PivotGridFieldBase field) { Field = field; }
+
+        public PivotGridFieldBase Field { get; }
+        public PivotFilterType FilterType { get; private set; } = PivotFilterType.Excluded;
+        public bool ShowBlanks { get; private set; } = true;
+        public List<object> Values { get; } = new List<object>();
+        public bool HasFilter => FilterType == PivotFilterType.Included || Values.Count > 0;
+
+        public void SetValues(IList<object> values, PivotFilterType filterType, bool showBlanks)
+        {
+            if (!OnChanging(filterType, showBlanks, values)) return;
+            FilterType = filterType;
+            ShowBlanks = showBlanks;
+            Values.Clear();
+            if (values != null) Values.AddRange(values);
+        }
+
+        public void Clear() => SetValues(null, PivotFilterType.Excluded, true);
+
+        protected virtual bool OnChanging(PivotFilterType filterType, bool showBlanks, IList<object> values) => true;
+    }
+}
