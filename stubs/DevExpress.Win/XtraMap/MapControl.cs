@@ -421,6 +421,7 @@ namespace DevExpress.XtraMap
         public MapDot MapDot { get; internal set; }
         public bool InMapItem => MapItem != null;
         public MapItem MapItem { get; internal set; }
+        public IEnumerable<object> HitObjects => MapItem == null ? Enumerable.Empty<object>() : new object[] { MapItem };
     }
 
     public delegate void ViewportChangedEventHandler(object sender, ViewportChangedEventArgs e);

@@ -55,6 +55,7 @@ namespace DevExpress.XtraPivotGrid
         public Utils.Menu.DXPopupMenu Menu { get; }
         public PivotGridField Field { get; internal set; }
         public PivotArea Area { get; internal set; }
+        public PivotGridHitInfo HitInfo { get; } = new PivotGridHitInfo();
         public bool Allow { get; set; } = true;
     }
 

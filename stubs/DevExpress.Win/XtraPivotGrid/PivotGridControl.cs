@@ -125,8 +125,22 @@ namespace DevExpress.XtraPivotGrid
         public PivotGridField GetFieldByName(string name) => this.FirstOrDefault(f => f.Name == name);
     }
 
-    public class OLAPDataProvider
+    public enum OLAPDataProvider { Default, Adomd, OleDb, Xmla }
+
+    [Flags]
+    public enum FilterPopupToolbarButtons { None = 0, ShowOnlyAvailableItems = 1, ShowNewValues = 2, IncrementalSearch = 4, MultiSelection = 8, RadioMode = 16, InvertFilter = 32, All = 63 }
+
+    public enum CustomizationFormLayout { StackedDefault, StackedSideBySide, TopPanelOnly, BottomPanelOnly2by2, BottomPanelOnly1by4 }
+
+    public enum CustomizationFormStyle { Simple, Excel2007 }
+
+    public enum FieldFilterPopupMode { Default, Classic, Excel }
+
+    public enum PivotGridHitTest { None, Cell, Value, HeadersArea }
+
+    public class PivotGridHitInfo
     {
+        public PivotGridHitTest HitTest { get; internal set; }
     }
 
     public class PivotGridOptionsLayout
@@ -138,6 +152,7 @@ namespace DevExpress.XtraPivotGrid
         public bool StoreLayoutOptions { get; set; } = true;
         public bool AddNewGroups { get; set; }
         public bool StoreFormatRules { get; set; }
+        public XtraGrid.Views.Grid.OptionsColumnLayout Columns { get; } = new XtraGrid.Views.Grid.OptionsColumnLayout();
     }
 
     public class PivotGridOptionsFilterPopup
@@ -148,6 +163,9 @@ namespace DevExpress.XtraPivotGrid
         public bool ShowToolbar { get; set; } = true;
         public bool IsRadioMode { get; set; }
         public PivotGridFilterPopupMode FilterPopupMode { get; set; }
+        public FieldFilterPopupMode FieldFilterPopupMode { get; set; }
+        public bool ShowOnlyAvailableItems { get; set; } = true;
+        public FilterPopupToolbarButtons ToolbarButtons { get; set; } = FilterPopupToolbarButtons.All;
     }
 
     public enum PivotGridFilterPopupMode { Default, Classic, Excel }
@@ -160,6 +178,8 @@ namespace DevExpress.XtraPivotGrid
         public bool PrintRowHeaders { get; set; } = true;
         public bool PrintHeadersOnEveryPage { get; set; }
         public bool UsePrintAppearance { get; set; }
+        public bool MergeColumnFieldValues { get; set; } = true;
+        public System.Drawing.Printing.PageSettings PageSettings { get; } = new System.Drawing.Printing.PageSettings();
     }
 
     public class PivotGridOptionsBehavior
@@ -168,6 +188,8 @@ namespace DevExpress.XtraPivotGrid
         public bool ApplyBestFitOnFieldDragging { get; set; }
         public bool HorizontalScrolling { get; set; }
         public bool CopyToClipboardWithFieldValues { get; set; }
+        public int LoadingPanelDelay { get; set; }
+        public bool UseAsyncMode { get; set; }
     }
 
     public class PivotGridOptionsCustomization
@@ -178,6 +200,10 @@ namespace DevExpress.XtraPivotGrid
         public bool AllowExpand { get; set; } = true;
         public bool AllowCustomizationForm { get; set; } = true;
         public bool AllowHideFields { get; set; } = true;
+        public bool AllowFilterInCustomizationForm { get; set; }
+        public bool AllowSortInCustomizationForm { get; set; }
+        public CustomizationFormLayout CustomizationFormLayout { get; set; }
+        public CustomizationFormStyle CustomizationFormStyle { get; set; }
     }
 
     public class PivotGridOptionsData
@@ -185,6 +211,8 @@ namespace DevExpress.XtraPivotGrid
         public bool DataFieldUnboundExpressionMode { get; set; }
         public bool CaseSensitive { get; set; }
         public bool AutoExpandGroups { get; set; } = true;
+        public int DrillDownMaxRowCount { get; set; } = -1;
+        public bool FilterByVisibleFieldsOnly { get; set; }
     }
 
     public class PivotGridOptionsView
@@ -197,6 +225,7 @@ namespace DevExpress.XtraPivotGrid
         public bool ShowDataHeaders { get; set; } = true;
         public bool ShowColumnHeaders { get; set; } = true;
         public bool ShowRowHeaders { get; set; } = true;
+        public XtraEditors.Controls.FilterButtonShowMode HeaderFilterButtonShowMode { get; set; }
     }
 
     public class PivotGridOptionsMenu
@@ -204,5 +233,6 @@ namespace DevExpress.XtraPivotGrid
         public bool EnableFieldValueMenu { get; set; } = true;
         public bool EnableHeaderAreaMenu { get; set; } = true;
         public bool EnableHeaderMenu { get; set; } = true;
+        public bool EnableFormatRulesMenu { get; set; }
     }
 }

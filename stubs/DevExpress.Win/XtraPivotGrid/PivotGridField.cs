@@ -71,6 +71,8 @@ namespace DevExpress.XtraPivotGrid
         public bool ShowTotals { get; set; } = true;
         public bool ShowValues { get; set; } = true;
         public bool ReadOnly { get; set; }
+        public FieldFilterPopupMode FieldFilterPopupMode { get; set; }
+        public bool ShowUnboundExpressionMenu { get; set; }
     }
 
     /// <summary>The values a field's filter lets through (included) or keeps out (excluded).</summary>
@@ -83,6 +85,8 @@ namespace DevExpress.XtraPivotGrid
         public bool ShowBlanks { get; private set; } = true;
         public List<object> Values { get; } = new List<object>();
         public bool HasFilter => FilterType == PivotFilterType.Included || Values.Count > 0;
+        public int Count => Values.Count;
+        public bool IsEmpty => Values.Count == 0;
 
         public void SetValues(IList<object> values, PivotFilterType filterType, bool showBlanks)
         {

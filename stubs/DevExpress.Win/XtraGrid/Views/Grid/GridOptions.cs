@@ -24,7 +24,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AutoCalcPreviewLineCount { get; set; }
         public int BestFitMaxRowCount { get; set; } = -1;
         public GroupFooterShowMode GroupFooterShowMode { get; set; }
-        public Base.FilterButtonShowMode HeaderFilterButtonShowMode { get; set; }
+        public XtraEditors.Controls.FilterButtonShowMode HeaderFilterButtonShowMode { get; set; }
         public Base.ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public bool ShowGroupedColumns { get; set; }
         public DefaultBoolean ShowPreviewRowLines { get; set; }
@@ -150,8 +150,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum FilterButtonShowMode { Default, Button, SmartTag }
-
     public enum ShowFilterPanelMode { Default, ShowAlways, Never }
 
     public enum ColumnFilterPopupMode { Default, Classic, Excel }
