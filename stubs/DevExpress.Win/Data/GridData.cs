@@ -1,5 +1,5 @@
-// Stand-in for the grid-side types of DevExpress.Data (DevExpress isn't served): sort order, unbound
-// column types, summary types and the selection-changed event of the data views.
+// Stand-in for the grid-side types of DevExpress.Data (DevExpress isn't served): the selection-changed
+// event of the data views (sort order, unbound column and summary types come from the XPO stand-in).
 using System;
 using System.ComponentModel;
 
