@@ -265,6 +265,20 @@ public partial class SupervisorCore
             loadedAssemblies.RemoveAll(a => System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(a) == loadContext);
     }
 
+    /// <summary>The classes of the read assemblies that derive from the given type (the type itself left out).</summary>
+    public static IEnumerable<Type> GetLoadedTypes(Type baseType)
+    {
+        var result = new List<Type>();
+        foreach (var assembly in LoadedAssemblies.ToList())
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            result.AddRange(types.Where(t => t != baseType && baseType.IsAssignableFrom(t)));
+        }
+        return result;
+    }
+
     /// <summary>The assemblies whose types the framework reads: the framework's own and the entry assembly.</summary>
     public virtual IList<Assembly> GetAssemblies()
     {
