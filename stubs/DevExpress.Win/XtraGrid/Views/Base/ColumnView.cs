@@ -56,7 +56,7 @@ namespace DevExpress.XtraGrid.Views.Base
             object focused = focusedRowHandle >= 0 ? GetRow(focusedRowHandle) : null;
             list = ResolveList(GridControl?.DataSource, GridControl?.DataMember);
             if (Columns.Count == 0 && list != null && PopulateColumnsOnBind) PopulateColumns();
-            Rebuild();
+            RebuildRows();
             int handle = focused != null ? GetRowHandleOf(focused) : -1;
             if (handle < 0 && rows.Count > 0) handle = Math.Min(Math.Max(focusedRowHandle, 0), rows.Count - 1);
             focusedRowHandle = GridControl.InvalidRowHandle;
@@ -82,6 +82,18 @@ namespace DevExpress.XtraGrid.Views.Base
 
         /// <summary>Rebuilds the row handles: the data rows that pass the filter, in sort order.</summary>
         internal void Rebuild()
+        {
+            object focused = IsValidRowHandle(focusedRowHandle) ? GetRow(focusedRowHandle) : null;
+            RebuildRows();
+            if (focused == null) return;
+            int handle = GetRowHandleOf(focused);
+            if (handle < 0) handle = rows.Count > 0 ? Math.Min(focusedRowHandle, rows.Count - 1) : GridControl.InvalidRowHandle;
+            if (handle == focusedRowHandle) { GridControl?.Host.ShowFocus(this); return; }
+            focusedRowHandle = GridControl.InvalidRowHandle;
+            SetFocusedRow(handle);
+        }
+
+        private void RebuildRows()
         {
             rows = new List<int>();
             selected.Clear();
