@@ -86,6 +86,8 @@ namespace DevExpress.XtraPivotGrid
 
         public void ShowCustomization() { }
 
+        public void BestFit() => grid.AutoResizeColumns();
+
         public void ShowRibbonPrintPreview() { }
 
         /// <summary>Shows the rows of the data source through the visible fields.</summary>
@@ -179,7 +181,13 @@ namespace DevExpress.XtraPivotGrid
         public bool PrintHeadersOnEveryPage { get; set; }
         public bool UsePrintAppearance { get; set; }
         public bool MergeColumnFieldValues { get; set; } = true;
-        public System.Drawing.Printing.PageSettings PageSettings { get; } = new System.Drawing.Printing.PageSettings();
+        public PivotGridPageSettings PageSettings { get; } = new PivotGridPageSettings();
+    }
+
+    public class PivotGridPageSettings
+    {
+        public bool Landscape { get; set; }
+        public System.Drawing.Printing.PaperKind PaperKind { get; set; } = System.Drawing.Printing.PaperKind.A4;
     }
 
     public class PivotGridOptionsBehavior

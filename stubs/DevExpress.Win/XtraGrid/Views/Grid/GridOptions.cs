@@ -143,6 +143,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool StoreLayout { get; set; } = true;
         public bool AddNewColumns { get; set; } = true;
         public bool RemoveOldColumns { get; set; } = true;
+        public bool StoreAppearance { get; set; }
     }
 
     public enum DetailExpandButtonMode { Default, AlwaysEnabled, CheckDefaultDetail, CheckAllDetails }
