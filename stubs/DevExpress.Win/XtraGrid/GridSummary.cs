@@ -52,6 +52,30 @@ namespace DevExpress.XtraGrid
         public bool Enabled { get; set; } = true;
         public object Rule { get; set; }
         public object Tag { get; set; }
+
+        /// <summary>Whether the rule holds for the provider's value (the rule kinds aren't modelled, so none holds).</summary>
+        public bool IsFit(GridFormatRuleValueProvider provider) => false;
+    }
+
+    /// <summary>The value and row a format rule is tested on.</summary>
+    public class GridFormatRuleValueProvider
+    {
+        public GridFormatRuleValueProvider(GridFormatRule rule, Views.Base.ColumnView view)
+        {
+            Rule = rule;
+            View = view;
+        }
+
+        public GridFormatRule Rule { get; }
+        public Views.Base.ColumnView View { get; }
+        public object Value { get; private set; }
+        public int ListSourceRowIndex { get; private set; }
+
+        public void SetData(object value, int listSourceRowIndex)
+        {
+            Value = value;
+            ListSourceRowIndex = listSourceRowIndex;
+        }
     }
 
     public class GridFormatRuleCollection : List<GridFormatRule>

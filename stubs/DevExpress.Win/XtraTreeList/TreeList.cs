@@ -131,6 +131,24 @@ namespace DevExpress.XtraTreeList
 
         public virtual int FixedLineWidth { get; set; } = 2;
 
+        private Handler.TreeListHandler handler;
+
+        internal Handler.TreeListHandler Handler => handler ?? (handler = CreateHandler());
+
+        protected virtual Handler.TreeListHandler CreateHandler() => new Handler.TreeListHandler(this);
+
+        /// <summary>The pixel offset of the top visible node (the TreeView scrolls by whole nodes).</summary>
+        public int TopVisibleNodePixel
+        {
+            get => (TopNode?.Index ?? 0) * ItemHeight;
+            set
+            {
+                var nodes = GetNodeList().Where(n => n.TreeNode.IsVisible || n.ParentNode == null || n.ParentNode.Expanded).ToList();
+                int i = ItemHeight > 0 ? value / ItemHeight : 0;
+                if (i >= 0 && i < nodes.Count) TopNode = nodes[i].TreeNode;
+            }
+        }
+
         protected virtual Utils.IFindPanel CreateFindPanelCore() => null;
 
         /// <summary>The node under a point (the column is the first visible one).</summary>
