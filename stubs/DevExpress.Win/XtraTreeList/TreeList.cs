@@ -81,6 +81,60 @@ namespace DevExpress.XtraTreeList
 
         public TreeListOptionsFind OptionsFind { get; } = new TreeListOptionsFind();
 
+        public TreeListOptionsFilter OptionsFilter { get; } = new TreeListOptionsFilter();
+
+        public TreeListOptionsDragAndDrop OptionsDragAndDrop { get; } = new TreeListOptionsDragAndDrop();
+
+        public TreeListOptionsMenu OptionsMenu { get; } = new TreeListOptionsMenu();
+
+        public TreeListAppearanceCollection Appearance { get; } = new TreeListAppearanceCollection();
+
+        public Utils.ToolTipController ToolTipController { get; set; }
+
+        public Utils.Menu.IDXMenuManager MenuManager { get; set; }
+
+        public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+
+        public object StateImageList
+        {
+            get => StateImageListCore;
+            set => StateImageListCore = value as ImageList;
+        }
+
+        private ImageList StateImageListCore { get => base.StateImageList; set => base.StateImageList = value; }
+
+        public ScrollVisibility HorzScrollVisibility { get; set; }
+
+        public ScrollVisibility VertScrollVisibility { get; set; }
+
+        public event PopupMenuShowingEventHandler PopupMenuShowing;
+
+        /// <summary>Shows the tree list's context menu after the handlers have seen it.</summary>
+        protected virtual void DoShowTreeListMenu(Menu.TreeListMenu menu, HitInfoType hitTest)
+        {
+            var e = new PopupMenuShowingEventArgs(menu, PointToClient(Cursor.Position));
+            PopupMenuShowing?.Invoke(this, e);
+            if (!e.Allow || menu.Items.Count == 0) return;
+            var strip = new ContextMenuStrip();
+            foreach (var item in menu.Items)
+            {
+                var mi = item;
+                strip.Items.Add(new ToolStripMenuItem(mi.Caption, mi.Image, (s, a) => mi.GenerateClickEvent()) { Enabled = mi.Enabled, Visible = mi.Visible });
+            }
+            strip.Show(this, e.Point);
+        }
+
+        /// <summary>Keeps the nodes whose text holds the find text (and their parents) expanded and selects the first.</summary>
+        public void ApplyFindFilter(string text)
+        {
+            var match = string.IsNullOrEmpty(text) ? null : GetNodeList().FirstOrDefault(n => n.TreeNode.Text.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
+            if (match == null) return;
+            for (var p = match.ParentNode; p != null; p = p.ParentNode) p.Expanded = true;
+            FocusedNode = match;
+        }
+
+        public void ForceInitialize() { }
+
         /// <summary>The data row behind a node by its id.</summary>
         public object GetRow(int nodeId) => FindNodeByID(nodeId)?.DataRow;
 

@@ -1,5 +1,7 @@
 // Stand-in for the option sets of DevExpress.XtraTreeList.TreeList (DevExpress isn't served): they keep
-// what the code sets; check boxes and the root lines act on the shown TreeView.
+// what the code sets.
+using System;
+
 namespace DevExpress.XtraTreeList
 {
     public class TreeListOptionsBehavior
@@ -55,4 +57,60 @@ namespace DevExpress.XtraTreeList
     public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
 
     public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
+}
+
+namespace DevExpress.XtraTreeList
+{
+    public enum ScrollVisibility { Never, Always, Auto }
+
+    public enum FilterMode { Default, Standard, Smart, Extended, ParentBranch, EntireBranch, Matches }
+
+    public enum DragNodesMode { None, Single, Multiple }
+
+    public enum DropNodesMode { Default, Standard, Advanced }
+
+    public class TreeListOptionsFilter
+    {
+        public FilterMode FilterMode { get; set; }
+        public bool AllowFilterEditor { get; set; } = true;
+    }
+
+    public class TreeListOptionsDragAndDrop
+    {
+        public DragNodesMode DragNodesMode { get; set; }
+        public DropNodesMode DropNodesMode { get; set; }
+        public bool CanCloneNodesOnDrop { get; set; }
+    }
+
+    public class TreeListOptionsMenu
+    {
+        public bool EnableColumnMenu { get; set; } = true;
+        public bool EnableFooterMenu { get; set; } = true;
+        public bool EnableNodeMenu { get; set; } = true;
+        public bool ShowConditionalFormattingItem { get; set; }
+        public bool ShowExpandCollapseItems { get; set; } = true;
+    }
+
+    public class TreeListAppearanceCollection
+    {
+        public Utils.AppearanceObject Empty { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject Row { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject FocusedRow { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject FocusedCell { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject SelectedRow { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject HideSelectionRow { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject HeaderPanel { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject TreeLine { get; } = new Utils.AppearanceObject();
+    }
+
+    public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
+
+    public class PopupMenuShowingEventArgs : EventArgs
+    {
+        public PopupMenuShowingEventArgs(Menu.TreeListMenu menu, System.Drawing.Point point) { Menu = menu; Point = point; }
+        public Menu.TreeListMenu Menu { get; }
+        public System.Drawing.Point Point { get; }
+        public bool Allow { get; set; } = true;
+        public TreeListHitInfo HitInfo { get; internal set; }
+    }
 }

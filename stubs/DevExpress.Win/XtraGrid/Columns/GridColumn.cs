@@ -170,6 +170,16 @@ namespace DevExpress.XtraGrid.Columns
 
         public ColumnGroupInterval GroupInterval { get; set; }
 
+        public Utils.FormatInfo GroupFormat { get; } = new Utils.FormatInfo();
+
+        public ColumnFilterMode FilterMode { get; set; }
+
+        public string FieldNameSortGroup { get; set; } = "";
+
+        public bool ShowUnboundExpressionMenu { get; set; }
+
+        public Type UnboundDataType { get; set; }
+
         protected virtual void OnFilterGroupingChanged() { }
 
         public string GetTextCaption() => Caption;

@@ -71,6 +71,16 @@ namespace DevExpress.XtraPrinting.Native
             }
         }
 
+        public static void WriteHtml(List<string[]> rows, Stream stream)
+        {
+            var w = new StreamWriter(stream, new UTF8Encoding(false));
+            w.Write("<html><body><table>");
+            foreach (var r in rows)
+                w.Write("<tr>" + string.Concat(r.Select(c => "<td>" + System.Net.WebUtility.HtmlEncode(c) + "</td>")) + "</tr>");
+            w.Write("</table></body></html>");
+            w.Flush();
+        }
+
         public static void WriteText(List<string[]> rows, Stream stream, string separator)
         {
             var w = new StreamWriter(stream, new UTF8Encoding(false));

@@ -124,6 +124,25 @@ namespace DevExpress.XtraReports.UI
 
         public void ExportToCsv(Stream stream, CsvExportOptions options) => DocumentWriters.WriteText(DocumentRows(), stream, options?.Separator ?? ";");
 
+        /// <summary>The report's text rows as the simplest HTML table.</summary>
+        public void ExportToHtml(Stream stream, HtmlExportOptions options) => DocumentWriters.WriteHtml(DocumentRows(), stream);
+
+        public System.Threading.Tasks.Task ExportToHtmlAsync(Stream stream, HtmlExportOptions options)
+        {
+            ExportToHtml(stream, options);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
+        public System.Net.Mail.MailMessage ExportToMail(string from, string to, string subject) => ExportToMail(ExportOptions.MailMessage, from, to, subject);
+
+        /// <summary>A mail message whose HTML body holds the report's text rows.</summary>
+        public System.Net.Mail.MailMessage ExportToMail(MailMessageExportOptions options, string from, string to, string subject)
+        {
+            var ms = new MemoryStream();
+            ExportToHtml(ms, options);
+            return new System.Net.Mail.MailMessage(from, to, subject, System.Text.Encoding.UTF8.GetString(ms.ToArray())) { IsBodyHtml = true };
+        }
+
         public void ExportToCsv(string path, CsvExportOptions options)
         {
             using (var f = File.Create(path)) ExportToCsv(f, options);

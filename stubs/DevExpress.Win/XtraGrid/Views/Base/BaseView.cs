@@ -56,6 +56,27 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public virtual ViewInfo.BaseViewInfo GetViewInfo() => new ViewInfo.BaseViewInfo(this);
 
+        public event System.Windows.Forms.MouseEventHandler MouseDown;
+        public event System.Windows.Forms.MouseEventHandler MouseUp;
+        public event System.Windows.Forms.MouseEventHandler MouseMove;
+        public event EventHandler MouseLeave;
+        public event System.Windows.Forms.KeyEventHandler KeyUp;
+
+        internal void RaiseMouseDown(System.Windows.Forms.MouseEventArgs e) => MouseDown?.Invoke(this, e);
+        internal void RaiseMouseUp(System.Windows.Forms.MouseEventArgs e) => MouseUp?.Invoke(this, e);
+        internal void RaiseMouseMove(System.Windows.Forms.MouseEventArgs e) => MouseMove?.Invoke(this, e);
+        internal void RaiseMouseLeave(EventArgs e) => MouseLeave?.Invoke(this, e);
+        internal void RaiseKeyUp(System.Windows.Forms.KeyEventArgs e) => KeyUp?.Invoke(this, e);
+
+        /// <summary>The view this one was cloned from (a detail view's pattern); null for a main view.</summary>
+        public BaseView SourceView { get; internal set; }
+
+        public bool IsDetailView => SourceView != null;
+
+        public System.Drawing.Point PointToClient(System.Drawing.Point p) => gridControl?.PointToClient(p) ?? p;
+
+        public void ShowRibbonPrintPreview() { }
+
         public event EventHandler Click;
         public event EventHandler DoubleClick;
 

@@ -51,6 +51,53 @@ namespace DevExpress.XtraGrid.Views.Base
             ColumnFilterChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        public event EventHandler StartSorting;
+        public event EventHandler EndSorting;
+        public event RowObjectEventHandler RowUpdated;
+        public event CancelEventHandler ShowingEditor;
+        public event EventHandler ShownEditor;
+        public event CustomColumnSortEventHandler CustomColumnSort;
+
+        /// <summary>The value of a column in a data-source row (by its index in the list).</summary>
+        public object GetListSourceRowCellValue(int listSourceRowIndex, GridColumn column) =>
+            List != null && listSourceRowIndex >= 0 && listSourceRowIndex < List.Count ? GetObjectValue(List[listSourceRowIndex], column) : null;
+
+        public object GetListSourceRowCellValue(int listSourceRowIndex, string fieldName) =>
+            GetListSourceRowCellValue(listSourceRowIndex, Columns.ColumnByFieldName(fieldName) ?? new GridColumn { FieldName = fieldName });
+
+        /// <summary>The value of the focused cell.</summary>
+        public object FocusedValue => FocusedColumn == null ? null : GetRowCellValue(FocusedRowHandle, FocusedColumn);
+
+        public bool ValidateEditor() => PostEditor();
+
+        public RowVisibleState IsRowVisible(int rowHandle) => GridControl?.Host.RowVisibility(rowHandle) ?? RowVisibleState.Hidden;
+
+        internal void RaiseStartSorting() => StartSorting?.Invoke(this, EventArgs.Empty);
+        internal void RaiseEndSorting() => EndSorting?.Invoke(this, EventArgs.Empty);
+        internal void RaiseRowUpdated(int rowHandle) => RowUpdated?.Invoke(this, new RowObjectEventArgs(rowHandle, GetRow(rowHandle)));
+
+        /// <summary>Compares two rows for a column through the handlers (null when none decides).</summary>
+        internal int? CompareCustom(GridColumn column, object value1, object value2, int listSourceRowIndex1, int listSourceRowIndex2)
+        {
+            if (CustomColumnSort == null || column.SortMode != ColumnSortMode.Custom) return null;
+            var e = new CustomColumnSortEventArgs(column, value1, value2, listSourceRowIndex1, listSourceRowIndex2, column.SortOrder)
+            {
+                RowObject1 = List[listSourceRowIndex1],
+                RowObject2 = List[listSourceRowIndex2],
+            };
+            CustomColumnSort(this, e);
+            return e.Handled ? e.Result : (int?)null;
+        }
+
+        internal bool RaiseShowingEditor()
+        {
+            var e = new CancelEventArgs();
+            ShowingEditor?.Invoke(this, e);
+            return !e.Cancel;
+        }
+
+        internal void RaiseShownEditor() => ShownEditor?.Invoke(this, EventArgs.Empty);
+
         public int FindRow(object row) => row == null ? GridControl.InvalidRowHandle : GetRowHandleOf(row) is int h && h >= 0 ? h : GridControl.InvalidRowHandle;
 
         internal virtual bool RaiseCustomDrawCell(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int rowHandle, GridColumn column, object value, string text) => false;
@@ -104,6 +151,43 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool CacheValuesOnRowUpdating { get; set; }
         public bool ImmediateUpdateRowPosition { get; set; } = true;
         public Utils.EditorShowMode EditorShowMode { get; set; }
+    }
+
+    public enum RowVisibleState { Hidden, Visible, Partially }
+
+    public delegate void RowObjectEventHandler(object sender, RowObjectEventArgs e);
+
+    public class RowObjectEventArgs : EventArgs
+    {
+        public RowObjectEventArgs(int rowHandle, object row) { RowHandle = rowHandle; Row = row; }
+        public int RowHandle { get; }
+        public object Row { get; }
+    }
+
+    public delegate void CustomColumnSortEventHandler(object sender, CustomColumnSortEventArgs e);
+
+    public class CustomColumnSortEventArgs : EventArgs
+    {
+        public CustomColumnSortEventArgs(GridColumn column, object value1, object value2, int listSourceRowIndex1, int listSourceRowIndex2, Data.ColumnSortOrder sortOrder)
+        {
+            Column = column;
+            Value1 = value1;
+            Value2 = value2;
+            ListSourceRowIndex1 = listSourceRowIndex1;
+            ListSourceRowIndex2 = listSourceRowIndex2;
+            SortOrder = sortOrder;
+        }
+
+        public GridColumn Column { get; }
+        public object Value1 { get; }
+        public object Value2 { get; }
+        public int ListSourceRowIndex1 { get; }
+        public int ListSourceRowIndex2 { get; }
+        public Data.ColumnSortOrder SortOrder { get; }
+        public object RowObject1 { get; internal set; }
+        public object RowObject2 { get; internal set; }
+        public int Result { get; set; }
+        public bool Handled { get; set; }
     }
 
     public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }

@@ -104,15 +104,18 @@ namespace DevExpress.XtraGrid.Views.Base
                 var sorts = SortInfo.ToList();
                 if (sorts.Count > 0)
                 {
+                    RaiseStartSorting();
                     rows.Sort((a, b) =>
                     {
                         foreach (var s in sorts)
                         {
-                            int c = Comparer.Default.Compare(Normalize(GetListValue(a, s.Column)), Normalize(GetListValue(b, s.Column)));
+                            object va = GetListValue(a, s.Column), vb = GetListValue(b, s.Column);
+                            int c = CompareCustom(s.Column, va, vb, a, b) ?? Comparer.Default.Compare(Normalize(va), Normalize(vb));
                             if (c != 0) return s.SortOrder == Data.ColumnSortOrder.Descending ? -c : c;
                         }
                         return a.CompareTo(b);
                     });
+                    RaiseEndSorting();
                 }
             }
             GridControl?.Host.Reload(this);
@@ -299,6 +302,7 @@ namespace DevExpress.XtraGrid.Views.Base
             else
                 SetPathValue(row, column.FieldName, value);
             CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
+            RaiseRowUpdated(rowHandle);
             GridControl?.Host.Invalidate();
         }
 

@@ -75,5 +75,51 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool Allow { get; set; } = true;
     }
 
+    public delegate void CustomRowCellEditEventHandler(object sender, CustomRowCellEditEventArgs e);
+
+    public class CustomRowCellEditEventArgs : EventArgs
+    {
+        public CustomRowCellEditEventArgs(int rowHandle, GridColumn column, XtraEditors.Repository.RepositoryItem repositoryItem)
+        {
+            RowHandle = rowHandle;
+            Column = column;
+            RepositoryItem = repositoryItem;
+        }
+
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public object CellValue => Column?.View?.GetRowCellValue(RowHandle, Column);
+        public XtraEditors.Repository.RepositoryItem RepositoryItem { get; set; }
+    }
+
+    public delegate void RowHeightEventHandler(object sender, RowHeightEventArgs e);
+
+    public class RowHeightEventArgs : EventArgs
+    {
+        public RowHeightEventArgs(int rowHandle, int rowHeight) { RowHandle = rowHandle; RowHeight = rowHeight; }
+        public int RowHandle { get; }
+        public int RowHeight { get; set; }
+    }
+
+    public delegate void RowIndicatorCustomDrawEventHandler(object sender, RowIndicatorCustomDrawEventArgs e);
+
+    public class RowIndicatorCustomDrawEventArgs : Base.CustomDrawEventArgs
+    {
+        public RowIndicatorCustomDrawEventArgs(Utils.Drawing.GraphicsCache cache, Rectangle bounds, Utils.AppearanceObject appearance, int rowHandle)
+            : base(cache, bounds, appearance) { RowHandle = rowHandle; }
+
+        public int RowHandle { get; }
+        public Utils.Drawing.ObjectInfoArgs Info { get; } = new Utils.Drawing.ObjectInfoArgs();
+    }
+
+    public delegate void MasterRowGetRelationCountEventHandler(object sender, MasterRowGetRelationCountEventArgs e);
+
+    public class MasterRowGetRelationCountEventArgs : EventArgs
+    {
+        public MasterRowGetRelationCountEventArgs(int rowHandle) { RowHandle = rowHandle; }
+        public int RowHandle { get; }
+        public int RelationCount { get; set; }
+    }
+
     public enum GridMenuType { User, Summary, Column, Group, Row, AutoFilter }
 }

@@ -19,6 +19,22 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowCellStyleEventHandler RowCellStyle;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
         public event KeyEventHandler KeyDown;
+        public event RowObjectCustomDrawEventHandler CustomDrawRowPreview;
+        public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
+        public event CustomRowCellEditEventHandler CustomRowCellEdit;
+        public event RowHeightEventHandler MeasurePreviewHeight;
+        public event RowHeightEventHandler CalcRowHeight;
+        public event RowIndicatorCustomDrawEventHandler CustomDrawRowIndicator;
+        public event MasterRowGetRelationCountEventHandler MasterRowGetRelationCount;
+
+        /// <summary>The view of a master row's detail (details aren't shown here).</summary>
+        public BaseView GetVisibleDetailView(int rowHandle) => null;
+
+        public string ChildGridLevelName { get; set; }
+
+        public void ExpandGroupRow(int rowHandle) { }
+
+        public GridScroller Scroller => new GridScroller(this);
         public event Utils.FilterPopupExcelQueryFilterCriteriaEventHandler FilterPopupExcelQueryFilterCriteria;
         public event Utils.FilterPopupExcelParseFilterCriteriaEventHandler FilterPopupExcelParseFilterCriteria;
         public event Utils.FilterPopupExcelDataEventHandler FilterPopupExcelData;
@@ -203,6 +219,20 @@ namespace DevExpress.XtraGrid.Views.Grid
         protected virtual bool IsAllowPixelScrollingPreview => false;
 
         protected virtual Filtering.Provider.GridExcelFilteringUIViewModelProvider CreateProvider() => new Filtering.Provider.GridExcelFilteringUIViewModelProvider(this);
+    }
+
+    /// <summary>Scrolls the shown grid.</summary>
+    public class GridScroller
+    {
+        private readonly GridView view;
+        internal GridScroller(GridView view) { this.view = view; }
+
+        public void OnVScroll(int position)
+        {
+            var host = view.GridControl?.Host;
+            if (host == null || host.RowCount == 0) return;
+            host.FirstDisplayedScrollingRowIndex = Math.Max(0, Math.Min(host.RowCount - 1, position));
+        }
     }
 
     public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
