@@ -46,7 +46,7 @@ namespace DevExpress.XtraTreeList
         public bool AlwaysVisible { get; set; }
         public bool AllowFindPanel { get; set; } = true;
         public int FindDelay { get; set; } = 1000;
-        public Data.Filtering.FilterCondition Condition { get; set; }
+        public global::DevExpress.Data.Filtering.FilterCondition Condition { get; set; }
         public bool ExpandNodesOnIncrementalSearch { get; set; }
     }
 

@@ -55,11 +55,11 @@ namespace DevExpress.XtraTreeList.Columns
 
         public XtraEditors.Repository.RepositoryItem ColumnEdit { get; set; }
 
-        public Data.UnboundColumnType UnboundType { get; set; }
+        public XtraTreeList.Data.UnboundColumnType UnboundType { get; set; }
 
         public FixedStyle Fixed { get; set; }
 
-        public Data.ColumnSortOrder SortOrder { get; set; }
+        public global::DevExpress.Data.ColumnSortOrder SortOrder { get; set; }
 
         public int SortIndex { get; set; } = -1;
 
