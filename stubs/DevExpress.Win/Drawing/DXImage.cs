@@ -54,6 +54,9 @@ namespace DevExpress.Drawing
         public string Name { get; }
         public float Size { get; }
         public DXFontStyle Style { get; }
+
+        public static implicit operator DXFont(System.Drawing.Font font) =>
+            font == null ? null : new DXFont(font.Name, font.SizeInPoints, (DXFontStyle)(int)font.Style);
         public bool Bold => (Style & DXFontStyle.Bold) != 0;
         public bool Italic => (Style & DXFontStyle.Italic) != 0;
     }

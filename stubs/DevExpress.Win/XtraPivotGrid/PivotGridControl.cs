@@ -78,7 +78,7 @@ namespace DevExpress.XtraPivotGrid
 
         public void EndRefresh() => EndUpdate();
 
-        public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed)
+        public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed = null)
         {
             OLAPConnectionString = connectionString;
             completed?.Invoke(this);

@@ -82,7 +82,7 @@ namespace DevExpress.XtraPivotGrid
 
         public PivotGridFieldBase Field { get; }
         public PivotFilterType FilterType { get; private set; } = PivotFilterType.Excluded;
-        public bool ShowBlanks { get; private set; } = true;
+        public bool ShowBlanks { get; set; } = true;
         public List<object> Values { get; } = new List<object>();
         public bool HasFilter => FilterType == PivotFilterType.Included || Values.Count > 0;
         public int Count => Values.Count;

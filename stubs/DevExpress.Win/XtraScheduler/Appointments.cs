@@ -331,6 +331,9 @@ namespace DevExpress.XtraScheduler
 
     public class SchedulerStorage : SchedulerDataStorage
     {
+        public SchedulerStorage() { }
+
+        public SchedulerStorage(IContainer container) : base(container) { }
     }
 
     public delegate void PersistentObjectCancelEventHandler(object sender, PersistentObjectCancelEventArgs e);

@@ -13,7 +13,7 @@ namespace DevExpress.XtraScheduler
 
     public enum SchedulerGroupType { None, Date, Resource }
 
-    public class SchedulerControl : UserControl
+    public class SchedulerControl : UserControl, IServiceProvider
     {
         private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false };
         private readonly ServiceContainer services = new ServiceContainer();

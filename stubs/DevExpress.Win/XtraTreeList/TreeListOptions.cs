@@ -26,7 +26,7 @@ namespace DevExpress.XtraTreeList
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public bool AutoCalcPreviewLineCount { get; set; }
         public bool AutoWidth { get; set; } = true;
-        public DrawFocusRectStyle FocusRectStyle { get; set; }
+        public Utils.DrawFocusRectStyle FocusRectStyle { get; set; }
         public bool ShowAutoFilterRow { get; set; }
         public bool ShowPreview { get; set; }
         public bool ShowSummaryFooter { get; set; }
@@ -55,8 +55,6 @@ namespace DevExpress.XtraTreeList
     public enum ShowFilterPanelMode { Default, ShowAlways, Never }
 
     public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
-
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
 }
 
 namespace DevExpress.XtraTreeList
@@ -108,7 +106,7 @@ namespace DevExpress.XtraTreeList
     public class PopupMenuShowingEventArgs : EventArgs
     {
         public PopupMenuShowingEventArgs(Menu.TreeListMenu menu, System.Drawing.Point point) { Menu = menu; Point = point; }
-        public Menu.TreeListMenu Menu { get; }
+        public Menu.TreeListMenu Menu { get; set; }
         public System.Drawing.Point Point { get; }
         public bool Allow { get; set; } = true;
         public TreeListHitInfo HitInfo { get; internal set; }

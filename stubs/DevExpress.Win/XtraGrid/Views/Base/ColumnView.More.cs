@@ -148,7 +148,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool AutoPopulateColumns { get; set; } = true;
         public bool AllowIncrementalSearch { get; set; }
         public bool AutoSelectAllInEditor { get; set; } = true;
-        public bool CacheValuesOnRowUpdating { get; set; }
+        public Data.CacheRowValuesMode CacheValuesOnRowUpdating { get; set; }
         public bool ImmediateUpdateRowPosition { get; set; } = true;
         public Utils.EditorShowMode EditorShowMode { get; set; }
     }

@@ -24,24 +24,18 @@ namespace DevExpress.XtraGrid.Views.Base
         public void DefaultDraw() { }
 
         public void DrawDefault() { }
-    }
 
-    public class CustomDrawObjectEventArgs : CustomDrawEventArgs
-    {
-        public CustomDrawObjectEventArgs(GraphicsCache cache, Rectangle bounds, Utils.AppearanceObject appearance, ObjectInfoArgs info)
-            : base(cache, bounds, appearance) { Info = info; }
-
-        public ObjectInfoArgs Info { get; }
+        public ObjectInfoArgs Info { get; protected set; }
 
         public ObjectPainter Painter { get; } = new ObjectPainter();
     }
 
     public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
 
-    public class RowCellCustomDrawEventArgs : CustomDrawObjectEventArgs
+    public class RowCellCustomDrawEventArgs : CustomDrawEventArgs
     {
         public RowCellCustomDrawEventArgs(GraphicsCache cache, Rectangle bounds, Utils.AppearanceObject appearance, int rowHandle, GridColumn column, object cellValue, string displayText)
-            : base(cache, bounds, appearance, null)
+            : base(cache, bounds, appearance)
         {
             RowHandle = rowHandle;
             Column = column;
@@ -57,10 +51,14 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public delegate void RowObjectCustomDrawEventHandler(object sender, RowObjectCustomDrawEventArgs e);
 
-    public class RowObjectCustomDrawEventArgs : CustomDrawObjectEventArgs
+    public class RowObjectCustomDrawEventArgs : CustomDrawEventArgs
     {
         public RowObjectCustomDrawEventArgs(GraphicsCache cache, int rowHandle, Rectangle bounds, Utils.AppearanceObject appearance, ObjectInfoArgs info)
-            : base(cache, bounds, appearance, info) { RowHandle = rowHandle; }
+            : base(cache, bounds, appearance)
+        {
+            RowHandle = rowHandle;
+            Info = info;
+        }
 
         public int RowHandle { get; }
     }

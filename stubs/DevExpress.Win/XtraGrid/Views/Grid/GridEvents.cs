@@ -109,7 +109,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             : base(cache, bounds, appearance) { RowHandle = rowHandle; }
 
         public int RowHandle { get; }
-        public Utils.Drawing.ObjectInfoArgs Info { get; } = new Utils.Drawing.ObjectInfoArgs();
     }
 
     public delegate void MasterRowGetRelationCountEventHandler(object sender, MasterRowGetRelationCountEventArgs e);

@@ -80,7 +80,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
 
-        public DrawFocusRectStyle FocusRectStyle { get; set; }
+        public Utils.DrawFocusRectStyle FocusRectStyle { get; set; }
 
         public ScrollStyleFlags ScrollStyle { get; set; }
 
@@ -234,8 +234,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             host.FirstDisplayedScrollingRowIndex = Math.Max(0, Math.Min(host.RowCount - 1, position));
         }
     }
-
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
 
     [Flags]
     public enum ScrollStyleFlags { None = 0, LiveVertScroll = 1, LiveHorzScroll = 2 }

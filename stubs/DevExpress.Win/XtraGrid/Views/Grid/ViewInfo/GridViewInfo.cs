@@ -29,6 +29,8 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
             return new GridCellInfo(column, rowHandle, host.GetCellDisplayRectangle(ci, rowHandle, false));
         }
 
+        public GridCellInfo GetGridCellInfo(GridHitInfo hitInfo) => hitInfo == null ? null : GetGridCellInfo(hitInfo.RowHandle, hitInfo.Column);
+
         public GridHitInfo CalcHitInfo(Point pt) => View?.CalcHitInfo(pt);
 
         public int CalcRowPreviewWidth(int rowHandle) => ClientBounds.Width;
