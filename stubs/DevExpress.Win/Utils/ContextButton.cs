@@ -11,6 +11,21 @@ namespace DevExpress.Utils
         public string ToolTip { get; set; }
         public object Tag { get; set; }
         public bool Visible { get; set; } = true;
+        public ContextItemVisibility Visibility { get; set; }
+        public ContextItemAlignment Alignment { get; set; }
+    }
+
+    public enum ContextItemVisibility { Auto, Visible, Hidden }
+
+    public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearBottom, FarTop, FarBottom, Center, CenterTop, CenterBottom, CenterNear, CenterFar }
+
+    public delegate void ContextItemClickEventHandler(object sender, ContextItemClickEventArgs e);
+
+    public class ContextItemClickEventArgs : System.EventArgs
+    {
+        public ContextItemClickEventArgs(ContextButton item, object dataItem) { Item = item; DataItem = dataItem; }
+        public ContextButton Item { get; }
+        public object DataItem { get; }
     }
 
     public class ContextItemCollection : Collection<ContextButton>

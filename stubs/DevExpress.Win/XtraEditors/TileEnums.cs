@@ -7,3 +7,8 @@ namespace DevExpress.XtraEditors
 
     public enum TileControlScrollMode { Default, ScrollButtons, ScrollBar, TouchScrollBar, None }
 }
+
+namespace DevExpress.XtraEditors
+{
+    public enum TileItemBorderVisibility { Auto, Always, Never }
+}

@@ -102,7 +102,7 @@ namespace DevExpress.XtraSpreadsheet
         public SpreadsheetCellEditorOptions CellEditor { get; } = new SpreadsheetCellEditorOptions();
     }
 
-    public enum CellEditorCommitMode { Auto, ControlLostFocus, CellChanged }
+    public enum CellEditorCommitMode { Auto, ControlLostFocus, CellChanged, ChangedOnly }
 
     public class SpreadsheetCellEditorOptions
     {

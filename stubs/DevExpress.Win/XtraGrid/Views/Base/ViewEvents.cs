@@ -91,3 +91,15 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool IsSetData => !IsGetData;
     }
 }
+
+namespace DevExpress.XtraGrid.Views.Base
+{
+    public delegate void PrintInitializeEventHandler(object sender, PrintInitializeEventArgs e);
+
+    public class PrintInitializeEventArgs : EventArgs
+    {
+        public PrintInitializeEventArgs(XtraPrinting.PrintableComponentLinkBase link) { Link = link; }
+        public XtraPrinting.PrintableComponentLinkBase Link { get; }
+        public XtraPrinting.PrintingSystemBase PrintingSystem => Link?.PrintingSystemBase;
+    }
+}

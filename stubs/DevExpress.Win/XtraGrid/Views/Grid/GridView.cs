@@ -44,7 +44,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public int RowHeight { get; set; } = -1;
 
-        public int IndicatorWidth { get; set; } = -1;
+        public virtual int IndicatorWidth { get; set; } = -1;
 
         public string GroupPanelText { get; set; }
 

@@ -40,7 +40,41 @@ namespace DevExpress.XtraGrid.Views.Tile
         public event TileViewItemClickEventHandler ItemClick;
         public event TileViewItemCustomizeEventHandler ItemCustomize;
         public event TileViewCustomItemTemplateEventHandler CustomItemTemplate;
-        public event MouseEventHandler MouseDown;
+        public event Utils.ContextItemClickEventHandler ContextButtonClick;
+        public event TileViewContextButtonCustomizeEventHandler ContextButtonCustomize;
+        public event TileViewContextButtonToolTipEventHandler CustomContextButtonToolTip;
+        public event BeforeItemDragEventHandler BeforeItemDrag;
+        public event ItemDropEventHandler ItemDrop;
+        public event Base.PrintInitializeEventHandler PrintInitialize;
+
+        public TileViewOptionsSelection OptionsSelection { get; } = new TileViewOptionsSelection();
+
+        public TileViewAppearancesPrint AppearancePrint { get; } = new TileViewAppearancesPrint();
+
+        public List<Utils.Html.HtmlTemplate> TileHtmlTemplates { get; } = new List<Utils.Html.HtmlTemplate>();
+
+        public int DetailHeight { get; set; } = 350;
+
+        internal override bool MultiSelectEnabled => OptionsSelection.MultiSelect;
+
+        public object FocusedRowObject => GetFocusedRow();
+
+        /// <summary>The tile (row) under a point of the grid.</summary>
+        public ViewInfo.TileViewHitInfo CalcHitInfo(Point pt)
+        {
+            var info = new ViewInfo.TileViewHitInfo { HitPoint = pt };
+            var host = GridControl?.Host;
+            if (host != null)
+            {
+                var h = host.HitTest(pt.X, pt.Y);
+                if (h.RowIndex >= 0)
+                {
+                    info.RowHandle = h.RowIndex;
+                    info.ItemInfo = new ViewInfo.TileViewItemInfo(new TileViewItem(this, h.RowIndex));
+                }
+            }
+            return info;
+        }
 
         /// <summary>No print preview in the stand-in (no renderer).</summary>
         public void ShowPrintPreview() { }
@@ -66,8 +100,20 @@ namespace DevExpress.XtraGrid.Views.Tile
         public XtraEditors.TileControlScrollMode ScrollMode { get; set; }
         public Utils.VertAlignment VerticalContentAlignment { get; set; }
         public Utils.HorzAlignment HorizontalContentAlignment { get; set; }
-        public Utils.DefaultBoolean ItemBorderVisibility { get; set; }
+        public XtraEditors.TileItemBorderVisibility ItemBorderVisibility { get; set; }
         public Orientation Orientation { get; set; }
+    }
+
+    public class TileViewOptionsSelection
+    {
+        public bool MultiSelect { get; set; }
+        public bool AllowMarqueeSelection { get; set; }
+    }
+
+    public class TileViewAppearancesPrint
+    {
+        public Utils.AppearanceObject Item { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject GroupCaption { get; } = new Utils.AppearanceObject();
     }
 
     public class TileViewOptionsDragDrop
@@ -90,6 +136,9 @@ namespace DevExpress.XtraGrid.Views.Tile
         public int RowIndex { get; set; }
         public string Text { get; set; }
         public XtraEditors.TileItemContentAlignment TextAlignment { get; set; }
+        public XtraEditors.TileItemContentAlignment ImageAlignment { get => ImageOptions.ImageAlignment; set => ImageOptions.ImageAlignment = value; }
+        public XtraEditors.TileItemImageScaleMode ImageScaleMode { get => ImageOptions.ImageScaleMode; set => ImageOptions.ImageScaleMode = value; }
+        public Size ImageSize { get => ImageOptions.ImageSize; set => ImageOptions.ImageSize = value; }
         public TileItemElementImageOptions ImageOptions { get; } = new TileItemElementImageOptions();
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
     }

@@ -62,5 +62,13 @@ namespace DevExpress.XtraGrid.Views.WinExplorer
         public int DataSourceIndex { get; }
         public System.Drawing.Image ThumbnailImage { get; set; }
         public System.Drawing.Size DesiredThumbnailSize { get; set; }
+
+        /// <summary>The image scaled to fit the size, keeping its proportions.</summary>
+        public System.Drawing.Image CreateThumbnailImage(System.Drawing.Image image, System.Drawing.Size size)
+        {
+            if (image == null) return null;
+            double k = Math.Min((double)size.Width / image.Width, (double)size.Height / image.Height);
+            return new System.Drawing.Bitmap(image, Math.Max(1, (int)(image.Width * k)), Math.Max(1, (int)(image.Height * k)));
+        }
     }
 }

@@ -86,6 +86,8 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public Rectangle CellValueRect => Bounds;
         public object CellValue => (Column?.View)?.GetRowCellValue(RowHandle, Column);
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
+        /// <summary>The editor's view info of the cell (cells are edited by the shown grid, so there is none).</summary>
+        public object ViewInfo => null;
     }
 
     public enum GridHitTest { None, Column, ColumnEdge, ColumnFilterButton, ColumnPanel, ColumnButton, RowCell, RowIndicator, RowEdge, Row, GroupPanel, Footer, EmptyRow, HeadersArea, RowDetail, FilterPanel, VScrollBar, HScrollBar, RowPreview, RowGroupButton, RowFooter, RowGroupCheckSelector, CustomizationForm, MasterTabPageHeader }
