@@ -5,6 +5,30 @@ using System.ComponentModel;
 
 namespace DevExpress.Data
 {
+    public enum CustomSummaryProcess { Start, Calculate, Finalize }
+
+    public delegate void CustomSummaryEventHandler(object sender, CustomSummaryEventArgs e);
+
+    public class CustomSummaryEventArgs : EventArgs
+    {
+        public CustomSummaryEventArgs(int rowHandle, object row, object fieldValue, CustomSummaryProcess summaryProcess, object item)
+        {
+            RowHandle = rowHandle;
+            Row = row;
+            FieldValue = fieldValue;
+            SummaryProcess = summaryProcess;
+            Item = item;
+        }
+
+        public int RowHandle { get; }
+        public object Row { get; }
+        public object FieldValue { get; }
+        public CustomSummaryProcess SummaryProcess { get; }
+        public object Item { get; }
+        public object TotalValue { get; set; }
+        public bool TotalValueReady { get; set; }
+    }
+
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
     public class SelectionChangedEventArgs : EventArgs

@@ -57,6 +57,29 @@ namespace DevExpress.XtraGrid.Views.Base
         public event CancelEventHandler ShowingEditor;
         public event EventHandler ShownEditor;
         public event CustomColumnSortEventHandler CustomColumnSort;
+        public event EventHandler HiddenEditor;
+        public event InvalidRowExceptionEventHandler InvalidRowException;
+        public event XtraEditors.Controls.InvalidValueExceptionEventHandler InvalidValueException;
+        public event EventHandler RowCountChanged;
+        public event ValidateRowEventHandler ValidateRow;
+        public event SubstituteFilterEventHandler SubstituteFilter;
+
+        internal void RaiseRowCountChanged() => RowCountChanged?.Invoke(this, EventArgs.Empty);
+        internal void RaiseHiddenEditor() => HiddenEditor?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>Asks the handlers whether the edited row is valid; an invalid one raises InvalidRowException.</summary>
+        internal bool RaiseValidateRow(int rowHandle)
+        {
+            if (ValidateRow == null) return true;
+            var e = new ValidateRowEventArgs(rowHandle, GetRow(rowHandle));
+            ValidateRow(this, e);
+            if (e.Valid) return true;
+            var ie = new InvalidRowExceptionEventArgs(rowHandle, e.Row, e.ErrorText);
+            InvalidRowException?.Invoke(this, ie);
+            if (ie.ExceptionMode == XtraEditors.Controls.ExceptionMode.DisplayError)
+                MessageBox.Show(e.ErrorText, "", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return ie.ExceptionMode == XtraEditors.Controls.ExceptionMode.Ignore;
+        }
 
         /// <summary>The value of a column in a data-source row (by its index in the list).</summary>
         public object GetListSourceRowCellValue(int listSourceRowIndex, GridColumn column) =>
@@ -101,6 +124,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public int FindRow(object row) => row == null ? GridControl.InvalidRowHandle : GetRowHandleOf(row) is int h && h >= 0 ? h : GridControl.InvalidRowHandle;
 
         internal virtual bool RaiseCustomDrawCell(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int rowHandle, GridColumn column, object value, string text) => false;
+
+        internal virtual void ApplyRowStyle(int rowHandle, DataGridViewCellStyle style) { }
 
         internal virtual void ApplyCellStyle(int rowHandle, GridColumn column, DataGridViewCellStyle style) { }
 
@@ -151,6 +176,33 @@ namespace DevExpress.XtraGrid.Views.Base
         public Data.CacheRowValuesMode CacheValuesOnRowUpdating { get; set; }
         public bool ImmediateUpdateRowPosition { get; set; } = true;
         public Utils.EditorShowMode EditorShowMode { get; set; }
+    }
+
+    public delegate void ValidateRowEventHandler(object sender, ValidateRowEventArgs e);
+
+    public class ValidateRowEventArgs : RowObjectEventArgs
+    {
+        public ValidateRowEventArgs(int rowHandle, object row) : base(rowHandle, row) { }
+        public bool Valid { get; set; } = true;
+        public string ErrorText { get; set; } = "";
+    }
+
+    public delegate void InvalidRowExceptionEventHandler(object sender, InvalidRowExceptionEventArgs e);
+
+    public class InvalidRowExceptionEventArgs : RowObjectEventArgs
+    {
+        public InvalidRowExceptionEventArgs(int rowHandle, object row, string errorText) : base(rowHandle, row) { ErrorText = errorText; }
+        public string ErrorText { get; set; }
+        public string WindowCaption { get; set; } = "";
+        public XtraEditors.Controls.ExceptionMode ExceptionMode { get; set; } = XtraEditors.Controls.ExceptionMode.DisplayError;
+    }
+
+    public delegate void SubstituteFilterEventHandler(object sender, SubstituteFilterEventArgs e);
+
+    public class SubstituteFilterEventArgs : EventArgs
+    {
+        public SubstituteFilterEventArgs(CriteriaOperator filter) { Filter = filter; }
+        public CriteriaOperator Filter { get; set; }
     }
 
     public enum RowVisibleState { Hidden, Visible, Partially }

@@ -119,6 +119,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 }
             }
             GridControl?.Host.Reload(this);
+            RaiseRowCountChanged();
         }
 
         private static object Normalize(object v) => v is IComparable ? v : v?.ToString();

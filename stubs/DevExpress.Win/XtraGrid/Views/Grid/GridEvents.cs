@@ -120,5 +120,74 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int RelationCount { get; set; }
     }
 
+    public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
+
+    public class ColumnHeaderCustomDrawEventArgs : Base.CustomDrawEventArgs
+    {
+        public ColumnHeaderCustomDrawEventArgs(Utils.Drawing.GraphicsCache cache, Rectangle bounds, Utils.AppearanceObject appearance, GridColumn column)
+            : base(cache, bounds, appearance) { Column = column; }
+
+        public GridColumn Column { get; }
+    }
+
+    public delegate void CalcPreviewTextEventHandler(object sender, CalcPreviewTextEventArgs e);
+
+    public class CalcPreviewTextEventArgs : EventArgs
+    {
+        public CalcPreviewTextEventArgs(int rowHandle, int dataSourceRowIndex, object row) { RowHandle = rowHandle; DataSourceRowIndex = dataSourceRowIndex; Row = row; }
+        public int RowHandle { get; }
+        public int DataSourceRowIndex { get; }
+        public object Row { get; }
+        public string PreviewText { get; set; } = "";
+    }
+
+    public delegate void RowEventHandler(object sender, RowEventArgs e);
+
+    public class RowEventArgs : EventArgs
+    {
+        public RowEventArgs(int rowHandle) { RowHandle = rowHandle; }
+        public int RowHandle { get; }
+    }
+
+    public delegate void RowAllowEventHandler(object sender, RowAllowEventArgs e);
+
+    public class RowAllowEventArgs : RowEventArgs
+    {
+        public RowAllowEventArgs(int rowHandle, bool allow) : base(rowHandle) { Allow = allow; }
+        public bool Allow { get; set; }
+    }
+
+    public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
+
+    public class RowStyleEventArgs : RowEventArgs
+    {
+        public RowStyleEventArgs(int rowHandle, Utils.AppearanceObject appearance) : base(rowHandle) { Appearance = appearance; }
+        public Utils.AppearanceObject Appearance { get; }
+    }
+
+    public delegate void CustomMasterRowEventHandler(object sender, CustomMasterRowEventArgs e);
+
+    public class CustomMasterRowEventArgs : RowEventArgs
+    {
+        public CustomMasterRowEventArgs(int rowHandle, int relationIndex) : base(rowHandle) { RelationIndex = relationIndex; }
+        public int RelationIndex { get; }
+    }
+
+    public delegate void MasterRowCanExpandEventHandler(object sender, MasterRowCanExpandEventArgs e);
+
+    public class MasterRowCanExpandEventArgs : CustomMasterRowEventArgs
+    {
+        public MasterRowCanExpandEventArgs(int rowHandle, int relationIndex, bool allow) : base(rowHandle, relationIndex) { Allow = allow; }
+        public bool Allow { get; set; }
+    }
+
+    public delegate void MasterRowGetLevelDefaultViewEventHandler(object sender, MasterRowGetLevelDefaultViewEventArgs e);
+
+    public class MasterRowGetLevelDefaultViewEventArgs : CustomMasterRowEventArgs
+    {
+        public MasterRowGetLevelDefaultViewEventArgs(int rowHandle, int relationIndex) : base(rowHandle, relationIndex) { }
+        public Base.BaseView DefaultView { get; set; }
+    }
+
     public enum GridMenuType { User, Summary, Column, Group, Row, AutoFilter }
 }

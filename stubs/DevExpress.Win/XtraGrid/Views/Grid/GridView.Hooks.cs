@@ -26,6 +26,36 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowHeightEventHandler CalcRowHeight;
         public event RowIndicatorCustomDrawEventHandler CustomDrawRowIndicator;
         public event MasterRowGetRelationCountEventHandler MasterRowGetRelationCount;
+        public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
+        public event CalcPreviewTextEventHandler CalcPreviewText;
+        public event XtraEditors.Controls.ConvertEditValueEventHandler CustomFilterDisplayText;
+        public event Data.CustomSummaryEventHandler CustomSummaryCalculate;
+        public event RowEventHandler GroupRowExpanded;
+        public event RowAllowEventHandler GroupRowExpanding;
+        public event RowAllowEventHandler BeforeLeaveRow;
+        public event CustomMasterRowEventHandler MasterRowExpanded;
+        public event CustomMasterRowEventHandler MasterRowCollapsed;
+        public event MasterRowCanExpandEventHandler MasterRowExpanding;
+        public event MasterRowGetLevelDefaultViewEventHandler MasterRowGetLevelDefaultView;
+        public event RowStyleEventHandler RowStyle;
+        public event EventHandler TopRowChanged;
+
+        internal bool RaiseBeforeLeaveRow(int rowHandle)
+        {
+            if (BeforeLeaveRow == null) return true;
+            var e = new RowAllowEventArgs(rowHandle, true);
+            BeforeLeaveRow(this, e);
+            return e.Allow;
+        }
+
+        internal override void ApplyRowStyle(int rowHandle, DataGridViewCellStyle style)
+        {
+            if (RowStyle == null) return;
+            var app = new Utils.AppearanceObject();
+            RowStyle(this, new RowStyleEventArgs(rowHandle, app));
+            if (!app.BackColor.IsEmpty) style.BackColor = app.BackColor;
+            if (!app.ForeColor.IsEmpty) style.ForeColor = app.ForeColor;
+        }
 
         /// <summary>The view of a master row's detail (details aren't shown here).</summary>
         public BaseView GetVisibleDetailView(int rowHandle) => null;

@@ -90,6 +90,14 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public object ViewInfo => null;
     }
 
+    /// <summary>The drawn group row (rows aren't grouped in the shown grid).</summary>
+    public class GridGroupRowInfo : Utils.Drawing.ObjectInfoArgs
+    {
+        public int RowHandle { get; internal set; }
+        public string GroupText { get; set; }
+        public GridColumn Column { get; internal set; }
+    }
+
     public enum GridHitTest { None, Column, ColumnEdge, ColumnFilterButton, ColumnPanel, ColumnButton, RowCell, RowIndicator, RowEdge, Row, GroupPanel, Footer, EmptyRow, HeadersArea, RowDetail, FilterPanel, VScrollBar, HScrollBar, RowPreview, RowGroupButton, RowFooter, RowGroupCheckSelector, CustomizationForm, MasterTabPageHeader }
 
     /// <summary>What lies under a point of a GridView: row, column and area.</summary>
