@@ -114,6 +114,7 @@ namespace DevExpress.XtraGrid.Views.Tile
     {
         public Utils.AppearanceObject Item { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject GroupCaption { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject FilterPanel { get; } = new Utils.AppearanceObject();
     }
 
     public class TileViewOptionsDragDrop
@@ -139,6 +140,7 @@ namespace DevExpress.XtraGrid.Views.Tile
         public XtraEditors.TileItemContentAlignment ImageAlignment { get => ImageOptions.ImageAlignment; set => ImageOptions.ImageAlignment = value; }
         public XtraEditors.TileItemImageScaleMode ImageScaleMode { get => ImageOptions.ImageScaleMode; set => ImageOptions.ImageScaleMode = value; }
         public Size ImageSize { get => ImageOptions.ImageSize; set => ImageOptions.ImageSize = value; }
+        public Image Image { get => ImageOptions.Image; set => ImageOptions.Image = value; }
         public TileItemElementImageOptions ImageOptions { get; } = new TileItemElementImageOptions();
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
     }

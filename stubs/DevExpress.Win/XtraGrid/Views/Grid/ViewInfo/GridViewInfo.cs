@@ -95,6 +95,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     {
         public int RowHandle { get; internal set; }
         public string GroupText { get; set; }
+        public Rectangle DataBounds { get; internal set; }
         public GridColumn Column { get; internal set; }
     }
 

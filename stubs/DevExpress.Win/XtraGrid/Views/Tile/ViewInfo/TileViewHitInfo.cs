@@ -11,6 +11,7 @@ namespace DevExpress.XtraGrid.Views.Tile.ViewInfo
         public int RowHandle { get; internal set; } = GridControl.InvalidRowHandle;
         public TileViewItemInfo ItemInfo { get; internal set; }
         public bool InItem => ItemInfo != null;
+        public TileViewItem Item => ItemInfo?.Item;
     }
 
     public class TileViewItemInfo
