@@ -78,13 +78,15 @@ namespace DevExpress.XtraPivotGrid
 
         public void EndRefresh() => EndUpdate();
 
-        public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed)
+        public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed = null)
         {
             OLAPConnectionString = connectionString;
             completed?.Invoke(this);
         }
 
         public void ShowCustomization() { }
+
+        public void BestFit() => grid.AutoResizeColumns();
 
         public void ShowRibbonPrintPreview() { }
 
@@ -179,7 +181,13 @@ namespace DevExpress.XtraPivotGrid
         public bool PrintHeadersOnEveryPage { get; set; }
         public bool UsePrintAppearance { get; set; }
         public bool MergeColumnFieldValues { get; set; } = true;
-        public System.Drawing.Printing.PageSettings PageSettings { get; } = new System.Drawing.Printing.PageSettings();
+        public PivotGridPageSettings PageSettings { get; } = new PivotGridPageSettings();
+    }
+
+    public class PivotGridPageSettings
+    {
+        public bool Landscape { get; set; }
+        public System.Drawing.Printing.PaperKind PaperKind { get; set; } = System.Drawing.Printing.PaperKind.A4;
     }
 
     public class PivotGridOptionsBehavior

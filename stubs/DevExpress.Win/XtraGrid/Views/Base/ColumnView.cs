@@ -56,7 +56,7 @@ namespace DevExpress.XtraGrid.Views.Base
             object focused = focusedRowHandle >= 0 ? GetRow(focusedRowHandle) : null;
             list = ResolveList(GridControl?.DataSource, GridControl?.DataMember);
             if (Columns.Count == 0 && list != null && PopulateColumnsOnBind) PopulateColumns();
-            Rebuild();
+            RebuildRows();
             int handle = focused != null ? GetRowHandleOf(focused) : -1;
             if (handle < 0 && rows.Count > 0) handle = Math.Min(Math.Max(focusedRowHandle, 0), rows.Count - 1);
             focusedRowHandle = GridControl.InvalidRowHandle;
@@ -83,6 +83,18 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>Rebuilds the row handles: the data rows that pass the filter, in sort order.</summary>
         internal void Rebuild()
         {
+            object focused = IsValidRowHandle(focusedRowHandle) ? GetRow(focusedRowHandle) : null;
+            RebuildRows();
+            if (focused == null) return;
+            int handle = GetRowHandleOf(focused);
+            if (handle < 0) handle = rows.Count > 0 ? Math.Min(focusedRowHandle, rows.Count - 1) : GridControl.InvalidRowHandle;
+            if (handle == focusedRowHandle) { GridControl?.Host.ShowFocus(this); return; }
+            focusedRowHandle = GridControl.InvalidRowHandle;
+            SetFocusedRow(handle);
+        }
+
+        private void RebuildRows()
+        {
             rows = new List<int>();
             selected.Clear();
             if (list != null)
@@ -92,18 +104,22 @@ namespace DevExpress.XtraGrid.Views.Base
                 var sorts = SortInfo.ToList();
                 if (sorts.Count > 0)
                 {
+                    RaiseStartSorting();
                     rows.Sort((a, b) =>
                     {
                         foreach (var s in sorts)
                         {
-                            int c = Comparer.Default.Compare(Normalize(GetListValue(a, s.Column)), Normalize(GetListValue(b, s.Column)));
+                            object va = GetListValue(a, s.Column), vb = GetListValue(b, s.Column);
+                            int c = CompareCustom(s.Column, va, vb, a, b) ?? Comparer.Default.Compare(Normalize(va), Normalize(vb));
                             if (c != 0) return s.SortOrder == Data.ColumnSortOrder.Descending ? -c : c;
                         }
                         return a.CompareTo(b);
                     });
+                    RaiseEndSorting();
                 }
             }
             GridControl?.Host.Reload(this);
+            RaiseRowCountChanged();
         }
 
         private static object Normalize(object v) => v is IComparable ? v : v?.ToString();
@@ -287,6 +303,7 @@ namespace DevExpress.XtraGrid.Views.Base
             else
                 SetPathValue(row, column.FieldName, value);
             CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
+            RaiseRowUpdated(rowHandle);
             GridControl?.Host.Invalidate();
         }
 

@@ -19,6 +19,52 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowCellStyleEventHandler RowCellStyle;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
         public event KeyEventHandler KeyDown;
+        public event RowObjectCustomDrawEventHandler CustomDrawRowPreview;
+        public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
+        public event CustomRowCellEditEventHandler CustomRowCellEdit;
+        public event RowHeightEventHandler MeasurePreviewHeight;
+        public event RowHeightEventHandler CalcRowHeight;
+        public event RowIndicatorCustomDrawEventHandler CustomDrawRowIndicator;
+        public event MasterRowGetRelationCountEventHandler MasterRowGetRelationCount;
+        public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
+        public event CalcPreviewTextEventHandler CalcPreviewText;
+        public event XtraEditors.Controls.ConvertEditValueEventHandler CustomFilterDisplayText;
+        public event Data.CustomSummaryEventHandler CustomSummaryCalculate;
+        public event RowEventHandler GroupRowExpanded;
+        public event RowAllowEventHandler GroupRowExpanding;
+        public event RowAllowEventHandler BeforeLeaveRow;
+        public event CustomMasterRowEventHandler MasterRowExpanded;
+        public event CustomMasterRowEventHandler MasterRowCollapsed;
+        public event MasterRowCanExpandEventHandler MasterRowExpanding;
+        public event MasterRowGetLevelDefaultViewEventHandler MasterRowGetLevelDefaultView;
+        public event RowStyleEventHandler RowStyle;
+        public event EventHandler TopRowChanged;
+
+        internal bool RaiseBeforeLeaveRow(int rowHandle)
+        {
+            if (BeforeLeaveRow == null) return true;
+            var e = new RowAllowEventArgs(rowHandle, true);
+            BeforeLeaveRow(this, e);
+            return e.Allow;
+        }
+
+        internal override void ApplyRowStyle(int rowHandle, DataGridViewCellStyle style)
+        {
+            if (RowStyle == null) return;
+            var app = new Utils.AppearanceObject();
+            RowStyle(this, new RowStyleEventArgs(rowHandle, app));
+            if (!app.BackColor.IsEmpty) style.BackColor = app.BackColor;
+            if (!app.ForeColor.IsEmpty) style.ForeColor = app.ForeColor;
+        }
+
+        /// <summary>The view of a master row's detail (details aren't shown here).</summary>
+        public BaseView GetVisibleDetailView(int rowHandle) => null;
+
+        public string ChildGridLevelName { get; set; }
+
+        public void ExpandGroupRow(int rowHandle) { }
+
+        public GridScroller Scroller => new GridScroller(this);
         public event Utils.FilterPopupExcelQueryFilterCriteriaEventHandler FilterPopupExcelQueryFilterCriteria;
         public event Utils.FilterPopupExcelParseFilterCriteriaEventHandler FilterPopupExcelParseFilterCriteria;
         public event Utils.FilterPopupExcelDataEventHandler FilterPopupExcelData;
@@ -64,7 +110,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
 
-        public DrawFocusRectStyle FocusRectStyle { get; set; }
+        public Utils.DrawFocusRectStyle FocusRectStyle { get; set; }
 
         public ScrollStyleFlags ScrollStyle { get; set; }
 
@@ -205,7 +251,19 @@ namespace DevExpress.XtraGrid.Views.Grid
         protected virtual Filtering.Provider.GridExcelFilteringUIViewModelProvider CreateProvider() => new Filtering.Provider.GridExcelFilteringUIViewModelProvider(this);
     }
 
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus, RowFullFocus }
+    /// <summary>Scrolls the shown grid.</summary>
+    public class GridScroller
+    {
+        private readonly GridView view;
+        internal GridScroller(GridView view) { this.view = view; }
+
+        public void OnVScroll(int position)
+        {
+            var host = view.GridControl?.Host;
+            if (host == null || host.RowCount == 0) return;
+            host.FirstDisplayedScrollingRowIndex = Math.Max(0, Math.Min(host.RowCount - 1, position));
+        }
+    }
 
     [Flags]
     public enum ScrollStyleFlags { None = 0, LiveVertScroll = 1, LiveHorzScroll = 2 }
