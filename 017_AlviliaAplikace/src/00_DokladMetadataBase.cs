@@ -29,7 +29,7 @@ namespace Alvilia.Aplikace
             var list = base.GetPersistentAliases();
             //kurz kotace
             string exp = "";
-            if (SupervisorAlviliaCore.Nastaveni.NeprimaKotace)
+            if (SupervisorKlasikCore.Nastaveni.NeprimaKotace)
             {
                 // Indirect quotation stores the rate inverted, so the alias takes the reciprocal:
                 // a stored 25 gives 0.04. A zero rate yields 1 in both branches, which also keeps

@@ -422,7 +422,7 @@ namespace Alvilia.Aplikace
         public KategorieAktivity Kategorie { get => GetMemberValue(nameof(Kategorie), ref _Kategorie); set => SetMemberValue(nameof(Kategorie), value, ref _Kategorie); }
 
         [AXBindable("Je email. zpráva")]
-        [PersistentAlias("IsExactType(This,'Klasik.Aplikace.EmailovaZprava')")]
+        [PersistentAlias("IsExactType(This,'Alvilia.Aplikace.EmailovaZprava')")]
         public bool JeEmailovaZprava => this is EmailovaZprava;
 
         private string _Text;

@@ -166,7 +166,7 @@ public class AutomatickyEmail(Session session) : DatovyObjekt(session)
     }
 
     [NonPersistent]
-    public Type TypDataInfo => TypDat?.Oid > 0 ? SupervisorAlviliaCore.DejTypDat(TypDat.Oid) : null;
+    public Type TypDataInfo => TypDat?.Oid > 0 ? SupervisorKlasikCore.DejTypDat(TypDat.Oid) : null;
 
     private DateTime _Zacatek;
 
@@ -256,7 +256,7 @@ public class AutomatickyEmail(Session session) : DatovyObjekt(session)
                 Type typ;
                 try
                 {
-                    typ = SupervisorAlviliaCore.DejTypDat(skupinaEmailu.Key);
+                    typ = SupervisorKlasikCore.DejTypDat(skupinaEmailu.Key);
                     if (!typeof(DatovyObjekt).IsAssignableFrom(typ))
                         throw new InvalidOperationException("Typ dat '" + typ.FullName + "' automatického emailu není datový objekt.");
                 }

@@ -13,7 +13,7 @@ using DevExpress.Spreadsheet;
 using DevExpress.Spreadsheet.Utils;
 using DevExpress.XtraSpreadsheet;
 using Torravio.Framework.SQL;
-using Klasik.Model;
+using Torravio.Model;
 using System.Text;
 
 

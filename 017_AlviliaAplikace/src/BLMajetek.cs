@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.WMS.WMSSKLAD10;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Klasik;
 using Alvilia.Aplikace.WMS;
 using System;
 using System.Collections.ObjectModel;

@@ -8,9 +8,7 @@ using Torravio.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 
-using Klasik;
-using Klasik.Ucto;
-using Klasik.Model;
+using Torravio.Model;
 using Alvilia.Komunikace;
 
 namespace Alvilia.Aplikace

@@ -22,8 +22,6 @@ using Alvilia.Aplikace.Evidence;
 using Alvilia.Aplikace.TypyProZadost.RozhraniDokumentu;
 using Alvilia.Komunikace;
 using Alvilia.Komunikace.APIClient;
-using Klasik.KomunikaceCore;
-using Klasik.KomunikaceCore.APIClient;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using Octokit;

@@ -69,7 +69,7 @@ namespace Alvilia.Aplikace
                     // The weight is computed from the products only for a new parcel with no
                     // weight copied, and only when the setting is on. For example, 3 pieces at 1.5
                     // kg plus 2 pieces at 0.25 kg give 5 kg.
-                    if (data.IsNew && data.Vaha == 0 && SupervisorAlviliaCore.Nastaveni.GenerovatVychoziBaliky)
+                    if (data.IsNew && data.Vaha == 0 && SupervisorKlasikCore.Nastaveni.GenerovatVychoziBaliky)
                     {
                         data.Vaha = dl.PohybyProduktu.Sum(x => (x.Produkt?.VahaKg ?? 0) * x.Mnozstvi);
                     }

@@ -8,8 +8,6 @@ using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.Collections;
 using System.Globalization;
-using Klasik;
-using Klasik.Globalizace;
 
 namespace Alvilia.Aplikace
 {

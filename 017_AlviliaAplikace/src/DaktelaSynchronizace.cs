@@ -37,9 +37,9 @@ namespace Alvilia.Aplikace
         {
             try
             {
-                string Login = SupervisorAlviliaCore.Nastaveni.DaktelaLogin;
-                string Password = SupervisorAlviliaCore.Nastaveni.DaktelaHeslo;
-                string ApiUrl = SupervisorAlviliaCore.Nastaveni.DaktelaApi;
+                string Login = SupervisorKlasikCore.Nastaveni.DaktelaLogin;
+                string Password = SupervisorKlasikCore.Nastaveni.DaktelaHeslo;
+                string ApiUrl = SupervisorKlasikCore.Nastaveni.DaktelaApi;
 
                 // Daktela Api
                 if (String.IsNullOrEmpty(ApiUrl)) throw new Exception("Není zadaná adresa Daktela API");

@@ -5,7 +5,6 @@ using Torravio.Framework;
 using System.Runtime.Serialization.Json;
 
 
-using Klasik.MailMerge;
 
 using Torravio.Interfaces;
 using DevExpress.XtraRichEdit;
@@ -13,7 +12,6 @@ using DevExpress.Data.Filtering;
 using System.ServiceModel;
 using System.Text.Json;
 using Newtonsoft.Json.Linq;
-using Klasik.WebReference;
 using System.Xml.Serialization;
 using Supervisor;
 using DevExpress.XtraRichEdit.Services;

@@ -906,7 +906,7 @@ namespace Alvilia.Aplikace
         /// For a branch (Pobocka) the legal subject is its parent company. Otherwise it is the
         /// subject itself.
         /// </summary>
-        [PersistentAlias("Iif(IsExactType(Subjekt,'Klasik.Aplikace.Pobocka'), Subjekt.Firma, Subjekt)")]
+        [PersistentAlias("Iif(IsExactType(Subjekt,'Alvilia.Aplikace.Pobocka'), Subjekt.Firma, Subjekt)")]
         [AXBindable("Právní subjekt")]
         public Subjekt PravniSubjekt
         {

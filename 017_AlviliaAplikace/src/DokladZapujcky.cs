@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
         /// invoice.
         /// </summary>
         [AXBindable("Faktura")]
-        [PersistentAlias("[<SkupinaFakturyVystavene>][IsExactType(Podklad,'Klasik.Aplikace.DodaciList') and Podklad.Oid=^.Doklad.Oid].Max(Faktura.ThisString)")]
+        [PersistentAlias("[<SkupinaFakturyVystavene>][IsExactType(Podklad,'Alvilia.Aplikace.DodaciList') and Podklad.Oid=^.Doklad.Oid].Max(Faktura.ThisString)")]
         public string FakturakDL
         {
             get { return this.AXEvaluateAlias<string>(nameof(FakturakDL), true, false) ?? FakturaStornovanehoDL?.ThisString; }
@@ -87,7 +87,7 @@ namespace Alvilia.Aplikace
         /// that is a DodaciList, else from the cancelled note, and otherwise returns 0.
         /// </summary>
         [AXBindable("Faktura Oid")]
-        [PersistentAlias("[<SkupinaFakturyVystavene>][IsExactType(Podklad,'Klasik.Aplikace.DodaciList') and Podklad.Oid=^.Doklad.Oid].Max(Faktura.Oid)")]
+        [PersistentAlias("[<SkupinaFakturyVystavene>][IsExactType(Podklad,'Alvilia.Aplikace.DodaciList') and Podklad.Oid=^.Doklad.Oid].Max(Faktura.Oid)")]
         public Int32 FakturakDLOid
         {
             get

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Xpo;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;
-using Klasik.SpolecneObjekty;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace
             // The last day of the month, for example 1 March gives 31 March. The comparison below
             // includes this day, so it holds only while receipt dates carry no time of day.
             PoDen = OdeDne.AddMonths(1).AddDays(-1);
-            int typPrijemka = SupervisorAlviliaCore.DejKlicDataInfa(typeof(Prijemka));
+            int typPrijemka = SupervisorKlasikCore.DejKlicDataInfa(typeof(Prijemka));
 
             // Only receipts from EU-based partners, with the economic activity code "10", of stock
             // items not excluded from the statistics, are taken.
@@ -296,7 +296,7 @@ namespace Alvilia.Aplikace
                     var radek = new string[20];
                     radek[00] = KalendarniMesic.ToString();
                     radek[1] = KalendarniRok.ToString();
-                    radek[2] = SupervisorAlviliaCore.FirmaMajiteleLicence?.Dic?.Trim();
+                    radek[2] = SupervisorKlasikCore.FirmaMajiteleLicence?.Dic?.Trim();
                     radek[3] = "1";
                     radek[5] = zaznam.ZemeOdeslani?.Kod ?? "";
                     radek[6] = "";
@@ -381,7 +381,7 @@ namespace Alvilia.Aplikace
             string rok = KalendarniRok.ToString().Substring(2, 2);
             string idHlaseni = $"AA{rok}{KalendarniMesic:D2}{Verze}";
 
-            Firma firma = SupervisorAlviliaCore.FirmaMajiteleLicence;
+            Firma firma = SupervisorKlasikCore.FirmaMajiteleLicence;
             XElement root = new("INSTAT");
             XElement env = new XElement("Envelope");
             root.Add(env);

@@ -71,7 +71,7 @@ namespace Alvilia.Aplikace
                         {
                            // The availability block is left out only when JeSolrozo is set; every
                            // other block depends on full and subjekt alone.
-                           if (!SupervisorAlviliaCore.JeSolrozo)
+                           if (!SupervisorKlasikCore.JeSolrozo)
                             {
                                 root.Add(ExporDostupnostiDoFastcentrinku(eshop));
                             }
@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
                                 if (subjekt == 0)
                                 {
                                     root.Add(ExporParametruDoFastcentrinku(eshop));
-                                    if (!SupervisorAlviliaCore.JeDalvotia)
+                                    if (!SupervisorKlasikCore.JeDalvotia)
                                     {
                                         root.Add(ExporHodnotParametruDoFastcentrinku(eshop));
                                     }

@@ -1,8 +1,6 @@
 using DevExpress.Xpo.DB;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Klasik.Licence;
-using Klasik.Sklad.Zbozi;
 using System;
 using System.Collections.Generic;
 using System.Data;

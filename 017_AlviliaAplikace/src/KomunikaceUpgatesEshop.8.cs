@@ -1,11 +1,8 @@
 using Torravio.Framework;
-using Klasik.Importy;
 using Alvilia.Komunikace.Core;
 using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
 using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshop_API.Request;
 using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
-using Klasik.Skladove.Core;
-using Klasik.Skladove.Zasoba;
 
 namespace Alvilia.Aplikace
 {

@@ -7,8 +7,6 @@ using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace;
 using Alvilia.Komunikace.AI;
 using Alvilia.Komunikace.Core.AI;
-using Klasik.MobileCore;
-using Klasik.Zasoby;
 using System.ComponentModel;
 
 namespace Alvilia.Aplikace

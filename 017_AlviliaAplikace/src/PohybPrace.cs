@@ -72,7 +72,7 @@ namespace Alvilia.Aplikace
         /// VykazPrace gives null.
         /// </summary>
         [AXBindable("Výkaz práce")]
-        [PersistentAlias("iif(IsExactType(Doklad, 'Klasik.Aplikace.VykazPrace'),Doklad,null)")]
+        [PersistentAlias("iif(IsExactType(Doklad, 'Alvilia.Aplikace.VykazPrace'),Doklad,null)")]
         public VykazPrace VykazPrace => AXEvaluateAlias<VykazPrace>(nameof(VykazPrace));
 
         [AXBindable("Číslo řádku", ShortDisplayName = "ř.")]

@@ -1,7 +1,6 @@
 namespace Alvilia.Aplikace
 {
 	using Torravio.Framework;
-	using Klasik.Zamestnanec;
 	using DevExpress.Utils.Design;
 	using System;
 	using System.Collections.ObjectModel;
@@ -14,8 +13,7 @@ namespace Alvilia.Aplikace
 	using Torravio.WMS.Contracts;
 	using System.ServiceModel.Channels;
 	using System.ServiceModel;
-	using Klasik.WMS.Contracts;
-	using Klasik.WMS;
+	using Torravio.WMS;
 	using System.Xml.Serialization;
 	using Komunikace.Core;
 	using System.Drawing.Design;

@@ -1,5 +1,5 @@
 using DevExpress.Xpo;
-using Klasik.Core;
+using Alvilia.Aplikace.Core;
 using Torravio.Shared;
 using Torravio.Framework;
 

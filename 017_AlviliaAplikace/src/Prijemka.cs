@@ -1,7 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
-using Klasik.Shared;
+using Torravio.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;

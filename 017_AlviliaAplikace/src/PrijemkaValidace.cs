@@ -43,7 +43,7 @@ namespace Alvilia.Aplikace
                         if(sablona?.PredPrijem ?? false)
                             data.NeskladovyDoklad = true; 
                     }
-                    if(sablona?.ProdejniCenik != null && SupervisorAlviliaCore.Nastaveni.NacitatProdejniCenyNaPrijemce)
+                    if(sablona?.ProdejniCenik != null && SupervisorKlasikCore.Nastaveni.NacitatProdejniCenyNaPrijemce)
                         data.CenikKAktualizaci = data.Session.Query<CenikNaObdobi>().Where(x => x.Cenik == sablona.ProdejniCenik).OrderByDescending(x=>x.PlatnyOd).FirstOrDefault();
                 }
                 

@@ -55,7 +55,7 @@ namespace Alvilia.Aplikace
         /// for them.
         /// </summary>
         [AXBindable("Datum vystavení")]
-        [PersistentAlias($"iif(IsExactType(Doklad,'Klasik.Aplikace.{nameof(FakturaDosla)}'),[<{nameof(FakturaDosla)}>][Oid=^.Doklad].Max({nameof(FakturaDosla.DatumVystaveni)}),iif(IsExactType(Doklad,'Klasik.Aplikace.{nameof(ZalohaDosla)}'),[<{nameof(ZalohaDosla)}>][Oid=^.Doklad].Max({nameof(ZalohaDosla.DatumVystaveni)}),{nameof(RadekDPH.Datum)}))")]
+        [PersistentAlias($"iif(IsExactType(Doklad,'Alvilia.Aplikace.{nameof(FakturaDosla)}'),[<{nameof(FakturaDosla)}>][Oid=^.Doklad].Max({nameof(FakturaDosla.DatumVystaveni)}),iif(IsExactType(Doklad,'Alvilia.Aplikace.{nameof(ZalohaDosla)}'),[<{nameof(ZalohaDosla)}>][Oid=^.Doklad].Max({nameof(ZalohaDosla.DatumVystaveni)}),{nameof(RadekDPH.Datum)}))")]
         public DateTime? DatumVystaveni => Doklad is FakturaDosla item1 ? item1.DatumVystaveni : Doklad is ZalohaDosla item2 ? item2.DatumVystaveni : default(DateTime?);
 
 
@@ -154,7 +154,7 @@ namespace Alvilia.Aplikace
         /// for issued or received advances, else an empty string.
         /// </summary>
         [AXBindable("Ev.číslo zálohy")]
-        [PersistentAlias($"iif(IsNull(DokladZaloha), iif(IsExactType(Doklad,'Klasik.Aplikace.{nameof(ZalohaVystavena)}') or IsExactType(Doklad,'Klasik.Aplikace.{nameof(ZalohaDosla)}'),{nameof(Doklad)}.{nameof(Doklad.EvidencniCisloDD)},''),DokladZaloha.{nameof(DokladZaloha.EvidencniCisloDD)})")]
+        [PersistentAlias($"iif(IsNull(DokladZaloha), iif(IsExactType(Doklad,'Alvilia.Aplikace.{nameof(ZalohaVystavena)}') or IsExactType(Doklad,'Alvilia.Aplikace.{nameof(ZalohaDosla)}'),{nameof(Doklad)}.{nameof(Doklad.EvidencniCisloDD)},''),DokladZaloha.{nameof(DokladZaloha.EvidencniCisloDD)})")]
         public string EvidencniCisloZalohy { get => AXEvaluateAliasCached<string>(nameof(EvidencniCisloZalohy)); }
 
         private bool _PorizeniMajetku;

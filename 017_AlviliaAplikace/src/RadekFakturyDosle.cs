@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Ucetnictvi;
-using Klasik.Skladonomie;
 using System;
 using System.Linq;
 

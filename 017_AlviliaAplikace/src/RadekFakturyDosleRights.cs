@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Alvilia.Aplikace.Ucetnictvi;
-using Klasik.Skladonomie;
 
 namespace Alvilia.Aplikace
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using System.Collections.ObjectModel;
-using Klasik.Core;
+using Alvilia.Aplikace.Core;
 
 namespace Alvilia.Aplikace
 {
@@ -413,7 +413,7 @@ namespace Alvilia.Aplikace
             {
                 // With mandatory activity switched on, the centre and activity pair must exist as
                 // a link; the check is skipped when either is empty.
-                if (data.Stredisko != null && data.Cinnost != null && Klasik.Core.SupervisorKlasikCore.Nastaveni.PovinnaCinnost)
+                if (data.Stredisko != null && data.Cinnost != null && SupervisorKlasikCore.Nastaveni.PovinnaCinnost)
                 {
                     if (this.DataSpace.Session.Query<VazbaStrediskoCinnost>().Any(x => x.Stredisko.Oid == data.Stredisko.Oid && x.Cinnost.Oid == data.Cinnost.Oid) == false)
                     {

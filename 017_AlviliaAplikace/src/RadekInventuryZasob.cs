@@ -4,7 +4,7 @@ using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Klasik.Core;
+using Alvilia.Aplikace.Core;
 
 
 namespace Alvilia.Aplikace

@@ -73,7 +73,7 @@ namespace Alvilia.Aplikace
                 {
                     if (e.IsPropertyChanged(nameof(data.CisloRadku), nameof(data.Produkt)) && data.Produkt != null)
                     {
-                        if (SupervisorAlviliaCore.JeFendevan)
+                        if (SupervisorKlasikCore.JeFendevan)
                         {
                             // The quote description follows the product of its lowest-numbered
                             // line only.

@@ -22,8 +22,8 @@ namespace Alvilia.Aplikace
 		/// Both central store codes come from the settings on every read, so a changed setting
 		/// applies to the next check.
 		/// </summary>
-		string kodCentralniSkladZbozi { get { return SupervisorAlviliaCore.Nastaveni.KodCentralniSkladZbozi; } }
-		string kodCentralniSkladPujcovny { get { return SupervisorAlviliaCore.Nastaveni.KodCentralniSkladPujcovna; } }
+		string kodCentralniSkladZbozi { get { return SupervisorKlasikCore.Nastaveni.KodCentralniSkladZbozi; } }
+		string kodCentralniSkladPujcovny { get { return SupervisorKlasikCore.Nastaveni.KodCentralniSkladPujcovna; } }
 		/// <summary>
 		/// One entry point handles three cases: the row becoming editable, a property change, and a
 		/// validity request. Each branch is keyed on e.Reason or e.PropertyName.

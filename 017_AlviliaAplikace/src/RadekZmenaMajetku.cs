@@ -3,7 +3,6 @@ using DevExpress.Xpo.DB;
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Attributes;
-using Klasik.Common;
 using DevExpress.Xpo.DB.Helpers;
 using DevExpress.Xpo.Helpers;
 

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using Klasik.Common;
 using Torravio.Framework;
 using DevExpress.Xpo;
 

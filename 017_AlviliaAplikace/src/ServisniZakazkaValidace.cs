@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
                 {
                     data.Stredisko = data.Session.GetObjectByKey<Stredisko>(stred.Oid);
                 }
-                string kodCenik = SupervisorAlviliaCore.Nastaveni?.KodCenikServis;
+                string kodCenik = SupervisorKlasikCore.Nastaveni?.KodCenikServis;
                 // An empty or whitespace price-list code leaves Cenik untouched. When several
                 // price lists share the code, the first one the query returns is used.
                 if (!string.IsNullOrWhiteSpace(kodCenik))
@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace
                             }
                         }
                         ObjednavkaDosla vnitroObjednavka = null;
-                        var datainfoOD = SupervisorAlviliaCore.DejDataInfo(typeof(ObjednavkaDosla), data.Session);
+                        var datainfoOD = SupervisorKlasikCore.DejDataInfo(typeof(ObjednavkaDosla), data.Session);
                         if (kodRady is not null && aktuRok is not null)
                         {
                             rokOid = aktuRok.Oid;
@@ -632,7 +632,7 @@ namespace Alvilia.Aplikace
             DL.Cenik = zakazka.Cenik;
             DL.Zapati = zakazka.Poznamka;
             DL.Zahlavi = zakazka.Popis;
-            if (!SupervisorAlviliaCore.JeNordadex)
+            if (!SupervisorKlasikCore.JeNordadex)
             {
                 if (zakazka.DatumUkonceni != null)
                 {
@@ -641,7 +641,7 @@ namespace Alvilia.Aplikace
             }
             zakazka.Uzavreno = true;
             DruhPohybuMaterialu druhPohybu = null;
-            var kodDP = SupervisorAlviliaCore.Nastaveni?.KodDPnaDLvyuctovaniservis; ;
+            var kodDP = SupervisorKlasikCore.Nastaveni?.KodDPnaDLvyuctovaniservis; ;
             if (!string.IsNullOrWhiteSpace(kodDP))
             {
                 druhPohybu = (from x in DL.Session.Query<DruhPohybuMaterialu>() where x.Kod == kodDP select x).FirstOrDefault();
@@ -653,14 +653,14 @@ namespace Alvilia.Aplikace
                 data.Delete();
             }
 
-            var kodMaterial = SupervisorAlviliaCore.Nastaveni?.KodProduktuServisMaterial;
+            var kodMaterial = SupervisorKlasikCore.Nastaveni?.KodProduktuServisMaterial;
             // A blank material product code falls back to SERMAT.
             if(string.IsNullOrWhiteSpace(kodMaterial))
             {
                 // toto by se nemelo nikdy stat ale z nejakeho duvodu ma nekteru data alvilia v nastaveni KodProduktuServisMaterial prazdne (Mise 1201646)
                 kodMaterial = "SERMAT";
             }
-            var kodPrace = SupervisorAlviliaCore.Nastaveni?.KodProduktuServisPrace;
+            var kodPrace = SupervisorKlasikCore.Nastaveni?.KodProduktuServisPrace;
 
             zakazka.DL = DL;
             var polMaterialDefault = (from x in zakazka.Session.Query<Produkt>() where x.Kod == kodMaterial select x).FirstOrDefault();

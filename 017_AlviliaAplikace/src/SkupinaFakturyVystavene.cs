@@ -60,7 +60,7 @@ public class SkupinaFakturyVystavene : DatovyObjekt
     /// or any other document.
     /// </summary>
     [AXBindable("DL")]
-    [PersistentAlias("Iif(IsExactType(Podklad,'Klasik.Aplikace.DodaciList'), Podklad, null)")]
+    [PersistentAlias("Iif(IsExactType(Podklad,'Alvilia.Aplikace.DodaciList'), Podklad, null)")]
     public DodaciList? DL => AXEvaluateAlias<DodaciList?>();
 
     /// <summary>

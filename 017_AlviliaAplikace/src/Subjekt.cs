@@ -157,8 +157,8 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SupervisorAlviliaCore.Nastaveni.APIUrl))
-                    return SupervisorAlviliaCore.Nastaveni.APIUrl + "/api/xmlFeed?subjekt=" + this.GUID?.GUID;
+                if (!string.IsNullOrWhiteSpace(SupervisorKlasikCore.Nastaveni.APIUrl))
+                    return SupervisorKlasikCore.Nastaveni.APIUrl + "/api/xmlFeed?subjekt=" + this.GUID?.GUID;
                 return null;
 
             }
@@ -170,8 +170,8 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SupervisorAlviliaCore.Nastaveni.APIUrl))
-                    return SupervisorAlviliaCore.Nastaveni.APIUrl + "api/productFeed.xml?subjekt=" + this.GUID?.GUID;
+                if (!string.IsNullOrWhiteSpace(SupervisorKlasikCore.Nastaveni.APIUrl))
+                    return SupervisorKlasikCore.Nastaveni.APIUrl + "api/productFeed.xml?subjekt=" + this.GUID?.GUID;
                 return null;
 
             }
@@ -183,8 +183,8 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SupervisorAlviliaCore.Nastaveni.APIUrl))
-                    return SupervisorAlviliaCore.Nastaveni.APIUrl + "api/productFeed.json?subjekt=" + this.GUID?.GUID;
+                if (!string.IsNullOrWhiteSpace(SupervisorKlasikCore.Nastaveni.APIUrl))
+                    return SupervisorKlasikCore.Nastaveni.APIUrl + "api/productFeed.json?subjekt=" + this.GUID?.GUID;
                 return null;
             }
         }

@@ -11,8 +11,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Docs.Model;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
-using Klasik.DatovéObjekty;
-using Klasik.Setup.DatovéObjekty;
 
 namespace Alvilia.Aplikace
 {
@@ -351,12 +349,12 @@ namespace Alvilia.Aplikace
                         if (Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                             r = "ve zkráceném rozsahu ke dni";
                         wb.Worksheets[0].Cells[1, 4].Value = r;
-                        wb.Worksheets[0].Cells[5, 4].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence?.Ico;
-                        wb.Worksheets[0].Cells[2, 5].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence?.Nazev;
+                        wb.Worksheets[0].Cells[5, 4].Value = SupervisorKlasikCore.FirmaMajiteleLicence?.Ico;
+                        wb.Worksheets[0].Cells[2, 5].Value = SupervisorKlasikCore.FirmaMajiteleLicence?.Nazev;
                         // Unlike Ico and Nazev, this is not null-guarded. A missing licence owner
                         // or seat throws here.
-                        wb.Worksheets[0].Cells[3, 5].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice;
-                        wb.Worksheets[0].Cells[4, 5].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC + " " + Klasik.SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec;
+                        wb.Worksheets[0].Cells[3, 5].Value = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice;
+                        wb.Worksheets[0].Cells[4, 5].Value = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC + " " + SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec;
 
                         wb.Calculate();
 
@@ -630,11 +628,11 @@ namespace Alvilia.Aplikace
                         if (Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                             r = "ve zkráceném rozsahu ke dni";
                         wb.Worksheets[0].Cells[1, 5].Value = r;
-                        wb.Worksheets[0].Cells[5, 5].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence?.Ico;
+                        wb.Worksheets[0].Cells[5, 5].Value = SupervisorKlasikCore.FirmaMajiteleLicence?.Ico;
 
-                        wb.Worksheets[0].Cells[2, 8].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence?.Nazev;
-                        wb.Worksheets[0].Cells[3, 8].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice;
-                        wb.Worksheets[0].Cells[4, 8].Value = Klasik.SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC + " " + Klasik.SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec;
+                        wb.Worksheets[0].Cells[2, 8].Value = SupervisorKlasikCore.FirmaMajiteleLicence?.Nazev;
+                        wb.Worksheets[0].Cells[3, 8].Value = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice;
+                        wb.Worksheets[0].Cells[4, 8].Value = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC + " " + SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec;
                         
                         wb.Worksheets[0].ActiveView.ShowFormulas = false;
 

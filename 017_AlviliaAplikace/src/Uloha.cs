@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
 
             // In this project mode, fixed captions replace the declined forms for three document
             // types.
-            if (SupervisorAlviliaCore.Projekt2010)
+            if (SupervisorKlasikCore.Projekt2010)
             {
 
                 if (typdat == typeof(ObjednavkaVystavena))

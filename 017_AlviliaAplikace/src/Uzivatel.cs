@@ -414,7 +414,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Counts tasks assigned to this user as solver that have no read date yet.
         /// </summary>
-        [PersistentAlias("[<Klasik.Aplikace.ResitelUkolu>][PrectenoDatum Is Null And Resitel.Oid = ^.Oid].Count()")]
+        [PersistentAlias("[<Alvilia.Aplikace.ResitelUkolu>][PrectenoDatum Is Null And Resitel.Oid = ^.Oid].Count()")]
         public int PocetNeprectenychUkoluJakoResitel
         {
             get
@@ -426,7 +426,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Counts tasks entered by this user that are not yet marked as read.
         /// </summary>
-        [PersistentAlias("[<Klasik.Aplikace.Ukol>][Uzivatel.Oid = ^.Oid And Precteno = False].Count()")]
+        [PersistentAlias("[<Alvilia.Aplikace.Ukol>][Uzivatel.Oid = ^.Oid And Precteno = False].Count()")]
         public int PocetNeprectenychUkoluJakoZadavatel
         {
             get

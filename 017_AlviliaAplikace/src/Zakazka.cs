@@ -1253,8 +1253,8 @@ namespace Alvilia.Aplikace
             // and the other one is shown after it. Example: Cislo 42, Kod ZK0042, name Oprava and
             // no customer give "42 ZK0042 Oprava". When both are equal, the second one is left
             // out.
-            string cislo = SupervisorAlviliaCore.Nastaveni.KodZakazkyJakoCislo ? Cislo.ToString() : Kod;
-            string cisloProMazani = !SupervisorAlviliaCore.Nastaveni.KodZakazkyJakoCislo ? Cislo.ToString() : Kod;
+            string cislo = SupervisorKlasikCore.Nastaveni.KodZakazkyJakoCislo ? Cislo.ToString() : Kod;
+            string cisloProMazani = !SupervisorKlasikCore.Nastaveni.KodZakazkyJakoCislo ? Cislo.ToString() : Kod;
 
             if (cislo == cisloProMazani)
             {
@@ -2349,7 +2349,7 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// Určí email odesílatele: nejprve email upomínek přihlášeného uživatele, poté email odesílatele ze šablony,
-        /// jinak první adresu z nastavení SupervisorAlviliaCore.Nastaveni.EmailOdesilateleSMTP.
+        /// jinak první adresu z nastavení SupervisorKlasikCore.Nastaveni.EmailOdesilateleSMTP.
         /// </summary>
         public override string DejEmailOdesilatele()
         {
@@ -2365,7 +2365,7 @@ namespace Alvilia.Aplikace
 
             // This falls back to the first address in the comma-separated SMTP setting. It is null
             // when that setting is empty.
-            return SupervisorAlviliaCore.Nastaveni.EmailOdesilateleSMTP?.Split(',').FirstOrDefault();
+            return SupervisorKlasikCore.Nastaveni.EmailOdesilateleSMTP?.Split(',').FirstOrDefault();
         }
     }
 }

@@ -3,7 +3,6 @@ using System.ServiceModel;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Torravio.Framework;
-using Klasik;
 using Alvilia.Komunikace;
 using System.Net.Mail;
 using Alvilia.Aplikace;

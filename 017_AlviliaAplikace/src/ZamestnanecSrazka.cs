@@ -4,7 +4,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Komunikace.Core;
 using Alvilia.Komunikace.Core.Model;
-using Klasik.Validace.Core;
 using System;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Model;
 using Alvilia.Komunikace.Core;
-using Klasik.Validace.Core;
 using System.Collections.ObjectModel;
 using System.Linq;
 

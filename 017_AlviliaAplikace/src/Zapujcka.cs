@@ -842,7 +842,7 @@ namespace Alvilia.Aplikace
             if (vydejka == null)
             {
                 string kodRady = Stredisko.KodRadyPujcovnyVY;
-                var datainfoVY = SupervisorAlviliaCore.DejDataInfo(typeof(Vydejka), Session);
+                var datainfoVY = SupervisorKlasikCore.DejDataInfo(typeof(Vydejka), Session);
 
                 // The series is tied to the accounting year that holds the date. If no year
                 // matches, rokOid is null, no series is found, and the method returns null.
@@ -895,7 +895,7 @@ namespace Alvilia.Aplikace
             {
                 string kodRady = Stredisko.KodRadyPujcovnyPR;
 
-                var datainfoPR = SupervisorAlviliaCore.DejDataInfo(typeof(Prijemka), Session);
+                var datainfoPR = SupervisorKlasikCore.DejDataInfo(typeof(Prijemka), Session);
 
                 int? rokOid = Session.Query<UcetniRok>().Where(x => x.DatumOd <= datum && x.DatumDo >= datum)?.FirstOrDefault()?.Oid;
 
@@ -952,7 +952,7 @@ namespace Alvilia.Aplikace
                     kodRady = Stredisko.KodRadyPujcovnyDL;
                 }
 
-                var datainfoDL = SupervisorAlviliaCore.DejDataInfo(typeof(DodaciList), Session);
+                var datainfoDL = SupervisorKlasikCore.DejDataInfo(typeof(DodaciList), Session);
 
                 int? rokOid = Session.Query<UcetniRok>().Where(x => x.DatumOd.Date <= datum.Date && x.DatumDo.Date >= datum.Date)?.FirstOrDefault()?.Oid;
 
@@ -988,7 +988,7 @@ namespace Alvilia.Aplikace
 
             string kodRady = Stredisko.KodRadyPujcovnyPO;
 
-            var datainfoPO = SupervisorAlviliaCore.DejDataInfo(typeof(PokladniDoklad), Session);
+            var datainfoPO = SupervisorKlasikCore.DejDataInfo(typeof(PokladniDoklad), Session);
 
             int? rokOid = Session.Query<UcetniRok>().Where(x => x.DatumOd <= datum && x.DatumDo >= datum)?.FirstOrDefault()?.Oid;
 
@@ -1106,7 +1106,7 @@ namespace Alvilia.Aplikace
             {
                 if (_OidDPVydej < 0)
                 {
-                    var kodDPVydej = SupervisorAlviliaCore.Nastaveni.KodDPVydejPujcovna;
+                    var kodDPVydej = SupervisorKlasikCore.Nastaveni.KodDPVydejPujcovna;
                     if (!String.IsNullOrWhiteSpace(kodDPVydej))
                     {
                         // A separate short-lived session is opened, so the lookup does not depend
@@ -1125,7 +1125,7 @@ namespace Alvilia.Aplikace
             get
             {
                 if (_OidDPPrijem < 0) {
-                    var kodDP = SupervisorAlviliaCore.Nastaveni.KodDPrijemPujcovna;
+                    var kodDP = SupervisorKlasikCore.Nastaveni.KodDPrijemPujcovna;
                     if (!String.IsNullOrWhiteSpace(kodDP)) {
                         using (DevExpress.Xpo.Session session = SupervisorCore.GetSession()) {
                             _OidDPPrijem = session.Query<DruhPohybuMaterialu>().Where(x => x.Kod == kodDP).Select(x => x.Oid).FirstOrDefault();
@@ -1141,7 +1141,7 @@ namespace Alvilia.Aplikace
             {
                 if (_OidDPProdej < 0)
                 {
-                    var kodDPProdej = SupervisorAlviliaCore.Nastaveni.KodDPProdejPujcovna;
+                    var kodDPProdej = SupervisorKlasikCore.Nastaveni.KodDPProdejPujcovna;
                     if (!String.IsNullOrWhiteSpace(kodDPProdej))
                     {
                         using (DevExpress.Xpo.Session session = SupervisorCore.GetSession())
@@ -1159,7 +1159,7 @@ namespace Alvilia.Aplikace
             {
                 if (_OidDPPrijemJistiny < 0)
                 {
-                    var kodDP = SupervisorAlviliaCore.Nastaveni.KodDPokladnyPrijemJistiny;
+                    var kodDP = SupervisorKlasikCore.Nastaveni.KodDPokladnyPrijemJistiny;
                     if (!String.IsNullOrWhiteSpace(kodDP))
                     {
                         using (DevExpress.Xpo.Session session = SupervisorCore.GetSession())
@@ -1177,7 +1177,7 @@ namespace Alvilia.Aplikace
             {
                 if (_OidDPVydejJistiny < 0)
                 {
-                    var kodDP = SupervisorAlviliaCore.Nastaveni.KodDPokladnyVratkaJistiny;
+                    var kodDP = SupervisorKlasikCore.Nastaveni.KodDPokladnyVratkaJistiny;
                     if (!String.IsNullOrWhiteSpace(kodDP))
                     {
                         using (DevExpress.Xpo.Session session = SupervisorCore.GetSession())

@@ -2400,9 +2400,9 @@ namespace Alvilia.Aplikace
             // Percentage units divide the quantity by 100. Example: price 200, quantity 50 % gives
             // 100 per day. Only rows with positive days are counted.
             data.CenaZaDen = AXMath.Round(data.Radky.Where(x => x.Produkt != null && x.DnyZapujcky > 0)
-                .Sum(x => x.Cena * Convert.ToDecimal(x.Zapujceno) / (x.Produkt.Jednotka.Typ == Torravio.Framework.Jednotka.TypJednotkyEnum.Procenta ? 100 : 1)), 2);
+                .Sum(x => x.Cena * Convert.ToDecimal(x.Zapujceno) / (x.Produkt.Jednotka.Typ == Jednotka.TypJednotkyEnum.Procenta ? 100 : 1)), 2);
             data.CenaZaDensDPH = AXMath.Round(data.Radky.Where(x => x.Produkt != null && x.DnyZapujcky > 0)
-                .Sum(x => x.CenaSDph * Convert.ToDecimal(x.Zapujceno) / (x.Produkt.Jednotka.Typ == Torravio.Framework.Jednotka.TypJednotkyEnum.Procenta ? 100 : 1)), 2);
+                .Sum(x => x.CenaSDph * Convert.ToDecimal(x.Zapujceno) / (x.Produkt.Jednotka.Typ == Jednotka.TypJednotkyEnum.Procenta ? 100 : 1)), 2);
 
             data.CenaZapujcky = AXMath.Round(data.Radky.Sum(x => x.Castka), 2);
             data.CenaZapujckysDPH = AXMath.Round(data.Radky.Sum(x => x.CastkaSDph), 2);

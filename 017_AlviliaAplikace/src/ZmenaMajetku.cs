@@ -3,7 +3,7 @@ using Torravio.Model;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.UcetDoklady;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System;
 using System.Linq;
 

@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
                 {
                     RadaDokladu rada = null;
                     string kodRady = stredisko.KodRadyFV;
-                    int typDokladu = SupervisorAlviliaCore.DejKlicDataInfa(typeof(FakturaVystavena));
+                    int typDokladu = SupervisorKlasikCore.DejKlicDataInfa(typeof(FakturaVystavena));
                     if (!string.IsNullOrWhiteSpace(kodRady))
                     {
                         using (var datovyProstor = new DatovyProstor<FakturaVystavena>())
