@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
 
@@ -69,8 +70,9 @@ namespace DevExpress.Xpo
 
         private readonly Dictionary<(string table, object key), PersistentBase> identityMap = new Dictionary<(string, object), PersistentBase>();
         private readonly List<PersistentBase> newObjects = new List<PersistentBase>();
-        private readonly List<PersistentBase> toSave = new List<PersistentBase>();
-        private readonly List<PersistentBase> toDelete = new List<PersistentBase>();
+        private readonly ObjectSet toSave = new ObjectSet();
+        private readonly ObjectSet toDelete = new ObjectSet();
+        private List<PersistentBase> explicitDeleted;
         private readonly List<(string table, PersistentBase a, PersistentBase b, bool add)> linkChanges = new List<(string, PersistentBase, PersistentBase, bool)>();
         private List<(string table, object key, Dictionary<string, object> row)> explicitChanges;
         private XPDictionary dictionary;
@@ -136,7 +138,7 @@ namespace DevExpress.Xpo
 
         public bool IsConnected => DataLayer != null;
 
-        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection;
+        public System.Data.IDbConnection Connection => (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.Connection ?? Store.Connection;
 
         public string ConnectionString { get; set; }
 
@@ -183,9 +185,10 @@ namespace DevExpress.Xpo
 
         public bool IsObjectToDelete(object theObject) => theObject is PersistentBase pb && toDelete.Contains(pb);
 
-        public ICollection GetObjectsToSave() => toSave.ToList();
+        /// <summary>The session's own set (an ObjectSet): clearing it drops those changes.</summary>
+        public ICollection GetObjectsToSave() => toSave;
 
-        public ICollection GetObjectsToDelete() => toDelete.ToList();
+        public ICollection GetObjectsToDelete() => toDelete;
 
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
@@ -428,10 +431,17 @@ namespace DevExpress.Xpo
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
 
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
+        /// <summary>
+        /// Evaluates an expression over the stored objects that fit the criteria, as the database
+        /// has them (changes not yet written are not seen); top-level aggregates range over them.
+        /// </summary>
         public object Evaluate(XPClassInfo classInfo, CriteriaOperator expression, CriteriaOperator criteria)
         {
-            var objects = GetObjects(classInfo, criteria, null, 0, 0, false, false);
-            return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            using (var stored = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
+            {
+                var objects = stored.GetObjects(stored.GetClassInfo(classInfo.ClassType), criteria, null, 0, 0, false, false);
+                return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
+            }
         }
 
         public object Evaluate(Type objType, CriteriaOperator expression, CriteriaOperator criteria) =>
@@ -445,6 +455,47 @@ namespace DevExpress.Xpo
 
         internal bool Fit(object theObject, CriteriaOperator condition) =>
             ReferenceEquals(condition, null) || XpoEvaluation.CreateEvaluator(condition).Fit(theObject);
+
+        /// <summary>The values of expressions for each object that fits the criteria (one row per object).</summary>
+        public List<object[]> SelectData(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting)
+        {
+            var evaluators = properties.Select(XpoEvaluation.CreateEvaluator).ToList();
+            return GetObjects(classInfo, criteria, sorting, 0, topReturnedRecords, selectDeleted, false).Cast<object>()
+                .Select(o => evaluators.Select(e => e.Evaluate(o)).ToArray()).ToList();
+        }
+
+        /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
+        public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
+
+        public void PreFetch(IEnumerable objects, params string[] propertyNames)
+        {
+            foreach (var o in objects.OfType<PersistentBase>().ToList())
+                foreach (var path in propertyNames)
+                    Touch(o, path.Split('.'), 0);
+        }
+
+        private static void Touch(object o, string[] path, int index)
+        {
+            if (index >= path.Length || !(o is PersistentBase pb)) return;
+            var value = pb.ClassInfo.FindMember(path[index])?.GetValue(o);
+            if (value is XPBaseCollection c)
+                foreach (var item in c) Touch(item, path, index + 1);
+            else Touch(value, path, index + 1);
+        }
+
+        public Task PreFetchAsync(XPClassInfo classInfo, IEnumerable objects, CancellationToken cancellationToken, params string[] propertyNames)
+        {
+            PreFetch(objects, propertyNames);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>The object of this key if this session holds it already (nothing is loaded).</summary>
+        internal object GetLoadedObjectByKey(XPClassInfo classInfo, object key) =>
+            identityMap.TryGetValue((classInfo.RootClass.TableName, NormalizeKey(classInfo, key)), out var o) ? o : null;
+
+        /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>
+        public void PurgeDeletedObjects() { }
 
         /// <summary>Reads the object's members from the store again; unsaved changes of it are dropped.</summary>
         public void Reload(object theObject)
@@ -603,6 +654,7 @@ namespace DevExpress.Xpo
         public void ExplicitBeginTransaction()
         {
             explicitChanges = new List<(string, object, Dictionary<string, object>)>();
+            explicitDeleted = new List<PersistentBase>();
         }
 
         public void ExplicitBeginTransaction(System.Data.IsolationLevel isolationLevel) => ExplicitBeginTransaction();
@@ -612,17 +664,34 @@ namespace DevExpress.Xpo
             FlushChanges();
             var pending = explicitChanges;
             explicitChanges = null;
+            explicitDeleted = null;
             if (pending != null) Store.Apply(pending);
         }
 
+        /// <summary>Drops the changes flushed since ExplicitBeginTransaction: objects get their stored state back.</summary>
         public void ExplicitRollbackTransaction()
         {
             var pending = explicitChanges;
+            var deleted = explicitDeleted;
             explicitChanges = null;
+            explicitDeleted = null;
             RollbackTransaction();
             if (pending == null) return;
+            foreach (var o in deleted)
+            {
+                o.deleted = false;
+                identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
+            }
             foreach (var (table, key, _) in pending)
-                if (identityMap.TryGetValue((table, key), out var obj)) Reload(obj);
+            {
+                if (!identityMap.TryGetValue((table, key), out var obj)) continue;
+                if (Store.ReadRow(table, key) == null)
+                {
+                    identityMap.Remove((table, key));
+                    if (!newObjects.Contains(obj)) newObjects.Add(obj);
+                }
+                else Reload(obj);
+            }
         }
 
         protected virtual void OnBeforeFlushChanges() { }
@@ -672,6 +741,14 @@ namespace DevExpress.Xpo
                     bool isNew = wasNew.Contains(o);
                     var row = isNew ? new Dictionary<string, object>() : store.ReadRow(table, key) ?? new Dictionary<string, object>();
                     row[TypeColumn] = ci.FullName;
+                    var lockField = ci.OptimisticLockField;
+                    if (lockField != null)
+                    {
+                        var stored = isNew ? null : row.TryGetValue(lockField.Name, out var v) ? v : null;
+                        if (!isNew && LockingOption == LockingOption.Optimistic && stored != null && !Equals(stored, lockField.GetValue(o)))
+                            throw new DevExpress.Xpo.DB.Exceptions.LockingException();
+                        lockField.SetValue(o, isNew ? 0 : Convert.ToInt32(stored ?? 0) + 1);
+                    }
                     foreach (var m in GetPropertiesListForUpdateInsert(o, !isNew, false))
                     {
                         if (m.IsDelayed && o.GetCustomPropertyValue(m) is XPDelayedProperty dp && !dp.IsLoaded) continue;
@@ -699,7 +776,10 @@ namespace DevExpress.Xpo
                     identityMap[(o.ClassInfo.RootClass.TableName, GetKeyValue(o))] = o;
                 }
                 foreach (var o in toDelete)
+                {
                     identityMap.Remove((o.ClassInfo.RootClass.TableName, GetKeyValue(o)));
+                    explicitDeleted?.Add(o);
+                }
                 toSave.Clear();
                 toDelete.Clear();
                 linkChanges.Clear();
