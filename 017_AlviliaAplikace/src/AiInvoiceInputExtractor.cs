@@ -8,6 +8,7 @@ using TesseractOCR;
 using TesseractOCR.Enums;
 #pragma warning restore CS0618
 using Alvilia.Komunikace.Core.AI;
+using System.IO;
 
 namespace Alvilia.Aplikace;
 

@@ -12,6 +12,7 @@ using Alvilia.Aplikace.Uzivatel;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.Threading.Tasks;
+using Torravio.WMS;
 
 namespace Alvilia.Aplikace
 {

@@ -11,6 +11,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB.Helpers;
 using System.Web;
+using System.IO;
 
 namespace Alvilia.Aplikace;
 

@@ -1,4 +1,5 @@
 using System;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

@@ -2,6 +2,7 @@ using System.Globalization;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using ISDOCNet;
+using System.IO;
 
 namespace Alvilia.Aplikace;
 

@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using SkiaSharp;
 using System.Net.Http.Json;
 using System.Text.Encodings.Web;
+using System.IO;
 
 namespace Alvilia.Aplikace
 {

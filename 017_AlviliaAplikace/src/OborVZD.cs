@@ -1,3 +1,5 @@
+using DevExpress.Xpo;
+using Torravio.Framework;
 namespace Alvilia.Aplikace;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using DevExpress.Xpo;
 namespace Alvilia.Aplikace;
 /// <summary>
 /// Poznámka

@@ -1,4 +1,5 @@
 using Alvilia.Aplikace;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace;
 

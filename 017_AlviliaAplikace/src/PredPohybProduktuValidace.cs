@@ -1,5 +1,6 @@
 using System.Linq;
 using Alvilia.Aplikace;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AX = Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

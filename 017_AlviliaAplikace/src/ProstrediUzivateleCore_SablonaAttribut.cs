@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.Xpo;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

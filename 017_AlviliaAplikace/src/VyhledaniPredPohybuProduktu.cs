@@ -1,4 +1,5 @@
 using System;
+using AX = Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

@@ -1,6 +1,7 @@
 using Torravio.Framework;
 using Alvilia.Komunikace;
 using System.Security.Cryptography.X509Certificates;
+using System.IO;
 
 namespace Alvilia.Aplikace;
 

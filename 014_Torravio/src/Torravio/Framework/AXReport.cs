@@ -4,6 +4,7 @@ using DevExpress.Xpo;
 using System.Collections;
 using System.ComponentModel;
 using System.Reflection;
+using System.IO;
 
 namespace Torravio.Framework
 {

@@ -3,6 +3,7 @@ using DevExpress.XtraReports.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 
 namespace Torravio.Framework;
 public class AxResportStorage : DevExpress.XtraReports.Native.IReportStorageTool, IReportProvider
