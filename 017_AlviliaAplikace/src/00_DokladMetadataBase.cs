@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Alvilia.SQL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

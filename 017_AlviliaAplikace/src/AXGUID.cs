@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Security;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Alvilia.Aplikace.Security;
 
 namespace Alvilia.Aplikace;
 

@@ -1,6 +1,3 @@
-using Torravio.Common.Deep;
-using Torravio.StandartniRozhrani;
-using Torravio.Text;
 using Alvilia.Aplikace.FioSchema;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Torravio.BizClient;
 using Torravio.Framework;
 using System.Collections.ObjectModel;
 

@@ -1,11 +1,11 @@
 using Torravio.Framework;
 using Torravio.Model;
 using Alvilia.Komunikace;
-using Alvilia.Komunikace.Core.OvereniPlatceDPH;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using static Alvilia.Komunikace.Core.OvereniPlatceDPH;
 
 namespace Alvilia.Aplikace;
 

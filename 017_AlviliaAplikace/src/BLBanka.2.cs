@@ -1,6 +1,5 @@
 using Torravio.Framework;
 
-using Alvilia.Aplikace.Model;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Bankovnictvi.Fio;
 
 namespace Alvilia.Aplikace {
     public static partial class BLBanka {

@@ -1,8 +1,6 @@
-using Torravio.Framework.Base;
 using Torravio.Framework.Core;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Komunikace.Zpravy.Banka;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -3,16 +3,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using Torravio.Framework;
-using Torravio.Framework.Xtra;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.DDX;
-using Torravio.Framework.DDX.Editors;
-using Torravio.Framework.XReport;
 using DevExpress.Spreadsheet;
 using DevExpress.Spreadsheet.Utils;
 using DevExpress.XtraSpreadsheet;
-using Torravio.Framework.SQL;
 using Torravio.Model;
 using System.Text;
 

@@ -1,8 +1,6 @@
 using Torravio.Framework;
-using Torravio.WMS.WMSSKLAD10;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Alvilia.Aplikace.WMS;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,7 +1,5 @@
 using Torravio.Framework;
 using Torravio.Shared;
-using Torravio.Shared.Enumy;
-using Torravio.Shared.Mzdy;
 using DevExpress.Xpo;
 using System;
 using System.Linq;

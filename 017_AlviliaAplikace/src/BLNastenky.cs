@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Sdilene;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections.Generic;

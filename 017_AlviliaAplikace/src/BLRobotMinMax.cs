@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Model;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using DevExpress.Xpo.DB;
 using System;
 using System.Collections.Generic;

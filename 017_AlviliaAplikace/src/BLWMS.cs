@@ -1,7 +1,5 @@
-using Torravio.Communication.Communication;
 using BalikoBot;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Sklad;
 using System.IO.Compression;
 using System.Security.Claims;
 using System.Xml.Serialization;

@@ -1,11 +1,5 @@
-using Torravio.Extensions;
 using Torravio.Framework;
-using Torravio.POWS.Event;
-using Torravio.POWS.Internal;
-using Torravio.WMS.Contracts;
-using Torravio.WMS.Contracts.CD.Data;
-using Torravio.WMS.Contracts.CD.Data.Common;
-using Torravio.WMS.Contracts.CD.Save;
+using Torravio.WMS;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using System;

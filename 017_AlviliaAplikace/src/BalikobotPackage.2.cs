@@ -5,7 +5,6 @@ using DevExpress.Xpo;
 using DevExpress.XtraPrinting.BarCode;
 using DevExpress.XtraPrinting.BarCode.Native;
 using Alvilia.Aplikace;
-using Alvilia.Internet;
 using SkiaSharp.Internals;
 using System;
 using System.Collections.Generic;

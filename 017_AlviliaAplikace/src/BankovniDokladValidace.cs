@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Services;
-using Torravio.Framework.Services;
 using Messaging = Torravio.Model.Messaging;
 
 namespace Alvilia.Aplikace

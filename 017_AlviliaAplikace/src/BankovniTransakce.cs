@@ -3,12 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
-using Torravio.Framework.Internal;
-using Torravio.Framework.Services;
 using DevExpress.Xpo;
 using ScriptAPI;
 using System.Collections.ObjectModel;
-using Torravio.Model.Metadata;
 using DevExpress.Xpo.DB;
 
 namespace Alvilia.Aplikace

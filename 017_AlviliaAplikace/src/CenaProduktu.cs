@@ -2,9 +2,9 @@ using Torravio.Framework;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

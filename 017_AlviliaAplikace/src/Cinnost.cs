@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
 using System.Linq;
-using Torravio.Framework.DynamickaEntita;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using Torravio.Framework;
 using System;
-using Torravio.Framework.Advanced;
 
 namespace Alvilia.Aplikace
 {

@@ -1,6 +1,5 @@
 using System;
 using Torravio.Framework;
-using Torravio.Framework.Forms;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

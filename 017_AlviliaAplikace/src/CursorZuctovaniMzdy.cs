@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Logger;
 using Torravio.Framework;
-using Torravio.Model.Masks;
 using DevExpress.Data.Filtering;
 using System.ServiceModel;
 using System.Xml.Serialization;

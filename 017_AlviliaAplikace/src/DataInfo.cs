@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using System;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.XpoExtensions;
 
 namespace Alvilia.Aplikace
 {

@@ -1,10 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Core.Command;
-using Torravio.Framework.Core.Extensions;
-using Torravio.Framework.Core.Services;
-using Torravio.Framework.Core.Services.Cache;
-using Torravio.Framework.Services.Cache;
-using Torravio.Framework.Utils.Other;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
@@ -15,7 +9,6 @@ using DevExpress.Xpo.Metadata.Helpers;
 using DevExpress.XtraRichEdit.Export.Rtf;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace.Core;
-using Alvilia.Komunikace.Core.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Model;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Komunikace;
@@ -16,11 +16,8 @@ using System.Xml.Serialization;
 namespace Alvilia.Aplikace
 {
     using Torravio.Framework;
-    using Torravio.Framework.Tisk;
     using Torravio.Shared;
-    using Torravio.WMS.Contracts.Models;
     using DevExpress.Xpo.DB.Exceptions;
-    using Alvilia.Aplikace.Tis;
     using SkiaSharp;
     using System;
     using System.Collections;

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Reporty;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using BalikoBot;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB.Exceptions;
-using Alvilia.Aplikace.Databaze;
 using Alvilia.Komunikace;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Runtime.Serialization.Json;
 
 
 
-using Torravio.Interfaces;
 using DevExpress.XtraRichEdit;
 using DevExpress.Data.Filtering;
 using System.ServiceModel;
@@ -17,17 +16,14 @@ using Supervisor;
 using DevExpress.XtraRichEdit.Services;
 using DevExpress.Spreadsheet.Services.Implementation;
 
-using Torravio.Interfaces.Extensions;
 using Microsoft.Extensions.Primitives;
 using Supervisor_Klasik;
-using Alvilia.Aplikace.Akce;
 using BalikoBot;
 using BalikoBot.BO;
 
 using SupervisorKlasik;
 using Baliko = BalikoBot.BO;
 using Zasilkovna.BO;
-using Alvilia.Komunikace.Zasilkovna;
 using Torravio.Shared;
 using System.Text.Json.Serialization;
 

@@ -1,9 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Data;
 using DevExpress.XtraPrinting.Native;
-using Alvilia.Aplikace.DialogyAUpozorneni;
-using Alvilia.Internet;
-using Alvilia.Internet.AlzaMarketplace;
 using System.Security.Cryptography;
 using System.Linq;
 

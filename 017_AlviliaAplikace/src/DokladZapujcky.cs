@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.WMS.Model;
 
 namespace Alvilia.Aplikace
 {

@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Linq.Expressions;
 using Torravio.Framework;
-using Torravio.Framework.CustomAttributes;
-using Torravio.Framework.Helpers;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using FluentFTP.Helpers;

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Xpo;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;
 using System;

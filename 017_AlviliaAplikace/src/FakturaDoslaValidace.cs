@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.SupervisorCore;
 using System.Data;
-using Torravio.Shared.Messenger;
 using System.Collections.ObjectModel;
-using Alvilia.Aplikace.Controllers;
 using System.Net.Mail;
-using Torravio.CloudServices.Filesystem;
-using Torravio.WMS.Contracts.Base;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

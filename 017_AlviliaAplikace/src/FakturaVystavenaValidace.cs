@@ -1,5 +1,5 @@
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;

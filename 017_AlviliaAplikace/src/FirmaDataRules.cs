@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Models;
 using DevExpress.Xpo;
 using System;
 using System.Collections.ObjectModel;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static Alvilia.Aplikace.Firma;
-using Alvilia.Aplikace.TorravioRestApi;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System.ServiceModel;
 using System.Collections.ObjectModel;

@@ -1,6 +1,4 @@
-using Torravio.Core;
 using Torravio.Framework;
-using Alvilia.Torravio.Metadata;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,7 +1,6 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.Data;
 
 namespace Alvilia.Aplikace
 {

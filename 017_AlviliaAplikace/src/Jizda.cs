@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Torravio.Core;
 using Torravio.Framework;
 using DevExpress.Xpo;
 namespace Alvilia.Aplikace;

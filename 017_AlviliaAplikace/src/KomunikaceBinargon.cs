@@ -1,9 +1,6 @@
 using Torravio.Framework;
-using Torravio.Framework.Globals;
-using Torravio.Model.Types;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Komunikace.Core.Komunikace;
 using System;
 using System.Collections;
 using System.Collections.Generic;

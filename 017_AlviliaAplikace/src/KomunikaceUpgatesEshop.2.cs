@@ -1,10 +1,7 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Dokumenty;
-using Alvilia.Aplikace.Zbozi.kody;
-using Alvilia.Aplikace.Zbozi.kody.Katalogy;
 using Alvilia.Komunikace.Core;
-using Alvilia.Zbozi.Katalogy;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

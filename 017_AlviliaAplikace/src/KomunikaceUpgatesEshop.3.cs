@@ -3,16 +3,8 @@ using Torravio.Model;
 using DevExpress.Xpo;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Model;
-using Alvilia.Aplikace.BL;
 using Alvilia.Aplikace.Properties;
-using Alvilia.Aplikace.Ucto.Audit;
-using Alvilia.Aplikace.Ucto.Dph.Platce.Ares;
-using Alvilia.Aplikace.Ucto.EET.Upozorneni;
-using Alvilia.Aplikace.Ucto.EET.WebService.EET.eet_ws_call.v3._0;
 using Alvilia.Komunikace.Core;
-using Alvilia.Komunikace.Core.CashGateEshopAPI;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
 using MimeKit;
 using Newtonsoft.Json;
 using Norm;
@@ -46,6 +38,8 @@ namespace Alvilia.Aplikace
             // Every lookup and every new object shares this one session, so a single Save at the
             // end commits the whole order together.
             using (var session = new DatovyProstor<ObjednavkaDosla>((string)null, true))
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
             {
                 var ucetniRoky = (from x in session.Query<UcetniRok>() select x).ToArray();
                 var meny = (from x in session.Query<Mena>()

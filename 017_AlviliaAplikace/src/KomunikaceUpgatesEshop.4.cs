@@ -1,13 +1,8 @@
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Komunikace.Core.HeurekaObchody;
-using Alvilia.Komunikace.Core.HeurekaObchody.Orders;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 using Category = Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI.Category;
 
 namespace Alvilia.Aplikace;
@@ -288,6 +283,9 @@ public static partial class KomunikaceUpgatesEshop
         bool ulozit = true;
         long? Code = category.CategoryId;
         using (var session = new DatovyProstor<KategorieProduktu>(null, true))
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
         {
             try
             {

@@ -1,5 +1,5 @@
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections.Generic;

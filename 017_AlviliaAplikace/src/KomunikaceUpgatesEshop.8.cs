@@ -1,8 +1,5 @@
 using Torravio.Framework;
 using Alvilia.Komunikace.Core;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshop_API.Request;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 
 namespace Alvilia.Aplikace
 {
@@ -115,6 +112,8 @@ namespace Alvilia.Aplikace
             }
 
             using var api = new UpgatesEshopAPI(token, username, url);
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
             var aktualizaceProduktu = await api.GetProductsAsyncFromDate(u);
             var totalPages = aktualizaceProduktu.NumberOfPages;
             var uspech = true;

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.Base;
 using Torravio.Shared;
 
 namespace Alvilia.Aplikace

@@ -3,12 +3,9 @@ using System.Linq;
 using Alvilia.Komunikace;
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using Torravio.TransactionsCore;
-using Torravio.DB;
-using Torravio.Libs;
 using Torravio.Shared;
 using DevExpress.Xpo;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using Alvilia.Komunikace.Core;
 namespace Alvilia.Aplikace
 {

@@ -1,6 +1,5 @@
 using System;
 using Torravio.Framework;
-using Torravio.Framework.DynamickaEntita;
 
 namespace Alvilia.Aplikace
 {

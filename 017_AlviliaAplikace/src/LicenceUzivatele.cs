@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Model.XpoExtensions;
 using DevExpress.Xpo;
 using System;
 using System.Linq;

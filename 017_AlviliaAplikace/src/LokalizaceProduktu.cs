@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Komunikace.Core.Pozadavky;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Forms;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.Security.Cryptography;

@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Common;
-using Torravio.Framework.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraRichEdit.Model;
 using DevExpress.Xpo;

@@ -1,4 +1,3 @@
-using Torravio.Data;
 using Torravio.Framework;
 using DevExpress.Xpo;
 

@@ -2,7 +2,6 @@ using Dapper;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Torravio.Framework;
-using Torravio.Model.Masks;
 using DevExpress.Data.Filtering;
 using System.IO;
 using System.Xml.Serialization;

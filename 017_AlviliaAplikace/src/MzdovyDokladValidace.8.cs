@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Interface;
 using DevExpress.Utils;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;

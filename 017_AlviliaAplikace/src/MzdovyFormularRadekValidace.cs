@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.DataInterface;
 using System.Collections.ObjectModel;
 
 namespace Alvilia.Aplikace

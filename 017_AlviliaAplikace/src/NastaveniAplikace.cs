@@ -1,11 +1,9 @@
 using System;
 using Torravio.Framework;
-using Torravio.KomunikaceProServer;
 using Torravio.Shared;
 using Torravio.WMS;
 using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace;
-using Alvilia.Komunikace.AI;
 using Alvilia.Komunikace.Core.AI;
 using System.ComponentModel;
 

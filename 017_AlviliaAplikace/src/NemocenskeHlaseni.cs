@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.DataInterface;
 using DevExpress.Xpo;
 using System;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using DevExpress.Xpo.Metadata;
 using Alvilia.Komunikace.Core;
 using DevExpress.XtraRichEdit;

@@ -2,9 +2,8 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.Base;
 using Torravio.Shared;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 
 namespace Alvilia.Aplikace
 {

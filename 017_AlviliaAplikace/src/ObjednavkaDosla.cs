@@ -2,7 +2,6 @@ using Torravio.Framework;
 using BLRizenySklad;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using Alvilia.Aplikace.PohybyProduktu;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ using Alvilia.Komunikace.Core;
 
 namespace Alvilia.Aplikace
 {
-    using Torravio.WMS.Contracts;
+    using Torravio.WMS;
     using System.Data;
 
     public class ObjednavkaImporter

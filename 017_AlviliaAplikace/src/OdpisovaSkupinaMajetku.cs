@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using System;
 using Torravio.Framework;
-using Torravio.Framework.Common;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Torravio.BizClient;
 using Torravio.Framework;
 
 namespace Alvilia.Aplikace

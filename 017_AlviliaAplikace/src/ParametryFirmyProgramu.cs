@@ -1,6 +1,5 @@
 using System;
 using DevExpress.Xpo;
-using Torravio.BizClient;
 using Torravio.Framework;
 
 

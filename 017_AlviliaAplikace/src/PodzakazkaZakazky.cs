@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
-using Torravio.Framework.Advanced;
+using Torravio.WMS;
 
 namespace Alvilia.Aplikace
 {

@@ -10,7 +10,6 @@ namespace Alvilia.Aplikace
 	using System.Text.Json.Serialization;
 	using Torravio.Model;
 	using System.Runtime.CompilerServices;
-	using Torravio.WMS.Contracts;
 	using System.ServiceModel.Channels;
 	using System.ServiceModel;
 	using Torravio.WMS;

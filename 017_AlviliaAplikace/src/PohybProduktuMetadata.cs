@@ -1,6 +1,5 @@
 using System;
 using Torravio.Framework;
-using Torravio.Communication.Communication;
 using System.Collections.Generic;
 
 namespace Alvilia.Aplikace

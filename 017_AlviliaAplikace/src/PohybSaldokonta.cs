@@ -1,8 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.Chameleon;
-using Torravio.Framework.Logic.Mechanism;
 
 namespace Alvilia.Aplikace
 {

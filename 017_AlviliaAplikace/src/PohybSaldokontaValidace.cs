@@ -1,7 +1,5 @@
 using Torravio.Framework;
-using Torravio.Framework.Logic.Mechanism;
 using Torravio.Model;
-using Torravio.Model.Specialized;
 using Torravio.Shared;
 using DevExpress.Xpo;
 

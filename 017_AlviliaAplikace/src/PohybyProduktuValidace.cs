@@ -1,6 +1,5 @@
 namespace Alvilia.Aplikace {
     using Torravio.Framework;
-    using Torravio.Utils;
     using DevExpress.Xpo;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 #nullable disable
 using Torravio.Framework;
-using Torravio.Service.Iface;
 
 namespace Alvilia.Aplikace
 {

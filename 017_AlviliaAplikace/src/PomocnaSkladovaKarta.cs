@@ -1,8 +1,6 @@
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Service.Iface;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.App.Collections;
 
 namespace Alvilia.Aplikace
 {

@@ -1,4 +1,3 @@
-using Torravio.Framework.Validation;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using System;

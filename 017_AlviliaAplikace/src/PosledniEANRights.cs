@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using System.Linq;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

@@ -1,8 +1,8 @@
 using Torravio.Framework;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

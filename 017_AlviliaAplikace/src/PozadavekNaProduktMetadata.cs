@@ -5,7 +5,6 @@ using DevExpress.Xpo;
 
 using Alvilia.Komunikace;
 using Torravio.Framework;
-using Torravio.Framework.Common;
 
 namespace Alvilia.Aplikace
 {

@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 
 using Alvilia.Komunikace;
 using Torravio.Framework;
-using Torravio.Framework.Common;
 
 namespace Alvilia.Aplikace
 {

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using System.Linq;
 using System.Text;
-using Torravio.ASH;
-using Torravio.Texy;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

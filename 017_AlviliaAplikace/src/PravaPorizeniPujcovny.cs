@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Service.Iface;
 
 
 namespace Alvilia.Aplikace

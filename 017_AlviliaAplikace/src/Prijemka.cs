@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using Torravio.Shared;
 using System;
@@ -569,6 +568,7 @@ namespace Alvilia.Aplikace
         public static void DoplneniFakturyDoRadkuPrijemky()
         {
             using (var uow = new DatovyProstor<Prijemka>("Zpětné doplnění čísla faktury do položky příjemky"))
+using static Torravio.Framework.SupervisorCore;
             {
                 var datumod = new DateTime(2023, 1, 1);
                 var prijemky = uow.Query<Prijemka>().Where(x => x.PohybyProduktu.Any(y => y.DP.JeNakup && y.JeSkladovaPolozka  && y.Mnozstvi > 0 && y.FakturaDosla == null && x.Datum >= datumod && x.FakturaDosla != null)).ToArray();

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Data;
 using Alvilia.Komunikace.Core;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

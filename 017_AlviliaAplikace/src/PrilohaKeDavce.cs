@@ -7,7 +7,7 @@ using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
 using Alvilia.Komunikace;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 
 
 

@@ -1,9 +1,5 @@
 using Torravio.Framework;
-using Torravio.Framework.Clipboard;
 using Torravio.Framework.Core;
-using Torravio.Framework.Extensions;
-using Torravio.Framework.Uml;
-using Torravio.Framework.Utilities;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

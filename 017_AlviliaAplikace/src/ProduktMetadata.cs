@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Torravio.Framework;
 using Alvilia.Komunikace.Core;
 using System.ComponentModel.DataAnnotations;
-using Alvilia.Komunikace.Core.Pozadavky;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

@@ -1,8 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.Advanced;
-using Torravio.Framework.SystemObjects;
 
 namespace Alvilia.Aplikace
 {

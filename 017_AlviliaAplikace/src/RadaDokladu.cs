@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Torravio.Framework;
-using Torravio.Komunikace;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils.Deferred;
 using DevExpress.Xpo;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Ucetnictvi;
 using System;
 using System.Linq;
 

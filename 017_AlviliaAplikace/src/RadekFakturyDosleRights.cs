@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Alvilia.Aplikace.Ucetnictvi;
 
 namespace Alvilia.Aplikace
 {

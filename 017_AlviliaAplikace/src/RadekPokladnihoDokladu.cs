@@ -1,6 +1,5 @@
 using System;
 using DevExpress.Xpo;
-using Torravio.Brana;
 using Torravio.Framework;
 using Alvilia.Aplikace;
 

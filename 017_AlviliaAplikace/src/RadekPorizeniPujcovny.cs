@@ -3,7 +3,6 @@ using Torravio.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia;
-using Alvilia.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Shared.Msg;
 using DevExpress.Xpo;
 using Newtonsoft.Json.Linq;
 using QRCoder;

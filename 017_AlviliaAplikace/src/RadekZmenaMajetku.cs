@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using System;
 using Torravio.Framework;
-using Torravio.Framework.Attributes;
 using DevExpress.Xpo.DB.Helpers;
 using DevExpress.Xpo.Helpers;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Torravio.Framework;
 using System.Linq;
 using DevExpress.Xpo.DB;
-using Torravio.Framework.Attributes;
 
 namespace Alvilia.Aplikace;
 

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.DatovaVrstva;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

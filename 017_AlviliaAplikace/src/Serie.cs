@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Text.Json.Serialization;
 using Torravio.Framework;
 using Torravio.Model;
-using Torravio.ModelMembers;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

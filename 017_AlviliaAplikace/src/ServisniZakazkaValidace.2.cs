@@ -1,7 +1,4 @@
 using Torravio.Framework;
-using Torravio.Models.EiaDS;
-using Torravio.Models.FaR;
-using Torravio.Models.ObD;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;

@@ -4,36 +4,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Plugins;
-using Torravio.Framework.RealTime;
-using Torravio.Framework.Data.Interfaces;
-using Torravio.Framework.Forms;
 using Torravio.Shared;
 using System.Collections.ObjectModel;
-using Alvilia.Aplikace.Xpo;
-using Torravio.Framework.Security;
-using Alvilia.Common;
-using Torravio.Framework.Utils;
 using System.Threading.Tasks;
 using System.Threading;
-using Alvilia.Common.Interfaces;
 using DevExpress.Xpo;
-using Alvilia.Common.Alvilia;
-using Torravio.WMS.Contracts.Stavovy;
-using Alvilia.Common.Helpers;
 using DevExpress.Xpo.Metadata;
-using Torravio.Model.Annotations;
-using Alvilia.Komunikace.Contracts;
-using Alvilia.Common.Agata;
-using Torravio.Shared.Extensions;
-using Torravio.Shared.Helpers;
-using Alvilia.Services.InformaceDokladu.Enums;
-using Alvilia.Common.Helpers.BalikPodnik;
-using Alvilia.Common.Azure;
 using Torravio.Model;
-using Torravio.Framework.Reporting;
-using Torravio.Shared.Helper;
-using Alvilia.Services.Dopravci.SlovenskaPosta;
 #pragma warning restore
 namespace Alvilia.Aplikace
 {

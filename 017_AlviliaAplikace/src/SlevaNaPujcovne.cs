@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Model;
-using Torravio.Framework.Validace;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

@@ -6,8 +6,7 @@ using System.Transactions;
 using DevExpress.Data.Filtering;
 using Alvilia.Komunikace.Core;
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
-using Torravio.WMS.Contracts.PrenosDto.Katalogy;
+using Torravio.WMS;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

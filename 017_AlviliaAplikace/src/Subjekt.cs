@@ -5,12 +5,10 @@ using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
 #if ALVILIA_SERVERROW
-using Alvilia.ServerVaha;
 #endif
 using System.ComponentModel;
 using Torravio.Shared;
 using System.Xml;
-using Torravio.Framework.ApplicationModel;
 using System.Text.Json;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Data.Filtering;

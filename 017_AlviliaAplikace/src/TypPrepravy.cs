@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
-using Torravio.BizClient;
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 
 namespace Alvilia.Aplikace
 {

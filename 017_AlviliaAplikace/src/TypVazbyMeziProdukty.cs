@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
-using Alvilia.Komunikace.Core.Pozadavky;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Enumy;
-using Torravio.Framework.Model;
-using Torravio.Framework.Validace;
 using DevExpress.Xpo;
 using System.Collections.Frozen;
 

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using Torravio.Framework.Uml;
 
 namespace Alvilia.Aplikace
 {

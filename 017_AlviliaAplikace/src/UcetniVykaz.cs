@@ -4,9 +4,6 @@ using System.IO;
 using System.Linq;
 
 using Torravio.Framework;
-using Torravio.Framework.Designer;
-using Torravio.Framework.Session;
-using Torravio.Framework.Validation;
 using DevExpress.Data.Filtering;
 using DevExpress.Docs.Model;
 using DevExpress.Spreadsheet;

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using DevExpress.Xpo;
 using System;
 using System.Linq;
-using Torravio.Sys;
 
 namespace Alvilia.Aplikace
 {

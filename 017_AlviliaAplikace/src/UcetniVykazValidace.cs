@@ -2,7 +2,6 @@ using System;
 using Torravio.Framework;
 using System.Collections.ObjectModel;
 using DevExpress.Xpo;
-using Torravio.Sys;
 using System.Linq;
 
 namespace Alvilia.Aplikace

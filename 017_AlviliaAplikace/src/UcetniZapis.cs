@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Torravio.Sys;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Torravio.Sys;
 
 namespace Alvilia.Aplikace
 {

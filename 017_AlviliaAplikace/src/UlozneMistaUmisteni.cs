@@ -1,6 +1,4 @@
-using Torravio.Communication.Communication;
 using Torravio.Framework;
-using Torravio.Framework.Communication;
 using Torravio.Model;
 using DevExpress.Xpo;
 using SkiaSharp;

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.Common;
 
 namespace Alvilia.Aplikace
 {

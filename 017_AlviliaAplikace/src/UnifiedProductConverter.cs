@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvilia.Komunikace.Core;
 using Alvilia.Komunikace.Core.FastCentrik.Model;
-using Alvilia.Komunikace.Core.ShoptetAPI;
 using DevExpress.Xpo;
+using static Alvilia.Komunikace.Core.ShoptetAPI;
 
 namespace Alvilia.Aplikace
 {

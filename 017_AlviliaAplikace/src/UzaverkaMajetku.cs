@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 
 using Torravio.Framework;
-using Torravio.Framework.Filtr;
 
 namespace Alvilia.Aplikace
 {

@@ -4,7 +4,6 @@ using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using System.Data;
 using Torravio.Framework;
-using Torravio.Tex;
 
 namespace Alvilia.Aplikace
 {

@@ -2,7 +2,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using Torravio.Framework;
-using Torravio.Search;
 using Torravio.Model;
 
 namespace Alvilia.Aplikace

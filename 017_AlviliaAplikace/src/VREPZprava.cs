@@ -1,7 +1,5 @@
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Shared.Attributes;
-using Torravio.Framework.XpoExtensions;
 
 namespace Alvilia.Aplikace
 {

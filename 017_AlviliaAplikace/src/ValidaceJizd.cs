@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Tex;
 using DevExpress.Xpo;
 using System;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Model.Assemblies;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

@@ -3,7 +3,6 @@ using System;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
-using Alvilia.Komunikace.Core.Pozadavky;
 
 namespace Alvilia.Aplikace
 {

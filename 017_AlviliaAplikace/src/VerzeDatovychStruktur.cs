@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Torravio.Framework;
 using Torravio.Shared;
 using Torravio.Model;
-using Torravio.Shared.Attachmenty;
 using X=Torravio.Shared.XmlHelper;
 using Alvilia.Komunikace;
 

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.DialogyAUpozorneni;
 
 namespace Alvilia.Aplikace
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Torravio.Model;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Shared.VypisTextu;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Model;
 using DevExpress.Xpo;
 using System.Linq;
 using static Alvilia.Aplikace.StavZakazky;

@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Model;
-using Torravio.Framework.Validace;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,11 +1,9 @@
-using Torravio.Core.Shared.ServiceSDK;
 using Torravio.Framework;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Torravio.Shared.Serializace;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Models;
 using System.Collections.Generic;
 
 namespace Alvilia.Aplikace

@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Models;
-using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using Alvilia.Komunikace.Core;
 using System;
@@ -354,6 +352,7 @@ namespace Alvilia.Aplikace
             foreach(var doklad in data) {
                 if(doklad.Objednavka != null) {
                     using DatovyProstor dp = new DatovyProstor();
+using static Torravio.Framework.SupervisorCore;
                     var or = dp.Session.GetObjectByKey<ObjednavkaDosla>(doklad.Objednavka.Oid);
                     or.SystemovyStav = SystemoveStavyObjednavkyEnum.Neurčeno;
                     or.ForceObjectValidation();

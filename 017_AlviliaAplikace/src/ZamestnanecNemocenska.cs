@@ -6,8 +6,6 @@ using Torravio.Framework;
 using Alvilia.Komunikace;
 using System.Net.Mail;
 using Alvilia.Aplikace;
-using Torravio.Model.Dto.Parametry;
-using Torravio.Model.Dto;
 using System.Linq.Expressions;
 using Alvilia.Komunikace.Core;
 using TesseractOCR;

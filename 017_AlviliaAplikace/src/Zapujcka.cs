@@ -1,9 +1,7 @@
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using Alvilia.Aplikace.DataOperations;
-using Alvilia.Aplikace.Validace;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Torravio.WMS.Contracts.DTO;
 using Torravio.Framework;
 using Torravio.Shared;
 using System;

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Model;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.UcetDoklady;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System;
 using System.Linq;

@@ -1,9 +1,8 @@
 using System;
 using System.Linq;
 using DevExpress.Xpo;
-using Torravio.BizClient;
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 
 
 namespace Alvilia.Aplikace

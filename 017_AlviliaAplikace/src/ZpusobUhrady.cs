@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DevExpress.Xpo;
-using Torravio.BizClient;
 using Torravio.Framework;
 
 

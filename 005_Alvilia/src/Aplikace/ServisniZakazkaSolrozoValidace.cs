@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Ailu;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Models.Feeds.V3;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

@@ -1,12 +1,9 @@
 using Torravio.Framework;
 using Torravio.Model;
-using Torravio.Model.Enums;
 using Dotykacka;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Core;
-using Alvilia.Aplikace.Jsoft.Datova;
-using Alvilia.Aplikace.Synchronizace.WMS;
 using static Alvilia.Komunikace.API;
 using Alvilia.Komunikace.Core;
 using System;

@@ -4,10 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Alvilia.Aplikace.Core.Nastavení;
-using Alvilia.Aplikace.Core.Fakturace;
-using Alvilia.Aplikace.Core.MailMerge;
-using Alvilia.Komunikace.EltapAPI;
 
 namespace Alvilia.Aplikace.Core.Katalog
 {

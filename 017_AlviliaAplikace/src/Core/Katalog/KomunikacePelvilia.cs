@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Torravio.Framework;
-using Alvilia.Komunikace.PelviliaAPI;
 
 namespace Alvilia.Aplikace.Core.Katalog
 {

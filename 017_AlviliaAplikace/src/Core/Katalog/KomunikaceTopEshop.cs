@@ -1,5 +1,4 @@
 using DevExpress.Xpo;
-using Alvilia.Komunikace.TopEshopAPI;
 using Torravio.Framework;
 
 namespace Alvilia.Aplikace.Core.Katalog

@@ -3,7 +3,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.BLRizenySklad;
+using static Alvilia.Aplikace.BLRizenySklad;
 
 namespace Torravio.Framework
 {
