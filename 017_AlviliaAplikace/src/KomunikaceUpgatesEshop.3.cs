@@ -17,6 +17,8 @@ using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using static System.Net.WebRequestMethods;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
 
 namespace Alvilia.Aplikace
 {
@@ -38,8 +40,6 @@ namespace Alvilia.Aplikace
             // Every lookup and every new object shares this one session, so a single Save at the
             // end commits the whole order together.
             using (var session = new DatovyProstor<ObjednavkaDosla>((string)null, true))
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
             {
                 var ucetniRoky = (from x in session.Query<UcetniRok>() select x).ToArray();
                 var meny = (from x in session.Query<Mena>()

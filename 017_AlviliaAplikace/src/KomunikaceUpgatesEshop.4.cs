@@ -4,6 +4,9 @@ using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Category = Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI.Category;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 
 namespace Alvilia.Aplikace;
 
@@ -283,9 +286,6 @@ public static partial class KomunikaceUpgatesEshop
         bool ulozit = true;
         long? Code = category.CategoryId;
         using (var session = new DatovyProstor<KategorieProduktu>(null, true))
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
         {
             try
             {

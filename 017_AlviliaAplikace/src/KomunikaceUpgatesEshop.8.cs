@@ -1,5 +1,7 @@
 using Torravio.Framework;
 using Alvilia.Komunikace.Core;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 
 namespace Alvilia.Aplikace
 {
@@ -112,8 +114,6 @@ namespace Alvilia.Aplikace
             }
 
             using var api = new UpgatesEshopAPI(token, username, url);
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
-using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
             var aktualizaceProduktu = await api.GetProductsAsyncFromDate(u);
             var totalPages = aktualizaceProduktu.NumberOfPages;
             var uspech = true;

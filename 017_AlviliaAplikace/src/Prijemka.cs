@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {
@@ -568,7 +569,6 @@ namespace Alvilia.Aplikace
         public static void DoplneniFakturyDoRadkuPrijemky()
         {
             using (var uow = new DatovyProstor<Prijemka>("Zpětné doplnění čísla faktury do položky příjemky"))
-using static Torravio.Framework.SupervisorCore;
             {
                 var datumod = new DateTime(2023, 1, 1);
                 var prijemky = uow.Query<Prijemka>().Where(x => x.PohybyProduktu.Any(y => y.DP.JeNakup && y.JeSkladovaPolozka  && y.Mnozstvi > 0 && y.FakturaDosla == null && x.Datum >= datumod && x.FakturaDosla != null)).ToArray();

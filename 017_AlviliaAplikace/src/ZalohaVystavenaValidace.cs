@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {
@@ -352,7 +353,6 @@ namespace Alvilia.Aplikace
             foreach(var doklad in data) {
                 if(doklad.Objednavka != null) {
                     using DatovyProstor dp = new DatovyProstor();
-using static Torravio.Framework.SupervisorCore;
                     var or = dp.Session.GetObjectByKey<ObjednavkaDosla>(doklad.Objednavka.Oid);
                     or.SystemovyStav = SystemoveStavyObjednavkyEnum.Neurčeno;
                     or.ForceObjectValidation();
