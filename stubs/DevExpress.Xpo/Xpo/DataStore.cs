@@ -96,11 +96,12 @@ namespace DevExpress.Xpo.DB
             return t;
         }
 
-        /// <summary>Copies of all rows of a table.</summary>
-        internal List<KeyValuePair<object, Dictionary<string, object>>> ReadRows(string table)
+        /// <summary>Copies of the rows of a table (those the filter, given the stored row to read only, accepts).</summary>
+        internal List<KeyValuePair<object, Dictionary<string, object>>> ReadRows(string table, Func<Dictionary<string, object>, bool> filter = null)
         {
             lock (SyncRoot)
-                return Table(table).Select(r => new KeyValuePair<object, Dictionary<string, object>>(r.Key, Copy(r.Value))).ToList();
+                return Table(table).Where(r => filter == null || filter(r.Value))
+                    .Select(r => new KeyValuePair<object, Dictionary<string, object>>(r.Key, Copy(r.Value))).ToList();
         }
 
         internal Dictionary<string, object> ReadRow(string table, object key)
@@ -119,6 +120,16 @@ namespace DevExpress.Xpo.DB
                 identities[table] = ++last;
                 return last;
             }
+        }
+
+        private long rowVersion;
+
+        /// <summary>The next row version of the database: 8 bytes, big-endian, rising with every write.</summary>
+        internal byte[] NextRowVersion()
+        {
+            var bytes = BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref rowVersion));
+            if (BitConverter.IsLittleEndian) Array.Reverse(bytes);
+            return bytes;
         }
 
         /// <summary>Writes rows and removes rows in one step; a null row removes the key.</summary>
@@ -193,12 +204,6 @@ namespace DevExpress.Xpo.DB
         public MSSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
         protected override string ServerName => "Microsoft SQL";
-
-        public static string GetConnectionString(string server, string userId, string password, string database) =>
-            $"XpoProvider=MSSqlServer;data source={server};user id={userId};password={password};initial catalog={database};Persist Security Info=true";
-
-        public static string GetConnectionString(string server, string database) =>
-            $"XpoProvider=MSSqlServer;data source={server};integrated security=SSPI;initial catalog={database}";
     }
 
     public class PostgreSqlConnectionProvider : ConnectionProviderSql
@@ -206,9 +211,6 @@ namespace DevExpress.Xpo.DB
         public PostgreSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
         protected override string ServerName => "PostgreSQL";
-
-        public static string GetConnectionString(string server, string userId, string password, string database) =>
-            $"XpoProvider=Postgres;Server={server};User ID={userId};Password={password};Database={database};Encoding=UNICODE";
     }
 
     /// <summary>A connection string's provider; the store it lands in is that database's.</summary>

@@ -80,8 +80,14 @@ namespace DevExpress.Xpo
         }
     }
 
+    /// <summary>A persistent object as its session sees it: the hooks can be called from outside.</summary>
+    public interface IXPObject
+    {
+        void OnSaving();
+    }
+
     [NonPersistent]
-    public abstract class PersistentBase : INotifyPropertyChanged, IXPCustomPropertyStore
+    public abstract class PersistentBase : INotifyPropertyChanged, IXPCustomPropertyStore, IXPObject
     {
         private readonly Dictionary<string, object> propertyValues = new Dictionary<string, object>();
         private Dictionary<string, XPBaseCollection> collections;
@@ -145,6 +151,7 @@ namespace DevExpress.Xpo
         internal void CallOnLoading() => OnLoading();
         internal void CallOnLoaded() => OnLoaded();
         internal void CallOnSaving() => OnSaving();
+        void IXPObject.OnSaving() => OnSaving();
         internal void CallOnSaved() => OnSaved();
         internal void CallOnDeleting() => OnDeleting();
         internal void CallOnDeleted() => OnDeleted();
@@ -162,9 +169,6 @@ namespace DevExpress.Xpo
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             Session.OnObjectChangedCore(this, args);
         }
-
-        protected void RaisePropertyChangedEvent(string propertyName) =>
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         public object GetPropertyValue(string propertyName) =>
             propertyValues.TryGetValue(propertyName, out var v) ? v : null;
@@ -216,7 +220,7 @@ namespace DevExpress.Xpo
         public object GetCustomPropertyValue(XPMemberInfo property) =>
             propertyValues.TryGetValue(property.Name, out var v) ? v : null;
 
-        public void SetCustomPropertyValue(XPMemberInfo property, object theValue) => propertyValues[property.Name] = theValue;
+        internal void SetCustomPropertyValue(XPMemberInfo property, object theValue) => propertyValues[property.Name] = theValue;
 
         public static IXPCustomPropertyStore GetCustomPropertyStore(object theObject) => (IXPCustomPropertyStore)theObject;
 
@@ -248,10 +252,6 @@ namespace DevExpress.Xpo
 
         public object Evaluate(CriteriaOperator expression) => Session.Evaluate(this, expression);
 
-        public object Evaluate(string expression) => Session.Evaluate(this, CriteriaOperator.Parse(expression));
-
-        public bool Fit(CriteriaOperator condition) => Session.Fit(this, condition);
-
         /// <summary>The collection of an association (or a plain collection) member, loaded from the session on first use.</summary>
         protected XPCollection<T> GetCollection<T>(string propertyName) where T : class
         {
@@ -262,17 +262,6 @@ namespace DevExpress.Xpo
                 collections[propertyName] = c = new XPCollection<T>(Session, this, member);
             }
             return (XPCollection<T>)c;
-        }
-
-        protected XPCollection GetCollection(string propertyName)
-        {
-            collections ??= new Dictionary<string, XPBaseCollection>();
-            if (!collections.TryGetValue(propertyName, out var c))
-            {
-                var member = ClassInfo.GetMember(propertyName);
-                collections[propertyName] = c = new XPCollection(Session, this, member);
-            }
-            return (XPCollection)c;
         }
 
         /// <summary>An association collection of this object if it has been loaded.</summary>

@@ -28,7 +28,7 @@ namespace DevExpress.Xpo
             value = null;
             if (!(source is PersistentBase pb)) return false;
             if (memberName == "This") { value = source; return true; }
-            var member = pb.ClassInfo.Members.FirstOrDefault(m => m.Name == memberName);
+            var member = memberName.IndexOf('.') < 0 ? pb.ClassInfo.FindMember(memberName) : null;
             if (member == null) return false;
             value = member.GetValue(source);
             return true;
@@ -82,5 +82,15 @@ namespace DevExpress.Xpo
 
         private static bool IsNumber(object v) =>
             v is int || v is long || v is short || v is byte || v is decimal || v is double || v is float || v is uint || v is ulong || v is ushort || v is sbyte;
+    }
+}
+
+namespace DevExpress.Xpo
+{
+    /// <summary>Criteria text of a session's objects parsed back to criteria.</summary>
+    public static class XpoObjectInCriteriaProcessingHelper
+    {
+        public static CriteriaOperator ParseCriteria(Session session, string criteria, params object[] parameters) =>
+            CriteriaOperator.Parse(criteria, parameters);
     }
 }
