@@ -6,7 +6,6 @@ using DevExpress.Xpo.DB.Exceptions;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
-using DevExpress.XtraRichEdit.Export.Rtf;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace.Core;
 using System;

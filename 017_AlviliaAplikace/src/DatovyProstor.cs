@@ -933,12 +933,6 @@ namespace Alvilia.Aplikace
     }
 
 
-    public struct CastkyCacheItem
-    {
-        public decimal castkauhrazeno { get; set; }
-
-        public int oid { get; set; }
-    }
 
 
 

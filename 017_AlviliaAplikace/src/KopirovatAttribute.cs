@@ -9,6 +9,10 @@ public class KopirovatAttribute : System.Attribute
     public bool Kopirovat { get; set; }
     public bool PridatTextKopie { get; set; }
     public int? Poradi { get; set; }
+    public KopirovatAttribute()
+    {
+        Kopirovat = true;
+    }
 
     public KopirovatAttribute(int poradi)
     {
