@@ -6,7 +6,6 @@ using Torravio.Framework;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using DevExpress.Spreadsheet;
-using DevExpress.Spreadsheet.Utils;
 using DevExpress.XtraSpreadsheet;
 using Torravio.Model;
 using System.Text;

@@ -8,7 +8,7 @@ using System.Text.Json;
 
 namespace Alvilia.Aplikace
 {
-    public class BLMzdy
+    public partial class BLMzdy
     {
         public static bool StornujCisteMzdy(UzaverkaMezd uzaverka, ref string protokol)
         {

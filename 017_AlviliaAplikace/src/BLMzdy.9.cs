@@ -1,7 +1,6 @@
 using System.Transactions;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using DevExpress.XtraRichEdit.Layout;
 
 namespace Alvilia.Aplikace
 {

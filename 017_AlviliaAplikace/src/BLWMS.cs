@@ -1,4 +1,3 @@
-using BalikoBot;
 using DevExpress.Xpo;
 using System.IO.Compression;
 using System.Security.Claims;

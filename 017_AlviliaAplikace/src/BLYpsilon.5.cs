@@ -12,8 +12,6 @@ using System.Threading;
 using System.Web;
 using System.Xml.Linq;
 using DevExpress.Data.Filtering;
-using DevExpress.Docs;
-using DevExpress.RichEdit.Export;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using FluentFTP;
@@ -22,7 +20,6 @@ using Alvilia.Komunikace;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using Octokit;
-using SevenZip;
 using SkiaSharp;
 
 #pragma warning disable CS0472

@@ -2,8 +2,6 @@ using Torravio.Framework;
 using Torravio.Model;
 using DevExpress.Utils;
 using DevExpress.Xpo;
-using DevExpress.XtraPrinting.BarCode;
-using DevExpress.XtraPrinting.BarCode.Native;
 using Alvilia.Aplikace;
 using SkiaSharp.Internals;
 using System;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using ScriptAPI;
 using System.Collections.ObjectModel;
 using DevExpress.Xpo.DB;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using DevExpress.Spreadsheet;
-using DevExpress.Utils.Extensions;
 using DevExpress.Xpo.DB.Helpers;
 using System.IO;
 using DevExpress.XtraPrinting;

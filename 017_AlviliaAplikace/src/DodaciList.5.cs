@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using BalikoBot;
 
 namespace Alvilia.Aplikace
 {

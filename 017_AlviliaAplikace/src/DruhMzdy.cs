@@ -1,6 +1,5 @@
 #nullable disable
 using Torravio.Framework;
-using AXServerData.CommonTypes;
 using DevExpress.Xpo;
 using System;
 using System.ComponentModel;

@@ -1,12 +1,10 @@
 using Torravio.Framework;
 using Torravio.WMS;
-using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using PlatbaKartou;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

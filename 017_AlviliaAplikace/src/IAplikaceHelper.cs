@@ -61,8 +61,7 @@ namespace Alvilia.Aplikace
         /// <param name="data"></param>
         /// <param name="nazevReportuTela"></param>
         /// <returns></returns>
-        public string VyexportujTeloEmailuDoHtml(DatovyObjekt data, string nazevReportuTela)
-        { return VyexportujDataDoHtml(data, nazevReportuTela); }
+        // VyexportujTeloEmailuDoHtml(DatovyObjekt, string): AplikaceHelperExtensions (net48 has no default interface members)
 
 
         /// <summary>
@@ -73,8 +72,7 @@ namespace Alvilia.Aplikace
         /// <param name="data"></param>
         /// <param name="nazevReportuTela"></param>
         /// <returns></returns>
-        public string VyexportujTeloEmailuDoHtml(DatovyObjekt[] data, string nazevReportuTela)
-        { return VyexportujDataDoHtml(data, nazevReportuTela); }
+        // VyexportujTeloEmailuDoHtml(DatovyObjekt[], string): AplikaceHelperExtensions
 
         /// <summary>
         /// Převede data do html.
@@ -200,5 +198,17 @@ namespace Alvilia.Aplikace
         /// <param name="html"></param>
         /// <returns></returns>
         string SimplifyHTML(string html, string boldLineHTMLTag = null);
+    }
+
+    /// <summary>
+    /// Tělo emailu podle sestavy; výchozí tvar metod rozhraní <see cref="IAplikaceHelper"/>.
+    /// </summary>
+    public static class AplikaceHelperExtensions
+    {
+        public static string VyexportujTeloEmailuDoHtml(this IAplikaceHelper helper, DatovyObjekt data, string nazevReportuTela)
+        { return helper.VyexportujDataDoHtml(data, nazevReportuTela); }
+
+        public static string VyexportujTeloEmailuDoHtml(this IAplikaceHelper helper, DatovyObjekt[] data, string nazevReportuTela)
+        { return helper.VyexportujDataDoHtml(data, nazevReportuTela); }
     }
 }

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Shared;
-using DevExpress.Data.Utils.ServiceModel;
 using DevExpress.Xpo;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.WMS;
-using BalikoBot;
 using DevExpress.Xpo;
 using Newtonsoft.Json;
 using System;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Shared;
-using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Komunikace;
 using Newtonsoft.Json;

@@ -6,7 +6,6 @@ namespace Alvilia.Aplikace
     using DevExpress.Xpo;
     using DevExpress.Data.Filtering;
     using DevExpress.Spreadsheet;
-    using DevExpress.Export;
     using DevExpress.XtraPrinting;
     using DevExpress.Xpo.DB;
     using Torravio.Framework;

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Shared;
 using Torravio.Shared.Data;
-using DevExpress.Office.Utils;
-using DevExpress.XtraRichEdit.Fields;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,7 +3,6 @@ using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {
-    [DataInfo("Kontrolní hlášení DPH")]
     public partial class KontrolniHlaseniDPH :
         DatovyObjekt
     {

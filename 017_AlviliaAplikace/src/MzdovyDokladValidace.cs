@@ -5,7 +5,7 @@ using System.Linq;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using Torravio.Framework;
 
 namespace Alvilia.Aplikace

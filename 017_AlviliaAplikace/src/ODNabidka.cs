@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
-using System.Reflection.Metadata.Ecma335;
 using Torravio.Framework;
 
 namespace Alvilia.Aplikace;

@@ -1,5 +1,5 @@
 using Torravio.Framework;
-using BLRizenySklad;
+using static Alvilia.Aplikace.BLRizenySklad;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using System;

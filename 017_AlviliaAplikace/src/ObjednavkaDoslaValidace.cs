@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using BalikoBot;
-using BalikoBot.BO;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Komunikace;

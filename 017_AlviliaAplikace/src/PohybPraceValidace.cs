@@ -1,7 +1,6 @@
 namespace Alvilia.Aplikace
 {
 	using Torravio.Framework;
-	using DevExpress.Utils.Design;
 	using System;
 	using System.Collections.ObjectModel;
 	using System.Linq;

@@ -1,9 +1,7 @@
-using DevExpress.EMF.Collections;
 using DevExpress.Xpo;
 using Torravio.Model;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
-using AOLib;
 
 namespace Alvilia.Aplikace
 {

@@ -7,7 +7,6 @@ namespace Alvilia.Aplikace
     
     using Torravio.Framework;
     using Torravio.Model;
-    using Model;
 
     /// <summary>
     /// Rights to employee data: payroll fields are hidden from users without payroll rights.

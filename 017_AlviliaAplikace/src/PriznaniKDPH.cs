@@ -10,7 +10,6 @@ using Torravio.Framework;
 using Torravio.Shared;
 using DevExpress.Xpo;
 using static Torravio.Framework.SupervisorCore;
-using static Alvilia.Aplikace.EvidenceDPHMesic;
 
 namespace Alvilia.Aplikace {
     /// <summary>

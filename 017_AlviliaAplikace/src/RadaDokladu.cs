@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.Deferred;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

@@ -1,7 +1,7 @@
 using System;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using static Cestina;
+using static Alvilia.Aplikace.Cestina;
 using static Torravio.Framework.AXExtensionsCore;
 
 namespace Alvilia.Aplikace

@@ -8,7 +8,7 @@ using System.Xml.Linq;
 namespace Alvilia.Aplikace
 {
     [DataInfo("Souhrnné hlášení DPH")]
-    public class SouhrnneHlaseniDPH : Torravio.Model.DatovyObjekt
+    public class SouhrnneHlaseniDPH : DatovyObjekt
     {
         #region Boilerplate Code
 

@@ -5,7 +5,6 @@ using System.Linq;
 
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
-using DevExpress.Docs.Model;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using System.Data;
 using Torravio.Framework;

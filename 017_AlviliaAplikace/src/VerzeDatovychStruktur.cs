@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Torravio.Framework;
 using Torravio.Shared;
 using Torravio.Model;
-using X=Torravio.Shared.XmlHelper;
 using Alvilia.Komunikace;
 
 namespace Alvilia.Aplikace

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Torravio;
 using Torravio.Framework;
 using Alvilia.Aplikace;
-using X=Torravio.Shared.XmlHelper;
 
 namespace Alvilia.Aplikace
 {

@@ -3,7 +3,6 @@ using System.IO;
 using DevExpress.Xpo;
 using System.Threading.Tasks;
 using Torravio.Framework;
-using DokumentyHelperCore;
 
 namespace Alvilia.Aplikace
 {

@@ -11,7 +11,7 @@ namespace Alvilia.Aplikace;
 /// entitlement, usage and balance, the annual tax settlement, tax credits, deductions and
 /// contributions paid outside payroll.
 /// </summary>
-[DataInfo(uzivatelskyNazev: "Zaměstnanec rok"), Ciselnik, Mzdy]
+[DataInfo("Zaměstnanec rok"), Ciselnik, Mzdy]
 public class ZamestnanecRok : DatovyObjekt
 {
     public ZamestnanecRok(Session session) : base(session) { }

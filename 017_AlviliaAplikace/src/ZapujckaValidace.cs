@@ -10,8 +10,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using static Torravio.Framework.SupervisorCore;
-using static Alvilia.Aplikace.DMTDoklad.DokladValidace;
-using static Alvilia.Aplikace.SkladovaKartaValidace;
 
 namespace Alvilia.Aplikace
 {
