@@ -1,0 +1,728 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using DevExpress.Data.Filtering;
+using DevExpress.Xpo;
+using DevExpress.Xpo.Metadata;
+using Torravio.Framework;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Datový objekt aplikace: základ všech obchodních objektů (doklady, subjekty, produkty, ...).
+    /// Nese klíč Oid, vazbu na globální identitu <see cref="AXGUID"/> (popisy, klíčová slova, obrázek,
+    /// složka dokumentů), popisy objektu, klíčová slova a kopírování do jiného objektu.
+    /// </summary>
+    [NonPersistent]
+    public abstract class DatovyObjekt : AXDataObject
+    {
+        #region Konstruktory
+
+        public DatovyObjekt()
+        {
+        }
+
+        public DatovyObjekt(Session session) : base(session)
+        {
+        }
+
+        #endregion
+
+        #region Klíč a globální identita
+
+        private int _Oid;
+
+        [Key(true)]
+        [AXBindable("Oid")]
+        public int Oid
+        {
+            get => _Oid;
+            set => SetPropertyValue(nameof(Oid), ref _Oid, value);
+        }
+
+        private AXGUID _GUID;
+
+        /// <summary>
+        /// Globální identita záznamu; jen u typů, které <see cref="GenerujeGUID"/>.
+        /// </summary>
+        [AXBindable("GUID")]
+        [NeKopirovat]
+        [Nelogovat]
+        public AXGUID GUID
+        {
+            get => GetMemberValue(nameof(GUID), ref _GUID);
+            set => SetMemberValue(nameof(GUID), value, ref _GUID);
+        }
+
+        /// <summary>
+        /// Hodnota globální identity, null bez GUID.
+        /// </summary>
+        [PersistentAlias("GUID.GUID")]
+        public Guid? Guid => GUID?.GUID;
+
+        /// <summary>
+        /// Zda se pro záznamy typu zakládá globální identita <see cref="AXGUID"/>.
+        /// </summary>
+        [NonPersistent]
+        public virtual bool GenerujeGUID => true;
+
+        public override Guid? GetGuid()
+        {
+            return GUID?.GUID;
+        }
+
+        #endregion
+
+        #region Popisy
+
+        private string _ThisString;
+
+        /// <summary>
+        /// Uložený krátký popis (obnoví jej každé uložení, <see cref="RefreshPopisy"/>); dosud neuložený objekt
+        /// jej počítá.
+        /// </summary>
+        [AXBindable("Popis")]
+        [Size(255)]
+        [NeKopirovat]
+        [Nelogovat]
+        public string ThisString
+        {
+            get => GetMemberValue(nameof(ThisString), ref _ThisString) ?? (IsLoading ? null : DejKratkyPopis());
+            set => SetMemberValue(nameof(ThisString), value, ref _ThisString);
+        }
+
+        [NonPersistent]
+        [AXBindable("Dlouhý popis")]
+        public string DlouhyPopis => DejDlouhyPopis();
+
+        /// <summary>
+        /// Obrázek objektu vedený u jeho globální identity.
+        /// </summary>
+        [NonPersistent]
+        [AXBindable("Obrázek")]
+        public Soubor Obrazek => GetCachedValue(nameof(Obrazek), () => GUID?.Obrazek);
+
+        /// <summary>
+        /// Popis záznamu z datového modelu (<see cref="DataInfo"/> typu).
+        /// </summary>
+        [NonPersistent]
+        public DataInfo DataInfo => SupervisorKlasikCore.DejDataInfo(GetType());
+
+        /// <summary>
+        /// Krátký popis: hodnoty členů označených <see cref="MainDisplayAttribute"/> oddělené mezerou,
+        /// bez nich typ a Oid.
+        /// </summary>
+        public virtual string DejKratkyPopis()
+        {
+            var hodnoty = DejHlavniClenyPopisu()
+                .Select(p => p.GetValue(this))
+                .Select(v => v is DatovyObjekt d ? d.DejKratkyPopis() : v?.ToString())
+                .Where(v => !string.IsNullOrWhiteSpace(v))
+                .ToList();
+            if (hodnoty.Count > 0)
+                return string.Join(" ", hodnoty);
+            return $"{GetType().GetCustomAttribute<DataInfoAttribute>(true)?.DisplayName ?? GetType().Name} {Oid}";
+        }
+
+        /// <summary>
+        /// Dlouhý popis; bez vlastní definice je shodný s krátkým.
+        /// </summary>
+        public virtual string DejDlouhyPopis()
+        {
+            return DejKratkyPopis();
+        }
+
+        /// <summary>
+        /// Název obrázku typu (ikona v seznamech) podle metadat typu.
+        /// </summary>
+        public virtual string DejObrazekTypu()
+        {
+            return Metadata?.GetImageName();
+        }
+
+        /// <summary>
+        /// Název typu záznamu z datového modelu.
+        /// </summary>
+        public virtual string DejPopisTypu()
+        {
+            return DataInfo?.Name;
+        }
+
+        private static readonly ConcurrentDictionary<Type, PropertyInfo[]> _hlavniClenyPopisu = new ConcurrentDictionary<Type, PropertyInfo[]>();
+
+        private PropertyInfo[] DejHlavniClenyPopisu()
+        {
+            return _hlavniClenyPopisu.GetOrAdd(GetType(), t => t.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.GetIndexParameters().Length == 0 && p.GetCustomAttribute<MainDisplayAttribute>(true) != null)
+                .ToArray());
+        }
+
+        /// <summary>
+        /// Nadřízený objekt (např. doklad u řádku); bez vlastní definice žádný.
+        /// </summary>
+        public virtual DatovyObjekt DejNadrizenyObjekt()
+        {
+            return null;
+        }
+
+        public override string ToString()
+        {
+            return DejKratkyPopis();
+        }
+
+        #endregion
+
+        #region Klíčová slova
+
+        /// <summary>
+        /// Objekty, z jejichž popisů se skládají klíčová slova; naplní je <see cref="NastavObjektyKlicovychSlov"/>.
+        /// </summary>
+        public virtual List<object> DejObjektyKlicovychSlov(bool detailni = true)
+        {
+            var pomocnik = new PomocnikSVyberemKlicovychSlov(detailni);
+            NastavObjektyKlicovychSlov(pomocnik);
+            return pomocnik.DejKlicovaSlova();
+        }
+
+        protected virtual void NastavObjektyKlicovychSlov(PomocnikSVyberemKlicovychSlov e)
+        {
+        }
+
+        /// <summary>
+        /// Klíčová slova objektu: popisy objektů klíčových slov (vnořené datové objekty krátkým popisem),
+        /// bez opakování, nejvýše 4000 znaků.
+        /// </summary>
+        public virtual string DejKlicovaSlova()
+        {
+            var slova = new List<string>();
+            foreach (var o in DejObjektyKlicovychSlov())
+            {
+                string s;
+                switch (o)
+                {
+                    case null:
+                        continue;
+                    case DatovyObjekt d:
+                        s = ReferenceEquals(d, this) ? null : d.DejKratkyPopis();
+                        break;
+                    case DateTime dt:
+                        s = dt.ToString("d.M.yyyy");
+                        break;
+                    default:
+                        s = o.ToString();
+                        break;
+                }
+                if (!string.IsNullOrWhiteSpace(s) && !slova.Contains(s.Trim()))
+                    slova.Add(s.Trim());
+            }
+            var vysledek = string.Join(" ", slova);
+            return vysledek.Length > 4000 ? vysledek.Substring(0, 4000) : vysledek;
+        }
+
+        /// <summary>
+        /// Zapíše klíčová slova do vlastního členu objektu (typy, které je nesou u sebe).
+        /// </summary>
+        protected virtual void PriZapisuKlicovychSlov(string klicovaslova)
+        {
+        }
+
+        #endregion
+
+        #region Hodnoty členů
+
+        public T GetMemberValue<T>(ref T value, [CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue(propertyName, ref value);
+        }
+
+        public bool SetMemberValue<T>(T value, ref T oldValue, [CallerMemberName] string propertyName = null)
+        {
+            return SetMemberValue(propertyName, value, ref oldValue);
+        }
+
+        public bool SetMemberValue<T>(ref T oldValue, T value, [CallerMemberName] string propertyName = null)
+        {
+            return SetMemberValue(propertyName, value, ref oldValue);
+        }
+
+        public T GetMemberValue<T>(Expression<Func<T>> property)
+        {
+            return GetMemberValue<T>(DejJmenoClenu(property));
+        }
+
+        public bool SetMemberValue<T>(Expression<Func<T>> property, T value)
+        {
+            return SetMemberValue(value, DejJmenoClenu(property));
+        }
+
+        private static string DejJmenoClenu<T>(Expression<Func<T>> property)
+        {
+            return ((MemberExpression)property.Body).Member.Name;
+        }
+
+        private readonly Dictionary<string, object> _cachedValues = new Dictionary<string, object>();
+
+        /// <summary>
+        /// Hodnota spočtená jednou a držená do <see cref="ResetCachedValues"/>.
+        /// </summary>
+        public T GetCachedValue<T>(string propertyName, Func<T> getter)
+        {
+            lock (_cachedValues)
+            {
+                if (_cachedValues.TryGetValue(propertyName, out var v))
+                    return (T)v;
+            }
+            var value = getter();
+            lock (_cachedValues)
+            {
+                _cachedValues[propertyName] = value;
+            }
+            return value;
+        }
+
+        /// <summary>
+        /// Zahodí držené hodnoty zadaných členů; bez jmen všechny.
+        /// </summary>
+        public void ResetCachedValues(params string[] propertyNames)
+        {
+            lock (_cachedValues)
+            {
+                if (propertyNames == null || propertyNames.Length == 0)
+                    _cachedValues.Clear();
+                else
+                    foreach (var p in propertyNames)
+                        _cachedValues.Remove(p);
+            }
+        }
+
+        /// <summary>
+        /// Vyhodnotí persistentní alias členu.
+        /// </summary>
+        public T AXEvaluateAlias<T>([CallerMemberName] string propertyName = null)
+        {
+            var v = EvaluateAlias(propertyName);
+            return PrevedHodnotu<T>(v);
+        }
+
+        /// <summary>
+        /// Vyhodnotí persistentní alias členu; <paramref name="cachovat"/> drží výsledek do změny objektu.
+        /// </summary>
+        public T AXEvaluateAlias<T>(string propertyName, bool cachovat, bool jenUlozene = false)
+        {
+            if (cachovat)
+                return AXEvaluateAliasCached<T>(propertyName);
+            return AXEvaluateAlias<T>(propertyName);
+        }
+
+        /// <summary>
+        /// Vyhodnotí persistentní alias členu a drží výsledek do změny některého členu objektu.
+        /// </summary>
+        public T AXEvaluateAliasCached<T>([CallerMemberName] string propertyName = null)
+        {
+            return GetCachedValue(propertyName, () => AXEvaluateAlias<T>(propertyName));
+        }
+
+        private static T PrevedHodnotu<T>(object v)
+        {
+            if (v == null || v is DBNull)
+                return default;
+            if (v is T t)
+                return t;
+            var cil = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (cil.IsEnum)
+                return (T)Enum.ToObject(cil, v);
+            return (T)Convert.ChangeType(v, cil);
+        }
+
+        /// <summary>
+        /// Hodnota členu, jehož hodnota se odvozuje z jiného objektu (delegovaný člen): uložená v úložišti objektu.
+        /// </summary>
+        public T GetDelegateValue<T>([CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue<T>(propertyName);
+        }
+
+        public bool SetDelegateValue<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            return SetMemberValue(value, propertyName);
+        }
+
+        protected override void OnChanged(string propertyName, object oldValue, object newValue)
+        {
+            base.OnChanged(propertyName, oldValue, newValue);
+            // Held values (aliases, image) may depend on any member.
+            if (!IsLoading && _cachedValues.Count > 0)
+                ResetCachedValues();
+            if (!IsLoading)
+                ZaradPodlePoradi(propertyName, newValue);
+        }
+
+        #endregion
+
+        #region Pravidla
+
+        /// <summary>
+        /// Pravidla (validace) objektu daného typu.
+        /// </summary>
+        public T DejValidace<T>() where T : class
+        {
+            return DataRules as T;
+        }
+
+        /// <summary>
+        /// Zda se práva k objektu řídí jeho uživateli (autorstvím).
+        /// </summary>
+        [NonPersistent]
+        public virtual bool PouzivaPravaNaUzivatele => false;
+
+        /// <summary>
+        /// Naplní připomínku k objektu: objekt, text a čas.
+        /// </summary>
+        public virtual void NastavPripominku(Pripominka pripominka)
+        {
+            pripominka.Objekt = GUID;
+            pripominka.Text = DejDlouhyPopis();
+        }
+
+        #endregion
+
+        #region Email
+
+        /// <summary>
+        /// Adresa příjemce emailu s objektem; bez vlastní definice žádná.
+        /// </summary>
+        public virtual string DejPrijemceEmailu()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Adresa odesílatele emailu s objektem; bez vlastní definice žádná.
+        /// </summary>
+        public virtual string DejEmailOdesilatele()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Připraví email s objektem k odeslání přes SMTP bránu (odešle jej automat odesílání): příjemce a odesílatel
+        /// podle objektu, předmět, tělo ze sestavy <paramref name="sestavaTelo"/>, příloha ze sestavy
+        /// <paramref name="sestavaPriloha"/> (u dokladů), vazba na objekt. Uloží se s relací objektu.
+        /// </summary>
+        public static EmailovaZprava OdesliEmail<T>(T data, string sestavaTelo, string sestavaPriloha = null, Func<T, string> predmet = null,
+            string prijemci = null, DatovyObjekt dalsiObjekt = null, string odesilatel = null, AutomatickyEmail automat = null, AXGUID objekt = null)
+            where T : DatovyObjekt
+        {
+            if (data == null)
+                return null;
+            var email = new EmailovaZprava(data.Session)
+            {
+                Smer = SmerPostyEnum.Odeslaná,
+                Odesilatel = odesilatel ?? data.DejEmailOdesilatele(),
+                Prijemci = prijemci ?? data.DejPrijemceEmailu(),
+                Nazev = predmet != null ? predmet(data) : data.ThisString,
+                Datum = DateTime.Now,
+                DatumOd = DateTime.Now,
+                ZobrazovatVKalendari = false,
+                VazbaNaDoklad = data as Doklad,
+                VazbaNaDokladSestavaTelo = sestavaTelo,
+                VazbaNaDokladSestavaPriloha = sestavaPriloha,
+                Telo = string.IsNullOrEmpty(sestavaTelo) ? null : AplikaceHelperCore.Implementace?.VyexportujDataDoHtml(data, sestavaTelo),
+                Automat = automat,
+                OdeslatPresSMTPBranu = true
+            };
+            if (objekt != null)
+                email.Objekty.Add(new VazbaAktivityNaGUID(data.Session) { Objekt = objekt });
+            else
+                email.PridejVazbuNaObjekt(data);
+            email.PridejVazbuNaObjekt(dalsiObjekt);
+            return email;
+        }
+
+        /// <summary>
+        /// Připraví SMS s objektem k odeslání přes SMS bránu (telefonní hovor, který odešle automat): číslo z kontaktního
+        /// telefonu objektu, jinak z výchozího telefonu jeho subjektu, text ze sestavy <paramref name="nazevSestavy"/>.
+        /// Bez čísla nebo bez nastavené SMS brány vrací null.
+        /// </summary>
+        public static TelefonniHovor OdesliSms(DatovyObjekt data, string nazevSestavy, AutomatickyEmail automat = null, AXGUID objekt = null)
+        {
+            if (data == null || !SupervisorKlasikCore.Nastaveni.JeSmsBranaNakonfigurovana)
+                return null;
+            string cislo = data.ClassInfo.FindMember("KontaktniTelefon") != null ? data.GetValue("KontaktniTelefon")?.ToString() : null;
+            if (string.IsNullOrWhiteSpace(cislo) && data.ClassInfo.FindMember("Subjekt") != null)
+                cislo = (data.GetValue("Subjekt") as Subjekt)?.VychoziTelefon?.Cislo;
+            if (string.IsNullOrWhiteSpace(cislo))
+                return null;
+            var sms = new TelefonniHovor(data.Session)
+            {
+                TelefonniCislo = cislo,
+                Nazev = data.ThisString,
+                Text = string.IsNullOrEmpty(nazevSestavy) ? null : AplikaceHelperCore.Implementace?.VyexportujDataDoHtml(data, nazevSestavy)?.ConvertHTMLString2PlainString(),
+                Datum = DateTime.Now,
+                DatumOd = DateTime.Now,
+                ZobrazovatVKalendari = false,
+                Automat = automat,
+                OdeslatPresSMSBranu = true
+            };
+            if (objekt != null)
+                sms.Objekty.Add(new VazbaAktivityNaGUID(data.Session) { Objekt = objekt });
+            else
+                sms.PridejVazbuNaObjekt(data);
+            return sms;
+        }
+
+        #endregion
+
+        #region Kopírování
+
+        /// <summary>
+        /// Pořadí, ve kterém se členy kopírují jako první (závislé členy po nich).
+        /// </summary>
+        public virtual string[] DejPoradiKopirovanychClenu()
+        {
+            return new string[0];
+        }
+
+        /// <summary>
+        /// Zda se člen kopíruje: ne klíč, GUID, neperzistentní a členy/typy označené <see cref="NeKopirovatAttribute"/>;
+        /// kolekce jen agregované.
+        /// </summary>
+        public virtual bool KopirovatClena(string propertyName)
+        {
+            var info = ClassInfo?.FindMember(propertyName);
+            if (info == null || info.IsKey || propertyName == nameof(GUID) || info.IsReadOnly && !info.IsCollection)
+                return false;
+            if (info.HasAttribute(typeof(NeKopirovatAttribute)))
+                return false;
+            if (info.IsCollection)
+                return info.IsAggregated;
+            if (!info.IsPersistent)
+                return false;
+            return info.ReferenceType == null || NeKopirovatAttribute.JeKopirovaniPovoleno(info.MemberType);
+        }
+
+        /// <summary>
+        /// Prvky kolekce, které se kopírují; bez vlastní definice všechny.
+        /// </summary>
+        protected virtual IEnumerable GetListToCopy(XPBaseCollection coll, XPMemberInfo info)
+        {
+            return coll;
+        }
+
+        /// <summary>
+        /// Zkopíruje kopírovatelné členy do zadaného objektu: nejdříve členy z <see cref="DejPoradiKopirovanychClenu"/>,
+        /// pak podle pořadí <see cref="KopirovatAttribute"/>; odkazy se načtou v relaci cíle, agregované kolekce
+        /// se zkopírují prvek po prvku.
+        /// </summary>
+        public virtual void ZkopirujSe(DatovyObjekt doObjektu)
+        {
+            if (doObjektu == null || ReferenceEquals(doObjektu, this))
+                return;
+            var prvni = DejPoradiKopirovanychClenu() ?? new string[0];
+            var cleny = ClassInfo.Members
+                .Where(m => m.IsPublic && doObjektu.ClassInfo.FindMember(m.Name) != null)
+                .OrderBy(m => Array.IndexOf(prvni, m.Name) is int i && i >= 0 ? i : int.MaxValue)
+                .ThenBy(m => ((KopirovatAttribute)m.FindAttributeInfo(typeof(KopirovatAttribute)))?.Poradi ?? 0)
+                .ToList();
+            foreach (var m in cleny)
+            {
+                if (!KopirovatClena(m.Name))
+                    continue;
+                var cil = doObjektu.ClassInfo.FindMember(m.Name);
+                if (m.IsCollection)
+                {
+                    if (!(m.GetValue(this) is XPBaseCollection zdroj) || !(cil.GetValue(doObjektu) is XPBaseCollection cilova))
+                        continue;
+                    foreach (var prvek in GetListToCopy(zdroj, m))
+                    {
+                        if (prvek is DatovyObjekt d)
+                        {
+                            var kopie = (DatovyObjekt)Activator.CreateInstance(d.GetType(), doObjektu.Session);
+                            cilova.BaseAdd(kopie);
+                            d.ZkopirujSe(kopie);
+                        }
+                    }
+                    continue;
+                }
+                var hodnota = m.GetValue(this);
+                if (hodnota is PersistentBase odkaz && !ReferenceEquals(odkaz.Session, doObjektu.Session))
+                    hodnota = doObjektu.Session.GetObjectByKey(hodnota.GetType(), odkaz.Session.GetKeyValue(odkaz));
+                var kopirovat = (KopirovatAttribute)m.FindAttributeInfo(typeof(KopirovatAttribute));
+                if (kopirovat?.PridatTextKopie == true && hodnota is string text)
+                    hodnota = text + " - kopie";
+                cil.SetValue(doObjektu, hodnota);
+            }
+        }
+
+        #endregion
+
+        #region Uložení a výmaz
+
+        public override void AfterConstruction()
+        {
+            base.AfterConstruction();
+            if (GenerujeGUID && GUID == null)
+            {
+                GUID = new AXGUID(GetType(), Session)
+                {
+                    Objekt = this,
+                    DatumZalozeni = DateTime.Now,
+                    Zalozil = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele)
+                };
+            }
+        }
+
+        protected override void OnSaving()
+        {
+            base.OnSaving();
+            if (IsDeleted)
+                return;
+            if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
+                PriZapisuKlicovychSlov(DejKlicovaSlova());
+            RefreshPopisy(true);
+            if (GUID != null)
+            {
+                GUID.DatumPoslZmeny = DateTime.Now;
+                GUID.UzivatelPoslZmeny = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+            }
+        }
+
+        /// <summary>
+        /// Obnoví uložené popisy objektu: <see cref="ThisString"/>, s <paramref name="includeGuid"/> i popisy, klíčová slova
+        /// a obrázek typu u globální identity.
+        /// </summary>
+        public void RefreshPopisy(bool includeGuid = false)
+        {
+            ThisString = Zkrat(DejKratkyPopis(), 255);
+            if (includeGuid && GUID != null)
+            {
+                GUID.Objekt = this;
+                GUID.KratkyPopis = Zkrat(ThisString, 128);
+                GUID.DlouhyPopis = Zkrat(DejDlouhyPopis(), 256);
+                GUID.KlicovaSlova = DejKlicovaSlova();
+                GUID.ObrazekTypu = DejObrazekTypu();
+            }
+        }
+
+        private static string Zkrat(string s, int delka)
+        {
+            return s != null && s.Length > delka ? s.Substring(0, delka) : s;
+        }
+
+        protected override void OnDeleting()
+        {
+            base.OnDeleting();
+            // The global identity goes with the record; AXGUID.OnDeleting cleans its folder and changes.
+            if (GUID != null && !GUID.IsDeleted)
+                GUID.Delete();
+        }
+
+        /// <summary>
+        /// Dokončí výmaz globální identity: datový objekt, ke kterému patřila, se vymaže s ní.
+        /// </summary>
+        public static void Vymaz(AXDataObject objekt)
+        {
+            if (objekt is AXGUID g && g.Objekt is DatovyObjekt d && !d.IsDeleted && ReferenceEquals(d.Session, g.Session))
+                d.Delete();
+        }
+
+        /// <summary>
+        /// Před výmazem objektu s klíčem <paramref name="klic"/> zruší odkazy na něj v členu <paramref name="clen"/>
+        /// všech objektů třídy, která člen nese.
+        /// </summary>
+        public static void OdpojReferenceNaObjektPredVymazem(Session session, XPMemberInfo clen, object klic)
+        {
+            if (session == null || clen?.ReferenceType == null || klic == null)
+                return;
+            var odkazujici = new XPCollection(session, clen.Owner, new BinaryOperator(new OperandProperty(clen.Name + "." + clen.ReferenceType.KeyProperty.Name), new OperandValue(klic), BinaryOperatorType.Equal));
+            foreach (var o in odkazujici.Cast<object>().ToList())
+                clen.SetValue(o, null);
+        }
+
+        /// <summary>
+        /// Znovu vytvoří popisy a klíčová slova globálních identit všech záznamů typu <typeparamref name="T"/>.
+        /// </summary>
+        public static void PregenerovaniPopisu<T>() where T : DatovyObjekt
+        {
+            using (var prostor = new DatovyProstor())
+            {
+                prostor.PerformValidations = false;
+                foreach (var o in prostor.Query<T>().ToList())
+                {
+                    if (o.GUID == null && o.GenerujeGUID)
+                        o.GUID = new AXGUID(o.GetType(), o.Session) { Objekt = o, DatumZalozeni = DateTime.Now };
+                    o.RefreshPopisy(true);
+                }
+                if (!prostor.Save(true))
+                    throw prostor.Exception;
+            }
+        }
+
+        #endregion
+
+        #region Výchozí řazení
+
+        private static readonly ConcurrentDictionary<(Session, Type, string), int> _zastaveneRazeni = new ConcurrentDictionary<(Session, Type, string), int>();
+
+        /// <summary>
+        /// Pozastaví výchozí řazení (číslování členu s <see cref="PoradiAttribute"/>) podle členu <paramref name="clen"/>
+        /// u objektů typu <typeparamref name="T"/> v relaci; vrací true, pokud dosud nebylo pozastaveno.
+        /// </summary>
+        public static bool ZastavVychoziRazeni<T>(Session session, string clen) where T : DatovyObjekt
+        {
+            return _zastaveneRazeni.AddOrUpdate((session, typeof(T), clen), 1, (k, n) => n + 1) == 1;
+        }
+
+        /// <summary>
+        /// Obnoví výchozí řazení pozastavené <see cref="ZastavVychoziRazeni"/>; vrací true, když opět běží.
+        /// </summary>
+        public static bool SpustVychoziRazeni<T>(Session session, string clen) where T : DatovyObjekt
+        {
+            var klic = (session, typeof(T), clen);
+            if (!_zastaveneRazeni.TryGetValue(klic, out var n))
+                return true;
+            if (n <= 1)
+                return _zastaveneRazeni.TryRemove(klic, out _);
+            _zastaveneRazeni[klic] = n - 1;
+            return false;
+        }
+
+        private bool JeVychoziRazeniZastaveno(string clen)
+        {
+            return _zastaveneRazeni.Keys.Any(k => ReferenceEquals(k.Item1, Session) && k.Item3 == clen && k.Item2.IsAssignableFrom(GetType()));
+        }
+
+        /// <summary>
+        /// Výchozí řazení: nový objekt zařazený do relace (<see cref="PoradiAttribute.VRelaci"/>) dostane
+        /// v členu pořadí číslo o jedna vyšší než poslední objekt relace.
+        /// </summary>
+        private void ZaradPodlePoradi(string propertyName, object newValue)
+        {
+            if (newValue == null || !IsNew)
+                return;
+            foreach (var m in ClassInfo.Members)
+            {
+                var poradi = (PoradiAttribute)m.FindAttributeInfo(typeof(PoradiAttribute));
+                if (poradi == null || poradi.VRelaci != propertyName || JeVychoziRazeniZastaveno(m.Name))
+                    continue;
+                if (Convert.ToInt64(m.GetValue(this) ?? 0) != 0)
+                    continue;
+                var vazba = ClassInfo.FindMember(propertyName)?.GetAssociatedMember();
+                if (!(vazba?.GetValue(newValue) is IEnumerable sourozenci))
+                    continue;
+                long max = 0;
+                foreach (var o in sourozenci)
+                    if (!ReferenceEquals(o, this))
+                        max = Math.Max(max, Convert.ToInt64(m.GetValue(o) ?? 0));
+                m.SetValue(this, Convert.ChangeType(max + 1, Nullable.GetUnderlyingType(m.MemberType) ?? m.MemberType));
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using DevExpress.Xpo;
+using Torravio.Framework;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Schéma synchronizace: s čím (typ), kterým směrem a pro kterého uživatele se záznamy synchronizují;
+    /// vazby synchronizovaných záznamů jsou <see cref="Objekty"/>.
+    /// </summary>
+    [DataInfo("Schéma synchronizace")]
+    public class SchemaSynchronizace : DatovyObjekt
+    {
+        public enum TypSynchronizaceEnum
+        {
+            SinkronizaceSDatabazi = 0,
+            MSOfficeOutlook = 1,
+            Emaily_dokladu = 2,
+            WinKlasik = 3
+        }
+
+        public enum SmerSynchronizaceEnum
+        {
+            Export = 0,
+            Nacitat = 1,
+            Odesilat = 2,
+            SynchronizujOboustranne = 3,
+            DoKlasiku = 4,
+            ZKlasiku = 5,
+            WinKlasikDoKlasiku = 6,
+            SharedKlasik2sStari = 7
+        }
+
+        public SchemaSynchronizace(Session session) : base(session)
+        {
+        }
+
+        public override bool GenerujeGUID => false;
+
+        private TypSynchronizaceEnum _Typ;
+        [AXBindable("Typ")]
+        public TypSynchronizaceEnum Typ
+        {
+            get => GetMemberValue(nameof(Typ), ref _Typ);
+            set => SetMemberValue(nameof(Typ), value, ref _Typ);
+        }
+
+        private SmerSynchronizaceEnum _SmerSynchronizace;
+        [AXBindable("Směr synchronizace")]
+        public SmerSynchronizaceEnum SmerSynchronizace
+        {
+            get => GetMemberValue(nameof(SmerSynchronizace), ref _SmerSynchronizace);
+            set => SetMemberValue(nameof(SmerSynchronizace), value, ref _SmerSynchronizace);
+        }
+
+        private string _IDAplikace;
+        [AXBindable("ID aplikace")]
+        public string IDAplikace
+        {
+            get => GetMemberValue(nameof(IDAplikace), ref _IDAplikace);
+            set => SetMemberValue(nameof(IDAplikace), value, ref _IDAplikace);
+        }
+
+        private Uzivatel _Uzivatel;
+        [AXBindable("Uživatel")]
+        public Uzivatel Uzivatel
+        {
+            get => GetMemberValue(nameof(Uzivatel), ref _Uzivatel);
+            set => SetMemberValue(nameof(Uzivatel), value, ref _Uzivatel);
+        }
+
+        private DateTime? _DatumPoslSync;
+        [AXBindable("Datum posl. synchronizace")]
+        public DateTime? DatumPoslSync
+        {
+            get => GetMemberValue(nameof(DatumPoslSync), ref _DatumPoslSync);
+            set => SetMemberValue(nameof(DatumPoslSync), value, ref _DatumPoslSync);
+        }
+
+        [Association("SchemaSynchronizace-Objekty"), Aggregated]
+        [AXBindable("Synchronizované objekty")]
+        public XPCollection<SynchronizaceID> Objekty => GetCollection<SynchronizaceID>(nameof(Objekty));
+
+        public override string DejKratkyPopis()
+        {
+            return $"{Typ} {Uzivatel?.ThisString}";
+        }
+    }
+
+    /// <summary>
+    /// Schéma synchronizace s MS Outlookem (pošta, kalendář, ...) uživatele; synchronizaci provádí pomocník
+    /// Outlooku, kterého zaregistruje desktop (<see cref="OutlooklHelper"/>).
+    /// </summary>
+    [DataInfo("Schéma synchronizace Outlook")]
+    public class OutlookSchemaSynchronizace : SchemaSynchronizace
+    {
+        public enum TypOutlookPolozkyEnum
+        {
+            Mail = 0,
+            Appointment = 1,
+            Calendar = 2,
+            ProEmail = 3,
+            ProKalendar = 4,
+            ProKontakty = 5,
+            ProPoznamky = 6,
+            ProUkoly = 7
+        }
+
+        public enum TableTypEnum
+        {
+            SynchPoloha = 0
+        }
+
+        /// <summary>
+        /// Pomocník Outlooku registrovaný desktopem; bez něj se s Outlookem nesynchronizuje.
+        /// </summary>
+        public static IAXOutlookHelper OutlooklHelper { get; set; }
+
+        public static bool JeOutlookNainstalovan => OutlooklHelper != null;
+
+        public OutlookSchemaSynchronizace(Session session) : base(session)
+        {
+        }
+
+        public override void AfterConstruction()
+        {
+            Typ = TypSynchronizaceEnum.MSOfficeOutlook;
+            base.AfterConstruction();
+        }
+
+        private TypOutlookPolozkyEnum _TypOutlookSynchronizace;
+        [AXBindable("Typ položek Outlooku")]
+        public TypOutlookPolozkyEnum TypOutlookSynchronizace
+        {
+            get => GetMemberValue(nameof(TypOutlookSynchronizace), ref _TypOutlookSynchronizace);
+            set => SetMemberValue(nameof(TypOutlookSynchronizace), value, ref _TypOutlookSynchronizace);
+        }
+
+        private string _SlozkySynchronizace;
+        [AXBindable("Složky synchronizace")]
+        [Size(SizeAttribute.Unlimited)]
+        public string SlozkySynchronizace
+        {
+            get => GetMemberValue(nameof(SlozkySynchronizace), ref _SlozkySynchronizace);
+            set => SetMemberValue(nameof(SlozkySynchronizace), value, ref _SlozkySynchronizace);
+        }
+
+        private string _EmailUctu;
+        [AXBindable("Email účtu")]
+        public string EmailUctu
+        {
+            get => GetMemberValue(nameof(EmailUctu), ref _EmailUctu);
+            set => SetMemberValue(nameof(EmailUctu), value, ref _EmailUctu);
+        }
+
+        private string _EmailyPouzeSoukrome;
+        [AXBindable("Emaily pouze soukromé")]
+        [Size(SizeAttribute.Unlimited)]
+        public string EmailyPouzeSoukrome
+        {
+            get => GetMemberValue(nameof(EmailyPouzeSoukrome), ref _EmailyPouzeSoukrome);
+            set => SetMemberValue(nameof(EmailyPouzeSoukrome), value, ref _EmailyPouzeSoukrome);
+        }
+    }
+}

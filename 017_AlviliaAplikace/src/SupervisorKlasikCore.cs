@@ -1,0 +1,344 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using DevExpress.Xpo;
+using DevExpress.Xpo.Metadata;
+using Torravio.Framework;
+
+namespace Alvilia.Aplikace
+{
+    /// <summary>
+    /// Supervisor aplikace Alvilia (dříve Klasik; volán i jako SupervisorKlasikCore): prostředí přihlášeného
+    /// uživatele s nastavením aplikace a firmou majitele licence, datový model (<see cref="DataInfo"/> záznamy typů)
+    /// a systémová relace. Hostitel (desktop, terminál, mobil) jej nastaví jako <c>SupervisorCore.ApplicationSupervisor</c>.
+    /// </summary>
+    public class SupervisorKlasikCore : SupervisorCore
+    {
+        #region Prostředí uživatele
+
+        private static ProstrediUzivatele _ProstrediUzivateleProcesu;
+
+        /// <summary>
+        /// Procesní prostředí uživatele (desktop, terminál: jediný přihlášený uživatel procesu).
+        /// </summary>
+        public static ProstrediUzivatele ProstrediUzivateleProcesu
+        {
+            get
+            {
+                if (_ProstrediUzivateleProcesu == null)
+                    _ProstrediUzivateleProcesu = new ProstrediUzivatele();
+                return _ProstrediUzivateleProcesu;
+            }
+        }
+
+        /// <summary>
+        /// Prostředí aktuálního uživatele.
+        /// </summary>
+        public static ProstrediUzivatele ProstrediUzivatele => ProstrediUzivateleProcesu;
+
+        /// <summary>
+        /// Zda se čte prostředí jiného než procesního uživatele.
+        /// </summary>
+        public static bool JeVeScopeUzivatele => !ReferenceEquals(ProstrediUzivatele, ProstrediUzivateleProcesu);
+
+        /// <summary>
+        /// Nastavení aplikace platné pro aktuálního uživatele.
+        /// </summary>
+        public static NastaveniAplikace Nastaveni => ProstrediUzivatele.Nastaveni;
+
+        /// <summary>
+        /// Nahraje (podnikové) nastavení aplikace do procesního prostředí.
+        /// </summary>
+        public static void NahratNastaveniAplikace(NastaveniAplikace nastaveni)
+        {
+            ProstrediUzivateleProcesu.Nastaveni = nastaveni;
+        }
+
+        /// <summary>
+        /// Zahodí procesní prostředí uživatele (přihlášení, nastavení, firma); další přístup začne s čistým.
+        /// </summary>
+        public static void ResetProcessUserEnvironment()
+        {
+            var prostredi = _ProstrediUzivateleProcesu;
+            _ProstrediUzivateleProcesu = null;
+            prostredi?.ZlikvidujVlastniSession();
+        }
+
+        /// <summary>
+        /// Přepne režim práce uživatele (běžný, správce, ...).
+        /// </summary>
+        public static void NastavRezimUzivatele(UserTypeEnum rezim)
+        {
+            UserMode = rezim;
+        }
+
+        public static Firma FirmaMajiteleLicence => ProstrediUzivatele.FirmaMajiteleLicence;
+
+        public static string IcoMajiteleLicence => ProstrediUzivatele.IcoMajiteleLicence;
+
+        /// <summary>
+        /// Firma, pro kterou program běží (majitel licence), v zadané relaci.
+        /// </summary>
+        public static Firma DejFirmuProgramu(Session session)
+        {
+            var ico = IcoMajiteleLicence;
+            if (session == null || string.IsNullOrWhiteSpace(ico))
+                return null;
+            return session.Query<Firma>().FirstOrDefault(f => f.Ico == ico);
+        }
+
+        public static Firma DejFirmuProgramu(AXSpace prostor)
+        {
+            return DejFirmuProgramu(prostor?.Session);
+        }
+
+        #endregion
+
+        #region Instalace
+
+        /// <summary>
+        /// Instalace u zákazníků se zvláštní logikou; výchozí instalace nemá žádnou z nich.
+        /// </summary>
+        public static bool JeBrirovan { get; set; }
+        public static bool JeNordadex { get; set; }
+        public static bool JeDalvotia { get; set; }
+        public static bool JeZalbeno { get; set; }
+        public static bool JeVelrerel { get; set; }
+        public static bool JeFendevan { get; set; }
+        public static bool JeYpsilon { get; set; }
+        public static bool JeGarleria { get; set; }
+        public static bool JePribedor { get; set; }
+        public static bool JeGarneTec { get; set; }
+
+        /// <summary>
+        /// Instalace Solrozo: běží pod jejím supervisorem (<see cref="SolrozoSupervisor"/>).
+        /// </summary>
+        public static bool JeSolrozo => ApplicationSupervisor is SolrozoSupervisor;
+
+        /// <summary>
+        /// Databáze projektu 2010 (starší legislativa směn a mezd).
+        /// </summary>
+        public static bool Projekt2010 { get; set; }
+
+        #endregion
+
+        #region Nebe (centrální databáze sdílených nastavení)
+
+        /// <summary>
+        /// Centrální databáze („nebe“), do kterých se publikují sdílené serializace a menu.
+        /// </summary>
+        public enum TypNebeEnum
+        {
+            None = 0,
+            Aplha = 1,
+            Beta = 2,
+            REST = 3
+        }
+
+        /// <summary>
+        /// Názvy databází nebe na serveru aktuálního připojení.
+        /// </summary>
+        public static string NazevDatabazeAlfaNebe { get; set; } = "alfa_nebe";
+        public static string NazevDatabazeBetaNebe { get; set; } = "beta_nebe";
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Session, object> _SessionyNebe =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Session, object>();
+
+        public static string DejNazevDatabazeNebe(TypNebeEnum typ)
+        {
+            switch (typ)
+            {
+                case TypNebeEnum.Aplha:
+                    return NazevDatabazeAlfaNebe;
+                case TypNebeEnum.Beta:
+                    return NazevDatabazeBetaNebe;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// Relace do databáze nebe na serveru aktuálního připojení (bez typu do bety). Nebe přes REST API se
+        /// odtud nepřipojuje.
+        /// </summary>
+        public static Session VytvorSessionNebe(TypNebeEnum typ = TypNebeEnum.Beta, XPDictionary dictionary = null)
+        {
+            if (typ == TypNebeEnum.None)
+                typ = TypNebeEnum.Beta;
+            if (typ == TypNebeEnum.REST)
+                throw new NotSupportedException("Nebe přes REST API se z aplikace nepřipojuje; použijte databázi alfa nebo beta.");
+            var builder = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = ConnectionString };
+            string databaze = DejNazevDatabazeNebe(typ);
+            foreach (var klic in new[] { "Initial Catalog", "Database" })
+                if (builder.ContainsKey(klic))
+                    builder[klic] = databaze;
+            if (!builder.ContainsKey("Initial Catalog") && !builder.ContainsKey("Database"))
+                builder["Database"] = databaze;
+            var store = DevExpress.Xpo.XpoDefault.GetConnectionProvider(builder.ConnectionString, DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema);
+            var session = new Session(new SimpleDataLayer(dictionary ?? GetXPDictionary(false), store));
+            _SessionyNebe.Add(session, typ);
+            return session;
+        }
+
+        public static bool JeSessionNebe(Session session)
+        {
+            return session != null && _SessionyNebe.TryGetValue(session, out _);
+        }
+
+        public static bool JeAlfaNebe(Session session)
+        {
+            return session != null && _SessionyNebe.TryGetValue(session, out var typ) && (TypNebeEnum)typ == TypNebeEnum.Aplha;
+        }
+
+        public static bool JeBetaNebe(Session session)
+        {
+            return session != null && _SessionyNebe.TryGetValue(session, out var typ) && (TypNebeEnum)typ == TypNebeEnum.Beta;
+        }
+
+        #endregion
+
+        #region Datový model
+
+        private static Session _SystemovaSession;
+
+        /// <summary>
+        /// Relace procesu pro systémová data (datový model, serializace nastavení).
+        /// </summary>
+        public static Session SystemovaSession
+        {
+            get
+            {
+                if (_SystemovaSession == null)
+                    _SystemovaSession = GetSession();
+                return _SystemovaSession;
+            }
+        }
+
+        private static readonly ConcurrentDictionary<Type, int> _KliceDataInfo = new ConcurrentDictionary<Type, int>();
+        private static readonly ConcurrentDictionary<int, Type> _TypyDataInfo = new ConcurrentDictionary<int, Type>();
+        private static readonly object _ZamekDataInfo = new object();
+        private static readonly HashSet<Type> _ZakladaneDataInfo = new HashSet<Type>();
+
+        /// <summary>
+        /// Načte klíče záznamů datového modelu (<see cref="DataInfo"/>) ze systémové relace.
+        /// </summary>
+        public static void NactiDataInfos()
+        {
+            lock (_ZamekDataInfo)
+            {
+                foreach (var di in SystemovaSession.Query<DataInfo>().ToList())
+                {
+                    var typ = di.ObjectDataType;
+                    if (typ == null)
+                        continue;
+                    _KliceDataInfo[typ] = di.Oid;
+                    _TypyDataInfo[di.Oid] = typ;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Založí (nebo doplní) záznam datového modelu pro typ a vrátí jeho klíč.
+        /// </summary>
+        public static int UpdateDataInfo(Type typ)
+        {
+            lock (_ZamekDataInfo)
+            {
+                // The record being created for this type asks for its own key while it is constructed.
+                if (!_ZakladaneDataInfo.Add(typ))
+                    return 0;
+                try
+                {
+                    var s = SystemovaSession;
+                    var objectType = s.Query<XPObjectType>().FirstOrDefault(x => x.TypeName == typ.FullName)
+                        ?? new XPObjectType(s, typ.Assembly.GetName().Name, typ.FullName);
+                    var di = (s.IsNewObject(objectType) ? null : s.Query<DataInfo>().FirstOrDefault(x => x.XPObjectType.Oid == objectType.Oid))
+                        ?? new DataInfo(s) { XPObjectType = objectType };
+                    var atribut = (DataInfoAttribute)Attribute.GetCustomAttribute(typ, typeof(DataInfoAttribute), true);
+                    di.Name = atribut?.DisplayName ?? typ.Name;
+                    di.Kod = typ.Name;
+                    di.Poradi = atribut?.DataSortOrder ?? 0;
+                    if (s.IsNewObject(objectType))
+                        objectType.Save();
+                    di.Save();
+                    _KliceDataInfo[typ] = di.Oid;
+                    _TypyDataInfo[di.Oid] = typ;
+                    return di.Oid;
+                }
+                finally
+                {
+                    _ZakladaneDataInfo.Remove(typ);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Klíč záznamu datového modelu typu; chybějící záznam se založí.
+        /// </summary>
+        public static int DejKlicDataInfa(Type typ)
+        {
+            if (typ == null)
+                return 0;
+            if (_KliceDataInfo.TryGetValue(typ, out var klic))
+                return klic;
+            NactiDataInfos();
+            if (_KliceDataInfo.TryGetValue(typ, out klic))
+                return klic;
+            return UpdateDataInfo(typ);
+        }
+
+        /// <summary>
+        /// Záznam datového modelu typu v zadané relaci (bez relace v systémové).
+        /// </summary>
+        public static DataInfo DejDataInfo(Type typ, Session session = null)
+        {
+            if (typ == null)
+                return null;
+            int klic = DejKlicDataInfa(typ);
+            return (session ?? SystemovaSession).GetObjectByKey<DataInfo>(klic);
+        }
+
+        public static DataInfo DejDataInfo(Type typ, AXSpace prostor)
+        {
+            return DejDataInfo(typ, prostor?.Session);
+        }
+
+        /// <summary>
+        /// Typ dat záznamu datového modelu s klíčem <paramref name="oid"/>.
+        /// </summary>
+        public static Type DejTypDat(int oid)
+        {
+            if (_TypyDataInfo.TryGetValue(oid, out var typ))
+                return typ;
+            NactiDataInfos();
+            return _TypyDataInfo.TryGetValue(oid, out typ) ? typ : null;
+        }
+
+        public static Type DejTypDat(object oid)
+        {
+            return oid == null ? null : DejTypDat(Convert.ToInt32(oid));
+        }
+
+        /// <summary>
+        /// Všechny záznamy datového modelu (systémová relace).
+        /// </summary>
+        public static IEnumerable<DataInfo> DejDataInfos()
+        {
+            return SystemovaSession.Query<DataInfo>().ToList();
+        }
+
+        /// <summary>
+        /// Pojmenované popisy definované pro typ v datovém modelu: (název, definice).
+        /// </summary>
+        public static IEnumerable<Tuple<string, DefinicePopisuObjektu>> DejPopisyTypu(Type typ)
+        {
+            var di = DejDataInfo(typ);
+            if (di == null)
+                return Enumerable.Empty<Tuple<string, DefinicePopisuObjektu>>();
+            return di.Popisy.Where(p => !string.IsNullOrEmpty(p.Nazev)).Select(p => Tuple.Create(p.Nazev, p)).ToList();
+        }
+
+        #endregion
+    }
+}
