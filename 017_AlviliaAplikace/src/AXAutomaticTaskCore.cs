@@ -517,6 +517,41 @@ namespace Alvilia.Aplikace
         private static SemaphoreSlim semaphore = new SemaphoreSlim(2);
         protected virtual bool Oductovani => false;
 
+        /// <summary>
+        /// Zaúčtuje (u odúčtování odúčtuje) doklady dávky po jednom, každý ve vlastním datovém prostoru; nejvýše dvě
+        /// dávky běží současně. Neúspěch dokladu se zapíše do průběhu a pokračuje se dalším.
+        /// </summary>
+        protected override async Task<bool> Run(AXAutomatZuctovaniParams input)
+        {
+            await semaphore.WaitAsync();
+            try
+            {
+                foreach (var oid in input.Oids)
+                {
+                    bool chyba = false;
+                    using (var prostor = new DatovyProstor())
+                    {
+                        var doklad = prostor.Session.GetObjectByKey<Doklad>(oid);
+                        string chyby = null;
+                        if (doklad == null)
+                            chyba = true;
+                        else if (Oductovani)
+                            doklad.OductujDoklad();
+                        else
+                            chyba = !doklad.ZuctujDoklad(ref chyby);
+                        if (!chyba && !prostor.Save(true))
+                            chyba = true;
+                    }
+                    input.Progress(chyba, oid);
+                }
+                return !input.ExistujiNezuctovaneDoklady;
+            }
+            finally
+            {
+                semaphore.Release();
+            }
+        }
+
     }
 
     public class AXGodFunctionMetadata : AXAutomatMetadataExplicit<AXValueAutomatParams<string>>
