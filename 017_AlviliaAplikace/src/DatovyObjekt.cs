@@ -543,8 +543,9 @@ namespace Alvilia.Aplikace
                         if (prvek is DatovyObjekt d)
                         {
                             var kopie = (DatovyObjekt)Activator.CreateInstance(d.GetType(), doObjektu.Session);
-                            cilova.BaseAdd(kopie);
                             d.ZkopirujSe(kopie);
+                            // Added after copying, so the copied reference to the source owner is replaced by the target.
+                            cilova.BaseAdd(kopie);
                         }
                     }
                     continue;
