@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Collections;
-using Torravio.Model.Common;
-using Torravio.Framework.XPO;
 using Torravio.Model;
-using Alvilia.Aplikace.Integrace.PohodaODS;
 using Torravio.Framework;
-using Alvilia.Aplikace.Uzivatel;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.Threading.Tasks;
+using Torravio.WMS;
 
 namespace Alvilia.Aplikace
 {

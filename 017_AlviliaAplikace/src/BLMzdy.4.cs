@@ -1,7 +1,5 @@
 using Torravio.Framework;
 using Torravio.Shared;
-using Torravio.Shared.Enumy;
-using Torravio.Shared.Mzdy;
 using DevExpress.Xpo;
 using System;
 using System.Linq;
@@ -10,7 +8,7 @@ using System.Text.Json;
 
 namespace Alvilia.Aplikace
 {
-    public class BLMzdy
+    public partial class BLMzdy
     {
         public static bool StornujCisteMzdy(UzaverkaMezd uzaverka, ref string protokol)
         {

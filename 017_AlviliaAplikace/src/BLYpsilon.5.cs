@@ -12,22 +12,14 @@ using System.Threading;
 using System.Web;
 using System.Xml.Linq;
 using DevExpress.Data.Filtering;
-using DevExpress.Docs;
-using DevExpress.RichEdit.Export;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using FluentFTP;
 using FluentFTP.Rules;
-using Alvilia.Aplikace.Evidence;
-using Alvilia.Aplikace.TypyProZadost.RozhraniDokumentu;
 using Alvilia.Komunikace;
-using Alvilia.Komunikace.APIClient;
-using Klasik.KomunikaceCore;
-using Klasik.KomunikaceCore.APIClient;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using Octokit;
-using SevenZip;
 using SkiaSharp;
 
 #pragma warning disable CS0472

@@ -1,9 +1,7 @@
 using Dapper;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.Logger;
 using Torravio.Framework;
-using Torravio.Model.Masks;
 using DevExpress.Data.Filtering;
 using System.ServiceModel;
 using System.Xml.Serialization;

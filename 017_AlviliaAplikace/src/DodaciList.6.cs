@@ -5,31 +5,25 @@ using Torravio.Framework;
 using System.Runtime.Serialization.Json;
 
 
-using Klasik.MailMerge;
 
-using Torravio.Interfaces;
 using DevExpress.XtraRichEdit;
 using DevExpress.Data.Filtering;
 using System.ServiceModel;
 using System.Text.Json;
 using Newtonsoft.Json.Linq;
-using Klasik.WebReference;
 using System.Xml.Serialization;
 using Supervisor;
 using DevExpress.XtraRichEdit.Services;
 using DevExpress.Spreadsheet.Services.Implementation;
 
-using Torravio.Interfaces.Extensions;
 using Microsoft.Extensions.Primitives;
 using Supervisor_Klasik;
-using Alvilia.Aplikace.Akce;
 using BalikoBot;
 using BalikoBot.BO;
 
 using SupervisorKlasik;
 using Baliko = BalikoBot.BO;
 using Zasilkovna.BO;
-using Alvilia.Komunikace.Zasilkovna;
 using Torravio.Shared;
 using System.Text.Json.Serialization;
 

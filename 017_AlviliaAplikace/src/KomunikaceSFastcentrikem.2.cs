@@ -1,6 +1,5 @@
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
-using BalikoBot;
+using Torravio.WMS;
 using DevExpress.Xpo;
 using Newtonsoft.Json;
 using System;

@@ -1,8 +1,7 @@
 using Torravio.Framework;
-using BLRizenySklad;
+using static Alvilia.Aplikace.BLRizenySklad;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using Alvilia.Aplikace.PohybyProduktu;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 namespace Alvilia.Aplikace
 {
 	using Torravio.Framework;
-	using Klasik.Zamestnanec;
-	using DevExpress.Utils.Design;
 	using System;
 	using System.Collections.ObjectModel;
 	using System.Linq;
@@ -11,11 +9,9 @@ namespace Alvilia.Aplikace
 	using System.Text.Json.Serialization;
 	using Torravio.Model;
 	using System.Runtime.CompilerServices;
-	using Torravio.WMS.Contracts;
 	using System.ServiceModel.Channels;
 	using System.ServiceModel;
-	using Klasik.WMS.Contracts;
-	using Klasik.WMS;
+	using Torravio.WMS;
 	using System.Xml.Serialization;
 	using Komunikace.Core;
 	using System.Drawing.Design;

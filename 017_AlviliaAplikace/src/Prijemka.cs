@@ -1,11 +1,11 @@
 using Torravio.Framework;
-using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
-using Klasik.Shared;
+using Torravio.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

@@ -7,9 +7,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Torravio.Framework;
-using Torravio.Komunikace;
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.Deferred;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

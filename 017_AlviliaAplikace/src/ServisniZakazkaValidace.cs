@@ -4,36 +4,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Plugins;
-using Torravio.Framework.RealTime;
-using Torravio.Framework.Data.Interfaces;
-using Torravio.Framework.Forms;
 using Torravio.Shared;
 using System.Collections.ObjectModel;
-using Alvilia.Aplikace.Xpo;
-using Torravio.Framework.Security;
-using Alvilia.Common;
-using Torravio.Framework.Utils;
 using System.Threading.Tasks;
 using System.Threading;
-using Alvilia.Common.Interfaces;
 using DevExpress.Xpo;
-using Alvilia.Common.Alvilia;
-using Torravio.WMS.Contracts.Stavovy;
-using Alvilia.Common.Helpers;
 using DevExpress.Xpo.Metadata;
-using Torravio.Model.Annotations;
-using Alvilia.Komunikace.Contracts;
-using Alvilia.Common.Agata;
-using Torravio.Shared.Extensions;
-using Torravio.Shared.Helpers;
-using Alvilia.Services.InformaceDokladu.Enums;
-using Alvilia.Common.Helpers.BalikPodnik;
-using Alvilia.Common.Azure;
 using Torravio.Model;
-using Torravio.Framework.Reporting;
-using Torravio.Shared.Helper;
-using Alvilia.Services.Dopravci.SlovenskaPosta;
 #pragma warning restore
 namespace Alvilia.Aplikace
 {
@@ -88,7 +65,7 @@ namespace Alvilia.Aplikace
                 {
                     data.Stredisko = data.Session.GetObjectByKey<Stredisko>(stred.Oid);
                 }
-                string kodCenik = SupervisorAlviliaCore.Nastaveni?.KodCenikServis;
+                string kodCenik = SupervisorKlasikCore.Nastaveni?.KodCenikServis;
                 // An empty or whitespace price-list code leaves Cenik untouched. When several
                 // price lists share the code, the first one the query returns is used.
                 if (!string.IsNullOrWhiteSpace(kodCenik))
@@ -148,7 +125,7 @@ namespace Alvilia.Aplikace
                             }
                         }
                         ObjednavkaDosla vnitroObjednavka = null;
-                        var datainfoOD = SupervisorAlviliaCore.DejDataInfo(typeof(ObjednavkaDosla), data.Session);
+                        var datainfoOD = SupervisorKlasikCore.DejDataInfo(typeof(ObjednavkaDosla), data.Session);
                         if (kodRady is not null && aktuRok is not null)
                         {
                             rokOid = aktuRok.Oid;
@@ -632,7 +609,7 @@ namespace Alvilia.Aplikace
             DL.Cenik = zakazka.Cenik;
             DL.Zapati = zakazka.Poznamka;
             DL.Zahlavi = zakazka.Popis;
-            if (!SupervisorAlviliaCore.JeNordadex)
+            if (!SupervisorKlasikCore.JeNordadex)
             {
                 if (zakazka.DatumUkonceni != null)
                 {
@@ -641,7 +618,7 @@ namespace Alvilia.Aplikace
             }
             zakazka.Uzavreno = true;
             DruhPohybuMaterialu druhPohybu = null;
-            var kodDP = SupervisorAlviliaCore.Nastaveni?.KodDPnaDLvyuctovaniservis; ;
+            var kodDP = SupervisorKlasikCore.Nastaveni?.KodDPnaDLvyuctovaniservis; ;
             if (!string.IsNullOrWhiteSpace(kodDP))
             {
                 druhPohybu = (from x in DL.Session.Query<DruhPohybuMaterialu>() where x.Kod == kodDP select x).FirstOrDefault();
@@ -653,14 +630,14 @@ namespace Alvilia.Aplikace
                 data.Delete();
             }
 
-            var kodMaterial = SupervisorAlviliaCore.Nastaveni?.KodProduktuServisMaterial;
+            var kodMaterial = SupervisorKlasikCore.Nastaveni?.KodProduktuServisMaterial;
             // A blank material product code falls back to SERMAT.
             if(string.IsNullOrWhiteSpace(kodMaterial))
             {
                 // toto by se nemelo nikdy stat ale z nejakeho duvodu ma nekteru data alvilia v nastaveni KodProduktuServisMaterial prazdne (Mise 1201646)
                 kodMaterial = "SERMAT";
             }
-            var kodPrace = SupervisorAlviliaCore.Nastaveni?.KodProduktuServisPrace;
+            var kodPrace = SupervisorKlasikCore.Nastaveni?.KodProduktuServisPrace;
 
             zakazka.DL = DL;
             var polMaterialDefault = (from x in zakazka.Session.Query<Produkt>() where x.Kod == kodMaterial select x).FirstOrDefault();

@@ -4,13 +4,9 @@ using System.Drawing;
 using System.Linq;
 using System.Transactions;
 using DevExpress.Data.Filtering;
-using Klasik.Adresy;
-using Klasik.FileParse.Core;
-using Klasik.IProvozy;
 using Alvilia.Komunikace.Core;
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
-using Torravio.WMS.Contracts.PrenosDto.Katalogy;
+using Torravio.WMS;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
 using System.Data;
 using Torravio.Framework;
-using Torravio.Tex;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Ailu;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
@@ -39,7 +38,7 @@ namespace Alvilia.Aplikace
                 {
                     RadaDokladu rada = null;
                     string kodRady = stredisko.KodRadyFV;
-                    int typDokladu = SupervisorAlviliaCore.DejKlicDataInfa(typeof(FakturaVystavena));
+                    int typDokladu = SupervisorKlasikCore.DejKlicDataInfa(typeof(FakturaVystavena));
                     if (!string.IsNullOrWhiteSpace(kodRady))
                     {
                         using (var datovyProstor = new DatovyProstor<FakturaVystavena>())
