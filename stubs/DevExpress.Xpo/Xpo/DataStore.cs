@@ -6,10 +6,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using DevExpress.Xpo.DB.Helpers;
 
 namespace DevExpress.Xpo.DB
 {
     public enum AutoCreateOption { DatabaseAndSchema, SchemaOnly, None, SchemaAlreadyExists }
+
+    public enum SortingDirection { Ascending, Descending }
 
     public interface IDataStore
     {
@@ -38,7 +41,11 @@ namespace DevExpress.Xpo.DB
         public InMemoryDataStore(AutoCreateOption autoCreateOption)
         {
             AutoCreateOption = autoCreateOption;
+            Connection = new StringOnlyConnection("(in memory)");
         }
+
+        /// <summary>A connection that stands for the store; it is never open.</summary>
+        internal IDbConnection Connection { get; private set; }
 
         public AutoCreateOption AutoCreateOption { get; }
 
@@ -49,7 +56,7 @@ namespace DevExpress.Xpo.DB
             lock (databases)
             {
                 if (!databases.TryGetValue(name, out var store))
-                    databases[name] = store = new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema);
+                    databases[name] = store = new InMemoryDataStore(AutoCreateOption.DatabaseAndSchema) { Connection = new StringOnlyConnection(connectionString) };
                 return store;
             }
         }
@@ -149,13 +156,43 @@ namespace DevExpress.Xpo.DB
             new NotSupportedException("No " + ServerName + " server here: SQL commands can't run against the in-memory data store.");
 
         public virtual IDbCommand CreateCommand() => throw NoServer();
+
+        protected virtual IDbCommand CreateCommand(Query query) => throw NoServer();
+
+        /// <summary>Runs SELECT statements on the server; there is none here.</summary>
+        public virtual SelectedData SelectData(params SelectStatement[] selects) => throw NoServer();
+
+        public virtual string FormatTable(string schema, string tableName, string tableAlias) =>
+            (string.IsNullOrEmpty(schema) ? "" : schema + ".") + tableName + (string.IsNullOrEmpty(tableAlias) ? "" : " " + tableAlias);
+
+        public virtual string FormatSelect(string selectedPropertiesSql, string fromSql, string whereSql, string orderBySql,
+            string groupBySql, string havingSql, int topSelectedRecords) =>
+            FormatSelect(selectedPropertiesSql, fromSql, whereSql, orderBySql, groupBySql, havingSql, 0, topSelectedRecords);
+
+        public virtual string FormatSelect(string selectedPropertiesSql, string fromSql, string whereSql, string orderBySql,
+            string groupBySql, string havingSql, int skipSelectedRecords, int topSelectedRecords)
+        {
+            var sql = "select " + selectedPropertiesSql + " from " + fromSql;
+            if (!string.IsNullOrEmpty(whereSql)) sql += " where " + whereSql;
+            if (!string.IsNullOrEmpty(groupBySql)) sql += " group by " + groupBySql;
+            if (!string.IsNullOrEmpty(havingSql)) sql += " having " + havingSql;
+            if (!string.IsNullOrEmpty(orderBySql)) sql += " order by " + orderBySql;
+            if (skipSelectedRecords > 0 || topSelectedRecords > 0)
+                sql += " offset " + skipSelectedRecords + " rows" + (topSelectedRecords > 0 ? " fetch next " + topSelectedRecords + " rows only" : "");
+            return sql;
+        }
+    }
+
+    /// <summary>Watches long-running data store calls on a SQL server; nothing runs long in memory.</summary>
+    public static class DataStoreLongrunnersWatchDog
+    {
     }
 
     public class MSSqlConnectionProvider : ConnectionProviderSql
     {
         public MSSqlConnectionProvider(IDbConnection connection, AutoCreateOption autoCreateOption) : base(connection, autoCreateOption) { }
 
-        protected override string ServerName => "Microsoft SQL Server";
+        protected override string ServerName => "Microsoft SQL";
 
         public static string GetConnectionString(string server, string userId, string password, string database) =>
             $"XpoProvider=MSSqlServer;data source={server};user id={userId};password={password};initial catalog={database};Persist Security Info=true";
@@ -183,22 +220,22 @@ namespace DevExpress.Xpo.DB
         }
 
         protected override string ServerName => "SQL";
+    }
 
-        /// <summary>Holds the connection string; it never opens.</summary>
-        private sealed class StringOnlyConnection : IDbConnection
-        {
-            public StringOnlyConnection(string connectionString) { ConnectionString = connectionString; }
-            public string ConnectionString { get; set; }
-            public int ConnectionTimeout => 0;
-            public string Database => InMemoryDataStore.DatabaseName(ConnectionString);
-            public ConnectionState State => ConnectionState.Closed;
-            public IDbTransaction BeginTransaction() => throw new NotSupportedException();
-            public IDbTransaction BeginTransaction(IsolationLevel il) => throw new NotSupportedException();
-            public void ChangeDatabase(string databaseName) => throw new NotSupportedException();
-            public void Close() { }
-            public IDbCommand CreateCommand() => throw new NotSupportedException("No SQL server here.");
-            public void Open() { }
-            public void Dispose() { }
-        }
+    /// <summary>Holds the connection string; it never opens.</summary>
+    internal sealed class StringOnlyConnection : IDbConnection
+    {
+        public StringOnlyConnection(string connectionString) { ConnectionString = connectionString; }
+        public string ConnectionString { get; set; }
+        public int ConnectionTimeout => 0;
+        public string Database => InMemoryDataStore.DatabaseName(ConnectionString);
+        public ConnectionState State => ConnectionState.Closed;
+        public IDbTransaction BeginTransaction() => throw new NotSupportedException();
+        public IDbTransaction BeginTransaction(IsolationLevel il) => throw new NotSupportedException();
+        public void ChangeDatabase(string databaseName) => throw new NotSupportedException();
+        public void Close() { }
+        public IDbCommand CreateCommand() => throw new NotSupportedException("No SQL server here.");
+        public void Open() { }
+        public void Dispose() { }
     }
 }

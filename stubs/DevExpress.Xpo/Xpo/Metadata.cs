@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using DevExpress.Xpo.Metadata.Helpers;
 
 namespace DevExpress.Xpo.Metadata
 {
@@ -13,7 +14,7 @@ namespace DevExpress.Xpo.Metadata
     {
         private List<Attribute> attributes;
 
-        protected abstract IEnumerable<Attribute> ReadAttributes();
+        protected virtual IEnumerable<Attribute> ReadAttributes() => Enumerable.Empty<Attribute>();
 
         private List<Attribute> AttributeList => attributes ??= ReadAttributes().ToList();
 
@@ -67,15 +68,29 @@ namespace DevExpress.Xpo.Metadata
         public XPClassInfo GetClassInfo(Type classType)
         {
             if (classType == null) throw new ArgumentNullException(nameof(classType));
+            return QueryClassInfo(classType) ?? throw new InvalidOperationException(classType.FullName + " is not a class");
+        }
+
+        public virtual XPClassInfo QueryClassInfo(Type classType) =>
+            classType == null || !classType.IsClass ? null : ResolveClassInfoByType(classType);
+
+        /// <summary>The class info of a type, made and registered on first use.</summary>
+        protected virtual XPClassInfo ResolveClassInfoByType(Type classType)
+        {
             lock (sync)
             {
-                if (!classes.TryGetValue(classType, out var ci))
-                {
-                    ci = new XPClassInfo(this, classType);
-                    classes[classType] = ci;
-                }
+                if (classes.TryGetValue(classType, out var ci)) return ci;
+                ci = CreateClassInfo(classType);
+                AddClassInfoCore(ci);
                 return ci;
             }
+        }
+
+        protected virtual XPClassInfo CreateClassInfo(Type classType) => new XPClassInfo(this, classType);
+
+        protected virtual void AddClassInfoCore(XPClassInfo classInfo)
+        {
+            lock (sync) classes[classInfo.ClassType] = classInfo;
         }
 
         public XPClassInfo GetClassInfo(object theObject) =>
@@ -83,8 +98,6 @@ namespace DevExpress.Xpo.Metadata
 
         public XPClassInfo GetClassInfo(string assemblyName, string className) =>
             QueryClassInfo(assemblyName, className) ?? throw new InvalidOperationException("Class " + className + " not found");
-
-        public XPClassInfo QueryClassInfo(Type classType) => classType == null || !classType.IsClass ? null : GetClassInfo(classType);
 
         public XPClassInfo QueryClassInfo(object theObject) => theObject == null ? null : GetClassInfo(theObject);
 
@@ -163,6 +176,24 @@ namespace DevExpress.Xpo.Metadata
             !ClassType.GetCustomAttributes(typeof(NonPersistentAttribute), false).Any()
             && (typeof(PersistentBase).IsAssignableFrom(ClassType) || ClassType.GetCustomAttributes(typeof(PersistentAttribute), false).Any());
 
+        /// <summary>The nearest persistent ancestor class; null when there is none.</summary>
+        public XPClassInfo PersistentBaseClass
+        {
+            get
+            {
+                for (var c = BaseClass; c != null; c = c.BaseClass)
+                    if (c.IsPersistent) return c;
+                return null;
+            }
+        }
+
+        private bool? hasDescendants;
+
+        /// <summary>Whether a class of the loaded assemblies derives from this one.</summary>
+        public bool HasDescendants => hasDescendants ??= AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+            .Any(t => t != ClassType && t.IsSubclassOf(ClassType));
+
         public bool IsAssignableTo(XPClassInfo other) => other != null && other.ClassType.IsAssignableFrom(ClassType);
 
         public string TableName
@@ -213,22 +244,52 @@ namespace DevExpress.Xpo.Metadata
                         if (list.Any(m => m.Name == name)) continue;
                         list.Add(new ReflectionFieldInfo(this, f));
                     }
+                    list.AddRange(customMembers.Where(c => !list.Any(m => m.Name == c.Name)));
                     ownMembers = list;
                 }
                 return ownMembers;
             }
         }
 
+        private readonly List<XPMemberInfo> customMembers = new List<XPMemberInfo>();
+        private static int metadataVersion;
+        private List<XPMemberInfo> members;
+        private int membersVersion = -1;
+
+        /// <summary>Adds a member made in code to this class.</summary>
         public void AddMember(XPMemberInfo member)
         {
-            OwnMembers.Add(member);
+            customMembers.Add(member);
+            ownMembers = null;
+            System.Threading.Interlocked.Increment(ref metadataVersion);
+        }
+
+        private XPMemberInfo optimisticLockField;
+
+        /// <summary>
+        /// The service member counting the object's saves, for optimistic locking: classes derived from
+        /// XPBaseObject have it (not XPLiteObject ones) unless they say OptimisticLocking(false).
+        /// </summary>
+        public XPMemberInfo OptimisticLockField
+        {
+            get
+            {
+                if (!typeof(XPBaseObject).IsAssignableFrom(ClassType) || typeof(XPLiteObject).IsAssignableFrom(ClassType)
+                    || typeof(XPObjectType).IsAssignableFrom(ClassType)
+                    || (FindAttributeInfo(typeof(OptimisticLockingAttribute)) as OptimisticLockingAttribute)?.Enabled == false)
+                    return null;
+                return optimisticLockField ??= new ServiceMemberInfo(this, "OptimisticLockField", typeof(int));
+            }
         }
 
         public ICollection<XPMemberInfo> Members
         {
             get
             {
+                if (members != null && membersVersion == metadataVersion) return members;
+                int version = metadataVersion;
                 var result = new List<XPMemberInfo>();
+                if (OptimisticLockField != null) result.Add(OptimisticLockField);
                 var chain = new List<XPClassInfo>();
                 for (var c = this; c != null; c = c.BaseClass) chain.Insert(0, c);
                 foreach (var c in chain)
@@ -237,6 +298,8 @@ namespace DevExpress.Xpo.Metadata
                         int i = result.FindIndex(x => x.Name == m.Name);
                         if (i >= 0) result[i] = m; else result.Add(m);
                     }
+                members = result;
+                membersVersion = version;
                 return result;
             }
         }
@@ -292,6 +355,7 @@ namespace DevExpress.Xpo.Metadata
         {
             ownMembers = null;
             keySearched = false;
+            System.Threading.Interlocked.Increment(ref metadataVersion);
         }
 
         public override string ToString() => FullName;
@@ -304,11 +368,27 @@ namespace DevExpress.Xpo.Metadata
             Owner = owner;
         }
 
+        private readonly bool readOnly;
+
+        /// <summary>A member made in code rather than read from the class (its maker adds it to the owner).</summary>
+        protected XPMemberInfo(XPClassInfo owner, bool isReadOnly) : this(owner)
+        {
+            readOnly = isReadOnly;
+        }
+
+        /// <summary>Whether the member can be stored at all.</summary>
+        protected virtual bool CanPersist => true;
+
+        public virtual bool GetModified(object theObject) => false;
+        public virtual object GetOldValue(object theObject) => null;
+        public virtual void ResetModified(object theObject) { }
+        public virtual void SetModified(object theObject, object oldValue) { }
+
         public XPClassInfo Owner { get; }
         public abstract string Name { get; }
         public abstract Type MemberType { get; }
-        public abstract bool IsPublic { get; }
-        public abstract bool IsReadOnly { get; }
+        public virtual bool IsPublic => true;
+        public virtual bool IsReadOnly => readOnly;
         public abstract object GetValue(object theObject);
         public abstract void SetValue(object theObject, object theValue);
 
@@ -357,7 +437,7 @@ namespace DevExpress.Xpo.Metadata
         {
             get
             {
-                if (HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
+                if (!CanPersist || HasAttribute(typeof(NonPersistentAttribute)) || IsAliased || IsCollection) return false;
                 if (HasAttribute(typeof(PersistentAttribute)) || IsKey) return true;
                 if (IsReadOnly) return false;
                 return IsStorableType(MemberType);
@@ -373,7 +453,7 @@ namespace DevExpress.Xpo.Metadata
         }
 
         /// <summary>The class info of a reference member's persistent type.</summary>
-        public XPClassInfo ReferenceType =>
+        public virtual XPClassInfo ReferenceType =>
             !IsCollection && MemberType.IsClass && typeof(PersistentBase).IsAssignableFrom(MemberType) ? Owner.Dictionary.GetClassInfo(MemberType) : null;
 
         /// <summary>The element class of an association collection.</summary>
@@ -432,6 +512,54 @@ namespace DevExpress.Xpo.Metadata
         }
     }
 
+    /// <summary>A member added to a class in code; its value lives in the object's property store.</summary>
+    public class XPCustomMemberInfo : XPMemberInfo
+    {
+        private readonly string name;
+        private readonly Type memberType;
+        private readonly XPClassInfo referenceType;
+        private readonly bool nonPersistent;
+        private readonly bool nonPublic;
+
+        public XPCustomMemberInfo(XPClassInfo owner, string propertyName, Type propertyType, XPClassInfo referenceType, bool nonPersistent, bool nonPublic)
+            : base(owner)
+        {
+            name = propertyName;
+            memberType = propertyType ?? referenceType?.ClassType;
+            this.referenceType = referenceType;
+            this.nonPersistent = nonPersistent;
+            this.nonPublic = nonPublic;
+            owner.AddMember(this);
+        }
+
+        public override string Name => name;
+        public override Type MemberType => memberType;
+        public override bool IsPublic => !nonPublic;
+        public override XPClassInfo ReferenceType => referenceType ?? base.ReferenceType;
+        public override bool IsPersistent => !nonPersistent && base.IsPersistent;
+        public override object GetValue(object theObject) => ((PersistentBase)theObject).GetPropertyValue(name);
+        public override void SetValue(object theObject, object theValue) => ((PersistentBase)theObject).SetPropertyValue(name, theValue);
+    }
+
+    /// <summary>A member XPO adds to a class itself (such as OptimisticLockField); its value lives in the object's property store.</summary>
+    public class ServiceMemberInfo : XPMemberInfo
+    {
+        private readonly string name;
+        private readonly Type memberType;
+
+        public ServiceMemberInfo(XPClassInfo owner, string name, Type memberType) : base(owner)
+        {
+            this.name = name;
+            this.memberType = memberType;
+        }
+
+        public override string Name => name;
+        public override Type MemberType => memberType;
+        public override bool IsPersistent => true;
+        public override object GetValue(object theObject) => ((PersistentBase)theObject).GetCustomPropertyValue(this);
+        public override void SetValue(object theObject, object theValue) => ((PersistentBase)theObject).SetCustomPropertyValue(this, theValue);
+    }
+
     /// <summary>A field marked Persistent.</summary>
     public class ReflectionFieldInfo : XPMemberInfo
     {
@@ -450,7 +578,10 @@ namespace DevExpress.Xpo.Metadata
         public override object GetValue(object theObject) => fieldInfo.GetValue(theObject);
         public override void SetValue(object theObject, object theValue) => fieldInfo.SetValue(theObject, theValue);
     }
+}
 
+namespace DevExpress.Xpo.Metadata.Helpers
+{
     public class MemberInfoCollection : List<XPMemberInfo>
     {
         public MemberInfoCollection() { }
@@ -472,5 +603,17 @@ namespace DevExpress.Xpo.Metadata
             }
             return result;
         }
+    }
+
+    /// <summary>Something that has a dictionary of persistent classes.</summary>
+    public interface IXPDictionaryProvider
+    {
+        XPDictionary Dictionary { get; }
+    }
+
+    /// <summary>Something that knows the persistent class it works with.</summary>
+    public interface IXPClassInfoProvider : IXPDictionaryProvider
+    {
+        XPClassInfo ClassInfo { get; }
     }
 }
