@@ -99,10 +99,6 @@ namespace DevExpress.Xpo
 
         public bool IsLoaded => items != null;
 
-        public bool SelectDeleted { get; set; }
-
-        public bool DeleteObjectOnRemove { get; set; }
-
         public int TopReturnedObjects { get; set; }
 
         public int SkipReturnedObjects { get; set; }
@@ -180,6 +176,17 @@ namespace DevExpress.Xpo
 
         public void Load() => EnsureLoaded();
 
+        /// <summary>Loads at once and hands the objects to the callback.</summary>
+        public void LoadAsync(DevExpress.Xpo.Helpers.AsyncLoadObjectsCallback callback)
+        {
+            Exception error = null;
+            try { EnsureLoaded(); }
+            catch (Exception e) { error = e; }
+            callback?.Invoke(error == null ? new ICollection[] { Snapshot() } : null, error);
+        }
+
+        public XPClassInfo GetObjectClassInfo() => ObjectClassInfo;
+
         /// <summary>Loads the named members of the collection's objects now.</summary>
         public void PreFetch(params string[] propertyNames) => Session.PreFetch(Snapshot(), propertyNames);
 
@@ -200,7 +207,7 @@ namespace DevExpress.Xpo
         private IEnumerable<object> LoadObjects()
         {
             if (ownerMember == null)
-                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, SelectDeleted, false).Cast<object>();
+                return Session.GetObjects(ObjectClassInfo, criteria, sorting, SkipReturnedObjects, TopReturnedObjects, false, false).Cast<object>();
             IEnumerable<object> objects;
             if (owner == null) objects = Enumerable.Empty<object>();
             else if (ownerMember.IsManyToMany) objects = Session.LoadLinked(owner, ownerMember);
@@ -284,7 +291,6 @@ namespace DevExpress.Xpo
                 }
             }
             else BaseRemoveSilently(theObject);
-            if (DeleteObjectOnRemove) Session.Delete(theObject);
             return true;
         }
 
@@ -474,7 +480,7 @@ namespace DevExpress.Xpo
 
         public Session Session { get; }
         public XPClassInfo ObjectClassInfo { get; }
-        public CriteriaOperator FixedFilterCriteria { get; }
+        private CriteriaOperator FixedFilterCriteria { get; }
         public bool AllowEdit { get; set; }
 
         public void Reload() => list?.Reload();
