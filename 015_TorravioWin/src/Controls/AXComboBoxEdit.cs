@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.ViewModel;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -25,7 +25,6 @@ using Torravio.Graphics;
 using DevExpress.Sparkline.Native;
 using Torravio.Win.Controls.Editors;
 using System.Windows.Forms;
-using Torravio.AppBuilder.Win.Controls.Grid;
 using DevExpress.XtraRichEdit.Model;
 using DevExpress.XtraGrid.Filtering.Provider;
 using DevExpress.XtraGrid.Views.Base;

@@ -1,4 +1,3 @@
-using Torravio.App;
 using Torravio.Framework.Application;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
@@ -31,7 +30,6 @@ using DevExpress.XtraVerticalGrid.Events;
 using System.Drawing.Imaging;
 using System.Xml.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Application.Actions;
 using Torravio.Win.Forms;
 using DevExpress.Data.Access;
 using DevExpress.Data.Filtering.Exceptions;

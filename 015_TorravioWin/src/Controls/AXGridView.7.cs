@@ -22,7 +22,6 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraRichEdit.Layout;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Dates;
 using Torravio.Win.Classses;
 using DevExpress.XtraEditors.Mask;
 

@@ -1,8 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.DevExpress.Domain;
-using Torravio.Framework.Domain;
-using Torravio.Framework.Metadata;
 using Torravio.Win.Controls.Designers;
 using Torravio.Win.Interfaces;
 using DevExpress.Utils;

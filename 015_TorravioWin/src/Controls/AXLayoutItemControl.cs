@@ -1,9 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Core.Presentation;
-using Torravio.Framework.Domain;
-using Torravio.Framework.Metadata;
-using Torravio.Framework.Validation;
 using Torravio.Win.Controls.Designers;
 using Torravio.Win.Interfaces;
 using DevExpress.Data.Filtering;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Support;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.Utils.DragDrop;

@@ -1,4 +1,3 @@
-using Torravio.Framework.Domain;
 using DevExpress.Utils.Serializing;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraBars.Docking2010;

@@ -7,7 +7,7 @@ using System;
 using System.Drawing;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Torravio.Win.Interfaces;
 using System.Windows.Forms;
 
