@@ -61,7 +61,9 @@ public class AXValueInfosHolder : IEnumerable<AXValueInfo>
 
     public AXValueInfo GetValueInfo(string propertyName)
     {
-        return propertyName != null && infos.TryGetValue(propertyName, out var info) ? info : null;
+        // A member not set since loading has an info too (unchanged, no original recorded): callers read
+        // it without a null check.
+        return propertyName != null && infos.TryGetValue(propertyName, out var info) ? info : new AXValueInfo { Data = Owner, PropertyName = propertyName };
     }
 
     /// <summary>Records a new value; the first change of a member keeps the old value as the original.</summary>
