@@ -3,7 +3,6 @@ using Torravio.Win.Interfaces;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.XtraEditors;
-using DevExpress.Data.Browsing;
 using System.Windows.Forms;
 namespace Torravio.Win.Controls;
 /// <summary>

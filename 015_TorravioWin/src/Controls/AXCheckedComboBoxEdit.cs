@@ -3,7 +3,6 @@ using Torravio.Framework.Application;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.ViewInfo;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

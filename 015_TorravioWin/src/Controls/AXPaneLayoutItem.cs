@@ -1,9 +1,4 @@
-using DevExpress.Utils.Serializing;
-using DevExpress.XtraBars.Docking;
-using DevExpress.XtraBars.Docking2010;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Converter;
-using DevExpress.XtraLayout.Customization;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 

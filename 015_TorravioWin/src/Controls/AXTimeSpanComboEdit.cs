@@ -4,7 +4,6 @@ using DevExpress.XtraEditors;
 using System.Drawing.Design;
 using Torravio.Win.Interfaces;
 using Torravio.Framework.Application;
-using DevExpress.XtraEditors.DXErrorProvider;
 
 namespace Torravio.Win.Controls
 {
