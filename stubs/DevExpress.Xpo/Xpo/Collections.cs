@@ -388,8 +388,6 @@ namespace DevExpress.Xpo
         public XPCollection(Session session, XPClassInfo objectClassInfo, CriteriaOperator theCriteria, params SortProperty[] sortProperties)
             : base(session, objectClassInfo, theCriteria, sortProperties) { }
 
-        public XPCollection(Session session, object theOwner, XPMemberInfo refProperty) : base(session, theOwner, refProperty) { }
-
         /// <summary>A collection of the same class holding the original collection's objects (not loaded again).</summary>
         public XPCollection(XPBaseCollection originalCollection) : this(originalCollection.Session, originalCollection.ObjectClassInfo, false)
         {
