@@ -37,13 +37,17 @@ public partial class SupervisorCore
         YesNo,
         yesNo = YesNo,
         YesAndNo = YesNo,
+        ANO_NE = YesNo,
         YesNoCancel,
+        ANO_NE_ZRUSIT = YesNoCancel,
         AllYesNoCancel,
         Yes,
         No,
         Cancel,
         Storno = Cancel,
         Continue,
+        Abort,
+        Retry,
         None,
     }
 
@@ -85,16 +89,23 @@ public partial class SupervisorCore
         Rollback,
     }
 
-    /// <summary>Who is working with the program; it decides which serialization (layouts, settings) applies.</summary>
+    /// <summary>
+    /// Who is working with the program; it decides which serialization (layouts, settings) applies. Ordered
+    /// from the plain user up to the programmer and the whole serialization: a property marked for one of
+    /// them is serialized in that mode and in every later one (AXExtensions.IsSerializable compares them).
+    /// </summary>
     public enum UserTypeEnum
     {
         User,
         Normal = User,
+        Uzivatel = User,
+        Uzivatelska = User,
         VseobecnyUzivatel,
         AllUsers = VseobecnyUzivatel,
         UzivatelskyRezim,
         UserInterface,
         UserAdmin,
+        Podnikova = UserAdmin,
         Administrator,
         Admin = Administrator,
         ServisniRezim,
@@ -107,8 +118,10 @@ public partial class SupervisorCore
         Developer = Programmer,
         SoftDeveloper,
         Field,
+        Boolean = Field,
         XmlSerialization,
         VsechnyKonfigurace,
+        Vse = VsechnyKonfigurace,
     }
 
     /// <summary>Kind of database server the program connects to.</summary>
@@ -250,6 +263,20 @@ public partial class SupervisorCore
                 criteriaEnums.TryRemove(item.Key, out _);
         lock (loadedAssemblies)
             loadedAssemblies.RemoveAll(a => System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(a) == loadContext);
+    }
+
+    /// <summary>The classes of the read assemblies that derive from the given type (the type itself left out).</summary>
+    public static IEnumerable<Type> GetLoadedTypes(Type baseType)
+    {
+        var result = new List<Type>();
+        foreach (var assembly in LoadedAssemblies.ToList())
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            result.AddRange(types.Where(t => t != baseType && baseType.IsAssignableFrom(t)));
+        }
+        return result;
     }
 
     /// <summary>The assemblies whose types the framework reads: the framework's own and the entry assembly.</summary>
