@@ -33,8 +33,9 @@ namespace Torravio.Win
         void EndUpdate(bool forceEndUpdate = false);
     }
 
-    /// <summary>The program's main window (SupervisorWin.MainForm).</summary>
+    /// <summary>The program's main window (SupervisorWin.MainForm), which keeps the forms opened in it as documents.</summary>
     public interface IAXWinMainForm : IAXWinForm
     {
+        IAXDocumentManager DocumentManager { get; }
     }
 }

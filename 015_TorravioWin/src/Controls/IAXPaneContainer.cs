@@ -11,7 +11,7 @@ namespace Torravio.Win.Controls
     /// </summary>
     public interface IAXPaneContainer
     {
-        AXPane Pane { get; }
+        AXPane Pane { get; set; }
 
         Control ThisControl { get; }
 
