@@ -8,9 +8,8 @@ using System.Windows.Forms;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
-using KlasikCommon;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.UIActions;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

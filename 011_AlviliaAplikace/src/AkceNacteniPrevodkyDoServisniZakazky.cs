@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
-using Torravio.Framework.Attributes;
 using Torravio.Model;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;

@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 

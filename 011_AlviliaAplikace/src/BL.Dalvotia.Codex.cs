@@ -5,14 +5,12 @@ using System.Linq;
 using DevExpress.Utils.Extensions;
 using Torravio.Framework;
 using Torravio.Model;
-using Alvilia.Dokumenty;
 using MimeKit;
 using System.Xml.Linq;
 using Octokit;
 using System.IO.Compression;
 using static Update365.WatchGithub;
 using DevExpress.Map.Native;
-using Alvilia.ObchodniPripady.WF;
 using Alvilia.Aplikace;
 
 namespace Alvilia.Aplikace;

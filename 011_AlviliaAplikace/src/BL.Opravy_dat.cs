@@ -4,7 +4,6 @@ using DevExpress.Xpo.DB.Helpers;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting;
 using Torravio.Framework;
-using Torravio.Framework.GlobalRepository;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,7 +1,5 @@
 using Alvilia.Komunikace;
-using Alvilia.Komunikace.core.GoogleApi;
-using Alvilia.Komunikace.Core.OvereniPlatceDPH;
-using Alvilia.Komunikace.VIESService;
+using static Alvilia.Komunikace.Core.OvereniPlatceDPH;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;

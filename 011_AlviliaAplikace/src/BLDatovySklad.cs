@@ -8,8 +8,6 @@ using System.Xml.Linq;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using Alvilia.Aplikace.Properties;
-using Torravio.Framework.UI;
-using Alvilia.Aplikace.Reporting;
 
 namespace Alvilia.Aplikace
 {

@@ -1,23 +1,5 @@
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Properties;
-using Logic.Aplikace.CNB;
-using Logic.Aplikace.Cnb;
-using Logic.Aplikace.DPH;
-using Logic.Aplikace.DPH.KSH;
-using Logic.Aplikace.Ekonomie;
-using Logic.Aplikace.Eu;
-using Logic.Aplikace.FormularKH;
-using Logic.Aplikace.KodovaniOOG;
-using Logic.Aplikace.Pokladna;
-using Logic.Aplikace.Sklad;
-using Logic.Aplikace.Sklad.PocatecniStavy;
-using Logic.Aplikace.Slevy;
-using Logic.Aplikace.Stat;
-using Logic.Report;
-using Logic.Report.Vazba;
-using Logic.Reporty.Core;
-using Services;
-using Services.Import;
 
 namespace Alvilia.Aplikace;
 

@@ -1,7 +1,4 @@
 using BalikoBot;
-using Alvilia.Komunikace.Aplikace;
-using Alvilia.Komunikace.Parametry;
-using Alvilia.Komunikace.Reporting;
 using System;
 using System.Data.Common;
 using System.Data.OleDb;
@@ -11,12 +8,8 @@ using System.Xml.Serialization;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Proxies;
-using Torravio.Proxies.Core;
 using Alvilia.Aplikace;
-using Klasik.Dokumenty.Core;
 using static Torravio.Framework.Core.CoreConstants;
-using Torravio.Extensions;
 
 namespace Alvilia.Aplikace
 {

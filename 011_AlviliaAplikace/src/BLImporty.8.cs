@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Torravio.Framework.Xpo;
 using DevExpress.Spreadsheet;
 using System.Windows.Forms;
 using DevExpress.Xpo.DB;

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Klasik.Dokumenty;
-using Torravio.Framework.Extension;
 
 namespace Alvilia.Aplikace
 {

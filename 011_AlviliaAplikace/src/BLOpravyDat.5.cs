@@ -1,14 +1,8 @@
-using Torravio.Data;
-using Torravio.Data.Xpo;
 using Torravio.Framework;
 using BalikoBot;
 using DevExpress.Pdf.Native;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Help;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Dokumenty;
-using Alvilia.Dokumenty.Help;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Graphics;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Data;
 using System.IO;

@@ -1,14 +1,11 @@
 using Torravio.Framework;
 using Torravio.Graphics;
-using Torravio.Gui.Kontejnery;
 using BalikoBot;
 using DevExpress.Pdf.Native.BarCode.OneD.Ean13;
 using DevExpress.Pdf.Native.BarCode.OneD.GS1128;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Alvilia.Aplikace.Base;
 using Alvilia.Aplikace.Core;
-using Alvilia.Aplikace.Reporting.Core;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Data;

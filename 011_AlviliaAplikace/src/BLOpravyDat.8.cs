@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Klasik.Dokumenty.Core;
 
 namespace Alvilia.Aplikace;
 

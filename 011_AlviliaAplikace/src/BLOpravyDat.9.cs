@@ -3,8 +3,6 @@ using Torravio.Model;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraSpreadsheet.Model;
-using Alvilia.Aplikace.Databaze;
-using Alvilia.Dokumenty.Core;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,4 @@
-using Torravio.Framework.Core.Bl;
-using Torravio.Framework.Core.Db;
-using Torravio.Framework.Core.Logika;
 using DevExpress.Xpo;
-using Klasik.Dokumenty;
 using System;
 using System.Linq;
 

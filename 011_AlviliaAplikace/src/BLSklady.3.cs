@@ -7,9 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.BO;
-using Alvilia.Aplikace.Reporting.Core;
-using Alvilia.Dokumenty.Core;
 using static Alvilia.Komunikace.API;
 
 namespace Alvilia.Aplikace;

@@ -1,4 +1,3 @@
-using Torravio.Communication;
 using Torravio.Framework;
 using BalikoBot;
 using DevExpress.Spreadsheet;
@@ -6,11 +5,6 @@ using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using Klasik.Cea2018.BusinessLayer;
-using Klasik.Cea2018.Data;
-using Klasik.Cea2018.GisoExtensions;
-using Klasik.Cea2018.GisoLoger;
-using Klasik.Dokumenty.Core;
 namespace Alvilia.Aplikace
 {
 

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using System.Collections.Generic;
 using System.Linq;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Threading.Tasks;
 using DevExpress.Xpo;

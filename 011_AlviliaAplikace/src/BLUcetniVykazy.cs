@@ -5,7 +5,6 @@ using DevExpress.Spreadsheet;
 using System.Threading.Tasks;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Core.TypesUI;
 
 namespace Alvilia.Aplikace
 {

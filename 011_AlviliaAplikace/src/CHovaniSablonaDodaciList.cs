@@ -2,7 +2,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Torravio.Framework;
-using Torravio.Framework.Model;
 using Alvilia.Aplikace.Forms;
 using System;
 

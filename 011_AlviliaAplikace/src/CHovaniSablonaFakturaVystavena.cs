@@ -1,4 +1,3 @@
-using Torravio.Framework.Model;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using System;

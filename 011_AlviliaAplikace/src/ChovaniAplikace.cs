@@ -6,7 +6,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Torravio.Data;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
@@ -14,7 +13,6 @@ using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;
-using Alvilia.Komunikace.Nastaveni;
 using Torravio.Graphics;
 
 namespace Alvilia.Aplikace

@@ -11,7 +11,6 @@ namespace Alvilia.Aplikace
 
     using Torravio.Framework;
 
-    using Alvilia.Aplikace.Designers;
     using Alvilia.Aplikace.Forms;
 
     using Torravio.Framework.Application;

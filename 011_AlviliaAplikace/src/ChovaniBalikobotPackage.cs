@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.AXControlsEx;
 using Torravio.Framework.Core;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;

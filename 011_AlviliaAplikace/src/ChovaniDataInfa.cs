@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Forms;
 using DevExpress.Xpo.DB;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using Alvilia.Aplikace.Base;
 using System.Xml.Linq;
 using System.IO;
 using Alvilia.Aplikace.Forms;
@@ -18,7 +17,6 @@ using DevExpress.Spreadsheet;
 using Alvilia.Komunikace.Core;
 using System.Net.Http;
 using Alvilia.Komunikace;
-using Alvilia.Dokumenty.Core;
 
 namespace Alvilia.Aplikace
 {

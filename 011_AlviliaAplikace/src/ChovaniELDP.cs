@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Validators;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -14,14 +14,11 @@ using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Klasik.Reporting.Core;
-using Torravio.Framework.Application.Reporting;
 
 using System.Threading.Tasks;
 
 using Alvilia.Komunikace;
 using Alvilia.Komunikace.Core;
-using Alvilia.Aplikace.ServerOve;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace

@@ -1,9 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Tasks;
 using BalikoBot;
-using Alvilia.Aplikace.Connection;
-using Klasik.Common.Utils.Helpers;
 
 namespace Alvilia.Aplikace
 {

@@ -1,4 +1,3 @@
-using Torravio.UI;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
 

@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using System;

@@ -7,10 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
-using Torravio.Framework.Attributes;
 using Torravio.Model;
-using Klasik.Dokumenty.Core;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

@@ -1,6 +1,5 @@
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty.Core.UcetniProstor;
 
 
 

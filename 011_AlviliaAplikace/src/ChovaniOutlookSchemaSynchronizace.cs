@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Host;
-using Torravio.Framework.Host.Business;
 using Torravio.Framework.Application;
 using Torravio.Model;
 

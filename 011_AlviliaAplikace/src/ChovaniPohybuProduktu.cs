@@ -1,16 +1,12 @@
 using Torravio.Framework;
-using Torravio.Framework.AX.Xpo;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Klasik.Cenik.Core;
-using Klasik.Sklady.Core;
 using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Klasik.SDokumenty.Core;
 
 namespace Alvilia.Aplikace
 {

@@ -1,6 +1,5 @@
 using Torravio.Framework.Core;
 using Torravio.Framework;
-using Torravio.Framework.Data;
 
 
 namespace Alvilia.Aplikace

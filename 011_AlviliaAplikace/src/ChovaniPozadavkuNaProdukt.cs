@@ -1,11 +1,9 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
 using BLRizenySklad;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Komunikace.DokladElektronickyZprostredkovatel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Torravio.UI;
 
 namespace Alvilia.Aplikace
 {

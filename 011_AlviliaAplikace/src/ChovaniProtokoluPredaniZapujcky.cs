@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.DataObject;
 using DevExpress.Xpo;
 using Torravio.Model;
-using Torravio.Framework.SupervisorCore;
-using Torravio.Model.Subjekty;
+using static Torravio.Framework.SupervisorCore;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
 using System.IO;
 
 namespace Alvilia.Aplikace

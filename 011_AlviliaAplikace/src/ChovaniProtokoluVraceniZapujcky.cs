@@ -1,13 +1,11 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.DataObject;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System;
 using System.Collections.Generic;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Torravio.Model.Subjekty;
 
 
 namespace Alvilia.Aplikace

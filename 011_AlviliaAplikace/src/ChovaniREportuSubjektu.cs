@@ -13,7 +13,6 @@ using DevExpress.Data.Filtering;
 
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Ovladace;
 using Alvilia.Aplikace.Forms;
 
 

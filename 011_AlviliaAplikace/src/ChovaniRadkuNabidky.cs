@@ -1,5 +1,4 @@
 using Torravio.Framework.Application;
-using Torravio.Framework.AXControlsEx;
 using Torravio.Framework.Core;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;

@@ -1,4 +1,3 @@
-using Torravio.UI;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Reporting;
 using Torravio.Framework.Core;
-using Torravio.Framework.Private;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

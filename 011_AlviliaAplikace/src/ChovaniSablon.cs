@@ -1,12 +1,9 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Model;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.DAL;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;
-using Torravio.Service.Intent;
 
 namespace Alvilia.Aplikace
 {

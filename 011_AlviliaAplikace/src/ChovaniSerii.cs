@@ -8,22 +8,11 @@ using DevExpress.Data.Filtering;
 
 using Torravio.Framework;
 
-using Torravio.Framework.Common;
 
-using Torravio.Framework.Common.Exceptions;
-using Torravio.Framework.Common.Types;
-using Torravio.Framework.Common.Events;
 
-using Torravio.Framework.Utils.Logging;
-using Torravio.Framework.Utils.Internalization;
 
-using Torravio.Framework.Core.Application;
-using Torravio.Framework.Core.Application.Datatable;
-using Torravio.Framework.Core.Application.Reports;
 
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Attributes;
-using Torravio.Framework.Application.Commandvalidators;
 
 using Alvilia;
 using Alvilia.Aplikace;

@@ -11,7 +11,6 @@ using Alvilia.Aplikace.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Bars;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Ovladace;
 
 namespace Alvilia.Aplikace
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework.Application;
 using Torravio.Framework;
-using Torravio.Framework.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Charts.Model;
 using DevExpress.XtraReports.Parameters;

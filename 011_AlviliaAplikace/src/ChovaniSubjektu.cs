@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Application.Server;
 using Torravio.Framework.Application;
 using System.IO;
 using System.Xml.Serialization;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

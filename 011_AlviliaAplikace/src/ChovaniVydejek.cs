@@ -7,14 +7,10 @@ using System.Text;
 using System.Text.Json;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.DataRepresentation;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Katalog.Ulohy;
-using Alvilia.Aplikace.Katalog.Ulohy.Toky;
-using Alvilia.Aplikace.Katalog.UtilForm;
-using Alvilia.Aplikace.Utils;
 
 namespace Alvilia.Aplikace
 {

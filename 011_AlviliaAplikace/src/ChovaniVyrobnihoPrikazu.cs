@@ -1,15 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.DataRepresentation;
 using DevExpress.Data.Filtering;
-using Alvilia.Aplikace.Communication.EnergySourcesImport;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Katalog.Ulohy;
-using Alvilia.Aplikace.Katalog.Ulohy.Toky;
-using Alvilia.Aplikace.Katalog.Ulohy.ZprostredkovaneVypocty;
-using Alvilia.Aplikace.Katalog.UtilForm;
-using Alvilia.Aplikace.Mailing;
-using Alvilia.Aplikace.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

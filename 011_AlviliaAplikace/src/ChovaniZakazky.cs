@@ -5,12 +5,10 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Zakazky.Ulohy;
-using Klasik.Dokumenty.VscFaktury;
 
 namespace Alvilia.Aplikace
 {

@@ -3,7 +3,6 @@ using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Core.Adresar;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using BalikoBot;
 using DevExpress.Spreadsheet;
-using Alvilia.Aplikace.Forms.Prehledy;
 using Microsoft.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;

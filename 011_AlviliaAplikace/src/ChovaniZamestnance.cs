@@ -3,7 +3,6 @@ using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Katalog.Sestavy;
 using Alvilia.Aplikace.Katalog.Ulohy;
 using Alvilia.Aplikace.Mzdy.Ulohy;
 using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ;

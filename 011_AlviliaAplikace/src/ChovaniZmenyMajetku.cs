@@ -2,8 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Chovani;
-using Alvilia.Aplikace.Core.Adresar;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -1,5 +1,4 @@
 using Alvilia.Aplikace.Forms;
-using Klasik.Common.Utils.Helpers;
 
 namespace Alvilia.Aplikace
 {

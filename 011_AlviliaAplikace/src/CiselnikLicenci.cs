@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Core.Kalkulace;
 
 namespace Alvilia.Aplikace
 {

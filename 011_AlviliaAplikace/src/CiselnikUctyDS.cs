@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Alvilia.Dokumenty;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -1,11 +1,10 @@
 using System;
 using Torravio.Framework.Application;
 using Torravio.Framework;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Xpo;
 using System.Windows.Forms;
-using KlasikCommon;
 
 namespace Alvilia.Aplikace
 {

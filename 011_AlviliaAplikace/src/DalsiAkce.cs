@@ -9,15 +9,6 @@ using DevExpress.Data.Filtering;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Core.Application;
-using Torravio.Framework.Core.Application.Datatable;
-using Torravio.Framework.Core.Application.Scripting;
-using Torravio.Framework.Core.Application.Reports;
-using Torravio.Framework.Common.Exceptions;
-using Torravio.Framework.Common.Events;
-using Torravio.Framework.Application.Attributes;
-using Torravio.Framework.Application.Commandvalidators;
-using Torravio.Framework.Common.Types;
 using DevExpress.XtraEditors;
 
 using Alvilia.Komunikace.Core;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
 using DevExpress.XtraRichEdit;
-using Alvilia.Aplikace.Global;
 using System.Net.Http;
 using System.Text.Json;
 using System.Text.Json.Serialization;

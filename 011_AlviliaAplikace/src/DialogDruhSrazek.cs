@@ -1,10 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Serialization;
-using Alvilia.Aplikace.Database;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.TreeNodes;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

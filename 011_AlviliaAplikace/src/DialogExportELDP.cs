@@ -1,12 +1,9 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.EventStreamService.Services.Service.Model;
 using DevExpress.Xpo;
 using DevExpress.XtraRichEdit.API.Native;
-using Alvilia.Aplikace.BL;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;
-using Svnk.CSSZ.eLDP_2009._1;
 using System;
 using System.Collections;
 using System.Collections.Generic;

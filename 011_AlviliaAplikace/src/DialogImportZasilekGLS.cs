@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Klasik;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using System;

@@ -1,7 +1,6 @@
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Windows.Forms;
 using System;
 using System.Linq;
 using DevExpress.Xpo;

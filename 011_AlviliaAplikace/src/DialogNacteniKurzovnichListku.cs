@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using TorravioUiSpecifics;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 

@@ -1,15 +1,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Model;
-using Torravio.Framework.Projection;
-using Torravio.Framework.SerializationInfo;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System;
 using DevExpress.Xpo;
-using Torravio.Framework.Query;
 using System.Linq;
 using Alvilia.Aplikace.Forms;
-using Klasik.Data.Core;
 
 namespace Alvilia.Aplikace
 {

@@ -2,9 +2,7 @@ using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using System.Windows.Forms;
-using Torravio.Framework.Win;
 using System.Data;
-using Torravio.Security;
 using DevExpress.Spreadsheet;
 using Alvilia.Aplikace.Forms;
 

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Klasik.Dokumenty;
 using Newtonsoft.Json;
 
 namespace Alvilia.Aplikace

@@ -1,13 +1,9 @@
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Forms.Sablony;
 using Torravio.Framework.Application;
 using Torravio.Framework;
 using Alvilia.Komunikace;
 using DevExpress.Xpo;
-using Torravio.Framework.Application.Reporting;
 using System.ServiceModel.Channels;
-using Alvilia.Komunikace.Models;
-using Alvilia.Komunikace.Services;
 
 namespace Alvilia.Aplikace
 {

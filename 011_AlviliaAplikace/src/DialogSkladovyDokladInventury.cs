@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.Messages;
 using DevExpress.Data.Filtering;
 using System;
 

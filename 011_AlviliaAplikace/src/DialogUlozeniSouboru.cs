@@ -1,14 +1,10 @@
 using System;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Forms.Sablony;
 using Torravio.Framework.Application;
 using Torravio.Framework;
 using Alvilia.Komunikace;
 using DevExpress.Xpo;
-using Torravio.Framework.Application.Reporting;
 using System.ServiceModel.Channels;
-using Alvilia.Komunikace.Models;
-using Alvilia.Komunikace.Services;
 using System.Windows.Forms;
 using System.IO;
 using System.Linq;

@@ -2,7 +2,6 @@ namespace Alvilia.Aplikace
 {
 	using Torravio.Framework;
 	using Torravio.Framework.Application;
-	using Torravio.Framework.Collections;
 	using Alvilia.Aplikace.Forms;
     using System;
     using System.Collections;

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using Klasik.Dokumenty.Core;
 
 namespace Alvilia.Aplikace
 {

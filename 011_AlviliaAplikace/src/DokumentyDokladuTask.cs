@@ -1,15 +1,11 @@
 using Torravio.Framework;
-using Torravio.Plugins.Task;
 using Alvilia.Komunikace;
 using DevExpress.Data.Filtering;
 using System;
-using Torravio.Framework.Win;
 using System.Windows.Forms;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
-using Torravio.Security;
 using System.Linq.Expressions;
-using Torravio.Framework.Security;
 using Alvilia.Aplikace.Forms;
 
 

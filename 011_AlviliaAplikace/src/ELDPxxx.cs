@@ -1,5 +1,4 @@
 using Alvilia.Aplikace.Core;
-using Alvilia.Dokumenty.Core;
 
 namespace Alvilia.Aplikace
 {

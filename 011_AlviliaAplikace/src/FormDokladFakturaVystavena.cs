@@ -7,13 +7,7 @@ using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using static Torravio.Framework.SupervisorCore;
 using Torravio.Framework.Application;
-using Alvilia.Aplikace.Services;
-using Alvilia.Aplikace.Dialogs;
-using Klasik.Dokumenty.Core;
-using Torravio.Framework.Containers;
 using DevExpress.XtraGrid.Columns;
-using Alvilia.Aplikace.Services.Odbyt;
-using Torravio.Framework.Graphics;
 
 namespace Alvilia.Aplikace; 
 

@@ -6,13 +6,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid;
-using Alvilia.Aplikace.Doklady.Formulare.StaticForms;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.InternalClasses;
-using Alvilia.Aplikace.Tisky;
-using Alvilia.Aplikace.Widgets;
-using Alvilia.Aplikace.Widgets.Tree;
-using Klasik.Dokumenty.Core.VykazyPodkladyVSPL.SpecSupport;
 
 namespace Alvilia.Aplikace;
 public partial class FormDokladInventuraZasob

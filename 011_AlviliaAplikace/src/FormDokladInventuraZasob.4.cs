@@ -1,12 +1,9 @@
 using Torravio.Framework;
-using Torravio.Framework.Controls;
-using Torravio.Framework.Operations;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Linq;
 

@@ -1,16 +1,9 @@
 using System.Linq;
 using Torravio.Graphics;
 using Torravio.Framework.Application;
-using Torravio.Framework.Help;
 using DevExpress.XtraEditors;
-using Torravio.Framework.Controls;
 using DevExpress.XtraBars;
-using Torravio.Framework.Excel;
-using Torravio.Framework.Etiket;
-using Alvilia.Komunikace.Tiskarny.Zebra;
-using Torravio.Framework.Auto;
 using SkiaSharp;
-using Alvilia.Dokumenty.Core;
 using DevExpress.XtraEditors.Controls;
 using Alvilia.Aplikace.Forms;
 

@@ -4,27 +4,20 @@ using System.Linq;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using BalikoBot;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using Torravio.Framework.Extensions;
-using Alvilia.Aplikace.UO;
+using static Torravio.Framework.Extensions;
 using System.Reflection.Metadata.Ecma335;
-using Torravio.Framework.QueryBuider;
-using Torravio.Framework.QueryBuilder;
-using Torravio.Framework.Serialization;
 using System.Xml.Schema;
 using DevExpress.XtraPrinting.BarCode.Native;
 using System.Windows.Forms;
-using Torravio.Framework.Math;
 using System.IO;
 using System.Text;
-using Torravio.Framework.Imaging;
 using DevExpress.Utils;
 using Newtonsoft.Json;
 using static Alvilia.Aplikace.ChovaniObjednavek;
-using Alvilia.Aplikace.Core.Akce;
 
 namespace Alvilia.Aplikace
 {

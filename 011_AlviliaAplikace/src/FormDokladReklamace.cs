@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -5,7 +5,6 @@ using DevExpress.Xpo.DB;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;
-using Klasik.Services;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,14 +6,10 @@ using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Mask;
 using BalikoBot;
-using Alvilia.Aplikace.UserObject;
-using Klasik.Prostredky;
 using Torravio.Framework;
 using Torravio.Framework.Core;
 using Torravio.Framework.Application;
-using Torravio.Framework.Comparer;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Repository;
 
 namespace Alvilia.Aplikace
 {

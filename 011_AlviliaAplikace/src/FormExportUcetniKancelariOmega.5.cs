@@ -5,11 +5,7 @@ using Torravio.Framework;
 
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Core;
-using IFPService.Protokol;
-using Alvilia.Aplikace.Utils;
-using Klasik.Dokumenty.Core.DataObjects.NastaveniTisku.PrilohaImport;
 using System.Net.Http;
-using IFPService; 
 
 namespace Alvilia.Aplikace
 {

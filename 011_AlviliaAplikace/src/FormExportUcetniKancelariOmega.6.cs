@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Framework.Controls;
 using Torravio.Model;
-using Torravio.Model.Controls;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty;
 using Alvilia.Komunikace;
 using Alvilia.Komunikace.Core;
 

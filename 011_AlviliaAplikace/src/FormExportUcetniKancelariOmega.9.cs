@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
-using Torravio.Framework.Controls;
 
 namespace Alvilia.Aplikace
 {

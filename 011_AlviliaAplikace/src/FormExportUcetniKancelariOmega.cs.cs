@@ -8,8 +8,6 @@ using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraVerticalGrid.Rows;
 
-using Torravio.Framework.Forms;
-using Alvilia.Aplikace.Forms.Torravio;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -1,10 +1,6 @@
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Designer;
-using Torravio.Framework.Forms;
-using Alvilia.Aplikace.ReportData;
-using Alvilia.Grafika;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraReports.UI;
 using System.Windows.Forms;

@@ -3,7 +3,7 @@ using Torravio.Framework.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System.Windows.Forms;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Spreadsheet;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Messages;
-using Torravio.Framework.Report;
 using DevExpress.Spreadsheet;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;

@@ -8,14 +8,10 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using System.IO;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Service;
 using System.Xml.Serialization;
 using DevExpress.Spreadsheet;
 using System.Linq.Expressions;
-using Alvilia.Aplikace.Doklady.Data;
-using Alvilia.Aplikace.Data;
 using Alvilia.Komunikace;
-using Klasik.Leasing;
 using Alvilia.Aplikace.Doklady.Ulohy;
 
 namespace Alvilia.Aplikace

@@ -9,8 +9,6 @@ using DevExpress.Xpo;
 using SortProperty = DevExpress.Xpo.SortProperty;
 using SortingDirection = DevExpress.Xpo.DB.SortingDirection;
 
-using TorravioUiSpecifics;
-using TorravioUiSpecifics.Linker;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

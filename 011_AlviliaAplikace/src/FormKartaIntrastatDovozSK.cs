@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Klasik.Common.Utils.Helpers;
 using System;
 using System.Linq;
 using System.Xml.Linq;

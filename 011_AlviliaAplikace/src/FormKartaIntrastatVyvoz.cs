@@ -4,7 +4,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Klasik.Common.Utils.Helpers;
 
 namespace Alvilia.Aplikace
 {

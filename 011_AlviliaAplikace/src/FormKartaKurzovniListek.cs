@@ -9,8 +9,6 @@ using System.Net.Mime;
 using System.Runtime.CompilerServices;
 
 using DevExpress.Spreadsheet;
-using TorravioUiSpecifics;
-using TorravioUiSpecifics.Linker;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.DB;
 using Alvilia.Aplikace.Forms;

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.FaultHandling;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -1,5 +1,4 @@
 using Torravio.Framework.Application;
-using Torravio.Framework.Reporting;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.Data.XtraReports.Wizard.Presenters;
 using DevExpress.XtraPrinting;

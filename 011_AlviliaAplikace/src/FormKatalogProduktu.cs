@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Xpo;
 using DevExpress.Data.Filtering;
 using DevExpress.Export.Xl;
 using DevExpress.Xpo;
@@ -8,9 +7,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty;
 using Alvilia.Komunikace;
-using Alvilia.Komunikace.Moravaen;
 using System;
 using System.Data;
 using System.Diagnostics;

@@ -1,7 +1,6 @@
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Conditions;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraTab;

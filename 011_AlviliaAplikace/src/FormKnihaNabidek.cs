@@ -1,13 +1,7 @@
 using System.Net.Mail;
 
-using Torravio.Exceptions;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.OLAP;
-using Klasik.Dokumenty.Core;
-using Alvilia.Komunikace.Exceptions;
-using Klasik.Pomocnici;
-using Klasik.Formulare;
 
 
 

@@ -1,11 +1,7 @@
-using Torravio.Core;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Reporting.Dialogs;
-using Alvilia.Aplikace.UIDialogs;
 using Octokit;
 using SkiaSharp;
 

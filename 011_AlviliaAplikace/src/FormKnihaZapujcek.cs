@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Expressions;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -1,9 +1,6 @@
-using Torravio.Core;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.UserInterface;
 using Torravio.Model;
-using Torravio.Stores.DevExpress;
 using BalikoBot;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
@@ -14,7 +11,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.EditForm.Helpers;
 using DevExpress.XtraGrid.Views.Grid;
 using Alvilia.Aplikace.Forms;
-using Klasik.Descriptors;
 
 namespace Alvilia.Aplikace;
 

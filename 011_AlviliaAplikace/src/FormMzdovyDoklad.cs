@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.UIControls;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Security.Claims;

@@ -7,7 +7,7 @@ using v = Torravio.Framework.Application;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Torravio.Framework.Application;
-using Torravio.Framework.Linq;
 using DevExpress.Xpo;
 
 using Alvilia.Aplikace.Forms;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Core.DataBinding;
 using Torravio.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.LookAndFeel;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Models;
 using MimeKit.Cryptography;
 using SkiaSharp;
 using System;

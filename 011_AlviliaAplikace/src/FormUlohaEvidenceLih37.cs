@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torravio.Report.Core;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Model.Core;
-using Torravio.Model.UI;
 using DevExpress.Xpo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraVerticalGrid;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Core;
 
 
 namespace Alvilia.Aplikace

@@ -7,7 +7,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty;
 using Torravio.Graphics;
 
 

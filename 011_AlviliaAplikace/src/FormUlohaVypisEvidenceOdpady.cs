@@ -1,15 +1,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
 using Torravio.Graphics;
 using Torravio.Model;
-using Torravio.Model.Xpo;
 using BalikoBot;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Export;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Core;
-using Klasik.Dokumenty.Core;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections.Generic;

@@ -5,13 +5,11 @@ using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.Json;
 using System.Linq.Expressions;
 using Alvilia.Aplikace.Forms;
 using System.Windows.Forms;
 using Torravio.Model;
 using System.Data;
-using Torravio.Model.DataCore;
 using static Torravio.Framework.SupervisorCore;
 using static Alvilia.Aplikace.ChovaniAplikace;
 

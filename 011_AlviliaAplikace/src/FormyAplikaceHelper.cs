@@ -2,7 +2,6 @@ using System;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using Torravio.Framework.Application;
-using TorravioUiSpecifics;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

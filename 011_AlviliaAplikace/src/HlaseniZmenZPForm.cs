@@ -1,14 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Extensions;
-using Torravio.Framework.Exceptions;
-using Torravio.Framework.Interfaces;
-using Torravio.Framework.Interfaces.Components;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.BusinessObjects;
-using Alvilia.Aplikace.Extensions;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Validations;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;

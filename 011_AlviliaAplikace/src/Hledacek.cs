@@ -2,12 +2,9 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using System;
 using DevExpress.XtraRichEdit;
-using Torravio.Framework.Kernel;
 using System.Collections.Generic;
 using System.Linq;
 using Alvilia.Aplikace;
-using Torravio.Framework.Security;
-using Torravio.Framework.Effective;
 using System.Collections;
 using System.Drawing;
 using DevExpress.Xpo;
@@ -16,7 +13,6 @@ using System.Collections.Concurrent;
 using DevExpress.Xpo.DB;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.Helpers;
-using Klasik.Licence;
 
 namespace Alvilia.Aplikace
 {

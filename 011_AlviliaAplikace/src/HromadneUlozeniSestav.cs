@@ -1,4 +1,3 @@
-using Torravio.Framework.Common;
 
 namespace Alvilia.Aplikace
 {

@@ -10,8 +10,6 @@ using Alvilia.Komunikace;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 
-using AxAplikaceSdilene.Ucetnictvi;
-using AxAplikaceSdilene.Ucetnictvi.OrganizacniStruktura;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,6 @@
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using DevExpress.Utils.MVVM.Services;
-using Alvilia.Aplikace._ObjektoveSeznamy;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Linq;

@@ -4,8 +4,6 @@ using DevExpress.Data;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Form;
-using Torravio.Framework.Application.Grid;
 using Torravio.Framework.Core;
 using DevExpress.Spreadsheet;
 using DevExpress.Data.Filtering;

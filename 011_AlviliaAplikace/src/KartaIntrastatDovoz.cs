@@ -1,4 +1,3 @@
-using Torravio.Framework.Tasks;
 
 namespace Alvilia.Aplikace
 {

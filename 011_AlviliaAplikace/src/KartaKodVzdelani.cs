@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Mzdy.ELDP;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors.Repository;

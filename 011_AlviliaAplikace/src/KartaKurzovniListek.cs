@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using Torravio.Framework;
-using TorravioUiSpecifics;
 
 using DevExpress.Xpo;
 

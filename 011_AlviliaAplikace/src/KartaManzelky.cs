@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Mzdy.ELDP;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraVerticalGrid;
 

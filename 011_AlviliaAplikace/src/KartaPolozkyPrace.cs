@@ -1,7 +1,5 @@
-using Torravio.Core;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Klasik.Descriptors;
 
 namespace Alvilia.Aplikace
 {

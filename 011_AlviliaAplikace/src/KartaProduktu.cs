@@ -1,4 +1,3 @@
-using Torravio.Core;
 using Torravio.Framework.Application;
 
 namespace Alvilia.Aplikace;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Klasik;
 
 namespace Alvilia.Aplikace
 {

@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.CoreTunel;
 using System.Windows.Forms;
 
 namespace Alvilia.Aplikace

@@ -1,13 +1,11 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Serialization;
 using Torravio.Model;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using MimeKit;
 using System.IO.Compression;
 using System.Net.Http;
-using Klasik.Dokumenty.Core;
 using MimeKit.IO;
 using Octokit;
 using Pdf = DevExpress.XtraPrinting.Pdf;

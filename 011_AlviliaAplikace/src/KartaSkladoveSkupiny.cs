@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Serialization;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
 
 namespace Alvilia.Aplikace;
 

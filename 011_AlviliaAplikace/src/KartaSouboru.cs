@@ -12,7 +12,6 @@ using GenericList = System.Collections.Generic.List<object>;
 using AlpexForm = Torravio.Framework.Application.AXForm;
 using Alvilia.Aplikace.Forms;
 using Microsoft.Win32;
-using Klasik.Dokumenty.Core.Helpers;
 
 namespace Alvilia.Aplikace
 {

@@ -1,11 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Model;
-using Torravio.Scheduler;
 using System.Windows.Forms;
-using Torravio.Framework.Serialization;
 using Alvilia.Aplikace.Forms;
-using Torravio.Framework.Utils;
 using Torravio.Graphics;
 using Svg;
 

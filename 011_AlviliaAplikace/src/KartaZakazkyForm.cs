@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.Controls;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;

@@ -4,7 +4,7 @@ using System.Linq;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using DevExpress.Spreadsheet;
 using Alvilia.Aplikace.Forms;

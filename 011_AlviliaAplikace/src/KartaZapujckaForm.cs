@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Alvilia.Aplikace.Controls;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.XtraGrid.Views.Grid;

@@ -1,6 +1,4 @@
 using Alvilia.Aplikace.Forms;
-using Klasik.Descriptors;
-using Torravio.Core;
 using Torravio.Framework.Application;
 
 namespace Alvilia.Aplikace

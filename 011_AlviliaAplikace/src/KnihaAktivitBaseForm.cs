@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using System;

@@ -3,9 +3,7 @@ using DevExpress.Xpo;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Grid;
-using Torravio.Framework.Application.Filters;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 
 using DevExpress.Xpo.DB.Exceptions;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Klasik.Descriptors;
 
 namespace Alvilia.Aplikace
 {

@@ -1,8 +1,7 @@
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.AXForm;
-using Torravio.Framework.AXPlugins;
+using static Torravio.Framework.AXForm;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Katalog.Ulohy;
 

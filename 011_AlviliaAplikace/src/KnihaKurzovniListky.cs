@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using Torravio.Framework;
 using Alvilia.Aplikace.Forms;
-using TorravioUiSpecifics;
 
 using DevExpress.Xpo;
 

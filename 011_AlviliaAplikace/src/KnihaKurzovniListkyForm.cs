@@ -5,8 +5,6 @@ using System.Dynamic;
 using System.Runtime.CompilerServices;
 
 using DevExpress.Spreadsheet;
-using TorravioUiSpecifics;
-using TorravioUiSpecifics.Linker;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.AXForm;
-using Torravio.Framework.AXPlugins;
-using Alvilia.Aplikace.Core.Forms;
+using static Torravio.Framework.AXForm;
 using Alvilia.Aplikace.Core.Katalog;
 using Alvilia.Aplikace.Forms;
 

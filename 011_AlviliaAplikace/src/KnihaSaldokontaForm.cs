@@ -2,7 +2,7 @@ using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;
 using Torravio.Framework.Application;
-using Torravio.Framework.AXForm;
+using static Torravio.Framework.AXForm;
 using System.Drawing.Printing;
 using Torravio.Framework;
 

@@ -1,11 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Serialization;
 using Torravio.Model;
-using Torravio.Scheduler;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
 using SkiaSharp;
 using System.Reflection.Metadata;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Serialization;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace;

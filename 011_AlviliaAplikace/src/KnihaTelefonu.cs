@@ -2,8 +2,7 @@ using DevExpress.Xpo;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Grid;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 using Torravio.Framework.Core;
 using System.Windows.Forms;
 using DevExpress.Xpo.DB;

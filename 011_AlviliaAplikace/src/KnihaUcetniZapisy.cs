@@ -1,9 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.AXForm;
-using Torravio.Framework.AXPlugins;
+using static Torravio.Framework.AXForm;
 using Alvilia.Aplikace.Core;
-using Alvilia.Aplikace.Core.Forms;
 using Alvilia.Aplikace.Core.Katalog;
 using Alvilia.Aplikace.Forms;
 

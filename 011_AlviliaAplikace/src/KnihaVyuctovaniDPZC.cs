@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;

@@ -1,8 +1,6 @@
-using Torravio.Core;
 using Torravio.Framework.Application;
 using DevExpress.Utils.Extensions;
 using Alvilia.Aplikace.Forms;
-using Klasik.Descriptors;
 
 namespace Alvilia.Aplikace;
 

@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Reporting.Dokumenty;
 using Alvilia.Komunikace;
 using Task = System.Threading.Tasks.Task;
 

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Data.Metadata;
 
 namespace Alvilia.Aplikace
 {

@@ -1,8 +1,6 @@
 using Torravio.Framework;
-using Torravio.Framework.Components;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Core;
 namespace Alvilia.Aplikace
 {
     /// <summary>

@@ -1,12 +1,9 @@
 using Torravio.Framework.Application;
 using System;
 using Torravio.Framework;
-using Torravio.Framework.OrmDataObjects.Attributes;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
-using Torravio.Framework.Kit.OrmForms;
 using System.Linq;
-using Torravio.Framework.OrmDataObjects;
 
 namespace Alvilia.Aplikace
 {

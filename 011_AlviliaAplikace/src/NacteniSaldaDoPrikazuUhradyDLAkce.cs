@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using System;
 using DevExpress.Xpo;
-using Alvilia.Dokumenty;
 
 namespace Alvilia.Aplikace {
 	/// <summary>

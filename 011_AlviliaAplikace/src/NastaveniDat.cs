@@ -5,7 +5,6 @@ using DevExpress.CodeParser;
 using DevExpress.XtraEditors;
 using DevExpress.XtraShapes.Native;
 using Alvilia.Aplikace.Core;
-using Alvilia.Aplikace.Enums.Nastaveni;
 using Alvilia.Komunikace.Core.AI;
 using System.ComponentModel;
 using System.Diagnostics.Metrics;

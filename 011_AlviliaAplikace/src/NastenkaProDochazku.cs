@@ -1,8 +1,5 @@
-using Alvilia.Dokumenty;
-using Alvilia.Skupiny;
 using DevExpress.Xpo;
 using System.Windows.Forms;
-using Torravio.Dodatky.Hlasky;
 using Torravio.Framework;
 using DevExpress.XtraEditors.Repository;
 using Alvilia.Aplikace.Forms;

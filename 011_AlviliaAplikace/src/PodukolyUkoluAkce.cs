@@ -1,4 +1,3 @@
-using Torravio.Framework.Application.Form;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace;

@@ -1,8 +1,6 @@
-using Torravio.Core;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
 using System.Linq;
-using Klasik.Descriptors;
 
 namespace Alvilia.Aplikace;
 

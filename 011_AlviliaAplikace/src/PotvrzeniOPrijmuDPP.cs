@@ -1,4 +1,3 @@
-using Torravio.Searching.Criteria;
 using Torravio.Model;
 
 namespace Alvilia.Aplikace;

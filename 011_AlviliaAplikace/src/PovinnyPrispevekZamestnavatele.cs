@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Reporting;
 using Torravio.Graphics;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Linq.Helpers;

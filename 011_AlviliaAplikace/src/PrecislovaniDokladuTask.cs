@@ -1,6 +1,5 @@
 using Torravio.Framework;
-using Torravio.Framework.AXForm;
-using Torravio.Framework.AXPlugins;
+using static Torravio.Framework.AXForm;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
 

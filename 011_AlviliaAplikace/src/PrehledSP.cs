@@ -1,4 +1,3 @@
-using Torravio.Framework.Interfaces;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Helper;
-using Torravio.SqlType;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using System.Collections;

@@ -1,7 +1,5 @@
 using Torravio.Framework.Application;
-using Alvilia.Aplikace.Components;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
 
 namespace Alvilia.Aplikace;
 

@@ -1,7 +1,6 @@
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty.Core;
 using System;
 using System.Windows.Forms;
 

@@ -1,6 +1,5 @@
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Layout;
-using Alvilia.Dokumenty.Core;
 using Alvilia.Aplikace;
 using System.IO.Compression;
 using Torravio.Framework.Application;

@@ -1,27 +1,6 @@
-using Torravio.AxDataTypes;
-using Torravio.Components.Collections;
-using Torravio.Components.Dialogs;
-using Torravio.Components.DropDownBox;
-using Torravio.Components.Editors;
-using Torravio.Components.Grid;
-using Torravio.Components.Iconer;
-using Torravio.Components.Layout;
-using Torravio.Components.LookUpBox;
-using Torravio.Components.Range;
-using Torravio.Components.Schedule;
-using Torravio.Components.Selector;
-using Torravio.Components.Tables;
-using Torravio.Components.Tree;
-using Torravio.Exceptions;
 using Torravio.Framework;
-using Torravio.Framework.Aplication;
 using Torravio.Framework.Application;
-using Torravio.Framework.FormsManagment;
-using Torravio.Framework.Models;
-using Torravio.Framework.Security;
-using Torravio.Framework.Utilities;
 using Torravio.Graphics;
-using Torravio.XpoComponents;
 
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
@@ -29,12 +8,7 @@ using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
-using Klasik.Dokumenty.Sharepoint;
-using Klasik.FinanceBooks.Positions;
 
-using Galveno.Core.AShared;
-using Galveno.Core.Resources;
 
 using System;
 using System.CodeDom.Compiler;

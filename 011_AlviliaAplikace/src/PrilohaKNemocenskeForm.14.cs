@@ -1,4 +1,3 @@
-using Torravio.Framework.Documents;
 using BalikoBot;
 using Alvilia.Aplikace.Forms;
 using System;

@@ -1,13 +1,11 @@
 using Torravio.Framework;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraReports.UI;
-using Sbrf;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
 using System.Windows.Forms;
-using Zaevidovane_reporty;
 using static Sbrf.EePotvrzeniVstupuPrezentaceResponse;
 
 namespace Alvilia.Aplikace

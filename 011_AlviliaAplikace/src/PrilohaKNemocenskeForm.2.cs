@@ -2,18 +2,8 @@ namespace Alvilia.Aplikace;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Storage.Filtering.Operand;
 using DevExpress.Data.Filtering;
-using Alvilia.Aplikace.Core.Kniha;
-using Alvilia.Aplikace.Filtry.Kniha;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.SzrUmlCommon;
-using Alvilia.Aplikace.Type_Libraries;
-using Alvilia.Aplikace.Type_Libraries.Ucetnictvi;
-using Klasik.Dokumenty.Core.Definice;
-using Alvilia.Komunikace.Core.Zpravy;
-using Alvilia.Komunikace.VREP;
-using Klasik.Statistiky.CSU;
 using System;
 using System.ComponentModel;
 using System.Data;

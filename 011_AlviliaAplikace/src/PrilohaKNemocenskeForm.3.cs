@@ -3,14 +3,11 @@ using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Core;
-using Alvilia.Aplikace.Reporting.XtraReports;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Xml.Linq;
 using DevExpress.Xpo;
-using Alvilia.Komunikace.ManazerZprav;
 
 
 

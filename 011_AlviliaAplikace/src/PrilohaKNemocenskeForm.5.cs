@@ -6,14 +6,10 @@ using System.Linq.Expressions;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Collections;
-using Torravio.Data;
 using Torravio.Graphics;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
-using PomuckaPD;
-using parser;
 
 namespace Alvilia.Aplikace
 {

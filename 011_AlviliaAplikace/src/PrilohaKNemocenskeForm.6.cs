@@ -1,15 +1,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Database;
-using Torravio.Framework.Tools;
-using Torravio.Framework.UI;
-using Torravio.Framework.UI.DataEditor;
 using DevExpress.Spreadsheet;
 using DevExpress.XtraReports.Design;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraSpreadsheet;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Core;
 using Alvilia.Komunikace.Core;
 using Newtonsoft.Json;
 using System;

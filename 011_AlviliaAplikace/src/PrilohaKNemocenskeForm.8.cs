@@ -1,10 +1,8 @@
-using Torravio.Framework.Aplikace;
 using Torravio.Framework.Application;
 using DevExpress.Pdf;
 using DevExpress.Xpo;
 using DevExpress.XtraPdfViewer;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Utility;
 using Microsoft.Win32;
 using MimeKit;
 using Svg.Skia;

@@ -1,12 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Alvilia.Aplikace.Controls;
-using Torravio.Framework.Model;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reports.Forms.Altus;
-using Alvilia.Aplikace.Reports.Forms.Nemocenske;
-using Klasik.Dokumenty.Core.Soapu;
-using Alvilia.Aplikace.Model.Common;
 
 namespace Alvilia.Aplikace;
 

@@ -2,25 +2,17 @@ using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Core.XPO.DB;
-using Alvilia.Aplikace.Controls.Badatel;
 using Alvilia.Aplikace.Core;
-using Alvilia.Aplikace.DTO;
-using Alvilia.Aplikace.Excel;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Helpers.Badatel;
 using Alvilia.Aplikace.Properties;
 using SupervisorKlasikCore;
 using Svg;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Alvilia.Aplikace.Reporting.Core.Utils;
-using Alvilia.Aplikace.Core.Services;
 using SupervisorKlasikCore.XPO_DB.Poradce_OSVČ;
 using System.Xml.Serialization;
 using static Alvilia.Aplikace.PrilohaKNemocenskeForm;
-using Alvilia.Aplikace.Core.Adresy;
 
 namespace Alvilia.Aplikace
 {

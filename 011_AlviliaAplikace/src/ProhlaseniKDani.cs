@@ -1,4 +1,3 @@
-using DataDictionary;
 using Alvilia.Aplikace;
 
 namespace Alvilia.Aplikace

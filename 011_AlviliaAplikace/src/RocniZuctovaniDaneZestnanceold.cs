@@ -1,9 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.Interaction;
 using Torravio.Graphics;
-using Torravio.Graphics.Application;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;

@@ -5,10 +5,8 @@ using Torravio.Graphics;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Torravio.Graphics.Application;
 using BalikoBot;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Reporting;
 using DevExpress.XtraRichEdit;
 
 namespace Alvilia.Aplikace

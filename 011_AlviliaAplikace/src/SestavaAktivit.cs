@@ -2,12 +2,10 @@ using System.Collections.Generic;
 
 
 using Torravio.Framework;
-using Torravio.Framework.Application.Reports;
 using DevExpress.XtraReports.UI;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Filters;
 using System.Drawing.Printing;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 using DevExpress.XtraReports.UserDesigner;
 using System.Xml.Serialization;
 using Alvilia.Aplikace.Forms;

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Data;
 using System;
 using Torravio.Framework;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 
 namespace Alvilia.Aplikace
 {

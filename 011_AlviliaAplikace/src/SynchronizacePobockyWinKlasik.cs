@@ -3,7 +3,7 @@ using System.Data;
 using System;
 
 using Torravio.Framework;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 
 namespace Alvilia.Aplikace
 {

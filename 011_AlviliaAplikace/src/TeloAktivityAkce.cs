@@ -1,5 +1,4 @@
 using System.Linq;
-using Torravio.Framework.Application.Form;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace;

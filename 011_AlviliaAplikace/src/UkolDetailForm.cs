@@ -5,8 +5,7 @@ using DevExpress.Xpo;
 using Torravio.Framework;
 
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Grid;
-using Torravio.Framework.Supervisor;
+using static Torravio.Framework.Supervisor;
 using Torravio.Framework.Core;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;

@@ -2,7 +2,6 @@ using DevExpress.Data.Filtering;
 using System.Windows.Forms;
 
 using Torravio.Framework;
-using Torravio.Framework.Application.Form;
 
 namespace Alvilia.Aplikace
 {

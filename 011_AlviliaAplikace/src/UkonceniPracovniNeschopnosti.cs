@@ -1,10 +1,4 @@
-using Alvilia.Aplikace.PokesPracovniPomeryReference;
-using Torravio.Model.Service;
-using Torravio.Services;
-using Torravio.Framework.Data;
 using Torravio.Model;
-using Alvilia.Aplikace.Dokladove_sluzby;
-using Alvilia.Aplikace.PokesPracovniPomeryReferenceV2;
 
 namespace Alvilia.Aplikace
 {

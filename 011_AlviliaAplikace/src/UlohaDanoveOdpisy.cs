@@ -1,4 +1,4 @@
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.TaskCore;
 using System.Windows.Forms;
 
 namespace Alvilia.Aplikace

@@ -5,7 +5,7 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using System.ComponentModel;
 using Alvilia.Aplikace.Forms;
 

@@ -2,8 +2,7 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.SupervisorCore;
-using Torravio.Controls;
+using static Torravio.Framework.SupervisorCore;
 using System.Reflection.Emit;
 using Alvilia.Aplikace.Forms;
 

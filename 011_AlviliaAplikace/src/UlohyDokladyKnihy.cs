@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 
 using Torravio.Framework;
 using Torravio.Model;
-using Torravio.Model.Forms;
 
 namespace Alvilia.Aplikace
 {

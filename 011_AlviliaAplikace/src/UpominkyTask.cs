@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Alvilia.Aplikace.KalkulacePeriod;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Torravio.Framework.Application;

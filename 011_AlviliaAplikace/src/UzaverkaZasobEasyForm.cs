@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Graphics;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Dialogs;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Linq;

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Klasik.BalikoBot;
-using Torravio.Framework.Status;
 using System.Collections;
 using DevExpress.XtraEditors;
 using System.Linq.Expressions;
@@ -14,7 +12,6 @@ using System.Reflection;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.Commands;
 
 namespace Alvilia.Aplikace
 {

@@ -1,7 +1,5 @@
-using Torravio.Core;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
-using Klasik.Descriptors;
 
 namespace Alvilia.Aplikace;
 

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace

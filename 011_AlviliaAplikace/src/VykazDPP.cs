@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.Reporting;
 
 namespace Alvilia.Aplikace
 {

@@ -12,24 +12,18 @@ using System.Xml.Linq;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Forms;
 
 using DevExpress.XtraBars;
-using Torravio.Framework.Data;
 
-using Torravio.Framework.Utilities;
 
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
 using DevExpress.Xpo;
 using DevExpress.Spreadsheet;
 using Torravio.Framework.Business;
-using Torravio.Framework.Security;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.XtraReports.UI;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils.Extensions;
-using Alvilia.Komunikace.Core.Mzdy;
 using Newtonsoft.Json.Linq;
 using XPQueryExtensions = DevExpress.Xpo.XPQueryExtensions;
 using Newtonsoft.Json;

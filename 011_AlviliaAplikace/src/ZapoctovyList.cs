@@ -1,6 +1,5 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Reporting;
 
 namespace Alvilia.Aplikace
 {

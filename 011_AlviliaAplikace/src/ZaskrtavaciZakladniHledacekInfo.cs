@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Torravio.Framework;
 using AXLibPanel = Torravio.Framework.Application;
-using Torravio.Service.Intent;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.PersistenClasses;
 
 namespace Alvilia.Aplikace.Forms
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.PersistenClasses;
 
 namespace Alvilia.Aplikace.Forms
 {

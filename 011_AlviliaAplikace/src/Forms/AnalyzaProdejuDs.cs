@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.PersistenClasses;
 
 namespace Alvilia.Aplikace.Forms
 {

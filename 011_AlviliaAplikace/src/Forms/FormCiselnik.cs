@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using Torravio;
 using Torravio.Framework;
-using Torravio.Framework.Logging;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
@@ -13,7 +12,6 @@ using DevExpress.Utils;
 using System.Net.Http.Json;
 using System.Text.Json;
 using DevExpress.XtraReports.UI;
-using Klasik.Dokumenty;
 using System.Collections;
 using System.Windows.Forms;
 

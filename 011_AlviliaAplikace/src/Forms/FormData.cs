@@ -9,8 +9,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Klasik.Reporting;
-using Torravio.Framework.Automation;
 using System.Collections.ObjectModel;
 
 namespace Alvilia.Aplikace.Forms

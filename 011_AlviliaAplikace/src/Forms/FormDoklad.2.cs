@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Controls;
 using DevExpress.XtraEditors;
 using System;
 using System.Runtime.CompilerServices;

@@ -3,8 +3,6 @@ using Torravio.Framework.Application;
 using Torravio.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.DataSource.Data;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
 using System;
 
 namespace Alvilia.Aplikace.Forms

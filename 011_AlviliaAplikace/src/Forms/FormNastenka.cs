@@ -1,7 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.ORM;
-using Alvilia.Aplikace.Reporting;
 using System;
 
 namespace Alvilia.Aplikace.Forms

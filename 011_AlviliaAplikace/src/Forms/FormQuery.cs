@@ -2,8 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Utils;
 using DevExpress.XtraGrid;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Vzhled;
 using System;
 
 namespace Alvilia.Aplikace.Forms

@@ -1,7 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Interface;
-using Torravio.Framework.Validators;
 using Torravio.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

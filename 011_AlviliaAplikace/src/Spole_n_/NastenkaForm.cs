@@ -4,7 +4,6 @@ using DevExpress.Data.Filtering;
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Torravio.Framework.Interface;
 using Alvilia.Aplikace.Core;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors.Controls;

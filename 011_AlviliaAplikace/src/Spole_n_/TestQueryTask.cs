@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Interface;
 using Alvilia.Aplikace.Core;
 
 namespace Alvilia.Aplikace.Společné

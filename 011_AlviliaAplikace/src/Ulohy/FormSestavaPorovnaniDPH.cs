@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using BalikoBot.ISDocx;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
 using System.Collections;
 using System.Linq.Expressions;
 

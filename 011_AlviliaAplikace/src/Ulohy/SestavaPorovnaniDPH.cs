@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.PracovniSeznamy;
 
 
 namespace Alvilia.Aplikace.Ulohy

@@ -1,8 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Model;
-using Torravio.Service.Intent;
-using Torravio.Framework.DAL;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 

@@ -1,6 +1,6 @@
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Akce;
+using static Alvilia.Aplikace.Akce;
 using System.Collections.Generic;
 
 namespace Alvilia.Aplikace.Adresar.Akce

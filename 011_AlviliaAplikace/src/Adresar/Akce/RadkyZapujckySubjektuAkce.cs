@@ -1,6 +1,5 @@
 using DevExpress.Data.Filtering;
-using Alvilia.Aplikace.Akce;
-using Alvilia.Aplikace.Katalog.Data;
+using static Alvilia.Aplikace.Akce;
 using System.Collections.Generic;
 
 namespace Alvilia.Aplikace.Adresar.Akce

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Classes;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Torravio.Framework;
-using Torravio.Classes;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace.Doklady.Akce

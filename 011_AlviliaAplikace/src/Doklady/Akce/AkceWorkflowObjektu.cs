@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Classes;
 using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace.Doklady.Akce

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Dokumenty.Core;
 
 namespace Alvilia.Aplikace.Doklady.Akce
 {

@@ -4,9 +4,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Lordevik.Doklady;
 using Alvilia.Aplikace.Forms;
-using ProToDo;
 
 namespace Alvilia.Aplikace.Doklady.Sestavy
 {

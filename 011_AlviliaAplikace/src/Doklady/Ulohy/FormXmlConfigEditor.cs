@@ -4,7 +4,6 @@ using System.ComponentModel;
 using DevExpress.XtraEditors.Controls;
 using System.Windows.Forms;
 
-using Lordevik.Doklady;
 using System.Drawing;
 using System.Xml.Serialization;
 using System.IO;

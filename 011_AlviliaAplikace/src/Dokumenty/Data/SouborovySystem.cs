@@ -1,5 +1,4 @@
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Navigace;
 
 namespace Alvilia.Aplikace.Dokumenty.Data
 {

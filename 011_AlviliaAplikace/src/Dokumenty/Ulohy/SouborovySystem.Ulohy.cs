@@ -2,7 +2,6 @@ using Alvilia.Aplikace.Dokumenty.Data;
 using DevExpress.Xpo;
 using DevExpress.Utils;
 using DevExpress.Data.Filtering;
-using Alvilia.Aplikace.Security.Data;
 using Torravio.Model;
 
 namespace Alvilia.Aplikace.Dokumenty.Ulohy

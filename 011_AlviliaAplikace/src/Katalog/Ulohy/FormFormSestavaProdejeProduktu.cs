@@ -3,8 +3,6 @@
 
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
-using Alvilia.Aplikace.Business;
-using Alvilia.Aplikace.Business.ProsteObjekty;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections;

@@ -1,17 +1,12 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using BalikoBot;
 using DevExpress.Pdf.Native;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Drawing;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Documents;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
-using Klasik.Dokumenty.DataAreaNodes.Core;
-using Klasik.Dokumenty.TypyVazeb.Core;
-using Ostatni;
 using SupervisorKlasikCore;
 using System;
 using System.Collections;

@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Collections;
-using Torravio.Framework.Validation;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework.Application;
 using DevExpress.XtraEditors;

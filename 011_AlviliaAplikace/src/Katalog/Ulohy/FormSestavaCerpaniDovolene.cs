@@ -5,14 +5,9 @@ using System.Linq;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorKlasik;
-using Torravio.Framework.SupervisorCore;
-using Torravio.Framework.SupervisorKlasik.ORM;
+using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
-using Torravio.Framework.SupervisorKlasik.Dodatek;
-using Torravio.Framework.SupervisorKlasikCore;
-using Klasik.Dokumenty.ZamestnanecnePomery;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy;
 

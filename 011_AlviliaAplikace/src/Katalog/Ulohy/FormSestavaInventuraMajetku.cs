@@ -5,16 +5,9 @@ using System.Linq;
 using System.Reflection.Emit;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Engine;
-using Torravio.ObjectModel;
-using Torravio.Types;
-using Torravio.UIComponents;
 using DevExpress.Spreadsheet;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Skladove;
-using Alvilia.Aplikace.Uzivatel;
-using Klasik.Ekonomika;
+using static Alvilia.Aplikace.Uzivatel;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

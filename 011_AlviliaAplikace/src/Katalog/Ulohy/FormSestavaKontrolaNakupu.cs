@@ -7,7 +7,6 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.XtraReports.UI;

@@ -4,7 +4,6 @@ using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty;
 
 using System;
 using System.Linq;

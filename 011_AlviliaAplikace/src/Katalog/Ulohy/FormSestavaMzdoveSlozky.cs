@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Report.InfoData;
 using DevExpress.Data;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Reporting.Core;
 using SupervisorKlasikCore.Models;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy;

@@ -3,12 +3,8 @@ using DevExpress.Xpo;
 using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraReports.Wizards3;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Reporting.Core;
-using Alvilia.Aplikace.Reporting.Fields;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Exceptions;
 using System.Collections;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

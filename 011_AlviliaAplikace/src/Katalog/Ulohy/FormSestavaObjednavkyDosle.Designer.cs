@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
-using Torravio.Framework.Model;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

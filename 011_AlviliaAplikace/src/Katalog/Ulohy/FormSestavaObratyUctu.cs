@@ -1,4 +1,3 @@
-using Torravio.Extensions;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;

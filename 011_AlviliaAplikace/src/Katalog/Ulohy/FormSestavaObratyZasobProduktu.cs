@@ -1,11 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Dialogs;
-using Torravio.Framework.Xpo;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.LayoutTemplates;
-using Alvilia.Aplikace.Utilities;
 using Alvilia.Aplikace;
 using System;
 using System.Collections;

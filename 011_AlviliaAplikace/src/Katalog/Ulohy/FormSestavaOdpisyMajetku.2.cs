@@ -1,7 +1,6 @@
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using Torravio.Model;
-using Torravio.Model.Collections;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;

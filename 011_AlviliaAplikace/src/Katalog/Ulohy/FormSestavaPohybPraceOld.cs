@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core.Archiv;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -1,13 +1,7 @@
-using Torravio.Framework.Data;
 using Torravio.Graphics;
 using Torravio.Model;
-using BaseCore;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Graphics.Reporting;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Specializovane;
-using Alvilia.Aplikace.WinForms;
 using System;
 using System.Collections.Generic;
 using System.Data;

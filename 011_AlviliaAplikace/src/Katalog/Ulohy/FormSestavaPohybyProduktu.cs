@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using DevExpress.Data.Filtering;
-using Alvilia.Aplikace.Dokument.Doklad;
 using Torravio.Framework.Application;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace;

@@ -1,19 +1,12 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Constants;
-using Torravio.Framework.Extensions;
-using Classes.Aplikace.Forms;
-using Classes.Aplikace.Katalog.Ulohy;
+using static Torravio.Framework.Extensions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Dokumenty;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Katalog;
-using Alvilia.Dokumenty;
-using Alvilia.Dokumenty.Constants;
-using Alvilia.Dokumenty.UI;
-using Alvilia.Klient;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +20,6 @@ using System.Windows.Forms;
 
 using Alvilia.Aplikace.Sestavy;
 using Supervisor = Torravio.Framework.SupervisorCore;
-using Alvilia.Dokumenty.UI.Dokumenty;
 using Config = Torravio.Framework.Config.Config;
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -6,13 +6,9 @@ using System.Windows.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Klasik.Dokumenty;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Graphics;
 using SupervisorKlasikCore;
-using Torravio.Model.Enumerators;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -16,8 +16,6 @@ using DevExpress.XtraGrid.Columns;
 using System.Collections.Generic;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Torravio.Reporting;
-using Torravio.Reporting.Data;
 using Torravio.Model;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

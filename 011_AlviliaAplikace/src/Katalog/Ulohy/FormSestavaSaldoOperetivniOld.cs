@@ -5,10 +5,8 @@ using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Tisky.Reporty;
 using DevExpress.Utils.Menu;
 using Torravio.Framework.Application;
-using Torravio.Framework.Binding;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -8,8 +8,6 @@ using Alvilia;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;
-using Alvilia.Prenos;
-using Alvilia.Reporting;
 using Microsoft.CSharp;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy {

@@ -1,15 +1,7 @@
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
-using Torravio.OverseeTables;
-using Alvilia.Aplikace.Application;
 using Alvilia.Aplikace.Forms;
-using Klasik.DataModel.Workstation;
-using Klasik.Dokumenty.Doklady;
-using Klasik.Dokumenty.Parametry;
-using Klasik.Dokumenty.Tiskovky;
-using Klasik.Katalog.Doklady;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

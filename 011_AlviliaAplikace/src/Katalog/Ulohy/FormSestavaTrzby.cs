@@ -6,8 +6,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
-using Torravio.Graphics.Drawing;
-using Torravio.Printing.DrawingElements;
 using System.Data.OleDb;
 using System.Linq;
 using DevExpress.Xpo;

@@ -10,8 +10,6 @@ using Alvilia;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;
-using Alvilia.Prenos;
-using Alvilia.Reporting;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy {
     using System;

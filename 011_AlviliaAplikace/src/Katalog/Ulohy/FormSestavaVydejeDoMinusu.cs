@@ -1,10 +1,7 @@
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Core.ZakladniDokumenty;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Reporting.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

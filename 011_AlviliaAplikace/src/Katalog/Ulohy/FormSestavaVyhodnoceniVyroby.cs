@@ -1,13 +1,7 @@
-using Torravio.DevExpressX.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.Data;
-using Alvilia.Nastaveni.Standard;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Tiskarny;
-using Alvilia.Dokumenty;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using System;

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.ColumnCalc;
 using Torravio.Framework.Core;
-using Torravio.Graphics.UI;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Logger;

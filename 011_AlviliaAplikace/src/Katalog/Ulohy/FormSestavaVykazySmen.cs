@@ -2,15 +2,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.DataSpace;
-using Torravio.WinFormTools;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Krok;
-using Alvilia.Aplikace.Xpo;
-using Alvilia.Aplikace.Xpo.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Torravio.Framework.Application;
 using DevExpress.XtraGrid.Views.Layout;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Reporty;
 using System;
 using System.Collections;
 using System.Collections.Generic;

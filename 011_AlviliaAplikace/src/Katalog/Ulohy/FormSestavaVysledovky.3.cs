@@ -1,17 +1,10 @@
-using Torravio.Collections;
-using Torravio.Diagnostics;
 using Torravio.Graphics;
-using Torravio.Reporting;
-using Torravio.Threading;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Controls;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
 using DevExpress.Xpo;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraReports.UI;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Collections.Generic;
 

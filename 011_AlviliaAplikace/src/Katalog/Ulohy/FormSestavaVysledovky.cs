@@ -6,13 +6,8 @@ using System.Linq;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Auth;
-using Alvilia.Aplikace.Aplikace;
-using Alvilia.Aplikace.Common;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework.Application;
-using Torravio.Framework.Application.Zaznamniky;
-using Alvilia.Aplikace.Dokumenty.Dokumenty;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -1,11 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Model;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core.Dokumenty;
 using System.Collections.Generic;
-using Dashboard;
 using System;
 using System.Linq;
 using System.IO;

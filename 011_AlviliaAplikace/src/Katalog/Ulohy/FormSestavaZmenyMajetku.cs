@@ -2,8 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Application;
-using Alvilia.Aplikace.Budgets.Ulohy;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Model.Dal.Dialogs;
-using Torravio.Model.Dal.Dialogs.Enums;
 using WFControls = System.Windows.Forms;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Xpo;

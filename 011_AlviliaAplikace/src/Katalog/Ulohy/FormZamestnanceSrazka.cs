@@ -17,7 +17,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using Alvilia.Aplikace.Forms;
 using SkiaSharp;
-using Klasik.Dokumenty.Core;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.UI.Form;
 using Alvilia.Komunikace;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

@@ -10,7 +10,6 @@ using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Sestavy;
-using Klasik.Prostredi;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -20,12 +19,8 @@ using DevExpress.Data.PLinq;
 using System.Collections.Generic;
 using DevExpress.Data;
 using SkiaSharp;
-using Alvilia.Aplikace.SkriptCallbacks;
-using Alvilia.Aplikace.Sestavy.Prispevkove;
 using DevExpress.Charts.Native;
-using Alvilia.Aplikace.Forms.Tisky;
 using DevExpress.Charts.Native.Implementation;
-using Alvilia.Aplikace.Reporting.Core;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -8,7 +8,6 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Layout;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Aplikace;
 using Alvilia.Komunikace;
 using DevExpress.Xpo;
 using System.Windows.Forms;

@@ -8,7 +8,6 @@ using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Sestavy;
-using Klasik.Prostredi;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -16,12 +15,8 @@ using SupervisorKlasikCore;
 using DevExpress.Data.PLinq;
 using DevExpress.Data;
 using SkiaSharp;
-using Alvilia.Aplikace.SkriptCallbacks;
-using Alvilia.Aplikace.Sestavy.Prispevkove;
 using DevExpress.Charts.Native;
-using Alvilia.Aplikace.Forms.Tisky;
 using DevExpress.Charts.Native.Implementation;
-using Alvilia.Aplikace.Reporting.Core;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

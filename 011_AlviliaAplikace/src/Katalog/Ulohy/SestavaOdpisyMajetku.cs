@@ -1,9 +1,5 @@
 using DevExpress.Spreadsheet;
-using Torravio.Framework.Data;
-using Torravio.Utils;
 using Alvilia.Aplikace;
-using Alvilia.Uzivatel;
-using Alvilia.Uzivatel.Majetek.Odpisy;
 using Objekty = Alvilia.Objekty;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

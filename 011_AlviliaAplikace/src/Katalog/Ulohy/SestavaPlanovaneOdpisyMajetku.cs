@@ -1,6 +1,5 @@
 using Torravio.Framework.Application;
 using Torravio.Model;
-using Torravio.Model.Collections;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;

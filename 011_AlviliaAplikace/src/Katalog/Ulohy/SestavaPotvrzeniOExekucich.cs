@@ -1,5 +1,3 @@
-using Torravio.Framework.Core.Attributes;
-using Alvilia.Aplikace.Aplikace;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

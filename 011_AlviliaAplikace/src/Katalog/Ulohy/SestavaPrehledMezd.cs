@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.Katalog.Ulohy.typUlohy.NemocenskeDoRukZprac;
 using System.Drawing.Printing;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

@@ -1,6 +1,5 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Reporting.Core;
 using System.Windows.Forms;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

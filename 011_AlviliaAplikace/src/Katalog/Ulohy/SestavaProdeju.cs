@@ -1,5 +1,4 @@
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,9 +8,7 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Xpo.Utils;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using Torravio.Model.Collections;
 using DevExpress.XtraGrid.Columns;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

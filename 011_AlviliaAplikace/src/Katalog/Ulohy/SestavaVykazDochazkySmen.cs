@@ -4,11 +4,8 @@ using Torravio.Framework.Application;
 using SupervisorKlasikCore;
 using SupervisorKlasikCore.Katalogy;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Xpo.Utils;
 
-using Alvilia.Aplikace.Reporting;
 using Alvilia.Aplikace.Properties;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

@@ -1,4 +1,3 @@
-using Alvilia.Aplikace.Katalog.Formulare;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy;
 

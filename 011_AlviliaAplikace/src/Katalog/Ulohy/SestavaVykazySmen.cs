@@ -1,5 +1,3 @@
-using Alvilia.Aplikace.Katalog.Formulare;
-using Alvilia.Aplikace.Reporting.Core;
 using System.Security.Cryptography;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

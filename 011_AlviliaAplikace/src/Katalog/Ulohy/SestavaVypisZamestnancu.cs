@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Core;
 using Torravio.Framework.Application;
-using Alvilia.Aplikace.Evidence;
 using Alvilia.Aplikace.Forms;
 using Operator = Alvilia.Komunikace.Core.Operator;
 

@@ -7,9 +7,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Evidence;
-using Alvilia.Aplikace.Helpers;
-using Alvilia.Aplikace.Katalog.Forms;
 using Alvilia.Komunikace.Core;
 using Operator = Alvilia.Komunikace.Core.Operator;
 

@@ -1,9 +1,5 @@
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
-using Klasik.Dokumenty.Tiskovky;
-using Alvilia.Aplikace.Application;
 using Alvilia.Aplikace.Forms;
-using Klasik.DataModel.Workstation;
 using Torravio.Framework;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

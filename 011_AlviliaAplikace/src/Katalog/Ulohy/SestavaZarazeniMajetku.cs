@@ -1,10 +1,4 @@
-using Torravio.Graphics.Tisk;
 using Alvilia.Aplikace.Core;
-using Alvilia.Aplikace.Core.Ulohy;
-using Alvilia.Aplikace.Serveni.Dokumenty;
-using Klasik.Podnikani;
-using Klasik.Podnikani.Controller;
-using Klasik.Podnikani.Generovani;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Model ;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

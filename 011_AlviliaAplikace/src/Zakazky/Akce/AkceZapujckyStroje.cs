@@ -3,7 +3,6 @@ using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.JednotnyInterface;
 
 namespace Alvilia.Aplikace.Zakazky.Akce
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework.Application;
-using Torravio.Framework.Reporting;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;

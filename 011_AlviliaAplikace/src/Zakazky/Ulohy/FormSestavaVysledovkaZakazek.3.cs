@@ -1,11 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Komunikace;
-using Alvilia.Aplikace.Reporting.Stiky;
-using Alvilia.Aplikace.Reporting.Tisky;
-using Alvilia.Komunikace.Core.DeAPI;
-using Alvilia.Komunikace.Core.DeAPI.Modely;
 using System;
 using System.IO;
 using System.Linq;

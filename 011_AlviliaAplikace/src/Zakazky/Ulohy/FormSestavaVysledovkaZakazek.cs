@@ -7,8 +7,6 @@ using Alvilia;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;
-using Alvilia.Workflow;
-using Alvilia.Workflow.Core;
 
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Linq;

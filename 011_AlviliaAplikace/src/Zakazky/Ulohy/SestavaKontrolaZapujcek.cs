@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Model;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Xpo;
 using System;

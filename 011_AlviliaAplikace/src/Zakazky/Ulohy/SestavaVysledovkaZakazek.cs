@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Model;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace.Zakazky.Ulohy

@@ -1,15 +1,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Collections.Generic;
-using Torravio.Framework.Forms;
-using Torravio.Tools;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Preview;
 using global::Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Minimal.Reporting.Ulohy.Exporty;
-using Klasik.Dokumenty.Core;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Core.Detail;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {

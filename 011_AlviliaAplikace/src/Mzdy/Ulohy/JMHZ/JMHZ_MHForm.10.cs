@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using Torravio.Framework.WinApp;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Model.ReadModel;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using System;

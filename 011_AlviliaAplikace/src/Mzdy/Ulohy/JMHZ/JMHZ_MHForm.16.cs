@@ -6,7 +6,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Layout;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,17 +1,13 @@
 using System.Collections.Generic;
 using System.Text;
 using System.Text.Json;
-using Alvilia.Aplikace.Json.Dto.Registration;
-using Alvilia.Aplikace.Document.Dialogs;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Properties;
 using DevExpress.XtraReports.UI;
-using Alvilia.Aplikace.Mzdy.Data;
 using System.Xml.Linq;
 using Torravio.Framework.Application;
 using System.Security.Cryptography;
 using DevExpress.XtraPdfViewer;
-using Alvilia.Aplikace.Json;
 using System.Text.RegularExpressions;
 using System.Linq;
 

@@ -1,12 +1,9 @@
-using Klasik.Xml;
 using System.Xml.Linq;
 using Forms = Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Alvilia.Aplikace.Core;
 using Font = System.Drawing.Font;
-using Alvilia.Aplikace.Core.Forms;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.ProgramatorReportu;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ;
 

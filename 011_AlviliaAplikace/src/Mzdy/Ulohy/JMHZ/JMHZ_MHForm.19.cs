@@ -21,18 +21,13 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using Torravio.Framework.AXGridControl;
-using Underware.Greenhouse;
-using Underware.Greenhouse.Models;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
     using Torravio.Framework;
     using Torravio.Framework.Application;
     using Torravio.Framework.Core;
-    using Torravio.Framework.XtraRich;
     using Torravio.Model;
-    using Torravio.Model.QueryConstructor;
 
     using BalikoBot;
 
@@ -40,12 +35,6 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
     using DevExpress.XtraRichEdit.API.Native;
     using DevExpress.XtraRichEdit.Forms;
 
-    using Alvilia.Aplikace.Fk.Ulohy.PokladniDoklad;
-    using Alvilia.Aplikace.Reporting.Core.RichHtmlBar;
-    using Alvilia.Komunikace.Ares;
-    using Alvilia.Komunikace.Ares.Dtos;
-    using Alvilia.Lib.Mzdy.BsaXml.JMHZ;
-    using Alvilia.Obsidian;
 
     public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
     {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml.Linq;
 using Torravio.Framework.Application;
-using Alvilia.Aplikace.BusinessObjekty.Mzdy.Akce;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ;

@@ -1,5 +1,3 @@
-using Torravio.Data;
-using Torravio.Data.XPO;
 using Torravio.Framework;
 using Alvilia.Aplikace.Forms;
 using System;

@@ -1,13 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using Torravio.Framework.Core.Dataclasses;
-using Torravio.Framework.Core.Enums;
-using Torravio.Framework.Documents;
-using Torravio.Framework.Documents.Enums;
 using DevExpress.Spreadsheet;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Forms.FormSestavaElementy.CriteriaPaneForm;
 using System;
 using System.Collections.Generic;
 using System.Data;

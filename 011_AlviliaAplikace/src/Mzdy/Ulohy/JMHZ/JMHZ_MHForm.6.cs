@@ -2,7 +2,6 @@ using Torravio.Framework;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Zkousky_BOZP;
 using System;
 using System.Collections.Generic;
 using System.Linq;

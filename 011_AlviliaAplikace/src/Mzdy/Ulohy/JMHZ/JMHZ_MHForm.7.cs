@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torravio.Core.Extensions;
-using Torravio.ModulCommon.Utils;
-using Torravio.Ulohy.Common;
-using Torravio.Ulohy.Mzdy.UlohaMzdyCommon;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
 using DevExpress.XtraEditors;
@@ -15,27 +11,9 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraLayout;
 using DevExpress.XtraLayout.Utils;
-using Alvilia.Aplikace.Common;
-using Alvilia.Aplikace.Common.DataSetDefinice;
-using Alvilia.Aplikace.Common.Enums;
-using Alvilia.Aplikace.Core.DataContext;
-using Alvilia.Aplikace.Core.DataContext.Ulohy;
-using Alvilia.Aplikace.Core.ModelValidace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Forms.FormPrvky;
-using Alvilia.Aplikace.Forms.FormSestava;
-using Alvilia.Aplikace.Forms.FormUziv;
-using Alvilia.Aplikace.Forms.VseobecnyDesigner;
-using Alvilia.Aplikace.FormsCore.FormPrvky;
-using Alvilia.Aplikace.Models;
-using Alvilia.Aplikace.Models.Enums;
-using Alvilia.Aplikace.Mzdy.Funkce.DbProcedury;
-using Alvilia.Aplikace.Mzdy.Repositories;
-using Alvilia.Aplikace.Xpo;
-using Alvilia.Komunikace.Client;
+using static Alvilia.Aplikace.Forms.FormSestava;
 using Alvilia.Komunikace.Core.Client;
-using Alvilia.Komunikace.Model;
-using Alvilia.Komunikace.Model.DataGridExport;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {

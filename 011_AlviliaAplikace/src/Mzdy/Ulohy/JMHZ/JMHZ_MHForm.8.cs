@@ -1,13 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.Models.Controls;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ.ProhlaseniPoplatnika;
-using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ.RocniZuctovani;
-using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ.ZvyhodneniNaDeti;
-using Alvilia.Aplikace.RibbonPages;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections.Generic;

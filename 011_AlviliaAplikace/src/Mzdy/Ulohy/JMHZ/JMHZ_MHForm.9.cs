@@ -1,6 +1,4 @@
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
-using Torravio.Model.Application;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraLayout;
@@ -8,9 +6,6 @@ using DevExpress.XtraLayout.Utils;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Mzdy.Model.Edi;
-using Alvilia.Aplikace.Mzdy.Ulohy.Edi;
-using Alvilia.Aplikace.Mzdy.Ulohy.Ppv;
 using Alvilia.Aplikace.Properties;
 using System;
 using System.Collections.Generic;

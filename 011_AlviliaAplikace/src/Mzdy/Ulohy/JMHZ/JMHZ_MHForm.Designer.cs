@@ -1,12 +1,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Model.Auth;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Xml.Serialization;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Komunikace.Core.VREP;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {

@@ -4,12 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.GUI;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.GridViewEditors;
 using Alvilia.Komunikace;
-using Ex30_rozpracovane_ulohy;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {

@@ -5,16 +5,11 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.VisualComponents;
-using Torravio.Framework.Security;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.VisualComponents;
-using Alvilia.Aplikace.Enums;
 using System.Windows.Forms;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
-using Alvilia.Aplikace.MKS_MVC;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraVerticalGrid.Events;
 using static Alvilia.Aplikace.Rozhlasic;
@@ -22,7 +17,6 @@ using System.Xml.Schema;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors.Drawing;
 using System.Security.Cryptography;
-using Alvilia.Aplikace.Mzdy.Ulohy.P3O;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ;
 public partial class JMHZ_RegistraceForm : FormSestavaTyp2<Zamestnanec>

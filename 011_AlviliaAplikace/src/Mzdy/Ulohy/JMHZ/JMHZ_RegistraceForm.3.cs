@@ -3,8 +3,6 @@ using System.Linq;
 using Torravio.Framework.Application;
 using BalikoBot.DTO.InsuranceRegistration;
 using BalikoBot.Services;
-using Klasik.ClassNames;
-using Klasik.ClassNames.Mzdy.Ulohy;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {

@@ -1,10 +1,7 @@
-using Torravio.Dokumenty.Core.InterniDokumenty;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Components;
-using Torravio.Framework.Components.Grids;
 using Torravio.Framework.Core;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using DevExpress.Spreadsheet;
-using Alvilia.Aplikace.Elements;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Mzdy;
 using System;

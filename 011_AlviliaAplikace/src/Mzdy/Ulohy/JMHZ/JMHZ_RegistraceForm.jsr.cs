@@ -1,13 +1,9 @@
-using Alvilia.Aplikace.Mzdy.Uzivatele;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Data;
-using Alvilia.Aplikace.Centra;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Mzdy.Moduly;
 using SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
