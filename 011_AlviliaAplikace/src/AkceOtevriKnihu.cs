@@ -169,7 +169,7 @@ namespace Alvilia.Aplikace
                                     // Looks up only the key column of the record in the same
                                     // series with the requested number; the trailing arguments
                                     // allow deleted rows to be returned and set no row limit.
-                                    var data = frm.DataSpace.Session.SelectData(info, new CriteriaOperatorCollection { info.KeyProperty.Name.ToString() }, CriteriaOperator.Parse("Rada.Oid = {0} and Cislo = {1}", rada.Oid, cislo), true, 0, null);
+                                    var data = frm.DataSpace.Session.SelectData(info, new CriteriaOperatorCollection { info.KeyProperty.Name.ToString() }, CriteriaOperator.Parse("Rada.Oid = ? and Cislo = ?", rada.Oid, cislo), true, 0, null);
                                     if (data.Any())
                                     {
                                         oid = (int)data[0][0];
