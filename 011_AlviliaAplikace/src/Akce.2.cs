@@ -18,7 +18,7 @@ namespace Alvilia.Aplikace
     /// Loads lines from chosen goods receipts into the delivery note open in the calling document
     /// form; any other document type is ignored.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniPrijemekDoDLAkce : AkceOtevreniHledacku
     {
         public NacteniPrijemekDoDLAkce()
@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace
     /// Loads lines from issued orders into the open goods receipt, offering only orders of the
     /// document's partner.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniObjednavekDoPrijemkyAkce : AkceOtevreniHledacku
     {
         public NacteniObjednavekDoPrijemkyAkce()
@@ -123,7 +123,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Loads delivery note lines into the open goods receipt.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniDLDoPrijemkyAkce : AkceOtevreniHledacku
     {
         private static int? filtrovatzastredisko;
@@ -191,7 +191,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Loads issue slip lines into the open goods receipt.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniVYDoPrijemkyAkce : AkceOtevreniHledacku
     {
         private static int? filtrovatzastredisko;
@@ -257,7 +257,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Loads received orders into the open issue slip.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniObjednavekDoVydejkyAkce : AkceOtevreniHledacku
     {
         public NacteniObjednavekDoVydejkyAkce()
@@ -315,7 +315,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Loads goods receipt lines into the open received invoice.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniPRdoFDAkce : AkceOtevreniHledacku
     {
         public NacteniPRdoFDAkce()
@@ -369,7 +369,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Named row link listing product movements of the documents selected in the calling element.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class PohybyProduktuNaDokladuAkce : PojmenovanaAkceVazby<PohybProduktu>
     {
         public override CriteriaOperator DejFiltrVazby()
@@ -378,7 +378,7 @@ namespace Alvilia.Aplikace
         }
     }
 
-    [AX.Proxy]
+    [AXProxy]
     public class RadkyPrijemkyAkce : AkceMeziEditovatelnymiFormy
     {
         protected override IAXInteractive SpuseniAkce(IAXInteractive zPrvku, params Object[] sParametry)

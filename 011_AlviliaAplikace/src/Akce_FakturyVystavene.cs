@@ -9,7 +9,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Named row link filtering issued advance invoice rows by the selected invoices.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class RadkyNaZVAkce : PojmenovanaAkceVazby<RadekZalohyVystavene>
     {
         public override CriteriaOperator DejFiltrVazby()
@@ -18,7 +18,7 @@ namespace Alvilia.Aplikace
         }
     }
 
-    [AX.Proxy]
+    [AXProxy]
     public class RadkyNaFVAkce : PojmenovanaAkceVazby<RadekFakturyVystavene>
     {
         public override CriteriaOperator DejFiltrVazby()
@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Delivery note rows are product movements linked by the document, not by an invoice.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class RadkyDodakuAkce : PojmenovanaAkceVazby<PohybProduktu>
     {
         public override CriteriaOperator DejFiltrVazby()
@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
         }
     }
 
-    [AX.Proxy]
+    [AXProxy]
     public class RadkyNaFDAkce : PojmenovanaAkceVazby<RadekFakturyDosle>
     {
         public override CriteriaOperator DejFiltrVazby()

@@ -8,6 +8,9 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using static Torravio.Framework.IAXReport;
 using static Torravio.Framework.SupervisorCore;
+using System.IO;
+using Torravio.Framework;
+using Torravio.Framework.Application;
 
 namespace Alvilia.Aplikace;
 

@@ -1,4 +1,5 @@
 using Torravio.Framework.Application;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

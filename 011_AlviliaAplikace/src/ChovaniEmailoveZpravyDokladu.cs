@@ -1,6 +1,7 @@
 using MimeKit;
 using System.Diagnostics;
 using System.Net.Mail;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

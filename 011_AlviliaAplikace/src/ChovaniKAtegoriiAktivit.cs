@@ -1,5 +1,6 @@
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

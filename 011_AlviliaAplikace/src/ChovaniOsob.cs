@@ -1,5 +1,7 @@
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
+using Torravio.Framework;
+using Torravio.Framework.Application;
 
 
 

@@ -2,6 +2,7 @@ using Torravio.Framework.Application;
 using MimeKit;
 using System.Net.Http;
 using System.Net.Mail;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

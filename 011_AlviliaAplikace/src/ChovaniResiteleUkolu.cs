@@ -1,4 +1,5 @@
 using DevExpress.Data.Filtering;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

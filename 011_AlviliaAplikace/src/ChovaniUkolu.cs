@@ -1,6 +1,7 @@
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Octokit;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

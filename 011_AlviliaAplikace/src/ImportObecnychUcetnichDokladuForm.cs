@@ -4,6 +4,7 @@ using DevExpress.Utils.MVVM.Services;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Linq;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Loads ledger items into the open payment order.
     /// </summary>
-    [AX.Proxy]
+    [AXProxy]
     public class NacteniSaldaDoPrikazuUhradyDLAkce : AkceOtevreniHledacku
     {
         public NacteniSaldaDoPrikazuUhradyDLAkce()

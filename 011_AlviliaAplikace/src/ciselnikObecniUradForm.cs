@@ -1,5 +1,6 @@
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

@@ -40,6 +40,7 @@ using static Torravio.Framework.SupervisorCore;
 using static Torravio.Framework.zzApplication;
 using static Torravio.Framework.zzSQLMethods;
 using MailMessage = System.Net.Mail.MailMessage;
+using Alvilia.Aplikace;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
