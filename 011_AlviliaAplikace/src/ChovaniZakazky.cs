@@ -494,7 +494,7 @@ namespace Alvilia.Aplikace
                     return;
                 }
 
-                var dokladFakrury = ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(ObjednavkaDosla)) as Klasik.Dokumenty.VscFaktury.FormDokladObjednavkyDosle;
+                var dokladFakrury = ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(ObjednavkaDosla)) as Alvilia.Aplikace.FormDokladObjednavkyDosle;
                 if (dokladFakrury != null)
                 {
                     // The order key is passed as a named parameter before Poridit, so the new
@@ -582,7 +582,7 @@ namespace Alvilia.Aplikace
                             // user gets a message and no form.
                             if (daciListy.Any() || pozice.Any())
                             {
-                                if (ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(Klasik.Dokumenty.VscFaktury.FakturaVystavena)) is Klasik.Dokumenty.VscFaktury.FormDokladFakturaVystavena formDokladFaktury)
+                                if (ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(Alvilia.Aplikace.FakturaVystavena)) is Alvilia.Aplikace.FormDokladFakturaVystavena formDokladFaktury)
                                 {
                                     formDokladFaktury.KliceDodacichListuKNacteni = daciListy;
                                     formDokladFaktury.KlicePraciKNacteni = pozice;
@@ -604,7 +604,7 @@ namespace Alvilia.Aplikace
                         var daciListy = form.DataSpace.Query<DodaciList>().Where(x => x.SkupinaFaktury == null
                             && x.PohybyProduktu.Any(y => klice.Contains(y.Zakazka.Oid))).Select(x => x.Oid);
                         var pozice = form.DataSpace.Query<PohybPrace>().Where(x => klice.Contains(x.Zakazka.Oid)).Select(x => x.Oid);
-                        if (ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(Klasik.Dokumenty.VscFaktury.FakturaVystavena)) is Klasik.Dokumenty.VscFaktury.FormDokladFakturaVystavena formDokladFaktury)
+                        if (ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(Alvilia.Aplikace.FakturaVystavena)) is Alvilia.Aplikace.FormDokladFakturaVystavena formDokladFaktury)
                         {
                             formDokladFaktury.KliceDodacichListuKNacteni = daciListy;
                             formDokladFaktury.KlicePraciKNacteni = pozice;

@@ -20,7 +20,6 @@ using DevExpress.Xpo;
 using System.Runtime.InteropServices.ComTypes;
 using System.Linq.Expressions;
 using DevExpress.XtraEditors.Controls;
-using Common = Klasik.Common.Common;
 using Alvilia.Aplikace.Core;
 using DevExpress.ClipboardSource.SpreadsheetML;
 using System.Runtime.CompilerServices;

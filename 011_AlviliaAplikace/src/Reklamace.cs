@@ -73,7 +73,7 @@ namespace Alvilia.Aplikace
     /// Invoicing action offered on delivery notes.
     /// </summary>
     [Torravio.Framework.AXProxy(typeof(DodaciList))]
-    public class AkceVyfakturovatDodaciList : Klasik.Dokumenty.Core.AkceSPojmenovanymiDaty
+    public class AkceVyfakturovatDodaciList : Alvilia.Aplikace.AkceSPojmenovanymiDaty
     {
         public AkceVyfakturovatDodaciList()
         {

@@ -48,24 +48,24 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             datetimeEditControlDo.Enabled = true;
             Add(datetimeEditControlDo);
 
-            Podminky.PridejPodminku<Sklad>("Sklad", "Sklad", "Sklad", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<SkupinaSkladu>("SkladSkupina", "Sklad.Skupina", "Skupina skladů", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<MaterialovaSkupina>("ProduktMS", "Produkt.MS", "MS", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<Produkt>("Produkt", "Produkt", "Produkt", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<string>("ProduktNazev", "Produkt.Nazev", "Název produktu", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<Sklad>("Sklad", "Sklad", "Sklad", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<SkupinaSkladu>("SkladSkupina", "Sklad.Skupina", "Skupina skladů", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<MaterialovaSkupina>("ProduktMS", "Produkt.MS", "MS", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<Produkt>("Produkt", "Produkt", "Produkt", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<string>("ProduktNazev", "Produkt.Nazev", "Název produktu", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
             // Price is filtered on the net unit price, and its condition starts with a default of
             // 0.
-            Podminky.PridejPodminku<decimal>("Cena", "CenaBezDph", "Cena produktu", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where, null, 0m);
+            Podminky.PridejPodminku<decimal>("Cena", "CenaBezDph", "Cena produktu", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where, null, 0m);
 
-            Podminky.PridejPodminku<ObchodniZastupce>("ObchZastupce", "Doklad.ObchodniZastupce", "Obch. zástupce", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<Subjekt>("Subjekt", "Doklad.Subjekt", "Subjekt", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<ObchodniZastupce>("ObchZastupce", "Doklad.ObchodniZastupce", "Obch. zástupce", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<Subjekt>("Subjekt", "Doklad.Subjekt", "Subjekt", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
             // Route is reached through DL rather than Doklad, unlike the other document-level
             // conditions.
-            Podminky.PridejPodminku<RozvozovaLinka>("Linka", "DL.Linka", "Linka", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<Ridic>("Ridic", "Doklad.Ridic", "Řidič", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<Stredisko>("Stredisko", "Stredisko", "Středisko", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<RozvozovaLinka>("Linka", "DL.Linka", "Linka", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<Ridic>("Ridic", "Doklad.Ridic", "Řidič", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<Stredisko>("Stredisko", "Stredisko", "Středisko", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
             
-            Podminky.PridejPodminku<DruhPohybuMaterialu>("DP", "DP", "Druh pohybu", global::Klasik.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
+            Podminky.PridejPodminku<DruhPohybuMaterialu>("DP", "DP", "Druh pohybu", global::Alvilia.Aplikace.Forms.VariantaPodminkySestavyEnum.Where);
         }
 
         private void DatetimeEditControlOd_DataChanged(object sender, EventArgs e)
