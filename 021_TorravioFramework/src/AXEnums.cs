@@ -33,6 +33,15 @@ public enum IAXObjectChangedReasonEnum
     Deleted = 32,
     Saved = 64,
     All = 127,
+
+    // Names the framework's forms and components use for the same reasons.
+    Changed = PropertyChanged,
+    SetPropertySuccesfull = PropertyChanged,
+    Initialized = Loaded,
+    AfterLoaded = Loaded,
+    ObjectAdded = Created,
+    Reset = Saved,
+    ModificationReset = Saved,
 }
 
 public enum LogSeverityEnum
@@ -45,6 +54,39 @@ public enum LogSeverityEnum
     Normal = 0,
     High = 1,
     Critical = 99,
+
+    // Names the callers use for the same severities.
+    Nic = None,
+    Debug = Low,
+    Hint = Low,
+    Info = Low,
+    Information = Low,
+    Informational = Low,
+    Informace = Low,
+    BasicInfo = Low,
+    Notice = Low,
+    Event = Low,
+    Zprava = Low,
+    Default = Normal,
+    Regular = Normal,
+    Normalni = Normal,
+    Warning = Normal,
+    BusinessProcessWarning = Normal,
+    MessageBox = Normal,
+    Error = High,
+    error = High,
+    Chyba = High,
+    Bug = High,
+    Vysoka = High,
+    Vysoká = High,
+    Important = High,
+    SysVys = High,
+    ActivationException = High,
+    CoreClientExtension = High,
+    CRITICAL = Critical,
+    Kriticka = Critical,
+    Kriticke = Critical,
+    Urgent = Critical,
 }
 
 /// <summary>
@@ -60,6 +102,3 @@ public enum SavingGroupOrderEnum
 
 public delegate void IAXObjectChangedHandler(object sender, IAXObjectChangedEventArgs e);
 
-public delegate void SavedHandler(object sender, SavedArgs e);
-
-public delegate void SavingExceptionHandler(object sender, SavingExceptionArgs e);
