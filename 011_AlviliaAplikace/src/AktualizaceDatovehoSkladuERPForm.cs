@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Alvilia.Aplikace
 {
-    public class AktualizaceDatovehoSkladuERPForm : FormAlvilia
+    public class AktualizaceDatovehoSkladuERPForm : FormKlasik
     {
         private AXButtonDataField importProdejeButton;
         private AXTextDataField labelProcenta;

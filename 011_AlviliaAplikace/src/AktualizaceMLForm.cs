@@ -10,7 +10,7 @@ namespace Alvilia.Aplikace
     /// Refreshes monthly pay sheets for one year and an inclusive month range, for all employees
     /// with records or one chosen employee.
     /// </summary>
-    public class AktualizaceMLForm : Alvilia.Aplikace.Forms.FormAlvilia
+    public class AktualizaceMLForm : Alvilia.Aplikace.Forms.FormKlasik
     {
         private AXTextDataField textBoxRok;
         private AXTextDataField textBoxMesicOd;

@@ -7,7 +7,7 @@ using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {
-    public class DialogRychlaRezervaceProduktu : FormAlvilia
+    public class DialogRychlaRezervaceProduktu : FormKlasik
     {
         private AXButtonDataField ButtonZapsat;
         private AXLookUpControl skladLookup;

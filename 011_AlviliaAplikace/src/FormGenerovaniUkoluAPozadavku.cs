@@ -12,7 +12,7 @@ using System.Windows.Forms;
 /// Dialog that collects a start date, a number of periods and a generation mode. The caller reads
 /// Start, PocetObdobi and Rezim only after a Commit result.
 /// </summary>
-public class FormGenerovaniUkoluAPozadavku : FormAlvilia
+public class FormGenerovaniUkoluAPozadavku : FormKlasik
 {
     AXDateTimeDataField dateStart;
     AXTextDataField txtPocetObdobi;

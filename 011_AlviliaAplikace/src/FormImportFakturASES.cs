@@ -17,7 +17,7 @@ namespace Alvilia.Aplikace
     /// Imports rent invoices from a spreadsheet export: choosing the file checks its header and
     /// counts invoices, and the button runs the import.
     /// </summary>
-    public class FormImportFakturASES : FormAlvilia
+    public class FormImportFakturASES : FormKlasik
     {
         private AXTextDataField TxtBoxJmenoSouboru;
         private AXTextDataField txtPocetFakturVsouboru;

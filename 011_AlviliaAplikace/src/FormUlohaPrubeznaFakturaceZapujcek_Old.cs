@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
     /// Screen for billing rentals up to a date. Selecting builds a fixed list, and issuing bills
     /// the ticked rows once.
     /// </summary>
-    public class FormUlohaPrubeznaFakturaceZapujcek_Old : FormAlvilia
+    public class FormUlohaPrubeznaFakturaceZapujcek_Old : FormKlasik
     {
         #region Properties
         private AXCheckBoxControl checkboxPrubezna;

@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
     /// Bills a service order through a new delivery note. The caller must set zakazka and radaDL
     /// before the dialog is shown, because Init reads zakazka when setting defaults.
     /// </summary>
-    public class DialogVyuctovaniServisniZakazky : FormAlvilia
+    public class DialogVyuctovaniServisniZakazky : FormKlasik
     {
         AXButtonDataField buttonVyuctovat;
         AXCheckBoxControl checkboxVyuctovat;
