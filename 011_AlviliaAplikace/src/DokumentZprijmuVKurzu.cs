@@ -8,7 +8,6 @@ using Collections = System.Collections.Generic;
 using Linq = System.Linq;
 using X = DevExpress.Xpo;
 using GenericList = System.Collections.Generic.List<object>;
-using AlpexForm = Torravio.Framework.Application.AXForm;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 

@@ -9,7 +9,6 @@ using Collections = System.Collections.Generic;
 using Linq = System.Linq;
 using X = DevExpress.Xpo;
 using GenericList = System.Collections.Generic.List<object>;
-using AlpexForm = Torravio.Framework.Application.AXForm;
 using Alvilia.Aplikace.Forms;
 using Microsoft.Win32;
 

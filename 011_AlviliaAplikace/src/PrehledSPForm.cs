@@ -13,8 +13,6 @@ using Torravio.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using TypIdentifikace_Value = Alvilia.Komunikace.Core.Messages.ISPV.TypIdentifikace_Value;
-using Zamestnanec = Torravio.Model.Zamestnanec;
 
 namespace Alvilia.Aplikace
 {

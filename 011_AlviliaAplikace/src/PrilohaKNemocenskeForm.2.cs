@@ -9,7 +9,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using VREPFunctions = Alvilia.Aplikace.Type_Libraries.VREPFunctions;
 
 
 public partial class PrilohaKNemocenskeForm : FormSestavaTyp2<MzdovaSlozka>

@@ -4,8 +4,6 @@ using System;
 using System.Drawing;
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using Category = Torravio.Framework.Core.Category;
-using Colors = Torravio.Graphics.Colors;
 using Alvilia;
 using Alvilia.Aplikace;
 using Torravio.Graphics;

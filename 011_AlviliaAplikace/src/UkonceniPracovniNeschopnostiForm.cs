@@ -23,7 +23,6 @@ using BalikoBot.Services;
 using BalikoBot.Models;
 using System.Text.RegularExpressions;
 using MimeKit;
-using EvSukl = ForSukl.UdajSP.Structures;
 
 
 namespace Alvilia.Aplikace

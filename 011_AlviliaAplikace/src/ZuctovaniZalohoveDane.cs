@@ -12,7 +12,7 @@ namespace Alvilia.Aplikace
     using System.ComponentModel;
     using System.Linq;
     using System.Threading.Tasks;
-    using Serializace = DBData.Serializace;
+    using Serializace = Alvilia.Aplikace.Serializace;
 
     public class ZuctovaniZalohoveDane : Uloha
     {
@@ -115,7 +115,7 @@ namespace Alvilia.Aplikace
             var menuItem = sender as AXMenuItem;
             if (menuItem != null)
             {
-                var sestava = menuItem.Tag as DBData.Serializace;
+                var sestava = menuItem.Tag as Serializace;
                 if (sestava != null)
                 {
                     SestavyCombo.Data = sestava;

@@ -2,9 +2,6 @@
 
 namespace Alvilia.Aplikace.Ulohy
 {
-    using BL = Alvilia.Aplikace.BusinessLayer;
-    using BD = Alvilia.Aplikace.BusinessData;
-    using Db = Alvilia.Aplikace.Database;
 
     /// <summary>
     /// Task that opens the VAT records comparison report, shown under the caption set in the

@@ -29,7 +29,6 @@ using MimeKit;
 using Octokit;
 using Microsoft.Data.SqlClient;
 using System.Data;
-using Krn = Alvilia.Aplikace.Sys.Krn;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -20,7 +20,6 @@ using System.Windows.Forms;
 
 using Alvilia.Aplikace.Sestavy;
 using Supervisor = Torravio.Framework.SupervisorCore;
-using Config = Torravio.Framework.Config.Config;
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {
     public class FormSestavaPokladniKniha : Alvilia.Aplikace.Forms.FormSestavaTyp2<PokladniDoklad>

@@ -1,6 +1,5 @@
 using DevExpress.Spreadsheet;
 using Alvilia.Aplikace;
-using Objekty = Alvilia.Objekty;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -5,7 +5,6 @@ using Torravio.Framework;
 using Torravio.Framework.Core;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Operator = Alvilia.Komunikace.Core.Operator;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy;
 

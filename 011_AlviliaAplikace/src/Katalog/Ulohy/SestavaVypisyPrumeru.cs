@@ -8,7 +8,6 @@ using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;
-using Operator = Alvilia.Komunikace.Core.Operator;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

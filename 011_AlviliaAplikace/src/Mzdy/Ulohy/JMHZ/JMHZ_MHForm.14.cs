@@ -28,7 +28,6 @@ using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
 using BalikoBot;
 using MimeKit;
-using X = Torravio.Framework.Application.XPO;
 using Newtonsoft.Json.Linq;
 using System.Xml.Linq;
 using static Torravio.Framework.Application.AXHRMySoft;
