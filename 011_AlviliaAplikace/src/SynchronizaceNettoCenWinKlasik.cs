@@ -1,10 +1,10 @@
 using System.Data;
 
 using Torravio.Framework;
-using Torravio = Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {
+	using Torravio = Torravio.Framework;
 	/// <summary>
 	/// Rebuilds all per-customer net prices from the source, keyed by ICO and item.
 	/// </summary>

@@ -4,7 +4,6 @@ namespace Alvilia.Aplikace
     using Torravio.Framework.Application;
     using DevExpress.Data.Filtering;
     using DevExpress.Xpo;
-    using global::DBData;
     using Alvilia.Aplikace.Forms;
     using System;
     using System.Collections;
