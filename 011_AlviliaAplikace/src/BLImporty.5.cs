@@ -9,7 +9,6 @@ using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Alvilia.Aplikace;
-using static Torravio.Framework.Core.CoreConstants;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using System;
-using System.DirectoryServices.ActiveDirectory;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;

@@ -15,7 +15,6 @@ using Newtonsoft.Json;
 using Alvilia.Aplikace;
 using DevExpress.Utils.DragDrop;
 using DevExpress.XtraVerticalGrid;
-using static Torravio.Framework.XtraUtils;
 using DevExpress.Xpo;
 using System.Runtime.InteropServices.ComTypes;
 using System.Linq.Expressions;

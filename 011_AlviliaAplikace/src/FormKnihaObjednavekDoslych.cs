@@ -12,7 +12,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using static Torravio.Framework.Application.AXControl;
-using static Torravio.Framework.Application.AXForm3;
 using static Alvilia.Aplikace.UIDialogs.FotkyObjektuEditor;
 using static SupervisorAlviliaCore;
 

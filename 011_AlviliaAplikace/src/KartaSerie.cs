@@ -9,9 +9,6 @@ using System.Net.Http;
 using MimeKit.IO;
 using Octokit;
 using Pdf = DevExpress.XtraPrinting.Pdf;
-using static Torravio.Framework.AXSerializationHelper;
-using static Torravio.Framework.Application.AXContainerBase;
-using static Torravio.Framework.Application.AXWindow;
 
 namespace Alvilia.Aplikace;
 

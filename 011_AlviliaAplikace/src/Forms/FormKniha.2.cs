@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http.Json;
-using System.Runtime.Loader;
 using System.Text;
 using System.Text.Json;
 using System.Windows.Forms;

@@ -1,6 +1,6 @@
 namespace Alvilia.Aplikace.Společné
 {
-    public class NastenkaDochazky : Torravio.Framework.Core.Uloha
+    public class NastenkaDochazky : Uloha
     {
         public NastenkaDochazky()
         {

@@ -1,4 +1,3 @@
-using Torravio.Framework.Common; using Torravio.Framework.Data;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

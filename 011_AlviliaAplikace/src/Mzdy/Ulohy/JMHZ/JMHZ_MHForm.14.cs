@@ -30,14 +30,7 @@ using BalikoBot;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using System.Xml.Linq;
-using static Torravio.Framework.Application.AXHRMySoft;
-using static Torravio.Framework.Application.AXProcesses;
-using static Torravio.Framework.Application.XPO.JMHZSezSezonniZamestnanci;
-using static Torravio.Framework.Application.XPO.MzdyCptFirmy;
-using static Torravio.Framework.Application.XPO.ZamestnanciNema;
 using static Torravio.Framework.SupervisorCore;
-using static Torravio.Framework.zzApplication;
-using static Torravio.Framework.zzSQLMethods;
 using MailMessage = System.Net.Mail.MailMessage;
 using Alvilia.Aplikace;
 
