@@ -3,7 +3,7 @@ using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
 namespace Alvilia.Aplikace;
-public class BLOpravyDat
+public partial class BLOpravyDat
 {
 	[GodFunction]
 	public static void OpravaSklad99SolrozoOld()

@@ -16,14 +16,8 @@ namespace Alvilia.Aplikace
     /// Builds the tab-separated export of settled tax advance invoices (ZalohaVystavena) for the
     /// accountant and marks each exported invoice with the export time.
     /// </summary>
-    public class FormExportUcetniKancelariOmega : FormKlasik
+    public partial class FormExportUcetniKancelariOmega : FormKlasik
     {
-        public List<int> listOid;
-        public bool dleVyberuzKnihy;
-
-        public string oidObcan;
-
-        private DateTime datumCasExportu;
 
         /// <summary>
         /// Returns the file text and appends one result line to protokol. Od and Do are used only

@@ -11,7 +11,7 @@ using Torravio.Framework.Application;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {
-    public class FormSestavaVysledovky : FormSestavaTyp2<UcetniZapis>
+    public partial class FormSestavaVysledovky : FormSestavaTyp2<UcetniZapis>
     {
         AXLookUpControl hledacekRok;
         AXLookUpControl hledacekMesicOd;

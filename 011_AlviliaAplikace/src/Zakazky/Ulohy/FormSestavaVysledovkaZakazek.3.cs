@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Alvilia.Aplikace.Zakazky.Ulohy;
 
-public class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
+public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
 {
     public override void Exportovat()
     {

@@ -15,7 +15,7 @@ using System.Windows.Forms;
 
 namespace Alvilia.Aplikace.Zakazky.Ulohy
 {
-    public class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
+    public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
     {
         private AXLookUpControl lookUpUcetniMesic;
         private AXLookUpControl lookUpUcetniRok;

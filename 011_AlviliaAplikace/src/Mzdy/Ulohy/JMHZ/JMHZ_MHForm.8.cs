@@ -13,10 +13,6 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
     public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
     {
-        #region Plot Kod
-        private AXTextDataField Kod;
-        #endregion
-
         /// <summary>
         /// Merges the summaries of several records into one set of annual totals. Amounts are
         /// summed and flags are OR-ed, so a flag set on any record is set in the result. The

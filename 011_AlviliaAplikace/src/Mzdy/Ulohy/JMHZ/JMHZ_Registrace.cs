@@ -12,7 +12,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
     public partial class JMHZ_RegistraceForm : FormSestavaTyp2<Zamestnanec>
     {
-        public static class RegzecBusinessValidator
+        public static partial class RegzecBusinessValidator
         {
             private static void ValidateOptions(RegzecMinimalOptions o, RegzecValidationResult result)
             {
