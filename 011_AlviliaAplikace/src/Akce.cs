@@ -2,7 +2,6 @@ using Torravio.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Alvilia.Aplikace.AktivniFormUzel;
 
 namespace Alvilia.Aplikace
 {
