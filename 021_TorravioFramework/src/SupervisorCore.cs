@@ -37,13 +37,17 @@ public partial class SupervisorCore
         YesNo,
         yesNo = YesNo,
         YesAndNo = YesNo,
+        ANO_NE = YesNo,
         YesNoCancel,
+        ANO_NE_ZRUSIT = YesNoCancel,
         AllYesNoCancel,
         Yes,
         No,
         Cancel,
         Storno = Cancel,
         Continue,
+        Abort,
+        Retry,
         None,
     }
 
@@ -85,16 +89,23 @@ public partial class SupervisorCore
         Rollback,
     }
 
-    /// <summary>Who is working with the program; it decides which serialization (layouts, settings) applies.</summary>
+    /// <summary>
+    /// Who is working with the program; it decides which serialization (layouts, settings) applies. Ordered
+    /// from the plain user up to the programmer and the whole serialization: a property marked for one of
+    /// them is serialized in that mode and in every later one (AXExtensions.IsSerializable compares them).
+    /// </summary>
     public enum UserTypeEnum
     {
         User,
         Normal = User,
+        Uzivatel = User,
+        Uzivatelska = User,
         VseobecnyUzivatel,
         AllUsers = VseobecnyUzivatel,
         UzivatelskyRezim,
         UserInterface,
         UserAdmin,
+        Podnikova = UserAdmin,
         Administrator,
         Admin = Administrator,
         ServisniRezim,
@@ -107,8 +118,10 @@ public partial class SupervisorCore
         Developer = Programmer,
         SoftDeveloper,
         Field,
+        Boolean = Field,
         XmlSerialization,
         VsechnyKonfigurace,
+        Vse = VsechnyKonfigurace,
     }
 
     /// <summary>Kind of database server the program connects to.</summary>
@@ -225,8 +238,45 @@ public partial class SupervisorCore
             }
 
             foreach (var type in types)
+            {
+                if (type.IsEnum)
+                    criteriaEnums[type.FullName] = type;
                 TypeReadByReflection?.Invoke(type);
+            }
         }
+    }
+
+    private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, Type> criteriaEnums =
+        new System.Collections.Concurrent.ConcurrentDictionary<string, Type>();
+
+    /// <summary>The enums of the program's assemblies, by full name (criteria name them in their literals).</summary>
+    public static ICollection<Type> CriteriaEnums => criteriaEnums.Values;
+
+    /// <summary>
+    /// Forgets the enums of a collectible context's assemblies (a temporary automaton's library being
+    /// unloaded), so nothing of the framework keeps them.
+    /// </summary>
+    public static void UnregisterCollectibleCriteriaEnums(System.Runtime.Loader.AssemblyLoadContext loadContext)
+    {
+        foreach (var item in criteriaEnums.ToList())
+            if (System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(item.Value.Assembly) == loadContext)
+                criteriaEnums.TryRemove(item.Key, out _);
+        lock (loadedAssemblies)
+            loadedAssemblies.RemoveAll(a => System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(a) == loadContext);
+    }
+
+    /// <summary>The classes of the read assemblies that derive from the given type (the type itself left out).</summary>
+    public static IEnumerable<Type> GetLoadedTypes(Type baseType)
+    {
+        var result = new List<Type>();
+        foreach (var assembly in LoadedAssemblies.ToList())
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            result.AddRange(types.Where(t => t != baseType && baseType.IsAssignableFrom(t)));
+        }
+        return result;
     }
 
     /// <summary>The assemblies whose types the framework reads: the framework's own and the entry assembly.</summary>
@@ -784,7 +834,12 @@ public partial class SupervisorCore
     public static Session GetSession(object key = null, AutoCreateOption autoCreateOption = AutoCreateOption.SchemaAlreadyExists,
         XPDictionary dictionary = null, bool ownDataLayer = false, IDataLayer dataLayer = null, bool pooled = true, string name = null)
     {
-        return new Session(dataLayer ?? GetDataLayer(dictionary, autoCreateOption, ownDataLayer || !pooled));
+        if (dataLayer != null)
+            return new Session(dataLayer);
+        bool own = ownDataLayer || !pooled || !IsPoolingEnabled;
+        var layer = GetDataLayer(dictionary, autoCreateOption, own);
+        // A data layer of the session's own goes away with the session.
+        return own ? new Session(layer, layer) : new Session(layer);
     }
 
     public static Session GetSession(AutoCreateOption autoCreateOption)
@@ -801,7 +856,8 @@ public partial class SupervisorCore
     /// <summary>A unit of work on its own data layer (schema updates, database creation).</summary>
     public static UnitOfWork GetSession2(object key, AutoCreateOption autoCreateOption, XPDictionary dictionary, bool ownDataLayer, string name = null)
     {
-        return new UnitOfWork(GetDataLayer(dictionary, autoCreateOption, ownDataLayer));
+        var layer = GetDataLayer(dictionary, autoCreateOption, ownDataLayer);
+        return ownDataLayer || !IsPoolingEnabled ? new UnitOfWork(layer, layer) : new UnitOfWork(layer);
     }
 
     /// <summary>A thread-safe session for background work (caches, search, attendance).</summary>
