@@ -655,7 +655,7 @@ namespace Alvilia.Aplikace
 			// This unit of work is committed after each master data stage, so a failure later
 			// keeps the stages already imported.
 			DatovyProstor uow = new DatovyProstor();
-			var typSeskupeni = SupervisorAlviliaCore.Nastaveni.TypSeskupeni;
+			var typSeskupeni = SupervisorKlasikCore.Nastaveni.TypSeskupeni;
 			string lastfirma, lastpoz, lastzeme, lasttyp, laststredisko, lastpota, lastuoz, strSql;
 			DS_Firma firma;
 			DS_PobockaFirmy pobocka;

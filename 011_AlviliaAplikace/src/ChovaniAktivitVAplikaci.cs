@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
 				{
 					int oid = p.FocusedDataObject.GetValue<int>("Aktivita.DataInfo.Oid", 0);
 					if (oid != 0)
-						return SupervisorAlviliaCore.DejTypDat(oid);
+						return SupervisorKlasikCore.DejTypDat(oid);
 				}
 			}
 			if (zPrvku is IAXFocusedDataProvider f)
@@ -58,7 +58,7 @@ namespace Alvilia.Aplikace
 					// as well.
 					int typ = dat.GetValue<int>("Zakazka.DataInfo.Oid");
 					if (typ > 0)
-						return SupervisorAlviliaCore.DejTypDat(typ);
+						return SupervisorKlasikCore.DejTypDat(typ);
 				}
 			}
 			return vysledek;
@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace
 
 		public void FiltrZaTyp<T>(AXNamedFilter doFiltru, bool active, AXSpace space)
 		{
-            int oId = SupervisorAlviliaCore.DejKlicDataInfa(typeof(T));
+            int oId = SupervisorKlasikCore.DejKlicDataInfa(typeof(T));
 			if (space != null)
 			{
 				var metaUdalosti = space.GetIAXObjectMetaData(typeof(T));
@@ -187,7 +187,7 @@ namespace Alvilia.Aplikace
             jeArchiv = null;
             bool pridavat = false;
             obsahujeUkol = false;
-			int ukolOid = SupervisorAlviliaCore.DejKlicDataInfa(typeof(Ukol));
+			int ukolOid = SupervisorKlasikCore.DejKlicDataInfa(typeof(Ukol));
 			foreach (IAXDataDescription i in tabulka.SelectedDataObjects)
             {
 				bool? archivni = null;
@@ -500,7 +500,7 @@ namespace Alvilia.Aplikace
 							// to the new type.
 							vedlej.GUID.Delete();
 							vedlej.GUID = aktivita.GUID;
-							vedlej.GUID.DataInfo = SupervisorAlviliaCore.DejDataInfo(typ, vedlej.Session);
+							vedlej.GUID.DataInfo = SupervisorKlasikCore.DejDataInfo(typ, vedlej.Session);
 							// The GUID is detached from the old activity before that activity is
 							// deleted, so deleting it does not take the shared GUID with it.
 							aktivita.GUID = null;

@@ -138,7 +138,7 @@ namespace Alvilia.Aplikace
 			{
 				if (typeof(Doklad).IsAssignableFrom(proData.DataType))
 				{
-					var klictypu = SupervisorAlviliaCore.DejKlicDataInfa(proData.DataType);
+					var klictypu = SupervisorKlasikCore.DejKlicDataInfa(proData.DataType);
 
 					if (proData.DataType == typeof(DodaciList) && proData.GetValue<TypDodacihoListuEnum>("Typ", TypDodacihoListuEnum.DodaciList, true) == TypDodacihoListuEnum.Prodejka)
 					{
@@ -215,7 +215,7 @@ namespace Alvilia.Aplikace
 			// combined with OR.
 			if (jakoClen == "Subjekt")
 			{
-				var osobaDataInfo = SupervisorAlviliaCore.DejKlicDataInfa(typeof(Osoba));
+				var osobaDataInfo = SupervisorKlasikCore.DejKlicDataInfa(typeof(Osoba));
 
 				if (data is ObjednavkaDosla || data is DodaciList || data is FakturaVystavena || data is Nabidka)
 				{
@@ -265,7 +265,7 @@ namespace Alvilia.Aplikace
 
 					if (p is Firma)
 					{
-						var pobockaDataInfo = SupervisorAlviliaCore.DejKlicDataInfa(typeof(Pobocka));
+						var pobockaDataInfo = SupervisorKlasikCore.DejKlicDataInfa(typeof(Pobocka));
 						info.Criteria = new BinaryOperator("Nadsubjekt.Oid", p.Oid);
 						info.Criteria &= new BinaryOperator("Podsubjekt.GUID.DataInfo.Oid", pobockaDataInfo, BinaryOperatorType.NotEqual);
 					}
@@ -336,12 +336,12 @@ namespace Alvilia.Aplikace
 					{
 						// A template bound to the document's partner takes precedence; a template
 						// with no partner for the same document type is the fallback.
-						sablonaImportuPrijmu = doklad.DatovyProstor.Query<SablonaImportuPrijmuDat>().FirstOrDefault(x => x.Subjekt != null && x.Subjekt.Oid == doklad.Subjekt.Oid && x.TypDokladu == SupervisorAlviliaCore.DejDataInfo(doklad.GetType(), doklad.DatovyProstor.Session));
+						sablonaImportuPrijmu = doklad.DatovyProstor.Query<SablonaImportuPrijmuDat>().FirstOrDefault(x => x.Subjekt != null && x.Subjekt.Oid == doklad.Subjekt.Oid && x.TypDokladu == SupervisorKlasikCore.DejDataInfo(doklad.GetType(), doklad.DatovyProstor.Session));
 					}
 
 					if (sablonaImportuPrijmu == null)
 					{
-						sablonaImportuPrijmu = doklad.DatovyProstor.Query<SablonaImportuPrijmuDat>().FirstOrDefault(x => x.Subjekt == null && x.TypDokladu == SupervisorAlviliaCore.DejDataInfo(doklad.GetType(), doklad.DatovyProstor.Session));
+						sablonaImportuPrijmu = doklad.DatovyProstor.Query<SablonaImportuPrijmuDat>().FirstOrDefault(x => x.Subjekt == null && x.TypDokladu == SupervisorKlasikCore.DejDataInfo(doklad.GetType(), doklad.DatovyProstor.Session));
 					}
 
 					// Matching field and quantity field are both required, because every row needs

@@ -1,4 +1,4 @@
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using DevExpress.Data.Filtering;
 using Torravio.Framework;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Torravio.Framework;
 using System.Windows.Forms;
 using Torravio.Framework.Application;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
             var lst = base.DejMenuAkci(proPrvek);
 
             // With Projekt2010 set, the receipt action is never offered.
-            if (SupervisorAlviliaCore.Projekt2010) return lst;
+            if (SupervisorKlasikCore.Projekt2010) return lst;
 
             // Offered only in the order book itself, not when it is used as a lookup or opened
             // inside a parent form.

@@ -236,14 +236,14 @@ public class ChovaniOsob : ChovaniSubjektu
                 if (ChovaniAplikace.DejFormDetailu(form, typeof(Vydejka)) is FormDokladVydejka df)
                 {
                     df.KlicSubjektu = oid;
-                    string codeVydej = SupervisorAlviliaCore.Nastaveni.KodRadyVydejekPomucky;
+                    string codeVydej = SupervisorKlasikCore.Nastaveni.KodRadyVydejekPomucky;
                     if (string.IsNullOrWhiteSpace(codeVydej))
                     {
                         codeVydej = "VYO";
                     }
                     RadaDokladu radaToUse = null;
 
-                    var datainfoVY = SupervisorAlviliaCore.DejDataInfo(typeof(Vydejka), df.DatovyProstor.Session);
+                    var datainfoVY = SupervisorKlasikCore.DejDataInfo(typeof(Vydejka), df.DatovyProstor.Session);
                     radaToUse = df.DatovyProstor.Query<RadaDokladu>().Where(x => x.TypDokladu != null && x.TypDokladu == datainfoVY && x.UcetniRok.DatumOd.Year == DateTime.Today.Year && x.Rada == codeVydej).FirstOrDefault();
 
                     if (radaToUse != null)
@@ -305,7 +305,7 @@ public class ChovaniOsob : ChovaniSubjektu
             int count = shet.Rows.LastUsedIndex;
             for (int r = 1; r <= count; r++)
             {
-                SupervisorAlviliaCore.ShowWaitWindow(SupervisorAlviliaCore.Translate($"Osoba {r}/{count}"), null);
+                SupervisorKlasikCore.ShowWaitWindow(SupervisorKlasikCore.Translate($"Osoba {r}/{count}"), null);
                 var jmeno = shet.Cells[r, cols["jmeno"]].DisplayText;
                 var prijm = shet.Cells[r, cols["prijmeni"]].DisplayText;
                 var titul = shet.Cells[r, cols["titul"]].DisplayText;
@@ -349,10 +349,10 @@ public class ChovaniOsob : ChovaniSubjektu
 
             // Everything is saved at once at the end; if the save fails, nothing is stored and the
             // list is not reloaded.
-            SupervisorAlviliaCore.ShowWaitWindow(SupervisorAlviliaCore.Translate("Ukládám Číselník"), null);
+            SupervisorKlasikCore.ShowWaitWindow(SupervisorKlasikCore.Translate("Ukládám Číselník"), null);
             if (!ds.Save())
             {
-                SupervisorAlviliaCore.ShowException(ds.Exception);
+                SupervisorKlasikCore.ShowException(ds.Exception);
                 return;
             }
             (sender as AXMenuItem).Form.ReloadData();
@@ -360,13 +360,13 @@ public class ChovaniOsob : ChovaniSubjektu
         }
         catch (Exception ex)
         {
-            SupervisorAlviliaCore.ShowException(ex);
+            SupervisorKlasikCore.ShowException(ex);
             return;
         }
         finally
         {
             // The wait window is hidden on every exit path, including cancel and error.
-            SupervisorAlviliaCore.HideWaitForm();
+            SupervisorKlasikCore.HideWaitForm();
         }
 
     }
@@ -394,8 +394,8 @@ public class ChovaniOsob : ChovaniSubjektu
                             var oids = lis.Select(x => (int)x.Key).Take(3);
                             var pops = ds.Session.Query<Osoba>().Where(x => oids.Contains(x.Oid)).Select(x => x.ThisString).ToList().Aggregate((x, y) => x + ", " + y);
                             var zpr = $"Přejete si sloučit osoby {pops}{(lis.Count > 3 ? $"...({lis.Count})" : null)} do osoby {prvni}?";
-                            if (SupervisorAlviliaCore.ShowDialogMessage(zpr, "Dotaz", SupervisorAlviliaCore.AXDialogButtons.YesNo) ==
-                                SupervisorAlviliaCore.AXDialogResultEnum.Yes)
+                            if (SupervisorKlasikCore.ShowDialogMessage(zpr, "Dotaz", SupervisorKlasikCore.AXDialogButtons.YesNo) ==
+                                SupervisorKlasikCore.AXDialogResultEnum.Yes)
                             {
                                 foreach (var zOsoby in lis)
                                 {
@@ -407,7 +407,7 @@ public class ChovaniOsob : ChovaniSubjektu
                                 }
                                 if (!ds.Save())
                                 {
-                                    SupervisorAlviliaCore.ShowException(ds.Exception);
+                                    SupervisorKlasikCore.ShowException(ds.Exception);
                                 }
                                 else
                                 {

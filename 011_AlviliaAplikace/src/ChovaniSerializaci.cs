@@ -343,7 +343,7 @@ namespace Alvilia.Aplikace
                             .ToList();
 
                         var cil = Serializace.UrciCilNahraniNaAzure();
-                        var nazevCile = SupervisorAlviliaCore.DejNazevDatabazeNebe(cil);
+                        var nazevCile = SupervisorKlasikCore.DejNazevDatabazeNebe(cil);
 
                         // A read-only data space is unlocked just for the save and relocked in
                         // finally, even if saving throws.

@@ -228,7 +228,7 @@ namespace Alvilia.Aplikace
                 // completes.
                 if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Ukladani)
                 {
-                    if (SupervisorKlasik.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
+                    if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
                     {
                         return;
                     }
@@ -263,7 +263,7 @@ namespace Alvilia.Aplikace
                             {
                                 // Only Yes opens the existing transfer; No and Cancel both leave
                                 // it untouched.
-                                if (SupervisorKlasik.ShowDialogMessage($"Převodka stroje na půjčovnu již existuje {zak.PrevodkaNaPujcovnu.ThisString}Opravit?", "", AXDialogButtons.YesNoCancel, AXDialogIcons.None) == AXDialogResultEnum.Yes)
+                                if (SupervisorKlasikCore.ShowDialogMessage($"Převodka stroje na půjčovnu již existuje {zak.PrevodkaNaPujcovnu.ThisString}Opravit?", "", AXDialogButtons.YesNoCancel, AXDialogIcons.None) == AXDialogResultEnum.Yes)
                                 {
                                     ChovaniAplikace.OpravData(typeof(Prevodka), zak.PrevodkaNaPujcovnu.Oid);
                                 }
@@ -333,7 +333,7 @@ namespace Alvilia.Aplikace
             {
                 if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Ukladani)
                 {
-                    if (SupervisorKlasik.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
+                    if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
                     {
                         return;
                     }
@@ -362,7 +362,7 @@ namespace Alvilia.Aplikace
 
                             if (zak.PrevodkaNaServis != null)
                             {
-                                if (SupervisorKlasik.ShowDialogMessage($"Převodka stroje na servis již existuje {zak.PrevodkaNaServis.ThisString}Opravit?", "", AXDialogButtons.YesNoCancel, AXDialogIcons.None) == AXDialogResultEnum.Yes)
+                                if (SupervisorKlasikCore.ShowDialogMessage($"Převodka stroje na servis již existuje {zak.PrevodkaNaServis.ThisString}Opravit?", "", AXDialogButtons.YesNoCancel, AXDialogIcons.None) == AXDialogResultEnum.Yes)
                                 {
                                     if (ChovaniAplikace.OpravData(typeof(Prevodka), zak.PrevodkaNaServis.Oid) is FormDokladPrevodka opr)
                                     {
@@ -432,7 +432,7 @@ namespace Alvilia.Aplikace
                     // must save first.
                     if (formdata is Forms.FormEditovatelneData && ((Forms.FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Ukladani)
                     {
-                        SupervisorKlasik.ShowDialogMessage($"Zakázka nesmí být ve stavu editace", $"Chyba", type: AXDialogIcons.Exclamation);
+                        SupervisorKlasikCore.ShowDialogMessage($"Zakázka nesmí být ve stavu editace", $"Chyba", type: AXDialogIcons.Exclamation);
                         return;
                     }
 
@@ -441,7 +441,7 @@ namespace Alvilia.Aplikace
                     // Only orders marked as warranty repairs can be invoiced this way.
                     if (zak.ZarucniOprava == false)
                     {
-                        SupervisorKlasik.ShowDialogMessage($"Zakázka není záruční oprava", $"Chyba", type: AXDialogIcons.Exclamation);
+                        SupervisorKlasikCore.ShowDialogMessage($"Zakázka není záruční oprava", $"Chyba", type: AXDialogIcons.Exclamation);
                         return;
                     }
 
@@ -460,7 +460,7 @@ namespace Alvilia.Aplikace
                     }
                     else
                     {
-                        if (SupervisorKlasik.ShowDialogMessage($"Záruka již fakturována dokladem {(zak?.FakturaZarucniOpravy)?.ThisString}.{System.Environment.NewLine}Opravit?", "Faktura již existuje", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
+                        if (SupervisorKlasikCore.ShowDialogMessage($"Záruka již fakturována dokladem {(zak?.FakturaZarucniOpravy)?.ThisString}.{System.Environment.NewLine}Opravit?", "Faktura již existuje", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
                         {
                             if (ChovaniAplikace.DejFormDetailu(formdata, typeof(FakturaVystavena)) is FormDokladFakturaVystavena detailzak)
                             {
@@ -509,7 +509,7 @@ namespace Alvilia.Aplikace
 
         private void VystavFV_Clicked(object sender, System.EventArgs e)
         {
-            SupervisorKlasik.ShowDialogMessage($"xxx", "");
+            SupervisorKlasikCore.ShowDialogMessage($"xxx", "");
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ namespace Alvilia.Aplikace
                             if (formedit.DataSpace.Save(true) == false)
                             {
                                 zavritform = false;
-                                SupervisorKlasik.ShowException(formedit.DataSpace.Exception);
+                                SupervisorKlasikCore.ShowException(formedit.DataSpace.Exception);
                                 return;
                             }
                         }
@@ -562,7 +562,7 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            if (SupervisorKlasik.ShowDialogMessage($"Zakázka již vyúčtována dokladem {(zak?.DL)?.ThisString}.{System.Environment.NewLine}Opravit?", "DL již existuje", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
+                            if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka již vyúčtována dokladem {(zak?.DL)?.ThisString}.{System.Environment.NewLine}Opravit?", "DL již existuje", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
                             {
                                 if (ChovaniAplikace.DejFormDetailu(formdata, typeof(DodaciList)) is FormDokladDodListu detailzak)
                                 {
@@ -601,7 +601,7 @@ namespace Alvilia.Aplikace
                         {
                             if (formedit.DataSpace.Save(true) == false)
                             {
-                                SupervisorKlasik.ShowException(formedit.DataSpace.Exception);
+                                SupervisorKlasikCore.ShowException(formedit.DataSpace.Exception);
                                 return;
                             }
                         }
@@ -624,7 +624,7 @@ namespace Alvilia.Aplikace
                         else
                         {
                             // Only Yes opens the existing invoice for editing.
-                            if (SupervisorKlasik.ShowDialogMessage($"Zakázka již vyúčtována fakturou {(zak?.Faktura)?.ThisString}.{System.Environment.NewLine}Opravit?", "FakturaL již existuje", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
+                            if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka již vyúčtována fakturou {(zak?.Faktura)?.ThisString}.{System.Environment.NewLine}Opravit?", "FakturaL již existuje", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
                             {
                                 if (ChovaniAplikace.DejFormDetailu(form, typeof(FakturaVystavena)) is FormDokladFakturaVystavena detailzak)
                                 {

@@ -24,7 +24,7 @@ namespace Alvilia.Aplikace
             
             if(jakoClen == "BankovniUcet")
             {
-                info.Criteria = new BinaryOperator("Subjekt.Oid", SupervisorAlviliaCore.FirmaMajiteleLicence.Oid);       
+                info.Criteria = new BinaryOperator("Subjekt.Oid", SupervisorKlasikCore.FirmaMajiteleLicence.Oid);       
             }
             base.NastavHledacek(info, zPrvku, jakoClen, data);
         }
@@ -228,7 +228,7 @@ namespace Alvilia.Aplikace
                                             chyba = false;
                                             try
                                             {
-                                                var datainfoFV = SupervisorAlviliaCore.DejDataInfo(typeof(ZalohaVystavena), space.Session);
+                                                var datainfoFV = SupervisorKlasikCore.DejDataInfo(typeof(ZalohaVystavena), space.Session);
                                                 ZalohaVystavena FV = null;
 
                                                 // Only series "K1" whose accounting year covers the

@@ -166,7 +166,7 @@ namespace Alvilia.Aplikace
 
 				// The dispatch-slip action exists only when the application setting allows it;
 				// otherwise tlacitkoVydejka stays null and the menu update skips it.
-				if(SupervisorAlviliaCore.Nastaveni.Akce_OD_VytvoreniVY)
+				if(SupervisorKlasikCore.Nastaveni.Akce_OD_VytvoreniVY)
 				{
 					tlacitkoVydejka = PridejTlacitkoAkce("VystavitVY", this.tlacitkoVydejka_Clicked, null);
 					tlacitkoVydejka.Enabled = true;
@@ -733,7 +733,7 @@ namespace Alvilia.Aplikace
 
 					if (j != null)
 					{
-						if (SupervisorAlviliaCore.Nastaveni.NacitatStavyRadkuOD)
+						if (SupervisorKlasikCore.Nastaveni.NacitatStavyRadkuOD)
 						{
 							if (j.NacitamKDispozici)
 							{

@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
         {
             base.GenerujMenu();
 
-            if (SupervisorAlviliaCore.Projekt2010)
+            if (SupervisorKlasikCore.Projekt2010)
             {
                 return;
             }

@@ -43,7 +43,7 @@ namespace Alvilia.Aplikace
                 SupervisorCore.ShowWaitWindow("Probíhá znovunačtení objednávek", null);
                 Collection.Filters.SystemFilters["filtrkvybaveni"] = DejDiltrAkce();
                 SupervisorCore.HideWaitForm();
-                if (SupervisorAlviliaCore.JeBrirovan) { // pokud je Brirovan, pošli data o skladu do média Ypsilon.
+                if (SupervisorKlasikCore.JeBrirovan) { // pokud je Brirovan, pošli data o skladu do média Ypsilon.
                     // The two exports run in order, catalogue before stock; Wait inside Task.Run
                     // blocks only a pool thread, and any fault surfaces through the outer await
                     // into the catch.

@@ -71,7 +71,7 @@ namespace Alvilia.Aplikace
             {
                 // Starts in the Faktury subfolder of the configured import directory, and the
                 // filter offers only CSV files whose name contains "Najem".
-                dlg.InitialDirectory = string.Format("{0}\\Faktury", SupervisorAlviliaCore.Nastaveni.Importy);
+                dlg.InitialDirectory = string.Format("{0}\\Faktury", SupervisorKlasikCore.Nastaveni.Importy);
                 dlg.Title = "Soubor s nájemci";
                 dlg.Filter = "CSV soubory (*najem*.csv) | *Najem*.csv";
                 dlg.DefaultExt = "CSV";

@@ -583,7 +583,7 @@ namespace Alvilia.Aplikace
             {
                 SupervisorCore.ShowWaitWindow("Nahrávám katalog na eshop");
 
-                if (SupervisorAlviliaCore.IcoMajiteleLicence == "06668496") //eshop binargon
+                if (SupervisorKlasikCore.IcoMajiteleLicence == "06668496") //eshop binargon
                     ExportProduktu.ExportKataloguNordadex();
   
             }

@@ -13,7 +13,7 @@ using System.Text;
 using System.Windows.Forms;
 using static Torravio.Framework.Application.AXControl;
 using static Alvilia.Aplikace.UIDialogs.FotkyObjektuEditor;
-using static SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {
@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
 
             // Picking buttons appear only when this setting is on; otherwise the fields stay null
             // and their handlers are never wired.
-            if (SupervisorAlviliaCore.Nastaveni.Akce_OD_VychystaniProduktu)
+            if (SupervisorKlasikCore.Nastaveni.Akce_OD_VychystaniProduktu)
             {
                 TlacitkoHromadnaRezervace = PridejTlacitkoAkce("Vyzvat k odběru", TlacitkoHromadnaRezervace_Clicked, "Announcement");
                 TlacitkoHromadnaRezervace.ImageVisibility = AXImageVisibilityEnum.Both;
@@ -62,14 +62,14 @@ namespace Alvilia.Aplikace
                 tlacitkoVlastniPreprava.ImageVisibility = AXImageVisibilityEnum.Both;
                 tlacitkoVlastniPreprava.Enabled = true;
             }
-            if (SupervisorAlviliaCore.Nastaveni.Akce_OD_KontrolaStavuNevybavenychObjednavek)
+            if (SupervisorKlasikCore.Nastaveni.Akce_OD_KontrolaStavuNevybavenychObjednavek)
             {
                 TlacitkoHromadnéWorkflow = PridejTlacitkoAkce("Zkontrolovat stavy nevybavených objednávek", TlacitkoHromadnéWorkflow_Clicked, "Convert");
                 TlacitkoHromadnéWorkflow.ImageVisibility = AXImageVisibilityEnum.Both;
                 TlacitkoHromadnéWorkflow.Enabled = true;
             } 
             // Left out when the form is used as a lookup.
-            if (SupervisorAlviliaCore.Nastaveni.Akce_OD_KontrolaCiselHsObj && !FormJakoHledacek)
+            if (SupervisorKlasikCore.Nastaveni.Akce_OD_KontrolaCiselHsObj && !FormJakoHledacek)
             {
                 TlacitkoKontrolaCiselHsObj = PridejTlacitkoAkce("Zkontrolovat čísla HS_Obj", TlacitkoKontrolaCiselHsObj_Clicked, "outlook%20inspired/spellcheck");
                 TlacitkoKontrolaCiselHsObj.ImageVisibility = AXImageVisibilityEnum.Both;

@@ -3,7 +3,7 @@ using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
 using System.Security.Claims;
 using System.Windows.Forms;
-using static SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

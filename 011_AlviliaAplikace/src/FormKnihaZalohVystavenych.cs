@@ -4,7 +4,7 @@ using Alvilia.Aplikace.Forms;
 using System;
 using System.Security.Claims;
 using System.Windows.Forms;
-using static SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

@@ -4,7 +4,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
-using SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using Alvilia.Komunikace.Core;
 using System;
 using System.Security.Claims;
 using System.Windows.Forms;
-using static SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

@@ -7,7 +7,7 @@ using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

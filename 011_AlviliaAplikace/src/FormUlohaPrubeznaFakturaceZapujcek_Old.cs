@@ -101,7 +101,7 @@ namespace Alvilia.Aplikace
             };
             checkboxPouzeDL.Checked = false;
             // A setting can make DL-only the default.
-            if (SupervisorAlviliaCore.Nastaveni.PriVyuctovaniNenabizetFV)
+            if (SupervisorKlasikCore.Nastaveni.PriVyuctovaniNenabizetFV)
             {
                 checkboxPouzeDL.Checked = true;
             }
@@ -171,9 +171,9 @@ namespace Alvilia.Aplikace
             };
             // The copy count from settings is used only above one; any lower or zero setting gives
             // one copy.
-            if (SupervisorAlviliaCore.Nastaveni.PriVyuctovanKopiiFV > 1)
+            if (SupervisorKlasikCore.Nastaveni.PriVyuctovanKopiiFV > 1)
             {
-                spinPocetVytiskuFV.Data = SupervisorAlviliaCore.Nastaveni.PriVyuctovanKopiiFV;
+                spinPocetVytiskuFV.Data = SupervisorKlasikCore.Nastaveni.PriVyuctovanKopiiFV;
             }
             else
             {

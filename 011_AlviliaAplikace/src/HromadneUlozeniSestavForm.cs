@@ -61,9 +61,9 @@ namespace Alvilia.Aplikace
 		/// Field initializers run at construction, so the default period is the current payroll
 		/// closing at the moment the form is created.
 		/// </summary>
-		public int AktualniMesic = SupervisorAlviliaCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+		public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
 
-		public int AktualniRok = SupervisorAlviliaCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+		public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
 
 		public HromadneUlozeniSestavForm(AXFormTask task = null)
 	: base(task)

@@ -1,4 +1,4 @@
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using Torravio.Framework;
 using Alvilia.Aplikace.Forms;
 

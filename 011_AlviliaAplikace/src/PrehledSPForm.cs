@@ -137,8 +137,8 @@ namespace Alvilia.Aplikace
         public int MesicTisku;
         public int RokTisku;
 
-        public int AktualniMesic = SupervisorAlviliaCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-        public int AktualniRok = SupervisorAlviliaCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
 
         public int zaRok = 2021;
 
@@ -147,21 +147,21 @@ namespace Alvilia.Aplikace
         List<MujZamestnanec> ZamestnanciSeSlevou = new List<MujZamestnanec>();
         List<MujZamestnanec> ZamestnanciSlevaDuchodce = new List<MujZamestnanec>();
         Soucet Soucty = new Soucet();
-        Firma firma = SupervisorAlviliaCore.FirmaMajiteleLicence;
-        public string Company_Name { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Nazev;
-        public string Company_ID { get; set; } = SupervisorAlviliaCore.IcoMajiteleLicence;
+        Firma firma = SupervisorKlasikCore.FirmaMajiteleLicence;
+        public string Company_Name { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Nazev;
+        public string Company_ID { get; set; } = SupervisorKlasikCore.IcoMajiteleLicence;
         public string ZamestnaniMalehoRozsahu { get; set; } = "N";
-        public string Company_Street { get; set; } = PostovniAdresa.UrciUlici(SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Ulice);
-        public string Company_Street_Number { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Ulice.Split(' ').LastOrDefault();
-        public string Company_City { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Obec;
-        public string Company_Postal_Code { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.PSC;
+        public string Company_Street { get; set; } = PostovniAdresa.UrciUlici(SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice);
+        public string Company_Street_Number { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice.Split(' ').LastOrDefault();
+        public string Company_City { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec;
+        public string Company_Postal_Code { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC;
         public string Company_VS
         {
             get { return Hlavicka.VariabilniSymbol; }
         }
-        public string Company_Country { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Zeme?.Kod ?? "CZ";
+        public string Company_Country { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Zeme?.Kod ?? "CZ";
         public string Company_ICO { get; set; }
-        string icoFirmy = SupervisorAlviliaCore.IcoMajiteleLicence;
+        string icoFirmy = SupervisorKlasikCore.IcoMajiteleLicence;
 
         private static string koduloziste = "komunikaceSP";
 

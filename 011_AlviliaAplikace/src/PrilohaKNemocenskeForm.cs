@@ -5,12 +5,11 @@ using Torravio.Framework.Application;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Properties;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using Svg;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SupervisorKlasikCore.XPO_DB.Poradce_OSVČ;
 using System.Xml.Serialization;
 using static Alvilia.Aplikace.PrilohaKNemocenskeForm;
 

@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using SupervisorKlasikCore;
-using SupervisorKlasikCore.Report;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 

@@ -10,7 +10,7 @@ using Torravio.Framework.Application;
 using SupervisorCore = Torravio.Framework.SupervisorCore;
 
 using Alvilia.Aplikace.Forms;
-using Supervisor = SupervisorAlviliaCore;
+using Supervisor = Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

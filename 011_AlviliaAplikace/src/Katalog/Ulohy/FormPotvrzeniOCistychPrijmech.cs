@@ -7,7 +7,7 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Drawing;
 using DevExpress.XtraReports.UI;
 using Alvilia.Aplikace.Forms;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System;
 using System.Collections;
 using System.ComponentModel.Design;

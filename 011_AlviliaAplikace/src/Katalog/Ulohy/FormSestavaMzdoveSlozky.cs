@@ -8,7 +8,6 @@ using DevExpress.Data;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Forms;
-using SupervisorKlasikCore.Models;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy;
 

@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             if(aktualniRok != null)
             {
                 defaultRada = DatovyProstor.Query<RadaDokladu>().AddWherePart(Role.RolePrihlasenehouzivatele.DejCriteriaProCteniRad(typeof(PokladniDoklad), aktualniRok.Oid)
-                    ).FirstOrDefault(x => x.UcetniRok == aktualniRok && x.TypDokladu.Oid == SupervisorAlviliaCore.DejKlicDataInfa(typeof(PokladniDoklad)));
+                    ).FirstOrDefault(x => x.UcetniRok == aktualniRok && x.TypDokladu.Oid == SupervisorKlasikCore.DejKlicDataInfa(typeof(PokladniDoklad)));
             }
 
             this.LookupControlRada = new AXLookUpControl((Torravio.Framework.AXForm)this, "LookupControlRada") { Caption = "Pokladní řada", Enabled = true };
@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 // The variable shadows the defaultRada field. The field keeps the series of the
                 // initial year, and that is the value the series variant restores on switching.
                 var defaultRada = DatovyProstor.Query<RadaDokladu>().AddWherePart(Role.RolePrihlasenehouzivatele.DejCriteriaProCteniRad(typeof(PokladniDoklad), rok.Oid)
-                    ).FirstOrDefault(x => x.UcetniRok == rok && x.TypDokladu.Oid == SupervisorAlviliaCore.DejKlicDataInfa(typeof(PokladniDoklad)));
+                    ).FirstOrDefault(x => x.UcetniRok == rok && x.TypDokladu.Oid == SupervisorKlasikCore.DejKlicDataInfa(typeof(PokladniDoklad)));
 
                 LookupControlRada.Data = defaultRada;
             }
@@ -137,7 +137,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// </summary>
         private void LookupControlRada_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
-            DataInfo dataInfo = SupervisorAlviliaCore.DejDataInfo(typeof(PokladniDoklad));
+            DataInfo dataInfo = SupervisorKlasikCore.DejDataInfo(typeof(PokladniDoklad));
             e.Criteria = new DevExpress.Data.Filtering.BinaryOperator("TypDokladu.Oid", dataInfo.Oid);
             UcetniRok rok = LookupControlRok.Data as UcetniRok;
             if (rok != null)

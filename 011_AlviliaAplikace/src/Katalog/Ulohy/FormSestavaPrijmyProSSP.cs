@@ -8,7 +8,7 @@ using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

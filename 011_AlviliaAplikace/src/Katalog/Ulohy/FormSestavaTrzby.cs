@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
     private void FormSestavaTrzby_CustomLookupCriteria(object sender, CustomCriteriaEventArgs e)
     {
       int klicTypuDokladu;
-      klicTypuDokladu = SupervisorAlviliaCore.DejKlicDataInfa(typeof(DodaciList));
+      klicTypuDokladu = SupervisorKlasikCore.DejKlicDataInfa(typeof(DodaciList));
       e.Criteria = new BinaryOperator("TypDokladu.Oid", klicTypuDokladu);
     }
 

@@ -61,7 +61,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy {
             // The series lookup narrows to the chosen fiscal year, if any.
             var ucetnirok = this.Podminky.DejHotnotuPodminy<UcetniRok>("ucetnirok");
 
-            List<int> dataInfos = SupervisorAlviliaCore.DejDataInfos().Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
+            List<int> dataInfos = SupervisorKlasikCore.DejDataInfos().Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                 .Select(x => x.Oid).ToList();
 
             if (ucetnirok != null)
@@ -87,7 +87,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy {
 
             // Without a year, the candidates are every DataInfo whose object type derives from
             // Doklad.
-            IEnumerable<int> dataInfos = SupervisorAlviliaCore.DejDataInfos().Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
+            IEnumerable<int> dataInfos = SupervisorKlasikCore.DejDataInfos().Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                 .Select(x => x.Oid).ToList();
 
             if (ucetnirok != null)
@@ -98,7 +98,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy {
             }
             else
             {
-                dataInfos = SupervisorAlviliaCore.DejDataInfos().Where(x =>
+                dataInfos = SupervisorKlasikCore.DejDataInfos().Where(x =>
                     typeof(Doklad).IsAssignableFrom(x.ObjectDataType)).Select(x => x.Oid).ToList();
             }
 

@@ -10,7 +10,7 @@ using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using MimeKit;
 using System.Net.Mail;
 using DevExpress.Xpo.DB;

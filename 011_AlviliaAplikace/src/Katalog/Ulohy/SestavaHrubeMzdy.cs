@@ -13,7 +13,7 @@ using Alvilia.Aplikace.Sestavy;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System.Data;
 using DevExpress.Data.PLinq;
 using System.Collections.Generic;

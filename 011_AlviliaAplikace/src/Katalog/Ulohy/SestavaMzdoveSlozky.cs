@@ -11,7 +11,7 @@ using Alvilia.Aplikace.Sestavy;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using DevExpress.Data.PLinq;
 using DevExpress.Data;
 using SkiaSharp;

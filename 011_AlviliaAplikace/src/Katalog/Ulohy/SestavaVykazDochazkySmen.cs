@@ -1,8 +1,7 @@
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using SupervisorKlasikCore;
-using SupervisorKlasikCore.Katalogy;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 

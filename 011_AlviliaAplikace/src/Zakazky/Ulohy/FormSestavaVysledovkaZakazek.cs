@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
         private void rada_CustomLookupCriteria(object sender, CustomCriteriaEventArgs e)
         {
             var rok = Podminky.DejHotnotuPodminy<UcetniRok>("ucetnirok");
-            var oidDokladu = SupervisorAlviliaCore.DejDataInfos()
+            var oidDokladu = SupervisorKlasikCore.DejDataInfos()
                 .Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                 .Select(x => x.Oid)
                 .ToList();
@@ -96,7 +96,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
         {
             var rok = Podminky.DejHotnotuPodminy<UcetniRok>("ucetnirok");
 
-            IEnumerable<int> ii = SupervisorAlviliaCore.DejDataInfos()
+            IEnumerable<int> ii = SupervisorKlasikCore.DejDataInfos()
                             .Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                             .Select(x => x.Oid)
                             .ToList();
@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
 
             }
             else {
-                ii = SupervisorAlviliaCore.DejDataInfos()
+                ii = SupervisorKlasikCore.DejDataInfos()
                            .Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                            .Select(x => x.Oid)
                            .ToList();

@@ -4,7 +4,7 @@ using System.Linq;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using SupervisorKlasikCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {

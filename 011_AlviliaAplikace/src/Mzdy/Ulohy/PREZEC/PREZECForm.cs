@@ -76,13 +76,13 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
         private readonly List<PrezecZamestnanecDto> zamestnanci = new List<PrezecZamestnanecDto>();
         private int zobrazenyZamestnanec = -1; // Pořadí položky v total grid
 
-        public string Company_Name { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Nazev;
-        public string Company_ID { get; set; } = SupervisorAlviliaCore.IcoMajiteleLicence;
-        public string Company_Street { get; set; } = PostovniAdresa.UrciUlici(SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo);
-        public string Company_Street_Number { get; set; } = PostovniAdresa.UrciCisloDomu(SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo);
-        public string Company_City { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Obec;
-        public string Company_Postal_Code { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.PSC;
-        public string Company_Country { get; set; } = SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Zeme?.Kod ?? "CZ";
+        public string Company_Name { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Nazev;
+        public string Company_ID { get; set; } = SupervisorKlasikCore.IcoMajiteleLicence;
+        public string Company_Street { get; set; } = PostovniAdresa.UrciUlici(SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo);
+        public string Company_Street_Number { get; set; } = PostovniAdresa.UrciCisloDomu(SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo);
+        public string Company_City { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec;
+        public string Company_Postal_Code { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC;
+        public string Company_Country { get; set; } = SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Zeme?.Kod ?? "CZ";
         public string Company_VS { get; set; }
 
         public PREZECForm(AXFormTask task = null)
