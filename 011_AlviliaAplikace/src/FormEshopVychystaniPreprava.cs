@@ -13,10 +13,7 @@ using DevExpress.XtraPrinting;
 using System.Drawing.Design;
 using BalikoBot;
 using System.Net.NetworkInformation;
-using Torravio.Framework.Debug;
-using Alvilia.Aplikace.Reporting;
 using DevExpress.XtraPrinting.Native;
-using Torravio.Framework.Storage;
 using Alvilia.Aplikace.Forms;
 using System.Drawing.Drawing2D;
 using DevExpress.Data.Filtering;
@@ -46,7 +43,7 @@ namespace Alvilia.Aplikace
                 SupervisorCore.ShowWaitWindow("Probíhá znovunačtení objednávek", null);
                 Collection.Filters.SystemFilters["filtrkvybaveni"] = DejDiltrAkce();
                 SupervisorCore.HideWaitForm();
-                if (SupervisorAlviliaCore.JeBrirovan) { // pokud je Brirovan, pošli data o skladu do média Ypsilon.
+                if (SupervisorKlasikCore.JeBrirovan) { // pokud je Brirovan, pošli data o skladu do média Ypsilon.
                     // The two exports run in order, catalogue before stock; Wait inside Task.Run
                     // blocks only a pool thread, and any fault surfaces through the outer await
                     // into the catch.

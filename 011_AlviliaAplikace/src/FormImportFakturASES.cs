@@ -1,10 +1,6 @@
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Designer;
-using Torravio.Framework.Forms;
-using Alvilia.Aplikace.ReportData;
-using Alvilia.Grafika;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraReports.UI;
 using System.Windows.Forms;
@@ -21,7 +17,7 @@ namespace Alvilia.Aplikace
     /// Imports rent invoices from a spreadsheet export: choosing the file checks its header and
     /// counts invoices, and the button runs the import.
     /// </summary>
-    public class FormImportFakturASES : FormAlvilia
+    public class FormImportFakturASES : FormKlasik
     {
         private AXTextDataField TxtBoxJmenoSouboru;
         private AXTextDataField txtPocetFakturVsouboru;
@@ -75,7 +71,7 @@ namespace Alvilia.Aplikace
             {
                 // Starts in the Faktury subfolder of the configured import directory, and the
                 // filter offers only CSV files whose name contains "Najem".
-                dlg.InitialDirectory = string.Format("{0}\\Faktury", SupervisorAlviliaCore.Nastaveni.Importy);
+                dlg.InitialDirectory = string.Format("{0}\\Faktury", SupervisorKlasikCore.Nastaveni.Importy);
                 dlg.Title = "Soubor s nájemci";
                 dlg.Filter = "CSV soubory (*najem*.csv) | *Najem*.csv";
                 dlg.DefaultExt = "CSV";

@@ -1,11 +1,7 @@
-using Torravio.Core;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Aplikace.Reporting.Dialogs;
-using Alvilia.Aplikace.UIDialogs;
 using Octokit;
 using SkiaSharp;
 
@@ -16,9 +12,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using static Torravio.Framework.Application.AXControl;
-using static Torravio.Framework.Application.AXForm3;
 using static Alvilia.Aplikace.UIDialogs.FotkyObjektuEditor;
-using static SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {
@@ -51,7 +46,7 @@ namespace Alvilia.Aplikace
 
             // Picking buttons appear only when this setting is on; otherwise the fields stay null
             // and their handlers are never wired.
-            if (SupervisorAlviliaCore.Nastaveni.Akce_OD_VychystaniProduktu)
+            if (SupervisorKlasikCore.Nastaveni.Akce_OD_VychystaniProduktu)
             {
                 TlacitkoHromadnaRezervace = PridejTlacitkoAkce("Vyzvat k odběru", TlacitkoHromadnaRezervace_Clicked, "Announcement");
                 TlacitkoHromadnaRezervace.ImageVisibility = AXImageVisibilityEnum.Both;
@@ -67,14 +62,14 @@ namespace Alvilia.Aplikace
                 tlacitkoVlastniPreprava.ImageVisibility = AXImageVisibilityEnum.Both;
                 tlacitkoVlastniPreprava.Enabled = true;
             }
-            if (SupervisorAlviliaCore.Nastaveni.Akce_OD_KontrolaStavuNevybavenychObjednavek)
+            if (SupervisorKlasikCore.Nastaveni.Akce_OD_KontrolaStavuNevybavenychObjednavek)
             {
                 TlacitkoHromadnéWorkflow = PridejTlacitkoAkce("Zkontrolovat stavy nevybavených objednávek", TlacitkoHromadnéWorkflow_Clicked, "Convert");
                 TlacitkoHromadnéWorkflow.ImageVisibility = AXImageVisibilityEnum.Both;
                 TlacitkoHromadnéWorkflow.Enabled = true;
             } 
             // Left out when the form is used as a lookup.
-            if (SupervisorAlviliaCore.Nastaveni.Akce_OD_KontrolaCiselHsObj && !FormJakoHledacek)
+            if (SupervisorKlasikCore.Nastaveni.Akce_OD_KontrolaCiselHsObj && !FormJakoHledacek)
             {
                 TlacitkoKontrolaCiselHsObj = PridejTlacitkoAkce("Zkontrolovat čísla HS_Obj", TlacitkoKontrolaCiselHsObj_Clicked, "outlook%20inspired/spellcheck");
                 TlacitkoKontrolaCiselHsObj.ImageVisibility = AXImageVisibilityEnum.Both;

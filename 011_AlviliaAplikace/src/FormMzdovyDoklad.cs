@@ -1,12 +1,11 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.UIControls;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Security.Claims;
 using System.Windows.Forms;
-using static SupervisorAlviliaCore;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace
 {

@@ -7,7 +7,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty;
 using Torravio.Graphics;
 
 
@@ -17,7 +16,7 @@ namespace Alvilia.Aplikace
     /// Screen for billing rentals up to a date. Selecting builds a fixed list, and issuing bills
     /// the ticked rows once.
     /// </summary>
-    public class FormUlohaPrubeznaFakturaceZapujcek_Old : FormAlvilia
+    public class FormUlohaPrubeznaFakturaceZapujcek_Old : FormKlasik
     {
         #region Properties
         private AXCheckBoxControl checkboxPrubezna;
@@ -102,7 +101,7 @@ namespace Alvilia.Aplikace
             };
             checkboxPouzeDL.Checked = false;
             // A setting can make DL-only the default.
-            if (SupervisorAlviliaCore.Nastaveni.PriVyuctovaniNenabizetFV)
+            if (SupervisorKlasikCore.Nastaveni.PriVyuctovaniNenabizetFV)
             {
                 checkboxPouzeDL.Checked = true;
             }
@@ -172,9 +171,9 @@ namespace Alvilia.Aplikace
             };
             // The copy count from settings is used only above one; any lower or zero setting gives
             // one copy.
-            if (SupervisorAlviliaCore.Nastaveni.PriVyuctovanKopiiFV > 1)
+            if (SupervisorKlasikCore.Nastaveni.PriVyuctovanKopiiFV > 1)
             {
-                spinPocetVytiskuFV.Data = SupervisorAlviliaCore.Nastaveni.PriVyuctovanKopiiFV;
+                spinPocetVytiskuFV.Data = SupervisorKlasikCore.Nastaveni.PriVyuctovanKopiiFV;
             }
             else
             {

@@ -1,19 +1,14 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Serialization;
 using Torravio.Model;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using MimeKit;
 using System.IO.Compression;
 using System.Net.Http;
-using Klasik.Dokumenty.Core;
 using MimeKit.IO;
 using Octokit;
 using Pdf = DevExpress.XtraPrinting.Pdf;
-using static Torravio.Framework.AXSerializationHelper;
-using static Torravio.Framework.Application.AXContainerBase;
-using static Torravio.Framework.Application.AXWindow;
 
 namespace Alvilia.Aplikace;
 

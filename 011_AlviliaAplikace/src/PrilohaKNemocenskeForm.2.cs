@@ -2,24 +2,13 @@ namespace Alvilia.Aplikace;
 
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Storage.Filtering.Operand;
 using DevExpress.Data.Filtering;
-using Alvilia.Aplikace.Core.Kniha;
-using Alvilia.Aplikace.Filtry.Kniha;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.SzrUmlCommon;
-using Alvilia.Aplikace.Type_Libraries;
-using Alvilia.Aplikace.Type_Libraries.Ucetnictvi;
-using Klasik.Dokumenty.Core.Definice;
-using Alvilia.Komunikace.Core.Zpravy;
-using Alvilia.Komunikace.VREP;
-using Klasik.Statistiky.CSU;
 using System;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using VREPFunctions = Alvilia.Aplikace.Type_Libraries.VREPFunctions;
 
 
 public partial class PrilohaKNemocenskeForm : FormSestavaTyp2<MzdovaSlozka>

@@ -1,10 +1,8 @@
-using Torravio.Framework.Aplikace;
 using Torravio.Framework.Application;
 using DevExpress.Pdf;
 using DevExpress.Xpo;
 using DevExpress.XtraPdfViewer;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Utility;
 using Microsoft.Win32;
 using MimeKit;
 using Svg.Skia;
@@ -20,78 +18,6 @@ namespace Alvilia.Aplikace
 {
     public partial class PrilohaKNemocenskeForm : FormSestavaTyp2<MzdovaSlozka>
     {
-        #region AXDataField
-
-        private AXTextDataField ZamestnanecCislo;
-        private AXLookUpControl ZamestnanecHledacek;
-
-        private AXTextDataField CisloRozhodnuti;
-        private AXRadioEdit A_VDenVznikuPracoval;
-        private AXTextDataField A_Hodin;
-        private AXTextDataField A_Smena_Hodin;
-        private AXTextDataField B_Prijem;
-        private AXRadioEdit C_Pobira_Duchod;
-        private AXComboEdit C_Druh;
-        private AXRadioEdit D_Je_Studentem;
-        private AXRadioEdit D_Zamestnan_O_Prazdninach;
-        private AXRadioEdit E_Zamestnan_Na_Dobu_Prac_Volna;
-        private AXRadioEdit F_Pracovni_Volno_Bez_Nahrady;
-        private AXDateTimeDataField FOd;
-        private AXDateTimeDataField FDo;
-        private AXRadioEdit G_PPM;
-        private AXDateTimeDataField G_Datum_Narozeni;
-        private AXTextDataField G_nereduk_denni_zaklad;
-        private AXRadioEdit H_Tehotenstvi;
-        private AXDateTimeDataField H_DatumNaJinouPraci;
-        private AXRadioEdit I_Exekuce;
-        private AXRadioEdit I_Insolvence;
-        private AXTextDataField JmenoPracovnika;
-        private AXTextDataField Telefon;
-        private AXTextDataField Email;
-        private AXTextDataField VyplnenoKde;
-        private AXDateTimeDataField VyplnenoDne;
-        private AXViewerControl TabulkaPrijem;
-
-        private AXCheckBoxControl NaUcetCR;
-        private AXCheckBoxControl NaUcetZahranici;
-        private AXCheckBoxControl Poukazkou;
-        private AXCheckBoxControl Hotovost;
-        private AXTextDataField Predcisli;
-        private AXTextDataField CisloUctu;
-        private AXTextDataField KodBanky;
-        private AXTextDataField SpecifickySymbol;
-        private AXTextDataField IBAN;
-
-        private AXTextDataField TypID;
-        private AXTextDataField KodID;
-        private AXTextDataField NazevUctuPrijemce;
-        private AXTextDataField NazevPeneznihoUstavu;
-        private AXTextDataField CisloUctuZahranicniBanky;
-        private AXTextDataField UliceBanky;
-        private AXTextDataField CisloDomuBanky;
-        private AXTextDataField CisloOrientacniBanky;
-        private AXTextDataField ObecBanky;
-        private AXTextDataField PSCBanky;
-        private AXTextDataField StatBanky;
-        private AXTextDataField UlicePoukazky;
-        private AXTextDataField CisloDomuPoukazky;
-        private AXTextDataField CisloOrientacniPoukazky;
-        private AXTextDataField ObecPoukazky;
-        private AXTextDataField PSCPoukazky;
-
-
-        #endregion
-
-        private IList listData;
-
-        #region Private fields
-        private Pracovnik MujZamestnanec;
-        private PlatebniUdaje MojePlatebniUdaje;
-        public List<Nemocenska> Nemocenske;
-        public List<ZapocitatelnyPrijem> Prijmy;
-        #endregion
-
-
         /// <summary>
         /// Copies a saved attachment into the form: text values fall back to an empty string when
         /// null, and the payment details go into MojePlatebniUdaje before the controls are filled

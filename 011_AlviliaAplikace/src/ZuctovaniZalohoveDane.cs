@@ -4,7 +4,6 @@ namespace Alvilia.Aplikace
     using Torravio.Framework.Application;
     using DevExpress.Data.Filtering;
     using DevExpress.Xpo;
-    using global::DBData;
     using Alvilia.Aplikace.Forms;
     using System;
     using System.Collections;
@@ -12,7 +11,7 @@ namespace Alvilia.Aplikace
     using System.ComponentModel;
     using System.Linq;
     using System.Threading.Tasks;
-    using Serializace = DBData.Serializace;
+    using Serializace = Alvilia.Aplikace.Serializace;
 
     public class ZuctovaniZalohoveDane : Uloha
     {
@@ -115,7 +114,7 @@ namespace Alvilia.Aplikace
             var menuItem = sender as AXMenuItem;
             if (menuItem != null)
             {
-                var sestava = menuItem.Tag as DBData.Serializace;
+                var sestava = menuItem.Tag as Serializace;
                 if (sestava != null)
                 {
                     SestavyCombo.Data = sestava;

@@ -5,6 +5,8 @@ using System.ComponentModel;
 
 namespace DevExpress.Data
 {
+    // ColumnSortOrder, UnboundColumnType and SummaryItemType come from the DevExpress.Xpo stand-in (Data/ServerMode.cs).
+
     public enum CustomSummaryProcess { Start, Calculate, Finalize }
 
     public delegate void CustomSummaryEventHandler(object sender, CustomSummaryEventArgs e);

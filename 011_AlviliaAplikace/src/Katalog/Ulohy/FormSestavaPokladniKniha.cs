@@ -1,19 +1,12 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Constants;
-using Torravio.Framework.Extensions;
-using Classes.Aplikace.Forms;
-using Classes.Aplikace.Katalog.Ulohy;
+using static Torravio.Framework.Extensions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Dokumenty;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Katalog;
-using Alvilia.Dokumenty;
-using Alvilia.Dokumenty.Constants;
-using Alvilia.Dokumenty.UI;
-using Alvilia.Klient;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,8 +20,6 @@ using System.Windows.Forms;
 
 using Alvilia.Aplikace.Sestavy;
 using Supervisor = Torravio.Framework.SupervisorCore;
-using Alvilia.Dokumenty.UI.Dokumenty;
-using Config = Torravio.Framework.Config.Config;
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {
     public class FormSestavaPokladniKniha : Alvilia.Aplikace.Forms.FormSestavaTyp2<PokladniDoklad>
@@ -69,7 +60,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             if(aktualniRok != null)
             {
                 defaultRada = DatovyProstor.Query<RadaDokladu>().AddWherePart(Role.RolePrihlasenehouzivatele.DejCriteriaProCteniRad(typeof(PokladniDoklad), aktualniRok.Oid)
-                    ).FirstOrDefault(x => x.UcetniRok == aktualniRok && x.TypDokladu.Oid == SupervisorAlviliaCore.DejKlicDataInfa(typeof(PokladniDoklad)));
+                    ).FirstOrDefault(x => x.UcetniRok == aktualniRok && x.TypDokladu.Oid == SupervisorKlasikCore.DejKlicDataInfa(typeof(PokladniDoklad)));
             }
 
             this.LookupControlRada = new AXLookUpControl((Torravio.Framework.AXForm)this, "LookupControlRada") { Caption = "Pokladní řada", Enabled = true };
@@ -134,7 +125,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 // The variable shadows the defaultRada field. The field keeps the series of the
                 // initial year, and that is the value the series variant restores on switching.
                 var defaultRada = DatovyProstor.Query<RadaDokladu>().AddWherePart(Role.RolePrihlasenehouzivatele.DejCriteriaProCteniRad(typeof(PokladniDoklad), rok.Oid)
-                    ).FirstOrDefault(x => x.UcetniRok == rok && x.TypDokladu.Oid == SupervisorAlviliaCore.DejKlicDataInfa(typeof(PokladniDoklad)));
+                    ).FirstOrDefault(x => x.UcetniRok == rok && x.TypDokladu.Oid == SupervisorKlasikCore.DejKlicDataInfa(typeof(PokladniDoklad)));
 
                 LookupControlRada.Data = defaultRada;
             }
@@ -146,7 +137,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// </summary>
         private void LookupControlRada_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
-            DataInfo dataInfo = SupervisorAlviliaCore.DejDataInfo(typeof(PokladniDoklad));
+            DataInfo dataInfo = SupervisorKlasikCore.DejDataInfo(typeof(PokladniDoklad));
             e.Criteria = new DevExpress.Data.Filtering.BinaryOperator("TypDokladu.Oid", dataInfo.Oid);
             UcetniRok rok = LookupControlRok.Data as UcetniRok;
             if (rok != null)

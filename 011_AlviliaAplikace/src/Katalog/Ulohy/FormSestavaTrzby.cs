@@ -6,8 +6,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
-using Torravio.Graphics.Drawing;
-using Torravio.Printing.DrawingElements;
 using System.Data.OleDb;
 using System.Linq;
 using DevExpress.Xpo;
@@ -62,7 +60,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
     private void FormSestavaTrzby_CustomLookupCriteria(object sender, CustomCriteriaEventArgs e)
     {
       int klicTypuDokladu;
-      klicTypuDokladu = SupervisorAlviliaCore.DejKlicDataInfa(typeof(DodaciList));
+      klicTypuDokladu = SupervisorKlasikCore.DejKlicDataInfa(typeof(DodaciList));
       e.Criteria = new BinaryOperator("TypDokladu.Oid", klicTypuDokladu);
     }
 

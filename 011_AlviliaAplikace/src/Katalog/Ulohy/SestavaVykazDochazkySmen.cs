@@ -1,14 +1,10 @@
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using SupervisorKlasikCore;
-using SupervisorKlasikCore.Katalogy;
+using static Alvilia.Aplikace.SupervisorKlasikCore;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Xpo.Utils;
 
-using Alvilia.Aplikace.Reporting;
 using Alvilia.Aplikace.Properties;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

@@ -7,8 +7,6 @@ using Alvilia;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;
-using Alvilia.Workflow;
-using Alvilia.Workflow.Core;
 
 using System;
 using System.Collections.Generic;
@@ -17,7 +15,7 @@ using System.Windows.Forms;
 
 namespace Alvilia.Aplikace.Zakazky.Ulohy
 {
-    public class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
+    public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
     {
         private AXLookUpControl lookUpUcetniMesic;
         private AXLookUpControl lookUpUcetniRok;
@@ -77,7 +75,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
         private void rada_CustomLookupCriteria(object sender, CustomCriteriaEventArgs e)
         {
             var rok = Podminky.DejHotnotuPodminy<UcetniRok>("ucetnirok");
-            var oidDokladu = SupervisorAlviliaCore.DejDataInfos()
+            var oidDokladu = SupervisorKlasikCore.DejDataInfos()
                 .Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                 .Select(x => x.Oid)
                 .ToList();
@@ -98,7 +96,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
         {
             var rok = Podminky.DejHotnotuPodminy<UcetniRok>("ucetnirok");
 
-            IEnumerable<int> ii = SupervisorAlviliaCore.DejDataInfos()
+            IEnumerable<int> ii = SupervisorKlasikCore.DejDataInfos()
                             .Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                             .Select(x => x.Oid)
                             .ToList();
@@ -115,7 +113,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
 
             }
             else {
-                ii = SupervisorAlviliaCore.DejDataInfos()
+                ii = SupervisorKlasikCore.DejDataInfos()
                            .Where(x => typeof(Doklad).IsAssignableFrom(x.ObjectDataType))
                            .Select(x => x.Oid)
                            .ToList();

@@ -1,13 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;
-using Torravio.Framework.Models.Controls;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ.ProhlaseniPoplatnika;
-using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ.RocniZuctovani;
-using Alvilia.Aplikace.Mzdy.Ulohy.JMHZ.ZvyhodneniNaDeti;
-using Alvilia.Aplikace.RibbonPages;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections.Generic;
@@ -18,10 +13,6 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
     public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
     {
-        #region Plot Kod
-        private AXTextDataField Kod;
-        #endregion
-
         /// <summary>
         /// Merges the summaries of several records into one set of annual totals. Amounts are
         /// summed and flags are OR-ed, so a flag set on any record is set in the result. The

@@ -4,18 +4,15 @@ using System.Linq;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.GUI;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.GridViewEditors;
 using Alvilia.Komunikace;
-using Ex30_rozpracovane_ulohy;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
     public partial class JMHZ_RegistraceForm : FormSestavaTyp2<Zamestnanec>
     {
-        public static class RegzecBusinessValidator
+        public static partial class RegzecBusinessValidator
         {
             private static void ValidateOptions(RegzecMinimalOptions o, RegzecValidationResult result)
             {
