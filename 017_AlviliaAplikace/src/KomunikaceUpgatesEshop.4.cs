@@ -1,14 +1,12 @@
 using Torravio.Framework;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Komunikace.Core.HeurekaObchody;
-using Alvilia.Komunikace.Core.HeurekaObchody.Orders;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 using Category = Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI.Category;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 
 namespace Alvilia.Aplikace;
 

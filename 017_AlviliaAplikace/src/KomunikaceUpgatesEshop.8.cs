@@ -1,11 +1,7 @@
 using Torravio.Framework;
-using Klasik.Importy;
 using Alvilia.Komunikace.Core;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshop_API.Request;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
-using Klasik.Skladove.Core;
-using Klasik.Skladove.Zasoba;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI;
 
 namespace Alvilia.Aplikace
 {

@@ -1,12 +1,11 @@
 using Torravio.Framework;
-using Torravio.Framework.Models;
-using Torravio.Framework.SupervisorCore;
 using DevExpress.Xpo;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {
