@@ -1,19 +1,11 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Json;
-using Torravio.Framework.UI.Render;
-using Torravio.Framework.Winony;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Comm;
 using Alvilia.Aplikace.Forms;
-using Klasik.Dokumenty.Core;
-using Klasik.Dokumenty.Logging;
-using Klasik.Dokumenty.Messages;
-using Klasik.Dokumenty.Processing;
 using Alvilia.Komunikace.Core;
 using System;
 using System.Collections;
@@ -177,7 +169,7 @@ namespace Alvilia.Aplikace
                                     // Looks up only the key column of the record in the same
                                     // series with the requested number; the trailing arguments
                                     // allow deleted rows to be returned and set no row limit.
-                                    var data = frm.DataSpace.Session.SelectData(info, new CriteriaOperatorCollection { info.KeyProperty.Name.ToString() }, CriteriaOperator.Parse("Rada.Oid = {0} and Cislo = {1}", rada.Oid, cislo), true, 0, null);
+                                    var data = frm.DataSpace.Session.SelectData(info, new CriteriaOperatorCollection { info.KeyProperty.Name.ToString() }, CriteriaOperator.Parse("Rada.Oid = ? and Cislo = ?", rada.Oid, cislo), true, 0, null);
                                     if (data.Any())
                                     {
                                         oid = (int)data[0][0];

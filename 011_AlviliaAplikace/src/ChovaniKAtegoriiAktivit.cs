@@ -1,6 +1,6 @@
-using Torravio.UI;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

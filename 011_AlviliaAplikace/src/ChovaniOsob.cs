@@ -1,6 +1,7 @@
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty.Core.UcetniProstor;
+using Torravio.Framework;
+using Torravio.Framework.Application;
 
 
 

@@ -1,5 +1,5 @@
-using Torravio.UI;
 using DevExpress.Data.Filtering;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

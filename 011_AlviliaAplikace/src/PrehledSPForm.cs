@@ -5,22 +5,14 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Torravio.Configuration.Model;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
 using static Torravio.Framework.SupervisorCore;
 using Torravio.Graphics;
 using Torravio.Model;
-using Torravio.Model.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting;
-using Alvilia.Dokumenty.Core;
-using Alvilia.Komunikace.Core.Messages.ISPV;
-using TypIdentifikace_Value = Alvilia.Komunikace.Core.Messages.ISPV.TypIdentifikace_Value;
-using Zamestnanec = Torravio.Model.Zamestnanec;
 
 namespace Alvilia.Aplikace
 {

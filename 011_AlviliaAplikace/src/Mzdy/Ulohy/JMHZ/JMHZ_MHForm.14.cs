@@ -1,18 +1,11 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Forms.Basic;
 using DevExpress.XtraEditors;
 using DevExpress.Xpo;
-using Klasik.Dokumenty.Core;
-using Klasik.Dokumenty.Core.ArchiveData;
-using Torravio.Framework.Application.Wordprocessor;
-using Klasik.Dokumenty.Core.Comands;
-using Klasik.Dokumenty.Core.XPO;
 using Svg;
 using Svg.Skia;
 using Alvilia.Komunikace.Core;
-using Alvilia.Komunikace.Tokens;
 using Newtonsoft.Json;
 using SkiaSharp;
 using System;
@@ -35,8 +28,6 @@ using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
 using BalikoBot;
 using MimeKit;
-using X = Torravio.Framework.Application.XPO;
-using Alvilia.Aplikace.Reporting.Structures;
 using Newtonsoft.Json.Linq;
 using System.Xml.Linq;
 using static Torravio.Framework.Application.AXHRMySoft;
@@ -48,6 +39,7 @@ using static Torravio.Framework.SupervisorCore;
 using static Torravio.Framework.zzApplication;
 using static Torravio.Framework.zzSQLMethods;
 using MailMessage = System.Net.Mail.MailMessage;
+using Alvilia.Aplikace;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
