@@ -11,8 +11,6 @@ using Torravio.Framework;
 using Torravio.Win;
 using Torravio.Win.Containers;
 using Torravio.Win.Controls;
-using Torravio.Win.Gauge;
-using Torravio.Win.PropertyTree.Controls;
 using Torravio.Win.Ribbon;
 using DevExpress.Data.Filtering;
 using DevExpress.LookAndFeel;
@@ -33,17 +31,8 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win.Navrh;
-using Torravio.Framework.Nastaveni;
-using Alvilia.Aplikace.Registrator;
 using System.Threading;
-using Alvilia.Aplikace.Udalosti;
-using Klasik.Core.DB.ASQL;
-using Alvilia.Win.Reporting;
 using DevExpress.XtraRichEdit.Import.OpenXml;
-using Torravio.Framework.Tridy;
-using Torravio.Framework.Pomocnici;
-using Torravio.Win.PropertyTree;
 
 namespace Alvilia.Win
 {
@@ -372,16 +361,6 @@ namespace Alvilia.Win
 		public (NavigationPage PageContainer, AXFormsContainer FormContainer)? paneToBeShownAfterShown
 		{
 			get; set;
-		}
-
-		async public void VyhledejVSystemuPocty(string filter)
-		{
-			VysledekHledani1[] i = new VysledekHledani1[2];
-			i[0] = new VysledekHledaniZFulltextu(new VysledekHledaniTyp("Běžné soubory"));
-			i[1] = new VysledekHledani1("Šablony do kancelářských aplikací");
-			VysledekHledani1[] rdata = i;
-			((VysledekHledaniZFulltextu)rdata[0]).NactiPocet(filter);
-			((VysledekHledani1)rdata[1]).NactiPocet(filter);
 		}
 
 		public XPView VyhledejVSystemuDetail(string filter, int datainfooid)

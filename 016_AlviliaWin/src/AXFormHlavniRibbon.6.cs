@@ -7,13 +7,10 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
 using Torravio.Framework.Core;
-using Torravio.Framework.Data;
 using Torravio.Win;
 using Torravio.Win.Containers;
 using Torravio.Win.Controls;
-using Torravio.Win.Grid;
 using Torravio.Win.Ribbon;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
@@ -216,7 +213,7 @@ namespace Alvilia.Win
                         foreach (var item in data1.OrderBy(x => x.Value))
                         {
                             var rec = item.Key;
-                            var DataTyp = SupervisorAlviliaCore.DejTypDat((int)rec["DataInfo.Oid"]);
+                            var DataTyp = SupervisorKlasikCore.DejTypDat((int)rec["DataInfo.Oid"]);
                             var metadata = SupervisorCore.GetMetadata(DataTyp);
                             var obrazek = metadata?.GetImage();
                             int pocetZaznamu = (int)rec["Pocet"];
@@ -286,7 +283,7 @@ namespace Alvilia.Win
                 // is shown for every change.
                 if (zud.DataInfoOid > 0)
                 {
-                    var dataInfo = SupervisorAlviliaCore.DejDataInfo(zud.DataInfoOid);
+                    var dataInfo = SupervisorKlasikCore.DejDataInfo(zud.DataInfoOid);
                     if (dataInfo != null)
                     {
                         using (var session = SupervisorCore.GetSession())
@@ -348,7 +345,7 @@ namespace Alvilia.Win
                                         // remaining containers are still checked, so another tab
                                         // of the same task can ask again. If extra tabs are turned
                                         // off or the answer is No, the existing tab is selected.
-                                        if (SupervisorAlviliaWin.NastaveniProgramu.Vzhled.ViceZalozekStejneUlohy && XtraMessageBox.Show(this, "Úloha je již otevřena v záložkách, přejete si otevřít úlohu v nové záložce?", "Dotaz", MessageBoxButtons.YesNo) != DialogResult.No)
+                                        if (SupervisorKlasikWin.NastaveniProgramu.Vzhled.ViceZalozekStejneUlohy && XtraMessageBox.Show(this, "Úloha je již otevřena v záložkách, přejete si otevřít úlohu v nové záložce?", "Dotaz", MessageBoxButtons.YesNo) != DialogResult.No)
                                         {
                                             break;
                                         }

@@ -19,9 +19,7 @@ using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
 using Torravio.Framework.Core;
-using Torravio.Framework.Data;
 using Torravio.Win.Controls;
 
 namespace Alvilia.Win

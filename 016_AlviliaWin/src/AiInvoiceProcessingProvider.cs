@@ -1,4 +1,3 @@
-using Alvilia.Serializable;
 using System;
 using System.Collections.Generic;
 

@@ -28,7 +28,7 @@ namespace Alvilia.Win
                 var kodRok = "18";
                 // Selects the 17 series for 2017 dates and the 18 series for every other year.
                 if (keDni.Year == 2017) kodRok = "17";
-                var oidPrevodky = SupervisorAlviliaCore.DejKlicDataInfa(typeof(Prevodka));
+                var oidPrevodky = SupervisorKlasikCore.DejKlicDataInfa(typeof(Prevodka));
 
                 var serPrevodky = vp.Query<RadaDokladu>()
                     .Where(x => x.UcetniRok.Rok == kodRok && x.TypDokladu.Oid == oidPrevodky && x.Rada == "R1")

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Helper;
 using Torravio.Win;
 using DevExpress.Printing;
 using DevExpress.Utils;
@@ -18,10 +17,6 @@ using DevExpress.XtraScheduler.Services;
 using DevExpress.XtraScheduler.Services.Implementation;
 using DevExpress.XtraScheduler.Services.ViewInfoCalculator;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Reporting.Auta;
-using Alvilia.Aplikace.Reporting.Common;
-using Alvilia.Aplikace.Reporting.Common.UI;
-using Alvilia.Aplikace.Reservation;
 using Alvilia.Win.Properties;
 using System;
 using System.Collections.Generic;

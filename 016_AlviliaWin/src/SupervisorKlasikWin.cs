@@ -59,7 +59,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.XtraVerticalGrid;
-using Alvilia.Win.Tex;
 
 
 namespace Alvilia.Win
