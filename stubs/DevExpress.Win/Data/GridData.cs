@@ -5,8 +5,6 @@ using System.ComponentModel;
 
 namespace DevExpress.Data
 {
-    // ColumnSortOrder, UnboundColumnType and SummaryItemType come from the DevExpress.Xpo stand-in (Data/ServerMode.cs).
-
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 
     public class SelectionChangedEventArgs : EventArgs
