@@ -2828,6 +2828,14 @@ namespace Alvilia.Win
 
       Alvilia.Aplikace.BLReinstalace.NaplnGPSPost();
       base.OnStarting();
+      // The platform opens its login here (SupervisorCore.OnStarting); the message loop runs until Exit.
+      ShowLoginForm();
+      Application.Run();
+    }
+
+    protected override void ExitInternal()
+    {
+      Application.Exit();
     }
 
     public static void NGEN()
