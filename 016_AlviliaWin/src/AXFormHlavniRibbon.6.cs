@@ -116,7 +116,7 @@ namespace Alvilia.Win
         /// Builds a checkable ribbon item whose Tag carries the oid. It is checked only when that
         /// oid is the current accounting year.
         /// </summary>
-        private DevExpress.XtraBars.BarCheckItem NajdiIndex(t<int, string> x)
+        private DevExpress.XtraBars.BarCheckItem NajdiIndex((int oid, string nazev) x)
         {
             var res = new BarCheckItem(ribbon.Manager)
             {
