@@ -63,3 +63,12 @@ public abstract class UlohaProWinFormKlasik : Uloha
 		return Activator.CreateInstance(formType) as Form;
 	}
 }
+
+/// <summary>
+/// Task that opens a window of type TForm.
+/// </summary>
+public abstract class UlohaProWinFormKlasik<TForm> : UlohaProWinFormKlasik where TForm : Form
+{
+	protected UlohaProWinFormKlasik() : base(typeof(TForm)) {
+	}
+}
