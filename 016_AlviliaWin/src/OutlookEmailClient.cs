@@ -47,7 +47,7 @@ namespace Alvilia.Win
             {
                 throw new OutlookIntegrationException(
                     environmentProblem,
-                    OutlookComFailureKind.MissingOutlook,
+                    OutlookComFailureKind.NotRegistered,
                     OutlookComDiagnostics.CreateTechnicalException(null, "kontrola dostupnosti", environment));
             }
 
@@ -57,7 +57,7 @@ namespace Alvilia.Win
             {
                 throw new OutlookIntegrationException(
                     "Microsoft Outlook nelze otevřít mimo hlavní okno APLEXu.",
-                    OutlookComFailureKind.Unknown,
+                    OutlookComFailureKind.Unexpected,
                     OutlookComDiagnostics.CreateTechnicalException(null, "kontrola STA vlákna", environment));
             }
 
@@ -143,7 +143,7 @@ namespace Alvilia.Win
                     {
                         throw new OutlookIntegrationException(
                             $"Microsoft Outlook nerozpoznal příjemce: {unresolvedRecipients}. E-mail nebyl odeslán, zkontrolujte e-mailové adresy a opakujte akci.",
-                            OutlookComFailureKind.Unknown,
+                            OutlookComFailureKind.Unexpected,
                             OutlookComDiagnostics.CreateTechnicalException(null, "rozpoznání příjemců", environment));
                     }
 
@@ -161,7 +161,7 @@ namespace Alvilia.Win
                     {
                         throw new OutlookIntegrationException(
                             $"Microsoft Outlook nerozpoznal příjemce: {unresolvedRecipients}. Zpráva zůstala otevřená v Outlooku, opravte adresy před odesláním.",
-                            OutlookComFailureKind.Unknown,
+                            OutlookComFailureKind.Unexpected,
                             OutlookComDiagnostics.CreateTechnicalException(null, "rozpoznání příjemců", environment));
                     }
                 }
