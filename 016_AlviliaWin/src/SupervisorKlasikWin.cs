@@ -59,7 +59,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.XtraVerticalGrid;
-using Alvilia.Win.Tex;
 
 
 namespace Alvilia.Win
@@ -2829,6 +2828,14 @@ namespace Alvilia.Win
 
       Alvilia.Aplikace.BLReinstalace.NaplnGPSPost();
       base.OnStarting();
+      // The platform opens its login here (SupervisorCore.OnStarting); the message loop runs until Exit.
+      ShowLoginForm();
+      Application.Run();
+    }
+
+    protected override void ExitInternal()
+    {
+      Application.Exit();
     }
 
     public static void NGEN()
