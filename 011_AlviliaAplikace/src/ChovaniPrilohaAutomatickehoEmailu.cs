@@ -1,4 +1,4 @@
-using Torravio.UI;
+using Torravio.Framework;
 
 namespace Alvilia.Aplikace
 {

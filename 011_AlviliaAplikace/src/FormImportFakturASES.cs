@@ -1,10 +1,6 @@
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Designer;
-using Torravio.Framework.Forms;
-using Alvilia.Aplikace.ReportData;
-using Alvilia.Grafika;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraReports.UI;
 using System.Windows.Forms;
@@ -21,7 +17,7 @@ namespace Alvilia.Aplikace
     /// Imports rent invoices from a spreadsheet export: choosing the file checks its header and
     /// counts invoices, and the button runs the import.
     /// </summary>
-    public class FormImportFakturASES : FormAlvilia
+    public class FormImportFakturASES : FormKlasik
     {
         private AXTextDataField TxtBoxJmenoSouboru;
         private AXTextDataField txtPocetFakturVsouboru;

@@ -7,7 +7,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Dokumenty;
 using Torravio.Graphics;
 
 
@@ -17,7 +16,7 @@ namespace Alvilia.Aplikace
     /// Screen for billing rentals up to a date. Selecting builds a fixed list, and issuing bills
     /// the ticked rows once.
     /// </summary>
-    public class FormUlohaPrubeznaFakturaceZapujcek_Old : FormAlvilia
+    public class FormUlohaPrubeznaFakturaceZapujcek_Old : FormKlasik
     {
         #region Properties
         private AXCheckBoxControl checkboxPrubezna;

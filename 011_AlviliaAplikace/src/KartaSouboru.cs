@@ -9,10 +9,8 @@ using Collections = System.Collections.Generic;
 using Linq = System.Linq;
 using X = DevExpress.Xpo;
 using GenericList = System.Collections.Generic.List<object>;
-using AlpexForm = Torravio.Framework.Application.AXForm;
 using Alvilia.Aplikace.Forms;
 using Microsoft.Win32;
-using Klasik.Dokumenty.Core.Helpers;
 
 namespace Alvilia.Aplikace
 {

@@ -6,32 +6,23 @@ using System.Data;
 using System.Windows.Forms;
 using Torravio.Framework;
 using System.IO;
-using Torravio.Framework.Communication;
 using Torravio.Framework.Application;
-using Torravio.Framework.SupervisorCore;
+using static Torravio.Framework.SupervisorCore;
 using Torravio.Framework.Core;
 using Torravio.Framework.Business;
 using System.Xml;
 using DevExpress.XtraReports.UI;
 using System.Xml.Linq;
-using Torravio.Framework.SupervisorSecurity;
-using Alvilia.Aplikace.Reporting.Core;
 using DevExpress.Xpo;
 using System.Linq;
 using Alvilia.Aplikace.Forms;
 using System.Net.Http;
-using Alvilia.Aplikace.AppCore;
-using SupervisorCommunication;
 using System.Net.WebSockets;
 using System.Xml.Serialization;
-using Klasik.Dokumenty.Core;
 using BalikoBot.Services;
 using BalikoBot.Models;
 using System.Text.RegularExpressions;
-using Alvilia.Aplikace.Extensions;
 using MimeKit;
-using XmlExtensionsEntities;
-using EvSukl = ForSukl.UdajSP.Structures;
 
 
 namespace Alvilia.Aplikace

@@ -5,12 +5,12 @@ using System.Numerics;
 using System.Security.Cryptography;
 using System.Xml.Linq;
 using Torravio.Framework;
-using Torravio.Shared.Desktop;
-using Torravio.WMS.Contracts;
+using Torravio.WMS;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB.Helpers;
 using System.Web;
+using System.IO;
 
 namespace Alvilia.Aplikace;
 

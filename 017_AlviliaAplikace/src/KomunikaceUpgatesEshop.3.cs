@@ -3,16 +3,8 @@ using Torravio.Model;
 using DevExpress.Xpo;
 using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.Model;
-using Alvilia.Aplikace.BL;
 using Alvilia.Aplikace.Properties;
-using Alvilia.Aplikace.Ucto.Audit;
-using Alvilia.Aplikace.Ucto.Dph.Platce.Ares;
-using Alvilia.Aplikace.Ucto.EET.Upozorneni;
-using Alvilia.Aplikace.Ucto.EET.WebService.EET.eet_ws_call.v3._0;
 using Alvilia.Komunikace.Core;
-using Alvilia.Komunikace.Core.CashGateEshopAPI;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI;
-using Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
 using MimeKit;
 using Newtonsoft.Json;
 using Norm;
@@ -25,6 +17,8 @@ using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using static System.Net.WebRequestMethods;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
+using static Alvilia.Komunikace.Core.UpgatesEshopAPI.Orders;
 
 namespace Alvilia.Aplikace
 {

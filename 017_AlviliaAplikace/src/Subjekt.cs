@@ -5,12 +5,10 @@ using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
 #if ALVILIA_SERVERROW
-using Alvilia.ServerVaha;
 #endif
 using System.ComponentModel;
 using Torravio.Shared;
 using System.Xml;
-using Torravio.Framework.ApplicationModel;
 using System.Text.Json;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Data.Filtering;
@@ -157,8 +155,8 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SupervisorAlviliaCore.Nastaveni.APIUrl))
-                    return SupervisorAlviliaCore.Nastaveni.APIUrl + "/api/xmlFeed?subjekt=" + this.GUID?.GUID;
+                if (!string.IsNullOrWhiteSpace(SupervisorKlasikCore.Nastaveni.APIUrl))
+                    return SupervisorKlasikCore.Nastaveni.APIUrl + "/api/xmlFeed?subjekt=" + this.GUID?.GUID;
                 return null;
 
             }
@@ -170,8 +168,8 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SupervisorAlviliaCore.Nastaveni.APIUrl))
-                    return SupervisorAlviliaCore.Nastaveni.APIUrl + "api/productFeed.xml?subjekt=" + this.GUID?.GUID;
+                if (!string.IsNullOrWhiteSpace(SupervisorKlasikCore.Nastaveni.APIUrl))
+                    return SupervisorKlasikCore.Nastaveni.APIUrl + "api/productFeed.xml?subjekt=" + this.GUID?.GUID;
                 return null;
 
             }
@@ -183,8 +181,8 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SupervisorAlviliaCore.Nastaveni.APIUrl))
-                    return SupervisorAlviliaCore.Nastaveni.APIUrl + "api/productFeed.json?subjekt=" + this.GUID?.GUID;
+                if (!string.IsNullOrWhiteSpace(SupervisorKlasikCore.Nastaveni.APIUrl))
+                    return SupervisorKlasikCore.Nastaveni.APIUrl + "api/productFeed.json?subjekt=" + this.GUID?.GUID;
                 return null;
             }
         }
