@@ -13,7 +13,9 @@ internal static class TerminalRelease
             throw new ArgumentException("Neplatná verze terminálu.", nameof(publishedVersion));
         }
 
-        return $"https://torravio.blob.core.windows.net/install/DotykovyTerminal/{version}/TorravioDotykovyTerminal.exe";
+        var baseUrl = Environment.GetEnvironmentVariable("TORRAVIO_INSTALL_URL");
+        if (string.IsNullOrWhiteSpace(baseUrl)) baseUrl = "https://torravio.blob.core.windows.net/install";
+        return $"{baseUrl.TrimEnd('/')}/DotykovyTerminal/{version}/TorravioDotykovyTerminal.exe";
     }
 
     public static bool TryParseVersion(string? value, out Version? version)

@@ -32,7 +32,7 @@ internal static class TerminalUpdater
                 new
                 {
                     Aplikace = Alvilia.Aplikace.KomponetaAplikaceEnum.DotykovyTerminal,
-                    Platforma = Alvilia.Aplikace.PlatformaEnum.KomponentaWin
+                    Platforma = Alvilia.Aplikace.PlatformaEnum.DesktopWindows
                 }, checkTimeout.Token);
             // A 404 means no release is published for this component, which is not treated as an
             // error.
