@@ -15,7 +15,7 @@ using System.Windows.Forms;
 
 namespace Alvilia.ZalriVel.DotykovyTerminal
 {
-    public class DotykackaWinSupervisor : SupervisorAlviliaWin
+    public class DotykackaWinSupervisor : SupervisorKlasikWin
     {
         public override void OnStarting()
         {

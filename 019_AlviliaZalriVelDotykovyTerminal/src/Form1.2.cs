@@ -11,7 +11,6 @@ using System.Drawing.Drawing2D;
 using Torravio.Framework;
 using Alvilia.ZalriVel;
 using DevExpress.XtraBars.Docking2010;
-using Alvilia.Win.Base;
 
 namespace Alvilia.ZalriVel.DotykovyTerminal
 {

@@ -5,7 +5,6 @@ using DevExpress.XtraBars.Docking2010.Customization;
 using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace;
-using Alvilia.ZalriVel.DotykovyTerminal.dataAccessLayer;
 using Alvilia.ZalriVel.DotykovyTerminal;
 using System;
 using System.Linq;
@@ -287,15 +286,6 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         private void pageKatalogCely_ButtonUnchecked(object sender, ButtonEventArgs e)
         {
 
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
     }
 }

@@ -5,7 +5,6 @@ using DevExpress.XtraBars.Docking2010.Views;
 using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
-using Alvilia.ZalriVel.Core;
 using Alvilia.Aplikace;
 using Alvilia.Win;
 using System;
@@ -28,7 +27,6 @@ public partial class Form1 : XtraForm
     private DatovyProstor _datovyProstorPlatby;
     private int? _fakturaPlatbyOid;
     public int? ZakazkaKTisku = null;
-    private System.ComponentModel.IContainer components;
     private DevExpress.XtraBars.Docking2010.DocumentManager documentManager1;
     private Document zakazkovyListDocument;
     private Document zakazkoveListyDocument;
@@ -175,7 +173,7 @@ public partial class Form1 : XtraForm
         try
         {
             DevExpress.XtraEditors.WindowsFormsSettings.TouchUIMode = DevExpress.LookAndFeel.TouchUIMode.True;
-            SupervisorAlviliaCore.NastavRezimUzivatele(Torravio.Framework.SupervisorCore.UserTypeEnum.Normal);
+            SupervisorKlasikCore.NastavRezimUzivatele(Torravio.Framework.SupervisorCore.UserTypeEnum.Normal);
             // BeforeInit runs before any designer field exists. Its result decides later whether
             // AfterInit may run.
             bool ready = BeforeInit();
@@ -216,7 +214,7 @@ public partial class Form1 : XtraForm
         }
         catch (Exception ex)
         {
-            SupervisorAlviliaCore.ShowDialogMessage(ex.ToStringAdv());
+            SupervisorKlasikCore.ShowDialogMessage(ex.ToStringAdv());
         }
         UI.QueryControl += UI_QueryControl;
     }

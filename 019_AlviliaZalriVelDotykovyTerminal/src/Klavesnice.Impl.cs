@@ -7,7 +7,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using DevExpress.XtraLayout.Utils;
 using Alvilia.ZalriVel.DotykovyTerminal.Properties;
-using Alvilia.Win.Base;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

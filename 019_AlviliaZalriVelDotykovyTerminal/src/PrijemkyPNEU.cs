@@ -5,13 +5,11 @@ using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
 using DevExpress.XtraEditors;
 using DevExpress.XtraSplashScreen;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Zpravy;
 using Alvilia.Win;
 
 
 using System.ComponentModel;
 using System.Timers;
-using static DevExpress.Utils.Svg.CommonSvgImages;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.Button;
 
 namespace Alvilia.ZalriVel.DotykovyTerminal

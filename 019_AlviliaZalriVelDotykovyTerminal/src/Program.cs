@@ -50,9 +50,9 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                 SupervisorCore.IsPoolingPrecreationEnabled = false;
                 try
                 {
-                    SupervisorAlviliaCore.ResetProcessUserEnvironment();
+                    SupervisorKlasikCore.ResetProcessUserEnvironment();
                     SupervisorCore.DisconnectFromDatabase();
-                    SupervisorAlviliaCore.NastavRezimUzivatele(SupervisorCore.UserTypeEnum.Administrator);
+                    SupervisorKlasikCore.NastavRezimUzivatele(SupervisorCore.UserTypeEnum.Administrator);
                     SupervisorCore.PlatformSuperVisor.ConnectToDatabase(configuration.DatabaseType == "MS AZURE" ? SupervisorCore.AXDatabaseTypeEnum.Azure : SupervisorCore.AXDatabaseTypeEnum.MSSQL, configuration.Server, configuration.Database, configuration.DatabaseUserName, configuration.DatabasePassword, DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
                     SupervisorCore.SessionDictionary = SupervisorCore.GetXPDictionary(false);
                     if (!await SupervisorCore.ApplicationSupervisor.LoginAsync(configuration.ApplicationUserName, configuration.ApplicationPassword)) throw new InvalidOperationException("Neplatný uživatel nebo heslo, případně chybí uživatelská role.");
@@ -67,7 +67,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                 {
                     // On any failure the user environment is reset and the database disconnected,
                     // even if the reset throws, and then the original error is rethrown.
-                    try { SupervisorAlviliaCore.ResetProcessUserEnvironment(); }
+                    try { SupervisorKlasikCore.ResetProcessUserEnvironment(); }
                     finally { SupervisorCore.DisconnectFromDatabase(); }
                     throw;
                 }

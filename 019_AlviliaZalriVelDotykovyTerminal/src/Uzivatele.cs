@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.Versioning;
 using System.Windows.Forms;
-using Alvilia.Win.Facade.Module;
 
 [SupportedOSPlatform("windows")]
 public class Uzivatele : XtraUserControl
