@@ -21,6 +21,7 @@ namespace DevExpress.XtraTreeList
         public TreeList()
         {
             Columns = new TreeListColumnCollection(this);
+            OptionsView = new TreeListOptionsView(this);
             Nodes = new TreeListNodes(this, null);
             HideSelection = false;
         }
@@ -33,7 +34,7 @@ namespace DevExpress.XtraTreeList
 
         public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
 
-        public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
+        public TreeListOptionsView OptionsView { get; }
 
         public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
 
@@ -411,7 +412,16 @@ namespace DevExpress.XtraTreeList
         protected override void OnAfterCheck(TreeViewEventArgs e)
         {
             base.OnAfterCheck(e);
+            if (OptionsBehavior.AllowRecursiveNodeChecking && e.Action != TreeViewAction.Unknown)
+                foreach (TreeNode child in e.Node.Nodes)
+                    SetCheckedRecursive(child, e.Node.Checked);
             if (e.Node.Tag is TreeListNode n) AfterCheckNode?.Invoke(this, new NodeEventArgs(n));
+        }
+
+        private static void SetCheckedRecursive(TreeNode node, bool value)
+        {
+            node.Checked = value;
+            foreach (TreeNode child in node.Nodes) SetCheckedRecursive(child, value);
         }
 
         protected override void OnAfterSelect(TreeViewEventArgs e)

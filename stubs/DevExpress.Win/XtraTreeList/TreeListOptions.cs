@@ -13,16 +13,42 @@ namespace DevExpress.XtraTreeList
         public bool AllowExpandOnDblClick { get; set; } = true;
         public bool KeepSelectedOnClick { get; set; } = true;
         public bool ExpandNodesOnFiltering { get; set; }
+        public bool AllowIndeterminateCheckState { get; set; }
+        public Utils.DefaultBoolean AllowPixelScrolling { get; set; }
+        public bool AllowRecursiveNodeChecking { get; set; }
     }
+
+    public enum DefaultNodeCheckBoxStyle { Default, Check, Radio }
 
     public class TreeListOptionsView
     {
+        private readonly TreeList owner;
+        private bool showCheckBoxes;
+        private DefaultNodeCheckBoxStyle checkBoxStyle;
+
+        internal TreeListOptionsView(TreeList owner) { this.owner = owner; }
+
+        /// <summary>Check boxes show on the nodes when asked for, or when the check box style is Check.</summary>
+        public bool ShowCheckBoxes
+        {
+            get => showCheckBoxes;
+            set { showCheckBoxes = value; Apply(); }
+        }
+
+        public DefaultNodeCheckBoxStyle CheckBoxStyle
+        {
+            get => checkBoxStyle;
+            set { checkBoxStyle = value; Apply(); }
+        }
+
+        private void Apply() => owner.CheckBoxes = showCheckBoxes || checkBoxStyle == DefaultNodeCheckBoxStyle.Check;
+
+        public bool ShowIndentAsRowStyle { get; set; }
         public bool ShowColumns { get; set; } = true;
         public bool ShowIndicator { get; set; } = true;
         public bool ShowHorzLines { get; set; } = true;
         public bool ShowVertLines { get; set; } = true;
         public bool ShowRoot { get; set; } = true;
-        public bool ShowCheckBoxes { get; set; }
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public bool AutoCalcPreviewLineCount { get; set; }
         public bool AutoWidth { get; set; } = true;
@@ -78,6 +104,7 @@ namespace DevExpress.XtraTreeList
         public DragNodesMode DragNodesMode { get; set; }
         public DropNodesMode DropNodesMode { get; set; }
         public bool CanCloneNodesOnDrop { get; set; }
+        public bool ExpandNodeOnDrag { get; set; } = true;
     }
 
     public class TreeListOptionsMenu
