@@ -57,6 +57,9 @@ namespace DevExpress.XtraPivotGrid
         public PivotGridField(string fieldName, PivotArea area) : base(fieldName, area) { }
         internal PivotGridData Data { get; }
         public PivotGridFieldOptionsEx Options { get; } = new PivotGridFieldOptionsEx();
+        public PivotGrid.DataBinding.DataBindingBase DataBinding { get; set; }
+        /// <summary>The name under which expressions refer to this field.</summary>
+        public string ExpressionFieldName => string.IsNullOrEmpty(Name) ? FieldName : Name;
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
     }
 

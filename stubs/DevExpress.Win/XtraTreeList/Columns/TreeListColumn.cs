@@ -101,6 +101,13 @@ namespace DevExpress.XtraTreeList.Columns
 
         public TreeListColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
 
+        public TreeListColumn Add()
+        {
+            var c = new TreeListColumn();
+            Add(c);
+            return c;
+        }
+
         public TreeListColumn AddField(string fieldName)
         {
             var c = new TreeListColumn { FieldName = fieldName, Caption = fieldName };
