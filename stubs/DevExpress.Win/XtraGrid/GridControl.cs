@@ -158,7 +158,11 @@ namespace DevExpress.XtraGrid
     /// <summary>The views a grid holds.</summary>
     public class ViewRepositoryCollection : System.Collections.Generic.List<BaseView>
     {
-        public void AddRange(BaseView[] views) => base.AddRange(views);
+        public void AddRange(BaseView[] views)
+        {
+            foreach (var v in views)
+                if (!Contains(v)) Add(v);
+        }
     }
 
     /// <summary>Detail levels of a master-detail grid (none are shown here).</summary>

@@ -64,7 +64,7 @@ namespace DevExpress.XtraGrid.Views.Base
             DataSourceChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        internal virtual bool PopulateColumnsOnBind => true;
+        internal virtual bool PopulateColumnsOnBind => OptionsBehavior.AutoPopulateColumns;
 
         internal static IList ResolveList(object source, string member)
         {
