@@ -122,6 +122,17 @@ namespace DevExpress.XtraGrid.Views.Base
             RaiseRowCountChanged();
         }
 
+        /// <summary>Whether a row fits a criteria text (a text the evaluator can't read lets every row through).</summary>
+        private static bool Fits(object row, string criteria)
+        {
+            try
+            {
+                var op = Data.Filtering.CriteriaOperator.Parse(criteria);
+                return ReferenceEquals(op, null) || new Data.Filtering.Helpers.ExpressionEvaluator(TypeDescriptor.GetProperties(row), op).Fit(row);
+            }
+            catch (Exception) { return true; }
+        }
+
         private static object Normalize(object v) => v is IComparable ? v : v?.ToString();
 
         private bool PassesFilter(object row)
@@ -129,7 +140,11 @@ namespace DevExpress.XtraGrid.Views.Base
             foreach (var c in Columns)
             {
                 string f = c.FilterInfo?.FilterString;
-                if (!string.IsNullOrEmpty(c.FilterInfo?.Value?.ToString()) && string.IsNullOrEmpty(f))
+                if (!string.IsNullOrEmpty(f))
+                {
+                    if (!Fits(row, f)) return false;
+                }
+                else if (!string.IsNullOrEmpty(c.FilterInfo?.Value?.ToString()))
                 {
                     object v = GetObjectValue(row, c);
                     if (!Equals(Convert.ToString(v), Convert.ToString(c.FilterInfo.Value))) return false;
@@ -488,7 +503,15 @@ namespace DevExpress.XtraGrid.Views.Base
         public string ActiveFilterString
         {
             get => activeFilterString;
-            set { activeFilterString = value ?? ""; ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
+            set
+            {
+                Data.Filtering.CriteriaOperator criteria = null;
+                try { criteria = string.IsNullOrWhiteSpace(value) ? null : Data.Filtering.CriteriaOperator.Parse(value); }
+                catch (Exception) { }
+                activeFilterCriteria = criteria;
+                activeFilterString = value ?? "";
+                UpdateFilterCriteria(criteria);
+            }
         }
 
         public bool ActiveFilterEnabled { get; set; } = true;
