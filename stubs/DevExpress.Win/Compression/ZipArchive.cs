@@ -52,7 +52,6 @@ namespace DevExpress.Compression
 
         public string Name => entry.FullName;
 
-        public long UncompressedSize => entry.Length;
 
         public Stream Open() => entry.Open();
 

@@ -136,7 +136,6 @@ namespace DevExpress.DashboardCommon
     {
         public DataLoadingEventArgs(string dataSourceName) { DataSourceName = dataSourceName; }
         public string DataSourceName { get; }
-        public string DataSourceComponentName { get; set; }
         public object Data { get; set; }
     }
 

@@ -52,10 +52,6 @@ namespace DevExpress.DashboardWin
         public void ReloadData() { }
     }
 
-    public class DashboardDesigner : DashboardViewer
-    {
-    }
-
     public enum DashboardItemArea { None, DashboardItemCaption, DashboardItemContent }
 
     public delegate void DashboardPopupMenuShowingEventHandler(object sender, DashboardPopupMenuShowingEventArgs e);

@@ -199,7 +199,6 @@ namespace DevExpress.Pdf
         public string MimeType { get; set; }
         public string Description { get; set; }
         public DateTimeOffset? CreationDate { get; set; }
-        public DateTimeOffset? ModificationDate { get; set; }
         public PdfAssociatedFileRelationship Relationship { get; set; }
     }
 

@@ -46,7 +46,6 @@ namespace DevExpress.Pdf
         public PdfAcroFormCheckBoxField(string name, int pageNumber, PdfRectangle rectangle) : base(name, pageNumber, rectangle) { }
         public bool IsChecked { get; set; }
         public PdfAcroFormButtonStyle ButtonStyle { get; set; }
-        public string ExportValue { get; set; }
     }
 
     public class PdfAcroFormRadioGroupField : PdfAcroFormField

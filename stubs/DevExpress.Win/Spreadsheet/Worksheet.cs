@@ -60,8 +60,6 @@ namespace DevExpress.Spreadsheet
     public class WorksheetView
     {
         public bool ShowFormulas { get; set; }
-        public bool ShowGridlines { get; set; } = true;
-        public bool ShowHeadings { get; set; } = true;
         public float Zoom { get; set; } = 100;
     }
 

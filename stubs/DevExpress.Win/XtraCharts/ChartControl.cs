@@ -72,7 +72,6 @@ namespace DevExpress.XtraCharts
     {
         public SeriesLabelBase Label { get; set; }
         public string ArgumentDataMember { get; set; }
-        public string[] ValueDataMembersSerializable { get; set; }
     }
 
     public class Series : SeriesBase
@@ -85,7 +84,6 @@ namespace DevExpress.XtraCharts
     public class SeriesLabelBase : ISupportInitialize
     {
         public Utils.DefaultBoolean LineVisibility { get; set; }
-        public string TextPattern { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
     }

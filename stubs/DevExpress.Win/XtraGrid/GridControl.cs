@@ -76,7 +76,6 @@ namespace DevExpress.XtraGrid
 
         public Utils.ToolTipController ToolTipController { get; set; }
 
-        public bool UseEmbeddedNavigator { get; set; }
 
         public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
 

@@ -10,7 +10,6 @@ namespace DevExpress.XtraGrid
         public Data.SummaryItemType SummaryType { get; set; }
         public string DisplayFormat { get; set; }
         public object Tag { get; set; }
-        public object SummaryValue { get; internal set; }
         public string ShowInColumn { get; set; }
         public bool ContainsSummary(string fieldName) => FieldName == fieldName;
         public void SetSummary(Data.SummaryItemType type, string format) { SummaryType = type; DisplayFormat = format; }

@@ -37,13 +37,9 @@ namespace DevExpress.XtraMap
 
         public double ZoomLevel { get; set; } = 1;
 
-        public double MinZoomLevel { get; set; } = 1;
 
-        public double MaxZoomLevel { get; set; } = 20;
 
-        public bool EnableScrolling { get; set; } = true;
 
-        public bool EnableZooming { get; set; } = true;
 
         public MapEditor MapEditor { get; } = new MapEditor();
 
@@ -142,7 +138,6 @@ namespace DevExpress.XtraMap
     {
         public IMapDataAdapter Data { get; set; }
         public MapColorizer Colorizer { get; set; }
-        public MapItemStyle ItemStyle { get; } = new MapItemStyle();
         public bool EnableSelection { get; set; } = true;
         public bool EnableHighlighting { get; set; } = true;
         public string ToolTipPattern { get; set; }
@@ -157,13 +152,6 @@ namespace DevExpress.XtraMap
         }
 
         public void ClearSelectedItems() => SetSelectedItem(null);
-    }
-
-    public class MapItemStyle
-    {
-        public Color Fill { get; set; }
-        public Color Stroke { get; set; }
-        public int StrokeWidth { get; set; } = 1;
     }
 
     public interface IMapDataAdapter
@@ -199,7 +187,6 @@ namespace DevExpress.XtraMap
         public bool Visible { get; set; } = true;
         public bool CanMove { get; set; }
         public bool CanResize { get; set; }
-        public bool CanRotate { get; set; }
         public Utils.DefaultBoolean EnableSelection { get; set; }
         public Utils.DefaultBoolean EnableHighlighting { get; set; }
         public string ToolTipPattern { get; set; }
@@ -236,11 +223,6 @@ namespace DevExpress.XtraMap
     {
         public double Size { get; set; } = 10;
         public MapItemTitleOptions TitleOptions { get; } = new MapItemTitleOptions();
-    }
-
-    public class MapPushpin : MapItem
-    {
-        public string Text { get; set; }
     }
 
     public class MapCustomElement : MapItem
@@ -298,22 +280,12 @@ namespace DevExpress.XtraMap
     {
         public string DiskFolder { get; set; }
         public int DiskLimit { get; set; }
-        public int MemoryLimit { get; set; }
-        public TimeSpan DiskExpireTime { get; set; }
     }
 
     public class OpenStreetMapDataProvider : MapDataProviderBase
     {
         public string TileUriTemplate { get; set; }
         public event MapWebRequestEventHandler WebRequest;
-    }
-
-    public enum BingMapKind { Area, Road, Hybrid }
-
-    public class BingMapDataProvider : MapDataProviderBase
-    {
-        public string BingKey { get; set; }
-        public BingMapKind Kind { get; set; }
     }
 
     public enum AzureTileset { Imagery, BaseRoad, BaseHybridRoad, BaseDarkGrey, RoadLabels }
@@ -355,17 +327,12 @@ namespace DevExpress.XtraMap
     {
         public List<double> RangeStops { get; } = new List<double>();
         public GenericColorizerItemCollection<ColorizerColorItem> ColorItems { get; } = new GenericColorizerItemCollection<ColorizerColorItem>();
-        public object ValueProvider { get; set; }
         public bool ApproximateColors { get; set; }
     }
 
-    public class RangeColorizer : ChoroplethColorizer { }
-
     public class MapEditor
     {
-        public bool ShowEditorPanel { get; set; }
         public event MapItemEditedEventHandler MapItemEdited;
-        public object ActiveMode { get; set; }
         public MapItemTransform TransformMode { get; private set; }
         public void SetTransformMode(MapItemTransform mode) => TransformMode = mode;
         public void ResetEditMode() => TransformMode = MapItemTransform.None;
@@ -419,7 +386,6 @@ namespace DevExpress.XtraMap
         public Point HitPoint { get; internal set; }
         public bool InMapDot => MapDot != null;
         public MapDot MapDot { get; internal set; }
-        public bool InMapItem => MapItem != null;
         public MapItem MapItem { get; internal set; }
         public IEnumerable<object> HitObjects => MapItem == null ? Enumerable.Empty<object>() : new object[] { MapItem };
     }

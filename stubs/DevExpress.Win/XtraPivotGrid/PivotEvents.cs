@@ -64,7 +64,6 @@ namespace DevExpress.XtraPivotGrid
     public class CustomizationFormShowingEventArgs : EventArgs
     {
         public System.Windows.Forms.Form CustomizationForm { get; internal set; }
-        public System.Windows.Forms.Control ParentControl { get; set; }
         public bool Cancel { get; set; }
         public bool Handled { get; set; }
     }

@@ -149,37 +149,24 @@ namespace DevExpress.XtraPivotGrid
     {
         public bool StoreAllOptions { get; set; }
         public bool StoreAppearance { get; set; }
-        public bool StoreDataSettings { get; set; } = true;
-        public bool StoreVisualOptions { get; set; } = true;
-        public bool StoreLayoutOptions { get; set; } = true;
-        public bool AddNewGroups { get; set; }
         public bool StoreFormatRules { get; set; }
         public XtraGrid.Views.Grid.OptionsColumnLayout Columns { get; } = new XtraGrid.Views.Grid.OptionsColumnLayout();
     }
 
     public class PivotGridOptionsFilterPopup
     {
-        public bool AllowContextMenu { get; set; } = true;
         public bool AllowIncrementalSearch { get; set; } = true;
-        public bool AllowMultiSelect { get; set; } = true;
         public bool ShowToolbar { get; set; } = true;
-        public bool IsRadioMode { get; set; }
-        public PivotGridFilterPopupMode FilterPopupMode { get; set; }
         public FieldFilterPopupMode FieldFilterPopupMode { get; set; }
         public bool ShowOnlyAvailableItems { get; set; } = true;
         public FilterPopupToolbarButtons ToolbarButtons { get; set; } = FilterPopupToolbarButtons.All;
     }
-
-    public enum PivotGridFilterPopupMode { Default, Classic, Excel }
 
     public class PivotGridOptionsPrint
     {
         public bool PrintColumnHeaders { get; set; } = true;
         public bool PrintDataHeaders { get; set; } = true;
         public bool PrintFilterHeaders { get; set; } = true;
-        public bool PrintRowHeaders { get; set; } = true;
-        public bool PrintHeadersOnEveryPage { get; set; }
-        public bool UsePrintAppearance { get; set; }
         public bool MergeColumnFieldValues { get; set; } = true;
         public PivotGridPageSettings PageSettings { get; } = new PivotGridPageSettings();
     }
@@ -192,10 +179,7 @@ namespace DevExpress.XtraPivotGrid
 
     public class PivotGridOptionsBehavior
     {
-        public bool BestFitAfterLoad { get; set; }
         public bool ApplyBestFitOnFieldDragging { get; set; }
-        public bool HorizontalScrolling { get; set; }
-        public bool CopyToClipboardWithFieldValues { get; set; }
         public int LoadingPanelDelay { get; set; }
         public bool UseAsyncMode { get; set; }
     }
@@ -207,7 +191,6 @@ namespace DevExpress.XtraPivotGrid
         public bool AllowSort { get; set; } = true;
         public bool AllowExpand { get; set; } = true;
         public bool AllowCustomizationForm { get; set; } = true;
-        public bool AllowHideFields { get; set; } = true;
         public bool AllowFilterInCustomizationForm { get; set; }
         public bool AllowSortInCustomizationForm { get; set; }
         public CustomizationFormLayout CustomizationFormLayout { get; set; }
@@ -217,7 +200,6 @@ namespace DevExpress.XtraPivotGrid
     public class PivotGridOptionsData
     {
         public bool DataFieldUnboundExpressionMode { get; set; }
-        public bool CaseSensitive { get; set; }
         public bool AutoExpandGroups { get; set; } = true;
         public int DrillDownMaxRowCount { get; set; } = -1;
         public bool FilterByVisibleFieldsOnly { get; set; }
@@ -225,22 +207,13 @@ namespace DevExpress.XtraPivotGrid
 
     public class PivotGridOptionsView
     {
-        public bool ShowColumnGrandTotals { get; set; } = true;
-        public bool ShowRowGrandTotals { get; set; } = true;
-        public bool ShowColumnTotals { get; set; } = true;
-        public bool ShowRowTotals { get; set; } = true;
         public bool ShowFilterHeaders { get; set; } = true;
-        public bool ShowDataHeaders { get; set; } = true;
         public bool ShowColumnHeaders { get; set; } = true;
-        public bool ShowRowHeaders { get; set; } = true;
         public XtraEditors.Controls.FilterButtonShowMode HeaderFilterButtonShowMode { get; set; }
     }
 
     public class PivotGridOptionsMenu
     {
-        public bool EnableFieldValueMenu { get; set; } = true;
-        public bool EnableHeaderAreaMenu { get; set; } = true;
-        public bool EnableHeaderMenu { get; set; } = true;
         public bool EnableFormatRulesMenu { get; set; }
     }
 }

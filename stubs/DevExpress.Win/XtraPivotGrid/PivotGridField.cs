@@ -32,7 +32,6 @@ namespace DevExpress.XtraPivotGrid
         public bool Visible { get; set; } = true;
         public int Width { get; set; } = 100;
         public PivotGroupInterval GroupInterval { get; set; }
-        public int GroupIntervalNumericRange { get; set; } = 10;
         public int TopValueCount { get; set; }
         public PivotTopValueType TopValueType { get; set; }
         public bool TopValueShowOthers { get; set; }
@@ -40,13 +39,11 @@ namespace DevExpress.XtraPivotGrid
         public PivotSortOrder SortOrder { get; set; }
         public global::DevExpress.Data.UnboundColumnType UnboundType { get; set; }
         public string UnboundExpression { get; set; }
-        public string UnboundFieldName { get; set; }
         public Type DataType { get; set; } = typeof(object);
         public bool IsOLAPField => false;
         public PivotGridFieldFilterValues FilterValues { get; protected set; }
         public Utils.FormatInfo CellFormat { get; } = new Utils.FormatInfo();
         public Utils.FormatInfo ValueFormat { get; } = new Utils.FormatInfo();
-        public Utils.FormatInfo TotalValueFormat { get; } = new Utils.FormatInfo();
         public Utils.FormatInfo GrandTotalCellFormat { get; } = new Utils.FormatInfo();
     }
 
@@ -70,9 +67,6 @@ namespace DevExpress.XtraPivotGrid
         public bool AllowSort { get; set; } = true;
         public bool AllowExpand { get; set; } = true;
         public bool ShowInCustomizationForm { get; set; } = true;
-        public bool ShowGrandTotal { get; set; } = true;
-        public bool ShowTotals { get; set; } = true;
-        public bool ShowValues { get; set; } = true;
         public bool ReadOnly { get; set; }
         public FieldFilterPopupMode FieldFilterPopupMode { get; set; }
         public bool ShowUnboundExpressionMenu { get; set; }

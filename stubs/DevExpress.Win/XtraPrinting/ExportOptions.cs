@@ -23,21 +23,11 @@ namespace DevExpress.XtraPrinting
     {
         public bool ExportEditingFieldsToAcroForms { get; set; }
         public PdfPasswordSecurityOptions PasswordSecurityOptions { get; } = new PdfPasswordSecurityOptions();
-        public bool ConvertImagesToJpeg { get; set; }
-        public PdfDocumentOptions DocumentOptions { get; } = new PdfDocumentOptions();
     }
 
     public class PdfPasswordSecurityOptions
     {
         public string OpenPassword { get; set; } = "";
-        public string PermissionsPassword { get; set; } = "";
-    }
-
-    public class PdfDocumentOptions
-    {
-        public string Author { get; set; } = "";
-        public string Title { get; set; } = "";
-        public string Subject { get; set; } = "";
     }
 
     public class XlsxExportOptions : ExportOptionsBase
@@ -46,7 +36,6 @@ namespace DevExpress.XtraPrinting
         public XlsxExportOptions(TextExportMode textExportMode) { TextExportMode = textExportMode; }
         public TextExportMode TextExportMode { get; set; }
         public bool RawDataMode { get; set; }
-        public string SheetName { get; set; } = "";
     }
 
     public enum TextExportMode { Value, Text }
@@ -73,10 +62,7 @@ namespace DevExpress.XtraPrinting
         public bool InlineCss { get; set; }
         public bool UseHRefHyperlinks { get; set; }
         public bool TableLayout { get; set; } = true;
-        public HtmlExportMode ExportMode { get; set; }
     }
-
-    public enum HtmlExportMode { SingleFile, SingleFilePageByPage, DifferentFiles }
 
     public class MailMessageExportOptions : HtmlExportOptions
     {
@@ -85,7 +71,6 @@ namespace DevExpress.XtraPrinting
     public class EmailOptions
     {
         public string RecipientAddress { get; set; } = "";
-        public string RecipientName { get; set; } = "";
         public string Subject { get; set; } = "";
         public string Body { get; set; } = "";
         public System.Collections.Generic.List<Recipient> Recipients { get; } = new System.Collections.Generic.List<Recipient>();

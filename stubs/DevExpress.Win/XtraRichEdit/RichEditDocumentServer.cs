@@ -150,7 +150,6 @@ namespace DevExpress.XtraRichEdit
     {
         public Encoding Encoding { get; set; } = Encoding.UTF8;
         public bool AutoDetectEncoding { get; set; } = true;
-        public bool IgnoreMetaCharset { get; set; }
         public bool AsyncImageLoading { get; set; }
     }
 
@@ -168,6 +167,5 @@ namespace DevExpress.XtraRichEdit
     public class HtmlDocumentExporterOptions
     {
         public Encoding Encoding { get; set; } = Encoding.UTF8;
-        public bool EmbedImages { get; set; }
     }
 }

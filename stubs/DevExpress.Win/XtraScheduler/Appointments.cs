@@ -30,7 +30,6 @@ namespace DevExpress.XtraScheduler
         public object StatusKey { get; set; }
         public int LabelId { get => LabelKey is int i ? i : 0; set => LabelKey = value; }
         public int StatusId { get => StatusKey is int i ? i : 0; set => StatusKey = value; }
-        public bool HasReminder { get; set; }
         public bool IsRecurring => Type == AppointmentType.Pattern || Type == AppointmentType.Occurrence;
         public CustomFieldCollection CustomFields { get; } = new CustomFieldCollection();
         public object GetSourceObject(SchedulerDataStorage storage) => SourceObject;

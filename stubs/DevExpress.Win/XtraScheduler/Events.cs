@@ -11,7 +11,6 @@ namespace DevExpress.XtraScheduler
         public AppointmentFormEventArgs(Appointment appointment) { Appointment = appointment; }
         public Appointment Appointment { get; }
         public bool Handled { get; set; }
-        public bool OpenRecurrenceForm { get; set; }
         public bool ReadOnly { get; set; }
     }
 
@@ -61,11 +60,7 @@ namespace DevExpress.XtraScheduler
         public Appointment Appointment { get; }
         public string Subject { get; set; }
         public string Text { get; set; }
-        public bool ShowEndDate { get; set; } = true;
-        public bool ShowStartDate { get; set; } = true;
-        public bool ShowLocation { get; set; } = true;
         public bool ShowReminder { get; set; } = true;
-        public bool ShowStatus { get; set; } = true;
         public bool Cancel { get; set; }
     }
 

@@ -257,7 +257,6 @@ namespace DevExpress.XtraScheduler
         public UsedAppointmentType AllowAppointmentResize { get; set; } = UsedAppointmentType.All;
         public UsedAppointmentType AllowInplaceEditor { get; set; } = UsedAppointmentType.All;
         public UsedAppointmentType AllowAppointmentCopy { get; set; } = UsedAppointmentType.All;
-        public UsedAppointmentType AllowAppointmentMultiSelect { get; set; } = UsedAppointmentType.All;
         public AllowDisplayAppointmentForm AllowDisplayAppointmentForm { get; set; }
     }
 
@@ -275,12 +274,10 @@ namespace DevExpress.XtraScheduler
     {
         public ResourceHeaderOptions ResourceHeaders { get; } = new ResourceHeaderOptions();
         public NavigationButtonOptions NavigationButtons { get; } = new NavigationButtonOptions();
-        public bool ShowOnlyResourceAppointments { get; set; }
     }
 
     public class SchedulerOptionsBehavior
     {
-        public bool ShowRemindersForm { get; set; } = true;
     }
 
     public class ResourceHeaderOptions

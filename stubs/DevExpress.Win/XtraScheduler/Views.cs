@@ -52,7 +52,6 @@ namespace DevExpress.XtraScheduler
         public string DisplayName { get; set; }
         public AppointmentDisplayOptions AppointmentDisplayOptions { get; } = new AppointmentDisplayOptions();
         public Drawing.SchedulerViewInfoBase ViewInfo => new Drawing.SchedulerViewInfoBase(this);
-        public bool ShowMoreButtons { get; set; } = true;
         public int ResourcesPerPage { get; set; }
         public Resource SelectedResource => Control.SelectedResource;
         public TimeIntervalCollection GetVisibleIntervals() => new TimeIntervalCollection { Control.VisibleInterval };
@@ -67,10 +66,8 @@ namespace DevExpress.XtraScheduler
         public override SchedulerViewType Type => SchedulerViewType.Day;
         public int DayCount { get; set; } = 1;
         public bool ShowWorkTimeOnly { get; set; }
-        public bool ShowAllDayArea { get; set; } = true;
         public TimeSpan TimeScale { get; set; } = TimeSpan.FromMinutes(30);
         public TimeOfDayInterval WorkTime { get; set; } = new TimeOfDayInterval(TimeSpan.FromHours(8), TimeSpan.FromHours(17));
-        public TimeOfDayInterval VisibleTime { get; set; } = new TimeOfDayInterval(TimeSpan.Zero, TimeSpan.FromDays(1));
         public TimeRulerCollection TimeRulers { get; } = new TimeRulerCollection();
     }
 
@@ -96,7 +93,6 @@ namespace DevExpress.XtraScheduler
     {
         public MonthView(SchedulerControl control) : base(control) { }
         public override SchedulerViewType Type => SchedulerViewType.Month;
-        public int WeekCount { get; set; } = 5;
     }
 
     public class YearView : SchedulerViewBase
@@ -159,7 +155,6 @@ namespace DevExpress.XtraScheduler
     {
         public string Caption { get; set; }
         public bool Visible { get; set; } = true;
-        public TimeZoneInfo TimeZone { get; set; }
         public string TimeZoneId { get; set; }
         public bool UseClientTimeZone { get; set; } = true;
     }
@@ -178,11 +173,6 @@ namespace DevExpress.XtraScheduler
     }
 
     public class TimeScaleDay : TimeScale { public override TimeSpan Value => TimeSpan.FromDays(1); }
-    public class TimeScaleWeek : TimeScale { public override TimeSpan Value => TimeSpan.FromDays(7); }
-    public class TimeScaleMonth : TimeScale { public override TimeSpan Value => TimeSpan.FromDays(30); }
-    public class TimeScaleHour : TimeScale { public override TimeSpan Value => TimeSpan.FromHours(1); }
-    public class TimeScaleYear : TimeScale { public override TimeSpan Value => TimeSpan.FromDays(365); }
-    public class TimeScaleQuarter : TimeScale { public override TimeSpan Value => TimeSpan.FromDays(91); }
 
     public class TimeScaleFixedInterval : TimeScale
     {
@@ -199,7 +189,6 @@ namespace DevExpress.XtraScheduler
     public enum AppointmentSnapToCellsMode { Auto, Always, Never, Disabled }
     public enum AppointmentTimeVisibility { Auto, Always, Never }
     public enum AppointmentStatusDisplayType { Never, Time, Bounds }
-    public enum AppointmentTimeDisplayType { Auto, Clock, Text }
 
     public class AppointmentDisplayOptions
     {
@@ -207,10 +196,7 @@ namespace DevExpress.XtraScheduler
         public AppointmentTimeVisibility StartTimeVisibility { get; set; }
         public AppointmentTimeVisibility EndTimeVisibility { get; set; }
         public AppointmentStatusDisplayType StatusDisplayType { get; set; }
-        public AppointmentTimeDisplayType TimeDisplayType { get; set; }
-        public bool ShowRecurrence { get; set; } = true;
         public bool ShowReminder { get; set; } = true;
-        public int AppointmentHeight { get; set; }
         public int AppointmentInterspacing { get; set; }
         public bool AutoAdjustForeColor { get; set; } = true;
     }

@@ -42,7 +42,6 @@ namespace DevExpress.XtraTreeList
 
         public string ParentFieldName { get; set; } = "ParentID";
 
-        public object RootValue { get; set; } = 0;
 
         public string DataMember { get; set; } = "";
 
@@ -223,7 +222,6 @@ namespace DevExpress.XtraTreeList
             return info;
         }
 
-        public int AllNodesCount => GetNodeList().Count;
 
         public List<TreeListNode> GetNodeList()
         {

@@ -99,7 +99,6 @@ namespace DevExpress.XtraTreeList
         public TreeListNode Node { get; }
         public TreeListColumn Column { get; }
         public object CellValue => Node?.GetValue(Column);
-        public string CellText { get; set; }
     }
 
     public delegate void CustomDrawRowEventHandler(object sender, CustomDrawRowEventArgs e);

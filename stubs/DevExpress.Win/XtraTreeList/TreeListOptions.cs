@@ -48,7 +48,6 @@ namespace DevExpress.XtraTreeList
         public bool ShowIndicator { get; set; } = true;
         public bool ShowHorzLines { get; set; } = true;
         public bool ShowVertLines { get; set; } = true;
-        public bool ShowRoot { get; set; } = true;
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public bool AutoCalcPreviewLineCount { get; set; }
         public bool AutoWidth { get; set; } = true;
@@ -103,7 +102,6 @@ namespace DevExpress.XtraTreeList
     {
         public DragNodesMode DragNodesMode { get; set; }
         public DropNodesMode DropNodesMode { get; set; }
-        public bool CanCloneNodesOnDrop { get; set; }
         public bool ExpandNodeOnDrag { get; set; } = true;
     }
 
@@ -111,9 +109,7 @@ namespace DevExpress.XtraTreeList
     {
         public bool EnableColumnMenu { get; set; } = true;
         public bool EnableFooterMenu { get; set; } = true;
-        public bool EnableNodeMenu { get; set; } = true;
         public bool ShowConditionalFormattingItem { get; set; }
-        public bool ShowExpandCollapseItems { get; set; } = true;
     }
 
     public class TreeListAppearanceCollection
@@ -125,7 +121,6 @@ namespace DevExpress.XtraTreeList
         public Utils.AppearanceObject SelectedRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject HideSelectionRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject HeaderPanel { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject TreeLine { get; } = new Utils.AppearanceObject();
     }
 
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);

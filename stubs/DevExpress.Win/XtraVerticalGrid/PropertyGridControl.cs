@@ -38,7 +38,6 @@ namespace DevExpress.XtraVerticalGrid
     {
         public Utils.DefaultBoolean AllowReadOnlyRowAppearance { get; set; }
         public bool ShowEmptyRowImage { get; set; }
-        public bool ShowRootCategories { get; set; } = true;
     }
 
     public enum HitInfoTypeEnum { None, HeaderCell, ValueCell, RowValue, RowHeader, Empty }

@@ -179,7 +179,6 @@ namespace DevExpress.XtraGauges.Win.Gauges.Circular
         public float StartAngle { get; set; } = -240;
         public float EndAngle { get; set; } = 60;
         public float RadiusX { get; set; }
-        public float RadiusY { get; set; }
     }
 
     public class ArcScaleNeedleComponent : Component, ISupportInitialize
@@ -228,7 +227,6 @@ namespace DevExpress.XtraGauges.Win.Gauges.Digital
     public class DigitalGauge : GaugeBase
     {
         public string Text { get; set; } = "";
-        public int DigitCount { get; set; } = 5;
         public System.Collections.Generic.List<DigitalBackgroundLayerComponent> BackgroundLayers { get; } = new System.Collections.Generic.List<DigitalBackgroundLayerComponent>();
         internal override System.Collections.Generic.IEnumerable<string> ScaleTexts() => new[] { Text };
     }

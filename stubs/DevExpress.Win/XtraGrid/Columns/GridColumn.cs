@@ -30,7 +30,6 @@ namespace DevExpress.XtraGrid.Columns
             set => caption = value;
         }
 
-        public string CustomizationCaption { get; set; }
 
         public string ToolTip { get; set; }
 
@@ -350,7 +349,6 @@ namespace DevExpress.XtraGrid.Columns
     public class OptionsColumnFilter
     {
         public bool AllowFilter { get; set; } = true;
-        public bool AllowAutoFilter { get; set; } = true;
         public AutoFilterCondition AutoFilterCondition { get; set; }
         public Utils.DefaultBoolean FilterBySortField { get; set; }
     }

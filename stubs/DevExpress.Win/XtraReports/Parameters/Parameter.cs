@@ -15,8 +15,6 @@ namespace DevExpress.XtraReports.Parameters
         public Type Type { get; set; } = typeof(string);
         public object Value { get; set; }
         public bool Visible { get; set; } = true;
-        public bool MultiValue { get; set; }
-        public bool AllowNull { get; set; }
         public LookUpSettings LookUpSettings { get; set; }
         public object Tag { get; set; }
     }
@@ -39,23 +37,5 @@ namespace DevExpress.XtraReports.Parameters
         public string DataMember { get; set; } = "";
         public string ValueMember { get; set; } = "";
         public string DisplayMember { get; set; } = "";
-        public string SortMember { get; set; }
-    }
-
-    public class StaticListLookUpSettings : LookUpSettings
-    {
-        public LookUpValueCollection LookUpValues { get; } = new LookUpValueCollection();
-    }
-
-    public class LookUpValue
-    {
-        public LookUpValue() { }
-        public LookUpValue(object value, string description) { Value = value; Description = description; }
-        public object Value { get; set; }
-        public string Description { get; set; }
-    }
-
-    public class LookUpValueCollection : Collection<LookUpValue>
-    {
     }
 }

@@ -65,7 +65,6 @@ namespace DevExpress.XtraReports.UI
 
         public bool CanGrow { get; set; } = true;
 
-        public bool CanShrink { get; set; }
 
         public bool KeepTogether { get; set; }
 
@@ -194,7 +193,6 @@ namespace DevExpress.XtraReports.UI
     public class CheckEditOptions
     {
         public bool Enabled { get; set; }
-        public string GroupID { get; set; }
         public string ID { get; set; }
         public bool ReadOnly { get; set; }
     }

@@ -15,8 +15,6 @@ namespace DevExpress.XtraScheduler.Printing
     {
     }
 
-    public class FullColorPrintColorConverter : PrintColorConverter { }
-    public class GrayScalePrintColorConverter : PrintColorConverter { }
     public class BlackAndWhitePrintColorConverter : PrintColorConverter { }
 }
 
@@ -26,5 +24,4 @@ namespace DevExpress.XtraScheduler
     public class WeeklyPrintStyle : Printing.SchedulerPrintStyle { }
     public class MonthlyPrintStyle : Printing.SchedulerPrintStyle { }
     public class TriFoldPrintStyle : Printing.SchedulerPrintStyle { }
-    public class CalendarDetailsPrintStyle : Printing.SchedulerPrintStyle { }
 }

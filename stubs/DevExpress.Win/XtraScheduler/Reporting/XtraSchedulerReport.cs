@@ -35,7 +35,6 @@ namespace DevExpress.XtraScheduler.Reporting
     {
         public Utils.AppearanceObject AllDayArea { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject Appointment { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject HeaderCaption { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject Cell { get; } = new Utils.AppearanceObject();
     }
 

@@ -173,10 +173,6 @@ namespace DevExpress.XtraScheduler.UI
 
     public class LayoutBar : SchedulerBar { }
 
-    public class NavigatorBar : SchedulerBar { }
-
-    public class ActionsBar : SchedulerBar { }
-
     public class RepositoryItemDuration : XtraEditors.Repository.RepositoryItemComboBox
     {
         public string DisabledStateText { get; set; }

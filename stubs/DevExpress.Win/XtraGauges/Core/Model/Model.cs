@@ -50,6 +50,4 @@ namespace DevExpress.XtraGauges.Core.Model
     }
 
     public class ArcScaleRange : RangeBase { }
-
-    public class LinearScaleRange : RangeBase { }
 }

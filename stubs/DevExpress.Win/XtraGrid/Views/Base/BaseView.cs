@@ -93,7 +93,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public virtual void EndUpdate() { }
 
-        public bool IsFocusedView => gridControl?.FocusedView == this;
 
         protected override void Dispose(bool disposing)
         {

@@ -514,7 +514,6 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        public bool ActiveFilterEnabled { get; set; } = true;
 
         public void ClearColumnsFilter()
         {

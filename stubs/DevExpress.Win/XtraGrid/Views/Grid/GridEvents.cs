@@ -117,7 +117,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public MasterRowGetRelationCountEventArgs(int rowHandle) { RowHandle = rowHandle; }
         public int RowHandle { get; }
-        public int RelationCount { get; set; }
     }
 
     public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);

@@ -14,7 +14,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ColumnAutoWidth { get; set; } = true;
         public bool RowAutoHeight { get; set; }
         public bool EnableAppearanceEvenRow { get; set; }
-        public bool EnableAppearanceOddRow { get; set; }
         public bool ShowDetailButtons { get; set; } = true;
         public bool ShowPreview { get; set; }
         public bool ShowHorizontalLines { get; set; } = true;
@@ -64,9 +63,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AllowSort { get; set; } = true;
         public bool AllowFilter { get; set; } = true;
         public bool AllowGroup { get; set; } = true;
-        public bool AllowColumnMoving { get; set; } = true;
-        public bool AllowColumnResizing { get; set; } = true;
-        public bool AllowQuickHideColumns { get; set; } = true;
         public DefaultBoolean AllowMergedGrouping { get; set; }
         public bool CustomizationFormSearchBoxVisible { get; set; }
     }
@@ -127,7 +123,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     public class GridOptionsHint
     {
         public bool ShowCellHints { get; set; } = true;
-        public bool ShowColumnHeaderHints { get; set; } = true;
     }
 
     public class GridOptionsLayout

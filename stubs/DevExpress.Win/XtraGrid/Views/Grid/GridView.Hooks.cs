@@ -272,14 +272,11 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public Utils.AppearanceObject Row { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject EvenRow { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject OddRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject FocusedRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject FocusedCell { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject SelectedRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject HeaderPanel { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject Preview { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject GroupRow { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject FooterPanel { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject Empty { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject ViewCaption { get; } = new Utils.AppearanceObject();
     }

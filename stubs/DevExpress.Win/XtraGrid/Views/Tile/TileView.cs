@@ -83,8 +83,6 @@ namespace DevExpress.XtraGrid.Views.Tile
     public class TileViewColumns
     {
         public GridColumn GroupColumn { get; set; }
-        public GridColumn CheckedColumn { get; set; }
-        public GridColumn BackgroundImageColumn { get; set; }
     }
 
     public enum TileViewLayoutMode { Default, List, Kanban }
@@ -107,13 +105,11 @@ namespace DevExpress.XtraGrid.Views.Tile
     public class TileViewOptionsSelection
     {
         public bool MultiSelect { get; set; }
-        public bool AllowMarqueeSelection { get; set; }
     }
 
     public class TileViewAppearancesPrint
     {
         public Utils.AppearanceObject Item { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject GroupCaption { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject FilterPanel { get; } = new Utils.AppearanceObject();
     }
 

@@ -33,11 +33,6 @@ namespace DevExpress.XtraGrid.Views.WinExplorer
     {
         public GridColumn TextColumn { get; set; }
         public GridColumn DescriptionColumn { get; set; }
-        public GridColumn ExtraLargeImageColumn { get; set; }
-        public GridColumn LargeImageColumn { get; set; }
-        public GridColumn MediumImageColumn { get; set; }
-        public GridColumn SmallImageColumn { get; set; }
-        public GridColumn CheckBoxColumn { get; set; }
         public GridColumn GroupColumn { get; set; }
     }
 
@@ -61,7 +56,6 @@ namespace DevExpress.XtraGrid.Views.WinExplorer
         public ThumbnailImageEventArgs(int dataSourceIndex) { DataSourceIndex = dataSourceIndex; }
         public int DataSourceIndex { get; }
         public System.Drawing.Image ThumbnailImage { get; set; }
-        public System.Drawing.Size DesiredThumbnailSize { get; set; }
 
         /// <summary>The image scaled to fit the size, keeping its proportions.</summary>
         public System.Drawing.Image CreateThumbnailImage(System.Drawing.Image image, System.Drawing.Size size)

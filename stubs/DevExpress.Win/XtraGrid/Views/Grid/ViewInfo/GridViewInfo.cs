@@ -83,7 +83,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridColumn Column { get; }
         public int RowHandle { get; }
         public Rectangle Bounds { get; }
-        public Rectangle CellValueRect => Bounds;
         public object CellValue => (Column?.View)?.GetRowCellValue(RowHandle, Column);
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
         /// <summary>The editor's view info of the cell (cells are edited by the shown grid, so there is none).</summary>
@@ -114,11 +113,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 
         public bool InRow => RowHandle != GridControl.InvalidRowHandle && (HitTest == GridHitTest.Row || HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator);
         public bool InRowCell => HitTest == GridHitTest.RowCell;
-        public bool InColumn => HitTest == GridHitTest.Column;
-        public bool InColumnPanel => HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnPanel;
         public bool InGroupRow => false;
-        public bool InGroupPanel => HitTest == GridHitTest.GroupPanel;
-        public bool InFilterPanel => HitTest == GridHitTest.FilterPanel;
         public bool IsValid => View != null;
     }
 }
