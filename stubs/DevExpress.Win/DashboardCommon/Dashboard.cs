@@ -51,7 +51,6 @@ namespace DevExpress.DashboardCommon
             using (var f = File.Create(fileName)) SaveToXml(f);
         }
 
-        public XDocument SaveToXDocument() => new XDocument(layout ?? new XDocument(new XElement("Dashboard")));
     }
 
     public class DashboardTitle

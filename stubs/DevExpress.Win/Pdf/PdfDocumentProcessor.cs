@@ -220,7 +220,6 @@ namespace DevExpress.Pdf
         public void DrawString(string text, System.Drawing.Font font, System.Drawing.Brush brush, System.Drawing.PointF point) { }
         public void AddToPageForeground(PdfPage page) { }
         public void AddToPageForeground(PdfPage page, float dpiX, float dpiY) { }
-        public void AddToPageBackground(PdfPage page) { }
         public void Dispose() { }
     }
 }

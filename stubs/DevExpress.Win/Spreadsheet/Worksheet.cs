@@ -41,8 +41,6 @@ namespace DevExpress.Spreadsheet
             return new CellRange(this, used.Min(c => c.RowIndex), used.Min(c => c.ColumnIndex), used.Max(c => c.RowIndex), used.Max(c => c.ColumnIndex));
         }
 
-        public CellRange GetDataRange() => GetUsedRange();
-
         public WorksheetView ActiveView { get; } = new WorksheetView();
 
         public PageBreakCollection HorizontalPageBreaks { get; } = new PageBreakCollection();

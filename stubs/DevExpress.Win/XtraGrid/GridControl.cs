@@ -119,8 +119,6 @@ namespace DevExpress.XtraGrid
 
         public BaseView ViewByPoint(Point pt) => mainView;
 
-        public BaseView GetViewAt(Point pt) => mainView;
-
         public void RefreshDataSource()
         {
             if (updateCount > 0) return;

@@ -12,7 +12,6 @@ namespace DevExpress.XtraGrid
         public object Tag { get; set; }
         public string ShowInColumn { get; set; }
         public bool ContainsSummary(string fieldName) => FieldName == fieldName;
-        public void SetSummary(Data.SummaryItemType type, string format) { SummaryType = type; DisplayFormat = format; }
     }
 
     public class GridColumnSummaryItem : GridSummaryItem

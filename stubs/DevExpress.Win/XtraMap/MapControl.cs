@@ -69,11 +69,7 @@ namespace DevExpress.XtraMap
 
         public void ZoomToFitLayerItems(IEnumerable<LayerBase> layers) => Invalidate();
 
-        public void ZoomToFit(IEnumerable<MapItem> items) => Invalidate();
-
         public void ZoomToRegion(CoordPoint p1, CoordPoint p2, double margin) => Invalidate();
-
-        public void SetCenterPoint(CoordPoint point, bool animated) { CenterPoint = point; Invalidate(); }
 
         public void SetZoomLevel(double zoomLevel, bool animated) { ZoomLevel = zoomLevel; Invalidate(); }
 
@@ -151,7 +147,6 @@ namespace DevExpress.XtraMap
             Map?.RaiseSelectionChanged(SelectedItems);
         }
 
-        public void ClearSelectedItems() => SetSelectedItem(null);
     }
 
     public interface IMapDataAdapter

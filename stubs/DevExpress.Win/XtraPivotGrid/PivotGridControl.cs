@@ -76,8 +76,6 @@ namespace DevExpress.XtraPivotGrid
 
         public void BeginRefresh() => BeginUpdate();
 
-        public void EndRefresh() => EndUpdate();
-
         public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed = null)
         {
             OLAPConnectionString = connectionString;
@@ -124,7 +122,6 @@ namespace DevExpress.XtraPivotGrid
 
         public new void AddRange(IEnumerable<PivotGridField> fields) { base.AddRange(fields); owner.RefreshData(); }
 
-        public PivotGridField GetFieldByName(string name) => this.FirstOrDefault(f => f.Name == name);
     }
 
     public enum OLAPDataProvider { Default, Adomd, OleDb, Xmla }

@@ -124,7 +124,6 @@ namespace DevExpress.XtraScheduler
             Add(s);
             return s;
         }
-        public AppointmentStatus GetById(object id) => this.FirstOrDefault(s => Equals(s.Id, id));
     }
 
     public class AppointmentMappingInfo

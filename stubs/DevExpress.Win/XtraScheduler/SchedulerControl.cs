@@ -230,7 +230,6 @@ namespace DevExpress.XtraScheduler
 
     public class ResourceNavigationService
     {
-        public void GoToResourceByIndex(int index) { }
         public void NavigateForward() { }
         public void NavigateBackward() { }
     }

@@ -255,8 +255,6 @@ namespace DevExpress.XtraTreeList
         public TreeListNode FindNodeByFieldValue(string fieldName, object cellValue) =>
             GetNodeList().FirstOrDefault(n => Equals(n.GetValue(fieldName), cellValue));
 
-        public void DeleteNode(TreeListNode node) => (node?.ParentNode?.Nodes ?? Nodes).Remove(node);
-
         public void ClearNodes() => Nodes.Clear();
 
         public object GetDataRecordByNode(TreeListNode node) => node?.DataRow;
@@ -264,10 +262,6 @@ namespace DevExpress.XtraTreeList
         public void SetFocusedNode(TreeListNode node) => FocusedNode = node;
 
         public TreeListNode[] Selection => SelectedNode is TreeNode tn && tn.Tag is TreeListNode n ? new[] { n } : new TreeListNode[0];
-
-        public void BeginUnboundLoad() => BeginUpdate();
-
-        public void EndUnboundLoad() => EndUpdate();
 
         public void RefreshNode(TreeListNode node) => node?.UpdateText();
 

@@ -181,8 +181,6 @@ namespace DevExpress.XtraGrid.Columns
 
         protected virtual void OnFilterGroupingChanged() { }
 
-        public string GetTextCaption() => Caption;
-
         /// <summary>The text a value shows in this column: its display format, else the value's own text.</summary>
         internal string FormatValue(object value)
         {

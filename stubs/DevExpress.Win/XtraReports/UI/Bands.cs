@@ -47,8 +47,6 @@ namespace DevExpress.XtraReports.UI
 
         public Band this[string name] => this.FirstOrDefault(b => b.Name == name);
 
-        public Band GetBandByType(System.Type type) => this.FirstOrDefault(b => type.IsInstanceOfType(b));
-
         public void AddRange(Band[] bands) { foreach (var b in bands) Add(b); }
 
         protected override void InsertItem(int index, Band item)

@@ -27,8 +27,6 @@ namespace DevExpress.XtraReports.UI
 
         public void ShowPreviewDialog(IWin32Window owner) => Preview(true, owner);
 
-        public void ShowRibbonPreview() => Preview(false, null);
-
         public void ShowRibbonPreviewDialog() => Preview(true, null);
 
         private void Preview(bool modal, IWin32Window owner)

@@ -291,8 +291,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public string GetRowCellDisplayText(int rowHandle, string fieldName) => GetRowCellDisplayText(rowHandle, Columns.ColumnByFieldName(fieldName));
 
-        public string GetFocusedRowCellDisplayText(GridColumn column) => GetRowCellDisplayText(focusedRowHandle, column);
-
         internal string GetDisplayText(int rowHandle, GridColumn column, object value)
         {
             if (column == null) return Convert.ToString(value);
@@ -373,8 +371,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public void CloseEditor() => GridControl?.Host.EndEdit();
 
-        public void HideEditor() => GridControl?.Host.CancelEdit();
-
         public void ShowEditor() => GridControl?.Host.BeginEdit(true);
 
         public override void BeginUpdate() => updateCount++;
@@ -434,8 +430,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public void MoveNext() => SetFocusedRow(focusedRowHandle + 1);
 
         public void MovePrev() => SetFocusedRow(Math.Max(0, focusedRowHandle - 1));
-
-        public void MoveBy(int delta) => SetFocusedRow(Math.Max(0, focusedRowHandle + delta));
 
         public int TopRowIndex { get; set; }
 

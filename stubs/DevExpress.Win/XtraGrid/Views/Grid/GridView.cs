@@ -50,15 +50,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridGroupSummaryItemCollection GroupSummary { get; } = new GridGroupSummaryItemCollection();
 
-        public void ExpandAllGroups() { }
-
         public void CollapseAllGroups() { }
 
         public void BestFitColumns() { }
 
         public void ShowFindPanel() { }
 
-        public void HideFindPanel() { }
     }
 
     public class GridGroupSummaryItemCollection : System.Collections.Generic.List<GridSummaryItem>

@@ -34,8 +34,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         public DocumentRange AppendHtmlText(string html) => AppendText(HtmlConvert.ToText(html));
 
-        public DocumentRange AppendRtfText(string rtf) => AppendText(RtfConvert.ToText(rtf));
-
         public string GetText(DocumentRange range) => Text.Substring(range.Start.ToInt(), range.Length);
 
         public ParagraphCollection Paragraphs => new ParagraphCollection(this);

@@ -47,8 +47,6 @@ namespace DevExpress.XtraTreeList.Nodes.Operations
 
         public void DoOperation(TreeListNodes nodes, TreeListOperation operation) => Walk(nodes, operation);
 
-        public void DoLocalOperation(TreeListOperation operation, TreeListNodes nodes) => Walk(nodes, operation);
-
         private static bool Walk(TreeListNodes nodes, TreeListOperation op)
         {
             foreach (TreeListNode n in nodes)
