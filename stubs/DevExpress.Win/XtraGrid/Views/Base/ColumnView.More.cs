@@ -125,6 +125,9 @@ namespace DevExpress.XtraGrid.Views.Base
 
         internal virtual bool RaiseCustomDrawCell(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int rowHandle, GridColumn column, object value, string text) => false;
 
+        /// <summary>The view's display options as the shown grid takes them.</summary>
+        internal virtual void ApplyViewOptions(DataGridView grid) { }
+
         internal virtual void ApplyRowStyle(int rowHandle, DataGridViewCellStyle style) { }
 
         internal virtual void ApplyCellStyle(int rowHandle, GridColumn column, DataGridViewCellStyle style) { }

@@ -40,6 +40,15 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowStyleEventHandler RowStyle;
         public event EventHandler TopRowChanged;
 
+        internal override void ApplyViewOptions(DataGridView grid)
+        {
+            grid.RowHeadersVisible = OptionsView.ShowIndicator;
+            grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
+            grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
+            if (RowHeight > 0) grid.RowTemplate.Height = RowHeight;
+            grid.CellBorderStyle = OptionsView.ShowHorizontalLines || OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.None;
+        }
+
         internal bool RaiseBeforeLeaveRow(int rowHandle)
         {
             if (BeforeLeaveRow == null) return true;
