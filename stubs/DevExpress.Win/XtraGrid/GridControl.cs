@@ -136,6 +136,13 @@ namespace DevExpress.XtraGrid
 
         internal void RaiseEditorKeyUp(KeyEventArgs e) => EditorKeyUp?.Invoke(this, e);
 
+        // The shown grid fills the control, so its mouse events are the control's own (same coordinates).
+        internal void ForwardMouseDown(MouseEventArgs e) => OnMouseDown(e);
+        internal void ForwardMouseUp(MouseEventArgs e) => OnMouseUp(e);
+        internal void ForwardMouseMove(MouseEventArgs e) => OnMouseMove(e);
+        internal void ForwardClick(EventArgs e) => OnClick(e);
+        internal void ForwardDoubleClick(EventArgs e) => OnDoubleClick(e);
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
