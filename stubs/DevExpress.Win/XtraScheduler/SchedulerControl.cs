@@ -230,7 +230,6 @@ namespace DevExpress.XtraScheduler
 
     public class ResourceNavigationService
     {
-        public void GoToResourceByIndex(int index) { }
         public void NavigateForward() { }
         public void NavigateBackward() { }
     }
@@ -257,7 +256,6 @@ namespace DevExpress.XtraScheduler
         public UsedAppointmentType AllowAppointmentResize { get; set; } = UsedAppointmentType.All;
         public UsedAppointmentType AllowInplaceEditor { get; set; } = UsedAppointmentType.All;
         public UsedAppointmentType AllowAppointmentCopy { get; set; } = UsedAppointmentType.All;
-        public UsedAppointmentType AllowAppointmentMultiSelect { get; set; } = UsedAppointmentType.All;
         public AllowDisplayAppointmentForm AllowDisplayAppointmentForm { get; set; }
     }
 
@@ -275,12 +273,10 @@ namespace DevExpress.XtraScheduler
     {
         public ResourceHeaderOptions ResourceHeaders { get; } = new ResourceHeaderOptions();
         public NavigationButtonOptions NavigationButtons { get; } = new NavigationButtonOptions();
-        public bool ShowOnlyResourceAppointments { get; set; }
     }
 
     public class SchedulerOptionsBehavior
     {
-        public bool ShowRemindersForm { get; set; } = true;
     }
 
     public class ResourceHeaderOptions

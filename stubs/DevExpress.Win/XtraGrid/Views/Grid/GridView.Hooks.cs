@@ -40,6 +40,15 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowStyleEventHandler RowStyle;
         public event EventHandler TopRowChanged;
 
+        internal override void ApplyViewOptions(DataGridView grid)
+        {
+            grid.RowHeadersVisible = OptionsView.ShowIndicator;
+            grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
+            grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
+            if (RowHeight > 0) grid.RowTemplate.Height = RowHeight;
+            grid.CellBorderStyle = OptionsView.ShowHorizontalLines || OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.None;
+        }
+
         internal bool RaiseBeforeLeaveRow(int rowHandle)
         {
             if (BeforeLeaveRow == null) return true;
@@ -272,14 +281,11 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public Utils.AppearanceObject Row { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject EvenRow { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject OddRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject FocusedRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject FocusedCell { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject SelectedRow { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject HeaderPanel { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject Preview { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject GroupRow { get; } = new Utils.AppearanceObject();
-        public Utils.AppearanceObject FooterPanel { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject Empty { get; } = new Utils.AppearanceObject();
         public Utils.AppearanceObject ViewCaption { get; } = new Utils.AppearanceObject();
     }
