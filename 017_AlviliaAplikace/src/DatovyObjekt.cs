@@ -76,6 +76,45 @@ namespace Alvilia.Aplikace
             return GUID?.GUID;
         }
 
+        /// <summary>
+        /// Globální identita záznamu; chybějící se založí (u typů, které ji generují).
+        /// </summary>
+        public AXGUID GetAXGUID()
+        {
+            if (GUID == null && GenerujeGUID)
+                GUID = new AXGUID(GetType(), Session) { Objekt = this, DatumZalozeni = DateTime.Now };
+            return GUID;
+        }
+
+        /// <summary>
+        /// Obnoví popisy globální identity (založí ji, chybí-li).
+        /// </summary>
+        public void RefreshAXGUID()
+        {
+            GetAXGUID();
+            RefreshPopisy(true);
+        }
+
+        private string _CiziOid;
+
+        /// <summary>
+        /// Identifikátor záznamu v cizím systému (eshop, CRM, ...), se kterým se záznam synchronizuje.
+        /// </summary>
+        [AXBindable("Cizí ID")]
+        [Indexed]
+        [NeKopirovat]
+        public string CiziOid
+        {
+            get => GetMemberValue(nameof(CiziOid), ref _CiziOid);
+            set => SetMemberValue(nameof(CiziOid), value, ref _CiziOid);
+        }
+
+        /// <summary>
+        /// Datový prostor, ve kterém se s objektem pracuje.
+        /// </summary>
+        [NonPersistent]
+        public DatovyProstor DatovyProstor => Space as DatovyProstor;
+
         #endregion
 
         #region Popisy
@@ -585,12 +624,66 @@ namespace Alvilia.Aplikace
                 return;
             if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
                 PriZapisuKlicovychSlov(DejKlicovaSlova());
-            RefreshPopisy(true);
-            if (GUID != null)
-            {
-                GUID.DatumPoslZmeny = DateTime.Now;
-                GUID.UzivatelPoslZmeny = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
-            }
+            RefreshPopisy(!PotlacitNacteniGUID);
+            if (!PotlacitZaznamPosledniZmeny && !PotlacitNacteniGUID)
+                PoznamenatPosledniZmenu();
+        }
+
+        /// <summary>
+        /// Uložení nesahá na globální identitu (hromadné zakládání, kvůli rychlosti).
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitNacteniGUID { get; set; }
+
+        /// <summary>
+        /// Uložení nezapisuje datum a uživatele poslední změny.
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitZaznamPosledniZmeny { get; set; }
+
+        /// <summary>
+        /// Zapíše k globální identitě datum (bez něj teď) a uživatele poslední změny; s <paramref name="ulozit"/> ji hned uloží.
+        /// </summary>
+        public void PoznamenatPosledniZmenu(DateTime? datum = null, bool ulozit = false)
+        {
+            if (GUID == null)
+                return;
+            GUID.DatumPoslZmeny = datum ?? DateTime.Now;
+            GUID.UzivatelPoslZmeny = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+            if (ulozit)
+                GUID.Save();
+        }
+
+        /// <summary>
+        /// Vynutí uložení objektu s obnovou jeho popisů.
+        /// </summary>
+        public void VynutitZmenuPopisu()
+        {
+            ForceObjectSaving();
+            RefreshPopisy(GUID != null);
+        }
+
+        /// <summary>
+        /// Přiloží soubor k dokumentům objektu (složka globální identity).
+        /// </summary>
+        public System.Threading.Tasks.Task PrilozSoubor(System.IO.Stream data, string nazev)
+        {
+            return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(data, nazev, DejSlozkuDokumentu());
+        }
+
+        /// <summary>
+        /// Přiloží soubor z cesty k dokumentům objektu (složka globální identity).
+        /// </summary>
+        public System.Threading.Tasks.Task<Soubor> PrilozSoubor(string cesta)
+        {
+            return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(cesta, DejSlozkuDokumentu());
+        }
+
+        private Slozka DejSlozkuDokumentu()
+        {
+            var guid = GetAXGUID();
+            guid.VytvorSlozkuObjektuPokudPotreba(false);
+            return guid.Slozka;
         }
 
         /// <summary>
