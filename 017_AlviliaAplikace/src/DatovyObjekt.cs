@@ -289,6 +289,21 @@ namespace Alvilia.Aplikace
             return SetMemberValue(propertyName, value, ref oldValue);
         }
 
+        /// <summary>
+        /// Hodnota členu vedeného jen v úložišti objektu (bez pole), v typu členu.
+        /// </summary>
+        public dynamic GetMemberValue([CallerMemberName] string propertyName = null)
+        {
+            var hodnota = GetMemberValue<object>(propertyName);
+            if (hodnota == null)
+            {
+                var typ = GetType().GetProperty(propertyName)?.PropertyType;
+                if (typ != null && typ.IsValueType && Nullable.GetUnderlyingType(typ) == null)
+                    hodnota = Activator.CreateInstance(typ);
+            }
+            return hodnota;
+        }
+
         public T GetMemberValue<T>(Expression<Func<T>> property)
         {
             return GetMemberValue<T>(DejJmenoClenu(property));
@@ -324,6 +339,19 @@ namespace Alvilia.Aplikace
             return value;
         }
 
+        public T GetCachedValue<T>(Func<T> getter, [CallerMemberName] string propertyName = null)
+        {
+            return GetCachedValue(propertyName, getter);
+        }
+
+        /// <summary>
+        /// Dotaz na objekty typu <typeparamref name="T"/> v relaci objektu.
+        /// </summary>
+        public XPQuery<T> Query<T>()
+        {
+            return Session.Query<T>();
+        }
+
         /// <summary>
         /// Zahodí držené hodnoty zadaných členů; bez jmen všechny.
         /// </summary>
@@ -349,21 +377,31 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Vyhodnotí persistentní alias členu; <paramref name="cachovat"/> drží výsledek do změny objektu.
+        /// Vyhodnotí persistentní alias členu; <paramref name="revaluatePersistentAliases"/> jej vyhodnotí znovu i tehdy,
+        /// je-li výsledek držen, <paramref name="cachovat"/> výsledek drží do změny objektu.
         /// </summary>
-        public T AXEvaluateAlias<T>(string propertyName, bool cachovat, bool jenUlozene = false)
+        public T AXEvaluateAlias<T>(string propertyName, bool revaluatePersistentAliases, bool cachovat = false)
         {
+            if (revaluatePersistentAliases)
+                ResetCachedValues(propertyName);
             if (cachovat)
                 return AXEvaluateAliasCached<T>(propertyName);
             return AXEvaluateAlias<T>(propertyName);
         }
 
         /// <summary>
-        /// Vyhodnotí persistentní alias členu a drží výsledek do změny některého členu objektu.
+        /// Vyhodnotí persistentní alias členu a drží výsledek do změny některého členu objektu; bez výsledku
+        /// vrací <paramref name="defaultVal"/>.
         /// </summary>
-        public T AXEvaluateAliasCached<T>([CallerMemberName] string propertyName = null)
+        public T AXEvaluateAliasCached<T>([CallerMemberName] string propertyName = null, bool revaluatePersistentAliases = false, T defaultVal = default)
         {
-            return GetCachedValue(propertyName, () => AXEvaluateAlias<T>(propertyName));
+            if (revaluatePersistentAliases)
+                ResetCachedValues(propertyName);
+            return GetCachedValue(propertyName, () =>
+            {
+                var v = EvaluateAlias(propertyName);
+                return v == null || v is DBNull ? defaultVal : PrevedHodnotu<T>(v);
+            });
         }
 
         private static T PrevedHodnotu<T>(object v)

@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
         public bool OdesilatVyzvuEmailem
         {
             get { return GetMemberValue<bool>(nameof(OdesilatVyzvuEmailem), ref _OdesilatVyzvuEmailem); }
-            set { SetMemberValue(value, nameof(OdesilatVyzvuEmailem), ref _OdesilatVyzvuEmailem); }
+            set { SetMemberValue(nameof(OdesilatVyzvuEmailem), value, ref _OdesilatVyzvuEmailem); }
         }
         bool _OdesilatVyzvuEmailem;
 
@@ -99,7 +99,7 @@ namespace Alvilia.Aplikace
         public bool OdesilatVyzvuSMS
         {
             get { return GetMemberValue<bool>(nameof(OdesilatVyzvuSMS), ref _OdesilatVyzvuSMS); }
-            set { SetMemberValue(value, nameof(OdesilatVyzvuSMS), ref _OdesilatVyzvuSMS); }
+            set { SetMemberValue(nameof(OdesilatVyzvuSMS), value, ref _OdesilatVyzvuSMS); }
         }
         bool _OdesilatVyzvuSMS;
 
@@ -107,7 +107,7 @@ namespace Alvilia.Aplikace
         public string TiskarnaStitku
         {
             get { return GetMemberValue<string>(nameof(TiskarnaStitku), ref _TiskarnaStitku); }
-            set { SetMemberValue(value, nameof(TiskarnaStitku), ref _TiskarnaStitku); }
+            set { SetMemberValue(nameof(TiskarnaStitku), value, ref _TiskarnaStitku); }
         }
         string _TiskarnaStitku;
 
@@ -115,14 +115,14 @@ namespace Alvilia.Aplikace
         public string Nazev
         {
             get { return GetMemberValue<string>(nameof(Nazev), ref _Nazev); }
-            set { SetMemberValue(value, nameof(Nazev), ref _Nazev); }
+            set { SetMemberValue(nameof(Nazev), value, ref _Nazev); }
         } string _Nazev = string.Empty;
 
         [AXBindable("Serializace")]
         public string Serializace
         {
             get { return GetMemberValue<string>(nameof(Serializace), ref _Serializace); }
-            set { SetMemberValue(value, nameof(Serializace), ref _Serializace); }
+            set { SetMemberValue(nameof(Serializace), value, ref _Serializace); }
         }
         string _Serializace;
 
@@ -130,7 +130,7 @@ namespace Alvilia.Aplikace
         public string EmailOdesilateleEmailu
         {
             get { return GetMemberValue<string>(nameof(EmailOdesilateleEmailu), ref _EmailOdesilateleEmailu); }
-            set { SetMemberValue(value, nameof(EmailOdesilateleEmailu), ref _EmailOdesilateleEmailu); }
+            set { SetMemberValue(nameof(EmailOdesilateleEmailu), value, ref _EmailOdesilateleEmailu); }
         }
         string _EmailOdesilateleEmailu;
 
@@ -138,7 +138,7 @@ namespace Alvilia.Aplikace
         public string SerializaceEmailOznameniOPreprave
         {
             get { return GetMemberValue<string>(nameof(SerializaceEmailOznameniOPreprave), ref _SerializaceEmailOznameniOPreprave); }
-            set { SetMemberValue(value, nameof(SerializaceEmailOznameniOPreprave), ref _SerializaceEmailOznameniOPreprave); }
+            set { SetMemberValue(nameof(SerializaceEmailOznameniOPreprave), value, ref _SerializaceEmailOznameniOPreprave); }
         }
         string _SerializaceEmailOznameniOPreprave;
 
@@ -146,7 +146,7 @@ namespace Alvilia.Aplikace
         public string SerializaceSMSOznameniOPreprave
         {
             get { return GetMemberValue<string>(nameof(SerializaceSMSOznameniOPreprave), ref _SerializaceSMSOznameniOPreprave); }
-            set { SetMemberValue(value, nameof(SerializaceSMSOznameniOPreprave), ref _SerializaceSMSOznameniOPreprave); }
+            set { SetMemberValue(nameof(SerializaceSMSOznameniOPreprave), value, ref _SerializaceSMSOznameniOPreprave); }
         }
         string _SerializaceSMSOznameniOPreprave;
 
@@ -154,7 +154,7 @@ namespace Alvilia.Aplikace
         public string TelefonniCisloOdesilateleSMS
         {
             get { return GetMemberValue<string>(nameof(TelefonniCisloOdesilateleSMS), ref _TelefonniCisloOdesilateleSMS); }
-            set { SetMemberValue(value, nameof(TelefonniCisloOdesilateleSMS), ref _TelefonniCisloOdesilateleSMS); }
+            set { SetMemberValue(nameof(TelefonniCisloOdesilateleSMS), value, ref _TelefonniCisloOdesilateleSMS); }
         }
         string _TelefonniCisloOdesilateleSMS;
 
@@ -162,7 +162,7 @@ namespace Alvilia.Aplikace
         public string Zkratka
         {
             get { return GetMemberValue<string>(nameof(Zkratka), ref _Zkratka); }
-            set { SetMemberValue(value, nameof(Zkratka), ref _Zkratka); }
+            set { SetMemberValue(nameof(Zkratka), value, ref _Zkratka); }
         } string _Zkratka = string.Empty;
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace Alvilia.Aplikace
         public DataInfo TypDokladu
         {
             get { return GetMemberValue<DataInfo>(nameof(TypDokladu), ref _TypDokladu); }
-            set { SetMemberValue(value, nameof(TypDokladu), ref _TypDokladu); }
+            set { SetMemberValue(nameof(TypDokladu), value, ref _TypDokladu); }
         }
         DataInfo _TypDokladu;
 
@@ -181,7 +181,7 @@ namespace Alvilia.Aplikace
         public Serializace ReportDokladu
         {
             get { return GetMemberValue<Serializace>(nameof(ReportDokladu), ref _ReportDokladu); }
-            set { SetMemberValue(value, nameof(ReportDokladu), ref _ReportDokladu); }
+            set { SetMemberValue(nameof(ReportDokladu), value, ref _ReportDokladu); }
         }
         Serializace _ReportDokladu;
 
@@ -189,7 +189,7 @@ namespace Alvilia.Aplikace
         public Serializace ReportDokladu2
         {
             get { return GetMemberValue<Serializace>(nameof(ReportDokladu2), ref _ReportDokladu2); }
-            set { SetMemberValue(value, nameof(ReportDokladu2), ref _ReportDokladu2); }
+            set { SetMemberValue(nameof(ReportDokladu2), value, ref _ReportDokladu2); }
         }
         Serializace _ReportDokladu2;
 
@@ -197,7 +197,7 @@ namespace Alvilia.Aplikace
         public Serializace ReportTeloEmailu
         {
             get { return GetMemberValue<Serializace>(nameof(ReportTeloEmailu), ref _ReportTeloEmailu); }
-            set { SetMemberValue(value, nameof(ReportTeloEmailu), ref _ReportTeloEmailu); }
+            set { SetMemberValue(nameof(ReportTeloEmailu), value, ref _ReportTeloEmailu); }
         }
         Serializace _ReportTeloEmailu;
 
@@ -205,7 +205,7 @@ namespace Alvilia.Aplikace
         public Serializace ReportTeloEmailu2
         {
             get { return GetMemberValue<Serializace>(nameof(ReportTeloEmailu2), ref _ReportTeloEmailu2); }
-            set { SetMemberValue(value, nameof(ReportTeloEmailu2), ref _ReportTeloEmailu2); }
+            set { SetMemberValue(nameof(ReportTeloEmailu2), value, ref _ReportTeloEmailu2); }
         }
         Serializace _ReportTeloEmailu2;
 
@@ -218,7 +218,7 @@ namespace Alvilia.Aplikace
         public string PredmetEmailuExpression
         {
             get { return GetMemberValue<string>(nameof(PredmetEmailuExpression), ref _PredmetEmailuExpression); }
-            set { SetMemberValue(value, nameof(PredmetEmailuExpression), ref _PredmetEmailuExpression); }
+            set { SetMemberValue(nameof(PredmetEmailuExpression), value, ref _PredmetEmailuExpression); }
         }
         string _PredmetEmailuExpression;
 
@@ -227,7 +227,7 @@ namespace Alvilia.Aplikace
         public string TeloEmailuExpression
         {
             get { return GetMemberValue<string>(nameof(TeloEmailuExpression), ref _TeloEmailuExpression); }
-            set { SetMemberValue(value, nameof(TeloEmailuExpression), ref _TeloEmailuExpression); }
+            set { SetMemberValue(nameof(TeloEmailuExpression), value, ref _TeloEmailuExpression); }
         }
         string _TeloEmailuExpression;
 
@@ -235,7 +235,7 @@ namespace Alvilia.Aplikace
         public bool TeloEmailuJeHtml
         {
             get { return GetMemberValue<bool>(nameof(TeloEmailuJeHtml), ref _TeloEmailuJeHtml); }
-            set { SetMemberValue(value, nameof(TeloEmailuJeHtml), ref _TeloEmailuJeHtml); }
+            set { SetMemberValue(nameof(TeloEmailuJeHtml), value, ref _TeloEmailuJeHtml); }
         }
         bool _TeloEmailuJeHtml;
 
@@ -333,7 +333,7 @@ namespace Alvilia.Aplikace
         public int PocetKopiiSestavyPoUlozeni
         {
             get { return GetMemberValue<int>(nameof(PocetKopiiSestavyPoUlozeni), ref _PocetKopiiSestavyPoUlozeni); }
-            set { SetMemberValue(value, nameof(PocetKopiiSestavyPoUlozeni), ref _PocetKopiiSestavyPoUlozeni); }
+            set { SetMemberValue(nameof(PocetKopiiSestavyPoUlozeni), value, ref _PocetKopiiSestavyPoUlozeni); }
         }
         int _PocetKopiiSestavyPoUlozeni;
 
@@ -341,7 +341,7 @@ namespace Alvilia.Aplikace
         public int PocetKopiiSestavyPriHromadneFakturaci
         {
             get { return GetMemberValue<int>(nameof(PocetKopiiSestavyPriHromadneFakturaci), ref _PocetKopiiSestavyPriHromadneFakturaci); }
-            set { SetMemberValue(value, nameof(PocetKopiiSestavyPriHromadneFakturaci), ref _PocetKopiiSestavyPriHromadneFakturaci); }
+            set { SetMemberValue(nameof(PocetKopiiSestavyPriHromadneFakturaci), value, ref _PocetKopiiSestavyPriHromadneFakturaci); }
         }
         int _PocetKopiiSestavyPriHromadneFakturaci;
 
@@ -349,7 +349,7 @@ namespace Alvilia.Aplikace
         public bool TiskAzPoUlozeni
         {
             get { return GetMemberValue<bool>(nameof(TiskAzPoUlozeni), ref _TiskAzPoUlozeni); }
-            set { SetMemberValue(value, nameof(TiskAzPoUlozeni), ref _TiskAzPoUlozeni); }
+            set { SetMemberValue(nameof(TiskAzPoUlozeni), value, ref _TiskAzPoUlozeni); }
         }
         bool _TiskAzPoUlozeni;
 
@@ -360,7 +360,7 @@ namespace Alvilia.Aplikace
         public int ZaokrouhleniDesMist
         {
             get { return GetMemberValue<int>(nameof(ZaokrouhleniDesMist), ref _ZaokrouhleniDesMist); }
-            set { SetMemberValue(value, nameof(ZaokrouhleniDesMist), ref _ZaokrouhleniDesMist); }
+            set { SetMemberValue(nameof(ZaokrouhleniDesMist), value, ref _ZaokrouhleniDesMist); }
         }
         int _ZaokrouhleniDesMist;
 
@@ -368,7 +368,7 @@ namespace Alvilia.Aplikace
         public bool PoriditNovyDokladPoZaplaceni
         {
             get { return GetMemberValue<bool>(nameof(PoriditNovyDokladPoZaplaceni), ref _PoriditNovyDokladPoZaplaceni); }
-            set { SetMemberValue(value, nameof(PoriditNovyDokladPoZaplaceni), ref _PoriditNovyDokladPoZaplaceni); }
+            set { SetMemberValue(nameof(PoriditNovyDokladPoZaplaceni), value, ref _PoriditNovyDokladPoZaplaceni); }
         }
         bool _PoriditNovyDokladPoZaplaceni;
 
@@ -376,7 +376,7 @@ namespace Alvilia.Aplikace
         public bool SkocitNaDalsiRAdekPoZadaniEANu
         {
             get { return GetMemberValue<bool>(nameof(SkocitNaDalsiRAdekPoZadaniEANu), ref _SkocitNaDalsiRAdekPoZadaniEANu); }
-            set { SetMemberValue(value, nameof(SkocitNaDalsiRAdekPoZadaniEANu), ref _SkocitNaDalsiRAdekPoZadaniEANu); }
+            set { SetMemberValue(nameof(SkocitNaDalsiRAdekPoZadaniEANu), value, ref _SkocitNaDalsiRAdekPoZadaniEANu); }
         }
         bool _SkocitNaDalsiRAdekPoZadaniEANu;
 
@@ -384,7 +384,7 @@ namespace Alvilia.Aplikace
         public bool NeprepisovatKontaktniUdajePriZmeneSubjektu
         {
             get { return GetMemberValue<bool>(nameof(NeprepisovatKontaktniUdajePriZmeneSubjektu), ref _NeprepisovatKontaktniUdajePriZmeneSubjektu); }
-            set { SetMemberValue(value, nameof(NeprepisovatKontaktniUdajePriZmeneSubjektu), ref _NeprepisovatKontaktniUdajePriZmeneSubjektu); }
+            set { SetMemberValue(nameof(NeprepisovatKontaktniUdajePriZmeneSubjektu), value, ref _NeprepisovatKontaktniUdajePriZmeneSubjektu); }
         }
         bool _NeprepisovatKontaktniUdajePriZmeneSubjektu;
 
@@ -410,7 +410,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum VyrizujeVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(VyrizujeVarianta), ref _VyrizujeVarianta); }
-            set { SetMemberValue(value, nameof(VyrizujeVarianta), ref _VyrizujeVarianta); }
+            set { SetMemberValue(nameof(VyrizujeVarianta), value, ref _VyrizujeVarianta); }
         }
         VariantaDoplneniZSablonyEnum _VyrizujeVarianta;
 
@@ -418,7 +418,7 @@ namespace Alvilia.Aplikace
         public Uzivatel VyrizujeHodnota
         {
             get { return GetMemberValue<Uzivatel>(nameof(VyrizujeHodnota), ref _VyrizujeHodnota); }
-            set { SetMemberValue(value, nameof(VyrizujeHodnota), ref _VyrizujeHodnota); }
+            set { SetMemberValue(nameof(VyrizujeHodnota), value, ref _VyrizujeHodnota); }
         }
         Uzivatel _VyrizujeHodnota;
 
@@ -426,7 +426,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum SubjektVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(SubjektVarianta), ref _SubjektVarianta); }
-            set { SetMemberValue(value, nameof(SubjektVarianta), ref _SubjektVarianta); }
+            set { SetMemberValue(nameof(SubjektVarianta), value, ref _SubjektVarianta); }
         }
         VariantaDoplneniZSablonyEnum _SubjektVarianta;
 
@@ -434,7 +434,7 @@ namespace Alvilia.Aplikace
         public Subjekt SubjektHodnota
         {
             get { return GetMemberValue<Subjekt>(nameof(SubjektHodnota), ref _SubjektHodnota); }
-            set { SetMemberValue(value, nameof(SubjektHodnota), ref _SubjektHodnota); }
+            set { SetMemberValue(nameof(SubjektHodnota), value, ref _SubjektHodnota); }
         }
         Subjekt _SubjektHodnota;
 
@@ -442,7 +442,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum CenikVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(CenikVarianta), ref _CenikVarianta); }
-            set { SetMemberValue(value, nameof(CenikVarianta), ref _CenikVarianta); }
+            set { SetMemberValue(nameof(CenikVarianta), value, ref _CenikVarianta); }
         }
         VariantaDoplneniZSablonyEnum _CenikVarianta;
 
@@ -450,7 +450,7 @@ namespace Alvilia.Aplikace
         public Cenik CenikHodnota
         {
             get { return GetMemberValue<Cenik>(nameof(CenikHodnota), ref _CenikHodnota); }
-            set { SetMemberValue(value, nameof(CenikHodnota), ref _CenikHodnota); }
+            set { SetMemberValue(nameof(CenikHodnota), value, ref _CenikHodnota); }
         }
         Cenik _CenikHodnota;
 
@@ -458,7 +458,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum DatumPorizeniVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(DatumPorizeniVarianta), ref _DatumPorizeniVarianta); }
-            set { SetMemberValue(value, nameof(DatumPorizeniVarianta), ref _DatumPorizeniVarianta); }
+            set { SetMemberValue(nameof(DatumPorizeniVarianta), value, ref _DatumPorizeniVarianta); }
         }
         VariantaDoplneniZSablonyEnum _DatumPorizeniVarianta;
 
@@ -470,7 +470,7 @@ namespace Alvilia.Aplikace
         public DateTime DatumPorizeniHodnota
         {
             get { return GetMemberValue<DateTime>(nameof(DatumPorizeniHodnota), ref _DatumPorizeniHodnota); }
-            set { SetMemberValue(value, nameof(DatumPorizeniHodnota), ref _DatumPorizeniHodnota); }
+            set { SetMemberValue(nameof(DatumPorizeniHodnota), value, ref _DatumPorizeniHodnota); }
         }
         DateTime _DatumPorizeniHodnota;
 
@@ -478,7 +478,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum DatumOperaceVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(DatumOperaceVarianta), ref _DatumOperaceVarianta); }
-            set { SetMemberValue(value, nameof(DatumOperaceVarianta), ref _DatumOperaceVarianta); }
+            set { SetMemberValue(nameof(DatumOperaceVarianta), value, ref _DatumOperaceVarianta); }
         }
         VariantaDoplneniZSablonyEnum _DatumOperaceVarianta;
 
@@ -486,7 +486,7 @@ namespace Alvilia.Aplikace
         public DateTime DatumOperaceHodnota
         {
             get { return GetMemberValue<DateTime>(nameof(DatumOperaceHodnota), ref _DatumOperaceHodnota); }
-            set { SetMemberValue(value, nameof(DatumOperaceHodnota), ref _DatumOperaceHodnota); }
+            set { SetMemberValue(nameof(DatumOperaceHodnota), value, ref _DatumOperaceHodnota); }
         }
         DateTime _DatumOperaceHodnota;
 
@@ -494,7 +494,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum DUZPVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(DUZPVarianta), ref _DUZPVarianta); }
-            set { SetMemberValue(value, nameof(DUZPVarianta), ref _DUZPVarianta); }
+            set { SetMemberValue(nameof(DUZPVarianta), value, ref _DUZPVarianta); }
         }
         VariantaDoplneniZSablonyEnum _DUZPVarianta;
 
@@ -502,7 +502,7 @@ namespace Alvilia.Aplikace
         public DateTime DUZPHodnota
         {
             get { return GetMemberValue<DateTime>(nameof(DUZPHodnota), ref _DUZPHodnota); }
-            set { SetMemberValue(value, nameof(DUZPHodnota), ref _DUZPHodnota); }
+            set { SetMemberValue(nameof(DUZPHodnota), value, ref _DUZPHodnota); }
         }
         DateTime _DUZPHodnota;
 
@@ -510,7 +510,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum MenaVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(MenaVarianta), ref _MenaVarianta); }
-            set { SetMemberValue(value, nameof(MenaVarianta), ref _MenaVarianta); }
+            set { SetMemberValue(nameof(MenaVarianta), value, ref _MenaVarianta); }
         }
         VariantaDoplneniZSablonyEnum _MenaVarianta;
 
@@ -518,7 +518,7 @@ namespace Alvilia.Aplikace
         public Mena MenaHodnota
         {
             get { return GetMemberValue<Mena>(nameof(MenaHodnota), ref _MenaHodnota); }
-            set { SetMemberValue(value, nameof(MenaHodnota), ref _MenaHodnota); }
+            set { SetMemberValue(nameof(MenaHodnota), value, ref _MenaHodnota); }
         }
         Mena _MenaHodnota;
 
@@ -526,7 +526,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum ZpusobDodaniVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(ZpusobDodaniVarianta), ref _ZpusobDodaniVarianta); }
-            set { SetMemberValue(value, nameof(ZpusobDodaniVarianta), ref _ZpusobDodaniVarianta); }
+            set { SetMemberValue(nameof(ZpusobDodaniVarianta), value, ref _ZpusobDodaniVarianta); }
         }
         VariantaDoplneniZSablonyEnum _ZpusobDodaniVarianta;
 
@@ -534,7 +534,7 @@ namespace Alvilia.Aplikace
         public ZpusobDodani ZpusobDodaniHodnota
         {
             get { return GetMemberValue<ZpusobDodani>(nameof(ZpusobDodaniHodnota), ref _ZpusobDodaniHodnota); }
-            set { SetMemberValue(value, nameof(ZpusobDodaniHodnota), ref _ZpusobDodaniHodnota); }
+            set { SetMemberValue(nameof(ZpusobDodaniHodnota), value, ref _ZpusobDodaniHodnota); }
         }
         ZpusobDodani _ZpusobDodaniHodnota;
 
@@ -542,7 +542,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum VydejniMistoVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(VydejniMistoVarianta), ref _VydejniMistoVarianta); }
-            set { SetMemberValue(value, nameof(VydejniMistoVarianta), ref _VydejniMistoVarianta); }
+            set { SetMemberValue(nameof(VydejniMistoVarianta), value, ref _VydejniMistoVarianta); }
         }
         VariantaDoplneniZSablonyEnum _VydejniMistoVarianta;
 
@@ -550,7 +550,7 @@ namespace Alvilia.Aplikace
         public VydejniMisto VydejniMistoHodnota
         {
             get { return GetMemberValue<VydejniMisto>(nameof(VydejniMistoHodnota), ref _VydejniMistoHodnota); }
-            set { SetMemberValue(value, nameof(VydejniMistoHodnota), ref _VydejniMistoHodnota); }
+            set { SetMemberValue(nameof(VydejniMistoHodnota), value, ref _VydejniMistoHodnota); }
         }
         VydejniMisto _VydejniMistoHodnota;
 
@@ -558,7 +558,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum ZpusobUhradyVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(ZpusobUhradyVarianta), ref _ZpusobUhradyVarianta); }
-            set { SetMemberValue(value, nameof(ZpusobUhradyVarianta), ref _ZpusobUhradyVarianta); }
+            set { SetMemberValue(nameof(ZpusobUhradyVarianta), value, ref _ZpusobUhradyVarianta); }
         }
         VariantaDoplneniZSablonyEnum _ZpusobUhradyVarianta;
 
@@ -566,7 +566,7 @@ namespace Alvilia.Aplikace
         public ZpusobUhrady ZpusobUhradyHodnota
         {
             get { return GetMemberValue<ZpusobUhrady>(nameof(ZpusobUhradyHodnota), ref _ZpusobUhradyHodnota); }
-            set { SetMemberValue(value, nameof(ZpusobUhradyHodnota), ref _ZpusobUhradyHodnota); }
+            set { SetMemberValue(nameof(ZpusobUhradyHodnota), value, ref _ZpusobUhradyHodnota); }
         }
         ZpusobUhrady _ZpusobUhradyHodnota;
 
@@ -574,7 +574,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum ZahlaviVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(ZahlaviVarianta), ref _ZahlaviVarianta); }
-            set { SetMemberValue(value, nameof(ZahlaviVarianta), ref _ZahlaviVarianta); }
+            set { SetMemberValue(nameof(ZahlaviVarianta), value, ref _ZahlaviVarianta); }
         }
         VariantaDoplneniZSablonyEnum _ZahlaviVarianta;
 
@@ -583,7 +583,7 @@ namespace Alvilia.Aplikace
         public string ZahlaviHodnota
         {
             get { return GetMemberValue<string>(nameof(ZahlaviHodnota), ref _Zahlavi); }
-            set { SetMemberValue(value, nameof(ZahlaviHodnota), ref _Zahlavi); }
+            set { SetMemberValue(nameof(ZahlaviHodnota), value, ref _Zahlavi); }
         }
         string _Zahlavi;
 
@@ -591,7 +591,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum ZapatiVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(ZapatiVarianta), ref _ZapatiVarianta); }
-            set { SetMemberValue(value, nameof(ZapatiVarianta), ref _ZapatiVarianta); }
+            set { SetMemberValue(nameof(ZapatiVarianta), value, ref _ZapatiVarianta); }
         }
         VariantaDoplneniZSablonyEnum _ZapatiVarianta;
 
@@ -600,7 +600,7 @@ namespace Alvilia.Aplikace
         public string ZapatiHodnota
         {
             get { return GetMemberValue<string>(nameof(ZapatiHodnota), ref _Zapati); }
-            set { SetMemberValue(value, nameof(ZapatiHodnota), ref _Zapati); }
+            set { SetMemberValue(nameof(ZapatiHodnota), value, ref _Zapati); }
         }
         string _Zapati;
 
@@ -608,7 +608,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum SkladVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(SkladVarianta), ref _SkladVarianta); }
-            set { SetMemberValue(value, nameof(SkladVarianta), ref _SkladVarianta); }
+            set { SetMemberValue(nameof(SkladVarianta), value, ref _SkladVarianta); }
         }
         VariantaDoplneniZSablonyEnum _SkladVarianta;
 
@@ -616,7 +616,7 @@ namespace Alvilia.Aplikace
         public Sklad SkladHodnota
         {
             get { return GetMemberValue<Sklad>(nameof(SkladHodnota), ref _SkladHodnota); }
-            set { SetMemberValue(value, nameof(SkladHodnota), ref _SkladHodnota); }
+            set { SetMemberValue(nameof(SkladHodnota), value, ref _SkladHodnota); }
         }
         Sklad _SkladHodnota;
 
@@ -624,7 +624,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum NaSkladVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(NaSkladVarianta), ref _NaSkladVarianta); }
-            set { SetMemberValue(value, nameof(NaSkladVarianta), ref _NaSkladVarianta); }
+            set { SetMemberValue(nameof(NaSkladVarianta), value, ref _NaSkladVarianta); }
         }
         VariantaDoplneniZSablonyEnum _NaSkladVarianta;
 
@@ -632,7 +632,7 @@ namespace Alvilia.Aplikace
         public Sklad NaSkladHodnota
         {
             get { return GetMemberValue<Sklad>(nameof(NaSkladHodnota), ref _NaSkladHodnota); }
-            set { SetMemberValue(value, nameof(NaSkladHodnota), ref _NaSkladHodnota); }
+            set { SetMemberValue(nameof(NaSkladHodnota), value, ref _NaSkladHodnota); }
         }
         Sklad _NaSkladHodnota;
 
@@ -640,7 +640,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum StrediskoVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(StrediskoVarianta), ref _StrediskoVarianta); }
-            set { SetMemberValue(value, nameof(StrediskoVarianta), ref _StrediskoVarianta); }
+            set { SetMemberValue(nameof(StrediskoVarianta), value, ref _StrediskoVarianta); }
         }
         VariantaDoplneniZSablonyEnum _StrediskoVarianta;
 
@@ -648,7 +648,7 @@ namespace Alvilia.Aplikace
         public Stredisko StrediskoHodnota
         {
             get { return GetMemberValue<Stredisko>(nameof(StrediskoHodnota), ref _StrediskoHodnota); }
-            set { SetMemberValue(value, nameof(StrediskoHodnota), ref _StrediskoHodnota); }
+            set { SetMemberValue(nameof(StrediskoHodnota), value, ref _StrediskoHodnota); }
         }
         Stredisko _StrediskoHodnota;
 
@@ -656,7 +656,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum CinnostVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(CinnostVarianta), ref _CinnostVarianta); }
-            set { SetMemberValue(value, nameof(CinnostVarianta), ref _CinnostVarianta); }
+            set { SetMemberValue(nameof(CinnostVarianta), value, ref _CinnostVarianta); }
         }
         VariantaDoplneniZSablonyEnum _CinnostVarianta;
 
@@ -664,7 +664,7 @@ namespace Alvilia.Aplikace
         public Cinnost CinnostHodnota
         {
             get { return GetMemberValue<Cinnost>(nameof(CinnostHodnota), ref _CinnostHodnota); }
-            set { SetMemberValue(value, nameof(CinnostHodnota), ref _CinnostHodnota); }
+            set { SetMemberValue(nameof(CinnostHodnota), value, ref _CinnostHodnota); }
         }
         Cinnost _CinnostHodnota;
 
@@ -672,7 +672,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum ZakazkaVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(ZakazkaVarianta), ref _ZakazkaVarianta); }
-            set { SetMemberValue(value, nameof(ZakazkaVarianta), ref _ZakazkaVarianta); }
+            set { SetMemberValue(nameof(ZakazkaVarianta), value, ref _ZakazkaVarianta); }
         }
         VariantaDoplneniZSablonyEnum _ZakazkaVarianta;
 
@@ -680,7 +680,7 @@ namespace Alvilia.Aplikace
         public Zakazka ZakazkaHodnota
         {
             get { return GetMemberValue<Zakazka>(nameof(ZakazkaHodnota), ref _ZakazkaHodnota); }
-            set { SetMemberValue(value, nameof(ZakazkaHodnota), ref _ZakazkaHodnota); }
+            set { SetMemberValue(nameof(ZakazkaHodnota), value, ref _ZakazkaHodnota); }
         }
         Zakazka _ZakazkaHodnota;
 
@@ -688,7 +688,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum DPVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(DPVarianta), ref _DPVarianta); }
-            set { SetMemberValue(value, nameof(DPVarianta), ref _DPVarianta); }
+            set { SetMemberValue(nameof(DPVarianta), value, ref _DPVarianta); }
         }
         VariantaDoplneniZSablonyEnum _DPVarianta;
 
@@ -696,7 +696,7 @@ namespace Alvilia.Aplikace
         public DruhPohybuMaterialu DPHodnota
         {
             get { return GetMemberValue<DruhPohybuMaterialu>(nameof(DPHodnota), ref _DPHodnota); }
-            set { SetMemberValue(value, nameof(DPHodnota), ref _DPHodnota); }
+            set { SetMemberValue(nameof(DPHodnota), value, ref _DPHodnota); }
         }
         DruhPohybuMaterialu _DPHodnota;
 
@@ -704,7 +704,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum MnozstviVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(MnozstviVarianta), ref _MnozstviVarianta); }
-            set { SetMemberValue(value, nameof(MnozstviVarianta), ref _MnozstviVarianta); }
+            set { SetMemberValue(nameof(MnozstviVarianta), value, ref _MnozstviVarianta); }
         }
         VariantaDoplneniZSablonyEnum _MnozstviVarianta;
 
@@ -715,7 +715,7 @@ namespace Alvilia.Aplikace
         public double MnozstviHodnota
         {
             get { return GetMemberValue<double>(nameof(MnozstviHodnota), ref _MnozstviHodnota); }
-            set { SetMemberValue(value, nameof(MnozstviHodnota), ref _MnozstviHodnota); }
+            set { SetMemberValue(nameof(MnozstviHodnota), value, ref _MnozstviHodnota); }
         }
         double _MnozstviHodnota;
 
@@ -732,7 +732,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum PoznamkaZahlaviVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(PoznamkaZahlaviVarianta), ref _PoznamkaZahlaviVarianta); }
-            set { SetMemberValue(value, nameof(PoznamkaZahlaviVarianta), ref _PoznamkaZahlaviVarianta); }
+            set { SetMemberValue(nameof(PoznamkaZahlaviVarianta), value, ref _PoznamkaZahlaviVarianta); }
         }
         VariantaDoplneniZSablonyEnum _PoznamkaZahlaviVarianta;
 
@@ -740,7 +740,7 @@ namespace Alvilia.Aplikace
         public PoznamkaVDokladu PoznamkaZahlaviHodnota
         {
             get { return GetMemberValue<PoznamkaVDokladu>(nameof(PoznamkaZahlaviHodnota), ref _PoznamkaZahlaviHodnota); }
-            set { SetMemberValue(value, nameof(PoznamkaZahlaviHodnota), ref _PoznamkaZahlaviHodnota); }
+            set { SetMemberValue(nameof(PoznamkaZahlaviHodnota), value, ref _PoznamkaZahlaviHodnota); }
         }
         PoznamkaVDokladu _PoznamkaZahlaviHodnota;
 
@@ -748,7 +748,7 @@ namespace Alvilia.Aplikace
         public VariantaDoplneniZSablonyEnum PoznamkaZapatiVarianta
         {
             get { return GetMemberValue<VariantaDoplneniZSablonyEnum>(nameof(PoznamkaZapatiVarianta), ref _PoznamkaZapatiVarianta); }
-            set { SetMemberValue(value, nameof(PoznamkaZapatiVarianta), ref _PoznamkaZapatiVarianta); }
+            set { SetMemberValue(nameof(PoznamkaZapatiVarianta), value, ref _PoznamkaZapatiVarianta); }
         }
         VariantaDoplneniZSablonyEnum _PoznamkaZapatiVarianta;
 
@@ -756,7 +756,7 @@ namespace Alvilia.Aplikace
         public PoznamkaVDokladu PoznamkaZapatiHodnota
         {
             get { return GetMemberValue<PoznamkaVDokladu>(nameof(PoznamkaZapatiHodnota), ref _PoznamkaZapatiHodnota); }
-            set { SetMemberValue(value, nameof(PoznamkaZapatiHodnota), ref _PoznamkaZapatiHodnota); }
+            set { SetMemberValue(nameof(PoznamkaZapatiHodnota), value, ref _PoznamkaZapatiHodnota); }
         }
         PoznamkaVDokladu _PoznamkaZapatiHodnota;
 
