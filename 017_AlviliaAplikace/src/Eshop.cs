@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using Alvilia.Komunikace;
 using DevExpress.Xpo;
 using Torravio.Framework;
 
@@ -391,6 +395,74 @@ namespace Alvilia.Aplikace
         [Association("Eshop-Uzivatele")]
         [AXBindable("Externí uživatelé")]
         public XPCollection<EshopExterniUzivatel> Uzivatele => GetCollection<EshopExterniUzivatel>(nameof(Uzivatele));
+
+        private bool _Importovat;
+        [AXBindable("Importovat objednávky")]
+        public bool Importovat
+        {
+            get => GetMemberValue(nameof(Importovat), ref _Importovat);
+            set => SetMemberValue(nameof(Importovat), value, ref _Importovat);
+        }
+
+        private bool _Exportovat;
+        [AXBindable("Exportovat katalog")]
+        public bool Exportovat
+        {
+            get => GetMemberValue(nameof(Exportovat), ref _Exportovat);
+            set => SetMemberValue(nameof(Exportovat), value, ref _Exportovat);
+        }
+
+        /// <summary>
+        /// Zapíše proběhlý export (čas zpracování a výsledek) a uloží eshop.
+        /// </summary>
+        public void ZalogujExport(string vysledek, DateTime zpracovaniOd)
+        {
+            DatumPoslednihoExportu = zpracovaniOd;
+            SupervisorCore.LogEvent($"Export do eshopu {Kod}", vysledek, LogSeverityEnum.Normal);
+            Save();
+        }
+
+        /// <summary>
+        /// Nahraje exportovaný dokument na FTP eshopu (soubor <see cref="NazevSouboru"/> ve složce <see cref="FTPFolder"/>).
+        /// </summary>
+        public string NahrejNaFTP(XElement data, bool smazatSlozkuPredNahranim)
+        {
+            using (var ms = new MemoryStream())
+            {
+                data.Save(ms);
+                return NahrejNaFTP(ms, FTPFolder, NazevSouboru ?? "export.xml", smazatSlozkuPredNahranim);
+            }
+        }
+
+        public string NahrejNaFTP(Stream data, string nazevSouboru)
+        {
+            return NahrejNaFTP(data, FTPFolder, nazevSouboru, false);
+        }
+
+        public string NahrejNaFTP(Stream data, string slozka, string nazevSouboru, bool smazatSlozkuPredNahranim)
+        {
+            return FTP.NahrejNaFTP(FTPServer, slozka, FTPServerUserName, FTPServerPassword, nazevSouboru, data, smazatSlozkuPredNahranim, DejFtpPort());
+        }
+
+        public bool ExistujeNaFTP(string nazevSouboru)
+        {
+            return FTP.ExistujeNaFTP(FTPServer, FTPFolder, FTPServerUserName, FTPServerPassword, nazevSouboru, DejFtpPort());
+        }
+
+        public Tuple<string, string>[] StahniVseZFTP(string cesta = null, string zacinaNa = null, Encoding encoding = null)
+        {
+            return FTP.StahniVseZFTP(FTPServer, cesta ?? FTPFolder, FTPServerUserName, FTPServerPassword, DejFtpPort(), encoding, zacinaNa);
+        }
+
+        public Tuple<string, string>[] PresunSouboryFTP(string[] soubory, string doSlozky)
+        {
+            return FTP.PresunSouboryNaFTP(FTPServer, FTPFolder, FTPServerUserName, FTPServerPassword, soubory, DejFtpPort(), doSlozky);
+        }
+
+        private int? DejFtpPort()
+        {
+            return FTPPort > 0 ? FTPPort : (int?)null;
+        }
 
         public override string DejKratkyPopis()
         {

@@ -38,6 +38,14 @@ namespace Alvilia.Aplikace
 
         public override bool GenerujeGUID => false;
 
+        private string _Nazev;
+        [AXBindable("Název")]
+        public string Nazev
+        {
+            get => GetMemberValue(nameof(Nazev), ref _Nazev);
+            set => SetMemberValue(nameof(Nazev), value, ref _Nazev);
+        }
+
         private TypSynchronizaceEnum _Typ;
         [AXBindable("Typ")]
         public TypSynchronizaceEnum Typ
@@ -84,7 +92,7 @@ namespace Alvilia.Aplikace
 
         public override string DejKratkyPopis()
         {
-            return $"{Typ} {Uzivatel?.ThisString}";
+            return Nazev ?? $"{Typ} {Uzivatel?.ThisString}";
         }
     }
 

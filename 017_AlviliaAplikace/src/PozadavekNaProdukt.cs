@@ -379,6 +379,72 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(MobilniSkladnik), value, ref _MobilniSkladnik);
         }
 
+        private bool _Vybaveno;
+        [AXBindable("Vybaveno")]
+        public bool Vybaveno
+        {
+            get => GetMemberValue(nameof(Vybaveno), ref _Vybaveno);
+            set => SetMemberValue(nameof(Vybaveno), value, ref _Vybaveno);
+        }
+
+        private PozadavekNaProdukt _ObjednanoRadek;
+        [AXBindable("Objednáno řádkem")]
+        public PozadavekNaProdukt ObjednanoRadek
+        {
+            get => GetMemberValue(nameof(ObjednanoRadek), ref _ObjednanoRadek);
+            set => SetMemberValue(nameof(ObjednanoRadek), value, ref _ObjednanoRadek);
+        }
+
+        private PozadavekNaProdukt _VyrobaRadek;
+        [AXBindable("Výroba řádkem")]
+        public PozadavekNaProdukt VyrobaRadek
+        {
+            get => GetMemberValue(nameof(VyrobaRadek), ref _VyrobaRadek);
+            set => SetMemberValue(nameof(VyrobaRadek), value, ref _VyrobaRadek);
+        }
+
+        private decimal _KoeficientPolozkySady;
+        [AXBindable("Koeficient položky sady")]
+        public decimal KoeficientPolozkySady
+        {
+            get => GetMemberValue(nameof(KoeficientPolozkySady), ref _KoeficientPolozkySady);
+            set => SetMemberValue(nameof(KoeficientPolozkySady), value, ref _KoeficientPolozkySady);
+        }
+
+        private DateTime _Datum;
+        [AXBindable("Datum")]
+        public DateTime Datum
+        {
+            get => GetMemberValue(nameof(Datum), ref _Datum);
+            set => SetMemberValue(nameof(Datum), value, ref _Datum);
+        }
+
+        private DateTime? _DatumDo;
+        [AXBindable("Datum do")]
+        public DateTime? DatumDo
+        {
+            get => GetMemberValue(nameof(DatumDo), ref _DatumDo);
+            set => SetMemberValue(nameof(DatumDo), value, ref _DatumDo);
+        }
+
+        [AXBindable("Rozpis sady?"), PersistentAlias("RadekSady is not null and not RadekSady.Oid=Oid")]
+        public bool JeRozpisSady => RadekSady != null && RadekSady != this;
+
+        [AXBindable("Dodáno dokladem"), NonPersistent]
+        public Doklad DodanoDoklad => DodanoRadek?.Doklad;
+
+        [AXBindable("K dispozici", "n3"), PersistentAlias("[<SkladovaKarta>][Sklad.Oid = ^.Sklad.Oid and Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
+        public double KDispozici => AXEvaluateAlias<double>();
+
+        [AXBindable("Částka před slevou", "n2"), PersistentAlias("Round(CenaVynos*ToDecimal(Mnozstvi),2)")]
+        public decimal CastkaPredSlevou => AXEvaluateAlias<decimal>();
+
+        [AXBindable("Částka s DPH", "n2"), PersistentAlias("Iif(SkupinaDPH is null or Doklad is null or Doklad.JsouCenySDPH,CastkaVynos,Round(CastkaVynos*(100+ToDecimal(SkupinaDPH.Sazba))/100,2))")]
+        public decimal CastkaSDph => AXEvaluateAlias<decimal>();
+
+        [AXBindable("Částka bez DPH", "n2"), PersistentAlias("Iif(SkupinaDPH is null or Doklad is null or not Doklad.JsouCenySDPH,CastkaVynos,Round(CastkaVynos/ToDecimal((100+SkupinaDPH.Sazba)/100),2))")]
+        public decimal CastkaBezDph => AXEvaluateAlias<decimal>();
+
         [AXBindable("Sada?"), PersistentAlias("RadekSady is not null and RadekSady.Oid=Oid")]
         public bool JeSada => RadekSady != null && RadekSady == this;
 
