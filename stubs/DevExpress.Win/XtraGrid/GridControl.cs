@@ -76,7 +76,6 @@ namespace DevExpress.XtraGrid
 
         public Utils.ToolTipController ToolTipController { get; set; }
 
-        public bool UseEmbeddedNavigator { get; set; }
 
         public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
 
@@ -120,8 +119,6 @@ namespace DevExpress.XtraGrid
 
         public BaseView ViewByPoint(Point pt) => mainView;
 
-        public BaseView GetViewAt(Point pt) => mainView;
-
         public void RefreshDataSource()
         {
             if (updateCount > 0) return;
@@ -158,7 +155,11 @@ namespace DevExpress.XtraGrid
     /// <summary>The views a grid holds.</summary>
     public class ViewRepositoryCollection : System.Collections.Generic.List<BaseView>
     {
-        public void AddRange(BaseView[] views) => base.AddRange(views);
+        public void AddRange(BaseView[] views)
+        {
+            foreach (var v in views)
+                if (!Contains(v)) Add(v);
+        }
     }
 
     /// <summary>Detail levels of a master-detail grid (none are shown here).</summary>

@@ -37,13 +37,9 @@ namespace DevExpress.XtraMap
 
         public double ZoomLevel { get; set; } = 1;
 
-        public double MinZoomLevel { get; set; } = 1;
 
-        public double MaxZoomLevel { get; set; } = 20;
 
-        public bool EnableScrolling { get; set; } = true;
 
-        public bool EnableZooming { get; set; } = true;
 
         public MapEditor MapEditor { get; } = new MapEditor();
 
@@ -73,11 +69,7 @@ namespace DevExpress.XtraMap
 
         public void ZoomToFitLayerItems(IEnumerable<LayerBase> layers) => Invalidate();
 
-        public void ZoomToFit(IEnumerable<MapItem> items) => Invalidate();
-
         public void ZoomToRegion(CoordPoint p1, CoordPoint p2, double margin) => Invalidate();
-
-        public void SetCenterPoint(CoordPoint point, bool animated) { CenterPoint = point; Invalidate(); }
 
         public void SetZoomLevel(double zoomLevel, bool animated) { ZoomLevel = zoomLevel; Invalidate(); }
 
@@ -142,7 +134,6 @@ namespace DevExpress.XtraMap
     {
         public IMapDataAdapter Data { get; set; }
         public MapColorizer Colorizer { get; set; }
-        public MapItemStyle ItemStyle { get; } = new MapItemStyle();
         public bool EnableSelection { get; set; } = true;
         public bool EnableHighlighting { get; set; } = true;
         public string ToolTipPattern { get; set; }
@@ -156,14 +147,6 @@ namespace DevExpress.XtraMap
             Map?.RaiseSelectionChanged(SelectedItems);
         }
 
-        public void ClearSelectedItems() => SetSelectedItem(null);
-    }
-
-    public class MapItemStyle
-    {
-        public Color Fill { get; set; }
-        public Color Stroke { get; set; }
-        public int StrokeWidth { get; set; } = 1;
     }
 
     public interface IMapDataAdapter
@@ -199,7 +182,6 @@ namespace DevExpress.XtraMap
         public bool Visible { get; set; } = true;
         public bool CanMove { get; set; }
         public bool CanResize { get; set; }
-        public bool CanRotate { get; set; }
         public Utils.DefaultBoolean EnableSelection { get; set; }
         public Utils.DefaultBoolean EnableHighlighting { get; set; }
         public string ToolTipPattern { get; set; }
@@ -236,11 +218,6 @@ namespace DevExpress.XtraMap
     {
         public double Size { get; set; } = 10;
         public MapItemTitleOptions TitleOptions { get; } = new MapItemTitleOptions();
-    }
-
-    public class MapPushpin : MapItem
-    {
-        public string Text { get; set; }
     }
 
     public class MapCustomElement : MapItem
@@ -298,22 +275,12 @@ namespace DevExpress.XtraMap
     {
         public string DiskFolder { get; set; }
         public int DiskLimit { get; set; }
-        public int MemoryLimit { get; set; }
-        public TimeSpan DiskExpireTime { get; set; }
     }
 
     public class OpenStreetMapDataProvider : MapDataProviderBase
     {
         public string TileUriTemplate { get; set; }
         public event MapWebRequestEventHandler WebRequest;
-    }
-
-    public enum BingMapKind { Area, Road, Hybrid }
-
-    public class BingMapDataProvider : MapDataProviderBase
-    {
-        public string BingKey { get; set; }
-        public BingMapKind Kind { get; set; }
     }
 
     public enum AzureTileset { Imagery, BaseRoad, BaseHybridRoad, BaseDarkGrey, RoadLabels }
@@ -355,17 +322,12 @@ namespace DevExpress.XtraMap
     {
         public List<double> RangeStops { get; } = new List<double>();
         public GenericColorizerItemCollection<ColorizerColorItem> ColorItems { get; } = new GenericColorizerItemCollection<ColorizerColorItem>();
-        public object ValueProvider { get; set; }
         public bool ApproximateColors { get; set; }
     }
 
-    public class RangeColorizer : ChoroplethColorizer { }
-
     public class MapEditor
     {
-        public bool ShowEditorPanel { get; set; }
         public event MapItemEditedEventHandler MapItemEdited;
-        public object ActiveMode { get; set; }
         public MapItemTransform TransformMode { get; private set; }
         public void SetTransformMode(MapItemTransform mode) => TransformMode = mode;
         public void ResetEditMode() => TransformMode = MapItemTransform.None;
@@ -419,7 +381,6 @@ namespace DevExpress.XtraMap
         public Point HitPoint { get; internal set; }
         public bool InMapDot => MapDot != null;
         public MapDot MapDot { get; internal set; }
-        public bool InMapItem => MapItem != null;
         public MapItem MapItem { get; internal set; }
         public IEnumerable<object> HitObjects => MapItem == null ? Enumerable.Empty<object>() : new object[] { MapItem };
     }

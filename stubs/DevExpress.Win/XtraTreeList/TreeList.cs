@@ -21,6 +21,7 @@ namespace DevExpress.XtraTreeList
         public TreeList()
         {
             Columns = new TreeListColumnCollection(this);
+            OptionsView = new TreeListOptionsView(this);
             Nodes = new TreeListNodes(this, null);
             HideSelection = false;
         }
@@ -33,7 +34,7 @@ namespace DevExpress.XtraTreeList
 
         public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
 
-        public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
+        public TreeListOptionsView OptionsView { get; }
 
         public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
 
@@ -41,7 +42,6 @@ namespace DevExpress.XtraTreeList
 
         public string ParentFieldName { get; set; } = "ParentID";
 
-        public object RootValue { get; set; } = 0;
 
         public string DataMember { get; set; } = "";
 
@@ -222,7 +222,6 @@ namespace DevExpress.XtraTreeList
             return info;
         }
 
-        public int AllNodesCount => GetNodeList().Count;
 
         public List<TreeListNode> GetNodeList()
         {
@@ -256,8 +255,6 @@ namespace DevExpress.XtraTreeList
         public TreeListNode FindNodeByFieldValue(string fieldName, object cellValue) =>
             GetNodeList().FirstOrDefault(n => Equals(n.GetValue(fieldName), cellValue));
 
-        public void DeleteNode(TreeListNode node) => (node?.ParentNode?.Nodes ?? Nodes).Remove(node);
-
         public void ClearNodes() => Nodes.Clear();
 
         public object GetDataRecordByNode(TreeListNode node) => node?.DataRow;
@@ -265,10 +262,6 @@ namespace DevExpress.XtraTreeList
         public void SetFocusedNode(TreeListNode node) => FocusedNode = node;
 
         public TreeListNode[] Selection => SelectedNode is TreeNode tn && tn.Tag is TreeListNode n ? new[] { n } : new TreeListNode[0];
-
-        public void BeginUnboundLoad() => BeginUpdate();
-
-        public void EndUnboundLoad() => EndUpdate();
 
         public void RefreshNode(TreeListNode node) => node?.UpdateText();
 
@@ -411,7 +404,16 @@ namespace DevExpress.XtraTreeList
         protected override void OnAfterCheck(TreeViewEventArgs e)
         {
             base.OnAfterCheck(e);
+            if (OptionsBehavior.AllowRecursiveNodeChecking && e.Action != TreeViewAction.Unknown)
+                foreach (TreeNode child in e.Node.Nodes)
+                    SetCheckedRecursive(child, e.Node.Checked);
             if (e.Node.Tag is TreeListNode n) AfterCheckNode?.Invoke(this, new NodeEventArgs(n));
+        }
+
+        private static void SetCheckedRecursive(TreeNode node, bool value)
+        {
+            node.Checked = value;
+            foreach (TreeNode child in node.Nodes) SetCheckedRecursive(child, value);
         }
 
         protected override void OnAfterSelect(TreeViewEventArgs e)
