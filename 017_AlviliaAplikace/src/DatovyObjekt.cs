@@ -202,6 +202,14 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Nadřízený objekt, bez něj objekt sám.
+        /// </summary>
+        public DatovyObjekt DejNadrizenyObjektCore()
+        {
+            return DejNadrizenyObjekt() ?? this;
+        }
+
+        /// <summary>
         /// Nadřízený objekt (např. doklad u řádku); bez vlastní definice žádný.
         /// </summary>
         public virtual DatovyObjekt DejNadrizenyObjekt()
@@ -404,6 +412,16 @@ namespace Alvilia.Aplikace
             });
         }
 
+        /// <summary>
+        /// Držený výsledek persistentního aliasu členu v typu, který čte volající.
+        /// </summary>
+        public dynamic AXEvaluateAliasCached(string propertyName, bool revaluatePersistentAliases)
+        {
+            if (revaluatePersistentAliases)
+                ResetCachedValues(propertyName);
+            return GetCachedValue(propertyName, () => EvaluateAlias(propertyName));
+        }
+
         private static T PrevedHodnotu<T>(object v)
         {
             if (v == null || v is DBNull)
@@ -526,7 +544,7 @@ namespace Alvilia.Aplikace
         /// telefonu objektu, jinak z výchozího telefonu jeho subjektu, text ze sestavy <paramref name="nazevSestavy"/>.
         /// Bez čísla nebo bez nastavené SMS brány vrací null.
         /// </summary>
-        public static TelefonniHovor OdesliSms(DatovyObjekt data, string nazevSestavy, AutomatickyEmail automat = null, AXGUID objekt = null)
+        public static TelefonniHovor OdesliSms<T>(T data, string nazevSestavy, AutomatickyEmail automat = null, AXGUID objekt = null) where T : DatovyObjekt
         {
             if (data == null || !SupervisorKlasikCore.Nastaveni.JeSmsBranaNakonfigurovana)
                 return null;

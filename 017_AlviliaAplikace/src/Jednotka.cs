@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
         /// přepočtu, zaokrouhlené na <paramref name="desetinnychMist"/> míst. Bez jednotky, mezi jednotkami
         /// různého druhu nebo bez koeficientu zůstává množství beze změny.
         /// </summary>
-        public static double PrepoctiJednotky(Jednotka z, Jednotka na, double mnozstvi, int desetinnychMist)
+        public static double PrepoctiJednotky(Jednotka z, Jednotka na, double mnozstvi, int desetinnychMist = 6)
         {
             if (z == null || na == null || z.Oid == na.Oid && z.Oid != 0 || z.Typ != na.Typ || z.KoeficientPrepoctu == 0 || na.KoeficientPrepoctu == 0)
                 return Math.Round(mnozstvi, desetinnychMist);

@@ -20,17 +20,6 @@ namespace Alvilia.Aplikace
             WinKlasik = 3
         }
 
-        public enum SmerSynchronizaceEnum
-        {
-            Export = 0,
-            Nacitat = 1,
-            Odesilat = 2,
-            SynchronizujOboustranne = 3,
-            DoKlasiku = 4,
-            ZKlasiku = 5,
-            WinKlasikDoKlasiku = 6,
-            SharedKlasik2sStari = 7
-        }
 
         public SchemaSynchronizace(Session session) : base(session)
         {

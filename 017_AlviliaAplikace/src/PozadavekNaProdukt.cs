@@ -448,17 +448,15 @@ namespace Alvilia.Aplikace
         [AXBindable("Sada?"), PersistentAlias("RadekSady is not null and RadekSady.Oid=Oid")]
         public bool JeSada => RadekSady != null && RadekSady == this;
 
+        private PohybProduktu _DodanoRadek;
         /// <summary>
-        /// Doklad, ke kterému patří pohyb dodání požadavku.
+        /// Pohyb produktu, kterým byl požadavek dodán.
         /// </summary>
-        [AXBindable("Dodáno řádkem"), PersistentAlias("[<PohybProduktu>][Pozadavek.Oid = ^.Oid].Max(Oid)")]
+        [AXBindable("Dodáno řádkem")]
         public PohybProduktu DodanoRadek
         {
-            get
-            {
-                var oid = EvaluateAlias(nameof(DodanoRadek));
-                return oid == null ? null : Session.GetObjectByKey<PohybProduktu>(oid);
-            }
+            get => GetMemberValue(nameof(DodanoRadek), ref _DodanoRadek);
+            set => SetMemberValue(nameof(DodanoRadek), value, ref _DodanoRadek);
         }
 
         [AXBindable("Dodáno", "n3"), PersistentAlias("[<PohybProduktu>][Pozadavek.Oid = ^.Oid].Sum(Mnozstvi)")]

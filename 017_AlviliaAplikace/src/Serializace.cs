@@ -1551,7 +1551,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
     static public Serializace NajdiPodleGuid(Guid guid, Session session = null)
     {
-        if (guid == Guid.Empty)
+        if (guid == System.Guid.Empty)
         {
             return null;
         }
@@ -1566,7 +1566,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
     public Guid DejGuid()
     {
-        return GUID?.GUID ?? Guid.Empty;
+        return GUID?.GUID ?? System.Guid.Empty;
     }
 
     [NonPersistent]
