@@ -73,6 +73,16 @@ namespace Alvilia.Aplikace
             UserMode = rezim;
         }
 
+        /// <summary>
+        /// Oid přihlášeného uživatele bez načtení jeho záznamu.
+        /// </summary>
+        public static int OidUzivateleBezNacitani => ProstrediUzivatele.OidPrihlasenehoUzivatele;
+
+        /// <summary>
+        /// Běží nahrávání souborů dokumentů (při ukončení aplikace se na ně čeká).
+        /// </summary>
+        public static bool NahravatSoubory { get; set; }
+
         public static Firma FirmaMajiteleLicence => ProstrediUzivatele.FirmaMajiteleLicence;
 
         public static string IcoMajiteleLicence => ProstrediUzivatele.IcoMajiteleLicence;
@@ -326,6 +336,37 @@ namespace Alvilia.Aplikace
         public static IEnumerable<DataInfo> DejDataInfos()
         {
             return SystemovaSession.Query<DataInfo>().ToList();
+        }
+
+        /// <summary>
+        /// Právě se obnovují globální identity záznamů (<see cref="RebuildGUIDs"/>).
+        /// </summary>
+        public static bool IsRebuildingGuids { get; private set; }
+
+        /// <summary>
+        /// Obnoví globální identity všech záznamů typu: chybějící založí, popisy a klíčová slova přepíše;
+        /// <paramref name="poradi"/> z <paramref name="zeVsech"/> je pořadí typu v obnově více typů.
+        /// </summary>
+        public static void RebuildGUIDs(Type typ, int poradi = 0, int zeVsech = 0)
+        {
+            if (typ == null || !typeof(DatovyObjekt).IsAssignableFrom(typ))
+                return;
+            IsRebuildingGuids = true;
+            try
+            {
+                using (var prostor = new DatovyProstor())
+                {
+                    prostor.PerformValidations = false;
+                    foreach (DatovyObjekt objekt in new XPCollection(prostor.Session, typ))
+                        objekt.RefreshAXGUID();
+                    if (!prostor.Save(true))
+                        throw prostor.Exception;
+                }
+            }
+            finally
+            {
+                IsRebuildingGuids = false;
+            }
         }
 
         /// <summary>
