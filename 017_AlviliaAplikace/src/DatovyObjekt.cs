@@ -571,6 +571,36 @@ namespace Alvilia.Aplikace
             return sms;
         }
 
+        /// <summary>
+        /// Předmět a tělo emailu s objekty; bez vlastní definice předmětem jsou jejich popisy.
+        /// </summary>
+        public virtual EmailovyObsah DejEmailovyObsah(IEnumerable<DatovyObjekt> objekty)
+        {
+            return new EmailovyObsah(string.Join(", ", (objekty ?? new[] { this }).Select(x => x.ThisString)), null, false);
+        }
+
+        /// <summary>
+        /// Zda lze objekt tisknout sestavou.
+        /// </summary>
+        public virtual bool CanBePrinted()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Naplní nový objekt podle šablony jeho typu: šablony přihlášeného uživatele, jinak společné.
+        /// </summary>
+        public void NastavObjektPodleSablony()
+        {
+            var typ = DataInfo;
+            if (typ == null)
+                return;
+            int oidUzivatele = Uzivatel.OidPrihlasenehoUzivatele;
+            var sablony = Session.Query<SablonaObjektu>().Where(x => x.TypObjektu.Oid == typ.Oid && (x.Uzivatel == null || x.Uzivatel.Oid == oidUzivatele)).ToList();
+            var sablona = sablony.FirstOrDefault(x => x.Uzivatel != null) ?? sablony.FirstOrDefault();
+            sablona?.NastavObjekt(this);
+        }
+
         #endregion
 
         #region Kopírování

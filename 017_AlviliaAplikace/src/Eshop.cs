@@ -412,6 +412,29 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(Exportovat), value, ref _Exportovat);
         }
 
+        private bool _Aktivni;
+        [AXBindable("Aktivní")]
+        public bool Aktivni
+        {
+            get => GetMemberValue(nameof(Aktivni), ref _Aktivni);
+            set => SetMemberValue(nameof(Aktivni), value, ref _Aktivni);
+        }
+
+        /// <summary>
+        /// Sklady, jejichž zásoby eshop nabízí: klíč skladu a omezení produktů (kritérium, null = všechny);
+        /// vlastní sklad eshopu a sklady jeho podřízených eshopů.
+        /// </summary>
+        public Dictionary<int, string> DejSkladyEshopu()
+        {
+            var sklady = new Dictionary<int, string>();
+            if (Sklad != null)
+                sklady[Sklad.Oid] = Omezeni;
+            foreach (var podrizeny in Session.Query<Eshop>().Where(x => x.Rodic.Oid == Oid && x.Sklad != null).ToList())
+                if (!sklady.ContainsKey(podrizeny.Sklad.Oid))
+                    sklady[podrizeny.Sklad.Oid] = podrizeny.Omezeni;
+            return sklady;
+        }
+
         /// <summary>
         /// Zapíše proběhlý export (čas zpracování a výsledek) a uloží eshop.
         /// </summary>

@@ -191,7 +191,7 @@ namespace Alvilia.Aplikace
                 {
                     Caption = item.Item2,                    
                     Name = $"par_{item.Item1}",
-                    Expression = $"{nameof(Produkt.HodnotyParametru)}[{nameof(HodnotaParametru.Parametr)}.Oid='{item.Item1}'].Max({nameof(HodnotaParametru.Hodnota)})",
+                    Expression = $"{nameof(Produkt.HodnotyParametru)}[{nameof(HodnotaParametruProduktu.Parametr)}.Oid='{item.Item1}'].Max({nameof(HodnotaParametruProduktu.Hodnota)})",
                     DataType = typeof(string),
                 });
             }
