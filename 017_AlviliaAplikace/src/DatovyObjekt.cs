@@ -76,6 +76,45 @@ namespace Alvilia.Aplikace
             return GUID?.GUID;
         }
 
+        /// <summary>
+        /// Globální identita záznamu; chybějící se založí (u typů, které ji generují).
+        /// </summary>
+        public AXGUID GetAXGUID()
+        {
+            if (GUID == null && GenerujeGUID)
+                GUID = new AXGUID(GetType(), Session) { Objekt = this, DatumZalozeni = DateTime.Now };
+            return GUID;
+        }
+
+        /// <summary>
+        /// Obnoví popisy globální identity (založí ji, chybí-li).
+        /// </summary>
+        public void RefreshAXGUID()
+        {
+            GetAXGUID();
+            RefreshPopisy(true);
+        }
+
+        private string _CiziOid;
+
+        /// <summary>
+        /// Identifikátor záznamu v cizím systému (eshop, CRM, ...), se kterým se záznam synchronizuje.
+        /// </summary>
+        [AXBindable("Cizí ID")]
+        [Indexed]
+        [NeKopirovat]
+        public string CiziOid
+        {
+            get => GetMemberValue(nameof(CiziOid), ref _CiziOid);
+            set => SetMemberValue(nameof(CiziOid), value, ref _CiziOid);
+        }
+
+        /// <summary>
+        /// Datový prostor, ve kterém se s objektem pracuje.
+        /// </summary>
+        [NonPersistent]
+        public DatovyProstor DatovyProstor => Space as DatovyProstor;
+
         #endregion
 
         #region Popisy
@@ -160,6 +199,14 @@ namespace Alvilia.Aplikace
             return _hlavniClenyPopisu.GetOrAdd(GetType(), t => t.GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.GetIndexParameters().Length == 0 && p.GetCustomAttribute<MainDisplayAttribute>(true) != null)
                 .ToArray());
+        }
+
+        /// <summary>
+        /// Nadřízený objekt, bez něj objekt sám.
+        /// </summary>
+        public DatovyObjekt DejNadrizenyObjektCore()
+        {
+            return DejNadrizenyObjekt() ?? this;
         }
 
         /// <summary>
@@ -250,6 +297,21 @@ namespace Alvilia.Aplikace
             return SetMemberValue(propertyName, value, ref oldValue);
         }
 
+        /// <summary>
+        /// Hodnota členu vedeného jen v úložišti objektu (bez pole), v typu členu.
+        /// </summary>
+        public dynamic GetMemberValue([CallerMemberName] string propertyName = null)
+        {
+            var hodnota = GetMemberValue<object>(propertyName);
+            if (hodnota == null)
+            {
+                var typ = GetType().GetProperty(propertyName)?.PropertyType;
+                if (typ != null && typ.IsValueType && Nullable.GetUnderlyingType(typ) == null)
+                    hodnota = Activator.CreateInstance(typ);
+            }
+            return hodnota;
+        }
+
         public T GetMemberValue<T>(Expression<Func<T>> property)
         {
             return GetMemberValue<T>(DejJmenoClenu(property));
@@ -285,6 +347,19 @@ namespace Alvilia.Aplikace
             return value;
         }
 
+        public T GetCachedValue<T>(Func<T> getter, [CallerMemberName] string propertyName = null)
+        {
+            return GetCachedValue(propertyName, getter);
+        }
+
+        /// <summary>
+        /// Dotaz na objekty typu <typeparamref name="T"/> v relaci objektu.
+        /// </summary>
+        public XPQuery<T> Query<T>()
+        {
+            return Session.Query<T>();
+        }
+
         /// <summary>
         /// Zahodí držené hodnoty zadaných členů; bez jmen všechny.
         /// </summary>
@@ -310,21 +385,41 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Vyhodnotí persistentní alias členu; <paramref name="cachovat"/> drží výsledek do změny objektu.
+        /// Vyhodnotí persistentní alias členu; <paramref name="revaluatePersistentAliases"/> jej vyhodnotí znovu i tehdy,
+        /// je-li výsledek držen, <paramref name="cachovat"/> výsledek drží do změny objektu.
         /// </summary>
-        public T AXEvaluateAlias<T>(string propertyName, bool cachovat, bool jenUlozene = false)
+        public T AXEvaluateAlias<T>(string propertyName, bool revaluatePersistentAliases, bool cachovat = false)
         {
+            if (revaluatePersistentAliases)
+                ResetCachedValues(propertyName);
             if (cachovat)
                 return AXEvaluateAliasCached<T>(propertyName);
             return AXEvaluateAlias<T>(propertyName);
         }
 
         /// <summary>
-        /// Vyhodnotí persistentní alias členu a drží výsledek do změny některého členu objektu.
+        /// Vyhodnotí persistentní alias členu a drží výsledek do změny některého členu objektu; bez výsledku
+        /// vrací <paramref name="defaultVal"/>.
         /// </summary>
-        public T AXEvaluateAliasCached<T>([CallerMemberName] string propertyName = null)
+        public T AXEvaluateAliasCached<T>([CallerMemberName] string propertyName = null, bool revaluatePersistentAliases = false, T defaultVal = default)
         {
-            return GetCachedValue(propertyName, () => AXEvaluateAlias<T>(propertyName));
+            if (revaluatePersistentAliases)
+                ResetCachedValues(propertyName);
+            return GetCachedValue(propertyName, () =>
+            {
+                var v = EvaluateAlias(propertyName);
+                return v == null || v is DBNull ? defaultVal : PrevedHodnotu<T>(v);
+            });
+        }
+
+        /// <summary>
+        /// Držený výsledek persistentního aliasu členu v typu, který čte volající.
+        /// </summary>
+        public dynamic AXEvaluateAliasCached(string propertyName, bool revaluatePersistentAliases)
+        {
+            if (revaluatePersistentAliases)
+                ResetCachedValues(propertyName);
+            return GetCachedValue(propertyName, () => EvaluateAlias(propertyName));
         }
 
         private static T PrevedHodnotu<T>(object v)
@@ -449,7 +544,7 @@ namespace Alvilia.Aplikace
         /// telefonu objektu, jinak z výchozího telefonu jeho subjektu, text ze sestavy <paramref name="nazevSestavy"/>.
         /// Bez čísla nebo bez nastavené SMS brány vrací null.
         /// </summary>
-        public static TelefonniHovor OdesliSms(DatovyObjekt data, string nazevSestavy, AutomatickyEmail automat = null, AXGUID objekt = null)
+        public static TelefonniHovor OdesliSms<T>(T data, string nazevSestavy, AutomatickyEmail automat = null, AXGUID objekt = null) where T : DatovyObjekt
         {
             if (data == null || !SupervisorKlasikCore.Nastaveni.JeSmsBranaNakonfigurovana)
                 return null;
@@ -474,6 +569,36 @@ namespace Alvilia.Aplikace
             else
                 sms.PridejVazbuNaObjekt(data);
             return sms;
+        }
+
+        /// <summary>
+        /// Předmět a tělo emailu s objekty; bez vlastní definice předmětem jsou jejich popisy.
+        /// </summary>
+        public virtual EmailovyObsah DejEmailovyObsah(IEnumerable<DatovyObjekt> objekty)
+        {
+            return new EmailovyObsah(string.Join(", ", (objekty ?? new[] { this }).Select(x => x.ThisString)), null, false);
+        }
+
+        /// <summary>
+        /// Zda lze objekt tisknout sestavou.
+        /// </summary>
+        public virtual bool CanBePrinted()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Naplní nový objekt podle šablony jeho typu: šablony přihlášeného uživatele, jinak společné.
+        /// </summary>
+        public void NastavObjektPodleSablony()
+        {
+            var typ = DataInfo;
+            if (typ == null)
+                return;
+            int oidUzivatele = Uzivatel.OidPrihlasenehoUzivatele;
+            var sablony = Session.Query<SablonaObjektu>().Where(x => x.TypObjektu.Oid == typ.Oid && (x.Uzivatel == null || x.Uzivatel.Oid == oidUzivatele)).ToList();
+            var sablona = sablony.FirstOrDefault(x => x.Uzivatel != null) ?? sablony.FirstOrDefault();
+            sablona?.NastavObjekt(this);
         }
 
         #endregion
@@ -585,12 +710,66 @@ namespace Alvilia.Aplikace
                 return;
             if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
                 PriZapisuKlicovychSlov(DejKlicovaSlova());
-            RefreshPopisy(true);
-            if (GUID != null)
-            {
-                GUID.DatumPoslZmeny = DateTime.Now;
-                GUID.UzivatelPoslZmeny = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
-            }
+            RefreshPopisy(!PotlacitNacteniGUID);
+            if (!PotlacitZaznamPosledniZmeny && !PotlacitNacteniGUID)
+                PoznamenatPosledniZmenu();
+        }
+
+        /// <summary>
+        /// Uložení nesahá na globální identitu (hromadné zakládání, kvůli rychlosti).
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitNacteniGUID { get; set; }
+
+        /// <summary>
+        /// Uložení nezapisuje datum a uživatele poslední změny.
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitZaznamPosledniZmeny { get; set; }
+
+        /// <summary>
+        /// Zapíše k globální identitě datum (bez něj teď) a uživatele poslední změny; s <paramref name="ulozit"/> ji hned uloží.
+        /// </summary>
+        public void PoznamenatPosledniZmenu(DateTime? datum = null, bool ulozit = false)
+        {
+            if (GUID == null)
+                return;
+            GUID.DatumPoslZmeny = datum ?? DateTime.Now;
+            GUID.UzivatelPoslZmeny = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+            if (ulozit)
+                GUID.Save();
+        }
+
+        /// <summary>
+        /// Vynutí uložení objektu s obnovou jeho popisů.
+        /// </summary>
+        public void VynutitZmenuPopisu()
+        {
+            ForceObjectSaving();
+            RefreshPopisy(GUID != null);
+        }
+
+        /// <summary>
+        /// Přiloží soubor k dokumentům objektu (složka globální identity).
+        /// </summary>
+        public System.Threading.Tasks.Task PrilozSoubor(System.IO.Stream data, string nazev)
+        {
+            return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(data, nazev, DejSlozkuDokumentu());
+        }
+
+        /// <summary>
+        /// Přiloží soubor z cesty k dokumentům objektu (složka globální identity).
+        /// </summary>
+        public System.Threading.Tasks.Task<Soubor> PrilozSoubor(string cesta)
+        {
+            return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(cesta, DejSlozkuDokumentu());
+        }
+
+        private Slozka DejSlozkuDokumentu()
+        {
+            var guid = GetAXGUID();
+            guid.VytvorSlozkuObjektuPokudPotreba(false);
+            return guid.Slozka;
         }
 
         /// <summary>

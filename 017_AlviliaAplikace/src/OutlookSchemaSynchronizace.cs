@@ -20,23 +20,20 @@ namespace Alvilia.Aplikace
             WinKlasik = 3
         }
 
-        public enum SmerSynchronizaceEnum
-        {
-            Export = 0,
-            Nacitat = 1,
-            Odesilat = 2,
-            SynchronizujOboustranne = 3,
-            DoKlasiku = 4,
-            ZKlasiku = 5,
-            WinKlasikDoKlasiku = 6,
-            SharedKlasik2sStari = 7
-        }
 
         public SchemaSynchronizace(Session session) : base(session)
         {
         }
 
         public override bool GenerujeGUID => false;
+
+        private string _Nazev;
+        [AXBindable("Název")]
+        public string Nazev
+        {
+            get => GetMemberValue(nameof(Nazev), ref _Nazev);
+            set => SetMemberValue(nameof(Nazev), value, ref _Nazev);
+        }
 
         private TypSynchronizaceEnum _Typ;
         [AXBindable("Typ")]
@@ -84,7 +81,7 @@ namespace Alvilia.Aplikace
 
         public override string DejKratkyPopis()
         {
-            return $"{Typ} {Uzivatel?.ThisString}";
+            return Nazev ?? $"{Typ} {Uzivatel?.ThisString}";
         }
     }
 
