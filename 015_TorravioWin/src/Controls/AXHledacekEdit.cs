@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Win.Framework;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.Utils.Menu;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Win.Controls.Designers;
 using Torravio.Win.Interfaces;
 using DevExpress.Data.Filtering;
 using DevExpress.Diagram.Core;
