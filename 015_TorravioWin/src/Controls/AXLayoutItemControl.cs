@@ -365,13 +365,13 @@ namespace Torravio.Win.Controls
         {
             switch (style)
             {
-                case AXControl.AXLetterStyle.LeaveOriginal:
+                case AXControl.AXLetterStyle.Default:
                     return text;
-                case AXControl.AXLetterStyle.AllLower:
+                case AXControl.AXLetterStyle.Lower:
                     return text?.ToLower();
-                case AXControl.AXLetterStyle.AllUpper:
+                case AXControl.AXLetterStyle.Upper:
                     return text?.ToUpper();
-                case AXControl.AXLetterStyle.First:
+                case AXControl.AXLetterStyle.FirstUpper:
                     return text.ToFirstUpper();
                 default:
                     return null;

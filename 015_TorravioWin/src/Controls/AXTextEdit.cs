@@ -207,7 +207,7 @@ namespace Torravio.Win.Controls
                         Properties.Buttons.Add(x);
                         switch (ax.HyperlinkType)
                         {
-                            case AXTextDataField.HyperlinkButtonTypeEnum.Ellipsis:
+                            case AXTextDataField.HyperlinkButtonTypeEnum.Dots:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Ellipsis;
                                 break;
                             case AXTextDataField.HyperlinkButtonTypeEnum.Search:
@@ -216,19 +216,19 @@ namespace Torravio.Win.Controls
                             case AXTextDataField.HyperlinkButtonTypeEnum.Text:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Plus;
                                 break;
-                            case AXTextDataField.HyperlinkButtonTypeEnum.Description:
+                            case AXTextDataField.HyperlinkButtonTypeEnum.Image:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Plus;
                                 break;
-                            case AXTextDataField.HyperlinkButtonTypeEnum.ArrowUp:
+                            case AXTextDataField.HyperlinkButtonTypeEnum.Up:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Up;
                                 break;
-                            case AXTextDataField.HyperlinkButtonTypeEnum.ArrowDown:
+                            case AXTextDataField.HyperlinkButtonTypeEnum.Down:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Down;
                                 break;
-                            case AXTextDataField.HyperlinkButtonTypeEnum.ArrowLeft:
+                            case AXTextDataField.HyperlinkButtonTypeEnum.Left:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Left;
                                 break;
-                            case AXTextDataField.HyperlinkButtonTypeEnum.ArrowRight:
+                            case AXTextDataField.HyperlinkButtonTypeEnum.Right:
                                 x.Kind = DevExpress.XtraEditors.Controls.ButtonPredefines.Right;
                                 break;
                         }
@@ -269,7 +269,7 @@ namespace Torravio.Win.Controls
                                 }
                             }
                         }
-                        if (ax.HyperlinkType == AXTextDataField.HyperlinkButtonTypeEnum.Description)
+                        if (ax.HyperlinkType == AXTextDataField.HyperlinkButtonTypeEnum.Image)
                         {
                             x.ImageOptions.SvgImageSize = new Size(16, 16);
                             x.ImageOptions.ImageUri = ax.ImageName == null ? null : SvgImagesHelper.ToSvgUri(ax.ImageName);
@@ -558,7 +558,7 @@ namespace Torravio.Win.Controls
             {
                 // The Ellipsis type runs the "Nested detail" action, but only when the data source
                 // holds an AXDataObject. Every other type opens the link.
-                if (TextControl.HyperlinkType == AXTextDataField.HyperlinkButtonTypeEnum.Ellipsis)
+                if (TextControl.HyperlinkType == AXTextDataField.HyperlinkButtonTypeEnum.Dots)
                 {
                     if (AXComponent.DataSource != null && AXComponent.DataSource.Data is AXDataObject)
                     {

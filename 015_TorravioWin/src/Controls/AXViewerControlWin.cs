@@ -998,7 +998,7 @@ namespace Torravio.Win.Controls
                 {
                     foreach (var item in ViewerControl.GetContextMenu().Items)
                     {
-                        if ((item.ShowMode & AXMenuShowMode.Toolbar) == AXMenuShowMode.Toolbar)
+                        if ((item.ShowMode & AXMenuItem.MenuShowModeEnum.Bar) == AXMenuItem.MenuShowModeEnum.Bar)
                         {
                             var newitem = GetMenuItem(item);
                             if (SupervisorWin.UseSVGImages)
