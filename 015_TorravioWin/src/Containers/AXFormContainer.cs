@@ -944,7 +944,7 @@ namespace Torravio.Win.Containers
             {
                 if (visible)
                 {
-                    if (Form.Orientation == AXForm.DetailOrientationEnum.horizontal)
+                    if (Form.Orientation == AXForm.DetailOrientationEnum.Horizontal)
                     {
                         int ws = 150;
 
@@ -1033,7 +1033,7 @@ namespace Torravio.Win.Containers
                 {
                     if (item.Pane.Dock == AXPane.AXPaneDockingEnum.BeforeMainPane)
                     {
-                        if (Form.Orientation == AXForm.DetailOrientationEnum.horizontal)
+                        if (Form.Orientation == AXForm.DetailOrientationEnum.Horizontal)
                         {
                             // The detail splitter position is saved as a raw position, not
                             // DPI-converted like the side pane width, and SetPaneVisibility feeds
@@ -1344,7 +1344,7 @@ namespace Torravio.Win.Containers
             // the form's properties applies this too.
             if (e.IsResetOrPropertyName(new string[] { "Orientation" }))
             {
-                splitContainerControl2.Horizontal = Form.Orientation == AXForm.DetailOrientationEnum.horizontal;    
+                splitContainerControl2.Horizontal = Form.Orientation == AXForm.DetailOrientationEnum.Horizontal;    
             }
 
             if (e.IsPropertyChanged("Maximizied") && ParentForm != null && Form != null)

@@ -316,10 +316,10 @@ namespace Torravio.Win.Controls
 				case AXColumnBase.AggregatedStringSeparatorEnum.Comma:
 					OnFilterPopupExcelData(sender, e, ",");
 					break;
-				case AXColumnBase.AggregatedStringSeparatorEnum.Semicolon:
+				case AXColumnBase.AggregatedStringSeparatorEnum.Semic:
 					OnFilterPopupExcelData(sender, e, ";");
 					break;
-				case AXColumnBase.AggregatedStringSeparatorEnum.EOL:
+				case AXColumnBase.AggregatedStringSeparatorEnum.NewLine:
 					OnFilterPopupExcelData(sender, e, "\n");
 					break;
 				}

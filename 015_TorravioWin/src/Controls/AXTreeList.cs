@@ -98,7 +98,7 @@ namespace Torravio.Win.Controls
                     {
                         AXTreeColumn axTreeColumn = (AXTreeColumn) column;
                         
-                        if (axTreeColumn.AXColumn.Editable == AlwaysNeverEnum.Allways)
+                        if (axTreeColumn.AXColumn.Editable == AlwaysNeverEnum.Always)
                         {
                             hasEditColumn = true;
                             readOnly = false;
@@ -1662,7 +1662,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
                 case NavigateTypeEnum.First:
                     MoveFirst();
                     break;
-                case NavigateTypeEnum.Prev:
+                case NavigateTypeEnum.Previous:
                     MovePrev();
                     break;
                 case NavigateTypeEnum.Next:

@@ -868,7 +868,7 @@ namespace Torravio.Win.Controls
                     Tree.Visible = true;
                 }
 
-                if (ViewerControl.ViewerControlType == AXViewerControlType.CustomGrid)
+                if (ViewerControl.ViewerControlType == AXViewerControlType.Custom)
                 {
                     if (CustomGrid == null || forceCreateNew)
                     {
@@ -980,7 +980,7 @@ namespace Torravio.Win.Controls
                     if (ViewerControl.ViewerControlType == AXViewerControlType.Calendar && Calendar != null)
                         repositoryItemSearchControl1.Client = Calendar;
 
-                    if (ViewerControl.ViewerControlType == AXViewerControlType.CustomGrid && CustomGrid is ISearchControlClient)
+                    if (ViewerControl.ViewerControlType == AXViewerControlType.Custom && CustomGrid is ISearchControlClient)
                         repositoryItemSearchControl1.Client = (ISearchControlClient)CustomGrid;
                 }
 
