@@ -806,7 +806,7 @@ namespace Torravio.Win.Controls
             this.cellInfo = cellInfo;
             this.appearance = appearance;
         }
-        public Graphics Graphics { get { return graphics; } }
+        public System.Drawing.Graphics Graphics { get { return graphics; } }
         public DevExpress.Utils.AppearanceObject Appearance { get { return appearance; } }
         public bool Handled { get { return handled; } set { handled = value; } }
         public Rectangle Bounds { get { return bounds; } }

@@ -496,7 +496,7 @@ namespace Torravio.Win.Controls
             {
                 return;
             }
-            Graphics g = e.Graphics;
+            System.Drawing.Graphics g = e.Graphics;
             Rectangle r = e.Bounds;
             // The background and default group row are painted before the extra text is drawn over
             // them.
