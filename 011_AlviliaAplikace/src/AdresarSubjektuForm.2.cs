@@ -1,17 +1,10 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using DevExpress.XtraBars.ToolbarForm;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraGrid.Views.Card;
-using DevExpress.XtraGrid.Views.Card.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Helpers;
-using DevExpress.XtraVerticalGrid.ViewInfo;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;

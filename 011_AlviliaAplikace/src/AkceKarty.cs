@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using DevExpress.Utils.Drawing.Helpers;
 using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

@@ -1,6 +1,4 @@
 using DevExpress.Data.Filtering;
-using DevExpress.DataProcessing.InMemoryDataProcessor;
-using DevExpress.Persistent.Base;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Core;
 using Torravio.Graphics;
-using DevExpress.Office.Utils;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace;

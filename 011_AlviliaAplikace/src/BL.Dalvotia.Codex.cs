@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using DevExpress.Utils.Extensions;
 using Torravio.Framework;
 using Torravio.Model;
 using MimeKit;
@@ -10,7 +9,6 @@ using System.Xml.Linq;
 using Octokit;
 using System.IO.Compression;
 using static Update365.WatchGithub;
-using DevExpress.Map.Native;
 using Alvilia.Aplikace;
 
 namespace Alvilia.Aplikace;

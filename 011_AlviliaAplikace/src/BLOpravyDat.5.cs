@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using BalikoBot;
-using DevExpress.Pdf.Native;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using System;

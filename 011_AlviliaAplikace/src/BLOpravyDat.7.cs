@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Graphics;
 using BalikoBot;
-using DevExpress.Pdf.Native.BarCode.OneD.Ean13;
-using DevExpress.Pdf.Native.BarCode.OneD.GS1128;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Alvilia.Aplikace.Core;

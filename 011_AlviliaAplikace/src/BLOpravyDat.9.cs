@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Model;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraSpreadsheet.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

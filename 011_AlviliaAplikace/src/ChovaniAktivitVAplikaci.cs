@@ -16,7 +16,6 @@ using DevExpress.XtraEditors.Controls;
 using System.Windows.Forms;
 using DevExpress.Spreadsheet;
 using UglyToad.PdfPig.Fonts.TrueType;
-using DevExpress.Utils.Commands;
 using System.IO.Compression;
 using DevExpress.Utils.Svg;
 using DevExpress.XtraRichEdit;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraReports;
-using DevExpress.XtraEditors.DXErrorProvider;
 using System.Linq.Expressions;
 using Torravio.Graphics;
 using Alvilia.Aplikace;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using DevExpress.Utils.Extensions;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;

@@ -4,9 +4,7 @@ using System.Linq;
 using Torravio.Framework.Application;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
-using DevExpress.Charts.Model;
 using DevExpress.XtraReports.Parameters;
-using DevExpress.XtraReports.Native.Parameters;
 
 namespace Alvilia.Aplikace
 {

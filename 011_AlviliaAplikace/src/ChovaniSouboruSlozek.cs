@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
-using DevExpress.Printing.Core.PdfExport.Metafile;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

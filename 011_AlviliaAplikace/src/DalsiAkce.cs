@@ -12,7 +12,6 @@ using Torravio.Framework.Application;
 using DevExpress.XtraEditors;
 
 using Alvilia.Komunikace.Core;
-using DevExpress.Data.Async.Helpers;
 using DevExpress.XtraGrid.Columns;
 
 #endregion

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using DevExpress.Xpo.Exceptions;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.DB.Helpers;
 using DevExpress.Data.Filtering;

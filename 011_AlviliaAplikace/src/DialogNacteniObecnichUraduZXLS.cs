@@ -6,7 +6,6 @@ using Alvilia.Aplikace.Forms;
 using System.Data.Common;
 using Torravio.Framework.Core;
 using DevExpress.Spreadsheet;
-using DevExpress.Spreadsheet.Tables;
 using DevExpress.Xpo;
 using System.Runtime.CompilerServices;
 

@@ -1,6 +1,4 @@
 using DevExpress.Data.Filtering;
-using DevExpress.Persistent.Base;
-using DevExpress.Persistent.BaseImpl;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Sys = System;

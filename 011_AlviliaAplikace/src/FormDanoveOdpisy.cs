@@ -1,8 +1,4 @@
 using Torravio.Framework;
-using DevExpress.Office.Utils;
-using DevExpress.XtraRichEdit.Fields;
-using DevExpress.XtraRichEdit.Layout;
-using DevExpress.XtraSpreadsheet.Model;
 using System;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;

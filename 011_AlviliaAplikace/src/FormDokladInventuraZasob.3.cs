@@ -3,7 +3,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraReports.UserDesigner;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using Alvilia.Aplikace.Forms;
 using static Torravio.Framework.Extensions;
 using System.Reflection.Metadata.Ecma335;
 using System.Xml.Schema;
-using DevExpress.XtraPrinting.BarCode.Native;
 using System.Windows.Forms;
 using System.IO;
 using System.Text;

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using DevExpress.Data.Extensions;
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.Drawing.Layout;
 using DevExpress.XtraLayout;
 using DevExpress.XtraLayout.Utils;
 using System;
@@ -13,14 +11,12 @@ using System.Windows.Forms;
 using Alvilia.Aplikace.Forms;
 using Newtonsoft.Json;
 using Alvilia.Aplikace;
-using DevExpress.Utils.DragDrop;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.Xpo;
 using System.Runtime.InteropServices.ComTypes;
 using System.Linq.Expressions;
 using DevExpress.XtraEditors.Controls;
 using Alvilia.Aplikace.Core;
-using DevExpress.ClipboardSource.SpreadsheetML;
 using System.Runtime.CompilerServices;
 
 namespace Alvilia.Aplikace

@@ -17,7 +17,6 @@ using DevExpress.XtraPrinting.Native;
 using Alvilia.Aplikace.Forms;
 using System.Drawing.Drawing2D;
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.About;
 
 namespace Alvilia.Aplikace
 {

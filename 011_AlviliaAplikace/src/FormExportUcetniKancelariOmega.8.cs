@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Core;
-using DevExpress.Utils.CommonDialogs.Internal;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.XtraEditors;

@@ -1,6 +1,5 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Linq.Helpers;
-using DevExpress.Skins;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;

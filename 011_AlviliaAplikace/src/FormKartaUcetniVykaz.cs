@@ -1,6 +1,5 @@
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using DevExpress.Data.XtraReports.Wizard.Presenters;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraRichEdit.Model;
 using System;

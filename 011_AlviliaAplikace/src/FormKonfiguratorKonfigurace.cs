@@ -8,7 +8,6 @@ using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.EditForm.Helpers;
 using DevExpress.XtraGrid.Views.Grid;
 using Alvilia.Aplikace.Forms;
 

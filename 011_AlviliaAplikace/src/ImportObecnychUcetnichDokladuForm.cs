@@ -1,6 +1,5 @@
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using DevExpress.Utils.MVVM.Services;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Linq;

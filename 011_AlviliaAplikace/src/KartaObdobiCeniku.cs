@@ -1,5 +1,4 @@
 using Torravio.Framework.Application;
-using DevExpress.Utils.Extensions;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using DevExpress.Spreadsheet;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
 
 using DevExpress.Xpo;

@@ -1,9 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using BLRizenySklad;
-using DevExpress.CodeParser;
 using DevExpress.XtraEditors;
-using DevExpress.XtraShapes.Native;
 using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace.Core.AI;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Graphics;
 using DevExpress.Pdf;
-using DevExpress.Pdf.Native;
 using DevExpress.XtraReports.UI;
 using System;
 using System.Linq;

@@ -12,7 +12,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.Data.Filtering;
-using DevExpress.XtraRichEdit.Export.OpenXml;
 using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace

@@ -3,7 +3,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data;
-using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 

@@ -1,9 +1,7 @@
 using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.Layout;
 using Alvilia.Aplikace;
 using System.IO.Compression;
 using Torravio.Framework.Application;
-using DevExpress.XtraEditors.Filtering.Templates;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Spreadsheet;
 using System;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Spreadsheet;
-using DevExpress.XtraReports.Design;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraSpreadsheet;
 using Alvilia.Aplikace.Forms;

@@ -1,7 +1,6 @@
 using Torravio.Framework.Application;
 using DevExpress.Pdf;
 using DevExpress.Xpo;
-using DevExpress.XtraPdfViewer;
 using Alvilia.Aplikace.Forms;
 using Microsoft.Win32;
 using MimeKit;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using System;
-using DevExpress.Utils.Win;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

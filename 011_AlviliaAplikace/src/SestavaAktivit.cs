@@ -6,7 +6,6 @@ using DevExpress.XtraReports.UI;
 using Torravio.Framework.Application;
 using System.Drawing.Printing;
 using static Torravio.Framework.Supervisor;
-using DevExpress.XtraReports.UserDesigner;
 using System.Xml.Serialization;
 using Alvilia.Aplikace.Forms;
 

@@ -15,7 +15,6 @@ using DevExpress.Data.Filtering;
 
 using Torravio.Framework.Application;
 using System.Collections.Generic;
-using DevExpress.XtraPrinting.Native.Lines;
 
 using Alvilia.Aplikace.Forms;
 

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using Alvilia.Aplikace.Forms;
 using System.Linq;
-using DevExpress.Xpo.CodeGeneration;
 using DevExpress.Xpo;
 using System.Net.Http;
 using System.Threading.Tasks;

@@ -23,7 +23,6 @@ using Torravio.Framework.Business;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.XtraReports.UI;
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.Extensions;
 using Newtonsoft.Json.Linq;
 using XPQueryExtensions = DevExpress.Xpo.XPQueryExtensions;
 using Newtonsoft.Json;

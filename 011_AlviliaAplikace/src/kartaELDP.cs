@@ -3,7 +3,6 @@ using Torravio.Framework;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
 using Torravio.Framework.Application;
-using DevExpress.XtraReports.Wizard;
 
 namespace Alvilia.Aplikace
 {

@@ -12,13 +12,10 @@ using Alvilia.Komunikace;
 using DevExpress.XtraGrid;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 using System.Threading.Tasks;
 using System.Net.Mail;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.Utils.Layout;
 using System.Windows.Forms;
-using DevExpress.Office.Utils;
 
 namespace Alvilia.Aplikace.Forms
 {

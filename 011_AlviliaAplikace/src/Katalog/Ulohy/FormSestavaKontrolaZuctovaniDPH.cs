@@ -4,7 +4,6 @@ using Torravio.Framework;
 using DevExpress.XtraPrinting;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.UserDesigner;
 using System.Linq;
 using Torravio.Framework.Application;
 using MimeKit;

@@ -1,7 +1,6 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraPrinting.Native;
-using DevExpress.XtraReports.Wizards3;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;

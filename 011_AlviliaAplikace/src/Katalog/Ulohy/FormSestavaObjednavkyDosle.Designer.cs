@@ -9,7 +9,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraPrinting.Shape;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraReports.UserDesigner;
 using Torravio.Framework;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy

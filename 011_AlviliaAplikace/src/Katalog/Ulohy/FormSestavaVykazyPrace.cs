@@ -3,7 +3,6 @@ using Torravio.Framework.Application;
 using Torravio.Framework.Core;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using DevExpress.Xpo.Logger;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections;

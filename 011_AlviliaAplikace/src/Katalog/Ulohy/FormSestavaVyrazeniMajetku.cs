@@ -1,5 +1,4 @@
 using Torravio.Framework.Application;
-using DevExpress.XtraGrid.Views.Layout;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections;

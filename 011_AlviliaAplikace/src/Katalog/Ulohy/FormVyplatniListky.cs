@@ -17,7 +17,6 @@ using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Aplikace.Core;
 using System.Security;
-using DevExpress.XtraRichEdit.Fields;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Pdf;

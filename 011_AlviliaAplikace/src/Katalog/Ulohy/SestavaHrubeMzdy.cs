@@ -15,12 +15,9 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
 using System.Data;
-using DevExpress.Data.PLinq;
 using System.Collections.Generic;
 using DevExpress.Data;
 using SkiaSharp;
-using DevExpress.Charts.Native;
-using DevExpress.Charts.Native.Implementation;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

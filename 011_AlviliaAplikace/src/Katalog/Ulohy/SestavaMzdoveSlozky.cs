@@ -12,11 +12,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
-using DevExpress.Data.PLinq;
 using DevExpress.Data;
 using SkiaSharp;
-using DevExpress.Charts.Native;
-using DevExpress.Charts.Native.Implementation;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy
 {

@@ -20,7 +20,6 @@ using System.Runtime.Versioning;
 using System.Xml.Schema;
 using System.Linq.Expressions;
 using DevExpress.Spreadsheet.Functions;
-using DevExpress.XtraVerticalGrid.Customization;
 using System.Security.Cryptography.X509Certificates;
 using DevExpress.XtraGrid.Columns;
 using static Alvilia.Aplikace.Mzdy.JMHZHlaseni;

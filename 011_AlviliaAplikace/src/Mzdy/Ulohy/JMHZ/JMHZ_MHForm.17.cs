@@ -7,7 +7,6 @@ using DevExpress.XtraReports.UI;
 using System.Xml.Linq;
 using Torravio.Framework.Application;
 using System.Security.Cryptography;
-using DevExpress.XtraPdfViewer;
 using System.Text.RegularExpressions;
 using System.Linq;
 

@@ -1,12 +1,10 @@
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPrinting.Caching;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.Xpo;
@@ -33,7 +31,6 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
     using DevExpress.XtraRichEdit;
     using DevExpress.XtraRichEdit.API.Native;
-    using DevExpress.XtraRichEdit.Forms;
 
 
     public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>

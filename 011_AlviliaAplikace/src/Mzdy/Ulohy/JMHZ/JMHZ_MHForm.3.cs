@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using System.Linq;
 using System.ServiceModel.Dispatcher;
-using DevExpress.XtraRichEdit.Export.OpenXml;
 using DevExpress.XtraWaitForm;
 using System.ServiceModel;
 using System.Windows.Forms;

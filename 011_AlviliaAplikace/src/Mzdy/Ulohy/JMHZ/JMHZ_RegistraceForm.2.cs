@@ -14,8 +14,6 @@ using Alvilia.Aplikace.Forms;
 using DevExpress.XtraVerticalGrid.Events;
 using static Alvilia.Aplikace.Rozhlasic;
 using System.Xml.Schema;
-using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.XtraEditors.Drawing;
 using System.Security.Cryptography;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ;

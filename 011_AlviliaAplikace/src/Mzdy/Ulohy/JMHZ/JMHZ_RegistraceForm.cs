@@ -10,7 +10,6 @@ using static Torravio.Framework.SupervisorCore;
 
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.Xpo;
