@@ -8,7 +8,6 @@ using MimeKit;
 using System.Xml.Linq;
 using Octokit;
 using System.IO.Compression;
-using static Update365.WatchGithub;
 using Alvilia.Aplikace;
 
 namespace Alvilia.Aplikace;

@@ -5,7 +5,6 @@ using DevExpress.Xpo;
 using System;
 using System.Data;
 using System.Linq;
-using System.Reflection.Metadata;
 using System.Windows.Forms;
 using static DevExpress.Utils.Drawing.Helpers.NativeMethods;
 

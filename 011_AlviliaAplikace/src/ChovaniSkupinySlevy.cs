@@ -9,7 +9,7 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Bars;
+using static DevExpress.XtraBars.Bars;
 using DevExpress.XtraReports.UI;
 
 namespace Alvilia.Aplikace

@@ -10,7 +10,6 @@ using SkiaSharp;
 using System.Data;
 using System.Linq.Expressions;
 using static Torravio.Framework.AXLookupInfoBase;
-using static Alvilia.Aplikace.Formulae;
 
 namespace Alvilia.Aplikace
 {

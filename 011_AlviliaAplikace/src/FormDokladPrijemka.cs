@@ -9,14 +9,12 @@ using BalikoBot;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
 using static Torravio.Framework.Extensions;
-using System.Reflection.Metadata.Ecma335;
 using System.Xml.Schema;
 using System.Windows.Forms;
 using System.IO;
 using System.Text;
 using DevExpress.Utils;
 using Newtonsoft.Json;
-using static Alvilia.Aplikace.ChovaniObjednavek;
 
 namespace Alvilia.Aplikace
 {

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using static Torravio.Framework.Application.AXControl;
-using static Alvilia.Aplikace.UIDialogs.FotkyObjektuEditor;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
 
 namespace Alvilia.Aplikace

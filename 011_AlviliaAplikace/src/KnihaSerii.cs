@@ -4,7 +4,6 @@ using Torravio.Model;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using SkiaSharp;
-using System.Reflection.Metadata;
 using System.Windows.Forms;
 
 namespace Alvilia.Aplikace;

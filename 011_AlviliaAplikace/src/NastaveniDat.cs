@@ -6,8 +6,6 @@ using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace.Core.AI;
 using System.ComponentModel;
 using System.Diagnostics.Metrics;
-using static Alvilia.Aplikace.Core.FunkceVyvolanaKlasikem;
-using static Alvilia.Aplikace.NastaveniForm;
 
 namespace Alvilia.Aplikace {
     /// <summary>

@@ -9,6 +9,7 @@ using System.Drawing;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Alvilia.Aplikace
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
 using System.Windows.Forms;
-using static Sbrf.EePotvrzeniVstupuPrezentaceResponse;
 
 namespace Alvilia.Aplikace
 {

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using static Alvilia.Aplikace.DetailForm;
 
 namespace Alvilia.Aplikace
 {

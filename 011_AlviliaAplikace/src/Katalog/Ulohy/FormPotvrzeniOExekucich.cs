@@ -3,8 +3,6 @@ using DevExpress.Xpo.DB;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using Torravio.Framework.SupervisorCore.Application;
-using Torravio.Framework.SupervisorCore.Login;
 using Torravio.Graphics;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;

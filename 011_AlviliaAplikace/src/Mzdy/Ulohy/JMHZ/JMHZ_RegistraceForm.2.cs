@@ -12,7 +12,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraVerticalGrid.Events;
-using static Alvilia.Aplikace.Rozhlasic;
 using System.Xml.Schema;
 using System.Security.Cryptography;
 

@@ -6,7 +6,7 @@ using BalikoBot.Services;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
-    public partial class JMHZ_RegistraceForm : Forms.FormSestavaTyp2<Alvilia.Aplikace.Classes.Zamestnanec>
+    public partial class JMHZ_RegistraceForm : Forms.FormSestavaTyp2<Alvilia.Aplikace.Zamestnanec>
     {
         /// <summary>
         /// Fills Hlavicka from the company settings and the stored report header closest to
@@ -99,7 +99,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         /// derived from the pension kind code. A null employee or person gives Nezadano unless the
         /// pension code maps.
         /// </summary>
-        private static ZdravotniPostizeniEnum DejZdravotniOmezeniProDto(Alvilia.Aplikace.Classes.Zamestnanec z)
+        private static ZdravotniPostizeniEnum DejZdravotniOmezeniProDto(Alvilia.Aplikace.Zamestnanec z)
         {
             if (z == null)
             {
@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         /// is used, but only when the pension code maps to a restriction or is 8/C. A missing
         /// person returns null even if a pension exists.
         /// </summary>
-        private static DateTime? DejZdravotniOmezeniOdProDto(Alvilia.Aplikace.Classes.Zamestnanec z)
+        private static DateTime? DejZdravotniOmezeniOdProDto(Alvilia.Aplikace.Zamestnanec z)
         {
             if (z == null || z.Osoba == null)
             {
