@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using System;
 using System.Collections.Generic;
-using System.Collections.Immutable;
 using System.Linq;
 
 #nullable enable
