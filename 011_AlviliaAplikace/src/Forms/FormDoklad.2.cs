@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace.Forms
         {
         }
 
-        public override T Doklad
+        public new T Doklad
         {
             get
             {
@@ -56,7 +56,7 @@ namespace Alvilia.Aplikace.Forms
         {
         }
 
-        public override T Doklad
+        public new T Doklad
         {
             get
             {
