@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
 
             // Editing or viewing without at least one non-null key has nothing to load, so the
             // action ends before any form is built.
-            if ((VeStavu == TypPraceSDatyEnum.Opravit || VeStavu == TypPraceSDatyEnum.Zobrazit) && !klice.Any(x => x != null))
+            if ((VeStavu == TypPraceSDatyEnum.Oprava || VeStavu == TypPraceSDatyEnum.Zobrazeni) && !klice.Any(x => x != null))
                 return null;
 
             // Forms that are not document forms fall back to the generic behaviour of the base
@@ -58,7 +58,7 @@ namespace Alvilia.Aplikace
             // record already sees them.
             PrenesParametryInformFormu(formDoklad, sParametry);
 
-            if (VeStavu == TypPraceSDatyEnum.Poridit)
+            if (VeStavu == TypPraceSDatyEnum.Zalozeni)
             {
                 if (!PoridDoklad(formDoklad, zPrvku, klice, ref rada, cislo))
                     return null;
@@ -240,7 +240,7 @@ namespace Alvilia.Aplikace
             otevrenyDoklad = null;
 
             // Reuse applies only to editing and viewing; creating always opens a new form.
-            if (VeStavu != TypPraceSDatyEnum.Opravit && VeStavu != TypPraceSDatyEnum.Zobrazit)
+            if (VeStavu != TypPraceSDatyEnum.Oprava && VeStavu != TypPraceSDatyEnum.Zobrazeni)
                 return false;
 
             if (!SupervisorCore.IsDataOpen(klice))
@@ -258,7 +258,7 @@ namespace Alvilia.Aplikace
 
         private void NactiDokladVeStavu(FormDoklad formDoklad, ICollection<IAXDataDescription> klice, RadaDokladu rada, long cislo)
         {
-            if (VeStavu == TypPraceSDatyEnum.Opravit)
+            if (VeStavu == TypPraceSDatyEnum.Oprava)
             {
                 // Series plus a non-zero number take precedence over the keys; only the first key
                 // is loaded.
@@ -267,7 +267,7 @@ namespace Alvilia.Aplikace
                 else if (klice.Count > 0)
                     formDoklad.Opravit(klice.Select(x => DejKlicObjektu(x)).First());
             }
-            else if (VeStavu == TypPraceSDatyEnum.Zobrazit)
+            else if (VeStavu == TypPraceSDatyEnum.Zobrazeni)
             {
                 if (rada != null && cislo != 0)
                     formDoklad.Zobrazit(cislo, rada);

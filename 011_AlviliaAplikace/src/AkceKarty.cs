@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
                 FormEditovatelneData form = this.ChovaniDatVAplikaci.DejUrcujiciFormPrvku(zPrvku) as FormEditovatelneData;
                 // A new unsaved record has nothing yet to link to, so the user is asked to save it
                 // before a linking action runs; saying No or a failed save stops the action.
-                if ((form != null) && (form.StavEditace == TypPraceSDatyEnum.PoridaniNoveho) && (this.ChovaniDatVAplikaci != null) && this.ChovaniDatVAplikaci.DefinujeVazbu(this))
+                if ((form != null) && (form.StavEditace == TypPraceSDatyEnum.Zalozeni) && (this.ChovaniDatVAplikaci != null) && this.ChovaniDatVAplikaci.DefinujeVazbu(this))
                 {
                     if (SupervisorCore.ShowDialogMessage("Aby bylo možné vytvářet vazby musí se uložit rozpracované data.\r\nPřejete si data uložit?", "Dotaz", SupervisorCore.AXDialogButtons.YesNo, null) == SupervisorCore.AXDialogResultEnum.Yes)
                     {
@@ -69,7 +69,7 @@ namespace Alvilia.Aplikace
             var objectKeys = DejUrceniOteviranychDat(sParametry);
             // Edit and view need at least one non-null key; with none there is nothing to open, so
             // null is returned.
-            if (((this.VeStavu == TypPraceSDatyEnum.Zobrazeni) || (this.VeStavu == TypPraceSDatyEnum.OpravaDat)) && (!objectKeys.Any(x => x != null)))
+            if (((this.VeStavu == TypPraceSDatyEnum.Zobrazeni) || (this.VeStavu == TypPraceSDatyEnum.Oprava)) && (!objectKeys.Any(x => x != null)))
             {
                 return null;
             }
@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
             // holds, and null is never a FormData.
             if ((form == null) && (form is FormData))
             {
-                if ((VeStavu == TypPraceSDatyEnum.OpravaDat) || (VeStavu == TypPraceSDatyEnum.PoridaniNoveho) || (VeStavu == TypPraceSDatyEnum.Zobrazeni))
+                if ((VeStavu == TypPraceSDatyEnum.Oprava) || (VeStavu == TypPraceSDatyEnum.Zalozeni) || (VeStavu == TypPraceSDatyEnum.Zobrazeni))
                 {
                     var smFce = this.DejFormDetailu(zPrvku);
                     if (smFce is FormEditovatelneData)
@@ -247,7 +247,7 @@ namespace Alvilia.Aplikace
                 if ((form is FormKarta) || (form is FormDoklad))
                 {
                     var fdata = (FormEditovatelneData)form;
-                    if (VeStavu == TypPraceSDatyEnum.PoridaniNoveho)
+                    if (VeStavu == TypPraceSDatyEnum.Zalozeni)
                     {
                         DatovyObjekt vybrane = null;
                         // When copying, the series comes from the selected record; if it belongs
@@ -290,7 +290,7 @@ namespace Alvilia.Aplikace
                             }
                         }
                     }
-                    if (VeStavu == TypPraceSDatyEnum.OpravaDat)
+                    if (VeStavu == TypPraceSDatyEnum.Oprava)
                     {
                         // If the record is already open in a card, that card is brought forward
                         // and switched to this mode instead of opening a second one; if it cannot

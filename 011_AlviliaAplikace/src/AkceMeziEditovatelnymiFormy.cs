@@ -136,7 +136,7 @@ namespace Alvilia.Aplikace
             var akceOpatruje = this as AkceSPojmenovanymiDaty;
             // A newly saved contact person is pushed to the nearest company card up the parent
             // chain, then the walk stops.
-            if (akceOpatruje != null && akceOpatruje.VeStavu == TypPraceSDatyEnum.PoridaniNoveho)
+            if (akceOpatruje != null && akceOpatruje.VeStavu == TypPraceSDatyEnum.Zalozeni)
             {
                 var formEditovatelnaData = sender as FormEditovatelneData;
                 if (formEditovatelnaData != null)
@@ -202,7 +202,7 @@ namespace Alvilia.Aplikace
             {
                 // A value is passed back only to reports, lists, or cards in edit or new mode; a
                 // lookup column receives the whole selection instead of the single value.
-                if ((creator.Form is FormSestava) || (creator.Form is FormKniha) || (((creator.Form as FormEditovatelneData)?.StavEditace == TypPraceSDatyEnum.OpravaDat) || ((creator.Form as FormEditovatelneData)?.StavEditace == TypPraceSDatyEnum.PoridaniNoveho)))
+                if ((creator.Form is FormSestava) || (creator.Form is FormKniha) || (((creator.Form as FormEditovatelneData)?.StavEditace == TypPraceSDatyEnum.Oprava) || ((creator.Form as FormEditovatelneData)?.StavEditace == TypPraceSDatyEnum.Zalozeni)))
                 {
                     if (this.Creator is AXLookupColumn && this.InteractingObject is IAXDataSelectionProvider)
                     {

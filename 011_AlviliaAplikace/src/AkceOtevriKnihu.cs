@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
 
         protected ICollection<IAXDataDescription> DejUrceniOteviranychDat(object[] sParametry)
         {
-            if (VeStavu != TypPraceSDatyEnum.NovyObjekt)
+            if (VeStavu != TypPraceSDatyEnum.Zalozeni)
             {
                 // A long argument is read as a document number within a document series, not as a
                 // key. This path runs only when both a RadaDokladu and a form named "inform" are

@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
         public AkceZalozeniKarty()
         {
             TypDat = typeof(T);
-            VeStavu = TypPraceSDatyEnum.Zakladani;
+            VeStavu = TypPraceSDatyEnum.Zalozeni;
         }
 
         /// <summary>Jestliže jsou data volajícího formuláře typu <typeparamref name="T"/>, je s editovanými daty 

@@ -170,7 +170,7 @@ namespace Alvilia.Aplikace
 
         public override Akce DejAkciZalozeniDat()
         {
-            return new AkceZalozeniAktivity() { TypDat = DataType, VeStavu = TypPraceSDatyEnum.Editace };
+            return new AkceZalozeniAktivity() { TypDat = DataType, VeStavu = TypPraceSDatyEnum.Zalozeni };
         }
 
 		public IEnumerable<Aktivita> DejAktivityZKlicu(IEnumerable<int> klice, Session session)
@@ -358,7 +358,7 @@ namespace Alvilia.Aplikace
 					using (var space = new DatovyProstor<ObchodniZakazka>())
 					{
 						var rada = RadaDokladu.DejVychoziRadu(typeof(ObchodniZakazka),
-							UcetniRok.DejAktualniRok((Session)space), TypPraceSDatyEnum.Editace, (Session)space);
+							UcetniRok.DejAktualniRok((Session)space), TypPraceSDatyEnum.Zalozeni, (Session)space);
 						// Nothing is created when no default document series exists for the
 						// current year.
 						if (rada != null)

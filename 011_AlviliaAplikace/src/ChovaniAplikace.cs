@@ -311,9 +311,9 @@ namespace Alvilia.Aplikace
                 if (arg is FormKarta || arg is FormDoklad)
                 {
                     if (arg is FormDoklad)
-                        akce = new AkceDokladu { TypDat = typu, VeStavu = TypPraceSDatyEnum.Editace };
+                        akce = new AkceDokladu { TypDat = typu, VeStavu = TypPraceSDatyEnum.Oprava };
                     if (arg is FormKarta)
-                        akce = new AkceKarty { TypDat = typu, VeStavu = TypPraceSDatyEnum.Editace };
+                        akce = new AkceKarty { TypDat = typu, VeStavu = TypPraceSDatyEnum.Oprava };
                 }
             }
 

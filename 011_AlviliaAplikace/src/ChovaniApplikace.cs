@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
                 var form = ((AXMenuItem)sender).Form as FormCiselnik;
 
                 // Pouze při editaci existujících dat
-                if (form.StavEditace != TypPraceSDatyEnum.ZmenaExistujici)
+                if (form.StavEditace != TypPraceSDatyEnum.Oprava)
                 {
                     return;
                 }

@@ -192,7 +192,7 @@ namespace Alvilia.Aplikace
             {
                 if (fo.Doklad != null)
                 {
-                    if (fo.StavEditace == TypPraceSDatyEnum.Pridani || fo.StavEditace == TypPraceSDatyEnum.Oprava)
+                    if (fo.StavEditace == TypPraceSDatyEnum.Zalozeni || fo.StavEditace == TypPraceSDatyEnum.Oprava)
                     {
                         Doklad dok = (Doklad)fo.Doklad;
                         // The int? cast makes Max return null on a document with no entries

@@ -671,7 +671,7 @@ namespace Alvilia.Aplikace
                 return new AkceDokladu()
                 {
                     TypDat = DataType,
-                    VeStavu = TypPraceSDatyEnum.Nove
+                    VeStavu = TypPraceSDatyEnum.Zalozeni
                 };
             }
             else
@@ -679,7 +679,7 @@ namespace Alvilia.Aplikace
                 return new AkceKarty()
                 {
                     TypDat = DataType,
-                    VeStavu = TypPraceSDatyEnum.Nove
+                    VeStavu = TypPraceSDatyEnum.Zalozeni
                 };
             }
         }
@@ -732,7 +732,7 @@ namespace Alvilia.Aplikace
                 return new AkceDokladu()
                 {
                     TypDat = typ,
-                    VeStavu = TypPraceSDatyEnum.Editace
+                    VeStavu = TypPraceSDatyEnum.Oprava
                 };
             }
             else
@@ -740,7 +740,7 @@ namespace Alvilia.Aplikace
                 return new AkceKarty()
                 {
                     TypDat = typ,
-                    VeStavu = TypPraceSDatyEnum.Editace
+                    VeStavu = TypPraceSDatyEnum.Oprava
                 };
             }
         }
@@ -766,7 +766,7 @@ namespace Alvilia.Aplikace
                 return new AkceDokladu()
                 {
                     TypDat = typ,
-                    VeStavu = TypPraceSDatyEnum.Prohlizeni
+                    VeStavu = TypPraceSDatyEnum.Zobrazeni
                 };
             }
             else
@@ -774,7 +774,7 @@ namespace Alvilia.Aplikace
                 return new AkceKarty()
                 {
                     TypDat = typ,
-                    VeStavu = TypPraceSDatyEnum.Prohlizeni
+                    VeStavu = TypPraceSDatyEnum.Zobrazeni
                 };
             }
         }

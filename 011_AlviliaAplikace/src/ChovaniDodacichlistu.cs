@@ -532,7 +532,7 @@ namespace Alvilia.Aplikace
                 AXMenuItem item = (AXMenuItem)sender;
 
                 FormData form = (FormData)((AXMenuItem)sender).Form;
-                if (form is FormEditovatelneData && ((FormEditovatelneData)((AXMenuItem)sender).Form).StavEditace != TypPraceSDatyEnum.Prohlizeni)
+                if (form is FormEditovatelneData && ((FormEditovatelneData)((AXMenuItem)sender).Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     return;
                 // A return is created for the first selected note only.
                 int klic = form.SelectedDataObjects.Select(x => (int)x.Key).First();
@@ -570,7 +570,7 @@ namespace Alvilia.Aplikace
                 FormData form = (FormData)((AXMenuItem)sender).Form;
                 // An editable form that is in any state other than browsing is left alone, so
                 // pending edits are not mixed with invoicing.
-                if (form is FormEditovatelneData && ((FormEditovatelneData)((AXMenuItem)sender).Form).StavEditace != TypPraceSDatyEnum.Prohlizeni)
+                if (form is FormEditovatelneData && ((FormEditovatelneData)((AXMenuItem)sender).Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     return;
                 IEnumerable<int> klice = form.SelectedDataObjects.Select(x => (int)x.Key);
                 List<DodaciList> dodaciseznam = form.DataSpace.Query<DodaciList>().Where(x => klice.Contains(x.Oid)).ToList();

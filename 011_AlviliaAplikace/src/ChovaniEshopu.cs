@@ -45,7 +45,7 @@ namespace Alvilia.Aplikace
                         {
                             var fk = ctrl as FormKarta;
                             if (fk != null
-                                && fk.StavEditace != TypPraceSDatyEnum.NacitaniDat
+                                && fk.StavEditace != TypPraceSDatyEnum.Zobrazeni
                                 && fk.DataSpace.ChangedObjectsExist)
                             {
                                 // Unsaved card changes can be saved first, because the feed reads

@@ -2756,7 +2756,7 @@ namespace Alvilia.Aplikace
                     AXMenuItem ai = (AXMenuItem)sender;
                     FormData fd = (FormData)(object)ai.Form;
 
-                    if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Upravim)
+                    if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     {
                         return;
                     }
@@ -2856,7 +2856,7 @@ namespace Alvilia.Aplikace
                 AXMenuItem ai = (AXMenuItem)sender;
                 FormData fd = (FormData)(object)ai.Form;
 
-                if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Upravim)
+                if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     SupervisorCore.ShowDialogMessage("Nelze v režimu editace", "Export faktur do Pohody");
                     return;
@@ -3037,7 +3037,7 @@ namespace Alvilia.Aplikace
                     AXMenuItem ai = (AXMenuItem)sender;
                     FormData fd = (FormData)(object)ai.Form;
 
-                    if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Upravim)
+                    if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     {
                         SupervisorCore.ShowDialogMessage("Nelze v režimu editace", "Zápočet dobropisů");
                         return;
@@ -3183,7 +3183,7 @@ namespace Alvilia.Aplikace
                 AXMenuItem ai = (AXMenuItem)sender;
                 FormData fd = (FormData)(object)ai.Form;
 
-                if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Upravim)
+                if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     SupervisorCore.ShowDialogMessage("Nelze v režimu editace", "Export hlaviček faktur do excelu");
                     return;
@@ -3260,7 +3260,7 @@ namespace Alvilia.Aplikace
                 AXMenuItem ai = (AXMenuItem)sender;
                 FormData fd = (FormData)(object)ai.Form;
 
-                if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Upravim)
+                if (fd is FormEditovatelneData && ((FormEditovatelneData)(object)ai.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     SupervisorCore.ShowDialogMessage("Nelze v režimu editace", "Export faktur do csv"); ;
                     return;

@@ -343,7 +343,7 @@ namespace Alvilia.Aplikace
                 {                    
                     // Relocation is not offered while the form is being edited, so unsaved changes
                     // are not mixed with the new change document.
-                    if (fd is FormEditovatelneData fed && fed.StavEditace != TypPraceSDatyEnum.NormalniProhlizeni)
+                    if (fd is FormEditovatelneData fed && fed.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     {
                         return;
                     }

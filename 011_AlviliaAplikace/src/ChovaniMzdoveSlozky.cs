@@ -97,8 +97,8 @@ namespace Alvilia.Aplikace
 					};
 					buttonRozepsat.Clicked += ButtonRozepsat_Clicked;
 					// The F9 action is enabled only while a record is being created or edited.
-					buttonRozepsat.Enabled = (form.StavEditace == TypPraceSDatyEnum.NovyZaznam
-						|| form.StavEditace == TypPraceSDatyEnum.EditaceZaznamu);
+					buttonRozepsat.Enabled = (form.StavEditace == TypPraceSDatyEnum.Zalozeni
+						|| form.StavEditace == TypPraceSDatyEnum.Oprava);
 					buttonRozepsat.ForControl = proPrvek;
 					items.Add(buttonRozepsat);
 				}

@@ -373,7 +373,7 @@ namespace Alvilia.Aplikace
                 FormEditovatelneData? f = menu.Form as FormEditovatelneData;
                 if (f != null)
                 {
-                    if (f.StavEditace == TypPraceSDatyEnum.PridaniNovehoZaznamu || f.StavEditace == TypPraceSDatyEnum.OpravaZaznamu)
+                    if (f.StavEditace == TypPraceSDatyEnum.Zalozeni || f.StavEditace == TypPraceSDatyEnum.Oprava)
                     {
                         NacteniNabidekDoObjednavkyAkce akce = new NacteniNabidekDoObjednavkyAkce();
                         akce.SpustAkci(f);
@@ -440,7 +440,7 @@ namespace Alvilia.Aplikace
 
                 if (oid == null) return;
 
-                if (form is FormEditovatelneData && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu) return;
+                if (form is FormEditovatelneData && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni) return;
 
                 string protokol = "";
 
@@ -560,7 +560,7 @@ namespace Alvilia.Aplikace
 
                 // Shows the warning but does not return, so the cancel still goes ahead from edit
                 // mode.
-                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu)
+                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     SupervisorCore.ShowDialogMessage("Objednávku nelze stornovat z režimu editace", "Nelze", AXDialogButtons.OK, AXDialogIcons.Information);
                 }
@@ -745,7 +745,7 @@ namespace Alvilia.Aplikace
                 int? oid = form.FocusedDataObject?.Key as int?;
 
                 if (oid == null) return;
-                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu) return;
+                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni) return;
 
 
                 // The receipt form opens with the order key, so it can preload the order's items.
@@ -962,7 +962,7 @@ namespace Alvilia.Aplikace
                 int? oid = form.FocusedDataObject?.Key as int?;
 
                 if (oid == null) return;
-                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu) return;
+                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni) return;
 
                 // Assumes the order exists. A missing Oid throws on
                 // FirstOrDefault(...).ZalohovaFaktura.
@@ -989,9 +989,9 @@ namespace Alvilia.Aplikace
 
                 // With no template series, the default is used only if exactly one advance invoice
                 // series exists for the current year.
-                if (kodRadyZV == null && RadaDokladu.PocetRadDokladu(typeof(ZalohaVystavena), UcetniRok.AktualniRok, TypPraceSDatyEnum.PridaniNovehoZaznamu, (Session)form.DataSpace) == 1)
+                if (kodRadyZV == null && RadaDokladu.PocetRadDokladu(typeof(ZalohaVystavena), UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, (Session)form.DataSpace) == 1)
                 {
-                    kodRadyZV = RadaDokladu.DejVychoziRadu(typeof(ZalohaVystavena), UcetniRok.AktualniRok, TypPraceSDatyEnum.PridaniNovehoZaznamu, (Session)form.DataSpace)?.Rada;
+                    kodRadyZV = RadaDokladu.DejVychoziRadu(typeof(ZalohaVystavena), UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, (Session)form.DataSpace)?.Rada;
                 }
 
                 if (string.IsNullOrWhiteSpace(kodRadyZV))
@@ -1061,7 +1061,7 @@ namespace Alvilia.Aplikace
                 int? oid = form.FocusedDataObject?.Key as int?;
 
                 if (oid == null) return;
-                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu) return;
+                if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni) return;
 
                 // Looks up an existing transfer for this order. If found, the form opens it for
                 // editing instead of creating a new one.
@@ -1235,7 +1235,7 @@ namespace Alvilia.Aplikace
 
                     // Not allowed while the record is being edited. In that case nothing happens
                     // and there is no message.
-                    if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu) return;
+                    if ((form is FormEditovatelneData) && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni) return;
 
                     ObjednavkaDoslaValidace? vkd=form.DataSpace.GetIAXObjectRules(typeof(ObjednavkaDosla)) as ObjednavkaDoslaValidace;
 
@@ -1270,7 +1270,7 @@ namespace Alvilia.Aplikace
                 return;
             }
 
-            if (form is FormEditovatelneData && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.UlozeniZaznamu)
+            if (form is FormEditovatelneData && ((FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
             {
                 return;
             }

@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
                 // While an editable form is in any state other than Editace, the click does
                 // nothing.
                 if (oData is FormEditovatelneData
-                    && ((FormEditovatelneData)polozka.Form).StavEditace != TypPraceSDatyEnum.Editace)
+                    && ((FormEditovatelneData)polozka.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     return;
                 }

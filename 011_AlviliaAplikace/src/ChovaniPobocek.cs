@@ -15,7 +15,7 @@ public class ChovaniPobocek : ChovaniSubjektu
 
     public override Akce DejAkciZalozeniDat()
     {
-        return new AkceKartySubjektu() { TypDat = this.DataType, VeStavu = TypPraceSDatyEnum.Poridit };
+        return new AkceKartySubjektu() { TypDat = this.DataType, VeStavu = TypPraceSDatyEnum.Zalozeni };
     }
 
     public override IList<Type> DejTypyDatZalozitelnych(IAXInteractive zPrvku)

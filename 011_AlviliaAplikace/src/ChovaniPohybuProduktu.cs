@@ -84,8 +84,8 @@ namespace Alvilia.Aplikace
       for (var zdrojovyForm = prvek?.Form; zdrojovyForm != null; zdrojovyForm = zdrojovyForm.ParentForm)
       {
         if (zdrojovyForm is FormEditovatelneData editovatelnyForm
-          && (editovatelnyForm.StavEditace == TypPraceSDatyEnum.Opravovat
-            || editovatelnyForm.StavEditace == TypPraceSDatyEnum.Zalozit)
+          && (editovatelnyForm.StavEditace == TypPraceSDatyEnum.Oprava
+            || editovatelnyForm.StavEditace == TypPraceSDatyEnum.Zalozeni)
           && editovatelnyForm.DataSpace?.Session == pohyb.Session)
         {
           return editovatelnyForm;
@@ -161,8 +161,8 @@ namespace Alvilia.Aplikace
     {
       if (zdrojovyForm.IsDisposed
         || zdrojovyForm.DataSpace?.Session != pohyb.Session
-        || (zdrojovyForm.StavEditace != TypPraceSDatyEnum.Opravovat
-          && zdrojovyForm.StavEditace != TypPraceSDatyEnum.Zalozit)
+        || (zdrojovyForm.StavEditace != TypPraceSDatyEnum.Oprava
+          && zdrojovyForm.StavEditace != TypPraceSDatyEnum.Zalozeni)
         || pohyb.IsDeleted
         || pohyb.Produkt?.Oid != produktOid
         || pohyb.Zakazka is not ServisniZakazka zakazka)
@@ -767,8 +767,8 @@ namespace Alvilia.Aplikace
               konf.VCiziMene = true;
             }
 
-            if (sndr.Form is FormEditovatelneData formEditovatelneData && (formEditovatelneData.StavEditace == TypPraceSDatyEnum.Opravovat ||
-              formEditovatelneData.StavEditace == TypPraceSDatyEnum.Zalozit))
+            if (sndr.Form is FormEditovatelneData formEditovatelneData && (formEditovatelneData.StavEditace == TypPraceSDatyEnum.Oprava ||
+              formEditovatelneData.StavEditace == TypPraceSDatyEnum.Zalozeni))
             {
               if (pohybProduktu.Doklad is Prijemka)
               {
@@ -821,8 +821,8 @@ namespace Alvilia.Aplikace
             using FormKonfiguratorKonfigurace form = new FormKonfiguratorKonfigurace();
             form.Run(sndr.Form.DataSpace, new NamedParameter() { Name = "serializace", Value = "prevodka" });
             form.ShowDeleteButton = false;
-            if (formDokladm.StavEditace == TypPraceSDatyEnum.Opravovat ||
-              formDokladm.StavEditace == TypPraceSDatyEnum.Zalozit)
+            if (formDokladm.StavEditace == TypPraceSDatyEnum.Oprava ||
+              formDokladm.StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
               form.OpravitNested(prevodka.Produkt.Konfigurator);
             }

@@ -47,7 +47,7 @@ namespace Alvilia.Aplikace
             {
                 // Only the first bill of materials found is examined.
                 if (vp.PozadavkyNaProdukt.Where(x => x.Strana == DruhPrijemVydejEnum.Vydej && x.Produkt != null)
-                    .SelectMany(x => x.Produkt!.Kusovniky).FirstOrDefault()?.Kusovnik != null && f.StavEditace == TypPraceSDatyEnum.Edit)
+                    .SelectMany(x => x.Produkt!.Kusovniky).FirstOrDefault()?.Kusovnik != null && f.StavEditace == TypPraceSDatyEnum.Oprava)
                 {
                     var tlacitko = new AXMenuButton(proPrvek.Form, "doplnitSlevu")
                     {

@@ -319,7 +319,7 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		private static bool LzeKopirovatSerie(FormDoklad form, PozadavekNaProdukt radek)
 		{
-			if (form != null && !form.ReadOnly && (form.StavEditace == TypPraceSDatyEnum.Porizeni || form.StavEditace == TypPraceSDatyEnum.UpravaDat))
+			if (form != null && !form.ReadOnly && (form.StavEditace == TypPraceSDatyEnum.Zalozeni || form.StavEditace == TypPraceSDatyEnum.Oprava))
 			{
 				if (radek != null && !radek.IsDeleted && radek.Doklad == form.Doklad && radek.Produkt != null && radek.Serie != null)
 				{
@@ -562,7 +562,7 @@ namespace Alvilia.Aplikace
 						}
 						if (mi.Form is FormEditovatelneData)
 						{
-							if (((FormEditovatelneData)mi.Form).StavEditace == TypPraceSDatyEnum.Porizeni || ((FormEditovatelneData)mi.Form).StavEditace == TypPraceSDatyEnum.UpravaDat)
+							if (((FormEditovatelneData)mi.Form).StavEditace == TypPraceSDatyEnum.Zalozeni || ((FormEditovatelneData)mi.Form).StavEditace == TypPraceSDatyEnum.Oprava)
 							{
 								// The price is copied back only in create or edit mode; otherwise
 								// the configuration opens for viewing and the line price stays

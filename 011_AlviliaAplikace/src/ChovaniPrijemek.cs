@@ -293,7 +293,7 @@ namespace Alvilia.Aplikace
 
 								// Receipts are loaded only when the form really opened in create
 								// mode; the key list is set either way.
-								if (fdfd.StavEditace == TypPraceSDatyEnum.Porizeni)
+								if (fdfd.StavEditace == TypPraceSDatyEnum.Zalozeni)
 								{
 									fdfd.NactiPrijemky();
 								}
@@ -328,7 +328,7 @@ namespace Alvilia.Aplikace
 				FormData fd = (FormData)aXMenuItem.Form;
 
 				// Runs only from a form in browse mode, so an unsaved edit is never the source.
-				if (fd is FormEditovatelneData && (((FormEditovatelneData)aXMenuItem.Form).StavEditace != TypPraceSDatyEnum.Prohlizeni))
+				if (fd is FormEditovatelneData && (((FormEditovatelneData)aXMenuItem.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni))
 				{
 					return;
 				}

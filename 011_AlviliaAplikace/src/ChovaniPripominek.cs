@@ -12,7 +12,7 @@ namespace Alvilia.Aplikace
         {
             // Editing a reminder always opens its card in edit state rather than the default edit
             // action.
-            return new AkceKartyPripominky() { TypDat = typeof(Pripominka), VeStavu = TypPraceSDatyEnum.EDIT };
+            return new AkceKartyPripominky() { TypDat = typeof(Pripominka), VeStavu = TypPraceSDatyEnum.Oprava };
         }
     }
 }

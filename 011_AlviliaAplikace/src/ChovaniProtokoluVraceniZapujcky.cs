@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
 
                 if (form is FormDoklad)
                 {
-                    if (((FormDoklad)form).StavEditace != TypPraceSDatyEnum.Prohlizeni)
+                    if (((FormDoklad)form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     {
                         // Je v režimu editace
                         if (Supervisor.ShowDialogMessage("Protokol je v režimu editace. Uložit a pak vyúčtovat?", "Editace", SupervisorCore.AXDialogButtons.YesNo, SupervisorCore.AXDialogIcons.Question) == SupervisorCore.AXDialogResultEnum.Yes)

@@ -178,7 +178,7 @@ namespace Alvilia.Aplikace
                         FakturaDosla doklad = rfd.Faktura;
                         if (menuitem.Form is FormEditovatelneData)
                         {
-                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Editace || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Pridavani)
+                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Oprava || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 using (DialogCasoveRozliseni dialog = new DialogCasoveRozliseni())
                                 {

@@ -98,7 +98,7 @@ namespace Alvilia.Aplikace
                             // Rows whose group has a base document only get the read-only view.
                             if (rfv.Skupina?.Podklad == null && menuitem.Form is FormEditovatelneData)
                             {
-                                if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Editace || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Pridavani)
+                                if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Oprava || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Zalozeni)
                                 {
                                     ChovaniAplikace.OpravDataNestedAsDialog(typeof(Konfigurace), konf, menuitem);
                                     rfv.Cena = konf.CenaKonfigurace;
@@ -129,7 +129,7 @@ namespace Alvilia.Aplikace
                         FakturaVystavena doklad = rfv.Faktura;
                         if (menuitem.Form is FormEditovatelneData)
                         {
-                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Editace || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Pridavani)
+                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Oprava || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 using (DialogCasoveRozliseni dialog = new DialogCasoveRozliseni())
                                 {

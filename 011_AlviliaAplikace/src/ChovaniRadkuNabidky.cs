@@ -143,7 +143,7 @@ namespace Alvilia.Aplikace
                     {
                         // Only a form in Insert or Edit state opens the configuration editably and
                         // writes its price back; otherwise it is shown as a read-only nested form.
-                        if (fed.StavEditace == TypPraceSDatyEnum.Insert || fed.StavEditace == TypPraceSDatyEnum.Edit)
+                        if (fed.StavEditace == TypPraceSDatyEnum.Zalozeni || fed.StavEditace == TypPraceSDatyEnum.Oprava)
                         {
                             ChovaniAplikace.OpravDataNestedAsDialog(typeof(Konfigurace), konfigurace, menuItem);
                             // The configured price replaces the line price only after the editable

@@ -226,7 +226,7 @@ namespace Alvilia.Aplikace
                 // An order still being edited must be saved first. Answering No cancels the
                 // action. On Yes, the save is started and the document redisplays once it
                 // completes.
-                if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Ukladani)
+                if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
                     {
@@ -331,7 +331,7 @@ namespace Alvilia.Aplikace
         {
             if (((sender as AXMenuItem)?.Form is Forms.FormData formdata))
             {
-                if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Ukladani)
+                if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
                     {
@@ -430,7 +430,7 @@ namespace Alvilia.Aplikace
 
                     // Warranty invoicing refuses to run while the order is being edited; the user
                     // must save first.
-                    if (formdata is Forms.FormEditovatelneData && ((Forms.FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Ukladani)
+                    if (formdata is Forms.FormEditovatelneData && ((Forms.FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     {
                         SupervisorKlasikCore.ShowDialogMessage($"Zakázka nesmí být ve stavu editace", $"Chyba", type: AXDialogIcons.Exclamation);
                         return;
@@ -530,7 +530,7 @@ namespace Alvilia.Aplikace
                     {
                         zavritform = true;
 
-                        if (formedit.StavEditace == TypPraceSDatyEnum.ZmenaData || formedit.StavEditace == TypPraceSDatyEnum.Vlozeni)
+                        if (formedit.StavEditace == TypPraceSDatyEnum.Oprava || formedit.StavEditace == TypPraceSDatyEnum.Zalozeni)
                         {
                             // An order that is changed or newly inserted is saved before billing.
                             // If the save fails, the error is shown and nothing is opened.
@@ -597,7 +597,7 @@ namespace Alvilia.Aplikace
                 {
                     if (form is Forms.FormEditovatelneData formedit)
                     {
-                        if (formedit.StavEditace == TypPraceSDatyEnum.ZmenaData || formedit.StavEditace == TypPraceSDatyEnum.Vlozeni)
+                        if (formedit.StavEditace == TypPraceSDatyEnum.Oprava || formedit.StavEditace == TypPraceSDatyEnum.Zalozeni)
                         {
                             if (formedit.DataSpace.Save(true) == false)
                             {

@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
                 btn.Clicked += ButtonRozepsat_Clicked;
                 // The button is always added for a payroll-line row but is enabled only while the
                 // form is editing or adding.
-                btn.Enabled = form.StavEditace == TypPraceSDatyEnum.Edituje || form.StavEditace == TypPraceSDatyEnum.Pridava;
+                btn.Enabled = form.StavEditace == TypPraceSDatyEnum.Oprava || form.StavEditace == TypPraceSDatyEnum.Zalozeni;
                 vysledek.Add(btn);
             }
             return vysledek;

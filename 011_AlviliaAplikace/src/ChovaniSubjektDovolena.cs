@@ -29,7 +29,7 @@ namespace Alvilia.Aplikace
             // Only new records are pre-filled; opening an existing leave record leaves it
             // unchanged.
             if (vInterakci?.InteractingObject is Forms.FormEditovatelneData fed &&
-                fed.StavEditace == TypPraceSDatyEnum.Pridava &&
+                fed.StavEditace == TypPraceSDatyEnum.Zalozeni &&
                 fed.FocusedDataObject is SubjektDovolena dovolena)
             {
                 NastavZParametru(dovolena, fed.Parameters);
@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
 
         public override bool PoNacteniDat(DatovyObjekt data, NamedParameters parameters, TypPraceSDatyEnum typEditace)
         {
-            if (typEditace == TypPraceSDatyEnum.Pridava &&
+            if (typEditace == TypPraceSDatyEnum.Zalozeni &&
                 data is SubjektDovolena dovolena)
             {
                 // For new records the base method is skipped, so its result is replaced by whether

@@ -735,7 +735,7 @@ namespace Alvilia.Aplikace
             FormKarta fk = doFormu as FormKarta;
             // V kartě subjektu je zobrazován seznam vazeb (bez ohledu na sponzora) - pokud je akce z této kategorie a újme se tedy týká subjektu (ne vazby), nastavím do subjektu vazby v nové vazbě pobočku/firmu
 
-            if (fk != null && fk.StavEditace == TypPraceSDatyEnum.New && fk.FocusedDataObject is Subjekt)
+            if (fk != null && fk.StavEditace == TypPraceSDatyEnum.Zalozeni && fk.FocusedDataObject is Subjekt)
             {
                 Subjekt subjekt = (Subjekt)fk.FocusedDataObject;
 

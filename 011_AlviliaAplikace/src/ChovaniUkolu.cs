@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
 
             if (veFormu is FormEditovatelneData fd && fd.FocusedDataObject is Ukol ukol)
             {
-                if (fd.StavEditace == TypPraceSDatyEnum.Novy)
+                if (fd.StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
                     ((Ukol)data).NadUkol = data.Session.GetObjectByKey<Ukol>(ukol.Key);
                     if (ukol.Kategorie!=null) { ((Ukol)data).Kategorie = data.Session.GetObjectByKey<KategorieAktivity>(((KategorieAktivity)ukol.Kategorie).Oid); }

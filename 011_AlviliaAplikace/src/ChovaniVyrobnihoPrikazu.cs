@@ -71,7 +71,7 @@ namespace Alvilia.Aplikace
             {
                 var form = (FormData)itm.Form;
 
-                if (form is FormEditovatelneData feda && feda.StavEditace != TypPraceSDatyEnum.Aktualni)
+                if (form is FormEditovatelneData feda && feda.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     return;
                 var desser = ChovaniAplikace.DejFormDetailu(form, typeof(Vydejka)) as IAXInteractive;
                 if (desser is FormDokladVydejka prijemkaForm)
@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
             {
                 var form = (FormData)itm.Form;
 
-                if (form is FormEditovatelneData feda && feda.StavEditace != TypPraceSDatyEnum.Aktualni)
+                if (form is FormEditovatelneData feda && feda.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     return;
                 var desser = ChovaniAplikace.DejFormDetailu(form, typeof(Prijemka)) as IAXInteractive;
                 if (desser is FormDokladPrijemka prijemkaForm)

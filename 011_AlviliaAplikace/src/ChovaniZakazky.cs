@@ -243,7 +243,7 @@ namespace Alvilia.Aplikace
             }
             using (var ses = SupervisorCore.GetSession())
             {
-                var crit = RadaDokladu.JenRady(type, SupervisorKlasikCore.ProstrediUzivatele.AktualniRok, TypPraceSDatyEnum.Uziv);
+                var crit = RadaDokladu.JenRady(type, SupervisorKlasikCore.ProstrediUzivatele.AktualniRok, TypPraceSDatyEnum.Oprava);
                 var query = ses.Query<RadaDokladu>().Where(crit);
                 var nova = query.Select(x => new
                 {
@@ -489,7 +489,7 @@ namespace Alvilia.Aplikace
                 var form = (Forms.FormData)ami.Form;
                 // On editable forms, the order document is created only while the form is in the
                 // Zapisuji state.
-                if (form is Forms.FormEditovatelneData && ((Forms.FormEditovatelneData)ami.Form).StavEditace != TypPraceSDatyEnum.Zapisuji)
+                if (form is Forms.FormEditovatelneData && ((Forms.FormEditovatelneData)ami.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     return;
                 }

@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
         public override void PoNacteniDat(AXInteraction vInterakci)
         {
             base.PoNacteniDat(vInterakci);
-            if (vInterakci?.InteractingObject is FormEditovatelneData form && form.StavEditace == TypPraceSDatyEnum.Novy)
+            if (vInterakci?.InteractingObject is FormEditovatelneData form && form.StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (form.FocusedDataObject is ZamestnanecDovolena dovolena)
                 {
@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         public override bool PoNacteniDat(DatovyObjekt data, NamedParameters parameters, TypPraceSDatyEnum typEditace)
         {
-            if (typEditace == TypPraceSDatyEnum.Novy && data is ZamestnanecDovolena dovolena)
+            if (typEditace == TypPraceSDatyEnum.Zalozeni && data is ZamestnanecDovolena dovolena)
             {
                 return NastavZParametru(dovolena, parameters);
             }

@@ -55,7 +55,7 @@ namespace Alvilia.Aplikace
                 var fed = (FormData)m.Form;
                 // An editable form not in display state is skipped silently, so the calculation
                 // never runs over records being edited.
-                if (fed is FormEditovatelneData && ((FormEditovatelneData)m.Form).StavEditace != TypPraceSDatyEnum.Zobrazit)
+                if (fed is FormEditovatelneData && ((FormEditovatelneData)m.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     return;
                 }

@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
             {
                 // Import is blocked while a record is being edited, since the import saves the
                 // whole data space.
-                TlacitkoNactiPodleXLS.Enabled = StavEditace != TypPraceSDatyEnum.Aktualizace;
+                TlacitkoNactiPodleXLS.Enabled = StavEditace != TypPraceSDatyEnum.Oprava;
             }
         }
         private void TlacitkoNactiPodleXLS_Clicked(object sender, EventArgs e)

@@ -54,9 +54,9 @@ namespace Alvilia.Aplikace
         {
             base.PriAktualizaciMenu();
             // Null checks cover calls made before GenerujMenu has created the buttons.
-            if (TlacitkoVytvorSablony != null) TlacitkoVytvorSablony.Enabled = StavEditace == TypPraceSDatyEnum.Upravuje;
-            if (TlacitkoRadyProNovyRok != null) TlacitkoRadyProNovyRok.Enabled = StavEditace == TypPraceSDatyEnum.Upravuje;
-            if (TlacitkoUlohaRadyProNovyRok != null) TlacitkoUlohaRadyProNovyRok.Enabled = StavEditace != TypPraceSDatyEnum.Upravuje;
+            if (TlacitkoVytvorSablony != null) TlacitkoVytvorSablony.Enabled = StavEditace == TypPraceSDatyEnum.Oprava;
+            if (TlacitkoRadyProNovyRok != null) TlacitkoRadyProNovyRok.Enabled = StavEditace == TypPraceSDatyEnum.Oprava;
+            if (TlacitkoUlohaRadyProNovyRok != null) TlacitkoUlohaRadyProNovyRok.Enabled = StavEditace != TypPraceSDatyEnum.Oprava;
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Alvilia.Aplikace
 
                 // Copies are made only in edit mode, so the new objects live in the session being
                 // edited.
-                if (zdrojovyForm.StavEditace != TypPraceSDatyEnum.Upravuje) return;
+                if (zdrojovyForm.StavEditace != TypPraceSDatyEnum.Oprava) return;
                 if (zdrojovyForm.Tabulka.Data is DevExpress.Xpo.XPBaseCollection && zdrojovyForm.Tabulka.SelectedDataObjects.Count > 0)
                 {
                     DevExpress.Xpo.XPBaseCollection collection = (DevExpress.Xpo.XPBaseCollection)zdrojovyForm.Tabulka.Data;

@@ -144,7 +144,7 @@ namespace Alvilia.Aplikace
             }
             // Import is allowed only while the document is new or being edited, because the
             // statement items are written into it.
-            var nadoklademJeEditovano = this.StavEditace == TypPraceSDatyEnum.Nove || this.StavEditace == TypPraceSDatyEnum.Opravit;
+            var nadoklademJeEditovano = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             if (this.tlacitkoNactiVypis != null)
             {
                 // The same support check runs again on click, since the account or its type can
@@ -153,15 +153,15 @@ namespace Alvilia.Aplikace
             }
             if (this.tlacitkoDoplnPolozky != null)
             {
-                tlacitkoDoplnPolozky.Enabled = this.StavEditace == TypPraceSDatyEnum.Nove || this.StavEditace == TypPraceSDatyEnum.Opravit;
+                tlacitkoDoplnPolozky.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacitkoDohledejPolozky != null)
             {
-                tlacitkoDohledejPolozky.Enabled = this.StavEditace == TypPraceSDatyEnum.Nove || this.StavEditace == TypPraceSDatyEnum.Opravit;
+                tlacitkoDohledejPolozky.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacitkoPomocnikParovani != null)
             {
-                tlacitkoPomocnikParovani.Enabled = this.StavEditace == TypPraceSDatyEnum.Nove || this.StavEditace == TypPraceSDatyEnum.Opravit;
+                tlacitkoPomocnikParovani.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
 

@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
             {
                 // A sales receipt that is not in the plain loaded state cannot be printed; every
                 // other case defers to the base rule.
-                return StavEditace != TypPraceSDatyEnum.NacteniOK && Doklad?.Typ == TypDodacihoListuEnum.Prodejkovy ? false : base.LzeTisknoutData;
+                return StavEditace != TypPraceSDatyEnum.Zobrazeni && Doklad?.Typ == TypDodacihoListuEnum.Prodejkovy ? false : base.LzeTisknoutData;
             }
         }
 
@@ -174,24 +174,24 @@ namespace Alvilia.Aplikace
             base.PoNacti();
             // Each loader clears its own parameter after use, so repeated PoNacti calls while
             // creating or editing do not load the same source twice.
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiObjednavky();
             }
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiVratkuPodlePuvodnihoDL();
             }
 
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 VyuctujZakazku();
             }
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiZapujcku();
             }
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 var KlicZakazky = Parameters["klicZakazkyKNacteni"];
                 if (KlicZakazky != null)
@@ -338,7 +338,7 @@ namespace Alvilia.Aplikace
 
         async void tlacitkoBalikobotDrop_Clicked(object sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.NacteniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zobrazeni))
             {
                 var dl = Doklad;
                 if (dl != null)
@@ -351,7 +351,7 @@ namespace Alvilia.Aplikace
         }
         async void tlacitkoBalikobot_Clicked(object sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.NacteniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zobrazeni))
             {
                 await ChovaniDodacichlistu.PredejDopravci(Doklad);
             }
@@ -448,33 +448,33 @@ namespace Alvilia.Aplikace
             {
                 // Invoicing and carrier labels are offered only for a saved issue-type note shown
                 // in read mode.
-                tlacitkoFakturovat.Enabled = StavEditace == TypPraceSDatyEnum.NacteniOK &&
+                tlacitkoFakturovat.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
                     && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
             }
             if (tlacitkoDopravce != null)
             {
-                tlacitkoDopravce.Enabled = StavEditace == TypPraceSDatyEnum.NacteniOK &&
+                tlacitkoDopravce.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
                     && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
             }
             if (tlacitkoDopravceDrop != null)
             {
-                tlacitkoDopravceDrop.Enabled = StavEditace == TypPraceSDatyEnum.NacteniOK &&
+                tlacitkoDopravceDrop.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
                     && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
             }
             if (tlacitkoNactiZObjednavek != null)
             {
-                tlacitkoNactiZObjednavek.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoNactiZObjednavek.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (tlacitkoNactiZPrijemek != null)
             {
-                tlacitkoNactiZPrijemek.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoNactiZPrijemek.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (SupervisorKlasikCore.Nastaveni.DOplnitObalyNaDL && tlacitkoDoplnObaly != null)
             {
-                tlacitkoDoplnObaly.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoDoplnObaly.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             // With this setting a sales receipt can be saved only through the payment button; the
             // save buttons are only ever switched off here, never back on.
@@ -504,13 +504,13 @@ namespace Alvilia.Aplikace
             }
             if (tlacitkoRozpisNaSarze != null)
             {
-                tlacitkoRozpisNaSarze.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoRozpisNaSarze.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
 
         void tlacitkoFakturovat_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.NacteniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
             {
                 if (this.Doklad != null)
                 {
@@ -542,7 +542,7 @@ namespace Alvilia.Aplikace
                                 if (temp is FormDokladFakturaVystavena newForm)
                                 {
                                     newForm.KliceDodacichListuKNacteni = new[] { this.Doklad.Oid };
-                                    if (newForm.StavEditace == TypPraceSDatyEnum.VytvoreniOK)
+                                    if (newForm.StavEditace == TypPraceSDatyEnum.Zalozeni)
                                     {
                                         newForm.NactiDodaciListy();
                                     }
@@ -559,7 +559,7 @@ namespace Alvilia.Aplikace
                         if (tempIac is FormDokladFakturaVystavena newIacForm)
                         {
                             newIacForm.KliceDodacichListuKNacteni = new[] { this.Doklad.Oid };
-                            if (newIacForm.StavEditace == TypPraceSDatyEnum.VytvoreniOK)
+                            if (newIacForm.StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 newIacForm.NactiDodaciListy();
                             }
@@ -573,7 +573,7 @@ namespace Alvilia.Aplikace
                         if (temp is FormDokladFakturaVystavena opravenyForm)
                         {
                             opravenyForm.KliceDodacichListuKNacteni = new[] { this.Doklad.Oid };
-                            if (opravenyForm.StavEditace == TypPraceSDatyEnum.OpraveniOK)
+                            if (opravenyForm.StavEditace == TypPraceSDatyEnum.Oprava)
                             {
                                 opravenyForm.NactiDodaciListy();
                             }
@@ -584,7 +584,7 @@ namespace Alvilia.Aplikace
         }
         void tlacitkoNactiZObjednavek_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (this.Doklad != null)
                 {
@@ -595,7 +595,7 @@ namespace Alvilia.Aplikace
         }
         void tlacitkoNactiZPrijemek_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (this.Doklad != null)
                 {
@@ -606,8 +606,8 @@ namespace Alvilia.Aplikace
         }
         void tlacitkodoplneniCen_Clicked(object sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.OpraveniOK ||
-                StavEditace == TypPraceSDatyEnum.VytvoreniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Oprava ||
+                StavEditace == TypPraceSDatyEnum.Zalozeni))
             {
                 if (this.Doklad != null)
                 {
@@ -621,7 +621,7 @@ namespace Alvilia.Aplikace
         private void tlacitkoDoplnObaly_Clicked(object? sender, EventArgs e)
         {
             var mnozstviObalu = new List<CursorObalyDL>();
-            if ((StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava))
             {
                 var dl = Doklad;
                 if (dl != null)
@@ -692,7 +692,7 @@ namespace Alvilia.Aplikace
         }
         private void tlacitkoRozpisNaSarze_Clicked(object? sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava))
             {
                 var dl = Doklad;
                 if (dl != null)

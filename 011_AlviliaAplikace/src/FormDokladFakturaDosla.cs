@@ -522,28 +522,28 @@ namespace Alvilia.Aplikace
             // Buttons may not exist yet when menu refresh runs before GenerujMenu.
             if (tlacitkoNactiUcetzMinuleFP != null)
             {
-                tlacitkoNactiUcetzMinuleFP.Enabled = StavEditace == TypPraceSDatyEnum.Pridani ||
-                    StavEditace == TypPraceSDatyEnum.OpraveniZaznamu;
+                tlacitkoNactiUcetzMinuleFP.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni ||
+                    StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (tlacitkoNactiISDOC != null)
             {
-                tlacitkoNactiISDOC.Enabled = StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.OpraveniZaznamu;
+                tlacitkoNactiISDOC.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (tlacitkoVytvorPrijemku != null)
             {
                 // Creating and pairing receipts also need detailed pairing turned on in settings.
-                tlacitkoVytvorPrijemku.Enabled = (StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.OpraveniZaznamu) && SupervisorKlasikCore.Nastaveni?.DetailniParovani == true;
+                tlacitkoVytvorPrijemku.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && SupervisorKlasikCore.Nastaveni?.DetailniParovani == true;
             }
             if (tlacitkoDoparujPrijemku != null)
             {
-                tlacitkoDoparujPrijemku.Enabled = (StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.OpraveniZaznamu) && SupervisorKlasikCore.Nastaveni?.DetailniParovani == true;
+                tlacitkoDoparujPrijemku.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && SupervisorKlasikCore.Nastaveni?.DetailniParovani == true;
             }
         }
 
 
         private void tlacitkoNactiZPR_Clicked(object sender, EventArgs e)
         {            
-            if (StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.OpraveniZaznamu)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (Doklad != null)
                 {

@@ -402,7 +402,7 @@ public class FormDokladFakturaVystavena : FormDoklad<FakturaVystavena>
         if (tlacitkoNactiZDL != null)
         {
             // Delivery notes can only be loaded while a document is being inserted or edited.
-            tlacitkoNactiZDL.Enabled = StavEditace == TypPraceSDatyEnum.Insert || StavEditace == TypPraceSDatyEnum.Update;
+            tlacitkoNactiZDL.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
         }
     }
 
@@ -410,7 +410,7 @@ public class FormDokladFakturaVystavena : FormDoklad<FakturaVystavena>
     {
         // The state is checked again here, because the button state is only refreshed in
         // PriAktualizaciMenu.
-        if (StavEditace == TypPraceSDatyEnum.Insert || StavEditace== TypPraceSDatyEnum.Update)
+        if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace== TypPraceSDatyEnum.Oprava)
         {
             if (Doklad != null)
             {

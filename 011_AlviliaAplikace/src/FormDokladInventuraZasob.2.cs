@@ -17,7 +17,7 @@ public partial class FormDokladInventuraZasob
     /// </summary>
     private void TlacitkoVytvorVydejku_Clicked(object sender, EventArgs e) {
         // Issue slips can only be produced while the stock-taking is open for editing.
-        if (StavEditace == TypPraceSDatyEnum.Uprava) {
+        if (StavEditace == TypPraceSDatyEnum.Oprava) {
             InventuraZasob doklad = this.Doklad;
             if (doklad != null) {
                 bool ok = false;
@@ -95,7 +95,7 @@ public partial class FormDokladInventuraZasob
     /// </summary>
     private void TlacitkoVytvorPrijemku_Clicked(object sender, EventArgs e) {
         // Mirrors the issue-slip handler with the receipt type "P" and the linked Prijemka.
-        if (StavEditace == TypPraceSDatyEnum.Uprava) {
+        if (StavEditace == TypPraceSDatyEnum.Oprava) {
             InventuraZasob doklad = this.Doklad;
             if (doklad != null) {
                 bool ok = false;

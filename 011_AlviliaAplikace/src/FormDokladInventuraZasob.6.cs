@@ -30,47 +30,47 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
             {
                 // The count sheet can only be set up while the document is being created or edited
                 // and the inventory is still Nova.
-                TlacitkoNastavSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova;
+                TlacitkoNastavSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova;
             }
             if (TlacitkoAktualizujSoupis != null)
             {
-                TlacitkoAktualizujSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Ukoncovana);
+                TlacitkoAktualizujSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Ukoncovana);
             }
             if (TlacitkoNactiZMobilu != null)
             {
                 // Mobile counts need at least one user row, in addition to an editable Nova
                 // inventory.
-                TlacitkoNactiZMobilu.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.RadkyUzivatele.Any();
+                TlacitkoNactiZMobilu.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.RadkyUzivatele.Any();
             }
             if (TlacitkoNactiZustatky != null)
             {
                 // Balances can still be loaded after the inventory has started, but not once it is
                 // Ukoncovana.
-                TlacitkoNactiZustatky.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena);
+                TlacitkoNactiZustatky.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena);
             }
             if (TlacitkoVytvorVydejku != null)
             {
                 // Issues and the remaining actions run only in browse mode, so they never act on
                 // unsaved edits. Of these, only issues also require the Zahajena state.
-                TlacitkoVytvorVydejku.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena;
+                TlacitkoVytvorVydejku.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena;
             }
             if (TlacitkoVytvorPrijemku != null)
             {
-                TlacitkoVytvorPrijemku.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+                TlacitkoVytvorPrijemku.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni;
             }
             if (TlacitkoRozdelInventuru != null)
             {
-                TlacitkoRozdelInventuru.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+                TlacitkoRozdelInventuru.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni;
             }
             if (TlacitkoRozdilovaInventura != null)
             {
-                TlacitkoRozdilovaInventura.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+                TlacitkoRozdilovaInventura.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni;
             }
             if (TlacitkoUpravLokace != null)
             {
                 // Location editing requires an inventory warehouse with MaLokace set. A null
                 // SkladInventury disables the button.
-                TlacitkoUpravLokace.Enabled = (StavEditace == TypPraceSDatyEnum.Nova || StavEditace == TypPraceSDatyEnum.Editace) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.SkladInventury?.MaLokace == true;
+                TlacitkoUpravLokace.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.SkladInventury?.MaLokace == true;
             }
         }
     }

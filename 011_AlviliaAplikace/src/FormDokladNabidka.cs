@@ -36,7 +36,7 @@ namespace Alvilia.Aplikace
             bool ulozitNabidku = true;
             // A new job can only point to a quote that is already stored, so unsaved edits have to
             // be saved first; declining or a failed save blocks creating the job.
-            if (StavEditace != TypPraceSDatyEnum.PoradaDobrySeznam)
+            if (StavEditace != TypPraceSDatyEnum.Zobrazeni)
             {
                 if (SupervisorCore.ShowDialogMessage("Před vytvořením zakázky je třeba nabídku uložit, přejete si nabídku uložit?", "", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
                 {
@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace
                     if (!ulozitNabidku) return;
                     // When no default series exists Poridit is skipped and the form opens with no
                     // new record, so the job is left unlinked.
-                    RadaDokladu rada = RadaDokladu.DejVychoziRadu(typeof(ObchodniZakazka), UcetniRok.AktualniRok, TypPraceSDatyEnum.PoradaNovyZaznam, DataSpace);
+                    RadaDokladu rada = RadaDokladu.DejVychoziRadu(typeof(ObchodniZakazka), UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DataSpace);
                     if (rada != null)
                         formDetailu.Poridit(rada, 0, null);
                     ObchodniZakazka zakazka = formDetailu.FocusedDataObject as ObchodniZakazka;
@@ -72,7 +72,7 @@ namespace Alvilia.Aplikace
                         zakazka.Nabidka = zakazka.Session.GetObjectByKey<Nabidka>(doklad.Oid);
                     formDetailu.Show();
                     // Outside the list state the form is refreshed so it shows the saved quote.
-                    if (StavEditace != TypPraceSDatyEnum.PoradaDobrySeznam)
+                    if (StavEditace != TypPraceSDatyEnum.Zobrazeni)
                         Zobrazit();
                 }
             }
@@ -83,7 +83,7 @@ namespace Alvilia.Aplikace
             bool ulozitNabidku = true;
             // Works like the order job handler, but creates a service job and also copies the
             // priority.
-            if (StavEditace != TypPraceSDatyEnum.PoradaDobrySeznam)
+            if (StavEditace != TypPraceSDatyEnum.Zobrazeni)
             {
 
                 if (SupervisorCore.ShowDialogMessage("Před vytvořením zakázky je třeba nabídku uložit, přejete si nabídku uložit?", "", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
                 if (formDetailu != null)
                 {
                     if (!ulozitNabidku) return;
-                    RadaDokladu rada = RadaDokladu.DejVychoziRadu(typeof(ServisniZakazka), UcetniRok.AktualniRok, TypPraceSDatyEnum.PoradaNovyZaznam, DataSpace);
+                    RadaDokladu rada = RadaDokladu.DejVychoziRadu(typeof(ServisniZakazka), UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DataSpace);
                     if (rada != null)
                         formDetailu.Poridit(rada, 0, null);
                     ServisniZakazka zakazka = formDetailu.FocusedDataObject as ServisniZakazka;
@@ -118,7 +118,7 @@ namespace Alvilia.Aplikace
                             zakazka.Priorita2 = zakazka.Session.GetObjectByKey<Priorita>(priorita.Oid);
                     }
                     formDetailu.Show();
-                    if (StavEditace != TypPraceSDatyEnum.PoradaDobrySeznam)
+                    if (StavEditace != TypPraceSDatyEnum.Zobrazeni)
                         Zobrazit();
                 }
             }
@@ -197,8 +197,8 @@ namespace Alvilia.Aplikace
         {
             // Loading items from orders changes the quote, so it is allowed only while the quote
             // is being edited or created.
-            if (StavEditace == TypPraceSDatyEnum.PoradaOpravaZaznamu
-                || StavEditace == TypPraceSDatyEnum.PoradaNovyZaznam)
+            if (StavEditace == TypPraceSDatyEnum.Oprava
+                || StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (Doklad != null)
                     new NacteniObjednavekDoNabidekAkce().SpustAkci(this);
@@ -212,16 +212,16 @@ namespace Alvilia.Aplikace
         {
             base.PriAktualizaciMenu();
             if (tlacitkoNactiZObjednavek != null)
-                tlacitkoNactiZObjednavek.Enabled = StavEditace == TypPraceSDatyEnum.PoradaOpravaZaznamu || StavEditace == TypPraceSDatyEnum.PoradaNovyZaznam;
+                tlacitkoNactiZObjednavek.Enabled = StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni;
             if (tlacitkoImport != null)
-                tlacitkoImport.Enabled = StavEditace == TypPraceSDatyEnum.PoradaOpravaZaznamu || StavEditace == TypPraceSDatyEnum.PoradaNovyZaznam;
+                tlacitkoImport.Enabled = StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni;
             // Raising an order needs a saved quote, so it is enabled only in the list state.
             if (tlacitkoObjednavka != null)
-                tlacitkoObjednavka.Enabled = StavEditace == TypPraceSDatyEnum.PoradaDobrySeznam;
+                tlacitkoObjednavka.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni;
             if (tlacitkoSchvalit != null)
-                tlacitkoSchvalit.Enabled = StavEditace == TypPraceSDatyEnum.PoradaDobrySeznam && Doklad != null && Doklad.Stav != null && Doklad.Stav.SystemovyStav == SystemoveStavNabidkyEnum.EDI_NaJihlavu;
+                tlacitkoSchvalit.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni && Doklad != null && Doklad.Stav != null && Doklad.Stav.SystemovyStav == SystemoveStavNabidkyEnum.EDI_NaJihlavu;
             if (tlacitkoStrornuj != null)
-                tlacitkoStrornuj.Enabled = Doklad != null && StavEditace == TypPraceSDatyEnum.PoradaDobrySeznam;
+                tlacitkoStrornuj.Enabled = Doklad != null && StavEditace == TypPraceSDatyEnum.Zobrazeni;
         }
 
         private void schvalit_Clicked(object sender, EventArgs e)
@@ -231,7 +231,7 @@ namespace Alvilia.Aplikace
                 Nabidka doklad = Doklad;
                 string hlaska = "";
                 bool vyhovelo = true;
-                if (StavEditace == TypPraceSDatyEnum.PoradaDobrySeznam)
+                if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
                 {
                     // Approving from the list works on a read-only data space, so it is opened for
                     // writing here and closed again at the end, whatever the outcome.
@@ -261,7 +261,7 @@ namespace Alvilia.Aplikace
                     return;
                 }
 
-                if (StavEditace == TypPraceSDatyEnum.PoradaOpravaZaznamu || StavEditace == TypPraceSDatyEnum.PoradaNovyZaznam)
+                if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
                     // In edit or new mode approval only changes the object in memory; it is saved
                     // when the user saves the form.
@@ -288,7 +288,7 @@ namespace Alvilia.Aplikace
             // Only PoradaOpravaZaznamu is examined further; any other state returned by the base
             // is passed through unchanged.
             TypPraceSDatyEnum rozhodnuto = base.RozhodniOStavu(seStavem, out hlaska);
-            if (rozhodnuto == TypPraceSDatyEnum.PoradaOpravaZaznamu && Doklad != null)
+            if (rozhodnuto == TypPraceSDatyEnum.Oprava && Doklad != null)
             {
                 Nabidka doklad = Doklad;
                 if (doklad.SystemovyStav == SystemoveStavNabidkyEnum.Rozpracovano
@@ -305,7 +305,7 @@ namespace Alvilia.Aplikace
                     // doklad.Stav is dereferenced without a null check, so a quote at Vystavene or
                     // later is expected to always carry a Stav.
                     hlaska = string.Format("Doklad ve stavu {0}{1}již nelze opravit.", doklad.Stav.Nazev, Environment.NewLine);
-                    return TypPraceSDatyEnum.PoradaDobrySeznam;
+                    return TypPraceSDatyEnum.Zobrazeni;
                 }
 
                 Collection.SetFocusedObjectFirstFromCollection();
@@ -316,7 +316,7 @@ namespace Alvilia.Aplikace
                 if (!doklad.Prepracovat(ref hlaskaPrep))
                 {
                     hlaska = "Chyba:" + Environment.NewLine + " " + hlaskaPrep;
-                    rozhodnuto = TypPraceSDatyEnum.PoradaDobrySeznam;
+                    rozhodnuto = TypPraceSDatyEnum.Zobrazeni;
                 }
 
             }
@@ -331,7 +331,7 @@ namespace Alvilia.Aplikace
                 Nabidka doklad = Doklad;
                 string z = "";
                 bool vyhovelo = true;
-                if (StavEditace == TypPraceSDatyEnum.PoradaDobrySeznam)
+                if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
                 {
                     // Same pattern as approval: open the data space, lock, cancel, save, then
                     // release and make it read-only again.
@@ -359,7 +359,7 @@ namespace Alvilia.Aplikace
                     return;
                 }
 
-                if (StavEditace == TypPraceSDatyEnum.PoradaOpravaZaznamu || StavEditace == TypPraceSDatyEnum.PoradaNovyZaznam)
+                if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
                     // In edit mode the cancellation is left unsaved, and success shows no message.
                     if (!doklad.Stornovat(ref z, true))
@@ -370,7 +370,7 @@ namespace Alvilia.Aplikace
 
         private void tlacitkodoplneniCen_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.PoradaOpravaZaznamu || StavEditace == TypPraceSDatyEnum.PoradaNovyZaznam)
+            if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (Doklad != null)
                 {
@@ -381,7 +381,7 @@ namespace Alvilia.Aplikace
 
         private void tlacitkoObjednavka_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.PoradaDobrySeznam && Doklad != null)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni && Doklad != null)
             {
                 // DejFormDetailuAUkaz shows the form straight away; anything other than
                 // FormDokladObjednavkyDosle is ignored.

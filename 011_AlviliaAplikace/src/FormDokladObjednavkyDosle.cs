@@ -76,11 +76,11 @@ namespace Alvilia.Aplikace
 			{
 				base.PoNacti();
 
-				if (this.StavEditace == TypPraceSDatyEnum.RezimEditace || this.StavEditace == TypPraceSDatyEnum.RezimPridavani)
+				if (this.StavEditace == TypPraceSDatyEnum.Oprava || this.StavEditace == TypPraceSDatyEnum.Zalozeni)
 				{
 					NactiNabidky();
 				}
-				if (StavEditace == TypPraceSDatyEnum.RezimEditace || StavEditace == TypPraceSDatyEnum.RezimPridavani)
+				if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
 				{
 					// Nastav zakázku ze zakládacího dialogu
 					var klic = Parameters["klicZakazkyKNacteni"];
@@ -208,7 +208,7 @@ namespace Alvilia.Aplikace
 			/// </summary>
 			private void tlacitkoVydejka_Clicked(object sender, EventArgs e)
 			{
-				if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni && Doklad != null)
+				if (StavEditace == TypPraceSDatyEnum.Zobrazeni && Doklad != null)
 				{
 					var f = ChovaniAplikace.DejFormDetailu(this, typeof(Vydejka));
 
@@ -254,7 +254,7 @@ namespace Alvilia.Aplikace
 
 				if (tlacitkoDodaciList != null)
 				{
-					if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni && this.Doklad != null)
+					if (StavEditace == TypPraceSDatyEnum.Zobrazeni && this.Doklad != null)
 					{
 						// While availability is still loading the button stays disabled and the
 						// remaining checks are skipped.
@@ -276,7 +276,7 @@ namespace Alvilia.Aplikace
 
 				if (tlacitkoVydejka != null)
 				{
-					if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni && this.Doklad != null)
+					if (StavEditace == TypPraceSDatyEnum.Zobrazeni && this.Doklad != null)
 					{
 						tlacitkoVydejka.Enabled = ObjednavkaDosla.ExistujeRadekKVybaveni(new[] { Doklad }, Doklad.Session);
                 }
@@ -288,7 +288,7 @@ namespace Alvilia.Aplikace
 
 				if (tlacitkoUzavri != null)
 				{
-					tlacitkoUzavri.Enabled = StavEditace == TypPraceSDatyEnum.RezimEditace || StavEditace == TypPraceSDatyEnum.RezimPridavani;
+					tlacitkoUzavri.Enabled = StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni;
 				}
 			}
 
@@ -305,7 +305,7 @@ namespace Alvilia.Aplikace
 					var hlaska = "";
 					var ok = true;
 
-					if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+					if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 					{
 						// The data space must be writable for the lock and save to go through; it
 						// is made read-only again at the end.
@@ -340,7 +340,7 @@ namespace Alvilia.Aplikace
 
 						DatovyProstor.ReadOnly = true;
 					}
-					else if (StavEditace == TypPraceSDatyEnum.RezimPridavani || StavEditace == TypPraceSDatyEnum.RezimEditace)
+					else if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 					{
 						if (!j.Schvalit(ref hlaska))
 						{
@@ -366,7 +366,7 @@ namespace Alvilia.Aplikace
 					var hlaska = "";
 					var ok = true;
 
-					if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+					if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 					{
 						DatovyProstor.ReadOnly = false;
 
@@ -408,7 +408,7 @@ namespace Alvilia.Aplikace
 
 				var res = base.RozhodniOStavu(seStavem, out hlaska);
 
-				if (res == TypPraceSDatyEnum.RezimEditace)
+				if (res == TypPraceSDatyEnum.Oprava)
 				{
 					// Stays false, so the confirmation dialog is skipped and rework always runs
 					// for an order past the in-progress states.
@@ -465,12 +465,12 @@ namespace Alvilia.Aplikace
 							{
 								hlaska = $"Chyba:{Environment.NewLine} {hlaskaprepracuj}";
 
-								res = TypPraceSDatyEnum.RezimProhlizeni;
+								res = TypPraceSDatyEnum.Zobrazeni;
 							}
 						}
 						else
 						{
-							res = TypPraceSDatyEnum.RezimProhlizeni;
+							res = TypPraceSDatyEnum.Zobrazeni;
 						}
 					}
 				}
@@ -545,7 +545,7 @@ namespace Alvilia.Aplikace
 								cdd = true;
 							}
 
-							if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+							if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 							{
 								DatovyProstor.ReadOnly = false;
 
@@ -573,7 +573,7 @@ namespace Alvilia.Aplikace
 
 								DatovyProstor.ReadOnly = true;
 							}
-							else if (StavEditace == TypPraceSDatyEnum.RezimPridavani || StavEditace == TypPraceSDatyEnum.RezimEditace)
+							else if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 							{
 								if (!Doklad.Stornovat(ref hlaska, cdd))
 								{
@@ -614,7 +614,7 @@ namespace Alvilia.Aplikace
 						var hlaska = "";
 						var ok = true;
 
-						if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+						if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 						{
 							DatovyProstor.ReadOnly = false;
 
@@ -642,7 +642,7 @@ namespace Alvilia.Aplikace
 
 							DatovyProstor.ReadOnly = true;
 						}
-						else if (StavEditace == TypPraceSDatyEnum.RezimPridavani || StavEditace == TypPraceSDatyEnum.RezimEditace)
+						else if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 						{
 							if (!Doklad.Uzavrit(ref hlaska))
 							{
@@ -654,7 +654,7 @@ namespace Alvilia.Aplikace
 			}
 			private void tlacitkodoplneniCen_Clicked(object sender, EventArgs e)
 			{
-				if (StavEditace == TypPraceSDatyEnum.RezimEditace || StavEditace == TypPraceSDatyEnum.RezimPridavani)
+				if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
 				{
 					if (Doklad != null)
 					{
@@ -675,7 +675,7 @@ namespace Alvilia.Aplikace
 					var hlaska = "";
 					var ok = true;
 
-					if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+					if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 					{
 						DatovyProstor.ReadOnly = false;
 
@@ -711,7 +711,7 @@ namespace Alvilia.Aplikace
 
 						DatovyProstor.ReadOnly = true;
 					}
-					else if (StavEditace == TypPraceSDatyEnum.RezimPridavani || StavEditace == TypPraceSDatyEnum.RezimEditace)
+					else if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 					{
 						if (!j.RezervujProdukty(ref hlaska, logLevel: true))
 						{
@@ -727,7 +727,7 @@ namespace Alvilia.Aplikace
 			/// </summary>
 			private void tlacitkoDodaciList_Clicked(object sender, EventArgs e)
 			{
-				if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+				if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 				{
 					var j = Doklad;
 
@@ -788,7 +788,7 @@ namespace Alvilia.Aplikace
 			/// </summary>
 			private void tlacitkoZalohovaFaktura_Clicked(object sender, EventArgs e)
 			{
-				if (StavEditace == TypPraceSDatyEnum.RezimProhlizeni)
+				if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
 				{
 					if (Doklad != null)
 					{
@@ -798,7 +798,7 @@ namespace Alvilia.Aplikace
 							if (f is FormDokladZalohaVystavena formdoklad)
 							{
 								formdoklad.KliceObjednavekKNacteni = new[] { Doklad.Oid };
-								if (formdoklad.StavEditace == TypPraceSDatyEnum.RezimPridavani)
+								if (formdoklad.StavEditace == TypPraceSDatyEnum.Zalozeni)
 								{
 									formdoklad.NactiObjednavkyDosle();
 								}

@@ -167,7 +167,7 @@ namespace Alvilia.Aplikace
 
         private void tlacitkoPrijemka_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.Prohlizeni && Doklad != null)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni && Doklad != null)
             {
                 var f = ChovaniAplikace.ZalozData(this, typeof(Prijemka)) as FormDokladPrijemka;
                 if (f != null)
@@ -189,7 +189,7 @@ namespace Alvilia.Aplikace
                     var chyba = "";
                     var bl = true;
 
-                    if (StavEditace == TypPraceSDatyEnum.Prohlizeni)
+                    if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
                     {
                         // In browse mode the data space is read-only. It is opened for the
                         // duration of the action and set back to read-only afterwards on every
@@ -227,7 +227,7 @@ namespace Alvilia.Aplikace
 
                         DatovyProstor.ReadOnly = true;
                     }
-                    else if (StavEditace == TypPraceSDatyEnum.Editace || StavEditace == TypPraceSDatyEnum.Novy)
+                    else if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                     {
                         // In edit or new mode only the object is changed. Saving is left to the
                         // user's normal save.
@@ -250,7 +250,7 @@ namespace Alvilia.Aplikace
 
         private void tlacitkoDoplneniCen_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.Editace || StavEditace == TypPraceSDatyEnum.Novy)
+            if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (Doklad != null)
                 {
@@ -274,7 +274,7 @@ namespace Alvilia.Aplikace
                 }
                 else if (!OV.Schvaleno)
                 {
-                    if (StavEditace == TypPraceSDatyEnum.Prohlizeni)
+                    if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
                     {
                         DatovyProstor.ReadOnly = false;
 
@@ -297,7 +297,7 @@ namespace Alvilia.Aplikace
 
                         DatovyProstor.ReadOnly = true;
                     }
-                    else if (StavEditace == TypPraceSDatyEnum.Editace || StavEditace == TypPraceSDatyEnum.Novy)
+                    else if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                     {
                         // In edit mode approval becomes part of the pending changes and is saved
                         // with them.
@@ -323,7 +323,7 @@ namespace Alvilia.Aplikace
                 var chyba = "";
                 var bl = true;
 
-                if (StavEditace == TypPraceSDatyEnum.Prohlizeni)
+                if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
                 {
                     DatovyProstor.ReadOnly = false;
 
@@ -356,7 +356,7 @@ namespace Alvilia.Aplikace
 
                     DatovyProstor.ReadOnly = true;
                 }
-                else if (StavEditace == TypPraceSDatyEnum.Editace || StavEditace == TypPraceSDatyEnum.Novy)
+                else if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
                     if (!OV.Stornovat(out chyba))
                     {
@@ -373,15 +373,15 @@ namespace Alvilia.Aplikace
             {
                 // A receipt is offered only for a saved order being browsed. Loading products and
                 // closing are offered only while editing.
-                tlacitkoPrijemka.Enabled = StavEditace == TypPraceSDatyEnum.Prohlizeni;
+                tlacitkoPrijemka.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni;
             }
             if (tlacitkoNactiProdukty != null)
             {
-                tlacitkoNactiProdukty.Enabled = StavEditace == TypPraceSDatyEnum.Editace || StavEditace == TypPraceSDatyEnum.Novy;
+                tlacitkoNactiProdukty.Enabled = StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni;
             }
             if (tlacitkoUzavri != null)
             {
-                tlacitkoUzavri.Enabled = StavEditace == TypPraceSDatyEnum.Editace || StavEditace == TypPraceSDatyEnum.Novy;
+                tlacitkoUzavri.Enabled = StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni;
             }
         }
 

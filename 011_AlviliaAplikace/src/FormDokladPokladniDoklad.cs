@@ -91,7 +91,7 @@ public class FormDokladPokladniDoklad : FormDoklad<PokladniDoklad>
 
         // Only new or edited records take in the parameters; a read-only view leaves the document
         // untouched.
-        if( StavEditace == TypPraceSDatyEnum.NovyZaznam || StavEditace == TypPraceSDatyEnum.OpravaZaznamu )
+        if( StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava )
         {
             NactiZalohy();
             NactiEmaily();

@@ -88,7 +88,7 @@ public class FormDokladPorizeniPujcovna : FormDoklad<PorizeniPujcovna>
     public override void PoNacti()
     {
         base.PoNacti();
-        if( StavEditace == TypPraceSDatyEnum.NovyZaznam || StavEditace == TypPraceSDatyEnum.OpravaZaznamu )
+        if( StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava )
         {
             NactiPrijemku();
         }

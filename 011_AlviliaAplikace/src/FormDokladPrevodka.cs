@@ -95,7 +95,7 @@ public class FormDokladPrevodka : FormDoklad<Prevodka>
         {
             // Only the warehouse transfer button follows the editing state; the default-location
             // button stays enabled.
-            generujPrevod.Enabled = StavEditace == TypPraceSDatyEnum.NovyZaznam || StavEditace == TypPraceSDatyEnum.OpravaZaznamu;
+            generujPrevod.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
         }
     }
 

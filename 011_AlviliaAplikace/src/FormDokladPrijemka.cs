@@ -62,7 +62,7 @@ namespace Alvilia.Aplikace
                 this._KliceObjednavekKNacteni = value;
                 // This setter may run before Doklad exists, so NactiObjednavky also checks Doklad
                 // for null.
-                if (StavEditace == TypPraceSDatyEnum.NoveData)
+                if (StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
                     NactiObjednavky();
                 }
@@ -256,27 +256,27 @@ namespace Alvilia.Aplikace
         public override void PoNacti()
         {
             base.PoNacti();
-            if (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 this.NactiVP(); // pokud jsou pozadavky predany do parametru formulare, je provedeno jejich naceteni
             }
 
-            if (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 this.NactiObjednavky(); // pokud jsou pozadavky predany do parametru formulare, je provedeno jejich naceteni
             }
 
-            if (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 this.NActiZDL(); // pokud jsou pozadavky predany do parametru formulare, je provedeno jejich naceteni
             }
 
-            if (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 this.NactiObjednavkuDoslou(); // pokud jsou pozadavky predany do parametru formulare, je provedeno jejich naceteni
             }
 
-            if (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 // The order key is read from the raw parameter collection and is given to the
                 // session lookup unchanged.
@@ -286,7 +286,7 @@ namespace Alvilia.Aplikace
                         this.Doklad.Zakazka = DatovyProstor.Session.GetObjectByKey<Zakazka>((Object)zakazka);
             }
 
-            if (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiInventuru();
             }
@@ -377,7 +377,7 @@ namespace Alvilia.Aplikace
         {
             List<CursorObalyDL> cursoprObal = new List<CursorObalyDL>();
 
-            if (StavEditace == TypPraceSDatyEnum.NoveData || StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 Prijemka konkretniPrijemka = Doklad;
                 if (konkretniPrijemka != null)
@@ -570,7 +570,7 @@ namespace Alvilia.Aplikace
 
             // An invoice can be created or opened only for a receipt that is being edited, which
             // matches the enabled state set in PriAktualizaciMenu.
-            if (StavEditace == TypPraceSDatyEnum.OpravaDat)
+            if (StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 Prijemka konkretniPrijemka = Doklad;
                 if (konkretniPrijemka != null)
@@ -599,7 +599,7 @@ namespace Alvilia.Aplikace
                             // receipt's lines; lines are loaded only when the form really opened
                             // as new data.
                             fakturaform.KlicePrijemekKNacteni = new int[] { this.Doklad.Oid };
-                            if (fakturaform.StavEditace == TypPraceSDatyEnum.NoveData)
+                            if (fakturaform.StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 fakturaform.NactiPrijemky();
 
@@ -616,7 +616,7 @@ namespace Alvilia.Aplikace
                         if (fakturaform != null)
                         {
                             fakturaform.KlicePrijemekKNacteni = new int[] { this.Doklad.Oid };
-                            if (fakturaform.StavEditace == TypPraceSDatyEnum.OpravaDat)
+                            if (fakturaform.StavEditace == TypPraceSDatyEnum.Oprava)
                             {
                                 fakturaform.NactiPrijemky();
                             }
@@ -648,43 +648,43 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
             if (this.tlacitkoFakturaDosla != null)
             {
-                this.tlacitkoFakturaDosla.Enabled = this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                this.tlacitkoFakturaDosla.Enabled = this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacitkoNactiZObjednavek != null)
             {
-                this.tlacitkoNactiZObjednavek.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                this.tlacitkoNactiZObjednavek.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacitkoSparujSObjednavkami != null)
             {
-                this.tlacitkoSparujSObjednavkami.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                this.tlacitkoSparujSObjednavkami.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacitkoNactiZDL != null)
             {
-                this.tlacitkoNactiZDL.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData;
+                this.tlacitkoNactiZDL.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni;
             }
 
             if (this.tlacitkoNactiZVY != null)
             {
-                this.tlacitkoNactiZVY.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData;
+                this.tlacitkoNactiZVY.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni;
             }
             if (this.tlacitkoNovaServisniZakazka != null)
             {
-                this.tlacitkoNovaServisniZakazka.Enabled = this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                this.tlacitkoNovaServisniZakazka.Enabled = this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacITKODoplnCenuASlevu != null)
             {
-                this.tlacITKODoplnCenuASlevu.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                this.tlacITKODoplnCenuASlevu.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (this.tlacitkoDoplnVychoziLokaci != null)
             {
-                this.tlacitkoDoplnVychoziLokaci.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                this.tlacitkoDoplnVychoziLokaci.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
             }
 
             if (this.tlacitkoSparujSFakturouDoslou != null)
             {
                 // Pairing with invoices also requires the detailed pairing setting to be true; a
                 // null settings object counts as off.
-                this.tlacitkoSparujSFakturouDoslou.Enabled = (this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat) && SupervisorKlasikCore.Nastaveni?.DetailniParovani == true;
+                this.tlacitkoSparujSFakturouDoslou.Enabled = (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava) && SupervisorKlasikCore.Nastaveni?.DetailniParovani == true;
             }
             if (this.tlacitkoDoplnFakturuZHlavicky != null)
             {
@@ -696,7 +696,7 @@ namespace Alvilia.Aplikace
 
                 if (this.tlacitkoDoplnObaly != null)
                 {
-                    this.tlacitkoDoplnObaly.Enabled = this.StavEditace == TypPraceSDatyEnum.NoveData || this.StavEditace == TypPraceSDatyEnum.OpravaDat;
+                    this.tlacitkoDoplnObaly.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
                 }
             }
         }
@@ -734,7 +734,7 @@ namespace Alvilia.Aplikace
         private void TlacitkoNactiVY_Clicked(object sender, EventArgs e)
         {
             // Loading transfers and delivery notes is allowed only on a new receipt.
-            if (StavEditace == TypPraceSDatyEnum.NoveData && this.Doklad != null)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni && this.Doklad != null)
             {          
                 new NacteniVYDoPrijemkyAkce().SpustAkci(this);
             }
@@ -742,7 +742,7 @@ namespace Alvilia.Aplikace
 
         private void TlacitkoNactiDL_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.NoveData && this.Doklad != null)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni && this.Doklad != null)
             {
 
 
@@ -752,7 +752,7 @@ namespace Alvilia.Aplikace
 
         private void tlacitkoNovaServisniZakazka_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.OpravaDat && this.Doklad != null)
+            if (StavEditace == TypPraceSDatyEnum.Oprava && this.Doklad != null)
             {
                 // The form created for the new service order receives this receipt's key only when
                 // it is the expected form type.

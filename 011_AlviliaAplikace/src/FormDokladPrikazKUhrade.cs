@@ -61,10 +61,10 @@ namespace Alvilia.Aplikace
 			base.PriAktualizaciMenu();
 			// Filling buttons only work while adding or editing; export only works in print state,
 			// so a half-edited order is never exported.
-			if (generujPrevod != null) generujPrevod.Enabled = StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.Zmena;
-			if (tlacitkoVyhledatSaldo != null) tlacitkoVyhledatSaldo.Enabled = StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.Zmena;
-			if (tlacitkoNacistSaldo != null) tlacitkoNacistSaldo.Enabled = StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.Zmena;
-			if (tlacitkoExportujPrikaz != null) tlacitkoExportujPrikaz.Enabled = StavEditace == TypPraceSDatyEnum.Tisk;
+			if (generujPrevod != null) generujPrevod.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
+			if (tlacitkoVyhledatSaldo != null) tlacitkoVyhledatSaldo.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
+			if (tlacitkoNacistSaldo != null) tlacitkoNacistSaldo.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
+			if (tlacitkoExportujPrikaz != null) tlacitkoExportujPrikaz.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni;
 		}
 
 		/// <summary>
@@ -74,7 +74,7 @@ namespace Alvilia.Aplikace
 		{
 			// The state is checked again because a click can arrive after the menu state has
 			// changed.
-			if (StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.Zmena)
+			if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 			{
 				if (Doklad != null)
 				{
@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		private void tlacitkoNacistSaldo_Clicked(object sender, EventArgs e)
 		{
-			if (StavEditace == TypPraceSDatyEnum.Pridani || StavEditace == TypPraceSDatyEnum.Zmena)
+			if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 			{
 				var doklad = Doklad;
 				if (doklad != null)

@@ -186,17 +186,17 @@ namespace Alvilia.Aplikace
         {
             base.PoNacti();
 
-            if (((StavEditace == TypPraceSDatyEnum.Novy) || (StavEditace == TypPraceSDatyEnum.Editace)))
+            if (((StavEditace == TypPraceSDatyEnum.Zalozeni) || (StavEditace == TypPraceSDatyEnum.Oprava)))
             {
                 NactiObjednavky();
             }
             NactiInventuru();
             NactiVP();
-            if (klicSevisniZakazkyKPrevod > 0 && StavEditace == TypPraceSDatyEnum.Novy)
+            if (klicSevisniZakazkyKPrevod > 0 && StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 NactiServisniZakazku();
             }
-            if (KlicSubjektu > 0 && StavEditace == TypPraceSDatyEnum.Novy)
+            if (KlicSubjektu > 0 && StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (Doklad is Vydejka doklad)
                 {
@@ -250,7 +250,7 @@ namespace Alvilia.Aplikace
 
         private void tlacitkoNactiPodleObjednavky_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (Doklad != null)
                 {
@@ -261,7 +261,7 @@ namespace Alvilia.Aplikace
 
         void tlacitkoRozpisNaSarze_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (Doklad is Vydejka doklad)
                 {
@@ -364,23 +364,23 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
             if (TlacitkoNactiNulovePolozky != null)
             {
-                TlacitkoNactiNulovePolozky.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace;
+                TlacitkoNactiNulovePolozky.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (TlacitkoNactiPodleKusovniku != null)
             {
-                TlacitkoNactiPodleKusovniku.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace;
+                TlacitkoNactiPodleKusovniku.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (generujPrevod != null)
             {
-                generujPrevod.Enabled = (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace) && Doklad is Vydejka doklad && doklad.ZeSkladu != null && doklad.NaSklad != null;
+                generujPrevod.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && Doklad is Vydejka doklad && doklad.ZeSkladu != null && doklad.NaSklad != null;
             }
             if (TlacitkoNactiPodleObjednavky != null)
             {
-                TlacitkoNactiPodleObjednavky.Enabled = (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace) && Doklad != null;
+                TlacitkoNactiPodleObjednavky.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && Doklad != null;
             }
             if (tlacitkoRozpisNaSarze != null)
             {
-                tlacitkoRozpisNaSarze.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace;
+                tlacitkoRozpisNaSarze.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
 
         }

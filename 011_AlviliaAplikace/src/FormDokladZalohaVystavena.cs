@@ -35,20 +35,20 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
             if (this.tlacitkoPokladniDoklad != null)
             {
-                this.tlacitkoPokladniDoklad.Enabled = this.StavEditace == TypPraceSDatyEnum.Existujici;
+                this.tlacitkoPokladniDoklad.Enabled = this.StavEditace == TypPraceSDatyEnum.Zobrazeni;
             }
         }
 
         void tlacitkoPokladniDoklad_Clicked(object sender, EventArgs e)
         {
-            if (this.StavEditace == TypPraceSDatyEnum.Existujici && this.Doklad != null)
+            if (this.StavEditace == TypPraceSDatyEnum.Zobrazeni && this.Doklad != null)
             {
                 // Opens a new cash document and hands it this invoice's oid; advances are loaded
                 // only when the opened form is new.
                 if (ChovaniAplikace.ZalozData(this, typeof(PokladniDoklad)) is FormDokladPokladniDoklad doba)
                 {
                     doba.KliceZalohovychFakturKNacteni = new int[] { this.Doklad.Oid };
-                    if (doba.StavEditace == TypPraceSDatyEnum.Novy)
+                    if (doba.StavEditace == TypPraceSDatyEnum.Zalozeni)
                     {
                         doba.NactiZalohy();
                     }
@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace
 
             this.NactiObjednavkyDosle();
 
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 this.NactiVratkuPodlePuvodniZV();
             }

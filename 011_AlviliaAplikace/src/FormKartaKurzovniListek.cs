@@ -97,7 +97,7 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
             // The null check covers refreshes that run before GenerujMenu has created the button.
             if (tlacitkoNactiListek != null)
-                tlacitkoNactiListek.Enabled = this.StavEditace == TypPraceSDatyEnum.Nova || this.StavEditace == TypPraceSDatyEnum.Editace;
+                tlacitkoNactiListek.Enabled = this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava;
         }
 
         #endregion

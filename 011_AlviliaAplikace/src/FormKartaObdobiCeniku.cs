@@ -71,17 +71,17 @@ namespace Alvilia.Aplikace
             {
                 // Import and price editing are allowed only when the form is not in view-only
                 // mode.
-                CheckTvorbaCen.Enabled = !(StavEditace == TypPraceSDatyEnum.Prohlizeni);
+                CheckTvorbaCen.Enabled = !(StavEditace == TypPraceSDatyEnum.Zobrazeni);
             }
 
             if (TlacitkoNactiPodleJinehoCeniku != null)
             {
-                TlacitkoNactiPodleJinehoCeniku.Enabled = !(StavEditace == TypPraceSDatyEnum.Prohlizeni);
+                TlacitkoNactiPodleJinehoCeniku.Enabled = !(StavEditace == TypPraceSDatyEnum.Zobrazeni);
             }
 
             if (TlacitkoNactiPodleXLS != null)
             {
-                TlacitkoNactiPodleXLS.Enabled = !(StavEditace == TypPraceSDatyEnum.Prohlizeni);
+                TlacitkoNactiPodleXLS.Enabled = !(StavEditace == TypPraceSDatyEnum.Zobrazeni);
             }
         }
 

@@ -48,7 +48,7 @@ namespace Alvilia.Aplikace
 			try
 			{
 
-				if (StavEditace == TypPraceSDatyEnum.PrvotniZapis && Data is PriznaniKDPH priznani)
+				if (StavEditace == TypPraceSDatyEnum.Zobrazeni && Data is PriznaniKDPH priznani)
 				{
 					if (priznani.UcetniDoklad == null)
 					{
@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
 							// The return's oid is set on the document form before
 							// ZuctujPriznaniKDPH runs.
 							form.OidPriznaniKDph = priznani.Oid;
-							if (form.StavEditace == TypPraceSDatyEnum.Vytvoreni)
+							if (form.StavEditace == TypPraceSDatyEnum.Zalozeni)
 							{
 								form.ZuctujPriznaniKDPH();
 							}
@@ -72,7 +72,7 @@ namespace Alvilia.Aplikace
 						if (form != null)
 						{
 							form.OidPriznaniKDph = priznani.Oid;
-							if (form.StavEditace == TypPraceSDatyEnum.Editace)
+							if (form.StavEditace == TypPraceSDatyEnum.Oprava)
 							{
 								form.ZuctujPriznaniKDPH();
 							}
@@ -167,11 +167,11 @@ namespace Alvilia.Aplikace
 			{
 				// Building the statement is only allowed while the card is being created or
 				// edited. Posting is only allowed for a saved record.
-				sestavitButton.Enabled = (StavEditace == TypPraceSDatyEnum.Vytvoreni || StavEditace == TypPraceSDatyEnum.Editace);
+				sestavitButton.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava);
 			}
 			if (TlacitkoZuctovat != null)
 			{
-				TlacitkoZuctovat.Enabled = (StavEditace == TypPraceSDatyEnum.PrvotniZapis);
+				TlacitkoZuctovat.Enabled = (StavEditace == TypPraceSDatyEnum.Zobrazeni);
 			}
 		}
 

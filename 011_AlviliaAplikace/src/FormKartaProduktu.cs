@@ -169,7 +169,7 @@ namespace Alvilia.Aplikace
             if (tlacitkoObjednavka != null)
             {
                 // The tally check is available only while the card is in edit mode.
-                tlacitkoObjednavka.Enabled = StavEditace == TypPraceSDatyEnum.Editace;
+                tlacitkoObjednavka.Enabled = StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
     }

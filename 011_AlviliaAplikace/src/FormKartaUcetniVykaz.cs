@@ -352,11 +352,11 @@ namespace Alvilia.Aplikace
             {
                 if (this.zmenitZadaniButton != null)
                 {
-                    (this.zmenitZadaniButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani) && vykaz.DatumSestaveni != null;
+                    (this.zmenitZadaniButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni) && vykaz.DatumSestaveni != null;
                 }
                 if (this.sestavitButton != null)
                 {
-                    (this.sestavitButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.sestavitButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
                 if (this.exportovatPDFButton != null)
                 {

@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
             // The button exists only after GenerujMenu has run, so this guard covers an update
             // before the menu is built.
             if (this.import is not null)
-                this.import.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Edit;
+                this.import.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
            
         }
         #endregion
@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace
         { 
             // Importing writes into the document, so it is refused while the form is only viewing
             // data.
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Edit)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 ObecnyUcetniDoklad ucetniDoklad = Doklad;
                 if ( ucetniDoklad is not null)
@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
         {
             base.PoNacti();
            
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Edit)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 // Booking runs on every load in new or edit state, but does nothing while
                 // OidPriznaniKDph is zero.

@@ -57,12 +57,12 @@ namespace Alvilia.Aplikace
         /// </summary>
         private void buttonDoplnitVsechny_clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.Prohlizeni)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
             {
 
                 Opravit();
             }
-            if ((StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Oprava))
+            if ((StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava))
             {
                 var protokol = FocusedDataObject;
                 if (protokol != null)

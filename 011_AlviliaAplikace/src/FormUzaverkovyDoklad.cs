@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
             if (tlacitkoNovyZapis != null)
             {
-                tlacitkoNovyZapis.Enabled = StavEditace == TypPraceSDatyEnum.Pridavani || StavEditace == TypPraceSDatyEnum.Editace;
+                tlacitkoNovyZapis.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
 
@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         private void tlacitkoNovyZapis_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.Pridavani || StavEditace == TypPraceSDatyEnum.Editace)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (Doklad != null)
                 {

@@ -39,9 +39,9 @@ namespace Alvilia.Aplikace
         {
             base.PriAktualizaciMenu();
             if (tlacitkoVybrat != null)
-                this.tlacitkoVybrat.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace;
+                this.tlacitkoVybrat.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             if (tlacitkoZapocist != null)
-                this.tlacitkoZapocist.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Editace;
+                this.tlacitkoZapocist.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
         }
 
         /// <summary>

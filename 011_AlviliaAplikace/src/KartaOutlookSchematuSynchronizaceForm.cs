@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace
             {
                 // The button is enabled only while the record is being viewed or edited, and
                 // disabled in every other state.
-                IdAplikace.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni || StavEditace == TypPraceSDatyEnum.Editace;
+                IdAplikace.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni || StavEditace == TypPraceSDatyEnum.Oprava;
 
             }
         }

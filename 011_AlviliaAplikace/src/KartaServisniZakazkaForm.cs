@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace
                         if (posledniFormDokladu is not null)
                         {
                             posledniFormDokladu.oidZeServisniZakazky = z.Oid;
-                            if (posledniFormDokladu.StavEditace == TypPraceSDatyEnum.New)
+                            if (posledniFormDokladu.StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 posledniFormDokladu.NactiPrevodNaPucovnu();
                             }
@@ -110,7 +110,7 @@ namespace Alvilia.Aplikace
         {
             base.PoNacti();
 #if Servis
-            if (StavEditace == TypPraceSDatyEnum.New)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (KlicPrijemkyKNacteni > 0)
                 {

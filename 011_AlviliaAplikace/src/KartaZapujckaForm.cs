@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
         private void buttonStorno_clicked(object sender, EventArgs e)
         {
             // Cancelling marks every row, not the document itself, and only while editing.
-            if (StavEditace == TypPraceSDatyEnum.Edit)
+            if (StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (FocusedDataObject is Zapujcka zapujcka)
                 {
@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
                 Opravit();
             }
 
-            if (StavEditace != TypPraceSDatyEnum.Zobrazit)
+            if (StavEditace != TypPraceSDatyEnum.Zobrazeni)
             {
                 if (FocusedDataObject is Zapujcka zapujcka)
                 {
@@ -270,7 +270,7 @@ namespace Alvilia.Aplikace
             if (StavEditace == TypPraceSDatyEnum.Oprava)
                 Opravit();
 
-            if (StavEditace == TypPraceSDatyEnum.Edit || StavEditace == TypPraceSDatyEnum.New)
+            if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 if (FocusedDataObject is Zapujcka zapujcka)
                 {
@@ -328,13 +328,13 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
 
             if (buttonVratit != null)
-                buttonVratit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazit && Data is Zapujcka z && z.StavZapujcky == StavZapujckyEnum.PrijataZapujcka;
+                buttonVratit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazeni && Data is Zapujcka z && z.StavZapujcky == StavZapujckyEnum.PrijataZapujcka;
             if (buttonZapujcit != null)
-                buttonZapujcit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazit && Data is Zapujcka z1 && (z1.StavZapujcky == StavZapujckyEnum.KladnotažnýPohyb || z1.StavZapujcky == StavZapujckyEnum.NeoznačenýKladnotažnýPohyb);
+                buttonZapujcit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazeni && Data is Zapujcka z1 && (z1.StavZapujcky == StavZapujckyEnum.KladnotažnýPohyb || z1.StavZapujcky == StavZapujckyEnum.NeoznačenýKladnotažnýPohyb);
 
             if(buttonStorno is not null)
             {
-                buttonStorno.Enabled = StavEditace == TypPraceSDatyEnum.Edit;
+                buttonStorno.Enabled = StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
         protected override void PredUlozit()

@@ -155,7 +155,7 @@ namespace Alvilia.Aplikace
 				return r;
 			using (var ses = SupervisorCore.GetSession())
 			{
-				var crit = RadaDokladu.JenRady(type, SupervisorKlasikCore.ProstrediUzivatele.AktualniRok, TypPraceSDatyEnum.OvsemNeplatneIBudouciPoOpravou);
+				var crit = RadaDokladu.JenRady(type, SupervisorKlasikCore.ProstrediUzivatele.AktualniRok, TypPraceSDatyEnum.Zalozeni);
 				// The anonymous projection is materialised with ToArray before building tuples, so
 				// the query provider only sees a plain member projection; ordering by Poradi fixes
 				// the order of the series submenu.

@@ -33,7 +33,7 @@ public class PodporaProRozhodovaniPriVolaniZPrvku
             // Without a DatovyProstor data space the mode is reported as Normalni.
             if(this.Prostor != null)
                 return this.Prostor.StavEditace;
-            return TypPraceSDatyEnum.Normalni;
+            return TypPraceSDatyEnum.Zadny;
         }
     }
 

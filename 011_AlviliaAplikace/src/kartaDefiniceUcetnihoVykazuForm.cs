@@ -222,15 +222,15 @@ namespace Alvilia.Aplikace
             {
                 if (this.importAzureButton != null)
                 {
-                    (this.importAzureButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.importAzureButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
                 if (this.importOldButton != null)
                 {
-                    (this.importOldButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.importOldButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
                 if (this.kontrolaDefiniceButton != null)
                 {
-                    (this.kontrolaDefiniceButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.kontrolaDefiniceButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
             }
         }

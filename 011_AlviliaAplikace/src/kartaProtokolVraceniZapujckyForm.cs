@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
         {
             try
             {
-                if (StavEditace == TypPraceSDatyEnum.Edit || StavEditace == TypPraceSDatyEnum.New)
+                if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
                     SupervisorCore.ShowWaitWindow("Ukládá se protokol");
 
@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
         {
             // Ticking all rows is allowed only on a new protocol, although the button is also
             // enabled in Edit mode.
-            if (StavEditace == TypPraceSDatyEnum.New)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 var protokol = FocusedDataObject;
 
@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
                 Opravit();
             }
 
-            if (StavEditace == TypPraceSDatyEnum.Edit || StavEditace == TypPraceSDatyEnum.New)
+            if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 var protokol = FocusedDataObject;
 
@@ -219,12 +219,12 @@ namespace Alvilia.Aplikace
 
             if (buttonVseVratit is not null)
             {
-                buttonVseVratit.Enabled = StavEditace == TypPraceSDatyEnum.New || StavEditace == TypPraceSDatyEnum.Edit;
+                buttonVseVratit.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
 
             if (buttonDoplnitVsechny is not null)
             {
-                buttonDoplnitVsechny.Enabled = StavEditace == TypPraceSDatyEnum.New || StavEditace == TypPraceSDatyEnum.Edit;
+                buttonDoplnitVsechny.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
     }

@@ -398,7 +398,7 @@ namespace Alvilia.Aplikace.Forms
             // entering editing starts from stored data and leaving it drops pending edits.
             this.ReloadData(false);
             // Acts as a toggle: read-only data goes to editing, anything else back to viewing.
-            this.StavEditace = this.ReadOnly ? TypPraceSDatyEnum.Editace : TypPraceSDatyEnum.Zobrazeni;
+            this.StavEditace = this.ReadOnly ? TypPraceSDatyEnum.Oprava : TypPraceSDatyEnum.Zobrazeni;
         }
 
         private void newAXAddMenuButton_Click(object sender, System.EventArgs e)

@@ -295,7 +295,7 @@ namespace Alvilia.Aplikace.Forms
             // stavPrace is read here but not used afterwards.
             var stavPrace = StavEditace;
             DatovyProstor.OdblokujDoklady(false);
-            StavEditace = TypPraceSDatyEnum.Zobraz;            
+            StavEditace = TypPraceSDatyEnum.Zobrazeni;            
         }
         private void PrerusitDoklad()
         {
@@ -833,7 +833,7 @@ namespace Alvilia.Aplikace.Forms
             // From view mode the document is first locked for editing and marked as opened only
             // for posting. Then the form switches to edit and the posting runs in the edit state.
             // In any other state posting runs directly on the open document.
-            if (StavEditace == TypPraceSDatyEnum.Zobraz && this.Doklad is Doklad doklad)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni && this.Doklad is Doklad doklad)
             {
                 if (doklad.ZablokujKOprave())
                 {
@@ -858,7 +858,7 @@ namespace Alvilia.Aplikace.Forms
         {
 
             // Unlike posting, a failed lock here shows no message.
-            if (StavEditace == TypPraceSDatyEnum.Zobraz && this.Doklad is Doklad doklad)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni && this.Doklad is Doklad doklad)
             {
                 if (doklad.ZablokujKOprave())
                 {
@@ -888,7 +888,7 @@ namespace Alvilia.Aplikace.Forms
                 // document is locked, posted and saved only when posting succeeded, and then the
                 // edit is cancelled to go back to view. The posting-only flag and the read-only
                 // space are restored whether or not the steps succeed.
-                if (this.StavEditace == TypPraceSDatyEnum.Zobraz)
+                if (this.StavEditace == TypPraceSDatyEnum.Zobrazeni)
                 {
 
 
@@ -931,7 +931,7 @@ namespace Alvilia.Aplikace.Forms
                     }
 
                 }
-                else if (this.StavEditace == TypPraceSDatyEnum.Pridej || this.StavEditace == TypPraceSDatyEnum.Oprav)
+                else if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
                 {
                     var ano = true;
                     if (doklad.UcetniZapisy.Any())
@@ -971,7 +971,7 @@ namespace Alvilia.Aplikace.Forms
                 doklad.AutomatickyOductovano = false;
                 string msg = "";
 
-                if (this.StavEditace == TypPraceSDatyEnum.Zobraz)
+                if (this.StavEditace == TypPraceSDatyEnum.Zobrazeni)
                 {
                     if (doklad.UcetniZapisy.Count == 0)
                     {
@@ -1007,7 +1007,7 @@ namespace Alvilia.Aplikace.Forms
                         (DatovyProstor as AXSpace).ReadOnly = true;
                     }
                 }
-                else if (this.StavEditace == TypPraceSDatyEnum.Pridej || this.StavEditace == TypPraceSDatyEnum.Oprav)
+                else if (this.StavEditace == TypPraceSDatyEnum.Zalozeni || this.StavEditace == TypPraceSDatyEnum.Oprava)
                 {
                     var ano = true;
                     // In edit mode a closed month blocks reversal before the user is asked.
@@ -1041,7 +1041,7 @@ namespace Alvilia.Aplikace.Forms
         /// <summary>
         /// By default printing after save happens only for newly added documents.
         /// </summary>
-        public virtual bool TisknoutDokladPoUlozeni { get => this.StavEditace == TypPraceSDatyEnum.Pridej; }
+        public virtual bool TisknoutDokladPoUlozeni { get => this.StavEditace == TypPraceSDatyEnum.Zalozeni; }
 
         protected override void PoUlozit()
         {
@@ -1070,7 +1070,7 @@ namespace Alvilia.Aplikace.Forms
                 var filtest = new BinaryOperator(nameof(BlokovaneCisloDokladu.Cislo), cislo) &
                     new BinaryOperator($"{nameof(BlokovaneCisloDokladu.Rada)}.{nameof(DatovyObjekt.Oid)}", rada.Oid);
 
-                Nacti(filtest, TypPraceSDatyEnum.Oprav, true);
+                Nacti(filtest, TypPraceSDatyEnum.Oprava, true);
             }
         }
 
@@ -1081,7 +1081,7 @@ namespace Alvilia.Aplikace.Forms
             // The NeuctovatAVerifikovat variant is excluded. For the template-posting variant,
             // existing entries are marked as automatically reversed and validation is forced
             // before the reversal.
-            if (StavEditace == TypPraceSDatyEnum.Oprav && Doklad is Doklad doklad)
+            if (StavEditace == TypPraceSDatyEnum.Oprava && Doklad is Doklad doklad)
             {
                 if (doklad?.AutomatickeUctovani is var variantaUcetnihoDokladu && variantaUcetnihoDokladu != SablonaDokladu.VariantaAutomatickehoUctovaniEnum.NeuctovatAVerifikovat)
                 {
@@ -1107,7 +1107,7 @@ namespace Alvilia.Aplikace.Forms
             // The add state is set before a series is chosen. When no series can be resolved,
             // OknoPoriditPoZobrazeni asks for the creation dialog once the form is shown, and null
             // is returned.
-            ZmenStavEditace(TypPraceSDatyEnum.Pridej);
+            ZmenStavEditace(TypPraceSDatyEnum.Zalozeni);
 
             if (rada != null)
             {
@@ -1120,11 +1120,11 @@ namespace Alvilia.Aplikace.Forms
                 // next free number (cislo 0).
                 return PoriditInternal(this.Doklad.Rada, 0);
             }
-            else if (RadaDokladu.PocetRadDokladu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Pridej, DataSpace.Session) == 1)
+            else if (RadaDokladu.PocetRadDokladu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DataSpace.Session) == 1)
             {
                 rada = RadaDokladu.DejVychoziRadu(ClassInfo.ClassType,
                     UcetniRok.AktualniRok,
-                    TypPraceSDatyEnum.Pridej,
+                    TypPraceSDatyEnum.Zalozeni,
                     DataSpace.Session);
 
                 if (rada != null)
@@ -1147,18 +1147,18 @@ namespace Alvilia.Aplikace.Forms
                 this.Poridit(this.Doklad.Rada);
             } 
 
-            ZmenStavEditace(TypPraceSDatyEnum.Pridej);
+            ZmenStavEditace(TypPraceSDatyEnum.Zalozeni);
 
             // POZOR! Neni nutne se ptat Ano/Ne na poridit
             this.BezDialoguPorizeniPoZobrazeni = true;
 
             RadaDokladu rada = null;
 
-            if (RadaDokladu.PocetRadDokladu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Pridej, DataSpace.Session) == 1)
+            if (RadaDokladu.PocetRadDokladu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DataSpace.Session) == 1)
             {
                 rada = RadaDokladu.DejVychoziRadu(ClassInfo.ClassType,
                     UcetniRok.AktualniRok,
-                    TypPraceSDatyEnum.Pridej,
+                    TypPraceSDatyEnum.Zalozeni,
                     DataSpace.Session);
             }
 
@@ -1196,7 +1196,7 @@ namespace Alvilia.Aplikace.Forms
         {
             System.Type newType = DataType;
 
-            return this.PoriditInternal(RadaDokladu.DejVychoziRadu(newType, rok, TypPraceSDatyEnum.Pridej, DataSpace.Session, cislo), cislo);
+            return this.PoriditInternal(RadaDokladu.DejVychoziRadu(newType, rok, TypPraceSDatyEnum.Zalozeni, DataSpace.Session, cislo), cislo);
         }
 
         private DatovyObjekt PoriditInternal(RadaDokladu rada, long cislo = 0)
@@ -1246,7 +1246,7 @@ namespace Alvilia.Aplikace.Forms
                     Collection?.Collection?.Clear();
                     Collection.AddRange(new[] { doklad });
                     Collection.FocusedObject = doklad;
-                    ZmenStavEditace(TypPraceSDatyEnum.Pridej);
+                    ZmenStavEditace(TypPraceSDatyEnum.Zalozeni);
                     PoNacti();
                     return doklad;
                 }
@@ -1258,11 +1258,11 @@ namespace Alvilia.Aplikace.Forms
         {
             base.PriAktualizaciMenu();
             if (TlacitkoPoridit != null)
-                TlacitkoPoridit.Enabled = StavEditace == TypPraceSDatyEnum.Zobraz || StavEditace == TypPraceSDatyEnum.Neurceno;
+                TlacitkoPoridit.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni || StavEditace == TypPraceSDatyEnum.Zadny;
             if (TlacitkoOpravit != null)
-                TlacitkoOpravit.Enabled = StavEditace == TypPraceSDatyEnum.Zobraz || StavEditace == TypPraceSDatyEnum.Neurceno;
+                TlacitkoOpravit.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni || StavEditace == TypPraceSDatyEnum.Zadny;
             if (TlacitkoZobrazit != null)             
-                TlacitkoZobrazit.Enabled = StavEditace == TypPraceSDatyEnum.Zobraz || StavEditace == TypPraceSDatyEnum.Neurceno;
+                TlacitkoZobrazit.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni || StavEditace == TypPraceSDatyEnum.Zadny;
             if (AXSaveAndCloseMenuButtonItem != null)
                 AXSaveAndCloseMenuButtonItem.Enabled = !ReadOnly;
             if (AXSaveMenuButton != null)
@@ -1406,7 +1406,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 if (Doklad is BlokovaneCisloDokladuBase blokovaneCislo)
                 {
-                    if (this.StavEditace != TypPraceSDatyEnum.Zobraz)
+                    if (this.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                         return blokovaneCislo.Sablona?.TiskAzPoUlozeni != true && (blokovaneCislo as Doklad)?.JeTrzbaEET != true;
                     return true;
                 }
@@ -1443,7 +1443,7 @@ namespace Alvilia.Aplikace.Forms
                 var filtest = new BinaryOperator(nameof(BlokovaneCisloDokladu.Cislo), cislo) &
                     new BinaryOperator($"{nameof(BlokovaneCisloDokladu.Rada)}.{nameof(DatovyObjekt.Oid)}", rada.Oid);
 
-                Nacti(filtest, TypPraceSDatyEnum.Zobraz, true);
+                Nacti(filtest, TypPraceSDatyEnum.Zobrazeni, true);
             }
         }
 

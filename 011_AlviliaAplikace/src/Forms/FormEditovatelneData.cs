@@ -282,8 +282,8 @@ namespace Alvilia.Aplikace.Forms
 
                     // A series is picked automatically only when exactly one exists for the
                     // current accounting year; with 0 or 2+, the user is asked.
-                    if (rada == null && RadaDokladu.PocetRadDokladu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Porizeni, DataSpace) == 1)
-                        rada = RadaDokladu.DejVychoziRadu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Porizeni, DataSpace);
+                    if (rada == null && RadaDokladu.PocetRadDokladu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DataSpace) == 1)
+                        rada = RadaDokladu.DejVychoziRadu(ClassInfo.ClassType, UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DataSpace);
 
                     if (rada != null)
                     {
@@ -336,7 +336,7 @@ namespace Alvilia.Aplikace.Forms
                 }
 
                 // Also reached when no record was created because a series must still be chosen.
-                ZmenStavEditace(TypPraceSDatyEnum.Porizeni);
+                ZmenStavEditace(TypPraceSDatyEnum.Zalozeni);
 
                 PoNacti();
                 return newDataObject;
@@ -383,7 +383,7 @@ namespace Alvilia.Aplikace.Forms
                 if (sender == TlacitkoZobrazit)
                     ZadostOAkci(sender, TypPraceSDatyEnum.Zobrazeni);
                 if (sender == TlacitkoPoridit)
-                    ZadostOAkci(sender, TypPraceSDatyEnum.Porizeni);
+                    ZadostOAkci(sender, TypPraceSDatyEnum.Zalozeni);
 
                 ZaktualizujZasrknuti();
             }
@@ -392,7 +392,7 @@ namespace Alvilia.Aplikace.Forms
         protected void ZaktualizujZasrknuti()
         {
             if (TlacitkoPoridit != null)
-                TlacitkoPoridit.Checked = StavEditace == TypPraceSDatyEnum.Porizeni;
+                TlacitkoPoridit.Checked = StavEditace == TypPraceSDatyEnum.Zalozeni;
 
             if (TlacitkoOpravit != null)
                 TlacitkoOpravit.Checked = StavEditace == TypPraceSDatyEnum.Oprava;
@@ -462,7 +462,7 @@ namespace Alvilia.Aplikace.Forms
 
                     Collection?.SetFocusedObjectFirstFromCollection();
                     DataSpace.ReadOnly = false;
-                    StavEditace = TypPraceSDatyEnum.Porizeni;
+                    StavEditace = TypPraceSDatyEnum.Zalozeni;
 
                     ResumeLayout(false);
                 }
@@ -615,7 +615,7 @@ namespace Alvilia.Aplikace.Forms
                 DatovyProstor.Prerusit(false);
                 // The read-only flag is set here only for a form with no state yet; otherwise
                 // nacteno sets it.
-                if (StavEditace == TypPraceSDatyEnum.Nic)
+                if (StavEditace == TypPraceSDatyEnum.Zadny)
                     DataSpace.ReadOnly = veStavu == TypPraceSDatyEnum.Zobrazeni;
 
                 nacitam = true;
@@ -855,7 +855,7 @@ namespace Alvilia.Aplikace.Forms
         public override bool? GuessReadOnly()
         {
             if (nacitamsestavem)
-                return nacitamSeStavem == TypPraceSDatyEnum.Porizeni || nacitamSeStavem == TypPraceSDatyEnum.Zobrazeni;
+                return nacitamSeStavem == TypPraceSDatyEnum.Zalozeni || nacitamSeStavem == TypPraceSDatyEnum.Zobrazeni;
             return base.GuessReadOnly();
         }
 
@@ -916,7 +916,7 @@ namespace Alvilia.Aplikace.Forms
                     Opravit(FocusedDataObject.Key);
             }
             else
-                StavEditace = TypPraceSDatyEnum.Nic;
+                StavEditace = TypPraceSDatyEnum.Zadny;
         }
 
         [AXBindable("StavEditace")]
@@ -958,12 +958,12 @@ namespace Alvilia.Aplikace.Forms
         /// </summary>
         protected void ZmenStavEditace(TypPraceSDatyEnum doStavu)
         {
-            var stav = doStavu == TypPraceSDatyEnum.Zobrazeni || doStavu == TypPraceSDatyEnum.Nic;
+            var stav = doStavu == TypPraceSDatyEnum.Zobrazeni || doStavu == TypPraceSDatyEnum.Zadny;
 
             if (DataSpace != null)
             {
                 DataSpace.ReadOnly = stav;
-                DataSpace.Editable = doStavu == TypPraceSDatyEnum.Porizeni || doStavu == TypPraceSDatyEnum.Oprava;
+                DataSpace.Editable = doStavu == TypPraceSDatyEnum.Zalozeni || doStavu == TypPraceSDatyEnum.Oprava;
             }
 
             this.ReadOnly = stav;

@@ -76,8 +76,8 @@ namespace Alvilia.Aplikace.Forms
         {
             base.PoUlozit();
 
-            if (StavEditace == TypPraceSDatyEnum.Zacatek)
-                StavEditace = TypPraceSDatyEnum.Editace;
+            if (StavEditace == TypPraceSDatyEnum.Zadny)
+                StavEditace = TypPraceSDatyEnum.Oprava;
         }
 
         public override void PoNacti()
@@ -132,7 +132,7 @@ namespace Alvilia.Aplikace.Forms
             if (!IsNested)
                 return base.GetCaption();
 
-            if (StavEditace == TypPraceSDatyEnum.Zacatek)
+            if (StavEditace == TypPraceSDatyEnum.Zadny)
                 if (FocusedDataObject == null || string.IsNullOrWhiteSpace(FocusedDataObject.ToString()))
                     return Cestina.DejTextZalozeniDat(DataSourceMetadata);
 
@@ -456,7 +456,7 @@ namespace Alvilia.Aplikace.Forms
         /// </summary>
         private void AktualizujNavigaciKarty()
         {
-            if (StavEditace != TypPraceSDatyEnum.Zacatek && Interaction?.Creator?.Form is FormData &&
+            if (StavEditace != TypPraceSDatyEnum.Zadny && Interaction?.Creator?.Form is FormData &&
                  (Interaction.Creator.Form as FormData).DataType == DataType)
             {
                 if (PredchoziButton == null)
@@ -602,8 +602,8 @@ namespace Alvilia.Aplikace.Forms
             {
                 if (form.Tabulka != null)
                 {
-                    if (veStavu == TypPraceSDatyEnum.Prohlizeni ||
-                        (veStavu == TypPraceSDatyEnum.Editace && Ulozit()))
+                    if (veStavu == TypPraceSDatyEnum.Zobrazeni ||
+                        (veStavu == TypPraceSDatyEnum.Oprava && Ulozit()))
                     {
                         if (veSmeru == SmerPohybuKartyEnum.Dalsi)
                             form.Tabulka.FocusedView.MoveNext();
@@ -615,7 +615,7 @@ namespace Alvilia.Aplikace.Forms
                         // OpravData call also reads FocusedDataObject.Key without a null check,
                         // unlike this one, so it depends on the grid still having a focused row
                         // after the move.
-                        if (form.Tabulka.FocusedDataObject != null && veStavu == TypPraceSDatyEnum.Prohlizeni)
+                        if (form.Tabulka.FocusedDataObject != null && veStavu == TypPraceSDatyEnum.Zobrazeni)
                             ChovaniAplikace.ZobrazData(DataType, DataType, form.Tabulka.FocusedDataObject.Key,
                                 new NamedParameter() { Name = "inform", Value = this });
                         ChovaniAplikace.OpravData(DataType, DataType, form.Tabulka.FocusedDataObject.Key, new NamedParameter() { Name = "inform", Value = this });
