@@ -96,7 +96,7 @@ namespace Alvilia.Aplikace
 
 			this.Tabulka = new AXViewerControl(this, "tabulka");
 			this.Tabulka.Enabled= true;
-			this.Tabulka.ViewerControlType = AXViewerControlType.DataGrid;
+			this.Tabulka.ViewerControlType = AXViewerControlType.Grid;
 			this.Add(this.Tabulka);
 
 			NaplnitPodleDokladu();

@@ -38,7 +38,7 @@ internal sealed class FormVysledkuKontrolyDicKontrolnihoHlaseni : FormKlasik
 		tabulka = new AXViewerControl(this, "tabulka")
 		{
 			Caption = "Doklady s problémovým DIČ",
-			ViewerControlType = AXViewerControlType.Static,
+			ViewerControlType = AXViewerControlType.Grid,
 			ViewerMode = AXViewerControl.ViewerModeEnum.AllowEditRecords,
 			ShowFilter = true,
 			ShowToolBar = false

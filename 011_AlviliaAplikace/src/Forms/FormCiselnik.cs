@@ -332,7 +332,7 @@ namespace Alvilia.Aplikace.Forms
             {
                // Adding into a branch is offered only when the viewer is a tree, whatever the
                // viewer mode; its click handler also does nothing for any other view type.
-               this.PridatChildMenuButton.Visible = this.Tabulka.ViewerControlType == AXViewerControlType.TreeView;
+               this.PridatChildMenuButton.Visible = this.Tabulka.ViewerControlType == AXViewerControlType.Tree;
                this.PridatChildMenuButton.Enabled = !this.ReadOnly;
             }
 

@@ -1388,21 +1388,21 @@ namespace Alvilia.Aplikace.Forms
         {
             if (Tabulka != null)
             {
-                Tabulka.ViewerControlType = AXViewerControlType.CalendarView;
+                Tabulka.ViewerControlType = AXViewerControlType.Calendar;
             }
         }
         private void TreeViewMenuButton_Clicked(object sender, EventArgs e)
         {
             if (Tabulka != null)
             {
-                Tabulka.ViewerControlType = AXViewerControlType.TreeView;
+                Tabulka.ViewerControlType = AXViewerControlType.Tree;
             }
         }
         private void GridViewMenuButton_Clicked(object sender, EventArgs e)
         {
             if (Tabulka != null)
             {
-                Tabulka.ViewerControlType = AXViewerControlType.GridView;
+                Tabulka.ViewerControlType = AXViewerControlType.Grid;
             }
         }
         #endregion Filtrování a zpřístupňování dat

@@ -565,19 +565,19 @@ namespace Alvilia.Aplikace.Forms
         private void CalendarViewMenuButton_Clicked(object sender, EventArgs e)
         {
             if (Tabulka != null)
-                Tabulka.ViewerControlType = AXViewerControlType.CalendarView;
+                Tabulka.ViewerControlType = AXViewerControlType.Calendar;
         }
 
         private void TreeViewMenuButton_Clicked(object sender, EventArgs e)
         {
             if (Tabulka != null)
-                Tabulka.ViewerControlType = AXViewerControlType.TreeListView;
+                Tabulka.ViewerControlType = AXViewerControlType.Tree;
         }
 
         private void GridViewMenuButton_Clicked(object sender, EventArgs e)
         {
             if (Tabulka != null)
-                Tabulka.ViewerControlType = AXViewerControlType.GridView;
+                Tabulka.ViewerControlType = AXViewerControlType.Grid;
         }
 
         private void LastMenuButton_Clicked(object sender, EventArgs e)
