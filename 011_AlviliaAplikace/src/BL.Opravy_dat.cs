@@ -161,7 +161,7 @@ namespace Alvilia.Aplikace
                                         var pohyb = new PohybProduktu(space);
                                         pohyb.Doklad = prijemka;
                                         pohyb.DP = druh;
-                                        pohyb.Strana = DruhPrijemVydejEnum.Prijem;
+                                        pohyb.Strana = DruhPrijemVydejEnum.Příjem;
                                         pohyb.Sklad = v.sklad;
                                         pohyb.Produkt = produkt;
                                         pohyb.Text1 = produkt.Nazev;
@@ -188,7 +188,7 @@ namespace Alvilia.Aplikace
                                             var poh = new PohybProduktu(space);
                                             poh.Doklad = prijemka;
                                             poh.DP = druh;
-                                            poh.Strana = DruhPrijemVydejEnum.Prijem;
+                                            poh.Strana = DruhPrijemVydejEnum.Příjem;
                                             poh.Sklad = v.sklad;
                                             poh.Produkt = produkt;
                                             poh.Text1 = produkt.Nazev;
@@ -205,7 +205,7 @@ namespace Alvilia.Aplikace
                                                 var konf = new Konfigurace(space)
                                                 {
                                                     PohybProduktu = poh,
-                                                    Strana = DruhPrijemVydejEnum.Prijem,
+                                                    Strana = DruhPrijemVydejEnum.Příjem,
                                                     Konfigurator = produkt.Konfigurator
                                                 };
                                                 poh.Konfigurace = konf;

@@ -465,7 +465,7 @@ namespace Alvilia.Aplikace
                     PohybProduktu pohybProduktu = new PohybProduktu(context.DatovyProstor);
                     pohybProduktu.Doklad = context.Prijemka;
                     pohybProduktu.DP = context.DpPocatecniStav;
-                    pohybProduktu.Strana = DruhPrijemVydejEnum.Prijem;
+                    pohybProduktu.Strana = DruhPrijemVydejEnum.Příjem;
                     pohybProduktu.Sklad = sklad;
                     pohybProduktu.Lokace = lokace;
                     pohybProduktu.Produkt = produkt;

@@ -725,7 +725,7 @@ public partial class BLImporty
                             int iRadkuSucet = 0;
                             // Line numbers continue from the highest MD line already in the same
                             // Zapis. The first line is 1, then 2, and so on.
-                            iRadkuSucet = ucetniDoklad.UcetniZapisy.Where(x => x.Strana == StranaObratuUctuEnum.Md && x.Zapis == zapis701dal.Zapis).Max(x => (int?)x.Radek) ?? 0;
+                            iRadkuSucet = ucetniDoklad.UcetniZapisy.Where(x => x.Strana == StranaObratuUctuEnum.MD && x.Zapis == zapis701dal.Zapis).Max(x => (int?)x.Radek) ?? 0;
 
                             UcetniZapis zapis = new UcetniZapis(datovyProstor);
                             zapis.Radek = iRadkuSucet + 1;
@@ -733,7 +733,7 @@ public partial class BLImporty
                             zapis.Zapis = zapis701dal.Zapis;
                             zapis.Datum = radaUD.UcetniRok.DatumOd;
                             zapis.UcetniMesic = mesic;
-                            zapis.Strana = StranaObratuUctuEnum.Md;
+                            zapis.Strana = StranaObratuUctuEnum.MD;
                             zapis.Ucet = g_ucet_Object;
                             zapis.Mena = g_Mena;
                             zapis.KurzMeny = Convert.ToSingle(lnKurz);
@@ -779,7 +779,7 @@ public partial class BLImporty
                             // This mirrors the MD branch. A DAL balance is offset on the MD side
                             // of 701000, with one counter line per currency, and its lines
                             // continue from the highest DAL line in that Zapis.
-                            zapis701md = ucetniDoklad.UcetniZapisy.Where(x => x.Radek == 0 && x.Strana == StranaObratuUctuEnum.Md && x.Mena.Oid == g_Mena.Oid).FirstOrDefault();
+                            zapis701md = ucetniDoklad.UcetniZapisy.Where(x => x.Radek == 0 && x.Strana == StranaObratuUctuEnum.MD && x.Mena.Oid == g_Mena.Oid).FirstOrDefault();
 
                             if (zapis701md == null)
                             {
@@ -789,7 +789,7 @@ public partial class BLImporty
                                 zapis701md.Radek = 0;
                                 zapis701md.Datum = radaUD.UcetniRok.DatumOd;
                                 zapis701md.UcetniMesic = mesic;
-                                zapis701md.Strana = StranaObratuUctuEnum.Md;
+                                zapis701md.Strana = StranaObratuUctuEnum.MD;
                                 zapis701md.Ucet = g_ucet_Object_pocatecni;
                                 zapis701md.Mena = g_Mena;
                                 zapis701md.KurzMeny = Convert.ToSingle(lnKurz);

@@ -78,7 +78,7 @@ public partial class BLOpravyDat
 				{
 					var pohyb = new PohybProduktu(uow);
 					prevodka.PohybyProduktu.Add(pohyb);
-					pohyb.Strana = DruhPrijemVydejEnum.Vydej;
+					pohyb.Strana = DruhPrijemVydejEnum.Výdej;
 					pohyb.DP = druh;
 					pohyb.Sklad = sklad99;
 					pohyb.Produkt = produkt;

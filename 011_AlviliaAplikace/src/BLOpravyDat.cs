@@ -225,7 +225,7 @@ namespace Alvilia.Aplikace
                     }
                     foreach (var uo in polozka.PolozkaSalda.UcetniObraty.Where(x => x.Castka != 0M))
                     {
-                        if (uo.Strana == StranaObratuUctuEnum.MaDati)
+                        if (uo.Strana == StranaObratuUctuEnum.MD)
                         {
                             PohybSaldokonta ps = new PohybSaldokonta(ds);
                             ps.Druh = DruhPohybuSaldaOperativniEnum.UplatneniZalohy;

@@ -67,7 +67,7 @@ namespace Alvilia.Aplikace
             ws[radekXLS, 4].SetValue(zustMn == 0 ? 0 : AXMath.Round(zustKc / Convert.ToDecimal(zustMn),4));
             ws[radekXLS, 5].SetValue(zustKc);
 
-            ws[radekXLS, 6].SetValue(pohyb.Strana == DruhPrijemVydejEnum.Prijem ? "+" : "-");
+            ws[radekXLS, 6].SetValue(pohyb.Strana == DruhPrijemVydejEnum.Příjem ? "+" : "-");
             ws[radekXLS, 7].SetValue(pohyb.Mnozstvi);
             ws[radekXLS, 7].NumberFormat = "##.000";
             ws[radekXLS, 8].SetValue(pohyb.CenaNaklad);
@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace
                     .Select(g => new
                     {
                         g.Key.Lokace,
-                        Mnozstvi = g.Sum(x => ((int)x.Strana) == (int)DruhPrijemVydejEnum.Prijem ? x.Mnozstvi : -x.Mnozstvi)
+                        Mnozstvi = g.Sum(x => ((int)x.Strana) == (int)DruhPrijemVydejEnum.Příjem ? x.Mnozstvi : -x.Mnozstvi)
                     })
                     .FirstOrDefault();
 

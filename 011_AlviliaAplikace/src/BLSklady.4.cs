@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
 						// run stops instead of recalculating an unbounded set.
 						for (int i = 0; i < 5; i++)
 						{ // maximálně pětkrát se opakuj
-							foreach (var or in S.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Vydej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyVydejeNaPrijmy.Any()))
+							foreach (var or in S.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Výdej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyVydejeNaPrijmy.Any()))
 							{ // najdi vazby
 								// Receipts with a fixed cost are left out, because their price is
 								// not taken from the linked issue.
@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
 									jePridano = true;
 								}
 							}
-							foreach (var or in S.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyPrijmuNaVydeje.Any()))
+							foreach (var or in S.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyPrijmuNaVydeje.Any()))
 							{ // najdi vazby
 								if (or.VazbaNaVydajovyDoklad?.Vydej?.Produkt != null && or.VazbaNaVydajovyDoklad.Vydej.DP.JePrevod && !KliceProduktuKPrepoctu.Contains(or.VazbaNaVydajovyDoklad.Vydej.Produkt.Oid))
 								{ // vazba doplněná přesunem k jiné položce - doplň ji do seznamu
@@ -196,14 +196,14 @@ namespace Alvilia.Aplikace
 							// is issued and transfer receipts are priced by their issues.
 							pohyby = pohyby.Where(x => x.Sklad != null)
 							   .OrderBy(x => x.Doklad.Datum.Date)
-							   .ThenBy(x => x.Doklad.JeUcetniDoklad && x.Doklad.JeZuctovan || x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad.DataInfo.Oid != typPrevodka.Oid || x.PevnaCenaNaklad ? 0 : x.Doklad.DataInfo.Oid == typPrevodka.Oid ? 1 : 2)
+							   .ThenBy(x => x.Doklad.JeUcetniDoklad && x.Doklad.JeZuctovan || x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad.DataInfo.Oid != typPrevodka.Oid || x.PevnaCenaNaklad ? 0 : x.Doklad.DataInfo.Oid == typPrevodka.Oid ? 1 : 2)
 							   .ThenBy(x => x.Produkt);
 						}
 						else
 						{
 							pohyby = pohyby.Where(x => x.Sklad != null && KliceProduktuKPrepoctu.Contains(x.Produkt.Oid))
 							   .OrderBy(x => x.Doklad.Datum.Date)
-							   .ThenBy(x => x.Doklad.JeUcetniDoklad && x.Doklad.JeZuctovan || x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad.DataInfo.Oid != typPrevodka.Oid || x.PevnaCenaNaklad ? 0 : x.Doklad.DataInfo.Oid == typPrevodka.Oid ? 1 : 2)
+							   .ThenBy(x => x.Doklad.JeUcetniDoklad && x.Doklad.JeZuctovan || x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad.DataInfo.Oid != typPrevodka.Oid || x.PevnaCenaNaklad ? 0 : x.Doklad.DataInfo.Oid == typPrevodka.Oid ? 1 : 2)
 							   .ThenBy(x => x.Produkt);
 						}
 						SupervisorCore.ShowWaitWindow("Přepočet skladových cen", $"Načtení pohybů rok {DateTime.Today.Year - intRok}");
@@ -302,11 +302,11 @@ namespace Alvilia.Aplikace
 								{ // pohyb po datu uzávěrky zásob - zpracuj
 									// A transfer receipt is priced from its issue further down
 									// when that issue is processed, so it is skipped here.
-									if (pohyb.Strana == DruhPrijemVydejEnum.Prijem && pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid && pohyb.DP.JePrevod)
+									if (pohyb.Strana == DruhPrijemVydejEnum.Příjem && pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid && pohyb.DP.JePrevod)
 									{
 										// je prevod volny - nezajímá mě, cenu nepřebírám z dokladu netřeba nic přepočítávat
 									}
-									else if (pohyb.Strana == DruhPrijemVydejEnum.Prijem && pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.JePrevod && ((Prijemka)pohyb.Doklad).DLprevod != null)
+									else if (pohyb.Strana == DruhPrijemVydejEnum.Příjem && pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.JePrevod && ((Prijemka)pohyb.Doklad).DLprevod != null)
 									{ // jde o prijem prevodu z nejakého dl
 									}
 									else
@@ -317,7 +317,7 @@ namespace Alvilia.Aplikace
 											rowSpravcePolotovaru++;
 										}
 										// vydej - prevest vydej dle posledniho nakupu a prijem dle vydejky
-										if (pohyb.Strana == DruhPrijemVydejEnum.Vydej)
+										if (pohyb.Strana == DruhPrijemVydejEnum.Výdej)
 										{
 											decimal posledniCena;
 											if (pohyb.PevnaCenaNaklad)
@@ -506,7 +506,7 @@ namespace Alvilia.Aplikace
 													{
 														// Every matching receipt in the linked receipt
 														// document takes the price of this issue.
-														foreach (var ppd in S.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad != null && x.Doklad.Oid == oidPRprevod && x.Produkt != null && x.Produkt.Oid == pohyb.Produkt.Oid && x.DP.JePrevod))
+														foreach (var ppd in S.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad != null && x.Doklad.Oid == oidPRprevod && x.Produkt != null && x.Produkt.Oid == pohyb.Produkt.Oid && x.DP.JePrevod))
 														{
 															// najdi kartu
 															var kodKartyPruchodni = $"{ppd.Produkt?.Kod}{ppd.Sklad?.Kod}";

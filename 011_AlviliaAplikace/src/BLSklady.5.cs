@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
                             for (int i = 0; i < 5; i++)
                             {
 
-                            foreach (PohybProduktu vazbaProPrev in cs.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Vydej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyVydejeNaPrijmy.Any()))
+                            foreach (PohybProduktu vazbaProPrev in cs.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Výdej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyVydejeNaPrijmy.Any()))
                             {
                                 // Source receipts with a fixed cost are not followed. Their price
                                 // does not depend on this recalculation.
@@ -68,7 +68,7 @@ namespace Alvilia.Aplikace
 
                             }
 
-                            foreach (PohybProduktu vazbaProPrev in cs.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyPrijmuNaVydeje.Any()))
+                            foreach (PohybProduktu vazbaProPrev in cs.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbyPrijmuNaVydeje.Any()))
                             {
                                 if (vazbaProPrev.VazbaNaVydajovyDoklad?.Vydej?.Produkt != null && vazbaProPrev.VazbaNaVydajovyDoklad.Vydej.DP.JePrevod
                                     && !KliceProduktuKPrepoctu.Contains(vazbaProPrev.VazbaNaVydajovyDoklad.Vydej.Produkt.Oid))
@@ -253,7 +253,7 @@ namespace Alvilia.Aplikace
                             // its matching issue has just been given.
                             dotaz = dotaz.Where(x => x.Sklad != null).OrderBy(x => x.Doklad.Datum.Date)
                                 .ThenBy(x => x.PoradiPrepocetCen)
-                            .ThenBy(x => (x.Strana == DruhPrijemVydejEnum.Prijem && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Vydej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Prijem) ? 2 : 3)
+                            .ThenBy(x => (x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
                             .ThenBy(x => x.Produkt);
                         }
                         else
@@ -263,7 +263,7 @@ namespace Alvilia.Aplikace
                             // in the unfiltered order.
                             dotaz = dotaz.Where(x => x.Sklad != null && KliceProduktuKPrepoctu.Contains(x.Produkt.Oid)).OrderBy(x => x.Doklad.Datum.Date)
                                 .ThenBy(x => x.PoradiPrepocetCen)
-                            .ThenBy(x => (x.Doklad.DataInfo.Oid == typPrijemka.Oid && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Vydej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Prijem) ? 2 : 3)
+                            .ThenBy(x => (x.Doklad.DataInfo.Oid == typPrijemka.Oid && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
                             .ThenBy(x => x.Produkt);
                         }
 
@@ -340,17 +340,17 @@ namespace Alvilia.Aplikace
                                 {
                                     prepisKartuZavrit = true;
                                 }
-                                else if (pohyb.Strana == DruhPrijemVydejEnum.Vydej && pohyb.Mnozstvi == 0 && pohyb.CenaNaklad == 0 && pohyb.CastkaNaklad != 0)
+                                else if (pohyb.Strana == DruhPrijemVydejEnum.Výdej && pohyb.Mnozstvi == 0 && pohyb.CenaNaklad == 0 && pohyb.CastkaNaklad != 0)
                                 {
                                     //výdej bez množství a s nějakou cenou - odlišování zisku - ponechá se cena
                                     prepisKartuZavrit = true;
                                 }
-                                else if (pohyb.Strana == DruhPrijemVydejEnum.Prijem && !pohyb.DP.JePrevod)
+                                else if (pohyb.Strana == DruhPrijemVydejEnum.Příjem && !pohyb.DP.JePrevod)
                                 {
                                     //běžný příjem, ten přeúčtovává výdeje, nepřepočítávají se
                                     prepisKartuZavrit = true;
                                 }
-                                else if (pohyb.Strana == DruhPrijemVydejEnum.Vydej && pohyb.DP.JePrevod && pohyb.Doklad.DataInfo.Oid != typPrevodka.Oid)
+                                else if (pohyb.Strana == DruhPrijemVydejEnum.Výdej && pohyb.DP.JePrevod && pohyb.Doklad.DataInfo.Oid != typPrevodka.Oid)
                                 {
                                     //skladový převod, u skladového převodu výdej odkazuje na příjem, přeúčtovává se v příjmu.
                                     if (pohyb.VazbyVydejeNaPrijmy.Any(x => x.Prijem.Doklad.JeZuctovan))
@@ -419,7 +419,7 @@ namespace Alvilia.Aplikace
                                         doplnprotokol(workSheet, pocRadekZaznamu, pohyb, false, karty.Where(x => x.Polozka == karta.Polozka && x.Sklad?.Skupina == karta.KartaSkupiny?.SkupinaSkladu).Sum(x => x.ZustatekMnozstvi), karta.KartaSkupiny.ZustatekCastka);
                                         pocRadekZaznamu++;
                                     }
-                                    if (pohyb.Strana == DruhPrijemVydejEnum.Vydej)
+                                    if (pohyb.Strana == DruhPrijemVydejEnum.Výdej)
                                     {
                                         decimal cena;
                                         if (pohyb.PevnaCenaNaklad)
@@ -542,7 +542,7 @@ namespace Alvilia.Aplikace
                                     // A card is listed once per product and warehouse even if it
                                     // stays negative over many issues, and only issues trigger the
                                     // check. A receipt that goes negative is not listed.
-                                    if (pohyb.Strana == DruhPrijemVydejEnum.Vydej && AXMath.Round(karta.ZustatekMnozstvi, 3) < 0)
+                                    if (pohyb.Strana == DruhPrijemVydejEnum.Výdej && AXMath.Round(karta.ZustatekMnozstvi, 3) < 0)
                                     {
                                         if (zaporneKarty.Count(x => x.Polozka.Oid == karta.Polozka.Oid && x.Sklad.Oid == pohyb.Sklad.Oid) == 0)
                                         {

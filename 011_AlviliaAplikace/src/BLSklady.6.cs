@@ -49,7 +49,7 @@ public partial class BLSklady
                     var pohybyProduktu = S.Query<PohybProduktu>()
                         .Where(x =>
                                 KliceProduktuKPrepoctu.Contains(x.Produkt.Oid)
-                                && x.Strana == DruhPrijemVydejEnum.Vydej
+                                && x.Strana == DruhPrijemVydejEnum.Výdej
                                 && x.Doklad.DataInfo.Oid == typPrevodka.Oid
                                 && x.VazbyVydejeNaPrijmy.Any()
                             );
@@ -77,7 +77,7 @@ public partial class BLSklady
                     pohybyProduktu = S.Query<PohybProduktu>()
                        .Where(x =>
                                 KliceProduktuKPrepoctu.Contains(x.Produkt.Oid)
-                                && x.Strana == DruhPrijemVydejEnum.Prijem
+                                && x.Strana == DruhPrijemVydejEnum.Příjem
                                 && x.Doklad.DataInfo.Oid == typPrevodka.Oid
                                 && x.VazbyPrijmuNaVydeje.Any()
                             );
@@ -242,9 +242,9 @@ public partial class BLSklady
                     dotaz = dotaz.Where(x => x.Sklad != null)
                     .OrderBy(x => x.Doklad.Datum.Date)
                     .ThenBy(x => x.PoradiPrepocetCen)
-                    .ThenBy(x => x.Strana == DruhPrijemVydejEnum.Prijem && !x.DP.JePrevod ? 0 :
-                                 x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Vydej ? 1 :
-                                 x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Prijem ? 2 : 3)
+                    .ThenBy(x => x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod ? 0 :
+                                 x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
+                                 x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                      .ThenBy(x => x.Produkt);
                 else
                 {
@@ -252,8 +252,8 @@ public partial class BLSklady
                         .OrderBy(x => x.Doklad.Datum.Date)
                         .ThenBy(x => x.PoradiPrepocetCen)
                         .ThenBy(x => x.Doklad.DataInfo.Oid == typPrijemka.Oid && !x.DP.JePrevod ? 0 :
-                                     x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Vydej ? 1 :
-                                     x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Prijem ? 2 : 3)
+                                     x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
+                                     x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                          .ThenBy(x => x.Produkt);
                 }
 
@@ -326,11 +326,11 @@ public partial class BLSklady
                             PevnacenaNaklad = true;
                         else if (pohyb.Doklad?.Datum <= UzavrenoPoDatum)
                             PevnacenaNaklad = true;
-                        else if (pohyb.Strana == DruhPrijemVydejEnum.Vydej && pohyb.Mnozstvi == 0 && (pohyb.CenaNaklad == 0 && pohyb.CastkaNaklad != 0))
+                        else if (pohyb.Strana == DruhPrijemVydejEnum.Výdej && pohyb.Mnozstvi == 0 && (pohyb.CenaNaklad == 0 && pohyb.CastkaNaklad != 0))
                             PevnacenaNaklad = true;
-                        else if (pohyb.Strana == DruhPrijemVydejEnum.Prijem && !pohyb.DP.JePrevod)
+                        else if (pohyb.Strana == DruhPrijemVydejEnum.Příjem && !pohyb.DP.JePrevod)
                             PevnacenaNaklad = true;
-                        else if (pohyb.Strana == DruhPrijemVydejEnum.Vydej && pohyb.DP.JePrevod && pohyb.Doklad.DataInfo.Oid != typPrevodka.Oid)
+                        else if (pohyb.Strana == DruhPrijemVydejEnum.Výdej && pohyb.DP.JePrevod && pohyb.Doklad.DataInfo.Oid != typPrevodka.Oid)
                         {
                             if (pohyb.VazbyVydejeNaPrijmy.Any(x => x.Prijem.Doklad.JeZuctovan))
                                 PevnacenaNaklad = true;
@@ -398,7 +398,7 @@ public partial class BLSklady
                                 pomRadekProtokol += 1;
                             }
 
-                            if (pohyb.Strana == DruhPrijemVydejEnum.Vydej)
+                            if (pohyb.Strana == DruhPrijemVydejEnum.Výdej)
                             {
                                 decimal pomCenaNaklad = 0m;
                                 if (pohyb.PevnaCenaNaklad)

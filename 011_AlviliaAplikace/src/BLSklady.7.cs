@@ -52,7 +52,7 @@ namespace Alvilia.Aplikace
                             var pohybyKPrepoctuProdukty = new XPQuery<PohybProduktu>(uow)
                                         .Where(f =>
                                                KliceProduktuKPrepoctu.Contains(f.Produkt.Oid)
-                                        && f.Strana == DruhPrijemVydejEnum.Vydej && f.Doklad.DataInfo.Oid == typPrevodka.Oid
+                                        && f.Strana == DruhPrijemVydejEnum.Výdej && f.Doklad.DataInfo.Oid == typPrevodka.Oid
                                         && f.VazbyVydejeNaPrijmy.Any()
                                         );
 
@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
                             pohybyKPrepoctuProdukty = null;
 
                             pohybyKPrepoctuProdukty = new XPQuery<PohybProduktu>(uow)
-                                .Where(f => KliceProduktuKPrepoctu.Contains(f.Produkt.Oid) && f.Strana == DruhPrijemVydejEnum.Prijem && f.Doklad.DataInfo.Oid == typPrevodka.Oid 
+                                .Where(f => KliceProduktuKPrepoctu.Contains(f.Produkt.Oid) && f.Strana == DruhPrijemVydejEnum.Příjem && f.Doklad.DataInfo.Oid == typPrevodka.Oid 
                                 && f.VazbyPrijmuNaVydeje.Any());
 
                             uow.PreFetch(pohybyKPrepoctuProdukty, "VazbyPrijmuNaVydeje");
@@ -282,9 +282,9 @@ namespace Alvilia.Aplikace
                                     .OrderBy(f => f.Doklad.Datum.Year)
                                     .ThenBy(f => f.Doklad.Datum.Month)
                                     .ThenBy(f => f.PoradiPrepocetCen)
-                                    .ThenBy(f => f.Strana == DruhPrijemVydejEnum.Prijem && !f.DP.JePrevod ? 0 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Vydej ? 1 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Prijem ? 2 : 3)
+                                    .ThenBy(f => f.Strana == DruhPrijemVydejEnum.Příjem && !f.DP.JePrevod ? 0 :
+                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
+                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                                     .ThenBy(f => f.Produkt);
                             }
                             else
@@ -295,8 +295,8 @@ namespace Alvilia.Aplikace
                                     .ThenBy(f => f.Doklad.Datum.Month)
                                     .ThenBy(f => f.PoradiPrepocetCen)
                                     .ThenBy(f => f.Doklad.DataInfo.Oid == typPrijemka.Oid && f.DP.JePrevod == false ? 0 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Vydej ? 1 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Prijem ? 2 : 3)
+                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
+                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                                     .ThenBy(f => f.Produkt);
 
                             }
@@ -382,17 +382,17 @@ namespace Alvilia.Aplikace
                                         pohybPodleVychozihoDokladu = true;
                                     }
                                     // Uzavře se PP
-                                    else if ((pohyb.Strana == DruhPrijemVydejEnum.Vydej && pohyb.Mnozstvi == 0 && pohyb.CenaNaklad == 0 && pohyb.CastkaNaklad != 0))
+                                    else if ((pohyb.Strana == DruhPrijemVydejEnum.Výdej && pohyb.Mnozstvi == 0 && pohyb.CenaNaklad == 0 && pohyb.CastkaNaklad != 0))
                                     {
                                         pohybPodleVychozihoDokladu = true;
                                     }
                                     // Uzavře se PL a ostatní příjmy kromě převodek
-                                    else if (pohyb.Strana == DruhPrijemVydejEnum.Prijem && !pohyb.DP.JePrevod)
+                                    else if (pohyb.Strana == DruhPrijemVydejEnum.Příjem && !pohyb.DP.JePrevod)
                                     {
                                         pohybPodleVychozihoDokladu = true;
                                     }
                                     // Uzavře se výdej z převodky pokud byl provedený ze zaúčtované převodky
-                                    else if (pohyb.Strana == DruhPrijemVydejEnum.Vydej && pohyb.DP.JePrevod && pohyb.Doklad.DataInfo.Oid != typPrevodka.Oid
+                                    else if (pohyb.Strana == DruhPrijemVydejEnum.Výdej && pohyb.DP.JePrevod && pohyb.Doklad.DataInfo.Oid != typPrevodka.Oid
                                         && pohyb.VazbyVydejeNaPrijmy.Any(itemPrijemZPrevodky => itemPrijemZPrevodky.Prijem.Doklad.JeZuctovan))
                                     {
                                         pohybPodleVychozihoDokladu = true;
@@ -473,7 +473,7 @@ namespace Alvilia.Aplikace
                                             PrepocetProtokolRadek++;
                                         }
 
-                                        if (pohyb.Strana == DruhPrijemVydejEnum.Vydej)
+                                        if (pohyb.Strana == DruhPrijemVydejEnum.Výdej)
                                         {
                                             #region Výpočet nákladu u výdejů
 

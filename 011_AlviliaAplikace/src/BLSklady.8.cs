@@ -57,7 +57,7 @@ namespace Alvilia.Aplikace
                             // transfer issues, so a transfer's receiving side is recalculated with
                             // its source. Receipts with a fixed cost price are skipped because
                             // their price does not depend on the source.
-                            foreach (PohybProduktu ppPP in session.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Vydej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbaNaPrijmovyDoklad != null))
+                            foreach (PohybProduktu ppPP in session.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Výdej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbaNaPrijmovyDoklad != null))
                             {
                                 if (ppPP.VazbaNaPrijmovyDoklad?.Prijem?.Produkt != null && (!ppPP.VazbaNaPrijmovyDoklad.Prijem.PevnaCenaNaklad && !KliceProduktuKPrepoctu.Contains(ppPP.VazbaNaPrijmovyDoklad.Prijem.Produkt.Oid)))
                                 {
@@ -332,7 +332,7 @@ namespace Alvilia.Aplikace
                             }
                             #endregion
                             #region Přepočet vstupů z nepevných PP a reservace
-                            else if (!(pohyb.Strana == DruhPrijemVydejEnum.Prijem && (pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid || (pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad != null))))
+                            else if (!(pohyb.Strana == DruhPrijemVydejEnum.Příjem && (pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid || (pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad != null))))
                             {
                                 #region Protokol
 
@@ -345,7 +345,7 @@ namespace Alvilia.Aplikace
                                 #endregion
                                 #region Přepočet výstupních dokladů PP
 
-                                if (pohyb.Strana == DruhPrijemVydejEnum.Vydej)
+                                if (pohyb.Strana == DruhPrijemVydejEnum.Výdej)
                                 {
                                     decimal novaceny;
                                     #region položkové pevné ceny
@@ -547,7 +547,7 @@ namespace Alvilia.Aplikace
                                                     {
                                                         // Every receipt line of that product in the linked
                                                         // document is updated, not only the linked line.
-                                                        foreach (PohybProduktu prijem in session.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad != null && x.Doklad.Oid == PrijemkaOid && x.Produkt != null && x.Produkt.Oid == oidProduktu))
+                                                        foreach (PohybProduktu prijem in session.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad != null && x.Doklad.Oid == PrijemkaOid && x.Produkt != null && x.Produkt.Oid == oidProduktu))
                                                         {
                                                             //Vytvoření karty a skupiny
                                                             SkladovaKarta kartaPP = dtbKarty.FirstOrDefault(x => x.Polozka == prijem.Produkt && x.Sklad == prijem.Sklad);

@@ -48,7 +48,7 @@ namespace Alvilia.Aplikace
                         {
                             foreach (var pohyb in session.Query<PohybProduktu>()
                                 .Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid)
-                                && x.Strana == DruhPrijemVydejEnum.Vydej
+                                && x.Strana == DruhPrijemVydejEnum.Výdej
                                 && x.Doklad.DataInfo.Oid == typPrevodka.Oid
                                 && x.VazbaNaPrijmovyDoklad != null)
                                 )
@@ -295,7 +295,7 @@ namespace Alvilia.Aplikace
                                 // are skipped here. Their cost and their effect on the balance are
                                 // applied when the linked issue is processed below. Counting them
                                 // here as well would add them twice.
-                                if (!(pohyb.Strana == DruhPrijemVydejEnum.Prijem && (pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid
+                                if (!(pohyb.Strana == DruhPrijemVydejEnum.Příjem && (pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid
                                     || (pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad != null)
                                                     )
                                     ))
@@ -312,7 +312,7 @@ namespace Alvilia.Aplikace
                                     // Only issues ((int)Strana -1) and unlinked type "40" receipts
                                     // get a new price. Other receipts that reach this point are
                                     // neither repriced nor added to the balance.
-                                    if ((int)pohyb.Strana == -1 || (pohyb.Strana == DruhPrijemVydejEnum.Prijem && pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad == null))
+                                    if ((int)pohyb.Strana == -1 || (pohyb.Strana == DruhPrijemVydejEnum.Příjem && pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad == null))
                                     {
                                         decimal novaCenaNaklad;
                                         if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Zadne || pohyb.Serie == null || !prepocitatSeryCeny)
@@ -477,7 +477,7 @@ namespace Alvilia.Aplikace
                                                     var PrijemkaOid = prvnivazba.Prijem?.Doklad?.Oid ?? 0;
 
                                                     var pohybyPrijemky = session.Query<PohybProduktu>()
-                                                            .Where(x => x.Strana == DruhPrijemVydejEnum.Prijem
+                                                            .Where(x => x.Strana == DruhPrijemVydejEnum.Příjem
                                                                         && x.Doklad != null && x.Doklad.Oid == PrijemkaOid
                                                                         && x.Produkt != null && x.Produkt.Oid == oidProduktu);
                                                     foreach (var prijem in pohybyPrijemky)

@@ -511,7 +511,7 @@ namespace Alvilia.Aplikace
 
                     // A cash receipt offers sales VAT groups. Any other kind of cash document
                     // offers purchase VAT groups.
-                    if (radek.Doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem)
+                    if (radek.Doklad.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM)
                     {
                         info.Criteria = new BinaryOperator("NabizetProProdej", true);
                     }

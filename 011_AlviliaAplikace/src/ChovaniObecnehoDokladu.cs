@@ -554,7 +554,7 @@ namespace Alvilia.Aplikace
                         lrCsvZapis2.radek = radek;
                         lrCsvZapis2.Datum = (DateTime)ldDatum;
                         lrCsvZapis2.UcetKod = lcUcetDAL;
-                        lrCsvZapis2.Strana = StranaObratuUctuEnum.DAL;
+                        lrCsvZapis2.Strana = StranaObratuUctuEnum.Dal;
                         // Both sides carry the same amount, so each pair is balanced by
                         // construction.
                         lrCsvZapis2.CastkaKc = castkaKc;

@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
             if (proPrvek.Form is Forms.FormDoklad f && f.FocusedDataObject is VyrobniPrikaz vp)
             {
                 // Only the first bill of materials found is examined.
-                if (vp.PozadavkyNaProdukt.Where(x => x.Strana == DruhPrijemVydejEnum.Vydej && x.Produkt != null)
+                if (vp.PozadavkyNaProdukt.Where(x => x.Strana == DruhPrijemVydejEnum.Výdej && x.Produkt != null)
                     .SelectMany(x => x.Produkt!.Kusovniky).FirstOrDefault()?.Kusovnik != null && f.StavEditace == TypPraceSDatyEnum.Oprava)
                 {
                     var tlacitko = new AXMenuButton(proPrvek.Form, "doplnitSlevu")
@@ -73,7 +73,7 @@ namespace Alvilia.Aplikace
                     // Uses the first issue-side product requirement that has any bill of materials
                     // at all.
                     var pozadavekNaProdukt = vp.PozadavkyNaProdukt
-                    .FirstOrDefault(x =>x.Strana == DruhPrijemVydejEnum.Vydej &&x.Produkt?.Kusovniky.Any() == true);
+                    .FirstOrDefault(x =>x.Strana == DruhPrijemVydejEnum.Výdej &&x.Produkt?.Kusovniky.Any() == true);
 
                     if (pozadavekNaProdukt != null)
                     {

@@ -1326,7 +1326,7 @@ namespace Alvilia.Aplikace
                                                                 pokladniDoklad = zapujcka.dejPokladniDoklad(datum);
                                                                 if (pokladniDoklad != null)
                                                                 {
-                                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.VydejPokladna;
+                                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.VÝDEJ;
                                                                     zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.VratkaKauce, Doklad = pokladniDoklad, KeDni = datum });
                                                                 }
                                                             }
@@ -1552,7 +1552,7 @@ namespace Alvilia.Aplikace
                                                 pokladniDoklad = zapujcka.dejPokladniDoklad(datum);
                                                 if (pokladniDoklad != null)
                                                 {
-                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.PrijemPokladna;
+                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.PŘÍJEM;
                                                     zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.Zaloha, Doklad = pokladniDoklad, KeDni = datum });
                                                 }
                                             }

@@ -159,7 +159,7 @@ namespace Alvilia.Aplikace
 								cisloRadku++;
 								nov.Pozadavek = new PozadavekNaProdukt(doklad.Session);
 								nov.Pozadavek.Doklad = objednavka;
-								nov.Pozadavek.Strana = DruhPrijemVydejEnum.Prijem;
+								nov.Pozadavek.Strana = DruhPrijemVydejEnum.Příjem;
 								nov.Pozadavek.CisloRadku = cisloRadku;
 								nov.Pozadavek.Sklad = nov.Sklad;
 								nov.Pozadavek.Produkt = nov.Produkt;
@@ -199,7 +199,7 @@ namespace Alvilia.Aplikace
 								cisloRadku++;
 								nov.Pozadavek = new PozadavekNaProdukt(doklad.Session);
 								nov.Pozadavek.Doklad = objVyst;
-								nov.Pozadavek.Strana = DruhPrijemVydejEnum.Vydej;
+								nov.Pozadavek.Strana = DruhPrijemVydejEnum.Výdej;
 								nov.Pozadavek.CisloRadku = cisloRadku;
 								nov.Pozadavek.Sklad = nov.Sklad;
 								nov.Pozadavek.Produkt = nov.Produkt;

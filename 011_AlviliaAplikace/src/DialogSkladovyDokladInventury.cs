@@ -93,9 +93,9 @@ namespace Alvilia.Aplikace
         private void dpLookup_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
             if (typDokladu == "V")
-                e.Criteria = new BinaryOperator(nameof(DruhPohybuMaterialu.Strana), DruhPrijemVydejEnum.Vydej);
+                e.Criteria = new BinaryOperator(nameof(DruhPohybuMaterialu.Strana), DruhPrijemVydejEnum.Výdej);
             else
-                e.Criteria = new BinaryOperator(nameof(DruhPohybuMaterialu.Strana), DruhPrijemVydejEnum.Prijem);
+                e.Criteria = new BinaryOperator(nameof(DruhPohybuMaterialu.Strana), DruhPrijemVydejEnum.Příjem);
 
 
         }

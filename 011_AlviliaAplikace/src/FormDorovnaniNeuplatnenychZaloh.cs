@@ -492,7 +492,7 @@ namespace Alvilia.Aplikace
                             nDoklad.UcetniZapisy.Add(uzDAL);
                             uzDAL.Datum = datum; ;
                             uzDAL.UcetniMesic = mesic;
-                            uzDAL.Strana = StranaObratuUctuEnum.StranaDal;
+                            uzDAL.Strana = StranaObratuUctuEnum.Dal;
                             uzDAL.Ucet = UcetZaCapko;
                             uzDAL.Mena = menaUcetni;
                             uzDAL.KurzMeny = kurzVybraneMeny;
@@ -511,7 +511,7 @@ namespace Alvilia.Aplikace
                                 uzMD.Datum = datum;
                                 uzMD.Mena = menaUcetni;
                                 uzMD.UcetniMesic = mesic;
-                                uzMD.Strana = StranaObratuUctuEnum.StranaMD;
+                                uzMD.Strana = StranaObratuUctuEnum.MD;
                                 nDoklad.UcetniZapisy.Add(uzMD);
                                 uzMD.PolozkaSalda = mydp.Query<PolozkaSaldokonta>().Where(x => x.Oid == pol.PolozkaOid).FirstOrDefault();
 

@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
                             foreach (var modryZapis in from x in BD.UcetniZapisy where x.Strana == StranaObratuUctuEnum.MD orderby x.Radek select x)
                             { // zacatek smycky pro vypsani radku
                                 j = 0;
-                                foreach (var zapis in from x in BD.UcetniZapisy where x.Strana == StranaObratuUctuEnum.DAL select x)
+                                foreach (var zapis in from x in BD.UcetniZapisy where x.Strana == StranaObratuUctuEnum.Dal select x)
                                 {
                                     // Account codes shorter than six characters would break the
                                     // 3+3 split of the account into the R02 fields, so such pairs

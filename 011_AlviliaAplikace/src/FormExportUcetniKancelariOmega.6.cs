@@ -629,7 +629,7 @@ namespace Alvilia.Aplikace
                                 {
                                     //Zápis je zálohový
                                     int zapis = rozuctNaPokladnu.Zapis;
-                                    foreach (UcetniZapis rozpad in doklad.UcetniZapisy.Where(x => x.Zapis == zapis && x.Radek > 0 && x.Ucet.Kod.Substring(0,3) == "314" && x.Strana == StranaObratuUctuEnum.DAL).OrderBy(x => x.Radek))
+                                    foreach (UcetniZapis rozpad in doklad.UcetniZapisy.Where(x => x.Zapis == zapis && x.Radek > 0 && x.Ucet.Kod.Substring(0,3) == "314" && x.Strana == StranaObratuUctuEnum.Dal).OrderBy(x => x.Radek))
                                     {
                                         var sluzbaPackY = "";
                                         PolozkaSaldokonta polsalda = rozpad.PolozkaSalda;

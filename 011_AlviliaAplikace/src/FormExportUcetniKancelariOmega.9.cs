@@ -214,7 +214,7 @@ namespace Alvilia.Aplikace
                                     if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni)
                                     {
                                         zaklad = r.Zaklad;
-                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                         {
                                             dphOdpocet = (decimal)r.DPHOdpocet;
                                             dAZO = "bA";
@@ -232,7 +232,7 @@ namespace Alvilia.Aplikace
                                     else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena)
                                     {
                                         dphZaklad = r.Zaklad;
-                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                         {
                                             dphPovinnost = (decimal)r.DPHOdpocet;
                                             dAZO = "bA";
@@ -291,7 +291,7 @@ namespace Alvilia.Aplikace
 
                                 // The sign column is "+" for receipts. Every other document kind
                                 // gets "-".
-                                if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem)
+                                if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM)
                                 {
                                     d[34] = "+";
                                 }
@@ -334,7 +334,7 @@ namespace Alvilia.Aplikace
                                         // pair. For an expense it goes in the second pair. The
                                         // line account below takes the opposite pair, so the two
                                         // R02 records balance.
-                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem)
+                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM)
                                         {
                                             d1[2] = ucet.Kod.Substring(0, 3);
                                             d1[3] = ucet.Kod.Substring(3, 3);
@@ -363,7 +363,7 @@ namespace Alvilia.Aplikace
                                 {
                                     if (ucet.Kod?.Length >= 6)
                                     {
-                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                        if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                         {
                                             d2[2] = ucet.Kod.Substring(0, 3);
                                             d2[3] = ucet.Kod.Substring(3, 3);
@@ -396,7 +396,7 @@ namespace Alvilia.Aplikace
                                     // Expenses post to the deduction account of the VAT group and
                                     // receipts to the liability account, each on the same side as
                                     // the line account.
-                                    if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                    if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                     {
                                         ucet = r.SkupinaDPH.UcetOdpocet;
                                     }
@@ -408,7 +408,7 @@ namespace Alvilia.Aplikace
                                     {
                                         if (ucet.Kod.Length >= 6)
                                         {
-                                            if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                            if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                             {
                                                 DPH[2] = ucet.Kod.Substring(0, 3);
                                                 DPH[3] = ucet.Kod.Substring(3, 3);
@@ -540,7 +540,7 @@ namespace Alvilia.Aplikace
                                             // A debit row puts its own account in the first pair
                                             // and the head entry's account in the second. A credit
                                             // row reverses the two.
-                                            if (d.Strana == StranaObratuUctuEnum.Debet)
+                                            if (d.Strana == StranaObratuUctuEnum.MD)
                                             {
                                                 d2[2] = d.Ucet.Kod.Substring(0, 3);
                                                 d2[3] = d.Ucet.Kod.Substring(3, 3);
@@ -675,7 +675,7 @@ namespace Alvilia.Aplikace
                                             string[] d2 = new string[11];
                                             d2[0] = "R02";
                                             d2[1] = "0";
-                                            if (zapis.Strana == StranaObratuUctuEnum.Debet)
+                                            if (zapis.Strana == StranaObratuUctuEnum.MD)
                                             {
                                                 d2[2] = zapis.Ucet.Kod.Substring(0, 3);
                                                 d2[3] = zapis.Ucet.Kod.Substring(3, 3);
@@ -718,7 +718,7 @@ namespace Alvilia.Aplikace
                                                 K1[0] = "R02";
                                                 K1[1] = "0";
                                                 d1[35] = "-";
-                                                if (zapis.Strana == StranaObratuUctuEnum.Debet)
+                                                if (zapis.Strana == StranaObratuUctuEnum.MD)
                                                 {
                                                     var uc = zapis.Ucet;
                                                     d1[34] = "-";
@@ -748,7 +748,7 @@ namespace Alvilia.Aplikace
 
                                                 K2[0] = "R02";
                                                 K2[1] = "0";
-                                                if (zapis.Strana == StranaObratuUctuEnum.Debet)
+                                                if (zapis.Strana == StranaObratuUctuEnum.MD)
                                                 {
                                                     var uc = rozdil.Ucet;
                                                     K2[2] = uc.Kod.Substring(0, 3);

@@ -354,7 +354,7 @@ namespace Alvilia.Aplikace
                                     if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.ZakladniSazby)
                                     {
                                         ZakladZny = p.Zaklad;
-                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                         {
                                             dphZaokDan = p.DPHOdpocet;
                                             typSDN = "A";
@@ -372,7 +372,7 @@ namespace Alvilia.Aplikace
                                     else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.SnizeneSazby)
                                     {
                                         ZakladN = p.Zaklad;
-                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                         {
                                             dphZaklad = p.DPHOdpocet;
                                             typSDN = "A";
@@ -428,7 +428,7 @@ namespace Alvilia.Aplikace
 
                                 // The sign column marks income documents as "+" and every other
                                 // kind as "-".
-                                if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem)
+                                if (item.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM)
                                 {
                                     p_dozasObchod[34] = "+";
                                 }   
@@ -464,7 +464,7 @@ namespace Alvilia.Aplikace
                                 {
                                     if (u.Kod.Length >= 6)
                                     {
-                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem)
+                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM)
                                         {
                                             p_dp01[2] = u.Kod.Substring(0, 3);
                                             p_dp01[3] = u.Kod.Substring(3, 3);
@@ -498,7 +498,7 @@ namespace Alvilia.Aplikace
                                 {
                                     if (u.Kod.Length >= 6)
                                     {
-                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                        if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                         {
                                             p_dp03[2] = u.Kod.Substring(0, 3);
                                             p_dp03[3] = u.Kod.Substring(3, 3);
@@ -531,7 +531,7 @@ namespace Alvilia.Aplikace
                                     p_dp02[0] = "R02";
                                     p_dp02[1] = "0";
 
-                                    if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                    if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                     {
                                         u = p.SkupinaDPH.UcetOdpocet;
                                     }
@@ -544,7 +544,7 @@ namespace Alvilia.Aplikace
                                     {
                                         if (u.Kod.Length >= 6)
                                         {
-                                            if (item.DruhDokladu == DruhPokladnihoDokladuEnum.Vydaj)
+                                            if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
                                             {
                                                 p_dp02[2] = u.Kod.Substring(0, 3);
                                                 p_dp02[3] = u.Kod.Substring(3, 3);

@@ -208,7 +208,7 @@ namespace Alvilia.Aplikace
                                     uz1.Datum = datumUcto;
                                     uz1.Mena = mena;
                                     uz1.UcetniMesic = UcetniMesic;
-                                    uz1.Strana = StranaObratuUctuEnum.DAL;
+                                    uz1.Strana = StranaObratuUctuEnum.Dal;
                                     doklad.UcetniZapisy.Add(uz1);
 
                                     // Validation is switched off only while the account is
@@ -245,7 +245,7 @@ namespace Alvilia.Aplikace
                                 doklad.UcetniZapisy.Add(uz2);
                                 uz2.Datum = datumUcto;
                                 uz2.UcetniMesic = UcetniMesic;
-                                uz2.Strana = StranaObratuUctuEnum.DAL;
+                                uz2.Strana = StranaObratuUctuEnum.Dal;
                                 uz2.Ucet = ucet;
                                 uz2.Mena = mena;
                                 uz2.KurzMeny = 1;
@@ -346,7 +346,7 @@ namespace Alvilia.Aplikace
                                 uz1.Datum = datumUcto;
                                 uz1.Mena = mena;
                                 uz1.UcetniMesic = UcetniMesic;
-                                uz1.Strana = StranaObratuUctuEnum.DAL;
+                                uz1.Strana = StranaObratuUctuEnum.Dal;
                                 doklad.UcetniZapisy.Add(uz1);
                                 uz1.Ucet = ucetCelkova;
                                 uz1.Castka = celkovaUcto;

@@ -79,13 +79,13 @@ namespace Alvilia.Aplikace
                 // Minimum stock levels are added as extra outgoing demands, so each warehouse is
                 // refilled up to its minimum as well as covering orders.
                 var sk = produkty.SelectMany(x => x.SkladoveZustatky).Where(x => x.MinimalniMnozstvi > 0).OrderBy(x => x.Sklad.Oid)
-                    .Select(x => new { Produkt = x.Polozka.Oid, Sklad = (x.Sklad.SkladAvizo == null ? x.Sklad.Oid : x.Sklad.SkladAvizo.Oid), PotvrzeneMnozstvi = x.MinimalniMnozstvi, Strana = DruhPrijemVydejEnum.Vydej, Dodavatel = x.Polozka.Dodavatel.ThisString }).ToArray();
+                    .Select(x => new { Produkt = x.Polozka.Oid, Sklad = (x.Sklad.SkladAvizo == null ? x.Sklad.Oid : x.Sklad.SkladAvizo.Oid), PotvrzeneMnozstvi = x.MinimalniMnozstvi, Strana = DruhPrijemVydejEnum.Výdej, Dodavatel = x.Polozka.Dodavatel.ThisString }).ToArray();
 
                 poziadavky.AddRange(sk);
 
                 var naCeste = new Dictionary<int, double>();
                 var naCestePodleSkladu = new Dictionary<(int, int), double>();
-                var neskladoveDodavky = DataSpace.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Prijem && x.NeskladovyPohyb);
+                var neskladoveDodavky = DataSpace.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Příjem && x.NeskladovyPohyb);
 
                 if (neskladoveDodavky.Any())
                 {
@@ -130,7 +130,7 @@ namespace Alvilia.Aplikace
                     if (naCeste.ContainsKey(pp.Produkt))
                     {
 
-                        if (pp.Strana == DruhPrijemVydejEnum.Vydej)
+                        if (pp.Strana == DruhPrijemVydejEnum.Výdej)
                         {
                             // dalsso mnozstvo objednej
                             var oberac = Math.Min(pp.PotvrzeneMnozstvi, naCeste[pp.Produkt]);

@@ -498,7 +498,7 @@ namespace Alvilia.Aplikace
 							// Both advances of a pair are credited on their own saldo item and
 							// account with their signed remaining amount. Example: 5000 and -5000
 							// give two credit lines that net to zero and close both items.
-							nov1.Strana = StranaObratuUctuEnum.D;
+							nov1.Strana = StranaObratuUctuEnum.Dal;
 							
 							poridMe.UcetniZapisy.Add(nov1);
 							nov1.PolozkaSalda = dp.Query<PolozkaSaldokonta>().FirstOrDefault(x => x.Oid == cur.SaldoOid1);
@@ -514,7 +514,7 @@ namespace Alvilia.Aplikace
 							nov1.Radek = cisloRadkuObecArr;
 							nov1.Datum = datumProclackeni;
 							nov1.UcetniMesic = mesic;
-							nov1.Strana = StranaObratuUctuEnum.D;
+							nov1.Strana = StranaObratuUctuEnum.Dal;
 							
 							poridMe.UcetniZapisy.Add(nov1);
 							nov1.PolozkaSalda = dp.Query<PolozkaSaldokonta>().FirstOrDefault(x => x.Oid == cur.SaldoOid2);
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace
 						nov3.Radek = 0;
 						nov3.Datum = datumProclackeni;
 						nov3.UcetniMesic = mesic;
-						nov3.Strana = StranaObratuUctuEnum.D;
+						nov3.Strana = StranaObratuUctuEnum.Dal;
 						nov3.Ucet = ucetPouz;
 						nov3.Mena = menaAr;
 						nov3.KurzMeny = 1f;
@@ -559,7 +559,7 @@ namespace Alvilia.Aplikace
                             // for picking the last saldo item on account 324343 of each advance.
                             foreach (UcetniZapis zaz in dp.Query<UcetniZapis>().Where(x => x.Doklad.Oid == cur.ZV1Oid && x.Ucet.Oid == ucetZalDPH.Oid))
 							{
-								if (zaz.Strana == StranaObratuUctuEnum.D)
+								if (zaz.Strana == StranaObratuUctuEnum.Dal)
 									zalohaCastka = zalohaCastka + zaz.Castka;
 								else
 									zalohaCastka = zalohaCastka - zaz.Castka;
@@ -568,7 +568,7 @@ namespace Alvilia.Aplikace
 							}
 							foreach (UcetniZapis zaz in dp.Query<UcetniZapis>().Where(x => x.Doklad.Oid == cur.ZV2Oid && x.Ucet.Oid == ucetZalDPH.Oid))
 							{
-								if (zaz.Strana == StranaObratuUctuEnum.D)
+								if (zaz.Strana == StranaObratuUctuEnum.Dal)
 									vraceno = vraceno + zaz.Castka;
 								else
 									vraceno = vraceno - zaz.Castka;

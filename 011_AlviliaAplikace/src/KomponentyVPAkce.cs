@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
         public override CriteriaOperator DejFiltrVazby()
         {
             //Vyroba, pouze vydeje komponent:
-            return new InOperator("Doklad.Oid", this.DejKliceVybranychDatVolajicihoPrvku()) & new BinaryOperator("Strana", DruhPrijemVydejEnum.Vydej);
+            return new InOperator("Doklad.Oid", this.DejKliceVybranychDatVolajicihoPrvku()) & new BinaryOperator("Strana", DruhPrijemVydejEnum.Výdej);
         }
     }
 }

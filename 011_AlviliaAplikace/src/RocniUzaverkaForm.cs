@@ -611,7 +611,7 @@ namespace Alvilia.Aplikace
                             modryZapisMD.Radek = 0;
                             modryZapisMD.KurzMeny = 1;
                             modryZapisMD.Ucet = ucetUcetZaDoklDPH;
-                            modryZapisMD.Strana = StranaObratuUctuEnum.MA;
+                            modryZapisMD.Strana = StranaObratuUctuEnum.MD;
 
 
                             UcetniZapis modryZapisDal = new UcetniZapis(ds);
@@ -625,7 +625,7 @@ namespace Alvilia.Aplikace
                             modryZapisDal.Radek = 0;
                             modryZapisDal.KurzMeny = 1;
                             modryZapisDal.Ucet = ucetUcetZaDoklDPH;
-                            modryZapisDal.Strana = StranaObratuUctuEnum.DAL;
+                            modryZapisDal.Strana = StranaObratuUctuEnum.Dal;
 
                             int radekMD = 1;
                             int radekDAL = 1;
@@ -639,16 +639,16 @@ namespace Alvilia.Aplikace
                                     // Closing posts each balance on the side opposite to the
                                     // account's balance side. An account kept on MA gets a DAL row
                                     // under the MD header on 702000.
-                                    if (radek.stranaUctu == StranaObratuUctuEnum.MA)
+                                    if (radek.stranaUctu == StranaObratuUctuEnum.MD)
                                     {
-                                        modryZapis.Strana = StranaObratuUctuEnum.DAL;
+                                        modryZapis.Strana = StranaObratuUctuEnum.Dal;
                                         modryZapis.Zapis = modryZapisMD.Zapis;
                                         modryZapis.Radek = radekMD;
                                         radekMD++;
                                     }
                                     else
                                     {
-                                        modryZapis.Strana = StranaObratuUctuEnum.MA;
+                                        modryZapis.Strana = StranaObratuUctuEnum.MD;
                                         modryZapis.Zapis = modryZapisDal.Zapis;
                                         modryZapis.Radek = radekDAL;
                                         radekDAL++;
@@ -692,7 +692,7 @@ namespace Alvilia.Aplikace
                                     // MA-side accounts carry a negative zustatekDal for a debit
                                     // balance, so the amount is negated to make it positive. A
                                     // debit of 500 becomes a row of 500.
-                                    if (radek.stranaUctu == StranaObratuUctuEnum.MA)
+                                    if (radek.stranaUctu == StranaObratuUctuEnum.MD)
                                     {
                                         modryZapis.Castka = -castkaRadku;
                                         modryZapis.CastkaKC = -radek.zustatekDal;
@@ -769,7 +769,7 @@ namespace Alvilia.Aplikace
                             modryZapisMD.Radek = 0;
                             modryZapisMD.KurzMeny = 1;
                             modryZapisMD.Ucet = ucetZaDokl;
-                            modryZapisMD.Strana = StranaObratuUctuEnum.MA;
+                            modryZapisMD.Strana = StranaObratuUctuEnum.MD;
 
                             UcetniZapis modryZapisDal = new UcetniZapis(ds);
                             doklad.UcetniZapisy.Add(modryZapisDal);
@@ -782,7 +782,7 @@ namespace Alvilia.Aplikace
                             modryZapisDal.Radek = 0;
                             modryZapisDal.KurzMeny = 1;
                             modryZapisDal.Ucet = ucetZaDokl;
-                            modryZapisDal.Strana = StranaObratuUctuEnum.DAL;
+                            modryZapisDal.Strana = StranaObratuUctuEnum.Dal;
 
                             int radekMD = 1;
                             int radekDAL = 1;
@@ -796,16 +796,16 @@ namespace Alvilia.Aplikace
                                     // Opening reverses the closing: each balance goes back to the
                                     // account's own balance side, so a DAL-side account gets a DAL
                                     // row under the MD header on 701000.
-                                    if (radek.stranaUctu == StranaObratuUctuEnum.DAL)
+                                    if (radek.stranaUctu == StranaObratuUctuEnum.Dal)
                                     {
-                                        modryZapis.Strana = StranaObratuUctuEnum.DAL;
+                                        modryZapis.Strana = StranaObratuUctuEnum.Dal;
                                         modryZapis.Zapis = modryZapisMD.Zapis;
                                         modryZapis.Radek = radekMD;
                                         radekMD++;
                                     }
                                     else
                                     {
-                                        modryZapis.Strana = StranaObratuUctuEnum.MA;
+                                        modryZapis.Strana = StranaObratuUctuEnum.MD;
                                         modryZapis.Zapis = modryZapisDal.Zapis;
                                         modryZapis.Radek = radekDAL;
                                         radekDAL++;
@@ -849,7 +849,7 @@ namespace Alvilia.Aplikace
                                         }
                                     }
 
-                                    if (radek.stranaUctu == StranaObratuUctuEnum.MA)
+                                    if (radek.stranaUctu == StranaObratuUctuEnum.MD)
                                     {
                                         modryZapis.Castka = -castkaRadku;
                                         modryZapis.CastkaKC = -radek.zustatekDal;
@@ -1036,7 +1036,7 @@ namespace Alvilia.Aplikace
                         // header is on 710000. All other accounts get MA rows under Zapis 1. Each
                         // header is created only when its first row appears, so no empty header is
                         // written.
-                        if (sumUcet.stranaUctu == StranaObratuUctuEnum.MA)
+                        if (sumUcet.stranaUctu == StranaObratuUctuEnum.MD)
                         {
                             if (modryZapisMD == null)
                             {
@@ -1050,10 +1050,10 @@ namespace Alvilia.Aplikace
                                 modryZapisMD.Radek = 0;
                                 modryZapisMD.KurzMeny = 1;
                                 modryZapisMD.Ucet = ucet;
-                                modryZapisMD.Strana = StranaObratuUctuEnum.MA;
+                                modryZapisMD.Strana = StranaObratuUctuEnum.MD;
                             }
 
-                            radekUzaverky.Strana = StranaObratuUctuEnum.DAL;
+                            radekUzaverky.Strana = StranaObratuUctuEnum.Dal;
                             radekUzaverky.Zapis = 0;
                             // The row counters are named after the header's opposite side.
                             // poradiModehoZapisuDAL numbers the rows under Zapis 0.
@@ -1074,10 +1074,10 @@ namespace Alvilia.Aplikace
                                 modryZapisDal.Radek = 0;
                                 modryZapisDal.KurzMeny = 1;
                                 modryZapisDal.Ucet = ucet;
-                                modryZapisDal.Strana = StranaObratuUctuEnum.DAL;
+                                modryZapisDal.Strana = StranaObratuUctuEnum.Dal;
                             }
 
-                            radekUzaverky.Strana = StranaObratuUctuEnum.MA;
+                            radekUzaverky.Strana = StranaObratuUctuEnum.MD;
                             radekUzaverky.Zapis = 1;
                             radekUzaverky.Radek = poradiModehoZapisuMD;
                             poradiModehoZapisuMD++;
@@ -1094,7 +1094,7 @@ namespace Alvilia.Aplikace
                         // zustatekDal is DAL minus MD, so for MA-side accounts it is negated. A
                         // debit balance of 300 gives a row of 300. National currency at rate 1
                         // makes Castka and CastkaKC equal.
-                        if (sumUcet.stranaUctu == StranaObratuUctuEnum.MA)
+                        if (sumUcet.stranaUctu == StranaObratuUctuEnum.MD)
                         {
                             radekUzaverky.Castka = -sumUcet.zustatekDal;
                             radekUzaverky.CastkaKC = -sumUcet.zustatekDal;

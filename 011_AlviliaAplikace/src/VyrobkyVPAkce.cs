@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
         public override CriteriaOperator DejFiltrVazby()
         {
             //Vyroba:
-            return new InOperator("Doklad.Oid", this.DejKliceVybranychDatVolajicihoPrvku()) & new BinaryOperator("Strana", DruhPrijemVydejEnum.Prijem);
+            return new InOperator("Doklad.Oid", this.DejKliceVybranychDatVolajicihoPrvku()) & new BinaryOperator("Strana", DruhPrijemVydejEnum.Příjem);
         }
     }
 }

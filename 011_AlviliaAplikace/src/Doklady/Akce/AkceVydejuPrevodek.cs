@@ -12,7 +12,7 @@ namespace Alvilia.Aplikace.Doklady.Akce
         public override CriteriaOperator DejFiltrVazby()
         {
             return new InOperator("Doklad.Oid", DejKliceVybranychDatVolajicihoPrvku()) &
-                new BinaryOperator("Strana", DruhPrijemVydejEnum.Vydej);
+                new BinaryOperator("Strana", DruhPrijemVydejEnum.Výdej);
         }
     }
 }

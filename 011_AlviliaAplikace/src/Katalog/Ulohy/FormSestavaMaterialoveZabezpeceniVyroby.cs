@@ -48,7 +48,7 @@ public class FormSestavaMaterialoveZabezpeceniVyroby : FormSestavaTyp2<Produkt>
             var pozadavky = DataSpace.Query<PozadavekNaProdukt>().Where(
             x => (x.Doklad is VyrobniPrikaz)
                 && (x.Produkt != null)
-                && ((int)x.Strana == (int)DruhPrijemVydejEnum.Vydej)
+                && ((int)x.Strana == (int)DruhPrijemVydejEnum.Výdej)
                 && !x.Vybaveno);
 
             // Only components still needed by open production-order issues are listed; duplicates
@@ -74,8 +74,8 @@ public class FormSestavaMaterialoveZabezpeceniVyroby : FormSestavaTyp2<Produkt>
                     ProduktOid = xg.Key.ProduktOid,
                     Datum = (DateTime?)xg.Key.Datum,
                     strana = xg.Key.Strana,
-                    vydej = xg.Sum(x => (int)x.Strana == (int)DruhPrijemVydejEnum.Vydej ? x.Mnozstvi : 0d),
-                    prijem = xg.Sum(x => (int)x.Strana == (int)DruhPrijemVydejEnum.Prijem ? x.Mnozstvi : 0d),
+                    vydej = xg.Sum(x => (int)x.Strana == (int)DruhPrijemVydejEnum.Výdej ? x.Mnozstvi : 0d),
+                    prijem = xg.Sum(x => (int)x.Strana == (int)DruhPrijemVydejEnum.Příjem ? x.Mnozstvi : 0d),
                 })
             .ToList();
 

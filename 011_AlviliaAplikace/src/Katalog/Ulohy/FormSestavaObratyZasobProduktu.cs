@@ -218,7 +218,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                             DPKod = "",
                             Datum = DateTime.MinValue,
                             SkladKod = "",
-                            Strana = DruhPrijemVydejEnum.Prijem,
+                            Strana = DruhPrijemVydejEnum.Příjem,
                             Mnozstvi = 0d,
                             Cena = 0m,
                             Castka = 0m

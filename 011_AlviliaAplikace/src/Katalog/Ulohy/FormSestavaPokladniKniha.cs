@@ -233,8 +233,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         var pocatekCastkaList = DejQuery().Where(p => p.Datum.Date <= datumDo.Date && p.Rada.Oid == ((RadaDokladu)LookupControlRada.Data).Oid).GroupBy(p => p.Rada.Oid).Select(g => new
                         {
                             RadaOid = g.Key,
-                            PocatekCastka = g.Sum(x => x.Datum < datumOd ? ((x.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem) ? x.Castka : -x.Castka) : 0),
-                            ZustatekCastka = g.Sum(x => (x.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem) ? x.Castka : -x.Castka)
+                            PocatekCastka = g.Sum(x => x.Datum < datumOd ? ((x.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM) ? x.Castka : -x.Castka) : 0),
+                            ZustatekCastka = g.Sum(x => (x.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM) ? x.Castka : -x.Castka)
                         });
 
                         // Both bounds are inclusive at day precision. datumOd and datumDo come
@@ -290,7 +290,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 SubjektNazev = "",
                                 Datum = datumOd,
                                 DatumPorizeni = datumOd,
-                                Strana = DruhPokladnihoDokladuEnum.Prijem,
+                                Strana = DruhPokladnihoDokladuEnum.PŘÍJEM,
                                 Castka = 0,
                                 Text = "",
                                 PocatecniCastka = s.PocatekCastka,
@@ -306,8 +306,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         var pocatekCastkaListP = DejQuery().Where(p => p.Datum.Date <= datumDo.Date && p.Pokladna.Oid == ((Pokladna)LookupControlPokladna.Data).Oid).GroupBy(p => p.Pokladna.Oid).Select(g => new
                         {
                             PokladnaOid = g.Key,
-                            PocatekCastka = g.Sum(x => x.Datum < datumOd ? ((x.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem) ? x.Castka : -x.Castka) : 0),
-                            ZustatekCastka = g.Sum(x => (x.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem) ? x.Castka : -x.Castka)
+                            PocatekCastka = g.Sum(x => x.Datum < datumOd ? ((x.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM) ? x.Castka : -x.Castka) : 0),
+                            ZustatekCastka = g.Sum(x => (x.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM) ? x.Castka : -x.Castka)
                         });
 
                         var pokladniDokladyListP = DejQuery().Where(d => d.Pokladna.Oid == ((Pokladna)LookupControlPokladna.Data).Oid && d.Datum.Date >= datumOd && d.Datum.Date <= datumDo
@@ -357,7 +357,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 SubjektNazev = "",
                                 Datum = datumOd,
                                 DatumPorizeni = datumOd,
-                                Strana = DruhPokladnihoDokladuEnum.Prijem,
+                                Strana = DruhPokladnihoDokladuEnum.PŘÍJEM,
                                 Castka = 0,
                                 Text = "",
                                 PocatecniCastka = s.PocatekCastka,

@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 						ProduktNazev = g.Max(x => x.Produkt.Nazev),
 						SkupinaSkladuKod = g.Max(x => x.Sklad.Skupina.Kod),
 						SkupinaSkladuNazev = g.Max(x => x.Sklad.Skupina.Nazev),
-						Mnozstvi = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Prijem ? x.Mnozstvi : -x.Mnozstvi),
+						Mnozstvi = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Příjem ? x.Mnozstvi : -x.Mnozstvi),
 					});
 
 				var vysledekSPohyby = query.ToList();
@@ -194,7 +194,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 					// warehouse.
 					double zustatekPred = vystup.TryGetValue(indexProduktSklad, out double byloTrevniho) ? byloTrevniho : 0;
 
-					var kvant = pohyb.Strana == DruhPrijemVydejEnum.Prijem ? +1 : -1;
+					var kvant = pohyb.Strana == DruhPrijemVydejEnum.Příjem ? +1 : -1;
 
 					var mnozstvi = AXMath.Round(kvant * pohyb.Mnozstvi, 3);
 
@@ -232,7 +232,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
 		static int DejPoradiStranyPohybu(DruhPrijemVydejEnum strana)
 		{
-			return strana == DruhPrijemVydejEnum.Prijem ? 0 : 1;
+			return strana == DruhPrijemVydejEnum.Příjem ? 0 : 1;
 		}
 
 		public override object DejObjektPopisu()
