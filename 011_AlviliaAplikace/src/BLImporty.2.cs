@@ -177,14 +177,14 @@ namespace Alvilia.Aplikace
                         }
                     }
 
-                    DalsiCleneniProduktu dalsiCleneni = DalsiCleneniProduktu.Zadne;
+                    DalsiCleneniProduktu dalsiCleneni = DalsiCleneniProduktu.Žádné;
                     switch (props.KodDalsihoCleneni)
                     {
                         case "VÝRČÍSLA":
-                            dalsiCleneni = DalsiCleneniProduktu.VyrobniCisla;
+                            dalsiCleneni = DalsiCleneniProduktu.Výrobní_čísla;
                             break;
                         case "ŠARŽE":
-                            dalsiCleneni = DalsiCleneniProduktu.Sarze;
+                            dalsiCleneni = DalsiCleneniProduktu.Šarže;
                             break;
                     }
                     produkt.DalsiCleneni = dalsiCleneni;

@@ -374,7 +374,7 @@ public partial class BLSklady
                             // batch is set and batch pricing is on. PosledniCena keeps the last
                             // price seen while the batch quantity was non-zero, and is used when
                             // that quantity falls to zero.
-                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && bolo10008)
+                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && bolo10008)
                             {
                                 if (!sledovacListprepoctuCenSeriiu.TryGetValue(pohyb.Serie.Oid, out CursorPrepocetCenySerie? pomCursor))
                                 {
@@ -407,7 +407,7 @@ public partial class BLSklady
                                 }
                                 else
                                 {
-                                    if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Zadne || pohyb.Serie == null || !bolo10008)
+                                    if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || pohyb.Serie == null || !bolo10008)
                                     {
                                         // Average cost is the group amount divided by the quantity
                                         // summed over all of the item's cards in the group. For
@@ -461,7 +461,7 @@ public partial class BLSklady
 
                                 karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * (int)pohyb.Strana, 3);
                                 karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * (int)pohyb.Strana, 2);
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && bolo10008)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && bolo10008)
                                 {
                                     if (!sledovacListprepoctuCenSeriiu.TryGetValue(pohyb.Serie.Oid, out CursorPrepocetCenySerie? pomCursor))
                                     {
@@ -523,7 +523,7 @@ public partial class BLSklady
 
                                 karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * (int)pohyb.Strana, 3);
                                 karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * (int)pohyb.Strana, 2);
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && bolo10008)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && bolo10008)
                                 {
                                     if (!sledovacListprepoctuCenSeriiu.TryGetValue(pohyb.Serie.Oid, out CursorPrepocetCenySerie? pomCursor))
                                     {

@@ -313,7 +313,7 @@ namespace Alvilia.Aplikace
                                 // subtractions.
                                 karta.ZustatekMnozstvi += pohyb.Mnozstvi * ((int)pohyb.Strana);
                                 karta.KartaSkupiny.ZustatekCastka += pohyb.CastkaNaklad * ((int)pohyb.Strana);
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                 {
                                     pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                     pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
@@ -353,7 +353,7 @@ namespace Alvilia.Aplikace
                                     // The plain card average is used when the product has no
                                     // further breakdown, when there is no series, or when pricing
                                     // per series is off.
-                                    if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Zadne || pohyb.Serie == null || !prepocetZaSerie)
+                                    if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || pohyb.Serie == null || !prepocetZaSerie)
                                     {
                                         // The average uses the quantity of all warehouses in the
                                         // group. The amount is kept once per group, so the
@@ -504,7 +504,7 @@ namespace Alvilia.Aplikace
                                                 // The series balance changed here belongs to the
                                                 // issue, not to the receipt, and it comes on top of
                                                 // the update made after the issue.
-                                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                                 {
                                                     pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                                     pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
@@ -601,7 +601,7 @@ namespace Alvilia.Aplikace
 
                                                             kartaPP.ZustatekMnozstvi += prijem.Mnozstvi * ((int)prijem.Strana);
                                                             kartaPP.KartaSkupiny.ZustatekCastka += prijem.CastkaNaklad * ((int)prijem.Strana);
-                                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                                             {
                                                                 pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                                                 pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
@@ -625,7 +625,7 @@ namespace Alvilia.Aplikace
 
                                 karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * ((int)pohyb.Strana), 3);
                                 karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * ((int)pohyb.Strana), 2);
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                 {
                                     pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                     pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));

@@ -278,7 +278,7 @@ namespace Alvilia.Aplikace
                                 karta.ZustatekMnozstvi += pohyb.Mnozstvi * (int)pohyb.Strana;
                                 karta.KartaSkupiny.ZustatekCastka += (decimal)pohyb.CastkaNaklad * (int)pohyb.Strana;
 
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocitatSeryCeny)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocitatSeryCeny)
                                 {
                                     pohyb.Serie.PrepocetZustatekMm += pohyb.Mnozstvi * (int)pohyb.Strana;
                                     pohyb.Serie.PrepocetZustatekKc += pohyb.CastkaNaklad * (int)pohyb.Strana;
@@ -315,7 +315,7 @@ namespace Alvilia.Aplikace
                                     if ((int)pohyb.Strana == -1 || (pohyb.Strana == DruhPrijemVydejEnum.Příjem && pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad == null))
                                     {
                                         decimal novaCenaNaklad;
-                                        if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Zadne || pohyb.Serie == null || !prepocitatSeryCeny)
+                                        if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || pohyb.Serie == null || !prepocitatSeryCeny)
                                         {
                                             // The average covers all cards of this product in the
                                             // same warehouse group, because the amount is kept per
@@ -442,7 +442,7 @@ namespace Alvilia.Aplikace
                                                     kartaPPRP.ZustatekMnozstvi += zdrojovyPrijem.Mnozstvi * (int)zdrojovyPrijem.Strana;
                                                     kartaPPRP.KartaSkupiny.ZustatekCastka += zdrojovyPrijem.CastkaNaklad * (int)zdrojovyPrijem.Strana;
 
-                                                    if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocitatSeryCeny)
+                                                    if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocitatSeryCeny)
                                                     {
                                                         pohyb.Serie.PrepocetZustatekMm += pohyb.Mnozstvi * (int)pohyb.Strana;
                                                         pohyb.Serie.PrepocetZustatekKc += pohyb.CastkaNaklad * (int)pohyb.Strana;
@@ -541,7 +541,7 @@ namespace Alvilia.Aplikace
                                                         kartaPPPP.ZustatekMnozstvi += prijem.Mnozstvi * (int)prijem.Strana;
                                                         kartaPPPP.KartaSkupiny.ZustatekCastka += prijem.CastkaNaklad * (int)prijem.Strana;
 
-                                                        if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocitatSeryCeny)
+                                                        if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocitatSeryCeny)
                                                         {
                                                             pohyb.Serie.PrepocetZustatekMm += pohyb.Mnozstvi * (int)pohyb.Strana;
                                                             pohyb.Serie.PrepocetZustatekKc += pohyb.CastkaNaklad * (int)pohyb.Strana;
@@ -559,7 +559,7 @@ namespace Alvilia.Aplikace
                                         karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * (int)pohyb.Strana,3);
                                         karta.KartaSkupiny.ZustatekCastka += AXMath.Round((decimal)pohyb.CastkaNaklad * (int)pohyb.Strana,2);
 
-                                        if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocitatSeryCeny)
+                                        if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocitatSeryCeny)
                                         {
                                             pohyb.Serie.PrepocetZustatekMm += pohyb.Mnozstvi * (int)pohyb.Strana;
                                             pohyb.Serie.PrepocetZustatekKc += pohyb.CastkaNaklad * (int)pohyb.Strana;

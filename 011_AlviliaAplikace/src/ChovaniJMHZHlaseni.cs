@@ -152,7 +152,7 @@ namespace Alvilia.Aplikace
 				// CorrelationID then stay empty and NactiVysledekPresVrepAsync will refuse it.
 				VrepZpravaReference novaVrepZprava = NajdiNovouVrepZpravu(posledniOidVrepZpravy, poznamkaVrep);
 				hlaseni.ZpusobOdeslani = JMHZZpusobOdeslaniEnum.VREP;
-				hlaseni.Stav = JMHZStavHlaseniEnum.Odeslano;
+				hlaseni.Stav = JMHZStavHlaseniEnum.Odesláno;
 				hlaseni.DatumOdeslani = DateTime.Now;
 				// Runs before Save so the cancelled original is stored in the same transaction as
 				// the cancellation.
@@ -215,8 +215,8 @@ namespace Alvilia.Aplikace
 					return;
 				}
 
-				hlaseni.ZpusobOdeslani = JMHZZpusobOdeslaniEnum.DatovaSchranka;
-				hlaseni.Stav = JMHZStavHlaseniEnum.Odeslano;
+				hlaseni.ZpusobOdeslani = JMHZZpusobOdeslaniEnum.Datová_schránka;
+				hlaseni.Stav = JMHZStavHlaseniEnum.Odesláno;
 				hlaseni.DatumOdeslani = DateTime.Now;
 				OznacRadneHlaseniJakoStornovane(prostor, hlaseni);
 				if (!prostor.Save())
@@ -380,7 +380,7 @@ namespace Alvilia.Aplikace
 			string zaklad = $"JMHZ {hlaseni.Mesic}/{hlaseni.Rok}";
 			switch (hlaseni.TypPodani)
 			{
-				case JMHZTypPodaniEnum.O_Oprava:
+				case JMHZTypPodaniEnum.O_Opravné:
 					// Corrections carry today's date so several corrections for the same period
 					// get different notes.
 					return zaklad + " - Opravné " + DateTime.Now.ToString("ddMMyyyy");
@@ -447,12 +447,12 @@ namespace Alvilia.Aplikace
 				return;
 
 			JMHZHlaseni puvodni = prostor.Session.Query<JMHZHlaseni>()
-				.Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Radne)
+				.Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné)
 				.Where(x => x.IdPodani == hlaseni.IdRadnehoPodani)
 				.FirstOrDefault();
 
 			if (puvodni != null)
-				puvodni.Stav = JMHZStavHlaseniEnum.Stornovano;
+				puvodni.Stav = JMHZStavHlaseniEnum.Stornováno;
 		}
 
 		/// <summary>
@@ -498,12 +498,12 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		private static bool ExistujeJineOdeslaneRadneHlaseniProObdobi(JMHZHlaseni hlaseni, DatovyProstor<JMHZHlaseni> prostor)
 		{
-			if (hlaseni == null || hlaseni.TypPodani != JMHZTypPodaniEnum.R_Radne)
+			if (hlaseni == null || hlaseni.TypPodani != JMHZTypPodaniEnum.R_Řádné)
 				return false;
 
 			var dotaz = prostor.Session.Query<JMHZHlaseni>()
-				.Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Radne)
-				.Where(x => x.Stav != JMHZStavHlaseniEnum.Stornovano)
+				.Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné)
+				.Where(x => x.Stav != JMHZStavHlaseniEnum.Stornováno)
 				.Where(x => x.Rok == hlaseni.Rok && x.Mesic == hlaseni.Mesic)
 				.Where(x => x.DatumOdeslani != null)
 				.Where(x => x.Oid != hlaseni.Oid);
@@ -521,7 +521,7 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		private static bool JeNavazujiciHlaseniKRadnemuOdeslanemu(JMHZHlaseni hlaseni, DatovyProstor<JMHZHlaseni> prostor)
 		{
-			if (hlaseni.TypPodani == JMHZTypPodaniEnum.R_Radne)
+			if (hlaseni.TypPodani == JMHZTypPodaniEnum.R_Řádné)
 				return true;
 
 			if (string.IsNullOrWhiteSpace(hlaseni.IdRadnehoPodani))
@@ -531,7 +531,7 @@ namespace Alvilia.Aplikace
 			}
 
 			JMHZHlaseni puvodni = prostor.Session.Query<JMHZHlaseni>()
-				.Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Radne)
+				.Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné)
 				.Where(x => x.IdPodani == hlaseni.IdRadnehoPodani)
 				.FirstOrDefault();
 
@@ -1188,7 +1188,7 @@ namespace Alvilia.Aplikace
 			if (puvodni == null)
 				return false;
 
-			return puvodni.TypPodani != JMHZTypPodaniEnum.R_Radne && string.Equals(NormalizujTextovyIdentifikator(puvodni.IdRadnehoPodani), idPodani, StringComparison.OrdinalIgnoreCase);
+			return puvodni.TypPodani != JMHZTypPodaniEnum.R_Řádné && string.Equals(NormalizujTextovyIdentifikator(puvodni.IdRadnehoPodani), idPodani, StringComparison.OrdinalIgnoreCase);
 		}
 
 		private static bool JeProtokolProHlaseni(JmhzProtokolKompletnostiInfo protokol, JMHZHlaseni hlaseni)

@@ -86,12 +86,12 @@ namespace Alvilia.Aplikace
             // type whose state is not Stornovano.
             bool jeStornoTyp = mameHlaseni &&
                                JeTypPodaniRadne(this.FocusedDataObject.TypPodani) &&
-                               this.FocusedDataObject.Stav != JMHZStavHlaseniEnum.Stornovano;
+                               this.FocusedDataObject.Stav != JMHZStavHlaseniEnum.Stornováno;
 
             bool mozeVytvoritOpravneHlaseni = mameHlaseni &&
                                               (JeTypPodaniRadne(this.FocusedDataObject.TypPodani) ||
                                                JeTypPodaniOpravne(this.FocusedDataObject.TypPodani)) &&
-                                              this.FocusedDataObject.Stav != JMHZStavHlaseniEnum.Stornovano;
+                                              this.FocusedDataObject.Stav != JMHZStavHlaseniEnum.Stornováno;
 
             if (this.tlacitkoOtevritXmlVJmhz != null)
             {
@@ -133,7 +133,7 @@ namespace Alvilia.Aplikace
             // the new correction builds on the newest state rather than the original.
             var zdrojoveHlaseni = this.NajdiZdrojoveHlaseniProOpravnePodani();
 
-            await this.OtevriHlaseniVJmhz(JMHZTypPodaniEnum.Opravne, false, true, zdrojoveHlaseni);
+            await this.OtevriHlaseniVJmhz(JMHZTypPodaniEnum.O_Opravné, false, true, zdrojoveHlaseni);
         }
 
         private async void TlacitkoStornovatHlaseni_Clicked(object sender, EventArgs e)
@@ -142,13 +142,13 @@ namespace Alvilia.Aplikace
 
             // Only the exact Radne value passes here, while the menu enables cancelling for any
             // type whose name starts with "R_".
-            if (this.FocusedDataObject.TypPodani != JMHZTypPodaniEnum.Radne) return;
+            if (this.FocusedDataObject.TypPodani != JMHZTypPodaniEnum.R_Řádné) return;
 
             if (!this.JeHlaseniOdeslaneProNavazujiciPodani()) return;
 
 
             // A cancellation opens only the header (jenHlavicka), since it carries no form data.
-            await this.OtevriHlaseniVJmhz(JMHZTypPodaniEnum.Storno, true);
+            await this.OtevriHlaseniVJmhz(JMHZTypPodaniEnum.S_Storno, true);
 
         }
 

@@ -264,7 +264,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 UlozJmhzHlaseni(
                     document,
                     JMHZZpusobOdeslaniEnum.VREP,
-                    JMHZStavHlaseniEnum.Odeslano,
+                    JMHZStavHlaseniEnum.Odesláno,
                     DejNazevJmhzXmlSouboru(),
                     null,
                     odeslanaVrepZprava.Oid,
@@ -357,7 +357,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
             // A cancellation (storno) report skips the per-person form check. Every other filing
             // type must pass it before any file is written.
-            List<string> neplatneFormulare = Hlavicka?.TypPodani == TypPodaniEnum.S_Storno
+            List<string> neplatneFormulare = Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno
                 ? new List<string>()
                 : ValidujFormulareOsobSrozumitelne();
 
@@ -459,9 +459,9 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
             switch (Hlavicka?.TypPodani)
             {
-                case TypPodaniEnum.O_Opravné:
+                case JMHZTypPodaniEnum.O_Opravné:
                     return zaklad + "_Oprava";
-                case TypPodaniEnum.S_Storno:
+                case JMHZTypPodaniEnum.S_Storno:
                     return zaklad + "_Storno";
                 default:
                     return zaklad + "_Radne";
@@ -474,11 +474,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
             switch (Hlavicka?.TypPodani)
             {
-                case TypPodaniEnum.O_Opravné:
+                case JMHZTypPodaniEnum.O_Opravné:
                     // A correction note gets today's date as ddMMyyyy, so two corrections of the
                     // same period sent on different days get different notes.
                     return poznamka + " - Opravné " + DateTime.Now.ToString("ddMMyyyy");
-                case TypPodaniEnum.S_Storno:
+                case JMHZTypPodaniEnum.S_Storno:
                     return poznamka + " - Storno";
                 default:
                     return poznamka + " - Řádné";
@@ -544,8 +544,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                             // Recorded as Odeslano only when the send call reports success.
                             UlozJmhzHlaseni(
                                 document,
-                                JMHZZpusobOdeslaniEnum.DatovaSchranka,
-                                JMHZStavHlaseniEnum.Odeslano,
+                                JMHZZpusobOdeslaniEnum.Datová_schránka,
+                                JMHZStavHlaseniEnum.Odesláno,
                                 nazevSouboru,
                                 null, null, null);
 
@@ -615,7 +615,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 int.TryParse(Mesic.Data?.ToString(), out mesic);
             }
 
-            List<string> neplatneFormulare = Hlavicka?.TypPodani == TypPodaniEnum.S_Storno
+            List<string> neplatneFormulare = Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno
                 ? new List<string>()
                 : ValidujFormulareOsobSrozumitelne();
 

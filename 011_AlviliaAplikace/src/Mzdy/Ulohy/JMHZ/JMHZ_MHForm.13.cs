@@ -557,7 +557,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     // A regular submission has no reference to a regular one. For corrections and
                     // cancellations, the idPodani read from the document is stored as
                     // IdRadnehoPodani.
-                    var idRadnehoPodani = typPodani == JMHZTypPodaniEnum.RADNE ? null : idPodani;
+                    var idRadnehoPodani = typPodani == JMHZTypPodaniEnum.R_Řádné ? null : idPodani;
 
                     var hlaseni = NajdiAktualizovatelneJmhzHlaseni(space, typPodani);
                     var noveHlaseni = hlaseni == null;
@@ -589,7 +589,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     hlaseni.DatumVygenerovani = DateTime.Now;
                     // The send date is set only in the sent state. An updated record in another
                     // state keeps its previous send date.
-                    if (stav == JMHZStavHlaseniEnum.ODESLANE)
+                    if (stav == JMHZStavHlaseniEnum.Odesláno)
                         hlaseni.DatumOdeslani = DateTime.Now;
                     hlaseni.CorrelationID = correlationId;
                     hlaseni.PocetFormularu = DejJmhzIntHlavickaHodnotu(document, "formularePocetCelkem");
@@ -615,7 +615,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
                     // A sent cancellation marks the referenced regular submission as cancelled in
                     // the same session, so both are saved together.
-                    if (typPodani == JMHZTypPodaniEnum.STORNO && stav == JMHZStavHlaseniEnum.ODESLANE)
+                    if (typPodani == JMHZTypPodaniEnum.S_Storno && stav == JMHZStavHlaseniEnum.Odesláno)
                         OznacRadneHlaseniJakoStornovane(space, idRadnehoPodani);
 
                     // Employee entries are rebuilt before the save so that they are committed in
@@ -649,7 +649,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // therefore leaves the record with no employee entries.
             OdstranStareJmhzHlaseniZamestnancu(hlaseni);
 
-            if (hlaseni.TypPodani == JMHZTypPodaniEnum.STORNO)
+            if (hlaseni.TypPodani == JMHZTypPodaniEnum.S_Storno)
                 return;
 
             if (FormulareBezPriznaku == null || FormulareBezPriznaku.Count == 0)

@@ -205,12 +205,12 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
 
             var radne = prostor.Session.Query<JMHZHlaseni>()
-                .Where(x => x.TypPodani == JMHZTypPodaniEnum.Radne && x.IdPodani == idRadnehoPodani)
+                .Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné && x.IdPodani == idRadnehoPodani)
                 .FirstOrDefault();
 
             if (radne != null)
             {
-                radne.Stav = JMHZStavHlaseniEnum.Stornovano;
+                radne.Stav = JMHZStavHlaseniEnum.Stornováno;
             }
         }
 
@@ -220,14 +220,14 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         /// </summary>
         private static bool ExistujeRadneJmhzHlaseni(DatovyProstor<JMHZHlaseni> prostor, JMHZTypPodaniEnum typPodani, int rok, int mesic, string variabilniSymbol)
         {
-            if (typPodani != JMHZTypPodaniEnum.Radne)
+            if (typPodani != JMHZTypPodaniEnum.R_Řádné)
             {
                 return false;
             }
 
             var dotaz = prostor.Session.Query<JMHZHlaseni>()
-                .Where(x => x.TypPodani == JMHZTypPodaniEnum.Radne)
-                .Where(x => x.Stav != JMHZStavHlaseniEnum.Stornovano)
+                .Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné)
+                .Where(x => x.Stav != JMHZStavHlaseniEnum.Stornováno)
                 .Where(x => x.Rok == rok && x.Mesic == mesic);
 
             // With an empty variable symbol the check spans the whole period, which is stricter
@@ -310,7 +310,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             // A cancellation carries no person forms, so the period of loaded forms does not
             // matter.
-            if (Hlavicka?.TypPodani == TypPodaniEnum.S_Storno)
+            if (Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno)
             {
                 return true;
             }
@@ -334,7 +334,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
 
             // Only a regular filing is blocked once sent; other types always pass this check.
-            if (Hlavicka?.TypPodani != TypPodaniEnum.S_Dorucenim)
+            if (Hlavicka?.TypPodani != JMHZTypPodaniEnum.R_Řádné)
             {
                 return false;
             }
@@ -343,7 +343,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             {
                 var hlaseni = prostor.Session.GetObjectByKey<JMHZHlaseni>(nacteneJmhzHlaseniOid);
                 return hlaseni != null
-                    && hlaseni.TypPodani == JMHZTypPodaniEnum.Radne
+                    && hlaseni.TypPodani == JMHZTypPodaniEnum.R_Řádné
                     && hlaseni.DatumOdeslani != null;
             }
         }
@@ -360,7 +360,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 return false;
             }
 
-            if (Hlavicka?.TypPodani != TypPodaniEnum.S_Dorucenim)
+            if (Hlavicka?.TypPodani != JMHZTypPodaniEnum.R_Řádné)
             {
                 return false;
             }
@@ -382,8 +382,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             using (var prostor = new DatovyProstor<JMHZHlaseni>())
             {
                 IQueryable<JMHZHlaseni> dotaz = prostor.Session.Query<JMHZHlaseni>()
-                    .Where(x => x.TypPodani == JMHZTypPodaniEnum.Radne)
-                    .Where(x => x.Stav != JMHZStavHlaseniEnum.Stornovano)
+                    .Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné)
+                    .Where(x => x.Stav != JMHZStavHlaseniEnum.Stornováno)
                     .Where(x => x.Rok == rokHlaseni && x.Mesic == mesicHlaseni);
 
                 if (nacteneJmhzHlaseniOid > 0)
@@ -504,11 +504,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             switch (typPodaniKod)
             {
                 case "O":
-                    return JMHZTypPodaniEnum.Opravne;
+                    return JMHZTypPodaniEnum.O_Opravné;
                 case "S":
-                    return JMHZTypPodaniEnum.Storno;
+                    return JMHZTypPodaniEnum.S_Storno;
                 default:
-                    return JMHZTypPodaniEnum.Radne;
+                    return JMHZTypPodaniEnum.R_Řádné;
             }
         }
 
@@ -519,7 +519,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         /// </summary>
         private static int VypocitejPoradiOpravy(DatovyProstor prostor, JMHZTypPodaniEnum typPodani, int rok, int mesic, string variabilniSymbol, string idRadnehoPodani)
         {
-            if (typPodani == JMHZTypPodaniEnum.Radne)
+            if (typPodani == JMHZTypPodaniEnum.R_Řádné)
             {
                 return 0;
             }
@@ -527,7 +527,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             if (!string.IsNullOrWhiteSpace(idRadnehoPodani))
             {
                 int poradi = prostor.Session.Query<JMHZHlaseni>()
-                    .Where(x => x.TypPodani != JMHZTypPodaniEnum.Radne)
+                    .Where(x => x.TypPodani != JMHZTypPodaniEnum.R_Řádné)
                     .Where(x => x.IdRadnehoPodani == idRadnehoPodani)
                     .Count();
 
@@ -538,7 +538,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // symbol; an empty symbol counts every non-regular filing of that month.
             int fallbackPoradi = prostor.Session.Query<JMHZHlaseni>()
                 .Where(x => x.Rok == rok && x.Mesic == mesic)
-                .Where(x => x.TypPodani != JMHZTypPodaniEnum.Radne)
+                .Where(x => x.TypPodani != JMHZTypPodaniEnum.R_Řádné)
                 .Where(x => string.IsNullOrEmpty(variabilniSymbol) || x.VariabilniSymbol == variabilniSymbol)
                 .Count();
 

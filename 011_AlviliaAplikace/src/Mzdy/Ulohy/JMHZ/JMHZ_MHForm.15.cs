@@ -329,17 +329,17 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             return datum.Value.Date.ToString("yyyy-MM-dd");
         }
 
-        private static string DejTypPodaniKod(TypPodaniEnum typPodani)
+        private static string DejTypPodaniKod(JMHZTypPodaniEnum typPodani)
         {
             switch (typPodani)
             {
-                case TypPodaniEnum.R_Řádné:
+                case JMHZTypPodaniEnum.R_Řádné:
                     return "R";
 
-                case TypPodaniEnum.O_Opravné:
+                case JMHZTypPodaniEnum.O_Opravné:
                     return "O";
 
-                case TypPodaniEnum.S_Storno:
+                case JMHZTypPodaniEnum.S_Storno:
                     return "S";
 
                 // Any value not listed maps to R, matching the default used for form types.

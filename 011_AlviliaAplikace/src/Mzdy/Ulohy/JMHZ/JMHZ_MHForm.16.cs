@@ -218,7 +218,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             // A cancelling (storno) filing carries only the vendor, sender and header. The
             // summary, insurance and person forms are left out.
-            var jeStorno = Hlavicka?.TypPodani == TypPodaniEnum.S_Storno;
+            var jeStorno = Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno;
 
             // XElement skips null content, so sections that return null are simply absent from the
             // output.
@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // in a single package.
             var pocetFormularuVBaliku = VypocitejPocetFormularuVBaliku();
 
-            var jeStorno = Hlavicka?.TypPodani == TypPodaniEnum.S_Storno;
+            var jeStorno = Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno;
 
             return new XElement(
                 JmhzPodaniNamespace + "hlavicka",

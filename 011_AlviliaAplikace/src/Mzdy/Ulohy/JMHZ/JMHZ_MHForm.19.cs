@@ -633,7 +633,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 return null;
             }
 
-            if (hlaseni.TypPodani == JMHZTypPodaniEnum.NZ_Radne)
+            if (hlaseni.TypPodani == JMHZTypPodaniEnum.R_Řádné)
             {
                 return hlaseni;
             }
@@ -651,7 +651,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
 
             IQueryable<JMHZHlaseni> dotaz = prostor.Session.Query<JMHZHlaseni>()
-                .Where(x => x.TypPodani == JMHZTypPodaniEnum.NZ_Radne);
+                .Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné);
 
             // Year, month and variable symbol narrow the search only when they are filled in.
             if (hlaseni.Rok > 0)
@@ -685,7 +685,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // With no type given, only a regular report may be updated.
             if (typPodani <= 0)
             {
-                return hlaseni.TypPodani == JMHZTypPodaniEnum.NZ_Radne;
+                return hlaseni.TypPodani == JMHZTypPodaniEnum.R_Řádné;
             }
 
             // An undefined type number never permits an update.
@@ -750,7 +750,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             // Only a cancelling submission changes the controls. For any other type, the button
             // state stays as it was.
-            if (Hlavicka?.TypPodani != TypPodaniEnum.S_Storno)
+            if (Hlavicka?.TypPodani != JMHZTypPodaniEnum.S_Storno)
             {
                 return;
             }

@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
     {
         /// <summary>
         /// Applies a filing type taken from an import. Zero, negative and values outside
-        /// TypPodaniEnum are ignored and leave the current header untouched.
+        /// JMHZTypPodaniEnum are ignored and leave the current header untouched.
         /// </summary>
         private void NastavTypPodaniPoImportu(int typPodani)
         {
@@ -31,12 +31,12 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
             // A cast to an enum never checks the value, so an undefined number has to be caught
             // here before it reaches the header and the editor.
-            if (!Enum.IsDefined(typeof(TypPodaniEnum), (TypPodaniEnum)typPodani))
+            if (!Enum.IsDefined(typeof(JMHZTypPodaniEnum), (JMHZTypPodaniEnum)typPodani))
             {
                 return;
             }
 
-            Hlavicka.TypPodani = (TypPodaniEnum)typPodani;
+            Hlavicka.TypPodani = (JMHZTypPodaniEnum)typPodani;
             TypPodaniKod = DejTypPodaniKod(Hlavicka.TypPodani);
             if (TypPodani != null)
             {

@@ -24,11 +24,11 @@ public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
     {
         // The editor may hold null or a non-enum value; both give an empty submission-type code
         // and leave the header type unchanged.
-        var typ = ((object)((AXDataComponent)TypPodani).Data) as TypPodaniEnum?;
+        var typ = ((object)((AXDataComponent)TypPodani).Data) as JMHZTypPodaniEnum?;
         if (typ != null)
         {
-            Hlavicka.TypPodani = (TypPodaniEnum)typ;
-            TypPodaniKod = DejTypPodaniKod((TypPodaniEnum)typ);
+            Hlavicka.TypPodani = (JMHZTypPodaniEnum)typ;
+            TypPodaniKod = DejTypPodaniKod((JMHZTypPodaniEnum)typ);
         }
         else TypPodaniKod = string.Empty;
     }
@@ -51,7 +51,7 @@ public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
         if (potlacitKontroluExistujicihoRadnehoHlaseni)
             return;
 
-        if (Hlavicka == null || Hlavicka.TypPodani != TypPodaniEnum.radne)
+        if (Hlavicka == null || Hlavicka.TypPodani != JMHZTypPodaniEnum.R_Řádné)
             return;
 
         var rok = DejAktualniRokHlaseni();

@@ -58,7 +58,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             #region Podle druhu podání vykreslí controls
             // A cancellation report loads no data: the select button is disabled, the action
             // buttons are set and null is returned.
-            if (Hlavicka?.TypPodani == TypPodaniEnum.S_Storno)
+            if (Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno)
             {
                 if (TlacitkoVybrat != null)
                 {

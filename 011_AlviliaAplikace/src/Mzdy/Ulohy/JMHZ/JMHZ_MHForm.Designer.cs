@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             TypPodani.Caption = "Typ PP";
             TypPodani.AlwaysEditable = false;
             TypPodani.Enabled = false;
-            var enumValues6 = Enum.GetValues(typeof(TypPodaniEnum));
+            var enumValues6 = Enum.GetValues(typeof(JMHZTypPodaniEnum));
             foreach (var enumValue in enumValues6)
             {
                 TypPodani.Items.Add(enumValue);
