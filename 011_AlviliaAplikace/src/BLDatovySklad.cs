@@ -1176,11 +1176,11 @@ namespace Alvilia.Aplikace
 					// depends on equal-length codes.
 					if (String.Compare(lastpoz, "50") < 0)
 					{
-						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Prijem;
+						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Příjem;
 					}
 					else
 					{
-						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Vydej;
+						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Výdej;
 
 					}
 					dps.Add(lastpoz, dp);
@@ -1193,7 +1193,7 @@ namespace Alvilia.Aplikace
 				dp = new DS_DruhPohybu(uow);
 				dp.Kod = "";
 				dp.Nazev = "bez druhu pohybu";
-				dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Prijem;
+				dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Příjem;
 				dps.Add("", dp);
 				dp.Save();
 			}
@@ -1914,11 +1914,11 @@ namespace Alvilia.Aplikace
 					dp.Kod = lastDruhPohybu;
 					if (String.Compare(lastDruhPohybu, "50") < 0)
 					{
-						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Prijem;
+						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Příjem;
 					}
 					else
 					{
-						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Vydej;
+						dp.SmerPohybu = DS_SmerPohybuProduktuEnum.Výdej;
 
 					}
 					dpss.Add(lastDruhPohybu, dp);

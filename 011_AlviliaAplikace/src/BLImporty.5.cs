@@ -36,7 +36,7 @@ namespace Alvilia.Aplikace
 				return false;
 			}
 
-			zmena.DruhDokladu = DruhZmenovehoDokladuMajetkuEnum.Zarazeni;
+			zmena.DruhDokladu = DruhZmenovehoDokladuMajetkuEnum.Zařazení;
 
 			zmena.Datum = StavKeDni;
 

@@ -242,11 +242,11 @@ public partial class BLImporty
 
                                 if (lcTypUctu == "A")
                                 {
-                                    lnTypUctu = TypUctuEnum.Aktivni;
+                                    lnTypUctu = TypUctuEnum.Aktivní;
                                 }
                                 else if (lcTypUctu == "P")
                                 {
-                                    lnTypUctu = TypUctuEnum.Pasivni;
+                                    lnTypUctu = TypUctuEnum.Pasivní;
                                 }
                                 else if (lcTypUctu == "AP")
                                 {
@@ -270,7 +270,7 @@ public partial class BLImporty
                                 }
                                 else if (lcTypUctu == "U")
                                 {
-                                    lnTypUctu = TypUctuEnum.Uzaverkovy;
+                                    lnTypUctu = TypUctuEnum.Uzávěrkový;
                                 }
                                 else if (lcTypUctu == "PO")
                                 {
@@ -299,7 +299,7 @@ public partial class BLImporty
                                 }
                                 else if (lcUcet.Substring(0, 2).ToUpper() == "70" || lcUcet.Substring(0, 2).ToUpper() == "71")
                                 {
-                                    lnTypUctu = TypUctuEnum.Uzaverkovy;
+                                    lnTypUctu = TypUctuEnum.Uzávěrkový;
                                 }
                                 else if (lcUcet.Substring(0, 2).ToUpper() == "75")
                                 {

@@ -293,7 +293,7 @@ namespace Alvilia.Aplikace
 
                     switch (xPairingType)
                     {
-                        case TypParovaniProduktuEnum.Ean:
+                        case TypParovaniProduktuEnum.EAN:
                             var hashSetEan = dp.Query<Produkt>()
                                 .ToDictionary(x => x.EAN);
 

@@ -265,7 +265,7 @@ public partial class BLOpravyDat
                         doplnuzaver.VypoctenyOdpisy = true;
                         doplnuzaver.Zuctovano = true;
                         doplnuzaver.UzaverkaDokoncena = true;
-                        doplnuzaver.Stav = StavUzaverkyMajetkuEnum.Uzavreno;
+                        doplnuzaver.Stav = StavUzaverkyMajetkuEnum.Uzavřeno;
                         doplnuzaver.Save();
                         prvni.PredchoziUzaverka = doplnuzaver;
                         prvni.Save();

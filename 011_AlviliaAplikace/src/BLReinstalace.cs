@@ -63,14 +63,14 @@ namespace Alvilia.Aplikace
             using (AXSpace uow = new DatovyProstor())
             {
 
-                StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavNabidky nabPodbtvrzeno = new StavNabidky(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavNabidkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaObjednavku, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
-                StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednano, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
+                StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednáno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
-                StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvatKzaplaceni, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
@@ -80,16 +80,16 @@ namespace Alvilia.Aplikace
                 StavObjednavkyDosle stObDPVybaveno = new StavObjednavkyDosle(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavObjednavkyDosle stObDStornovano = new StavObjednavkyDosle(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
-                StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyVystavene stOVPotvrzeno = new StavObjednavkyVystavene(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyVystavene stOVPCekaniNaZboží = new StavObjednavkyVystavene(uow) { Nazev = "Potvrzeno", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyVystavene stOVPVybaveno = new StavObjednavkyVystavene(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
-                StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnit, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
-                StavDodacihoListu stDNaCeste = new StavDodacihoListu(uow) { Nazev = "Na cestě", SystemovyStav = SystemoveStavyDLEnum.NaCeste, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
+                StavDodacihoListu stDNaCeste = new StavDodacihoListu(uow) { Nazev = "Na cestě", SystemovyStav = SystemoveStavyDLEnum.NaCestě, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
                 StavDodacihoListu stDKeFakturaci = new StavDodacihoListu(uow) { Nazev = "K fakturaci", SystemovyStav = SystemoveStavyDLEnum.KeFakturaci, Barva = AplikaceHelper.FromArgb(255, 192, 128) };
                 StavDodacihoListu stDKZaplaceni = new StavDodacihoListu(uow) { Nazev = "K zaplacení", SystemovyStav = SystemoveStavyDLEnum.Kzaplaceni, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavDodacihoListu stDVybaveno = new StavDodacihoListu(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyDLEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
@@ -104,13 +104,13 @@ namespace Alvilia.Aplikace
 
 
 
-                DruhPohybuBanky druhbanky21 = new DruhPohybuBanky(uow) { Kod = "21", Nazev = "Úhrada pohledávky", Strana = StranaBankovniTransakceEnum.Prijem, JeUhradaSalda = true };
-                DruhPohybuBanky druhbanky41 = new DruhPohybuBanky(uow) { Kod = "41", Nazev = "Úroky", Strana = StranaBankovniTransakceEnum.Prijem, JeUhradaSalda = false };
-                DruhPohybuBanky druhbanky49 = new DruhPohybuBanky(uow) { Kod = "49", Nazev = "Jiný příjem", Strana = StranaBankovniTransakceEnum.Prijem, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky21 = new DruhPohybuBanky(uow) { Kod = "21", Nazev = "Úhrada pohledávky", Strana = StranaBankovniTransakceEnum.Příjem, JeUhradaSalda = true };
+                DruhPohybuBanky druhbanky41 = new DruhPohybuBanky(uow) { Kod = "41", Nazev = "Úroky", Strana = StranaBankovniTransakceEnum.Příjem, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky49 = new DruhPohybuBanky(uow) { Kod = "49", Nazev = "Jiný příjem", Strana = StranaBankovniTransakceEnum.Příjem, JeUhradaSalda = false };
 
-                DruhPohybuBanky druhbanky61 = new DruhPohybuBanky(uow) { Kod = "61", Nazev = "Úhrada závazku", Strana = StranaBankovniTransakceEnum.Vydej, JeUhradaSalda = true };
-                DruhPohybuBanky druhbanky81 = new DruhPohybuBanky(uow) { Kod = "81", Nazev = "Poplatky", Strana = StranaBankovniTransakceEnum.Vydej, JeUhradaSalda = false };
-                DruhPohybuBanky druhbanky89 = new DruhPohybuBanky(uow) { Kod = "89", Nazev = "Jiný výdej", Strana = StranaBankovniTransakceEnum.Vydej, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky61 = new DruhPohybuBanky(uow) { Kod = "61", Nazev = "Úhrada závazku", Strana = StranaBankovniTransakceEnum.Výdej, JeUhradaSalda = true };
+                DruhPohybuBanky druhbanky81 = new DruhPohybuBanky(uow) { Kod = "81", Nazev = "Poplatky", Strana = StranaBankovniTransakceEnum.Výdej, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky89 = new DruhPohybuBanky(uow) { Kod = "89", Nazev = "Jiný výdej", Strana = StranaBankovniTransakceEnum.Výdej, JeUhradaSalda = false };
 
                 if (!uow.Save())
                 {
@@ -231,7 +231,7 @@ namespace Alvilia.Aplikace
                 KategorieKontaktu kc22 = new KategorieKontaktu(uow);
                 kc22.TypKontaktu = dataInfoTelefon;
                 kc22.Nazev = "Telefon 2";
-                kc22.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Telefon2;
+                kc22.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Telefon_2;
 
                 KategorieKontaktu kc23 = new KategorieKontaktu(uow);
                 kc23.TypKontaktu = dataInfoTelefon;
@@ -247,7 +247,7 @@ namespace Alvilia.Aplikace
                 KategorieKontaktu kc26 = new KategorieKontaktu(uow);
                 kc26.TypKontaktu = dataInfoBankovniUcet;
                 kc26.Nazev = "Bankovní účet";
-                kc26.SystemovaKategorie = SystemoveKategorieKontaktuEnum.BankovniUcet;
+                kc26.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Bankovní_ucet;
 
                 KategorieKontaktu kc25 = new KategorieKontaktu(uow);
                 kc25.TypKontaktu = dataInfoWeb;
@@ -293,16 +293,16 @@ namespace Alvilia.Aplikace
                 #endregion
 
                 #region Stavy nabídky
-                StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavNabidky nabPodbtvrzeno = new StavNabidky(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavNabidkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaObjednavku, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
-                StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednano, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
+                StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednáno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
                 #endregion
 
                 #region Stav objednavky doslé
-                StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvatKzaplaceni, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
@@ -314,7 +314,7 @@ namespace Alvilia.Aplikace
                 #endregion
 
                 #region Stav objednávky vydané
-                StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyVystavene stOVPotvrzeno = new StavObjednavkyVystavene(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyVystavene stOVPCekaniNaZboží = new StavObjednavkyVystavene(uow) { Nazev = "Potvrzeno", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
@@ -323,9 +323,9 @@ namespace Alvilia.Aplikace
                 #endregion
 
                 #region Stav dodaciho listu
-                StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zapis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
+                StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnit, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
-                StavDodacihoListu stDNaCeste = new StavDodacihoListu(uow) { Nazev = "Na cestě", SystemovyStav = SystemoveStavyDLEnum.NaCeste, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
+                StavDodacihoListu stDNaCeste = new StavDodacihoListu(uow) { Nazev = "Na cestě", SystemovyStav = SystemoveStavyDLEnum.NaCestě, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
                 StavDodacihoListu stDKeFakturaci = new StavDodacihoListu(uow) { Nazev = "K fakturaci", SystemovyStav = SystemoveStavyDLEnum.KeFakturaci, Barva = AplikaceHelper.FromArgb(255, 192, 128) };
                 StavDodacihoListu stDKZaplaceni = new StavDodacihoListu(uow) { Nazev = "K zaplacení", SystemovyStav = SystemoveStavyDLEnum.Kzaplaceni, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavDodacihoListu stDVybaveno = new StavDodacihoListu(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyDLEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
@@ -333,7 +333,7 @@ namespace Alvilia.Aplikace
 
                 #region Příchod --- Odchod
                 TypPrichodOdchod typPchOdsmena = new TypPrichodOdchod(uow) { Nazev = "Směna", NazevPrichod = "do práce", NazevOdchod = "KONEC", Poradi = 1, Kod = "SM", DruhDoby = DruhPracovniDobyEnum.PracovniDoba, Barva = Color.ForestGreen.ToArgb() };
-                TypPrichodOdchod typPchOdobed = new TypPrichodOdchod(uow) { Nazev = "Oběd", NazevPrichod = "z oběda", NazevOdchod = "na oběd", Poradi = 2, Kod = "OB", DruhDoby = DruhPracovniDobyEnum.Prestavka, Barva = Color.DodgerBlue.ToArgb() };
+                TypPrichodOdchod typPchOdobed = new TypPrichodOdchod(uow) { Nazev = "Oběd", NazevPrichod = "z oběda", NazevOdchod = "na oběd", Poradi = 2, Kod = "OB", DruhDoby = DruhPracovniDobyEnum.Přestavka, Barva = Color.DodgerBlue.ToArgb() };
                 TypPrichodOdchod typPchOdsluzebne = new TypPrichodOdchod(uow) { Nazev = "Služebně", NazevPrichod = "z pochůzky", NazevOdchod = "na pochůzku", Poradi = 3, Kod = "SO", DruhDoby = DruhPracovniDobyEnum.PracovniDoba, Barva = Color.ForestGreen.ToArgb() };
                 TypPrichodOdchod typPchOdlekar = new TypPrichodOdchod(uow) { Nazev = "Lékař", NazevPrichod = "od lékaře", NazevOdchod = "k lékaři", Poradi = 4, Kod = "L", DruhDoby = DruhPracovniDobyEnum.Absence, Barva = AplikaceHelper.FromArgb(255, 51, 51) };
                 TypPrichodOdchod typPchOdnemoc = new TypPrichodOdchod(uow) { Nazev = "Nemoc", NazevPrichod = "nemoc", NazevOdchod = "nemoc", Poradi = 5, Kod = "N", DruhDoby = DruhPracovniDobyEnum.Absence, Barva = AplikaceHelper.FromArgb(255, 51, 51) };
@@ -434,13 +434,13 @@ namespace Alvilia.Aplikace
                 #endregion
 
                 #region Druh pohybu banky
-                DruhPohybuBanky druhbanky21 = new DruhPohybuBanky(uow) { Kod = "21", Nazev = "Úhrada pohledávky", Strana = StranaBankovniTransakceEnum.Prijem, JeUhradaSalda = true };
-                DruhPohybuBanky druhbanky41 = new DruhPohybuBanky(uow) { Kod = "41", Nazev = "Úroky", Strana = StranaBankovniTransakceEnum.Prijem, JeUhradaSalda = false };
-                DruhPohybuBanky druhbanky49 = new DruhPohybuBanky(uow) { Kod = "49", Nazev = "Jiný příjem", Strana = StranaBankovniTransakceEnum.Prijem, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky21 = new DruhPohybuBanky(uow) { Kod = "21", Nazev = "Úhrada pohledávky", Strana = StranaBankovniTransakceEnum.Příjem, JeUhradaSalda = true };
+                DruhPohybuBanky druhbanky41 = new DruhPohybuBanky(uow) { Kod = "41", Nazev = "Úroky", Strana = StranaBankovniTransakceEnum.Příjem, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky49 = new DruhPohybuBanky(uow) { Kod = "49", Nazev = "Jiný příjem", Strana = StranaBankovniTransakceEnum.Příjem, JeUhradaSalda = false };
 
-                DruhPohybuBanky druhbanky61 = new DruhPohybuBanky(uow) { Kod = "61", Nazev = "Úhrada závazku", Strana = StranaBankovniTransakceEnum.Vydej, JeUhradaSalda = true };
-                DruhPohybuBanky druhbanky81 = new DruhPohybuBanky(uow) { Kod = "81", Nazev = "Poplatky", Strana = StranaBankovniTransakceEnum.Vydej, JeUhradaSalda = false };
-                DruhPohybuBanky druhbanky89 = new DruhPohybuBanky(uow) { Kod = "89", Nazev = "Jiný výdej", Strana = StranaBankovniTransakceEnum.Vydej, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky61 = new DruhPohybuBanky(uow) { Kod = "61", Nazev = "Úhrada závazku", Strana = StranaBankovniTransakceEnum.Výdej, JeUhradaSalda = true };
+                DruhPohybuBanky druhbanky81 = new DruhPohybuBanky(uow) { Kod = "81", Nazev = "Poplatky", Strana = StranaBankovniTransakceEnum.Výdej, JeUhradaSalda = false };
+                DruhPohybuBanky druhbanky89 = new DruhPohybuBanky(uow) { Kod = "89", Nazev = "Jiný výdej", Strana = StranaBankovniTransakceEnum.Výdej, JeUhradaSalda = false };
                 #endregion
 
                 if (!uow.Save())
@@ -1816,39 +1816,39 @@ namespace Alvilia.Aplikace
             // skipped.
             using (DatovyProstor uow = new DatovyProstor())
             {
-                DoplnSkupinu(uow, "01", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "02", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "03", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "04", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "05", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "06", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "01", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "02", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "03", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "04", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "05", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "06", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "07", TypUctuEnum.Cizi);
                 DoplnSkupinu(uow, "08", TypUctuEnum.Cizi);
                 DoplnSkupinu(uow, "09", TypUctuEnum.Cizi);
 
-                DoplnSkupinu(uow, "11", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "12", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "13", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "15", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "19", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "11", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "12", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "13", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "15", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "19", TypUctuEnum.Aktivní);
 
-                DoplnSkupinu(uow, "21", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "22", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "21", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "22", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "23", TypUctuEnum.Cizi);
                 DoplnSkupinu(uow, "24", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "25", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "26", TypUctuEnum.Aktivni);
-                DoplnSkupinu(uow, "29", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "25", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "26", TypUctuEnum.Aktivní);
+                DoplnSkupinu(uow, "29", TypUctuEnum.Aktivní);
 
-                DoplnSkupinu(uow, "31", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "31", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "32", TypUctuEnum.Cizi);
                 DoplnSkupinu(uow, "33", TypUctuEnum.Oboustranny);
                 DoplnSkupinu(uow, "34", TypUctuEnum.Oboustranny);
-                DoplnSkupinu(uow, "35", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "35", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "36", TypUctuEnum.Cizi);
                 DoplnSkupinu(uow, "37", TypUctuEnum.Oboustranny);
                 DoplnSkupinu(uow, "38", TypUctuEnum.Oboustranny);
-                DoplnSkupinu(uow, "39", TypUctuEnum.Aktivni);
+                DoplnSkupinu(uow, "39", TypUctuEnum.Aktivní);
 
                 DoplnSkupinu(uow, "41", TypUctuEnum.Cizi);
                 DoplnSkupinu(uow, "42", TypUctuEnum.Cizi);

@@ -98,7 +98,7 @@ namespace Alvilia.Aplikace
             bool vyfiltrovatAktivity = jeKniha && (vazbaNaAktivitu || (typeof(Aktivita).IsAssignableFrom(doFiltru.Form.DataType)));
 			if (vyfiltrovatAktivity)
 			{
-                AXNamedFilter filtrUzivatel = new AXNamedFilter(doFiltru, "podleuzivatele") { Caption = "Uživatelé", FilterOperation = AXFilterOperationEnum.OR, ImageName = "Employee", IsQuickAccess = true, CanBeSerialized = true };
+                AXNamedFilter filtrUzivatel = new AXNamedFilter(doFiltru, "podleuzivatele") { Caption = "Uživatelé", FilterOperation = AXFilterOperationEnum.Or, ImageName = "Employee", IsQuickAccess = true, CanBeSerialized = true };
 				var uzivatele = session.Query<Uzivatel>().Where(x => x.Aktivni).OrderBy(x => x.Name).Select(x => new {oid = x.Oid, jmeno = x.Name});
                 foreach (var uzivatel in uzivatele)
                 {
@@ -117,7 +117,7 @@ namespace Alvilia.Aplikace
                 if (kalendarFiltr)
                 {
                     AXNamedFilter filtrKategorie = new AXNamedFilter(doFiltru,
-                        "podlekat") {Caption ="Kategorie", FilterOperation = AXFilterOperationEnum.OR, ImageName = "Colors", IsQuickAccess = true, CanBeSerialized = false};
+                        "podlekat") {Caption ="Kategorie", FilterOperation = AXFilterOperationEnum.Or, ImageName = "Colors", IsQuickAccess = true, CanBeSerialized = false};
                     var kategorie = session.Query<KategorieAktivity>()
                         .Select(x => new { oid = x.Oid, jmeno = x.Nazev });
                     foreach (var kategorie1 in kategorie)
@@ -128,7 +128,7 @@ namespace Alvilia.Aplikace
 					vysledek.Add(filtrKategorie);
 
                     AXNamedFilter filtrTypu = new AXNamedFilter(doFiltru,
-                        "podletypu") {Caption ="Typy", FilterOperation = AXFilterOperationEnum.OR, ImageName = "Cards", IsQuickAccess = true, CanBeSerialized = false};
+                        "podletypu") {Caption ="Typy", FilterOperation = AXFilterOperationEnum.Or, ImageName = "Cards", IsQuickAccess = true, CanBeSerialized = false};
 					FiltrZaTyp<Udalost>(filtrTypu, false, doFiltru.Form.DataSpace);
                     FiltrZaTyp<Schuzka>(filtrTypu, false, doFiltru.Form.DataSpace);
                     FiltrZaTyp<TelefonniHovor>(filtrTypu, false, doFiltru.Form.DataSpace);
@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace
                     {
                         AXNamedFilter filtrPriorita = new AXNamedFilter(doFiltru,
                             "podlepriority")
-                        {Caption ="Priorita", FilterOperation = AXFilterOperationEnum.OR, ImageName = "High", IsQuickAccess = true, CanBeSerialized = false};
+                        {Caption ="Priorita", FilterOperation = AXFilterOperationEnum.Or, ImageName = "High", IsQuickAccess = true, CanBeSerialized = false};
 						filtrPriorita.Add("podletypu" + Aktivita.PrioritaEnum.Vysoka.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Vysoka), false, Aktivita.PrioritaEnum.Vysoka.ToString());
                         filtrPriorita.Add("priorita" + Aktivita.PrioritaEnum.Normalni.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Normalni), false, Aktivita.PrioritaEnum.Normalni.ToString());
                         filtrPriorita.Add("priorita" + Aktivita.PrioritaEnum.Nizka.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Nizka), false, Aktivita.PrioritaEnum.Nizka.ToString());

@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace
 				{
 					var klictypu = SupervisorKlasikCore.DejKlicDataInfa(proData.DataType);
 
-					if (proData.DataType == typeof(DodaciList) && proData.GetValue<TypDodacihoListuEnum>("Typ", TypDodacihoListuEnum.DodaciList, true) == TypDodacihoListuEnum.Prodejka)
+					if (proData.DataType == typeof(DodaciList) && proData.GetValue<TypDodacihoListuEnum>("Typ", TypDodacihoListuEnum.Dodací_list, true) == TypDodacihoListuEnum.Prodejka)
 					{
 						var sestavaProdejky = proData.GetValue<string>("Sablona.ReportProdejky.Nazev", null, true);
 						if (sestavaProdejky != null)
@@ -194,12 +194,12 @@ namespace Alvilia.Aplikace
 			if (jakoClen == "PoznamkaZapati" && data is Doklad dokladPoz)
 			{
 				// Footer and header notes are limited to those defined for this document's type.
-				info.Criteria = new BinaryOperator("TypDokladu.Oid", dokladPoz.DataInfo.Oid) & new BinaryOperator("DruhPoznamky", DruhPoznamkyVDokladuEnum.Zapati);
+				info.Criteria = new BinaryOperator("TypDokladu.Oid", dokladPoz.DataInfo.Oid) & new BinaryOperator("DruhPoznamky", DruhPoznamkyVDokladuEnum.Zápatí);
 			}
 
 			if (jakoClen == "PoznamkaZahlavi" && data is Doklad dokladPoz2)
 			{
-				info.Criteria = new BinaryOperator("TypDokladu.Oid", dokladPoz2.DataInfo.Oid) & new BinaryOperator("DruhPoznamky", DruhPoznamkyVDokladuEnum.Zahlavi);
+				info.Criteria = new BinaryOperator("TypDokladu.Oid", dokladPoz2.DataInfo.Oid) & new BinaryOperator("DruhPoznamky", DruhPoznamkyVDokladuEnum.Záhlaví);
 			}
 
 			if (jakoClen == "TypPrepravy")
@@ -373,7 +373,7 @@ namespace Alvilia.Aplikace
 							case TypParovaniProduktuEnum.KodDodavatele:
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.KodDodavatele)).ToDictionary(x => x.KodDodavatele);
 								break;
-							case TypParovaniProduktuEnum.KodVyrobce:
+							case TypParovaniProduktuEnum.Kód_výrobce:
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.KodVyrobce)).ToDictionary(x => x.KodVyrobce);
 								break;
 							case TypParovaniProduktuEnum.Nazev:

@@ -1542,7 +1542,7 @@ namespace Alvilia.Aplikace
 
                         // A cancelled invoice is kept but marked "STORNO", and all its line prices
                         // are set to zero.
-                        if (faktura.Status == InvoiceStatus.cancelled)
+                        if (faktura.Status == InvoiceStatus.Cancelled)
                         {
                             storno = true;
                             FV.Popis = "STORNO";
@@ -1740,7 +1740,7 @@ namespace Alvilia.Aplikace
                 FV.HS_Obj = faktura.OrderNumber;
                 FV.JsouCenySDPH = faktura.VatPriceMode == "with_vat";
 
-                if (faktura.Status == InvoiceStatus.cancelled)
+                if (faktura.Status == InvoiceStatus.Cancelled)
                 {
                     storno = true;
                     FV.Popis = "STORNO";

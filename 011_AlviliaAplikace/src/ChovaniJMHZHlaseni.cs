@@ -787,7 +787,7 @@ namespace Alvilia.Aplikace
 			// Only the 200 newest received messages with "DZMH" in the note are scanned; older
 			// answers are not found.
 			var kandidatniZpravy = hlaseni.Session.Query<DatovaZprava>()
-				.Where(x => x.SmerPosty == SmerPostyEnum.Prijata)
+				.Where(x => x.SmerPosty == SmerPostyEnum.Přijatá)
 				.Where(x => x.Poznamka != null && x.Poznamka.Contains("DZMH"))
 				.OrderByDescending(x => x.Dodano)
 				.Take(200)
@@ -828,7 +828,7 @@ namespace Alvilia.Aplikace
 			// The note filter runs in memory after Take(200), so the 200 limit applies before
 			// matching period and symbol.
 			var kandidatniZpravy = hlaseni.Session.Query<DatovaZprava>()
-				.Where(x => x.SmerPosty == SmerPostyEnum.Prijata)
+				.Where(x => x.SmerPosty == SmerPostyEnum.Přijatá)
 				.Where(x => x.Poznamka != null && x.Poznamka.Contains("JMHZ Protokol o kompletnosti"))
 				.OrderByDescending(x => x.Dodano)
 				.Take(200)
@@ -851,7 +851,7 @@ namespace Alvilia.Aplikace
 
 			string variabilniSymbol = hlaseni.VariabilniSymbol;
 			var kandidatniZpravy = hlaseni.Session.Query<DatovaZprava>()
-				.Where(x => x.SmerPosty == SmerPostyEnum.Prijata)
+				.Where(x => x.SmerPosty == SmerPostyEnum.Přijatá)
 				.Where(x => x.Poznamka != null && (x.Poznamka.Contains("CSSZ_JMHZ") || x.Poznamka.Contains("JMHZ") || (!string.IsNullOrWhiteSpace(variabilniSymbol) && x.Poznamka.Contains(variabilniSymbol))))
 				.OrderByDescending(x => x.Dodano)
 				.Take(200)

@@ -102,13 +102,13 @@ namespace Alvilia.Aplikace
       {
         // Only notes for the employee's document type and of the header kind are offered.
         info.Criteria = new BinaryOperator(nameof(zam.TypDokladu) + "." + nameof(DatovyObjekt.Oid), zam.DataInfo.Oid)
-                & new BinaryOperator(nameof(PoznamkaVDokladu.DruhPoznamky), DruhPoznamkyVDokladuEnum.Zahlavi);
+                & new BinaryOperator(nameof(PoznamkaVDokladu.DruhPoznamky), DruhPoznamkyVDokladuEnum.Záhlaví);
       }
       if (jakoClen == nameof(Zamestnanec.PoznamkaZapati) && data is Zamestnanec zam2)
       {
         // Same filter as for the header, but for footer notes.
         info.Criteria = new BinaryOperator(nameof(zam2.TypDokladu) + "." + nameof(DatovyObjekt.Oid), zam2.DataInfo.Oid)
-                & new BinaryOperator(nameof(PoznamkaVDokladu.DruhPoznamky), DruhPoznamkyVDokladuEnum.Zapati);
+                & new BinaryOperator(nameof(PoznamkaVDokladu.DruhPoznamky), DruhPoznamkyVDokladuEnum.Zápatí);
       }
       if (jakoClen == nameof(Zamestnanec.AktualniMesicniUdaje) && data is Zamestnanec zam3)
       {

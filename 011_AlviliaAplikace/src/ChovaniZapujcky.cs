@@ -1097,7 +1097,7 @@ namespace Alvilia.Aplikace
                                                             if (dl == null && prubeznyZDL != null)
                                                                 prubeznyZDL.DruhDokladu = DruhDokladuZapujckyEnum.VyuctovaniZapujcky;
                                                         }
-                                                        else if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Prubezne)
+                                                        else if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Průběžné)
                                                         {
                                                             DateTime dat = vysledek.Value.DatumVyuctovani ?? DateTime.Today;
                                                             dl = zapujcka.VytvorPrubeznyDL(dat, ref error);

@@ -122,11 +122,11 @@ namespace Alvilia.Aplikace
                                 // for Podsuvaha is never reached.
                                 if (cTypucetu.Substring(0, 1) == "A" && cTypucetu.Substring(0, 2) != "AP")
                                 {
-                                    cTyp = TypUctuEnum.Aktivni;
+                                    cTyp = TypUctuEnum.Aktivní;
                                 }
                                 else if (cTypucetu.Substring(0, 1) == "P")
                                 {
-                                    cTyp = TypUctuEnum.Pasivni;
+                                    cTyp = TypUctuEnum.Pasivní;
 
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "AP")

@@ -178,7 +178,7 @@ namespace Alvilia.Aplikace
                 case TypABOEnum.ASPO33:
                 case TypABOEnum.IngPl:
                 case TypABOEnum.CSOB:
-                case TypABOEnum.Citfin:
+                case TypABOEnum.CITFIN:
                 case TypABOEnum.NemeckaABOBankAustria:
                 case TypABOEnum.SantanderPl:
                 case TypABOEnum.ING:
@@ -286,7 +286,7 @@ namespace Alvilia.Aplikace
                 case TypABOEnum.GPC:
                 case TypABOEnum.ASPO33:
                 case TypABOEnum.CSOB:
-                case TypABOEnum.Citfin:
+                case TypABOEnum.CITFIN:
                 case TypABOEnum.SantanderPl:
                 case TypABOEnum.Rb_Ck:
                 case TypABOEnum.Unicredit_txt:
@@ -343,7 +343,7 @@ namespace Alvilia.Aplikace
             {
                 case TypABOEnum.CSOB:
                     return BLBanka.NactiVypisCSOB(bankovniDoklad, jmenoSouboru, ref protokol);
-                case TypABOEnum.Citfin:
+                case TypABOEnum.CITFIN:
                     return BLBanka.NactiVypisCITFIN(bankovniDoklad, jmenoSouboru, ref protokol);
                 case TypABOEnum.SantanderPl:
                     return BLBanka.NactiVypisSantanderPL(bankovniDoklad, jmenoSouboru, ref protokol);

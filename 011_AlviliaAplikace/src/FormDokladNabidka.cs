@@ -292,7 +292,7 @@ namespace Alvilia.Aplikace
             {
                 Nabidka doklad = Doklad;
                 if (doklad.SystemovyStav == SystemoveStavNabidkyEnum.Rozpracovano
-                    || doklad.SystemovyStav == SystemoveStavNabidkyEnum.Neurceno
+                    || doklad.SystemovyStav == SystemoveStavNabidkyEnum.Neurčeno
                     || doklad.SystemovyStav == SystemoveStavNabidkyEnum.Zrusit
                     || doklad.SystemovyStav == SystemoveStavNabidkyEnum.EDI_NaJihlavu
                     || doklad.SystemovyStav == SystemoveStavNabidkyEnum.EDI_NevalidniDataJSON) 

@@ -417,7 +417,7 @@ namespace Alvilia.Aplikace
                     $" {maVyuctovaniVsude}].Exists()",
 
                     Torravio.Framework.StavZapujckyEnum.MimoPujcovnu, keDniDpl, keDniDpl, ZpusobUctovaniRadkuZapujckyEnum.PeriodaVPevneSazbe,
-                    DruhProduktuEnum.Sluzba, DruhProduktuEnum.Prodej, DruhDokladuZapujckyEnum.DL,
+                    DruhProduktuEnum.Služba, DruhProduktuEnum.Prodej, DruhDokladuZapujckyEnum.DL,
                     DruhDokladuZapujckyEnum.JDL, DruhDokladuZapujckyEnum.KON));
             }
 

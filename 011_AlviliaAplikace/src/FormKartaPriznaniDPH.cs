@@ -107,13 +107,13 @@ namespace Alvilia.Aplikace
 					var typPriznaniStr = "";
 					switch (priznani.TypPriznani)
                     {
-						case TypPriznaniDPHEnum.Radne:
+						case TypPriznaniDPHEnum.Řádné:
 							typPriznaniStr = "_RAD";
 							break;
 						case TypPriznaniDPHEnum.Opravny:
 							typPriznaniStr = "_OPR";
 							break;
-						case TypPriznaniDPHEnum.Dodatecne:
+						case TypPriznaniDPHEnum.Dodatečné:
 							typPriznaniStr = "_DOD";
 							break;
 						case TypPriznaniDPHEnum.DodatecneOpravny:

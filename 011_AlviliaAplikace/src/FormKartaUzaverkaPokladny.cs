@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
         }
         else if(rozdil > 0)
         {
-          return AXInfoEnumType.warning;
+          return AXInfoEnumType.Warning;
         }
         return AXInfoEnumType.ok;
       }

@@ -47,7 +47,7 @@ namespace Alvilia.Aplikace
             tlacitkoExportu.Items.Add(tlacitkoTorravioToXmlExportu);
 
 
-            if (eshopy.Any(x => x == EshopyEnum.shoptet))
+            if (eshopy.Any(x => x == EshopyEnum.Shoptet))
             {
                 var tlacitkoTorravioToXmlShoptetExportu = new AXMenuButton(this, "shoptet");
 
@@ -397,7 +397,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         private void XmlFeedKasa_Clicked(object sender, System.EventArgs e)
         {
-            if (!DatovyProstor.Query<Eshop>().Any(x => x.Typ == EshopyEnum.MALL))
+            if (!DatovyProstor.Query<Eshop>().Any(x => x.Typ == EshopyEnum.Mall))
             {
                 SupervisorCore.ShowDialogMessage("Pro funkční export, přidejte eshop do číselníků eshopů.");
                 return;
@@ -552,7 +552,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         private void XmlFeedMall_Clicked(object sender, System.EventArgs e)
         {
-            if (!DatovyProstor.Query<Eshop>().Any(x => x.Typ == EshopyEnum.MALL))
+            if (!DatovyProstor.Query<Eshop>().Any(x => x.Typ == EshopyEnum.Mall))
             {
                 SupervisorCore.ShowDialogMessage("Pro funkční export, přidejte eshop do číselníků eshopů.");
                 return;

@@ -238,7 +238,7 @@ namespace Alvilia.Aplikace
 
                     if (cv.TisknoutVratkuJistiny)
                     {
-                        var vratkaJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VratkaJistiny);
+                        var vratkaJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Vratka_jistiny);
 
                         if (vratkaJistiny is not null)
                         {
@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace
 
                     if (cv.ZobrazitDokladJistiny)
                     {
-                        var jistinaPokladniDoklad = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VratkaJistiny)
+                        var jistinaPokladniDoklad = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Vratka_jistiny)
                             ?.Doklad as PokladniDoklad;
 
                         if (jistinaPokladniDoklad is not null)

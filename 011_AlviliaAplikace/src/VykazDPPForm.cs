@@ -980,7 +980,7 @@ namespace Alvilia.Aplikace
                             {
                                 zam.Pohlavi = "M";
                             }
-                            else if (vybranyZam.Pohlavi == PohlaviEnum.Zena)
+                            else if (vybranyZam.Pohlavi == PohlaviEnum.Žena)
                             {
                                 zam.Pohlavi = "Z";
                             }

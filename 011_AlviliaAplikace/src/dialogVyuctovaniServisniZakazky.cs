@@ -189,7 +189,7 @@ namespace Alvilia.Aplikace
 
                     if (platbaHotove != null)
                     {
-                        var platbaKarta = dl.Platby.FirstOrDefault(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Platebnikarta);
+                        var platbaKarta = dl.Platby.FirstOrDefault(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Platební_karta);
 
 
                         if (RadioZpusob.SelectedIndex == 0 || platbaKarta == null)

@@ -24,7 +24,7 @@ namespace Alvilia.Aplikace.Import
             using (DatovyProstor p = new DatovyProstor())
             {
                 KategorieKontaktu katPostovni = p.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Postovni);
-                KategorieKontaktu katSidlo = p.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Sidlo);
+                KategorieKontaktu katSidlo = p.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Sídlo);
                 // A new subject category is created on every run, so running this twice leaves two
                 // categories with this name.
                 KategorieSubjektu katSFakturacni = new KategorieSubjektu(p) { Nazev = "S fakturační adresou" };
@@ -102,7 +102,7 @@ namespace Alvilia.Aplikace.Import
                             // collection wins.
                             foreach (KontakBase kontakt in vazba.Kontakty)
                             {
-                                if (kontakt is PostovniAdresa && kontakt.Kategorie.Any(y=>y.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Sidlo))
+                                if (kontakt is PostovniAdresa && kontakt.Kategorie.Any(y=>y.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Sídlo))
                                     vazba.Sidlo = kontakt as PostovniAdresa;
 
                                 // Telefony

@@ -623,7 +623,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 UlozRegzecHlaseni(
                     xDocument,
                     REGZECZpusobOdeslaniEnum.Lokální_export,
-                    REGZECStavHlaseniEnum.Vygenerováno,
+                    REGZECStavHlaseniEnum.Vygenerovano,
                     fileName,
                     path);
 

@@ -829,7 +829,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                                 {
                                     // The report is saved as sent only when the data box call
                                     // reports success. A failed send saves nothing.
-                                    UlozRegzecHlaseni(doc!, REGZECZpusobOdeslaniEnum.DATOVA_SCHRANKA, REGZECStavHlaseniEnum.ODESLANA_DATOVA_ZPRAVA, nazevSouboru);
+                                    UlozRegzecHlaseni(doc!, REGZECZpusobOdeslaniEnum.Datova_schranka, REGZECStavHlaseniEnum.ODESLANA_DATOVA_ZPRAVA, nazevSouboru);
 
                                     SupervisorCore.ShowDialogMessage("Hlášení změn bylo odesláno.", string.Empty,
                                                                      AXDialogButtons.OK, AXDialogIcons.Info);
