@@ -51,7 +51,6 @@ namespace DevExpress.DashboardCommon
             using (var f = File.Create(fileName)) SaveToXml(f);
         }
 
-        public XDocument SaveToXDocument() => new XDocument(layout ?? new XDocument(new XElement("Dashboard")));
     }
 
     public class DashboardTitle
@@ -136,7 +135,6 @@ namespace DevExpress.DashboardCommon
     {
         public DataLoadingEventArgs(string dataSourceName) { DataSourceName = dataSourceName; }
         public string DataSourceName { get; }
-        public string DataSourceComponentName { get; set; }
         public object Data { get; set; }
     }
 

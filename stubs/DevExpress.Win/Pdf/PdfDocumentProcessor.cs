@@ -199,7 +199,6 @@ namespace DevExpress.Pdf
         public string MimeType { get; set; }
         public string Description { get; set; }
         public DateTimeOffset? CreationDate { get; set; }
-        public DateTimeOffset? ModificationDate { get; set; }
         public PdfAssociatedFileRelationship Relationship { get; set; }
     }
 
@@ -221,7 +220,6 @@ namespace DevExpress.Pdf
         public void DrawString(string text, System.Drawing.Font font, System.Drawing.Brush brush, System.Drawing.PointF point) { }
         public void AddToPageForeground(PdfPage page) { }
         public void AddToPageForeground(PdfPage page, float dpiX, float dpiY) { }
-        public void AddToPageBackground(PdfPage page) { }
         public void Dispose() { }
     }
 }
