@@ -73,19 +73,19 @@ namespace Alvilia.Aplikace
                 StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
-                StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvatKzaplaceni, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
+                StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvaKZaplacení, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
                 StavObjednavkyDosle stObDPCekaniNaPlatbu = new StavObjednavkyDosle(uow) { Nazev = "Čekání na platbu", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaPlatbu, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
                 StavObjednavkyDosle stObDPCekaniNaZbozi = new StavObjednavkyDosle(uow) { Nazev = "Čekání na zboží", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(255, 128, 128) };
                 StavObjednavkyDosle stObDPKeVybaveni = new StavObjednavkyDosle(uow) { Nazev = "K vybavení", SystemovyStav = SystemoveStavyObjednavkyEnum.KVybaveni, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyDosle stObDPVybaveno = new StavObjednavkyDosle(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
-                StavObjednavkyDosle stObDStornovano = new StavObjednavkyDosle(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
+                StavObjednavkyDosle stObDStornovano = new StavObjednavkyDosle(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
                 StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyVystavene stOVPotvrzeno = new StavObjednavkyVystavene(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyVystavene stOVPCekaniNaZboží = new StavObjednavkyVystavene(uow) { Nazev = "Potvrzeno", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyVystavene stOVPVybaveno = new StavObjednavkyVystavene(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
-                StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
+                StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
                 StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnit, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
@@ -305,12 +305,12 @@ namespace Alvilia.Aplikace
                 StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
-                StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvatKzaplaceni, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
+                StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvaKZaplacení, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
                 StavObjednavkyDosle stObDPCekaniNaPlatbu = new StavObjednavkyDosle(uow) { Nazev = "Čekání na platbu", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaPlatbu, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
                 StavObjednavkyDosle stObDPCekaniNaZbozi = new StavObjednavkyDosle(uow) { Nazev = "Čekání na zboží", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(255, 128, 128) };
                 StavObjednavkyDosle stObDPKeVybaveni = new StavObjednavkyDosle(uow) { Nazev = "K vybavení", SystemovyStav = SystemoveStavyObjednavkyEnum.KVybaveni, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyDosle stObDPVybaveno = new StavObjednavkyDosle(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
-                StavObjednavkyDosle stObDStornovano = new StavObjednavkyDosle(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
+                StavObjednavkyDosle stObDStornovano = new StavObjednavkyDosle(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
                 #endregion
 
                 #region Stav objednávky vydané
@@ -319,7 +319,7 @@ namespace Alvilia.Aplikace
                 StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyVystavene stOVPCekaniNaZboží = new StavObjednavkyVystavene(uow) { Nazev = "Potvrzeno", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyVystavene stOVPVybaveno = new StavObjednavkyVystavene(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
-                StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
+                StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
                 #endregion
 
                 #region Stav dodaciho listu

@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
             {
                 int[] objedn = rs.VychystejZkouska(null, false, true, null, true).ToArray();
                 // Also leaves out orders still in the Zalozena state.
-                e.Criteria = new InOperator("Oid", objedn) & (new BinaryOperator(nameof(ObjednavkaDosla.Stav) + "." + nameof(StavObjednavky.SystemovyStav), SystemoveStavyObjednavkyEnum.Zalozena)).Not();
+                e.Criteria = new InOperator("Oid", objedn) & (new BinaryOperator(nameof(ObjednavkaDosla.Stav) + "." + nameof(StavObjednavky.SystemovyStav), SystemoveStavyObjednavkyEnum.Zápis)).Not();
             }
             SupervisorCore.HideWaitForm();
         }
@@ -888,7 +888,7 @@ namespace Alvilia.Aplikace
                                     }
                                     else
                                     {
-                                        if (od.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrusena)
+                                        if (od.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno)
                                         {
                                             protokol += $"Překočeno - zrušena{Environment.NewLine}";
                                         }

@@ -429,7 +429,7 @@ namespace Alvilia.Aplikace
 						{
 							prepracujstring = $"Objednávka již byla odeslána ke schválení.";
 						}
-						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Stornovana)
+						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno)
 						{
 							prepracujstring = $"Objednávka byla stornována.";
 						}
@@ -452,7 +452,7 @@ namespace Alvilia.Aplikace
 
 							// Reworking a cancelled order reopens its product requests so they can
 							// be processed again.
-							if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Stornovana)
+							if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno)
 							{
 								foreach (var item in obj.PozadavkyNaProdukt)
 								{

@@ -235,7 +235,7 @@ namespace Alvilia.Aplikace
                     XElement dokumentXml = hlaseni.ExporovatVykazDoXML();
 
                     string dobiShort;
-                    if (hlaseni.TypObdobi == TypObdobíDHEnum.Mesic)
+                    if (hlaseni.TypObdobi == TypObdobíDHEnum.Měsíční)
                     {
                         dobiShort = "M";
                     }
@@ -248,25 +248,25 @@ namespace Alvilia.Aplikace
                     string typ;
                     switch (hlaseni.TypPriznani)
                     {
-                        case TypHlaseniDPHEnum.NormalniPriznani:
+                        case TypHlaseniDPHEnum.Řádné:
                             {
                                 typ = "_RAD";
                                 break;
                             }
 
-                        case TypHlaseniDPHEnum.OpravneniRiadneho:
+                        case TypHlaseniDPHEnum.Opravné:
                             {
                                 typ = "_OPR";
                                 break;
                             }
 
-                        case TypHlaseniDPHEnum.Nasledujici:
+                        case TypHlaseniDPHEnum.Následné:
                             {
                                 typ = "_NAS";
                                 break;
                             }
 
-                        case TypHlaseniDPHEnum.OpravneniNasledujiciho:
+                        case TypHlaseniDPHEnum.NáslednéOpravné:
                             {
                                 typ = "_NASOPR";
                                 break;

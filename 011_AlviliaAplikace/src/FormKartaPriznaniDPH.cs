@@ -102,7 +102,7 @@ namespace Alvilia.Aplikace
 
 					var xml = priznani.ExporovatVykazDoXML();
 					// Any period type other than month is written as Q.
-					var obdobiStr = priznani.TypObdobi == TypObdobíDHEnum.Měsíc ? "M" : "Q";
+					var obdobiStr = priznani.TypObdobi == TypObdobíDHEnum.Měsíční ? "M" : "Q";
 					// A return type not listed below leaves the suffix empty.
 					var typPriznaniStr = "";
 					switch (priznani.TypPriznani)
@@ -110,13 +110,13 @@ namespace Alvilia.Aplikace
 						case TypPriznaniDPHEnum.Řádné:
 							typPriznaniStr = "_RAD";
 							break;
-						case TypPriznaniDPHEnum.Opravny:
+						case TypPriznaniDPHEnum.Opravné:
 							typPriznaniStr = "_OPR";
 							break;
 						case TypPriznaniDPHEnum.Dodatečné:
 							typPriznaniStr = "_DOD";
 							break;
-						case TypPriznaniDPHEnum.DodatecneOpravny:
+						case TypPriznaniDPHEnum.DodatečnéOpravné:
 							typPriznaniStr = "_DODOPR";
 							break;
 					}

@@ -39,11 +39,11 @@ namespace Alvilia.Aplikace
 					var souhrne = FocusedDataObject;
 					var xml = souhrne.ExporovatVykazDoXML();
 					// Any period type other than month is written as Q.
-					var obdobiStr = souhrne.TypObdobi == TypObdobíDHEnum.Měsíc ? "M" : "Q";
+					var obdobiStr = souhrne.TypObdobi == TypObdobíDHEnum.Měsíční ? "M" : "Q";
 					var formaStr = "";
 					// Only the Nasledujici form adds a suffix. Every other form leaves the file
 					// name without one.
-					if (souhrne.FormaHlaseni == FormaSHPHEnum.Nasledujici) formaStr = "_NAS";
+					if (souhrne.FormaHlaseni == FormaSHPHEnum.Následné) formaStr = "_NAS";
 
 					// Unlike the VAT return, there is no underscore after DPH_SH. Example: year
 					// 2024, quarter 2, Nasledujici form gives DPH_SH20242Q_NAS.XML.

@@ -142,7 +142,7 @@ namespace Alvilia.Aplikace
                         {
                             doplnek = " ve zkráceném rozsahu";
                         }
-                        if (vykaz.Definice.Druh == DruhUcetnihoVykazuEnum.VzZ)
+                        if (vykaz.Definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty)
                         {
                             nazevVykazu = "VÝKAZ ZISKU A ZTRÁTY";
                             // The fiscal year may start in any month: with DatumOd 1 Jul, MesicOd

@@ -277,7 +277,7 @@ public class PodnikoveNastaveni : NastaveniBase
         {
             VychoziZpusobOdeslaniEmailuFirmyEnum? nullable = this._VychoziZpusobOdeslaniEmailu;
             if (!nullable.HasValue)
-                return !this.OdesilatEmailyPresSMTP ? VychoziZpusobOdeslaniEmailuFirmyEnum.PresEmailovehoKlienta : VychoziZpusobOdeslaniEmailuFirmyEnum.PresSmtpServer;
+                return !this.OdesilatEmailyPresSMTP ? VychoziZpusobOdeslaniEmailuFirmyEnum.PostovniKlient : VychoziZpusobOdeslaniEmailuFirmyEnum.SMTP;
             return nullable.GetValueOrDefault();
         }
         set

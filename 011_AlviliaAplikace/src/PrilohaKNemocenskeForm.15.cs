@@ -211,7 +211,7 @@ namespace Alvilia.Aplikace
                         {
                             // The data box send returns only success or failure, so no message oid
                             // or correlation ID is stored for this route.
-                            UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.ViaDS, NemocenskeHlaseniStavEnum.Odeslano, nazevSouboru, nemocenskaOid, null, prilohaOid); // Send does not return Correlation ID
+                            UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.Datova_schranka, NemocenskeHlaseniStavEnum.Odeslano, nazevSouboru, nemocenskaOid, null, prilohaOid); // Send does not return Correlation ID
                             SupervisorCore.ShowDialogMessage("Hlášení bylo odesláno.", String.Empty, AXDialogButtons.OK, AXDialogIcons.Warning);
                         }
                         else
@@ -299,7 +299,7 @@ namespace Alvilia.Aplikace
                 var prilohaOid = UlozDataAVratPrilohuOid(nemocenskaOid);
                 // The full saved path is kept so the exported file can be found from the
                 // submission record.
-                UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.XMLExport, NemocenskeHlaseniStavEnum.Exportovano, nazevSouboru, nemocenskaOid, plnaCesta, prilohaOid);
+                UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.Pouze_ulozeno, NemocenskeHlaseniStavEnum.Exportovano, nazevSouboru, nemocenskaOid, plnaCesta, prilohaOid);
                 SupervisorCore.ShowDialogMessage("XML soubor uložen do odresáře " + cesta, String.Empty, AXDialogButtons.OK, AXDialogIcons.Warning);
             }
         }

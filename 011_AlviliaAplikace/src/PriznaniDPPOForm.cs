@@ -457,7 +457,7 @@ namespace Alvilia.Aplikace
             string souborname = "Rozvaha.xlsx";
 
             Workbook workbook = new Workbook();
-            if (SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == TypUlozisteEnum.Sharepoint)
+            if (SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == TypUlozisteEnum.Office365)
             {
                 var soubor = this.DatovyProstor.Query<Soubor>().FirstOrDefault(x => x.CelyNazev == souborname && x.UrlAktualniVerze != null);
                 if (soubor != null)
@@ -523,7 +523,7 @@ namespace Alvilia.Aplikace
                 souborname = "Vykaz zisku a ztraty.xlsx";
 
                 workbook = new Workbook();
-                if (SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == TypUlozisteEnum.Sharepoint)
+                if (SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == TypUlozisteEnum.Office365)
                 {
                     var soubor = this.DatovyProstor.Query<Soubor>().FirstOrDefault(x => x.CelyNazev == souborname && x.UrlAktualniVerze != null);
                     if (soubor != null)

@@ -272,13 +272,13 @@ namespace Alvilia.Aplikace
                     switch (ZvolenaVarianta)
                     {
                         case "Upomínky č.1":
-                            upominka.Verze = VerzeUpominkyPohledavkyEnum.Upominka1;
+                            upominka.Verze = VerzeUpominkyPohledavkyEnum.První;
                             break;
                         case "Upomínky č.2":
-                            upominka.Verze = VerzeUpominkyPohledavkyEnum.Upominka2;
+                            upominka.Verze = VerzeUpominkyPohledavkyEnum.Druhá;
                             break;
                         case "Upomínky č.3":
-                            upominka.Verze = VerzeUpominkyPohledavkyEnum.Upominka3;
+                            upominka.Verze = VerzeUpominkyPohledavkyEnum.Třetí;
                             break;
                     }
 
@@ -367,10 +367,10 @@ namespace Alvilia.Aplikace
                     criteriaOperator &= new BinaryOperator("PosledniUpominka", 0);
                     break;
                 case "Upomínky č.2":
-                    criteriaOperator &= new BinaryOperator("PosledniUpominka", (int)VerzeUpominkyPohledavkyEnum.Upominka1);
+                    criteriaOperator &= new BinaryOperator("PosledniUpominka", (int)VerzeUpominkyPohledavkyEnum.První);
                     break;
                 case "Upomínky č.3":
-                    criteriaOperator &= new BinaryOperator("PosledniUpominka", (int)VerzeUpominkyPohledavkyEnum.Upominka2);
+                    criteriaOperator &= new BinaryOperator("PosledniUpominka", (int)VerzeUpominkyPohledavkyEnum.Druhá);
                     break;
                 default:
                     break;

@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace
             string nazevSouboru;
             // Only profit-and-loss and balance-sheet definitions have a downloadable template; any
             // other kind stops before any network call.
-            if (definice.Druh == DruhUcetnihoVykazuEnum.VzZ)
+            if (definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty)
             {
                 nazevSouboru = "VZZ DEFINICE TORRAVIO ERP.xlsx";
             }
@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
                     wb.Worksheets[0].Columns["N"].ColumnWidthInCharacters = 20d;
                     wb.Worksheets[0].Columns["P"].ColumnWidthInCharacters = 20d;
                 }
-                else if (definice.Druh == DruhUcetnihoVykazuEnum.VzZ)
+                else if (definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty)
                 {
                     wb.Worksheets[0].Columns["E"].ColumnWidthInCharacters = 55d;
                     wb.Worksheets[0].Columns["F"].ColumnWidthInCharacters = 4d;

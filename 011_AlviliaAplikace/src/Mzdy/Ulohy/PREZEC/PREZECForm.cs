@@ -110,8 +110,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
                 AlwaysEditable = true,
             };
             typAkce.DataChanged += TypAkce_DataChanged;
-            akcePredpokladanyNastup = new PrezecAkceItem(PREZECTypAkceEnum._9_Predpokladany_nastup, "9 - Předpokládaný nástup");
-            akceNenastoupil = new PrezecAkceItem(PREZECTypAkceEnum._10_Oznameni_o_nenastoupeni, "10 - Oznámení o nenastoupení");
+            akcePredpokladanyNastup = new PrezecAkceItem(PREZECTypAkceEnum.Predpokladany_nastup, "9 - Předpokládaný nástup");
+            akceNenastoupil = new PrezecAkceItem(PREZECTypAkceEnum.Nenastoupil, "10 - Oznámení o nenastoupení");
             typAkce.Items.Add(akcePredpokladanyNastup);
             typAkce.Items.Add(akceNenastoupil);
             typAkce.Data = akcePredpokladanyNastup;
@@ -376,7 +376,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
         {
             // The date checks apply only to action 9. Action 10 reports a start that did not
             // happen, so it can refer to a date on or before the filling date.
-            if (DejTypAkce() != PREZECTypAkceEnum._9_Predpokladany_nastup) return true;
+            if (DejTypAkce() != PREZECTypAkceEnum.Predpokladany_nastup) return true;
 
             DateTime datumVyplneni = DejDatumVyplneni().Date;
 
@@ -423,7 +423,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             // Action 10 always works on a single chosen employee. AktualizujPovoleniVyberu also
             // forces the radio back to index 0 in that case, so the date range is never used for
             // it.
-            if (akce == PREZECTypAkceEnum._10_Oznameni_o_nenastoupeni || druhVyberu == null || druhVyberu.SelectedIndex == 0)
+            if (akce == PREZECTypAkceEnum.Nenastoupil || druhVyberu == null || druhVyberu.SelectedIndex == 0)
             {
                 Zamestnanec zamestnanec = zamestnanecHledacek?.Data as Zamestnanec;
                 if (zamestnanec == null)
@@ -470,7 +470,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             // creates new form IDs. Action 10 must reuse the ID of an earlier action 9
             // pre-registration with the same variable symbol. If none is found, the ID is null,
             // and Validuj reports that the pre-registration is missing.
-            string idFormulare = akce == PREZECTypAkceEnum._9_Predpokladany_nastup
+            string idFormulare = akce == PREZECTypAkceEnum.Predpokladany_nastup
                 ? Guid.NewGuid().ToString().ToUpperInvariant()
                 : PREZECPravidla.NajdiPredregistraciProNenastoupeni(zamestnanec.PREZECPodani, DejAktualniVariabilniSymbol())?.IdFormulare;
 
@@ -515,7 +515,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             document.Save(cesta);
             // The file is written first and then recorded. If recording fails, UlozPrezecHlaseni
             // only shows a message, so the saved file stays on disk without a record.
-            UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum._3_XML_soubor, PREZECStavHlaseniEnum._0_Vygenerovano, nazevSouboru, cesta);
+            UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum.Pouze_ulozeno, PREZECStavHlaseniEnum.Vygenerovano, nazevSouboru, cesta);
             SupervisorCore.ShowDialogMessage("XML dokument uložen do " + cesta, "", AXDialogButtons.Ok, AXDialogIcons.Info);
         }
 
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             VrepZpravaReference novaZprava = NajdiNovouVrepZpravu(posledniOid, poznamka);
             if (novaZprava != null)
             {
-                UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum._1_VREP, PREZECStavHlaseniEnum._1_Odeslano, DejNazevSouboru(), null, novaZprava.Oid, novaZprava.CorrelationID);
+                UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum.VREP, PREZECStavHlaseniEnum.Odeslano, DejNazevSouboru(), null, novaZprava.Oid, novaZprava.CorrelationID);
             }
         }
 
@@ -573,7 +573,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
                 {
                     // Only a successful send is recorded. A failed send leaves no PREZEC record at
                     // all.
-                    UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum._2_DATOVKA, PREZECStavHlaseniEnum._1_Odeslano, nazevSouboru);
+                    UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum.Datova_schranka, PREZECStavHlaseniEnum.Odeslano, nazevSouboru);
                     SupervisorCore.ShowDialogMessage("PREZEC byl odeslán.", "", AXDialogButtons.Ok, AXDialogIcons.Info);
                 }
                 else
@@ -639,7 +639,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
 
             // predat and the name, birth and citizenship elements are written only for action 9.
             // Action 10 carries only the birth number, the form ID and the variable symbol.
-            if (zam.TypAkce == PREZECTypAkceEnum._9_Predpokladany_nastup)
+            if (zam.TypAkce == PREZECTypAkceEnum.Predpokladany_nastup)
             {
                 employee.Add(new XAttribute("predat", DejDatum(zam.DatumNastupu)));
             }
@@ -647,7 +647,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             XElement client = new XElement(PrezecNamespace + "client",
                 new XAttribute("bno", zam.RodneCislo));
 
-            if (zam.TypAkce == PREZECTypAkceEnum._9_Predpokladany_nastup)
+            if (zam.TypAkce == PREZECTypAkceEnum.Predpokladany_nastup)
             {
                 client.Add(new XElement(PrezecNamespace + "name",
                new XAttribute("sur", zam.Prijmeni),
@@ -684,7 +684,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
                     // For action 10 an invalid ID almost always means the lookup in VytvorDto
                     // found nothing, so the message names the missing pre-registration rather than
                     // a bad ID.
-                    if (zam.TypAkce == PREZECTypAkceEnum._10_Oznameni_o_nenastoupeni) chyby.Add(popis + ": nebyla nalezena neukončená předregistrace s akcí 9 a shodným variabilním symbolem.");
+                    if (zam.TypAkce == PREZECTypAkceEnum.Nenastoupil) chyby.Add(popis + ": nebyla nalezena neukončená předregistrace s akcí 9 a shodným variabilním symbolem.");
                     else chyby.Add(popis + ": chybí platné ID formuláře.");
                 }
                 if (zam.DatumVyplneni == DateTime.MinValue) chyby.Add(popis + ": chybí datum vyplnění.");
@@ -694,7 +694,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
                 // The employer variable symbol must have 8 to 10 digits. It is the same for every
                 // row, so a bad value is reported once per employee.
                 ValidujCiselnyText(chyby, popis, zam.VariabilniSymbol, "variabilní symbol zaměstnavatele", 8, 10);
-                if (zam.TypAkce == PREZECTypAkceEnum._9_Predpokladany_nastup)
+                if (zam.TypAkce == PREZECTypAkceEnum.Predpokladany_nastup)
                 {
                     ValidujPovinneTextovePole(chyby, popis, zam.Prijmeni, "příjmení", 50);
                     ValidujPovinneTextovePole(chyby, popis, zam.Jmeno, "jméno", 50);
@@ -781,7 +781,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
                         CorrelationID = correlationId,
                     };
 
-                    if (stav == PREZECStavHlaseniEnum._1_Odeslano)
+                    if (stav == PREZECStavHlaseniEnum.Odeslano)
                     {
                         hlaseni.DatumOdeslani = DateTime.Now;
                     }
@@ -804,7 +804,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
                             Poradi = zam.Poradi,
                             IdFormulare = zam.IdFormulare,
                             RodneCislo = zam.RodneCislo,
-                            DatumNastupu = zam.TypAkce == PREZECTypAkceEnum._9_Predpokladany_nastup ? zam.DatumNastupu : null,
+                            DatumNastupu = zam.TypAkce == PREZECTypAkceEnum.Predpokladany_nastup ? zam.DatumNastupu : null,
                         };
                         hlaseni.Zamestnanci.Add(polozka);
 
@@ -879,7 +879,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
 
         private void AktualizujPovoleniVyberu()
         {
-            bool oznameniNenastoupil = DejTypAkce() == PREZECTypAkceEnum._10_Oznameni_o_nenastoupeni;
+            bool oznameniNenastoupil = DejTypAkce() == PREZECTypAkceEnum.Nenastoupil;
             // Action 10 forces employee selection and locks the radio. Setting SelectedIndex may
             // fire SelectedIndexChanged and call back into this method, which then reaches the
             // same state.
@@ -1060,7 +1060,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
 
         private PREZECTypAkceEnum DejTypAkce()
         {
-            return (typAkce?.Data as PrezecAkceItem)?.TypAkce ?? PREZECTypAkceEnum._9_Predpokladany_nastup;
+            return (typAkce?.Data as PrezecAkceItem)?.TypAkce ?? PREZECTypAkceEnum.Predpokladany_nastup;
         }
 
         private DateTime DejDatumVyplneni()
