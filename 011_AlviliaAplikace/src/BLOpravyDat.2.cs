@@ -258,7 +258,7 @@ namespace Alvilia.Aplikace
                             // renamed.
                             if (dseed.Session.Query<Zeme>().FirstOrDefault(x => x.Kod == kod) == null)
                             {
-                                Zeme z = new Zeme(dseed) { Kod = kod, Typ = MistoPlneniDPHEnum.TretiZeme, Nazev = nazev };
+                                Zeme z = new Zeme(dseed) { Kod = kod, Typ = MistoPlneniDPHEnum.MimoEU, Nazev = nazev };
                                 if (!dseed.Save())
                                     throw dseed.Exception;
                             }                                

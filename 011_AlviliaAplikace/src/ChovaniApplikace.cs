@@ -302,7 +302,7 @@ namespace Alvilia.Aplikace
                         // The VAT group must match the document's place of supply or be the
                         // Default one. This is added only when the line already belongs to a
                         // document.
-                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)radek.Doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Default));
+                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)radek.Doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                     }
 
                     info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending) };
@@ -522,7 +522,7 @@ namespace Alvilia.Aplikace
                     // Only VAT groups already valid on that date are offered, and they must match
                     // the place of supply or be Default.
                     info.Criteria = info.Criteria & new BinaryOperator("PlatnaOd", datum, BinaryOperatorType.LessOrEqual);
-                    info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Default));
+                    info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                     info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending) };
                 }
 

@@ -293,7 +293,7 @@ namespace Alvilia.Aplikace
                         {
                             info.Criteria = new BinaryOperator("NabizetProNakup", true);
                         }
-                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", dok.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neuvedeno));
+                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", dok.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                     }
                 }
                 // When an activity is mandatory and the entry has a cost centre, only activities

@@ -76,9 +76,9 @@ namespace Alvilia.Aplikace
                     // Groups with the invoice's place of supply or with no place of supply. For an
                     // EU supply with a VAT registration, also the registration's country.
                     info.Criteria &= new BinaryOperator("MistoPlneni", fak.MistoPlneni)
-                                  | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.NeuplatniSe);
+                                  | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno);
 
-                    if (fak.MistoPlneni == MistoPlneniDPHEnum.PlneniVEU && fak.RegistracekDPH != null)
+                    if (fak.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU && fak.RegistracekDPH != null)
                     {
                         info.Criteria &= new BinaryOperator("Zeme.Oid", fak.RegistracekDPH.Zeme?.Oid);
                     }
@@ -279,7 +279,7 @@ namespace Alvilia.Aplikace
                                             FV.SubjektSidlo.Obec = s_obec;
                                         }
 
-                                        FV.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne;
+                                        FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                         FV.DUZP = ddatumdoduzp;
                                         FV.EvidencniCisloDD = s_evidencnicislo;
                                         FV.Ico = s_zakzn_ico;
@@ -653,7 +653,7 @@ namespace Alvilia.Aplikace
                                                             sidlo.PSC = GetCellValue<string>(ws1.Cells[i, s_psc_index].Value);
                                                             sidlo.Obec = GetCellValue<string>(ws1.Cells[i, s_obec_index].Value);
                                                         }
-                                                        faktura.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne;
+                                                        faktura.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                                         faktura.EvidencniCisloDD = cislodokladu.ToString();
                                                         string kodProHodnotu = "PRE";
                                                         if (s_text == "H")
@@ -1068,7 +1068,7 @@ namespace Alvilia.Aplikace
                                                         FV.ProvozovnaKontaktniTelefon = GetCellValue<string>(ws.Cells[x_csv, s_telefon_index].Value);
                                                         FV.ProvozovnaKontaktniEmail = GetCellValue<string>(ws.Cells[x_csv, s_email_index].Value);
 
-                                                        FV.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne;
+                                                        FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                                         FV.EvidencniCisloDD = cislodokladuStr;
 
                                                         string koduhrady = "PRE";
@@ -1498,7 +1498,7 @@ namespace Alvilia.Aplikace
                         }
                         FV.Mena = fakturoidMena;
                         FV.KurzMeny = (float)faktura.ExchangeRate.GetValueOrDefault(1);
-                        FV.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne;
+                        FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                         FV.EvidencniCisloDD = faktura.Number;
                         
                         //Převod platebních metod na kódy způsobu úhrady
@@ -1569,7 +1569,7 @@ namespace Alvilia.Aplikace
                             // domestic or not-applicable place of supply, and validity on the
                             // invoice date. If none matches, the line has no VAT group.
                             RFV.SkupinaDPH = (from x in DPLocal.Query<SkupinaDPH>()
-                                            where x.Sazba == sazba && x.JePrenesenaDanovaPovinnost == pdp && x.JePovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.TuzemskoObecne || x.MistoPlneni == MistoPlneniDPHEnum.NeuplatniSe) && x.PlatnaOd <= FV.Datum && FV.Datum <= x.PlatnaDo
+                                            where x.Sazba == sazba && x.JePrenesenaDanovaPovinnost == pdp && x.JePovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) && x.PlatnaOd <= FV.Datum && FV.Datum <= x.PlatnaDo
                                             select x).FirstOrDefault();
                             if (pdp)
                             {
@@ -1697,7 +1697,7 @@ namespace Alvilia.Aplikace
 
                 FV.Mena = fakturoidMena;
                 FV.KurzMeny = (float)faktura.ExchangeRate.GetValueOrDefault(1);
-                FV.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne; 
+                FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko; 
                 FV.EvidencniCisloDD = faktura.Number;
 
                 //Převod platebních metod na kódy způsobu úhrady
@@ -1774,7 +1774,7 @@ namespace Alvilia.Aplikace
                     bool pdp = faktura.TransferredTaxLiability ?? false;
 
                     RFV.SkupinaDPH = (from x in DPLocal.Query<SkupinaDPH>()
-                                      where x.Sazba == sazba && x.JePrenesenaDanovaPovinnost == pdp && x.JePovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.TuzemskoObecne || x.MistoPlneni == MistoPlneniDPHEnum.NeuplatniSe) && x.PlatnaOd <= FV.Datum && FV.Datum <= x.PlatnaDo
+                                      where x.Sazba == sazba && x.JePrenesenaDanovaPovinnost == pdp && x.JePovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) && x.PlatnaOd <= FV.Datum && FV.Datum <= x.PlatnaDo
                                       select x).FirstOrDefault();
                     if (pdp)
                     {
@@ -2001,7 +2001,7 @@ namespace Alvilia.Aplikace
                                 // line carries the whole total.
                                 if (spoluctu == "T")
                                 {
-                                    FV.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne;
+                                    FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
 
                                     if (celkem12 != 0)
                                     {
@@ -2527,7 +2527,7 @@ namespace Alvilia.Aplikace
 
                                                 FV.PravniSubjektJmeno = s_dodavatel;
 
-                                                FV.MistoPlneni = MistoPlneniDPHEnum.TuzemskoObecne;
+                                                FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                                 FV.VariabilniSymbol = s_VS;
 
                                                 string koduhrady = "PRE";

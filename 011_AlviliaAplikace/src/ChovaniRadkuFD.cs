@@ -219,7 +219,7 @@ namespace Alvilia.Aplikace
                     }
                     // VAT groups must match the invoice's place of supply or be valid for the
                     // whole territory, and be valid on the chosen date.
-                    info.Criteria &= new BinaryOperator("MistoPlneni", radekFD.Faktura.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.CeleTerritorium);
+                    info.Criteria &= new BinaryOperator("MistoPlneni", radekFD.Faktura.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno);
                     info.Criteria &= new BinaryOperator("PlatnaOd", tdatum, BinaryOperatorType.LessOrEqual);
                     info.Criteria &= new BinaryOperator("PlatnaDo", tdatum, BinaryOperatorType.GreaterOrEqual);
                 }

@@ -48,7 +48,7 @@ namespace Alvilia.Aplikace
                     new DevExpress.Data.Filtering.BinaryOperator("PlatnaDo", tdatum, DevExpress.Data.Filtering.BinaryOperatorType.GreaterOrEqual);
                     if (rfv.Faktura != null)
                     {
-                        info.Criteria = info.Criteria & (new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", rfv.Faktura.MistoPlneni) | new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.CeleTerritorium));
+                        info.Criteria = info.Criteria & (new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", rfv.Faktura.MistoPlneni) | new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                         // For this place of supply the VAT group must also belong to the country
                         // of the invoice's VAT registration.
                         if (rfv.Faktura.MistoPlneni == MistoPlneniDPHEnum.DodaniSlui)

@@ -219,7 +219,7 @@ namespace Alvilia.Aplikace
 
                 // For EU VAT registration the groups are further limited to the registration's
                 // country.
-                if (nabidka.MistoPlneni == MistoPlneniDPHEnum.EÚ_RegDPH && nabidka.RegistracekDPH != null)
+                if (nabidka.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU && nabidka.RegistracekDPH != null)
                 { 
                     info.Criteria &= new BinaryOperator("Zeme.Oid", nabidka.RegistracekDPH.Zeme?.Oid);
                 }

@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace
 
                 if (radekFV.Faktura != null)
                 {
-                    info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", radekFV.Faktura.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.CeleTerritorium));
+                    info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", radekFV.Faktura.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                 }
             }
             base.NastavHledacek(info, zPrvku, jakoClen, data);

@@ -341,7 +341,7 @@ namespace Alvilia.Aplikace
                                         fakturaVystavena.DIC = hlavicka.dic; ;
                                         fakturaVystavena.PravniSubjektJmeno = hlavicka.odberatel;
 
-                                        fakturaVystavena.MistoPlneni = MistoPlneniDPHEnum.ZeZuzemiCR;
+                                        fakturaVystavena.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                         fakturaVystavena.VariabilniSymbol = hlavicka.cislo;
                                         fakturaVystavena.EvidencniCisloDD = hlavicka.cislo;
                                         string koduhrady = "PRE";

@@ -279,7 +279,7 @@ namespace Alvilia.Aplikace
                                             doklad.JsouCenySDPH = false;
                                             doklad.DesetinnychMistZaokrohleni = 2;
                                             doklad.DatumPorizeni = akt;
-                                            doklad.MistoPlneni = MistoPlneniDPHEnum.Default;
+                                            doklad.MistoPlneni = MistoPlneniDPHEnum.Neurceno;
                                             doklad.DUZP = datumFaktury;
                                             doklad.Datum = datumFaktury;
                                             Mena mena = (from x in doklad.Session.Query<Mena>() where x.Kod == XMLkodmeny select x).FirstOrDefault();

@@ -39,10 +39,10 @@ public class SynchronizaceZemeWinKlasik : SynchronizaceWinKlasik<Zeme>
             switch (typ)
             {
                 case 2:
-                    klasikObjekt.Typ = MistoPlneniDPHEnum.ZahranicnucinnoUE;
+                    klasikObjekt.Typ = MistoPlneniDPHEnum.EU;
                     break;
                 case 3:
-                    klasikObjekt.Typ = MistoPlneniDPHEnum.SchvalenoPriDovoze;
+                    klasikObjekt.Typ = MistoPlneniDPHEnum.MimoEU;
                     break;
                 default:
                     klasikObjekt.Typ = MistoPlneniDPHEnum.Tuzemsko;
