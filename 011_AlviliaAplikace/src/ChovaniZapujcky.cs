@@ -330,14 +330,14 @@ namespace Alvilia.Aplikace
         {
             string chyba = "";
             var dlVyuctovani = zapujcka.DokladyZapujcky
-                .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani)
+                .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný)
                 .OrderByDescending(x => x.KeDni)
                 .FirstOrDefault();
 
             if (dlVyuctovani == null)
             {
                 dlVyuctovani = zapujcka.DokladyZapujcky
-                    .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.PriceDL || x.DruhDokladu == DruhDokladuZapujckyEnum.ProdejZapujcky)
+                    .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_průběžný || x.DruhDokladu == DruhDokladuZapujckyEnum.DL_prodej)
                     .OrderByDescending(x => x.KeDni)
                     .FirstOrDefault();
             }
@@ -421,7 +421,7 @@ namespace Alvilia.Aplikace
                                                     // reversal.
                                                     dz.DruhDokladu = DokladZapujcky.DejDruhStorna(dlVyuctovani.DruhDokladu);
                                                     //vyvolání přepočtu zapujcky
-                                                    if (dlVyuctovani.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani && dz.Zapujcka != null)
+                                                    if (dlVyuctovani.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && dz.Zapujcka != null)
                                                     {
                                                         // Only a final settlement changes the state of the
                                                         // rental, so only then is the rental validated again
@@ -471,9 +471,9 @@ namespace Alvilia.Aplikace
         private string DejDotazNaStornoVyuctovani(DokladZapujcky dokladZapujcky, DodaciList DLvyuctovani)
         {
             string nazev = "Storno vyúčtování";
-            if (dokladZapujcky.DruhDokladu == DruhDokladuZapujckyEnum.PriceDL)
+            if (dokladZapujcky.DruhDokladu == DruhDokladuZapujckyEnum.DL_průběžný)
                 nazev = "Storno průběžného vyúčtování";
-            else if (dokladZapujcky.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani)
+            else if (dokladZapujcky.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný)
                 nazev = "Storno konečného vyúčtování";
 
             if (DLvyuctovani.Faktura != null)
@@ -584,7 +584,7 @@ namespace Alvilia.Aplikace
                                             // because only a final settlement moves the date to
                                             // the latest return.
                                             dz.DruhDokladu = DokladZapujcky.DejDruhPredStornem(dz.DruhDokladu);
-                                            if (dz.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani)
+                                            if (dz.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný)
                                                 datum = DejDatumOpravyKonecnehoVyuctovani(dz.Zapujcka, datum);
 
                                             // The data space is cancelled and the method returns
@@ -640,7 +640,7 @@ namespace Alvilia.Aplikace
                                                             SupervisorCore.ShowDialogMessage($"Nepodařilo se načíst DL do faktury.{Environment.NewLine}{chyba3}");
                                                             return;
                                                         }
-                                                        if (dz.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani)
+                                                        if (dz.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný)
                                                             UpravDatumFakturyPoOprave(faktura, datum);
 
 
@@ -648,7 +648,7 @@ namespace Alvilia.Aplikace
                                                             chyba = chyba3;
                                                     }
 
-                                                    if (dz.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani && dz.Zapujcka != null)
+                                                    if (dz.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && dz.Zapujcka != null)
                                                     {
                                                         prostor.PridejValidacniLogiku(typeof(Zapujcka));
                                                         dz.Zapujcka.ForceObjectValidation();
@@ -740,9 +740,9 @@ namespace Alvilia.Aplikace
             var druh = DokladZapujcky.DejDruhPredStornem(dokladZapujcky.DruhDokladu);
             string nazev = jeStorno ? "Oprava stornovaného vyúčtování" : "Oprava vyúčtování";
             
-            if (druh == DruhDokladuZapujckyEnum.PriceDL)
+            if (druh == DruhDokladuZapujckyEnum.DL_průběžný)
                 nazev = jeStorno ? "Oprava stornovaného průběžného vyúčtování" : "Oprava průběžného vyúčtování";
-            else if (druh == DruhDokladuZapujckyEnum.KonecneVyuctovani)
+            else if (druh == DruhDokladuZapujckyEnum.DL_konečný)
                 nazev = jeStorno ? "Oprava stornovaného konečného vyúčtování" : "Oprava konečného vyúčtování";
 
             if (fakt != null && jeStorno)
@@ -817,17 +817,17 @@ namespace Alvilia.Aplikace
             // A final settlement that still has an open line at the due date is turned into an
             // interim one. An interim or sale note whose lines were all returned by that date is
             // turned into a final one.
-            if (dz.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani && ObsahujeNeuzavreneRadkyKeDni(dz.Zapujcka, keDni))
+            if (dz.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && ObsahujeNeuzavreneRadkyKeDni(dz.Zapujcka, keDni))
             {
-                dz.DruhDokladu = DruhDokladuZapujckyEnum.PriceDL;
+                dz.DruhDokladu = DruhDokladuZapujckyEnum.DL_průběžný;
                 return true;
             }
 
-            if (dz.DruhDokladu == DruhDokladuZapujckyEnum.PriceDL || dz.DruhDokladu == DruhDokladuZapujckyEnum.ProdejZapujcky)
+            if (dz.DruhDokladu == DruhDokladuZapujckyEnum.DL_průběžný || dz.DruhDokladu == DruhDokladuZapujckyEnum.DL_prodej)
             {
                 if (JsouVsechnyRadkyUzavreneKeDni(dz.Zapujcka, keDni))
                 {
-                    dz.DruhDokladu = DruhDokladuZapujckyEnum.KonecneVyuctovani;
+                    dz.DruhDokladu = DruhDokladuZapujckyEnum.DL_konečný;
                 }
             }
 
@@ -892,13 +892,13 @@ namespace Alvilia.Aplikace
             DodaciList novyDL = null;
             switch (dz.DruhDokladu)
             {
-                case DruhDokladuZapujckyEnum.KonecneVyuctovani:
+                case DruhDokladuZapujckyEnum.DL_konečný:
                     novyDL = dz.Zapujcka.VytvorKonecnyDL(keDni, ref chyba);
                     break;
-                case DruhDokladuZapujckyEnum.ProdejZapujcky:
+                case DruhDokladuZapujckyEnum.DL_prodej:
                     novyDL = dz.Zapujcka.VytvorDLProdej(keDni, ref chyba, false);
                     break;
-                case DruhDokladuZapujckyEnum.PriceDL:
+                case DruhDokladuZapujckyEnum.DL_průběžný:
                     novyDL = OpravPrubeznyDLVyuctovani(dz, dl, keDni, ref chyba);
                     break;
                 default:
@@ -926,7 +926,7 @@ namespace Alvilia.Aplikace
             //Musíme najít předchozí průběžné vyúčtování 
             //pokud je to první, tak datum zahájení
             DateTime? odDatumu = zapujcka.DokladyZapujcky
-                .Where(x => x.Oid != dz.Oid && x.DruhDokladu == DruhDokladuZapujckyEnum.PriceDL && x.Doklad is DodaciList)
+                .Where(x => x.Oid != dz.Oid && x.DruhDokladu == DruhDokladuZapujckyEnum.DL_průběžný && x.Doklad is DodaciList)
                 .Where(x => x.KeDni == null || x.KeDni.Value.Date < keDni.Date)
                 .OrderByDescending(x => x.KeDni ?? x.Doklad.Datum)
                 .Select(x => (DateTime?)(x.KeDni ?? x.Doklad.Datum))
@@ -1072,7 +1072,7 @@ namespace Alvilia.Aplikace
                                                             // reversed interim record is turned into the final
                                                             // one so that the new note goes to its kept invoice.
                                                             // The change is undone if no note is created.
-                                                            if (!zapujcka.DokladyZapujcky.Any(x => x.DruhDokladu == DruhDokladuZapujckyEnum.KonecneVyuctovani && x.Doklad is DodaciList))
+                                                            if (!zapujcka.DokladyZapujcky.Any(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && x.Doklad is DodaciList))
                                                             {
                                                                 prubeznyZDL = zapujcka.DokladyZapujcky
                                                                     .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VyuctovaniZapujcky && x.Doklad is DodaciList)
@@ -1089,7 +1089,7 @@ namespace Alvilia.Aplikace
                                                                         prostor.Cancel();
                                                                         return;
                                                                     }
-                                                                    prubeznyZDL.DruhDokladu = DruhDokladuZapujckyEnum.KonecneVyuctovani;
+                                                                    prubeznyZDL.DruhDokladu = DruhDokladuZapujckyEnum.DL_konečný;
                                                                 }
                                                             }
 
