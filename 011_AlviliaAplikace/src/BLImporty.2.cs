@@ -177,14 +177,14 @@ namespace Alvilia.Aplikace
                         }
                     }
 
-                    DalsiCleneniProduktu dalsiCleneni = DalsiCleneniProduktu.Zadne;
+                    DalsiCleneniProduktu dalsiCleneni = DalsiCleneniProduktu.Žádné;
                     switch (props.KodDalsihoCleneni)
                     {
                         case "VÝRČÍSLA":
-                            dalsiCleneni = DalsiCleneniProduktu.VyrobniCisla;
+                            dalsiCleneni = DalsiCleneniProduktu.Výrobní_čísla;
                             break;
                         case "ŠARŽE":
-                            dalsiCleneni = DalsiCleneniProduktu.Sarze;
+                            dalsiCleneni = DalsiCleneniProduktu.Šarže;
                             break;
                     }
                     produkt.DalsiCleneni = dalsiCleneni;
@@ -465,7 +465,7 @@ namespace Alvilia.Aplikace
                     PohybProduktu pohybProduktu = new PohybProduktu(context.DatovyProstor);
                     pohybProduktu.Doklad = context.Prijemka;
                     pohybProduktu.DP = context.DpPocatecniStav;
-                    pohybProduktu.Strana = DruhPrijemVydejEnum.Prijem;
+                    pohybProduktu.Strana = DruhPrijemVydejEnum.Příjem;
                     pohybProduktu.Sklad = sklad;
                     pohybProduktu.Lokace = lokace;
                     pohybProduktu.Produkt = produkt;

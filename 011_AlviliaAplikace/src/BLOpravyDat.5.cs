@@ -1,12 +1,10 @@
 using Torravio.Framework;
 using BalikoBot;
-using DevExpress.Pdf.Native;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using System;
 using System.Data;
 using System.Linq;
-using System.Reflection.Metadata;
 using System.Windows.Forms;
 using static DevExpress.Utils.Drawing.Helpers.NativeMethods;
 

@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
                 var form = ((AXMenuItem)sender).Form as FormCiselnik;
 
                 // Pouze při editaci existujících dat
-                if (form.StavEditace != TypPraceSDatyEnum.ZmenaExistujici)
+                if (form.StavEditace != TypPraceSDatyEnum.Oprava)
                 {
                     return;
                 }
@@ -302,7 +302,7 @@ namespace Alvilia.Aplikace
                         // The VAT group must match the document's place of supply or be the
                         // Default one. This is added only when the line already belongs to a
                         // document.
-                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)radek.Doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Default));
+                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)radek.Doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                     }
 
                     info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending) };
@@ -511,7 +511,7 @@ namespace Alvilia.Aplikace
 
                     // A cash receipt offers sales VAT groups. Any other kind of cash document
                     // offers purchase VAT groups.
-                    if (radek.Doklad.DruhDokladu == DruhPokladnihoDokladuEnum.Prijem)
+                    if (radek.Doklad.DruhDokladu == DruhPokladnihoDokladuEnum.PŘÍJEM)
                     {
                         info.Criteria = new BinaryOperator("NabizetProProdej", true);
                     }
@@ -522,7 +522,7 @@ namespace Alvilia.Aplikace
                     // Only VAT groups already valid on that date are offered, and they must match
                     // the place of supply or be Default.
                     info.Criteria = info.Criteria & new BinaryOperator("PlatnaOd", datum, BinaryOperatorType.LessOrEqual);
-                    info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Default));
+                    info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", ((Doklad)doklad).MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                     info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending) };
                 }
 

@@ -192,7 +192,7 @@ namespace Alvilia.Aplikace
             {
                 if (fo.Doklad != null)
                 {
-                    if (fo.StavEditace == TypPraceSDatyEnum.Pridani || fo.StavEditace == TypPraceSDatyEnum.Oprava)
+                    if (fo.StavEditace == TypPraceSDatyEnum.Zalozeni || fo.StavEditace == TypPraceSDatyEnum.Oprava)
                     {
                         Doklad dok = (Doklad)fo.Doklad;
                         // The int? cast makes Max return null on a document with no entries
@@ -293,7 +293,7 @@ namespace Alvilia.Aplikace
                         {
                             info.Criteria = new BinaryOperator("NabizetProNakup", true);
                         }
-                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", dok.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neuvedeno));
+                        info.Criteria = info.Criteria & (new BinaryOperator("MistoPlneni", dok.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                     }
                 }
                 // When an activity is mandatory and the entry has a cost centre, only activities

@@ -178,7 +178,7 @@ namespace Alvilia.Aplikace
                         FakturaDosla doklad = rfd.Faktura;
                         if (menuitem.Form is FormEditovatelneData)
                         {
-                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Editace || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Pridavani)
+                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Oprava || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 using (DialogCasoveRozliseni dialog = new DialogCasoveRozliseni())
                                 {
@@ -219,7 +219,7 @@ namespace Alvilia.Aplikace
                     }
                     // VAT groups must match the invoice's place of supply or be valid for the
                     // whole territory, and be valid on the chosen date.
-                    info.Criteria &= new BinaryOperator("MistoPlneni", radekFD.Faktura.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.CeleTerritorium);
+                    info.Criteria &= new BinaryOperator("MistoPlneni", radekFD.Faktura.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno);
                     info.Criteria &= new BinaryOperator("PlatnaOd", tdatum, BinaryOperatorType.LessOrEqual);
                     info.Criteria &= new BinaryOperator("PlatnaDo", tdatum, BinaryOperatorType.GreaterOrEqual);
                 }

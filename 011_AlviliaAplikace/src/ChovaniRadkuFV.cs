@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using DevExpress.Utils.Extensions;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Collections.Generic;
@@ -49,7 +48,7 @@ namespace Alvilia.Aplikace
                     new DevExpress.Data.Filtering.BinaryOperator("PlatnaDo", tdatum, DevExpress.Data.Filtering.BinaryOperatorType.GreaterOrEqual);
                     if (rfv.Faktura != null)
                     {
-                        info.Criteria = info.Criteria & (new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", rfv.Faktura.MistoPlneni) | new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.CeleTerritorium));
+                        info.Criteria = info.Criteria & (new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", rfv.Faktura.MistoPlneni) | new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                         // For this place of supply the VAT group must also belong to the country
                         // of the invoice's VAT registration.
                         if (rfv.Faktura.MistoPlneni == MistoPlneniDPHEnum.DodaniSlui)
@@ -99,7 +98,7 @@ namespace Alvilia.Aplikace
                             // Rows whose group has a base document only get the read-only view.
                             if (rfv.Skupina?.Podklad == null && menuitem.Form is FormEditovatelneData)
                             {
-                                if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Editace || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Pridavani)
+                                if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Oprava || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Zalozeni)
                                 {
                                     ChovaniAplikace.OpravDataNestedAsDialog(typeof(Konfigurace), konf, menuitem);
                                     rfv.Cena = konf.CenaKonfigurace;
@@ -130,7 +129,7 @@ namespace Alvilia.Aplikace
                         FakturaVystavena doklad = rfv.Faktura;
                         if (menuitem.Form is FormEditovatelneData)
                         {
-                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Editace || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Pridavani)
+                            if (((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Oprava || ((FormEditovatelneData)menuitem.Form).StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 using (DialogCasoveRozliseni dialog = new DialogCasoveRozliseni())
                                 {

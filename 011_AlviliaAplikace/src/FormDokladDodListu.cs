@@ -3,12 +3,10 @@ using Torravio.Framework.Application;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data;
-using DevExpress.Data.Async;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
-using DevExpress.XtraExport.Helpers;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Data;
@@ -42,7 +40,7 @@ namespace Alvilia.Aplikace
             {
                 // A sales receipt that is not in the plain loaded state cannot be printed; every
                 // other case defers to the base rule.
-                return StavEditace != TypPraceSDatyEnum.NacteniOK && Doklad?.Typ == TypDodacihoListuEnum.Prodejkovy ? false : base.LzeTisknoutData;
+                return StavEditace != TypPraceSDatyEnum.Zobrazeni && Doklad?.Typ == TypDodacihoListuEnum.Prodejkovy ? false : base.LzeTisknoutData;
             }
         }
 
@@ -176,24 +174,24 @@ namespace Alvilia.Aplikace
             base.PoNacti();
             // Each loader clears its own parameter after use, so repeated PoNacti calls while
             // creating or editing do not load the same source twice.
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiObjednavky();
             }
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiVratkuPodlePuvodnihoDL();
             }
 
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 VyuctujZakazku();
             }
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 NactiZapujcku();
             }
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 var KlicZakazky = Parameters["klicZakazkyKNacteni"];
                 if (KlicZakazky != null)
@@ -340,7 +338,7 @@ namespace Alvilia.Aplikace
 
         async void tlacitkoBalikobotDrop_Clicked(object sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.NacteniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zobrazeni))
             {
                 var dl = Doklad;
                 if (dl != null)
@@ -353,7 +351,7 @@ namespace Alvilia.Aplikace
         }
         async void tlacitkoBalikobot_Clicked(object sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.NacteniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zobrazeni))
             {
                 await ChovaniDodacichlistu.PredejDopravci(Doklad);
             }
@@ -450,33 +448,33 @@ namespace Alvilia.Aplikace
             {
                 // Invoicing and carrier labels are offered only for a saved issue-type note shown
                 // in read mode.
-                tlacitkoFakturovat.Enabled = StavEditace == TypPraceSDatyEnum.NacteniOK &&
+                tlacitkoFakturovat.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
                     && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
             }
             if (tlacitkoDopravce != null)
             {
-                tlacitkoDopravce.Enabled = StavEditace == TypPraceSDatyEnum.NacteniOK &&
+                tlacitkoDopravce.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
                     && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
             }
             if (tlacitkoDopravceDrop != null)
             {
-                tlacitkoDopravceDrop.Enabled = StavEditace == TypPraceSDatyEnum.NacteniOK &&
+                tlacitkoDopravceDrop.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
                     && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
             }
             if (tlacitkoNactiZObjednavek != null)
             {
-                tlacitkoNactiZObjednavek.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoNactiZObjednavek.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (tlacitkoNactiZPrijemek != null)
             {
-                tlacitkoNactiZPrijemek.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoNactiZPrijemek.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             if (SupervisorKlasikCore.Nastaveni.DOplnitObalyNaDL && tlacitkoDoplnObaly != null)
             {
-                tlacitkoDoplnObaly.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoDoplnObaly.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
             // With this setting a sales receipt can be saved only through the payment button; the
             // save buttons are only ever switched off here, never back on.
@@ -506,13 +504,13 @@ namespace Alvilia.Aplikace
             }
             if (tlacitkoRozpisNaSarze != null)
             {
-                tlacitkoRozpisNaSarze.Enabled = StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK;
+                tlacitkoRozpisNaSarze.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
             }
         }
 
         void tlacitkoFakturovat_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.NacteniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zobrazeni)
             {
                 if (this.Doklad != null)
                 {
@@ -544,7 +542,7 @@ namespace Alvilia.Aplikace
                                 if (temp is FormDokladFakturaVystavena newForm)
                                 {
                                     newForm.KliceDodacichListuKNacteni = new[] { this.Doklad.Oid };
-                                    if (newForm.StavEditace == TypPraceSDatyEnum.VytvoreniOK)
+                                    if (newForm.StavEditace == TypPraceSDatyEnum.Zalozeni)
                                     {
                                         newForm.NactiDodaciListy();
                                     }
@@ -561,7 +559,7 @@ namespace Alvilia.Aplikace
                         if (tempIac is FormDokladFakturaVystavena newIacForm)
                         {
                             newIacForm.KliceDodacichListuKNacteni = new[] { this.Doklad.Oid };
-                            if (newIacForm.StavEditace == TypPraceSDatyEnum.VytvoreniOK)
+                            if (newIacForm.StavEditace == TypPraceSDatyEnum.Zalozeni)
                             {
                                 newIacForm.NactiDodaciListy();
                             }
@@ -575,7 +573,7 @@ namespace Alvilia.Aplikace
                         if (temp is FormDokladFakturaVystavena opravenyForm)
                         {
                             opravenyForm.KliceDodacichListuKNacteni = new[] { this.Doklad.Oid };
-                            if (opravenyForm.StavEditace == TypPraceSDatyEnum.OpraveniOK)
+                            if (opravenyForm.StavEditace == TypPraceSDatyEnum.Oprava)
                             {
                                 opravenyForm.NactiDodaciListy();
                             }
@@ -586,7 +584,7 @@ namespace Alvilia.Aplikace
         }
         void tlacitkoNactiZObjednavek_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (this.Doklad != null)
                 {
@@ -597,7 +595,7 @@ namespace Alvilia.Aplikace
         }
         void tlacitkoNactiZPrijemek_Clicked(object sender, EventArgs e)
         {
-            if (StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 if (this.Doklad != null)
                 {
@@ -608,8 +606,8 @@ namespace Alvilia.Aplikace
         }
         void tlacitkodoplneniCen_Clicked(object sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.OpraveniOK ||
-                StavEditace == TypPraceSDatyEnum.VytvoreniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Oprava ||
+                StavEditace == TypPraceSDatyEnum.Zalozeni))
             {
                 if (this.Doklad != null)
                 {
@@ -623,7 +621,7 @@ namespace Alvilia.Aplikace
         private void tlacitkoDoplnObaly_Clicked(object? sender, EventArgs e)
         {
             var mnozstviObalu = new List<CursorObalyDL>();
-            if ((StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava))
             {
                 var dl = Doklad;
                 if (dl != null)
@@ -694,7 +692,7 @@ namespace Alvilia.Aplikace
         }
         private void tlacitkoRozpisNaSarze_Clicked(object? sender, EventArgs e)
         {
-            if ((StavEditace == TypPraceSDatyEnum.VytvoreniOK || StavEditace == TypPraceSDatyEnum.OpraveniOK))
+            if ((StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava))
             {
                 var dl = Doklad;
                 if (dl != null)

@@ -1,8 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using DevExpress.Data.Extensions;
 using DevExpress.Data.Filtering;
-using DevExpress.Utils.Drawing.Layout;
 using DevExpress.XtraLayout;
 using DevExpress.XtraLayout.Utils;
 using System;
@@ -13,14 +11,12 @@ using System.Windows.Forms;
 using Alvilia.Aplikace.Forms;
 using Newtonsoft.Json;
 using Alvilia.Aplikace;
-using DevExpress.Utils.DragDrop;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.Xpo;
 using System.Runtime.InteropServices.ComTypes;
 using System.Linq.Expressions;
 using DevExpress.XtraEditors.Controls;
 using Alvilia.Aplikace.Core;
-using DevExpress.ClipboardSource.SpreadsheetML;
 using System.Runtime.CompilerServices;
 
 namespace Alvilia.Aplikace
@@ -496,7 +492,7 @@ namespace Alvilia.Aplikace
                             nDoklad.UcetniZapisy.Add(uzDAL);
                             uzDAL.Datum = datum; ;
                             uzDAL.UcetniMesic = mesic;
-                            uzDAL.Strana = StranaObratuUctuEnum.StranaDal;
+                            uzDAL.Strana = StranaObratuUctuEnum.Dal;
                             uzDAL.Ucet = UcetZaCapko;
                             uzDAL.Mena = menaUcetni;
                             uzDAL.KurzMeny = kurzVybraneMeny;
@@ -515,7 +511,7 @@ namespace Alvilia.Aplikace
                                 uzMD.Datum = datum;
                                 uzMD.Mena = menaUcetni;
                                 uzMD.UcetniMesic = mesic;
-                                uzMD.Strana = StranaObratuUctuEnum.StranaMD;
+                                uzMD.Strana = StranaObratuUctuEnum.MD;
                                 nDoklad.UcetniZapisy.Add(uzMD);
                                 uzMD.PolozkaSalda = mydp.Query<PolozkaSaldokonta>().Where(x => x.Oid == pol.PolozkaOid).FirstOrDefault();
 

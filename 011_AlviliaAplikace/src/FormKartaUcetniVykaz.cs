@@ -1,6 +1,5 @@
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using DevExpress.Data.XtraReports.Wizard.Presenters;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraRichEdit.Model;
 using System;
@@ -143,7 +142,7 @@ namespace Alvilia.Aplikace
                         {
                             doplnek = " ve zkráceném rozsahu";
                         }
-                        if (vykaz.Definice.Druh == DruhUcetnihoVykazuEnum.VzZ)
+                        if (vykaz.Definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty)
                         {
                             nazevVykazu = "VÝKAZ ZISKU A ZTRÁTY";
                             // The fiscal year may start in any month: with DatumOd 1 Jul, MesicOd
@@ -353,11 +352,11 @@ namespace Alvilia.Aplikace
             {
                 if (this.zmenitZadaniButton != null)
                 {
-                    (this.zmenitZadaniButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani) && vykaz.DatumSestaveni != null;
+                    (this.zmenitZadaniButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni) && vykaz.DatumSestaveni != null;
                 }
                 if (this.sestavitButton != null)
                 {
-                    (this.sestavitButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.sestavitButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
                 if (this.exportovatPDFButton != null)
                 {

@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
             // The button exists only after GenerujMenu has run, so this guard covers an update
             // before the menu is built.
             if (this.import is not null)
-                this.import.Enabled = StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Edit;
+                this.import.Enabled = StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava;
            
         }
         #endregion
@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace
         { 
             // Importing writes into the document, so it is refused while the form is only viewing
             // data.
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Edit)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 ObecnyUcetniDoklad ucetniDoklad = Doklad;
                 if ( ucetniDoklad is not null)
@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
         {
             base.PoNacti();
            
-            if (StavEditace == TypPraceSDatyEnum.Novy || StavEditace == TypPraceSDatyEnum.Edit)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
                 // Booking runs on every load in new or edit state, but does nothing while
                 // OidPriznaniKDph is zero.
@@ -208,7 +208,7 @@ namespace Alvilia.Aplikace
                                     uz1.Datum = datumUcto;
                                     uz1.Mena = mena;
                                     uz1.UcetniMesic = UcetniMesic;
-                                    uz1.Strana = StranaObratuUctuEnum.DAL;
+                                    uz1.Strana = StranaObratuUctuEnum.Dal;
                                     doklad.UcetniZapisy.Add(uz1);
 
                                     // Validation is switched off only while the account is
@@ -245,7 +245,7 @@ namespace Alvilia.Aplikace
                                 doklad.UcetniZapisy.Add(uz2);
                                 uz2.Datum = datumUcto;
                                 uz2.UcetniMesic = UcetniMesic;
-                                uz2.Strana = StranaObratuUctuEnum.DAL;
+                                uz2.Strana = StranaObratuUctuEnum.Dal;
                                 uz2.Ucet = ucet;
                                 uz2.Mena = mena;
                                 uz2.KurzMeny = 1;
@@ -346,7 +346,7 @@ namespace Alvilia.Aplikace
                                 uz1.Datum = datumUcto;
                                 uz1.Mena = mena;
                                 uz1.UcetniMesic = UcetniMesic;
-                                uz1.Strana = StranaObratuUctuEnum.DAL;
+                                uz1.Strana = StranaObratuUctuEnum.Dal;
                                 doklad.UcetniZapisy.Add(uz1);
                                 uz1.Ucet = ucetCelkova;
                                 uz1.Castka = celkovaUcto;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Spreadsheet;
-using DevExpress.XtraReports.Design;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraSpreadsheet;
 using Alvilia.Aplikace.Forms;
@@ -14,7 +13,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using static Alvilia.Aplikace.DetailForm;
 
 namespace Alvilia.Aplikace
 {

@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace
             string nazevSouboru;
             // Only profit-and-loss and balance-sheet definitions have a downloadable template; any
             // other kind stops before any network call.
-            if (definice.Druh == DruhUcetnihoVykazuEnum.VzZ)
+            if (definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty)
             {
                 nazevSouboru = "VZZ DEFINICE TORRAVIO ERP.xlsx";
             }
@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
                     wb.Worksheets[0].Columns["N"].ColumnWidthInCharacters = 20d;
                     wb.Worksheets[0].Columns["P"].ColumnWidthInCharacters = 20d;
                 }
-                else if (definice.Druh == DruhUcetnihoVykazuEnum.VzZ)
+                else if (definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty)
                 {
                     wb.Worksheets[0].Columns["E"].ColumnWidthInCharacters = 55d;
                     wb.Worksheets[0].Columns["F"].ColumnWidthInCharacters = 4d;
@@ -222,15 +222,15 @@ namespace Alvilia.Aplikace
             {
                 if (this.importAzureButton != null)
                 {
-                    (this.importAzureButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.importAzureButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
                 if (this.importOldButton != null)
                 {
-                    (this.importOldButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.importOldButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
                 if (this.kontrolaDefiniceButton != null)
                 {
-                    (this.kontrolaDefiniceButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.RezimSmazani);
+                    (this.kontrolaDefiniceButton as AXLink).Enabled = !(this.StavEditace == TypPraceSDatyEnum.Zobrazeni);
                 }
             }
         }

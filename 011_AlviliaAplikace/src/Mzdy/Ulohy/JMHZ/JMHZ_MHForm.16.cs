@@ -3,7 +3,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
 using System;
@@ -219,7 +218,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             // A cancelling (storno) filing carries only the vendor, sender and header. The
             // summary, insurance and person forms are left out.
-            var jeStorno = Hlavicka?.TypPodani == TypPodaniEnum.S_Storno;
+            var jeStorno = Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno;
 
             // XElement skips null content, so sections that return null are simply absent from the
             // output.
@@ -249,7 +248,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // in a single package.
             var pocetFormularuVBaliku = VypocitejPocetFormularuVBaliku();
 
-            var jeStorno = Hlavicka?.TypPodani == TypPodaniEnum.S_Storno;
+            var jeStorno = Hlavicka?.TypPodani == JMHZTypPodaniEnum.S_Storno;
 
             return new XElement(
                 JmhzPodaniNamespace + "hlavicka",

@@ -1,12 +1,10 @@
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraPrinting.Caching;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.Xpo;
@@ -33,7 +31,6 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
     using DevExpress.XtraRichEdit;
     using DevExpress.XtraRichEdit.API.Native;
-    using DevExpress.XtraRichEdit.Forms;
 
 
     public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
@@ -636,7 +633,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 return null;
             }
 
-            if (hlaseni.TypPodani == JMHZTypPodaniEnum.NZ_Radne)
+            if (hlaseni.TypPodani == JMHZTypPodaniEnum.R_Řádné)
             {
                 return hlaseni;
             }
@@ -654,7 +651,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
 
             IQueryable<JMHZHlaseni> dotaz = prostor.Session.Query<JMHZHlaseni>()
-                .Where(x => x.TypPodani == JMHZTypPodaniEnum.NZ_Radne);
+                .Where(x => x.TypPodani == JMHZTypPodaniEnum.R_Řádné);
 
             // Year, month and variable symbol narrow the search only when they are filled in.
             if (hlaseni.Rok > 0)
@@ -688,7 +685,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // With no type given, only a regular report may be updated.
             if (typPodani <= 0)
             {
-                return hlaseni.TypPodani == JMHZTypPodaniEnum.NZ_Radne;
+                return hlaseni.TypPodani == JMHZTypPodaniEnum.R_Řádné;
             }
 
             // An undefined type number never permits an update.
@@ -753,7 +750,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             // Only a cancelling submission changes the controls. For any other type, the button
             // state stays as it was.
-            if (Hlavicka?.TypPodani != TypPodaniEnum.S_Storno)
+            if (Hlavicka?.TypPodani != JMHZTypPodaniEnum.S_Storno)
             {
                 return;
             }
