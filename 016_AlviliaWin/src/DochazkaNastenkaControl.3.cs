@@ -451,7 +451,7 @@ namespace Alvilia.Win
             }
         }
 
-        public (double fond, TimeSpan evidovano, TimeSpan vykazano)? GetPrubehDochazkyData()
+        public (double fond, TimeSpan vykazano, TimeSpan prace)? GetPrubehDochazkyData()
         {
             if (gridView2.GetFocusedRow() is PracovniSmenaNast focusedrow &&
               focusedrow.SmenaOid > 0)

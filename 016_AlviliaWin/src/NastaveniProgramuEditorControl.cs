@@ -35,7 +35,7 @@ namespace Alvilia.Win
         private readonly List<SettingGroupView> settingGroups = new List<SettingGroupView>();
         private readonly List<SettingGroupDefinition> groupDefinitions = new List<SettingGroupDefinition>();
         private readonly Dictionary<SettingInfo, object> stagedValues = new Dictionary<SettingInfo, object>(SettingInfoComparer.Instance);
-        private readonly Timer searchTimer;
+        private readonly System.Windows.Forms.Timer searchTimer;
         private NastaveniProgramu component;
         private NavigationItem selectedNavigation;
         private NavigationItem searchNavigationScope;
@@ -90,7 +90,7 @@ namespace Alvilia.Win
                 ReshowDelay = 100
             };
 
-            searchTimer = new Timer
+            searchTimer = new System.Windows.Forms.Timer
             {
                 Interval = 250
             };

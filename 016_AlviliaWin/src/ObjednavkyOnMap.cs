@@ -37,7 +37,6 @@ namespace Alvilia.Win
         private DevExpress.XtraEditors.ComboBoxEdit _cboMapProvider;
 
         private Torravio.Framework.Application.AXColumnsView view;
-        private double vaha;
         private bool _isDoubleClick;
         private MapItem SelectedItem;
 

@@ -614,7 +614,7 @@ namespace Alvilia.Win
         /// The default cell is drawn first and overlays are painted on top. While data is loading,
         /// the maps may be half replaced, so no overlay is drawn.
         /// </summary>
-        private void SchedulerControl1_CustomDrawTimeCell(object sender, CustomDrawObjectEventArgs e)
+        private void SchedulerControl1_CustomDrawTimeCell(object sender, DevExpress.XtraScheduler.CustomDrawObjectEventArgs e)
         {
             e.DrawDefault();
 
@@ -712,7 +712,7 @@ namespace Alvilia.Win
             e.Handled = true;
         }
 
-        private static void PrekresliSelectedBorder(CustomDrawObjectEventArgs e)
+        private static void PrekresliSelectedBorder(DevExpress.XtraScheduler.CustomDrawObjectEventArgs e)
         {
             var bounds = new Rectangle(e.Bounds.X, e.Bounds.Y, Math.Max(0, e.Bounds.Width - 1), Math.Max(0, e.Bounds.Height - 1));
             if (bounds.Width <= 0 || bounds.Height <= 0)
