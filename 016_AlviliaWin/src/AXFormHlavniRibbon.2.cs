@@ -27,6 +27,7 @@ using Torravio.Win;
 using Torravio.Win.Controls;
 using Torravio.Framework.Application;
 using Torravio.Win.Ribbon;
+using AplikacniObjektWindows.GridView;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors.Repository;

@@ -18,6 +18,7 @@ using Torravio.Win.Ribbon;
 using Torravio.Win;
 using DevExpress.Pdf.Native;
 using System.Reflection;
+using Alvilia.Win.Forms;
 using DevExpress.XtraBars.Navigation;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
 using static Torravio.Framework.SupervisorCore;

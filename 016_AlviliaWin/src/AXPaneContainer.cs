@@ -1,5 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Torravio.Framework.Attributes;
 using Torravio.Win;
 using Torravio.Win.Containers;
 using Torravio.Win.Controls;
@@ -24,7 +25,9 @@ using DevExpress.XtraTab;
 using DevExpress.XtraTreeList.Design;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.EvidovanyMajetek;
 using Alvilia.Aplikace.Forms;
+using Alvilia.Win.Controls;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,8 @@
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Dochazka;
+using Alvilia.Aplikace.Model;
+using Alvilia.Win.Controls;
+using Alvilia.Win.Dochazka;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraExport;

@@ -16,6 +16,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Katalog.Ulohy;
+using Alvilia.Tisky;
 
 namespace Alvilia.Win
 {

@@ -1,3 +1,4 @@
+using Torravio.Data.Interface;
 using Alvilia.Aplikace;
 
 namespace Alvilia.Win

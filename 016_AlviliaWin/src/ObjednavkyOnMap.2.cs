@@ -7,6 +7,7 @@ using DevExpress.XtraGauges.Win.Gauges.Digital;
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Torravio.Framework.Core.Forms;
 using Torravio.Win;
 using System.Linq;
 using System.Threading.Tasks;

@@ -7,6 +7,7 @@ using DevExpress.Xpo;
 using DevExpress.XtraMap;
 using DevExpress.XtraMap.Drawing;
 using DevExpress.XtraReports.UI;
+using Alvilia.Komunikace.core.GoogleApi;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

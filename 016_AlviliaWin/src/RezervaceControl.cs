@@ -1,4 +1,5 @@
 using Torravio.Framework;
+using Torravio.Framework.Helper;
 using Torravio.Win;
 using DevExpress.Printing;
 using DevExpress.Utils;
@@ -17,6 +18,10 @@ using DevExpress.XtraScheduler.Services;
 using DevExpress.XtraScheduler.Services.Implementation;
 using DevExpress.XtraScheduler.Services.ViewInfoCalculator;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Reporting.Auta;
+using Alvilia.Aplikace.Reporting.Common;
+using Alvilia.Aplikace.Reporting.Common.UI;
+using Alvilia.Aplikace.Reservation;
 using Alvilia.Win.Properties;
 using System;
 using System.Collections.Generic;

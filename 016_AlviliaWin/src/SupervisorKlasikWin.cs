@@ -59,6 +59,7 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.XtraVerticalGrid;
+using Alvilia.Win.Tex;
 
 
 namespace Alvilia.Win

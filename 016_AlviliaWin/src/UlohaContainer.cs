@@ -1,5 +1,6 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
+using Alvilia.Win.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,8 +17,11 @@ using Torravio.Win.Controls;
 using Alvilia.Aplikace.Forms;
 
 
+using Torravio.Win.Components;
+using Alvilia.Win.Forms;
 
 using NameValueCollection = System.Collections.Generic.Dictionary<string, object>;
+using Alvilia.Win.Controls.DockPanels;
 using System.Collections;
 
 

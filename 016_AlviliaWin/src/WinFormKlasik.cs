@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Torravio.Win;
 using Alvilia.Aplikace;
+using Klasik.Sys;
 
 namespace Alvilia.Win;
 

@@ -1,3 +1,4 @@
+using Klasik.WinForm;
 
 namespace Alvilia.Win.Sklady
 {

@@ -4,6 +4,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Reporting;
 using System;
 using System.Drawing;
 using System.Linq;
