@@ -1,5 +1,4 @@
 using BingMapsRESTToolkit;
-using BingMapsRESTToolkit.Styles;
 using DevExpress.Utils;
 using DevExpress.Utils.Serializing;
 using DevExpress.Utils.Svg;
