@@ -12,10 +12,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraVerticalGrid.Events;
-using static Alvilia.Aplikace.Rozhlasic;
 using System.Xml.Schema;
-using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.XtraEditors.Drawing;
 using System.Security.Cryptography;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ;
