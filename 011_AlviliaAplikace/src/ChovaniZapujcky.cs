@@ -1097,7 +1097,7 @@ namespace Alvilia.Aplikace
                                                             if (dl == null && prubeznyZDL != null)
                                                                 prubeznyZDL.DruhDokladu = DruhDokladuZapujckyEnum.VyuctovaniZapujcky;
                                                         }
-                                                        else if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Prubezne)
+                                                        else if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Průběžné)
                                                         {
                                                             DateTime dat = vysledek.Value.DatumVyuctovani ?? DateTime.Today;
                                                             dl = zapujcka.VytvorPrubeznyDL(dat, ref error);
@@ -1326,7 +1326,7 @@ namespace Alvilia.Aplikace
                                                                 pokladniDoklad = zapujcka.dejPokladniDoklad(datum);
                                                                 if (pokladniDoklad != null)
                                                                 {
-                                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.VydejPokladna;
+                                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.VÝDEJ;
                                                                     zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.VratkaKauce, Doklad = pokladniDoklad, KeDni = datum });
                                                                 }
                                                             }
@@ -1552,7 +1552,7 @@ namespace Alvilia.Aplikace
                                                 pokladniDoklad = zapujcka.dejPokladniDoklad(datum);
                                                 if (pokladniDoklad != null)
                                                 {
-                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.PrijemPokladna;
+                                                    pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.PŘÍJEM;
                                                     zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.Zaloha, Doklad = pokladniDoklad, KeDni = datum });
                                                 }
                                             }

@@ -332,7 +332,7 @@ namespace Alvilia.Aplikace.Forms
             {
                // Adding into a branch is offered only when the viewer is a tree, whatever the
                // viewer mode; its click handler also does nothing for any other view type.
-               this.PridatChildMenuButton.Visible = this.Tabulka.ViewerControlType == AXViewerControlType.TreeView;
+               this.PridatChildMenuButton.Visible = this.Tabulka.ViewerControlType == AXViewerControlType.Tree;
                this.PridatChildMenuButton.Enabled = !this.ReadOnly;
             }
 
@@ -398,7 +398,7 @@ namespace Alvilia.Aplikace.Forms
             // entering editing starts from stored data and leaving it drops pending edits.
             this.ReloadData(false);
             // Acts as a toggle: read-only data goes to editing, anything else back to viewing.
-            this.StavEditace = this.ReadOnly ? TypPraceSDatyEnum.Editace : TypPraceSDatyEnum.Zobrazeni;
+            this.StavEditace = this.ReadOnly ? TypPraceSDatyEnum.Oprava : TypPraceSDatyEnum.Zobrazeni;
         }
 
         private void newAXAddMenuButton_Click(object sender, System.EventArgs e)

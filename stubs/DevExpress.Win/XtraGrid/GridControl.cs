@@ -76,7 +76,6 @@ namespace DevExpress.XtraGrid
 
         public Utils.ToolTipController ToolTipController { get; set; }
 
-        public bool UseEmbeddedNavigator { get; set; }
 
         public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
 
@@ -119,8 +118,6 @@ namespace DevExpress.XtraGrid
         }
 
         public BaseView ViewByPoint(Point pt) => mainView;
-
-        public BaseView GetViewAt(Point pt) => mainView;
 
         public void RefreshDataSource()
         {

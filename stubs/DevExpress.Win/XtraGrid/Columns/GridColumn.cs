@@ -30,7 +30,6 @@ namespace DevExpress.XtraGrid.Columns
             set => caption = value;
         }
 
-        public string CustomizationCaption { get; set; }
 
         public string ToolTip { get; set; }
 
@@ -181,8 +180,6 @@ namespace DevExpress.XtraGrid.Columns
         public Type UnboundDataType { get; set; }
 
         protected virtual void OnFilterGroupingChanged() { }
-
-        public string GetTextCaption() => Caption;
 
         /// <summary>The text a value shows in this column: its display format, else the value's own text.</summary>
         internal string FormatValue(object value)
@@ -350,7 +347,6 @@ namespace DevExpress.XtraGrid.Columns
     public class OptionsColumnFilter
     {
         public bool AllowFilter { get; set; } = true;
-        public bool AllowAutoFilter { get; set; } = true;
         public AutoFilterCondition AutoFilterCondition { get; set; }
         public Utils.DefaultBoolean FilterBySortField { get; set; }
     }
