@@ -1,4 +1,5 @@
 using Torravio.Framework;
+using Torravio.Framework.Communicator;
 using BingMapsRESTToolkit;
 using DevExpress.Data.Filtering;
 using DevExpress.Map;
@@ -8,6 +9,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Tile;
 using DevExpress.XtraMap;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Reporting;
 using System.ComponentModel;
 
 namespace Alvilia.Win
@@ -37,7 +39,6 @@ namespace Alvilia.Win
         private DevExpress.XtraEditors.ComboBoxEdit _cboMapProvider;
 
         private Torravio.Framework.Application.AXColumnsView view;
-        private double vaha;
         private bool _isDoubleClick;
         private MapItem SelectedItem;
 
