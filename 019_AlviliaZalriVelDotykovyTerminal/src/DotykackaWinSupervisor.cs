@@ -1,10 +1,7 @@
 using Torravio.Framework;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
-using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
 using DevExpress.XtraSplashScreen;
-using DevExpress.XtraSplashScreen.Fluent;
 using Alvilia.Aplikace;
 using Alvilia.Win;
 using System;

@@ -1,5 +1,3 @@
-using DevExpress.Utils.Drawing.Themes;
-using DevExpress.Utils.Drawing.Themes.Helpers;
 using DevExpress.XtraBars.Docking2010;
 using DevExpress.XtraBars.Docking2010.Customization;
 using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
