@@ -48,12 +48,14 @@ namespace Torravio.Tests.Terminal
                 : r.PathAndQuery.EndsWith(".sha256") ? (200, new string('0', 64))
                 : (200, "MZ not the published installer"));
 
+            string logPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Torravio", "DotykovyTerminal", "Logs", "update.log");
+            int logged = File.Exists(logPath) ? File.ReadAllText(logPath).Length : 0;
+
             Assert.False(await CheckAgainst(server));
 
             Assert.Equal(new[] { "/api/CheckVersion/LastVersion", "/install/DotykovyTerminal/26.12.13.1200/TorravioDotykovyTerminal.exe.sha256", "/install/DotykovyTerminal/26.12.13.1200/TorravioDotykovyTerminal.exe" },
                 server.Requests.Select(r => r.PathAndQuery).ToArray());
-            string log = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Torravio", "DotykovyTerminal", "Logs", "update.log"));
-            Assert.Contains("Kontrolní součet instalátoru nesouhlasí.", log.Split('\n').Last(l => l.Contains("Exception") || l.Contains("součet")));
+            Assert.Contains("Kontrolní součet instalátoru nesouhlasí.", File.ReadAllText(logPath).Substring(logged));
         }
 
         [Theory]
