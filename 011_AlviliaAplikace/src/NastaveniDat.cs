@@ -1,15 +1,11 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using BLRizenySklad;
-using DevExpress.CodeParser;
 using DevExpress.XtraEditors;
-using DevExpress.XtraShapes.Native;
 using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace.Core.AI;
 using System.ComponentModel;
 using System.Diagnostics.Metrics;
-using static Alvilia.Aplikace.Core.FunkceVyvolanaKlasikem;
-using static Alvilia.Aplikace.NastaveniForm;
 
 namespace Alvilia.Aplikace {
     /// <summary>

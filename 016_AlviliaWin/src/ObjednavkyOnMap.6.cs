@@ -1,5 +1,4 @@
 using BingMapsRESTToolkit;
-using BingMapsRESTToolkit.Styles;
 using DevExpress.Utils;
 using DevExpress.Utils.Serializing;
 using DevExpress.Utils.Svg;
@@ -7,6 +6,7 @@ using DevExpress.Xpo;
 using DevExpress.XtraMap;
 using DevExpress.XtraMap.Drawing;
 using DevExpress.XtraReports.UI;
+using Alvilia.Komunikace.core.GoogleApi;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
