@@ -57,7 +57,7 @@ namespace Alvilia.Aplikace
                             // transfer issues, so a transfer's receiving side is recalculated with
                             // its source. Receipts with a fixed cost price are skipped because
                             // their price does not depend on the source.
-                            foreach (PohybProduktu ppPP in session.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Vydej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbaNaPrijmovyDoklad != null))
+                            foreach (PohybProduktu ppPP in session.Query<PohybProduktu>().Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid) && x.Strana == DruhPrijemVydejEnum.Výdej && x.Doklad.DataInfo.Oid == typPrevodka.Oid && x.VazbaNaPrijmovyDoklad != null))
                             {
                                 if (ppPP.VazbaNaPrijmovyDoklad?.Prijem?.Produkt != null && (!ppPP.VazbaNaPrijmovyDoklad.Prijem.PevnaCenaNaklad && !KliceProduktuKPrepoctu.Contains(ppPP.VazbaNaPrijmovyDoklad.Prijem.Produkt.Oid)))
                                 {
@@ -313,7 +313,7 @@ namespace Alvilia.Aplikace
                                 // subtractions.
                                 karta.ZustatekMnozstvi += pohyb.Mnozstvi * ((int)pohyb.Strana);
                                 karta.KartaSkupiny.ZustatekCastka += pohyb.CastkaNaklad * ((int)pohyb.Strana);
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                 {
                                     pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                     pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
@@ -332,7 +332,7 @@ namespace Alvilia.Aplikace
                             }
                             #endregion
                             #region Přepočet vstupů z nepevných PP a reservace
-                            else if (!(pohyb.Strana == DruhPrijemVydejEnum.Prijem && (pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid || (pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad != null))))
+                            else if (!(pohyb.Strana == DruhPrijemVydejEnum.Příjem && (pohyb.Doklad.DataInfo.Oid == typPrevodka.Oid || (pohyb.Doklad.DataInfo.Oid == typPrijemka.Oid && pohyb.DP.Kod == "40" && pohyb.VazbaNaVydajovyDoklad != null))))
                             {
                                 #region Protokol
 
@@ -345,7 +345,7 @@ namespace Alvilia.Aplikace
                                 #endregion
                                 #region Přepočet výstupních dokladů PP
 
-                                if (pohyb.Strana == DruhPrijemVydejEnum.Vydej)
+                                if (pohyb.Strana == DruhPrijemVydejEnum.Výdej)
                                 {
                                     decimal novaceny;
                                     #region položkové pevné ceny
@@ -353,7 +353,7 @@ namespace Alvilia.Aplikace
                                     // The plain card average is used when the product has no
                                     // further breakdown, when there is no series, or when pricing
                                     // per series is off.
-                                    if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Zadne || pohyb.Serie == null || !prepocetZaSerie)
+                                    if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || pohyb.Serie == null || !prepocetZaSerie)
                                     {
                                         // The average uses the quantity of all warehouses in the
                                         // group. The amount is kept once per group, so the
@@ -504,7 +504,7 @@ namespace Alvilia.Aplikace
                                                 // The series balance changed here belongs to the
                                                 // issue, not to the receipt, and it comes on top of
                                                 // the update made after the issue.
-                                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                                 {
                                                     pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                                     pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
@@ -547,7 +547,7 @@ namespace Alvilia.Aplikace
                                                     {
                                                         // Every receipt line of that product in the linked
                                                         // document is updated, not only the linked line.
-                                                        foreach (PohybProduktu prijem in session.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Prijem && x.Doklad != null && x.Doklad.Oid == PrijemkaOid && x.Produkt != null && x.Produkt.Oid == oidProduktu))
+                                                        foreach (PohybProduktu prijem in session.Query<PohybProduktu>().Where(x => x.Strana == DruhPrijemVydejEnum.Příjem && x.Doklad != null && x.Doklad.Oid == PrijemkaOid && x.Produkt != null && x.Produkt.Oid == oidProduktu))
                                                         {
                                                             //Vytvoření karty a skupiny
                                                             SkladovaKarta kartaPP = dtbKarty.FirstOrDefault(x => x.Polozka == prijem.Produkt && x.Sklad == prijem.Sklad);
@@ -601,7 +601,7 @@ namespace Alvilia.Aplikace
 
                                                             kartaPP.ZustatekMnozstvi += prijem.Mnozstvi * ((int)prijem.Strana);
                                                             kartaPP.KartaSkupiny.ZustatekCastka += prijem.CastkaNaklad * ((int)prijem.Strana);
-                                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                                             {
                                                                 pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                                                 pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
@@ -625,7 +625,7 @@ namespace Alvilia.Aplikace
 
                                 karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * ((int)pohyb.Strana), 3);
                                 karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * ((int)pohyb.Strana), 2);
-                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Zadne && pohyb.Serie != null && prepocetZaSerie)
+                                if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && prepocetZaSerie)
                                 {
                                     pohyb.Serie.PrepocetZustatekMm += (pohyb.Mnozstvi * ((int)pohyb.Strana));
                                     pohyb.Serie.PrepocetZustatekKc += (pohyb.CastkaNaklad * ((int)pohyb.Strana));
