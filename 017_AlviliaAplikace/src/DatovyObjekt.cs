@@ -312,9 +312,35 @@ namespace Alvilia.Aplikace
             return hodnota;
         }
 
-        public T GetMemberValue<T>(Expression<Func<T>> property)
+        /// <summary>
+        /// Hodnota členu daného výrazem. Je-li ve výrazu pole objektu (<c>() =&gt; _Pole</c>),
+        /// čte se pole pod jménem volající vlastnosti; je-li v něm vlastnost, čte se z úložiště.
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<T>> property, [CallerMemberName] string propertyName = null)
         {
-            return GetMemberValue<T>(DejJmenoClenu(property));
+            var clen = ((MemberExpression)property.Body).Member;
+            if (clen is FieldInfo pole && !pole.IsStatic)
+            {
+                var hodnota = (T)pole.GetValue(this);
+                return GetMemberValue(propertyName ?? pole.Name, ref hodnota);
+            }
+            return GetMemberValue<T>(clen.Name);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty dané výrazem (<c>() =&gt; value</c>) do pole pod jménem volající vlastnosti.
+        /// </summary>
+        public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)
+        {
+            return SetMemberValue(propertyName, value(), ref oldValue);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole, jméno členu napřed, pole před hodnotou.
+        /// </summary>
+        public bool SetMemberValue<T>(string propertyName, ref T oldValue, T value)
+        {
+            return SetMemberValue(propertyName, value, ref oldValue);
         }
 
         public bool SetMemberValue<T>(Expression<Func<T>> property, T value)
