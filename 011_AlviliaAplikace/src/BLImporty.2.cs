@@ -572,7 +572,7 @@ namespace Alvilia.Aplikace
                     TypyProduktuDict = VytvorLookup(listTypuProduktu, x => x.Kod),
                     Obdobi = obdobi,
                     Ceny = ceny,
-                    VychoziMaterialovaSkupina = listMateriaSkupin.FirstOrDefault(x => x.SystemovyDruhProduktu == DruhProduktuEnum.Zbozi),
+                    VychoziMaterialovaSkupina = listMateriaSkupin.FirstOrDefault(x => x.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka),
                     VychoziJednotka = listJednotek.FirstOrDefault(x => x.Kod.ToUpper() == "KS") ?? listJednotek.FirstOrDefault()
                 });
 

@@ -301,7 +301,7 @@ namespace Alvilia.Aplikace
                                 .ToLookup(x => x.Produkt.EAN);
                             break;
 
-                        case TypParovaniProduktuEnum.KodDodavatele:
+                        case TypParovaniProduktuEnum.Dodavatelský_kód:
                             var hashSetPlu = dp.Query<Produkt>()
                                 .ToDictionary(x => x.KodDodavatele);
 

@@ -65,10 +65,10 @@ namespace Alvilia.Aplikace
 
                 StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavNabidky nabPodbtvrzeno = new StavNabidky(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavNabidkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
-                StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
+                StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaObjednavku, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednáno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
-                StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
+                StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
                 StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
@@ -295,10 +295,10 @@ namespace Alvilia.Aplikace
                 #region Stavy nabídky
                 StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavNabidky nabPodbtvrzeno = new StavNabidky(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavNabidkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
-                StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
+                StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaObjednavku, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednáno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
-                StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Stornovano, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
+                StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
                 #endregion
 
                 #region Stav objednavky doslé
@@ -416,9 +416,9 @@ namespace Alvilia.Aplikace
                 }
 
 
-                MaterialovaSkupina mssZbozi = new MaterialovaSkupina(uow) { Kod = "1", Nazev = "Zboží", SystemovyDruhProduktu = DruhProduktuEnum.Zboží, Ucet = ucet1 };
-                MaterialovaSkupina mssMaterial = new MaterialovaSkupina(uow) { Kod = "2", Nazev = "Materiál", SystemovyDruhProduktu = DruhProduktuEnum.Zboží, Ucet = ucet2 };
-                MaterialovaSkupina mssVyrobek = new MaterialovaSkupina(uow) { Kod = "3", Nazev = "Výrobky", SystemovyDruhProduktu = DruhProduktuEnum.Zboží, Ucet = ucet3 };
+                MaterialovaSkupina mssZbozi = new MaterialovaSkupina(uow) { Kod = "1", Nazev = "Zboží", SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka, Ucet = ucet1 };
+                MaterialovaSkupina mssMaterial = new MaterialovaSkupina(uow) { Kod = "2", Nazev = "Materiál", SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka, Ucet = ucet2 };
+                MaterialovaSkupina mssVyrobek = new MaterialovaSkupina(uow) { Kod = "3", Nazev = "Výrobky", SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka, Ucet = ucet3 };
                 // Services share the product account 123000 with Výrobky.
                 MaterialovaSkupina mssSluzba = new MaterialovaSkupina(uow) { Kod = "8", Nazev = "Služby", SystemovyDruhProduktu = DruhProduktuEnum.Služba, Ucet = ucet3 };
 

@@ -370,7 +370,7 @@ namespace Alvilia.Aplikace
 							case TypParovaniProduktuEnum.Zkraceny:
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.Kod)).ToDictionary(x => x.Kod);
 								break;
-							case TypParovaniProduktuEnum.KodDodavatele:
+							case TypParovaniProduktuEnum.Dodavatelský_kód:
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.KodDodavatele)).ToDictionary(x => x.KodDodavatele);
 								break;
 							case TypParovaniProduktuEnum.Kód_výrobce:
@@ -408,7 +408,7 @@ namespace Alvilia.Aplikace
 											newProdukt.EAN = product.Key;
 										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.Zkraceny)
 											newProdukt.Kod = product.Key;
-										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.KodDodavatele)
+										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.Dodavatelský_kód)
 											newProdukt.KodDodavatele = product.Key;
 
 										newProdukt.Kod = product.ProduktPodle;

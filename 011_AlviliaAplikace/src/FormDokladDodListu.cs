@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
             {
                 // A sales receipt that is not in the plain loaded state cannot be printed; every
                 // other case defers to the base rule.
-                return StavEditace != TypPraceSDatyEnum.Zobrazeni && Doklad?.Typ == TypDodacihoListuEnum.Prodejkovy ? false : base.LzeTisknoutData;
+                return StavEditace != TypPraceSDatyEnum.Zobrazeni && Doklad?.Typ == TypDodacihoListuEnum.Prodejka ? false : base.LzeTisknoutData;
             }
         }
 
@@ -482,25 +482,25 @@ namespace Alvilia.Aplikace
             {
                 if (AXSaveMenuButton?.Enabled == true)
                 {
-                    AXSaveMenuButton.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejkovy;
+                    AXSaveMenuButton.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejka;
                 }
                 if (AXSaveAndCloseMenuButtonItem?.Enabled == true)
                 {
-                    AXSaveAndCloseMenuButtonItem.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejkovy;
+                    AXSaveAndCloseMenuButtonItem.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejka;
                 }
                 if (AXSaveAndNewMenuButton?.Enabled == true)
                 {
-                    AXSaveAndNewMenuButton.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejkovy;
+                    AXSaveAndNewMenuButton.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejka;
                 }
                 if (AXSaveAndCopyMenuButton?.Enabled == true)
                 {
-                    AXSaveAndCopyMenuButton.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejkovy;
+                    AXSaveAndCopyMenuButton.Enabled = this.Doklad?.Typ != TypDodacihoListuEnum.Prodejka;
                 }
             }
             if (ZaplatitButton != null && Doklad != null)
             {
                 // Payment is offered only for sales receipts and only when the form is editable.
-                ZaplatitButton.Enabled = Doklad.Typ == TypDodacihoListuEnum.Prodejkovy && !base.ReadOnly;
+                ZaplatitButton.Enabled = Doklad.Typ == TypDodacihoListuEnum.Prodejka && !base.ReadOnly;
             }
             if (tlacitkoRozpisNaSarze != null)
             {

@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
                                     x.MnozstviOd,
                                     x.CenaSDph,
                                     x.CenaBezDph,
-                                    JeSkupinaVariant = x.Produkt.MS != null && x.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkupinaProduktuVariant
+                                    JeSkupinaVariant = x.Produkt.MS != null && x.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Skupina_variant
                                 })
                                 .ToList();
 
@@ -319,7 +319,7 @@ namespace Alvilia.Aplikace
             // --- Fáze 2: jen produkty s MS.SystemovyDruhProduktu == SkupinaProduktuVariant
             var skupiny = vsechny
                 .Where(x => x.MS != null &&
-                            x.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkupinaProduktuVariant)
+                            x.MS.SystemovyDruhProduktu == DruhProduktuEnum.Skupina_variant)
                 .ToList();
 
             foreach (var batch in skupiny.EnumerateInBatches(2000))
@@ -591,7 +591,7 @@ namespace Alvilia.Aplikace
                     {
                         // Plain products and variants come first here as well, because ordering on
                         // a bool puts false before true, so variant-group prices are set last.
-                        foreach (var zdroj in zVykazu.OrderBy(x => x.Produkt.MS != null && x.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkupinaProduktuVariant))
+                        foreach (var zdroj in zVykazu.OrderBy(x => x.Produkt.MS != null && x.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Skupina_variant))
                         {
                             // Excel import always writes the price for quantity from zero. Prices
                             // with a higher MnozstviOd are never touched, and the dictionary key

@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
                 string sercis;
                 // Only the live EET kind uses the configured certificate; every other kind uses
                 // the test certificate.
-                if (SupervisorKlasikCore.Nastaveni.DruhEET == DruhEETEnum.Ostra)
+                if (SupervisorKlasikCore.Nastaveni.DruhEET == DruhEETEnum.Ostrý_provoz)
                 {
                     sercis = SupervisorKlasikCore.Nastaveni.CisloCerifikatuEET;
                 }

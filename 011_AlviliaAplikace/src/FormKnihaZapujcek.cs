@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
                     form.Opravit(FocusedDataObject?.Key,false);
                     if(form.FocusedDataObject is Zapujcka zap)
                     {
-                        if(zap.StavZapujcky== StavZapujckyEnum.Zapujcena)
+                        if(zap.StavZapujcky== StavZapujckyEnum.Zapůjčeno)
                         {
                             // Truncates to the whole minute, e.g. 14:37:52.4 becomes 14:37:00 on
                             // the same date.
@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace
                     {
                         // Only offer or reservation states may be lent out; any other state gets
                         // the message instead.
-                        if (zap.StavZapujcky == StavZapujckyEnum.Ma || zap.StavZapujcky == StavZapujckyEnum.Rezervovana)
+                        if (zap.StavZapujcky == StavZapujckyEnum.Ma || zap.StavZapujcky == StavZapujckyEnum.Rezervace)
                         {
                             // Unlike the return action, this keeps seconds and fractions of the
                             // current time.

@@ -76,22 +76,22 @@ namespace Alvilia.Aplikace
 
                 switch (Nemocenske[index.Value].DruhDavky)
                 {
-                    case DruhNemocenskeDavkyEnum.Nemocenska:
+                    case DruhNemocenskeDavkyEnum.Dočasná_pracovní_neschopnost:
                         TypPrilohy = "NEM";
                         break;
-                    case DruhNemocenskeDavkyEnum.PPM:
+                    case DruhNemocenskeDavkyEnum.Peněžitá_pomoc_v_mateřství:
                         TypPrilohy = "PPM";
                         break;
-                    case DruhNemocenskeDavkyEnum.OPP:
+                    case DruhNemocenskeDavkyEnum.Otcovská_poporodní_péče:
                         TypPrilohy = "OPP";
                         break;
-                    case DruhNemocenskeDavkyEnum.DLO:
+                    case DruhNemocenskeDavkyEnum.Dlouhodobé_ošetřovné:
                         TypPrilohy = "DLO";
                         break;
-                    case DruhNemocenskeDavkyEnum.OSE:
+                    case DruhNemocenskeDavkyEnum.Podpora_při_ošetřování_člena_rodiny:
                         TypPrilohy = "OSE";
                         break;
-                    case DruhNemocenskeDavkyEnum.VPM:
+                    case DruhNemocenskeDavkyEnum.Vyrovnávací_příspěvek_v_těhotenství:
                         TypPrilohy = "VPM";
                         break;
                     default:
@@ -357,17 +357,17 @@ namespace Alvilia.Aplikace
         {
             switch (druhDavky)
             {
-                case DruhNemocenskeDavkyEnum.Nemocenska:
+                case DruhNemocenskeDavkyEnum.Dočasná_pracovní_neschopnost:
                     return "NEM";
-                case DruhNemocenskeDavkyEnum.PPM:
+                case DruhNemocenskeDavkyEnum.Peněžitá_pomoc_v_mateřství:
                     return "PPM";
-                case DruhNemocenskeDavkyEnum.OPP:
+                case DruhNemocenskeDavkyEnum.Otcovská_poporodní_péče:
                     return "OPP";
-                case DruhNemocenskeDavkyEnum.DLO:
+                case DruhNemocenskeDavkyEnum.Dlouhodobé_ošetřovné:
                     return "DLO";
-                case DruhNemocenskeDavkyEnum.OSE:
+                case DruhNemocenskeDavkyEnum.Podpora_při_ošetřování_člena_rodiny:
                     return "OSE";
-                case DruhNemocenskeDavkyEnum.VPM:
+                case DruhNemocenskeDavkyEnum.Vyrovnávací_příspěvek_v_těhotenství:
                     return "VPM";
                 default:
                     return string.Empty;

@@ -456,7 +456,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     return "1";
                 case KategorizaceRizikaEnum.LekarZdravotnickehoZarizeni:
                     return "6";
-                case KategorizaceRizikaEnum.CinnyClenJHZPodniku:
+                case KategorizaceRizikaEnum.Práce_člena_jednotky_HZS_podniku:
                     return "7";
                 default:
                     return null;
@@ -471,7 +471,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     return "Práce zařazená do kategorie 4";
                 case KategorizaceRizikaEnum.LekarZdravotnickehoZarizeni:
                     return "Práce zdravotnického záchranáře";
-                case KategorizaceRizikaEnum.CinnyClenJHZPodniku:
+                case KategorizaceRizikaEnum.Práce_člena_jednotky_HZS_podniku:
                     return "Práce člena jednotky HZS podniku";
                 default:
                     return null;

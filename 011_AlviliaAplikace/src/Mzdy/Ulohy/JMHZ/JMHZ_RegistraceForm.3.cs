@@ -103,11 +103,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             if (z == null)
             {
-                return ZdravotniPostizeniEnum.Nezadano;
+                return ZdravotniPostizeniEnum.Žádné;
             }
 
-            var zdravotniOmezeni = z.Osoba?.ZdravotniPostizeni ?? ZdravotniPostizeniEnum.Nezadano;
-            if (zdravotniOmezeni > ZdravotniPostizeniEnum.Nezadano)
+            var zdravotniOmezeni = z.Osoba?.ZdravotniPostizeni ?? ZdravotniPostizeniEnum.Žádné;
+            if (zdravotniOmezeni > ZdravotniPostizeniEnum.Žádné)
             {
                 return zdravotniOmezeni;
             }
@@ -133,7 +133,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
 
             var druhDuchodu = z.DuchodDruh?.Kod;
-            if (MapZdravotniOmezeniZDruhuDuchodu(druhDuchodu) == ZdravotniPostizeniEnum.Nezadano &&
+            if (MapZdravotniOmezeniZDruhuDuchodu(druhDuchodu) == ZdravotniPostizeniEnum.Žádné &&
                 !JeDruhDuchoduInvaliditaPrvniNeboDruhyStupen(druhDuchodu))
             {
                 return null;
@@ -164,10 +164,10 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
 
             // Values at or below Nezadano count as not entered.
-            if (z.DruhZdravotnihoOmezeni <= ZdravotniPostizeniEnum.Nezadano)
+            if (z.DruhZdravotnihoOmezeni <= ZdravotniPostizeniEnum.Žádné)
             {
                 var zdravotniOmezeni = MapZdravotniOmezeniZDruhuDuchodu(z.DruhDuchodu);
-                if (zdravotniOmezeni != ZdravotniPostizeniEnum.Nezadano)
+                if (zdravotniOmezeni != ZdravotniPostizeniEnum.Žádné)
                 {
                     z.DruhZdravotnihoOmezeni = zdravotniOmezeni;
                     if (!z.ZdravOmezeniOd.HasValue)
@@ -200,9 +200,9 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         {
             switch (zdravotniOmezeni)
             {
-                case ZdravotniPostizeniEnum.InvaliditaDruhyStupen:
+                case ZdravotniPostizeniEnum.Invalidita_druhého_stupně:
                     return "8";
-                case ZdravotniPostizeniEnum.InvaliditaTretiStupen:
+                case ZdravotniPostizeniEnum.Invalidita_třetího_stupně:
                     return "8";
                 case ZdravotniPostizeniEnum.VDPZBezTlakuNaPodporu:
                     return "2";
@@ -239,7 +239,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 return ZdravotniPostizeniEnum.VDPZBezTlakuNaPodporu;
             }
 
-            return ZdravotniPostizeniEnum.Nezadano;
+            return ZdravotniPostizeniEnum.Žádné;
         }
 
         /// <summary>
@@ -254,11 +254,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     return "1";
                 case ZdravotniPostizeniEnum.VDPZTlakemNaPodporu:
                     return "2";
-                case ZdravotniPostizeniEnum.InvaliditaTretiStupen:
+                case ZdravotniPostizeniEnum.Invalidita_třetího_stupně:
                     return "3";
-                case ZdravotniPostizeniEnum.InvaliditaDruhyStupen:
+                case ZdravotniPostizeniEnum.Invalidita_druhého_stupně:
                     return "4";
-                case ZdravotniPostizeniEnum.InvaliditaPrvniStupen:
+                case ZdravotniPostizeniEnum.Invalidita_prvního_stupně:
                     return "5";
                 default:
                     return null;
@@ -282,8 +282,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
         private static Boolean JeZdravotniOmezeniInvaliditaPrvniNeboDruhyStupen(ZdravotniPostizeniEnum zdravotniOmezeni)
         {
-            return zdravotniOmezeni == ZdravotniPostizeniEnum.InvaliditaDruhyStupen ||
-                   zdravotniOmezeni == ZdravotniPostizeniEnum.InvaliditaTretiStupen;
+            return zdravotniOmezeni == ZdravotniPostizeniEnum.Invalidita_druhého_stupně ||
+                   zdravotniOmezeni == ZdravotniPostizeniEnum.Invalidita_třetího_stupně;
         }
 
         /// <summary>

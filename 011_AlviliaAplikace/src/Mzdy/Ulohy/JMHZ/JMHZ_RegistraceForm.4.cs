@@ -411,7 +411,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             return value switch
             {
                 TypDokladuEnum.Cestovní_doklad => "I",
-                TypDokladuEnum.Cestovní_pas => "P",
+                TypDokladuEnum.P_Pas => "P",
                 TypDokladuEnum.Průkaz_o_povolení_k_pobytu => "O",
                 _ => null
             };

@@ -185,7 +185,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
                 // NEVYPLNENO counts as a missing type, and so does a value that the mapping turns
                 // into an empty string.
-                string typ = z.TypDokladu != TypDokladuEnum.NEVYPLNENO
+                string typ = z.TypDokladu != TypDokladuEnum.Neuvedeno
                     ? JMHZ_RegistraceForm.MapTypDokladu(z.TypDokladu)
                     : null;
 

@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].VydalaKrajskaPobocka = (int)KrajskaPobockaEnum.Nezadano;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].VydalaKrajskaPobocka = (int)KrajskaPobockaEnum.Neuvedeno;
             }
 
             return;
@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].TypDokladu = TypDokladuEnum.Nezadano;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].TypDokladu = TypDokladuEnum.Neuvedeno;
             }
 
             return;
@@ -137,7 +137,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].TypDanoveRezidence = TypDanoveRezidenceEnum.Nezadano;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].TypDanoveRezidence = TypDanoveRezidenceEnum.Neuvedeno;
             }
 
             return;
@@ -174,7 +174,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhPracovnihoOpravneni = (int)DruhPracovnihoOpravneniEnum.Nezadano;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhPracovnihoOpravneni = (int)DruhPracovnihoOpravneniEnum.Neuvedeno;
             }
 
             return;
@@ -211,7 +211,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].DuvodProVolnyPristup = (int)DuvodProVolnyPristupNaTrhPraceEnum.Nezadano;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].DuvodProVolnyPristup = (int)DuvodProVolnyPristupNaTrhPraceEnum.Neuvedeno;
             }
 
             return;
@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhZdravotnihoOmezeni = ZdravotniPostizeniEnum.Nezadano;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhZdravotnihoOmezeni = ZdravotniPostizeniEnum.Žádné;
             }
 
             return;
