@@ -1,4 +1,4 @@
-using AplikaceHelperCore;
+using static Alvilia.Aplikace.AplikaceHelperCore;
 using Alvilia.Aplikace.GlobalPaymentSchema;
 using Newtonsoft.Json;
 using System;
