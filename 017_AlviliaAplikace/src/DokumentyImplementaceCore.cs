@@ -22,13 +22,53 @@ namespace Alvilia.Aplikace
             throw new NotSupportedException();
         }
 
+        Task<Soubor> IAXDokumentyImplementace.NahrejSouborDoSlozky(string cesta, Slozka guidSlozka)
+        {
+            throw new NotSupportedException();
+        }
+
         public void NahrejSouborDoSlozky(Stream data, string nazev, Slozka slozka)
         {
             // Blocks the caller until the upload finishes.
             NahrejSouborDoSlozkyAsync(data, nazev, slozka).Wait();
         }
+
+        Task IAXDokumentyImplementace.NahrejSouborDoSlozky(Stream data, string nazev, Slozka slozka)
+        {
+            return NahrejSouborDoSlozkyAsync(data, nazev, slozka);
+        }
+
+        /// <summary>
+        /// Nahraje soubor do složky a vrátí adresu, pod níž jej úložiště vede (null bez složky).
+        /// </summary>
         public async Task<string> NahrejSouborDoSlozkyAsync(Stream data, string nazev, Slozka slozka)
-       {
+        {
+            return (await NahrejVerziDoSlozkyAsync(data, nazev, slozka))?.Url;
+        }
+
+        Task<VerzeSouboru> IAXDokumentyImplementace.NahrejSouborDoSlozkyAsync(Stream data, string nazev, Slozka slozka)
+        {
+            return NahrejVerziDoSlozkyAsync(data, nazev, slozka);
+        }
+
+        // Mobile storage keeps one version per file; uploading without overwriting is not offered here.
+        Task<VerzeSouboru> IAXDokumentyImplementace.NahrejSouborDoSlozkyBezPrepisovaniAsync(Stream data, string nazev, Slozka slozka)
+        {
+            throw new NotSupportedException();
+        }
+
+        Task<VerzeSouboru> IAXDokumentyImplementace.NahrejSouborDoSlozkyBezPrepisovaniAsync(Stream data, string nazev, Slozka slozka, Guid fileGuid)
+        {
+            throw new NotSupportedException();
+        }
+
+        Task IAXDokumentyImplementace.PrehrejSoubor(Soubor soubor, string url)
+        {
+            throw new NotSupportedException();
+        }
+
+        private async Task<VerzeSouboru> NahrejVerziDoSlozkyAsync(Stream data, string nazev, Slozka slozka)
+        {
             if (slozka != null)
             {
                     // For a file stream the name comes from its path after the last slash or
@@ -55,7 +95,7 @@ namespace Alvilia.Aplikace
                     soubor.AktualniVerze.Velikost = data.Length;
                     soubor.AktualniVerze.DatumVytvoreniSouboru = DateTime.Now;
                     soubor.AktualniVerze.DatumPoslUpravySouboru = DateTime.Now;
-                    return adresa;
+                    return soubor.AktualniVerze;
                 }
             }
             // Null when there is no folder or the file could not be created.
@@ -108,6 +148,11 @@ namespace Alvilia.Aplikace
             throw new NotSupportedException();
         }
 
+        Task IAXDokumentyImplementace.PrehrajObrazekDatovehoObjektu(DatovyObjekt datovyObjekt, int index, string cesta)
+        {
+            throw new NotSupportedException();
+        }
+
         public void PrilozObrazekKDatovemuObjektu(DatovyObjekt datovyObjekt, object dataorpath)
         {
             throw new NotSupportedException();
@@ -116,6 +161,11 @@ namespace Alvilia.Aplikace
         public Stream StahniDokument(VerzeSouboru verzeSouboru)
         {
             throw new NotSupportedException();
+        }
+
+        Task<Stream> IAXDokumentyImplementace.StahniDokument(VerzeSouboru verzeSouboru)
+        {
+            return StahniDokumentAsync(verzeSouboru);
         }
         public async Task<Stream> StahniDokumentAsync(VerzeSouboru verzeSouboru)
         {

@@ -10,7 +10,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 namespace Alvilia.Aplikace
 {
-	[AXProxy(typeof(MzdovyDoklad))]
 	public partial class MzdovyDokladValidace : DokladValidace<MzdovyDoklad>
 	{
 		/// <summary>

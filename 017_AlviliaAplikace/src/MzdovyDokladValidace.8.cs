@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using SupervisorKlasikEnum;
 
 
 
@@ -806,9 +805,6 @@ namespace Alvilia.Aplikace
             public decimal hodiny7 { get; set; }
             public decimal hodiny8 { get; set; }
             public decimal mnozstvi2 { get; set; }
-            public PolozkaMzdy polozkaMzdy;
-            public PolozkaMzdy polozkaSvatek;
-            public PolozkaMzdy polozkaDovolena;
 
             public MzdovyFormular? Formular { get; internal set; }
         }

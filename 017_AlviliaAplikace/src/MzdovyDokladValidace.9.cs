@@ -79,50 +79,31 @@ namespace Alvilia.Aplikace
             doklad.Skupiny.ResumeChangedEvents();
         }
 
-        public class DenSichtovnice
+        /// <summary>Rest of a day of the attendance sheet; the members it shares with MzdovyDokladValidace.8.cs stand there.</summary>
+        public partial class DenSichtovnice
         {
-            public DateTime Datum { get; set; }
-            public TypSmenyZakladniDokladEnum TypSmeny { get; set; }
-            public string Kod { get; set; }
             public ZamestnanecDovolena Dovolena { get; set; }
-            public ZamestnanecNemocenska Nemocenska { get; set; }
             public PracovniSmena Smena { get; set; }
             public VykazPrace VP { get; set; }
             public List<PohybPrace> Pohybyprace { get; set; }
-            public List<DenSichtovniceDetail> Detaily { get; set; }
             public string chyba { get; set; }
         }
 
-        public class DenSichtovniceDetail
+        /// <summary>Rest of a detail of a day of the attendance sheet; the members it shares with MzdovyDokladValidace.8.cs stand there.</summary>
+        public partial class DenSichtovniceDetail
         {
-            public MzdovyFormular Formular { get; set; }
-            public PohybPrace pohybPrace { get; set; }
-            public decimal Dny { get; set; }
             public decimal Dny2 { get; set; }
-            public decimal Dny3 { get; set; }
-            public decimal Dny4 { get; set; }
-            public decimal Dny5 { get; set; }
             public decimal Dny6 { get; set; }
             public decimal Dny7 { get; set; }
             public decimal Dny8 { get; set; }
-            public decimal hodiny { get; set; }
             public decimal hodiny2 { get; set; }
-            public decimal hodiny3 { get; set; }
-            public decimal hodiny4 { get; set; }
-            public decimal hodiny5 { get; set; }
-            public decimal hodiny6 { get; set; }
-            public decimal hodiny7 { get; set; }
-            public decimal hodiny8 { get; set; }
             public decimal mnozstvi { get; set; }
-            public decimal mnozstvi2 { get; set; }
             public decimal mnozstvi3 { get; set; }
             public decimal mnozstvi4 { get; set; }
             public decimal mnozstvi5 { get; set; }
             public decimal mnozstvi6 { get; set; }
             public decimal mnozstvi7 { get; set; }
             public decimal mnozstvi8 { get; set; }
-            public Stredisko stredisko { get; set; }
-            public Zakazka zakazka { get; set; }
         }
 
         /// <summary>

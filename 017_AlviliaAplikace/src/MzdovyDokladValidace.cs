@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
     /// Validační třída
     /// </summary>
     [AXProxy(typeof(MzdovyDoklad))]
-    public class MzdovyDokladValidace : DokladValidace<MzdovyDoklad>
+    public partial class MzdovyDokladValidace : DokladValidace<MzdovyDoklad>
     {
         /// <summary>
         /// Set while ZpracujNepenezniBenefit rewrites benefit lines, so a Save raised during that
