@@ -916,10 +916,10 @@ namespace Alvilia.Aplikace
 		/// holds one row per day. Both collections are cleared or created first, so the caller
 		/// always gets fresh lists.
 		/// </summary>
-		public static void NaplnCursorDostupnostPujcovny(Produkt produkt, ref System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnyZmeny> colDetail, ref System.Collections.ObjectModel.Collection<BusinessLayer.CursorDostupnostPujcovnySumar> colSumar)
+		public static void NaplnCursorDostupnostPujcovny(Produkt produkt, ref System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnyZmeny> colDetail, ref System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnySumar> colSumar)
 		{
 			if (colDetail == null) colDetail = new System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnyZmeny>(); else colDetail.Clear();
-			if (colSumar == null) colSumar = new System.Collections.ObjectModel.Collection<BusinessLayer.CursorDostupnostPujcovnySumar>(); else colSumar.Clear();
+			if (colSumar == null) colSumar = new System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnySumar>(); else colSumar.Clear();
 
 			if (produkt?.Session != null)
 			{
@@ -998,7 +998,7 @@ namespace Alvilia.Aplikace
 								// Reservations that have already started are dated now, so the
 								// overview does not show changes in the past.
 								if (OD < DateTime.Now) Datum = DateTime.Now;
-								colDetail.Add(new BusinessLayer.CursorDostupnostPujcovnyZmeny
+								colDetail.Add(new CursorDostupnostPujcovnyZmeny
 								{
 									Datum = Datum,
 									ZmenaDruh = "Rezervace",
@@ -1015,7 +1015,7 @@ namespace Alvilia.Aplikace
 						{
 							DO = x.podatum.Value;
 							string ZmenaDruh = (x.stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? "Ukončení rezervace" : "Ukončení zápůjčky";
-							colDetail.Add(new BusinessLayer.CursorDostupnostPujcovnyZmeny
+							colDetail.Add(new CursorDostupnostPujcovnyZmeny
 							{
 								Datum = DO,
 								ZmenaDruh = ZmenaDruh,
@@ -1053,7 +1053,7 @@ namespace Alvilia.Aplikace
 						{
 							cummulZmeny += group.zmena;
 
-							colSumar.Add(new BusinessLayer.CursorDostupnostPujcovnySumar
+							colSumar.Add(new CursorDostupnostPujcovnySumar
 							{
 								SkupinaPujcoven = sklad,
 								Datum = group.datum,
@@ -1070,7 +1070,7 @@ namespace Alvilia.Aplikace
 						{
 							if ((maxSumarData != null) && (maxSumarData.Value.Date < DateTime.Today.AddDays(14)))
 							{
-								colDetail.Add(new BusinessLayer.CursorDostupnostPujcovnyZmeny
+								colDetail.Add(new CursorDostupnostPujcovnyZmeny
 								{
 									Datum = DateTime.Today.AddDays(14),
 									ZmenaDruh = "",
@@ -1089,10 +1089,10 @@ namespace Alvilia.Aplikace
 		/// Same as the overview above, but takes a product Oid and session and also fills the cost
 		/// centre. A non-positive Oid returns empty collections.
 		/// </summary>
-		public static void NaplnCursorDostupnostPujcovny(int produkt, Session session, ref System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnyZmeny> colDetail, ref System.Collections.ObjectModel.Collection<BusinessLayer.CursorDostupnostPujcovnySumar> colSumar)
+		public static void NaplnCursorDostupnostPujcovny(int produkt, Session session, ref System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnyZmeny> colDetail, ref System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnySumar> colSumar)
 		{
 			if (colDetail == null) colDetail = new System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnyZmeny>(); else colDetail.Clear();
-			if (colSumar == null) colSumar = new System.Collections.ObjectModel.Collection<BusinessLayer.CursorDostupnostPujcovnySumar>(); else colSumar.Clear();
+			if (colSumar == null) colSumar = new System.Collections.ObjectModel.Collection<CursorDostupnostPujcovnySumar>(); else colSumar.Clear();
 
 			if (session != null)
 			{
@@ -1170,7 +1170,7 @@ namespace Alvilia.Aplikace
 							{
 								DateTime Datum = OD;
 								if (OD < DateTime.Now) Datum = DateTime.Now;
-								colDetail.Add(new BusinessLayer.CursorDostupnostPujcovnyZmeny
+								colDetail.Add(new CursorDostupnostPujcovnyZmeny
 								{
 									Datum = Datum,
 									ZmenaDruh = "Rezervace",
@@ -1188,7 +1188,7 @@ namespace Alvilia.Aplikace
 						{
 							DO = x.podatum.Value;
 							string ZmenaDruh = (x.stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? "Ukončení rezervace" : "Ukončení zápůjčky";
-							colDetail.Add(new BusinessLayer.CursorDostupnostPujcovnyZmeny
+							colDetail.Add(new CursorDostupnostPujcovnyZmeny
 							{
 								Datum = DO,
 								ZmenaDruh = ZmenaDruh,
@@ -1225,7 +1225,7 @@ namespace Alvilia.Aplikace
 						{
 							cummulZmeny += group.zmena;
 
-							colSumar.Add(new BusinessLayer.CursorDostupnostPujcovnySumar
+							colSumar.Add(new CursorDostupnostPujcovnySumar
 							{
 								SkupinaPujcoven = sklad,
 								Datum = group.datum,
@@ -1240,7 +1240,7 @@ namespace Alvilia.Aplikace
 						{
 							if ((maxSumarData != null) && (maxSumarData.Value.Date < DateTime.Today.AddDays(14)))
 							{
-								colSumar.Add(new BusinessLayer.CursorDostupnostPujcovnySumar
+								colSumar.Add(new CursorDostupnostPujcovnySumar
 								{
 									SkupinaPujcoven = sklad,
 									Datum = DateTime.Today.AddDays(14),

@@ -1,7 +1,6 @@
 using Dapper;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.Logger;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using System.ServiceModel;
