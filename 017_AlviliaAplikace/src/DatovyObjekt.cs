@@ -312,9 +312,35 @@ namespace Alvilia.Aplikace
             return hodnota;
         }
 
-        public T GetMemberValue<T>(Expression<Func<T>> property)
+        /// <summary>
+        /// Hodnota členu daného výrazem. Je-li ve výrazu pole objektu (<c>() =&gt; _Pole</c>),
+        /// čte se pole pod jménem volající vlastnosti; je-li v něm vlastnost, čte se z úložiště.
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<T>> property, [CallerMemberName] string propertyName = null)
         {
-            return GetMemberValue<T>(DejJmenoClenu(property));
+            var clen = ((MemberExpression)property.Body).Member;
+            if (clen is FieldInfo pole && !pole.IsStatic)
+            {
+                var hodnota = (T)pole.GetValue(this);
+                return GetMemberValue(propertyName ?? pole.Name, ref hodnota);
+            }
+            return GetMemberValue<T>(clen.Name);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty dané výrazem (<c>() =&gt; value</c>) do pole pod jménem volající vlastnosti.
+        /// </summary>
+        public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)
+        {
+            return SetMemberValue(propertyName, value(), ref oldValue);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole, jméno členu napřed, pole před hodnotou.
+        /// </summary>
+        public bool SetMemberValue<T>(string propertyName, ref T oldValue, T value)
+        {
+            return SetMemberValue(propertyName, value, ref oldValue);
         }
 
         public bool SetMemberValue<T>(Expression<Func<T>> property, T value)
@@ -569,6 +595,36 @@ namespace Alvilia.Aplikace
             else
                 sms.PridejVazbuNaObjekt(data);
             return sms;
+        }
+
+        /// <summary>
+        /// Předmět a tělo emailu s objekty; bez vlastní definice předmětem jsou jejich popisy.
+        /// </summary>
+        public virtual EmailovyObsah DejEmailovyObsah(IEnumerable<DatovyObjekt> objekty)
+        {
+            return new EmailovyObsah(string.Join(", ", (objekty ?? new[] { this }).Select(x => x.ThisString)), null, false);
+        }
+
+        /// <summary>
+        /// Zda lze objekt tisknout sestavou.
+        /// </summary>
+        public virtual bool CanBePrinted()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Naplní nový objekt podle šablony jeho typu: šablony přihlášeného uživatele, jinak společné.
+        /// </summary>
+        public void NastavObjektPodleSablony()
+        {
+            var typ = DataInfo;
+            if (typ == null)
+                return;
+            int oidUzivatele = Uzivatel.OidPrihlasenehoUzivatele;
+            var sablony = Session.Query<SablonaObjektu>().Where(x => x.TypObjektu.Oid == typ.Oid && (x.Uzivatel == null || x.Uzivatel.Oid == oidUzivatele)).ToList();
+            var sablona = sablony.FirstOrDefault(x => x.Uzivatel != null) ?? sablony.FirstOrDefault();
+            sablona?.NastavObjekt(this);
         }
 
         #endregion
