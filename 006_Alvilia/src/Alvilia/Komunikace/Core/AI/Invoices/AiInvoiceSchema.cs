@@ -56,7 +56,7 @@ public static class AiInvoiceSchema
 
       // Neutralizes a closing tag inside the earlier JSON so it cannot end the wrapper early and
       // put text outside it. The match ignores case.
-      var escapedJson = previousJson.Replace("</previous_extraction>", "&lt;/previous_extraction>", StringComparison.OrdinalIgnoreCase);
+      var escapedJson = System.Text.RegularExpressions.Regex.Replace(previousJson, "</previous_extraction>", "&lt;/previous_extraction>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
       // An empty issue list still yields one bullet, so the checks section is never blank.
       var problems = issues.Count == 0
          ? "- The application requested an additional visual check."
