@@ -8,11 +8,7 @@ namespace DevExpress.XtraEditors
 {
     public enum TileItemSize { Default, Small, Medium, Wide, Large }
 
-    public enum TileItemContentAlignment { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight, Manual }
-
     public enum TileItemCheckMode { None, Single, Multiple }
-
-    public enum TileItemImageScaleMode { Default, NoScale, Squeeze, Stretch, ZoomInside, ZoomOutside, StretchHorizontal, StretchVertical }
 
     public enum TileItemContentShowMode { Default, Always, Hover }
 
