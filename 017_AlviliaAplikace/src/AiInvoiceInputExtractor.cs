@@ -206,7 +206,7 @@ public static class AiInvoiceInputExtractor
 
             // Each file is wrapped in numbered markers so the model can tell the sources apart.
             // Truncation at the end applies to the combined text, not to each file.
-            combined.AppendLine(CultureInfo.InvariantCulture, $"[SOUBOR {fileNumber}: {file.FileName}]");
+            combined.AppendLine(FormattableString.Invariant($"[SOUBOR {fileNumber}: {file.FileName}]"));
             combined.AppendLine(fileText);
             combined.AppendLine("[/SOUBOR]");
             combined.AppendLine();
@@ -621,13 +621,13 @@ public static class AiInvoiceInputExtractor
 
                 // The page headers and the block and line coordinates let the model use the layout
                 // as well as the text.
-                structured.AppendLine(CultureInfo.InvariantCulture, $"[STRANA {pageIndex + 1}; OCR JISTOTA {confidence:0.0} %]");
+                structured.AppendLine(FormattableString.Invariant($"[STRANA {pageIndex + 1}; OCR JISTOTA {confidence:0.0} %]"));
                 foreach (TesseractOCR.Layout.Block block in page.Layout)
                 {
                     cancellationToken.ThrowIfCancellationRequested();
                     if (block.BoundingBox is { } blockBox)
                     {
-                        structured.AppendLine(CultureInfo.InvariantCulture, $"[BLOK x={blockBox.X1}; y={blockBox.Y1}; šířka={blockBox.Width}; výška={blockBox.Height}]");
+                        structured.AppendLine(FormattableString.Invariant($"[BLOK x={blockBox.X1}; y={blockBox.Y1}; šířka={blockBox.Width}; výška={blockBox.Height}]"));
                     }
 
                     foreach (TesseractOCR.Layout.Paragraph paragraph in block.Paragraphs)
@@ -642,7 +642,7 @@ public static class AiInvoiceInputExtractor
 
                             if (line.BoundingBox is { } lineBox)
                             {
-                                structured.Append(CultureInfo.InvariantCulture, $"[ŘÁDEK x={lineBox.X1}; y={lineBox.Y1}; jistota={NormalizeConfidence(line.Confidence):0.0} %] ");
+                                structured.Append(FormattableString.Invariant($"[ŘÁDEK x={lineBox.X1}; y={lineBox.Y1}; jistota={NormalizeConfidence(line.Confidence):0.0} %] "));
                             }
 
                             structured.AppendLine(lineText);

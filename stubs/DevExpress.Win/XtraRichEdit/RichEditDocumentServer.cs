@@ -72,6 +72,8 @@ namespace DevExpress.XtraRichEdit
             using (var f = File.OpenRead(fileName)) return LoadDocument(f, format);
         }
 
+        public bool LoadDocument(Stream stream) => LoadDocument(stream, GetService<Services.IFormatDetectorService>().DetectFormat(stream));
+
         public bool LoadDocument(byte[] buffer, DocumentFormat format) => LoadDocument(new MemoryStream(buffer), format);
 
         public bool LoadDocument(Stream stream, DocumentFormat format)
