@@ -328,6 +328,40 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Hodnota pole předaná hodnotou (<c>GetMemberValue(_Pole)</c>), pod jménem volající vlastnosti.
+        /// Pro pole typu string tento tvar nepoužívat: řetězec se vybere jako jméno členu; tam <c>ref _Pole</c>.
+        /// </summary>
+        public T GetMemberValue<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue(propertyName, ref value);
+        }
+
+        /// <summary>
+        /// Hodnota pole s nastavovačem vlastnosti (<c>GetMemberValue(ref _Pole, value =&gt; Pole = value)</c>);
+        /// odložené načtení obstará základ sám, nastavovač se nevolá.
+        /// </summary>
+        public T GetMemberValue<T>(ref T value, Action<T> setter, [CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue(propertyName, ref value);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole, člen daný výrazem na konci (<c>SetMemberValue(value, ref _Pole, () =&gt; Pole)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(T value, ref T oldValue, Expression<Func<T>> property)
+        {
+            return SetMemberValue(DejJmenoClenu(property), value, ref oldValue);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole členu daného výrazem (<c>SetMemberValue(() =&gt; Kod, value, ref _Kod)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(Expression<Func<T>> property, T value, ref T oldValue)
+        {
+            return SetMemberValue(DejJmenoClenu(property), value, ref oldValue);
+        }
+
+        /// <summary>
         /// Zápis hodnoty dané výrazem (<c>() =&gt; value</c>) do pole pod jménem volající vlastnosti.
         /// </summary>
         public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)

@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Kod")]
 		public string Kod
 		{
-			get { return GetMemberValue(_Kod); }
+			get { return GetMemberValue(ref _Kod); }
 			set { SetMemberValue(value, ref _Kod); }
 		}
 
@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
 		}
 
 		[AXBindable("Název")]
-		public string Nazev { get => GetMemberValue(_Nazev); set => SetMemberValue(value, ref _Nazev); }
+		public string Nazev { get => GetMemberValue(ref _Nazev); set => SetMemberValue(value, ref _Nazev); }
 
 		/// <summary>
 		/// Celý název včetně všech nadkategorií
@@ -138,7 +138,7 @@ namespace Alvilia.Aplikace
 
 		[AXBindable("Popis"), Size(-1)]
 		public string Popis
-		{ get => GetMemberValue(_Popis); set => SetMemberValue(value, ref _Popis); }
+		{ get => GetMemberValue(ref _Popis); set => SetMemberValue(value, ref _Popis); }
 		[Association("Kategorie-Parametry"), AXBindable("Parametry"),PevnaVazba]
 		public XPCollection<ParametrKategorie> Parametry
 		{ get => GetCollection<ParametrKategorie>(nameof(Parametry));	}
@@ -183,7 +183,7 @@ namespace Alvilia.Aplikace
 
 		[AXBindable("Alternativní popis"), Size(-1)]
 		public string AlternativniPopis
-		{ get => GetMemberValue(_AlternativniPopis); set => SetMemberValue(value, ref _AlternativniPopis); }
+		{ get => GetMemberValue(ref _AlternativniPopis); set => SetMemberValue(value, ref _AlternativniPopis); }
 
 
 		public override string DejKratkyPopis()

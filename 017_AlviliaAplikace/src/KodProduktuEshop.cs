@@ -67,7 +67,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Název")]
 		public string Nazev
 		{
-			get => GetMemberValue(_Nazev);
+			get => GetMemberValue(ref _Nazev);
 			set => SetMemberValue(value, ref _Nazev);
 		}
 
@@ -87,7 +87,7 @@ namespace Alvilia.Aplikace
 
 		[AXBindable("ID Eshop"), NeKopirovat]
 		public string IDEshop
-		{ get => GetMemberValue(_IDEshop); set => SetMemberValue(value, ref _IDEshop); }
+		{ get => GetMemberValue(ref _IDEshop); set => SetMemberValue(value, ref _IDEshop); }
 		/// <summary>
 		/// Povolení exportu včetně odeslání informace o skladových zásobách
 		/// </summary>

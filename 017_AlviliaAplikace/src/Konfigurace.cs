@@ -85,7 +85,7 @@ namespace Alvilia.Aplikace
 		{ get => Produkt?.Nazev + (Serie != null ? " - " + Serie.Cislo : null); }
 
 		[AXBindable("Poznámka")]
-		public string Poznámka { get => GetMemberValue(_Poznámka); set => SetMemberValue(value, ref _Poznámka); }
+		public string Poznámka { get => GetMemberValue(ref _Poznámka); set => SetMemberValue(value, ref _Poznámka); }
 
 		[AXBindable("Strana")]
 		public DruhPrijemVydejEnum Strana

@@ -36,7 +36,7 @@ namespace Alvilia.Aplikace
         public FakturaDosla FakturaDosla
         {
             get { return GetMemberValue<FakturaDosla>(nameof(FakturaDosla)); }
-            set { SetMemberValue<FakturaDosla>(nameof(FakturaDosla), value); }
+            set { SetMemberValue(value, nameof(FakturaDosla)); }
         }
 
         private FakturaDosla _FakturaDosla;
@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
         public string KodCentralniSkladPujcovna
         {
             get { return GetMemberValue<string>(nameof(KodCentralniSkladPujcovna)); }
-            set { SetMemberValue<string>(nameof(KodCentralniSkladPujcovna), value); }
+            set { SetMemberValue(value, nameof(KodCentralniSkladPujcovna)); }
         }
 
         private string _KodCentralniSkladPujcovna;

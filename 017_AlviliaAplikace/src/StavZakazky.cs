@@ -48,7 +48,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Kód")]
         public string Kod
         {
-            get => GetMemberValue(_Kod);
+            get => GetMemberValue(ref _Kod);
             set => SetMemberValue(value, ref _Kod);
         }
 
@@ -68,7 +68,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Název")]
         public string Nazev
         {
-            get => GetMemberValue(_Nazev);
+            get => GetMemberValue(ref _Nazev);
             set => SetMemberValue(value, ref _Nazev);
         }
 

@@ -32,7 +32,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Kod")]
         public string Kod
         {
-            get => GetMemberValue(_Kod);
+            get => GetMemberValue(ref _Kod);
             set => SetMemberValue(value, ref _Kod);
         }
 
@@ -52,7 +52,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Nazev")]
         public string Nazev
         {
-            get => GetMemberValue(_Nazev);
+            get => GetMemberValue(ref _Nazev);
             set => SetMemberValue(value, ref _Nazev);
         }
 

@@ -17,7 +17,7 @@ using Torravio.Framework;
         public SystemovyStavVyrobniZakazkyEnum SystemovyStavVZ
         {
             get => GetMemberValue<SystemovyStavVyrobniZakazkyEnum>(nameof(SystemovyStavVZ));
-            set => SetMemberValue<SystemovyStavVyrobniZakazkyEnum>(nameof(SystemovyStavVZ), value);
+            set => SetMemberValue(value, nameof(SystemovyStavVZ));
         }
     }
 
