@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using BalikoBot;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB.Exceptions;
 using Alvilia.Komunikace;

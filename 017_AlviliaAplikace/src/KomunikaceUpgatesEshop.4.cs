@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.WMS;
-using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Category = Alvilia.Komunikace.Core.UpgatesEshopAPI.UpgatesEshopProductsAPI.Category;

@@ -1,10 +1,9 @@
 using Torravio.Framework;
-using DevExpress.Data.Extensions;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace;
-using static OrionEdi;
-using static OrionEdi.Invoic;
+using static Alvilia.Komunikace.Core.OrionEdi;
+using static Alvilia.Komunikace.Core.OrionEdi.Invoic;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
