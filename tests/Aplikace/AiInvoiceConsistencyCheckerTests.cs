@@ -48,5 +48,14 @@ namespace Torravio.Tests.Aplikace
             Assert.Contains(issues, x => x.Contains("taxes[0]"));
             Assert.Contains(issues, x => x.Contains("taxes[0].taxAmount (40"));
         }
+
+        [Fact]
+        public void CorrectionWithoutLinesIsRefused()
+        {
+            AiInvoiceDocument corrected = AiInvoiceDocument.Parse(Answer(210m, 0.98)).Clone();
+            corrected.Lines.Clear();
+
+            Assert.Throws<System.IO.InvalidDataException>(() => corrected.Validate());
+        }
     }
 }

@@ -46,6 +46,49 @@ public sealed class AiInvoiceDocument
    public string ToJson(bool indented) => JsonSerializer.Serialize(this, indented ? JsonOptionsIndented : JsonOptions);
 
    /// <summary>
+   /// A deep copy (through the JSON form), so edits of the copy leave this document as it was.
+   /// </summary>
+   public AiInvoiceDocument Clone() => Parse(ToJson(false));
+
+   static readonly string[] DocumentTypes = { "invoice", "credit_note" };
+   static readonly string[] PaymentMethods = { "bank_transfer", "cash", "card", "cash_on_delivery", "direct_debit", "other" };
+
+   /// <summary>
+   /// Checks what AiInvoiceSchema.Json requires: the document type and payment method from their
+   /// lists, the invoice number, issue date, currency and supplier's name, totals, at least one line
+   /// with a description, and confidences within 0..1. The first failure is thrown.
+   /// </summary>
+   public void Validate()
+   {
+      if (!DocumentTypes.Contains(DocumentType))
+         throw new System.IO.InvalidDataException($"Neplatný typ dokladu '{DocumentType}'.");
+      if (string.IsNullOrWhiteSpace(InvoiceNumber))
+         throw new System.IO.InvalidDataException("Chybí číslo faktury.");
+      if (!IssueDate.HasValue)
+         throw new System.IO.InvalidDataException("Chybí datum vystavení.");
+      if (string.IsNullOrWhiteSpace(Currency))
+         throw new System.IO.InvalidDataException("Chybí měna.");
+      if (string.IsNullOrWhiteSpace(Supplier?.Name))
+         throw new System.IO.InvalidDataException("Chybí název dodavatele.");
+      if (Payment == null || !PaymentMethods.Contains(Payment.Method))
+         throw new System.IO.InvalidDataException($"Neplatný způsob platby '{Payment?.Method}'.");
+      if (Totals == null)
+         throw new System.IO.InvalidDataException("Chybí součty faktury.");
+      if (Lines == null || Lines.Count == 0)
+         throw new System.IO.InvalidDataException("Faktura nemá žádný řádek.");
+      for (int index = 0; index < Lines.Count; index++)
+      {
+         if (string.IsNullOrWhiteSpace(Lines[index]?.Description))
+            throw new System.IO.InvalidDataException($"Řádek {index + 1} nemá popis.");
+      }
+      foreach (var confidence in FieldConfidences ?? new List<AiInvoiceFieldConfidence>())
+      {
+         if (confidence.Confidence < 0 || confidence.Confidence > 1)
+            throw new System.IO.InvalidDataException($"Jistota pole '{confidence.Path}' není v rozsahu 0 až 1.");
+      }
+   }
+
+   /// <summary>
    /// The confidence the model gave the field at this path (e.g. "taxes[0].rate"); null when it gave none.
    /// </summary>
    public double? GetConfidence(string path)
