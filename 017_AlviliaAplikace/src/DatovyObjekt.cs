@@ -885,6 +885,63 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Připojí k objektu s globální identitou <paramref name="objekt"/> podpis (obrázek či křivky
+        /// podpisu a jeho údaje). V předané session se podpis uloží s ní (objekt, který se teprve
+        /// ukládá); bez ní se uloží hned ve vlastním datovém prostoru.
+        /// </summary>
+        public static PodpisObjektu Podepis(Guid objekt, byte[] data, AxSignatureMetadata metadata,
+            PodpisObjektu.TypObrazkuPodpisuEnum typ, int? subjektOid = null, Session session = null)
+        {
+            if (objekt == System.Guid.Empty)
+                throw new ArgumentException("Podepisovaný objekt nemá globální identitu.", nameof(objekt));
+            if (data == null || data.Length == 0)
+                throw new ArgumentException("Podpis je prázdný.", nameof(data));
+            metadata ??= new AxSignatureMetadata { DateTimeUTC = DateTime.UtcNow };
+            var utc = metadata.DateTimeUTC == default ? DateTime.UtcNow : metadata.DateTimeUTC;
+
+            PodpisObjektu Vytvor(Session s) => new PodpisObjektu(s)
+            {
+                Objekt = objekt,
+                Jmeno = metadata.Name,
+                Datum = DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime(),
+                KodPodpisu = metadata.Kod,
+                Data = data,
+                SubjektOid = subjektOid,
+                TypDatPodpisu = typ,
+                TypOvereni = metadata.DocumentType,
+                PodpisMetadata = Newtonsoft.Json.JsonConvert.SerializeObject(metadata),
+            };
+
+            if (session != null)
+                return Vytvor(session);
+            using (var prostor = new DatovyProstor())
+            {
+                var podpis = Vytvor(prostor);
+                if (!prostor.Save(true))
+                    throw prostor.Exception;
+                return podpis;
+            }
+        }
+
+        /// <summary>
+        /// Podpis se jménem, subjektem a ověřeným dokladem zadanými zvlášť.
+        /// </summary>
+        public static PodpisObjektu Podepis(Guid objekt, byte[] data, string jmeno, int? subjektOid,
+            AxSignatureMetadata.VerifyTypeEnum typOvereni, string cisloOverenehoDokladu, string nazevDokumentu,
+            PodpisObjektu.TypObrazkuPodpisuEnum typ, Session session = null)
+        {
+            var metadata = new AxSignatureMetadata
+            {
+                Name = jmeno,
+                DateTimeUTC = DateTime.UtcNow,
+                DocumentType = typOvereni,
+                DocumentName = nazevDokumentu,
+                VerifiedDocumentNumber = cisloOverenehoDokladu,
+            };
+            return Podepis(objekt, data, metadata, typ, subjektOid, session);
+        }
+
+        /// <summary>
         /// Znovu vytvoří popisy a klíčová slova globálních identit všech záznamů typu <typeparamref name="T"/>.
         /// </summary>
         public static void PregenerovaniPopisu<T>() where T : DatovyObjekt

@@ -176,7 +176,7 @@ namespace Alvilia.Aplikace
                         .Select(x => x.GUID.GUID).FirstOrDefault();
 
                     // The subject was not found or has an empty GUID; all images stay null.
-                    if (subjektGuid == Guid.Empty)
+                    if (subjektGuid == System.Guid.Empty)
                         return;
 
                     var verzeRazitko1 = session.Query<SouborVeSlozce>()

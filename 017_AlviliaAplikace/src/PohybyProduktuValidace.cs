@@ -236,7 +236,7 @@ namespace Alvilia.Aplikace {
                 // afterwards.
                 if (e.PropertyName == "Doklad" && data.IsNew) {
                     if (data.Doklad != null) {
-                        DatovyObjekt doklad = data.Doklad;
+                        Doklad doklad = data.Doklad;
                         if (doklad.Sablona != null) {
                             if (!(data.Doklad is Prevodka) || data.Strana == DruhPrijemVydejEnum.Výdej) {
                                 var sablonaDokladu = data.Doklad.Sablona;
