@@ -328,6 +328,40 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Hodnota pole předaná hodnotou (<c>GetMemberValue(_Pole)</c>), pod jménem volající vlastnosti.
+        /// Pro pole typu string tento tvar nepoužívat: řetězec se vybere jako jméno členu; tam <c>ref _Pole</c>.
+        /// </summary>
+        public T GetMemberValue<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue(propertyName, ref value);
+        }
+
+        /// <summary>
+        /// Hodnota pole s nastavovačem vlastnosti (<c>GetMemberValue(ref _Pole, value =&gt; Pole = value)</c>);
+        /// odložené načtení obstará základ sám, nastavovač se nevolá.
+        /// </summary>
+        public T GetMemberValue<T>(ref T value, Action<T> setter, [CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue(propertyName, ref value);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole, člen daný výrazem na konci (<c>SetMemberValue(value, ref _Pole, () =&gt; Pole)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(T value, ref T oldValue, Expression<Func<T>> property)
+        {
+            return SetMemberValue(DejJmenoClenu(property), value, ref oldValue);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole členu daného výrazem (<c>SetMemberValue(() =&gt; Kod, value, ref _Kod)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(Expression<Func<T>> property, T value, ref T oldValue)
+        {
+            return SetMemberValue(DejJmenoClenu(property), value, ref oldValue);
+        }
+
+        /// <summary>
         /// Zápis hodnoty dané výrazem (<c>() =&gt; value</c>) do pole pod jménem volající vlastnosti.
         /// </summary>
         public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)
@@ -848,6 +882,63 @@ namespace Alvilia.Aplikace
             var odkazujici = new XPCollection(session, clen.Owner, new BinaryOperator(new OperandProperty(clen.Name + "." + clen.ReferenceType.KeyProperty.Name), new OperandValue(klic), BinaryOperatorType.Equal));
             foreach (var o in odkazujici.Cast<object>().ToList())
                 clen.SetValue(o, null);
+        }
+
+        /// <summary>
+        /// Připojí k objektu s globální identitou <paramref name="objekt"/> podpis (obrázek či křivky
+        /// podpisu a jeho údaje). V předané session se podpis uloží s ní (objekt, který se teprve
+        /// ukládá); bez ní se uloží hned ve vlastním datovém prostoru.
+        /// </summary>
+        public static PodpisObjektu Podepis(Guid objekt, byte[] data, AxSignatureMetadata metadata,
+            PodpisObjektu.TypObrazkuPodpisuEnum typ, int? subjektOid = null, Session session = null)
+        {
+            if (objekt == System.Guid.Empty)
+                throw new ArgumentException("Podepisovaný objekt nemá globální identitu.", nameof(objekt));
+            if (data == null || data.Length == 0)
+                throw new ArgumentException("Podpis je prázdný.", nameof(data));
+            metadata ??= new AxSignatureMetadata { DateTimeUTC = DateTime.UtcNow };
+            var utc = metadata.DateTimeUTC == default ? DateTime.UtcNow : metadata.DateTimeUTC;
+
+            PodpisObjektu Vytvor(Session s) => new PodpisObjektu(s)
+            {
+                Objekt = objekt,
+                Jmeno = metadata.Name,
+                Datum = DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime(),
+                KodPodpisu = metadata.Kod,
+                Data = data,
+                SubjektOid = subjektOid,
+                TypDatPodpisu = typ,
+                TypOvereni = metadata.DocumentType,
+                PodpisMetadata = Newtonsoft.Json.JsonConvert.SerializeObject(metadata),
+            };
+
+            if (session != null)
+                return Vytvor(session);
+            using (var prostor = new DatovyProstor())
+            {
+                var podpis = Vytvor(prostor);
+                if (!prostor.Save(true))
+                    throw prostor.Exception;
+                return podpis;
+            }
+        }
+
+        /// <summary>
+        /// Podpis se jménem, subjektem a ověřeným dokladem zadanými zvlášť.
+        /// </summary>
+        public static PodpisObjektu Podepis(Guid objekt, byte[] data, string jmeno, int? subjektOid,
+            AxSignatureMetadata.VerifyTypeEnum typOvereni, string cisloOverenehoDokladu, string nazevDokumentu,
+            PodpisObjektu.TypObrazkuPodpisuEnum typ, Session session = null)
+        {
+            var metadata = new AxSignatureMetadata
+            {
+                Name = jmeno,
+                DateTimeUTC = DateTime.UtcNow,
+                DocumentType = typOvereni,
+                DocumentName = nazevDokumentu,
+                VerifiedDocumentNumber = cisloOverenehoDokladu,
+            };
+            return Podepis(objekt, data, metadata, typ, subjektOid, session);
         }
 
         /// <summary>
