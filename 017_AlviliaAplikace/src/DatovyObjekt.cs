@@ -328,15 +328,6 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Hodnota pole předaná hodnotou (<c>GetMemberValue(_Pole)</c>), pod jménem volající vlastnosti.
-        /// Pro pole typu string tento tvar nepoužívat: řetězec se vybere jako jméno členu; tam <c>ref _Pole</c>.
-        /// </summary>
-        public T GetMemberValue<T>(T value, [CallerMemberName] string propertyName = null)
-        {
-            return GetMemberValue(propertyName, ref value);
-        }
-
-        /// <summary>
         /// Hodnota pole s nastavovačem vlastnosti (<c>GetMemberValue(ref _Pole, value =&gt; Pole = value)</c>);
         /// odložené načtení obstará základ sám, nastavovač se nevolá.
         /// </summary>
@@ -367,14 +358,6 @@ namespace Alvilia.Aplikace
         public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)
         {
             return SetMemberValue(propertyName, value(), ref oldValue);
-        }
-
-        /// <summary>
-        /// Zápis hodnoty do pole, jméno členu napřed, pole před hodnotou.
-        /// </summary>
-        public bool SetMemberValue<T>(string propertyName, ref T oldValue, T value)
-        {
-            return SetMemberValue(propertyName, value, ref oldValue);
         }
 
         public bool SetMemberValue<T>(Expression<Func<T>> property, T value)
@@ -768,12 +751,22 @@ namespace Alvilia.Aplikace
             base.OnSaving();
             if (IsDeleted)
                 return;
-            if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
-                PriZapisuKlicovychSlov(DejKlicovaSlova());
-            RefreshPopisy(!PotlacitNacteniGUID);
+            if (!PotlacitPopisy)
+            {
+                if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
+                    PriZapisuKlicovychSlov(DejKlicovaSlova());
+                RefreshPopisy(!PotlacitNacteniGUID);
+            }
             if (!PotlacitZaznamPosledniZmeny && !PotlacitNacteniGUID)
                 PoznamenatPosledniZmenu();
         }
+
+        /// <summary>
+        /// Uložení neobnovuje popisy ani klíčová slova (záznamy, jejichž popis se nemění, a hromadné
+        /// přepočty); dosud neuložený objekt je pak bez uloženého <see cref="ThisString"/>.
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitPopisy { get; set; }
 
         /// <summary>
         /// Uložení nesahá na globální identitu (hromadné zakládání, kvůli rychlosti).
@@ -807,6 +800,15 @@ namespace Alvilia.Aplikace
         {
             ForceObjectSaving();
             RefreshPopisy(GUID != null);
+        }
+
+        /// <summary>
+        /// Objekt vytištěný sestavou <paramref name="nazevSestavy"/> (bez ní výchozí sestavou typu) do PDF;
+        /// tiskne platforma (<see cref="AplikaceHelperCore.Implementace"/>), bez ní null.
+        /// </summary>
+        public System.IO.Stream VytisknoutDoPdf(string nazevSestavy = null)
+        {
+            return AplikaceHelperCore.Implementace?.VytisknoutDoPdf(this, nazevSestavy);
         }
 
         /// <summary>
@@ -909,7 +911,7 @@ namespace Alvilia.Aplikace
                 SubjektOid = subjektOid,
                 TypDatPodpisu = typ,
                 TypOvereni = metadata.DocumentType,
-                PodpisMetadata = Newtonsoft.Json.JsonConvert.SerializeObject(metadata),
+                PodpisMetadata = System.Text.Json.JsonSerializer.Serialize(metadata),
             };
 
             if (session != null)

@@ -128,7 +128,7 @@ namespace Alvilia.Aplikace
             }
             set
             {
-                SetMemberValue(nameof(DatumPoslZmeny), ref _DatumPoslZmeny, value);
+                SetMemberValue(nameof(DatumPoslZmeny), value, ref _DatumPoslZmeny);
             }
         }
 
@@ -142,7 +142,7 @@ namespace Alvilia.Aplikace
             }
             set
             {
-                SetMemberValue(nameof(PotlacitLimitPohledavek), ref _PotlacitLimitPohledavek, value);
+                SetMemberValue(nameof(PotlacitLimitPohledavek), value, ref _PotlacitLimitPohledavek);
             }
         }
 

@@ -41,7 +41,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Skrýt na eshopu")]
 		public bool SkrytNaEshopu
 		{
-			get { return GetMemberValue(_ViditelnaNaEshopu); }
+			get { return GetMemberValue(ref _ViditelnaNaEshopu); }
 			set { SetMemberValue(value, ref _ViditelnaNaEshopu); }
 		}
 
@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Nadkategorie"), Association("KategorieProduktu-Children"), AXTree(AXTreeAttribute.TreeMappingEnum.Key)]
 		public KategorieProduktu Parent
 		{
-			get { return GetMemberValue(_Parent); }
+			get { return GetMemberValue(ref _Parent); }
 			set { SetMemberValue(value, ref _Parent); }
 		}
 
@@ -117,7 +117,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Pořadí")]
 		public int Poradi
 		{
-			get => GetMemberValue(_Poradi);
+			get => GetMemberValue(ref _Poradi);
 			set => SetMemberValue(value, ref _Poradi);
 		}
 
@@ -164,7 +164,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Kombinovaná nomenklatura",shortDisplayName:"KN")]
 		public KombinovanaNomenklatura KombinovanaNomenklatura
 		{
-			get => GetMemberValue(_KN);
+			get => GetMemberValue(ref _KN);
 			set => SetMemberValue(value, ref _KN);
 		}
 		/// <summary>
@@ -173,7 +173,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Váha kg")]
 		public double VahaKg
 		{
-			get => GetMemberValue(_Vaha);
+			get => GetMemberValue(ref _Vaha);
 			set => SetMemberValue(value, ref _Vaha);
 		}
 

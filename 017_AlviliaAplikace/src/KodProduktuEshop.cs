@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Produkt"), Association("Produkt-KodEshop")]
 		public Produkt Produkt
 		{
-			get => GetMemberValue(_Produkt);
+			get => GetMemberValue(ref _Produkt);
 			set => SetMemberValue(value, ref _Produkt);
 		}
 
@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		[AXBindable("Eshop")]
 		public Eshop Eshop
-		{get => GetMemberValue(_Eshop);
+		{get => GetMemberValue(ref _Eshop);
 			set => SetMemberValue(value, ref _Eshop);
 		}
 
@@ -74,14 +74,14 @@ namespace Alvilia.Aplikace
 		[AXBindable("Netto cena")]
 		public decimal? NettoCena
 		{
-			get => GetMemberValue(_NettoCena);
+			get => GetMemberValue(ref _NettoCena);
 			set => SetMemberValue(value, ref _NettoCena);
 		}
 
 		[AXBindable("MnozstviSkladem")]
 		public double? MnozstviSkladem
 		{
-			get => GetMemberValue(_MnozstviSkladem);
+			get => GetMemberValue(ref _MnozstviSkladem);
 			set => SetMemberValue(value, ref _MnozstviSkladem);
 		}
 
@@ -93,35 +93,35 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		[AXBindable("Exportovat")]
 		public bool Exportovat
-		{ get => GetMemberValue(_Exportovat); set => SetMemberValue(value, ref _Exportovat); }
+		{ get => GetMemberValue(ref _Exportovat); set => SetMemberValue(value, ref _Exportovat); }
 
 		[AXBindable("Novinka")]
 		public bool Novinka
-		{ get => GetMemberValue(_Novinka); set => SetMemberValue(value, ref _Novinka); }
+		{ get => GetMemberValue(ref _Novinka); set => SetMemberValue(value, ref _Novinka); }
 
 		[AXBindable("Akční zboží")]
 		public bool AkcniZbozi
-		{ get => GetMemberValue(_AkcniZbozi); set => SetMemberValue(value, ref _AkcniZbozi); }
+		{ get => GetMemberValue(ref _AkcniZbozi); set => SetMemberValue(value, ref _AkcniZbozi); }
 
 		[AXBindable("Doprava zdarma")]
 		public bool DopravaZdarma
-		{ get => GetMemberValue(_DopravaZdarma); set => SetMemberValue(value, ref _DopravaZdarma); }
+		{ get => GetMemberValue(ref _DopravaZdarma); set => SetMemberValue(value, ref _DopravaZdarma); }
 
 		[AXBindable("Doporučené zboží")]
 		public bool DoporuceneZbozi
-		{ get => GetMemberValue(_DoporuceneZbozi); set => SetMemberValue(value, ref _DoporuceneZbozi); }
+		{ get => GetMemberValue(ref _DoporuceneZbozi); set => SetMemberValue(value, ref _DoporuceneZbozi); }
 
 		[AXBindable("Vyprodej")]
 		public bool Vyprodej
-		{ get => GetMemberValue(_Vyprodej); set => SetMemberValue(value, ref _Vyprodej); }
+		{ get => GetMemberValue(ref _Vyprodej); set => SetMemberValue(value, ref _Vyprodej); }
 
 		[AXBindable("Nezobrazovat")]
 		public bool Nezobrazovat
-		{ get => GetMemberValue(_Nezobrazovat); set => SetMemberValue(value, ref _Nezobrazovat); }
+		{ get => GetMemberValue(ref _Nezobrazovat); set => SetMemberValue(value, ref _Nezobrazovat); }
 
 		[AXBindable("Naposled synchronizováno"), NeKopirovat]
 		public DateTime DatumPosledniSynchronizace
-		{ get => GetMemberValue(_Odeslano); set => SetMemberValue(value, ref _Odeslano); }
+		{ get => GetMemberValue(ref _Odeslano); set => SetMemberValue(value, ref _Odeslano); }
 
 
 		/// <summary>

@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Konfigurator"),VynutitSpusteniLogiky]
 		public Konfigurator Konfigurator
 		{
-			get => GetMemberValue(_Konfigurator);
+			get => GetMemberValue(ref _Konfigurator);
 			set => SetMemberValue(value, ref _Konfigurator);
 		}
 		/// <summary>
@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
 				// A new object is not yet in the database, so the alias query cannot find it. Only
 				// the assigned value is used.
 				if (IsNew)
-					return GetMemberValue(_PohybProduktu);
+					return GetMemberValue(ref _PohybProduktu);
 				// An explicitly assigned movement wins over the queried one.
 				return _PohybProduktu ?? AXEvaluateAliasCached<PohybProduktu>();
 			}
@@ -90,7 +90,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Strana")]
 		public DruhPrijemVydejEnum Strana
 		{
-			get => GetMemberValue(_Strana);
+			get => GetMemberValue(ref _Strana);
 			set => SetMemberValue(value, ref _Strana);
 		}
 

@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Na sklad")]
         public Sklad NaSklad
         {
-            get { return GetMemberValue(_NaSklad); }
+            get { return GetMemberValue(ref _NaSklad); }
 
             set { SetMemberValue("NaSklad", value, ref _NaSklad); }
         }
@@ -54,21 +54,21 @@ namespace Alvilia.Aplikace
         [AXBindable("Ze skladu")]
         public Sklad ZeSkladu
         {
-            get { return GetMemberValue(_ZeSkladu); }
+            get { return GetMemberValue(ref _ZeSkladu); }
 
             set { SetMemberValue("ZeSkladu", value, ref _ZeSkladu); }
         }
         [AXBindable("Z lokace")]
         public UlozneMisto ZLokace
         {
-            get { return GetMemberValue(_ZLokace); }
+            get { return GetMemberValue(ref _ZLokace); }
 
             set { SetMemberValue("ZLokace", value, ref _ZLokace); }
         }
         [AXBindable("Na lokaci")]
         public UlozneMisto NaLokaci
         {
-            get { return GetMemberValue(_NaLokaci); }
+            get { return GetMemberValue(ref _NaLokaci); }
 
             set { SetMemberValue("NaLokaci", value, ref _NaLokaci); }
         }
@@ -76,7 +76,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Druh převodky")]
         public DruhPrevodkyEnum DruhPrevodky
         {
-            get { return GetMemberValue(_DruhPrevodky); }
+            get { return GetMemberValue(ref _DruhPrevodky); }
 
             set { SetMemberValue("DruhPrevodky", value, ref _DruhPrevodky); }
         }
@@ -84,7 +84,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Produkt")]
         public Produkt Produkt
         {
-            get { return GetMemberValue(_Produkt); }
+            get { return GetMemberValue(ref _Produkt); }
 
             set { SetMemberValue("Produkt", value, ref _Produkt); }
         }
@@ -92,7 +92,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Produkty bez kusovníku?")]
         public bool ProduktyBezKusovniku
         {
-            get { return GetMemberValue(_ProduktyBezKusovniku); }
+            get { return GetMemberValue(ref _ProduktyBezKusovniku); }
 
             set { SetMemberValue("ProduktyBezKusovniku", value, ref _ProduktyBezKusovniku); }
         }
@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Série")]
         public Serie Serie
         {
-            get { return GetMemberValue(_Serie); }
+            get { return GetMemberValue(ref _Serie); }
 
             set { SetMemberValue("Serie", value, ref _Serie); }
         }
@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
         [NonPersistent]
         public DruhPohybuMaterialu DPVydej
         {
-            get { return GetMemberValue(_DPVydej); }
+            get { return GetMemberValue(ref _DPVydej); }
 
             set { SetMemberValue("DPVydej", value, ref _DPVydej); }
         }
@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace
         [NeKopirovat]
         public ObjednavkaDosla ObjednavkaDosla
         {
-            get { return GetMemberValue(_ObjednavkaDosla); }
+            get { return GetMemberValue(ref _ObjednavkaDosla); }
 
             set { SetMemberValue("ObjednavkaDosla", value, ref _ObjednavkaDosla); }
         }
@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
         [NonPersistent]
         public DruhPohybuMaterialu DPPrijem
         {
-            get { return GetMemberValue(_DPPrijem); }
+            get { return GetMemberValue(ref _DPPrijem); }
 
             set { SetMemberValue("DPPrijem", value, ref _DPPrijem); }
         }

@@ -32,7 +32,7 @@ namespace Alvilia.Aplikace
         [Association("Subjekt-SlevaNaPujcovne")]
         public Subjekt Subjekt
         {
-            get => GetMemberValue(_Subjekt);
+            get => GetMemberValue(ref _Subjekt);
             set => SetMemberValue(value, ref _Subjekt);
         }
 
@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Slevová skupina")]
         public SkupinaSlevy SlevovaSkupina
         {
-            get => GetMemberValue(_SlevovaSkupina);
+            get => GetMemberValue(ref _SlevovaSkupina);
             set => SetMemberValue(value, ref _SlevovaSkupina);
         }
 
@@ -52,7 +52,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Od dnů")]
         public decimal OdDnu
         {
-            get => GetMemberValue(_OdDnu);
+            get => GetMemberValue(ref _OdDnu);
             set => SetMemberValue(value, ref _OdDnu);
         }
 
@@ -62,7 +62,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Sleva")]
         public float Sleva
         {
-            get => GetMemberValue(_Sleva);
+            get => GetMemberValue(ref _Sleva);
             set => SetMemberValue(value, ref _Sleva);
         }
 

@@ -58,7 +58,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Pořadí")]
         public int Poradi
         {
-            get => GetMemberValue(_Poradi);
+            get => GetMemberValue(ref _Poradi);
             set => SetMemberValue(value, ref _Poradi);
         }
 
@@ -78,7 +78,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Barva")]
         public int? Barva
         {
-            get => GetMemberValue(_Barva);
+            get => GetMemberValue(ref _Barva);
             set => SetMemberValue(value, ref _Barva);
         }
 
@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Je aktivní")]
         public bool JeAktivni
         {
-            get => GetMemberValue(_JeAktivni);
+            get => GetMemberValue(ref _JeAktivni);
             set => SetMemberValue(value, ref _JeAktivni);
         }
 
@@ -98,7 +98,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Je ukončena")]
         public bool JeUkoncena
         {
-            get => GetMemberValue(_JeUkoncena);
+            get => GetMemberValue(ref _JeUkoncena);
             set => SetMemberValue(value, ref _JeUkoncena);
         }
 
@@ -108,7 +108,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Zobrazovat na nástěnce")]
         public bool ZobrazovatNaNastence
         {
-            get => GetMemberValue(_ZobrazovatNaNastence);
+            get => GetMemberValue(ref _ZobrazovatNaNastence);
             set => SetMemberValue(value, ref _ZobrazovatNaNastence);
         }
 
@@ -123,7 +123,7 @@ namespace Alvilia.Aplikace
         [AXBindable("SystemovyStavServisu")]
         public SystemovyStavServisniZakazkyEnum? SystemovyStavServisu
         {
-            get => GetMemberValue(_SystemovyStavServisu);
+            get => GetMemberValue(ref _SystemovyStavServisu);
             set => SetMemberValue(value, ref _SystemovyStavServisu);
         }
 

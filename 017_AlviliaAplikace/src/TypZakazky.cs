@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Barva")]
         public int? Barva
         {
-            get => GetMemberValue(_Barva);
+            get => GetMemberValue(ref _Barva);
             set => SetMemberValue(value, ref _Barva);
         }
 
@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Má Podzakázky")]
         public bool MaPodzakazky
         {
-            get => GetMemberValue(_MaPodzakazky);
+            get => GetMemberValue(ref _MaPodzakazky);
             set => SetMemberValue(value, ref _MaPodzakazky);
         }
 
@@ -73,7 +73,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Fakturovat?")]
         public bool Fakturovat
         {
-            get => GetMemberValue(_Fakturovat);
+            get => GetMemberValue(ref _Fakturovat);
             set => SetMemberValue(value, ref _Fakturovat);
         }
 

@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Uživatel")]
         public Uzivatel Uzivatel
         {
-            get => GetMemberValue(_Uzivatel);
+            get => GetMemberValue(ref _Uzivatel);
             set => SetMemberValue(value, ref _Uzivatel);
         }
 
@@ -32,7 +32,7 @@ namespace Alvilia.Aplikace
         [Association("Zakazka-Uzivatele")]
         public Zakazka Zakazka
         {
-            get => GetMemberValue(_Zakazka);
+            get => GetMemberValue(ref _Zakazka);
             set => SetMemberValue(value, ref _Zakazka);
         }
 
@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Pouze právo čtení")]
         public bool PouzePravoCteni
         {
-            get => GetMemberValue(_PouzePravoCteni);
+            get => GetMemberValue(ref _PouzePravoCteni);
             set => SetMemberValue(value, ref _PouzePravoCteni);
         }
 
@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Pořadí")]
         public int Poradi
         {
-            get => GetMemberValue(_Poradi);
+            get => GetMemberValue(ref _Poradi);
             set => SetMemberValue(value, ref _Poradi);
         }
 

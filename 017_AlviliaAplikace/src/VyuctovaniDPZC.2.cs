@@ -462,7 +462,7 @@ namespace Alvilia.Aplikace
 					// The company fallback sets only name, tax id, contact and seat; payer and
 					// subject type are fixed defaults, and missing contact or seat leaves those
 					// fields null.
-					var firma = data.Session.DejFirmuProgramu();
+					var firma = SupervisorKlasikCore.DejFirmuProgramu(data.Session);
 					hd.TypPlatce = TypPlatceDPHEnum.Plátce_daně;
 					hd.TypSubjektu = TypDanovehoSubjektuEnum.Právnická_osoba;
 					hd.ObchodniJmenoPlatce = firma.Nazev;

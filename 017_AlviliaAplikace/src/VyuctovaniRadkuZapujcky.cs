@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
         [Association("RadekZapujcky-RadekVyuctovani")]
         public RadekZapujcky RadekZapujcky
         {
-            get => GetMemberValue(_RadekZapujcky);
+            get => GetMemberValue(ref _RadekZapujcky);
             set => SetMemberValue(value, ref _RadekZapujcky);
         }
 
@@ -50,7 +50,7 @@ namespace Alvilia.Aplikace
         [Association("PohybProduktu-RadekVyuctovani")]
         public PohybProduktu RadekDL
         {
-            get => GetMemberValue(_RadekDL);
+            get => GetMemberValue(ref _RadekDL);
             set => SetMemberValue(value, ref _RadekDL);
         }
 
@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Druh dokladu")]
         public DruhDokladuZapujckyEnum DruhDokladu
         {
-            get => GetMemberValue(_DruhDokladu);
+            get => GetMemberValue(ref _DruhDokladu);
             set => SetMemberValue(value, ref _DruhDokladu);
         }
 
@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Od data", Mask = "dd.MM.yyyy")]
         public DateTime? OdData
         {
-            get => GetMemberValue(_OdData);
+            get => GetMemberValue(ref _OdData);
             set => SetMemberValue(value, ref _OdData);
         }
 
@@ -80,7 +80,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Do data", Mask = "dd.MM.yyyy")]
         public DateTime? DoData
         {
-            get => GetMemberValue(_DoData);
+            get => GetMemberValue(ref _DoData);
             set => SetMemberValue(value, ref _DoData);
         }
     }
