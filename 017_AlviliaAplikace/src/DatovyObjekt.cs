@@ -328,6 +328,30 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Hodnota pole členu daného výrazem (<c>GetMemberValue(() =&gt; Kod, ref _Kod)</c>).
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<T>> property, ref T value)
+        {
+            return GetMemberValue(DejJmenoClenu(property), ref value);
+        }
+
+        /// <summary>
+        /// Hodnota členu vedeného jen v úložišti objektu, člen daný výrazem s parametrem (<c>GetMemberValue(x =&gt; C2r5)</c>).
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<DatovyObjekt, T>> property)
+        {
+            return GetMemberValue<T>(((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Zápis členu vedeného jen v úložišti objektu, člen daný výrazem s parametrem (<c>SetMemberValue(x =&gt; C2r5, value)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(Expression<Func<DatovyObjekt, T>> property, T value)
+        {
+            return SetMemberValue(value, ((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
         /// Hodnota pole s nastavovačem vlastnosti (<c>GetMemberValue(ref _Pole, value =&gt; Pole = value)</c>);
         /// odložené načtení obstará základ sám, nastavovač se nevolá.
         /// </summary>
