@@ -328,12 +328,27 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Hodnota pole předaná hodnotou (<c>GetMemberValue(_Pole)</c>), pod jménem volající vlastnosti.
-        /// Pro pole typu string tento tvar nepoužívat: řetězec se vybere jako jméno členu; tam <c>ref _Pole</c>.
+        /// Hodnota pole členu daného výrazem (<c>GetMemberValue(() =&gt; Kod, ref _Kod)</c>).
         /// </summary>
-        public T GetMemberValue<T>(T value, [CallerMemberName] string propertyName = null)
+        public T GetMemberValue<T>(Expression<Func<T>> property, ref T value)
         {
-            return GetMemberValue(propertyName, ref value);
+            return GetMemberValue(DejJmenoClenu(property), ref value);
+        }
+
+        /// <summary>
+        /// Hodnota členu vedeného jen v úložišti objektu, člen daný výrazem s parametrem (<c>GetMemberValue(x =&gt; C2r5)</c>).
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<DatovyObjekt, T>> property)
+        {
+            return GetMemberValue<T>(((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Zápis členu vedeného jen v úložišti objektu, člen daný výrazem s parametrem (<c>SetMemberValue(x =&gt; C2r5, value)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(Expression<Func<DatovyObjekt, T>> property, T value)
+        {
+            return SetMemberValue(value, ((MemberExpression)property.Body).Member.Name);
         }
 
         /// <summary>
@@ -367,14 +382,6 @@ namespace Alvilia.Aplikace
         public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)
         {
             return SetMemberValue(propertyName, value(), ref oldValue);
-        }
-
-        /// <summary>
-        /// Zápis hodnoty do pole, jméno členu napřed, pole před hodnotou.
-        /// </summary>
-        public bool SetMemberValue<T>(string propertyName, ref T oldValue, T value)
-        {
-            return SetMemberValue(propertyName, value, ref oldValue);
         }
 
         public bool SetMemberValue<T>(Expression<Func<T>> property, T value)
@@ -768,12 +775,22 @@ namespace Alvilia.Aplikace
             base.OnSaving();
             if (IsDeleted)
                 return;
-            if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
-                PriZapisuKlicovychSlov(DejKlicovaSlova());
-            RefreshPopisy(!PotlacitNacteniGUID);
+            if (!PotlacitPopisy)
+            {
+                if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
+                    PriZapisuKlicovychSlov(DejKlicovaSlova());
+                RefreshPopisy(!PotlacitNacteniGUID);
+            }
             if (!PotlacitZaznamPosledniZmeny && !PotlacitNacteniGUID)
                 PoznamenatPosledniZmenu();
         }
+
+        /// <summary>
+        /// Uložení neobnovuje popisy ani klíčová slova (záznamy, jejichž popis se nemění, a hromadné
+        /// přepočty); dosud neuložený objekt je pak bez uloženého <see cref="ThisString"/>.
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitPopisy { get; set; }
 
         /// <summary>
         /// Uložení nesahá na globální identitu (hromadné zakládání, kvůli rychlosti).
@@ -807,6 +824,15 @@ namespace Alvilia.Aplikace
         {
             ForceObjectSaving();
             RefreshPopisy(GUID != null);
+        }
+
+        /// <summary>
+        /// Objekt vytištěný sestavou <paramref name="nazevSestavy"/> (bez ní výchozí sestavou typu) do PDF;
+        /// tiskne platforma (<see cref="AplikaceHelperCore.Implementace"/>), bez ní null.
+        /// </summary>
+        public System.IO.Stream VytisknoutDoPdf(string nazevSestavy = null)
+        {
+            return AplikaceHelperCore.Implementace?.VytisknoutDoPdf(this, nazevSestavy);
         }
 
         /// <summary>
@@ -909,7 +935,7 @@ namespace Alvilia.Aplikace
                 SubjektOid = subjektOid,
                 TypDatPodpisu = typ,
                 TypOvereni = metadata.DocumentType,
-                PodpisMetadata = Newtonsoft.Json.JsonConvert.SerializeObject(metadata),
+                PodpisMetadata = System.Text.Json.JsonSerializer.Serialize(metadata),
             };
 
             if (session != null)
