@@ -7,6 +7,7 @@ using DevExpress.XtraSplashScreen;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Win.Controls;
+using Torravio.Win.Localization;
 
 namespace Torravio.Win
 {
@@ -51,6 +52,13 @@ namespace Torravio.Win
         }
 
         #endregion
+
+        /// <summary>The DevExpress controls' own texts are shown in Czech from the start (the localizers follow the UI culture).</summary>
+        public override void OnStarting()
+        {
+            DevExpressCzechLocalizer.Install();
+            base.OnStarting();
+        }
 
         #region Custom grids, filters, settings
 

@@ -1,12 +1,15 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraGrid.Localization;
 using Torravio.Framework;
 using Torravio.Win;
 using Xunit;
 
 namespace Torravio.Tests.Win
 {
-    /// <summary>The WinForms platform supervisor shows the framework's wait window with a cancel button.</summary>
+    /// <summary>The WinForms platform supervisor: the DevExpress texts in Czech from the start, the wait window with a cancel button.</summary>
     [Collection("SupervisorCore")]
     public class SupervisorWinTests
     {
@@ -30,6 +33,26 @@ namespace Torravio.Tests.Win
             finally
             {
                 SupervisorCore.PlatformSuperVisor = null;
+            }
+        }
+
+        [Fact]
+        public void AtTheStartTheGridShowsItsTextsInCzechUnderACzechUiCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                new SupervisorWin().OnStarting();
+
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("cs-CZ");
+                Assert.Equal("(Vše)", GridLocalizer.Active.GetLocalizedString(GridStringId.PopupFilterAll));
+
+                Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
+                Assert.Equal(new GridLocalizer().GetLocalizedString(GridStringId.PopupFilterAll), GridLocalizer.Active.GetLocalizedString(GridStringId.PopupFilterAll));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
             }
         }
     }

@@ -15,7 +15,6 @@ using DevExpress.XtraNavBar;
 using DevExpress.XtraPivotGrid.Localization;
 using DevExpress.XtraPrinting.Localization;
 using DevExpress.XtraReports.Localization;
-using DevExpress.XtraReports.Wizards.Localization;
 using DevExpress.XtraRichEdit.Localization;
 using DevExpress.XtraScheduler.Localization;
 using DevExpress.XtraSpellChecker.Localization;
