@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraSpreadsheet;
-using DevExpress.XtraSpreadsheet.Export;
 using DevExpress.XtraSpreadsheet.Import;
 using Torravio.Framework.Application;
 
