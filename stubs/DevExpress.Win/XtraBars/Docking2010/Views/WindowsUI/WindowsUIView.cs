@@ -497,7 +497,7 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
             {
                 var label = new Label { Text = flyout.Caption ?? "", Dock = DockStyle.Top, Height = 40, TextAlign = ContentAlignment.MiddleCenter, Font = new Font(SystemFonts.DefaultFont.FontFamily, 14f) };
                 var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 56, FlowDirection = FlowDirection.RightToLeft };
-                foreach (DialogResult r in Results(flyout.FlyoutButtons).Reverse())
+                foreach (DialogResult r in Enumerable.Reverse(Results(flyout.FlyoutButtons)))
                 {
                     var b = new Button { Text = r.ToString(), DialogResult = r, Size = new Size(120, 44) };
                     if (FlyoutProperties.AppearanceButtons.Options.UseBackColor) b.BackColor = FlyoutProperties.AppearanceButtons.BackColor;
