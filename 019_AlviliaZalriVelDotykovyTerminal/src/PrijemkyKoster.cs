@@ -6,6 +6,7 @@ using DevExpress.XtraEditors;
 using Alvilia.Aplikace;
 using Alvilia.Win;
 using System.ComponentModel;
+using System.Windows.Forms;
 using System.Text.Json;
 
 namespace Alvilia.ZalriVel.DotykovyTerminal

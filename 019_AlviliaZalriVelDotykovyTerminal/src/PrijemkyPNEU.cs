@@ -9,6 +9,7 @@ using Alvilia.Win;
 
 
 using System.ComponentModel;
+using System.Windows.Forms;
 using System.Timers;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.Button;
 

@@ -5,6 +5,7 @@ using DevExpress.XtraBars.Docking2010.Views.WindowsUI;
 using Alvilia.Aplikace;
 using Alvilia.Win;
 using System.ComponentModel;
+using System.Windows.Forms;
 
 
 namespace Alvilia.ZalriVel.DotykovyTerminal
