@@ -8,6 +8,10 @@ namespace DevExpress.XtraEditors
 {
     public enum TileItemSize { Default, Small, Medium, Wide, Large }
 
+    public enum TileItemContentAlignment { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight, Manual }
+
+    public enum TileItemImageScaleMode { Default, NoScale, Squeeze, Stretch, ZoomInside, ZoomOutside, StretchHorizontal, StretchVertical }
+
     public enum TileItemCheckMode { None, Single, Multiple }
 
     public enum TileItemContentShowMode { Default, Always, Hover }
