@@ -352,6 +352,23 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Zápis hodnoty do pole daného výrazem (<c>SetMemberValue(value, () =&gt; _Pole)</c>) pod jménem
+        /// volající vlastnosti; je-li ve výrazu vlastnost, zapíše se do úložiště pod jejím jménem.
+        /// </summary>
+        public bool SetMemberValue<T>(T value, Expression<Func<T>> field, [CallerMemberName] string propertyName = null)
+        {
+            var clen = ((MemberExpression)field.Body).Member;
+            if (clen is FieldInfo pole && !pole.IsStatic)
+            {
+                var hodnota = (T)pole.GetValue(this);
+                var zmena = SetMemberValue(propertyName ?? pole.Name, value, ref hodnota);
+                pole.SetValue(this, hodnota);
+                return zmena;
+            }
+            return SetMemberValue(value, clen.Name);
+        }
+
+        /// <summary>
         /// Hodnota pole s nastavovačem vlastnosti (<c>GetMemberValue(ref _Pole, value =&gt; Pole = value)</c>);
         /// odložené načtení obstará základ sám, nastavovač se nevolá.
         /// </summary>
