@@ -10,6 +10,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
 using static Alvilia.Aplikace.AXAutomatParams;
 using static System.Net.Mime.MediaTypeNames;
+using Alvilia.Komunikace.Core;
 
 namespace Alvilia.Aplikace
 {

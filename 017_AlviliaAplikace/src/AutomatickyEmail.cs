@@ -3,6 +3,7 @@ using System.Reflection;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using Alvilia.Komunikace.Core;
 
 namespace Alvilia.Aplikace;
 

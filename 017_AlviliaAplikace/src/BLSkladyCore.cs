@@ -10,6 +10,7 @@ using DevExpress.Xpo;
 
 using Torravio.Model;
 using Alvilia.Komunikace;
+using Alvilia.Komunikace.Core;
 
 namespace Alvilia.Aplikace
 {

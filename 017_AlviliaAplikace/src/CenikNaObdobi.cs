@@ -6,6 +6,7 @@ namespace Alvilia.Aplikace
 	using Torravio.Framework;
 	using Alvilia.Aplikace;
 	using DevExpress.Xpo;
+	using Alvilia.Komunikace.Core;
 	
 	// <summary>
 	/// Datová třída Ceník na období

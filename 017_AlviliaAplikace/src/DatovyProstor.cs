@@ -12,6 +12,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
+using Alvilia.Komunikace.Core;
 
 namespace Alvilia.Aplikace
 {
