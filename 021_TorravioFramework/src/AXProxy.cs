@@ -173,6 +173,9 @@ public class AXProxy
         _dataRules.Add(type);
         _dataInfos.Add(type);
         _dataRights.Add(type);
+        // A task class of the program registers under its Name (its type name unless it sets one).
+        if (typeof(AXFormTask).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters && type.GetConstructor(Type.EmptyTypes) != null)
+            AddTask((AXFormTask)Activator.CreateInstance(type));
     }
 
     /// <summary>

@@ -167,7 +167,7 @@ public partial class SupervisorCore
 
     /// <summary>
     /// Starts the framework once both supervisors are registered: records the start, reads the types of the
-    /// platform's assemblies into the proxy (tasks, metadata, rules) and hands over to the supervisors'
+    /// assemblies of both supervisors into the proxy (tasks, metadata, rules) and hands over to the supervisors'
     /// OnStarting, the application's first, then the platform's, which leads to the login and the main
     /// window. Later calls (the login itself calls it again) do nothing.
     /// </summary>
@@ -221,7 +221,8 @@ public partial class SupervisorCore
 
     private static void ReadTypes()
     {
-        var assemblies = (PlatformSuperVisor ?? ApplicationSupervisor)?.GetAssemblies() ?? new List<Assembly>();
+        var assemblies = new[] { PlatformSuperVisor, ApplicationSupervisor }.Where(s => s != null).Distinct()
+            .SelectMany(s => s.GetAssemblies() ?? new List<Assembly>()).ToList();
         foreach (var assembly in assemblies.Distinct())
         {
             if (loadedAssemblies.Contains(assembly))

@@ -30,6 +30,14 @@ namespace Torravio.Tests.Framework
             private readonly List<string> calls;
             public TestApplication(List<string> calls) { this.calls = calls; }
             public override void OnStarting() => calls.Add("application starting");
+
+            /// <summary>The application's types come from its own assembly, as the business layer's supervisor gives them.</summary>
+            public override IList<Assembly> GetAssemblies() => new List<Assembly> { typeof(TestApplication).Assembly };
+        }
+
+        /// <summary>A task of the application's assembly that sets no name of its own, like DokumentyDokladuTask.</summary>
+        public class DokumentyTestovacihoDokladuTask : AXFormTask
+        {
         }
 
         [Fact]
@@ -59,7 +67,7 @@ namespace Torravio.Tests.Framework
         }
 
         [Fact]
-        public void StartHandsOverToTheApplicationThenThePlatformOnlyOnce()
+        public void StartReadsTheApplicationsTasksAndHandsOverToTheApplicationThenThePlatformOnlyOnce()
         {
             var platform = new TestPlatform();
             SupervisorCore.ApplicationSupervisor = new TestApplication(platform.Calls);
@@ -70,6 +78,8 @@ namespace Torravio.Tests.Framework
                 SupervisorCore.Start();
 
                 Assert.Equal(new[] { "application starting", "platform starting" }, platform.Calls);
+                // Callers ask for a task by its class name: SupervisorCore.GetTaskByName("DokumentyDokladuTask").
+                Assert.IsType<DokumentyTestovacihoDokladuTask>(SupervisorCore.GetTaskByName("DokumentyTestovacihoDokladuTask"));
             }
             finally
             {
