@@ -25,12 +25,13 @@ public class AXBindableAttribute : Attribute
         Mask = mask;
     }
 
-    /// <summary>Caption, short caption and format string.</summary>
-    public AXBindableAttribute(string caption, string shortDisplayName = null, string format = null)
+    /// <summary>Caption, short caption and format string; a format mask (formatnimerka) is the mask.</summary>
+    public AXBindableAttribute(string caption, string shortDisplayName = null, string format = null, string formatnimerka = null)
     {
         DisplayName = caption;
         if (shortDisplayName != null) ShortDisplayName = shortDisplayName;
         FormatString = format;
+        if (formatnimerka != null) Mask = formatnimerka;
     }
 
     /// <summary>Caption, whether the member is offered in the filter, and its order there.</summary>

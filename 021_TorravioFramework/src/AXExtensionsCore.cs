@@ -167,7 +167,7 @@ public static class AXExtensionsCore
 
     #region Values
 
-    public static D Find<K, D>(IDictionary<K, D> dictionary, K key)
+    public static D Find<K, D>(this IDictionary<K, D> dictionary, K key)
     {
         return key != null && dictionary.TryGetValue(key, out var value) ? value : default;
     }
@@ -181,6 +181,57 @@ public static class AXExtensionsCore
     public static string ToFirstUpper(this string text)
     {
         return string.IsNullOrEmpty(text) ? text : char.ToUpper(text[0]) + text.Substring(1);
+    }
+
+    /// <summary>The text with its first letter lower-cased.</summary>
+    public static string ToFirstLower(this string text)
+    {
+        return string.IsNullOrEmpty(text) ? text : char.ToLower(text[0]) + text.Substring(1);
+    }
+
+    /// <summary>The text from <paramref name="startIndex"/> on; empty when the text is shorter.</summary>
+    public static string SubstringEx(this string text, int startIndex)
+    {
+        return text == null || text.Length <= startIndex ? string.Empty : text.Substring(startIndex);
+    }
+
+    /// <summary>The text without diacritics ("Žluťoučký kůň" gives "Zlutoucky kun").</summary>
+    public static string RemoveDiacritics(this string text)
+    {
+        if (string.IsNullOrEmpty(text)) return text;
+        var sb = new StringBuilder(text.Length);
+        foreach (char c in text.Normalize(NormalizationForm.FormD))
+        {
+            if (System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark)
+                sb.Append(c);
+        }
+        return sb.ToString().Normalize(NormalizationForm.FormC);
+    }
+
+    /// <summary>The text in the user's language (see <see cref="SupervisorCore.Translate"/>).</summary>
+    public static string Translate(this string text, string context = null)
+    {
+        return SupervisorCore.Translate(text, context);
+    }
+
+    /// <summary>The name a task, class or variant goes by now (see <see cref="SupervisorCore.GetNewName"/>).</summary>
+    public static string GetNewName(this string name)
+    {
+        return SupervisorCore.GetNewName(name);
+    }
+
+    /// <summary>Whether the text is one e-mail address.</summary>
+    public static bool IsValidEmailAddress(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return false;
+        try
+        {
+            return new System.Net.Mail.MailAddress(text).Address == text;
+        }
+        catch (FormatException)
+        {
+            return false;
+        }
     }
 
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
@@ -258,8 +309,28 @@ public static class AXExtensionsCore
         return bitmap;
     }
 
+    /// <summary>The whole content of the stream.</summary>
+    public static byte[] ToByteArray(this Stream stream)
+    {
+        if (stream is MemoryStream memory) return memory.ToArray();
+        using (var output = new MemoryStream())
+        {
+            if (stream.CanSeek) stream.Position = 0;
+            stream.CopyTo(output);
+            return output.ToArray();
+        }
+    }
+
+    /// <summary>Writes the whole content of the stream to the file (an existing file is overwritten).</summary>
+    public static void SaveToFile(this Stream stream, string path)
+    {
+        if (stream.CanSeek) stream.Position = 0;
+        using (var file = File.Create(path))
+            stream.CopyTo(file);
+    }
+
     /// <summary>The stream's content, gzip-compressed.</summary>
-    public static byte[] Compress(Stream input)
+    public static byte[] Compress(this Stream input)
     {
         using (var output = new MemoryStream())
         {
@@ -270,7 +341,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>The gzip-compressed bytes as a readable stream of their content.</summary>
-    public static Stream Decompress(byte[] source)
+    public static Stream Decompress(this byte[] source)
     {
         var output = new MemoryStream();
         using (var gzip = new GZipStream(new MemoryStream(source), CompressionMode.Decompress))
@@ -282,6 +353,12 @@ public static class AXExtensionsCore
     #endregion
 
     #region Criteria, rules and rights
+
+    /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
+    public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
+    {
+        return (IQueryable<T>)DevExpress.Data.Linq.Helpers.CriteriaToQueryableExtender.AppendWhere(query, new DevExpress.Data.Linq.CriteriaToExpressionConverter(), criteria);
+    }
 
     /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>
     public static XPMemberInfo GetMemberInfo(XPClassInfo classInfo, string path)

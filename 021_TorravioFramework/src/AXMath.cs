@@ -8,12 +8,12 @@ namespace Torravio.Framework
         /// Midpoints round away from zero, so 2.5 becomes 3 and -2.5 becomes -3 instead of the
         /// banker's 2 and -2.
         /// </summary>
-        public static double Round(double value, int digits = 0)
+        public static double Round(this double value, int digits = 0)
         {
             return Math.Round(value, digits, MidpointRounding.AwayFromZero);
         }
 
-        public static decimal Round(decimal value, int digits = 0)
+        public static decimal Round(this decimal value, int digits = 0)
         {
             return Math.Round(value, digits, MidpointRounding.AwayFromZero);
         }
