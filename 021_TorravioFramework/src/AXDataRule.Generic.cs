@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Torravio.Framework
@@ -24,6 +26,25 @@ namespace Torravio.Framework
 		/// Called for a change of an object of T; override it to validate and compute the object.
 		/// </summary>
 		public virtual void OnChanged(T data, IAXObjectChangedEventArgs e)
+		{
+		}
+
+		public override void AfterObjectsSaved(IEnumerable<IAXObject> data, IEnumerable<IAXObject> allObjectsInTransaction)
+		{
+			base.AfterObjectsSaved(data, allObjectsInTransaction);
+			AfterSaved(data.OfType<T>().ToList(), allObjectsInTransaction);
+		}
+
+		/// <summary>
+		/// Called after the saved objects of T have been stored; by default once for each of them.
+		/// </summary>
+		public virtual void AfterSaved(IEnumerable<T> data, IEnumerable<IAXObject> allObjectsInTransaction)
+		{
+			foreach (var item in data)
+				AfterSaved(item, allObjectsInTransaction);
+		}
+
+		public virtual void AfterSaved(T data, IEnumerable<IAXObject> allObjectsInTransaction)
 		{
 		}
 
