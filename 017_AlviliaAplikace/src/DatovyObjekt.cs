@@ -328,19 +328,77 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Hodnota pole členu daného výrazem (<c>GetMemberValue(() =&gt; Kod, ref _Kod)</c>).
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<T>> property, ref T value)
+        {
+            return GetMemberValue(DejJmenoClenu(property), ref value);
+        }
+
+        /// <summary>
+        /// Hodnota členu vedeného jen v úložišti objektu, člen daný výrazem s parametrem (<c>GetMemberValue(x =&gt; C2r5)</c>).
+        /// </summary>
+        public T GetMemberValue<T>(Expression<Func<DatovyObjekt, T>> property)
+        {
+            return GetMemberValue<T>(((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Zápis členu vedeného jen v úložišti objektu, člen daný výrazem s parametrem (<c>SetMemberValue(x =&gt; C2r5, value)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(Expression<Func<DatovyObjekt, T>> property, T value)
+        {
+            return SetMemberValue(value, ((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole daného výrazem (<c>SetMemberValue(value, () =&gt; _Pole)</c>) pod jménem
+        /// volající vlastnosti; je-li ve výrazu vlastnost, zapíše se do úložiště pod jejím jménem.
+        /// </summary>
+        public bool SetMemberValue<T>(T value, Expression<Func<T>> field, [CallerMemberName] string propertyName = null)
+        {
+            var clen = ((MemberExpression)field.Body).Member;
+            if (clen is FieldInfo pole && !pole.IsStatic)
+            {
+                var hodnota = (T)pole.GetValue(this);
+                var zmena = SetMemberValue(propertyName ?? pole.Name, value, ref hodnota);
+                pole.SetValue(this, hodnota);
+                return zmena;
+            }
+            return SetMemberValue(value, clen.Name);
+        }
+
+        /// <summary>
+        /// Hodnota pole s nastavovačem vlastnosti (<c>GetMemberValue(ref _Pole, value =&gt; Pole = value)</c>);
+        /// odložené načtení obstará základ sám, nastavovač se nevolá.
+        /// </summary>
+        public T GetMemberValue<T>(ref T value, Action<T> setter, [CallerMemberName] string propertyName = null)
+        {
+            return GetMemberValue(propertyName, ref value);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole, člen daný výrazem na konci (<c>SetMemberValue(value, ref _Pole, () =&gt; Pole)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(T value, ref T oldValue, Expression<Func<T>> property)
+        {
+            return SetMemberValue(DejJmenoClenu(property), value, ref oldValue);
+        }
+
+        /// <summary>
+        /// Zápis hodnoty do pole členu daného výrazem (<c>SetMemberValue(() =&gt; Kod, value, ref _Kod)</c>).
+        /// </summary>
+        public bool SetMemberValue<T>(Expression<Func<T>> property, T value, ref T oldValue)
+        {
+            return SetMemberValue(DejJmenoClenu(property), value, ref oldValue);
+        }
+
+        /// <summary>
         /// Zápis hodnoty dané výrazem (<c>() =&gt; value</c>) do pole pod jménem volající vlastnosti.
         /// </summary>
         public bool SetMemberValue<T>(Func<T> value, ref T oldValue, [CallerMemberName] string propertyName = null)
         {
             return SetMemberValue(propertyName, value(), ref oldValue);
-        }
-
-        /// <summary>
-        /// Zápis hodnoty do pole, jméno členu napřed, pole před hodnotou.
-        /// </summary>
-        public bool SetMemberValue<T>(string propertyName, ref T oldValue, T value)
-        {
-            return SetMemberValue(propertyName, value, ref oldValue);
         }
 
         public bool SetMemberValue<T>(Expression<Func<T>> property, T value)
@@ -734,12 +792,22 @@ namespace Alvilia.Aplikace
             base.OnSaving();
             if (IsDeleted)
                 return;
-            if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
-                PriZapisuKlicovychSlov(DejKlicovaSlova());
-            RefreshPopisy(!PotlacitNacteniGUID);
+            if (!PotlacitPopisy)
+            {
+                if (Metadata?.KeywordsProperty != null || GetType().IsDefined(typeof(KeywordsAttribute), true))
+                    PriZapisuKlicovychSlov(DejKlicovaSlova());
+                RefreshPopisy(!PotlacitNacteniGUID);
+            }
             if (!PotlacitZaznamPosledniZmeny && !PotlacitNacteniGUID)
                 PoznamenatPosledniZmenu();
         }
+
+        /// <summary>
+        /// Uložení neobnovuje popisy ani klíčová slova (záznamy, jejichž popis se nemění, a hromadné
+        /// přepočty); dosud neuložený objekt je pak bez uloženého <see cref="ThisString"/>.
+        /// </summary>
+        [NonPersistent]
+        public bool PotlacitPopisy { get; set; }
 
         /// <summary>
         /// Uložení nesahá na globální identitu (hromadné zakládání, kvůli rychlosti).
@@ -773,6 +841,15 @@ namespace Alvilia.Aplikace
         {
             ForceObjectSaving();
             RefreshPopisy(GUID != null);
+        }
+
+        /// <summary>
+        /// Objekt vytištěný sestavou <paramref name="nazevSestavy"/> (bez ní výchozí sestavou typu) do PDF;
+        /// tiskne platforma (<see cref="AplikaceHelperCore.Implementace"/>), bez ní null.
+        /// </summary>
+        public System.IO.Stream VytisknoutDoPdf(string nazevSestavy = null)
+        {
+            return AplikaceHelperCore.Implementace?.VytisknoutDoPdf(this, nazevSestavy);
         }
 
         /// <summary>
@@ -848,6 +925,63 @@ namespace Alvilia.Aplikace
             var odkazujici = new XPCollection(session, clen.Owner, new BinaryOperator(new OperandProperty(clen.Name + "." + clen.ReferenceType.KeyProperty.Name), new OperandValue(klic), BinaryOperatorType.Equal));
             foreach (var o in odkazujici.Cast<object>().ToList())
                 clen.SetValue(o, null);
+        }
+
+        /// <summary>
+        /// Připojí k objektu s globální identitou <paramref name="objekt"/> podpis (obrázek či křivky
+        /// podpisu a jeho údaje). V předané session se podpis uloží s ní (objekt, který se teprve
+        /// ukládá); bez ní se uloží hned ve vlastním datovém prostoru.
+        /// </summary>
+        public static PodpisObjektu Podepis(Guid objekt, byte[] data, AxSignatureMetadata metadata,
+            PodpisObjektu.TypObrazkuPodpisuEnum typ, int? subjektOid = null, Session session = null)
+        {
+            if (objekt == System.Guid.Empty)
+                throw new ArgumentException("Podepisovaný objekt nemá globální identitu.", nameof(objekt));
+            if (data == null || data.Length == 0)
+                throw new ArgumentException("Podpis je prázdný.", nameof(data));
+            metadata ??= new AxSignatureMetadata { DateTimeUTC = DateTime.UtcNow };
+            var utc = metadata.DateTimeUTC == default ? DateTime.UtcNow : metadata.DateTimeUTC;
+
+            PodpisObjektu Vytvor(Session s) => new PodpisObjektu(s)
+            {
+                Objekt = objekt,
+                Jmeno = metadata.Name,
+                Datum = DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime(),
+                KodPodpisu = metadata.Kod,
+                Data = data,
+                SubjektOid = subjektOid,
+                TypDatPodpisu = typ,
+                TypOvereni = metadata.DocumentType,
+                PodpisMetadata = System.Text.Json.JsonSerializer.Serialize(metadata),
+            };
+
+            if (session != null)
+                return Vytvor(session);
+            using (var prostor = new DatovyProstor())
+            {
+                var podpis = Vytvor(prostor);
+                if (!prostor.Save(true))
+                    throw prostor.Exception;
+                return podpis;
+            }
+        }
+
+        /// <summary>
+        /// Podpis se jménem, subjektem a ověřeným dokladem zadanými zvlášť.
+        /// </summary>
+        public static PodpisObjektu Podepis(Guid objekt, byte[] data, string jmeno, int? subjektOid,
+            AxSignatureMetadata.VerifyTypeEnum typOvereni, string cisloOverenehoDokladu, string nazevDokumentu,
+            PodpisObjektu.TypObrazkuPodpisuEnum typ, Session session = null)
+        {
+            var metadata = new AxSignatureMetadata
+            {
+                Name = jmeno,
+                DateTimeUTC = DateTime.UtcNow,
+                DocumentType = typOvereni,
+                DocumentName = nazevDokumentu,
+                VerifiedDocumentNumber = cisloOverenehoDokladu,
+            };
+            return Podepis(objekt, data, metadata, typ, subjektOid, session);
         }
 
         /// <summary>

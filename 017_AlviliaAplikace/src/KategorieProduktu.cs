@@ -34,19 +34,19 @@ namespace Alvilia.Aplikace
 		[AXBindable("Kod")]
 		public string Kod
 		{
-			get { return GetMemberValue(_Kod); }
+			get { return GetMemberValue(ref _Kod); }
 			set { SetMemberValue(value, ref _Kod); }
 		}
 
 		[AXBindable("Skrýt na eshopu")]
 		public bool SkrytNaEshopu
 		{
-			get { return GetMemberValue(_ViditelnaNaEshopu); }
+			get { return GetMemberValue(ref _ViditelnaNaEshopu); }
 			set { SetMemberValue(value, ref _ViditelnaNaEshopu); }
 		}
 
 		[AXBindable("Název")]
-		public string Nazev { get => GetMemberValue(_Nazev); set => SetMemberValue(value, ref _Nazev); }
+		public string Nazev { get => GetMemberValue(ref _Nazev); set => SetMemberValue(value, ref _Nazev); }
 
 		/// <summary>
 		/// Celý název včetně všech nadkategorií
@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Nadkategorie"), Association("KategorieProduktu-Children"), AXTree(AXTreeAttribute.TreeMappingEnum.Key)]
 		public KategorieProduktu Parent
 		{
-			get { return GetMemberValue(_Parent); }
+			get { return GetMemberValue(ref _Parent); }
 			set { SetMemberValue(value, ref _Parent); }
 		}
 
@@ -117,7 +117,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Pořadí")]
 		public int Poradi
 		{
-			get => GetMemberValue(_Poradi);
+			get => GetMemberValue(ref _Poradi);
 			set => SetMemberValue(value, ref _Poradi);
 		}
 
@@ -138,7 +138,7 @@ namespace Alvilia.Aplikace
 
 		[AXBindable("Popis"), Size(-1)]
 		public string Popis
-		{ get => GetMemberValue(_Popis); set => SetMemberValue(value, ref _Popis); }
+		{ get => GetMemberValue(ref _Popis); set => SetMemberValue(value, ref _Popis); }
 		[Association("Kategorie-Parametry"), AXBindable("Parametry"),PevnaVazba]
 		public XPCollection<ParametrKategorie> Parametry
 		{ get => GetCollection<ParametrKategorie>(nameof(Parametry));	}
@@ -164,7 +164,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Kombinovaná nomenklatura",shortDisplayName:"KN")]
 		public KombinovanaNomenklatura KombinovanaNomenklatura
 		{
-			get => GetMemberValue(_KN);
+			get => GetMemberValue(ref _KN);
 			set => SetMemberValue(value, ref _KN);
 		}
 		/// <summary>
@@ -173,7 +173,7 @@ namespace Alvilia.Aplikace
 		[AXBindable("Váha kg")]
 		public double VahaKg
 		{
-			get => GetMemberValue(_Vaha);
+			get => GetMemberValue(ref _Vaha);
 			set => SetMemberValue(value, ref _Vaha);
 		}
 
@@ -183,7 +183,7 @@ namespace Alvilia.Aplikace
 
 		[AXBindable("Alternativní popis"), Size(-1)]
 		public string AlternativniPopis
-		{ get => GetMemberValue(_AlternativniPopis); set => SetMemberValue(value, ref _AlternativniPopis); }
+		{ get => GetMemberValue(ref _AlternativniPopis); set => SetMemberValue(value, ref _AlternativniPopis); }
 
 
 		public override string DejKratkyPopis()

@@ -1,8 +1,6 @@
 // Stand-in for the tile settings of DevExpress.XtraEditors (DevExpress isn't served) that tile views set.
 namespace DevExpress.XtraEditors
 {
-    // TileItemContentAlignment and TileItemImageScaleMode are in TileItemElement.cs.
-
     public enum TileControlScrollMode { Default, ScrollButtons, ScrollBar, TouchScrollBar, None }
 }
 
