@@ -1,0 +1,70 @@
+// Stand-in for DevExpress.Utils.FlyoutPanel (DevExpress isn't served): a panel shown over its owner control
+// when the code asks, and hidden again.
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevExpress.Utils
+{
+    public enum PopupToolWindowAnchor { Manual, TopLeft, TopRight, Top, Bottom, Left, Right, Center }
+
+    public class FlyoutPanelOptions
+    {
+        public PopupToolWindowAnchor AnchorType { get; set; }
+        public bool CloseOnOuterClick { get; set; }
+        public int HorzIndent { get; set; }
+        public int VertIndent { get; set; }
+    }
+
+    public class FlyoutPanelButtonOptions
+    {
+        public int ButtonPanelHeight { get; set; }
+    }
+
+    public class FlyoutPanel : Panel
+    {
+        public FlyoutPanel()
+        {
+            Visible = false;
+            BorderStyle = BorderStyle.FixedSingle;
+        }
+
+        public Control OwnerControl { get; set; }
+
+        public FlyoutPanelOptions Options { get; } = new FlyoutPanelOptions();
+
+        public FlyoutPanelButtonOptions OptionsButtonPanel { get; } = new FlyoutPanelButtonOptions();
+
+        public bool IsPopupOpen => Visible;
+
+        /// <summary>Shows the panel over the owner control's form at the anchor's corner.</summary>
+        public void ShowPopup()
+        {
+            Control host = OwnerControl?.FindForm() ?? OwnerControl;
+            if (host != null && Parent != host)
+                host.Controls.Add(this);
+            if (OwnerControl != null && host != null)
+            {
+                Point origin = host.PointToClient(OwnerControl.PointToScreen(Point.Empty));
+                Location = new Point(origin.X + Options.HorzIndent, origin.Y + Options.VertIndent);
+            }
+            Visible = true;
+            BringToFront();
+        }
+
+        public void HidePopup() => Visible = false;
+
+        public void HidePopup(bool immediate) => Visible = false;
+
+        public void ShowBeakForm() => ShowPopup();
+
+        public void HideBeakForm() => HidePopup();
+    }
+
+    /// <summary>The content area of a flyout panel.</summary>
+    public class FlyoutPanelControl : Panel
+    {
+        public FlyoutPanel FlyoutPanel { get; set; }
+
+        public new XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
+    }
+}
