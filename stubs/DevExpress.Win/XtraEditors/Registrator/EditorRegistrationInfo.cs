@@ -84,6 +84,7 @@ namespace DevExpress.XtraEditors.Registrator
             Add<MarqueeProgressBarControl, RepositoryItemMarqueeProgressBar>();
             Add<RadioGroup, RepositoryItemRadioGroup>();
             Add<ToggleSwitch, RepositoryItemToggleSwitch>();
+            Add<SearchControl, RepositoryItemSearchControl>();
         }
 
         private void Add<TEdit, TItem>() => Editors.Add(new EditorClassInfo(typeof(TEdit).Name, typeof(TEdit), typeof(TItem)));
