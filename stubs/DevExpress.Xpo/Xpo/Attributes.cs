@@ -49,6 +49,9 @@ namespace DevExpress.Xpo
     {
         public IndexedAttribute() { }
         public IndexedAttribute(string additionalFields) { AdditionalFields = additionalFields; }
+        /// <summary>An index over the member and the named members (kept as "a;b;c", as the one-string form).</summary>
+        public IndexedAttribute(string additionalField1, string additionalField2, string additionalField3)
+            : this(additionalField1 + ";" + additionalField2 + ";" + additionalField3) { }
         public string AdditionalFields { get; }
         public bool Unique { get; set; }
         public string Name { get; set; }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.Helpers;
 using DevExpress.Xpo.Metadata;
@@ -175,7 +176,8 @@ namespace DevExpress.Xpo
         public object GetPropertyValue(string propertyName) =>
             propertyValues.TryGetValue(propertyName, out var v) ? v : null;
 
-        public T GetPropertyValue<T>(string propertyName) =>
+        /// <summary>A member's value; called without a name from a property's getter, it reads that property.</summary>
+        public T GetPropertyValue<T>([CallerMemberName] string propertyName = null) =>
             propertyValues.TryGetValue(propertyName, out var v) && v is T t ? t : default(T);
 
         public bool SetPropertyValue(string propertyName, object newValue)
@@ -188,6 +190,14 @@ namespace DevExpress.Xpo
         }
 
         public bool SetPropertyValue<T>(string propertyName, T newValue) => SetPropertyValue(propertyName, (object)newValue);
+
+        /// <summary>
+        /// Sets the member named by the calling property (SetPropertyValue(value) in a setter). The
+        /// placeholder parameter keeps every two-argument call SetPropertyValue("Name", value) bound
+        /// to the overloads above, so a name can never be taken as the value.
+        /// </summary>
+        public bool SetPropertyValue<T>(T newValue, CallerMemberNameOnly callerMemberNameOnly = default, [CallerMemberName] string propertyName = null) =>
+            SetPropertyValue(propertyName, (object)newValue);
 
         public bool SetPropertyValue<T>(string propertyName, ref T propertyValueHolder, T newValue)
         {
@@ -254,17 +264,25 @@ namespace DevExpress.Xpo
 
         public object Evaluate(CriteriaOperator expression) => Session.Evaluate(this, expression);
 
-        /// <summary>The collection of an association (or a plain collection) member, loaded from the session on first use.</summary>
-        protected XPCollection<T> GetCollection<T>(string propertyName) where T : class
+        /// <summary>
+        /// The collection of an association (or a plain collection) member, made by CreateCollection on
+        /// first use; called without a name from a property's getter, it is that property's collection.
+        /// </summary>
+        protected XPCollection<T> GetCollection<T>([CallerMemberName] string propertyName = null) where T : class
         {
             collections ??= new Dictionary<string, XPBaseCollection>();
             if (!collections.TryGetValue(propertyName, out var c))
             {
                 var member = ClassInfo.GetMember(propertyName);
-                collections[propertyName] = c = new XPCollection<T>(Session, this, member);
+                collections[propertyName] = c = CreateCollection<T>(member);
             }
             return (XPCollection<T>)c;
         }
+
+        /// <summary>Makes a collection member's collection: the objects of its association with this owner.
+        /// A class may build one otherwise (by a criteria) for some of its members.</summary>
+        protected virtual XPCollection<T> CreateCollection<T>(XPMemberInfo property) where T : class =>
+            new XPCollection<T>(Session, this, property);
 
         /// <summary>An association collection of this object if it has been loaded.</summary>
         internal XPBaseCollection FindLoadedCollection(string propertyName) =>
@@ -304,6 +322,9 @@ namespace DevExpress.Xpo
             }
         }
     }
+
+    /// <summary>Stands between the value and the caller's name in SetPropertyValue(value); never passed.</summary>
+    public struct CallerMemberNameOnly { }
 
     [NonPersistent]
     public abstract class XPBaseObject : PersistentBase

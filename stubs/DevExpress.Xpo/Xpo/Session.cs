@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
@@ -427,6 +428,9 @@ namespace DevExpress.Xpo
 
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
 
+        /// <summary>The objects of a class that fit the condition, as a query to go on with.</summary>
+        public IQueryable<T> QueryBy<T>(Expression<Func<T, bool>> predicate) => Query<T>().Where(predicate);
+
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
         /// <summary>
         /// Evaluates an expression over the stored objects that fit the criteria, as the database
@@ -490,6 +494,45 @@ namespace DevExpress.Xpo
         /// <summary>The object of this key if this session holds it already (nothing is loaded).</summary>
         internal object GetLoadedObjectByKey(XPClassInfo classInfo, object key) =>
             identityMap.TryGetValue((classInfo.RootClass.TableName, NormalizeKey(classInfo, key)), out var o) ? o : null;
+
+        /// <summary>The object of class T with this key if this session holds it already (not deleted); nothing is loaded.</summary>
+        public T GetLoadedObjectByKey<T>(object key) =>
+            GetLoadedObjectByKey(GetClassInfo(typeof(T)), key) is T found && !(found is PersistentBase pb && pb.IsDeleted) ? found : default(T);
+
+        /// <summary>
+        /// Writes one member's value straight into the stored rows of class T that fit the criteria, as
+        /// one update statement does: no object is loaded, saved or told, and objects this session holds
+        /// keep their values. Returns the number of rows written.
+        /// </summary>
+        public int FastUpdate<T>(string propertyName, object value, CriteriaOperator criteria)
+        {
+            var ci = GetClassInfo(typeof(T));
+            var member = ci.GetMember(propertyName);
+            var stored = value;
+            if (member.ReferenceType != null) stored = value is PersistentBase ? GetKeyValue(value) : value;
+            else if (member.Converter != null) stored = member.Converter.ConvertToStorageType(value);
+            else if (value != null)
+            {
+                var type = Nullable.GetUnderlyingType(member.MemberType) ?? member.MemberType;
+                if (!type.IsInstanceOfType(value))
+                    stored = type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            List<object> keys;
+            using (var reader = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
+                keys = reader.GetObjects(reader.GetClassInfo(typeof(T)), criteria, null, 0, 0, false, false).Cast<object>().Select(reader.GetKeyValue).ToList();
+            var table = ci.RootClass.TableName;
+            var changes = new List<(string table, object key, Dictionary<string, object> row)>();
+            foreach (var key in keys)
+            {
+                var row = Store.ReadRow(table, key);
+                if (row == null) continue;
+                row[member.Name] = stored;
+                changes.Add((table, key, row));
+            }
+            if (explicitChanges != null) explicitChanges.AddRange(changes);
+            else Store.Apply(changes);
+            return changes.Count;
+        }
 
         /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>
         public void PurgeDeletedObjects() { }
