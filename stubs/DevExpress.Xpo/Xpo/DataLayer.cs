@@ -1,6 +1,8 @@
 // Stand-in for DevExpress XPO (not served here): data layers and default connections; every data
 // layer reads and writes the in-memory store of its database.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 
@@ -10,6 +12,7 @@ namespace DevExpress.Xpo
     {
         XPDictionary Dictionary { get; }
         IDataStore ConnectionProvider { get; }
+        void ModifyData(params ModificationStatement[] dmlStatements);
     }
 
     public interface IObjectLayer
@@ -31,6 +34,26 @@ namespace DevExpress.Xpo
         public XPDictionary Dictionary { get; }
         public IDataStore ConnectionProvider { get; }
         internal InMemoryDataStore Store { get; }
+
+        /// <summary>
+        /// Runs update statements on the store in one step: each sets its columns on the rows of its class
+        /// that fit its condition, and must change exactly RecordsAffected rows, else nothing is written.
+        /// </summary>
+        public void ModifyData(params ModificationStatement[] dmlStatements)
+        {
+            var changes = new List<(string table, object key, Dictionary<string, object> row)>();
+            using (var session = new Session(this))
+                foreach (var statement in dmlStatements)
+                {
+                    if (!(statement is UpdateStatement update) || update.ClassInfo == null)
+                        throw new NotSupportedException("The in-memory data store runs only update statements made by UpdateQueryGenerator.");
+                    var rows = session.UpdateRows(update.ClassInfo, update.Members, update.Parameters.Select(p => p.Value).ToList(), update.Condition);
+                    if (rows.Count != update.RecordsAffected)
+                        throw new DevExpress.Xpo.DB.Exceptions.LockingException();
+                    changes.AddRange(rows);
+                }
+            Store.Apply(changes);
+        }
 
         public virtual void Dispose()
         {

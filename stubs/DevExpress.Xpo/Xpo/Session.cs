@@ -507,31 +507,43 @@ namespace DevExpress.Xpo
         public int FastUpdate<T>(string propertyName, object value, CriteriaOperator criteria)
         {
             var ci = GetClassInfo(typeof(T));
-            var member = ci.GetMember(propertyName);
-            var stored = value;
-            if (member.ReferenceType != null) stored = value is PersistentBase ? GetKeyValue(value) : value;
-            else if (member.Converter != null) stored = member.Converter.ConvertToStorageType(value);
-            else if (value != null)
+            var changes = UpdateRows(ci, new[] { ci.GetMember(propertyName) }, new[] { value }, criteria);
+            if (explicitChanges != null) explicitChanges.AddRange(changes);
+            else Store.Apply(changes);
+            return changes.Count;
+        }
+
+        /// <summary>The stored rows of the class that fit the criteria, with the members set to the values (not yet written).</summary>
+        internal List<(string table, object key, Dictionary<string, object> row)> UpdateRows(XPClassInfo ci, IList<XPMemberInfo> members, IList<object> values, CriteriaOperator criteria)
+        {
+            var stored = new object[members.Count];
+            for (int i = 0; i < members.Count; i++)
             {
-                var type = Nullable.GetUnderlyingType(member.MemberType) ?? member.MemberType;
-                if (!type.IsInstanceOfType(value))
-                    stored = type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+                var member = members[i];
+                var value = values[i];
+                if (member.ReferenceType != null) value = value is PersistentBase ? GetKeyValue(value) : value;
+                else if (member.Converter != null) value = member.Converter.ConvertToStorageType(value);
+                else if (value != null)
+                {
+                    var type = Nullable.GetUnderlyingType(member.MemberType) ?? member.MemberType;
+                    if (!type.IsInstanceOfType(value))
+                        value = type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                stored[i] = value;
             }
             List<object> keys;
             using (var reader = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
-                keys = reader.GetObjects(reader.GetClassInfo(typeof(T)), criteria, null, 0, 0, false, false).Cast<object>().Select(reader.GetKeyValue).ToList();
+                keys = reader.GetObjects(reader.GetClassInfo(ci.ClassType), criteria, null, 0, 0, false, false).Cast<object>().Select(reader.GetKeyValue).ToList();
             var table = ci.RootClass.TableName;
             var changes = new List<(string table, object key, Dictionary<string, object> row)>();
             foreach (var key in keys)
             {
                 var row = Store.ReadRow(table, key);
                 if (row == null) continue;
-                row[member.Name] = stored;
+                for (int i = 0; i < members.Count; i++) row[members[i].Name] = stored[i];
                 changes.Add((table, key, row));
             }
-            if (explicitChanges != null) explicitChanges.AddRange(changes);
-            else Store.Apply(changes);
-            return changes.Count;
+            return changes;
         }
 
         /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>

@@ -57,12 +57,28 @@ namespace DevExpress.Xpo.DB
     {
         protected ModificationStatement() { }
         protected ModificationStatement(DBTable table, string alias) : base(table, alias) { }
+        /// <summary>The values written, one for each column of Operands.</summary>
+        public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
+        /// <summary>The number of rows the statement must change; another number fails the write.</summary>
+        public int RecordsAffected { get; set; }
     }
 
+    /// <summary>
+    /// Sets columns (Operands, values in Parameters) of the rows of a class that fit Condition. The
+    /// stand-in keeps the class and its members, so that the data layer evaluates the condition on the store.
+    /// </summary>
     public class UpdateStatement : ModificationStatement
     {
         public UpdateStatement() { }
         public UpdateStatement(DBTable table, string alias) : base(table, alias) { }
+        internal DevExpress.Xpo.Metadata.XPClassInfo ClassInfo { get; set; }
+        internal List<DevExpress.Xpo.Metadata.XPMemberInfo> Members { get; } = new List<DevExpress.Xpo.Metadata.XPMemberInfo>();
+    }
+
+    public class QueryParameterCollection : List<OperandValue>
+    {
+        public QueryParameterCollection() { }
+        public QueryParameterCollection(params OperandValue[] parameters) : base(parameters) { }
     }
 
     /// <summary>A column of a table of a statement.</summary>
@@ -122,6 +138,4 @@ namespace DevExpress.Xpo.DB.Helpers
         public string Sql { get; }
         public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
     }
-
-    public class QueryParameterCollection : List<OperandValue> { }
 }
