@@ -113,5 +113,19 @@ namespace DevExpress.Xpo
 
         public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> query, Expression<Func<T, bool>> predicate, CancellationToken cancellationToken = default) =>
             Task.FromResult(query.FirstOrDefault(predicate));
+
+        /// <summary>
+        /// The query restricted to the elements that fit a criteria (unchanged when there is none):
+        /// persistent objects are evaluated as the session evaluates them (paths, aliases, collections),
+        /// other elements (projections, groups) by their properties.
+        /// </summary>
+        public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, DevExpress.Data.Filtering.CriteriaOperator criteria)
+        {
+            if (ReferenceEquals(criteria, null)) return query;
+            var evaluator = typeof(PersistentBase).IsAssignableFrom(typeof(T))
+                ? XpoEvaluation.CreateEvaluator(criteria)
+                : new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(System.ComponentModel.TypeDescriptor.GetProperties(typeof(T)), criteria);
+            return query.Where(x => evaluator.Fit(x));
+        }
     }
 }
