@@ -53,6 +53,9 @@ namespace DevExpress.Data.Filtering
 
         public string PropertyName { get; set; }
 
+        /// <summary>Two property operands (or one and null, as in "_Fields == null") compare as objects: the same instance or not.</summary>
+        public static bool operator ==(OperandProperty left, OperandProperty right) { return ReferenceEquals(left, right); }
+        public static bool operator !=(OperandProperty left, OperandProperty right) { return !ReferenceEquals(left, right); }
         // Comparisons on a property build criteria (e.g. Fields.Kod == "SM").
         public static BinaryOperator operator ==(OperandProperty left, CriteriaOperator right) { return new BinaryOperator(left, right, BinaryOperatorType.Equal); }
         public static BinaryOperator operator !=(OperandProperty left, CriteriaOperator right) { return new BinaryOperator(left, right, BinaryOperatorType.NotEqual); }

@@ -185,6 +185,13 @@ namespace DevExpress.Xpo
             callback?.Invoke(error == null ? new ICollection[] { Snapshot() } : null, error);
         }
 
+        /// <summary>Loads the collection (at once here).</summary>
+        public System.Threading.Tasks.Task LoadAsync(System.Threading.CancellationToken cancellationToken = default)
+        {
+            EnsureLoaded();
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
         public XPClassInfo GetObjectClassInfo() => ObjectClassInfo;
 
         /// <summary>Loads the named members of the collection's objects now.</summary>
@@ -435,6 +442,15 @@ namespace DevExpress.Xpo
         public XPCollection(Session session, IEnumerable originalCollection) : this(session, false)
         {
             foreach (var o in originalCollection) BaseAdd(o);
+        }
+
+        /// <summary>A collection of the original collection's objects that fit the filter (not loaded again).</summary>
+        public XPCollection(XPBaseCollection originalCollection, CriteriaOperator copyFilter)
+            : this(originalCollection.Session, originalCollection.ObjectClassInfo, null)
+        {
+            LoadingEnabled = false;
+            foreach (var o in originalCollection)
+                if (originalCollection.Session.Fit(o, copyFilter)) BaseAdd(o);
         }
 
         public new T this[int index]

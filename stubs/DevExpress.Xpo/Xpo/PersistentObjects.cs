@@ -208,7 +208,7 @@ namespace DevExpress.Xpo
             return true;
         }
 
-        public T GetDelayedPropertyValue<T>(string propertyName) =>
+        public T GetDelayedPropertyValue<T>([CallerMemberName] string propertyName = null) =>
             propertyValues.TryGetValue(propertyName, out var v) && v is XPDelayedProperty dp && dp.Value is T t ? t : default(T);
 
         public object GetDelayedPropertyValue(string propertyName) => GetDelayedPropertyValue<object>(propertyName);
@@ -223,6 +223,10 @@ namespace DevExpress.Xpo
             AfterMemberSet(propertyName, old, newValue);
             return true;
         }
+
+        /// <summary>Sets the delayed member named by the calling property; the placeholder works as in SetPropertyValue(value).</summary>
+        public bool SetDelayedPropertyValue<T>(T newValue, CallerMemberNameOnly callerMemberNameOnly = default, [CallerMemberName] string propertyName = null) =>
+            SetDelayedPropertyValue(propertyName, newValue);
 
         /// <summary>Puts the stored value of a delayed member in place, to be read on first use.</summary>
         internal void SetDelayedStoredValue(XPMemberInfo member, object storedValue) =>

@@ -164,6 +164,8 @@ namespace DevExpress.Xpo
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
 
+        public void UpdateSchema(XPClassInfo[] types) { }
+
         #endregion
 
         #region new objects, changes
@@ -386,6 +388,10 @@ namespace DevExpress.Xpo
         public Task<ICollection> GetObjectsAsync(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int skipSelectedRecords,
             int topSelectedRecords, bool selectDeleted, bool force, CancellationToken cancellationToken = default) =>
             Task.FromResult(GetObjects(classInfo, criteria, sorting, skipSelectedRecords, topSelectedRecords, selectDeleted, force));
+
+        public Task<ICollection> GetObjectsAsync(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting,
+            int topSelectedRecords, bool selectDeleted, bool force, CancellationToken cancellationToken = default) =>
+            Task.FromResult(GetObjects(classInfo, criteria, sorting, 0, topSelectedRecords, selectDeleted, force));
 
         /// <summary>Loads at once and hands the result to the callback.</summary>
         public virtual object GetObjectsAsync(ObjectsQuery[] queries, AsyncLoadObjectsCallback callback)
