@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using DevExpress.Data.Filtering;
@@ -162,6 +163,8 @@ namespace DevExpress.Xpo
 
         /// <summary>Reads nothing: the in-memory store needs no schema.</summary>
         public void UpdateSchema(params Type[] types) { }
+
+        public void UpdateSchema(XPClassInfo[] types) { }
 
         #endregion
 
@@ -386,6 +389,10 @@ namespace DevExpress.Xpo
             int topSelectedRecords, bool selectDeleted, bool force, CancellationToken cancellationToken = default) =>
             Task.FromResult(GetObjects(classInfo, criteria, sorting, skipSelectedRecords, topSelectedRecords, selectDeleted, force));
 
+        public Task<ICollection> GetObjectsAsync(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting,
+            int topSelectedRecords, bool selectDeleted, bool force, CancellationToken cancellationToken = default) =>
+            Task.FromResult(GetObjects(classInfo, criteria, sorting, 0, topSelectedRecords, selectDeleted, force));
+
         /// <summary>Loads at once and hands the result to the callback.</summary>
         public virtual object GetObjectsAsync(ObjectsQuery[] queries, AsyncLoadObjectsCallback callback)
         {
@@ -426,6 +433,9 @@ namespace DevExpress.Xpo
         public T FindObject<T>(CriteriaOperator criteria, bool selectDeleted) => (T)FindObject(GetClassInfo(typeof(T)), criteria, selectDeleted);
 
         public XPQuery<T> Query<T>() => new XPQuery<T>(this);
+
+        /// <summary>The objects of a class that fit the condition, as a query to go on with.</summary>
+        public IQueryable<T> QueryBy<T>(Expression<Func<T, bool>> predicate) => Query<T>().Where(predicate);
 
         /// <summary>Evaluates an expression over the objects that fit the criteria; top-level aggregates range over them.</summary>
         /// <summary>
@@ -490,6 +500,57 @@ namespace DevExpress.Xpo
         /// <summary>The object of this key if this session holds it already (nothing is loaded).</summary>
         internal object GetLoadedObjectByKey(XPClassInfo classInfo, object key) =>
             identityMap.TryGetValue((classInfo.RootClass.TableName, NormalizeKey(classInfo, key)), out var o) ? o : null;
+
+        /// <summary>The object of class T with this key if this session holds it already (not deleted); nothing is loaded.</summary>
+        public T GetLoadedObjectByKey<T>(object key) =>
+            GetLoadedObjectByKey(GetClassInfo(typeof(T)), key) is T found && !(found is PersistentBase pb && pb.IsDeleted) ? found : default(T);
+
+        /// <summary>
+        /// Writes one member's value straight into the stored rows of class T that fit the criteria, as
+        /// one update statement does: no object is loaded, saved or told, and objects this session holds
+        /// keep their values. Returns the number of rows written.
+        /// </summary>
+        public int FastUpdate<T>(string propertyName, object value, CriteriaOperator criteria)
+        {
+            var ci = GetClassInfo(typeof(T));
+            var changes = UpdateRows(ci, new[] { ci.GetMember(propertyName) }, new[] { value }, criteria);
+            if (explicitChanges != null) explicitChanges.AddRange(changes);
+            else Store.Apply(changes);
+            return changes.Count;
+        }
+
+        /// <summary>The stored rows of the class that fit the criteria, with the members set to the values (not yet written).</summary>
+        internal List<(string table, object key, Dictionary<string, object> row)> UpdateRows(XPClassInfo ci, IList<XPMemberInfo> members, IList<object> values, CriteriaOperator criteria)
+        {
+            var stored = new object[members.Count];
+            for (int i = 0; i < members.Count; i++)
+            {
+                var member = members[i];
+                var value = values[i];
+                if (member.ReferenceType != null) value = value is PersistentBase ? GetKeyValue(value) : value;
+                else if (member.Converter != null) value = member.Converter.ConvertToStorageType(value);
+                else if (value != null)
+                {
+                    var type = Nullable.GetUnderlyingType(member.MemberType) ?? member.MemberType;
+                    if (!type.IsInstanceOfType(value))
+                        value = type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                stored[i] = value;
+            }
+            List<object> keys;
+            using (var reader = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
+                keys = reader.GetObjects(reader.GetClassInfo(ci.ClassType), criteria, null, 0, 0, false, false).Cast<object>().Select(reader.GetKeyValue).ToList();
+            var table = ci.RootClass.TableName;
+            var changes = new List<(string table, object key, Dictionary<string, object> row)>();
+            foreach (var key in keys)
+            {
+                var row = Store.ReadRow(table, key);
+                if (row == null) continue;
+                for (int i = 0; i < members.Count; i++) row[members[i].Name] = stored[i];
+                changes.Add((table, key, row));
+            }
+            return changes;
+        }
 
         /// <summary>Deleted objects leave the store when their deletion is committed, so there is nothing left to purge.</summary>
         public void PurgeDeletedObjects() { }
