@@ -60,7 +60,8 @@ namespace DevExpress.Xpo.Metadata
         private readonly Dictionary<Type, XPClassInfo> classes = new Dictionary<Type, XPClassInfo>();
         private readonly object sync = new object();
 
-        public ICollection Classes
+        /// <summary>The classes known so far, typed (foreach gives XPClassInfo) and usable as an ICollection.</summary>
+        public List<XPClassInfo> Classes
         {
             get { lock (sync) return classes.Values.ToList(); }
         }
