@@ -114,6 +114,14 @@ namespace DevExpress.Xpo
         public static Task<T> FirstOrDefaultAsync<T>(this IQueryable<T> query, Expression<Func<T, bool>> predicate, CancellationToken cancellationToken = default) =>
             Task.FromResult(query.FirstOrDefault(predicate));
 
+        public static Task<Dictionary<TKey, T>> ToDictionaryAsync<T, TKey>(this IQueryable<T> query, Func<T, TKey> keySelector,
+            CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.ToDictionary(keySelector));
+
+        public static Task<Dictionary<TKey, TElement>> ToDictionaryAsync<T, TKey, TElement>(this IQueryable<T> query, Func<T, TKey> keySelector,
+            Func<T, TElement> elementSelector, CancellationToken cancellationToken = default) =>
+            Task.FromResult(query.ToDictionary(keySelector, elementSelector));
+
         /// <summary>
         /// The query restricted to the elements that fit a criteria (unchanged when there is none):
         /// persistent objects are evaluated as the session evaluates them (paths, aliases, collections),
