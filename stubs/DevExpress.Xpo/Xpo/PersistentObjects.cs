@@ -3,6 +3,7 @@
 // and the life-cycle hooks the session calls.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using DevExpress.Data.Filtering;
@@ -122,6 +123,10 @@ namespace DevExpress.Xpo
 
         [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
         public bool IsDeleted => deleted;
+
+        /// <summary>True while the session writes this object (from OnSaving until the write is done).</summary>
+        [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
+        public bool IsSaving => Session.IsObjectsSaving && Session.GetObjectsToSave().Cast<object>().Contains(this);
 
         [Browsable(false), NonPersistent, MemberDesignTimeVisibility(false)]
         public bool IsInvalidated { get; internal set; }
