@@ -1243,7 +1243,7 @@ namespace Alvilia.Aplikace
                                         }
                                         else { dsFirma.Zeme = dsZemeDef; }
 
-                                        if (!string.IsNullOrWhiteSpace(dsFirma.psc) && dicPosty.TryGetValue(dsFirma.psc, ref postaFirmy))
+                                        if (!string.IsNullOrWhiteSpace(dsFirma.psc) && dicPosty.TryGetValue(dsFirma.psc, out postaFirmy))
                                         {
                                             dsFirma.Posta = postaFirmy;
                                         }
@@ -1291,7 +1291,7 @@ namespace Alvilia.Aplikace
                                         }
                                         else { dsFirma.Zeme = dsZemeDef; }
 
-                                        if (!string.IsNullOrWhiteSpace(dsFirma.psc) && dicPosty.TryGetValue(dsFirma.psc, ref postaFirmy))
+                                        if (!string.IsNullOrWhiteSpace(dsFirma.psc) && dicPosty.TryGetValue(dsFirma.psc, out postaFirmy))
                                         {
                                             dsFirma.Posta = postaFirmy;
                                         }
@@ -2100,7 +2100,7 @@ namespace Alvilia.Aplikace
                         // The district name is upper-cased before the lookup in the district
                         // index.
                         if (f.Sidlo.PSC != null && dicPSCs.TryGetValue(f.Sidlo.PSC, out string nazevOkresu) &&
-                            nazevOkresu != null && dicOkresy.TryGetValue(nazevOkresu?.ToUpper(), ref okresFirmy))
+                            nazevOkresu != null && dicOkresy.TryGetValue(nazevOkresu?.ToUpper(), out okresFirmy))
                         {
                             df.Okres = okresFirmy;
                         }
@@ -2109,7 +2109,7 @@ namespace Alvilia.Aplikace
                             df.Okres = okresempty;
                         }
 
-                        if (!string.IsNullOrWhiteSpace(df.psc) && dicPosty.TryGetValue(df.psc, ref postaFirmy))
+                        if (!string.IsNullOrWhiteSpace(df.psc) && dicPosty.TryGetValue(df.psc, out postaFirmy))
                         {
                             df.Posta = postaFirmy;
                         }
@@ -2160,7 +2160,7 @@ namespace Alvilia.Aplikace
                         }
                     }
                     else { df.Zeme = dszemedef; }
-                    if (s.PSC != null && dicPSCs.TryGetValue(s.PSC, out string nazevOkresu) && nazevOkresu != null && dicOkresy.TryGetValue(nazevOkresu.ToUpper(), ref okresFirmy))
+                    if (s.PSC != null && dicPSCs.TryGetValue(s.PSC, out string nazevOkresu) && nazevOkresu != null && dicOkresy.TryGetValue(nazevOkresu.ToUpper(), out okresFirmy))
                     {
                         df.Okres = okresFirmy;
                     }
@@ -2169,7 +2169,7 @@ namespace Alvilia.Aplikace
                         df.Okres = okresempty;
                     }
 
-                    if (!string.IsNullOrWhiteSpace(df.psc) && dicPosty.TryGetValue(df.psc, ref postaFirmy))
+                    if (!string.IsNullOrWhiteSpace(df.psc) && dicPosty.TryGetValue(df.psc, out postaFirmy))
                     {
                         df.Posta = postaFirmy;
                     }
@@ -2270,7 +2270,7 @@ namespace Alvilia.Aplikace
                             }
                             else { df1.Zeme = dszemedef; }
 
-                            if (!string.IsNullOrWhiteSpace(df1.psc) && dicPosty.TryGetValue(df1.psc, ref postaFirmy))
+                            if (!string.IsNullOrWhiteSpace(df1.psc) && dicPosty.TryGetValue(df1.psc, out postaFirmy))
                             {
                                 df1.Posta = postaFirmy;
                             }
@@ -2303,7 +2303,7 @@ namespace Alvilia.Aplikace
                         pobocka.Obec = p.Sidlo.Obec;
                         pobocka.psc = p.Sidlo.PSC;
 
-                        if (p.Sidlo.PSC != null && dicPSCs.TryGetValue(p.Sidlo.PSC, out string nazevOkresu) && nazevOkresu != null && dicOkresy.TryGetValue(nazevOkresu.ToUpper(), ref okresFirmy))
+                        if (p.Sidlo.PSC != null && dicPSCs.TryGetValue(p.Sidlo.PSC, out string nazevOkresu) && nazevOkresu != null && dicOkresy.TryGetValue(nazevOkresu.ToUpper(), out okresFirmy))
                         {
                             pobocka.Okres = okresFirmy;
                         }
@@ -2312,7 +2312,7 @@ namespace Alvilia.Aplikace
                             pobocka.Okres = okresempty;
                         }
 
-                        if (!string.IsNullOrWhiteSpace(pobocka.psc) && dicPosty.TryGetValue(pobocka.psc, ref postaFirmy))
+                        if (!string.IsNullOrWhiteSpace(pobocka.psc) && dicPosty.TryGetValue(pobocka.psc, out postaFirmy))
                         {
                             pobocka.Posta = postaFirmy;
                         }

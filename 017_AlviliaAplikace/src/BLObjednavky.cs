@@ -84,7 +84,7 @@ namespace Alvilia.Aplikace
 
         public static async Task<PrubehBehuUlohy> ImportZEshopYpsilon()
         {            
-            return await BeziciUloha.SpustUlohu(Akce: ImportZEshopYpsilon);
+            return await BeziciUloha.SpustUlohu(ImportZEshopYpsilon);
         }
 
         /// <summary>
@@ -409,7 +409,7 @@ namespace Alvilia.Aplikace
 
                     // Files are archived only after the save succeeds, so a failed order stays on
                     // FTP and is retried on the next run.
-                    if (DP.Save(openTransaction: true))
+                    if (DP.Save(true))
                     {
                         Protokol += string.Format("Objednávka eshop číslo {0} - OK", cisloObjednavky) + Environment.NewLine;
                         EshopYpsilon.PresunSouboryFTP(new[] { filename, radekfilename }, "archiv");
@@ -426,7 +426,7 @@ namespace Alvilia.Aplikace
 
         public static async Task<PrubehBehuUlohy> ImportZEshopNorbero()
         {
-            return await BeziciUloha.SpustUlohu(Akce: ImportZEshopNorbero);
+            return await BeziciUloha.SpustUlohu(ImportZEshopNorbero);
         }
 
         /// <summary>
@@ -623,7 +623,7 @@ namespace Alvilia.Aplikace
                     {
                         pozadavekNaProdukt.RezervaceMnozstvi = 0;
                     }
-                    if (DP.Save(openTransaction: true))
+                    if (DP.Save(true))
                     {
                         Protokol += string.Format("Objednávka eshop číslo {0} - OK", cisloObjednavky) + Environment.NewLine;
                         EshopIt.PresunSouboryFTP(new[] { filename, radekfilename }, "archiv");
@@ -643,7 +643,7 @@ namespace Alvilia.Aplikace
         #region OBJ Servis
         public static async Task<PrubehBehuUlohy> ImportZEshopDalvotia()
         {
-            return await BeziciUloha.SpustUlohu(Akce: ImportZEshopDalvotia);
+            return await BeziciUloha.SpustUlohu(ImportZEshopDalvotia);
         }
 
         public static void ImportZEshopDalvotia(PrubehBehuUlohy p)
@@ -795,7 +795,7 @@ namespace Alvilia.Aplikace
                         pozadavekNaProdukt.Poznamka = pradek[5]?.Trim();
                     }
 
-                    if (DP.Save(openTransaction: true))
+                    if (DP.Save(true))
                     {
                         Protokol += string.Format("Objednávka eshop číslo {0} - OK", cisloObjednavky) + Environment.NewLine;
                         EshopDalvotia.PresunSouboryFTP(new[] { filename, radekfilename }, "archiv");

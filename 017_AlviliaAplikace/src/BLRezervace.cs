@@ -715,7 +715,7 @@ namespace Alvilia.Aplikace
                 {
                     // When going below zero is allowed globally, the method returns true at once,
                     // and the cards after this one are not checked.
-                    if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu == VydejZasobDoMinusuEnum.Povolit || item.Sklad.PovolitMinus)
+                    if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu == VydejZasobDoMinusuEnum.Povolit_vždy || item.Sklad.PovolitMinus)
                     {
                         hlaska = null;
                         return true;

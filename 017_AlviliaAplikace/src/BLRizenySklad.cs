@@ -3,6 +3,7 @@ using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace Alvilia.Aplikace;
 public static partial class BLRizenySklad
@@ -241,6 +242,67 @@ public static partial class BLRizenySklad
 			public bool Priorita { get; set; }
 			public bool Dulezita { get; set; }
 			public bool Rozdelit { get; set; }
+		}
+		static Dictionary<int, HlavickaObjednavky> NactiHlavicky(Session session, int[] objednavkyOids)
+		{
+			// Headers of the orders that have open lines; "Kdy expedovat" is DatumDo2 and the deadline is DatumDo.
+			return session.Query<ObjednavkaDosla>().Where(x => objednavkyOids.Contains(x.Oid)).ToList().Select(x => new HlavickaObjednavky
+			{
+				Oid = x.Oid,
+				ThisString = x.ThisString,
+				JePreprava = x.ZpusobDodani != null && x.ZpusobDodani.Typ == TypDodaniEnum.Přepravce,
+				Termin = x.DatumDo,
+				KdyExpedovat = x.DatumDo2,
+				Porizeno = x.DatumPorizeni,
+				Priorita = x.Prioritni,
+				Dulezita = x.Dulezity,
+				Rozdelit = x.Rozdelit,
+			}).ToDictionary(x => x.Oid);
+		}
+		static HashSet<int> NactiNezaplacene(Session session, int[] objednavkyOids)
+		{
+			// An order is unpaid while one of its advance invoices is not paid in full (card or cash counts as paid, as in UhrazeneZalohy).
+			return new HashSet<int>(session.Query<ZalohaVystavena>().Where(x => x.Objednavka != null && objednavkyOids.Contains(x.Objednavka.Oid)
+				&& (x.ZpusobUhrady == null || !x.ZpusobUhrady.JeUhradaHotoveKartou) && x.CastkaUhrazeno < x.Castka).Select(x => x.Objednavka.Oid).ToArray());
+		}
+		/// <summary>
+		/// Plans the whole queue of open order lines as VychystejZkouska does and writes into kdisp, under the
+		/// negated hash of each given line, the quantity planned for picking it. False when planning failed
+		/// (the exception is in PosledniChyba).
+		/// </summary>
+		public async Task<bool> vychystej2(Dictionary<int, double> kdisp, PozadavekNaProdukt[] pozadavky)
+		{
+			var radky = pozadavky.Select(x => new { klic = -x.GetHashCode(), oid = x.Oid }).ToArray();
+			return await Task.Run(() =>
+			{
+				PosledniChyba = null;
+				using (var session = SupervisorCore.GetSession())
+				{
+					try
+					{
+						dostupneSklady = session.Query<Sklad>().Select(x => x.Oid).ToArray();
+						var vsechny = NactiPozadavky(session);
+						var objednavkyOids = vsechny.Select(x => x.ObjednavkaOid).Distinct().ToArray();
+						var hlavicky = NactiHlavicky(session, objednavkyOids);
+						Load(session, vsechny.Where(x => x.DruhProduktu == DruhProduktuEnum.SkladováPoložka).Select(x => x.ProduktOid).Distinct().ToArray());
+						objednavky = SestavObjednavky(objednavkyOids, vsechny, hlavicky, NactiNezaplacene(session, objednavkyOids), DejBlokaceSkladu(session), false);
+						Rozvrhni(hlavicky);
+						var naplanovano = objednavky.Values.SelectMany(x => x.pozadavky).ToDictionary(x => x.oid, x => x.kVychystani);
+						foreach (var r in radky)
+						{
+							if (kdisp.ContainsKey(r.klic))
+								kdisp[r.klic] = naplanovano.TryGetValue(r.oid, out var v) ? v : 0;
+						}
+						return true;
+					}
+					catch (Exception e)
+					{
+						PosledniChyba = e;
+						Torravio.Framework.SupervisorCore.LogException(e);
+						return false;
+					}
+				}
+			});
 		}
 		Dictionary<int, int?> DejBlokaceSkladu(Session session)
 		{

@@ -334,7 +334,7 @@ namespace Alvilia.Aplikace
         {
             // The configured recalculation variant chooses between the monthly and the standard
             // routine. Empty filters and a null product list are passed in both cases.
-            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Mesicni)
+            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
                 PrepoctiSkladoveCenyMesicneCore("", "", "", null, false);
             }
@@ -346,7 +346,7 @@ namespace Alvilia.Aplikace
 
         public static void PrepoctiSkladoveCeny(PrubehBehuUlohy p)
         {
-            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Mesicni)
+            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
                 // Only the exception message, if any, is put into the task log. A null result
                 // leaves TextLogu null.
@@ -369,7 +369,7 @@ namespace Alvilia.Aplikace
                 API.GET<string>("PrepoctiSkladoveCenyVybranychPolozek", Array.Empty<object>());
             }
 
-            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Mesicni)
+            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
                 // A null return means no exception was reported.
                 return PrepoctiSkladoveCenyMesicneCore("", "", "", kliceProduktuKPrepoctu, false)?.Message;

@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace
             // Reset first so that a note that stops qualifying, for example after its last
             // movement is removed, loses the flag.
             JeUcetniDoklad = false;
-            if (Typ == TypDodacihoListuEnum.Prodejka || SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantyUctovaniZasobEnum.VychozimBodemJeFakturaAVratka)
+            if (Typ == TypDodacihoListuEnum.Prodejka || SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby)
             {
                 if (PohybyProduktu.Any())
                 {

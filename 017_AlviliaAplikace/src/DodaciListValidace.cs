@@ -220,7 +220,7 @@ namespace Alvilia.Aplikace
                                 platba.Druh = item;
                             }
                         }
-                        if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Nic && data.Rada.ProfilEET != null)
+                        if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence && data.Rada.ProfilEET != null)
                             data.JeTrzbaEET = true;
                         else
                             data.JeTrzbaEET = false;
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace
                             {
                                 // With Nepripojit, a ledger entry from an earlier save is removed
                                 // and its item's amount set to 0.
-                                if (druh.VariantaPohledávky == VariantaPohledavkyZProdejky.Nepripojit)
+                                if (druh.VariantaPohledávky == VariantaPohledavkyZProdejky.Bez_saldokonta)
                                 {
                                     // nejsou pravidla pro založení položky salda, ale existuje navázaný pohyb salda
                                     if (platbaProdejky.PohybSalda != null)
@@ -956,7 +956,7 @@ namespace Alvilia.Aplikace
                 {
                     if (radek.Doklad is ObjednavkaDosla doklad)
                     {
-                        if (doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zadani || doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno ||
+                        if (doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zápis || doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno ||
                             doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Schválení)
                         {
                             if (doklad.Oid != odChybyD)

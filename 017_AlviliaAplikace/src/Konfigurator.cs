@@ -15,6 +15,7 @@ namespace Alvilia.Aplikace
     {
         internal Serie moznostiBylyVygenerovanyProSerii;
         internal object moznostiBylyVygenerovanyProRadek;
+        internal bool JeMazan;
 
         Mena _Mena;
         [AXBindable("Mena")]
@@ -162,7 +163,7 @@ namespace Alvilia.Aplikace
 
         public string Popis => Produkt != null ? Produkt.ThisString : _Popis;
         int jiznacteno;
-        public void NactiAktualniMnozstvi(int proSerii, PohybProduktu bezPohybu)
+        public void NactiAktualniMnozstvi(int proSerii, PohybProduktu bezPohybu = null)
         {
             // Quantities are loaded only once per serial lot. Calling again for the same lot does
             // nothing, even with a different excluded movement.
@@ -407,6 +408,7 @@ namespace Alvilia.Aplikace
             Libovolné_položky,
             Maximálně_jedna_položka,
             Právě_jedna_položka,
+            Nadproduktový,
         }
     }
 }

@@ -694,6 +694,17 @@ namespace Alvilia.Aplikace
             }
         }
 
+        /// <summary>
+        /// Whether one of the orders still has a line to dispatch: an issue line with a product that is
+        /// neither closed nor delivered.
+        /// </summary>
+        public static bool ExistujeRadekKVybaveni(IEnumerable<ObjednavkaDosla> objednavky, Session session)
+        {
+            var oids = objednavky.Where(x => x != null).Select(x => x.Oid).ToArray();
+            return session.Query<PozadavekNaProdukt>().Any(x => oids.Contains(x.Doklad.Oid) && x.Produkt != null
+                && x.Strana == DruhPrijemVydejEnum.Výdej && !x.Uzavreno && x.DodanoRadek == null);
+        }
+
         public void OdesliVyzvuKVyzvednuti()
         {
             var odesilatEmail = Sablona?.OdesilatVyzvuEmailem ?? true;

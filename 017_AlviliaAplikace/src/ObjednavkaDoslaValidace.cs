@@ -27,6 +27,27 @@ namespace Alvilia.Aplikace
             AktualizujMallPartneraAsync(data.Oid);
         }
 
+        /// <summary>
+        /// Revalidates the open received orders (replenishment, assembly, dispatch) that have lines of the
+        /// given stock products, so their states follow the stock movements just saved.
+        /// </summary>
+        public static async Task AktualizujStavyObjenavekDoslych(int[] produktyOids)
+        {
+            await Task.Run(() =>
+            {
+                using var datovyProstor = new DatovyProstor<ObjednavkaDosla>("Workflow");
+                var objednavky = datovyProstor.Query<ObjednavkaDosla>().Where(x =>
+                    (x.Stav.SystemovyStav == SystemoveStavyObjednavkyEnum.Vyskladnění ||
+                    x.Stav.SystemovyStav == SystemoveStavyObjednavkyEnum.Kompletace ||
+                    x.Stav.SystemovyStav == SystemoveStavyObjednavkyEnum.Doplnění) &&
+                    x.PozadavkyNaProdukt.Any(y => y.Produkt != null && produktyOids.Contains(y.Produkt.Oid))).ToList();
+                foreach (var item in objednavky)
+                    item.ForceObjectValidation();
+                if (!datovyProstor.Save(true))
+                    SupervisorCore.LogException(datovyProstor.Exception);
+            });
+        }
+
         [GodFunction]
         public static async Task AktualizujMallPartneraStavDoruceni()
         {
@@ -214,7 +235,7 @@ namespace Alvilia.Aplikace
                                 // For pick-up delivery the pick-up notice is sent only after the
                                 // reservation is saved. A failure of that second save is only
                                 // logged and still counts as OK.
-                                if (dokl.ZpusobDodani.Typ == TypDodaniEnum.Vyzvednout)
+                                if (dokl.ZpusobDodani.Typ == TypDodaniEnum.Osobní_odběr)
                                 {
                                     dokl.OdesliVyzvuKVyzvednuti();
                                     if (session.Save(true) == false && session.Exception != null)
@@ -525,7 +546,7 @@ namespace Alvilia.Aplikace
             // edited as part of another document's logic.
             if (e.BecomeEditable && data.DatovyProstor.UrcujiciTypDatLogiky == typeof(ObjednavkaDosla))
             {
-                if (data.SystemovyStav == SystemoveStavyObjednavkyEnum.Nová)
+                if (data.SystemovyStav == SystemoveStavyObjednavkyEnum.Zápis)
                 {
                     data.Schvaleni = SchvaleniDokladuEnum.Nerozhodnuto;
                 }
@@ -975,6 +996,41 @@ namespace Alvilia.Aplikace
                     protokol = chyba
                 };
             }
+        }
+
+        /// <summary>
+        /// Template rows: one per product and unit of this order's lines and of the customer's earlier
+        /// received orders, sorted by product name. Rows of this order's lines carry their line, quantity
+        /// (in the second unit) and price. Template sync is paused while the rows are built.
+        /// </summary>
+        public virtual void naplnSablonu(ObjednavkaDosla data)
+        {
+            data.pozastavitSynchronizaciSablony = true;
+            var subjektOid = data.Subjekt?.Oid ?? 0;
+            var drivejsi = subjektOid == 0 ? new List<PozadavekNaProdukt>()
+                : data.Session.Query<PozadavekNaProdukt>().Where(x => x.Doklad.Subjekt.Oid == subjektOid && x.Doklad.Oid != data.Oid && x.Produkt != null).ToList().Where(x => x.Doklad is ObjednavkaDosla).ToList();
+            var radky = data.PozadavkyNaProdukt.Where(x => x.Produkt != null && !x.IsDeleted).Concat(drivejsi)
+                .GroupBy(x => (x.Produkt.Oid, x.Jednotka2?.Oid ?? 0))
+                .Select(g =>
+                {
+                    var vlastni = g.FirstOrDefault(x => x.Doklad == data);
+                    var vzor = vlastni ?? g.First();
+                    return new ObjednavkaDosla.RadekSablonyCursor
+                    {
+                        Objednavka = data,
+                        Produkt = vzor.Produkt,
+                        Jednotka2 = vzor.Jednotka2,
+                        Pozadavek = vlastni,
+                        Mnozstvi = vlastni == null ? (double?)null : Jednotka.PrepoctiJednotky(vlastni.Jednotka, vlastni.Jednotka2, vlastni.Mnozstvi),
+                        Cena = vzor.CenaVynos,
+                        CenaA = vzor.CenaVynos,
+                        KlicRazeni = vzor.Produkt.Nazev,
+                    };
+                }).OrderBy(x => x.KlicRazeni).ToList();
+            data.RadkySablony.Clear();
+            foreach (var radek in radky)
+                data.RadkySablony.Add(radek);
+            data.pozastavitSynchronizaciSablony = false;
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ public class ObjednavkaVystavena : Doklad
         {
             // When connected, the refresh runs on the server and nothing is done locally; the
             // method is async void, so callers cannot await it or catch its errors.
-            var r =await GETAsync("AktualizujStavyObjenavekVystavenych");
+            await GETAsync("AktualizujStavyObjenavekVystavenych");
         }
         else
         {

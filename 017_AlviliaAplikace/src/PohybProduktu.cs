@@ -569,7 +569,7 @@ namespace Alvilia.Aplikace
                 if (Produkt != null && Produkt.MS != null && Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka && Sklad != null && Doklad != null)
                 {
                     // Doklad.Rezervace is used here without a null check, unlike in SklKarta.
-                    SkladovaKarta skladovaKarta = Doklad.Rezervace.DejSkladovouKartu(Produkt, Sklad, jenRezervaci: true);
+                    SkladovaKarta skladovaKarta = Doklad.Rezervace.DejSkladovouKartu(Produkt, Sklad, vytvorPokudNeni: false);
                     if (skladovaKarta != null)
                     {
                         if (IsNew)
@@ -629,7 +629,7 @@ namespace Alvilia.Aplikace
                 double vysledek = 0;
                 if (Produkt != null && Produkt.JeSkladovaPolozka && Sklad != null && Doklad != null)
                 {
-                    SkladovaKarta skladovaKarta = Doklad.Rezervace.DejSkladovouKartu(Produkt, Sklad, jenRezervaci: true);
+                    SkladovaKarta skladovaKarta = Doklad.Rezervace.DejSkladovouKartu(Produkt, Sklad, vytvorPokudNeni: false);
                     if (skladovaKarta != null)
                     {
                         // Gives the balance without this line: an issue is added back and a
@@ -653,9 +653,9 @@ namespace Alvilia.Aplikace
                 double vysledek = 0;
                 // Only for stock items with further breakdown by batch and a batch set; otherwise
                 // this is 0.
-                if (Produkt != null && Produkt.JeSkladovaPolozka && Produkt.DalsiCleneni != DalsiCleneniSkladovePolozkyEnum.Žádné && Serie != null && Sklad != null && Doklad != null)
+                if (Produkt != null && Produkt.JeSkladovaPolozka && Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné && Serie != null && Sklad != null && Doklad != null)
                 {
-                    SkladovaKartaSerieLokace skladovaKarta = Doklad.Rezervace.DejSkladovouKartuSerieLokace(Produkt, Serie, Sklad, jenRezervaci: true);
+                    SkladovaKartaSerieLokace skladovaKarta = Doklad.Rezervace.DejSkladovouKartuSerieLokace(Produkt, Serie, Sklad, Lokace, vytvorPokudNeni: false);
                     if (skladovaKarta != null)
                     {
                         if (Strana == DruhPrijemVydejEnum.Výdej)
@@ -676,7 +676,7 @@ namespace Alvilia.Aplikace
                 double vysledek = 0;
                 if (Produkt != null && Produkt.JeSkladovaPolozka && Sklad != null && Doklad != null)
                 {
-                    SkladovaKarta skladovaKarta = Doklad.Rezervace.DejSkladovouKartu(Produkt, Sklad, jenRezervaci: true);
+                    SkladovaKarta skladovaKarta = Doklad.Rezervace.DejSkladovouKartu(Produkt, Sklad, vytvorPokudNeni: false);
                     if (skladovaKarta != null)
                     {
                         vysledek = skladovaKarta.ZustatekMnozstvi - skladovaKarta.ObjednaneMnozstvi;
@@ -934,7 +934,7 @@ namespace Alvilia.Aplikace
                 if (_SklKartaSerie == null)
                 {
                     if (Doklad?.Rezervace != null && Produkt != null && Sklad != null && Serie != null)
-                        _SklKartaSerie = Doklad.Rezervace.DejSkladovouKartuSerieLokace(Produkt, Serie, Sklad);
+                        _SklKartaSerie = Doklad.Rezervace.DejSkladovouKartuSerieLokace(Produkt, Serie, Sklad, Lokace);
                 }
                 return GetMemberValue<SkladovaKartaSerieLokace>("SklKartaSerie", ref _SklKartaSerie);
             }
@@ -1469,7 +1469,7 @@ namespace Alvilia.Aplikace
                     }
                     else
                     {
-                        if (Produkt.DPHuDodaniMimoCR == DPHuDodaniMimoCR.Nedefinováno)
+                        if (Produkt.DPHuDodaniMimoCR == DPHuDodaniMimoCR.Dle_Materiálové_skupiny)
                         {
                             if (Produkt.MS?.SystemovyDruhProduktu == DruhProduktuEnum.Služba) textVeZkratce = "služba";
                         }

@@ -57,7 +57,7 @@ namespace Alvilia.Aplikace
                     // breakdown; other properties fall through to the general rules below.
                     if (propertyName == nameof(PohybProduktu.Serie))
                     {
-                        if (data_.Produkt != null && data_.Produkt.DalsiCleneni == DalsiCleneniEnum.Zadnemu)
+                        if (data_.Produkt != null && data_.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné)
                             return RightEnum.ReadAndRemove;
                         else
                             return RightEnum.None;
@@ -83,7 +83,7 @@ namespace Alvilia.Aplikace
                 }
                 else if (propertyName == nameof(PohybProduktu.Serie))
                 {
-                    if (data_.Produkt != null && data_.Produkt.DalsiCleneni == DalsiCleneniEnum.Zadnemu)
+                    if (data_.Produkt != null && data_.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné)
                         return RightEnum.ReadAndRemove;
                     else
                         return RightEnum.None;
@@ -110,7 +110,7 @@ namespace Alvilia.Aplikace
 #pragma warning disable CS0612 // Type or member is obsolete
                     // On the receipt side, for products with further breakdown, the serial number
                     // stays editable only while no series exists yet or the series is still new.
-                    if (data_.Strana == DruhPrijemVydejEnum.Příjem && data_.Produkt != null && data_.Produkt.DalsiCleneni != DalsiCleneniEnum.Zadnemu)
+                    if (data_.Strana == DruhPrijemVydejEnum.Příjem && data_.Produkt != null && data_.Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné)
 #pragma warning restore CS0612 // Type or member is obsolete
                     {
                         if (data_.Serie == null || data_.Serie.IsNew)

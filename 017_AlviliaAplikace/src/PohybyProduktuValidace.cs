@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace {
                             var vazba = data.VazbyVydejeNaPrijmy.FirstOrDefault();
                             if (vazba != null) {
                                 var prijem = vazba.Prijem;
-                                if(oldDoklad.DruhPrevodky == DruhPrevodkyEnum.Přemístění) { //u přemístění se příjmová strana vytváří automaticky
+                                if(oldDoklad.DruhPrevodky == DruhPrevodkyEnum.Skladový_převod) { //u přemístění se příjmová strana vytváří automaticky
                                     if (prijem != null) {
                                         prijem.Delete();
                                     }
@@ -443,7 +443,7 @@ namespace Alvilia.Aplikace {
                                 }
                             }
                         }
-                    } else if (convert.DruhPrevodky == DruhPrevodkyEnum.Přemístění) {
+                    } else if (convert.DruhPrevodky == DruhPrevodkyEnum.Skladový_převod) {
                         if (data.Strana == DruhPrijemVydejEnum.Výdej) {
                             if(convert.ZeSkladu != null) {
                                 data.Sklad = convert.ZeSkladu;
@@ -503,7 +503,7 @@ namespace Alvilia.Aplikace {
                     var bdMnozstvi = data.Mnozstvi;
                     var bdCena = data.CastkaNaklad;
                     if(DatovyProstor?.NeaktualizujPrubezneNapoctoveKarty != true) {
-                        var rezervace = data.DejBLRezervaci();
+                        var rezervace = BLRezervace.DejBLRezervaci(data);
                         if (e.OldValue is Produkt old) {
                             if (old.JeSkladovaPolozka) {
                                 rezervace.AktualizujSkladovouKartu(old, data.Sklad, data.Strana, 0, -bdMnozstvi, -bdCena, 0);
@@ -668,7 +668,7 @@ namespace Alvilia.Aplikace {
                             if (datumplneni.Year < 2000) {
                                 datumplneni = DateTime.Today;
                             }
-                            if (data.Doklad.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || data.Doklad.MistoPlneni == MistoPlneniDPHEnum.Cizina) {
+                            if (data.Doklad.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || data.Doklad.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU) {
                                 var druhPoKorekci = data.Produkt.DruhSazbyDPH;
                                 bool prenesenaDanovaPovinnost = data.Doklad.PrenesenaDanovaPovinnost;
                                 // Under Slovak rules, VAT payers with a supply type on the product
@@ -788,7 +788,7 @@ namespace Alvilia.Aplikace {
                     }
 
                     if (data.Serie != null && data.Produkt != null) {
-                        if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.NELZE || data.Produkt != data.Serie.Produkt) {
+                        if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || data.Produkt != data.Serie.Produkt) {
                             data.Serie = null;
                         }
                     }
@@ -869,7 +869,7 @@ namespace Alvilia.Aplikace {
                             data.Konfigurace.Konfigurator = data.Produkt.Konfigurator;
                             if(data.Serie != null) {
                                 //Doplneni konfigurace z cerpadla na vydejku
-                                if (data.Doklad is DodaciList || data.Doklad is Vydejka || (data.Doklad is Prevodka && ((Prevodka)data.Doklad).DruhPrevodky == DruhPrevodkyEnum.Přemístění && data.Strana == DruhPrijemVydejEnum.Výdej)) {
+                                if (data.Doklad is DodaciList || data.Doklad is Vydejka || (data.Doklad is Prevodka && ((Prevodka)data.Doklad).DruhPrevodky == DruhPrevodkyEnum.Skladový_převod && data.Strana == DruhPrijemVydejEnum.Výdej)) {
                                     // An issued configuration is the sum of everything received or
                                     // assembled into the batch. Components with a total of zero or
                                     // less are left out.
@@ -980,7 +980,7 @@ namespace Alvilia.Aplikace {
                                     }
                                     // Kit total before discounts, rounded to two decimals.
                                     // Example: quantity 3 at 333.335 gives 1000.01.
-                                    decimal danSoucet = AXMath.Round(data.Mnozstvi * data.CenaVynos, 2);
+                                    decimal danSoucet = AXMath.Round((decimal)data.Mnozstvi * data.CenaVynos, 2);
                                     decimal cenaSouhrn = 0;
                                     PohybProduktu changes = null;
                                     foreach (var radek in data.Doklad.PohybyProduktu.Where(x => x.RadekSady == data && x.RadekSady != x).ToList()) {
@@ -998,10 +998,10 @@ namespace Alvilia.Aplikace {
                                             radek.Sleva = data.Sleva;
                                             radek.Sleva2 = data.Sleva2;
 
-                                            radek.CastkaVynos = AXMath.Round(Convert.ToDecimal(radek.Mnozstvi * radek.CenaVynos * (100 - radek.Sleva) / 100 * (100 - radek.Sleva2) / 100), 2);
+                                            radek.CastkaVynos = AXMath.Round(Convert.ToDecimal((decimal)radek.Mnozstvi * radek.CenaVynos * (100 - (decimal)radek.Sleva) / 100 * (100 - (decimal)radek.Sleva2) / 100), 2);
 
                                             cenaSouhrn += radek.CastkaVynos;
-                                            radek.CastkaNaklad = AXMath.Round(Convert.ToDecimal(radek.Mnozstvi * radek.CenaNaklad), 2);
+                                            radek.CastkaNaklad = AXMath.Round(Convert.ToDecimal((decimal)radek.Mnozstvi * radek.CenaNaklad), 2);
                                             changes = radek;
                                         } else {
                                             radek.CastkaNaklad = 0;
@@ -1033,7 +1033,7 @@ namespace Alvilia.Aplikace {
                                     // Amount is quantity times price, less two stacked percentage
                                     // discounts. Example: 2 * 100 with 10 % and 5 % gives 200 *
                                     // 0.9 * 0.95 = 171.00.
-                                    data.CastkaVynos = AXMath.Round(Convert.ToDecimal(data.Mnozstvi * data.CenaVynos * (100 - data.Sleva) / 100 * (100 - data.Sleva2) / 100), 2);
+                                    data.CastkaVynos = AXMath.Round(Convert.ToDecimal((decimal)data.Mnozstvi * data.CenaVynos * (100 - (decimal)data.Sleva) / 100 * (100 - (decimal)data.Sleva2) / 100), 2);
                                     // With the unit "%" the quantity is a percentage, so the
                                     // amount is divided by 100. Example: quantity 15 at 200 gives
                                     // 3000, stored as 30.00.
@@ -1062,7 +1062,7 @@ namespace Alvilia.Aplikace {
                         potlacitPrepocetCastky = true;
                         // Reverse of the amount formula. Example: amount 171 for quantity 2 with
                         // discounts 10 and 5 gives 171 / 2 * 100 / 90 * 100 / 95 = 100.0000.
-                        data.CenaVynos = AXMath.Round(Convert.ToDecimal(data.CastkaVynos / data.Mnozstvi * 100 / (100 - data.Sleva) * 100 / (100 - data.Sleva2)), 4);
+                        data.CenaVynos = AXMath.Round(Convert.ToDecimal(data.CastkaVynos / (decimal)data.Mnozstvi * 100 / (100 - (decimal)data.Sleva) * 100 / (100 - (decimal)data.Sleva2)), 4);
                         potlacitPrepocetCastky = false;
                     }
                     if (e.PropertyName == "Mnozstvi" || e.PropertyName == "CastkaNaklad") {
@@ -1070,7 +1070,7 @@ namespace Alvilia.Aplikace {
                             // On receipts the cost amount is authoritative and the unit cost is
                             // derived from it, with three decimals. Other documents go the other
                             // way below.
-                            data.CenaNaklad = AXMath.Round(Convert.ToDecimal(data.CastkaNaklad / data.Mnozstvi), 3);
+                            data.CenaNaklad = AXMath.Round(Convert.ToDecimal(data.CastkaNaklad / (decimal)data.Mnozstvi), 3);
                         }
                     }
                     if (e.PropertyName == "CenaNaklad") {
@@ -1081,7 +1081,7 @@ namespace Alvilia.Aplikace {
                         if (!data.IsDeleted) {
                             // Outside receipts, cost amount is quantity times unit cost, rounded
                             // to two decimals.
-                            data.CastkaNaklad = AXMath.Round(Convert.ToDecimal(data.Mnozstvi * data.CenaNaklad), 2);
+                            data.CastkaNaklad = AXMath.Round(Convert.ToDecimal((decimal)data.Mnozstvi * data.CenaNaklad), 2);
                             data.Doklad?.PrepoctiDoklad();
                         }
                     }
@@ -1284,7 +1284,7 @@ namespace Alvilia.Aplikace {
                         }
                         // Stock card reservation is updated for stock items only, and not while
                         // the data space disables running card updates.
-                        data.DejBLRezervaci().AktualizujSkladovouKartu(data.Produkt, data.Sklad, data.Strana, 0, bdMnozstvi, 0, 0);
+                        BLRezervace.DejBLRezervaci(data).AktualizujSkladovouKartu(data.Produkt, data.Sklad, data.Strana, 0, bdMnozstvi, 0, 0);
                     }
                 }
 
@@ -1299,7 +1299,7 @@ namespace Alvilia.Aplikace {
                         if(e.NewValue is decimal) {
                             bdCena += (decimal)e.NewValue;
                         }
-                        data.DejBLRezervaci().AktualizujSkladovouKartu(data.Produkt, data.Sklad, data.Strana, 0, 0, bdCena, 0);
+                        BLRezervace.DejBLRezervaci(data).AktualizujSkladovouKartu(data.Produkt, data.Sklad, data.Strana, 0, 0, bdCena, 0);
                     }
                 }
 
@@ -1312,7 +1312,7 @@ namespace Alvilia.Aplikace {
                                     // quantity and cost from the card (factor -1). Turning it back
                                     // re-adds them (factor +1).
                                     double soucinnost = newValue ? -1 : 1;
-                                    data.DejBLRezervaci().AktualizujSkladovouKartu(data.Produkt, data.Sklad, data.Strana, 0, soucinnost * data.Mnozstvi, Convert.ToDecimal(soucinnost) * data.CastkaNaklad, 0);
+                                    BLRezervace.DejBLRezervaci(data).AktualizujSkladovouKartu(data.Produkt, data.Sklad, data.Strana, 0, soucinnost * data.Mnozstvi, Convert.ToDecimal(soucinnost) * data.CastkaNaklad, 0);
                                 }
                             }
                         }
@@ -1589,7 +1589,7 @@ namespace Alvilia.Aplikace {
 
                 if (data.Doklad is Prevodka) {
                     var doklad = (Prevodka)data.Doklad;
-                    if (doklad.DruhPrevodky == DruhPrevodkyEnum.Přemístění) {
+                    if (doklad.DruhPrevodky == DruhPrevodkyEnum.Skladový_převod) {
                         if (data.Strana == DruhPrijemVydejEnum.Výdej && !data.IsDeleted && e.PropertyName != "Doklad") {
                             // Every property change on an issue line of a relocation is mirrored
                             // to the receipt side. The first call creates that side.
@@ -1768,7 +1768,7 @@ namespace Alvilia.Aplikace {
                         e.Error = $"Řádek {data.CisloRadku} " + "Nezadán sklad";
                     } else if (data.Sklad != null && data.Sklad.MaLokace && data.Lokace == null && data.Produkt.JeSkladovaPolozka) {
                         e.Error = $"Řádek {data.CisloRadku} " + $"Nezadána lokace pro sklad {data.Sklad.ThisString}";
-                    } else if (data.Doklad is Prevodka prevod && prevod.DruhPrevodky == DruhPrevodkyEnum.Přemístění && data.Mnozstvi == 0) {
+                    } else if (data.Doklad is Prevodka prevod && prevod.DruhPrevodky == DruhPrevodkyEnum.Skladový_převod && data.Mnozstvi == 0) {
                         e.Error = $"Řádek {data.CisloRadku} " + $"Nezadáno množství převodu u produktu {data.Produkt.ThisString}";
                     } else if (data.DP == null) {
                         e.Error = $"Řádek {data.CisloRadku} " + "Nezadán DP";
@@ -1812,7 +1812,7 @@ namespace Alvilia.Aplikace {
                                 return;
                             }
 
-                            if (data.Strana == DruhPrijemVydejEnum.Výdej && SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu != VydejZasobDoMinusuEnum.Umožnit_vše && data.Produkt != null && data.Produkt.MS != null && data.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka && !data.NeskladovyPohyb) {
+                            if (data.Strana == DruhPrijemVydejEnum.Výdej && SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu != VydejZasobDoMinusuEnum.Povolit_vždy && data.Produkt != null && data.Produkt.MS != null && data.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka && !data.NeskladovyPohyb) {
                                 var originalMnozstvi = 0.0;
                                 // Stock is checked only when the quantity grows beyond the saved
                                 // value, so existing lines can still be edited.
@@ -1834,7 +1834,7 @@ namespace Alvilia.Aplikace {
                                         // The error is waived only under
                                         // "Umožnit_na_posledním_skladě" with a warehouse that
                                         // allows negatives.
-                                        if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu != VydejZasobDoMinusuEnum.Umožnit_na_posledním_skladě
+                                        if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu != VydejZasobDoMinusuEnum.Podle_nastavení_skladu
                                             || !data.Sklad.PovolitMinus) {
                                             e.Error =
                                             $"Řádek {data.CisloRadku} " +
@@ -1844,7 +1844,7 @@ namespace Alvilia.Aplikace {
                                     }
                                 } else if (data.Produkt != null) {
                                     if (data.SklademMnozstvi is double den && den < 0 && data.Mnozstvi > originalMnozstvi) {
-                                        if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu != VydejZasobDoMinusuEnum.Umožnit_na_posledním_skladě
+                                        if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu != VydejZasobDoMinusuEnum.Podle_nastavení_skladu
                                             || !data.Sklad.PovolitMinus) {
                                             e.Error = $"Řádek {data.CisloRadku} " + $"Produkt {data.Produkt.ThisString}{Environment.NewLine}" + $"Množství není k dispozici na skladě {data.Sklad?.Kod} ";
                                         }
@@ -1869,7 +1869,7 @@ namespace Alvilia.Aplikace {
                             stroj.CenaVyrazeni = data.CenaBezDph;
                         }
                     }
-                    if (e.Error == null && SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == PostingMethodEnum.Automatic 
+                    if (e.Error == null && SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby 
                         && data.DP != null && data.Produkt.MS != null && data.Produkt.MS.SystemovyDruhProduktu != DruhProduktuEnum.Služba) {
                         // With automatic stock posting, the movement type must be allowed for the
                         // material group. Cost centre and activity are required only if the
@@ -2071,7 +2071,7 @@ namespace Alvilia.Aplikace {
                 decimal? cenaNaklad;
                 // Products without batches, or with batch prices switched off, use the group card
                 // balance price. Otherwise the batch's own price is used.
-                if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.NELZE || !SupervisorKlasikCore.Nastaveni.SkladoveCenyZaSerie) {
+                if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || !SupervisorKlasikCore.Nastaveni.SkladoveCenyZaSerie) {
                     cenaNaklad = null;
                     // When NactiSkladoveCeny has filled the cache, prices come from it instead of
                     // a query per line.
@@ -2125,7 +2125,7 @@ namespace Alvilia.Aplikace {
                 chyby = "Nazadán produkt";
             } else if (radekKrozepsani.Sklad == null) {
                 chyby = "Nazadán sklad";
-            } else if (radekKrozepsani.Produkt.DalsiCleneni == DalsiCleneniProduktu.NELZE) {
+            } else if (radekKrozepsani.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné) {
                 chyby = "Produkt není členěn na šarže";
             } else {
                 var zbyva = radekKrozepsani.Mnozstvi;

@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace
                     // Except in the type named Nadproduktový, a list is single-choice, so
                     // selecting one entry clears its siblings. Each cleared sibling runs this
                     // setter again, but only the ones that actually change.
-                    if (value == true && this.Konfigurator != null && this.Konfigurator.Typ != TypKonfiguratoruEnum.Nadproduktový)
+                    if (value == true && this.Konfigurator != null && this.Konfigurator.Typ != Konfigurator.TypKonfiguratoruEnum.Nadproduktový)
                     {
                         foreach (var polozkavkonfigurators in this.Konfigurator.Polozky)
                         {
@@ -243,7 +243,7 @@ namespace Alvilia.Aplikace
 
                     // Uses the same single-choice and dependency rules as Vybrana, but on this
                     // flag, and it does not rebuild the configuration.
-                    if (value == true && this.Konfigurator != null && this.Konfigurator.Typ != TypKonfiguratoruEnum.Nadproduktový)
+                    if (value == true && this.Konfigurator != null && this.Konfigurator.Typ != Konfigurator.TypKonfiguratoruEnum.Nadproduktový)
                     {
                         foreach (var polozkavkonfigurators in this.Konfigurator.Polozky)
                         {

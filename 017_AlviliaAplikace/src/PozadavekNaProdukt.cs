@@ -187,9 +187,9 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(RezervaceMnozstvi), value, ref _RezervaceMnozstvi);
         }
 
-        private double _VyskladnitMnozstvi;
+        private double? _VyskladnitMnozstvi;
         [AXBindable("Vyskladnit")]
-        public double VyskladnitMnozstvi
+        public double? VyskladnitMnozstvi
         {
             get => GetMemberValue(nameof(VyskladnitMnozstvi), ref _VyskladnitMnozstvi);
             set => SetMemberValue(nameof(VyskladnitMnozstvi), value, ref _VyskladnitMnozstvi);

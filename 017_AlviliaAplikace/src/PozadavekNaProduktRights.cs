@@ -55,7 +55,7 @@ namespace Alvilia.Aplikace
                             return RightEnum.Cteni;
                         }
                         if (objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Neurčeno
-                            || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Rozpracováno
+                            || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Zápis
                             || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Doplnění
                             || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Vráceno)
                             return RightEnum.UplnePrava;

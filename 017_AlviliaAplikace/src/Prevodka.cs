@@ -186,7 +186,7 @@ namespace Alvilia.Aplikace
         public override void NastavUcetniDoklad()
         {
             JeUcetniDoklad = false;
-            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == UctovaniPohybuMSEnum.Pouze_pohyby_na_skladech
+            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby
                 && PohybyProduktu.Any())
             {
                 var ucetniVazbyDPMS = DejUcetniVazbyDPMS();

@@ -466,7 +466,7 @@ namespace Alvilia.Aplikace
         public void NactiNesparovaneRadkyFakturDoslych(int? dodavatelOid = null)
         {
             SupervisorCore.ShowWaitWindow("Načítám podklady k spárování příjmů");
-            DatovyProstor.PridejValidacniLogiku<FakturaDosla>();
+            DatovyProstor.PridejValidacniLogiku(typeof(FakturaDosla));
 
             PohybyProduktu.SuspendChangedEvents();
             // The filter on Doklad.Oid == this.Oid keeps only this receipt's own lines, and only
@@ -625,7 +625,7 @@ namespace Alvilia.Aplikace
                     // fractional quantity, so 2.5 gives 2 lines.
                     if ((radekPR.Mnozstvi >= 1) && (radekPR.Produkt != null) && (radekPR.Produkt.DalsiCleneni == DalsiCleneniProduktu.Výrobní_čísla) && (radekPR.Serie == null))
                     {
-                        DatovyProstor.PridejValidacniLogiku<Serie>();
+                        DatovyProstor.PridejValidacniLogiku(typeof(Serie));
                         int nasobnost = Convert.ToInt32(radekPR.Mnozstvi);
                         for (int i = 1; i <= nasobnost; i++)
                         {
@@ -844,7 +844,7 @@ namespace Alvilia.Aplikace
         public override void NastavUcetniDoklad()
         {
             JeUcetniDoklad = false;
-            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.Podrobne)
+            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby)
             {
                 var ucetnivazbyupwp = DejUcetniVazbyDPMS();
                 foreach (var radek in PohybyProduktu.Where(x => x.Produkt != null && x.Sklad?.Skupina?.JeNeucetni != true && x.DP != null))
@@ -975,8 +975,8 @@ namespace Alvilia.Aplikace
         }
         public async Task NactiKCenyKPorovnani()
         {
-            DatovyProstor.PridejValidacniLogiku<Cenik>();
-            DatovyProstor.PridejValidacniLogiku<DodaciList>();
+            DatovyProstor.PridejValidacniLogiku(typeof(Cenik));
+            DatovyProstor.PridejValidacniLogiku(typeof(DodaciList));
 
             foreach (var x in PohybyProduktu.Where(x => x.Produkt != null))
             {

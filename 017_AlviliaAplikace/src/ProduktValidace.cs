@@ -529,7 +529,7 @@ namespace Alvilia.Aplikace
                             if (data.Values.GetValueInfo(nameof(data.DalsiCleneni)).IsChanged)
                             {
                                 DalsiCleneniProduktu puvodnyVybrano = data.GetOriginalValue<DalsiCleneniProduktu>(nameof(data.DalsiCleneni));
-                                if (puvodnyVybrano == DalsiCleneniProduktu.Bez_členění)
+                                if (puvodnyVybrano == DalsiCleneniProduktu.Žádné)
                                 {
                                     var serie999999 =
                                         data.Session.Query<Serie>().Where(x => x.Produkt == data && x.Cislo == "999999")

@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
                     // The counted quantity is editable only while the count is in progress.
                     if (propertyName == "MnozstviSkutecne" )
                     {
-                        if (inventura.SystemovyStav == Alvilia.Aplikace.SystemovyStavInventuryZasobEnum.Probíhající_inventura)
+                        if (inventura.SystemovyStav == Alvilia.Aplikace.SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura)
                         {
                             return RightEnum.FullRights;
                         }

@@ -92,7 +92,7 @@ namespace Alvilia.Aplikace
         {
             // Reset first so a slip that no longer qualifies stops being an accounting document.
             JeUcetniDoklad = false;
-            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == UctovaniZasobEnum.Při_zaúčtování_dokladu_běžnou_cestou
+            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby
                 && PohybyProduktu.Any())
             {
                 var ucetniVazby = DejUcetniVazbyDPMS();

@@ -433,4 +433,22 @@ public static class AXExtensionsCore
     }
 
     #endregion
+
+    #region Graph values
+
+    /// <summary>Values of a small graph (sparkline) stored as text: invariant numbers separated by ';'.</summary>
+    public static string ToGraphString(this IEnumerable<double> values)
+    {
+        return values == null ? null : string.Join(";", values.Select(x => x.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+    }
+
+    /// <summary>The values written by <see cref="ToGraphString"/>; parts that are no number are left out.</summary>
+    public static double[] ToGraphValues(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return new double[0];
+        return text.Split(';').Select(x => double.TryParse(x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? (double?)v : null)
+            .Where(x => x.HasValue).Select(x => x.Value).ToArray();
+    }
+
+    #endregion
 }

@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 			// With monthly pricing, the calculation starts from the first day of the chosen month.
 			// Movements before the "from" date in that month are replayed instead of being folded
 			// into the opening balance. For example, from 15.3. the calculation starts at 1.3.
-			var datumOdProVypocet = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Mesicni
+			var datumOdProVypocet = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Po_měsících
 				? new DateTime(datumOd.Year, datumOd.Month, 1)
 				: datumOd;
 
@@ -182,7 +182,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 				// within one month, a receipt dated late in the month is counted before an issue
 				// dated earlier. The daily variant sorts by the full date first. Oid comes last so
 				// that ties always sort the same way.
-				var novePohybySerazene = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Mesicni
+				var novePohybySerazene = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Po_měsících
 					? drives.OrderBy(x => x.Datum.Year).ThenBy(x => x.Datum.Month).ThenBy(x => DejPoradiStranyPohybu(x.Strana)).ThenBy(x => x.PoradiPrepocetCen).ThenBy(x => x.ProduktOid).ThenBy(x => x.Datum.Day).ThenBy(x => x.Oid).ToList()
 					: drives.OrderBy(x => x.Datum).ThenBy(x => DejPoradiStranyPohybu(x.Strana)).ThenBy(x => x.PoradiPrepocetCen).ThenBy(x => x.ProduktOid).ThenBy(x => x.Oid).ToList();
 
@@ -242,10 +242,10 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 			var datovaOblast = $"Za období {od.ToShortDateString()} - {kDatu.ToShortDateString()}";
 
 			var variantaPrepoctu = SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen;
-			var textPrepoctu = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Mesicni ? "Po měsících" : "Po dnech";
+			var textPrepoctu = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Po_měsících ? "Po měsících" : "Po dnech";
 			// This must use the same start-date rule as DejData, so the header shows the period
 			// that was actually recalculated.
-			var datumOdProVypocet = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Mesicni
+			var datumOdProVypocet = variantaPrepoctu == PrepocetSkladovychCenVariantaEnum.Po_měsících
 				? new DateTime(od.Year, od.Month, 1)
 				: od;
 
