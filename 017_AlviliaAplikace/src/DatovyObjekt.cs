@@ -66,6 +66,12 @@ namespace Alvilia.Aplikace
         public Guid? Guid => GUID?.GUID;
 
         /// <summary>
+        /// Datum poslední změny záznamu z globální identity, null bez GUID.
+        /// </summary>
+        [PersistentAlias("GUID.DatumPoslZmeny")]
+        public DateTime? DatumPosledniZmeny => GUID?.DatumPoslZmeny;
+
+        /// <summary>
         /// Zda se pro záznamy typu zakládá globální identita <see cref="AXGUID"/>.
         /// </summary>
         [NonPersistent]

@@ -514,6 +514,9 @@ namespace Alvilia.Aplikace
         Nextis = 23,
         Dotykacka = 24,
         GoogleFeed = 25,
+        Velnolio = 26,
+        Norbero = 27,
+        Galmeria = 28,
     }
 
     public enum FormaPredaniEnum

@@ -384,6 +384,34 @@ namespace Alvilia.Aplikace
         [AXBindable("Řady objednávek")]
         public XPCollection<EshopMenaRada> Rady => GetCollection<EshopMenaRada>(nameof(Rady));
 
+        /// <summary>
+        /// Řada objednávek eshopu pro měnu (ISO nebo vlastní kód měny; řada bez měny platí pro každou).
+        /// Řada, jejíž kritéria jsou obsažena v poznámce objednávky, má přednost před řadou bez kritérií.
+        /// </summary>
+        public static EshopMenaRada DejRaduObjednavky(Eshop eshop, IEnumerable<EshopMenaRada> rady, string kodMeny, string poznamka)
+        {
+            var radyEshopu = rady.Where(x => x.Eshop?.Oid == eshop?.Oid
+                && (x.Mena == null || x.Mena.ISOKod == kodMeny || x.Mena.Kod == kodMeny)).ToArray();
+            return radyEshopu.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Kriteria) && poznamka != null && poznamka.Contains(x.Kriteria.Trim()))
+                ?? radyEshopu.FirstOrDefault(x => string.IsNullOrWhiteSpace(x.Kriteria));
+        }
+
+        /// <summary>
+        /// Objednávka je schválená, když tak vyšla z importu, nebo když je její řada u eshopu označena jako vždy schválená.
+        /// </summary>
+        public static bool ResolveSchvaleno(Eshop eshop, IEnumerable<EshopMenaRada> rady, bool schvaleno, RadaDokladu rada)
+        {
+            return schvaleno || rady.Any(x => x.Eshop?.Oid == eshop?.Oid && rada != null && x.Rada?.Oid == rada.Oid && x.SchvalenaVzdy);
+        }
+
+        /// <summary>
+        /// Produkty, které mají kód pro daný eshop.
+        /// </summary>
+        public static IQueryable<Produkt> DejProduktyEshopu(Eshop eshop, Session session)
+        {
+            return session.Query<Produkt>().Where(x => x.KodyEshop.Any(y => y.Eshop.Oid == eshop.Oid));
+        }
+
         [Association("Eshop-Stavy"), Aggregated]
         [AXBindable("Stavy objednávek")]
         public XPCollection<EshopStavObjednavkyDosle> Stavy => GetCollection<EshopStavObjednavkyDosle>(nameof(Stavy));

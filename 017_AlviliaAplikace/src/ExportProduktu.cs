@@ -757,7 +757,7 @@ public static partial class ExportProduktu
         {
             if (full)
             {
-                await KomunikaceSFastcentrikem.ExportDoFastCentrinkuFull(produkty?.ToArray());
+                await KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuFullAsync(produkty?.ToArray());
             }
             else
             {

@@ -533,7 +533,7 @@ namespace Alvilia.Aplikace
                     if (firma == null)
                     {
                         firma = new Firma(d.Session) { Ico = ico };
-                        await BLAdresarCore.ZkusNacistZAresuPodleIca(firma);
+                        await BLAdresarCore.ZkusNacistZAresuPodleIca(firma, false);
 
                         VazbaOsoby vo = firma.VychoziVazba;
                         if (vo == null)

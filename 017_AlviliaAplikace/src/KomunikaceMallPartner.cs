@@ -21,7 +21,7 @@ public static class KomunikaceMallPartner
     {
         string apiKlíč = string.Empty;
         string urlApiAdresy = string.Empty;
-        using (DatovyProstor<ObjednavkaDosla> prostor = new(jenProCtení: true))
+        using (DatovyProstor<ObjednavkaDosla> prostor = new() { ReadOnly = true })
         {
             // When no importing Mall e-shop exists, the key and URL stay empty and the client is
             // still created with them.
@@ -109,7 +109,7 @@ public static class KomunikaceMallPartner
     private static bool ZkusStornovatObjednavku(OrderDetail order) {
         try {
             string ciziId = order.Data.Id.ToString();
-            using DatovyProstor prostor = new DatovyProstor<ObjednavkaDosla>(jenProCtení: true);
+            using DatovyProstor prostor = new DatovyProstor<ObjednavkaDosla>() { ReadOnly = true };
             ObjednavkaDosla objednavka = prostor.Query<ObjednavkaDosla>().FirstOrDefault(x => x.HS_Obj == ciziId);
             if (objednavka == null) {
                 return false;
@@ -118,14 +118,14 @@ public static class KomunikaceMallPartner
             objednavka.Stornovat(ref chyba, true);
             if (!prostor.Save()) {
                 if (prostor.Exception != null) {
-                    SupervisorCore.LogException(prostor.Exception, logSeverity: LogSeverityEnum.Error);
+                    SupervisorCore.LogException(prostor.Exception, severity: LogSeverityEnum.Error);
                 }
 
                 return false;
             }
             return true;
         } catch (Exception ex) {
-            SupervisorCore.LogException(ex, logSeverity: LogSeverityEnum.Error);
+            SupervisorCore.LogException(ex, severity: LogSeverityEnum.Error);
         }
 
         return false;
@@ -139,7 +139,7 @@ public static class KomunikaceMallPartner
         string log = $"Začátek importu v {DateTime.Now}{Environment.NewLine}{Environment.NewLine}";
         bool ulozit = true;
         string ciziId = order.Data.Id.ToString();
-        using DatovyProstor<ObjednavkaDosla> prostor = new(jenProCtení: true);
+        using DatovyProstor<ObjednavkaDosla> prostor = new() { ReadOnly = true };
         try {
             Eshop eshop = prostor.Query<Eshop>()
                 .Where(x => x.Typ == EshopyEnum.Mall && x.Importovat)
@@ -309,13 +309,13 @@ public static class KomunikaceMallPartner
                     log += $"{prostor.Exception?.ToStringAdv() ?? $" neopdařilo se uložit objednávku {ciziId}"}";
                     if (prostor.Exception != null)
                     {
-                        SupervisorCore.LogException(prostor.Exception, logSeverity: LogSeverityEnum.Error);
+                        SupervisorCore.LogException(prostor.Exception, severity: LogSeverityEnum.Error);
                     }
                     ulozit = false;
                 }
             }
         } catch (Exception ex) {
-            SupervisorCore.LogException(ex, logSeverity: LogSeverityEnum.Error);
+            SupervisorCore.LogException(ex, severity: LogSeverityEnum.Error);
             log += $"Nepodařil se import objednávky {ciziId}{ex.ToStringAdv()}";
             ulozit = false;
         }
@@ -352,7 +352,7 @@ public static class KomunikaceMallPartner
                         };
                         // A firm not yet in the database is created with only its ICO and filled
                         // from the public register.
-                        await BLAdresarCore.ZkusNacistZAresuPodleIca(firma);
+                        await BLAdresarCore.ZkusNacistZAresuPodleIca(firma, false);
                     }
                     VazbaOsoby vazba = firma.VychoziVazba;
                     if (vazba != null)

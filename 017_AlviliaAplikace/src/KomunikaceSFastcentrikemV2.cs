@@ -56,6 +56,31 @@ namespace Alvilia.Aplikace
             Task.Run(async () => await ExportDoFastCentrinkuFullAsync(produkty)).Wait();
         }
 
+        /// <summary>
+        /// Pro každý Fastcentrik eshop s povoleným exportem provede úplný export (všech nebo zadaných produktů).
+        /// </summary>
+        public static async Task ExportDoFastCentrinkuFullAsync(int[] produkty)
+        {
+            try
+            {
+                using (var s = SupervisorCore.GetSession())
+                {
+                    var eshops = s.Query<Eshop>()
+                        .Where(x => x.Typ == EshopyEnum.Fastcentrik && x.Exportovat)
+                        .ToList();
+                    foreach (var eshop in eshops)
+                    {
+                        var client = new FastCentrikApiClient(eshop, s);
+                        await client.ExportFullAsync(produkty);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                SupervisorCore.LogException(e);
+            }
+        }
+
         public static void ExportDoFastCentrinkuProSubjekt(int subjekt, Eshop eshop)
         {
             Task.Run(async () => await ExportDoFastCentrinkuProSubjektAsync(subjekt, eshop)).Wait();

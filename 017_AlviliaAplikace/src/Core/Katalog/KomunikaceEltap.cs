@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using static Alvilia.Komunikace.EltapAPI;
 
 namespace Alvilia.Aplikace.Core.Katalog
 {
@@ -33,7 +34,7 @@ namespace Alvilia.Aplikace.Core.Katalog
                         throw new Exception("API ELTAP"+" nemá nastavenou nutnou konfiguraci.");
                     }
                     
-                    var eltap = new Alvilia.Komunikace.EltapAPI.EltapAPI(APIURL);
+                    var eltap = new Alvilia.Komunikace.EltapAPI(APIURL);
 
                     var firma = ss.Query<Firma>().Where(x => x.Dic == "PL6192050823").FirstOrDefault();
                     // When no firm has this DIC the oid stays 0, the whole update is skipped, and

@@ -58,7 +58,7 @@ using System.Xml.Linq;
                     ftpServer = eshop.FTPServer;
                     userName = eshop.FTPServerUserName;
                     password = eshop.FTPServerPassword;
-                    ftpPort = eshop.FTPPort;
+                    ftpPort = eshop.FTPPort.ToString();
                     ftpFolder = eshop.FTPFolder;
 
                     if (string.IsNullOrEmpty(ftpServer)
@@ -71,7 +71,7 @@ using System.Xml.Linq;
 
                     // Only files whose names start with the order prefix are taken, even if the
                     // download returns other files too.
-                    var soubory = FTP.StahniVseZFTP(ftpServer, ftpFolder, userName, password, fileName: fileName).Where(x => x.Item1.StartsWith(fileName)).ToList();
+                    var soubory = FTP.StahniVseZFTP(ftpServer, ftpFolder, userName, password, zacinaNa: fileName).Where(x => x.Item1.StartsWith(fileName)).ToList();
 
                     IList<string> naimportovaneObjednavky = new List<string>();
 
@@ -247,7 +247,7 @@ using System.Xml.Linq;
                                     // A deposit invoice is made only when payment is by deposit or
                                     // card and the order template names a number series for
                                     // deposits.
-                                    if (uhrada?.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Záloha || uhrada?.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Kartou)
+                                    if (uhrada?.Typ == Alvilia.Aplikace.ZpusobUhrady.TypZpusobuUhradyEnum.Záloha || uhrada?.Typ == Alvilia.Aplikace.ZpusobUhrady.TypZpusobuUhradyEnum.Kartou)
                                     {
 
                                         var konfigurace = objednavka.Sablona as SablonaObjednavkaDosla;
@@ -276,13 +276,13 @@ using System.Xml.Linq;
 
                                             // A card payment keeps its own method on the deposit
                                             // invoice; any other deposit is paid by bank transfer.
-                                            if (uhrada.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Kartou)
+                                            if (uhrada.Typ == Alvilia.Aplikace.ZpusobUhrady.TypZpusobuUhradyEnum.Kartou)
                                             {
                                                 zvVydana.ZpusobUhrady = uhrada;
                                             }
                                             else
                                             {
-                                                zvVydana.ZpusobUhrady = session.Query<ZpusobUhrady>().Where(x => x.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem).FirstOrDefault();
+                                                zvVydana.ZpusobUhrady = session.Query<Alvilia.Aplikace.ZpusobUhrady>().Where(x => x.Typ == Alvilia.Aplikace.ZpusobUhrady.TypZpusobuUhradyEnum.Převodem).FirstOrDefault();
                                             }
                                             zvVydana.Validate();
                                         }
@@ -334,7 +334,7 @@ using System.Xml.Linq;
                     var naimportovaneSouboryObjednavek = naimportovaneObjednavky.ToArray();
                     // Archiving happens once, after all files are processed, so a failure before
                     // this point leaves every file on the server.
-                    FTP.PresunSouboryNaFTP(ftpServer, ftpFolder, userName, password, naimportovaneSouboryObjednavek, archiveFolder: "archiv");
+                    FTP.PresunSouboryNaFTP(ftpServer, ftpFolder, userName, password, naimportovaneSouboryObjednavek, toFolder: "archiv");
                 }
                 catch (Exception ex)
                 {
@@ -380,7 +380,7 @@ using System.Xml.Linq;
                 ftpServer = eshop.FTPServer;
                 userName = eshop.FTPServerUserName;
                 password = eshop.FTPServerPassword;
-                ftpPort = eshop.FTPPort;
+                ftpPort = eshop.FTPPort.ToString();
                 // Invoices always go to this fixed folder, whatever folder the shop record names.
                 ftpFolder = $"faktury";
 
@@ -418,14 +418,14 @@ using System.Xml.Linq;
 
                 var dodavatel = new ISDOCNet.PostalAddress(
                     ISDOCNet.Country.CzechRepulic(),
-                    city: fv.SubjektSidlo?.Obec,
+                    cityName: fv.SubjektSidlo?.Obec,
                     streetName: fv.SubjektSidlo?.Ulice,
                     buildingNumber: (fv.SubjektSidlo?.CisloPopisne + "/" + fv.SubjektSidlo?.CisloOrientacni).Trim('/'),
-                    zip: fv.SubjektSidlo?.PSC
+                    postalZone: fv.SubjektSidlo?.PSC
                 );
                 if (!fv.DodaciAdresaShodna)
                 {
-                    var odberatel = new ISDOCNet.PostalAddress(ISDOCNet.Country.CzechRepulic(), city: fv.ProvozovnaAdresa.Obec, streetName: fv.ProvozovnaAdresa.Ulice, buildingNumber: (fv.ProvozovnaAdresa.CisloPopisne + "/" + fv.ProvozovnaAdresa.CisloOrientacni).Trim('/'), zip: fv.ProvozovnaAdresa.PSC);
+                    var odberatel = new ISDOCNet.PostalAddress(ISDOCNet.Country.CzechRepulic(), cityName: fv.ProvozovnaAdresa.Obec, streetName: fv.ProvozovnaAdresa.Ulice, buildingNumber: (fv.ProvozovnaAdresa.CisloPopisne + "/" + fv.ProvozovnaAdresa.CisloOrientacni).Trim('/'), postalZone: fv.ProvozovnaAdresa.PSC);
                 }
 
                 var firmaNazev = SupervisorKlasikCore.FirmaMajiteleLicence.Nazev;
@@ -434,7 +434,7 @@ using System.Xml.Linq;
                 var firmaobchrej = SupervisorKlasikCore.FirmaMajiteleLicence.ObchodniRejstrik;
                 var firmakontakt = new ISDOCNet.Contact(firmaNazev, SupervisorKlasikCore.FirmaMajiteleLicence.VychoziTelefon.Cislo, SupervisorKlasikCore.FirmaMajiteleLicence.VychoziEmail.Email);
 
-                var firmadod = new ISDOCNet.PostalAddress(ISDOCNet.Country.CzechRepulic(), city: SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec, streetName: SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice, buildingNumber: (SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.CisloPopisne + "/" + SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.CisloOrientacni).Trim('/'), zip: SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC);
+                var firmadod = new ISDOCNet.PostalAddress(ISDOCNet.Country.CzechRepulic(), cityName: SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Obec, streetName: SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Ulice, buildingNumber: (SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.CisloPopisne + "/" + SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.CisloOrientacni).Trim('/'), postalZone: SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.PSC);
 
                 var xOrionMessage = new OrionMessage()
                 {
