@@ -90,6 +90,46 @@ public sealed partial class DavkovaCacheCiselnikuDokladu : IDisposable
         this.nacistCiselnikyFakturDoslych = nacistCiselnikyFakturDoslych;
     }
 
+    /// <summary>
+    /// Districts and regions of the given ZIP codes (spaces removed, as the address rules ask for them),
+    /// with their district and region objects loaded into the session.
+    /// </summary>
+    private void NactiPsc(IEnumerable<string> psc)
+    {
+        string[] klice = psc.Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => x.Replace(" ", "")).Distinct().ToArray();
+        if (klice.Length == 0)
+        {
+            return;
+        }
+
+        var radky = session.Query<PSC>().Where(x => klice.Contains(x.Psc)).ToArray();
+        foreach (string klic in klice)
+        {
+            var radkyPsc = radky.Where(x => x.Psc == klic).ToArray();
+            okresyPsc[klic] = radkyPsc.Select(x => x.Okres?.Oid).Distinct().ToArray();
+            krajePsc[klic] = radkyPsc.Select(x => x.Okres?.Kraj?.Oid).Distinct().ToArray();
+        }
+        okresy.AddRange(radky.Where(x => x.Okres != null).Select(x => x.Okres).Distinct());
+        kraje.AddRange(okresy.Where(x => x.Kraj != null).Select(x => x.Kraj).Distinct());
+    }
+
+    /// <summary>
+    /// Exchange-rate lines of the cached currencies whose sheet overlaps datumOd..datumDo, all VAT
+    /// registrations and, for received invoices, the VAT groups and VAT months.
+    /// </summary>
+    private void NactiKurzyARegistrace()
+    {
+        int[] menyOids = meny.ToArray();
+        kurzy = session.Query<KurzovniListekMena>().Where(x => menyOids.Contains(x.Mena.Oid)
+            && x.KurzovniListek.DatumOd.Date <= datumDo && x.KurzovniListek.DatumDo.Date >= datumOd).ToArray();
+        registrace = session.Query<RegistracekDPH>().ToArray();
+        if (nacistCiselnikyFakturDoslych)
+        {
+            skupinyDph = session.Query<SkupinaDPH>().ToArray();
+            mesiceDph = session.Query<MesicDPH>().ToArray().ToLookup(x => (x.Rok, x.Mesic));
+        }
+    }
+
     internal int?[] DejOkresyPsc(string psc, Func<int?[]> nacti) => DejPsc(okresyPsc, psc, nacti);
 
     internal int?[] DejKrajePsc(string psc, Func<int?[]> nacti) => DejPsc(krajePsc, psc, nacti);

@@ -48,6 +48,26 @@ public sealed partial class DavkovaCacheImportuFakturDoslych : IDisposable
     }
 
     /// <summary>
+    /// Covers the given company IDs and notes which of them a company already has; the cache attached
+    /// before is kept for Dispose.
+    /// </summary>
+    private DavkovaCacheImportuFakturDoslych(DatovyProstor prostor, IEnumerable<string> ica)
+    {
+        this.prostor = prostor;
+        predchozi = prostor.DavkovaCacheImportuFakturDoslych;
+        foreach (string ico in ica)
+        {
+            pokrytaIca.Add(Normalizovat(ico));
+        }
+
+        string[] hledana = pokrytaIca.Where(x => x != "").ToArray();
+        foreach (string ico in prostor.Session.Query<Firma>().Where(x => hledana.Contains(x.Ico)).Select(x => x.Ico).ToArray())
+        {
+            existujiciIca.Add(Normalizovat(ico));
+        }
+    }
+
+    /// <summary>
     /// A company ID outside the covered set goes to nacti, and that result is not remembered.
     /// </summary>
     internal bool ExistujeIco(string? ico, Func<bool> nacti)

@@ -387,7 +387,7 @@ namespace Alvilia.Aplikace
                             // With top-down calculation the coefficient is rounded to 4 places
                             // before multiplying. At 21 % that gives 21/121 = 0.1736 instead of
                             // 0.173553…, so a gross 121.00 yields VAT 21.01 rather than 21.00.
-                            if (this.RegistracekDPH != null && RegistracekDPH.VypocetShora == DanVypociatvaSeShora.ZakladaShora)
+                            if (this.RegistracekDPH != null && RegistracekDPH.VypocetShora == VypocetDPHShoraEnum.Koeficient)
                                 dani = AXMath.Round(radekDPH.ZakladCM * Convert.ToDecimal(AXMath.Round(radekDPH.SkupinaDPH.Sazba / (100 + radekDPH.SkupinaDPH.Sazba), 4)), 2);
                             else
                                 dani = AXMath.Round(radekDPH.ZakladCM * Convert.ToDecimal(radekDPH.SkupinaDPH.Sazba / (100 + radekDPH.SkupinaDPH.Sazba)), 2);

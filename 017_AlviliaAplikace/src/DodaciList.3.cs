@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
             // EET does not apply, so the two flags are never both true.
             if (Typ == TypDodacihoListuEnum.Prodejka)
             {
-                if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Nic && Rada.ProfilEET != null && CastkaPoOdpoctuZalohy != 0)
+                if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence && Rada.ProfilEET != null && CastkaPoOdpoctuZalohy != 0)
                 {
                     JeTrzbaEET = true;
                 }

@@ -96,7 +96,7 @@ namespace Alvilia.Aplikace {
                     // A cash payment also carries the deducted advance amount. Its receivable
                     // account is kept as the account of the advance entry. With several cash
                     // payments, the last one wins.
-                    if (pro.Druh.Platidlo == PlatidloDruhuPlatbyEnum.Hotově) {
+                    if (pro.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Hotovost) {
                         castkaPlatby += CastkaOdpocetZalohy;
                         ucetZalohy = ucetPohledavky;
                     }

@@ -12,16 +12,12 @@ using System.ServiceModel;
 using System.Text.Json;
 using Newtonsoft.Json.Linq;
 using System.Xml.Serialization;
-using Supervisor;
 using DevExpress.XtraRichEdit.Services;
-using DevExpress.Spreadsheet.Services.Implementation;
 
 using Microsoft.Extensions.Primitives;
-using Supervisor_Klasik;
 using BalikoBot;
 using BalikoBot.BO;
 
-using SupervisorKlasik;
 using Baliko = BalikoBot.BO;
 using Zasilkovna.BO;
 using Torravio.Shared;

@@ -292,13 +292,13 @@ namespace Alvilia.Aplikace
                 }
 
                 // The price refill is asked for only when rows exist and no order is being loaded.
-                if (e.PropertyName == nameof(BaseDL.Cenik) && data.Cenik != null && !data.IsDeleted && data.PohybyProduktu.Count > 0 && !NacitaniObjednavky)
+                if (e.PropertyName == nameof(DodaciList.Cenik) && data.Cenik != null && !data.IsDeleted && data.PohybyProduktu.Count > 0 && !NacitaniObjednavky)
                 {
                     if (SupervisorCore.ShowDialogMessage($"Změnily se podklady ke stanovení ceny.{Environment.NewLine}Doplnit znovu ceny v řádcích?", "Změna ceníku", SupervisorCore.AXDialogButtons.YesNo) == SupervisorCore.AXDialogResultEnum.Yes)
                     {
                         // This condition can never hold inside this block, because the property is
                         // Cenik, so the call without arguments always runs.
-                        if (e.PropertyName == nameof(BaseDL.JsouCenySDPH) && data.Cenik == null && e.OldValue is bool oldValue)
+                        if (e.PropertyName == nameof(DodaciList.JsouCenySDPH) && data.Cenik == null && e.OldValue is bool oldValue)
                             data.DoplnProdejniCeny(oldValue);
                         else
                             data.DoplnProdejniCeny();
@@ -1293,13 +1293,13 @@ namespace Alvilia.Aplikace
                 if (string.IsNullOrWhiteSpace(kodRadyFV))
                     kodRadyFV = "F1";
                 string textChyby = "";
+                // Counts the invoices saved. It is also the progress counter shown in the wait
+                // window.
+                int oid = 0;
                 using (DatovyProstor space = new DatovyProstor<FakturaVystavena>(null, true))
                 {
                     DataInfo datainfoFV = SupervisorKlasikCore.DejDataInfo(typeof(FakturaVystavena), space.Session);
                     List<FakturaVystavena> vystavene = new List<FakturaVystavena>();
-                    // Counts the invoices saved. It is also the progress counter shown in the wait
-                    // window.
-                    int oid = 0;
                     foreach (var Fakturace in skupinyFaktur)
                     {
                         List<DodaciList> akceptovatelneDodaciLists = new();

@@ -138,7 +138,7 @@ namespace Alvilia.Aplikace {
                 // An empty filter means no restriction. SplnujeRadekPodminku then accepts every
                 // line.
                 if (CriteriaText is null) { return null; }
-                return CriteriaText.ToCriteria(Session);
+                return CriteriaText.ToCriteria(Space);
             }
             set {
                 this.CriteriaText = value != null ? value.ToString() : null;

@@ -133,6 +133,20 @@ namespace Alvilia.Aplikace
 			}
 		}
 
+		/// <summary>
+		/// Throws when one of the numbers is already taken by a series of the template's product,
+		/// saved or new in this space (series deleted in this space do not count).
+		/// </summary>
+		public static void OverVolnaCisla(PozadavekNaProdukt vzor, string[] cisla)
+		{
+			Produkt produkt = vzor.Produkt;
+			var obsazena = vzor.Session.Query<Serie>().Where(x => x.Produkt.Oid == produkt.Oid && cisla.Contains(x.Cislo)).ToList()
+				.Concat(vzor.DatovyProstor.GetLoadedObjects().OfType<Serie>().Where(x => x.Produkt == produkt && cisla.Contains(x.Cislo)))
+				.Where(x => !x.IsDeleted).Select(x => x.Cislo).Distinct().ToList();
+			if (obsazena.Any())
+				throw new InvalidOperationException($"Série {string.Join(", ", obsazena)} produktu {produkt} již existují.");
+		}
+
 		public static void ZkopirujParametry(Serie vzor, Serie cil)
 		{
 			// Both series must be distinct and share one session, because the new values are

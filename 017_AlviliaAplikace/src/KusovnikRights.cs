@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Data;
 using System.ComponentModel.DataAnnotations;
-using static Alvilia.Komunikace.Core.Pozadavky.Kusovnik;
 
 namespace Alvilia.Aplikace
 {

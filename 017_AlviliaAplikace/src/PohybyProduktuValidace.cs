@@ -1703,7 +1703,7 @@ namespace Alvilia.Aplikace {
                         if (e.IsPropertyChanged(nameof(data.AnoNe1)) && data.AnoNe1) {
                             sk.ZarucniOprava = true;
                         }
-                        if (e.IsPropertyChanged(nameof(data.CastkaVynos), nameof(data.CestovneCastkaKc), nameof(data.AnoNe1), nameof(data.AnoNe2))) {
+                        if (e.IsPropertyChanged(nameof(data.CastkaVynos), nameof(PohybPrace.CestovneCastkaKc), nameof(data.AnoNe1), nameof(data.AnoNe2))) {
                             sk.PrepoctiServisniZakazku();
                         }
                         if (e.IsPropertyChanged(nameof(data.Produkt), nameof(data.Mnozstvi), nameof(data.AnoNe1), nameof(data.AnoNe2))) {
@@ -1996,7 +1996,7 @@ namespace Alvilia.Aplikace {
                 return new Collection<string> {
                     nameof(PohybProduktu.CarovyKod),
                     nameof(PohybProduktu.Produkt),
-                    nameof(PohybProduktu.Hodin),
+                    nameof(PohybPrace.Hodin),
                     nameof(PohybProduktu.Mnozstvi),
                     nameof(PohybProduktu.Sleva), nameof(PohybProduktu.Sleva2),
                     nameof(PohybProduktu.Pozadavek), nameof(PohybProduktu.VyfakturovanoRadek),

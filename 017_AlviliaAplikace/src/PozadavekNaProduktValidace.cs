@@ -893,7 +893,7 @@ namespace Alvilia.Aplikace
                                         // Items are grouped per configurator item and quantities
                                         // are summed. Items netting to zero or less are dropped.
                                         var konf = polozkyKonfigurace.GroupBy(x => x.Polozka.Oid)
-                                                        .Select(x => new gk<PolozkaKonfiguratoru, double>(x.FirstOrDefault().Polozka, x.Sum(y => y.Mnozstvi)))
+                                                        .Select(x => new { polozka = x.FirstOrDefault().Polozka, mnozstvi = x.Sum(y => y.Mnozstvi) })
                                                             .Where(x => x.mnozstvi > 0);
                                         decimal cena = 0;
                                         foreach (var item in konf)

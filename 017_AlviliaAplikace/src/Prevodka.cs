@@ -291,6 +291,46 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Disassembly: the cost of each issue line is split over the receipt lines linked to it,
+        /// weighted by the component's price in the issued product's bill of materials times the
+        /// received quantity (by the received quantity alone when a component has no positive
+        /// price). Gives an error text, or an empty text when done; the guard stops the cost
+        /// changes it makes from starting it again.
+        /// </summary>
+        public string PrepoctiRozborku()
+        {
+            if (_prepoctRozborky)
+                return "";
+            _prepoctRozborky = true;
+            try
+            {
+                foreach (var vydej in Vydaje.Where(x => !x.IsDeleted))
+                {
+                    var prijmy = vydej.VazbyVydejeNaPrijmy.Where(x => !x.IsDeleted && x.Prijem != null && !x.Prijem.IsDeleted).Select(x => x.Prijem).ToList();
+                    if (prijmy.Count == 0)
+                        continue;
+                    if (prijmy.Any(x => x.Mnozstvi <= 0))
+                        return $"Příjem rozborky produktu {vydej.Produkt} musí mít kladné množství.";
+                    var polozky = vydej.Produkt?.Kusovniky.FirstOrDefault()?.Kusovnik?.PolozkyKusovniku;
+                    var vahy = prijmy.Select(p => (polozky?.FirstOrDefault(k => k.Komponenta == p.Produkt)?.Cena ?? 0) * Convert.ToDecimal(p.Mnozstvi)).ToList();
+                    if (vahy.Any(x => x <= 0))
+                        vahy = prijmy.Select(p => Convert.ToDecimal(p.Mnozstvi)).ToList();
+                    var castky = RozdelCastkuRozborky(vydej.CastkaNaklad, vahy);
+                    for (int i = 0; i < prijmy.Count; i++)
+                    {
+                        prijmy[i].CastkaNaklad = castky[i];
+                        prijmy[i].CenaNaklad = AXMath.Round(castky[i] / Convert.ToDecimal(prijmy[i].Mnozstvi), 4);
+                    }
+                }
+                return "";
+            }
+            finally
+            {
+                _prepoctRozborky = false;
+            }
+        }
+
+        /// <summary>
         /// Splits an amount across positive weights and rounds each share to 2 decimals. The last
         /// share takes whatever is left, so the shares always add up to exactly castka. For
         /// example, 100 split by weights 1, 1, 1 gives 33.33, 33.33 and 33.34. A null list, an

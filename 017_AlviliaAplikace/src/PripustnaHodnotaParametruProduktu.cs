@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
                 {
                     // Builds a fresh 32-pixel swatch on every read, so callers that keep it own
                     // the image.
-                    return Torravio.Framework.AXExtensionsCore.GetColorImage(Barva.GetValueOrDefault(), 32);
+                    return Torravio.Framework.AXExtensionsCore.GetColorImage(System.Drawing.Color.FromArgb(Barva.GetValueOrDefault()), 32);
                 }
             }
         }

@@ -37,14 +37,14 @@ namespace Alvilia.Aplikace
         /// </summary>
         string getzustateksady(int skladoid, string skladkod)
         {
-            return $"iif({nameof(Produkt.MS)}.{nameof(MKS.SystemovyDruhProduktu)} = 3, floor([<{nameof(PolozkaSady)}>][Sada.Oid=^.Oid and {nameof(PolozkaSady.Mnozstvi)}>0].Min(IsNull(Polozka.{nameof(Produkt.SkladoveZustatky)}[Sklad.Oid={skladoid}].Sum({nameof(SkladovyZustatek.ZustatekMnozstvi)}),0) / {nameof(PolozkaSady.Mnozstvi)})), sklad_{skladkod})";
+            return $"iif({nameof(Produkt.MS)}.{nameof(MaterialovaSkupina.SystemovyDruhProduktu)} = 3, floor([<{nameof(PolozkaSady)}>][Sada.Oid=^.Oid and {nameof(PolozkaSady.Mnozstvi)}>0].Min(IsNull(Polozka.{nameof(Produkt.SkladoveZustatky)}[Sklad.Oid={skladoid}].Sum({nameof(SkladovaKarta.ZustatekMnozstvi)}),0) / {nameof(PolozkaSady.Mnozstvi)})), sklad_{skladkod})";
         }
         /// <summary>
         /// Same as above with the available quantity, falling back to skladdisp_{code}.
         /// </summary>
         string getdispzustateksady(int skladoid, string skladkod)
         {
-            return $"iif({nameof(Produkt.MS)}.{nameof(MKS.SystemovyDruhProduktu)} = 3, floor([<{nameof(PolozkaSady)}>][Sada.Oid=^.Oid and {nameof(PolozkaSady.Mnozstvi)}>0].Min(IsNull(Polozka.{nameof(Produkt.SkladoveZustatky)}[Sklad.Oid={skladoid}].Sum({nameof(SkladovyZustatek.MnozstviKDispozici)}),0) / {nameof(PolozkaSady.Mnozstvi)})), skladdisp_{skladkod})";
+            return $"iif({nameof(Produkt.MS)}.{nameof(MaterialovaSkupina.SystemovyDruhProduktu)} = 3, floor([<{nameof(PolozkaSady)}>][Sada.Oid=^.Oid and {nameof(PolozkaSady.Mnozstvi)}>0].Min(IsNull(Polozka.{nameof(Produkt.SkladoveZustatky)}[Sklad.Oid={skladoid}].Sum({nameof(SkladovaKarta.MnozstviKDispozici)}),0) / {nameof(PolozkaSady.Mnozstvi)})), skladdisp_{skladkod})";
         }
 
         public override List<PersistentAliasInfo> GetPersistentAliases()
@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace
                 Caption = "Zůstatek půjčovna",
                 Name = "sklad_pujcovna",
                 Expression = (Role.RolePrihlasenehouzivatele?.Stredisko?.Oid ?? 0) > 0 
-                    ? $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovyZustatek.Sklad)}.{nameof(Sklad.Stredisko)}.Oid={Role.RolePrihlasenehouzivatele.Stredisko.Oid} or ({nameof(SkladovyZustatek.Sklad)}.{nameof(Sklad.JeSkladPujcovny)} and {nameof(SkladovyZustatek.Sklad)}.{nameof(Sklad.Stredisko)} is null)].Sum({nameof(SkladovyZustatek.ZustatekMnozstvi)})"
+                    ? $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovaKarta.Sklad)}.{nameof(Sklad.Stredisko)}.Oid={Role.RolePrihlasenehouzivatele.Stredisko.Oid} or ({nameof(SkladovaKarta.Sklad)}.{nameof(Sklad.JeSkladPujcovny)} and {nameof(SkladovaKarta.Sklad)}.{nameof(Sklad.Stredisko)} is null)].Sum({nameof(SkladovaKarta.ZustatekMnozstvi)})"
                     : "null",
                 DataType = typeof(double?),
             });
@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
                 {
                     Caption = $"Zůstatek sklad {item.Item2}",
                     Name = $"sklad_{item.Item2}",
-                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovyZustatek.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovyZustatek.ZustatekMnozstvi)})",
+                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovaKarta.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovaKarta.ZustatekMnozstvi)})",
                     DataType = typeof(double?),
                 });
                 ret.Add(new PersistentAliasInfo
@@ -104,7 +104,7 @@ namespace Alvilia.Aplikace
                 {
                     Caption = $"K disp. sklad {item.Item2}",
                     Name = $"skladdisp_{item.Item2}",
-                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovyZustatek.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovyZustatek.MnozstviKDispozici)})",
+                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovaKarta.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovaKarta.MnozstviKDispozici)})",
                     DataType = typeof(double?),
                 });
                 ret.Add(new PersistentAliasInfo
@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace
                 {
                     Caption = $"K disp. rez. sklad {item.Item2}",
                     Name = $"skladdisp2_{item.Item2}",
-                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovyZustatek.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovyZustatek.MnozstviKDispozici2)})",
+                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovaKarta.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovaKarta.MnozstviKDispozici2)})",
                     DataType = typeof(double?),
                 });
 
@@ -131,14 +131,14 @@ namespace Alvilia.Aplikace
                 {
                     Caption = $"Objednáno u dod.{item.Item2}",
                     Name = $"skladocekavano_{item.Item2}",
-                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovyZustatek.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovyZustatek.AvizoMnozstvi)})",
+                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovaKarta.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovaKarta.AvizoMnozstvi)})",
                     DataType = typeof(double?),
                 });
                 ret.Add(new PersistentAliasInfo
                 {
                     Caption = $"Objednáno{item.Item2}",
                     Name = $"skladobjednano_{item.Item2}",
-                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovyZustatek.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovyZustatek.ObjednaneMnozstvi)})",
+                    Expression = $"{nameof(Produkt.SkladoveZustatky)}[{nameof(SkladovaKarta.Sklad)}.Oid={item.Item1}].Sum({nameof(SkladovaKarta.ObjednaneMnozstvi)})",
                     DataType = typeof(double?),
                 });
             }
@@ -165,7 +165,7 @@ namespace Alvilia.Aplikace
                     Caption = $"Cena {item.Item2}",
                     Mask= "n3",
                     Name = $"cena_{item.Item2}",
-                    Expression = $"{nameof(Produkt.Ceny)}[{nameof(ProduktCena.CenikNaObdobi)}.{nameof(ProduktCena.CenikNaObdobi.Cenik)}.Oid='{item.Item1}' and {nameof(ProduktCena.CenikNaObdobi)}.{nameof(CenikNaObdobi.PlatnyOd)}<=LocalDateTimeToday() and {nameof(ProduktCena.CenikNaObdobi)}.{nameof(CenikNaObdobi.PlatnyDo)}>=LocalDateTimeToday()].Max({nameof(ProduktCena.Cena)})",
+                    Expression = $"{nameof(Produkt.Ceny)}[{nameof(CenaProduktu.CenikNaObdobi)}.{nameof(CenaProduktu.CenikNaObdobi.Cenik)}.Oid='{item.Item1}' and {nameof(CenaProduktu.CenikNaObdobi)}.{nameof(CenikNaObdobi.PlatnyOd)}<=LocalDateTimeToday() and {nameof(CenaProduktu.CenikNaObdobi)}.{nameof(CenikNaObdobi.PlatnyDo)}>=LocalDateTimeToday()].Max({nameof(CenaProduktu.Cena)})",
                     DataType = typeof(decimal?),
                 });
             }

@@ -269,7 +269,7 @@ namespace Alvilia.Aplikace
                         // v případě, že už má zadané pohyby, tak neumožníme měnit typ MS
                         if (!zmenenySystemovyDrup && data.Pohyby.Any())
                         {
-                            "Nelze změnit materiálovou skupinu, protože produkt má již pohyby!".ShowDialogMessage("Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
+                            ShowDialogMessage("Nelze změnit materiálovou skupinu, protože produkt má již pohyby!", "Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
                             data.MS = data.GetOriginalValue<MaterialovaSkupina>(nameof(data.MS));
                             return;
                         }
@@ -292,7 +292,7 @@ namespace Alvilia.Aplikace
 
                     if (data.Session.Query<Produkt>().Any(x => x.Kod == data.Kod))
                     {
-                        $"Produkt s kódem {data.Kod} již v systému existuje!".ShowDialogMessage("Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
+                        ShowDialogMessage($"Produkt s kódem {data.Kod} již v systému existuje!", "Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
                     }
                 }
 
@@ -306,7 +306,7 @@ namespace Alvilia.Aplikace
                     {
                         if (data.Session.Query<Produkt>().Any(x => x.EAN == data.EAN))
                         {
-                            $"Produkt s EANem {data.EAN} již v systému existuje!".ShowDialogMessage("Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
+                            ShowDialogMessage($"Produkt s EANem {data.EAN} již v systému existuje!", "Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
                         }
                     }
                 }

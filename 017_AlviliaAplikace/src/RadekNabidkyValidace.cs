@@ -187,7 +187,7 @@ namespace Alvilia.Aplikace
                                     // assembly transfers; quantities summing to zero or less are
                                     // dropped.
                                     var polozky2 = polozky.GroupBy(x => x.Polozka.Oid)
-                                        .Select(x => new gk<PolozkaKonfiguratoru, double>(x.FirstOrDefault().Polozka, x.Sum(y => y.Mnozstvi)))
+                                        .Select(x => new { polozka = x.FirstOrDefault().Polozka, mnozstvi = x.Sum(y => y.Mnozstvi) })
                                         .Where(x => x.mnozstvi > 0);
 
                                     decimal cena = 0;

@@ -170,7 +170,7 @@ namespace Alvilia.Aplikace
 			string nazev = Nazev == "ERP" ? null : Nazev;
 			Serializace tree = Serializace.DejSerializaci("menu", null, nazev);
 			if (create && tree == null)
-				tree = Serializace.DejNovouSerializaciObjektu(nazev, "menu");
+				tree = Serializace.DejNovouSerializaciObjektu(nazev, "menu", null);
 
 			return tree;
 		}
@@ -234,7 +234,7 @@ namespace Alvilia.Aplikace
 		XPCollection<Menu> MenuVNebi;
 		private void MenuVNebi_ListChanged(object sender, ListChangedEventArgs e)
 		{
-			ThisString = Guid.NewGuid().ToString();
+			ThisString = System.Guid.NewGuid().ToString();
 		}
 		
 		[AXBindable("Menu")]

@@ -27,7 +27,7 @@ namespace Alvilia.Aplikace
             if (e.Reason == IAXObjectChangedReasonEnum.New)
             {
                 data.SavingGroupName = "SkladovaPolozka";
-                data.SavingGroupOrder = SavingGroupOrderEnum.VysokaPredUkladanim;
+                data.SavingGroupOrder = SavingGroupOrderEnum.Last;
                 data.SavingStrategy = LockingOption.Optimistic;
             }
             base.OnChanged(data, e);

@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
                 // to allow for null.
                 data.Konfigurator.ForceObjectSaving();
 
-                data.Konfigurator?.Produkt?.Values.SetValueInfo(nameof(KarakteristikaProduktu.Konfigurator), data.Konfigurator);
+                data.Konfigurator?.Produkt?.Values.SetValueInfo(nameof(Produkt.Konfigurator), data.Konfigurator, null);
             }
 
             base.OnChanged(data, e);

@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
                     // The XML is stored in the serialization record before it is saved; the menu
                     // items themselves are deleted afterwards.
                     data.DejSerializaci(true).XmlSerialization = xdoc;
-                    Serializace.Ulozit(useDataSpace: true);
+                    Serializace.Ulozit(true);
                     OznamUlozeniMenu(data);
                     // The tree is only needed while saving and notifying, so it is cleared before
                     // the items go.

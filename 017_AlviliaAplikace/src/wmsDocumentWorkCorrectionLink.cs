@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace
             WmsDocumentWorkIntegrity.RequireCorrection(Work, AuditId, Correction);
             // NaN and infinities fail IsFinite, and zero or negative amounts are rejected, so
             // every stored contribution is strictly positive.
-            if (!double.IsFinite(Quantity) || Quantity <= 0)
+            if (double.IsNaN(Quantity) || double.IsInfinity(Quantity) || Quantity <= 0)
                 throw new InvalidOperationException("INVALID_QUANTITY: Příspěvek musí být kladný a konečný.");
             base.OnSaving();
         }
