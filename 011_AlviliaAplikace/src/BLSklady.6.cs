@@ -213,7 +213,7 @@ public partial class BLSklady
 
 
             // pohyby načítat postupně po letech 
-            bool ucetni = SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.Analytika;
+            bool ucetni = SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby;
             int RozsahPohybuZLet = 5;
             int pocitadloCelkem = 0;
 
@@ -257,7 +257,7 @@ public partial class BLSklady
                          .ThenBy(x => x.Produkt);
                 }
 
-                SupervisorCore.ShowWaitWindow("Přepočet skladových cen", "Načtení pohybů rok {0}", DateTime.Today.Year - intRok);
+                SupervisorCore.ShowWaitWindow("Přepočet skladových cen", string.Format("Načtení pohybů rok {0}", DateTime.Today.Year - intRok));
                 contextLastOid = $"Načtení pohybů rok {DateTime.Today.Year - intRok}";
 
                 var obj = S.GetObjectByKey<PohybProduktu>(35021);
@@ -272,8 +272,8 @@ public partial class BLSklady
                     pocitadlozpracovano++;
                     if ((pocitadlozpracovano) % 1000 == 0)
                         SupervisorCore.ShowWaitWindow("Přepočet skladových cen",
-                                                      "Rekonstrukce cen rok {2} - {1}/{0}",
-                                                      pocitadloCelkem, pocitadlozpracovano, DateTime.Today.Year - intRok);
+                                                      string.Format("Rekonstrukce cen rok {2} - {1}/{0}",
+                                                      pocitadloCelkem, pocitadlozpracovano, DateTime.Today.Year - intRok));
 
                     if (pohyb.Sklad is not null && pohyb.Doklad is not null && pohyb.Produkt is not null && pohyb.Produkt.JeSkladovaPolozka)
                     {
@@ -545,7 +545,7 @@ public partial class BLSklady
                 pohyby = null;
 
 
-                SupervisorCore.ShowWaitWindow("Přepočet skladových cen", "Uložení dat rok {0}", DateTime.Today.Year - intRok);
+                SupervisorCore.ShowWaitWindow("Přepočet skladových cen", string.Format("Uložení dat rok {0}", DateTime.Today.Year - intRok));
 
                 // Each year block is committed and a new transaction opened, so a later failure
                 // rolls back only the current block; earlier years stay saved.

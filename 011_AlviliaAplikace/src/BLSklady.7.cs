@@ -235,7 +235,7 @@ namespace Alvilia.Aplikace
 
                     int ipohyb = 0;
                     bool pohybPodleVychozihoDokladu = false;
-                    bool chceName = SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.AutomatickeProUzavrene;
+                    bool chceName = SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby;
                     int pocetRoku = 5;
                     int pocetPohybu = 0;
 
@@ -439,7 +439,7 @@ namespace Alvilia.Aplikace
                                         // on, the item is not Overovat and the movement carries a
                                         // lot. The same update is repeated on each path so that
                                         // closed and repriced movements feed the cursor alike.
-                                        if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Overovat && pohyb.Serie != null && jeNastaveneZasobyPrepocetCenySerii)
+                                        if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && jeNastaveneZasobyPrepocetCenySerii)
                                         {
                                             int urcSerieId = pohyb.Serie.Oid;
                                             CursorPrepocetCenySerie urcSerieCursor;
@@ -488,7 +488,7 @@ namespace Alvilia.Aplikace
                                             {
                                                 // Pokud se jedná o evidenci položky pouze jako celek, tak se cena počítá ze skladové karty,
                                                 // pokud je vedena položka jako série, pak se vrací cena vedena u série
-                                                if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Overovat || pohyb.Serie == null || !jeNastaveneZasobyPrepocetCenySerii)
+                                                if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || pohyb.Serie == null || !jeNastaveneZasobyPrepocetCenySerii)
                                                 {
                                                     // The average is taken over all cards of this item
                                                     // in the same warehouse group, not just this
@@ -569,7 +569,7 @@ namespace Alvilia.Aplikace
 
                                             karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * (Int32)pohyb.Strana, 3);
                                             karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * (Int32)pohyb.Strana, 2);
-                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Overovat && pohyb.Serie != null && jeNastaveneZasobyPrepocetCenySerii)
+                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && jeNastaveneZasobyPrepocetCenySerii)
                                             {
                                                 int urcSerieId = pohyb.Serie.Oid;
                                                 CursorPrepocetCenySerie urcSerieCursor;
@@ -648,7 +648,7 @@ namespace Alvilia.Aplikace
 
                                             karta.ZustatekMnozstvi += AXMath.Round(pohyb.Mnozstvi * (Int32)pohyb.Strana, 3);
                                             karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * (Int32)pohyb.Strana, 2);
-                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Overovat && pohyb.Serie != null && jeNastaveneZasobyPrepocetCenySerii)
+                                            if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && jeNastaveneZasobyPrepocetCenySerii)
                                             {
                                                 int urcSerieId = pohyb.Serie.Oid;
                                                 CursorPrepocetCenySerie urcSerieCursor;

@@ -108,6 +108,91 @@ namespace Alvilia.Aplikace
             return vysledek;
         }
 
+        /// <summary>
+        /// Counts the stock cards again from the stock movements and the open requests, as the cards'
+        /// own PrepoctiZustatek does (balance, on the way, expected, ordered, reserved; the group cost
+        /// amount; batch/location balances), and writes each difference into the protocol. With
+        /// opravit the cards get the counted values, cards of products that are no longer stock items
+        /// and group cards without cards are deleted, and the changes are saved. Without products all
+        /// cards are checked; zobrazitPrubeh shows a wait window meanwhile.
+        /// </summary>
+        public static void OpravSkladoveKarty (bool opravit, ref string protokol, int[] produkty = null, bool zobrazitPrubeh = false)
+        {
+            if (zobrazitPrubeh)
+                SupervisorCore.ShowWaitWindow(opravit ? "Oprava skladových karet" : "Kontrola skladových karet");
+            try
+            {
+                using (var session = SupervisorCore.GetSession(false))
+                {
+                    var napocty = new Dictionary<string, NapocetSkladoveKarty>();
+                    var pohyby = session.Query<PohybProduktu>().Where(p => p.Produkt != null && p.Sklad != null && !p.NeskladovyPohyb && (produkty == null || produkty.Contains(p.Produkt.Oid)))
+                        .Select(p => new { produkt = p.Produkt.Oid, sklad = p.Sklad.Oid, skupina = p.Sklad.Skupina == null ? 0 : p.Sklad.Skupina.Oid, lokace = p.Lokace == null ? 0 : p.Lokace.Oid, serie = p.Serie == null ? 0 : p.Serie.Oid,
+                            naSklad = p.NaSklad == null ? 0 : p.NaSklad.Oid, naCeste = p.DP != null && p.DP.JePrevod && p.Strana == DruhPrijemVydejEnum.Výdej && p.VazbaNaPrimovyDokladString == null,
+                            strana = (int)p.Strana, mnozstvi = p.Mnozstvi, castka = p.CastkaNaklad }).ToList();
+                    foreach (var p in pohyby)
+                    {
+                        NastavNapocetSkladoveKarty(napocty, KlicSkladoveKarty(p.produkt, p.sklad), n => n.ZustatekMnozstvi += p.strana * p.mnozstvi);
+                        if (p.naCeste && p.naSklad != 0)
+                            NastavNapocetSkladoveKarty(napocty, KlicSkladoveKarty(p.produkt, p.naSklad), n => n.NaCeste += p.mnozstvi);
+                    }
+                    var pozadavky = session.Query<PozadavekNaProdukt>().Where(p => p.Produkt != null && p.Sklad != null && !p.Uzavreno && p.DodanoRadek == null && (produkty == null || produkty.Contains(p.Produkt.Oid)))
+                        .Select(p => new { produkt = p.Produkt.Oid, sklad = p.Sklad.Oid, strana = p.Strana, potvrzeno = p.PotvrzeneMnozstvi, rezervace = p.RezervaceMnozstvi }).ToList();
+                    foreach (var p in pozadavky)
+                    {
+                        NastavNapocetSkladoveKarty(napocty, KlicSkladoveKarty(p.produkt, p.sklad), n =>
+                        {
+                            if (p.strana == DruhPrijemVydejEnum.Příjem)
+                                n.AvizoMnozstvi += p.potvrzeno;
+                            else
+                            {
+                                n.ObjednaneMnozstvi += p.potvrzeno;
+                                n.RezervaceMnozstvi += p.rezervace;
+                            }
+                        });
+                    }
+                    var castkySkupin = pohyby.GroupBy(p => KlicSkladoveKarty(p.produkt, p.skupina)).ToDictionary(g => g.Key, g => g.Sum(p => p.strana * p.castka));
+                    var zustatkySerii = pohyby.Where(p => p.lokace != 0 || p.serie != 0).GroupBy(p => KlicSerieLokace(p.produkt, p.sklad, p.lokace, p.serie)).ToDictionary(g => g.Key, g => g.Sum(p => p.strana * p.mnozstvi));
+
+                    var text = new System.Text.StringBuilder();
+                    var karty = session.Query<SkladovaKarta>().Where(x => produkty == null || produkty.Contains(x.Polozka.Oid)).ToList();
+                    var kartyPodleKlice = karty.Where(x => x.Polozka != null && x.Sklad != null).GroupBy(x => KlicSkladoveKarty(x.Polozka.Oid, x.Sklad.Oid)).ToDictionary(x => x.Key, x => x.First());
+                    foreach (var skupina in karty.Where(x => x.Polozka != null && !x.Polozka.JeSkladovaPolozka && x.KartaSkupiny != null).Select(x => x.KartaSkupiny).Distinct().ToList())
+                    {
+                        text.Append(Environment.NewLine + $"Karta skupiny {skupina.Polozka}/{skupina.SkupinaSkladu} neskladového produktu {TextMazani(opravit)}");
+                        if (opravit)
+                            SmazNeskladovouKartuSkupiny(skupina, kartyPodleKlice);
+                    }
+                    foreach (var karta in kartyPodleKlice.Values.Where(x => !x.IsDeleted))
+                    {
+                        napocty.TryGetValue(KlicSkladoveKarty(karta.Polozka.Oid, karta.Sklad.Oid), out var napocet);
+                        text.Append(ZkontrolujSkladovouKartu(karta, napocet, opravit));
+                    }
+                    var kartySkupin = session.Query<SkladovaKartaSkupiny>().Where(x => produkty == null || produkty.Contains(x.Polozka.Oid)).ToList();
+                    foreach (var skupina in kartySkupin.Where(x => !x.IsDeleted && x.Polozka != null && x.SkupinaSkladu != null))
+                    {
+                        castkySkupin.TryGetValue(KlicSkladoveKarty(skupina.Polozka.Oid, skupina.SkupinaSkladu.Oid), out var castka);
+                        text.Append(ZkontrolujSkladovouKartuSkupiny(skupina, castka, opravit));
+                        if (opravit)
+                            SmazSkladovouKartuSkupinyPokudBezOdkazu(skupina);
+                    }
+                    var kartySerii = session.Query<SkladovaKartaSerieLokace>().Where(x => produkty == null || produkty.Contains(x.Produkt.Oid)).ToList();
+                    foreach (var karta in kartySerii.Where(x => x.Produkt != null && x.Sklad != null))
+                    {
+                        zustatkySerii.TryGetValue(KlicSerieLokace(karta.Produkt.Oid, karta.Sklad.Oid, karta.Lokace?.Oid ?? 0, karta.Serie?.Oid ?? 0), out var zustatek);
+                        text.Append(ZkontrolujSkladovouKartuSerieLokace(karta, zustatek, opravit));
+                    }
+                    if (opravit)
+                        session.Save(karty.Cast<object>().Concat(kartySkupin).Concat(kartySerii).Where(x => !((PersistentBase)x).IsDeleted).ToList());
+                    protokol += text.ToString();
+                }
+            }
+            finally
+            {
+                if (zobrazitPrubeh)
+                    SupervisorCore.HideWaitForm();
+            }
+        }
+
         private static string ZkontrolujSkladovouKartu (SkladovaKarta sp)
         {
             var ZustatekMnozstvi = AXMath.Round(sp.ZustatekMnozstvi, 3);

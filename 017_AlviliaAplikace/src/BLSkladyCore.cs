@@ -291,6 +291,18 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Repairs the stock cards of the products (all with null) through BLSklady.OpravSkladoveKarty;
+        /// the corrections made go to the event log.
+        /// </summary>
+        static void OpravSkladoveKartyCore(int[] produkty, bool zobrazitPrubeh)
+        {
+            string protokol = null;
+            BLSklady.OpravSkladoveKarty(true, ref protokol, produkty, zobrazitPrubeh);
+            if (!string.IsNullOrWhiteSpace(protokol))
+                SupervisorCore.LogEvent(nameof(OpravSkladoveKarty), protokol);
+        }
+
+        /// <summary>
         /// Oprava skladovych karet pro produkty, u kterych doslo za posledni 1 den ke zmene napoctu skladove karty
         /// </summary>
         [GodFunction()]
@@ -336,11 +348,11 @@ namespace Alvilia.Aplikace
             // routine. Empty filters and a null product list are passed in both cases.
             if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
-                PrepoctiSkladoveCenyMesicneCore("", "", "", null, false);
+                BLSklady.PrepoctiSkladoveCenyMesicniCore("", "", "", null);
             }
             else
             {
-                PrepoctiSkladoveCenyCore("", "", "", null, false);
+                BLSklady.PrepoctiSkladoveCenyCore("", "", "", null);
             }
         }
 
@@ -350,11 +362,11 @@ namespace Alvilia.Aplikace
             {
                 // Only the exception message, if any, is put into the task log. A null result
                 // leaves TextLogu null.
-                p.TextLogu = PrepoctiSkladoveCenyMesicneCore("", "", "", null, false)?.Message;
+                p.TextLogu = BLSklady.PrepoctiSkladoveCenyMesicniCore("", "", "", null)?.Message;
             }
             else
             {
-                p.TextLogu = PrepoctiSkladoveCenyCore("", "", "", null, false)?.Message;
+                p.TextLogu = BLSklady.PrepoctiSkladoveCenyCore("", "", "", null)?.Message;
             }
         }
 
@@ -372,11 +384,11 @@ namespace Alvilia.Aplikace
             if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
                 // A null return means no exception was reported.
-                return PrepoctiSkladoveCenyMesicneCore("", "", "", kliceProduktuKPrepoctu, false)?.Message;
+                return BLSklady.PrepoctiSkladoveCenyMesicniCore("", "", "", kliceProduktuKPrepoctu)?.Message;
             }
             else
             {
-                return PrepoctiSkladoveCenyCore("", "", "", kliceProduktuKPrepoctu, false)?.Message;
+                return BLSklady.PrepoctiSkladoveCenyCore("", "", "", kliceProduktuKPrepoctu)?.Message;
             }
         }
 

@@ -909,6 +909,19 @@ namespace Alvilia.Aplikace
             set { SetMemberValue<Sklad>("Sklad", value, ref _Sklad); }
         }
 
+        [AXBindable("Ceny k porovnání"), NonPersistent]
+        public string CenyZalozena { get => GetMemberValue<string>(); set => SetMemberValue(value); }
+
+        /// <summary>
+        /// The receipts' cost prices for a comparison column: "price (document date)" separated by "; ",
+        /// in the order given; null for none.
+        /// </summary>
+        public static string ZformatujCenuSeznam(IEnumerable<PohybProduktu> pohyby)
+        {
+            var ceny = pohyby?.Select(x => $"{x.CenaNaklad:n2} ({x.Doklad?.ThisString} {x.Doklad?.Datum:d})").ToList();
+            return ceny == null || ceny.Count == 0 ? null : string.Join("; ", ceny);
+        }
+
         [AXBindable("Lokace")]
         public UlozneMisto Lokace
         {

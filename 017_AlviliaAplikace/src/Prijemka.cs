@@ -49,6 +49,13 @@ namespace Alvilia.Aplikace
         [AXBindable("Faktura")]
         [NeKopirovat]
         public FakturaDosla FakturaDosla { get => GetMemberValue(ref _FakturaDosla); set => SetMemberValue(value, ref _FakturaDosla); }
+
+        /// <summary>
+        /// A receipt tied to a received invoice: its prices and exchange rate are the ones the invoice
+        /// confirms.
+        /// </summary>
+        [NonPersistent]
+        public bool JePotvrzovaci => FakturaDosla != null;
         private FakturaDosla _FakturaDosla;
 
         [AXBindable("DL převod")]

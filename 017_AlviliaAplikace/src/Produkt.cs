@@ -2073,5 +2073,33 @@ namespace Alvilia.Aplikace
             B_převzatý_odpad = 2,
             C_loňský_rok = 3,
         }
+
+        /// <summary>
+        /// The product's price on the document's price list at the document's date (Cenik.DejCenuPolozky),
+        /// with or without VAT as datCenuSDPH says; znovuNacistCenu reloads the price row first.
+        /// </summary>
+        public System.Threading.Tasks.Task<decimal> DejCeny(Session session, bool datCenuSDPH, bool znovuNacistCenu, Doklad doklad)
+        {
+            return System.Threading.Tasks.Task.FromResult(Cenik.DejCenuPolozky(session, this, doklad?.Cenik, doklad?.Datum ?? DateTime.MinValue, datCenuSDPH, znovuNacistCenu));
+        }
+
+        /// <summary>
+        /// The last three receipts of this product with a cost price from the identified legal subject
+        /// (any subject when none is given), dated on or before the identified date, newest first,
+        /// without the given movement. With ignorovatrezervace only saved receipts count; otherwise the
+        /// receipts still unsaved in the movement's data space count as well.
+        /// </summary>
+        public List<PohybProduktu> DejSeznamPosledniCenyPohybu(IdentifikacePohybu identifikace, PohybProduktu pohyb, bool ignorovatrezervace = false)
+        {
+            int oid = Oid;
+            int subjekt = identifikace.PravniSubjekt?.Oid ?? 0;
+            DateTime datum = identifikace.Datum;
+            IEnumerable<PohybProduktu> prijmy = Session.Query<PohybProduktu>().Where(x => x.Produkt.Oid == oid && x.Strana == DruhPrijemVydejEnum.Příjem && x.CenaNaklad > 0
+                && x.Doklad.Datum <= datum && (subjekt == 0 || x.Doklad.Subjekt.Oid == subjekt)).ToList();
+            if (!ignorovatrezervace && pohyb?.DatovyProstor != null)
+                prijmy = prijmy.Concat(pohyb.DatovyProstor.GetObjectsToSave<PohybProduktu>().Where(x => x.Produkt == this && x.Strana == DruhPrijemVydejEnum.Příjem && x.CenaNaklad > 0
+                    && x.Doklad != null && x.Doklad.Datum <= datum && (subjekt == 0 || x.Doklad.Subjekt?.Oid == subjekt)));
+            return prijmy.Where(x => x != pohyb && !x.IsDeleted).Distinct().OrderByDescending(x => x.Doklad.Datum).Take(3).ToList();
+        }
     }
 }
