@@ -250,7 +250,7 @@ namespace Alvilia.Aplikace
 						{
 							// Only rentals billed by delivery note are handled here. Rentals
 							// billed by sales receipt get only a protocol line.
-							if (z.TypDL != Framework.ZpusobVyuctovaniZapujckyEnum.DL)
+							if (z.TypDL != ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci)
 							{
 								protokol.AppendLine("Zápůjčka {0} - je nastavené vyúčtování prodejkou, hromadné vyúčtování ji nezpracuje", z.ThisString);
 							}
@@ -344,7 +344,7 @@ namespace Alvilia.Aplikace
 							else if (zapujcka.DruhDL == DruhFakturaceZapujckyEnum.Prodej_služba)
 							{
 								ObnovaStornovanehoVyuctovani obnovaVyuctovani = PripravObnovuStornovanehoVyuctovani(z, zapujcka.DruhDL, zapujcka.KeDni);
-								DodaciList pronDL = z.VytvorDLProdej(dateOD, ref protokol1, dlAJesSlouzenim: false);
+								DodaciList pronDL = z.VytvorDLProdej(dateOD, ref protokol1, false);
 								if (pronDL != null)
 								{
 									if (request.DUZP != null) pronDL.Datum = request.DUZP.Value;
@@ -587,11 +587,11 @@ namespace Alvilia.Aplikace
 
 				if (Zapujcka.DatumZahajeni != null)
 				{
-					if (Zapujcka.StavZapujcky == Framework.StavZapujckyEnum.Zapůjčeno || Zapujcka.StavZapujcky == Framework.StavZapujckyEnum.Vráceno)
+					if (Zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno || Zapujcka.StavZapujcky == StavZapujckyEnum.Vráceno)
 					{
 						// A returned rental is accepted even when it has nothing left on interim
 						// billing, because it may still need a final or sale note.
-						if ((Zapujcka.StavZapujcky == Framework.StavZapujckyEnum.Zapůjčeno && !Zapujcka.MaRadkyKVyuctovaniPrubezne(datumDo)))
+						if ((Zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno && !Zapujcka.MaRadkyKVyuctovaniPrubezne(datumDo)))
 						{
 							protokol.AppendLine("Zápůjčka {0} - nic k vyúčtování", Zapujcka.ThisString);
 							zapujckaKVyuctovani = false;
@@ -603,33 +603,33 @@ namespace Alvilia.Aplikace
 
 							switch (Zapujcka.VariantaHromadneFakturace)
 							{
-								case Framework.VariantaHromadneFakturace.FirmaAZakazka:
+								case VariantaHromadneFakturace.Za_právní_subjekt:
 									// This reads Odberatel.PravniSubjekt without a null check on
 									// Odberatel, unlike the Odberatel variant.
 									if (Zapujcka.Odberatel.PravniSubjekt != null)
 										klicFaktury = string.Format("S{0}", Zapujcka.Odberatel.PravniSubjekt.Oid.ToString().Trim());
 									break;
 
-								case Framework.VariantaHromadneFakturace.Odberatel:
+								case VariantaHromadneFakturace.Za_subjekt:
 									if (Zapujcka.Odberatel != null)
 										klicFaktury = string.Format("S{0}", Zapujcka.Odberatel.Oid.ToString().Trim());
 									break;
 
-								case Framework.VariantaHromadneFakturace.FirmaAObjednavkaAZakazka:
+								case VariantaHromadneFakturace.Za_právní_subjekt_a_číslo_objednávky:
 									if (Zapujcka.Odberatel.PravniSubjekt != null)
 										klicFaktury = string.Format("S{0}HSOBJ{1}", Zapujcka.Odberatel.PravniSubjekt.Oid.ToString().Trim(), Zapujcka.HS_Obj?.ToLower().Trim());
 									break;
 
-								case Framework.VariantaHromadneFakturace.OdberatelAObjednavkaAZakazka:
+								case VariantaHromadneFakturace.Za_subjekt_a_číslo_objednávky:
 									if (Zapujcka.Odberatel != null)
 										klicFaktury = string.Format("S{0}HSOBJ{1}", Zapujcka.Odberatel.Oid.ToString().Trim(), Zapujcka.HS_Obj?.ToLower().Trim());
 									break;
 
-								case Framework.VariantaHromadneFakturace.Zapujcka:
+								case VariantaHromadneFakturace.Každá_zápůjčka_samostatně:
 									klicFaktury = string.Format("Z{0}", Zapujcka.Oid.ToString().Trim());
 									break;
 
-								case Framework.VariantaHromadneFakturace.SeĎleDleNastaveníSubjektu:
+								case VariantaHromadneFakturace.Dle_nastavení_fakturace_na_subjektu:
 									Subjekt subjektFakturace = Zapujcka.Odberatel;
 									if (subjektFakturace != null)
 									{
@@ -663,7 +663,7 @@ namespace Alvilia.Aplikace
 									}
 									break;
 
-								case Framework.VariantaHromadneFakturace.FirmaAZakazkaOdberatele:
+								case VariantaHromadneFakturace.Za_právní_subjekt_a_zakázku_odběratele:
 									if (Zapujcka.Odberatel.PravniSubjekt != null)
 										klicFaktury = string.Format("S{0}ZAKODB{1}", Zapujcka.Odberatel.PravniSubjekt.Oid.ToString().Trim(), Zapujcka.CiziZakazka != null ? Zapujcka.CiziZakazka.Oid.ToString().Trim() : "");
 									break;
@@ -756,12 +756,12 @@ namespace Alvilia.Aplikace
 															   && RadekZapujcky.Produkt != null
 															   && RadekZapujcky.Produkt.Oid == produkt.Oid
 															   && RadekZapujcky.Zapujcka != null
-														   && (((RadekZapujcky.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno
-																   || (RadekZapujcky.Stav == Framework.StavZapujckyStrojeEnum.NabidkaProklientaVRezervacich && RadekZapujcky.Zapujcka.UpozornitNaNabidkuVRezervacich))
+														   && (((RadekZapujcky.Stav == StavZapujckyStrojeEnum.Rezervace
+																   || (RadekZapujcky.Stav == StavZapujckyStrojeEnum.Nabídka && RadekZapujcky.Zapujcka.UpozornitNaNabidkuVRezervacich))
 																&& RadekZapujcky.Zapujcka.DatumRezervaceOd != null
 																&& RadekZapujcky.Zapujcka.DatumRezervaceOd.Value.Date <= PoDen)
 																||
-																(RadekZapujcky.Stav == Framework.StavZapujckyStrojeEnum.Zapůjčeno
+																(RadekZapujcky.Stav == StavZapujckyStrojeEnum.Zapůjčeno
 																&& RadekZapujcky.DatumVratkyPlan != null
 																&& RadekZapujcky.DatumVratkyPlan.Value > DateTime.Today
 																&& RadekZapujcky.DatumVratkyPlan.Value.Date <= PoDen))
@@ -774,8 +774,8 @@ namespace Alvilia.Aplikace
 					from x in RadkyQuery
 					select new
 					{
-						oddata = (x.Stav == Framework.StavZapujckyStrojeEnum.Zapůjčeno) ? x.Zapujcka.DatumZahajeni : x.Zapujcka.DatumRezervaceOd,
-						podatum = (x.Stav == Framework.StavZapujckyStrojeEnum.Zapůjčeno) ? x.DatumVratkyPlan : x.Zapujcka.DatumRezervaceDo,
+						oddata = (x.Stav == StavZapujckyStrojeEnum.Zapůjčeno) ? x.Zapujcka.DatumZahajeni : x.Zapujcka.DatumRezervaceOd,
+						podatum = (x.Stav == StavZapujckyStrojeEnum.Zapůjčeno) ? x.DatumVratkyPlan : x.Zapujcka.DatumRezervaceDo,
 						x.Stav,
 						x.Zapujceno,
 					};
@@ -792,7 +792,7 @@ namespace Alvilia.Aplikace
 
 							// Lent items are not subtracted on their start day, because skladem no
 							// longer includes them.
-							if (x.Stav != Framework.StavZapujckyStrojeEnum.Zapůjčeno)
+							if (x.Stav != StavZapujckyStrojeEnum.Zapůjčeno)
 							{
 								CursorPrubehZustatkuPujcovna Radek1 = CursorPrubehZustatkuPujcovna.Find(x => x.Datum == OD.Date);
 								if (Radek1 == null)
@@ -804,7 +804,7 @@ namespace Alvilia.Aplikace
 									CursorPrubehZustatkuPujcovna.Add(Radek1);
 								}
 								Radek1.ZmenaMnozstvi -= x.Zapujceno;
-								if (x.Stav == Framework.StavZapujckyStrojeEnum.NabidkaProklientaVRezervacich)
+								if (x.Stav == StavZapujckyStrojeEnum.Nabídka)
 								{
 									// Offers in reservations are counted apart in VNabidkach, so
 									// the message can say how much is only tied up in offers.
@@ -817,7 +817,7 @@ namespace Alvilia.Aplikace
 						{
 							DO = x.podatum.Value;
 
-							if (DO >= DateTime.Today || x.Stav != Framework.StavZapujckyStrojeEnum.Zapůjčeno)
+							if (DO >= DateTime.Today || x.Stav != StavZapujckyStrojeEnum.Zapůjčeno)
 							{
 								// An item becomes free on the day after its planned end. For
 								// example, a reservation to 10 May adds the items back on 11 May.
@@ -831,7 +831,7 @@ namespace Alvilia.Aplikace
 									CursorPrubehZustatkuPujcovna.Add(Radek2);
 								}
 								Radek2.ZmenaMnozstvi += x.Zapujceno;
-								if (x.Stav == Framework.StavZapujckyStrojeEnum.NabidkaProklientaVRezervacich)
+								if (x.Stav == StavZapujckyStrojeEnum.Nabídka)
 								{
 									Radek2.VNabidkach -= x.Zapujceno;
 								}
@@ -941,7 +941,7 @@ namespace Alvilia.Aplikace
 
 					IQueryable<RadekZapujcky> RadkyQuery = from x in produkt.Session.Query<RadekZapujcky>()
 														   where x.Produkt != null && x.Produkt.Oid == produkt.Oid && x.Zapujcka != null
-															   && (x.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno || x.Stav == Framework.StavZapujckyStrojeEnum.Zapůjčeno)
+															   && (x.Stav == StavZapujckyStrojeEnum.Rezervace || x.Stav == StavZapujckyStrojeEnum.Zapůjčeno)
 														   select x;
 
 					var radky =
@@ -951,8 +951,8 @@ namespace Alvilia.Aplikace
 							zapujcka = x.Zapujcka.ThisString,
 							zapujckaOid = x.Zapujcka.Oid,
 							stav = x.Stav,
-							oddata = (x.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? x.Zapujcka.DatumRezervaceOd : x.Zapujcka.DatumZahajeni,
-							podatum = (x.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? x.Zapujcka.DatumRezervaceDo : x.DatumVratkyPlan,
+							oddata = (x.Stav == StavZapujckyStrojeEnum.Rezervace) ? x.Zapujcka.DatumRezervaceOd : x.Zapujcka.DatumZahajeni,
+							podatum = (x.Stav == StavZapujckyStrojeEnum.Rezervace) ? x.Zapujcka.DatumRezervaceDo : x.DatumVratkyPlan,
 							x.Zapujceno,
 							x.Sklad,
 						};
@@ -992,7 +992,7 @@ namespace Alvilia.Aplikace
 						if (x.oddata != null)
 						{
 							OD = x.oddata.Value;
-							if (x.stav == Framework.StavZapujckyStrojeEnum.Rezervováno)
+							if (x.stav == StavZapujckyStrojeEnum.Rezervace)
 							{
 								DateTime Datum = OD;
 								// Reservations that have already started are dated now, so the
@@ -1014,7 +1014,7 @@ namespace Alvilia.Aplikace
 						if (x.podatum != null)
 						{
 							DO = x.podatum.Value;
-							string ZmenaDruh = (x.stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? "Ukončení rezervace" : "Ukončení zápůjčky";
+							string ZmenaDruh = (x.stav == StavZapujckyStrojeEnum.Rezervace) ? "Ukončení rezervace" : "Ukončení zápůjčky";
 							colDetail.Add(new CursorDostupnostPujcovnyZmeny
 							{
 								Datum = DO,
@@ -1114,7 +1114,7 @@ namespace Alvilia.Aplikace
 
 					IQueryable<RadekZapujcky> RadkyQuery = from x in session.Query<RadekZapujcky>()
 														   where x.Produkt != null && x.Produkt.Oid == produkt && x.Zapujcka != null
-															   && (x.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno || x.Stav == Framework.StavZapujckyStrojeEnum.Zapůjčeno)
+															   && (x.Stav == StavZapujckyStrojeEnum.Rezervace || x.Stav == StavZapujckyStrojeEnum.Zapůjčeno)
 														   select x;
 
 					var radky =
@@ -1124,8 +1124,8 @@ namespace Alvilia.Aplikace
 							zapujcka = x.Zapujcka.ThisString,
 							zapujckaOid = x.Zapujcka.Oid,
 							stav = x.Stav,
-							oddata = (x.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? x.Zapujcka.DatumRezervaceOd : x.Zapujcka.DatumZahajeni,
-							podatum = (x.Stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? x.Zapujcka.DatumRezervaceDo : x.DatumVratkyPlan,
+							oddata = (x.Stav == StavZapujckyStrojeEnum.Rezervace) ? x.Zapujcka.DatumRezervaceOd : x.Zapujcka.DatumZahajeni,
+							podatum = (x.Stav == StavZapujckyStrojeEnum.Rezervace) ? x.Zapujcka.DatumRezervaceDo : x.DatumVratkyPlan,
 							x.Zapujceno,
 							x.Sklad,
 							stredisko = x.Zapujcka.Stredisko.Nazev,
@@ -1166,7 +1166,7 @@ namespace Alvilia.Aplikace
 						if (x.oddata != null)
 						{
 							OD = x.oddata.Value;
-							if (x.stav == Framework.StavZapujckyStrojeEnum.Rezervováno)
+							if (x.stav == StavZapujckyStrojeEnum.Rezervace)
 							{
 								DateTime Datum = OD;
 								if (OD < DateTime.Now) Datum = DateTime.Now;
@@ -1187,7 +1187,7 @@ namespace Alvilia.Aplikace
 						if (x.podatum != null)
 						{
 							DO = x.podatum.Value;
-							string ZmenaDruh = (x.stav == Framework.StavZapujckyStrojeEnum.Rezervováno) ? "Ukončení rezervace" : "Ukončení zápůjčky";
+							string ZmenaDruh = (x.stav == StavZapujckyStrojeEnum.Rezervace) ? "Ukončení rezervace" : "Ukončení zápůjčky";
 							colDetail.Add(new CursorDostupnostPujcovnyZmeny
 							{
 								Datum = DO,

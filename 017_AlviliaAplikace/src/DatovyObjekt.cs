@@ -853,6 +853,15 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Vytiskne objekt v <paramref name="pocetKopii"/> kopiích sestavou <paramref name="nazevSestavy"/>
+        /// (bez ní výchozí sestavou typu); tiskne platforma (<see cref="AplikaceHelperCore.Implementace"/>).
+        /// </summary>
+        public void Vytisknout(int pocetKopii, string nazevSestavy = null)
+        {
+            AplikaceHelperCore.Implementace?.Vytisknout(this, pocetKopii, nazevSestavy);
+        }
+
+        /// <summary>
         /// Přiloží soubor k dokumentům objektu (složka globální identity).
         /// </summary>
         public System.Threading.Tasks.Task PrilozSoubor(System.IO.Stream data, string nazev)

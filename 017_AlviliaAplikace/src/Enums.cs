@@ -514,6 +514,7 @@ namespace Alvilia.Aplikace
         Nextis = 23,
         Dotykacka = 24,
         GoogleFeed = 25,
+        DunlopEuro = 26,
     }
 
     public enum FormaPredaniEnum

@@ -97,6 +97,43 @@ public partial class PlanJizd:Doklad
         NactiStrojePodleKnihyJizd(false);
     }
 
+    /// <summary>
+    /// Řidiči strojů v den plánu podle výkazů práce (Oid stroje → řidič), jako alias StrojVykaz.
+    /// </summary>
+    public Dictionary<int, string> RidiciCache => _RidiciCache ??= Session.Query<PohybPrace>()
+        .Where(x => x.Stroj != null && x.VykazPrace.Datum == Datum).ToList()
+        .GroupBy(x => x.Stroj.Oid)
+        .ToDictionary(x => x.Key, x => x.Max(y => y.Zamestnanec?.ThisString));
+
+    /// <summary>
+    /// Doplní do plánu řádek pro každý stroj, který vykazuje jízdy a ještě v plánu není, s řidičem
+    /// z jeho poslední knihy jízd do dne plánu. Se zamestnance doplní i řidiče z knih jízd, kteří
+    /// ještě žádnou jízdu v plánu nemají.
+    /// </summary>
+    void NactiStrojePodleKnihyJizd(bool zamestnance)
+    {
+        var datum = Datum.Date;
+        foreach (var stroj in Session.Query<Stroj>().Where(x => x.VykazujeJizdy && !x.JeVyrazen).ToList())
+        {
+            if (Jizdy.Any(x => x.Stroj?.Oid == stroj.Oid))
+            {
+                continue;
+            }
+
+            var kniha = Session.Query<VykazJizd>().Where(x => x.Stroj.Oid == stroj.Oid && x.Datum <= datum).OrderByDescending(x => x.Datum).FirstOrDefault();
+            Jizdy.Add(new PozadavekNaJizdu(Session) { Stroj = stroj, Ridic = kniha?.Zamestnanec });
+        }
+
+        if (zamestnance)
+        {
+            var ridici = Session.Query<VykazJizd>().Where(x => x.Zamestnanec != null && x.Datum <= datum).Select(x => x.Zamestnanec).ToList().Distinct();
+            foreach (var ridic in ridici.Where(x => NeniRidicemJizdy(x.Oid)))
+            {
+                Jizdy.Add(new PozadavekNaJizdu(Session) { Ridic = ridic });
+            }
+        }
+    }
+
     bool NeniRidicemJizdy(int x)
     {
         return !Jizdy.Any(y => y.Ridic?.Oid == x);
@@ -377,7 +414,7 @@ public class PlanPraceValidace : DokladValidace<PlanPrace>
     {
         base.OnChanged(data, e);
 
-        if (e.Reason == IAXObjectChangedReasonEnum.CollectionChanged && data.IsNew.Not())
+        if (e.Reason == IAXObjectChangedReasonEnum.CollectionChanged && !data.IsNew)
         {
             Subjekt subjekt = null;
             bool jineSubjekty = false;
@@ -432,7 +469,7 @@ public class PlanPraceValidace : DokladValidace<PlanPrace>
             }
         }
 
-        if (e.Reason == IAXObjectChangedReasonEnum.PropertyValueChanged && e.PropertyName == nameof(data.Zakazka) && data.IsDeleted.Not())
+        if (e.Reason == IAXObjectChangedReasonEnum.PropertyValueChanged && e.PropertyName == nameof(data.Zakazka) && !data.IsDeleted)
         {
             foreach (var pozadavek in data.PozadavkyNaPraci)
             {
@@ -468,12 +505,12 @@ public class PlatbaProdejky : DatovyObjekt
     [AXCalculated("Castka", "MenaKurz")]
     public decimal CastkaNarMena
     {
-        get => AXEvaluateAlias<decimal>(false);
+        get => AXEvaluateAlias<decimal>();
 
     }
     [AXBindable("Saldokonto")]
     [PersistentAlias($"{nameof(PohybSalda)}.PolozkaSalda")]
-    public PolozkaSaldokonta PolozkaSaldaZalohy => AXEvaluateAlias<PolozkaSaldokonta>(false);
+    public PolozkaSaldokonta PolozkaSaldaZalohy => AXEvaluateAlias<PolozkaSaldokonta>();
     [AXBindable("PohybSalda")]
     [DoNotAutoGenerate]
     public PohybSaldokonta PohybSalda { get => GetMemberValue(ref _PohybSalda); set => SetMemberValue(value, ref _PohybSalda); }

@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace
                 foreach (RadekPorizeniPujcovny radek in data.Radky)
                 {
                     PohybProduktu? pl = radek.PohybNakup;
-                    if (radek.Druh == DruhPorizeniPujcovnyEnum.Nákup || radek.Druh == DruhPorizeniPujcovnyEnum.Nákup_na_půjčovnu)
+                    if (radek.Druh == DruhPorizeniPujcovnyEnum.Nákup_na_prodejnu || radek.Druh == DruhPorizeniPujcovnyEnum.Nákup_na_půjčovnu)
                     {
                         DruhPohybuMaterialu? dpPrijem = data.Session.Query<DruhPohybuMaterialu>().Where(x => x.Kod == "10").FirstOrDefault();
                         if (dpPrijem == null)
@@ -388,7 +388,7 @@ namespace Alvilia.Aplikace
                     {
                         PohybProduktu? dl = radek.PohybPrevod;
                         bool byl=false;
-                        if (radek.Druh == DruhPorizeniPujcovnyEnum.Nákup || radek.Druh == DruhPorizeniPujcovnyEnum.Převod_na_prodejnu)
+                        if (radek.Druh == DruhPorizeniPujcovnyEnum.Nákup_na_prodejnu || radek.Druh == DruhPorizeniPujcovnyEnum.Převod_na_prodejnu)
                         {
                             if (radek.NaSkladProdejny != null)
                             {

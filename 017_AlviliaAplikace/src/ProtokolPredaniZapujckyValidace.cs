@@ -92,7 +92,7 @@ namespace Alvilia.Aplikace
                             // customer chosen first is never replaced.
                             if (e.PropertyName == "Zapujcka" && data.Odberatel == null)
                             {
-                                if (data.Zapujcka != null && data.Zapujcka.StavZapujcky == StavZapujckyEnum.Pujceno)
+                                if (data.Zapujcka != null && data.Zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno)
                                 {
                                     // Only rows not already on another handover record and not a
                                     // leftover of a partial return are loaded, in rental order.

@@ -80,11 +80,11 @@ namespace Alvilia.Aplikace
                             {
                                 // Takes only loan lines not removed, not yet on any return
                                 // protocol and not yet returned.
-                                foreach (RadekZapujcky radek in data.Zapujcka.Radky.Where(x => x.Stav != StavZapujckyStrojeEnum.Odstraněný &&
+                                foreach (RadekZapujcky radek in data.Zapujcka.Radky.Where(x => x.Stav != StavZapujckyStrojeEnum.Stornováno &&
                                 x.RadekProtokoluVraceni == null &&
                                 !x.JeVraceno))
                                 {
-                                    var novyRadek = new RadekProtokoluVraceni(Session);
+                                    var novyRadek = new RadekProtokoluVraceni(data.Session);
                                     // The line joins the collection before RadekZapujcky is set,
                                     // so it already belongs to this protocol when that value is
                                     // assigned.
@@ -121,11 +121,11 @@ namespace Alvilia.Aplikace
                             {
                                 // Picking only a customer collects open lines across all of that
                                 // customer's loans, using a null return date instead of JeVraceno.
-                                var radky = Session.Query<RadekZapujcky>()
-                                        .Where(x => x.Stav != StavZapujckyStrojeEnum.Odstraněný && x.RadekProtokoluVraceni == null && x.DatumVratky == null && x.Zapujcka.Odberatel == data.Odberatel);
+                                var radky = data.Session.Query<RadekZapujcky>()
+                                        .Where(x => x.Stav != StavZapujckyStrojeEnum.Stornováno && x.RadekProtokoluVraceni == null && x.DatumVratky == null && x.Zapujcka.Odberatel == data.Odberatel);
                                 foreach (RadekZapujcky radek in radky)
                                 {
-                                    var novyRadek = new RadekProtokoluVraceni(Session);
+                                    var novyRadek = new RadekProtokoluVraceni(data.Session);
                                     data.Radky.Add(novyRadek);
                                     novyRadek.RadekZapujcky = radek;
                                     if (radek.JeSluzba)
@@ -228,7 +228,7 @@ namespace Alvilia.Aplikace
                     {
                         // Returns may be recorded only for loans in the Vystaveno or Vyexpedováno
                         // state.
-                        if (zapo.StavZapujcky != StavZapujckyEnum.Vystaveno && zapo.StavZapujcky != StavZapujckyEnum.Vyexpedováno)
+                        if (zapo.StavZapujcky != StavZapujckyEnum.Zapůjčeno && zapo.StavZapujcky != StavZapujckyEnum.Zapůjčeno)
                         {
                             chyba = $"Zápůjčka ve stavu {zapo.StavZapujcky} - nelze zapsat vrácení";
                         }

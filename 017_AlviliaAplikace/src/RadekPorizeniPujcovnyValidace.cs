@@ -89,8 +89,6 @@ namespace Alvilia.Aplikace
 
 			switch (e.Reason)
 			{
-				case IAXObjectChangedReasonEnum.ValidationRequest:
-					break;
 				case IAXObjectChangedReasonEnum.DataChanged:
 
 					// Deleted rows and rows without a header skip all derivation. Druh is then
@@ -165,7 +163,7 @@ namespace Alvilia.Aplikace
 						{
 							// A series is kept only if the rental product is split into series and
 							// the series belongs to that product.
-							if(data.ProduktPujcovna == null || data.ProduktPujcovna.DalsiCleneni == DalsiCleneniEnum.Žádné_členění || (data.SeriePujcovna?.Produkt != null && data.SeriePujcovna.Produkt.Oid != data.ProduktPujcovna.Oid))
+							if(data.ProduktPujcovna == null || data.ProduktPujcovna.DalsiCleneni == DalsiCleneniProduktu.Žádné || (data.SeriePujcovna?.Produkt != null && data.SeriePujcovna.Produkt.Oid != data.ProduktPujcovna.Oid))
 							{
 								data.SeriePujcovna = null;
 							}
@@ -323,10 +321,10 @@ namespace Alvilia.Aplikace
 						else if(data.ProduktPujcovna.MS != null && !data.ProduktPujcovna.MS.JsouProduktyPujcovny)
 							e.Error = string.Format("Nepřípusná MS pro produkt půjčovny {0}", data.ProduktPujcovna.ThisString);
 
-						else if (data.ProduktPujcovna.DalsiCleneni != DalsiCleneniEnum.Žádné_členění && data.SeriePujcovna == null)
+						else if (data.ProduktPujcovna.DalsiCleneni != DalsiCleneniProduktu.Žádné && data.SeriePujcovna == null)
 							e.Error = "Nezadána serie";
 
-						else if (data.ProduktPujcovna.DalsiCleneni == DalsiCleneniEnum.Žádné_členění && data.SeriePujcovna != null)
+						else if (data.ProduktPujcovna.DalsiCleneni == DalsiCleneniProduktu.Žádné && data.SeriePujcovna != null)
 							e.Error = string.Format("Nepřípustné zadání serie u produktu {0}", data.ProduktPujcovna.ThisString);
 
 						// sklad pujcovny
@@ -350,10 +348,10 @@ namespace Alvilia.Aplikace
 						else if (data.ProduktPujcovna.MS != null && !data.ProduktPujcovna.MS.JsouProduktyPujcovny)
 							e.Error = string.Format("Nepřípusná MS pro produkt půjčovny {0}", data.ProduktPujcovna.ThisString);
 
-						else if (data.ProduktPujcovna.DalsiCleneni != DalsiCleneniEnum.Žádné_členění && data.SeriePujcovna == null)
+						else if (data.ProduktPujcovna.DalsiCleneni != DalsiCleneniProduktu.Žádné && data.SeriePujcovna == null)
 							e.Error = "Nezadána serie";
 
-						else if (data.ProduktPujcovna.DalsiCleneni == DalsiCleneniEnum.Žádné_členění && data.SeriePujcovna != null)
+						else if (data.ProduktPujcovna.DalsiCleneni == DalsiCleneniProduktu.Žádné && data.SeriePujcovna != null)
 							e.Error = string.Format("Nepřípustné zadání serie u produktu {0}", data.ProduktPujcovna.ThisString);
 
 						else if (data.NaSkladPujcovny != null && !data.NaSkladPujcovny.JeSkladPujcovny)
@@ -390,11 +388,11 @@ namespace Alvilia.Aplikace
 					//kontra na rozsireni
 					if (e.Error == null && data.ProduktPujcovna != null)
 					{
-						if(data.ProduktPujcovna.DalsiCleneni == DalsiCleneniEnum.Žádné_členění && data.SeriePujcovna != null)
+						if(data.ProduktPujcovna.DalsiCleneni == DalsiCleneniProduktu.Žádné && data.SeriePujcovna != null)
 						{
 							e.Error = string.Format("Produkt {0} není členěn na série",data.ProduktPujcovna);
 						}
-						else if (data.ProduktPujcovna.DalsiCleneni != DalsiCleneniEnum.Žádné_členění && data.SeriePujcovna == null)
+						else if (data.ProduktPujcovna.DalsiCleneni != DalsiCleneniProduktu.Žádné && data.SeriePujcovna == null)
 						{
 							e.Error = string.Format("Nezadána série u produktu {0}", data.ProduktPujcovna);
 						}

@@ -217,9 +217,9 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Properties whose changes trigger validation of this row.
         /// </summary>
-        public override System.Collections.ObjectModel.Collection<string> PropertiesToValidate => new System.Collections.ObjectModel.Collection<string> {   nameof(Data.ZahrnoutDoProtokoluVrácení),
-                                                                                                                                                          nameof(Data.Vraceno),
-                                                                                                                                                          nameof(Data.Mnozstvi),
+        public override System.Collections.ObjectModel.Collection<string> PropertiesToValidate => new System.Collections.ObjectModel.Collection<string> {   nameof(RadekProtokoluVraceni.ZahrnoutDoProtokoluVrácení),
+                                                                                                                                                          nameof(RadekProtokoluVraceni.Vraceno),
+                                                                                                                                                          nameof(RadekProtokoluVraceni.Mnozstvi),
                                                                                                                                                                    };
         #endregion
     }

@@ -613,7 +613,7 @@ namespace Alvilia.Aplikace
 
                 if (JeUctovaniZaDny)
                 {
-                    if (Zapujcka == null || Zapujcka.VariantaVypockuCastky != VariantaVypoctuCastkyZapujckyEnum.FakturovatMezikritery)
+                    if (Zapujcka == null || Zapujcka.VariantaVypockuCastky != VariantaVypoctuCastkyZapujckyEnum.Akce)
                         ret = Convert.ToDouble(dnyZapujcky) * ret;
                 }
                 return ret;
@@ -999,7 +999,7 @@ namespace Alvilia.Aplikace
             StavZapujckyStrojeEnum.Rezervace => StavRadkuZapujckyEnum.Rezervace,
             StavZapujckyStrojeEnum.Vyúčtováno => StavRadkuZapujckyEnum.Vyuctovano,
             _ when DatumVratky != null => DejVazbyVyuctovani().Any() ? StavRadkuZapujckyEnum.Vyuctovano : StavRadkuZapujckyEnum.Dokonceno,
-            _ when Stav == StavZapujckyStrojeEnum.Zapůjčka => StavRadkuZapujckyEnum.Zapujceno,
+            _ when Stav == StavZapujckyStrojeEnum.Zapůjčeno => StavRadkuZapujckyEnum.Zapujceno,
             _ => StavRadkuZapujckyEnum.Neni_zapujcka,
         };
 

@@ -54,7 +54,7 @@ namespace Alvilia.Aplikace
                 }
                 // A series is only chosen for products with further division and only in billing
                 // states other than the two listed.
-                if (propertyName == nameof(RadekZapujcky.Serie) && radek.Produkt != null && (radek.Produkt.DalsiCleneni == DalsiCleneniProduktu.Není || radek.Stav == StavZapujckyStrojeEnum.Nevyúčtováno || radek.Stav == StavZapujckyStrojeEnum.Autovýúčtování_bez_spotřeb))
+                if (propertyName == nameof(RadekZapujcky.Serie) && radek.Produkt != null && (radek.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || radek.Stav == StavZapujckyStrojeEnum.Nevyúčtováno || radek.Stav == StavZapujckyStrojeEnum.Autovýúčtování_bez_spotřeb))
                 {
                     return RightEnum.Pouhé_čtení;
                 }
@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
                 if (propertyName == nameof(RadekZapujcky.DnyZapujcky) ||
                     propertyName == nameof(RadekZapujcky.NeprepisovatDny))
                 {
-                    if (radek.Zapujcka == null || radek.Zapujcka.PrubezneVyuctovat != VariantaPrubeznehoVyuctovaniEnum.Není)
+                    if (radek.Zapujcka == null || radek.Zapujcka.PrubezneVyuctovat != VariantaPrubeznehoVyuctovaniEnum.Neúčtovat_průběžně)
                     {
                         dataRight = RightEnum.Pouhé_čtení;
                     }

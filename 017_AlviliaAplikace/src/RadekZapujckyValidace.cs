@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Torravio.Framework;
+using static Torravio.Framework.SupervisorCore;
 using System.ComponentModel.DataAnnotations;
 using Torravio.Model;
 using System.Linq.Expressions;
@@ -127,7 +128,7 @@ namespace Alvilia.Aplikace
                     {
                         if (data.Produkt != null)
                         {
-                            if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.ŽádnéDalší)
+                            if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné)
                             {
                                 data.Serie = null;
                             }
@@ -294,7 +295,7 @@ namespace Alvilia.Aplikace
                             {
                                 // Days are converted to the product's time unit and rounded up to
                                 // whole units.
-                                data.FakturacniDobaZapujcky = Math.Ceiling(Jednotka.PrepoctiJednotky(jednDny, jednotka, data.DnyZapujcky));
+                                data.FakturacniDobaZapujcky = (decimal)Math.Ceiling(Jednotka.PrepoctiJednotky(jednDny, jednotka, (double)data.DnyZapujcky));
                             }
                         }
                     }
@@ -436,7 +437,7 @@ namespace Alvilia.Aplikace
                             }
                             else
                             {
-                                if (data.Zapujcka?.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Nacas)
+                                if (data.Zapujcka?.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
                                 {
                                     if (!data.DatumVratky.HasValue || data.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Služba)
                                     {
@@ -491,7 +492,7 @@ namespace Alvilia.Aplikace
                                     // billed minimum and maximum.
                                     e.SuspendValidations();
                                     data.Castka = 0;
-                                    if (data.Zapujcka?.VariantaVypockuCastky != VariantaVypoctuCastkyZapujckyEnum.Nacas)
+                                    if (data.Zapujcka?.VariantaVypockuCastky != VariantaVypoctuCastkyZapujckyEnum.Akce)
                                     {
                                         if (data.JeSluzba || data.JeUctovaniDleOpotrebeni)
                                         {
@@ -599,7 +600,7 @@ namespace Alvilia.Aplikace
                 {
                     bool ok = true;
                     // zkontroluj pocet strojovych hodin na stredisku
-                    if (data.Stav == StavZapujckyStrojeEnum.VZapujčce && e.IsPropertyChanged("Zapujceno", "Produkt"))
+                    if (data.Stav == StavZapujckyStrojeEnum.Zapůjčeno && e.IsPropertyChanged("Zapujceno", "Produkt"))
                     {
                         double? strojovychHodin = data.Produkt.KDispoziciNaStredisku;
                         if (!data.IsNew)
@@ -608,7 +609,7 @@ namespace Alvilia.Aplikace
                             object stavOld = data.Values.GetValueInfo("Stav").OriginalValue;
                             if (stavOld is StavZapujckyStrojeEnum stav)
                             {
-                                if (stav == StavZapujckyStrojeEnum.VZapujčce && oldValueZapujceno is double)
+                                if (stav == StavZapujckyStrojeEnum.Zapůjčeno && oldValueZapujceno is double)
                                 {
                                     // The line's own saved quantity is added back so the check
                                     // does not count it twice.
@@ -626,7 +627,7 @@ namespace Alvilia.Aplikace
                     // kontrola dostupnosti
                     if (ok)
                     {
-                        if (data.Stav == StavZapujckyStrojeEnum.VZapujčce || data.Stav == StavZapujckyStrojeEnum.VRezervaci)
+                        if (data.Stav == StavZapujckyStrojeEnum.Zapůjčeno || data.Stav == StavZapujckyStrojeEnum.Rezervace)
                         {
                             string popis = "";
                             if (!OverDostupnost(data, ref popis))
@@ -653,7 +654,7 @@ namespace Alvilia.Aplikace
                 {
                     bool ok = true;
                     // zkontroluj pocet strojovych hodin na stredisku
-                    if (data.Stav == StavZapujckyStrojeEnum.VZapujčce)
+                    if (data.Stav == StavZapujckyStrojeEnum.Zapůjčeno)
                     {
 
                         // The series balance is the sum over all locations of that series.
@@ -665,7 +666,7 @@ namespace Alvilia.Aplikace
                             object stavOld = data.Values.GetValueInfo("Stav").OriginalValue;
                             if (stavOld is StavZapujckyStrojeEnum stav)
                             {
-                                if (stav == StavZapujckyStrojeEnum.VZapujčce && oldValueZapujceno is double)
+                                if (stav == StavZapujckyStrojeEnum.Zapůjčeno && oldValueZapujceno is double)
                                 {
                                     hodin = hodin + DejOriginalValueZapujceno(data);
                                 }
@@ -684,7 +685,7 @@ namespace Alvilia.Aplikace
                     if (ok)
                     {
 
-                        if (data.Stav == StavZapujckyStrojeEnum.VZapujčce || data.Stav == StavZapujckyStrojeEnum.VRezervaci)
+                        if (data.Stav == StavZapujckyStrojeEnum.Zapůjčeno || data.Stav == StavZapujckyStrojeEnum.Rezervace)
                         {
                             string popis = "";
                             if (!OverDostupnost(data, ref popis))
@@ -1120,7 +1121,7 @@ namespace Alvilia.Aplikace
                 {
                     e.Error = "Na řádku chybí produkt";
                 }
-                else if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.ŽádnéDalší)
+                else if (data.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné)
                 {
                     if (data.Serie != null)
                     {
@@ -1131,7 +1132,7 @@ namespace Alvilia.Aplikace
                 {
                     e.Error = string.Format("Chybná serie na produktu {0}", data.Produkt.Nazev);
                 }
-                else if (data.Stav == StavZapujckyStrojeEnum.VZapujčce && data.Serie == null)
+                else if (data.Stav == StavZapujckyStrojeEnum.Zapůjčeno && data.Serie == null)
                 {
                     e.Error = string.Format("Nezadána serie na produktu {0}", data.Produkt.Nazev);
                 }
@@ -1312,7 +1313,7 @@ namespace Alvilia.Aplikace
             {
                 // Only accessories without series or serial numbers get automatic quantity
                 // updates.
-                if (prislusenstvi.Produkt?.DalsiCleneni != DalsiCleneniProduktu.ŽádnéDalší)
+                if (prislusenstvi.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné)
                 {
                     continue;
                 }
@@ -1628,13 +1629,13 @@ namespace Alvilia.Aplikace
                 {
                     // Without a reservation the line's own loan date wins over the order start;
                     // with any reservation state the reservation start is used instead.
-                    od = data.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Zadna ? data.DatumZapujcky ?? data.Zapujcka.DatumZahajeni : data.Zapujcka.DatumRezervaceOd;
+                    od = data.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Zápůjčka ? data.DatumZapujcky ?? data.Zapujcka.DatumZahajeni : data.Zapujcka.DatumRezervaceOd;
                 }
 
                 DateTime? datumDo = keDni;
                 if (datumDo == null)
                 {
-                    if (data.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Zadna)
+                    if (data.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Zápůjčka)
                     {
                         // Falls back through actual return, planned return, reservation end and
                         // finally the start itself, so a line with no end date counts as a one-day
@@ -1679,7 +1680,7 @@ namespace Alvilia.Aplikace
                         // count.
                         if (datumOd.Date <= datumKDatu.Date)
                         {
-                            if (SupervisorKlasikCore.Nastaveni.VypocetDnuZapujcky == VypocetDnuZapujckyEnum.Standardně)
+                            if (SupervisorKlasikCore.Nastaveni.VypocetDnuZapujcky == VypocetDnuZapujckyEnum.Zapocaty_den)
                             {
                                 dny = 0;
                                 DateTime pomDatum = datumOd;
@@ -1842,7 +1843,7 @@ namespace Alvilia.Aplikace
                 datumOd = DateTime.Today;
             }
 
-            if (data.Zapujcka.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Nacas)
+            if (data.Zapujcka.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
             {
                 data.Cena = Cenik.DejCenuPolozky(data.Session, data.Produkt, cenik, datumOd, false);
             }
@@ -1900,7 +1901,7 @@ namespace Alvilia.Aplikace
         {
             // Discounts apply only to day-billed, not yet invoiced lines outside the time-based
             // variant.
-            if (data.Zapujcka?.VariantaVypockuCastky != VariantaVypoctuCastkyZapujckyEnum.Nacas && data.JeUctovaniZaDny && !data.JizUctovan)
+            if (data.Zapujcka?.VariantaVypockuCastky != VariantaVypoctuCastkyZapujckyEnum.Akce && data.JeUctovaniZaDny && !data.JizUctovan)
             {
                 float? slevaVPerc = null;
 
@@ -2005,35 +2006,35 @@ namespace Alvilia.Aplikace
                 {
                     radek.Stav = StavZapujckyStrojeEnum.Stornováno;
                 }
-                else if (radek.Zapujcka.StavZapujcky == StavDokladuEnum.Stornována)
+                else if (radek.Zapujcka.StavZapujcky == StavZapujckyEnum.Stornováno)
                 {
-                    radek.Stav = StavZapujckyStrojeEnum.Zrušeno;
+                    radek.Stav = StavZapujckyStrojeEnum.Stornováno;
                 }
                 else if (radek.Produkt?.MS == null || radek.Produkt.MS.JsouProduktyPujcovny == false)
                 {
                     // prodej nebo sluzba se veda jako nezarazeno
-                    radek.Stav = StavZapujckyStrojeEnum.Nezařazeno;
+                    radek.Stav = StavZapujckyStrojeEnum.Není_zápůjčka;
                 }
                 else if (radek.DatumVratky.HasValue)
                 {
-                    radek.Stav = StavZapujckyStrojeEnum.Ukončeno;
+                    radek.Stav = StavZapujckyStrojeEnum.Vráceno;
                 }
                 else if (radek.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Rezervace)
                 {
-                    radek.Stav = StavZapujckyStrojeEnum.VRezervaci;
+                    radek.Stav = StavZapujckyStrojeEnum.Rezervace;
                 }
                 else if (radek.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Nabídka)
                 {
-                    radek.Stav = StavZapujckyStrojeEnum.Zrušeno;
+                    radek.Stav = StavZapujckyStrojeEnum.Stornováno;
                 }
                 else if (radek.DnyZapujcky > 0 || (radek.Produkt.MS != null && radek.Produkt.MS.SystemovyDruhProduktu != DruhProduktuEnum.Služba))
                 {
-                    radek.Stav = StavZapujckyStrojeEnum.VZapujčce;
+                    radek.Stav = StavZapujckyStrojeEnum.Zapůjčeno;
                 }
                 else
                 {
                     // prodej sluzba se veda jako nezarazeno
-                    radek.Stav = StavZapujckyStrojeEnum.Nezařazeno;
+                    radek.Stav = StavZapujckyStrojeEnum.Není_zápůjčka;
                 }
 
                 // The order state is derived from its lines, so it is refreshed after every line
@@ -2053,7 +2054,7 @@ namespace Alvilia.Aplikace
             // Lines without product or warehouse, or cancelled, are treated as available.
             bool dostupnostOk = true;
             bool zobrazitPouzeIndividualniSkupinuPujcovny = true;
-            if (radek != null && radek.Produkt != null && radek.Sklad != null && radek.Stav != StavZapujckyStrojeEnum.Zrušeno)
+            if (radek != null && radek.Produkt != null && radek.Sklad != null && radek.Stav != StavZapujckyStrojeEnum.Stornováno)
             {
                 DateTime? datumOd = null;
                 DateTime? datumDo = null;
@@ -2062,7 +2063,7 @@ namespace Alvilia.Aplikace
 
                 // Reservations check stock across all warehouses in the same rental group,
                 // including goods in transit; active loans check only the line's own warehouse.
-                if (radek.Stav == StavZapujckyStrojeEnum.VRezervaci)
+                if (radek.Stav == StavZapujckyStrojeEnum.Rezervace)
                 {
                     datumOd = radek.Zapujcka.DatumRezervaceOd;
                     datumDo = radek.Zapujcka.DatumRezervaceDo;
@@ -2082,7 +2083,7 @@ namespace Alvilia.Aplikace
                         strojovychHodin = radek.Produkt.ZustatkySeriiLokaci.Where(x => x.Serie.Oid == radek.Serie.Oid).Sum(x => x.ZustatekMnozstvi);
                     }
                 }
-                else if (radek.Stav == StavZapujckyStrojeEnum.VZapujčce)
+                else if (radek.Stav == StavZapujckyStrojeEnum.Zapůjčeno)
                 {
                     datumOd = radek.Zapujcka.DatumZahajeni;
                     datumDo = radek.DatumVratkyPlan;
@@ -2104,7 +2105,7 @@ namespace Alvilia.Aplikace
                         object stavOld = radek.Values.GetValueInfo("Stav").OriginalValue;
                         if (stavOld is StavZapujckyStrojeEnum stav)
                         {
-                            if (stav == StavZapujckyStrojeEnum.VZapujčce)
+                            if (stav == StavZapujckyStrojeEnum.Zapůjčeno)
                             {
                                 object valueOld = radek.Values.GetValueInfo("Zapujceno").OriginalValue;
                                 if (valueOld is double)
@@ -2292,7 +2293,7 @@ namespace Alvilia.Aplikace
                         Jednotka jednDny = dejJednDny();
                         if (jednDny != mjt)
                         {
-                            dnyZapujcky = Math.Ceiling(Jednotka.PrepoctiJednotky(jednDny, mjt, dnyZapujcky));
+                            dnyZapujcky = (decimal)Math.Ceiling(Jednotka.PrepoctiJednotky(jednDny, mjt, (double)dnyZapujcky));
                         }
                     }
 
@@ -2316,7 +2317,7 @@ namespace Alvilia.Aplikace
                     pocetKusu = radek.Mnozstvi;
                 }
 
-                if (radek.Zapujcka?.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Nacas)
+                if (radek.Zapujcka?.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
                 {
                     popisDnu = string.Format("{1:f1} {2}", radek.Cena, dnyZapujcky, radek.MJfakturacni?.Kod);
                     pomZapujceno = pocetKusu;
@@ -2335,7 +2336,7 @@ namespace Alvilia.Aplikace
                         pomZapujceno = Convert.ToDouble(dnyZapujcky);
                         cena = radek.Cena;
                     }
-                    else if (variantaUctovani == VariantaUctovaniZapujckyDnyiMnozstviEnum.Množství_x_Dny_x_Cena)
+                    else if (variantaUctovani == VariantaUctovaniZapujckyDnyiMnozstviEnum.Mn_je_Mnozstvi_x_Dny)
                     {
                         popisDnu = string.Format("Množství = {0:f1} {3} x {1:f1} {2}", pocetKusu, dnyZapujcky, radek.MJfakturacni?.Kod, radek.Produkt?.Jednotka);
                         mj = radek.Produkt.Jednotka;

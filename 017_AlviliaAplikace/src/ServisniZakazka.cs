@@ -235,12 +235,23 @@ namespace Alvilia.Aplikace
                 return GetFilteredCollection<PohybProduktu>(
                         "Vydeje",
                         SkutecnostProdukty,
-                        filter: x => x.Strana == DruhPrijemVydejEnum.Výdej
+                        x => x.Strana == DruhPrijemVydejEnum.Výdej
                                   && (x.Doklad == null
                                       || x.Doklad.GUID != null
                                          && x.Doklad.GUID.DataInfo != null
                                          && x.Doklad.GUID.DataInfo.Oid == vydejkaDataInfoOid),
-                        predConnect: x => { x.Strana = DruhPrijemVydejEnum.Výdej; });
+                        x => { x.Strana = DruhPrijemVydejEnum.Výdej; });
+            }
+        }
+
+        [AXBindable("Materiál a práce")]
+        public XPCollection<PohybProduktu> SpotrebaProduktu
+        {
+            get
+            {
+                // The filter on Strana means only issue movements appear here. Items added through
+                // this collection get Strana set to Výdej, so they stay visible in it.
+                return GetFilteredCollection<PohybProduktu>("Vyrobky", SkutecnostProdukty, x => x.Strana == DruhPrijemVydejEnum.Výdej, x => x.Strana = DruhPrijemVydejEnum.Výdej);
             }
         }
 
@@ -383,7 +394,7 @@ namespace Alvilia.Aplikace
                 // A stored status other than Nedefinováno wins. Otherwise the status is taken from
                 // Stav, and it is 0 when there is no Stav.
                 var ss = GetMemberValue<SystemovyStavServisniZakazkyEnum>( ref _SystemovyStav);
-                if (ss != SystemovyStavServisniZakazkyEnum.Nedefinováno)
+                if (ss != 0)
                 {
                     return ss;
                 }

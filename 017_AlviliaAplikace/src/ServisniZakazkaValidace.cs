@@ -669,7 +669,7 @@ namespace Alvilia.Aplikace
                 // The VAT group is the newest domestic or unspecified group that is valid on the
                 // delivery note's tax date, offered for sales, not reverse-charge, and has a
                 // matching rate kind.
-                polozka.SkupinaDPH = (from x in DL.Session.Query<SkupinaDPH>() where x.PlatnaOd <= DL.DUZP && x.PlatnaDo >= DL.DUZP && x.NabizetProProdej && (int)x.DruhSazby == (int)item.druhSazbyDPH && !x.JePrenesenaDanovaPovinnost && (x.MistoPlneni == MistoPlneniSkupinyDPH.Tuzemsko || x.MistoPlneni == MistoPlneniSkupinyDPH.Neurčeno) orderby x.PlatnaOd descending select x).FirstOrDefault();
+                polozka.SkupinaDPH = (from x in DL.Session.Query<SkupinaDPH>() where x.PlatnaOd <= DL.DUZP && x.PlatnaDo >= DL.DUZP && x.NabizetProProdej && (int)x.DruhSazby == (int)item.druhSazbyDPH && !x.JePrenesenaDanovaPovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) orderby x.PlatnaOd descending select x).FirstOrDefault();
 
                 polozka.Poznamka = item.poznamka;
                 polozka.Mnozstvi = 0;
@@ -695,7 +695,7 @@ namespace Alvilia.Aplikace
                 polozka.Zakazka = zakazka;
                 polozka.Produkt = item.produkt;
                 polozka.Text1 = item.produkt.Nazev;
-                polozka.SkupinaDPH = (from x in DL.Session.Query<SkupinaDPH>() where x.PlatnaOd <= DL.DUZP && x.PlatnaDo >= DL.DUZP && x.NabizetProProdej && (int)x.DruhSazby == (int)item.druhSazby && !x.JePrenesenaDanovaPovinnost && (x.MistoPlneni == MistoPlneniSkupinyDPH.Tuzemsko || x.MistoPlneni == MistoPlneniSkupinyDPH.Neurčeno) orderby x.PlatnaOd descending select x).FirstOrDefault();
+                polozka.SkupinaDPH = (from x in DL.Session.Query<SkupinaDPH>() where x.PlatnaOd <= DL.DUZP && x.PlatnaDo >= DL.DUZP && x.NabizetProProdej && (int)x.DruhSazby == (int)item.druhSazby && !x.JePrenesenaDanovaPovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) orderby x.PlatnaOd descending select x).FirstOrDefault();
 
                 polozka.Mnozstvi = 0;
                 polozka.CenaVynos = 0;
@@ -719,7 +719,7 @@ namespace Alvilia.Aplikace
                 polozka.Zakazka = zakazka;
                 polozka.Produkt = item.produkt;
                 polozka.Text1 = item.produkt.Nazev;
-                polozka.SkupinaDPH = (from x in DL.Session.Query<SkupinaDPH>() where x.PlatnaOd <= DL.DUZP && x.PlatnaDo >= DL.DUZP && x.NabizetProProdej && (int)x.DruhSazby == (int)item.druhSazby && !x.JePrenesenaDanovaPovinnost && (x.MistoPlneni == MistoPlneniSkupinyDPH.Tuzemsko || x.MistoPlneni == MistoPlneniSkupinyDPH.Neurčeno) orderby x.PlatnaOd descending select x).FirstOrDefault();
+                polozka.SkupinaDPH = (from x in DL.Session.Query<SkupinaDPH>() where x.PlatnaOd <= DL.DUZP && x.PlatnaDo >= DL.DUZP && x.NabizetProProdej && (int)x.DruhSazby == (int)item.druhSazby && !x.JePrenesenaDanovaPovinnost && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) orderby x.PlatnaOd descending select x).FirstOrDefault();
                 polozka.Mnozstvi = 0;
                 polozka.CenaVynos = 0;
                 polozka.CastkaVynos += item.castka;

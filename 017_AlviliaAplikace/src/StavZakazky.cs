@@ -132,13 +132,13 @@ namespace Alvilia.Aplikace
         /// fields declared above.
         /// </summary>
         [AXBindable("SystemovyVyroby")]
-        public StavZakazky.SystemovyStavVyrobniZakazkyEnum? SystemovyStavVyroby
+        public Alvilia.Aplikace.SystemovyStavVyrobniZakazkyEnum? SystemovyStavVyroby
         {
             get
             {
                 // VyrobniZakazka.SystemovyStavVZ reads this value and looks up a record by it. The
                 // first StavZakazky carrying a given value is the one used.
-                return GetMemberValue<StavZakazky.SystemovyStavVyrobniZakazkyEnum?>();
+                return GetMemberValue<Alvilia.Aplikace.SystemovyStavVyrobniZakazkyEnum?>();
             }
             set
             {

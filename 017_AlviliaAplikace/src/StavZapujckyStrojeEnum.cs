@@ -10,6 +10,8 @@ namespace Alvilia.Aplikace
         Zapůjčeno = 2,
         Vráceno = 3,
         Vyúčtováno = 4,
+        Nevyúčtováno = 5,
+        Autovýúčtování_bez_spotřeb = 6,
         Nabídka = 8,
         Stornováno = 9,
     }

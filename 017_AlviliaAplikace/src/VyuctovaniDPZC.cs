@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace
                     // With paid advances the column is the result of column 9 floored at zero, so
                     // a negative month adds 0. Otherwise the recorded advance-tax payments are
                     // used.
-                    if (VariantaSL11 == VyuctovaniDPZCvariantaS11Enum.Zaplacené_zálohy)
+                    if (VariantaSL11 == VyuctovaniDPZCvariantaS11Enum.Vyúčtovanou_částku)
                         sl11 = Math.Max(r.Sl9, 0);
                     else
                         sl11 = r.PlatbyZalohoveDane;
@@ -220,7 +220,7 @@ namespace Alvilia.Aplikace
 
             // A type outside the four listed ones leaves the attribute empty.
             string typ = "";
-            if (TypVyuctovani == TypVyuctovaniDPZCEnum.Běžné)
+            if (TypVyuctovani == TypVyuctovaniDPZCEnum.Řádné)
                 typ = "B";
             else if (TypVyuctovani == TypVyuctovaniDPZCEnum.Řádné_opravné)
                 typ = "O";
@@ -279,11 +279,11 @@ namespace Alvilia.Aplikace
                         new XAttribute("psc", !string.IsNullOrEmpty(hl.PSC) ? hl.PSC : ""),
                         new XAttribute("naz_obce", !string.IsNullOrEmpty(hl.Obec) ? hl.Obec : ""),
                         new XAttribute("dic", dic),
-                        new XAttribute("c_pracufo", !string.IsNullOrEmpty(hl.PracovisteFU) ? hl.PracovisteFU : ""));
+                        new XAttribute("c_pracufo", hl.PracovisteFU != 0 ? hl.PracovisteFU.ToString() : ""));
 
             // A legal entity is identified by its business name, and any other subject type by
             // surname and first name.
-            if (hl.TypSubjektu == TypSubjektuHlavickyEnum.Právnická_osoba)
+            if (hl.TypSubjektu == TypDanovehoSubjektuEnum.Právnická_osoba)
             {
                 vetaP.Add(new XAttribute("typ_ds", "P"),
                           new XAttribute("zkrobchjm", !string.IsNullOrEmpty(hl.ObchodniJmenoPlatce) ? hl.ObchodniJmenoPlatce : ""));

@@ -792,7 +792,7 @@ namespace Alvilia.Aplikace
             // and added to errorMessage, and an empty Documents object is returned in their place.
             try
             {
-                if (externalKey != Guid.Empty)
+                if (externalKey != System.Guid.Empty)
                 {
                     Alvilia.Komunikace.GSMTasksAPI.Documents document = new Alvilia.Komunikace.GSMTasksAPI.Documents() { Id = externalKey };
                     // Smazat soubor z GSM task
@@ -903,9 +903,9 @@ namespace Alvilia.Aplikace
                     Notes =
                     svoz.Poznamka +
                     " " +
-                    zapujcka.TextPoznamky?.ToString()
+                    zapujcka.Poznamka?.ToString()
                 },
-                Description = zapujcka.Cislo.ToString() + " - " + string.Join(",", zapujcka.Radky.Where(x => x.Stav != RadekZapujckyEnum.Zadano).Select(x => x.Produkt.Nazev + " " + x.evidencniMnozstvi.ToString() + x.MJ?.ToString()).ToArray()) + " " + zapujcka.Popis,
+                Description = zapujcka.Cislo.ToString() + " - " + string.Join(",", zapujcka.Radky.Where(x => x.Stav != StavZapujckyStrojeEnum.Není_zápůjčka).Select(x => x.Produkt.Nazev + " " + x.evidencniMnozstvi.ToString() + x.MJ?.ToString()).ToArray()) + " " + zapujcka.Popis,
             };
 
 
@@ -927,7 +927,7 @@ namespace Alvilia.Aplikace
                 };
             }
             // This assignee is a fallback. A driver's CiziOid further down overrides it.
-            if (zapujcka.VariantaVypockuCastky is VariantaVypoctuCastkyZapujckyEnum.SkladTech)
+            if (zapujcka.VariantaVypockuCastky is VariantaVypoctuCastkyZapujckyEnum.Akce)
             {
                 task.Assignee = gsmTaskApi.DefaultEventAssign;
             }
@@ -974,7 +974,7 @@ namespace Alvilia.Aplikace
                     Notes =
                     opakovanaUdrzba.Poznamka +
                     " " +
-                    zapujcka?.TextPoznamky?.ToString()
+                    zapujcka?.Poznamka?.ToString()
                 },
             };
 
@@ -1000,7 +1000,7 @@ namespace Alvilia.Aplikace
             var interval = opakovanaUdrzba.IntervalVeDnech == 0 ? 7 : opakovanaUdrzba.IntervalVeDnech;
             Alvilia.Komunikace.GSMTasksAPI.Recurrences recurrence = new()
             {
-                Id = !Guid.TryParse(opakovanaUdrzba.CiziOid, out Guid gsmTaskOid) ? new Guid() : gsmTaskOid,
+                Id = !System.Guid.TryParse(opakovanaUdrzba.CiziOid, out System.Guid gsmTaskOid) ? new System.Guid() : gsmTaskOid,
                 Account = uzivatelskyUcet.Url,
                 Order = objednavka.Url,
                 Timezone = "Europe/Prague",
@@ -1069,9 +1069,9 @@ namespace Alvilia.Aplikace
                     Notes =
                     navoz.Poznamka +
                     " " +
-                    zapujcka?.TextPoznamky?.ToString()
+                    zapujcka?.Poznamka?.ToString()
                 },
-                Description = zapujcka.Cislo.ToString() + " - " + string.Join(",", zapujcka.Radky.Where(x => x.Stav != RadekZapujckyEnum.Zadano).Select(x => x.Produkt.Nazev + " " + x.evidencniMnozstvi.ToString() + x.MJ?.ToString()).ToArray()) + " " + zapujcka.Popis,
+                Description = zapujcka.Cislo.ToString() + " - " + string.Join(",", zapujcka.Radky.Where(x => x.Stav != StavZapujckyStrojeEnum.Není_zápůjčka).Select(x => x.Produkt.Nazev + " " + x.evidencniMnozstvi.ToString() + x.MJ?.ToString()).ToArray()) + " " + zapujcka.Popis,
                 CompleteAfter = DateTime.SpecifyKind(navoz.Datum.Value, DateTimeKind.Local),
                 CompleteBefore = navoz?.DatumDo != null ? DateTime.SpecifyKind(navoz.DatumDo.Value, DateTimeKind.Local) : null
             };
@@ -1085,7 +1085,7 @@ namespace Alvilia.Aplikace
                     Coordinates = [zapujcka.ProvozovnaAdresa.Latitude, zapujcka.ProvozovnaAdresa.Longitude]
                 };
             }
-            if (zapujcka.VariantaVypockuCastky is VariantaVypoctuCastkyZapujckyEnum.SkladTech)
+            if (zapujcka.VariantaVypockuCastky is VariantaVypoctuCastkyZapujckyEnum.Akce)
             {
                 task.Assignee = gsmTaskApi.DefaultEventAssign;
             }
@@ -1160,7 +1160,7 @@ namespace Alvilia.Aplikace
             // Vytvoření klienta
             Alvilia.Komunikace.GSMTasksAPI.Clients zakaznik = new()
             {
-                Name = zapujcka.Cislo.ToString() + " - " + string.Join(",", zapujcka.Radky.Where(x => x.Stav != RadekZapujckyEnum.Zadano).Select(x => x.Produkt.Nazev + " " + x.evidencniMnozstvi.ToString() + x.MJ?.ToString()).ToArray()) + " " + zapujcka.Popis,
+                Name = zapujcka.Cislo.ToString() + " - " + string.Join(",", zapujcka.Radky.Where(x => x.Stav != StavZapujckyStrojeEnum.Není_zápůjčka).Select(x => x.Produkt.Nazev + " " + x.evidencniMnozstvi.ToString() + x.MJ?.ToString()).ToArray()) + " " + zapujcka.Popis,
                 Account = uzivatelskyUcet.Url,
                 Archived = false,
             };

@@ -482,9 +482,9 @@ namespace Alvilia.Aplikace
                 (
                     x.Produkt != null 
                     && x.JeUctovaniZaDny 
-                    && (x.Stav == StavZapujckyStrojeEnum.Vracen || (x.Stav == StavZapujckyStrojeEnum.Zpusobeny && !x.JeVraceno))
+                    && (x.Stav == StavZapujckyStrojeEnum.Vráceno || (x.Stav == StavZapujckyStrojeEnum.Zapůjčeno && !x.JeVraceno))
                 ) || (
-                    x.JeVraceno && !(x.Stav == StavZapujckyStrojeEnum.VraceniTisk)
+                    x.JeVraceno && !(x.Stav == StavZapujckyStrojeEnum.Stornováno)
                 ))
                 .OrderBy(x => x.Poradi))
             {
@@ -788,12 +788,12 @@ namespace Alvilia.Aplikace
             {
                 // Keyword objects in detailed mode are the deposit, the linked order, and each
                 // line's serie, product and note.
-                l.AddRange(CastkaJistiny);
-                l.AddRange(VnitroZakazka);
+                l.Add(CastkaJistiny);
+                l.Add(VnitroZakazka);
 
                 foreach (var polozka in Radky)
                 {
-                    l.AddRange(polozka.Serie, polozka.Produkt, polozka.Poznamka);
+                    l.AddRange(new object[] { polozka.Serie, polozka.Produkt, polozka.Poznamka });
                 }
             }
 

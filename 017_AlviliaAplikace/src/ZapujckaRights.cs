@@ -81,7 +81,7 @@ public class ZapujckaRights : PravaKZakazkam
             {
                 // The end date stays editable only with no reservation and the rental either
                 // finished or in progress.
-                if ((zapujcka.StavRezervace != StavRezervaceEnum.Zadna) || (zapujcka.StavZapujcky != StavZapujckyEnum.Ukoncena && zapujcka.StavZapujcky != StavZapujckyEnum.Rozpracovana))
+                if ((zapujcka.StavRezervace != Zapujcka.StavRezervaceEnum.Zápůjčka) || (zapujcka.StavZapujcky != StavZapujckyEnum.Vráceno && zapujcka.StavZapujcky != StavZapujckyEnum.Zapůjčeno))
                 {
                     result = RightEnum.Read;
                 }
@@ -89,7 +89,7 @@ public class ZapujckaRights : PravaKZakazkam
             if (propertyName == "PeriodaPrubeznehoVyuctovani")
             {
                 // The billing period is hidden unless ongoing billing is set to Ano.
-                if (zapujcka.PrubezneVyuctovat != VariantaPrubeznehoVyuctovaniEnum.Ano)
+                if (zapujcka.PrubezneVyuctovat != VariantaPrubeznehoVyuctovaniEnum.Dle_periody)
                 {
                     result = RightEnum.None;
                 }
@@ -105,7 +105,7 @@ public class ZapujckaRights : PravaKZakazkam
             }
             // This relies on the enum order: every state after Rozpracovana locks the start and
             // planned end dates.
-            if (zapujcka.StavZapujcky > StavZapujckyEnum.Rozpracovana)
+            if (zapujcka.StavZapujcky > StavZapujckyEnum.Zapůjčeno)
             {
                 if (propertyName == "DatumUkonceniPlan" || propertyName == "DatumZahajeni")
                     return RightEnum.Read;
@@ -113,7 +113,7 @@ public class ZapujckaRights : PravaKZakazkam
             }
             // With a reservation, the rental dates are locked. Without one, the reservation dates
             // are locked instead.
-            if (zapujcka.StavRezervace != StavRezervaceEnum.Zadna)
+            if (zapujcka.StavRezervace != Zapujcka.StavRezervaceEnum.Zápůjčka)
             {
                 if (propertyName == "DatumUkonceniPlan" || propertyName == "DatumZahajeni" || propertyName == "DatumUkonceni")
                 {
@@ -151,7 +151,7 @@ public class ZapujckaRights : PravaKZakazkam
         {
             // Write stays allowed for a billed rental, and the result only carries an
             // informational message.
-            if (zapujcka.StavZapujcky == StavZapujckyEnum.Vyuctovana)
+            if (zapujcka.StavZapujcky == StavZapujckyEnum.Vyúčtováno_DL)
             {
                 return new ActionResult(true, "Zápůjčka je již vyúčtována DL");
             }

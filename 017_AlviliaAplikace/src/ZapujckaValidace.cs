@@ -85,7 +85,7 @@ namespace Alvilia.Aplikace
                         ? DateTime.Today
                         : DateTime.Now;
 
-                    if (data.StavRezervace == Zapujcka.StavRezervaceEnum.Potvrzena)
+                    if (data.StavRezervace == Zapujcka.StavRezervaceEnum.Zápůjčka)
                         data.DatumZahajeni = datNow;
 
                     data.PosilatAutomatickeEmaily = true;
@@ -173,7 +173,7 @@ namespace Alvilia.Aplikace
                         {
                             // For campaign pricing, existing prices are always kept without
                             // asking. Otherwise Cancel in the dialog means keep.
-                            bool neprepisovat = data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akcni_cenik || SupervisorCore.ShowDialogMessage($"Změnily se podklady ke stanovení ceny.{Environment.NewLine}Doplnit znovu ceny v řádcích?", "Změna ceníku", AXDialogButtons.OkCancel, AXDialogIcons.Question) == AXDialogResultEnum.Cancel;
+                            bool neprepisovat = data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce || SupervisorCore.ShowDialogMessage($"Změnily se podklady ke stanovení ceny.{Environment.NewLine}Doplnit znovu ceny v řádcích?", "Změna ceníku", AXDialogButtons.OkCancel, AXDialogIcons.Question) == AXDialogResultEnum.Cancel;
 
                             foreach (var radek in data.Radky)
                             {
@@ -186,9 +186,9 @@ namespace Alvilia.Aplikace
                             }
                         }
 
-                        if (data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akcni_cenik)
+                        if (data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
                         {
-                            data.PrubezneVyuctovat = VariantaPrubeznehoVyuctovaniEnum.Vyuctovat_na_konci;
+                            data.PrubezneVyuctovat = VariantaPrubeznehoVyuctovaniEnum.Neúčtovat_průběžně;
                         }
                         else
                         {
@@ -299,7 +299,7 @@ namespace Alvilia.Aplikace
 
                         if (data.Odberatel != null && data.Radky.Any())
                         {
-                            bool neprepisovat = data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akcni_cenik || SupervisorCore.ShowDialogMessage($"Změnily se podklady ke stanovení množství a ceny.{Environment.NewLine}Doplnit znovu v řádcích?", "Změna ceníku", AXDialogButtons.OkCancel, AXDialogIcons.Question) == AXDialogResultEnum.Cancel;
+                            bool neprepisovat = data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce || SupervisorCore.ShowDialogMessage($"Změnily se podklady ke stanovení množství a ceny.{Environment.NewLine}Doplnit znovu v řádcích?", "Změna ceníku", AXDialogButtons.OkCancel, AXDialogIcons.Question) == AXDialogResultEnum.Cancel;
 
                             // Rows are repriced only when the user agreed. Day counts are
                             // recomputed in either case.
@@ -339,7 +339,7 @@ namespace Alvilia.Aplikace
                                 var sum1 = data.Session.Query<Zapujcka>()
                                     .Where(x => x.Oid != data.Oid && x.Odberatel != null &&
                                     x.Odberatel.PravniSubjekt == pravniSubjekt
-                                        && (x.StavZapujcky == StavZapujckyEnum.Zapujceno || x.StavZapujcky == StavZapujckyEnum.Vraceno))
+                                        && (x.StavZapujcky == StavZapujckyEnum.Zapůjčeno || x.StavZapujcky == StavZapujckyEnum.Vráceno))
                                     .Sum(x => x.CastkaVynosSkutecnostJine);
 
                                 // Second sum: open receivables (invoice and other claims) of the
@@ -473,7 +473,7 @@ namespace Alvilia.Aplikace
 
                     if (e.PropertyName == nameof(Zapujcka.StavRezervace) && e.OldValue != e.NewValue)
                     {
-                        if (data.StavRezervace != Zapujcka.StavRezervaceEnum.Potvrzena)
+                        if (data.StavRezervace != Zapujcka.StavRezervaceEnum.Zápůjčka)
                         {
                             data.DatumZahajeni = null;
                             data.DatumUkonceniPlan = null;
@@ -578,7 +578,7 @@ namespace Alvilia.Aplikace
 
                     if (e.PropertyName == nameof(Zapujcka.TypDL))
                     {
-                        if (data.TypDL == ZpusobVyuctovaniZapujckyEnum.Na_fakturu)
+                        if (data.TypDL == ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci)
                         {
                             if (!JePovolenoVyuctovaniNaFakturu(data))
                             {
@@ -626,7 +626,7 @@ namespace Alvilia.Aplikace
 
                     if (e.PropertyName == nameof(Zapujcka.PrubezneVyuctovat))
                     {
-                        if (data.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.Vyuctovat_na_konci)
+                        if (data.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.Neúčtovat_průběžně)
                         {
                             // Switching to billing at the end is refused once an interim delivery
                             // note with a non-zero amount exists. The old value is restored
@@ -648,19 +648,19 @@ namespace Alvilia.Aplikace
                         {
                             // Campaign contracts always bill at the end, so any other choice is
                             // forced back.
-                            if (data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akcni_cenik)
+                            if (data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
                             {
                                 SupervisorCore.ShowDialogMessage("Nepřípustná změna - zápůjčka je AKCE", "", AXDialogButtons.OK, AXDialogIcons.Error);
                                 if (e.OldValue is VariantaPrubeznehoVyuctovaniEnum oldValue)
                                 {
                                     SuspendValidations();
-                                    data.PrubezneVyuctovat = VariantaPrubeznehoVyuctovaniEnum.Vyuctovat_na_konci;
+                                    data.PrubezneVyuctovat = VariantaPrubeznehoVyuctovaniEnum.Neúčtovat_průběžně;
                                     ResumeValidations();
                                 }
                             }
                             else
                             {
-                                if (data.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.Inkrementalni)
+                                if (data.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.Dle_periody)
                                 {
                                     data.PeriodaPrubeznehoVyuctovani = SupervisorKlasikCore.Nastaveni.PeriodaPrubeznehoVyuctovani;
                                 }
@@ -705,7 +705,7 @@ namespace Alvilia.Aplikace
                     }
 
                 }
-                if (data.DatumZahajeni == null && data.StavRezervace == Zapujcka.StavRezervaceEnum.Potvrzena)
+                if (data.DatumZahajeni == null && data.StavRezervace == Zapujcka.StavRezervaceEnum.Zápůjčka)
                 {
                     e.Error = string.Format("Nezadáno datum počátku zápůjčky");
                     return;
@@ -731,7 +731,7 @@ namespace Alvilia.Aplikace
                                 var sum1 = data.Session.Query<Zapujcka>()
                                     .Where(x => x.Oid != data.Oid && x.Odberatel != null &&
                                     x.Odberatel.PravniSubjekt == pravniSubjekt
-                                        && (x.StavZapujcky == StavZapujckyEnum.Zapujceno || x.StavZapujcky == StavZapujckyEnum.Vraceno))
+                                        && (x.StavZapujcky == StavZapujckyEnum.Zapůjčeno || x.StavZapujcky == StavZapujckyEnum.Vráceno))
                                     .Sum(x => x.CastkaVynosSkutecnostJine);
 
                                 var sum2 = data.Session.Query<PolozkaSaldokonta>().Where(x =>
@@ -842,7 +842,7 @@ namespace Alvilia.Aplikace
                             // issue document per date within a single save, so rows from the same
                             // day share one document.
                             var datum = DatumVydeje.GetValueOrDefault().Date;
-                            if (radek.Produkt.DalsiCleneni != Torravio.Model.SystemoveCiselnikyEnum.VlastnostniPolozkySkladoveKarty.Zadna)
+                            if (radek.Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné)
                             {
                                 if (radek.Serie == null)
                                 {
@@ -981,7 +981,7 @@ namespace Alvilia.Aplikace
 
                             datum = datum.Date;
 
-                            if (radek.Produkt.DalsiCleneni != Torravio.Model.SystemoveCiselnikyEnum.VlastnostniPolozkySkladoveKarty.Zadna)
+                            if (radek.Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné)
                             {
                                 if (radek.Serie == null)
                                 {
@@ -1248,7 +1248,7 @@ namespace Alvilia.Aplikace
             // Campaign: the template's campaign list, else the configured campaign code. Otherwise
             // the customer's rental list, then the template, then the configured code, and the
             // same order for the sale price list.
-            if (data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akcni_cenik)
+            if (data.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
             {
                 var hodnota = data.Sablona as SablonaZapujcka;
                 if (hodnota != null && hodnota.CenikAkceHodnota != null)
@@ -1393,9 +1393,9 @@ namespace Alvilia.Aplikace
             var subjekt = data?.Odberatel?.PravniSubjekt ?? data?.Odberatel;
 
             if (JeVynucenoVyuctovaniNaFakturu(data) || subjekt?.ProdejNaFakturu == true)
-                return ZpusobVyuctovaniZapujckyEnum.Na_fakturu;
+                return ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci;
 
-            return ZpusobVyuctovaniZapujckyEnum.Prodejkou;
+            return ZpusobVyuctovaniZapujckyEnum.Prodejka;
         }
 
 
@@ -1404,7 +1404,7 @@ namespace Alvilia.Aplikace
         {
             // Billing is flagged only in returned, invoiced or sold status, and only while the
             // amount already billed differs from the contract price.
-            if (data.StavZapujcky == StavZapujckyEnum.Vraceno || data.StavZapujcky == StavZapujckyEnum.Fakturováno || data.StavZapujcky == StavZapujckyEnum.Prodano)
+            if (data.StavZapujcky == StavZapujckyEnum.Vráceno || data.StavZapujcky == StavZapujckyEnum.Vyúčtováno_DL || data.StavZapujcky == StavZapujckyEnum.Vyúčtováno_prodejka)
             {
                 if (data.JizVyuctovano != data.CenaZapujcky)
                 {
@@ -1455,12 +1455,12 @@ namespace Alvilia.Aplikace
 
         public virtual void NastavStavZapujcky(Zapujcka data)
         {
-            var stav = StavZapujckyEnum.Nabidka;
+            var stav = StavZapujckyEnum.Nabídka;
 
             // Offer status stays only when rows exist and all of them are cancelled. Otherwise:
             // reservation, invalid for an offer, or lent out/returned depending on the return
             // dates.
-            if (data.Radky.Count == 0 || data.Radky.Any(x => x.Stav != StavZapujckyStrojeEnum.Zruseno))
+            if (data.Radky.Count == 0 || data.Radky.Any(x => x.Stav != StavZapujckyStrojeEnum.Stornováno))
             {
                 if (data.StavRezervace == Zapujcka.StavRezervaceEnum.Rezervace)
                 {
@@ -1468,23 +1468,23 @@ namespace Alvilia.Aplikace
                 }
                 else if (data.StavRezervace == Zapujcka.StavRezervaceEnum.Nabídka)
                 {
-                    stav = StavZapujckyEnum.Neplatny;
+                    stav = StavZapujckyEnum.Stornováno;
                 }
                 else if (data.DatumZahajeni != null)
                 {
                     if (data.Radky.Count == 0)
                     {
-                        stav = StavZapujckyEnum.Zapujceno;
+                        stav = StavZapujckyEnum.Zapůjčeno;
                     }
                     else
                     {
-                        stav = StavZapujckyEnum.Vraceno;
+                        stav = StavZapujckyEnum.Vráceno;
 
                         foreach (var r in data.Radky)
                         {
                             if (r.DatumVratky == null)
                             {
-                                stav = StavZapujckyEnum.Zapujceno;
+                                stav = StavZapujckyEnum.Zapůjčeno;
                                 break;
                             }
                         }
@@ -1500,15 +1500,15 @@ namespace Alvilia.Aplikace
 
                         // A fully returned contract with a final delivery note becomes Sold for a
                         // sales receipt and Invoiced for a delivery note.
-                        if (stav == StavZapujckyEnum.Vraceno && dodaciList != null)
+                        if (stav == StavZapujckyEnum.Vráceno && dodaciList != null)
                         {
                             if (dodaciList.Typ == TypDodacihoListuEnum.Prodejka)
                             {
-                                stav = StavZapujckyEnum.Prodano;
+                                stav = StavZapujckyEnum.Vyúčtováno_prodejka;
                             }
                             else
                             {
-                                stav = StavZapujckyEnum.Fakturováno;
+                                stav = StavZapujckyEnum.Vyúčtováno_DL;
                             }
                         }
                     }
@@ -1525,7 +1525,7 @@ namespace Alvilia.Aplikace
 
         private void NastavTypAPlatbyVyuctovacihoDL(Zapujcka data, DodaciList dl,ref string chyba)
         {
-            if (data.TypDL == ZpusobVyuctovaniZapujckyEnum.Na_fakturu)
+            if (data.TypDL == ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci)
             {
                 dl.Typ = TypDodacihoListuEnum.Dodací_list;
             }
@@ -1629,7 +1629,7 @@ namespace Alvilia.Aplikace
                                     {
                                         dtOd = puvHod.Date.AddDays(1).Date;
 
-                                        if (SupervisorKlasikCore.Nastaveni.VypocetDnuZapujcky != VypocetDnuZapujckyEnum.Cele_dny)
+                                        if (SupervisorKlasikCore.Nastaveni.VypocetDnuZapujcky != VypocetDnuZapujckyEnum.Zapocaty_den)
                                             dtOd = dtOd.AddHours(datumUcto.Hour).AddMinutes(datumUcto.Minute);
                                     }
                                     else
@@ -1900,8 +1900,8 @@ namespace Alvilia.Aplikace
                     bool byl = false;
 
                     foreach (var radek in zapujcka.Radky.Where(x => x.Produkt != null &&
-                                            x.JeUctovaniZaDny && (x.Stav == StavZapujckyStrojeEnum.Zapujceno || (x.Stav == StavZapujckyStrojeEnum.Vraceno && !x.JeVraceno))
-                                              || (x.JeVraceno && x.Stav != StavZapujckyStrojeEnum.Zruseno)
+                                            x.JeUctovaniZaDny && (x.Stav == StavZapujckyStrojeEnum.Zapůjčeno || (x.Stav == StavZapujckyStrojeEnum.Vráceno && !x.JeVraceno))
+                                              || (x.JeVraceno && x.Stav != StavZapujckyStrojeEnum.Stornováno)
                                               ).OrderBy(x => x.Poradi))
                     {
 
@@ -2365,7 +2365,7 @@ namespace Alvilia.Aplikace
         public virtual List<RadekZapujcky> DejRadkyKVyuctovaniProdej(Zapujcka zapujcka, DateTime odData, DateTime poDatum)
         {
             var lst = new List<RadekZapujcky>();
-            foreach (var radek in zapujcka.Radky.Where(x => x.JeVraceno && x.Castka != 0 && (x.JeSluzba || x.JeProdej) && x.Stav != StavZapujckyStrojeEnum.Zruseno)
+            foreach (var radek in zapujcka.Radky.Where(x => x.JeVraceno && x.Castka != 0 && (x.JeSluzba || x.JeProdej) && x.Stav != StavZapujckyStrojeEnum.Stornováno)
                                         .OrderBy(x => x.Poradi))
             {
                 if (radek.JeJednorazoveVyuctovan() || radek.DejVazbyVyuctovani(DruhDokladuZapujckyEnum.DL_konečný).Any())

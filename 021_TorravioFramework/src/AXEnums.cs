@@ -145,6 +145,21 @@ public enum IAXObjectChangedReasonEnum
     Committed = Saved,
     AfterCommit = Saved,
     TransactionCommitted = Saved,
+    // Raised while the object is being saved, before it is written: the validation pass.
+    Save = Validation,
+    BeforeSave = Validation,
+    Saving = Validation,
+    SingleObjectChanged = PropertyChanged,
+    CommitToUnit = Validation,
+    BindingCommitBegin = Validation,
+    BeforeSaving = Validation,
+    ObjectBeforeSave = Validation,
+    CollectionChanged = PropertyChanged,
+    AfterPropertiesChanged = PropertyChanged,
+    UndeleteChanged = PropertyChanged,
+    OtviratSetNew = Created,
+    ObjectSaving = Validation,
+    After = PropertyChanged,
 }
 
 public enum LogSeverityEnum

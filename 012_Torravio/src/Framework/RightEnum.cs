@@ -97,6 +97,10 @@ namespace Torravio.Framework
         AccessAll = All,
         UplnePrava = All,
         VsechnaPrava = All,
-        Plne = All
+        Plne = All,
+        NoRight_Full = Read,
+        Any = All,
+        ExcludeRights = All,
+        NoApplicable = All
     }
 }

@@ -62,7 +62,7 @@ namespace Alvilia.ZalriVel.Data
                 // representative.
                 foreach (var dodaciList in radky.OrderBy(x => x.DopravniDispozice))
                 {
-                    if (dodaciList.Typ != TypDodacihoListuEnum.PrevzetyDoklad)
+                    if (dodaciList.Typ != TypDodacihoListuEnum.Dodací_list)
                     {
                         chyba += string.Format("Dodací list {0} nepřevzán, není doklad k fakturaci\n", dodaciList.ThisString);
                         res = false;
@@ -194,7 +194,7 @@ namespace Alvilia.ZalriVel.Data
                                 }
 
                                 var lcKodPolozky = "";
-                                if (radek.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Material
+                                if (radek.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka
                                     || radek.Produkt.MS.Kod == ServisniZakazkaSolrozoValidace.KodMSProMAterialZL)
                                 {
                                     text = string.Format("Materiál dle ZL č.{0}", radek.Zakazka?.Kod);

@@ -31,7 +31,7 @@ public class ValidaceProduktuSolrozo : ProduktValidace
             // Types 20, 21 and 40 must be split by serial numbers; any other split sets the error.
             if (data.Typ2.Kod == "20" || data.Typ2.Kod == "21" || data.Typ2.Kod == "40")
             {
-                if (data.DalsiCleneni != DalsiCleneniProduktu.Ciselna_rada)
+                if (data.DalsiCleneni != DalsiCleneniProduktu.Výrobní_čísla)
                     e.Error = "Pro tento typ produktu je platné pouze členění na výrobní čísla.";
              
             } 
@@ -211,7 +211,7 @@ public class ValidaceProduktuSolrozo : ProduktValidace
                             Jednotka = podkladLogu.Jednotka,
                             Schvaleno = false,
                             JePlatny = true,
-                            DruhSazbyDPH = DruhSazbyDPHEnum.ZakladniSazba,
+                            DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba,
                         };
                         novyProdukt.Kody.Add(new KodProduktuProSubjekt(ds.Session)
                         {
@@ -329,7 +329,7 @@ public class ValidaceProduktuSolrozo : ProduktValidace
                             Jednotka = podkladLogu.Jednotka,
                             Schvaleno = false,
                             JePlatny = true,
-                            DruhSazbyDPH = DruhSazbyDPHEnum.ZakladniSazba,
+                            DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba,
                         };
                         novyProdukt.Kody.Add(new KodProduktuProSubjekt(ds.Session)
                         {
