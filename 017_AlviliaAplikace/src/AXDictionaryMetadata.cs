@@ -167,18 +167,18 @@ namespace Alvilia.Aplikace
 				{
 					if (info.ClassType == typeof(Doklad))
 					{
-						AddDataMember<Model.DodaciList>(info);
-						AddDataMember<Model.FakturaVystavena>(info);
-						AddDataMember<Model.FakturaDosla>(info);
-						AddDataMember<Model.ObjednavkaDosla>(info);
-						AddDataMember<Model.Prijemka>(info);
+						AddDataMember<DodaciList>(info);
+						AddDataMember<FakturaVystavena>(info);
+						AddDataMember<FakturaDosla>(info);
+						AddDataMember<ObjednavkaDosla>(info);
+						AddDataMember<Prijemka>(info);
 					}
 
 					if (info.ClassType == typeof(Zakazka))
 					{
-						AddDataMember<Model.ObchodniZakazka>(info);
-						AddDataMember<Model.ServisniZakazka>(info);
-						AddDataMember<Model.Zapujcka>(info);
+						AddDataMember<ObchodniZakazka>(info);
+						AddDataMember<ServisniZakazka>(info);
+						AddDataMember<Zapujcka>(info);
 					}
 					var metadata = SupervisorCore.GetMetadata(info.ClassType);
 					if (metadata != null)
@@ -294,7 +294,7 @@ namespace Alvilia.Aplikace
 							if (!demands.Contains(getter))
 							{
 								zmenaStrategie = true;
-								demands.AddRange(getter);
+								demands.Add(getter);
 							}
 						}
 
@@ -504,7 +504,7 @@ namespace Alvilia.Aplikace
 
 						// These types always get the listed members and types loaded eagerly,
 						// whatever the stored strategy says.
-						if (UrcujiciTypDatLogiky == typeof(Model.SkladovaKarta))
+						if (UrcujiciTypDatLogiky == typeof(SkladovaKarta))
 						{
 							LoadingStrategy.SetStrategy(typeof(SkladovaKarta), "Polozka", 1, false);
 						}

@@ -19,7 +19,7 @@ namespace Alvilia.Aplikace
             // Returns null when no platform supervisor is registered; metadata itself must not be
             // null.
             var image = SupervisorCore.PlatformSuperVisor?.GetImage(metadata.GetImageName(propertyName, dataObjekt));
-            return image;
+            return image == null ? null : (byte[])new System.Drawing.ImageConverter().ConvertTo(image, typeof(byte[]));
         }
 
         public static string ConvertHTMLString2PlainString(this string telo)

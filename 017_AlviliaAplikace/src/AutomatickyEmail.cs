@@ -456,7 +456,7 @@ public class AutomatickyEmail(Session session) : DatovyObjekt(session)
     internal static Func<Guid[], AutomatickyEmail, bool, List<Exception>> DejVytvoreniJednotlivychZprav(Type typDat) => DejGenerickouMetodu<Func<Guid[], AutomatickyEmail, bool, List<Exception>>>(nameof(VytvorJednotliveZpravy), typDat);
 
     private static void VytvorSouhrnnouZpravuBezSestavy(string[] texty, AutomatickyEmail automatickyEmail) => VytvorSouhrnnouZpravu(automatickyEmail,
-        _ => new EmailovyObsah(automatickyEmail.Predmet, $"{automatickyEmail.Predmet} - {DateTime.Now:g} vygenerováno {texty.Length} řádků." + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, texty)));
+        _ => new EmailovyObsah(automatickyEmail.Predmet, $"{automatickyEmail.Predmet} - {DateTime.Now:g} vygenerováno {texty.Length} řádků." + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, texty), false));
 
     private static void VytvorSouhrnnouZpravuZDat<T>(Guid[] guidy, AutomatickyEmail automatickyEmail) where T : DatovyObjekt => VytvorSouhrnnouZpravu(automatickyEmail, prostor =>
     {

@@ -24,7 +24,7 @@ public static class BLAdresarCore
             if (firma.VychoziVazba != null && res.Adresa != null)
             {
                 if (firma.VychoziVazba.Sidlo == null)
-                    firma.VychoziVazba.CreateIfNull(nameof(FirmaVazba.Sidlo));
+                    firma.VychoziVazba.CreateIfNull(nameof(VazbaOsoby.Sidlo));
 
                 if (firma.VychoziVazba.Sidlo != null)
                     firma.VychoziVazba.Sidlo.NactiAdresuAres(res.Adresa);

@@ -669,6 +669,26 @@ namespace Alvilia.Aplikace
             }
         }
 
+        /// <summary>
+        /// Recounts the balances of the cached cards from the movements as this space sees them: the
+        /// loaded movements with their changes and the new ones, without those being deleted; the
+        /// group cards get the cost amount of the movements in their warehouse group.
+        /// </summary>
+        public void PrepoctiSkladoveKarty()
+        {
+            if (DataSpace == null || (SkladoveKarty.Count == 0 && SkladoveKartySerieLokace.Count == 0))
+                return;
+            var mazane = DataSpace.GetObjectsToDelete().OfType<PohybProduktu>().ToList();
+            var pohyby = DataSpace.Query<PohybProduktu>().ToList().Concat(DataSpace.GetObjectsToSave<PohybProduktu>())
+                .Distinct().Where(p => !p.NeskladovyPohyb && !p.IsDeleted && !mazane.Contains(p)).ToList();
+            foreach (var karta in SkladoveKarty)
+                karta.ZustatekMnozstvi = pohyby.Where(p => p.Produkt == karta.Polozka && p.Sklad == karta.Sklad).Sum(p => (int)p.Strana * p.Mnozstvi).Round(3);
+            foreach (var skupina in SkladoveKarty.Select(x => x.KartaSkupiny).Where(x => x != null).Distinct())
+                skupina.ZustatekCastka = AXMath.Round(pohyby.Where(p => p.Produkt == skupina.Polozka && p.Sklad != null && p.Sklad.Skupina == skupina.SkupinaSkladu).Sum(p => (int)p.Strana * p.CastkaNaklad), 2);
+            foreach (var karta in SkladoveKartySerieLokace)
+                karta.ZustatekMnozstvi = AXMath.Round(pohyby.Where(p => p.Produkt == karta.Produkt && p.Sklad == karta.Sklad && p.Lokace == karta.Lokace && p.Serie == karta.Serie).Sum(p => (int)p.Strana * p.Mnozstvi), 3);
+        }
+
         /// <param name="zmeneneSvazanePohyby">Položky pohybů prevodek, jejich smer bud doporučíme rucne zvolit jako vydej, nebo se prepíše original value (výdej)</param>
         /// <param name="vydejeZeZmenenychVazeb">Pokud byla změněna položka výdejky, musíme se podívat na dopad která byla zpracována bud prevodkou pří predchozím stavu na přijmu nebo pokud ho zpracovala výdejka</param>
         internal static List<PohybProduktu> DejPohybySvazanychPrevoduProPrepocetNaCeste(IEnumerable<PohybProduktu> zmeneneSvazanePohyby, IEnumerable<PohybProduktu> vydejeZeZmenenychVazeb)
@@ -715,7 +735,7 @@ namespace Alvilia.Aplikace
                 {
                     // When going below zero is allowed globally, the method returns true at once,
                     // and the cards after this one are not checked.
-                    if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu == VydejZasobDoMinusuEnum.Povolit || item.Sklad.PovolitMinus)
+                    if (SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu == VydejZasobDoMinusuEnum.Povolit_vždy || item.Sklad.PovolitMinus)
                     {
                         hlaska = null;
                         return true;

@@ -19,7 +19,8 @@ namespace Alvilia.Aplikace
             KohoCo = 4,
             OslovujemeVolame = 5,
             OKomOCem = 6,
-            SKymCim = 7
+            SKymCim = 7,
+            Co = KdoCo
         };
 
         public enum RodEnum { Muzsky, Zensky, Stredni }

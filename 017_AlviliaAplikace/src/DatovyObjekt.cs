@@ -664,6 +664,21 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Předmět emailu s objektem, z jeho emailového obsahu.
+        /// </summary>
+        public virtual string DejPredmetEmailu() => DejEmailovyObsah(new[] { this }).Predmet;
+
+        /// <summary>
+        /// Tělo emailu s objektem, z jeho emailového obsahu.
+        /// </summary>
+        public virtual string DejTeloEmailu() => DejEmailovyObsah(new[] { this }).Telo;
+
+        /// <summary>
+        /// Zda je tělo emailu s objektem v HTML.
+        /// </summary>
+        public virtual bool JeTeloEmailuHtml() => DejEmailovyObsah(new[] { this }).TeloJeHtml;
+
+        /// <summary>
         /// Zda lze objekt tisknout sestavou.
         /// </summary>
         public virtual bool CanBePrinted()

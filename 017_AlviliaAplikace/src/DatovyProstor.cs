@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
 
         protected override void BeforeValidation()
         {
-            CislovaniDokladuDiagnostika.BeforeSave(this);
+            CislovaniDokladuDiagnostika.BeforeSave(this, false);
             base.BeforeValidation();
             var blr = BLRezervace.DejBLRezervaci(this);
             blr?.PrepoctiSkladoveKarty();
@@ -395,7 +395,7 @@ namespace Alvilia.Aplikace
             // already sees the extra deleted objects and the new ZmenaObjektu records.
             base.BeforeExplicitTransaction();
 
-            CislovaniDokladuDiagnostika.BeforeSave(this, explicitni: true);
+            CislovaniDokladuDiagnostika.BeforeSave(this, beforeSql: true);
         }
 
         private static void ZneplatniPravaPoUlozeni(List<IAXObject> objects)
@@ -441,10 +441,10 @@ namespace Alvilia.Aplikace
             // Changes to attendance records, work movements or the shifts themselves all notify
             // through the oid of the affected shift.
             if (objects.OfType<ZaznamDochazky>().Where(x => x.Smena != null).Any())
-                v.AddRange(objects.OfType<Torravio.Model.ZaznamDochazky>().Where(x => x.Smena != null).Select(x => x.Smena.Oid));
+                v.AddRange(objects.OfType<ZaznamDochazky>().Where(x => x.Smena != null).Select(x => x.Smena.Oid));
 
-            if (objects.OfType<Torravio.Model.PohybPrace>().Where(x => x.Smena != null).Any())
-                v.AddRange(objects.OfType<Torravio.Model.PohybPrace>().Where(x => x.Smena != null).Select(x => x.Smena.Oid));
+            if (objects.OfType<PohybPrace>().Where(x => x.Smena != null).Any())
+                v.AddRange(objects.OfType<PohybPrace>().Where(x => x.Smena != null).Select(x => x.Smena.Oid));
 
             if (objects.OfType<PracovniSmena>().Any())
                 v.AddRange(objects.OfType<PracovniSmena>().Select(x => x.Oid));
@@ -741,7 +741,7 @@ namespace Alvilia.Aplikace
 
         public Boolean Ulozit()
         {
-            return Save(zmenaJeAktualni: true);
+            return Save(true);
         }
 
         public void Prerusit(bool strong = false)

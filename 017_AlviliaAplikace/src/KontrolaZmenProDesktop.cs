@@ -213,7 +213,7 @@ namespace Alvilia.Aplikace
 
             v.Zkus(popis, () =>
             {
-                var query = session.Query<TEntita>();
+                IQueryable<TEntita> query = session.Query<TEntita>();
                 if (filtrVzorku != null)
                 {
                     query = query.Where(filtrVzorku);

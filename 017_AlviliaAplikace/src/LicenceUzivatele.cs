@@ -251,7 +251,7 @@ namespace Alvilia.Aplikace
         {
            // Runs on the thread pool. Any failure is shown to the user and turned into a null
            // result, so callers must check for null rather than catch.
-           return Task.Run(async () =>
+           return Task.Run<System.IO.Stream>(async () =>
             {
                 try
                 {

@@ -150,7 +150,7 @@ namespace Alvilia.Aplikace
 
         [Category("AI")]
         [DisplayName("Poskytovatel AI API")]
-        public AiProviderKind AiProvider { get; set; } = AiProviderKind.AzureOpenAi;
+        public AiProviderKind AiProvider { get; set; } = AiProviderKind.Microsoft;
 
         /// <summary>
         /// The default endpoint applies until it is overwritten. With the Azure provider, the

@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
         {
             // Query filter: public folders, folders of the signed-in user's role, or folders
             // listing the signed-in user.
-            return new DevExpress.Data.Filtering.BinaryOperator(nameof(Slozka.Verejna), true)
+            return !new DevExpress.Data.Filtering.BinaryOperator(nameof(Slozka.Soukromy), true)
                 | new DevExpress.Data.Filtering.BinaryOperator(nameof(Slozka.Role) + "." + nameof(Role.Oid), Role.OidRolePrihlasenehoUzivatele)
                 | new DevExpress.Data.Filtering.ContainsOperator(nameof(Slozka.Uzivatele),
                     new DevExpress.Data.Filtering.BinaryOperator(nameof(UzivatelSlozky.Uzivatel) + "." + nameof(Uzivatel.Oid), Uzivatel.OidPrihlasenehoUzivatele));

@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace
             // user.
             return !new DevExpress.Data.Filtering.BinaryOperator(nameof(Soubor.Soukromy), true)
                                 | new DevExpress.Data.Filtering.ContainsOperator(nameof(Soubor.Uzivatele),
-                                        new DevExpress.Data.Filtering.BinaryOperator(nameof(UzivatelSouboru.Uzivatel) + "." + nameof(Uzivatel.Oid), Uzivatel.OidPrihlasenehoUzivatele));
+                                        new DevExpress.Data.Filtering.BinaryOperator(nameof(UzivatelSlozky.Uzivatel) + "." + nameof(Uzivatel.Oid), Uzivatel.OidPrihlasenehoUzivatele));
         }
     }
 }

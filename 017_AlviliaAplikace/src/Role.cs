@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         public override void AfterConstruction()
         {
-            VychoziPravoKUloham = UzivatelskePravoKUloze.PravoKUlozeEnum.Zobrazit | UzivatelskePravoKUloze.PravoKUlozeEnum.Opravit | UzivatelskePravoKUloze.PravoKUlozeEnum.Zalozit;
+            VychoziPravoKUloham = UzivatelskePravoKUloze.PravoKUlozeEnum.Spouštět | UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_uživatelské_nastavení;
             VychoziPravoKRadam = SupervisorKlasikCore.Nastaveni.VychoziPravoKRadam;
             PravoExportu = true;
             base.AfterConstruction();

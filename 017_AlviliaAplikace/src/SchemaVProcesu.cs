@@ -63,7 +63,7 @@ public static class SchemaVProcesu
 
         using Process proces = AutomatVProcesu.VytvorProces(runnerExe, runnerDistribution,
             version, database, AutomatVProcesu.DejNazevKnihovnyCore(userLibraryName),
-            task: null, rezim: "schema", fazeUroven: fazeUroven);
+            funkce: null, rezim: "schema", faze: fazeUroven);
         return await Odbav(proces, database, version, sqlServer, sqlUser, sqlPassword, protokol);
     }
 

@@ -679,7 +679,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         Systemove = Convert.ToBoolean(xml.Element(nameof(Systemove))?.Value);
         Vychozi = Convert.ToBoolean(xml.Element(nameof(Vychozi))?.Value);
 
-        GUID.GUID = Guid.Parse(xml.Element(nameof(GUID))?.Value);
+        GUID.GUID = System.Guid.Parse(xml.Element(nameof(GUID))?.Value);
 
         XElement uzivatelElement = xml.Element(nameof(Uzivatel));
 
@@ -814,7 +814,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
         if (ukecanaVerze)
         {
-            SupervisorCore.ShowDialogMessage(VysledekKopirovaniSerializace.VytvorSouhrn(nazevCiloveDatabaze, vysledek),
+            SupervisorCore.ShowDialogMessage(VysledekKopirovaniSerializace.VytvorSouhrn(nazevCiloveDatabaze, new[] { vysledek }),
                 "Odeslání serializace do nebe", default, vysledek.Stav == StavKopirovaniSerializaceEnum.Chyba
                     ? SupervisorCore.AXDialogIcons.Error
                     : SupervisorCore.AXDialogIcons.Information);
@@ -966,7 +966,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
                 foreach (KeyValuePair<string, IList<Serializace>> item in _CacheSerializaciIndex)
                 {
-                    _CacheSerializaci.AddRange(item.Value.ToArray());
+                    foreach (var serializace in item.Value) _CacheSerializaci.Add(serializace);
                 }
 
                 _CacheSerializaci.CollectionChanged += _CacheSerializaci_CollectionChanged;
@@ -1212,6 +1212,18 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         return query.Any();
     }
 
+    static public Expression<Func<Serializace, bool>> ExactWhere(string nazev, string trida, string varianta)
+    {
+        return x => x.Nazev == nazev && x.Trida == trida && x.Varianta == varianta;
+    }
+
+    /// <summary>Also the kind (a company one is not a system one) and the user by name, or none.</summary>
+    static public Expression<Func<Serializace, bool>> ExactWhere(string nazev, string trida, string varianta, bool podnikova, string uzivatel)
+    {
+        return x => x.Nazev == nazev && x.Trida == trida && x.Varianta == varianta && x.Systemove == !podnikova
+            && (uzivatel == null ? x.Uzivatel == null : x.Uzivatel != null && x.Uzivatel.Name == uzivatel);
+    }
+
     static public Func<Serializace, bool> ExactWhereEx(string nazev, string trida, string varinta)
     {
         return ExactWhere(nazev, trida, varinta).Compile();
@@ -1277,7 +1289,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
             {
                 session.BeginTransaction();
 
-                foreach (var group in sestavy.ToList().GroupBy(x => new kc<string, string>(x.Nazev, x.Varianta)))
+                foreach (var group in sestavy.ToList().GroupBy(x => new { x.Nazev, x.Varianta }))
                 {
                     int i = 1;
 
@@ -1802,6 +1814,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
     #region xml
 
     static Dictionary<int, byte[]> cacheXMLDat;
+    static Dictionary<int, byte[]> CacheXMLDat => cacheXMLDat ??= new Dictionary<int, byte[]>();
     static bool cacheXMLDatLoading;
 
     public static int[] LoadXMLCache()

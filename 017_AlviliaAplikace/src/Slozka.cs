@@ -207,7 +207,7 @@ public class Slozka(DevExpress.Xpo.Session session) : SouborSlozka(session)
 				}
 
 				// A failed save surfaces its exception, which the catch below displays.
-				if (!p.Save(commit: true))
+				if (!p.Save(true))
 					throw p.Exception;
 		    }
 		    catch (Exception ex)

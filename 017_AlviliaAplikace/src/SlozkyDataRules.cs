@@ -27,12 +27,12 @@ namespace Alvilia.Aplikace
 				if (data.IsNew)
 				{
 					// hlavni sloska je verejna
-					data.Verejna = true;
+					data.Soukromy = false;
 
 					// vytvorit vazbu na aktualniho uzivatele
 					var uzivatel = new UzivatelSlozky(data.Session);
-					uzivatel.Slozka = data;
-					uzivatel.Uzivatel = data.DejPrihlasenehoUzivatele();
+					uzivatel.SouborSlozka = data;
+					uzivatel.Uzivatel = Uzivatel.DejPrihlasenehoUzivatele(data.Session);
 					uzivatel.JeMajitel = true;
 				}
 			}
@@ -53,11 +53,11 @@ namespace Alvilia.Aplikace
 			// pokud je zvolen majitel, odstranit atribut ostatnim
 			if (e.PropertyName == "JeMajitel")
 			{
-				if (data.JeMajitel && data.Slozka != null)
+				if (data.JeMajitel && data.SouborSlozka != null)
 				{
 					// Keeps at most one owner per folder: all other users of the same folder lose
 					// the flag.
-					foreach (var item in data.Slozka.Uzivatele.Where(x => x != data))
+					foreach (var item in data.SouborSlozka.Uzivatele.Where(x => x != data))
 					{
 						item.JeMajitel = false;
 					}

@@ -346,7 +346,7 @@ namespace Alvilia.Aplikace
 						}
 
 						// A failed save is displayed, not thrown.
-						if (!p.Save(commit: true))
+						if (!p.Save(true))
 							SupervisorCore.ShowException(p.Exception);
 					}
 				}

@@ -309,6 +309,15 @@ namespace Alvilia.Aplikace
             return (session ?? SystemovaSession).GetObjectByKey<DataInfo>(klic);
         }
 
+        /// <summary>
+        /// Záznam datového modelu typu podle jména typu (bez jmenného prostoru).
+        /// </summary>
+        public static DataInfo DejDataInfo(string nazevTypu, Session session = null)
+        {
+            NactiDataInfos();
+            return DejDataInfo(_KliceDataInfo.Keys.FirstOrDefault(x => x.Name == nazevTypu), session);
+        }
+
         public static DataInfo DejDataInfo(Type typ, AXSpace prostor)
         {
             return DejDataInfo(typ, prostor?.Session);
@@ -378,6 +387,118 @@ namespace Alvilia.Aplikace
             if (di == null)
                 return Enumerable.Empty<Tuple<string, DefinicePopisuObjektu>>();
             return di.Popisy.Where(p => !string.IsNullOrEmpty(p.Nazev)).Select(p => Tuple.Create(p.Nazev, p)).ToList();
+        }
+
+        #endregion
+
+        #region Start, sestavy a přihlášení
+
+        /// <summary>
+        /// Sestava aplikace mimo jádro (úlohy, formuláře), kterou nastavuje její start.
+        /// </summary>
+        public static System.Reflection.Assembly NeCOREAssemby { get; set; }
+
+        /// <summary>
+        /// Sestavy, jejichž typy framework čte: tato a sestava mimo jádro, je-li nastavena.
+        /// </summary>
+        public override IList<System.Reflection.Assembly> GetAssemblies()
+        {
+            var result = new List<System.Reflection.Assembly> { typeof(SupervisorKlasikCore).Assembly };
+            if (NeCOREAssemby != null && !result.Contains(NeCOREAssemby))
+                result.Add(NeCOREAssemby);
+            return result;
+        }
+
+        /// <summary>
+        /// Název úlohy ze starší verze převede na nynější; jiné názvy zůstanou.
+        /// </summary>
+        protected override string GetNewNameInternal(string name)
+        {
+            return name != null && UlohaFake.DejNovyNazevStareUlohy(name, out var novyNazev) ? novyNazev : name;
+        }
+
+        /// <summary>
+        /// Zaregistruje automatické úlohy datových typů, které hledají jejich metadata: číselník (s kartou,
+        /// má-li ji), jinak knihu a doklad nebo kartu. Úlohy tvořené kódem pod stejným názvem zůstanou.
+        /// </summary>
+        public override void OnStarting()
+        {
+            base.OnStarting();
+            foreach (var typ in GetLoadedTypes(typeof(DatovyObjekt)).Where(x => !x.IsAbstract && !x.ContainsGenericParameters
+                && System.Reflection.CustomAttributeExtensions.GetCustomAttribute<DataInfoAttribute>(x) != null))
+            {
+                var ciselnik = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<CiselnikAttribute>(typ);
+                if (ciselnik != null)
+                {
+                    Proxy.AddTask(new AutomatickaUloha(TypUlohyEnum.Ciselnik, typ), false);
+                    if (ciselnik.MaKartu)
+                        Proxy.AddTask(new AutomatickaUloha(TypUlohyEnum.Karta, typ), false);
+                }
+                else
+                {
+                    Proxy.AddTask(new AutomatickaUloha(TypUlohyEnum.Kniha, typ), false);
+                    Proxy.AddTask(new AutomatickaUloha(AplikaceHelperCore.JeDoklad(typ) ? TypUlohyEnum.Doklad : TypUlohyEnum.Karta, typ), false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Přihlásí uživatele podle jména a hesla: prostředí procesu dostane jeho a jeho roli.
+        /// </summary>
+        public override bool Login(string userName, string password)
+        {
+            var uzivatel = SystemovaSession.Query<Uzivatel>().FirstOrDefault(x => x.Name == userName);
+            if (uzivatel == null || (uzivatel.Password ?? string.Empty) != (password ?? string.Empty))
+                return false;
+            ProstrediUzivateleProcesu.OidPrihlasenehoUzivatele = uzivatel.Oid;
+            ProstrediUzivateleProcesu.OidPrihlaseneRole = uzivatel.Role?.Oid ?? -1;
+            return true;
+        }
+
+        /// <summary>
+        /// Text QR kódu, kterým se mobilní aplikace připojí za uživatele: server, databáze, adresa API,
+        /// volné pole a jméno uživatele oddělené středníkem, zašifrované jeho heslem.
+        /// </summary>
+        public static string DejQRKodPripojeniUzivatele(Uzivatel uzivatel)
+        {
+            if (uzivatel == null)
+                return null;
+            return Encrypt(string.Join(";", ServerName, DatabaseName, Alvilia.Komunikace.API.APIUrl, string.Empty, uzivatel.Name), uzivatel.Password);
+        }
+
+        /// <summary>
+        /// Zašifruje text heslem (AES, klíč ze SHA-256 hesla, náhodný IV před šifrou), výsledek v Base64.
+        /// </summary>
+        public static string Encrypt(string text, string heslo)
+        {
+            using (var aes = System.Security.Cryptography.Aes.Create())
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                aes.Key = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(heslo ?? string.Empty));
+                aes.GenerateIV();
+                using (var encryptor = aes.CreateEncryptor())
+                {
+                    var data = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);
+                    var sifra = encryptor.TransformFinalBlock(data, 0, data.Length);
+                    return Convert.ToBase64String(aes.IV.Concat(sifra).ToArray());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rozšifruje text z <see cref="Encrypt"/>; špatné heslo vyhodí výjimku.
+        /// </summary>
+        public static string Decrypt(string text, string heslo)
+        {
+            var data = Convert.FromBase64String(text);
+            using (var aes = System.Security.Cryptography.Aes.Create())
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                aes.Key = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(heslo ?? string.Empty));
+                aes.IV = data.Take(16).ToArray();
+                using (var decryptor = aes.CreateDecryptor())
+                    return System.Text.Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 16, data.Length - 16));
+            }
         }
 
         #endregion

@@ -82,7 +82,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Any right other than Nic counts as having access.
         /// </summary>
-        public bool MaPrihlasenyUzivatelPravoKUloze { get { return PravoKUloze != UzivatelskePravoKUloze.PravoKUlozeEnum.Nic; } }
+        public bool MaPrihlasenyUzivatelPravoKUloze { get { return PravoKUloze != UzivatelskePravoKUloze.PravoKUlozeEnum.Žádné; } }
 
         public TypUlohyEnum? TypAutomatickeUlohy { get; set; }
         public Type DataTypAutomatickeUlohy { get; set; }
@@ -109,7 +109,7 @@ namespace Alvilia.Aplikace
             Name = DejJmenoAutomatickeUlohy(typ, typdat);
             // Register and book captions are declined with both flags; the other kinds use
             // ProstaNeboJednotne.
-            Caption = Cestina.VysklonujPodstaneJmeno(typdat.GetLocalName(), Cestina.PadovaOtazkaEnum.Co, ((typ == TypUlohyEnum.Ciselnik || typ == TypUlohyEnum.Kniha) ? Cestina.CisloEnum.Prosta|Cestina.CisloEnum.Jednotne : Cestina.CisloEnum.ProstaNeboJednotne))?.ToFirstUpper();
+            Caption = Cestina.VysklonujPodstaneJmeno(typdat.GetLocalName(), Cestina.PadovaOtazkaEnum.Co, ((typ == TypUlohyEnum.Ciselnik || typ == TypUlohyEnum.Kniha) ? Cestina.CisloEnum.Jednotne : Cestina.CisloEnum.Jednotne))?.ToFirstUpper();
 
             // In this project mode, fixed captions replace the declined forms for three document
             // types.

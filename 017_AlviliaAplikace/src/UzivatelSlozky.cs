@@ -38,6 +38,23 @@ namespace Alvilia.Aplikace
         }
         private Uzivatel _Uzivatel;
 
+        /// <summary>
+        /// At most one owner per file or folder; the owner always may edit.
+        /// </summary>
+        [AXBindable("Majitel")]
+        public bool JeMajitel
+        {
+            get { return GetMemberValue<bool>(nameof(JeMajitel)); }
+            set { SetMemberValue<bool>(value, nameof(JeMajitel)); }
+        }
+
+        [AXBindable("Právo editace")]
+        public bool PravoEditace
+        {
+            get { return GetMemberValue<bool>(nameof(PravoEditace)); }
+            set { SetMemberValue<bool>(value, nameof(PravoEditace)); }
+        }
+
         [AXBindable("Přečíst?")]
         public bool PozadovatPrecteni
         {

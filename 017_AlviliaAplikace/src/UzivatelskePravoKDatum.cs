@@ -17,7 +17,7 @@ namespace Alvilia.Aplikace
             base.AfterConstruction();
 
             // New rights start with full rights; a caller must narrow them explicitly.
-            Prava = Constants.AX_FULLRIGHTS;
+            Prava = RightEnum.All;
         }
 
         private RadaDokladu _Rada;

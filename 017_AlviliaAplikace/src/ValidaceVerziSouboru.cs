@@ -35,7 +35,7 @@ namespace Alvilia.Aplikace
             get
             {
                 var vlastnosti = base.PropertiesToValidate;
-                vlastnosti.AddRange(nameof(VerzeSouboru.Soubor));
+                vlastnosti.Add(nameof(VerzeSouboru.Soubor));
                 return vlastnosti;
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DevExpress.Xpo;
+using DevExpress.Xpo.Metadata;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Torravio.Framework;

@@ -252,7 +252,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         public async Task<string> Stahnout(string doAdresare)
         {
-            var soubor = await Implementace.StahniDokument(this);
+            var soubor = await DokumentyHelperCore.Implementace.StahniDokument(this);
             if (soubor != null)
             {
                 // Nazev is evaluated from the alias here, so a version that is not current lands
@@ -271,7 +271,7 @@ namespace Alvilia.Aplikace
 		/// </summary>
 		public async Task<Stream> Stahnout()
 		{
-			return await Implementace.StahniDokument(this).ConfigureAwait(false);
+			return await DokumentyHelperCore.Implementace.StahniDokument(this).ConfigureAwait(false);
 		}
 
 		public override DatovyObjekt DejNadrizenyObjekt()

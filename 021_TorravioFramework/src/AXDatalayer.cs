@@ -33,6 +33,17 @@ public class AXDatalayer : ThreadSafeDataLayer
     /// <summary>Tables cached for every layer, besides those the environment caches.</summary>
     public static ICollection<string> TablesToBeCached => tablesToBeCached;
 
+    /// <summary>Results the data API prefetched for this layer, by the key it gave each statement.</summary>
+    public Dictionary<string, SelectStatementResult> PrefetchedResults { get; } = new Dictionary<string, SelectStatementResult>();
+
+    /// <summary>Keeps the prefetched results; a later result under the same key replaces the earlier one.</summary>
+    public void AddSelectResults(PrefetchedData data)
+    {
+        lock (PrefetchedResults)
+            foreach (var item in data.Data)
+                PrefetchedResults[item.Key] = item.Value;
+    }
+
     public static bool IsTableToBeCachedStatic(string tableName)
     {
         return tableName != null && tablesToBeCached.Contains(tableName);

@@ -47,6 +47,13 @@ public static class AXExtensionsCore
         return dot < 0 ? null : path.Substring(0, dot);
     }
 
+    /// <summary>"A.B.C" gives "C"; a path of one member gives itself.</summary>
+    public static string GetLastPathMember(this string path)
+    {
+        if (path == null) return null;
+        return path.Substring(path.LastIndexOf('.') + 1);
+    }
+
     /// <summary>Whether the object's class (its XPO class info, a view's columns, or its .NET type) has the member path.</summary>
     public static bool ContainsPropery(this object obj, string path)
     {
@@ -195,6 +202,23 @@ public static class AXExtensionsCore
         return text == null || text.Length <= startIndex ? string.Empty : text.Substring(startIndex);
     }
 
+    /// <summary>
+    /// The version as one number that sorts like the version: 16 bits for each of major, minor, build and
+    /// revision (a missing part counts as 0).
+    /// </summary>
+    public static ulong ToInt(this Version version)
+    {
+        if (version == null) return 0;
+        ulong Cast(int part) => part < 0 ? 0UL : (ulong)(part & 0xFFFF);
+        return Cast(version.Major) << 48 | Cast(version.Minor) << 32 | Cast(version.Build) << 16 | Cast(version.Revision);
+    }
+
+    /// <summary>Logs the exception through the supervisor.</summary>
+    public static void LogException(this Exception ex)
+    {
+        SupervisorCore.LogException(ex);
+    }
+
     /// <summary>The text without diacritics ("Žluťoučký kůň" gives "Zlutoucky kun").</summary>
     public static string RemoveDiacritics(this string text)
     {
@@ -235,7 +259,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
-    public static string Trim(string text, int length)
+    public static string Trim(this string text, int length)
     {
         return text == null || text.Length <= length ? text : text.Substring(0, length);
     }

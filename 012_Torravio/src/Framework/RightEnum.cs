@@ -84,6 +84,7 @@ namespace Torravio.Framework
         Erase = Delete,
         Vymazání = Delete,
         SmazaniobjektuNapi = Delete,
+        ZM = Delete,
         ReadWrite = Read | Edit,
         ReadAndRemove = Read | Delete,
         WritePlusRemove = Edit | Delete,
