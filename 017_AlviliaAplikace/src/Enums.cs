@@ -514,7 +514,10 @@ namespace Alvilia.Aplikace
         Nextis = 23,
         Dotykacka = 24,
         GoogleFeed = 25,
-        DunlopEuro = 26,
+        Velnolio = 26,
+        Norbero = 27,
+        Galmeria = 28,
+        DunlopEuro = 29,
     }
 
     public enum FormaPredaniEnum

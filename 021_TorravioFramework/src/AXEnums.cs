@@ -165,7 +165,6 @@ public enum IAXObjectChangedReasonEnum
     BindingCommitBegin = Validation,
     BeforeSaving = Validation,
     ObjectBeforeSave = Validation,
-    CollectionChanged = PropertyChanged,
     AfterPropertiesChanged = PropertyChanged,
     UndeleteChanged = PropertyChanged,
     OtviratSetNew = Created,
