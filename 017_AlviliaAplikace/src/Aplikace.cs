@@ -113,7 +113,8 @@ namespace Alvilia.Aplikace
     public enum ZpusobPorizeniFDEnum
     {
         Zápis_DPH = 0,
-        Zápis_řádků = 1
+        Zápis_řádků = 1,
+        Vypocitano = 2
     }
 
     public enum ZpusobPrepoctuJednotky

@@ -202,11 +202,11 @@ namespace Alvilia.Aplikace
         PocatecniZustatekUcetniKc=0;
       }
 
-      if (this.Rada is not null && this.Datum > DateTime.MinValue)
+      if (this.Rada != null && this.Datum > DateTime.MinValue)
       {
         // Operational opening balance over all earlier rows of the series; split children are
         // excluded so split amounts are not counted twice.
-        this.PocatecniZustatekOperativni= Session.Query<RadekBankovnihoDokladu>().Where(x=>x.Doklad.Rada is not null && x.Doklad.Rada.Oid==this.Rada.Oid && x.Datum<this.Datum && x.RozpisParent==null).Sum(x=>x.Strana==StranaBankovniTransakceEnum.Příjem?x.Castka:-x.Castka);  
+        this.PocatecniZustatekOperativni= Session.Query<RadekBankovnihoDokladu>().Where(x=>x.Doklad.Rada != null && x.Doklad.Rada.Oid==this.Rada.Oid && x.Datum<this.Datum && x.RozpisParent==null).Sum(x=>x.Strana==StranaBankovniTransakceEnum.Příjem?x.Castka:-x.Castka);  
       }
       else
       {

@@ -284,7 +284,7 @@ namespace Alvilia.Aplikace
             // The sales-reporting totals are built only when reporting is switched on and the
             // series has a profile. In that case the method returns before the Slovak flag below
             // is evaluated.
-            if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Nepoužívat)
+            if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence)
             {
                 if (Rada?.ProfilEET != null)
                 {

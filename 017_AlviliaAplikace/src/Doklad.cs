@@ -1940,7 +1940,7 @@ namespace Alvilia.Aplikace
                 bool playground = true;
                 // Only the official EET mode uses the certificate from settings. Every other mode
                 // signs with the test certificate and marks the receipt as playground.
-                if (SupervisorKlasikCore.Nastaveni.DruhEET == DruhEETEnum.Oficiální)
+                if (SupervisorKlasikCore.Nastaveni.DruhEET == DruhEETEnum.Ostrý_provoz)
                 {
                     cisloCerifikatu = SupervisorKlasikCore.Nastaveni.CisloCerifikatuEET?.Trim();
                     playground = false;

@@ -1597,7 +1597,7 @@ namespace Alvilia.Aplikace
 
                 // Posting needs the posting right and the MaSeProvestZuctovani rules. A failure
                 // blocks saving, and the edit flag is cleared only on success.
-                if (Role.RolePrihlasenehouzivatele.MaPravoUctovat && MaSeProvestZuctovani(this.DataSpace, data))
+                if (Role.RolePrihlasenehouzivatele.PravoUctovat && MaSeProvestZuctovani(this.DataSpace, data))
                 {
                     string protokol = "";
                     if (!data.ZuctujDoklad(ref protokol))

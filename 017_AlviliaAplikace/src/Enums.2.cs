@@ -117,7 +117,11 @@ public enum OdpovedNaPozadevekObjektuEnum
     Žádná = 0,
     OK = 1,
     Storno = 2,
-    Přepracovat = 3
+    Přepracovat = 3,
+    Bez_reakce = 4,
+    Dříve_než_požadováno = 5,
+    Přesně_jak_jsme_požadovali = 6,
+    Později_než_požadováno = 7
 }
 
 /// <summary>

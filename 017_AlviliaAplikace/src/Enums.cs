@@ -88,6 +88,7 @@ namespace Alvilia.Aplikace
         Zboží = 1,
         Služba = 2,
         Není_předmětem_DPH = 3,
+        Z_hlediska_CR_default_Osvobozeno = 4,
     }
 
     public enum DS_SmerPohybuProduktuEnum

@@ -747,7 +747,7 @@ namespace Alvilia.Aplikace
             {
                 // A group fits when either the group or the invoice uses "everything the same", or
                 // when both have the same place of supply.
-                if (skupinaDPH.MistoPlneni == MistoPlneniDPHEnum.Vse_stejne || MistoPlneni == MistoPlneniDPHEnum.Vse_stejne || skupinaDPH.MistoPlneni == MistoPlneni)
+                if (skupinaDPH.MistoPlneni == MistoPlneniDPHEnum.Neurceno || MistoPlneni == MistoPlneniDPHEnum.Neurceno || skupinaDPH.MistoPlneni == MistoPlneni)
                 {
                     RadekDPH rados = RadkyDPH.Where(x => x.SkupinaDPH == skupinaDPH && x.DokladZaloha == null).FirstOrDefault();
                     if (rados == null)

@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
                         "Kontrola zúčtování", AXDialogButtons.YesNo, Dotaz: data);
                 }
             }
-            if (data.EditaceZuctovanehoDokladu && Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+            if (data.EditaceZuctovanehoDokladu && Role.RolePrihlasenehouzivatele.PravoUctovat)
             {
                 MaSeProvestZuctovani(prostor, data);
             }

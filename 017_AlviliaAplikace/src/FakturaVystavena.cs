@@ -786,7 +786,7 @@ namespace Alvilia.Aplikace
                             {
                                 decimal danStornoDPH = 0;
 
-                                if (RegistracekDPH != null && RegistracekDPH.VypocetShora == TypVypoctuShora.NaDokladu)
+                                if (RegistracekDPH != null && RegistracekDPH.VypocetShora == VypocetDPHShoraEnum.Koeficient)
                                 {
                                     danStornoDPH = AXMath.Round(radekDPH.ZakladCM * Convert.ToDecimal(AXMath.Round((radekDPH.SkupinaDPH.Sazba / (100 + radekDPH.SkupinaDPH.Sazba)), 4)), 2);
                                 }
@@ -863,7 +863,7 @@ namespace Alvilia.Aplikace
                     // Cash and cash-on-delivery use the currency-specific cash rounding. Other
                     // methods, or a missing currency or method, round to the configured decimal
                     // places.
-                    if (ZpusobUhrady.Typ == TypZpusobuUhradyEnum.Hotově || ZpusobUhrady.JeDobirka)
+                    if (ZpusobUhrady.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Hotově || ZpusobUhrady.JeDobirka)
                     {
                         zaokr = BLFaktury.ZaokrouhliCastkuHotove(castkaBezZaokrouhleni, Mena.Kod);
                     }

@@ -68,7 +68,7 @@ namespace Alvilia.Aplikace
 
                 UpozornitNaNeuplneZuctovani(prostor, data);
             }
-            if ((data.EditaceZuctovanehoDokladu) && (Role.RolePrihlasenehouzivatele.MaPravoUctovat))
+            if ((data.EditaceZuctovanehoDokladu) && (Role.RolePrihlasenehouzivatele.PravoUctovat))
             {
                 MaSeProvestZuctovani(prostor, data);
             }
@@ -1121,6 +1121,42 @@ namespace Alvilia.Aplikace
 
         public virtual bool NactiPohybyZeZakazek(FakturaVystavena faktura, IEnumerable<int> KliceZakazekKNacteni, ref string chyba, string varianta=null)
         {
+            return true;
+        }
+
+        /// <summary>
+        /// One invoice row per work movement that is not invoiced yet: its product, text, billed
+        /// hours (or hours), revenue price and amount; the movement is then linked to the row.
+        /// </summary>
+        public virtual bool NactiPohybyZVykazuPrace(FakturaVystavena faktura, IEnumerable<int> klicePohybuPraci, ref string chyba, string varianta = null)
+        {
+            if (faktura.DatovyProstor.ReadOnly)
+            {
+                chyba = "Faktura není ve stavu editace";
+                return false;
+            }
+            var klice = klicePohybuPraci?.ToList() ?? new List<int>();
+            var pohyby = faktura.Session.Query<PohybPrace>().Where(x => klice.Contains(x.Oid)).ToList();
+            faktura.Radky.SuspendChangedEvents();
+            foreach (PohybPrace pohyb in pohyby.Where(x => x.RadekFaktury == null).OrderBy(x => x.Datum))
+            {
+                RadekFakturyVystavene radek = new RadekFakturyVystavene(faktura.Session);
+                faktura.Radky.Add(radek);
+                radek.Produkt = pohyb.TypPrace?.Produkt;
+                radek.Text = string.IsNullOrWhiteSpace(pohyb.FakturacniText) ? pohyb.Text : pohyb.FakturacniText;
+                radek.DataRules.SuspendValidations();
+                radek.Mnozstvi = pohyb.FakturacniHodiny ?? pohyb.Hodin;
+                radek.SkupinaDPH = pohyb.SkupinaDPH;
+                radek.Cena = pohyb.CenaVynos;
+                radek.Castka = pohyb.CastkaVynos;
+                radek.DataRules.ResumeValidations();
+                radek.Stredisko = pohyb.Stredisko;
+                radek.Zakazka = pohyb.Zakazka;
+                radek.Stroj = pohyb.Stroj;
+                pohyb.RadekFaktury = radek;
+            }
+            faktura.Radky.ResumeChangedEvents();
+            faktura.PrepoctiDoklad();
             return true;
         }
 

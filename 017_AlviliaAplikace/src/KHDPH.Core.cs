@@ -87,7 +87,7 @@ public partial class KontrolniHlaseniDPH : DatovyObjekt
                 new System.Xml.Linq.XAttribute("id_dats", fu.IDDatoveSchranky ?? "")]);
         // Legal persons are identified by trade name; every other subject type is exported as a
         // natural person with surname and first name.
-        if (fu.TypSubjektu == TypSubjektuEnum.PO)
+        if (fu.TypSubjektu == TypDanovehoSubjektuEnum.Právnická_osoba)
             p.Add([new System.Xml.Linq.XAttribute("typ_ds", "P"),
                 new System.Xml.Linq.XAttribute("zkrobchjm", fu.ObchodniJmenoPlatce ?? "")]);
         else

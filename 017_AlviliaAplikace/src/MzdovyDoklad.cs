@@ -350,7 +350,7 @@ namespace Alvilia.Aplikace
         {
             // The days-level accumulation setting chooses the per-day variant of loading from work
             // orders.
-            if (SupervisorKlasikCore.Nastaveni.KumulaceMDdleVP == UrovenKumulaceMDdleVPEnum.PadleDnu)
+            if (SupervisorKlasikCore.Nastaveni.KumulaceMDdleVP == UrovenKumulaceMDdleVPEnum.Po_dnech)
                 this.DejValidace<MzdovyDokladValidace>()?.NactiZakladniMzduPodleVPPoDnech(this, zamestnanec, ref chyba);
             else
                 this.DejValidace<MzdovyDokladValidace>()?.NactiZakladniMzduPodleVP(this, zamestnanec, ref chyba);
@@ -421,7 +421,7 @@ namespace Alvilia.Aplikace
             // The collection is cleared and refilled, so observers see one reset rather than many
             // edits.
             SumarDruhuMzdy.Clear();
-            SumarDruhuMzdy.AddRange(l.ToArray());
+            foreach (var c in l) SumarDruhuMzdy.Add(c);
         }
 
         public bool ZuctujMzdoveSlozky(ref string chyby)

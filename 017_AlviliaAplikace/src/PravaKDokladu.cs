@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace
                     // rights but only warn one who has them.
                     if (doklad.Datum <= UzaverkaZasob.BlokacePoDatum)
                     {
-                        if (Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                        if (Role.RolePrihlasenehouzivatele.PravoUctovat)
                             sb.AppendLine("Období zásob již uzavřeno (upozornění)");
                         else
                             return new ActionResult(false, "Období zásob již uzavřeno");
@@ -85,7 +85,7 @@ namespace Alvilia.Aplikace
                     {
                         if (zmena.Datum <= UzaverkaMajetku.UzavrenoPoDen)
                         {
-                            if (Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                            if (Role.RolePrihlasenehouzivatele.PravoUctovat)
                                 sb.AppendLine("Období majetku již uzavřeno (upozornění)");
                             else
                                 return new ActionResult(false, "Období majetku již uzavřeno");
@@ -103,7 +103,7 @@ namespace Alvilia.Aplikace
                         // 12/2023.
                         if (uzaverka.Uzavreno || uzaverka.Rok > pozadavek.Rok || (uzaverka.Rok == pozadavek.Rok && uzaverka.Mesic > pozadavek.Mesic))
                         {
-                            if (Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                            if (Role.RolePrihlasenehouzivatele.PravoUctovat)
                                 sb.AppendLine("Období mezd již uzavřeno (upozornění)");
                             else
                                 return new ActionResult(false, "Pořízení mezd uzavřeno");
@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace
                 {
                     // A posted issued invoice may also be edited when the setting allows it, even
                     // without posting rights; a closed accounting month still refuses.
-                    if (Role.RolePrihlasenehouzivatele.MaPravoUctovat || (data is FakturaVystavena && SupervisorKlasikCore.Nastaveni.PovolitOpravuZuctovaneFV))
+                    if (Role.RolePrihlasenehouzivatele.PravoUctovat || (data is FakturaVystavena && SupervisorKlasikCore.Nastaveni.PovolitOpravuZuctovaneFV))
                     {
                         if (doklad.JeUzavrenUcetniMesic)
                         {
@@ -149,7 +149,7 @@ namespace Alvilia.Aplikace
 
                 if (doklad.DatumExportu != null)
                 {
-                    if (Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                    if (Role.RolePrihlasenehouzivatele.PravoUctovat)
                         sb.AppendLine("Doklad již vyexportován");
                     else
                         return new ActionResult(false, "Doklad již vyexportován");

@@ -801,7 +801,7 @@ namespace Alvilia.Aplikace {
             vetaD.Add(new XAttribute("dapdph_forma", formaPriznani));
             // Obdobi goes out as the month for monthly payers and as the quarter for any other
             // period type.
-            if (TypObdobi==TypObdobíDHEnum.Mesic) {
+            if (TypObdobi==TypObdobíDHEnum.Měsíční) {
                 vetaD.Add(new XAttribute("mesic", Obdobi));
             } else {
                 vetaD.Add(new XAttribute("ctvrt", Obdobi));
@@ -837,7 +837,7 @@ namespace Alvilia.Aplikace {
             vetaP.Add(new XAttribute("stat", hlavicka.Stat ?? ""));
             // Organisations send a business name. Any other subject type is sent as a person with
             // first name and surname.
-            if (hlavicka.TypSubjektu == TypSubjektuEnum.Organizace) {
+            if (hlavicka.TypSubjektu == TypDanovehoSubjektuEnum.Právnická_osoba) {
                 vetaP.Add(new XAttribute("typ_ds", "P"));
                 vetaP.Add(new XAttribute("zkrobchjm", hlavicka.ObchodniJmenoPlatce ?? ""));
             } else {

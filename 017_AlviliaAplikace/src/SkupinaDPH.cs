@@ -199,7 +199,7 @@ namespace Alvilia.Aplikace
 			if (datum.Year < 2000)
 				datum = DateTime.Today;
 
-			if (mistoPlneni == MistoPlneniDPHEnum.Tuzemsko || mistoPlneni == MistoPlneniDPHEnum.Není_určeno)
+			if (mistoPlneni == MistoPlneniDPHEnum.Tuzemsko || mistoPlneni == MistoPlneniDPHEnum.Neurceno)
 			{
 				DruhSazbyDPHEnum druhSazbyZJS = produkt.DruhSazbyDPH;
 
@@ -210,13 +210,13 @@ namespace Alvilia.Aplikace
 				}
 
 				return skupinyDPH.Where(x =>
-					x.NabizetProNakup && x.DruhSazby == druhSazbyZJS && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Není_určeno) &&
+					x.NabizetProNakup && x.DruhSazby == druhSazbyZJS && (x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) &&
 										  x.PlatnaOd <= datum && x.PlatnaDo >= datum).OrderByDescending(x => x.PlatnaOd).FirstOrDefault();
 			}
 			else
 			{
 				return skupinyDPH.Where(x =>
-					x.NabizetProNakup && x.DruhSazby == DruhSazbyDPHEnum.Osvobozeno && (x.MistoPlneni == mistoPlneni || x.MistoPlneni == MistoPlneniDPHEnum.Není_určeno) &&
+					x.NabizetProNakup && x.DruhSazby == DruhSazbyDPHEnum.Osvobozeno && (x.MistoPlneni == mistoPlneni || x.MistoPlneni == MistoPlneniDPHEnum.Neurceno) &&
 										  x.PlatnaOd <= datum && x.PlatnaDo >= datum).OrderByDescending(x => x.PlatnaOd).FirstOrDefault();
 			}
 		}

@@ -337,7 +337,7 @@ namespace Alvilia.Aplikace
                   new XAttribute("c_orient", hu.CisloOrientacni != null ? hu.CisloOrientacni : ""),
                   new XAttribute("psc", hu.PSC != null ? hu.PSC : ""), new XAttribute("naz_obce", hu.Obec != null ? hu.Obec : ""),
                   new XAttribute("dic", cisloDicPlatce));
-                if (hu.TypSubjektu == TypSubjektuEnum.Firma) { svetaRr.Add(new XAttribute("typ_ds", "P"), new XAttribute("zkrobchjm", hu.ObchodniJmenoPlatce != null ? hu.ObchodniJmenoPlatce : "")); }
+                if (hu.TypSubjektu == TypDanovehoSubjektuEnum.Právnická_osoba) { svetaRr.Add(new XAttribute("typ_ds", "P"), new XAttribute("zkrobchjm", hu.ObchodniJmenoPlatce != null ? hu.ObchodniJmenoPlatce : "")); }
                 else { svetaRr.Add(new XAttribute("typ_ds", "F"), new XAttribute("prijmeni", hu.PrijmeniPlatce != null ? hu.PrijmeniPlatce : ""), 
                     new XAttribute("jmeno", hu.JmenoPlatce != null ? hu.JmenoPlatce : "")); }
                 svetaRr.Add(new XAttribute("opr_postaveni", hu.VztahOpravneneOsoby != null ? hu.VztahOpravneneOsoby : ""),

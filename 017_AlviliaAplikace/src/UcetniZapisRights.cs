@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
             get
             {
                 // Users without the posting right can neither see nor edit any posting.
-                if (!Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                if (!Role.RolePrihlasenehouzivatele.PravoUctovat)
                     return RightEnum.Unreadable;
                 else
                     return RightEnum.All;
@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
         {
             RightEnum res = base.GetDataRightEnum(propertyName, data);
 
-            if (!Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+            if (!Role.RolePrihlasenehouzivatele.PravoUctovat)
                 return DefaultRight;
 
             if (data is UcetniZapis)

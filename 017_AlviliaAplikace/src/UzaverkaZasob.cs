@@ -273,7 +273,7 @@ namespace Alvilia.Aplikace
             {
                 // Users with the right to post accounting are held only by the full lock, so they
                 // can still edit a period that is only partly closed.
-                if (Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                if (Role.RolePrihlasenehouzivatele.PravoUctovat)
                 {
                     return UplnaBlokacePoDatum;
                 }
@@ -287,7 +287,7 @@ namespace Alvilia.Aplikace
             {
                 // Per-instance counterpart of BlokacePoDatum: tells whether this closing blocks
                 // the logged-in user, using the same rights rule.
-                if (Role.RolePrihlasenehouzivatele.MaPravoUctovat)
+                if (Role.RolePrihlasenehouzivatele.PravoUctovat)
                 {
                     return this.UzavrenaEditaceKompletne;
                 }

@@ -339,7 +339,7 @@ namespace Alvilia.Aplikace
                         if (this.JsouCenySDPH)
                         {
                             decimal danPostv;
-                            if (this.RegistracekDPH != null && this.RegistracekDPH.VypocetShora==VypocetShoraEnum.Z_Extraktu)
+                            if (this.RegistracekDPH != null && this.RegistracekDPH.VypocetShora==VypocetDPHShoraEnum.Koeficient)
                                 danPostv = (nalezenyradek.ZakladCM * Convert.ToDecimal((nalezenyradek.SkupinaDPH.Sazba / (100 + nalezenyradek.SkupinaDPH.Sazba)).Round(4))).Round(2);
                             else
                                 danPostv = (nalezenyradek.ZakladCM * Convert.ToDecimal((nalezenyradek.SkupinaDPH.Sazba / (100 + nalezenyradek.SkupinaDPH.Sazba)))).Round(2);
