@@ -113,8 +113,7 @@ namespace Alvilia.Aplikace
     public enum ZpusobPorizeniFDEnum
     {
         Zápis_DPH = 0,
-        Zápis_řádků = 1,
-        Vypocitano = 2
+        Zápis_řádků = 1
     }
 
     public enum ZpusobPrepoctuJednotky

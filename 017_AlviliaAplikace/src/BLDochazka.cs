@@ -451,7 +451,7 @@ namespace Alvilia.Aplikace
                     }
                     posledni.DobaSmeny = rozdil;
                     posledni.Nasledujici = zaznam;
-                    if (posledni.TypDochazky.DruhDoby == DruhPracovniDobyEnum.Práce)
+                    if (posledni.TypDochazky.DruhDoby == DruhPracovniDobyEnum.OdpracovanáDoba)
                     {
                         dilcidelka += rozdil;
                     }

@@ -648,7 +648,7 @@ namespace Alvilia.Aplikace
             int letOdpisovaniUzBylo = 0;
             int letOdpisovaniUzBylo2 = 0;
             DateTime datumOd = odRoku.DatumOd;
-            if (karta.ZpusobDanovychOdpisu != ZpusobDanovehoOdpisuMajetkuEnum.Nedaňově)
+            if (karta.ZpusobDanovychOdpisu != ZpusobDanovehoOdpisuMajetkuEnum.Neodepisovat)
             {
                 foreach (var pohyb in karta.Pohyby.Where(x => (x.DruhZmeny?.JeDanovaZmena ?? false) && x.DatumZmeny < datumOd).OrderBy(x => x.DatumZmeny))
                 {
@@ -786,7 +786,7 @@ namespace Alvilia.Aplikace
             decimal odpisyDrive = 0;
             int letOdpisovaniUzBylo = 0;
             DateTime datumOd = odRoku.DatumOd;
-            if (karta.ZpusobUcetnichOdpisu != ZpusobUcetnihoOdpisuMajetkuEnum.Nijak)
+            if (karta.ZpusobUcetnichOdpisu != ZpusobUcetnihoOdpisuMajetkuEnum.Neodepisovat)
             {
                 foreach (var pohyb in karta.Pohyby.Where(x => (x.DruhZmeny?.JeUcetniZmena ?? false) && x.DatumZmeny < datumOd).OrderBy(x => x.DatumZmeny))
                 {

@@ -397,7 +397,7 @@ namespace Alvilia.Aplikace
                 // The insurance applies to the standard variant, or to small-scope work and
                 // agreements over their limit. Before 2025 the agreement limit is a strict 10 000;
                 // from 2025 it is MP.LimitNemPojDPP, inclusive.
-                if (ZM.VariantaSP == VariantaSocialnihoPojisteniEnum.Standardní
+                if (ZM.VariantaSP == VariantaSocialnihoPojisteniEnum.Nemocenské_a_důchodové
                     || (ZM.VariantaSP == VariantaSocialnihoPojisteniEnum.Při_zam_malého_rozsahu_nad_limit && ZakladSP >= MP.LimitNemPoj)
                     || (rok < 2025 && ZM.VariantaSP == VariantaSocialnihoPojisteniEnum.Při_DPP_nad_limit && ZakladSP > 10000)
                     || (rok >= 2025 && ZM.VariantaSP == VariantaSocialnihoPojisteniEnum.Při_DPP_nad_limit && ZakladSP >= MP.LimitNemPojDPP))
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace
             {
                 // The health variant check uses ZakladSP, not ZakladZP, with the same limits as
                 // social insurance.
-                if (ZM.VariantaZP == VariantaZdravotnihoPojisteniEnum.Standardní
+                if (ZM.VariantaZP == VariantaZdravotnihoPojisteniEnum.Ze_všech_zdanitelných_příjmů
                     || (ZM.VariantaZP == VariantaZdravotnihoPojisteniEnum.Při_zam_malého_rozsahu_nad_limit && ZakladSP >= MP.LimitNemPoj)
                     || (rok < 2025 && ZM.VariantaZP == VariantaZdravotnihoPojisteniEnum.Při_DPP_nad_limit && ZakladSP > 10000)
                     || (rok >= 2025 && ZM.VariantaZP == VariantaZdravotnihoPojisteniEnum.Při_DPP_nad_limit && ZakladSP >= MP.LimitNemPojDPP))
@@ -556,7 +556,7 @@ namespace Alvilia.Aplikace
                     decimal DoplatekZPzamestnanec = 0;
                     decimal DoplatekZPzMinimalni = 0;                    // Doplatek ZP do minimální mzdy firma
 
-                    if (!ZM.PlatceZPstat && ZM.ZPdoMinimalniMzdyKdo != VariantaDoplatkuZPdoMinimalniMzdyEnum.Neplatí)
+                    if (!ZM.PlatceZPstat && ZM.ZPdoMinimalniMzdyKdo != VariantaDoplatkuZPdoMinimalniMzdyEnum.Nedoplácí_se)
                     {
                         // The minimum wage is scaled to the days in employment. For example, 10 of
                         // 30 days off gives 2/3 of MP.MinimalniMzda, rounded up.
@@ -926,7 +926,7 @@ namespace Alvilia.Aplikace
                 }
                 else
                 {
-                    if (srazka.TypVypoctu == VypocetSrazkyZeMzdyEnum.Nezadáno)
+                    if (srazka.TypVypoctu == VypocetSrazkyZeMzdyEnum.Dle_druhu_mzdy)
                     {
                         if (srazka.MesicniSrazka > 0)
                         {

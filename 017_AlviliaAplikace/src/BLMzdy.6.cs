@@ -459,7 +459,7 @@ namespace Alvilia.Aplikace {
                         // Taken hours count every leave type. Paid-out hours are only those of
                         // Cerpani_propl.
                         CerpaneHodiny = zs.Sum(x => x.DruhMzdy.CerpaniDovolene != CerpaniDovoleneEnum.Není_dovolená ? x.Hodiny : 0),
-                        ProplaceneHodiny = zs.Sum(x => x.DruhMzdy.CerpaniDovolene == CerpaniDovoleneEnum.Cerpani_propl ? x.Hodiny : 0),
+                        ProplaceneHodiny = zs.Sum(x => x.DruhMzdy.CerpaniDovolene == CerpaniDovoleneEnum.Proplacená_dovolená ? x.Hodiny : 0),
                     };
                 
                 var DejDni = DennikRady.ToList().FirstOrDefault();

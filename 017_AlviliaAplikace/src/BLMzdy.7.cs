@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
                     // The history is taken up to the previous month (mesic-1); the current month
                     // is supplied through ud so it is counted from the slips of this document
                     // rather than from stored data.
-                    var dov = DejDovolenou(z, rok, mesic-1, null, mesicniUdaj: ud);
+                    var dov = DejDovolenou(z, rok, mesic-1, null, MesicOdchodu: ud);
                     // Balance = entitlement to date + carried-over leave - sickness cut - leave
                     // already taken - leave taken this month - unexcused hours this month; all
                     // terms are in hours.

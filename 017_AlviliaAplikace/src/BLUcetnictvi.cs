@@ -41,7 +41,7 @@ namespace Alvilia.Aplikace
                                     {
                                         if (pSaldo.Strana == StranaPohybuSaldokonta.Oni)
                                             znaminko = -1;
-                                        if (pSaldoPol.Druh == DruhPolozkySaldaEnum.Pohledávka || pSaldoPol.Druh == DruhPolozkySaldaEnum.Pohledávka_z_prodejek || pSaldoPol.Druh == DruhPolozkySaldaEnum.Jiná_pohledávka || pSaldoPol.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
+                                        if (pSaldoPol.Druh == DruhPolozkySaldaEnum.Pohledávka_z_fakturace || pSaldoPol.Druh == DruhPolozkySaldaEnum.Pohledávka_z_prodejek || pSaldoPol.Druh == DruhPolozkySaldaEnum.Jiná_pohledávka || pSaldoPol.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                                             coMDaniMD = -1;
                                     }
                                 // Only bank and cash payments flip signs. The sign turns negative

@@ -207,6 +207,19 @@ namespace Alvilia.Aplikace
             }
         }
 
+        /// <summary>
+        /// Sets the bank by the account's bank code, and takes the bank's BIC when the account has none.
+        /// </summary>
+        public void AktualizujBankou()
+        {
+            if (string.IsNullOrWhiteSpace(KodBanky)) return;
+            var kod = KodBanky.Trim();
+            var banka = Session.Query<Banka>().FirstOrDefault(x => x.Kod == kod);
+            if (banka == null) return;
+            Banka = banka;
+            if (string.IsNullOrWhiteSpace(BIC)) BIC = banka.BIC;
+        }
+
         string _IBAN;
         /// <summary>
         /// IBAN

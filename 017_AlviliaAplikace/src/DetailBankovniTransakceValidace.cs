@@ -197,7 +197,7 @@ namespace Alvilia.Aplikace
                                 // settles a credit note on a payable. Any other kind leaves the
                                 // movement linked but with its kind, date and side unset.
                                 if (!data.PolozkaSalda.JeDobropis &&
-                                (data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Nezadán ||
+                                (data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Pohledávka_z_fakturace ||
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Pohledávka_z_prodejek ||
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Jiná_pohledávka ||
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Prijatá_záloha ||
@@ -234,7 +234,7 @@ namespace Alvilia.Aplikace
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Poskytnuta_záloha ||
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Závazek_z_mezd) ||
                                 data.PolozkaSalda.JeDobropis &&
-                                (data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Nezadán ||
+                                (data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Pohledávka_z_fakturace ||
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Pohledávka_z_prodejek ||
                                  data.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Jiná_pohledávka))
                                 {

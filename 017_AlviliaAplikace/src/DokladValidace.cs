@@ -67,6 +67,18 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// A failed save of the document's space is logged; repairs of stock-card conflicts are
+        /// left to the reservation context, so the save is not retried from here.
+        /// </summary>
+        protected void dataSpace_SavingExceptionOccured(object sender, SavingExceptionArgs e)
+        {
+            if (e?.Exception != null)
+            {
+                LogException(e.Exception, LogSeverityEnum.High);
+            }
+        }
+
+        /// <summary>
         /// Returns an error text that blocks saving, or null. A check that passes but still
         /// produces a message only shows a warning and lets the save go on. With no reservation
         /// context for the session, nothing is checked.

@@ -979,7 +979,14 @@ public enum TypSrazkyZeMzdyEnum
     Nepřednostní = 3,
     Převod_výplaty = 4,
     Odbory = 5,
-    Důchodové_podnik = 9
+    Všeobecne = 6,
+    Obchodní = 7,
+    Místní_poplatek = 8,
+    Důchodové_podnik = 9,
+    Spotřebitelský_úvěr = 10,
+    Odborový_manažerský_poplatek = 11,
+    Místní_úřad = 12,
+    Jiný_dlužník = 13
 }
 
 public enum TypUcetnihoMesiceEnum

@@ -506,7 +506,7 @@ namespace Alvilia.Aplikace
             CastkaZaokrouhleni = 0;
             // For computed invoices the line amounts must add up to the base. The whole difference
             // goes onto the first line, and an empty line is created when there are none.
-            if (ZpusobPorizeni == ZpusobPorizeniFDEnum.Vypocitano)
+            if (ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH)
             {
                 var radek = Radky.FirstOrDefault();
                 if(radek == null)

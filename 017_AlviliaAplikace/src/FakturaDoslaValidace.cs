@@ -41,12 +41,12 @@ namespace Alvilia.Aplikace
             if (data.DUZP.Date > data.DatumVystaveni.Date)
             {
                 ProtokolDotazuDokladu.Zobrazit(prostor, $"DUZP je vyšší než datum vystavení faktury.{Environment.NewLine}Uložit?",
-                        "Kontrola DUZP", AXDialogButtons.YesNo,Dotaz: data);
+                        "Kontrola DUZP", AXDialogButtons.YesNo, doklad: data);
             }
             if (data.DUZP.Date > data.DatumPorizeni.Date)
             {
                 ProtokolDotazuDokladu.Zobrazit(prostor, $"DUZP je vyšší než datum doručení faktury.{Environment.NewLine}Uložit?",
-                        "Kontrola DUZP", AXDialogButtons.YesNo,Dotaz: data);
+                        "Kontrola DUZP", AXDialogButtons.YesNo, doklad: data);
             }
             if (data.JeUcetniDoklad && data.UcetniZapisy.Count > 0 && data.UcetZavazku != null)
             {
@@ -56,7 +56,7 @@ namespace Alvilia.Aplikace
                 if (data.CastkaPredpisNarMena != data.UcetniZapisy.Where(x => x.Ucet == data.UcetZavazku).Sum(x => x.CastkaDAL))
                 {
                     ProtokolDotazuDokladu.Zobrazit(prostor, $"Nekompletně zúčtovaná faktura.{Environment.NewLine}Uložit?",
-                        "Kontrola zúčtování", AXDialogButtons.YesNo, Dotaz: data);
+                        "Kontrola zúčtování", AXDialogButtons.YesNo, doklad: data);
                 }
             }
             if (data.EditaceZuctovanehoDokladu && Role.RolePrihlasenehouzivatele.PravoUctovat)
@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
                     // VAT row templates are filled again only when the invoice itself is the
                     // leading data type of an editable space and was entered the normal way, so
                     // imports and other origins keep their rows.
-                    if (data.DatovyProstor.UrcujiciTypDatLogiky == typeof(FakturaDosla) && !DataSpace.ReadOnly && data.ZpusobPorizeni == ZpusobPorizeniDokladu.Normalni)
+                    if (data.DatovyProstor.UrcujiciTypDatLogiky == typeof(FakturaDosla) && !DataSpace.ReadOnly && data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH)
                     {
                         if (data.Schvaleno || data.RozpisDPH)
                         {
@@ -146,7 +146,7 @@ namespace Alvilia.Aplikace
                 data.Radky.CollectionChanged += Radky_CollectionChanged;
             }
 
-            if (e.Reason == (IAXObjectChangedReasonEnum)AXObjectChangedReason.PropertyChanged && !data.IsDeleted)
+            if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged && !data.IsDeleted)
             {
                 if (e.PropertyName == "Popis")
                 {
@@ -223,7 +223,7 @@ namespace Alvilia.Aplikace
 
                     if (data.Subjekt?.Firma?.NespolehlivyPlatceDPH ?? false)
                     {
-                        ProtokolDotazuDokladu.Zobrazit(DataSpace, "Nespolehlivý plátce", "", AXDialogButtons.Ok, Dotaz: data);
+                        ProtokolDotazuDokladu.Zobrazit(DataSpace, "Nespolehlivý plátce", "", AXDialogButtons.Ok, doklad: data);
                     }
                 }
 
@@ -231,7 +231,7 @@ namespace Alvilia.Aplikace
                 {
                     if (data.Schvaleno || data.RozpisDPH)
                     {
-                        if (data.ZpusobPorizeni == ZpusobPorizeniDokladu.Normalni)
+                        if (data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH)
                         {
                             data.DoplnSablonuRadkuDPH();
                             data.nastavMesicDPH();
@@ -247,7 +247,7 @@ namespace Alvilia.Aplikace
 
                     if (data.Schvaleno)
                     {
-                        if (data.ZpusobPorizeni == ZpusobPorizeniDokladu.Normalni)
+                        if (data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH)
                         {
                             data.DoplnSablonuRadkuDPH();
                         }
@@ -275,7 +275,7 @@ namespace Alvilia.Aplikace
                 {
                     if (data.RozpisDPH && !data.Schvaleno)
                     {
-                        if (data.ZpusobPorizeni == ZpusobPorizeniDokladu.Normalni)
+                        if (data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH)
                         {
                             data.DoplnSablonuRadkuDPH();
                         }
@@ -316,13 +316,13 @@ namespace Alvilia.Aplikace
                         if (PocetDuplicitnichVs(data) > 0)
                         {
                             if (ProtokolDotazuDokladu.Zobrazit(DataSpace, $"Zadán duplicitní VS číslo {data.VariabilniSymbol} u stejné firmy{Environment.NewLine}Je to správně?", 
-                                "Dotaz", AXDialogButtons.YesNo, AXDialogIcons.Question, Dotaz: data) != AXDialogResultEnum.Yes)
+                                "Dotaz", AXDialogButtons.YesNo, AXDialogIcons.Question, doklad: data) != AXDialogResultEnum.Yes)
                             {
                                 // Remembering the refused symbol lets object validation block the
                                 // save later, because a property-change handler cannot set an
                                 // error itself.
                                 data.NepovolenyVS = data.VariabilniSymbol;
-                                ProtokolDotazuDokladu.Zobrazit(DataSpace, "Duplicitní VS číslo " + data.VariabilniSymbol, "", AXDialogButtons.Ok, Dotaz: data);
+                                ProtokolDotazuDokladu.Zobrazit(DataSpace, "Duplicitní VS číslo " + data.VariabilniSymbol, "", AXDialogButtons.Ok, doklad: data);
                             }
                             else
                             {
@@ -383,7 +383,7 @@ namespace Alvilia.Aplikace
                 }
             }
 
-            if (e.Reason == (IAXObjectChangedReasonEnum)AXObjectChangedReason.ValidateObject && !data.IsDeleted)
+            if (e.Reason == IAXObjectChangedReasonEnum.ValidateObject && !data.IsDeleted)
             {
                 if (e.PropertyName == null)
                 {
@@ -409,7 +409,7 @@ namespace Alvilia.Aplikace
                         if (data.NepovolenyVS == data.VariabilniSymbol)
                         {
                             if (ProtokolDotazuDokladu.Zobrazit(DataSpace, $"Zadán duplicitní VS číslo {data.VariabilniSymbol} u stejné firmy{Environment.NewLine}Je to správně?", 
-                                "Dotaz", AXDialogButtons.YesNo, AXDialogIcons.Question, Dotaz: data) != AXDialogResultEnum.Yes)
+                                "Dotaz", AXDialogButtons.YesNo, AXDialogIcons.Question, doklad: data) != AXDialogResultEnum.Yes)
                             {
                                 data.NepovolenyVS = data.VariabilniSymbol;
                                 e.Error = "Duplicitní VS číslo " + data.VariabilniSymbol;
@@ -502,7 +502,7 @@ namespace Alvilia.Aplikace
                             $"DUZP je vyšší než datum vystavení faktury.{Environment.NewLine}Uložit?",
                             "Kontrola DUZP",
                             AXDialogButtons.YesNo,
-                            Dotaz: data) == AXDialogResultEnum.No)
+                            doklad: data) == AXDialogResultEnum.No)
                         {
                             e.Error = "Chybné datum DUZP";
                         }
@@ -515,7 +515,7 @@ namespace Alvilia.Aplikace
                             $"DUZP je vyšší než datum doručení faktury.{Environment.NewLine}Uložit?",
                             "Kontrola DUZP",
                             AXDialogButtons.YesNo,
-                            Dotaz: data) == AXDialogResultEnum.No)
+                            doklad: data) == AXDialogResultEnum.No)
                         {
                             e.Error = "Chybné datum DUZP";
                         }
@@ -531,7 +531,7 @@ namespace Alvilia.Aplikace
                                 $"Nekompletně zúčtovaná faktura.{Environment.NewLine}Uložit?",
                                 "Kontrola zúčtování",
                                 AXDialogButtons.YesNo,
-                                Dotaz: data) == AXDialogResultEnum.No)
+                                doklad: data) == AXDialogResultEnum.No)
                             {
                                 e.Error = "Chyba při zúčtování";
                             }
@@ -540,7 +540,7 @@ namespace Alvilia.Aplikace
                 }
             }
 
-            if (e.Reason == (IAXObjectChangedReasonEnum)AXObjectChangedReason.ObjectDeleting && data.PohybSaldokonta != null)
+            if (e.Reason == IAXObjectChangedReasonEnum.ObjectDeleting && data.PohybSaldokonta != null)
             {
                 // The ledger item is detached from the document before the movement is deleted, so
                 // the item itself stays.
@@ -1180,7 +1180,7 @@ namespace Alvilia.Aplikace
                 // amount.
                 DateTime datumNa = faktura.Datum.AddDays(-140);
                 f = faktura.Session.Query<FakturaDosla>().
-                Where(y => y.Jmeno == faktura.Jmeno &&
+                Where(y => y.PravniSubjektJmeno == faktura.PravniSubjektJmeno &&
                 y.Datum >= datumNa && y.Datum < datumDo && y.Oid != faktura.Oid &&
                 y.CastkaBezDPH != faktura.CastkaBezDPH).OrderByDescending(y => y.Datum).ThenByDescending(y => y.Oid).FirstOrDefault();
 

@@ -35,9 +35,9 @@ namespace Alvilia.Aplikace
                         propertyName == nameof(dokladData.PolozkaSalda) ||
                         propertyName == nameof(dokladData.PohybSaldokonta) ||
                         propertyName == nameof(dokladData.PohybSaldokonta) + "." + nameof(dokladData.PolozkaSalda) ||
-                        propertyName == nameof(dokladData.PohybSaldokonta) + "." + nameof(dokladData.PolozkaSalda) + "." + nameof(dokladData.DatumSplatnosti) ||
+                        propertyName == nameof(dokladData.PohybSaldokonta) + "." + nameof(dokladData.PolozkaSalda) + "." + nameof(PolozkaSaldokonta.DatumSplatnosti) ||
                         propertyName.StartsWith(nameof(dokladData.SubjektSidlo)) ||
-                        propertyName == nameof(dokladData.SubjektSidlo) + "." + nameof(dokladData.Ulice))
+                        propertyName == nameof(dokladData.SubjektSidlo) + "." + nameof(PostovniAdresa.Ulice))
                         return RightEnum.DataDirectFromDBUpdate;
                 }
                 // This check runs whether or not the month is closed. VAT lines are editable only

@@ -1683,7 +1683,7 @@ namespace Alvilia.Aplikace
                 {
                     // EET applies only when enabled, when the series has a profile, and when the
                     // payment method requires it.
-                    if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Zadne && data.Rada?.ProfilEET != null && data.ZpusobUhrady != null && data.ZpusobUhrady.JePlatbaEET)
+                    if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence && data.Rada?.ProfilEET != null && data.ZpusobUhrady != null && data.ZpusobUhrady.JePlatbaEET)
                     {
                         data.JeTrzbaEET = true;
                     }

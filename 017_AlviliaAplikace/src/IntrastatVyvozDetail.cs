@@ -175,7 +175,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Only these two properties trigger validation when they change.
         /// </summary>
-        public override System.Collections.ObjectModel.Collection<string> PropertiesToValidate => new System.Collections.ObjectModel.Collection<string>() { nameof(IntrastatVyvoz.Obdobi), nameof(IntrastatVyvoz.TypObdobi) };
+        public override System.Collections.ObjectModel.Collection<string> PropertiesToValidate => new System.Collections.ObjectModel.Collection<string>() { nameof(IntrastatVyvoz.KalendarniRok), nameof(IntrastatVyvoz.KalendarniMesic) };
     }
 
 }

@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace
                 {
                     // Only unset or merely-saved methods are upgraded to manual sending. An
                     // explicit method stays as it is.
-                    if (ZpusobOdeslani == JMHZZpusobOdeslaniEnum.Není_uvedeno ||
+                    if (ZpusobOdeslani == JMHZZpusobOdeslaniEnum.Neuvedeno ||
                         ZpusobOdeslani == JMHZZpusobOdeslaniEnum.Pouze_uloženo)
                     {
                         ZpusobOdeslani = JMHZZpusobOdeslaniEnum.Ručně;
@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace
 
                     // Only an unknown or unset state becomes Odesláno. States already reported
                     // back are kept.
-                    if (Stav == JMHZStavHlaseniEnum.Není_uveden ||
+                    if (Stav == JMHZStavHlaseniEnum.Vygenerováno ||
                         Stav == JMHZStavHlaseniEnum.Neznámý_stav)
                     {
                         Stav = JMHZStavHlaseniEnum.Odesláno;

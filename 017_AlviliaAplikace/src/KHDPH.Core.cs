@@ -48,7 +48,7 @@ public partial class KontrolniHlaseniDPH : DatovyObjekt
         hlava.Add(new System.Xml.Linq.XAttribute("khdph_forma", khdph_forma));
         // Any period type other than month is written as a quarter, so Obdobi must hold a quarter
         // number in that case.
-        if (TypObdobi == TypObdobíDHEnum.Měsíc)
+        if (TypObdobi == TypObdobíDHEnum.Měsíční)
             hlava.Add(new System.Xml.Linq.XAttribute("mesic", Obdobi));
         else
             hlava.Add(new System.Xml.Linq.XAttribute("ctvrt", Obdobi));

@@ -508,7 +508,7 @@ namespace Alvilia.Aplikace
             // own.
             bool pkKumulovatMD = false;
 
-            if (SupervisorKlasikCore.Nastaveni.KumulaceMDdleVP == UrovenKumulaceMDdleVPEnum.Kumulovat_MD_podle_počtu_VP)
+            if (SupervisorKlasikCore.Nastaveni.KumulaceMDdleVP == UrovenKumulaceMDdleVPEnum.Za_formular)
             {
                 pkKumulovatMD = true;
             }

@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
                     data.DesMistZaokr = 0;
                     // Codes 213 and 215 round to whole units mathematically; 214 and 216 truncate,
                     // e.g. 1234.7 becomes 1235 or 1234.
-                    data.ZpusobZaokrouhleni = data.DruhMzdy.Kod == "213" || data.DruhMzdy.Kod == "215" ? VariantaZaokrouhlenitCastkyEnum.Zaokrouhlit_matematicky : VariantaZaokrouhlenitCastkyEnum.Zkratit;
+                    data.ZpusobZaokrouhleni = data.DruhMzdy.Kod == "213" || data.DruhMzdy.Kod == "215" ? VariantaZaokrouhlenitCastkyEnum.Aritmetické : VariantaZaokrouhlenitCastkyEnum.Dolu;
                 }
             }
 
@@ -58,9 +58,6 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                // Touching Fields forces the static field metadata to initialise before the
-                // property name is handed out.
-                _ = MzdovyFormularRadek.Fields;
                 return new Collection<string>
                 {
                     nameof(MzdovyFormularRadek.DruhMzdy)

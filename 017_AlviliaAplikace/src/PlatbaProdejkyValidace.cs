@@ -84,7 +84,7 @@ public class PlatbaProdejkyValidace : AXDataRule<PlatbaProdejky>
         // zero payment leaves any existing movement as it is.
         if (doklad.Typ == TypDodacihoListuEnum.Prodejka && data.Castka != 0)
         { 
-          if (druhPlatby.VariantaPohledávky == VariantaPohledavkyZProdejky.Nevytvaret_pohledavku)
+          if (druhPlatby.VariantaPohledávky == VariantaPohledavkyZProdejky.Bez_saldokonta)
           {
             // With Nevytvaret_pohledavku the movement is deleted and the link is cleared, so the
             // payment never points at a deleted movement.
@@ -115,7 +115,7 @@ public class PlatbaProdejkyValidace : AXDataRule<PlatbaProdejky>
 
 			if (salda == null)
             {
-              salda = new PohybSaldokonta(Session);
+              salda = new PohybSaldokonta(data.Session);
             }
 
             salda.Objekt = data.Doklad.GUID;
@@ -129,15 +129,15 @@ public class PlatbaProdejkyValidace : AXDataRule<PlatbaProdejky>
             {
               // An existing item with the same code is reused before a new one is made, which is
               // how sales share a date item.
-              polozka = Session.Query<PolozkaSaldokonta>().Where(x => x.Polozka == polozkaKod).FirstOrDefault();
+              polozka = data.Session.Query<PolozkaSaldokonta>().Where(x => x.Polozka == polozkaKod).FirstOrDefault();
 
               if (polozka == null)
               {
-                polozka = new PolozkaSaldokonta(Session);
+                polozka = new PolozkaSaldokonta(data.Session);
                 polozka.Polozka = polozkaKod;
                 polozka.Druh = DruhPolozkySaldaEnum.Pohledávka_z_prodejek;
                 polozka.VariabilniSymbol = polozkaPopis;
-                polozka.ZpusobUhrady = ZpusobUhrady.DejZpusobUhradyProDruhPlatby(Session, druhPlatby.Platidlo);
+                polozka.ZpusobUhrady = ZpusobUhrady.DejZpusobUhradyProDruhPlatby(data.Session, druhPlatby.Platidlo);
                 polozka.Text = druhPlatby.TextPohledavky;
 
               }

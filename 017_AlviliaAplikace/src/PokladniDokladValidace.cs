@@ -102,7 +102,7 @@ namespace Alvilia.Aplikace
                         return;
                     }
 
-                    if (!data.PodepisTrzbuEET(jeOprava:true))
+                    if (!data.PodepisTrzbuEET(true))
                     {
                         e.Error = "Kontrolní součet neodpovídá již vytvořené tržbě EET";
                         return;
@@ -110,7 +110,7 @@ namespace Alvilia.Aplikace
                 }
                 else if (data.JeTrzbaEET)
                 {
-                    if (!data.PodepisTrzbuEET())
+                    if (!data.PodepisTrzbuEET(false))
                     {
                         e.Error = "Nepodařilo se vytvořit tržbu EET";
                     }

@@ -72,7 +72,7 @@ namespace Alvilia.Aplikace
                 {
                     // Update maps to editing, Create to creation, and every other right to
                     // viewing.
-                    TypPraceSDatyEnum? typPrace = rightType == RightEnum.Update ? TypPraceSDatyEnum.Editace : rightType == RightEnum.Create ? TypPraceSDatyEnum.Tvorba : TypPraceSDatyEnum.Zobrazeni;
+                    TypPraceSDatyEnum? typPrace = rightType == RightEnum.Update ? TypPraceSDatyEnum.Oprava : rightType == RightEnum.Create ? TypPraceSDatyEnum.Zalozeni : TypPraceSDatyEnum.Zobrazeni;
 
                     // Null means the series check passed and no further base check is made.
                     if (!Role.RolePrihlasenehouzivatele.DejCriteriaProRady(data.GetType(), blokovaneCislo.Rada.UcetniRok.Oid, typPrace).Invoke(blokovaneCislo.Rada))

@@ -132,7 +132,7 @@ namespace Alvilia.Aplikace
                             // a posted document and no message is added.
                             doklad.EditaceZuctovanehoDokladu = true;
                         }
-                        else if (!(data is ObecnyUcetniDoklad || data is UzaverkovyUcetniDoklad) && doklad.AutomatickeUctovani == AutomatickeUctovaniEnum.No)
+                        else if (!(data is ObecnyUcetniDoklad || data is UzaverkovyUcetniDoklad) && doklad.AutomatickeUctovani == SablonaDokladu.VariantaAutomatickehoUctovaniEnum.Ne)
                         {
                             sb.AppendLine("Doklad již zúčtován");
                         }

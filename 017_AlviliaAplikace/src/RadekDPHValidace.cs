@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace
 					// Recalculation applies only to received invoices under the remanent regime
 					// that are approved or itemised, and only on lines not tied to an advance
 					// document.
-					if ((data.Doklad.Schvaleno || data.Doklad.RozpisDPH) && doklad.ZpusobPorizeni == ZpusobPorizeniDPHEnum.Remanent && data.DokladZaloha == null)
+					if ((data.Doklad.Schvaleno || data.Doklad.RozpisDPH) && doklad.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH && data.DokladZaloha == null)
 					{
 						// Only the field the user actually types is used as the source: the base
 						// when prices exclude VAT, the total when prices include VAT.
@@ -202,7 +202,7 @@ namespace Alvilia.Aplikace
                 // month is not reset for advances.
                 if (data.Doklad is ZalohaDosla zaloha)
                 {
-                    if ((data.Doklad.Schvaleno || data.Doklad.RozpisDPH) && zaloha.ZpusobPorizeni == ZpusobPorizeniDPHEnum.Remanent && data.DokladZaloha == null)
+                    if ((data.Doklad.Schvaleno || data.Doklad.RozpisDPH) && zaloha.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH && data.DokladZaloha == null)
                     {
                         if ((e.PropertyName == "ZakladCM" && !data.Doklad.JsouCenySDPH) || (e.PropertyName == "CelkemCM" && data.Doklad.JsouCenySDPH))
                         {

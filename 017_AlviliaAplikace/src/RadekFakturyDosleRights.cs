@@ -94,7 +94,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         internal static bool JePovolenaZmenaRadkuVUzavrenemObdobiDPH(string propertyName)
         {
-            return propertyName == nameof(RadekFakturyVydana.Text) || propertyName == nameof(RadekFakturyVydana.Ucet);
+            return propertyName == nameof(RadekFakturyDosle.Text) || propertyName == nameof(RadekFakturyDosle.Ucet);
         }
     }
 }

@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace
 						// date; otherwise the last purchase price for this product and supplier is
 						// used. The final else branch is reached only if neither condition holds.
 						if (data.Faktura.Cenik != null)
-						{ data.Cena = Cenik.DejCenuPolozky(DataSpace.Session, data.Produkt, data.Faktura.Cenik, data.Faktura.Datum, nakup: null); }
+						{ data.Cena = Cenik.DejCenuPolozky(DataSpace.Session, data.Produkt, data.Faktura.Cenik, data.Faktura.Datum, datCenuSDPH: null); }
 						else if (data.Faktura.Cenik == null)
 						{
 							//Nacti poslední nákupní doklad k produktu a přenes cenu do řádku

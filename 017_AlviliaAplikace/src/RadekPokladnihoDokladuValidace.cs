@@ -101,7 +101,7 @@ namespace Alvilia.Aplikace
 					}
 				}
 
-				if (e.PropertyName == nameof(RadekPokladnihoDokladu.Hlavicka)
+				if (e.PropertyName == nameof(RadekPokladnihoDokladu.Doklad)
 					&& data.IsNew
 					&& !data.IsDeleted
 					&& data.Doklad != null)

@@ -664,7 +664,7 @@ namespace Alvilia.Aplikace
                         }
                         mzdovaDavka.Dny = dny;
                     }
-                    else if (mzdovyRadek.DoplnitDny == VariantaDoplneniDnuEnum.Žádný)
+                    else if (mzdovyRadek.DoplnitDny == VariantaDoplneniDnuEnum.Žádné_doplnění)
                     {
                     }
                     else

@@ -275,7 +275,7 @@ namespace Alvilia.Aplikace
                 radek = (new SHDPHRadek(Session)
                 {
                     Doklad = skrk.Doklad,
-                    KodStatu = dic.Trim(2),
+                    KodStatu = dic.Substring(0, Math.Min(2, dic.Length)),
                     KodPlneni = skrk.RadekPovinost == 31 ? KodPlneniSHDPHEnum.Třístranný_obchod :
                                 (skrk.RadekPovinost == 21 ? KodPlneniSHDPHEnum.Poskytnutí_služby : 
                                 KodPlneniSHDPHEnum.Dodání_zboží),
@@ -322,7 +322,7 @@ namespace Alvilia.Aplikace
                 svetaD.Add(new XAttribute("shvies_forma", shvies));
                 // Obdobi is written as a month for monthly payers and as a quarter otherwise. It
                 // must agree with MesicOd and MesicDo, which are what actually select the data.
-                if (this.TypObdobi == TypObdobíDHEnum.Měsíc) { svetaD.Add(new XAttribute("mesic", this.Obdobi)); }
+                if (this.TypObdobi == TypObdobíDHEnum.Měsíční) { svetaD.Add(new XAttribute("mesic", this.Obdobi)); }
                 else { svetaD.Add(new XAttribute("ctvrt", this.Obdobi)); }
 
                 svetaRr = new XElement("VetaP");
@@ -353,7 +353,7 @@ namespace Alvilia.Aplikace
                 int poradiStatuRadek = 0;
                 int poradiStatuRadekNS = 0;
 
-                if (this.FormaHlaseni == FormaSHPHEnum.Původní)
+                if (this.FormaHlaseni == FormaSHPHEnum.Řádné)
                 {
                     // Lines are grouped by state, VAT ID and supply code; pln_pocet is the number
                     // of report lines in a group, not the number of VAT rows.

@@ -41,7 +41,7 @@ namespace Alvilia.Aplikace
                     // A balance sheet starts from month 0, so the opening balances are included.
                     // Any other statement kind covers months 1 to 12.
                     data.MesicDo = 12;
-                    if (data.Definice.Druh == DruhVykazuEnum.Bilance)
+                    if (data.Definice.Druh == DruhUcetnihoVykazuEnum.Rozvaha)
                         data.MesicOd = 0;
                     else
                         data.MesicOd = 1;

@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
                 {
                     // Only sickness and parental leave need a date. Other benefit kinds may be
                     // saved without one.
-                    if (data.DruhDavky == DruhNemocenskeDavkyEnum.Nemocenská ||
+                    if (data.DruhDavky == DruhNemocenskeDavkyEnum.Dočasná_pracovní_neschopnost ||
                         data.DruhDavky == DruhNemocenskeDavkyEnum.Rodičovská_dovolená) { 
                         e.Error = "Nelze zadat dávku bez datumu";
                     }

@@ -20,7 +20,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 				// The VAT template rows are refilled on edit only for book-entered, approved tax
 				// documents that are being edited from their own data space with write access.
 				if(data.DatovyProstor.UrcujiciTypDatLogiky == typeof(ZalohaDosla) && !DataSpace.ReadOnly &&
-				   data.ZpusobPorizeni == ZpusobPorizeniEnum.Kniha && data.Schvaleno && data.JeDanovyDoklad) {
+				   data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH && data.Schvaleno && data.JeDanovyDoklad) {
 					data.DoplnSablonuRadkuDPH();
 					data.ForceObjectValidation();
 				}
@@ -58,7 +58,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 
 			if(e.PropertyName == "MistoPlneni") {
 				if(data.Schvaleno) {
-					if(data.ZpusobPorizeni == ZpusobPorizeniEnum.Kniha) {
+					if(data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH) {
 						data.DoplnSablonuRadkuDPH();
 						nastavMesicDPH(data);
 					}

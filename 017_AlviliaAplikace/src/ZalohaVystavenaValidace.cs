@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
                         // A sales record is required only when the system uses it, the series has
                         // a profile, and the payment method is marked for it. Otherwise the flag
                         // is always cleared.
-                        if(SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.NEPOUZIVA &&
+                        if(SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence &&
                             data.Rada?.ProfilEET != null &&
                         data.ZpusobUhrady != null &&
                         data.ZpusobUhrady.JePlatbaEET) {
@@ -219,13 +219,13 @@ namespace Alvilia.Aplikace
                             e.Error = "Již vytvořena tržba EET, nelze změnit charakter dokladu";
                         }
                         else {
-                            if(data.PodepisTrzbuEET(opravaDokladu: true) == false) {
+                            if(data.PodepisTrzbuEET(true) == false) {
                                 e.Error = "Kontrolní součet neodpovídá již vytvořené tržbě EET";
                             }
                         }
                     }
                     else {
-                        if(data.JeTrzbaEET == true && data.PodepisTrzbuEET() == false) {
+                        if(data.JeTrzbaEET == true && data.PodepisTrzbuEET(false) == false) {
                             e.Error = "Nepodařilo se vytvořit tržbu EET";
                         }
                     }

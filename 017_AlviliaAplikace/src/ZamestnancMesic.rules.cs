@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
                             {
                                 dopocitejDoMesice = uzaverka.Mesic;
 
-                                if (uzaverka.Stav < UzaverkaMezd.StavEnum.Export)
+                                if (uzaverka.Stav < StavUzaverkyMezdEnum.Zúčtováno)
                                 {
                                     dopocitejDoMesice--;
                                 }

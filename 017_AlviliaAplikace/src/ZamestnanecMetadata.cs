@@ -28,21 +28,21 @@ namespace Alvilia.Aplikace
             {
                 Caption = $"PD {aktRok}/{aktMesic}",
                 Name = "pd_aktmesic_old",
-                Expression = $"Mzdy[Doklad.Rok={aktRok} and Doklad.Mesic={aktMesic}].Sum({nameof(Mzda.DnyPracovni)})",
+                Expression = $"Mzdy[Doklad.Rok={aktRok} and Doklad.Mesic={aktMesic}].Sum({nameof(SkupinaMzdovehoDokladu.DnyPracovni)})",
                 DataType = typeof(double?),
             });
             aliases.Add(new PersistentAliasInfo()
             {
                 Caption = $"KD {aktRok}/{aktMesic}",
                 Name = "kd_aktmesic_old",
-                Expression = $"Mzdy[Doklad.Rok={aktRok} and Doklad.Mesic={aktMesic}].Sum({nameof(Mzda.DnyKalendarni)})",
+                Expression = $"Mzdy[Doklad.Rok={aktRok} and Doklad.Mesic={aktMesic}].Sum({nameof(SkupinaMzdovehoDokladu.DnyKalendarni)})",
                 DataType = typeof(double?),
             });
             aliases.Add(new PersistentAliasInfo()
             {
                 Caption = $"Hrubá mzda {aktRok}/{aktMesic}",
                 Name = "hm_aktmesic_old",
-                Expression = $"Mzdy[Doklad.Rok={aktRok} and Doklad.Mesic={aktMesic}].Sum({nameof(Mzda.HrubaMzda)})",
+                Expression = $"Mzdy[Doklad.Rok={aktRok} and Doklad.Mesic={aktMesic}].Sum({nameof(SkupinaMzdovehoDokladu.HrubaMzda)})",
                 DataType = typeof(double?),
             });
             // Single() expects at most one monthly record per year and month; a duplicate makes

@@ -15,7 +15,6 @@ using System.Drawing;
 using DevExpress.Data.Linq.Helpers;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System.Xml.Serialization;
-using DevExpress.Data.Summary;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.Json;

@@ -138,7 +138,7 @@ public class ZamestnanecRok : DatovyObjekt
             // Outside a database query the getter runs its own LINQ query, so each read goes to
             // the database. The nullable Sum yields null when no row matches, and "?? 0" turns
             // that into 0 hours. Zamestnanec must be set, since its Oid is read inside the query.
-            return new XPQuery<MzdovaSlozka>(Session).Where(x => x.SkupinaDokladu.Zamestnanec.Oid == Zamestnanec.Oid && x.DruhMzdy.CerpaniDovolene != CerpaniDovoleneEnum.Není_dovolená && x.SkupinaDokladu.Doklad.Rok == Rok).Sum(a => a.Hodiny) ?? 0;
+            return new XPQuery<MzdovaSlozka>(Session).Where(x => x.SkupinaDokladu.Zamestnanec.Oid == Zamestnanec.Oid && x.DruhMzdy.CerpaniDovolene != CerpaniDovoleneEnum.Není_dovolená && x.SkupinaDokladu.Doklad.Rok == Rok).Sum(a => (decimal?)a.Hodiny) ?? 0;
         }
     }
 

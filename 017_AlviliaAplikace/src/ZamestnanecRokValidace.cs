@@ -35,7 +35,7 @@ namespace Alvilia.Aplikace
                         if (data.Zamestnanec.DatumNastupu > DateTime.MinValue && null != data.Zamestnanec.VydelecnaCinnost)
                         {
                             
-                            var da = BLMzdy.DejDovolenou(data.Zamestnanec, data.Zamestnanec.DatumNastupu.Year);
+                            var da = BLMzdy.DejDovolenou(data.Zamestnanec, data.Zamestnanec.DatumNastupu.Year, 12);
 
                             zr.DovolenaNarokHodinZaklad = da.DovolenaKeDni;
                          

@@ -17,9 +17,6 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                // Touching Fields before the names are returned makes sure the field metadata
-                // exists first.
-                _ = ZamestnanecSrazka.Fields;
 
                 return new Collection<string>
                 {

@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
 
                 // With no document kind chosen, lines are entered by hand, so only their change
                 // date follows the header date.
-                if (e.PropertyName == "Datum" && data.DruhDokladu == DruhZmenovehoDokladuMajetkuEnum.Nevybráno)
+                if (e.PropertyName == "Datum" && data.DruhDokladu == DruhZmenovehoDokladuMajetkuEnum.Všeobecný_doklad)
                 {
                     foreach (var r in data.Radky)
                     {
@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
         // final resume.
         public void NastavDokladMajetku(ZmenaMajetku doklad)
         {
-            if (doklad.DruhDokladu == DruhZmenovehoDokladuMajetkuEnum.Nevybráno)
+            if (doklad.DruhDokladu == DruhZmenovehoDokladuMajetkuEnum.Všeobecný_doklad)
             {
                 return;
             }

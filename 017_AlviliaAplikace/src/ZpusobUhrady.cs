@@ -193,7 +193,7 @@ namespace Alvilia.Aplikace
         public static ZpusobUhrady DejZpusobUhradyProDruhPlatby(Session session, SystemoveDruhyPlatbyEnum druhPlatby)
         {
             ZpusobUhrady zpusobUhrady = null;
-            if (druhPlatby == SystemoveDruhyPlatbyEnum.Běžná_platba || druhPlatby == SystemoveDruhyPlatbyEnum.Poukázky)
+            if (druhPlatby == SystemoveDruhyPlatbyEnum.Hotovost || druhPlatby == SystemoveDruhyPlatbyEnum.Poukázky)
             {
                 zpusobUhrady = session.Query<ZpusobUhrady>().FirstOrDefault(x => x.Kod == "HOT");
             }

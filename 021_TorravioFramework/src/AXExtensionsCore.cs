@@ -268,7 +268,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Every key of both sequences once, with the item of each side that has it (else the default).</summary>
-    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
+    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(this IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
         Func<A, B, K, R> projection, A defaultA = default, B defaultB = default)
     {
         var aLookup = a.ToLookup(selectKeyA);
@@ -278,6 +278,20 @@ public static class AXExtensionsCore
         return from key in keys
                from xa in aLookup[key].DefaultIfEmpty(defaultA)
                from xb in bLookup[key].DefaultIfEmpty(defaultB)
+               select projection(xa, xb, key);
+    }
+
+    /// <summary>As above, the item of the missing side made from the key.</summary>
+    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(this IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
+        Func<A, B, K, R> projection, Func<K, A> defaultA, Func<K, B> defaultB)
+    {
+        var aLookup = a.ToLookup(selectKeyA);
+        var bLookup = b.ToLookup(selectKeyB);
+        var keys = new HashSet<K>(aLookup.Select(x => x.Key));
+        keys.UnionWith(bLookup.Select(x => x.Key));
+        return from key in keys
+               from xa in aLookup[key].DefaultIfEmpty(defaultA(key))
+               from xb in bLookup[key].DefaultIfEmpty(defaultB(key))
                select projection(xa, xb, key);
     }
 
