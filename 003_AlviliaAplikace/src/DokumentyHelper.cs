@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace
             {
                 verze.Soubor.Nahled = await DejNahled(cesta);
                 verze.Url = cesta;
-                verze.Soubor.Umisteni = Soubor.UmisteniSouboruEnum.Url;
+                verze.Soubor.Umisteni = Soubor.UmisteniSouboruEnum.URL;
                 verze.Datum = DateTime.Now;
                 verze.Velikost = 0;
                 return;
@@ -328,11 +328,11 @@ namespace Alvilia.Aplikace
                 {
                     string cestaSouboru = null;
 
-                    if (TypUloziste == TypUlozisteEnum.Offline)
+                    if (TypUloziste == TypUlozisteEnum.Lokalni)
                         cestaSouboru = verze.Url;
                     else
                     {
-                        if (verze.Soubor.Umisteni == Soubor.UmisteniSouboruEnum.Url)
+                        if (verze.Soubor.Umisteni == Soubor.UmisteniSouboruEnum.URL)
                         {
                             Process.Start(new ProcessStartInfo(verze.Url) { UseShellExecute = true });
                             return;
@@ -554,7 +554,7 @@ namespace Alvilia.Aplikace
 
         public static async Task<Stream?> StahniDokument(VerzeSouboru verze)
         {
-            if (verze?.Soubor?.Umisteni == Soubor.UmisteniSouboruEnum.Url && verze.Url != null)
+            if (verze?.Soubor?.Umisteni == Soubor.UmisteniSouboruEnum.URL && verze.Url != null)
             {
                 var bytes = await nahledclient.GetByteArrayAsync(verze.Url).ConfigureAwait(continueOnCapturedContext: false);
                 return new MemoryStream(bytes);
@@ -901,7 +901,7 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                return typUloziste == TypUlozisteEnum.Offline ? _PovolitOteviraniZUloziste : false;
+                return typUloziste == TypUlozisteEnum.Lokalni ? _PovolitOteviraniZUloziste : false;
             }
             set
             {
@@ -925,7 +925,7 @@ namespace Alvilia.Aplikace
             set
             {
                 typUloziste = value;
-                if (TypUloziste == TypUlozisteEnum.Online)
+                if (TypUloziste == TypUlozisteEnum.Azure)
                 {
                     Provider = new DokumentyProvider() { Implementace = new AzureDokumenty() };
                     return;

@@ -195,7 +195,7 @@ namespace Alvilia.Aplikace
 
                         stream.SaveToFile(keStahnuti.Cesta);
 
-                        if (File.Exists(keStahnuti.Cesta) && (keStahnuti.Dotaz == DotazatSeNaOtevreniPoStahnutiEnum.AnoJakoVychozi || (keStahnuti.Dotaz == DotazatSeNaOtevreniPoStahnutiEnum.JakoVychoziSeZeptat && SupervisorCore.ShowDialogMessage(string.Format("Soubor {0} byl stažen. Přejete si jej otevřít?", keStahnuti.Cesta), "", SupervisorCore.AXDialogButtons.YesNo, null) == SupervisorCore.AXDialogResultEnum.Yes)))
+                        if (File.Exists(keStahnuti.Cesta) && (keStahnuti.Dotaz == DotazatSeNaOtevreniPoStahnutiEnum.AutomatickyOtevrit || (keStahnuti.Dotaz == DotazatSeNaOtevreniPoStahnutiEnum.Ano && SupervisorCore.ShowDialogMessage(string.Format("Soubor {0} byl stažen. Přejete si jej otevřít?", keStahnuti.Cesta), "", SupervisorCore.AXDialogButtons.YesNo, null) == SupervisorCore.AXDialogResultEnum.Yes)))
                         {
                             DokumentyHelper.OtevritFile(keStahnuti.Cesta);
                         }

@@ -883,6 +883,17 @@ namespace Alvilia.Aplikace
             return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(cesta, DejSlozkuDokumentu());
         }
 
+        /// <summary>
+        /// Přiloží soubory z cest k dokumentům objektu a uloží jeho prostor; chyba uložení se vyhodí.
+        /// </summary>
+        public async System.Threading.Tasks.Task PrilozSouborAUloz(params string[] cesty)
+        {
+            foreach (var cesta in cesty ?? new string[0])
+                await PrilozSoubor(cesta);
+            if (Space != null && !Space.Save(true))
+                throw Space.Exception;
+        }
+
         private Slozka DejSlozkuDokumentu()
         {
             var guid = GetAXGUID();

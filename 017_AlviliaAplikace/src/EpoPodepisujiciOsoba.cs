@@ -22,10 +22,10 @@ namespace Alvilia.Aplikace
 
             List<string> chyby = new List<string>();
 
-            if (hlavicka.TypPodepisujiciOsoby == TypPodepisujiciOsobyEnum.Nevyplnovat)
+            if (hlavicka.TypPodepisujiciOsoby == TypPodepisujiciOsobyEnum.Neuvedeno)
                 return chyby;
 
-            if (hlavicka.KodPodepisujiciOsoby == KodPodepisujiciOsobyEnum.Nevyplnovat)
+            if (hlavicka.KodPodepisujiciOsoby == KodPodepisujiciOsobyEnum.Neuvedeno)
                 chyby.Add("Není uveden kód podepisující osoby.");
 
             else if (!JeKodPovolenyProTyp(hlavicka.TypPodepisujiciOsoby, hlavicka.KodPodepisujiciOsoby))
@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace
             }
 
             // Checked after validation, because validation also returns no errors for this type.
-            if (hlavicka.TypPodepisujiciOsoby == TypPodepisujiciOsobyEnum.Nevyplnovat)
+            if (hlavicka.TypPodepisujiciOsoby == TypPodepisujiciOsobyEnum.Neuvedeno)
                 return;
 
             // Any type other than natural person is written as P; after validation only legal

@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
 			// address, branches or VAT fields.
 			if (e.Reason == IAXObjectChangedReasonEnum.EditValue && !data.IsDeleted)
 			{
-				if (e.PropertyName == nameof(Data.Nazev))
+				if (e.PropertyName == nameof(Firma.Nazev))
 				{
 					if (data.Nazev != null)
 					{
@@ -65,12 +65,12 @@ namespace Alvilia.Aplikace
 						if (existuje)
 						{
 							// This only warns; the duplicate number is still kept.
-							ProtokolDotazuDokladu.Zobrazit(this.DataSpace, $"DUPLICITA!{Environment.NewLine}Firma s Ič {data.Ico} již v adresáři existuje!", "Upozornění", AXDialogButtons.OK, AXDialogIcons.Warning);
+							ProtokolDotazuDokladu.Zobrazit(this.DataSpace, $"DUPLICITA!{Environment.NewLine}Firma s Ič {data.Ico} již v adresáři existuje!", "Upozornění", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Warning);
 						}
 					}
 				}
 
-				if (e.PropertyName == nameof(Data.Dic))
+				if (e.PropertyName == nameof(Firma.Dic))
 				{
 					// A change that only differs in surrounding spaces or letter case keeps the
 					// earlier VAT verification results.
@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
 						data.DicLokalni = data.Dic.Substring(2);
 					}
 				}
-				if (e.PropertyName == nameof(Data.PlatceDPH))
+				if (e.PropertyName == nameof(Firma.PlatceDPH))
 				{
 					// The payer flag cannot stay set by hand when the tax ID is empty or starts
 					// with a digit.
@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace
 				// The job is written in a separate session, so it is saved independently of the
 				// company's transaction.
 				using var ses = SupervisorCore.GetSession();
-				Uzivatel uzivatel = ses.GetObjectByKey<Uzivatel>(ProstrediUzivatele.OidPrihlasenehoUzivatele);
+				Uzivatel uzivatel = ses.GetObjectByKey<Uzivatel>(SupervisorKlasikCore.ProstrediUzivatele.OidPrihlasenehoUzivatele);
 				// The job input carries the company Oid and the type name as JSON.
 				DaktelaSynchronizaceParams daktelaSynchronizaceParams = new DaktelaSynchronizaceParams(data.Oid, nameof(Firma));
 

@@ -91,7 +91,7 @@ namespace Alvilia.Aplikace
             {
                 SystemoveKategorieKontaktuEnum kategorie = kk.SystemovaKategorie;
 
-                if (kategorie != SystemoveKategorieKontaktuEnum.Žadná)
+                if (kategorie != SystemoveKategorieKontaktuEnum.Uživatelská_kategorie)
                 {
                     if (e.CollectionChangedType == XPCollectionChangedType.AfterAdd)
                         AktualizujSytemovouKategorii(kategorie);
@@ -204,7 +204,7 @@ namespace Alvilia.Aplikace
                     Kategorie.Add(kk);
                     // The change event is raised by hand so validation rules see the category
                     // change as a property change.
-                    OnObjectChanged(this, new IAXObjectChangedEventArgs(this, IAXObjectChangedReasonEnum.PropertyChanged, nameof(SystemovaKategorie),
+                    OnObjectChanged(this, new IAXObjectChangedEventArgs(this, IAXObjectChangedReasonEnum.PropertyChanged, nameof(KategorieKontaktu.SystemovaKategorie),
                                                                         new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterAdd, kategorie)));
                 }
             }
@@ -219,7 +219,7 @@ namespace Alvilia.Aplikace
             if (kk != null)
             {
                 Kategorie.Remove(kk);
-                OnObjectChanged(this, new IAXObjectChangedEventArgs(this, IAXObjectChangedReasonEnum.PropertyChanged, nameof(SystemovaKategorie),
+                OnObjectChanged(this, new IAXObjectChangedEventArgs(this, IAXObjectChangedReasonEnum.PropertyChanged, nameof(KategorieKontaktu.SystemovaKategorie),
                                                                     new XPCollectionChangedEventArgs(XPCollectionChangedType.AfterRemove, kategorie)));
             }
         }

@@ -48,7 +48,7 @@ public class PravaUkolu : PravaAktivit
 
 
             // Dates, name, weight, solvers, category and priority belong only to the owner.
-            if (propertyName == nameof(KmenovaAktivita.DatumOd) || propertyName == nameof(KmenovaAktivita.DatumDo) || propertyName == nameof(KmenovaAktivita.Nazev) || propertyName == nameof(Ukol.Vaha) || propertyName == nameof(Ukol.Resitele) || propertyName == nameof(KmenovaAktivita.Kategorie) || propertyName == nameof(Ukol.Priorita))
+            if (propertyName == nameof(Aktivita.DatumOd) || propertyName == nameof(Aktivita.DatumDo) || propertyName == nameof(Aktivita.Nazev) || propertyName == nameof(Ukol.Vaha) || propertyName == nameof(Ukol.Resitele) || propertyName == nameof(Aktivita.Kategorie) || propertyName == nameof(Ukol.Priorita))
             {
                 if (uk.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele)
                     return RightEnum.WritePlusRemove;

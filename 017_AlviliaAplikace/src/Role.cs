@@ -361,7 +361,7 @@ namespace Alvilia.Aplikace
                 var query2 = DejRadyProRoli(proTypDokladu, vRoce, TypPraceSDatyEnum.Zobrazeni);
                 if (query2.Any())
                 {
-                    return new InOperator(nameof(Objekt.Oid), query2);
+                    return new InOperator(nameof(DatovyObjekt.Oid), query2);
                 }
             }
             else
@@ -369,7 +369,7 @@ namespace Alvilia.Aplikace
                 var query2 = DejRadyProRoli(proTypDokladu, vRoce, TypPraceSDatyEnum.Zadny);
                 if (query2.Any())
                 {
-                    return new InOperator(nameof(Objekt.Oid), query2).Not();
+                    return new InOperator(nameof(DatovyObjekt.Oid), query2).Not();
                 }
             }
 

@@ -13,7 +13,7 @@ public class SchuzkaMetadata : AktivitaMetaData<Schuzka>
     /// </summary>
     public override PopisNazvu DejNazvyClenuDat(string propertyName)
     {
-        if (propertyName == nameof(Torravio.AktivitaBase<Osoba>.Uzivatel))
+        if (propertyName == nameof(Aktivita.Uzivatel))
             return "Pořadatel";
         return base.DejNazvyClenuDat(propertyName);
     }

@@ -28,7 +28,8 @@ namespace Alvilia.Aplikace
         public enum UmisteniSouboruEnum
         {
 	        Torravio,
-	        URL
+	        URL,
+	        DiskuUzivatele
         }
 
 		bool _Vychozi;

@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace
                 // or completion makes the parent recompute.
                 if (data.NadUkol != null)
                 {
-                    if (e.IsPropertyChanged(nameof(Ukol.Nadukol)))
+                    if (e.IsPropertyChanged(nameof(Ukol.NadUkol)))
                     {
                         data.DatumOd = data.NadUkol.DatumOd;
                         data.DatumDo = data.NadUkol.DatumDo;
@@ -253,7 +253,7 @@ namespace Alvilia.Aplikace
         /// Gets properties to validate for changes
         /// </summary>
         /// <value>The properties to validate.</value>
-        public override Collection<string> PropertiesToValidate => ["Prubeh", nameof(Ukol.Splneno), nameof(Ukol.Nadukol), nameof(Ukol.ZakazkaPlan)];
+        public override Collection<string> PropertiesToValidate => ["Prubeh", nameof(Ukol.Splneno), nameof(Ukol.NadUkol), nameof(Ukol.ZakazkaPlan)];
 
         public class NotificationRequest
         {

@@ -178,7 +178,7 @@ namespace Alvilia.Aplikace
             
             // Loads the object into a fresh space with its own session, writes through the typed
             // branch above, then saves that space.
-            using var space = new DatovyProstor<T>(useOwnSession: true);
+            using var space = new DatovyProstor<T>();
             var instanceData = space.Session.GetObjectByKey<T>(instance.Key);
             this.FastUpdate(propertyInfo, instanceData, value, useDataSpace);
             if(!space.Save())

@@ -127,8 +127,8 @@ namespace Alvilia.Aplikace
             // These calculated cost and hour fields are read-only for everyone, admins included.
             if (propertyName == nameof(Zakazka.CenaKalkulacePrace)
                 || propertyName == nameof(Zakazka.CenaKalkulaceSluzby)
-                || propertyName == nameof(Zakazka.HodinPlan)
-                || propertyName == nameof(Zakazka.HodinSkutecnost)
+                || propertyName == "HodinPlan"
+                || propertyName == "HodinSkutecnost"
                 || propertyName == nameof(Zakazka.CenaSkutecnostNaklad))
             {
                 return RightEnum.Read;
@@ -144,7 +144,7 @@ namespace Alvilia.Aplikace
             {
                 var z = (Zakazka)data;
                 // The planned price is hidden from non-admin users.
-                if (propertyName == nameof(Zakazka.CenaPlan))
+                if (propertyName == "CenaPlan")
                     return RightEnum.NoAccess;
 
                 if (z.Vyrizuje?.Oid == Uzivatel.OidPrihlasenehoUzivatele)
@@ -436,7 +436,7 @@ namespace Alvilia.Aplikace
         }
 
         public override Collection<string> PropertiesToValidate => new Collection<string>(){
-            nameof(Zakazka.Parent), nameof(Zakazka.Sablona), nameof(Zakazka.Pobocka),
+            nameof(Zakazka.Parent), nameof(Zakazka.Sablona), "Pobocka",
             nameof(Zakazka.Odberatel), nameof(Zakazka.Cislo), nameof(Zakazka.Poradi),
             nameof(Zakazka.Zadavatel), nameof(Zakazka.Stredisko), nameof(Zakazka.Cislo), nameof(Zakazka.Rada),
             nameof(Zakazka.Nabidka), nameof(Zakazka.ProvozovnaAdresa2),nameof(Zakazka.DodaciAdresaShodna),

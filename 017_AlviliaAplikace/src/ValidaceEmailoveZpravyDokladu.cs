@@ -46,13 +46,13 @@ namespace Alvilia.Aplikace
         /// <value>The properties to validate.</value>
         public override Collection<string> PropertiesToValidate =>
         [
-            nameof(EmailovaZpravaDokladu.AdresaPrijemceHledacek),
-            nameof(EmailovaZpravaDokladu.Prijemce),
+            "AdresaPrijemceHledacek",
+            "Prijemce",
 
-            nameof(EmailovaZpravaDokladu.AdresaOdesilateleHledacek),
-            nameof(EmailovaZpravaDokladu.Odesilatel),
+            "AdresaOdesilateleHledacek",
+            "Odesilatel",
 
-            nameof(EmailovaZpravaDokladu.Smer),
+            "Smer",
 
             nameof(EmailovaZpravaDokladu.EmailOdesilatele),
         ];

@@ -39,11 +39,11 @@ namespace Alvilia.Aplikace
         /// <value>The properties to validate.</value>
         public override Collection<string> PropertiesToValidate =>
         [
-            nameof(PostovniZprava.AdresaPrijemceHledacek),
-            nameof(PostovniZprava.Prijemce),
+            "AdresaPrijemceHledacek",
+            "Prijemce",
 
-            nameof(PostovniZprava.AdresaOdesilateleHledacek),
-            nameof(PostovniZprava.Odesilatel),
+            "AdresaOdesilateleHledacek",
+            "Odesilatel",
 
             nameof(PostovniZprava.Smer),
         ];

@@ -48,7 +48,7 @@ namespace Alvilia.Aplikace
         {
             get {
                 var properties = base.PropertiesToValidate;
-                properties.AddRange(nameof(TelefonniHovor.Osoba));
+                properties.Add(nameof(TelefonniHovor.Osoba));
                 return properties;
             }
         }

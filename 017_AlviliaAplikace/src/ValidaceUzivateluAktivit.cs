@@ -33,7 +33,8 @@ namespace Alvilia.Aplikace
             {
                 var properties = base.PropertiesToValidate;
 
-                properties.AddRange(nameof(UzivatelAktivity.Aktivita), nameof(UzivatelAktivity.Uzivatel), nameof(UzivatelAktivity.PravoEditace), nameof(UzivatelAktivity.SynchronizovatOutlook));
+                foreach (var property in new[] { nameof(UzivatelAktivity.Aktivita), nameof(UzivatelAktivity.Uzivatel), nameof(UzivatelAktivity.PravoEditace), nameof(UzivatelAktivity.SynchronizovatOutlook) })
+                    properties.Add(property);
                 
                 return properties;
             }            

@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
 			var cache = data.DatovyProstor?.DavkovaCacheCiselnikuDokladu;
 
 			Func<Nullable<int>[]> dotaz = () =>
-				data.Session.Query<PSC>().Where(x => x.Psc == psc).GroupBy(x => x.Okres.Oid).Select(x => x.Key).ToArray();
+				data.Session.Query<PSC>().Where(x => x.Psc == psc).GroupBy(x => x.Okres.Oid).Select(x => (int?)x.Key).ToArray();
 			// The batch cache is used when one is available, otherwise the query runs directly.
 			var okresyPsc = cache?.DejOkresyPsc(psc, dotaz) ?? dotaz();
 
@@ -139,7 +139,7 @@ namespace Alvilia.Aplikace
             else
             {
                 Func<Nullable<int>[]> dotaz2 = () =>
-                    data.Session.Query<PSC>().Where(x => x.Psc == psc).GroupBy(x => x.Okres.Kraj.Oid).Select(x => x.Key).ToArray();
+                    data.Session.Query<PSC>().Where(x => x.Psc == psc).GroupBy(x => x.Okres.Kraj.Oid).Select(x => (int?)x.Key).ToArray();
                 var krajePsc = cache?.DejKrajePsc(psc, dotaz2) ?? dotaz2();
 
                 if (krajePsc.Length == 1)

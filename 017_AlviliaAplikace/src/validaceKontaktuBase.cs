@@ -54,7 +54,7 @@ namespace Alvilia.Aplikace
                 return new Collection<string>()
 				{
 					nameof(KontakBase.Vychozi),
-					nameof(KontakBase.SystemovaKategorie)
+					nameof(KategorieKontaktu.SystemovaKategorie)
 				};
             }
         }

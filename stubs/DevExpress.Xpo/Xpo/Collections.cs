@@ -414,6 +414,12 @@ namespace DevExpress.Xpo
 
         public int Add(object newObject) => BaseAdd(newObject);
 
+        /// <summary>Adds each of the objects in turn.</summary>
+        public void AddRange(IEnumerable objects)
+        {
+            foreach (var o in objects) BaseAdd(o);
+        }
+
         public void Remove(object theObject) => BaseRemove(theObject);
 
         public int IndexOf(object theObject) => BaseIndexOf(theObject);

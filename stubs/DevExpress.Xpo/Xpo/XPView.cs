@@ -146,6 +146,13 @@ namespace DevExpress.Xpo
             }
         }
 
+        /// <summary>The criteria in the criteria language.</summary>
+        public string CriteriaString
+        {
+            get => CriteriaOperator.ToString(criteria);
+            set => Criteria = CriteriaOperator.Parse(value);
+        }
+
         public ViewProperty AddProperty(string name) => AddProperty(name, CriteriaOperator.Parse(name));
 
         public ViewProperty AddProperty(string name, string property) => AddProperty(name, CriteriaOperator.Parse(property));

@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace
                 var klictypu = SupervisorKlasikCore.DejKlicDataInfa(proData.DataType);
                 // Applies only to a DodaciList whose Typ is DodaciListProdejky. A missing Typ
                 // reads as Vydejka, so it skips this branch.
-                if (proData.DataType == typeof(DodaciList) && proData.GetValue<TypDodacihoListuEnum>("Typ", TypDodacihoListuEnum.Vydejka, true) == TypDodacihoListuEnum.DodaciListProdejky)
+                if (proData.DataType == typeof(DodaciList) && proData.GetValue<TypDodacihoListuEnum>("Typ", TypDodacihoListuEnum.Dodací_list, true) == TypDodacihoListuEnum.Prodejka)
                 {
                     var nazevReportuDI = proData.GetValue<string>("Sablona.ReportProdejky.Nazev", null, true);
                     if (nazevReportuDI != null) { return nazevReportuDI; }

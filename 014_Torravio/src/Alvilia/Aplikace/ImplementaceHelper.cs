@@ -176,6 +176,38 @@ public class ImplementaceHelper : IAplikaceHelper
     {
         return AplikaceHelperCore.Implementace.PodepisPdf(stream, showWarning);
     }
+
+    public string tabulkakolek { get; set; }
+
+    public Task<Stream> StahniDataAres(Firma firma)
+    {
+        return AplikaceHelperCore.Implementace.StahniDataAres(firma);
+    }
+
+    public void Vytisknout(DatovyObjekt data, string nazevSestavy = null)
+    {
+        AplikaceHelperCore.Implementace.Vytisknout(data, nazevSestavy);
+    }
+
+    public void Vytisknout(DatovyObjekt data, int pocetKopii, string nazevSestavy = null)
+    {
+        AplikaceHelperCore.Implementace.Vytisknout(data, pocetKopii, nazevSestavy);
+    }
+
+    public void VytiskniData(DatovyObjekt datovyObjekt, string nazevSestavy, int pocetkopii)
+    {
+        AplikaceHelperCore.Implementace.VytiskniData(datovyObjekt, nazevSestavy, pocetkopii);
+    }
+
+    public void PriZalozeniDatabaze(DevExpress.Xpo.Session session)
+    {
+        AplikaceHelperCore.Implementace.PriZalozeniDatabaze(session);
+    }
+
+    public void PrevedNaNoveSerializace()
+    {
+        AplikaceHelperCore.Implementace.PrevedNaNoveSerializace();
+    }
     public string VyexportujDataDoHtml(DatovyObjekt[] data, string nazevReportuTela)
     {
         return ChovaniAplikaceCore.VyexportujDataDoHtml(data, nazevReportuTela);

@@ -35,6 +35,9 @@ namespace DevExpress.XtraReports.UI
 
         public bool Landscape { get; set; }
 
+        /// <summary>Whether the preview warns about content outside the print margins.</summary>
+        public bool ShowPrintMarginsWarning { get; set; } = true;
+
         public Drawing.Printing.DXPaperKind PaperKind { get; set; } = Drawing.Printing.DXPaperKind.A4;
 
         public System.Drawing.Printing.Margins Margins { get; set; } = new System.Drawing.Printing.Margins(100, 100, 100, 100);

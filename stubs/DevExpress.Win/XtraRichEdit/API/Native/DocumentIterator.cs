@@ -94,7 +94,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     public class DocumentInlinePicture : DocumentElementBase
     {
         public string Uri { get; internal set; } = "";
-        public System.Drawing.SizeF ActualSize { get; internal set; }
+        public System.Drawing.Size ActualSize { get; internal set; }
         public override void Accept(IDocumentVisitor visitor) => visitor.Visit(this);
     }
 
@@ -112,7 +112,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     public class DocumentPicture : DocumentElementBase
     {
         public string Uri { get; internal set; } = "";
-        public System.Drawing.SizeF ActualSize { get; internal set; }
+        public System.Drawing.Size ActualSize { get; internal set; }
         public override void Accept(IDocumentVisitor visitor) => visitor.Visit(this);
     }
 
