@@ -16,7 +16,8 @@ namespace Alvilia.Komunikace
       Completed,
       Cancelled,
       Failed,
-      Unknown
+      Unknown,
+      Accounting
    }
 
    public enum MonetConnectionStatus

@@ -75,7 +75,7 @@ namespace Alvilia.Komunikace
             {
                 return Failure(
                     ex.SocketErrorCode == System.Net.Sockets.SocketError.ConnectionRefused
-                        ? MonetConnectionStatus.Refused
+                        ? MonetConnectionStatus.ConnectionRefused
                         : MonetConnectionStatus.Unavailable,
                     ex.SocketErrorCode == System.Net.Sockets.SocketError.ConnectionRefused
                         ? "Terminál odmítl TCP spojení."
@@ -98,7 +98,7 @@ namespace Alvilia.Komunikace
                 return Failure(
                     isProtocolError
                         ? MonetConnectionStatus.ProtocolError
-                        : MonetConnectionStatus.UnexpectedResponse,
+                        : MonetConnectionStatus.TerminalError,
                     (isProtocolError
                         ? "Protokolová chyba: "
                         : "Chyba odpovědi terminálu: ") + ex.Message);
