@@ -37,6 +37,7 @@ namespace Alvilia.Aplikace
             if (SMD_pausal == null)
             {
                 SMD_pausal = new SkupinaMzdovehoDokladu(DP);
+                SMD_pausal.Pausal = true;
             }
 
             int rok = MD.Rok;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Messaging = Torravio.Model.Messaging;
 
 namespace Alvilia.Aplikace
 {

@@ -260,7 +260,7 @@ internal static class CislovaniDokladuDiagnostika
 
                 // An alarm is raised only while the reservation is still in the Guid state and the
                 // document is absent from the objects being committed.
-                if (!inCommit && document.BlokovaneCislo!.StavDokladuBlokace == StavDokladuBlokaceEnum.Guid)
+                if (!inCommit && document.BlokovaneCislo!.StavDokladuBlokace == BlokovaneCisloDokladu.StavBlokaceEnum.Nove)
                 {
                     record["Event"] = "RESERVATION_OUTSIDE_COMMIT";
                     record["Stack"] = new StackTrace(1, true).ToString();

@@ -313,7 +313,7 @@ namespace Alvilia.Aplikace
 
                 // Properties that take part in validation. DruhPohybu is listed although this rule
                 // has no handling for it.
-                return new Collection<string>() { nameof(DetailBankovniTransakce.JeUhradaSalda),nameof(DetailBankovniTransakce.DruhPohybu),
+                return new Collection<string>() { nameof(DetailBankovniTransakce.JeUhradaSalda),nameof(DetailBankovniTransakce.DP),
                     nameof(DetailBankovniTransakce.PolozkaSalda),nameof(DetailBankovniTransakce.Castka),nameof(DetailBankovniTransakce.VariabilniSymbol)};
             }
         }

@@ -37,7 +37,7 @@ namespace Alvilia.Aplikace
             using var resp = await http.GetAsync(xlsxUrl, HttpCompletionOption.ResponseHeadersRead);
             resp.EnsureSuccessStatusCode();
 
-            await using var httpStream = await resp.Content.ReadAsStreamAsync();
+            using var httpStream = await resp.Content.ReadAsStreamAsync();
 
             var wb = new DevExpress.Spreadsheet.Workbook();
 
@@ -97,7 +97,7 @@ namespace Alvilia.Aplikace
             using var resp = await http.GetAsync(urlTxt, HttpCompletionOption.ResponseHeadersRead);
             resp.EnsureSuccessStatusCode();
 
-            await using var stream = await resp.Content.ReadAsStreamAsync();
+            using var stream = await resp.Content.ReadAsStreamAsync();
 
             // Registering the code-pages provider is what makes Windows-1250 available on .NET.
             // Without it, GetEncoding(1250) throws.
@@ -183,7 +183,7 @@ namespace Alvilia.Aplikace
             using var resp = await http.GetAsync(urlCsv, HttpCompletionOption.ResponseHeadersRead);
             resp.EnsureSuccessStatusCode();
 
-            await using var stream = await resp.Content.ReadAsStreamAsync();
+            using var stream = await resp.Content.ReadAsStreamAsync();
             using var sr = new StreamReader(stream, Encoding.UTF8, detectEncodingFromByteOrderMarks: true);
 
             // hlavička (odřízne BOM v první části automaticky u UTF8+detectEncoding)

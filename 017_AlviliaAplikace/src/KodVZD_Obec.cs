@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using static Torravio.Model.ResizeAttributes;
 
 
 namespace Alvilia.Aplikace

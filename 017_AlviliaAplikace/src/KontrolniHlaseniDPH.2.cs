@@ -94,12 +94,12 @@ namespace Alvilia.Aplikace
                         g.Key.EvidencniCislo,
                         DIC = g.Max(x => x.DIC),
                         Datum = g.Max(x => x.Datum),
-                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.ZakladKC : 0),
-                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.DanPovinnostKC : 0),
-                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.ZakladKC : 0),
-                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.DanPovinnostKC : 0),
-                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.ZakladKC : 0),
-                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.DanPovinnostKC : 0),
+                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.ZakladKC : 0),
+                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.DanPovinnostKC : 0),
+                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.ZakladKC : 0),
+                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.DanPovinnostKC : 0),
+                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.ZakladKC : 0),
+                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.DanPovinnostKC : 0),
                         Castka = g.Sum(x => x.ZakladKC + x.DanPovinnostKC)
                     });
 
@@ -142,12 +142,12 @@ namespace Alvilia.Aplikace
                         g.Key.EvidencniCislo,
                         DIC = g.Max(x => x.DIC),
                         Datum = g.Max(x => x.Datum),
-                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.ZakladKC : 0),
-                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.DanPovinnostKC : 0),
-                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.ZakladKC : 0),
-                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.DanPovinnostKC : 0),
-                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.ZakladKC : 0),
-                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.DanPovinnostKC : 0),
+                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.ZakladKC : 0),
+                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.DanPovinnostKC : 0),
+                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.ZakladKC : 0),
+                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.DanPovinnostKC : 0),
+                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.ZakladKC : 0),
+                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.DanPovinnostKC : 0),
                         rezimPlneni = g.Max(x => x.RezimPlneni),
                         druhDOkladu = g.Max(x => x.DruhDokladu),
                         Castka = g.Sum(x => x.ZakladKC + x.DanPovinnostKC)
@@ -242,12 +242,12 @@ namespace Alvilia.Aplikace
                         g.Key.Predmet,
                         DIC = g.Max(x => x.DIC),
                         Datum = g.Max(x => x.Datum),
-                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.ZakladKC : 0),
-                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.DanOdpocetKC : 0),
-                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.ZakladKC : 0),
-                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.DanOdpocetKC : 0),
-                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.ZakladKC : 0),
-                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.DanOdpocetKC : 0),
+                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.ZakladKC : 0),
+                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.DanOdpocetKC : 0),
+                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.ZakladKC : 0),
+                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.DanOdpocetKC : 0),
+                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.ZakladKC : 0),
+                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.DanOdpocetKC : 0),
                         pouzitPomer_01 = g.Max(x => x.PouzitPomer ? 1 : 0),
                         druhDOkladu = g.Max(x => x.DruhDokladu),
                         Castka = g.Sum(x => x.ZakladKC + x.DanOdpocetKC)
@@ -298,12 +298,12 @@ namespace Alvilia.Aplikace
                         g.Key.EvidencniCislo,
                         DIC = g.Max(x => x.DIC),
                         Datum = g.Max(x => x.Datum),
-                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.ZakladKC : 0),
-                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == 2 ? x.DanOdpocetKC : 0),
-                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.ZakladKC : 0),
-                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == 1 ? x.DanOdpocetKC : 0),
-                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.ZakladKC : 0),
-                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == 4 ? x.DanOdpocetKC : 0),
+                        Zaklad1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.ZakladKC : 0),
+                        Dan1 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba ? x.DanOdpocetKC : 0),
+                        Zaklad2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.ZakladKC : 0),
+                        Dan2 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba ? x.DanOdpocetKC : 0),
+                        Zaklad3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.ZakladKC : 0),
+                        Dan3 = g.Sum(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba ? x.DanOdpocetKC : 0),
                         pouzitPomer_01 = g.Max(x => x.PouzitPomer ? 1 : 0),
                         druhDOkladu = g.Max(x => x.DruhDokladu),
                         Castka = g.Sum(x => x.ZakladKC + x.DanOdpocetKC)
@@ -381,6 +381,37 @@ namespace Alvilia.Aplikace
             }
 
 
+        }
+
+        /// <summary>
+        /// Total with VAT of all approved VAT lines of each document (base plus tax liability), by
+        /// document key; the A4/A5 limit is judged on it.
+        /// </summary>
+        private System.Collections.Generic.Dictionary<int, decimal> DejSouctyRadkuDPHPodleDokladu(System.Collections.Generic.IEnumerable<int?> doklady)
+        {
+            var klice = doklady.Where(x => x.HasValue).Select(x => x.Value).Distinct().ToList();
+            return Session.Query<RadekDPH>()
+                .Where(p => p.Doklad != null && klice.Contains(p.Doklad.Oid) && p.SkupinaDPH != null && p.CekaNaSchvaleni == false)
+                .ToList()
+                .GroupBy(p => p.Doklad.Oid)
+                .ToDictionary(g => g.Key, g => g.Sum(x => x.ZakladKC + x.DanPovinnostKC));
+        }
+
+        /// <summary>
+        /// Total with VAT of all approved VAT lines (base plus tax deduction) of each pair of the
+        /// supplier's tax ID and evidence number; the B2/B3 limit is judged on it.
+        /// </summary>
+        private System.Collections.Generic.Dictionary<Tuple<string, string>, decimal> DejSouctyRadkuDPHPodleDicAEvidencnihoCisla(System.Collections.Generic.IEnumerable<Tuple<string, string>> dicAEvidencniCisla)
+        {
+            var pary = new System.Collections.Generic.HashSet<Tuple<string, string>>(dicAEvidencniCisla);
+            var dice = pary.Select(x => x.Item1).Distinct().ToList();
+            return Session.Query<RadekDPH>()
+                .Where(p => p.SkupinaDPH != null && p.CekaNaSchvaleni == false && dice.Contains(p.DIC))
+                .ToList()
+                .Select(p => new { Klic = new Tuple<string, string>(p.DIC, p.EvidencniCisloDD), Castka = p.ZakladKC + p.DanOdpocetKC })
+                .Where(x => pary.Contains(x.Klic))
+                .GroupBy(x => x.Klic)
+                .ToDictionary(g => g.Key, g => g.Sum(x => x.Castka));
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Alvilia.Aplikace
 
 					// Only the automatic setting is overridden; a depreciation method chosen by
 					// hand stays.
-					if (data.ZpusobDanovychOdpisu == ZpusobDanovehoOdpisuMajetkuEnum.Žádný_Nastavit_Automaticky
+					if (data.ZpusobDanovychOdpisu == ZpusobDanovehoOdpisuMajetkuEnum.Neodepisovat
 						&& data.Klasifikace.OdpisovaSkupina != null)
 					{
 						data.ZpusobDanovychOdpisu = ZpusobDanovehoOdpisuMajetkuEnum.Rovnoměrně_dle_skupiny;
@@ -137,9 +137,9 @@ namespace Alvilia.Aplikace
 						(data.NaMisto != null && data.NaMiste != data.NaMisto))
 					{
 						RadaDokladu rada = RadaDokladu.DejRadu(typeof(ZmenaMajetku),
-							UcetniRok.DejRokProDatum(DateTime.Today, data.DatovyProstor as XPSpace), 
+							UcetniRok.DejRokProDatum(DateTime.Today, data.Session), 
 							SupervisorKlasikCore.Nastaveni.RadaZmenyUmisteniMajetku,
-							data.DatovyProstor as XPSpace);
+							data.Session);
 
 
 						// The series must exist and its document type must be ZmenaMajetku;
@@ -175,7 +175,7 @@ namespace Alvilia.Aplikace
 						}
 
 						zmena.Popis = data.PoznamkaZmenyUmisteni;
-						RadekZmenaMajetku rad = new RadekZmenaMajetku(data.DatovyProstor as XPSpace);
+						RadekZmenaMajetku rad = new RadekZmenaMajetku(data.Session);
 						zmena.Radky.Add(rad);
 						rad.Majetek = data;
 						// Change kind is looked up by code "49"; if none exists the line gets

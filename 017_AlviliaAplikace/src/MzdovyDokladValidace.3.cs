@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
             }
             // The document counts as already filled when any group's form description contains
             // "Dovolená" or "Nemocenská".
-            if (doklad.Skupiny.Where(x => x.Formular.KratkyPopis.Contains("Dovolená") || x.Formular.KratkyPopis.Contains("Nemocenská")).Any())
+            if (doklad.Skupiny.Where(x => x.Formular.DejKratkyPopis().Contains("Dovolená") || x.Formular.DejKratkyPopis().Contains("Nemocenská")).Any())
             {
                 chyba = "Dovolené a nemocenské jsou již doplněny.";
                 return;
@@ -313,11 +313,11 @@ namespace Alvilia.Aplikace
             // Rows are grouped by end date; each entry holds that end date, the earliest start in
             // the group, and the summed hours and days. Entries come out in order of first start,
             // so later code treats them as consecutive periods.
-            List<da<DateTime?, DateTime?, decimal, decimal>> lim = doklad.Skupiny.OrderBy(x => x.DatumOD).GroupBy(x => x.DatumDO).Select(grupa => new da<DateTime?, DateTime?, decimal, decimal>(grupa.Key, grupa.Min(z => z.DatumOD), grupa.Sum(z => z.HodinyPracovni), grupa.Sum(z => z.DnyPracovni))).ToList();
+            var lim = doklad.Skupiny.OrderBy(x => x.DatumOD).GroupBy(x => x.DatumDO).Select(grupa => new { DatumDO = grupa.Key, DatumOD = grupa.Min(z => z.DatumOD), Hodiny = grupa.Sum(z => z.HodinyPracovni), Dny = grupa.Sum(z => z.DnyPracovni) }).ToList();
             DateTime axOd = datumOd;
             DateTime axDo = datumDo;
-            da<DateTime?, DateTime?, decimal, decimal> prvni = lim.FirstOrDefault();
-            da<DateTime?, DateTime?, decimal, decimal> posledni = lim.LastOrDefault();
+            var prvni = lim.FirstOrDefault();
+            var posledni = lim.LastOrDefault();
             if (prvni != null)
             {
                 if (prvni.DatumOD > axOd)
@@ -331,8 +331,8 @@ namespace Alvilia.Aplikace
             {
                 for (int i = 1; i <= lim.Count - 1; i++)
                 {
-                    da<DateTime?, DateTime?, decimal, decimal> lastRadek = lim[i - 1];
-                    da<DateTime?, DateTime?, decimal, decimal> radek = lim[i];
+                    var lastRadek = lim[i - 1];
+                    var radek = lim[i];
                     decimal hodiny = lastRadek.Hodiny;
                     decimal dny = lastRadek.Dny;
                     // A nonzero remainder means the previous period ended on a part day. With a
@@ -377,8 +377,8 @@ namespace Alvilia.Aplikace
             }
             else if (lim.Count == 2)
             {
-                da<DateTime?, DateTime?, decimal, decimal> lastRadek = prvni;
-                da<DateTime?, DateTime?, decimal, decimal> radek = posledni;
+                var lastRadek = prvni;
+                var radek = posledni;
                 decimal hodiny = lastRadek.Hodiny;
                 decimal dny = lastRadek.Dny;
                 decimal modulo = z.AktualniMesicniUdaje.DenniUvazek > 0 ? hodiny % z.AktualniMesicniUdaje.DenniUvazek : 0;

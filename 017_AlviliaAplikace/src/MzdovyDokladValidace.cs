@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
             //Datum
             if (e.Reason == IAXObjectChangedReasonEnum.Loading)
             {
-                ProstrediUzivatele.AktualniUzaverkaMezdReset();
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezdReset();
                 UzaverkaMezd uzaverka = UzaverkaMezd.AktualniUzaverka;
                 if (data.IsNew)
                 {

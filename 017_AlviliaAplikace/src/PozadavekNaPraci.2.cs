@@ -221,6 +221,37 @@ namespace Alvilia.Aplikace
         private readonly HashSet<string> mesiceSeSmenami;
         private readonly HashSet<DateTime> svatky;
 
+        /// <summary>
+        /// Loads the public holidays of the range and the shifts of the persons in the whole months
+        /// the range touches; a shift with a working-time fund is a planned working day.
+        /// </summary>
+        public PracovniDnyDovolene(Session session, IEnumerable<int> osobyOid, DateTime datumOd, DateTime datumDo)
+        {
+            DateTime odDne = datumOd.Date;
+            DateTime poDne = datumDo.Date < odDne ? odDne : datumDo.Date;
+            var osoby = osobyOid.Distinct().ToList();
+            DateTime poDni = poDne.AddDays(1);
+            svatky = new HashSet<DateTime>(session.Query<StatniSvatek>()
+                .Where(x => x.Datum >= odDne && x.Datum < poDni)
+                .ToArray()
+                .Select(x => x.Datum.Date));
+            pracovniDny = new HashSet<string>();
+            mesiceSeSmenami = new HashSet<string>();
+            DateTime odMesice = new DateTime(odDne.Year, odDne.Month, 1);
+            DateTime poMesici = new DateTime(poDne.Year, poDne.Month, 1).AddMonths(1);
+            foreach (PracovniSmena smena in session.Query<PracovniSmena>()
+                .Where(x => x.Subjekt != null && osoby.Contains(x.Subjekt.Oid) && x.ZakladniDobaOd >= odMesice && x.ZakladniDobaOd < poMesici)
+                .ToArray())
+            {
+                int osobaOid = smena.Subjekt.Oid;
+                mesiceSeSmenami.Add(KlicMesice(osobaOid, smena.ZakladniDobaOd));
+                if (smena.DenniFond > 0)
+                {
+                    pracovniDny.Add(KlicDne(osobaOid, smena.ZakladniDobaOd));
+                }
+            }
+        }
+
         public bool JePracovniDen(int osobaOid, DateTime den)
         {
             DateTime vybranyDen = den.Date;

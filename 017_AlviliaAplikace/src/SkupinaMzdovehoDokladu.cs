@@ -100,6 +100,10 @@ namespace Alvilia.Aplikace
                 return _ZamestnanecMesic;
             }
         }
+        bool _Pausal;
+        /// <summary>The group of the computed flat-rate items (taxes, insurance, deductions) of the employee.</summary>
+        [AXBindable("Paušál")]
+        public bool Pausal { get => GetMemberValue(ref _Pausal); set => SetMemberValue(ref _Pausal, value); }
         [NonPersistent]
         [AXBindable("Doplněno programem")]
         public bool DoplnenoProgramem { get => GetMemberValue(ref _DoplnenoProgramem); set => SetMemberValue(ref _DoplnenoProgramem, value); }

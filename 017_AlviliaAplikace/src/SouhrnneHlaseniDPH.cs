@@ -275,7 +275,7 @@ namespace Alvilia.Aplikace
                 radek = (new SHDPHRadek(Session)
                 {
                     Doklad = skrk.Doklad,
-                    KodStatu = dic.Substring(0, Math.Min(2, dic.Length)),
+                    KodStatu = dic.Trim(2),
                     KodPlneni = skrk.RadekPovinost == 31 ? KodPlneniSHDPHEnum.Třístranný_obchod :
                                 (skrk.RadekPovinost == 21 ? KodPlneniSHDPHEnum.Poskytnutí_služby : 
                                 KodPlneniSHDPHEnum.Dodání_zboží),

@@ -206,7 +206,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 				// Toto je stejné80 pro všechny typy dokladů. Napřed se pokusí najít položku dokladu,
 				// která je s dokladem spojená.
 				if(!fd.IsNew)
-					fd.PolozkaSalda = PolozkaSaldokonta.Query(fd.Session).FirstOrDefault(x => x.Doklad.Oid == fd.Oid);
+					fd.PolozkaSalda = fd.Session.Query<PolozkaSaldokonta>().FirstOrDefault(x => x.Doklad.Oid == fd.Oid);
 
 				// Pokud nebyla nalezena, vytvořím novou.
 				// Vytvoří se vždy, protože je oblíbenou možností uživatele změnit původní doklad,
@@ -275,7 +275,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 			// The VAT month is looked up only when it differs from DUZP's month and year. If no
 			// matching record exists, MesicDPH becomes null.
 			if(zd.MesicDPH == null || zd.MesicDPH.Mesic != mesic || zd.MesicDPH.Rok != rok)
-				zd.MesicDPH = MesicDPH.Query(zd.Session).FirstOrDefault(x => x.Rok == rok && x.Mesic == mesic);
+				zd.MesicDPH = zd.Session.Query<MesicDPH>().FirstOrDefault(x => x.Rok == rok && x.Mesic == mesic);
 		} else {
 			zd.MesicDPH = null;
 		}

@@ -235,7 +235,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
-    public static string Trim(string text, int length)
+    public static string Trim(this string text, int length)
     {
         return text == null || text.Length <= length ? text : text.Substring(0, length);
     }

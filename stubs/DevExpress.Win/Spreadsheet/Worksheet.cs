@@ -163,6 +163,24 @@ namespace DevExpress.Spreadsheet
             set { for (int c = LeftColumnIndex; c <= RightColumnIndex; c++) Worksheet.Columns[c].WidthCore = value; }
         }
 
+        /// <summary>
+        /// Copies the source range (values, formulas, number formats and fill) onto the cells that start at
+        /// this range's top-left cell, keeping the source's size.
+        /// </summary>
+        public void CopyFrom(CellRange source)
+        {
+            for (int r = 0; r < source.RowCount; r++)
+                for (int c = 0; c < source.ColumnCount; c++)
+                {
+                    var from = source[r, c];
+                    var to = Worksheet.Cells[TopRowIndex + r, LeftColumnIndex + c];
+                    to.Value = from.Value;
+                    to.FormulaCore = from.FormulaCore;
+                    to.NumberFormatCore = from.NumberFormatCore;
+                    to.FillColorCore = from.FillColorCore;
+                }
+        }
+
         private bool Contains(Cell c) => c.RowIndex >= TopRowIndex && c.RowIndex <= BottomRowIndex && c.ColumnIndex >= LeftColumnIndex && c.ColumnIndex <= RightColumnIndex;
 
         public IEnumerator<Cell> GetEnumerator()
