@@ -664,6 +664,21 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Předmět emailu s objektem, z jeho emailového obsahu.
+        /// </summary>
+        public virtual string DejPredmetEmailu() => DejEmailovyObsah(new[] { this }).Predmet;
+
+        /// <summary>
+        /// Tělo emailu s objektem, z jeho emailového obsahu.
+        /// </summary>
+        public virtual string DejTeloEmailu() => DejEmailovyObsah(new[] { this }).Telo;
+
+        /// <summary>
+        /// Zda je tělo emailu s objektem v HTML.
+        /// </summary>
+        public virtual bool JeTeloEmailuHtml() => DejEmailovyObsah(new[] { this }).TeloJeHtml;
+
+        /// <summary>
         /// Zda lze objekt tisknout sestavou.
         /// </summary>
         public virtual bool CanBePrinted()
@@ -866,6 +881,17 @@ namespace Alvilia.Aplikace
         public System.Threading.Tasks.Task<Soubor> PrilozSoubor(string cesta)
         {
             return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(cesta, DejSlozkuDokumentu());
+        }
+
+        /// <summary>
+        /// Přiloží soubory z cest k dokumentům objektu a uloží jeho prostor; chyba uložení se vyhodí.
+        /// </summary>
+        public async System.Threading.Tasks.Task PrilozSouborAUloz(params string[] cesty)
+        {
+            foreach (var cesta in cesty ?? new string[0])
+                await PrilozSoubor(cesta);
+            if (Space != null && !Space.Save(true))
+                throw Space.Exception;
         }
 
         private Slozka DejSlozkuDokumentu()
