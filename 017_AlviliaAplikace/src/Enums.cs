@@ -88,6 +88,7 @@ namespace Alvilia.Aplikace
         Zboží = 1,
         Služba = 2,
         Není_předmětem_DPH = 3,
+        Z_hlediska_CR_default_Osvobozeno = 4,
     }
 
     public enum DS_SmerPohybuProduktuEnum
@@ -517,6 +518,7 @@ namespace Alvilia.Aplikace
         Velnolio = 26,
         Norbero = 27,
         Galmeria = 28,
+        DunlopEuro = 29,
     }
 
     public enum FormaPredaniEnum

@@ -86,6 +86,7 @@ namespace Torravio.Framework
         Erase = Delete,
         Vymazání = Delete,
         SmazaniobjektuNapi = Delete,
+        ZM = Delete,
         ReadWrite = Read | Edit,
         ReadAndRemove = Read | Delete,
         WritePlusRemove = Edit | Delete,
@@ -100,6 +101,10 @@ namespace Torravio.Framework
         AccessAll = All,
         UplnePrava = All,
         VsechnaPrava = All,
-        Plne = All
+        Plne = All,
+        NoRight_Full = Read,
+        Any = All,
+        ExcludeRights = All,
+        NoApplicable = All
     }
 }
