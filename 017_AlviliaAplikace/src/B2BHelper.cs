@@ -172,6 +172,39 @@ namespace Alvilia.Aplikace
             return store;
         }
 
+        /// <summary>
+        /// Doplní do obchodu zásoby jeho produktů po skladech (k dispozici a rezervováno) a sklady, ve kterých jsou.
+        /// </summary>
+        private static void UpdateStoreAvaivabilities(Axb2bStoreBase store)
+        {
+            if (store == null)
+                return;
+
+            using Session session = SupervisorCore.GetSession();
+
+            var produkty = store.Products.Select(x => x.Oid).ToArray();
+            var zustatky = session.Query<SkladovaKarta>()
+                .Where(x => x.Sklad != null && produkty.Contains(x.Polozka.Oid))
+                .Select(x => new { ProduktOid = x.Polozka.Oid, SkladOid = x.Sklad.Oid, x.Sklad.Kod, x.Sklad.Nazev, x.MnozstviKDispozici, x.RezervaceMnozstvi })
+                .ToList();
+
+            store.StockAvaivabilities = zustatky.Select(x => new Axb2bStockAvaivability()
+            {
+                ProductOid = x.ProduktOid,
+                WarehouseOid = x.SkladOid,
+                WarehouseName = x.Nazev,
+                InStock = x.MnozstviKDispozici,
+                Reservations = x.RezervaceMnozstvi,
+            }).ToList();
+
+            store.Warehouses = zustatky.GroupBy(x => x.SkladOid).Select(g => new Axb2bWarehouse()
+            {
+                Oid = g.Key,
+                Code = g.First().Kod,
+                Name = g.First().Nazev,
+            }).ToList();
+        }
+
         public static Axb2bStoreBase GetStoreInternal(Eshop eshop)
         {
 
@@ -225,7 +258,7 @@ namespace Alvilia.Aplikace
 
                 store.UserName = eshop?.Subjekt?.ThisString ?? eshop?.Nazev;
 
-                var feeds = DejFeed(eshop.Subjekt?.Guid, true, false, false, false, eshop.Kod, null, null);
+                var feeds = Feeds.productFeed3Helper.DejFeed(eshop.Subjekt?.Guid, true, false, false, false, eshop.Kod, null, null);
                 feeds.Items = feeds.Items;
 
 
@@ -248,7 +281,7 @@ namespace Alvilia.Aplikace
 
                 store.DeliveryMethods = session.Query<EshopZpusobDodaniUhrady>().Where(x => eshopOids.Contains(x.Eshop.Oid) && x.ZpusobDodani != null).Select(x => new Axb2bDeliveryMethod()
                 {
-                    DeliveryType = x.ZpusobDodani.Typ == 1 ? Axb2bDeliveryMethod.DeliveryTypeEnum.PickUp : Axb2bDeliveryMethod.DeliveryTypeEnum.Undefined,
+                    DeliveryType = (int)x.ZpusobDodani.Typ == 1 ? Axb2bDeliveryMethod.DeliveryTypeEnum.Pickup : Axb2bDeliveryMethod.DeliveryTypeEnum.Undefined,
                     Code = x.ZpusobDodani.Kod,
                     Name = x.ZpusobDodani.Nazev,
                     PickupAddres = x.ZpusobDodani.AdresaOdbernehoMista,
@@ -548,13 +581,13 @@ namespace Alvilia.Aplikace
 
             switch (jazyk)
             {
-                case JazykEnum.Polsky:
+                case JazykEnum.polski:
                     store.Language = "pl";
                     break;
-                case JazykEnum.Anglicky:
+                case JazykEnum.english:
                     store.Language = "en";
                     break;
-                case JazykEnum.Německý:
+                case JazykEnum.deutsch:
                     store.Language = "de";
                     break;
                 default:

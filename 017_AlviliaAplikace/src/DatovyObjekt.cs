@@ -72,6 +72,29 @@ namespace Alvilia.Aplikace
         public DateTime? DatumPosledniZmeny => GUID?.DatumPoslZmeny;
 
         /// <summary>
+        /// Fotogalerie záznamu (podsložka jeho složky označená jako fotogalerie); chybějící se založí,
+        /// pokud záznam složku má nebo ji lze vytvořit.
+        /// </summary>
+        public Slozka DejFotogalerii()
+        {
+            var fotogalerie = GUID?.Slozka?.Podslozky.FirstOrDefault(x => x.JeFotogalerie);
+            if (fotogalerie == null && GUID != null)
+            {
+                GUID.VytvorSlozkuObjektuPokudPotreba();
+                if (GUID.Slozka != null)
+                {
+                    fotogalerie = new Slozka(Session)
+                    {
+                        Nazev = "Fotogalerie",
+                        JeFotogalerie = true,
+                        Nadslozka = GUID.Slozka
+                    };
+                }
+            }
+            return fotogalerie;
+        }
+
+        /// <summary>
         /// Zda se pro záznamy typu zakládá globální identita <see cref="AXGUID"/>.
         /// </summary>
         [NonPersistent]

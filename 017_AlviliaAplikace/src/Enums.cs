@@ -150,9 +150,11 @@ namespace Alvilia.Aplikace
         RequiresPriceEntry = 4,
         [Description("Časově měřitelný")]
         Timeable = 8,
+        [Description("Vážená položka")]
+        Weighable = 16,
         /// <summary>
-        /// Bit 16 is skipped here, and bits 512, 65536 and 131072 are skipped further down, so
-        /// those values carry no meaning in this enum.
+        /// Bits 512, 65536 and 131072 are skipped further down, so those values carry no meaning
+        /// in this enum.
         /// </summary>
         [Description("Ruční položka prodeje")]
         ManualSaleItem = 32,

@@ -404,14 +404,6 @@ namespace Alvilia.Aplikace
             return schvaleno || rady.Any(x => x.Eshop?.Oid == eshop?.Oid && rada != null && x.Rada?.Oid == rada.Oid && x.SchvalenaVzdy);
         }
 
-        /// <summary>
-        /// Produkty, které mají kód pro daný eshop.
-        /// </summary>
-        public static IQueryable<Produkt> DejProduktyEshopu(Eshop eshop, Session session)
-        {
-            return session.Query<Produkt>().Where(x => x.KodyEshop.Any(y => y.Eshop.Oid == eshop.Oid));
-        }
-
         [Association("Eshop-Stavy"), Aggregated]
         [AXBindable("Stavy objednávek")]
         public XPCollection<EshopStavObjednavkyDosle> Stavy => GetCollection<EshopStavObjednavkyDosle>(nameof(Stavy));

@@ -24,7 +24,7 @@ namespace Alvilia.Aplikace
                 string KodCenikuProFastcentrik = GetKodCenikuProFastcentrik(eshop);
                 string KodKatalogCenikuProFastcentrik = GetKodKatalogCenikuProFastcentrik(eshop);
                 var cenik = session.Query<Cenik>().Where(x => x.Kod == KodCenikuProFastcentrik || x.Kod == KodKatalogCenikuProFastcentrik);
-                var seznamCeniku = cenik.Select(x => new gv<Guid, string>(x.GUID.GUID, x.Nazev)).ToList();
+                var seznamCeniku = cenik.Select(x => new { Oid = x.GUID.GUID, Nazev = x.Nazev }).ToList();
 
                 var dealersQ = session.Query<Subjekt>().Where(x => x.RegistrovanyNaEshopu);
                 // A subjekt of 0 exports every registered dealer. Any other value limits the
@@ -33,12 +33,12 @@ namespace Alvilia.Aplikace
                 {
                     dealersQ = dealersQ.Where(x => x.Oid == subjekt);
                 }
-                var seznamOdberatelu = dealersQ.Select(x => new gv<Guid, string>(x.GUID.GUID, "Ceník " + x.ThisString)).ToList();
+                var seznamOdberatelu = dealersQ.Select(x => new { Oid = x.GUID.GUID, Nazev = "Ceník " + x.ThisString }).ToList();
 
                 seznamCeniku = seznamCeniku.Union(seznamOdberatelu).ToList();
 
                 // The public price list always goes last, with an empty Guid as its external id.
-                seznamCeniku.Add(new gv<Guid, string>(Guid.Empty, "Cenik pro veřejnost"));
+                seznamCeniku.Add(new { Oid = Guid.Empty, Nazev = "Cenik pro veřejnost" });
 
                 if (seznamCeniku.Any())
                 {

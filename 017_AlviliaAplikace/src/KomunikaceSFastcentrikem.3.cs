@@ -333,12 +333,12 @@ namespace Alvilia.Aplikace
                                                     if (objednavka.SubjektSidlo == null)
                                                         objednavka.SubjektSidlo = new PostovniAdresa(akt);
 
-                                                    await NastavAdresuSubjektuPeltavoV2(eshopOrderAddress, objednavka.SubjektSidlo, objednavka, eshop);
+                                                    await NastavAdresuSubjektuReleigisV2(eshopOrderAddress, objednavka.SubjektSidlo, objednavka, eshop);
 
                                                     if (deliveryaddress != null)
                                                     {
                                                         objednavka.ProvozovnaAdresa = new PostovniAdresa(akt);
-                                                        await NastavAdresuSubjektuPeltavoV2(deliveryaddress, objednavka.ProvozovnaAdresa, null, null);
+                                                        await NastavAdresuSubjektuReleigisV2(deliveryaddress, objednavka.ProvozovnaAdresa, null, null);
                                                     }
 
                                                     foreach (XElement item in order.Descendants().Where(x => x.Name.LocalName == "OrderItem"))

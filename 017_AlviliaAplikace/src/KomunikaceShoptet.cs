@@ -109,6 +109,31 @@ public partial class KomunikaceShoptet
 	}
 
 	/// <summary>
+	/// Zapíše zásoby produktů eshopu (množství k dispozici na skladu eshopu) do XML importu Shoptetu
+	/// a nahraje ho na FTP eshopu; vrací protokol nahrání.
+	/// </summary>
+	private static Task<string> AktualizaceSkladuNaShoptetInternal(Session session, Eshop eshop)
+	{
+		var shop = new Shop { ShopItems = new List<ShopItem>() };
+		foreach (var produkt in Feeds.productFeed3Helper.DejProduktyEshopu(eshop, session).ToArray())
+		{
+			shop.ShopItems.Add(new ShopItem
+			{
+				Code = produkt.Kod,
+				Stock = new Stock
+				{
+					Amount = produkt.SkladoveZustatky
+						.Where(x => eshop.Sklad == null || x.Sklad?.Oid == eshop.Sklad.Oid)
+						.Sum(x => x.MnozstviKDispozici)
+				}
+			});
+		}
+
+		using var data = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(CreateProductXml(shop)));
+		return Task.FromResult($"Zásoby {shop.ShopItems.Count} produktů: " + eshop.NahrejNaFTP(data, "stock.xml"));
+	}
+
+	/// <summary>
 	/// Links every product coded "base/N" with N greater than 1 to its single-piece product
 	/// "base/1" as a set of N pieces, and moves it into material group "4".
 	/// </summary>
@@ -231,7 +256,7 @@ public partial class KomunikaceShoptet
 				string format = shopLocal.FormatDat;
 				string shopId = shopLocal.IdPartnera;
 
-				var datumOd = DejDatumOdProImportObjednavek(shopLocal.DatumPoslednihoImportu, days, hours);
+				var datumOd = DejDatumOdProImportObjednavek(shopLocal.DatumPoslednihoImportu ?? DateTime.MinValue, days, hours);
 				var datumDo
 					= DateTime.Today;
 
@@ -297,7 +322,7 @@ public partial class KomunikaceShoptet
 
 			// The filter always uses a 7-day window here, no matter which window the download
 			// used.
-			var datumOd = DejDatumOdProImportObjednavek(eshop.DatumPoslednihoImportu, 7, 0);
+			var datumOd = DejDatumOdProImportObjednavek(eshop.DatumPoslednihoImportu ?? DateTime.MinValue, 7, 0);
 			var protocol = new ImportOrdersProtocol();
 			bool jePribedor = SupervisorKlasikCore.JePribedor;
 			bool jeGarleria = SupervisorKlasikCore.JeGarleria;
@@ -447,7 +472,7 @@ public partial class KomunikaceShoptet
 
 					objednavka = await NastavAdresyAsync(objednavka, order, eshopLocal, uow);
 
-					objednavka.OvereniDPH_MaZnamekAresu = BLOvereniDPHImportu.NactiOvereniDPHZFirmyProImport(objednavka);
+					BLOvereniDPHImportu.NactiOvereniDPHZFirmyProImport(objednavka);
 					cont = true;
 					// When the VAT check must be done after import, cont stays false: delivery,
 					// payment and closing are skipped and the order is not saved.
@@ -633,7 +658,7 @@ public partial class KomunikaceShoptet
 				if (jeNova == false)
 				{
 					if (objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.CekaniNaPlatbu
-					    || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Koncepce
+					    || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Zápis
 					    || objednavka.SystemovyStav == SystemoveStavyObjednavkyEnum.Schválení)
 					{
 						var platba = order.OrderItems.Items.FirstOrDefault(x => x.Type == "billing");

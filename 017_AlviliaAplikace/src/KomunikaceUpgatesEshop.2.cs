@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Dokumenty;
 using Alvilia.Komunikace.Core;
 using Newtonsoft.Json;
 using System;
@@ -53,7 +52,7 @@ namespace Alvilia.Aplikace
 
                     // eshop is known to be non-null here, because a null eshop would have left
                     // apiToken empty and returned above.
-                    var produkty = Eshop.DejProduktyEshopu(eshop, session);
+                    var produkty = Feeds.productFeed3Helper.DejProduktyEshopu(eshop, session);
 
                     if (eshop.Cenik != null)
                     {
@@ -240,6 +239,16 @@ namespace Alvilia.Aplikace
                 prices = includePrices ? ExportPricesToUpgates(product, cenikEshop) : null
             });
         }
+        /// <summary>
+        /// Množství produktu k dispozici na skladu eshopu; eshop bez skladu posílá součet všech skladů.
+        /// </summary>
+        public static double ExportStockAvailabilityToUpgates(Eshop eshop, Produkt produkt)
+        {
+            return produkt.SkladoveZustatky
+                .Where(x => eshop?.Sklad == null || x.Sklad?.Oid == eshop.Sklad.Oid)
+                .Sum(x => x.MnozstviKDispozici);
+        }
+
         private static async Task ZalozeniProduktuToUpgates()
         {
             string apiName = string.Empty;
@@ -282,7 +291,7 @@ namespace Alvilia.Aplikace
 
                     // Only products with no shop item ID yet are created, so products the shop
                     // already knows are not posted again.
-                    var produkty = Eshop.DejProduktyEshopu(eshop, session).Where(x => string.IsNullOrEmpty(x.IDpolozkyEshop) && x.KodyEshop
+                    var produkty = Feeds.productFeed3Helper.DejProduktyEshopu(eshop, session).Where(x => string.IsNullOrEmpty(x.IDpolozkyEshop) && x.KodyEshop
                             .Any(y => y.Exportovat && y.Eshop.Oid == eshop.Oid)).ToArray();
                     
                     List<string> productList = new List<string>();

@@ -7,7 +7,6 @@ using Alvilia.Aplikace.Properties;
 using Alvilia.Komunikace.Core;
 using MimeKit;
 using Newtonsoft.Json;
-using Norm;
 using Octokit;
 using System;
 using System.CodeDom;
@@ -85,14 +84,14 @@ namespace Alvilia.Aplikace
                             return false;
                         }
 
-                        DateTime datum = Upgates.Iso8601ToDateTime(objednavkaRequest.CreationTime).Date;
+                        DateTime datum = UpgatesEshopAPI.Iso8601ToDateTime(objednavkaRequest.CreationTime).Date;
                         // Picks the accounting year whose date range contains the order date. If
                         // no year covers that date, the value is null.
                         var ucetniRok = ucetniRoky.FirstOrDefault(x => x.DatumOd <= datum && datum <= x.DatumDo);
 
                         var rada = RadaDokladu.DejRadu(typeof(ObjednavkaDosla), ucetniRok, rada2, session);
                         objednavka = Doklad.Poridit<ObjednavkaDosla>(rada, 0L);
-                        objednavka.DatumPorizeni = Upgates.Iso8601ToDateTime(objednavkaRequest.CreationTime);
+                        objednavka.DatumPorizeni = UpgatesEshopAPI.Iso8601ToDateTime(objednavkaRequest.CreationTime);
                         objednavka.CiziCislo = order.ExternalOrderNumber;
                         objednavka.Datum = objednavka.DatumPorizeni.Date;
                         objednavka.DatumDo = objednavka.Datum;
@@ -209,7 +208,7 @@ namespace Alvilia.Aplikace
                         var nizkamarze = true;
                         if (SupervisorKlasikCore.JeZalbeno)
                         {
-                            NactiProduktyZalbeno(order, objednavka, sklad, marze, procentaMarze, out nizkamarze);
+                            NactiProduktyBkshop(order, objednavka, sklad, marze, procentaMarze, out nizkamarze);
                             if (!nizkamarze)
                             {
                                 schvaleno = nizkamarze;
@@ -248,7 +247,7 @@ namespace Alvilia.Aplikace
                             {
                                 if (SupervisorKlasikCore.JeZalbeno)
                                 {
-                                    DoplDopravneZalbeno(eshop, shipment, objednavka);
+                                    DoplDopravneBkshop(eshop, shipment, objednavka);
                                 }
                                 else
                                 {

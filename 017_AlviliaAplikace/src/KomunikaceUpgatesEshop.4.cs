@@ -63,7 +63,7 @@ public static partial class KomunikaceUpgatesEshop
         Session? session = objednavka?.Session;
         // Returns true when no line falls below the margin threshold and false as soon as one
         // does; the out name reads the other way round, so callers must go by this meaning.
-        foreach (Product item in order.Products)
+        foreach (var item in order.Products)
         {
             // In series L7 a line titled "kupón" gets no order line at all, so its amount never
             // reaches the order.

@@ -32,7 +32,7 @@ public static partial class KomunikaceUpgatesEshop
                 apiUserName = eshopSettings?.ApiUserName;
                 token = eshopSettings?.Token;
                 apiAddress = eshopSettings?.APIUrlImport;
-                datumPoslednihoImportuNox = eshopSettings is not null ? eshopSettings.DatumPoslednihoImportu : datumPoslednihoImportuNox;
+                datumPoslednihoImportuNox = eshopSettings is not null ? eshopSettings.DatumPoslednihoImportu ?? datumPoslednihoImportuNox : datumPoslednihoImportuNox;
                 if (string.IsNullOrEmpty(token))
                 {
                     SupervisorCore.LogEvent("Aktualizace produktů z Upgates API se nezdařil", "Nevyplněn API token pro import z Upgates API");
@@ -55,7 +55,7 @@ public static partial class KomunikaceUpgatesEshop
 
             // Product codes are collected even when no Upgates eshop is set for import, so this
             // query always runs; the set is filled but never read in this method.
-            existujiciKodyProduktu = new SortedSet<string>(session.Query<Produkt>().Where(x => x.Kod is not null).Select(x => x.Kod).ToArray().Distinct());
+            existujiciKodyProduktu = new SortedSet<string>(session.Query<Produkt>().Where(x => x.Kod != null).Select(x => x.Kod).ToArray().Distinct());
         }
 
         using UpgatesEshopAPI api = new UpgatesEshopAPI(token,
@@ -269,7 +269,7 @@ public static partial class KomunikaceUpgatesEshop
 
                 foreach (var requestedOrder in requestedOrders)
                 {
-                    await ImportAktualizaceObjednavkaUpgates(requestedOrder, session, aktualniObjDict);
+                    await requestedOrder.RefreshStatus(aktualniObjDict, session);
                 }
 
             }

@@ -6,7 +6,7 @@ using static Alvilia.Komunikace.Core.UpgatesEshopAPI;
 
 namespace Alvilia.Aplikace
 {
-    public static class KomunikaceUpgatesEshop
+    public static partial class KomunikaceUpgatesEshop
     {
         /// <summary>
         /// Changes to all products are collected in the passed session and saved once at the end,

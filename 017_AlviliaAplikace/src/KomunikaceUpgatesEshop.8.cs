@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
             var url = eshop?.APIUrlImport;
             // Without an explicit start date, the stored last import date wins over today; an
             // explicit odData is always used as given.
-            if (odData is null && eshop?.DatumPoslednihoImportu != null) u = eshop.DatumPoslednihoImportu;
+            if (odData is null && eshop?.DatumPoslednihoImportu != null) u = eshop.DatumPoslednihoImportu.Value;
             // Each missing setting is logged and the import stops before any request is made.
             if (string.IsNullOrEmpty(token))
             {
@@ -54,7 +54,7 @@ namespace Alvilia.Aplikace
                 // Orders whose StatusId is 0 or null are skipped entirely.
                 foreach (var objednavka in list.Orders.Where(x => x.StatusId is not 0 and not null))
                 {
-                    DateTime d = objednavka.CreationTime.Iso8601ToDateTime();
+                    DateTime d = UpgatesEshopAPI.Iso8601ToDateTime(objednavka.CreationTime);
 
                     var datumObjednavky = d.Date;
                     if (objednavka.StatusId is 2)
@@ -96,7 +96,7 @@ namespace Alvilia.Aplikace
             var username = eshop?.ApiUserName;
             var token = eshop?.Token;
             var url = eshop?.APIUrlImport;
-            if (odData is null && eshop?.DatumPoslednihoImportuKatalogu != null) u = eshop.DatumPoslednihoImportuKatalogu;
+            if (odData is null && eshop?.DatumPoslednihoImportuKatalogu != null) u = eshop.DatumPoslednihoImportuKatalogu.Value;
             if (string.IsNullOrEmpty(token))
             {
                 SupervisorCore.LogEvent("Import produktu z Upgates API se nezdařil", "Nevyplněn API token pro import z Upgates API", LogSeverityEnum.Information);
@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
                     aktualizaceProduktu = await api.GetProductsAsyncFromDate(u, pageNumber);
                 }
 
-                foreach (Product product in aktualizaceProduktu.Products)
+                foreach (var product in aktualizaceProduktu.Products)
                 {
                     // Non-short-circuit & keeps importing the remaining products after a failure,
                     // while still holding back the catalogue date.

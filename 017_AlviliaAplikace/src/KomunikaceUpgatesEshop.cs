@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
         [GodFunction]
         public static async Task ImportProduktuZUpgatesEshop()
         {
-            await ImportProduktuZUpgatesEshop_2(null);
+            await ImportProduktuUpgatesFromDate(null);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace
                     {
                         // With allowExceptions the save reports failure through its return value
                         // and session.Exception.
-                        if (session.Save(allowExceptions: true))
+                        if (session.Save())
                         {
                             log = log + (session.Exception?.ToStringAdv() ?? ("Produkt " + productCode + " byl naimportován."));
                             if (product.Messages.Count > 0)
@@ -192,7 +192,7 @@ namespace Alvilia.Aplikace
                     }
 
                     // Uložení
-                    if (!session.Save(allowExceptions: true)) throw session.Exception;
+                    if (!session.Save()) throw session.Exception;
                 }
             }
             SupervisorCore.LogEvent("Dokončen import katalogu zboží z API Upgates", log);
@@ -259,7 +259,7 @@ namespace Alvilia.Aplikace
 
                 // The DlKod of the country with code "cz" is used. When there is no such country,
                 // the preferred locale from settings is used instead.
-                string dlKodCzk = session.Query<Zeme>().FirstOrDefault(x => x.Kod.ToLower() == "cz")?.DlKod ?? DefinitionCore.Settings.Localization.PreferredLocale;
+                string dlKodCzk = session.Query<Zeme>().FirstOrDefault(x => x.Kod.ToLower() == "cz")?.Kod ?? System.Globalization.CultureInfo.CurrentCulture.Name;
 
                 // Zpracování produktů
                 foreach (var product in allProducts.Products)

@@ -9,6 +9,10 @@ namespace Dotykacka;
 /// </summary>
 public class Category : CloudEntity
 {
+    [JsonPropertyName("name")] public string? Name { get; set; }
+
+    [JsonPropertyName("deleted")] public bool? IsDeleted { get; set; }
+
     [JsonPropertyName("_parentCategoryId")]
     public long? ParentCategoryId { get; set; }
 

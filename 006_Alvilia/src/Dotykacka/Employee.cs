@@ -9,6 +9,8 @@ namespace Dotykacka;
 /// </summary>
 public class Employee: CloudEntity
 {
+	[JsonPropertyName("name")] public string? Name { get; set; }
+
 	[JsonPropertyName("accessLevel")] public long? AccessLevel { get; set; }
 
 	[JsonPropertyName("stockAccessLevel")] public long? StockAccessLevel { get; set; }

@@ -9,6 +9,8 @@ namespace Dotykacka;
 /// </summary>
 public class MoneyLog: BranchEntity
 {
+	[JsonPropertyName("deleted")] public bool? IsDeleted { get; set; }
+
 	/// <summary>
 	/// Names starting with an underscore hold ids of other cloud entities, so null means no link
 	/// was sent.

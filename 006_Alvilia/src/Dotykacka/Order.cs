@@ -9,6 +9,8 @@ namespace Dotykacka;
 /// </summary>
 public class Order: BranchEntity
 {
+	[JsonPropertyName("deleted")] public bool? IsDeleted { get; set; }
+
 	[JsonPropertyName("_courseId")] public long? CourseId { get; set; }
 
 	[JsonPropertyName("_customerId")] public long? CustomerId { get; set; }

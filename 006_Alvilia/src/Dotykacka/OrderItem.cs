@@ -9,6 +9,10 @@ namespace Dotykacka;
 /// </summary>
 public class OrderItem: BranchEntity
 {
+	[JsonPropertyName("name")] public string? Name { get; set; }
+
+	[JsonPropertyName("deleted")] public bool? IsDeleted { get; set; }
+
 	[JsonPropertyName("_categoryId")] public long? CategoryId { get; set; }
 
 	[JsonPropertyName("_courseId")] public long? CourseId { get; set; }

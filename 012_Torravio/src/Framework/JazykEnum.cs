@@ -13,6 +13,10 @@ namespace Torravio.Framework
         slovensky,
         nederlands,
         español,
-        česky = 99
+        česky = 99,
+        /// <summary>
+        /// Jazyk se nenastavuje (obsah zůstává bez překladu).
+        /// </summary>
+        Neukladat = -1,
     }
 }

@@ -8,7 +8,7 @@ namespace Torravio.Model
         public decimal? PricePerUnit { get; set; }
         public decimal? PricePerOrder { get; set; }
         public decimal? FreeFrom { get; set; }
-        public enum DeliveryTypeEnum { Pickup, Courier, Box }
+        public enum DeliveryTypeEnum { Pickup, Courier, Box, Undefined }
         public DeliveryTypeEnum DeliveryType { get; set; }
         public string? PickupAddres { get; set; }
         public string? PickupAddresUrl { get; set; }

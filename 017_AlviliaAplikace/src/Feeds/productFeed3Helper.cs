@@ -10,6 +10,8 @@ using System.Linq;
 
 namespace Alvilia.Aplikace.Feeds
 {
+    using static Alvilia.Aplikace.B2BHelper;
+
     public static class productFeed3Helper
     {
         /// <summary>
@@ -249,12 +251,14 @@ namespace Alvilia.Aplikace.Feeds
                         .Select(x => new
                         {
                             produkt = x.Produkt.Oid,
+                            kategorie = x.Kategorie.Oid,
                             name = x.Kategorie.DlouhyPopis,
                         })
                         .ToList()
                         : new object[0].Select(x => new
                         {
                             produkt = 0,
+                            kategorie = 0,
                             name = ""
                         }).ToList();
 
@@ -464,15 +468,15 @@ namespace Alvilia.Aplikace.Feeds
                                 // names.
                                 foreach (var k in kategorie.Where(x => x.produkt == p.parentoid).ToList())
                                 {
-                                    if (!fi.categories.Any(x => x == k.name))
-                                        fi.categories.Add(k.name);
+                                    if (!fi.categories.Any(x => x == k.kategorie))
+                                        fi.categories.Add(k.kategorie);
                                 }
                             }
 
                             foreach (var k in kategorie.Where(x => x.produkt == p.oid).ToList())
                             {
-                                if (!fi.categories.Any(x => x == k.name))
-                                    fi.categories.Add(k.name);
+                                if (!fi.categories.Any(x => x == k.kategorie))
+                                    fi.categories.Add(k.kategorie);
                             }
                         }
 
@@ -567,9 +571,9 @@ namespace Alvilia.Aplikace.Feeds
                         // gets 0.
                         foreach (var i in feedCacheItem.feed.Items)
                         {
-                            if (menupozice.ContainsKey(i.oid))
+                            if (i.oid.HasValue && menupozice.ContainsKey(i.oid.Value))
                             {
-                                i.amount_in_stock = menupozice[i.oid].skladem ?? 0;
+                                i.amount_in_stock = menupozice[i.oid.Value].skladem ?? 0;
                                 feed.Items.Add(i);
                             }
                         }
@@ -589,7 +593,7 @@ namespace Alvilia.Aplikace.Feeds
 
                         foreach (var i in feedCacheItem.feed.Items)
                         {
-                            if (toexport.Contains(i.oid))
+                            if (i.oid.HasValue && toexport.Contains(i.oid.Value))
                             {
                                 feed.Items.Add(i);
                             }

@@ -105,9 +105,9 @@ public static class DotykackaSynchronizace
                 return;
 
             var config = new ApiConfiguration(
-                ApiBaseUrl: ApiBaseUrlV2,
-                AccessToken: refreshToken,
-                CloudId: cloudId
+                url: ApiBaseUrlV2,
+                refreshToken: refreshToken,
+                cloudId: cloudId
             );
 
             using var client = new DotykackaApiClient(config);
@@ -405,7 +405,7 @@ public static class DotykackaSynchronizace
     {
         try
         {
-            return await client.Products.GetAllAsync(filter, cancellationToken: cancellationToken);
+            return await client.Products.GetAllAsync(filter, ct: cancellationToken);
         }
         catch (DotykackaException ex) when (ex.StatusCode == 404)
         {
@@ -419,7 +419,7 @@ public static class DotykackaSynchronizace
     {
         try
         {
-            return await client.Categories.GetAllAsync(filter, cancellationToken: cancellationToken);
+            return await client.Categories.GetAllAsync(filter, ct: cancellationToken);
         }
         catch (DotykackaException ex) when (ex.StatusCode == 404)
         {
@@ -615,9 +615,9 @@ public static class DotykackaSynchronizace
                 return;
 
             var config = new ApiConfiguration(
-                ApiBaseUrl: ApiBaseUrlV2,
-                AccessToken: refreshToken,
-                CloudId: cloudId
+                url: ApiBaseUrlV2,
+                refreshToken: refreshToken,
+                cloudId: cloudId
             );
 
             using var client = new DotykackaApiClient(config);
@@ -663,7 +663,7 @@ public static class DotykackaSynchronizace
             // fall inside the next window.
             DateTime datumImportu = DateTime.Now;
 
-            var filter = SestavFiltrProdejnichDokladuDotykacka(eshop.DatumPoslednihoImportu);
+            var filter = SestavFiltrProdejnichDokladuDotykacka(eshop.DatumPoslednihoImportu ?? DateTime.MinValue);
             var dokladyDotykacka = await NactiObjednavkyDotykackaNeboPrazdneAsync(client, filter, cancellationToken);
 
             dokladyDotykacka = dokladyDotykacka
@@ -2034,16 +2034,16 @@ public static class DotykackaSynchronizace
 
         return kodJednotky.Trim().ToLowerInvariant() switch
         {
-            "ks" or "pc" or "kus" => Unit.PIECE_ITEM,
-            "kg" => Unit.KILOGRAM,
-            "g" => Unit.GRAM,
-            "l" => Unit.LITRE,
-            "ml" => Unit.MILLILITER,
-            "m" => Unit.METER,
-            "cm" => Unit.CENTIMETER,
-            "mm" => Unit.MILLIMETER,
-            "hod" or "h" => Unit.HOUR,
-            "min" => Unit.MINUTE,
+            "ks" or "pc" or "kus" => Unit.Piece,
+            "kg" => Unit.Kilogram,
+            "g" => Unit.Gram,
+            "l" => Unit.Liter,
+            "ml" => Unit.Milliliter,
+            "m" => Unit.Meter,
+            "cm" => Unit.Centimeter,
+            "mm" => Unit.Millimeter,
+            "hod" or "h" => Unit.Hour,
+            "min" => Unit.Minute,
             _ => null
         };
     }

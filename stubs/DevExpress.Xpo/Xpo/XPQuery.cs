@@ -121,19 +121,5 @@ namespace DevExpress.Xpo
         public static Task<Dictionary<TKey, TElement>> ToDictionaryAsync<T, TKey, TElement>(this IQueryable<T> query, Func<T, TKey> keySelector,
             Func<T, TElement> elementSelector, CancellationToken cancellationToken = default) =>
             Task.FromResult(query.ToDictionary(keySelector, elementSelector));
-
-        /// <summary>
-        /// The query restricted to the elements that fit a criteria (unchanged when there is none):
-        /// persistent objects are evaluated as the session evaluates them (paths, aliases, collections),
-        /// other elements (projections, groups) by their properties.
-        /// </summary>
-        public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, DevExpress.Data.Filtering.CriteriaOperator criteria)
-        {
-            if (ReferenceEquals(criteria, null)) return query;
-            var evaluator = typeof(PersistentBase).IsAssignableFrom(typeof(T))
-                ? XpoEvaluation.CreateEvaluator(criteria)
-                : new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(System.ComponentModel.TypeDescriptor.GetProperties(typeof(T)), criteria);
-            return query.Where(x => evaluator.Fit(x));
-        }
     }
 }
