@@ -519,6 +519,7 @@ namespace Alvilia.Aplikace
         Velnolio = 26,
         Norbero = 27,
         Galmeria = 28,
+        DunlopEuro = 29,
     }
 
     public enum FormaPredaniEnum
