@@ -117,7 +117,11 @@ public enum OdpovedNaPozadevekObjektuEnum
     Žádná = 0,
     OK = 1,
     Storno = 2,
-    Přepracovat = 3
+    Přepracovat = 3,
+    Bez_reakce = 4,
+    Dříve_než_požadováno = 5,
+    Přesně_jak_jsme_požadovali = 6,
+    Později_než_požadováno = 7
 }
 
 /// <summary>
@@ -975,7 +979,14 @@ public enum TypSrazkyZeMzdyEnum
     Nepřednostní = 3,
     Převod_výplaty = 4,
     Odbory = 5,
-    Důchodové_podnik = 9
+    Všeobecne = 6,
+    Obchodní = 7,
+    Místní_poplatek = 8,
+    Důchodové_podnik = 9,
+    Spotřebitelský_úvěr = 10,
+    Odborový_manažerský_poplatek = 11,
+    Místní_úřad = 12,
+    Jiný_dlužník = 13
 }
 
 public enum TypUcetnihoMesiceEnum

@@ -48,7 +48,7 @@ public partial class KontrolniHlaseniDPH : DatovyObjekt
         hlava.Add(new System.Xml.Linq.XAttribute("khdph_forma", khdph_forma));
         // Any period type other than month is written as a quarter, so Obdobi must hold a quarter
         // number in that case.
-        if (TypObdobi == TypObdobíDHEnum.Měsíc)
+        if (TypObdobi == TypObdobíDHEnum.Měsíční)
             hlava.Add(new System.Xml.Linq.XAttribute("mesic", Obdobi));
         else
             hlava.Add(new System.Xml.Linq.XAttribute("ctvrt", Obdobi));
@@ -87,7 +87,7 @@ public partial class KontrolniHlaseniDPH : DatovyObjekt
                 new System.Xml.Linq.XAttribute("id_dats", fu.IDDatoveSchranky ?? "")]);
         // Legal persons are identified by trade name; every other subject type is exported as a
         // natural person with surname and first name.
-        if (fu.TypSubjektu == TypSubjektuEnum.PO)
+        if (fu.TypSubjektu == TypDanovehoSubjektuEnum.Právnická_osoba)
             p.Add([new System.Xml.Linq.XAttribute("typ_ds", "P"),
                 new System.Xml.Linq.XAttribute("zkrobchjm", fu.ObchodniJmenoPlatce ?? "")]);
         else
