@@ -156,6 +156,29 @@ public enum IAXObjectChangedReasonEnum
     Committed = Saved,
     AfterCommit = Saved,
     TransactionCommitted = Saved,
+
+    // Names the accounting, bank and payroll rules use for the same reasons.
+    PublicProperty = Created,
+    RulesChange = PropertyChanged,
+    NewProperty = PropertyChanged,
+    AfterMasterChange = PropertyChanged,
+    Recalculate = PropertyChanged,
+    Server = PropertyChanged,
+    BeforeEdit = Updated,
+    Save = Validation,
+    Saving = Validation,
+    BeforeSave = Validation,
+    BeforeSaving = Validation,
+    BeforeSavingData = Validation,
+    SaveChanges = Validation,
+    CommittingDataToParentDataSpace = Validation,
+    CommitingChanges = Validation,
+    CommitChild = Validation,
+    Apply = Validation,
+    CustomRuleDemand = Validation,
+    ObjectDeleting = Deleted,
+    NaRemove = Deleted,
+    UnhandledException = None,
 }
 
 public enum LogSeverityEnum

@@ -98,6 +98,13 @@ namespace Torravio.Framework
         AccessAll = All,
         UplnePrava = All,
         VsechnaPrava = All,
-        Plne = All
+        Plne = All,
+
+        // Names the accounting rules use for the same rights.
+        ok = Read,
+        DeviceData = All,
+        Default = All,
+        DataDirectFromDBUpdate = All,
+        DeleniPrUp = All,
     }
 }
