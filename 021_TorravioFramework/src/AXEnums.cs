@@ -170,6 +170,25 @@ public enum IAXObjectChangedReasonEnum
     OtviratSetNew = Created,
     ObjectSaving = Validation,
     After = PropertyChanged,
+
+    // Names the accounting, bank and payroll rules use for the same reasons.
+    PublicProperty = Created,
+    RulesChange = PropertyChanged,
+    NewProperty = PropertyChanged,
+    AfterMasterChange = PropertyChanged,
+    Recalculate = PropertyChanged,
+    Server = PropertyChanged,
+    BeforeEdit = Updated,
+    BeforeSavingData = Validation,
+    SaveChanges = Validation,
+    CommittingDataToParentDataSpace = Validation,
+    CommitingChanges = Validation,
+    CommitChild = Validation,
+    Apply = Validation,
+    CustomRuleDemand = Validation,
+    ObjectDeleting = Deleted,
+    NaRemove = Deleted,
+    UnhandledException = None,
 }
 
 public enum LogSeverityEnum
