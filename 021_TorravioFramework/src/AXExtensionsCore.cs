@@ -479,13 +479,6 @@ public static class AXExtensionsCore
 
     #endregion
 
-    /// <summary>Adds the items to the collection in their order.</summary>
-    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, IEnumerable<T> items)
-    {
-        foreach (var item in items)
-            collection.Add(item);
-    }
-
     #region Graph values
 
     /// <summary>Values of a small graph (sparkline) stored as text: invariant numbers separated by ';'.</summary>
