@@ -189,6 +189,14 @@ public enum IAXObjectChangedReasonEnum
     ObjectDeleting = Deleted,
     NaRemove = Deleted,
     UnhandledException = None,
+
+    // Names the stock, order and product rules use for the same reasons.
+    PropertyRead = Created,
+    RightsChanged = Updated,
+    RemoveProperty = Deleted,
+    BeforeCommit = Validation,
+    Store = Validation,
+    BeforeApplyEditValue = Validation,
 }
 
 public enum LogSeverityEnum
