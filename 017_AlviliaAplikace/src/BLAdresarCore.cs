@@ -165,9 +165,9 @@ public static class BLAdresarCore
 
         var vysledek = informace.nespolehlivyPlatce switch
         {
-            NespolehlivyPlatceType.ne => Firma.VysledekKontrolyDPHEnum.Spolehlivý_plátce,
-            NespolehlivyPlatceType.ano => Firma.VysledekKontrolyDPHEnum.Nespolehlivý_plátce,
-            NespolehlivyPlatceType.nenalezen => Firma.VysledekKontrolyDPHEnum.Platce_nenalezen,
+            NespolehlivyPlatceType.NE => Firma.VysledekKontrolyDPHEnum.Spolehlivý_plátce,
+            NespolehlivyPlatceType.ANO => Firma.VysledekKontrolyDPHEnum.Nespolehlivý_plátce,
+            NespolehlivyPlatceType.NENALEZEN => Firma.VysledekKontrolyDPHEnum.Platce_nenalezen,
             _ => throw new InvalidOperationException("Registr vrátil neznámý stav plátce DPH.")
         };
 
@@ -218,7 +218,7 @@ public static class BLAdresarCore
         var semafor = await CreditCheck.NactiSemafor(
             ico: ico,
             login: SupervisorKlasikCore.Nastaveni.CreditCheckLogin,
-            heslo: SupervisorKlasikCore.Nastaveni.CreditCheckHeslo);
+            password: SupervisorKlasikCore.Nastaveni.CreditCheckHeslo);
 
         // A missing reply or a value outside 1 to 3 falls back to 1.
         var hodnota = semafor?.Cislo ?? 1;

@@ -392,12 +392,6 @@ public static class AXExtensionsCore
 
     #region Criteria, rules and rights
 
-    /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
-    public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
-    {
-        return (IQueryable<T>)DevExpress.Data.Linq.Helpers.CriteriaToQueryableExtender.AppendWhere(query, new DevExpress.Data.Linq.CriteriaToExpressionConverter(), criteria);
-    }
-
     /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>
     public static XPMemberInfo GetMemberInfo(XPClassInfo classInfo, string path)
     {
