@@ -70,4 +70,20 @@ public class PristupoveUdajeServer : DatovyObjekt
     private string _Server;
     [AXBindable("Server")]
     public string Server { get => GetMemberValue(ref _Server); set => SetMemberValue(ref _Server, value); }
+
+    /// <summary>
+    /// The password, stored encrypted with the password of the user it belongs to (see <see cref="DejHeslo"/>).
+    /// </summary>
+    private string _Heslo;
+    [AXBindable("Heslo")]
+    public string Heslo { get => GetMemberValue(ref _Heslo); set => SetMemberValue(ref _Heslo, value); }
+
+    /// <summary>
+    /// The stored password unlocked with the user's password; null when none is stored, a wrong
+    /// password throws.
+    /// </summary>
+    public System.Threading.Tasks.Task<string> DejHeslo(string hesloUzivatele)
+    {
+        return System.Threading.Tasks.Task.FromResult(string.IsNullOrEmpty(Heslo) ? null : SupervisorKlasikCore.Decrypt(Heslo, hesloUzivatele));
+    }
 }

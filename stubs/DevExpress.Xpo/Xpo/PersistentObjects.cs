@@ -317,6 +317,9 @@ namespace DevExpress.Xpo
                 string.IsNullOrEmpty(PropertyName) ? propertyName : PropertyName + "." + propertyName;
         }
 
+        /// <summary>The class's members as criteria operands; a class with its own members declares its own.</summary>
+        public static FieldsClass Fields { get; } = new FieldsClass();
+
         private static class AliasCache
         {
             private static readonly Dictionary<string, CriteriaOperator> parsed = new Dictionary<string, CriteriaOperator>();
