@@ -1524,7 +1524,7 @@ namespace Alvilia.Aplikace
 
 
 
-            var dataPack = new PohodaXMLSchema.DataPack();
+            var dataPack = new PohodaXMLSchema.DataPack { Ico = icoFirmy };
 
             foreach (var oid in oidFaktur)
             {
@@ -1534,9 +1534,7 @@ namespace Alvilia.Aplikace
 
 
 
-                var li = new KonverzePohoda(session);
-
-                var pohoda_item = await li.VygenerujXMLFormatPohoda(faktura, new List<PohodaXMLSchema.StockItem>(), icoFirmy);
+                var pohoda_item = PohodaXMLSchema.Pohoda.ExportFakturyDoPohodyXml(faktura).DataPackItem;
 
 
                 dataPack.DataPackItem.Add(pohoda_item);
@@ -1691,7 +1689,7 @@ namespace Alvilia.Aplikace
 
                 // An extra "Zaokrouhlení" row is written only when the invoice has a non-zero
                 // rounding amount.
-                if(CisloHelper.UceloZaokrouhlitCastkuFaktury(_fv.Castka, _fv.CastkaBezDPH)!= decimal.Zero)
+                if(_fv.CastkaZaokrouhleni != decimal.Zero)
                 {
                     string[] xz = BuildRoundingRowColumns(_fv).ToArray();
 

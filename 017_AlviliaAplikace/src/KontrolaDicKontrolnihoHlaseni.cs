@@ -206,9 +206,9 @@ namespace Alvilia.Aplikace
                 // as not found in the registry.
                 switch (overeni.nespolehlivyPlatce)
                 {
-                    case Alvilia.Komunikace.Core.OvereniPlatceDPH.NespolehlivyPlatceType.Ano:
+                    case Alvilia.Komunikace.Core.OvereniPlatceDPH.NespolehlivyPlatceType.ANO:
                         return OvereniDicKontrolnihoHlaseni.Upozorneni("DIČ je registrované, plátce je však veden jako nespolehlivý.");
-                    case Alvilia.Komunikace.Core.OvereniPlatceDPH.NespolehlivyPlatceType.Ne:
+                    case Alvilia.Komunikace.Core.OvereniPlatceDPH.NespolehlivyPlatceType.NE:
                         return OvereniDicKontrolnihoHlaseni.Platne();
                     default:
                         return OvereniDicKontrolnihoHlaseni.Neplatne("DIČ nebylo nalezeno v registru plátců DPH.");

@@ -131,6 +131,12 @@ namespace Alvilia.Aplikace.PohodaXMLSchema
 
         [XmlElement(ElementName = "country", Namespace = "http://www.stormware.cz/schema/version_2/type.xsd")]
         public Country Country { get; set; }
+
+        [XmlElement(ElementName = "mobilPhone", Namespace = "http://www.stormware.cz/schema/version_2/type.xsd")]
+        public string MobilePhone { get; set; }
+
+        [XmlElement(ElementName = "email", Namespace = "http://www.stormware.cz/schema/version_2/type.xsd")]
+        public string Email { get; set; }
     }
 
     /// <summary>

@@ -13,8 +13,8 @@ namespace Alvilia.Aplikace.Doklady.Workflows
     {
         protected override bool ExistujeSipka(StavNabidky S1, SystemoveStavNabidkyEnum s1, StavNabidky S2, SystemoveStavNabidkyEnum s2)
         {
-            if (s1 == SystemoveStavNabidkyEnum.Neurčeno && s2 == SystemoveStavNabidkyEnum.Rozpracováno) return true;
-            if (s1 == SystemoveStavNabidkyEnum.Rozpracováno && s2 == SystemoveStavNabidkyEnum.Schválení) return true;
+            if (s1 == SystemoveStavNabidkyEnum.Neurčeno && s2 == SystemoveStavNabidkyEnum.Zápis) return true;
+            if (s1 == SystemoveStavNabidkyEnum.Zápis && s2 == SystemoveStavNabidkyEnum.Schválení) return true;
             if (s1 == SystemoveStavNabidkyEnum.Schválení && s2 == SystemoveStavNabidkyEnum.Doplnění) return true;
             if (s1 == SystemoveStavNabidkyEnum.Schválení && s2 == SystemoveStavNabidkyEnum.Objednáno) return true;
             if (s1 == SystemoveStavNabidkyEnum.Schválení && s2 == SystemoveStavNabidkyEnum.Nepřijato) return true;
@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
             {
                 case SystemoveStavNabidkyEnum.Neurčeno:
                     return false;
-                case SystemoveStavNabidkyEnum.Rozpracováno:
+                case SystemoveStavNabidkyEnum.Zápis:
                     return true;
                 case SystemoveStavNabidkyEnum.Doplnění:
                     // Doplnění is reachable only when approval returned the quote for rework.
@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                     {
                         // DateTime.MinValue counts as unsent, so only email activities with a real
                         // send time mark the quote as sent.
-                        return data.Aktivity.Any(x => x.JeEmailovaZprava && (x.Odeslano > DateTime.MinValue));
+                        return data.GUID.Aktivity.Select(v => v.Aktivita).Any(x => x.JeEmailovaZprava && (x.Odeslano > DateTime.MinValue));
                     }
                 case SystemoveStavNabidkyEnum.Objednáno:
                     {

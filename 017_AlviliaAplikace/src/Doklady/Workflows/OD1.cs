@@ -44,12 +44,12 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                 return false;
             }
 
-            if (f == SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Rozpracováno) return true;
-            if (f == SystemoveStavyObjednavkyEnum.Rozpracováno && t == SystemoveStavyObjednavkyEnum.Schválení)
+            if (f == SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Zápis) return true;
+            if (f == SystemoveStavyObjednavkyEnum.Zápis && t == SystemoveStavyObjednavkyEnum.Schválení)
             {
                 return JeObjednavkaSchválena(data);
             }
-            if (f == SystemoveStavyObjednavkyEnum.Schválení && t == SystemoveStavyObjednavkyEnum.Rozpracováno)
+            if (f == SystemoveStavyObjednavkyEnum.Schválení && t == SystemoveStavyObjednavkyEnum.Zápis)
             {
                 return data.Schvaleni == SchvaleniDokladuEnum.VrácenoKPřepracování;
             }
@@ -79,7 +79,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                 return data.PozadavkyNaProdukt.Any(x => x.DodanoRadek == null && !x.Uzavreno);
             }
 
-            if (f == SystemoveStavyObjednavkyEnum.Zrušeno && t == SystemoveStavyObjednavkyEnum.Rozpracováno)
+            if (f == SystemoveStavyObjednavkyEnum.Zrušeno && t == SystemoveStavyObjednavkyEnum.Zápis)
                 return data.PozadavkyNaProdukt.Any(x => !x.Uzavreno);
 
             return false;

@@ -40,12 +40,12 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                 return false;
             }
 
-            if (f == SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Rozpracováno) return true;
-            if (f == SystemoveStavyObjednavkyEnum.Rozpracováno && t == SystemoveStavyObjednavkyEnum.Schválení)
+            if (f == SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Zápis) return true;
+            if (f == SystemoveStavyObjednavkyEnum.Zápis && t == SystemoveStavyObjednavkyEnum.Schválení)
             {
                 return JeObjednavkaSchválena(data);
             }
-            if (f == SystemoveStavyObjednavkyEnum.Schválení && t == SystemoveStavyObjednavkyEnum.Rozpracováno)
+            if (f == SystemoveStavyObjednavkyEnum.Schválení && t == SystemoveStavyObjednavkyEnum.Zápis)
             {
                 return data.Schvaleni == SchvaleniDokladuEnum.VrácenoKPřepracování;
             }

@@ -43,15 +43,15 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                 return false;
             }
 
-            if (f == SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Rozpracováno) return true;            
+            if (f == SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Zápis) return true;            
             // Any return to Rozpracováno from a defined state needs the order sent back for
             // rework.
-            if (f != SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Rozpracováno)
+            if (f != SystemoveStavyObjednavkyEnum.Neurčeno && t == SystemoveStavyObjednavkyEnum.Zápis)
             {
                 return data.Schvaleni == SchvaleniDokladuEnum.VrácenoKPřepracování;
             }            
 
-            if (f == SystemoveStavyObjednavkyEnum.Rozpracováno && t == SystemoveStavyObjednavkyEnum.Schválení)
+            if (f == SystemoveStavyObjednavkyEnum.Zápis && t == SystemoveStavyObjednavkyEnum.Schválení)
             {
                 return JeObjednavkaSchválena(data);
             }
@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                 return data.PozadavkyNaProdukt.Any(x => x.DodanoRadek == null && !x.Uzavreno);
             }
 
-            if (f == SystemoveStavyObjednavkyEnum.Zrušeno && t == SystemoveStavyObjednavkyEnum.Rozpracováno)
+            if (f == SystemoveStavyObjednavkyEnum.Zrušeno && t == SystemoveStavyObjednavkyEnum.Zápis)
                 return data.PozadavkyNaProdukt.Any(x => !x.Uzavreno);
 
             return false;
@@ -135,7 +135,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
             {
                 case SystemoveStavyObjednavkyEnum.Neurčeno:
                     return false;
-                case SystemoveStavyObjednavkyEnum.Rozpracováno:
+                case SystemoveStavyObjednavkyEnum.Zápis:
                     return true;
                 case SystemoveStavyObjednavkyEnum.Doplnění:
                     return data.Schvaleno;
@@ -177,8 +177,8 @@ namespace Alvilia.Aplikace.Doklady.Workflows
 
         protected override bool ExistujeSipka(StavObjednavkyDosle S1, SystemoveStavyObjednavkyEnum s1, StavObjednavkyDosle S2, SystemoveStavyObjednavkyEnum s2)
         {
-            if (s1 == SystemoveStavyObjednavkyEnum.Neurčeno && s2 == SystemoveStavyObjednavkyEnum.Rozpracováno) return true;
-            if (s1 == SystemoveStavyObjednavkyEnum.Rozpracováno && s2 == SystemoveStavyObjednavkyEnum.Schválení) return true;
+            if (s1 == SystemoveStavyObjednavkyEnum.Neurčeno && s2 == SystemoveStavyObjednavkyEnum.Zápis) return true;
+            if (s1 == SystemoveStavyObjednavkyEnum.Zápis && s2 == SystemoveStavyObjednavkyEnum.Schválení) return true;
             if (s1 == SystemoveStavyObjednavkyEnum.Schválení && s2 == SystemoveStavyObjednavkyEnum.Doplnění) return true;
             if (s1 == SystemoveStavyObjednavkyEnum.Doplnění && s2 == SystemoveStavyObjednavkyEnum.Kompletace) return true;
             if (s1 == SystemoveStavyObjednavkyEnum.Doplnění && s2 == SystemoveStavyObjednavkyEnum.CekaniNaPlatbu) return true;

@@ -20,7 +20,7 @@ public class OD21BriroVan : AXEnumStateMachine<ObjednavkaDosla, StavObjednavkyDo
 			case SystemoveStavyObjednavkyEnum.Neurčeno:
 				return false;
 
-			case SystemoveStavyObjednavkyEnum.Rozpracováno:
+			case SystemoveStavyObjednavkyEnum.Zápis:
 				return true;
 
 			// Approval needs at least one line with a nonzero requested or confirmed quantity, so
@@ -76,8 +76,8 @@ public class OD21BriroVan : AXEnumStateMachine<ObjednavkaDosla, StavObjednavkyDo
 		// Cancellation is reachable from any state; every other move must match one of the listed
 		// pairs.
 		if (!(
-			(s1 == SystemoveStavyObjednavkyEnum.Neurčeno && s2 == SystemoveStavyObjednavkyEnum.Rozpracováno) ||
-			(s1 == SystemoveStavyObjednavkyEnum.Rozpracováno && s2 == SystemoveStavyObjednavkyEnum.Schválení) ||
+			(s1 == SystemoveStavyObjednavkyEnum.Neurčeno && s2 == SystemoveStavyObjednavkyEnum.Zápis) ||
+			(s1 == SystemoveStavyObjednavkyEnum.Zápis && s2 == SystemoveStavyObjednavkyEnum.Schválení) ||
 			(s1 == SystemoveStavyObjednavkyEnum.Schválení && s2 == SystemoveStavyObjednavkyEnum.CekaniNaPlatbu) ||
 			(s1 == SystemoveStavyObjednavkyEnum.CekaniNaPlatbu && s2 == SystemoveStavyObjednavkyEnum.Kompletace) ||
 			(s1 == SystemoveStavyObjednavkyEnum.Schválení && s2 == SystemoveStavyObjednavkyEnum.Kompletace) ||

@@ -60,9 +60,9 @@ public class ODFendeVan1 : AXWorkflow<ObjednavkaDosla, StavObjednavkyDosle>
     }
 
     if (ze == SystemoveStavyObjednavkyEnum.Neurčeno && doS ==
-      SystemoveStavyObjednavkyEnum.Rozpracováno) return true;
+      SystemoveStavyObjednavkyEnum.Zápis) return true;
 
-    if (ze == SystemoveStavyObjednavkyEnum.Rozpracováno && doS ==
+    if (ze == SystemoveStavyObjednavkyEnum.Zápis && doS ==
       SystemoveStavyObjednavkyEnum.Schválení) return JeObjednavkaValidni(data) && !data.JeRozpracovan;
 
     // With payment method "ZAL" and at least 1 still owed on the deposit invoice, approval may
@@ -154,7 +154,7 @@ public class ODFendeVan1 : AXWorkflow<ObjednavkaDosla, StavObjednavkyDosle>
     }
 
     if (ze == SystemoveStavyObjednavkyEnum.Zrušeno && doS ==
-      SystemoveStavyObjednavkyEnum.Rozpracováno) return data.PozadavkyNaProdukt.Any(x => !x.Uzavreno);
+      SystemoveStavyObjednavkyEnum.Zápis) return data.PozadavkyNaProdukt.Any(x => !x.Uzavreno);
 
     return false;
   }

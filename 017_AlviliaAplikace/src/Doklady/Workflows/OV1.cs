@@ -15,7 +15,7 @@ public class OV1 : AXEnumStateMachine<ObjednavkaVystavena, StavObjednavkyVystave
       case SystemoveStavyObjednavkyEnum.Neurčeno:
         return false;
 
-      case SystemoveStavyObjednavkyEnum.Rozpracováno:
+      case SystemoveStavyObjednavkyEnum.Zápis:
         return true;
 
       case SystemoveStavyObjednavkyEnum.Schválení:
@@ -56,8 +56,8 @@ public class OV1 : AXEnumStateMachine<ObjednavkaVystavena, StavObjednavkyVystave
     // Cancellation and Vybaveno are reachable from any state; all other moves follow the linear
     // chain.
     if (!(
-      (s1 == SystemoveStavyObjednavkyEnum.Neurčeno && s2 == SystemoveStavyObjednavkyEnum.Rozpracováno) ||
-      (s1 == SystemoveStavyObjednavkyEnum.Rozpracováno && s2 == SystemoveStavyObjednavkyEnum.Schválení) ||
+      (s1 == SystemoveStavyObjednavkyEnum.Neurčeno && s2 == SystemoveStavyObjednavkyEnum.Zápis) ||
+      (s1 == SystemoveStavyObjednavkyEnum.Zápis && s2 == SystemoveStavyObjednavkyEnum.Schválení) ||
       (s1 == SystemoveStavyObjednavkyEnum.Schválení && s2 == SystemoveStavyObjednavkyEnum.Doplnění) ||
       (s1 == SystemoveStavyObjednavkyEnum.Doplnění && s2 == SystemoveStavyObjednavkyEnum.Kompletace) ||
       (s1 == SystemoveStavyObjednavkyEnum.Kompletace && s2 == SystemoveStavyObjednavkyEnum.Vyskladnění) ||
