@@ -68,15 +68,3 @@ public class CollectionFilterHelper
         collections.Clear();
     }
 }
-
-/// <summary>
-/// Adds several items to a collection at once, as the rules fill their PropertiesToValidate lists.
-/// </summary>
-public static class AXCollectionExtensions
-{
-    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
-    {
-        foreach (var item in items)
-            collection.Add(item);
-    }
-}
