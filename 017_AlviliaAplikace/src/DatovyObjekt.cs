@@ -66,6 +66,12 @@ namespace Alvilia.Aplikace
         public Guid? Guid => GUID?.GUID;
 
         /// <summary>
+        /// Datum poslední změny záznamu z globální identity, null bez GUID.
+        /// </summary>
+        [PersistentAlias("GUID.DatumPoslZmeny")]
+        public DateTime? DatumPosledniZmeny => GUID?.DatumPoslZmeny;
+
+        /// <summary>
         /// Zda se pro záznamy typu zakládá globální identita <see cref="AXGUID"/>.
         /// </summary>
         [NonPersistent]
@@ -865,6 +871,15 @@ namespace Alvilia.Aplikace
         public System.IO.Stream VytisknoutDoPdf(string nazevSestavy = null)
         {
             return AplikaceHelperCore.Implementace?.VytisknoutDoPdf(this, nazevSestavy);
+        }
+
+        /// <summary>
+        /// Vytiskne objekt v <paramref name="pocetKopii"/> kopiích sestavou <paramref name="nazevSestavy"/>
+        /// (bez ní výchozí sestavou typu); tiskne platforma (<see cref="AplikaceHelperCore.Implementace"/>).
+        /// </summary>
+        public void Vytisknout(int pocetKopii, string nazevSestavy = null)
+        {
+            AplikaceHelperCore.Implementace?.Vytisknout(this, pocetKopii, nazevSestavy);
         }
 
         /// <summary>
