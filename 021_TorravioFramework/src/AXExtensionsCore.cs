@@ -388,13 +388,6 @@ public static class AXExtensionsCore
         return output;
     }
 
-    /// <summary>Adds the items to the collection in their order.</summary>
-    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
-    {
-        foreach (var item in items)
-            collection.Add(item);
-    }
-
     #endregion
 
     #region Criteria, rules and rights
