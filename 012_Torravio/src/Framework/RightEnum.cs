@@ -105,6 +105,13 @@ namespace Torravio.Framework
         NoRight_Full = Read,
         Any = All,
         ExcludeRights = All,
-        NoApplicable = All
+        NoApplicable = All,
+
+        // Names the accounting rules use for the same rights.
+        ok = Read,
+        DeviceData = All,
+        Default = All,
+        DataDirectFromDBUpdate = All,
+        DeleniPrUp = All,
     }
 }
