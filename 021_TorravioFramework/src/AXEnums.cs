@@ -156,20 +156,6 @@ public enum IAXObjectChangedReasonEnum
     Committed = Saved,
     AfterCommit = Saved,
     TransactionCommitted = Saved,
-    // Raised while the object is being saved, before it is written: the validation pass.
-    Save = Validation,
-    BeforeSave = Validation,
-    Saving = Validation,
-    SingleObjectChanged = PropertyChanged,
-    CommitToUnit = Validation,
-    BindingCommitBegin = Validation,
-    BeforeSaving = Validation,
-    ObjectBeforeSave = Validation,
-    AfterPropertiesChanged = PropertyChanged,
-    UndeleteChanged = PropertyChanged,
-    OtviratSetNew = Created,
-    ObjectSaving = Validation,
-    After = PropertyChanged,
 
     // Names the accounting, bank and payroll rules use for the same reasons.
     PublicProperty = Created,
@@ -179,6 +165,10 @@ public enum IAXObjectChangedReasonEnum
     Recalculate = PropertyChanged,
     Server = PropertyChanged,
     BeforeEdit = Updated,
+    Save = Validation,
+    Saving = Validation,
+    BeforeSave = Validation,
+    BeforeSaving = Validation,
     BeforeSavingData = Validation,
     SaveChanges = Validation,
     CommittingDataToParentDataSpace = Validation,
@@ -189,6 +179,16 @@ public enum IAXObjectChangedReasonEnum
     ObjectDeleting = Deleted,
     NaRemove = Deleted,
     UnhandledException = None,
+    // Names the job and rental rules use for the same reasons.
+    SingleObjectChanged = PropertyChanged,
+    CommitToUnit = Validation,
+    BindingCommitBegin = Validation,
+    ObjectBeforeSave = Validation,
+    AfterPropertiesChanged = PropertyChanged,
+    UndeleteChanged = PropertyChanged,
+    OtviratSetNew = Created,
+    ObjectSaving = Validation,
+    After = PropertyChanged,
 }
 
 public enum LogSeverityEnum
