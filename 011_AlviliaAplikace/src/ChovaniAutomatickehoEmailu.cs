@@ -19,7 +19,7 @@ namespace Alvilia.Aplikace
                 {
                     Caption = "Automatické rozeslání emailu",
                     Enabled = true,
-                    ShowMode = AXMenuItem.MenuShowModeEnum.Normal
+                    ShowMode = AXMenuItem.MenuShowModeEnum.Default
                 };
                 cmi.Clicked += Cmi_Clicked;
                 menuItems.Add(cmi);

@@ -177,7 +177,7 @@ namespace Alvilia.Aplikace
                 AXMenuItem mbNovyZapis = new AXMenuItem(proPrvek.Form, "NovyZapis");
                 mbNovyZapis.ImageName = "Add";
                 mbNovyZapis.Caption = "Nový zápis";
-                mbNovyZapis.ImageVisibility = AXControl.AXImageVisibilityEnum.WithLabel;
+                mbNovyZapis.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
                 mbNovyZapis.Clicked += tlacitkoNovyZapis_Clicked;
                 mbNovyZapis.Enabled = true;
                 result.Add(mbNovyZapis);

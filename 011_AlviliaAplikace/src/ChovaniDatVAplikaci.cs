@@ -470,7 +470,7 @@ namespace Alvilia.Aplikace
                     };
                     mi2.Clicked += heslo_clicked;
                     mi2.ForControl = proPrvek;
-                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.OnContextMenu;
+                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.Context;
                     menu.Add(mi2);
 
                     mi2 = new AXMenuButton(proPrvek.Form, "setpassword");
@@ -480,7 +480,7 @@ namespace Alvilia.Aplikace
                     mi2.Enabled = true;
                     mi2.Clicked += heslo_clicked2;
                     mi2.ForControl = proPrvek;
-                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.OnContextMenu;
+                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.Context;
                     menu.Add(mi2);
                 }
             }

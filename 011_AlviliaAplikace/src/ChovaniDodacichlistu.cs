@@ -146,14 +146,14 @@ namespace Alvilia.Aplikace
                     AXMenu odeslatprepravci = new AXMenu(proPrvek.Form, "odeslatprepravci");
                     odeslatprepravci.Caption = "Balikobot - odeslat data přepravci";
                     odeslatprepravci.Enabled = true;
-                    odeslatprepravci.ShowMode = AXMenuItem.MenuShowModeEnum.OnGrid;
+                    odeslatprepravci.ShowMode = AXMenuItem.MenuShowModeEnum.Grid;
                     odeslatprepravci.ImageName = "Send";
                     menuitems.Add(odeslatprepravci);
 
                     AXMenuButton zkontrstavy = new AXMenuButton(proPrvek.Form, "zkontrolovatstavy");
                     zkontrstavy.Caption = "Balikobot - zkontrolovat stavy balíků";
                     zkontrstavy.Enabled = true;
-                    zkontrstavy.ShowMode = AXMenuItem.MenuShowModeEnum.OnGrid;
+                    zkontrstavy.ShowMode = AXMenuItem.MenuShowModeEnum.Grid;
                     zkontrstavy.ImageName = "Refresh";
                     zkontrstavy.Clicked += new EventHandler(Odeslatprepravci_Clicked);
                     menuitems.Add(zkontrstavy);

@@ -201,7 +201,7 @@ namespace Alvilia.Aplikace
                     };
                     mi.Clicked += Cmi_Clicked;
                     mi.Enabled = true;
-                    mi.ShowMode = AXMenuItem.MenuShowModeEnum.Normal;
+                    mi.ShowMode = AXMenuItem.MenuShowModeEnum.Default;
                     hm.Add(mi);
                 }
 

@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
 				var menuItem = new AXMenuItem(proPrvek.Form);
 				menuItem.Caption = "Nová podzakázka";
 				menuItem.ImageName = "dashboards/autoexpand";
-				menuItem.ImageVisibility = AXControl.AXImageVisibilityEnum.Always;
+				menuItem.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 				menuItem.Enabled = true;
 				menuItem.BeginGroup = true;
 				menuItem.Clicked += new EventHandler(PridatPodzakazkuZakazky_Clicked);
@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
 				var generujItem = new AXMenuItem(proPrvek.Form);
 				generujItem.Caption = "Generuj Ukoly a Pozadavky";
 				generujItem.ImageName = "dashboards/autoexpand";
-				generujItem.ImageVisibility = AXControl.AXImageVisibilityEnum.Always;
+				generujItem.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 				generujItem.Enabled = true;
 				generujItem.BeginGroup = true;
 				generujItem.Clicked += new EventHandler(GenerujUkolyAPozadavky_Clicked);

@@ -288,7 +288,7 @@ namespace Alvilia.Aplikace
                     oznameni.Enabled = true;
                     oznameni.ImageName = "Announcement";
                     oznameni.Clicked += Vyzva_Clicked;
-                    oznameni.ShowMode = AXMenuItem.MenuShowModeEnum.List;
+                    oznameni.ShowMode = AXMenuItem.MenuShowModeEnum.Grid;
                     seznam.Add(oznameni);
                 }
             }
@@ -304,7 +304,7 @@ namespace Alvilia.Aplikace
                     oznameni.Enabled = true;
                     oznameni.ImageName = "Time";
                     oznameni.Clicked += Oznameni_Clicked1;
-                    oznameni.ImageVisibility = AXControl.AXImageVisibilityEnum.Text | AXControl.AXImageVisibilityEnum.LargeImage;
+                    oznameni.ImageVisibility = AXControl.AXImageVisibilityEnum.None | AXControl.AXImageVisibilityEnum.Large;
                     seznam.Add(oznameni);
                 }
             }
@@ -319,7 +319,7 @@ namespace Alvilia.Aplikace
                     oznameni.Enabled = true;
                     oznameni.ImageName = "icon%20builder/actions_send";
                     oznameni.Clicked += Oznameni_Clicked;
-                    oznameni.ImageVisibility = AXControl.AXImageVisibilityEnum.Text | AXControl.AXImageVisibilityEnum.LargeImage;
+                    oznameni.ImageVisibility = AXControl.AXImageVisibilityEnum.None | AXControl.AXImageVisibilityEnum.Large;
                     seznam.Add(oznameni);
                 }
             }
@@ -334,7 +334,7 @@ namespace Alvilia.Aplikace
                     poslat.Enabled = true;
                     poslat.ImageName = "outlook%20inspired/spellcheck";
                     poslat.Clicked += Balikobot_Clicked;
-                    poslat.ImageVisibility = AXControl.AXImageVisibilityEnum.Text | AXControl.AXImageVisibilityEnum.LargeImage;
+                    poslat.ImageVisibility = AXControl.AXImageVisibilityEnum.None | AXControl.AXImageVisibilityEnum.Large;
                     seznam.Add(poslat);
                 }
             }

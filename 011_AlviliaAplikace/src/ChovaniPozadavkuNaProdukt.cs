@@ -180,7 +180,7 @@ namespace Alvilia.Aplikace
 					btn.Caption = "Zkopírovat série";
 					btn.ImageName = "Copy";
 					btn.ForControl = proPrvek;
-					btn.ShowMode = AXMenuItem.MenuShowModeEnum.KartaMaximalizovana | AXMenuItem.MenuShowModeEnum.Toolbar;
+					btn.ShowMode = AXMenuItem.MenuShowModeEnum.KartaMaximalizovana | AXMenuItem.MenuShowModeEnum.Bar;
 					btn.Enabled = LzeKopirovatSerie(fdoklad, pozadavek);
 					btn.Clicked += new EventHandler(ZkopirovatSerie_Clicked);
 					menu.Add(btn);
@@ -244,7 +244,7 @@ namespace Alvilia.Aplikace
 				btn.Caption = $"Objednat u dodavatele";
 				btn.ImageName = "cart";
 				btn.Clicked += new EventHandler(Objednat_Clicked);
-				btn.ShowMode = AXMenuItem.MenuShowModeEnum.KartaMaximalizovana | AXMenuItem.MenuShowModeEnum.Toolbar;
+				btn.ShowMode = AXMenuItem.MenuShowModeEnum.KartaMaximalizovana | AXMenuItem.MenuShowModeEnum.Bar;
 				btn.Enabled = true;
 				btn.ForControl = proPrvek;
 				menu.Add(btn);

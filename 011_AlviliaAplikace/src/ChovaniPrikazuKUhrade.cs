@@ -47,14 +47,14 @@ namespace Alvilia.Aplikace
             // The order is carried in Tag so the click handler can reach its rows without going
             // back to the form.
             menuOznacitVse.Tag = prikaz;
-            menuOznacitVse.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageIsVisible;
+            menuOznacitVse.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             menuOznacitVse.Caption = "Označit vše";
             menuOznacitVse.Enabled = true;
 
             AXMenuItem menuOdoznacitVse = new AXMenuItem(sloupce.Form, "tlacitkoOznacitVse");
             menuOdoznacitVse.Clicked += tlacitkoOdznacitVse_Clicked;
             menuOdoznacitVse.ImageName = "Cancel";
-            menuOdoznacitVse.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageIsVisible;
+            menuOdoznacitVse.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             menuOdoznacitVse.Caption = "Zrušit všechna označení";
             menuOdoznacitVse.Enabled = true;
             menuOdoznacitVse.Tag = prikaz;

@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace
         {
             List<AXMenuItem> menu = base.DejMenuAkci(proPrvek);
             var pridat = new AXMenuItem(proPrvek.Form, null)
-                { Caption = "Vytvoř úkol", ImageName = "business%20objects/bo_task", ImageVisibility = AXControl.AXImageVisibilityEnum.Both, Enabled = true, BeginGroup = true };
+                { Caption = "Vytvoř úkol", ImageName = "business%20objects/bo_task", ImageVisibility = AXControl.AXImageVisibilityEnum.Any, Enabled = true, BeginGroup = true };
             pridat.Clicked += PridatSoubor_Clicked;
             menu.Add(pridat);
             

@@ -311,9 +311,9 @@ namespace Alvilia.Aplikace
                 eshopItem.Clicked +=Eshop_Clicked;
                 eshopItem.Enabled = true;
                 eshopItem.BeginGroup = true;
-                eshopItem.ImageVisibility = AXControl.AXImageVisibilityEnum.Always;
+                eshopItem.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
                 eshopItem.ImageName = "Publish";
-                eshopItem.ShowMode = AXMenuItem.MenuShowModeEnum.RibbonOnly;
+                eshopItem.ShowMode = AXMenuItem.MenuShowModeEnum.Ribbon;
                 menu.Add(eshopItem);
             }
             if (proPrvek.Form is FormEditovatelneData)
@@ -335,13 +335,13 @@ namespace Alvilia.Aplikace
                 vypisGdpr.Clicked += Gdpr_vypis_Clicked;
                 vypisGdpr.Enabled = true;
                 vypisGdpr.ImageVisibility = AXControl.AXImageVisibilityEnum.JenKomplexnim;
-                vypisGdpr.ShowMode = AXMenuItem.MenuShowModeEnum.RibbonOnly;
+                vypisGdpr.ShowMode = AXMenuItem.MenuShowModeEnum.Ribbon;
 
                 AXMenuItem exportGdpr = new AXMenuItem(proPrvek.Form, null) { Caption = "Export osobních údajů" };
                 exportGdpr.Enabled = true;
                 exportGdpr.Clicked += Gdpr_export_Clicked;
                 exportGdpr.ImageVisibility = AXControl.AXImageVisibilityEnum.JenKomplexnim;
-                exportGdpr.ShowMode = AXMenuItem.MenuShowModeEnum.RibbonOnly;
+                exportGdpr.ShowMode = AXMenuItem.MenuShowModeEnum.Ribbon;
 
                 menuGdpr.Items.Add(vypisGdpr);
                 menuGdpr.Items.Add(exportGdpr);
@@ -362,7 +362,7 @@ namespace Alvilia.Aplikace
                     smazat.Clicked += Gdpr_vymaz_Clicked;
                     smazat.Enabled = true;
                     smazat.ImageVisibility = AXControl.AXImageVisibilityEnum.JenKomplexnim;
-                    smazat.ShowMode = AXMenuItem.MenuShowModeEnum.RibbonOnly;
+                    smazat.ShowMode = AXMenuItem.MenuShowModeEnum.Ribbon;
                     menuGdpr.Items.Add(smazat);
                 }
                 if (proPrvek.Form.Task is OsobaCollectionFormTask || proPrvek.Form.Task is FirmaCollectionFormTask || proPrvek.Form.Task is OsobaDetailFormTask || proPrvek.Form.Task is FirmaDetailFormTask)
@@ -371,7 +371,7 @@ namespace Alvilia.Aplikace
                     doplnitucelyzpracovani.Clicked += DoplnitUcelZpracovaniZDokladu_Clicked;
                     doplnitucelyzpracovani.Enabled = true;
                     doplnitucelyzpracovani.BeginGroup = true;
-                    doplnitucelyzpracovani.ShowMode = AXMenuItem.MenuShowModeEnum.RibbonOnly;
+                    doplnitucelyzpracovani.ShowMode = AXMenuItem.MenuShowModeEnum.Ribbon;
                     menuGdpr.Items.Add(doplnitucelyzpracovani);
                 }
             }

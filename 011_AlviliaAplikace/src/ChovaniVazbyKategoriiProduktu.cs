@@ -62,7 +62,7 @@ namespace Alvilia.Aplikace
 					Caption = @"Náhled konfigurace",
 					ImageName = @"Preview",
 					Tag = (proPrvek.Form as FormKarta)?.FocusedDataObject,
-					ShowMode = AXMenuItem.MenuShowModeEnum.List
+					ShowMode = AXMenuItem.MenuShowModeEnum.Grid
 				};
 				mnu.Clicked += Cmi_Clicked;
 				mnu.Enabled = true;

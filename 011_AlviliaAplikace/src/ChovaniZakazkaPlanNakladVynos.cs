@@ -22,8 +22,8 @@ namespace Alvilia.Aplikace
             {
                 Caption = "Prepočti",
                 ImageName = "arrows/next",
-                ShowMode = AXMenuItem.MenuShowModeEnum.Toolbar | AXMenuItem.MenuShowModeEnum.ContextMenu |
-                    AXMenuItem.MenuShowModeEnum.Shortcut | AXMenuItem.MenuShowModeEnum.List,
+                ShowMode = AXMenuItem.MenuShowModeEnum.Bar | AXMenuItem.MenuShowModeEnum.Context |
+                    AXMenuItem.MenuShowModeEnum.Shortcut | AXMenuItem.MenuShowModeEnum.Grid,
                 Enabled = true
             };
             doplnik.Clicked += Spusteni_Clicked;

@@ -310,7 +310,7 @@ namespace Alvilia.Aplikace
                     {
                         Caption = "Přesuň do jiné řády",
                         Enabled = true,
-                        ShowMode = Torravio.Framework.Application.AXMenuItem.MenuShowModeEnum.Complete,
+                        ShowMode = Torravio.Framework.Application.AXMenuItem.MenuShowModeEnum.All,
                         ImageName = "Map"
                     };
                     foreach (var n in nazvy)

@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace
                 AXMenuButton posunButton = new AXMenuButton(proPrvek.Form, null);
                 posunButton.Caption = SupervisorCore.Translate("Posun období");
                 posunButton.Clicked += PosunObdobi_Clicked;
-                posunButton.ShowMode = AXMenuItem.MenuShowModeEnum.Any;
+                posunButton.ShowMode = AXMenuItem.MenuShowModeEnum.All;
                 posunButton.Enabled = true;
 
                 viditelneAkce.Add(posunButton);

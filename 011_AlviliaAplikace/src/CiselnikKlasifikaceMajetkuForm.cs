@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace
             base.GenerujMenu();
             TlacitkoNactiPodleXLS = PridejTlacitkoAkce("Import z Excelu",
                                                         new EventHandler(TlacitkoNactiPodleXLS_Clicked));
-            TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage;
+            TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Small;
             TlacitkoNactiPodleXLS.Enabled = true;
         }
 

@@ -25,16 +25,16 @@ namespace Alvilia.Aplikace
         {
             base.GenerujMenu();
             TlacitkoVytvorSablony = PridejTlacitkoAkce("Vytvořit šablony k řadám", TlacitkoVytvorSablony_Clicked);
-            TlacitkoVytvorSablony.ImageVisibility = AXControl.AXImageVisibilityEnum.VisibleText;
+            TlacitkoVytvorSablony.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             TlacitkoVytvorSablony.ImageName = "Template";
             TlacitkoVytvorSablony.Enabled = false;
             TlacitkoRadyProNovyRok = PridejTlacitkoAkce("Kopie řad pro nový rok", TlacitkoRadyProNovyRok_Clicked);
-            TlacitkoRadyProNovyRok.ImageVisibility = AXControl.AXImageVisibilityEnum.VisibleText;
+            TlacitkoRadyProNovyRok.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             TlacitkoRadyProNovyRok.ImageName = "Template";
             TlacitkoRadyProNovyRok.Enabled = false;
 
             TlacitkoUlohaRadyProNovyRok = PridejTlacitkoAkce("Úloha řady pro nový rok", TlacitkoUlohaRadyProNovyRok_Clicked);
-            TlacitkoUlohaRadyProNovyRok.ImageVisibility = AXControl.AXImageVisibilityEnum.VisibleText;
+            TlacitkoUlohaRadyProNovyRok.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             TlacitkoUlohaRadyProNovyRok.ImageName = "Template";
             TlacitkoUlohaRadyProNovyRok.Enabled = false;
         }

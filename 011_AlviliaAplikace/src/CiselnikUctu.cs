@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
             // The button is added after the base menu is built, so it appears after the standard
             // actions.
             TlacitkoNactiPodleXLS = PridejTlacitkoAkce("Import z Excelu", TlacitkoNactiPodleXLS_Clicked);
-           TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Image;
+           TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             TlacitkoNactiPodleXLS.Enabled = true; 
             
         }

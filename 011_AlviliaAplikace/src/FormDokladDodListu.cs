@@ -269,7 +269,7 @@ namespace Alvilia.Aplikace
             ZaplatitButton.Caption = "Zaplatit (F10)";
             ZaplatitButton.ImageName = "Currency";
             ZaplatitButton.ShortCut = "F10";
-            ZaplatitButton.ImageVisibility = Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.Both;
+            ZaplatitButton.ImageVisibility = Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.Any;
             ZaplatitButton.Enabled = true;
         }
 

@@ -497,21 +497,21 @@ namespace Alvilia.Aplikace
             base.GenerujMenu();
 
             tlacitkoNactiUcetzMinuleFP = PridejTlacitkoAkce("DoplnUcet", this.DoplnUcet_cliked);
-            tlacitkoNactiUcetzMinuleFP.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageAndCaption;
+            tlacitkoNactiUcetzMinuleFP.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             tlacitkoNactiUcetzMinuleFP.ImageName = "Replace";
             tlacitkoNactiUcetzMinuleFP.Caption = "Načti účet podle předchozího dokladu";
 
             tlacitkoNactiISDOC = PridejTlacitkoAkce("ISDOC", this.ImportISDOC_Clicked);
-            tlacitkoNactiISDOC.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageAndCaption;
+            tlacitkoNactiISDOC.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             tlacitkoNactiISDOC.ImageName = "icon%20builder/security_key";
             tlacitkoNactiISDOC.Caption = "Import ISDOC";
 
             tlacitkoVytvorPrijemku = PridejTlacitkoAkce("Příjemka", this.VytvorPrijemku_Clicked);
-            tlacitkoVytvorPrijemku.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageAndCaption;
+            tlacitkoVytvorPrijemku.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             tlacitkoVytvorPrijemku.ImageName = "Add";
             tlacitkoVytvorPrijemku.Caption = "Vytvoř příjemku";
             tlacitkoDoparujPrijemku = PridejTlacitkoAkce("Příjemka", this.DoparujPrijemku_Clicked);
-            tlacitkoDoparujPrijemku.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageAndCaption;
+            tlacitkoDoparujPrijemku.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             tlacitkoDoparujPrijemku.ImageName = "Find";
             tlacitkoDoparujPrijemku.Caption = "Dopáruj existující příjemku";
         }

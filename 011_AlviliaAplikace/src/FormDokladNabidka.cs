@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace
                 tlacitkoNactiZObjednavek.Caption = "Načíst z objednávky";
 
                 tlacitkoImport = PridejTlacitkoAkce(nameof(tlacitkoImport), import_clicked);
-                tlacitkoImport.ImageVisibility = AXControl.AXImageVisibilityEnum.Both;
+                tlacitkoImport.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
                 tlacitkoImport.ImageName = "Download";
                 tlacitkoImport.Caption = "Import nabídky";
                 tlacitkoImport.Enabled = true;
@@ -167,13 +167,13 @@ namespace Alvilia.Aplikace
             // Starts disabled; PriAktualizaciMenu turns it on only in the list state for a quote
             // whose system state is EDI_NaJihlavu.
             tlacitkoSchvalit.Enabled = false;
-            tlacitkoSchvalit.ImageVisibility = AXControl.AXImageVisibilityEnum.Text;
+            tlacitkoSchvalit.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
 
             tlacitkoStrornuj = PridejTlacitkoAkce("Cancel", tlacitkoStornuj_Clicked, "Cance");
             tlacitkoStrornuj.ImageName = "Cancel";
             tlacitkoStrornuj.Caption = "Stornovat";
             tlacitkoStrornuj.Enabled = true;
-            tlacitkoStrornuj.ImageVisibility = AXControl.AXImageVisibilityEnum.Text;
+            tlacitkoStrornuj.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
         }
 
         void import_clicked(object sender, EventArgs e)

@@ -43,7 +43,7 @@ namespace Alvilia.Aplikace
             tlacitkoSchvalit.Caption = "Schválit";
             tlacitkoSchvalit.ImageName = "CheckBox";
             tlacitkoSchvalit.Enabled = true;
-            tlacitkoSchvalit.ImageVisibility = AXControl.AXImageVisibilityEnum.OnlyImage;
+            tlacitkoSchvalit.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallWithoutText;
 
             tlacitkoPrepracuj = PridejTlacitkoAkce("Prepracovat", tlacitkoPrepracuj_Clicked, "Lock");
             tlacitkoPrepracuj.Caption = "Přepracovat";
@@ -54,12 +54,12 @@ namespace Alvilia.Aplikace
             tlacitkoUzavri.ImageName = "Apply";
             tlacitkoUzavri.Caption = "Uzavřít";
             tlacitkoUzavri.Enabled = true;
-            tlacitkoPrepracuj.ImageVisibility = AXControl.AXImageVisibilityEnum.OnlyImage;
+            tlacitkoPrepracuj.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallWithoutText;
 
             tlacitkoStrornuj = PridejTlacitkoAkce("Stornovat", tlacitkoStornuj_Clicked, "Cancel");
             tlacitkoStrornuj.Caption = "Stornovat";
             tlacitkoStrornuj.Enabled = true;
-            tlacitkoStrornuj.ImageVisibility = AXControl.AXImageVisibilityEnum.ImageAndText;
+            tlacitkoStrornuj.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 
             var tlacitkoRozbit = PridejTlacitkoAkce("Množství podle robota", ButtonRozbit_Clicked1);
             tlacitkoRozbit.Caption = "Množství podle robota";

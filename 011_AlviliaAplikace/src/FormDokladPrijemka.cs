@@ -302,7 +302,7 @@ namespace Alvilia.Aplikace
         {
             base.GenerujMenu();
             this.tlacitkoFakturaDosla = this.PridejTlacitkoAkce("Faktura", new EventHandler(this.tlacitkoFakturaDosla_Clicked), null);
-            this.tlacitkoFakturaDosla.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacitkoFakturaDosla.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoFakturaDosla.ImageName = "Add";
 
             //Dole v Dalších akcích
@@ -310,21 +310,21 @@ namespace Alvilia.Aplikace
 
             //Nahoře v Akcích
             this.tlacitkoSparujSObjednavkami = this.PridejTlacitkoAkce("Spáruj s objednávkami", new EventHandler(this.tlacitkoNactiZObjednavek2_Clicked), "Forward");
-            this.tlacitkoSparujSObjednavkami.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacitkoSparujSObjednavkami.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoSparujSObjednavkami.ImageName = "Forward";
 
             this.tlacitkoSparujSFakturouDoslou = this.PridejTlacitkoAkce("Spáruj s fakturou", new EventHandler(this.tlacitkoDoparujSkladovyPohyb_Clicked), "Forward");
-            this.tlacitkoSparujSFakturouDoslou.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacitkoSparujSFakturouDoslou.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoSparujSFakturouDoslou.ImageName = "Forward";
 
             this.tlacitkoDoplnFakturuZHlavicky = this.PridejTlacitkoAkce("Doplň fakturu z hlavičky", new EventHandler(this.tlacitkoDoplnFakturuZHlavicky_Clicked), "Forward");
-            this.tlacitkoDoplnFakturuZHlavicky.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacitkoDoplnFakturuZHlavicky.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoDoplnFakturuZHlavicky.ImageName = "Forward";
             this.tlacitkoDoplnFakturuZHlavicky.Enabled = true;
 
 
             this.tlacitkoNactiZVY = this.PridejTlacitkoAkce("Načti VY převod", new EventHandler(this.TlacitkoNactiVY_Clicked), "Replace");
-            this.tlacitkoNactiZVY.ImageVisibility = AXControl.AXImageVisibilityEnum.Image;
+            this.tlacitkoNactiZVY.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoNactiZDL = this.PridejTlacitkoDoZavesnehoMenuDalsichAkci("Načti z DL", new EventHandler(this.TlacitkoNactiDL_Clicked), "Replace");
 
             AXMenuButton tiskstitku = this.PridejTlacitkoDoZavesnehoMenuDalsichAkci("Tisk štítků", new EventHandler(this.tiskStitkuclicked), "MultiplePages");
@@ -336,17 +336,17 @@ namespace Alvilia.Aplikace
             // The first argument is a name; the caption shown to the user is set on the next
             // lines.
             this.tlacITKODoplnCenuASlevu = this.PridejTlacitkoAkce("DoplnCeny", new EventHandler(this.doplnceny_cliked), null);
-            this.tlacITKODoplnCenuASlevu.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacITKODoplnCenuASlevu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacITKODoplnCenuASlevu.ImageName = "Replace";
             this.tlacITKODoplnCenuASlevu.Caption = "Doplň ceny a slevy podle historie";
 
             this.tlacitkoDoplnVychoziLokaci = this.PridejTlacitkoAkce("DoplnLokaci", new EventHandler(this.doplnlokaci_cliked), null);
-            this.tlacitkoDoplnVychoziLokaci.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacitkoDoplnVychoziLokaci.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoDoplnVychoziLokaci.ImageName = "Home";
             this.tlacitkoDoplnVychoziLokaci.Caption = "Doplň výchozí lokaci";
 
             this.tlacitkoImport = this.PridejTlacitkoAkce("tlacitkoImport", new EventHandler(this.import_cliked), null);
-            this.tlacitkoImport.ImageVisibility = AXControl.AXImageVisibilityEnum.Visible;
+            this.tlacitkoImport.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoImport.ImageName = "Download";
             this.tlacitkoImport.Caption = "Import příjemky";
             this.tlacitkoImport.Enabled = true;

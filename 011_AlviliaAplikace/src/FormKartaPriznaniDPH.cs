@@ -32,7 +32,7 @@ namespace Alvilia.Aplikace
 			exportovatXMLButton.ImageName = "ExportToXML";		
 
 			TlacitkoZuctovat = PridejTlacitkoAkce("Zúčtovat přiznání k DPH", TlacitkoZuctovat_Clicked);
-			TlacitkoZuctovat.ImageVisibility = AXControl.AXImageVisibilityEnum.Always;
+			TlacitkoZuctovat.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 			TlacitkoZuctovat.ImageName = "Categories";
 			TlacitkoZuctovat.Enabled = true;
 		}

@@ -50,7 +50,7 @@ namespace Alvilia.Aplikace
             polozka.ImageName = "Import";
             // Only the Fakturoid entry sets ShowMode and ImageName. It is listed for every show
             // mode, including the Ctrl and Shift variants.
-            polozka.ShowMode = AXMenuItem.MenuShowModeEnum.Ctrl | AXMenuItem.MenuShowModeEnum.Full | AXMenuItem.MenuShowModeEnum.Minimal | AXMenuItem.MenuShowModeEnum.Quick | AXMenuItem.MenuShowModeEnum.Shift;
+            polozka.ShowMode = AXMenuItem.MenuShowModeEnum.Ctrl | AXMenuItem.MenuShowModeEnum.All | AXMenuItem.MenuShowModeEnum.Minimal | AXMenuItem.MenuShowModeEnum.Quick | AXMenuItem.MenuShowModeEnum.Shift;
             polozka.Clicked += this.ImportFakturoid_Clicked;
             polozkaMenu.Items.Add(polozka);
             polozka = new AXMenuButton(this, "Shoptet");

@@ -48,30 +48,30 @@ namespace Alvilia.Aplikace
             if (SupervisorKlasikCore.Nastaveni.Akce_OD_VychystaniProduktu)
             {
                 TlacitkoHromadnaRezervace = PridejTlacitkoAkce("Vyzvat k odběru", TlacitkoHromadnaRezervace_Clicked, "Announcement");
-                TlacitkoHromadnaRezervace.ImageVisibility = AXImageVisibilityEnum.Both;
+                TlacitkoHromadnaRezervace.ImageVisibility = AXImageVisibilityEnum.Any;
                 TlacitkoHromadnaRezervace.Enabled = true;
 
                 TlacitkoHromadnéVybaveniDL = PridejTlacitkoAkce("Vyskladnit a odeslat", TlacitkoHromadnéVybaveniDL_Clicked, "DrillDown");
-                TlacitkoHromadnéVybaveniDL.ImageVisibility = AXImageVisibilityEnum.Both;
+                TlacitkoHromadnéVybaveniDL.ImageVisibility = AXImageVisibilityEnum.Any;
                 TlacitkoHromadnéVybaveniDL.Enabled = true;
 
                 // This button reuses the ship-and-send handler, so it runs the same transport
                 // picking as the button above.
                 var tlacitkoVlastniPreprava = PridejTlacitkoAkce("Vlastní přeprava", TlacitkoHromadnéVybaveniDL_Clicked,"Map");
-                tlacitkoVlastniPreprava.ImageVisibility = AXImageVisibilityEnum.Both;
+                tlacitkoVlastniPreprava.ImageVisibility = AXImageVisibilityEnum.Any;
                 tlacitkoVlastniPreprava.Enabled = true;
             }
             if (SupervisorKlasikCore.Nastaveni.Akce_OD_KontrolaStavuNevybavenychObjednavek)
             {
                 TlacitkoHromadnéWorkflow = PridejTlacitkoAkce("Zkontrolovat stavy nevybavených objednávek", TlacitkoHromadnéWorkflow_Clicked, "Convert");
-                TlacitkoHromadnéWorkflow.ImageVisibility = AXImageVisibilityEnum.Both;
+                TlacitkoHromadnéWorkflow.ImageVisibility = AXImageVisibilityEnum.Any;
                 TlacitkoHromadnéWorkflow.Enabled = true;
             } 
             // Left out when the form is used as a lookup.
             if (SupervisorKlasikCore.Nastaveni.Akce_OD_KontrolaCiselHsObj && !FormJakoHledacek)
             {
                 TlacitkoKontrolaCiselHsObj = PridejTlacitkoAkce("Zkontrolovat čísla HS_Obj", TlacitkoKontrolaCiselHsObj_Clicked, "outlook%20inspired/spellcheck");
-                TlacitkoKontrolaCiselHsObj.ImageVisibility = AXImageVisibilityEnum.Both;
+                TlacitkoKontrolaCiselHsObj.ImageVisibility = AXImageVisibilityEnum.Any;
                 TlacitkoKontrolaCiselHsObj.Enabled = true;
             }
         }

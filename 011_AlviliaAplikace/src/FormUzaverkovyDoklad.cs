@@ -22,7 +22,7 @@ namespace Alvilia.Aplikace
             tlacitkoNovyZapis = PridejTlacitkoAkce("NovyZapis", tlacitkoNovyZapis_Clicked);
             tlacitkoNovyZapis.ImageName = "Add";
             tlacitkoNovyZapis.Caption = "Nový zápis";
-            tlacitkoNovyZapis.ImageVisibility = Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.Neschovavat;
+            tlacitkoNovyZapis.ImageVisibility = Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.Any;
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ internal sealed class FormVysledkuKontrolyDicKontrolnihoHlaseni : FormKlasik
 		{
 			Caption = "Doklady s problémovým DIČ",
 			ViewerControlType = AXViewerControlType.Grid,
-			ViewerMode = AXViewerControl.ViewerModeEnum.AllowEditRecords,
+			ViewerMode = AXViewerControl.ViewerModeEnum.Editable,
 			ShowFilter = true,
 			ShowToolBar = false
 		};

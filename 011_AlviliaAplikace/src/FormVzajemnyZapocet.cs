@@ -32,7 +32,7 @@ namespace Alvilia.Aplikace
             this.tlacitkoZapocist.Caption = "Započíst";
             this.tlacitkoZapocist.ImageName = "CheckBox";
             this.tlacitkoZapocist.Enabled = true;
-            this.tlacitkoZapocist.ImageVisibility = AXControl.AXImageVisibilityEnum.CaptionAndImage;
+            this.tlacitkoZapocist.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
         }
 
         public override void PriAktualizaciMenu()

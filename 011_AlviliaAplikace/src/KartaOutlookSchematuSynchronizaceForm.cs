@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
                 IdAplikace = new AXMenuButton(this);
                 IdAplikace.Caption = "Vyhledej ID aplikace MS outlook";
                 IdAplikace.ImageName = "FindByID";
-                IdAplikace.ImageVisibility = AXControl.AXImageVisibilityEnum.All;
+                IdAplikace.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
                 IdAplikace.Clicked += IdAplikace_Clicked;
                 IdAplikace.Enabled = true;
                 menuAkce.Items.Add(IdAplikace);

@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
             SynchronizaceWinKlasik.ImageName = "Send";
             SynchronizaceWinKlasik.Caption = "Odeslat a přijmout";
             SynchronizaceWinKlasik.BeginGroup = true;
-            SynchronizaceWinKlasik.ImageVisibility = AXControl.AXImageVisibilityEnum.TextOnly;
+            SynchronizaceWinKlasik.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             SynchronizaceWinKlasik.Enabled = true;
 
         }

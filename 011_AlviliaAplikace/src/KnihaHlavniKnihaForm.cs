@@ -22,7 +22,7 @@ namespace Alvilia.Aplikace
 
       TlacitkoSestavaHK = PridejTlacitkoAkce("Sestava obraty účtů", TlacitkoSestavaHK_Clicked);
       TlacitkoSestavaHK.ImageName = "Preview";
-      TlacitkoSestavaHK.ImageVisibility = AXControl.AXImageVisibilityEnum.withTextAlways;
+      TlacitkoSestavaHK.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
       TlacitkoSestavaHK.Enabled = true;
     }
 

@@ -37,7 +37,7 @@ namespace Alvilia.Aplikace
 			var typy = ChovaniDat.DejTypyDatZalozitelnych(Control);
 			if (typy == null)
 				return new List<AXMenuItem>();
-			var m = new AXMenu(Form) { ImageName = "Add", ImageVisibility = AXControl.AXImageVisibilityEnum.Both };
+			var m = new AXMenu(Form) { ImageName = "Add", ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
 			AXMenuItem mi = null;
 			if (typy.Count > 1)
 				m.Caption = ChovaniDat.DejNazevProNovaData(Control);
@@ -190,7 +190,7 @@ namespace Alvilia.Aplikace
 						ImageName = "Add",
 						ShortCut = "F4",
 						Data = type,
-						ImageVisibility = AXControl.AXImageVisibilityEnum.Both
+						ImageVisibility = AXControl.AXImageVisibilityEnum.Any
 					};
 					menu.Clicked += newdata_Clicked;
 					return menu;
@@ -206,7 +206,7 @@ namespace Alvilia.Aplikace
 						ShortCut = "F4",
 						Data = type,
 						Tag = SupervisorKlasikCore.ProstrediUzivatele.AktualniRok.Oid,
-						ImageVisibility = AXControl.AXImageVisibilityEnum.Both
+						ImageVisibility = AXControl.AXImageVisibilityEnum.Any
 					};
 					m.Clicked += newdata_Clicked;
 					foreach (var item in radys)
@@ -239,7 +239,7 @@ namespace Alvilia.Aplikace
 					menu.ShortCut = "F4";
 				else
 					menu.ImageName = newMetadata.GetImageName(null);
-				menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Both;
+				menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 				menu.Clicked += newdata_Clicked;
 				return menu;
 			}
@@ -353,7 +353,7 @@ namespace Alvilia.Aplikace
 				// An editable form showing a list view gets no edit item; the same rule hides
 				// copy.
 				if (Control != null && Control is AXColumnsView && !Control.Form.ReadOnly
-					&& (Control as AXColumnsView).Viewer.ViewerMode == AXViewerControl.ViewerModeEnum.ListView)
+					&& (Control as AXColumnsView).Viewer.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer)
 				{
 					return null;
 				}
@@ -367,11 +367,11 @@ namespace Alvilia.Aplikace
 						var menu = new AXMenuItem(Form);
 						menu.Clicked += opravitformmenu_Clicked;
 						menu.ShortCut = "F5";
-						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Image;
+						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 						menu.Caption = Control is AXForm ? "Opravit" : Cestina.DejTextOpravyDat(metada);
 						menu.ImageName = "pen";
 						menu.Enabled = true;
-						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu | AXMenuItem.MenuShowModeEnum.ToolBar;
+						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Bar;
 						return menu;
 					}
 				}
@@ -388,7 +388,7 @@ namespace Alvilia.Aplikace
 			menu.ImageName = "outlook%20inspired/paste";
 			menu.Enabled = true;
 			menu.BeginGroup = true;
-			menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu;
+			menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form;
 			return menu;
 		}
 
@@ -400,7 +400,7 @@ namespace Alvilia.Aplikace
 			if (ChovaniDat != null)
 			{
 				if (Control != null && Control is AXColumnsView && !Control.Form.ReadOnly
-					&& (Control as AXColumnsView).Viewer.ViewerMode == AXViewerControl.ViewerModeEnum.ListView)
+					&& (Control as AXColumnsView).Viewer.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer)
 				{
 					return null;
 				}
@@ -434,7 +434,7 @@ namespace Alvilia.Aplikace
 								ImageName = "outlook%20inspired/paste",
 								Enabled = true,
 								BeginGroup = true,
-								ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu
+								ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form
 							};
 							foreach (var item in radys)
 							{
@@ -516,10 +516,10 @@ namespace Alvilia.Aplikace
 						menu.Clicked += zobrazitformmenu_Clicked;
 						menu.ShortCut = "F3";
 						menu.Caption = Control is AXForm ? "Zobrazit" : Cestina.DejTextZobrazeniDat(metada);
-						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Image;
+						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 						menu.ImageName = "OpenInViewMode";
 						menu.Enabled = true;
-						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu | AXMenuItem.MenuShowModeEnum.ToolBar;
+						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Bar;
 						return menu;
 					}
 				}
@@ -660,10 +660,10 @@ namespace Alvilia.Aplikace
 						var menu = new AXMenuItem(Form);
 						menu.Clicked += VytisknoutMenuItem_Clicked;
 						menu.Caption = Control is AXForm ? "Vytisknout" : Cestina.DejTextTiskuDat(metada);
-						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Both;
+						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 						menu.ImageName = "PrintDialog";
 						menu.Enabled = true;
-						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu | AXMenuItem.MenuShowModeEnum.ToolBar;
+						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Bar;
 						return menu;
 					}
 				}
@@ -697,10 +697,10 @@ namespace Alvilia.Aplikace
 						menu.Clicked += RychleVytisknoutMenuItem_Clicked;
 						menu.ShortCut = "CTRL+P";
 						menu.Caption = Control is AXForm ? "Rychle vytisknout" : "Zrychleně " + Cestina.DejTextTiskuDat(metada).ToFirstLower();
-						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Both;
+						menu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 						menu.ImageName = "outlook%20inspired/printquick";
 						menu.Enabled = true;
-						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu | AXMenuItem.MenuShowModeEnum.ToolBar;
+						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Bar;
 						return menu;
 					}
 				}
@@ -737,7 +737,7 @@ namespace Alvilia.Aplikace
 								MenuOdeslaniEmailu.PridejOdeslaniSDokumenty(Form, menu, () => OdeslaniEmailuSDokumenty.OdeslatAsync(vyberDokladu.SelectedDataObjects.Select(x => x.GetDataObject(Control.Form.DataSpace)).OfType<Doklad>(), false), () => OdeslaniEmailuSDokumenty.OdeslatAsync(vyberDokladu.SelectedDataObjects.Select(x => x.GetDataObject(Control.Form.DataSpace)).OfType<Doklad>(), true));
 							}
 						}
-						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Menu | AXMenuItem.MenuShowModeEnum.ToolBar;
+						menu.ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Bar;
 						return menu;
 					}
 				}
@@ -967,7 +967,7 @@ namespace Alvilia.Aplikace
 				{
 					if (this.Control is AXColumnsView)
 					{
-						if (((AXColumnsView)this.Control).ViewerMode == AXViewerControl.ViewerModeEnum.ListView)
+						if (((AXColumnsView)this.Control).ViewerMode == AXViewerControl.ViewerModeEnum.Viewer)
 						{
 							item.ShowMode = AXMenuItem.MenuShowModeEnum.Form;
 						}
@@ -1118,9 +1118,9 @@ namespace Alvilia.Aplikace
 								Caption = "Vymazat",
 								ImageName = "Remove",
 								Enabled = true,
-								ImageVisibility = AXControl.AXImageVisibilityEnum.Image,
+								ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 								ShortCut = "Delete",
-								ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.ToolBar
+								ShowMode = AXMenuItem.MenuShowModeEnum.Form | AXMenuItem.MenuShowModeEnum.Bar
 							};
 							if (SupervisorCore.UserMode != SupervisorCore.UserTypeEnum.Programmer)
 								if (JeDoklad)

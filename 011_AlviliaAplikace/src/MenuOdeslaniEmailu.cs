@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
 			{
 				Caption = caption,
 				ImageName = "Mail",
-				ImageVisibility = AXControl.AXImageVisibilityEnum.Show,
+				ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 				Enabled = true,
 				IsClickable = true,
 				ClickableCaption = "Zvolit jiný způsob odeslání",

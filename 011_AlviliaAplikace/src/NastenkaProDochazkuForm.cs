@@ -221,7 +221,7 @@ namespace Alvilia.Aplikace
             CloseMenuButton = new AXMenuButton(this, null);
             CloseMenuButton.ImageName = "Close";
             CloseMenuButton.Caption = "Zavřít";
-            CloseMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Hide;
+            CloseMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             CloseMenuButton.Clicked += new EventHandler(CloseMenuButton_Clicked);
             CloseMenuButton.Enabled = true;
             groupEditV.Items.Add(CloseMenuButton);
@@ -233,26 +233,26 @@ namespace Alvilia.Aplikace
             RefreshMenuButton.ImageName = "Refresh";
             RefreshMenuButton.Caption = "Obnovit";
             RefreshMenuButton.BeginGroup = true;
-            RefreshMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Hide;
+            RefreshMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             RefreshMenuButton.Clicked += new EventHandler(RefreshMenuButton_Clicked);
             groupEditSeznam.Items.Add(RefreshMenuButton);
             EditMenuButton = new AXMenuButton(this, null);
             EditMenuButton.ImageName = "Edit";
             EditMenuButton.BeginGroup = true;
             EditMenuButton.Caption = "Editovat";
-            EditMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Hide;
+            EditMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             EditMenuButton.Clicked += new EventHandler(EditMenuButton_Clicked);
             groupEditSeznam.Items.Add(EditMenuButton);
             SaveMenuButton = new AXMenuButton(this, null);
             SaveMenuButton.ImageName = "Save";
             SaveMenuButton.Caption = "Uložit";
-            SaveMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Hide;
+            SaveMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             SaveMenuButton.Clicked += new EventHandler(SaveMenuButton_Clicked);
             groupEditSeznam.Items.Add(SaveMenuButton);
             CancelMenuButton = new AXMenuButton(this, null);
             CancelMenuButton.ImageName = "Cancel";
             CancelMenuButton.Caption = "Storno";
-            CancelMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Hide;
+            CancelMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             CancelMenuButton.Clicked += new EventHandler(CancelMenuButton_Clicked);
             groupEditSeznam.Items.Add(CancelMenuButton);
             DetailMenuButton = new AXMenuButton(this, null);
@@ -260,7 +260,7 @@ namespace Alvilia.Aplikace
             DetailMenuButton.BeginGroup = true;
             DetailMenuButton.Caption = "Detail";
             DetailMenuButton.Enabled = true;
-            DetailMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Hide;
+            DetailMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.None;
             DetailMenuButton.Clicked += new EventHandler(DetailMenuButton_Clicked);
             groupEditSeznam.Items.Add(DetailMenuButton);
 
@@ -735,7 +735,7 @@ namespace Alvilia.Aplikace
                     GridMesicniDochazky.Grid.EnableNewData = false;
                     GridMesicniDochazky.Grid.CustomContextMenu += GridMesicniDochazky_CustomContextMenu;
                     GridMesicniDochazky.DataSource = SmenyDS;
-                    GridMesicniDochazky.ViewerMode = AXViewerControl.ViewerModeEnum.List;
+                    GridMesicniDochazky.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
 
                 }
 
@@ -1212,7 +1212,7 @@ namespace Alvilia.Aplikace
                 gridUzivatele.Grid.AutoColumnsWidth = true;
 
 
-                gridUzivatele.ViewerMode = AXViewerControl.ViewerModeEnum.List;
+                gridUzivatele.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
                 gridUzivatele.Grid.Columns.Add(new AXColumnBase(this, null) { FieldName = "Jmeno", Caption = "Jméno", ColumnIndex = 1, Width = 200, SortIndex = 1 });
                 gridUzivatele.Grid.Columns.Add(new AXColumnBase(this, null) { FieldName = "Duvod", Caption = "Důvod", ColumnIndex = 3, Width = 150, SortIndex = 0 });
                 gridUzivatele.Grid.Columns.Add(new AXColumnBase(this, null) { FieldName = "Poznamka", Caption = "Poznámka", ColumnIndex = 4, Width = 200, SortIndex = 0 });

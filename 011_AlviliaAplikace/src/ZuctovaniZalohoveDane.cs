@@ -70,11 +70,11 @@ namespace Alvilia.Aplikace
 
             var showCard = new AXMenu(this, "Seznam") { Caption = "Editace", AllowMinimize = false };
 
-            KalendarMenuButton = new AXMenuButton(this, null) { ImageName = "Calendar", Caption = "Načíst pro rok", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+            KalendarMenuButton = new AXMenuButton(this, null) { ImageName = "Calendar", Caption = "Načíst pro rok", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
             KalendarMenuButton.Clicked += KalendarMenuButton_Clicked;
             showCard.Items.Add(KalendarMenuButton);
 
-            UlozitMenuButton = new AXMenuButton(this, null) { ImageName = "Save", Caption = "Uložit", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+            UlozitMenuButton = new AXMenuButton(this, null) { ImageName = "Save", Caption = "Uložit", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
             UlozitMenuButton.Clicked += UlozitMenuButton_Clicked;
             showCard.Items.Add(UlozitMenuButton);
 
@@ -83,7 +83,7 @@ namespace Alvilia.Aplikace
             // click handler reads back. Only the first button starts a menu group.
             foreach (Serializace sestava in DejSestavy())
             {
-                TiskMenuButton = new AXMenuButton(this, null) { ImageName = "PrintDialog", Caption = sestava.Popisek, BeginGroup = first, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+                TiskMenuButton = new AXMenuButton(this, null) { ImageName = "PrintDialog", Caption = sestava.Popisek, BeginGroup = first, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
                 TiskMenuButton.Enabled = false;
                 TiskMenuButton.Tag = sestava;
                 TiskMenuButton.Clicked += newAXPrintMenuButton_Click;
@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
 
             mnuList.Items.Add(showCard);
 
-            var mzdovyDokladMenuButton = new AXMenuButton(this, null) { ImageName = "Categories", Caption = "Vytvořit mzdový doklad RZD", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+            var mzdovyDokladMenuButton = new AXMenuButton(this, null) { ImageName = "Categories", Caption = "Vytvořit mzdový doklad RZD", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
             mzdovyDokladMenuButton.Clicked += ButtonMzdovyDoklad_Clicked;
             showCard.Items.Add(mzdovyDokladMenuButton);
 

@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
         {
             base.GenerujMenu();
             TlacitkoNactiPodleXLS = PridejTlacitkoAkce("Import z Excelu", TlacitkoNactiPodleXLS_Clicked);
-            TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Always;
+            TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 
             TlacitkoNactiPodleXLS.Enabled = true;
         }

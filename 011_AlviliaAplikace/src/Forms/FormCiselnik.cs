@@ -149,7 +149,7 @@ namespace Alvilia.Aplikace.Forms
                 ZobrazitDetailMenuButton.ImageName = "Open";
                 ZobrazitDetailMenuButton.Caption = "Zobrazit";
                 ZobrazitDetailMenuButton.ShortCut = "F3";
-                ZobrazitDetailMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage;
+                ZobrazitDetailMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Large;
                 ZobrazitDetailMenuButton.Enabled = true;
                 ZobrazitDetailMenuButton.Clicked += new System.EventHandler(this.ZobrazitDetailMenuButton_Clicked);
                 this.EditaceToolbar.Items.Add(ZobrazitDetailMenuButton);
@@ -158,7 +158,7 @@ namespace Alvilia.Aplikace.Forms
                 OpravitDetailMenuButton.ImageName = "Pen";
                 OpravitDetailMenuButton.Caption = "Opravit";
                 OpravitDetailMenuButton.ShortCut = "F5";
-                OpravitDetailMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage;
+                OpravitDetailMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Large;
                 OpravitDetailMenuButton.Enabled = true;
                 OpravitDetailMenuButton.Clicked += new System.EventHandler(this.OpravitDetailMenuButton_Clicked);
                 this.EditaceToolbar.Items.Add(OpravitDetailMenuButton);
@@ -172,7 +172,7 @@ namespace Alvilia.Aplikace.Forms
                 EditovatMenuButton = new AXMenuButton(this, null);
                 EditovatMenuButton.ImageName = "Pen";
                 EditovatMenuButton.Caption = "Editovat";
-                EditovatMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage;
+                EditovatMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Small;
                 EditovatMenuButton.Clicked += new System.EventHandler(this.newAXEditMenuButton_Click);
                 EditovatMenuButton.BeginGroup = true;
                 this.EditaceToolbar.Items.Add(EditovatMenuButton);
@@ -180,7 +180,7 @@ namespace Alvilia.Aplikace.Forms
                 PridatMenuButton = new AXMenuButton(this, null);
                 PridatMenuButton.ImageName = "Add";
                 PridatMenuButton.Caption = "Přidat";
-                PridatMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage;
+                PridatMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Large;
                 PridatMenuButton.Clicked += new System.EventHandler(this.newAXAddMenuButton_Click);
                 this.EditaceToolbar.Items.Add(PridatMenuButton);
 
@@ -189,35 +189,35 @@ namespace Alvilia.Aplikace.Forms
                 PridatChildMenuButton.Caption = "Přidat do větve";
                 // Hidden at first; PriAktualizaciMenu shows it only for a tree viewer.
                 PridatChildMenuButton.Visible = false;
-                PridatChildMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage;
+                PridatChildMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Large;
                 PridatChildMenuButton.Clicked += new System.EventHandler(this.PridatChildMenuButton_Clicked);
                 this.EditaceToolbar.Items.Add(PridatChildMenuButton);
 
                 PridatKopiiMenuButton = new AXMenuButton(this, null);
                 PridatKopiiMenuButton.ImageName = "Add";
                 PridatKopiiMenuButton.Caption = "Přidat a kopie";
-                PridatKopiiMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage;
+                PridatKopiiMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Large;
                 PridatKopiiMenuButton.Clicked += new System.EventHandler(this.addAndCopyMenuButton_Clicked);
                 this.EditaceToolbar.Items.Add(PridatKopiiMenuButton);
 
                 VymazatMenuButton = new AXMenuButton(this, null);
                 VymazatMenuButton.ImageName = "Remove";
                 VymazatMenuButton.Caption = "Vymazat";
-                VymazatMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage;
+                VymazatMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Small;
                 VymazatMenuButton.Clicked += new System.EventHandler(this.newAXDeleteMenuButton_Clicked);
                 this.EditaceToolbar.Items.Add(VymazatMenuButton);
 
                 UlozitMenuButton = new AXMenuButton(this, null);
                 UlozitMenuButton.ImageName = "Save";
                 UlozitMenuButton.Caption = "Uložit";
-                UlozitMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage;
+                UlozitMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Small;
                 this.EditaceToolbar.Items.Add(UlozitMenuButton);
                 UlozitMenuButton.Clicked += new System.EventHandler(this.newAXSaveMenuButton_Click);
 
                 PrerusitMenuButton = new AXMenuButton(this, null);
                 PrerusitMenuButton.ImageName = "Undo";
                 PrerusitMenuButton.Caption = "Storno";
-                PrerusitMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage;
+                PrerusitMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Small;
                 PrerusitMenuButton.Clicked += new System.EventHandler(this.newAXCancelMenuButton_Clicked);
                 this.EditaceToolbar.Items.Add(PrerusitMenuButton);
             }
@@ -312,19 +312,19 @@ namespace Alvilia.Aplikace.Forms
                 // read mode. Enabled state follows ReadOnly: Edit is active while the data is
                 // read-only, the others only while it is editable, so the two groups are never
                 // active together.
-                this.EditovatMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.ReadMode;
+                this.EditovatMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer;
                 this.EditovatMenuButton.Enabled = this.ReadOnly;
             }
 
             if (this.UlozitMenuButton != null)
             {
-                this.UlozitMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.ReadMode;
+                this.UlozitMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer;
                 this.UlozitMenuButton.Enabled = !this.ReadOnly;
             }
 
             if (this.PridatMenuButton!=null)
             {
-                this.PridatMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.ReadMode;
+                this.PridatMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer;
                 this.PridatMenuButton.Enabled = !this.ReadOnly;
             }
 
@@ -338,19 +338,19 @@ namespace Alvilia.Aplikace.Forms
 
             if (this.PridatKopiiMenuButton!=null)
             {
-                this.PridatKopiiMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.ReadMode;
+                this.PridatKopiiMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer;
                 this.PridatKopiiMenuButton.Enabled = !this.ReadOnly;
             }
 
             if (this.PrerusitMenuButton!=null)
             {
-                this.PrerusitMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.ReadMode;
+                this.PrerusitMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer;
                 this.PrerusitMenuButton.Enabled = !this.ReadOnly;
             }
 
              if (this.VymazatMenuButton!=null)
             {
-                this.VymazatMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.ReadMode;
+                this.VymazatMenuButton.Visible = this.Tabulka.ViewerMode == AXViewerControl.ViewerModeEnum.Viewer;
                 this.VymazatMenuButton.Enabled = !this.ReadOnly;
             }
 

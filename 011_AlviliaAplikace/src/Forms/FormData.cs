@@ -999,7 +999,7 @@ namespace Alvilia.Aplikace.Forms
                 {
                     ImageName = "MoveUp",
                     Caption = "Převzít",
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.Always
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                 };
 
                 ZavritMenuButton.Clicked += ZavritMenuButton_Clicked;
@@ -1020,7 +1020,7 @@ namespace Alvilia.Aplikace.Forms
                 BeginGroup = true,
                 Enabled = true,
                 ShortCut = "F9",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
             };
 
             AktualizovatMenuButton.Clicked += AktualizovatMenuButton_Clicked; ;
@@ -1033,7 +1033,7 @@ namespace Alvilia.Aplikace.Forms
                     ImageName = "Customization",
                     Caption = "Uložit nastavení ",
                     BeginGroup = true,
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.Always
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                 };
 
                 UlozitNastaveniMenuButton.Clicked += UlozitNastaveniMenuButton_Clicked;
@@ -1071,7 +1071,7 @@ namespace Alvilia.Aplikace.Forms
                     Caption = "Orientace",
                     BeginGroup = true,
                     Enabled = true,
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.All
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                 };
 
                 OrientaceMenuButton.Clicked += OrientaceMenuButton_Clicked;
@@ -1085,7 +1085,7 @@ namespace Alvilia.Aplikace.Forms
                         Tag = pane.Name,
                         Enabled = true,
                         ImageName = pane.ImageName,
-                        ImageVisibility = AXControl.AXImageVisibilityEnum.Always
+                        ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                     };
                     panebutton.Clicked += DetailMenu_Clicked;
                     panebutton.Checked = pane.Visible;

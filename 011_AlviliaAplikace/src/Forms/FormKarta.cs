@@ -303,7 +303,7 @@ namespace Alvilia.Aplikace.Forms
                 {
                     ImageName = "Save",
                     Caption = "Uložit",
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.Yes
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                 };
                 UlozitMenuButton.Clicked += newAXSaveMenuButton_Click;
                 ToolbarEditace.Items.Add(UlozitMenuButton);
@@ -312,7 +312,7 @@ namespace Alvilia.Aplikace.Forms
                 {
                     ImageName = "SaveAndNew",
                     Caption = "Uložit a nová",
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.Yes
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                 };
                 UlozitANovaMenuButton.Clicked += SaveAndNewMenuButton_Clicked;
                 ToolbarEditace.Items.Add(UlozitANovaMenuButton);
@@ -321,7 +321,7 @@ namespace Alvilia.Aplikace.Forms
                 {
                     ImageName = "SaveAll",
                     Caption = "Uložit a kopie",
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.Yes
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Any
                 };
                 UlozitANovaKopieMenuButton.Clicked += addAndCopyMenuButton_Clicked;
                 ToolbarEditace.Items.Add(UlozitANovaKopieMenuButton);
@@ -364,7 +364,7 @@ namespace Alvilia.Aplikace.Forms
                         ImageName = "Info",
                         Caption = "Další informace",
                         BeginGroup = true,
-                        ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                        ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
                         Enabled = true
                     };
                     InfoMenuButton.Clicked += InfoMenuButton_Clicked;
@@ -378,7 +378,7 @@ namespace Alvilia.Aplikace.Forms
                     
                     TlacitkoPripominky.Clicked += TlacitkoPripominky_Clicked;
                     TlacitkoPripominky.Enabled = true;
-                    TlacitkoPripominky.ImageVisibility = AXControl.AXImageVisibilityEnum.Always;
+                    TlacitkoPripominky.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
                     ToolbarEditace.Items.Add(TlacitkoPripominky);
                 }
             }

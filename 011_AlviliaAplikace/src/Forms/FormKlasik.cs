@@ -37,7 +37,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 var sb = new Torravio.Framework.Application.AXMenuButton(this);
                 sb.ImageName = s.NazevObrazku;
-                sb.ImageVisibility = Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.Both;
+                sb.ImageVisibility = Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.Any;
                 sb.Caption = s.Nazev;
                 sb.Enabled = true;
                 sb.Tag = s;

@@ -103,7 +103,7 @@ namespace Alvilia.Aplikace.Forms
                 ImageName = "Refresh",
                 Caption = "Obnovit",
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             AktualizovatMenuButton.Clicked += AktualizovatMenuButton_Clicked;
             m.Items.Add(AktualizovatMenuButton);
@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace.Forms
                 ImageName = "Refresh",
                 Caption = "Refresh zdroje dat",
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             RefreshDataSourceMenuButton.Clicked += RefreshDataSourceMenuButton_Clicked;
             m.Items.Add(RefreshDataSourceMenuButton);
@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Parametry",
                 Enabled = true,
                 BeginGroup = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             ParametryMenuButton.Clicked += ParametryMenuButton_Clicked;
             m.Items.Add(ParametryMenuButton);
@@ -132,7 +132,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Tisknout",
                 Enabled = true,
                 BeginGroup = false,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
             TiskMenuButton.Clicked += TiskMenuButton_Clicked;
             m.Items.Add(TiskMenuButton);
@@ -142,7 +142,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Exportovat",
                 Enabled = true,
                 BeginGroup = false,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
             ExportMenuButton.Clicked += ExportMenuButton_Clicked;
             m.Items.Add(ExportMenuButton);
@@ -157,7 +157,7 @@ namespace Alvilia.Aplikace.Forms
                     Caption = "Upravit nástěnku",
                     Enabled = true,
                     BeginGroup = true,
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Large
                 };
                 DesignerMenuButton.Clicked += DesignerMenuButton_Clicked;
                 m.Items.Add(DesignerMenuButton);

@@ -50,7 +50,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Obnovit",
                 BeginGroup = true,
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             ObnovitMenuButton.Clicked += AktualizovatMenuButton_Clicked;
             a.Items.Add(ObnovitMenuButton);
@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace.Forms
                 Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(Rezervace))),
                 BeginGroup = true,
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             RezervaceMenuButton.Clicked += Menu_Clicked;
             a.Items.Add(RezervaceMenuButton);
@@ -76,7 +76,7 @@ namespace Alvilia.Aplikace.Forms
                 BeginGroup = true,
                 Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(ObchodniZakazka))),
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             ZakazkyMenuButton.Clicked += Menu_Clicked;
             a.Items.Add(ZakazkyMenuButton);
@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace.Forms
                 BeginGroup = true,
                 Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(Nabidka))),
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
             NabidkyMenuButton.Clicked += Menu_Clicked;
             a.Items.Add(NabidkyMenuButton);
@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Objednávky",
                 Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(ObjednavkaVystavena))),
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
             ObjednavkyMenuButton.Clicked += Menu_Clicked;
             a.Items.Add(ObjednavkyMenuButton);
@@ -111,7 +111,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Dodací listy",
                 Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(DodaciList))),
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.SmallImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
             DodaciListyMenuButton.Clicked += Menu_Clicked;
             a.Items.Add(DodaciListyMenuButton);
@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace.Forms
                     ImageName = "spreadsheet/subtotal",
                     BeginGroup = true,
                     Enabled = true,
-                    ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                    ImageVisibility = AXControl.AXImageVisibilityEnum.Large
                 };
                 VykazZaStrediskaMenuButton.Clicked += Menu_Clicked;
                 a.Items.Add(VykazZaStrediskaMenuButton);

@@ -55,7 +55,7 @@ namespace Alvilia.Aplikace.Forms
                 Caption = "Obnovit",
                 BeginGroup = true,
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.LargeImage
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
             AktualizovatMenuButton.Clicked += AktualizovatMenuButton_Clicked;
             m.Items.Add(AktualizovatMenuButton);

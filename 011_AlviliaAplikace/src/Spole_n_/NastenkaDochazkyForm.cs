@@ -159,7 +159,7 @@ namespace Alvilia.Aplikace.Společné
                 LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CPIcon_24X24PNG),
                 SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CPIcon_16X16PNG),
                 Caption = "Zavřít",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             CloseMenuButton.Clicked += CloseMenuButton_Clicked;
@@ -176,7 +176,7 @@ namespace Alvilia.Aplikace.Společné
                 SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.RefreshIcon_16X16PNG_C),
                 Caption = "Obnovit",
                 BeginGroup = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
             };
             RefreshMenuButton.Clicked += RefreshMenuButton_Clicked;
             mMenu.Items.Add(RefreshMenuButton);
@@ -188,7 +188,7 @@ namespace Alvilia.Aplikace.Společné
                 SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.MaintainIcon_16X16PNG),
                 BeginGroup = true,
                 Caption = "Editovat",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             EditMenuButton.Clicked += EditMenuButton_Clicked;
@@ -199,7 +199,7 @@ namespace Alvilia.Aplikace.Společné
                 LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.SaveIcon_24X24PNG),
                 SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.SaveIcon_16X16PNG),
                 Caption = "Uložit",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             SaveMenuButton.Clicked += SaveMenuButton_Clicked;
@@ -210,7 +210,7 @@ namespace Alvilia.Aplikace.Společné
                 LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CancelIcon_24X24PNG),
                 SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CancelIcon_16X16PNG),
                 Caption = "Storno",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             CancelMenuButton.Clicked += CancelMenuButton_Clicked;
@@ -223,7 +223,7 @@ namespace Alvilia.Aplikace.Společné
                 BeginGroup = true,
                 Caption = "Detail",
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             DetailMenuButton.Clicked += DetailMenuButton_Clicked;
@@ -356,7 +356,7 @@ namespace Alvilia.Aplikace.Společné
                 };
                 Add(gridUkoly);
                 gridUkoly.Grid.EnableNewData = false;
-                gridUkoly.ViewerMode = AXViewerControl.ViewerModeEnum.ReadOnly;
+                gridUkoly.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
                 gridUkoly.Grid.ShowBorders = false;
                 gridUkoly.Grid.ShowGroupedColumns = true;
                 gridUkoly.Grid.ShowCaptionWhenGrouped = false;
@@ -802,7 +802,7 @@ namespace Alvilia.Aplikace.Společné
                 GridMesicniDochazky.Grid.EnableNewData = false;
                 GridMesicniDochazky.Grid.CustomContextMenu += GridMesicniDochazky_CustomContextMenu;
                 GridMesicniDochazky.DataSource = SmenyDS;
-                GridMesicniDochazky.ViewerMode = AXViewerControl.ViewerModeEnum.ReadOnly;
+                GridMesicniDochazky.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
             }
             // Focus change events are held back while the data is rebuilt. The unlock at the end
             // must always run after this.
@@ -1151,7 +1151,7 @@ namespace Alvilia.Aplikace.Společné
                 gridUzivatele.Grid.ShowIndentColumn = false;
                 gridUzivatele.Grid.ShowBorders = false;
                 gridUzivatele.Grid.AutoColumnsWidth = true;
-                gridUzivatele.ViewerMode = AXViewerControl.ViewerModeEnum.ReadOnly;
+                gridUzivatele.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
 
                 gridUzivatele.Grid.Columns.Add(new AXColumnBase(this)
                 {

@@ -76,7 +76,14 @@ namespace Torravio.Framework.Application
             /// <summary>
             /// Typicky používaná výchozí hodnota
             /// </summary>
-            Default = Ribbon +Context+Grid+Form
+            Default = Ribbon +Context+Grid+Form,
+
+            // further places and conditions part 011 names (flags above 255, outside All)
+            ByUser = 1 << 8, ByDataSpace = 1 << 9, ByTask = 1 << 10, ByForm = 1 << 11, DataAvailableOnInteractive = 1 << 12,
+            QuickPreview = 1 << 13, KartaMaximalizovana = 1 << 14, ListForm = 1 << 15, OnClick = 1 << 16, Shortcut = 1 << 17,
+            AlwaysEnabled = 1 << 18, Ctrl = 1 << 19, Enabled = 1 << 20, Expandable = 1 << 21, Free = 1 << 22, Global = 1 << 23,
+            IfSelectedRow = 1 << 24, ListBoxWithMenu = 1 << 25, MWTool = 1 << 26, Minimal = 1 << 27, OnMobile = 1 << 28,
+            PopUp = 1 << 29, Quick = 1 << 30, Shift = 1 << 31
         }
 
      

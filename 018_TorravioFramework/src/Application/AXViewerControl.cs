@@ -16,7 +16,9 @@ namespace Torravio.Framework.Application
             None,
             Viewer,
             Editable,
-            AggregatedViewer
+            AggregatedViewer,
+            // further modes part 011 names
+            DropView, Cards, DataControl, Detail, Exclusive, NestedData
         }
 
         private string _CustomGridTypeName;
