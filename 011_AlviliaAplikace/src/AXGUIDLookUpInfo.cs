@@ -81,9 +81,9 @@ namespace Alvilia.Aplikace
                 xPView.AddProperty("ThisString", text);
                 // Ordering is by the "Poradi" column, which is the same expression as the display
                 // text.
-                if (LookupInfoSortingType != LookupInfoSortingTypeEnum.NeTridit)
+                if (LookupInfoSortingType != LookupInfoSortingTypeEnum.None)
                     xPView.AddProperty("Poradi", text, false, true,
-                        LookupInfoSortingType == LookupInfoSortingTypeEnum.Vzestupne
+                        LookupInfoSortingType == LookupInfoSortingTypeEnum.Ascending
                             ? SortDirection.Descending
                             : SortDirection.Ascending);
                 xPView.Criteria = criteria;

@@ -6,11 +6,13 @@ using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using static Torravio.Framework.IAXReport;
 using static Torravio.Framework.SupervisorCore;
 using System.IO;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
 
 namespace Alvilia.Aplikace;
 

@@ -1,4 +1,3 @@
-using BalikoBot;
 using System;
 using System.Data.Common;
 using System.Data.OleDb;

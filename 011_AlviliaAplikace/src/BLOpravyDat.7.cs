@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Graphics;
-using BalikoBot;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Alvilia.Aplikace.Core;

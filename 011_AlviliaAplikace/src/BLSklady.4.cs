@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using BalikoBot;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;

@@ -130,7 +130,7 @@ namespace Alvilia.Aplikace
             }
 
             // Anything that is not a control bound to a DatovyObjekt gets the ordinary look.
-            return AXForm.AXInfoEnumType.AXCObyc;
+            return AXForm.AXInfoEnumType.Info;
         }
 
         public override bool CanOpenLinkInternal(IAXInteractive forControl)

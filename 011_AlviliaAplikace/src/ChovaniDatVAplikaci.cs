@@ -324,7 +324,7 @@ namespace Alvilia.Aplikace
 
         public virtual bool OdskocitDoOpravy(object data, string jakodClen, IAXDataDescription dat, IAXInteractive zPrvku)
         {
-            return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Edit;
+            return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Oprava;
         }
 
         public virtual NavigationDecision KamSkocit(DatovyObjekt data, string clen, IAXInteractive vPrvku)
@@ -930,10 +930,10 @@ namespace Alvilia.Aplikace
             {
                 // In display mode, types that are IBlokovaneCislo still open for viewing and every
                 // other type opens for editing; otherwise only Edit mode edits.
-                if (SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Display)
+                if (SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Zobrazeni)
                     return !typeof(IBlokovaneCislo).IsAssignableFrom(DataType);
                 else
-                    return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Edit;
+                    return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Oprava;
             }
         }
 

@@ -252,8 +252,8 @@ namespace Alvilia.Aplikace
 				// user cannot change this order.
 				info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[]
 				{
-					Tuple.Create("DataInfo.Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Nemenit),
-					Tuple.Create("ThisString", AXLookupInfoBase.LookupInfoSortingTypeEnum.Nemenit)
+					Tuple.Create("DataInfo.Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.None),
+					Tuple.Create("ThisString", AXLookupInfoBase.LookupInfoSortingTypeEnum.None)
 				};
 			}
 

@@ -83,7 +83,7 @@ namespace Alvilia.Aplikace
                         info.Criteria &= new BinaryOperator("Zeme.Oid", fak.RegistracekDPH.Zeme?.Oid);
                     }
 
-                    info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[1] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.ASC) };
+                    info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[1] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending) };
                 }
 
             }

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using BalikoBot;
 
 namespace Alvilia.Aplikace
 {

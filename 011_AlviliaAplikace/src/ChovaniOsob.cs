@@ -2,6 +2,7 @@ using DevExpress.Data.Filtering;
 using Alvilia.Aplikace.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using System.Windows.Forms;
 
 
 

@@ -20,15 +20,15 @@ namespace Alvilia.Aplikace
                     // TotalMinutes is fractional, so even a few seconds left counts as positive.
                     if (smn.Zbyva.TotalMinutes > 0)
                     {
-                        return AXForm.AXInfoEnumType.Krajni;
+                        return AXForm.AXInfoEnumType.Critical;
                     }
                     else if (smn.Zbyva.TotalMinutes < 0)
                     {
-                        return AXForm.AXInfoEnumType.Zavazne;
+                        return AXForm.AXInfoEnumType.Critical;
                     }
                     else
                     {
-                        return AXForm.AXInfoEnumType.Povinne;
+                        return AXForm.AXInfoEnumType.Warning;
                     }
                 }
             }

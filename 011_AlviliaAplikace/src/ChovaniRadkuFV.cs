@@ -58,7 +58,7 @@ namespace Alvilia.Aplikace
                                 info.Criteria = info.Criteria & new DevExpress.Data.Filtering.BinaryOperator("Zeme.Oid", rfv.Faktura.RegistracekDPH.Zeme?.Oid);
                             }
                         }
-                        info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[] {new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Normal)};
+                        info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[] {new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)};
                     }
                 }
 

@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
                         // subject set.
                         hledacek.Criteria = CriteriaOperator.Parse("[<Uzivatel>][GUID.GUID = ^.GUID and Aktivni and Subjekt is not null].Exists()");
                         // Sorting is switched off for this lookup.
-                        hledacek.LookupInfoSortingType = AXLookupInfoBase.LookupInfoSortingTypeEnum.NoSorting;
+                        hledacek.LookupInfoSortingType = AXLookupInfoBase.LookupInfoSortingTypeEnum.None;
                     }
                 }
             }

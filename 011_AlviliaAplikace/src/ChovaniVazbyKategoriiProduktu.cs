@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
 		public override void NastavHledacek(HledacekInfo info, IAXInteractive zPrvku, string jakoClen, IAXDataDescription data)
 		{
 			if (jakoClen == nameof(VazbaProduktKategorie.Kategorie))
-				info.Razeni = [new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>($"GUID.{nameof(Kategorie.DlouhyPopis)}", AXLookupInfoBase.LookupInfoSortingTypeEnum.Normal)];
+				info.Razeni = [new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>($"GUID.{nameof(Kategorie.DlouhyPopis)}", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)];
 		}
 	}
 

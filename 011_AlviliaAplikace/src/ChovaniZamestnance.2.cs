@@ -1,9 +1,11 @@
-using BalikoBot;
 using DevExpress.Spreadsheet;
 using Microsoft.Data.SqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
+using System.Globalization;
+using System.Text;
+using System.Windows.Forms;
 
 namespace Alvilia.Aplikace
 {

@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using BalikoBot;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using System;

@@ -1,3 +1,4 @@
+using Alvilia.Komunikace.Core;
 using Torravio.Framework;
 using DevExpress.Xpo;
 using System;

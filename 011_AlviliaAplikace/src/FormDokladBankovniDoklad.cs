@@ -61,10 +61,10 @@ namespace Alvilia.Aplikace
                     // raises a warning, not an error.
                     if (doklad.PocatecniZustatek == doklad.PocatecniZustatekOperativni)
                     {
-                        return AXInfoEnumType.NoInfo;
+                        return AXInfoEnumType.None;
                     }
 
-                    return AXInfoEnumType.Exclamation;
+                    return AXInfoEnumType.Warning;
                 }
                 if (control?.FieldName == nameof(doklad.KonecnyZustatekOperativni))
                 {
@@ -76,7 +76,7 @@ namespace Alvilia.Aplikace
                         return AXInfoEnumType.Info;
                     }
 
-                    return AXInfoEnumType.Error;
+                    return AXInfoEnumType.Critical;
                 }
             }
             return base.GetInfoType(control);

@@ -5,7 +5,6 @@ using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using BalikoBot;
 using Alvilia.Aplikace.Core;
 using Alvilia.Aplikace.Forms;
 using static Torravio.Framework.Extensions;

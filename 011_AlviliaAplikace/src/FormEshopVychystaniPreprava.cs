@@ -11,7 +11,6 @@ using Svg.Skia;
 using SkiaSharp;
 using DevExpress.XtraPrinting;
 using System.Drawing.Design;
-using BalikoBot;
 using System.Net.NetworkInformation;
 using DevExpress.XtraPrinting.Native;
 using Alvilia.Aplikace.Forms;

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Mask;
-using BalikoBot;
 using Torravio.Framework;
 using Torravio.Framework.Core;
 using Torravio.Framework.Application;

@@ -42,13 +42,13 @@ namespace Alvilia.Aplikace
         // is only a warning.
         if(rozdil < 0)
         {
-          return AXInfoEnumType.error;
+          return AXInfoEnumType.Critical;
         }
         else if(rozdil > 0)
         {
           return AXInfoEnumType.Warning;
         }
-        return AXInfoEnumType.ok;
+        return AXInfoEnumType.Success;
       }
       return base.GetInfoType(control);
     }

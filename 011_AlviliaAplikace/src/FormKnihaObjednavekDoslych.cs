@@ -1,3 +1,4 @@
+using Alvilia.Komunikace.Core;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Core;

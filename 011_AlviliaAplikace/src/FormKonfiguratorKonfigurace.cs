@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Model;
-using BalikoBot;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
 using DevExpress.Xpo;

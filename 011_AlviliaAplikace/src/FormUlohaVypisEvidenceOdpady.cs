@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Graphics;
 using Torravio.Model;
-using BalikoBot;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;

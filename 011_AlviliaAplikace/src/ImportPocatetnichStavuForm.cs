@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using BalikoBot;
 using DevExpress.Data.Filtering;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;

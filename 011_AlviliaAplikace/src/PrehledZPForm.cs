@@ -7,6 +7,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Text;
 using System.Xml;
+using System.Windows.Forms;
 
 namespace Alvilia.Aplikace;
 

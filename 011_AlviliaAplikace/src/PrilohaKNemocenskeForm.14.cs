@@ -1,4 +1,3 @@
-using BalikoBot;
 using Alvilia.Aplikace.Forms;
 using System;
 using System.Linq;

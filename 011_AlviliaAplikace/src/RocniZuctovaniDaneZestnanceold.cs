@@ -6,7 +6,6 @@ using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using BalikoBot;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

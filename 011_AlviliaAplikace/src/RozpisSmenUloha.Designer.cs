@@ -5,7 +5,6 @@ using Torravio.Graphics;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
-using BalikoBot;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraRichEdit;
 

@@ -29,5 +29,8 @@ namespace Torravio.Framework
         PrintPreview = 21,
         PrintDesigner = 22,
         OpenAndEdit = 23,
+        Detail = 24,
+        Maintain = 25,
+        CP = 26,
     }
 }

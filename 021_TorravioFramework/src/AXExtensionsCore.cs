@@ -151,7 +151,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Whether the assembly is a user's own library (it carries <see cref="UserAssemblyAttribute"/>).</summary>
-    public static bool IsUserAssembly(Assembly assembly)
+    public static bool IsUserAssembly(this Assembly assembly)
     {
         return assembly?.GetCustomAttributes(typeof(UserAssemblyAttribute), false).Length > 0;
     }
@@ -268,7 +268,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Every key of both sequences once, with the item of each side that has it (else the default).</summary>
-    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
+    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(this IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
         Func<A, B, K, R> projection, A defaultA = default, B defaultB = default)
     {
         var aLookup = a.ToLookup(selectKeyA);
@@ -288,7 +288,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A size in pixels at 96 DPI scaled to the given DPI (rounded, or cut down).</summary>
-    public static int ToDpiIndependent(int value, int dpi, bool round)
+    public static int ToDpiIndependent(this int value, int dpi, bool round = false)
     {
         double scaled = value * dpi / 96.0;
         return round ? (int)Math.Round(scaled) : (int)scaled;
@@ -375,7 +375,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A search of the text in the full-text member (null for an empty text).</summary>
-    public static CriteriaOperator GetFulltextCriteria(string text, string fulltextMember)
+    public static CriteriaOperator GetFulltextCriteria(this string text, string fulltextMember)
     {
         if (string.IsNullOrWhiteSpace(text)) return null;
         return new FunctionOperator(FunctionOperatorType.Contains, new OperandProperty(fulltextMember), new OperandValue(text.Trim()));
@@ -420,6 +420,28 @@ public static class AXExtensionsCore
         if (ReferenceEquals(criteria, null)) return null;
         var evaluator = new ExpressionEvaluator(TypeDescriptor.GetProperties(classInfo.ClassType), criteria);
         return obj => evaluator.Fit(obj);
+    }
+
+    /// <summary>The criteria as a predicate over objects of T, evaluated against T's class in the session (null without criteria).</summary>
+    public static Func<T, bool> CreatePredicate<T>(this CriteriaOperator criteria, Session session, bool caseSensitive = false)
+    {
+        var predicate = criteria.CreatePredicate(session, session.GetClassInfo(typeof(T)), caseSensitive);
+        return predicate == null ? null : (Func<T, bool>)(obj => predicate(obj));
+    }
+
+    /// <summary>
+    /// The criteria in the form the session's data store evaluates. The store here evaluates the
+    /// criteria language itself, so the criteria come back as they are (null stays null).
+    /// </summary>
+    public static CriteriaOperator ConverSyntax(this CriteriaOperator criteria, Session session)
+    {
+        return criteria;
+    }
+
+    /// <summary>True for a text that has some character other than white space.</summary>
+    public static bool IsNotWhiteSpace(this string text)
+    {
+        return !string.IsNullOrWhiteSpace(text);
     }
 
     public static AXDataRule GetIAXObjectRules(Type type, AXSpace space)

@@ -1851,7 +1851,7 @@ namespace Torravio.Framework
             }
         }
 
-        public enum CacheModeEnum { All, None, Cached = All, NotCached = None }
+        public enum CacheModeEnum { All, None, Cached = All, NotCached = None, Forward, ReadOnlyAllCachedForUser }
     }
 
     public delegate void SavedHandler(object sender, SavedArgs e);

@@ -1,4 +1,4 @@
-using BalikoBot;
+using Alvilia.Komunikace.Core;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Microsoft.Win32;
@@ -19,7 +19,6 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using System.Windows.Forms;
-using static Alvilia.Aplikace.Enums.Enums;
 
 namespace Alvilia.Aplikace.Forms
 {

@@ -52,7 +52,7 @@ namespace Alvilia.Aplikace.Forms
             if (filter == null)
                 DataSource.Criteria = new NullOperator("Nadslozka");
             else
-                DataSource.Criteria = filter.GetFulltextCriteria();
+                DataSource.Criteria = filter.GetFulltextCriteria("GUID.KlicovaSlova");
         }
 
         public override void GenerujMenu()

@@ -156,8 +156,8 @@ namespace Alvilia.Aplikace.Společné
 
             CloseMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CPIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CPIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CP),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CP),
                 Caption = "Zavřít",
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
@@ -172,8 +172,8 @@ namespace Alvilia.Aplikace.Společné
 
             RefreshMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.RefreshIcon_24X24PNG_C),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.RefreshIcon_16X16PNG_C),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Refresh),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Refresh),
                 Caption = "Obnovit",
                 BeginGroup = true,
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
@@ -184,8 +184,8 @@ namespace Alvilia.Aplikace.Společné
 
             EditMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.MaintainIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.MaintainIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Maintain),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Maintain),
                 BeginGroup = true,
                 Caption = "Editovat",
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
@@ -196,8 +196,8 @@ namespace Alvilia.Aplikace.Společné
 
             SaveMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.SaveIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.SaveIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Save),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Save),
                 Caption = "Uložit",
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
@@ -207,8 +207,8 @@ namespace Alvilia.Aplikace.Společné
 
             CancelMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CancelIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CancelIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Cancel),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Cancel),
                 Caption = "Storno",
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
@@ -219,7 +219,7 @@ namespace Alvilia.Aplikace.Společné
             DetailMenuButton = new AXMenuButton(this, null)
             {
                 LargeImage = Supervisor.GetLargeImage("Zoom"),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.DetailIcon_16X16PNG),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Detail),
                 BeginGroup = true,
                 Caption = "Detail",
                 Enabled = true,
@@ -958,17 +958,17 @@ namespace Alvilia.Aplikace.Společné
             if (GridMesicniDochazky.FocusedDataObject is PracovniSmena)
             {
                 var sm = (PracovniSmena)GridMesicniDochazky.FocusedDataObject;
-                e.AddMenuItem("Přepočti směnu", aktualizovatabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.RefreshIcon_16X16PNG_C), formMenu: true);
+                e.AddMenuItem("Přepočti směnu", aktualizovatabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Refresh), formMenu: true);
                 if (sm.CelodenniAbsence != null)
                 {
                     if (GridMesicniDochazky.Grid.SelectedDataObjects.Count > 1)
-                        e.AddMenuItem("Odstranit celodenní činnosti", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.DeleteIcon_16X16PNG), formMenu: false);
+                        e.AddMenuItem("Odstranit celodenní činnosti", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete), formMenu: false);
                     else
-                        e.AddMenuItem($"Odstranit činnost {sm.CelodenniAbsence.Nazev}", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.DeleteIcon_16X16PNG), formMenu: false);
+                        e.AddMenuItem($"Odstranit činnost {sm.CelodenniAbsence.Nazev}", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete), formMenu: false);
                 }
                 else
                 {
-                    var submenu = e.AddSubMenuItem(@"Celodenní činnost", true, Supervisor.GetSmallImage(ImageTypeEnum.NewIcon_16X16PNG));
+                    var submenu = e.AddSubMenuItem(@"Celodenní činnost", true, Supervisor.GetSmallImage(ImageTypeEnum.New));
                     // The map is rebuilt each time the menu opens. Clicked items are looked up by
                     // menu item, so only the items from the most recent menu are recognised.
                     absence = new Dictionary<AXMenuItem, PolozkaPrace>(); ;

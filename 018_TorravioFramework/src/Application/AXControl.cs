@@ -375,7 +375,7 @@ namespace Torravio.Framework.Application
         public enum AXImageVisibilityEnum { None = 0, Small = 1, Large = 2, SmallWithoutText = 3, Any = 255,
             // placements part 011 names beside the image sizes
             Menu = 4, ToolBar = 8, ForContainer = 16, Context = 32, OnlyMenu = 64, WhenEnabled = 128, JenKomplexnim = 256, JenzKlasickeho = 512, Scaleable = 1024 }
-        public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, None = 255 }
+        public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, OpenForm, Navigation, Lookup, Hyper, None = 255 }
 
         /// <summary>
         /// Controls in a pane take the pane's name as their name prefix instead of the form's.

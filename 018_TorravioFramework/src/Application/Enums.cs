@@ -17,6 +17,7 @@ namespace Torravio.Framework.Application
         Pivot = 3,
         Custom = 4,
         None = 5,
+        CategoryView = 6,
     }
 
     /// <summary>

@@ -26,7 +26,6 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
-using BalikoBot;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using System.Xml.Linq;
