@@ -466,12 +466,12 @@ public static class AplikaceHelper
         }
     }
 
-    public static Serializace? DejSerializaceObjektu(IAXPersistentSerializable objekt, string? nazev, string? varianta)
+    public static Serializace? DejSerializaceObjektu(this IAXPersistentSerializable objekt, string? nazev, string? varianta = null)
     {
         return Serializace.DejSerializaci(objekt.SerializationType, varianta, nazev);
     }
 
-    public static Serializace? DejSerializaciObjektu(IAXPersistentSerializable objekt, string? varianta = null)
+    public static Serializace? DejSerializaciObjektu(this IAXPersistentSerializable objekt, string? varianta = null)
     {
         return Serializace.DejSerializaci(objekt.SerializationType, varianta);
     }

@@ -1,3 +1,4 @@
+using DevExpress.Spreadsheet;
 using DevExpress.Xpo;
 using System;
 using System.Collections.Generic;
@@ -102,6 +103,36 @@ namespace Alvilia.Aplikace
 				return Math.Round(result, 2);
 			}
 			return 0m;
+		}
+
+		/// <summary>
+		/// The cell's value as T. An empty cell gives default(T); text is taken as it stands and, for
+		/// dates and numbers, parsed with the current culture; date and number cells give their value.
+		/// </summary>
+		public static T GetCellValue<T>(CellValue value)
+		{
+			if (value == null || value.IsEmpty)
+			{
+				return default(T);
+			}
+			Type typ = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+			if (typ == typeof(string))
+			{
+				return (T)(object)value.ToString();
+			}
+			if (value.IsText)
+			{
+				if (typ == typeof(DateTime))
+				{
+					return (T)(object)DateTime.Parse(value.TextValue, CultureInfo.CurrentCulture);
+				}
+				return (T)Convert.ChangeType(value.TextValue, typ, CultureInfo.CurrentCulture);
+			}
+			if (typ == typeof(DateTime))
+			{
+				return (T)(object)value.DateTimeValue;
+			}
+			return (T)Convert.ChangeType(value.IsBoolean ? (object)value.BooleanValue : value.NumericValue, typ, CultureInfo.InvariantCulture);
 		}
 
 		private static string FormatCZ(decimal number)

@@ -2,6 +2,7 @@ using MimeKit;
 using System.Diagnostics;
 using System.Net.Mail;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 
 namespace Alvilia.Aplikace
 {

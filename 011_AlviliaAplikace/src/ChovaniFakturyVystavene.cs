@@ -20,6 +20,8 @@ using System.Threading.Tasks;
 using Alvilia.Komunikace;
 using Alvilia.Komunikace.Core;
 using DevExpress.Data.Filtering;
+using DevExpress.Spreadsheet;
+using static Alvilia.Aplikace.BLSpolecne;
 
 namespace Alvilia.Aplikace
 {

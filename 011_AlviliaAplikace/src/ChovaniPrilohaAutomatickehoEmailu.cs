@@ -1,4 +1,5 @@
 using Torravio.Framework;
+using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace
 {

@@ -2,6 +2,7 @@ using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Octokit;
 using Torravio.Framework;
+using DevExpress.Data.Filtering;
 
 namespace Alvilia.Aplikace
 {

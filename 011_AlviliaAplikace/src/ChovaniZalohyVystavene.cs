@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using static Alvilia.Aplikace.BLSpolecne;
 
 namespace Alvilia.Aplikace
 {

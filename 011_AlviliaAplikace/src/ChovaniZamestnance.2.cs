@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
+using Torravio.Framework;
+using Torravio.Framework.Application;
 
 namespace Alvilia.Aplikace
 {

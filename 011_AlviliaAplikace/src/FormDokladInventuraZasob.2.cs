@@ -7,6 +7,7 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid;
 using Alvilia.Aplikace.Forms;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace;
 public partial class FormDokladInventuraZasob

@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
+using Torravio.Framework;
 
 
 namespace Alvilia.Aplikace

@@ -14,6 +14,7 @@ using System.Text;
 using System.Windows.Forms;
 using static Torravio.Framework.Application.AXControl;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

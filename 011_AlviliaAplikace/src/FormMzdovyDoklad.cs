@@ -6,6 +6,7 @@ using System;
 using System.Security.Claims;
 using System.Windows.Forms;
 using static Alvilia.Aplikace.SupervisorKlasikCore;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

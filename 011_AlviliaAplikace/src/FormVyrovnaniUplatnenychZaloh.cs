@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Alvilia.Aplikace.Forms;
+using Torravio.Framework;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

@@ -26,6 +26,7 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Data.OleDb;
 using System.Collections.Generic;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

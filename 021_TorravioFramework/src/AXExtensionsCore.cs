@@ -235,7 +235,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
-    public static string Trim(string text, int length)
+    public static string Trim(this string text, int length)
     {
         return text == null || text.Length <= length ? text : text.Substring(0, length);
     }
@@ -357,7 +357,7 @@ public static class AXExtensionsCore
     /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
     public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
     {
-        return (IQueryable<T>)DevExpress.Data.Linq.Helpers.CriteriaToQueryableExtender.AppendWhere(query, new DevExpress.Data.Linq.CriteriaToExpressionConverter(), criteria);
+        return DevExpress.Xpo.XPQueryExtensions.AddWherePart(query, criteria);
     }
 
     /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>

@@ -131,7 +131,7 @@ namespace Alvilia.Aplikace.Forms
             using (Session s = SupervisorCore.GetSession ())
             {
                 // Selects a single column, so qw[0][0] is the description of the first match.
-                var qw = new XPView(s,  typDat, nameof(XTable.KratkyPopis),new BinaryOperator("Oid",oid)); 
+                var qw = new XPView(s,  typDat, nameof(AXGUID.KratkyPopis),new BinaryOperator("Oid",oid)); 
 	            if (qw.Count > 0)
 	            {
 	                // The row name comes from the language resources; it returns null if a row

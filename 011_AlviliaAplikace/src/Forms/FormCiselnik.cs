@@ -424,7 +424,7 @@ namespace Alvilia.Aplikace.Forms
         /// </summary>
         protected override void Nacti(CriteriaOperator criteria, TypPraceSDatyEnum seStavem, bool async = true)
         {
-            base.Nacti(null, seStavem, async);
+            base.Nacti((CriteriaOperator)null, seStavem, async);
         }
 
     }

@@ -340,7 +340,7 @@ namespace Alvilia.Aplikace.Forms
                 EnableServerMode = false
             };
             Collection.Filters.CanHaveCustomFilters = false;
-            Collection.Props2Prefetch = PrefetchPaths;
+            ((AXCollection)Collection).Props2Prefetch = PrefetchPaths;
             this.Add(Collection);
 
             Collection.LoadingEnabled = false;
@@ -721,22 +721,22 @@ namespace Alvilia.Aplikace.Forms
         /// </summary>
         private int? dejoidsalda()
         {
-            if (Doklad is Alvilia.Aplikace.DataSource.Data.FakturaDosla faktura)
+            if (Doklad is FakturaDosla faktura)
             {
                 return faktura.PolozkaSalda?.Oid;
             }
 
-            if (Doklad is Alvilia.Aplikace.DataSource.Data.FakturaVystavena vystavena)
+            if (Doklad is FakturaVystavena vystavena)
             {
                 return vystavena.PolozkaSalda?.Oid;
             }
 
 
-            if (Doklad is Alvilia.Aplikace.DataSource.Data.ZalohaDosla zalohaDosla)                
+            if (Doklad is ZalohaDosla zalohaDosla)                
                 return zalohaDosla.PolozkaSalda?.Oid;
 
 
-            if (Doklad is Alvilia.Aplikace.DataSource.Data.ZalohaVystavena zalohaVystavena)
+            if (Doklad is ZalohaVystavena zalohaVystavena)
             {
                 return zalohaVystavena.PolozkaSalda?.Oid;
             }
@@ -908,7 +908,7 @@ namespace Alvilia.Aplikace.Forms
                         {
 
                             doklad.OtevrenJenKZuctovani = true;
-                            result = doklad.ZuctujDoklad(out msg);
+                            result = doklad.ZuctujDoklad(ref msg);
                             if (result)
                             {                             
                                 result = Ulozit();            
@@ -943,7 +943,7 @@ namespace Alvilia.Aplikace.Forms
                     }
                     if (ano)
                     {                       
-                        if (doklad.ZuctujDoklad(out msg) == false)
+                        if (doklad.ZuctujDoklad(ref msg) == false)
                         {
                             SupervisorCore.ShowDialogMessage($"Chyba při zaúčtování:{Environment.NewLine} {msg}");
                             vraceniPoZuctovani = false;

@@ -24,7 +24,7 @@ namespace Alvilia.Aplikace.Forms
                 memberName == null
                 ? properties.FirstOrDefault(p => p.IsDefined(typeof(FastLookupAttribute), true))
                     ?? properties.FirstOrDefault(p => p.IsDefined(typeof(MainDisplayAttribute), true))
-                    ?? type.GetProperty(nameof(AXDataObject.ThisString))
+                    ?? type.GetProperty(nameof(DatovyObjekt.ThisString))
                 : type.GetProperty(memberName);
 
             if (result == null)

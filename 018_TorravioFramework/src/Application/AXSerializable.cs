@@ -15,7 +15,7 @@ namespace Torravio.Framework.Application {
 	/// To be fully functional, it requires a form. If your component should load only after form is loaded, use <see cref="LoadIfNeeded"/> or before someone wants to serialize it or utilize
 	/// <see cref="XMLSerialization"/> getter.
 	/// </summary>
-	public class AXSerializable:IAXSerializableComponent {
+	public class AXSerializable:IAXSerializableComponent, IAXInteractive {
 		public override string ToString() {
 			// A blank caption falls back to Name; a type with DisplayName shows as "Display -
 			// caption".

@@ -127,7 +127,7 @@ namespace DevExpress.Xpo
         /// persistent objects are evaluated as the session evaluates them (paths, aliases, collections),
         /// other elements (projections, groups) by their properties.
         /// </summary>
-        public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, DevExpress.Data.Filtering.CriteriaOperator criteria)
+        public static IQueryable<T> AddWherePart<T>(IQueryable<T> query, DevExpress.Data.Filtering.CriteriaOperator criteria)
         {
             if (ReferenceEquals(criteria, null)) return query;
             var evaluator = typeof(PersistentBase).IsAssignableFrom(typeof(T))
