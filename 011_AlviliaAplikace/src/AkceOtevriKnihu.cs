@@ -343,7 +343,11 @@ namespace Alvilia.Aplikace
             /// <summary>
             /// Spuštění automatické akce navázané na člen dat zadaný parametrem clenDat.
             /// </summary>
-            AutomatickaAkce
+            AutomatickaAkce,
+            /// <summary>
+            /// Akce přiřazená přímo tlačítku (TlacitkoMenuAkce.Akce); bez ní se nespouští nic.
+            /// </summary>
+            Nestandardní
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ public static class AplikaceHelper
 		// attribute name, or the type's local name when the attribute name is blank.
 		if (!type.IsAbstract && typeof(Akce).IsAssignableFrom(type))
 		{
-			AXProxyAttribute proxyAtt = type.GetCustomAttribute<AXProxyAttribute>();
+			AXProxyAttribute proxyAtt = AXExtensionsCore.GetCustomAttribute<AXProxyAttribute>(type);
 			if (proxyAtt != null)
 			{
 				string nazev = proxyAtt.Name;

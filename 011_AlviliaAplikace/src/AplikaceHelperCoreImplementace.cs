@@ -240,6 +240,16 @@ namespace Alvilia.Aplikace
             return ChovaniAplikace.VyexportujDataDoHtml(data, nazevReportuTela, true);
         }
 
+        public Task<Stream> VyexportujDataDoPdfAsync(DatovyObjekt datovyObjekt, string nazevSestavy, string variantaSestavy)
+        {
+            return ChovaniAplikaceCore.VyexportujDataDoPdfAsync(datovyObjekt, nazevSestavy, variantaSestavy);
+        }
+
+        public void PrevedNaNoveSerializace()
+        {
+            AplikaceHelper.PrevedNaNoveSerializace();
+        }
+
         public string VyexportujDataDoHtml(DatovyObjekt[] data, string nazevReportuTela)
         {
             return ChovaniAplikace.VyexportujDataDoHtml(data, nazevReportuTela);

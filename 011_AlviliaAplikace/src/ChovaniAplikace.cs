@@ -895,7 +895,7 @@ namespace Alvilia.Aplikace
                 using (var session = Supervisor.GetSession())
                 {
                     // Any receipt in a state other than Odeslana counts as unsent.
-                    return session.Query<TrzbaEET>().Any(x => ((x.Stav != StavTrzbyEETEnum.Odeslana)));
+                    return session.Query<TrzbaEET>().Any(x => ((x.Stav != StavTrzbyEET.Odeslano)));
                 }
             }
         }
@@ -946,7 +946,7 @@ namespace Alvilia.Aplikace
         public override ReachabilityStruct GetControlReachabilityInternal(IAXInteractive ofControl)
         {
             // Every control is reported enabled and visible.
-            return new ReachabilityStruct { Disabled = false, Hidden = false };
+            return new ReachabilityStruct { Enabled = true };
         }
 
         public override List<string> GetHiddenMembersInternal(Type dataType)

@@ -984,7 +984,7 @@ namespace Alvilia.Aplikace
                 {
                     // Builds a caption such as "Nový doklad" by agreeing the adjective "nový" with
                     // the display name.
-                    return md.DisplayName.SlozPridavneAPodstatnejmeno("nový", 1).ToFirstUpper();
+                    return Cestina.SlozPridavneAPodstatnejmeno(md.DisplayName, "nový", 1).ToFirstUpper();
                 }
 
             }

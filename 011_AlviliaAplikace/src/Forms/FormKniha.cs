@@ -1,3 +1,4 @@
+using Torravio.Framework;
 namespace Alvilia.Aplikace.Forms;
 
 public class FormKniha : FormData

@@ -18,7 +18,7 @@ namespace Alvilia.Aplikace.Forms
         /// </summary>
         public static PropertyInfo DejVlastnost(Type type, string memberName = null)
         {
-            memberName = memberName ?? type.GetCustomAttribute<ListFilterMemberAttribute>()?.MemberName;
+            memberName = memberName ?? AXExtensionsCore.GetCustomAttribute<ListFilterMemberAttribute>(type)?.MemberName;
             PropertyInfo[] properties = type.GetProperties();
             PropertyInfo result =
                 memberName == null
@@ -177,7 +177,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
-                    DisplayNameAttribute display = field.GetCustomAttribute<DisplayNameAttribute>();
+                    DisplayNameAttribute display = AXExtensionsCore.GetCustomAttribute<DisplayNameAttribute>(field);
                     // Matches the display name or the member name with '_' read as space, ignoring
                     // case.
                     if (string.Equals(display?.DisplayName, value, StringComparison.CurrentCultureIgnoreCase)

@@ -1,4 +1,5 @@
 using DevExpress.Xpo;
+using System.Collections.Generic;
 
 namespace Torravio.Framework.Application
 {
@@ -21,6 +22,13 @@ namespace Torravio.Framework.Application
         }
 
         public MenuItemsColl(AXForm form, string name = null) : base(form, name) { }
+
+        /// <summary>Adds the items in their order, each attached to Menu as by Add.</summary>
+        public void AddRange(IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                Add(item);
+        }
 
         public override void OnLoading()
         {

@@ -375,6 +375,8 @@ namespace DevExpress.Xpo
 
     public class XPCollection : XPBaseCollection
     {
+        public XPCollection(Type objType) : this(Session.DefaultSession, objType) { }
+
         public XPCollection(Session session, Type objType) : this(session, objType, null) { }
 
         public XPCollection(Session session, Type objType, CriteriaOperator theCriteria, params SortProperty[] sortProperties)

@@ -295,6 +295,9 @@ namespace DevExpress.Xpo
 
         public T GetObjectByKey<T>(object id) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, false);
 
+        /// <summary>The stored record of a persistent class by its key (null when there is none).</summary>
+        public XPObjectType GetObjectType(int id) => GetObjectByKey<XPObjectType>(id);
+
         public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, alwaysGetFromDb);
 
         public Task<T> GetObjectByKeyAsync<T>(object id, CancellationToken cancellationToken = default) =>
