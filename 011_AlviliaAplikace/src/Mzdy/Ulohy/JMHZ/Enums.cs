@@ -73,4 +73,20 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         HTML = 2, //html a pdf
         XML_HTML = 3
     }
+
+    /// <summary>
+    /// Scénář formuláře osoby v JMHZ; každý má svůj druh formuláře (formBezPriznaku.xsd,
+    /// formCinnostKS.xsd, formPestoun.xsd, ...). Bez příznaku je výchozí.
+    /// </summary>
+    public enum ScenarFormulareOsobyEnum
+    {
+        BezPriznaku,
+        CinnostKS,
+        Pestoun,
+        OzpTpp,
+        JinyPrijem,
+        MezinarodniPronajemSily,
+        OdlozenyPrijem,
+        Vezen
+    }
 }
