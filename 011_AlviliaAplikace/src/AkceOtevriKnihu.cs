@@ -808,7 +808,7 @@ namespace Alvilia.Aplikace
                                         }
                                     }
                                     report.IsNested = false;
-                                    report.ObjektPopisu = new ae<string>(string.Format("za obdobi {0}", sched.IntervalDescription));
+                                    report.ObjektPopisu = new { Popis = string.Format("za obdobi {0}", sched.IntervalDescription) };
                                     report.Data = data;
                                 }
                             }

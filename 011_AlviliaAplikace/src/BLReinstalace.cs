@@ -378,8 +378,8 @@ namespace Alvilia.Aplikace
 
                 #region Měna
                 Mena m1 = new Mena(uow) { Kod = "Kč", Nazev = "Česká koruna" };
-                Mena m2 = new Mena(uow) { Kod = "EUR", Nazev = "Euro" };
-                Mena m3 = new Mena(uow) { Kod = "USD", Nazev = "Americký dolar" };
+                Mena m2_1 = new Mena(uow) { Kod = "EUR", Nazev = "Euro" };
+                Mena m3_1 = new Mena(uow) { Kod = "USD", Nazev = "Americký dolar" };
                 #endregion
 
                 #region Účty

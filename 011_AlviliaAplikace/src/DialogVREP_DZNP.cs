@@ -524,7 +524,7 @@ namespace Alvilia.Aplikace
 
 		public override object DejObjektPopisu()
 		{
-			return new lr<string, DateTime>(DejPopisCriteria(), DateTime.Now);
+			return new { popis = DejPopisCriteria(), cas = DateTime.Now };
 		}
 	}
 }

@@ -24,8 +24,8 @@ namespace Alvilia.Aplikace
         /// Read once when the form is created; a payroll closing made afterwards is not reflected
         /// until the form is opened again.
         /// </summary>
-        public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-        public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
 
         /// <summary>
         /// Optional narrowing of the employees by Oid; empty means no narrowing.

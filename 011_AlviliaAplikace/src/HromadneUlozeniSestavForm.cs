@@ -711,7 +711,7 @@ namespace Alvilia.Aplikace
 
 		public override object DejObjektPopisu()
 		{
-			return new eu<string>(DejPopisCriteria());
+			return new { Popis = DejPopisCriteria() };
 		}
 	}
 }

@@ -36,12 +36,12 @@ namespace Alvilia.Aplikace
         /// closing period while the form stays open, and they are public fields, so any caller can
         /// overwrite them.
         /// </summary>
-        public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
         /// <summary>
         /// Read in the same constructor pass as AktualniMesic. Both values come from the same
-        /// ProstrediUzivatele.AktualniUzaverkaMezd read.
+        /// SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd read.
         /// </summary>
-        public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
         public int SumaVylucnychDnu { get; set; }
         public decimal SumaPrijmu { get; set; }
         /// <summary>

@@ -25,8 +25,8 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
     private AXCheckBoxControl JenDPPaDPC;
 
     //Pomocné proměnné
-    public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-    public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+    public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+    public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
 
     //Objekt sestavy
     public List<MujZamestnanec> MojiZamestnanci = new();

@@ -22,8 +22,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// Both spin controls start at the current payroll closing period, so the default range is
         /// that single month.
         /// </summary>
-        public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic; 
-        public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic; 
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
         string Vyhotovil = string.Empty;
         string Telefon = string.Empty;
         List<ZdravotniPojistovna> Pojistovny = new List<ZdravotniPojistovna>();

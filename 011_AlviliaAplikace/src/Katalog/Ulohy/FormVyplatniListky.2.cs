@@ -133,8 +133,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// Initialised once, when the form is created, from the current payroll closing, so a
         /// closing that changes later is not reflected here.
         /// </summary>
-        public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-        public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
         public List<MujRadekVL> RadkyVL = new List<MujRadekVL>();
         public List<TridaVyberu1> ProCDM = new List<TridaVyberu1>();
         public List<ClenTridyVyberu2> ProCDMZaFirmu = new List<ClenTridyVyberu2>();

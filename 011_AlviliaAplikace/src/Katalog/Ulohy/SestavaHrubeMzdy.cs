@@ -35,9 +35,9 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// <summary>
         /// Defaults come from the current payroll closing, read once when the form is constructed.
         /// </summary>
-        public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
 
-        public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
         private AXSpinControl ControlRok;
         private AXSpinControl ControlMesicOd;
         private AXSpinControl ControlMesicDo;

@@ -559,14 +559,16 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             var pohledPodleImportu = FormulareBezPriznaku
                 .OrderBy(x => x.Identifikace?.Prijmeni)
                 .ThenBy(x => x.Identifikace?.Jmeno)
-                .Select(x => new me<string, string, string, DateTime?, decimal, decimal, decimal>(
-                    x.Identifikace?.Jmeno,
-                    x.Identifikace?.Prijmeni,
-                    x.Identifikace?.RodneCislo,
-                    x.Identifikace?.DatumNarozeni,
-                    x.Pojisteni?.VymerovaciZaklad?.CastkaOdvodPojistneho ?? 0m,
-                    x.Pojisteni?.PojisteniZamestnavatel?.SocialniPojisteni ?? 0m,
-                    x.Pojisteni?.PojisteniZamestnanec?.SocialniPojisteni ?? 0m))
+                .Select(x => new
+                {
+                    Jmeno = x.Identifikace?.Jmeno,
+                    Prijmeni = x.Identifikace?.Prijmeni,
+                    RC = x.Identifikace?.RodneCislo,
+                    DatumNarozeni = x.Identifikace?.DatumNarozeni,
+                    ZakladSP = x.Pojisteni?.VymerovaciZaklad?.CastkaOdvodPojistneho ?? 0m,
+                    PodnikSP = x.Pojisteni?.PojisteniZamestnavatel?.SocialniPojisteni ?? 0m,
+                    ZamestnanecSP = x.Pojisteni?.PojisteniZamestnanec?.SocialniPojisteni ?? 0m
+                })
                 .ToList();
 
             TabulkaPojistne.Data = pohledPodleImportu;

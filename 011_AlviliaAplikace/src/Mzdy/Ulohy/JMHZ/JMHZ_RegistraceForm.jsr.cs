@@ -68,8 +68,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         /// Taken from the current payroll closing when the field is initialized, so the period
         /// stays fixed for the lifetime of this form instance.
         /// </summary>
-        public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-        public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+        public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+        public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
         private AXTextDataField Jmeno;
         private AXTextDataField Prijmeni;
         private AXTextDataField Telefon;
