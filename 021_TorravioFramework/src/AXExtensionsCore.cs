@@ -501,6 +501,12 @@ public static class AXExtensionsCore
             collection.Add(item);
     }
 
+    /// <summary>Adds the items given one by one, in their order.</summary>
+    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
+    {
+        AddRange(collection, (IEnumerable<T>)items);
+    }
+
     #region Graph values
 
     /// <summary>Values of a small graph (sparkline) stored as text: invariant numbers separated by ';'.</summary>

@@ -43,17 +43,3 @@ namespace DevExpress.Xpo.Helpers
     }
 }
 
-namespace DevExpress.Data.Filtering
-{
-    /// <summary>Stand-in: a criteria turned into a test of one object (the bank-movement matching rules call it).</summary>
-    public static class CriteriaOperatorPredicateExtensions
-    {
-        /// <summary>A test that is true when the criteria fits the object; text compares ignoring case as everywhere in this stand-in.</summary>
-        public static System.Func<T, bool> CreatePredicate<T>(this CriteriaOperator criteria, DevExpress.Xpo.Session session, bool caseSensitive)
-        {
-            if (ReferenceEquals(criteria, null)) return o => true;
-            var evaluator = DevExpress.Xpo.XpoEvaluation.CreateEvaluator(criteria);
-            return o => evaluator.Fit(o);
-        }
-    }
-}
