@@ -26,6 +26,42 @@ namespace Alvilia.Aplikace
 
         }
 
+        /// <summary>
+        /// Naplní robotické minimum a maximum skladových karet produktů, u kterých se MINMAX počítá: denní
+        /// prodejní dopyt (výdeje dodacími listy ve vzorcích po dejVelikostVzorkuPredpovedi dnech zpět od data,
+        /// nejnovější vzorek první, spojené dejhodnotuprodeju) krát počet dní zásoby minima, resp. maxima.
+        /// Bez výběru produktů všechny karty; sklad 0 znamená všechny sklady; bez data dnes.
+        /// </summary>
+        public static void NaplnMinMaxZboziPodleDostupnosti(PrubehBehuUlohy prubeh, int[] produkty, int sklad, DateTime? kDatu = null, int pocetVzorku = 0)
+        {
+            var datum = (kDatu ?? DateTime.Today).Date;
+            int velikost = dejVelikostVzorkuPredpovedi() ?? 30;
+            int pocet = pocetVzorku > 0 ? pocetVzorku : dejPocetVzorkuPredpovedi() ?? 12;
+            var od = datum.AddDays(-velikost * pocet + 1);
+            using (var prostor = new DatovyProstor())
+            {
+                var karty = prostor.Query<SkladovaKarta>().Where(x => (produkty == null || produkty.Contains(x.Polozka.Oid)) && (sklad == 0 || x.Sklad.Oid == sklad)).ToList()
+                    .Where(x => x.Polozka != null && x.Sklad != null && x.Polozka.PocitatMINMAXZasobu).ToList();
+                var vydeje = prostor.Query<PohybProduktu>().Where(p => p.Strana == DruhPrijemVydejEnum.Výdej && !p.NeskladovyPohyb && p.Doklad is DodaciList
+                    && p.Doklad.Datum >= od && p.Doklad.Datum < datum.AddDays(1)).ToList();
+                foreach (var karta in karty)
+                {
+                    var prodeje = new double[pocet];
+                    foreach (var vydej in vydeje.Where(x => x.Produkt?.Oid == karta.Polozka.Oid && x.Sklad?.Oid == karta.Sklad.Oid))
+                        prodeje[(int)(datum - vydej.Doklad.Datum.Date).TotalDays / velikost] += vydej.Mnozstvi;
+                    var dopytZaDen = dejhodnotuprodeju(prodeje, (karta.Sklad.Oid, karta.Polozka.Oid, karta.Oid), velikost, pocet) / velikost;
+                    if (karta.Polozka.PocitatMinZasobu)
+                        karta.RobotMinimalniMnozstvi = Math.Round(dopytZaDen * (karta.PocetDnuZasobyMin ?? 0), 3);
+                    if (karta.Polozka.PocitatMaxZasobu)
+                        karta.RobotMaximalniMnozstvi = Math.Round(dopytZaDen * (karta.PocetDnuZasobyMax ?? 0), 3);
+                }
+                if (!prostor.Save(true))
+                    throw prostor.Exception;
+                if (prubeh != null)
+                    prubeh.TextLogu = $"Minimum a maximum přepočteno na {karty.Count} skladových kartách.";
+            }
+        }
+
         public static nakupMinMax? dejPosledniNakupnicenu(BLRobotMinMax.prodejMinMax prodej, IEnumerable<BLRobotMinMax.nakupMinMax> nakupy)
         { 
             // Purchases on the sale date count; if none precede the sale, the result is null.
