@@ -20,6 +20,40 @@ namespace Alvilia.Aplikace
         }
         static DateTime[] poleSvatky;
 
+        /// <summary>
+        /// Gathers the inputs of the annual tax settlement from the year's wage items of the
+        /// employee: income is the sum of items in the tax base, insurance the employee's social
+        /// (511) and health (512) insurance, and each month's advance before credits (501) less the
+        /// taxpayer credits (503) and the child credit (504) is a withheld advance when positive
+        /// and a paid bonus when negative. A closed settlement is left as it is.
+        /// </summary>
+        public static void NapoctPodkladyProRocniZuctovaniDaneZamestnance(ZamestnanecRok zamRok)
+        {
+            if (zamRok.RZD_uzavreno || zamRok.Zamestnanec == null) return;
+
+            var rok = zamRok.Rok;
+            var zamOid = zamRok.Zamestnanec.Oid;
+            var slozky = zamRok.Session.Query<MzdovaSlozka>()
+                .Where(x => x.SkupinaDokladu.Zamestnanec.Oid == zamOid && x.SkupinaDokladu.Doklad.Rok == rok && x.DruhMzdy != null)
+                .ToList();
+
+            zamRok.RZD_prijmy = slozky.Where(x => x.DruhMzdy.ZakladDane).Sum(x => x.Castka);
+            zamRok.RZD_pojistne = slozky.Where(x => x.DruhMzdy.Kod == "511" || x.DruhMzdy.Kod == "512").Sum(x => x.Castka);
+
+            decimal zalohy = 0m;
+            decimal bonusy = 0m;
+            foreach (var mesic in slozky.GroupBy(x => x.SkupinaDokladu.Doklad.Mesic))
+            {
+                var danPoSlevach = mesic.Where(x => x.DruhMzdy.Kod == "501" || x.DruhMzdy.Kod == "503" || x.DruhMzdy.Kod == "504").Sum(x => x.Castka);
+                if (danPoSlevach > 0)
+                    zalohy += danPoSlevach;
+                else
+                    bonusy -= danPoSlevach;
+            }
+            zamRok.RZD_zalohy = zalohy;
+            zamRok.RZD_vyplacenebonusy = bonusy;
+        }
+
         public static void VypoctiRocniZuctovaniDaneZamestnance(ZamestnanecRok zamRok, MzdoveParametry mzdPar = null)
         {
             // A closed settlement is never recalculated, so stored results stay fixed.

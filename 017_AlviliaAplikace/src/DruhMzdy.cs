@@ -352,6 +352,24 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(value, ref _CerpaniDovolene, nameof(CerpaniDovolene));
         }
 
+        TypPlatby _TypPlatby;
+        /// <summary>How the item is paid; settlement items (LiceniNa) enter the net-pay calculation.</summary>
+        [AXBindable("Typ platby")]
+        public TypPlatby TypPlatby
+        {
+            get => GetMemberValue(ref _TypPlatby, nameof(TypPlatby));
+            set => SetMemberValue(value, ref _TypPlatby, nameof(TypPlatby));
+        }
+
+        Predlozit _Predlozit;
+        /// <summary>Whether a settlement item is submitted for the net-pay calculation of its own employment.</summary>
+        [AXBindable("Předložit")]
+        public Predlozit Predlozit
+        {
+            get => GetMemberValue(ref _Predlozit, nameof(Predlozit));
+            set => SetMemberValue(value, ref _Predlozit, nameof(Predlozit));
+        }
+
         /// <summary>
         /// Aggregated association: the payroll sheet link rows belong to this wage type and are
         /// handled with it rather than as separate records.

@@ -971,6 +971,20 @@ public enum TypSouboruImportuEnum
     Isdoc = 3
 }
 
+/// <summary>How a wage item is paid out; LiceniNa is a settlement item of the net-pay calculation.</summary>
+public enum TypPlatby
+{
+    Nezadáno = 0,
+    LiceniNa = 1
+}
+
+/// <summary>Whether a settlement wage item is submitted for the net-pay calculation (AAno) or not (ANe).</summary>
+public enum Predlozit
+{
+    ANe = 0,
+    AAno = 1
+}
+
 public enum TypSrazkyZeMzdyEnum
 {
     Bez_omezení = 0,

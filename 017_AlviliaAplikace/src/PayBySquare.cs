@@ -123,6 +123,23 @@ public static partial class PayBySquare
         return crc ^ 0xFFFFFFFF;
     }
 
+    /// <summary>
+    /// Raw LZMA1 data (no header) with the end marker, from the SharpCompress encoder; it encodes
+    /// with lc=3, lp=0, pb=2, so only those values are accepted.
+    /// </summary>
+    private static byte[] LzmaCompressRaw(byte[] data, int lc, int lp, int pb, int dictionarySize)
+    {
+        if (lc != 3 || lp != 0 || pb != 2)
+            throw new NotSupportedException("LZMA encoder supports lc=3, lp=0, pb=2 only.");
+        using var output = new System.IO.MemoryStream();
+        using (var lzma = new SharpCompress.Compressors.LZMA.LzmaStream(
+            new SharpCompress.Compressors.LZMA.LzmaEncoderProperties(true, dictionarySize, 32), false, output))
+        {
+            lzma.Write(data, 0, data.Length);
+        }
+        return output.ToArray();
+    }
+
     private static readonly char[] Base32HexAlphabet =
         "0123456789ABCDEFGHIJKLMNOPQRSTUV".ToCharArray();
 

@@ -980,6 +980,13 @@ namespace Alvilia.Aplikace {
             set { SetPropertyValue<Alvilia.Aplikace.Zamestnanec>("SoubehZamestnani", value); } 
         }
 
+        /// <summary>
+        /// The main employment of concurrent contracts: the one this record's SoubehZamestnani
+        /// points to, or the record itself when it has none.
+        /// </summary>
+        [NonPersistent]
+        public Alvilia.Aplikace.Zamestnanec PrednostnyZamestnanec => SoubehZamestnani ?? this;
+
         [PersistentAlias("Osoba.PorizujeDochazku")]
         public bool PorizujeDochazku
         {
