@@ -430,6 +430,19 @@ namespace Alvilia.Aplikace
         [AXBindable("Rozpis sady?"), PersistentAlias("RadekSady is not null and not RadekSady.Oid=Oid")]
         public bool JeRozpisSady => RadekSady != null && RadekSady != this;
 
+        [AXBindable("Částka Kč sady", "n2"), PersistentAlias("Iif(RadekSady is null,CastkaVynos,Iif(RadekSady.Oid=Oid,Round(CenaVynos*ToDecimal(Mnozstvi*(100-Sleva)/100),2),0))")]
+        public decimal CastkaZohlednujiciSady
+        {
+            // As on stock movements: a kit header carries the kit total, component rows 0, a line
+            // outside a kit its own amount.
+            get
+            {
+                if (RadekSady == null) return CastkaVynos;
+                if (RadekSady == this) return Torravio.Framework.AXMath.Round((decimal)(Mnozstvi * (double)CenaVynos * (100 - Sleva) / 100 * (100 - Sleva2) / 100), 2);
+                return 0;
+            }
+        }
+
         [AXBindable("Dodáno dokladem"), NonPersistent]
         public Doklad DodanoDoklad => DodanoRadek?.Doklad;
 
