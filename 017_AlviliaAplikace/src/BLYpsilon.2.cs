@@ -78,7 +78,7 @@ public static partial class BLYpsilon
         var katgs = new List<KategorieProduktu>();
         // When no session is passed, an interactive one is created. All categories are saved
         // together in one call.
-        session ??= new DatovyProstor<KategorieProduktu>(null, interactive: true);
+        session ??= new DatovyProstor<KategorieProduktu>(null);
         foreach (var xml in xx.Descendants().Where(x => x.Name.LocalName == "categoryDetail"))
         {
             foreach (var item in xml.Elements())
@@ -93,6 +93,40 @@ public static partial class BLYpsilon
         }
 
         return katgs;
+    }
+
+    /// <summary>The text of the shop's XML feed at the address, without the control bytes 0x02, 0x03 and 0x0B that break XML parsing.</summary>
+    static async Task<string> GetXmlString(string url)
+    {
+        using var client = new System.Net.Http.HttpClient();
+        using var stream = new FilteredXmlReadStream(await client.GetStreamAsync(url), 0x0b, false);
+        using var reader = new StreamReader(stream, System.Text.Encoding.UTF8);
+        var text = await reader.ReadToEndAsync();
+        return text.Replace("\u0002", "").Replace("\u0003", "");
+    }
+
+    /// <summary>
+    /// A user parameter of a feed element (parameter with name and a ...Value child) as T; the
+    /// default when the element has no such parameter or its value does not convert.
+    /// </summary>
+    static T GetParameter<T>(XElement element, string nazev, T vychozi = default)
+    {
+        var parametr = element.Descendants()
+            .Where(x => x.Name.LocalName == "parameter")
+            .FirstOrDefault(x => x.Elements().Any(y => y.Name.LocalName == "name" && y.Value.Trim() == nazev));
+        var hodnota = parametr?.Elements().FirstOrDefault(x => x.Name.LocalName != "name" && x.Name.LocalName.EndsWith("Value", StringComparison.OrdinalIgnoreCase))?.Value;
+        if (string.IsNullOrWhiteSpace(hodnota)) return vychozi;
+        try
+        {
+            var cil = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (cil == typeof(bool))
+                return (T)(object)(hodnota.Trim() == "1" || hodnota.Trim().Equals("true", StringComparison.OrdinalIgnoreCase));
+            return hodnota.GetValue<T>();
+        }
+        catch (FormatException)
+        {
+            return vychozi;
+        }
     }
 
     public static T? GetValue<T>(this XElement xml, string propertyName)
@@ -254,7 +288,7 @@ public static partial class BLYpsilon
             var firma = DejFirmu(sessionPool, session, ico, dic, piid, jmeno);
             // The VAT-payer check runs on every imported company, whether it was found or newly
             // created.
-            await BLAdresarCore.ZkusOveritPlatceDPHAsync(firma, skipBarva: false);
+            await BLAdresarCore.ZkusOveritPlatceDPHAsync(firma);
             subjekt = firma;
         }
         else

@@ -19,9 +19,104 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Sends the available stock of the shop's products (those with IDpolozkyEshop) in batches.
+        /// Without <paramref name="full"/> only products moved or changed since the last catalogue
+        /// synchronisation (or since <paramref name="odData"/>) go; <paramref name="oidProduktu"/>
+        /// limits the run to those products and then the synchronisation date is not moved. A run
+        /// in progress makes another request wait for its end (or run at once with
+        /// <paramref name="force"/>).
+        /// </summary>
+        public static async Task ExportKatalogu(DateTime? odData = null, int[]? oidProduktu = null, bool force = false, bool full = false)
+        {
+            Guid beh = Guid.NewGuid();
+            if (beziexportkatalogu.HasValue && !force)
+            {
+                beziexportkatalogu = beh;
+                return;
+            }
+            beziexportkatalogu = beh;
+
+            using (var prostor = VytvorDatovyProstorExportuTordevel(typeof(Produkt)))
+            {
+                try
+                {
+                    SchemaSynchronizace synchronizace = prostor.Query<SchemaSynchronizace>().FirstOrDefault(x => x.Nazev == "katalogTordevel");
+                    if (synchronizace == null)
+                    {
+                        synchronizace = new SchemaSynchronizace(prostor.Session)
+                        {
+                            Nazev = "katalogTordevel",
+                            DatumPoslSync = DateTime.Now.AddDays(-1)
+                        };
+                        synchronizace.Save();
+                    }
+
+                    DateTime naposled = odData ?? synchronizace.DatumPoslSync ?? DateTime.MinValue;
+                    DateTime zacatek = DateTime.Now;
+                    bool omezenyVyber = oidProduktu != null;
+
+                    IQueryable<Produkt> dotaz = prostor.Query<Produkt>().Where(x => x.IDpolozkyEshop != null && x.IDpolozkyEshop != "");
+                    if (omezenyVyber)
+                    {
+                        dotaz = dotaz.Where(x => oidProduktu.Contains(x.Oid));
+                    }
+                    var produkty = dotaz.ToList();
+                    if (!full && !omezenyVyber)
+                    {
+                        var pohnute = new HashSet<int>(prostor.Query<PohybProduktu>()
+                            .Where(x => x.Produkt != null && x.Doklad != null && x.Doklad.Datum >= naposled)
+                            .Select(x => x.Produkt.Oid)
+                            .ToList());
+                        produkty = produkty.Where(x => pohnute.Contains(x.Oid) || x.DatumPosledniZmeny >= naposled).ToList();
+                    }
+
+                    var klice = produkty
+                        .OrderBy(x => x.Oid)
+                        .Select(x => new TordevelExportProductKey { Oid = x.Oid, Produkt = x.IDpolozkyEshop })
+                        .ToList();
+                    var davky = new List<TordevelExportBatch>();
+                    for (int offset = 0, cislo = 1; offset < klice.Count; offset += TordevelExportBatchSize, cislo++)
+                    {
+                        davky.Add(new TordevelExportBatch(cislo, offset, klice.Skip(offset).Take(TordevelExportBatchSize)));
+                    }
+
+                    var vysledek = await OdesliTordevelDavkyAsync(
+                        davky,
+                        klice.Count,
+                        oids => prostor.Query<Produkt>()
+                            .Where(x => oids.Contains(x.Oid))
+                            .ToList()
+                            .Select(x => new ZustatekTordevel { Oid = x.Oid, Produkt = x.IDpolozkyEshop, Skladem = x.KDispozici ?? 0 })
+                            .ToList(),
+                        (zustatky, nazev) => PostZustatku(zustatky, nazev),
+                        TordevelExportMaxAttempts);
+
+                    if (!vysledek.Uspesny)
+                    {
+                        SupervisorCore.LogEvent("export katalogu - neúspěšné dávky", SestavSouhrnTrvaleNeuspesnychDavek(vysledek.NeuspesneDavky, klice.Count));
+                    }
+                    if (MuzePosunoutCheckpointTordevel(vysledek, omezenyVyber))
+                    {
+                        synchronizace.DatumPoslSync = zacatek;
+                        synchronizace.Save();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    SupervisorCore.LogException(ex, LogSeverityEnum.Error);
+                }
+            }
+
+            bool dalsiPozadavek = beziexportkatalogu != beh;
+            beziexportkatalogu = null;
+            if (dalsiPozadavek)
+                await ExportKatalogu();
+        }
+
+        /// <summary>
         /// odesle do eshopu stavy objednavek zmenenych od posledni synchronizace
         /// </summary>
-        public static async Task ExportStavu(DateTime? odData)
+        public static async Task ExportStavu(DateTime? odData = null)
         {
             // Each run gets its own token; a request arriving mid-run overwrites the field, and
             // the end-of-run comparison detects that.
@@ -79,7 +174,7 @@ namespace Alvilia.Aplikace
                             string syncId = objednavka.GUID?.Synchronizace.FirstOrDefault()?.SyncID;
                             SystemoveStavyObjednavkyEnum systemovyStav = objednavka.Stav.SystemovyStav;
 
-                            if (systemovyStav == SystemoveStavyObjednavkyEnum.Objednano)
+                            if (systemovyStav == SystemoveStavyObjednavkyEnum.Zápis)
                             {
                                 stavy.Add(Tuple.Create(syncId, "objednano"));
                             }

@@ -1,4 +1,5 @@
 using System.IO.Compression;
+using Torravio.Framework;
 using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Security.Authentication;

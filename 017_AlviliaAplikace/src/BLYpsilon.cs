@@ -171,7 +171,7 @@ public static partial class BLYpsilon
             x.Nazev = nazev;
             if (x.IsNew && x.Kod == null)
             {
-              x.Kod = GenerujKodProduktu(sesn);
+              x.Kod = x.GenerujKodProduktu();
             }
             x.Schvaleno = false;
           }
@@ -344,6 +344,34 @@ public static partial class BLYpsilon
     }
   }
 
+  /// <summary>
+  /// Sends order states (shop's order id, state) to the shop; true when the shop confirms every
+  /// order.
+  /// </summary>
+  private static async Task<bool> PostStavuObjednavek(Tuple<string, string>[] stavy)
+  {
+    try
+    {
+      var postDataString = System.Text.Json.JsonSerializer.Serialize(new
+      {
+        agenda = "order",
+        hash = TordevelHash,
+        transmission = "winklasik2shop",
+        data = stavy.Select(x => new { guid = x.Item1, state = x.Item2 }).ToArray()
+      });
+      APIClient.AddClient("tordevelapi", "https://www.shop.example/winklasik/api/");
+      var response = await APIClient.PostAsync("tordevelapi", "", postDataString);
+      var vysledek = VyhodnotOdpovedTordevel(response, stavy.Length);
+      SupervisorCore.LogEvent("export stavů objednávek", vysledek.Uspesny ? response : vysledek.Chyba + Environment.NewLine + response);
+      return vysledek.Uspesny;
+    }
+    catch (Exception ex)
+    {
+      SupervisorCore.LogException(ex, LogSeverityEnum.Critical);
+      return false;
+    }
+  }
+
   internal static TordevelPostResult VyhodnotOdpovedTordevel(string? odpoved, int ocekavanyPocetProduktu)
   {
     if (odpoved == null)
@@ -483,6 +511,65 @@ public static partial class BLYpsilon
     }
     chyba = null;
     return false;
+  }
+
+  /// <summary>A property of a JSON object by its name, ignoring case.</summary>
+  static bool TryGetPropertyIgnoreCase(System.Text.Json.JsonElement element, string nazev, out System.Text.Json.JsonElement hodnota)
+  {
+    if (element.ValueKind == System.Text.Json.JsonValueKind.Object)
+    {
+      foreach (var property in element.EnumerateObject())
+      {
+        if (string.Equals(property.Name, nazev, StringComparison.OrdinalIgnoreCase))
+        {
+          hodnota = property.Value;
+          return true;
+        }
+      }
+    }
+    hodnota = default;
+    return false;
+  }
+
+  /// <summary>Names in a processedItems object that describe the answer, not a processed item.</summary>
+  static bool JeMetadataProcessedItems(string nazev)
+  {
+    var n = nazev.ToLowerInvariant();
+    return n == "count" || n == "total" || n == "processedcount" || n == "items" || n == "data" || n == "values" ||
+           n == "success" || n == "successful" || n == "status" || n == "state" || n == "result" || n == "message" ||
+           JeNazevChyboveVlastnosti(n);
+  }
+
+  /// <summary>A status value that reports a failure: false, or a text such as "error", "failed" or "rejected".</summary>
+  static bool JeChybovyStatus(System.Text.Json.JsonElement hodnota)
+  {
+    if (hodnota.ValueKind == System.Text.Json.JsonValueKind.False)
+      return true;
+    if (hodnota.ValueKind != System.Text.Json.JsonValueKind.String)
+      return false;
+    var text = hodnota.GetString()?.Trim().ToLowerInvariant();
+    return text == "error" || text == "err" || text == "failed" || text == "failure" || text == "fail" ||
+           text == "ko" || text == "false" || text == "invalid" || text == "rejected";
+  }
+
+  /// <summary>An error property that says something: non-empty text, a non-empty list or object, a non-zero number or true.</summary>
+  static bool JeVyplnenaChyba(System.Text.Json.JsonElement hodnota)
+  {
+    switch (hodnota.ValueKind)
+    {
+      case System.Text.Json.JsonValueKind.String:
+        return !string.IsNullOrWhiteSpace(hodnota.GetString());
+      case System.Text.Json.JsonValueKind.Array:
+        return hodnota.GetArrayLength() > 0;
+      case System.Text.Json.JsonValueKind.Object:
+        return hodnota.EnumerateObject().Any();
+      case System.Text.Json.JsonValueKind.Number:
+        return hodnota.TryGetDecimal(out var cislo) && cislo != 0;
+      case System.Text.Json.JsonValueKind.True:
+        return true;
+      default:
+        return false;
+    }
   }
 
   static bool JeNazevChyboveVlastnosti(string nazev) =>

@@ -258,6 +258,20 @@ public static class AXExtensionsCore
         }
     }
 
+    /// <summary>
+    /// The text as a value of T, read in the invariant culture with either '.' or ',' as the decimal
+    /// point ("12,5" and "12.5" give 12.5); empty text gives the default of T.
+    /// </summary>
+    public static T GetValue<T>(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return default;
+        var cil = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        var hodnota = text.Trim();
+        if (cil == typeof(decimal) || cil == typeof(double) || cil == typeof(float))
+            hodnota = hodnota.Replace(" ", "").Replace(',', '.');
+        return (T)Convert.ChangeType(hodnota, cil, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
     public static string Trim(this string text, int length)
     {
