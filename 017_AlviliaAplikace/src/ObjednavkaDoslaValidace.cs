@@ -118,12 +118,12 @@ namespace Alvilia.Aplikace
                                 // dispatch is not allowed.
                                 if (obj.PozadavkyNaProdukt.All(x => x.DodanoRadek != null) || obj.PovolenoVyskladnit)
                                 {
-                                    upOrder.Status = MallPartnerAPI.OrderStatus.sent.ToString(); //odeslaná do dopravy
+                                    upOrder.Status = MallPartnerAPI.OrderStatus.shipping.ToString(); //odeslaná do dopravy
                                     // A row with no delivery note counts as not exported, so this
                                     // branch needs every row delivered first.
                                     if (obj.PozadavkyNaProdukt.All(x => ((x.DodanoRadek?.Doklad as DodaciList)?.VyexportovanoPreprSpol ?? false)))
                                     {
-                                        upOrder.Status = MallPartnerAPI.OrderStatus.partialy_fulfilled.ToString();
+                                        upOrder.Status = MallPartnerAPI.OrderStatus.shipped.ToString();
                                         // Tracking data comes from the first row whose delivery
                                         // note has a tracking URL on every package; if none
                                         // qualifies, both values stay null.
@@ -158,7 +158,7 @@ namespace Alvilia.Aplikace
                                     }
                                     if (obj.PozadavkyNaProdukt.All(x => x.DodanoRadek?.Doklad?.Balikobot.All(y => y.StatusBalikobot == BalikobotEnums.TrackPackageStatusNotDelivered) ?? false))
                                     {
-                                        upOrder.Status = MallPartnerAPI.OrderStatus.nozasilka.ToString();
+                                        upOrder.Status = MallPartnerAPI.OrderStatus.returned.ToString();
                                     }
 
 
