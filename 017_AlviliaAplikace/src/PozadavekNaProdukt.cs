@@ -446,6 +446,14 @@ namespace Alvilia.Aplikace
         [AXBindable("Dodáno dokladem"), NonPersistent]
         public Doklad DodanoDoklad => DodanoRadek?.Doklad;
 
+        /// <summary>Tracking link of the first package of the document that delivered the line.</summary>
+        [AXBindable("Sledování zásilky"), NonPersistent]
+        public string PrepravaTrackingURL => DodanoRadek?.Doklad?.Balikobot.FirstOrDefault()?.TrackingURL;
+
+        /// <summary>Carrier's number of the first package of the document that delivered the line.</summary>
+        [AXBindable("Číslo zásilky"), NonPersistent]
+        public string PrepravaIDBaliku => DodanoRadek?.Doklad?.Balikobot.FirstOrDefault()?.CarrierID;
+
         [AXBindable("K dispozici", "n3"), PersistentAlias("[<SkladovaKarta>][Sklad.Oid = ^.Sklad.Oid and Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
         public double KDispozici => AXEvaluateAlias<double>();
 
