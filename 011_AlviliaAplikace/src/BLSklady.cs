@@ -124,8 +124,10 @@ namespace Alvilia.Aplikace
             {
                 using (var session = SupervisorCore.GetSession(false))
                 {
+                    bool vsechny = produkty == null;
+                    int[] vybrane = produkty ?? new int[0];
                     var napocty = new Dictionary<string, NapocetSkladoveKarty>();
-                    var pohyby = session.Query<PohybProduktu>().Where(p => p.Produkt != null && p.Sklad != null && !p.NeskladovyPohyb && (produkty == null || produkty.Contains(p.Produkt.Oid)))
+                    var pohyby = session.Query<PohybProduktu>().Where(p => p.Produkt != null && p.Sklad != null && !p.NeskladovyPohyb && (vsechny || vybrane.Contains(p.Produkt.Oid)))
                         .Select(p => new { produkt = p.Produkt.Oid, sklad = p.Sklad.Oid, skupina = p.Sklad.Skupina == null ? 0 : p.Sklad.Skupina.Oid, lokace = p.Lokace == null ? 0 : p.Lokace.Oid, serie = p.Serie == null ? 0 : p.Serie.Oid,
                             naSklad = p.NaSklad == null ? 0 : p.NaSklad.Oid, naCeste = p.DP != null && p.DP.JePrevod && p.Strana == DruhPrijemVydejEnum.Výdej && p.VazbaNaPrimovyDokladString == null,
                             strana = (int)p.Strana, mnozstvi = p.Mnozstvi, castka = p.CastkaNaklad }).ToList();
@@ -135,7 +137,7 @@ namespace Alvilia.Aplikace
                         if (p.naCeste && p.naSklad != 0)
                             NastavNapocetSkladoveKarty(napocty, KlicSkladoveKarty(p.produkt, p.naSklad), n => n.NaCeste += p.mnozstvi);
                     }
-                    var pozadavky = session.Query<PozadavekNaProdukt>().Where(p => p.Produkt != null && p.Sklad != null && !p.Uzavreno && p.DodanoRadek == null && (produkty == null || produkty.Contains(p.Produkt.Oid)))
+                    var pozadavky = session.Query<PozadavekNaProdukt>().Where(p => p.Produkt != null && p.Sklad != null && !p.Uzavreno && p.DodanoRadek == null && (vsechny || vybrane.Contains(p.Produkt.Oid)))
                         .Select(p => new { produkt = p.Produkt.Oid, sklad = p.Sklad.Oid, strana = p.Strana, potvrzeno = p.PotvrzeneMnozstvi, rezervace = p.RezervaceMnozstvi }).ToList();
                     foreach (var p in pozadavky)
                     {
@@ -154,7 +156,7 @@ namespace Alvilia.Aplikace
                     var zustatkySerii = pohyby.Where(p => p.lokace != 0 || p.serie != 0).GroupBy(p => KlicSerieLokace(p.produkt, p.sklad, p.lokace, p.serie)).ToDictionary(g => g.Key, g => g.Sum(p => p.strana * p.mnozstvi));
 
                     var text = new System.Text.StringBuilder();
-                    var karty = session.Query<SkladovaKarta>().Where(x => produkty == null || produkty.Contains(x.Polozka.Oid)).ToList();
+                    var karty = session.Query<SkladovaKarta>().Where(x => vsechny || vybrane.Contains(x.Polozka.Oid)).ToList();
                     var kartyPodleKlice = karty.Where(x => x.Polozka != null && x.Sklad != null).GroupBy(x => KlicSkladoveKarty(x.Polozka.Oid, x.Sklad.Oid)).ToDictionary(x => x.Key, x => x.First());
                     foreach (var skupina in karty.Where(x => x.Polozka != null && !x.Polozka.JeSkladovaPolozka && x.KartaSkupiny != null).Select(x => x.KartaSkupiny).Distinct().ToList())
                     {
@@ -167,7 +169,7 @@ namespace Alvilia.Aplikace
                         napocty.TryGetValue(KlicSkladoveKarty(karta.Polozka.Oid, karta.Sklad.Oid), out var napocet);
                         text.Append(ZkontrolujSkladovouKartu(karta, napocet, opravit));
                     }
-                    var kartySkupin = session.Query<SkladovaKartaSkupiny>().Where(x => produkty == null || produkty.Contains(x.Polozka.Oid)).ToList();
+                    var kartySkupin = session.Query<SkladovaKartaSkupiny>().Where(x => vsechny || vybrane.Contains(x.Polozka.Oid)).ToList();
                     foreach (var skupina in kartySkupin.Where(x => !x.IsDeleted && x.Polozka != null && x.SkupinaSkladu != null))
                     {
                         castkySkupin.TryGetValue(KlicSkladoveKarty(skupina.Polozka.Oid, skupina.SkupinaSkladu.Oid), out var castka);
@@ -175,7 +177,7 @@ namespace Alvilia.Aplikace
                         if (opravit)
                             SmazSkladovouKartuSkupinyPokudBezOdkazu(skupina);
                     }
-                    var kartySerii = session.Query<SkladovaKartaSerieLokace>().Where(x => produkty == null || produkty.Contains(x.Produkt.Oid)).ToList();
+                    var kartySerii = session.Query<SkladovaKartaSerieLokace>().Where(x => vsechny || vybrane.Contains(x.Produkt.Oid)).ToList();
                     foreach (var karta in kartySerii.Where(x => x.Produkt != null && x.Sklad != null))
                     {
                         zustatkySerii.TryGetValue(KlicSerieLokace(karta.Produkt.Oid, karta.Sklad.Oid, karta.Lokace?.Oid ?? 0, karta.Serie?.Oid ?? 0), out var zustatek);
