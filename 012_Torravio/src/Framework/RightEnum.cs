@@ -102,6 +102,13 @@ namespace Torravio.Framework
         UplnePrava = All,
         VsechnaPrava = All,
         Plne = All,
+
+        // Names the accounting rules use for the same rights.
+        ok = Read,
+        DeviceData = All,
+        Default = All,
+        DataDirectFromDBUpdate = All,
+        DeleniPrUp = All,
         NoRight_Full = Read,
         Any = All,
         ExcludeRights = All,
