@@ -181,28 +181,12 @@ public enum IAXObjectChangedReasonEnum
     TransactionCommitted = Saved,
 
     // Names the accounting, bank and payroll rules use for the same reasons.
-    PublicProperty = Created,
-    RulesChange = PropertyChanged,
-    NewProperty = PropertyChanged,
-    AfterMasterChange = PropertyChanged,
-    Recalculate = PropertyChanged,
-    Server = PropertyChanged,
-    BeforeEdit = Updated,
     Save = Validation,
     Saving = Validation,
     BeforeSave = Validation,
     BeforeSaving = Validation,
-    BeforeSavingData = Validation,
-    SaveChanges = Validation,
-    CommittingDataToParentDataSpace = Validation,
-    CommitingChanges = Validation,
-    CommitChild = Validation,
-    Apply = Validation,
-    CustomRuleDemand = Validation,
-    ObjectDeleting = Deleted,
-    NaRemove = Deleted,
-    UnhandledException = None,
     // Names the job and rental rules use for the same reasons.
+    // Raised while the object is being saved, before it is written: the validation pass.
     SingleObjectChanged = PropertyChanged,
     CommitToUnit = Validation,
     BindingCommitBegin = Validation,
@@ -212,6 +196,7 @@ public enum IAXObjectChangedReasonEnum
     OtviratSetNew = Created,
     ObjectSaving = Validation,
     After = PropertyChanged,
+    // Names the accounting, bank and payroll rules use for the same reasons.
 }
 
 public enum LogSeverityEnum

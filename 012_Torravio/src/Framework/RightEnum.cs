@@ -102,6 +102,10 @@ namespace Torravio.Framework
         UplnePrava = All,
         VsechnaPrava = All,
         Plne = All,
+        NoRight_Full = Read,
+        Any = All,
+        ExcludeRights = All,
+        NoApplicable = All,
 
         // Names the accounting rules use for the same rights.
         ok = Read,
@@ -109,9 +113,5 @@ namespace Torravio.Framework
         Default = All,
         DataDirectFromDBUpdate = All,
         DeleniPrUp = All,
-        NoRight_Full = Read,
-        Any = All,
-        ExcludeRights = All,
-        NoApplicable = All
     }
 }
