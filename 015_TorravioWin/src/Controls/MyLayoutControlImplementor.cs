@@ -1,12 +1,5 @@
-using DevExpress.Utils.Layout;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Accessibility;
-using DevExpress.XtraLayout.Customization;
-using DevExpress.XtraLayout.Dragging;
 using DevExpress.XtraLayout.Helpers;
-using DevExpress.XtraLayout.Printing;
-using DevExpress.XtraLayout.Resizing;
-using DevExpress.XtraLayout.ViewInfo;
 using System;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;

@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
+using DevExpress.Utils.Menu;
 using DevExpress.XtraLayout.Utils;
 
 namespace DevExpress.XtraLayout
@@ -48,7 +49,7 @@ namespace DevExpress.XtraLayout
 
         public OptionsTableLayoutGroup OptionsTableLayoutGroup { get; } = new OptionsTableLayoutGroup();
 
-        public OptionsItemText OptionsItemText { get; } = new OptionsItemText();
+        public OptionsItemTextGroup OptionsItemText { get; } = new OptionsItemTextGroup();
 
         public TextAlignModeGroup TextAlignMode { get; set; }
 
@@ -91,8 +92,9 @@ namespace DevExpress.XtraLayout
 
         public LayoutControlGroup AddGroup(string text)
         {
-            var group = new LayoutControlGroup { Text = text };
-            Add(group);
+            var group = (Owner?.CreateLayoutGroup(this) as LayoutControlGroup) ?? new LayoutControlGroup();
+            group.Text = text;
+            if (group.Parent != this) Add(group);
             return group;
         }
 
@@ -100,8 +102,8 @@ namespace DevExpress.XtraLayout
 
         public TabbedControlGroup AddTabbedGroup()
         {
-            var group = new TabbedControlGroup();
-            Add(group);
+            var group = (Owner?.CreateTabbedGroup(this) as TabbedControlGroup) ?? new TabbedControlGroup();
+            if (group.Parent != this) Add(group);
             return group;
         }
 
@@ -122,6 +124,7 @@ namespace DevExpress.XtraLayout
         internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown)
         {
             shown = shown && Visible;
+            ViewBounds = shown ? bounds : Rectangle.Empty;
             if (ShowsHeader && shown)
             {
                 if (header == null)
@@ -211,6 +214,16 @@ namespace DevExpress.XtraLayout
         public LayoutControlGroup() { }
 
         public LayoutControlGroup(LayoutControl owner) => ownerOfRoot = owner;
+
+        /// <summary>A group made for the parent group (the caller adds it).</summary>
+        public LayoutControlGroup(LayoutGroup parent) { }
+    }
+
+    public class OptionsItemTextGroup
+    {
+        public TextAlignModeGroup TextAlignMode { get; set; }
+        public bool AlignControlsWithHiddenText { get; set; }
+        public int TextToControlDistance { get; set; } = 5;
     }
 
     /// <summary>A group of pages of which the selected one shows, under a row of page buttons.</summary>
@@ -249,10 +262,18 @@ namespace DevExpress.XtraLayout
 
         public LayoutControlGroup AddTabPage(string text)
         {
-            var page = new LayoutControlGroup { Text = text };
+            var page = (Owner?.CreateLayoutGroup(this) as LayoutControlGroup) ?? new LayoutControlGroup();
+            page.Text = text;
             TabPages.Add(page);
             return page;
         }
+
+        public LayoutControlGroup AddTabPage() => AddTabPage("");
+
+        /// <summary>Whether the row of page buttons shows (hidden only when False).</summary>
+        public DefaultBoolean ShowTabHeader { get; set; }
+
+        public DevExpress.XtraTab.TabOrientation HeaderOrientation { get; set; }
 
         public LayoutGroup AddTabPage(LayoutGroup page)
         {
@@ -260,14 +281,26 @@ namespace DevExpress.XtraLayout
             return page;
         }
 
-        internal override int PreferredHeight(int width) => 28 + (SelectedTabPage?.PreferredHeight(width) ?? 0);
+        private int HeaderHeight => ShowTabHeader == DefaultBoolean.False ? 0 : 28;
+
+        internal override int PreferredHeight(int width) => HeaderHeight + (SelectedTabPage?.PreferredHeight(width) ?? 0);
+
+        /// <summary>The page whose button is at the point, or -1.</summary>
+        internal int PageAt(Point p)
+        {
+            for (int i = 0; i < headers.Controls.Count; i++)
+                if (headers.Visible && headers.Controls[i].Bounds.Contains(new Point(p.X - headers.Left, p.Y - headers.Top)))
+                    return i;
+            return -1;
+        }
 
         internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown)
         {
             shown = shown && Visible;
+            ViewBounds = shown ? bounds : Rectangle.Empty;
             if (headers.Parent == null)
                 owner.Controls.Add(headers);
-            headers.Visible = shown;
+            headers.Visible = shown && HeaderHeight > 0;
             headers.Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, 26);
             if (headers.Controls.Count != TabPages.Count)
             {
@@ -283,7 +316,7 @@ namespace DevExpress.XtraLayout
             for (int i = 0; i < TabPages.Count; i++)
             {
                 ((RadioButton)headers.Controls[i]).Checked = TabPages[i] == SelectedTabPage;
-                TabPages[i].Arrange(owner, new Rectangle(bounds.X, bounds.Y + 28, bounds.Width, Math.Max(0, bounds.Height - 28)),
+                TabPages[i].Arrange(owner, new Rectangle(bounds.X, bounds.Y + HeaderHeight, bounds.Width, Math.Max(0, bounds.Height - HeaderHeight)),
                     shown && TabPages[i] == SelectedTabPage);
             }
         }
@@ -310,13 +343,15 @@ namespace DevExpress.XtraLayout
 
         protected override void InsertItem(int index, LayoutGroup item)
         {
-            item.Parent = owner;
+            item.SetParent(owner);
             base.InsertItem(index, item);
+            owner.Owner?.OnItemAdded(item);
             owner.Owner?.PerformLayout();
         }
 
         protected override void RemoveItem(int index)
         {
+            this[index].SetParent(null);
             base.RemoveItem(index);
             owner.Owner?.PerformLayout();
         }
@@ -331,15 +366,110 @@ namespace DevExpress.XtraLayout
 
     public delegate void LayoutTabPageChangedEventHandler(object sender, LayoutTabPageChangedEventArgs e);
 
-    public class LayoutControl : Panel, ISupportInitialize, IStyleController
+    public class LayoutControl : Panel, ISupportInitialize, IStyleController, ILayoutControlOwner
     {
+        private LayoutControlImplementor implementor;
+
+        /// <summary>Makes the items, groups and tabbed groups of this control (a derived control may supply its own).</summary>
+        protected virtual LayoutControlImplementor CreateILayoutControlImplementorCore() => new LayoutControlImplementor(this);
+
+        internal LayoutControlImplementor Implementor => implementor ?? (implementor = CreateILayoutControlImplementorCore());
+
+        public virtual BaseLayoutItem CreateLayoutItem(LayoutGroup parent) => Implementor.CreateLayoutItem(parent);
+
+        public virtual LayoutGroup CreateLayoutGroup(LayoutGroup parent) => Implementor.CreateLayoutGroup(parent);
+
+        public virtual TabbedGroup CreateTabbedGroup(LayoutGroup parent) => Implementor.CreateTabbedGroup(parent);
+
+        /// <summary>Moves the focus between the items' controls.</summary>
+        public DevExpress.XtraLayout.Helpers.FocusHelperBase FocusHelper
+        {
+            get => Implementor.FocusHelper;
+            set => Implementor.FocusHelper = value;
+        }
+
+        public OptionsSerialization OptionsSerialization { get; } = new OptionsSerialization();
+
+        public SizeF AutoScaleDimensions { get; set; }
+
+        public AutoScaleMode AutoScaleMode { get; set; }
+
+        /// <summary>Whether the user is rearranging the layout (the menu of PopupMenuShowing offers the layout commands).</summary>
+        public bool EnableCustomizationMode { get; set; }
+
+        /// <summary>The customization window while it is open; this stand-in opens none.</summary>
+        [Browsable(false)]
+        public Form CustomizationForm { get; private set; }
+
+        /// <summary>Raised for each item that joins the layout; the sender is the item.</summary>
+        public event EventHandler ItemAdded;
+
+        internal void OnItemAdded(BaseLayoutItem item)
+        {
+            ItemAdded?.Invoke(item, EventArgs.Empty);
+            if (item is LayoutGroup group)
+                foreach (BaseLayoutItem inner in All(group))
+                    ItemAdded?.Invoke(inner, EventArgs.Empty);
+        }
+
+        /// <summary>Raised on a right click, with the menu to show (shown when it has items).</summary>
+        public event PopupMenuShowingEventHandler PopupMenuShowing;
+
+        /// <summary>Raised before a saved layout is restored, with the version it was saved under.</summary>
+        public event LayoutAllowEventHandler BeforeLoadLayout;
+
+        /// <summary>The version written with a saved layout.</summary>
+        public string LayoutVersion { get; set; } = "";
+
+        /// <summary>The item under a point of the control (the innermost), with the tab page whose button is there.</summary>
+        public DevExpress.XtraLayout.HitInfo.BaseLayoutHitInfo CalcHitInfo(Point point)
+        {
+            BaseLayoutItem hit = Items.Where(i => i.ViewBounds.Contains(point)).LastOrDefault();
+            if (hit is TabbedGroup tabbed)
+                return new DevExpress.XtraLayout.HitInfo.TabbedGroupHitInfo(tabbed, tabbed.PageAt(point));
+            return new DevExpress.XtraLayout.HitInfo.BaseLayoutHitInfo(hit);
+        }
+
+        /// <summary>The innermost group shown at the point (the root when no other).</summary>
+        public LayoutGroup GetGroupAtPoint(Point point) =>
+            Items.OfType<LayoutGroup>().Where(g => !(g is TabbedGroup) && g.ViewBounds.Contains(point)).LastOrDefault() ?? Root;
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (e.Button != MouseButtons.Right)
+                return;
+            var args = new PopupMenuShowingEventArgs(new DXPopupMenu(), CalcHitInfo(e.Location), e.Location);
+            PopupMenuShowing?.Invoke(this, args);
+            if (args.Allow && args.Menu.Items.Count > 0)
+            {
+                var strip = new ContextMenuStrip();
+                foreach (DXMenuItem item in args.Menu.Items)
+                    DXSubMenuItem.AddTo(strip.Items, item);
+                strip.Closed += (s, a) => BeginInvoke(new Action(strip.Dispose));
+                strip.Show(this, e.Location);
+            }
+        }
         public OptionsPrintControl OptionsPrint { get; } = new OptionsPrintControl();
 
         public LayoutControlItem AddItem(string text, Control control) => Root.AddItem(text, control);
 
         public LayoutControlItem AddItem() => Root.AddItem();
 
-        public void Clear() => Root.Clear();
+        public virtual void Clear() => Root.Clear();
+
+        /// <summary>Empties the layout; the hidden items go too when clearHiddenItems, their controls are disposed when disposeControls.</summary>
+        public virtual void Clear(bool clearHiddenItems, bool disposeControls)
+        {
+            List<BaseLayoutItem> all = Items.ToList();
+            List<BaseLayoutItem> hidden = clearHiddenItems ? new List<BaseLayoutItem>() : HiddenItems;
+            Root.Clear();
+            foreach (BaseLayoutItem item in hidden.Where(i => i.Parent == null))
+                Root.Add(item);
+            if (disposeControls)
+                foreach (LayoutControlItem item in all.OfType<LayoutControlItem>().Where(i => !hidden.Contains(i) && i.Control != null))
+                    item.Control.Dispose();
+        }
 
         public List<BaseLayoutItem> HiddenItems => Items.Where(i => !i.Visible).ToList();
 
@@ -365,7 +495,7 @@ namespace DevExpress.XtraLayout
 
         public bool AllowCustomization { get; set; }
 
-        public IEnumerable<BaseLayoutItem> Items => All(Root);
+        public ReadOnlyItemCollection Items => new ReadOnlyItemCollection(All(Root));
 
         private static IEnumerable<BaseLayoutItem> All(LayoutGroup group)
         {
@@ -409,6 +539,7 @@ namespace DevExpress.XtraLayout
         public void SaveLayoutToStream(Stream stream)
         {
             var writer = new StreamWriter(stream);
+            writer.WriteLine("#version\t" + LayoutVersion);
             foreach (BaseLayoutItem item in Items.Where(i => !string.IsNullOrEmpty(i.Name)))
                 writer.WriteLine(item.Name + "\t" + item.Visibility);
             writer.Flush();
@@ -419,8 +550,15 @@ namespace DevExpress.XtraLayout
         {
             var byName = Items.Where(i => !string.IsNullOrEmpty(i.Name)).GroupBy(i => i.Name).ToDictionary(g => g.Key, g => g.First());
             var reader = new StreamReader(stream);
-            string line;
-            while ((line = reader.ReadLine()) != null)
+            string line = reader.ReadLine();
+            string version = line != null && line.StartsWith("#version\t") ? line.Substring(9) : "";
+            var allow = new LayoutAllowEventArgs(version);
+            BeforeLoadLayout?.Invoke(this, allow);
+            if (!allow.Allow)
+                return;
+            if (line != null && line.StartsWith("#version\t"))
+                line = reader.ReadLine();
+            for (; line != null; line = reader.ReadLine())
             {
                 string[] parts = line.Split('\t');
                 if (parts.Length == 2 && byName.TryGetValue(parts[0], out BaseLayoutItem item) && Enum.TryParse(parts[1], out LayoutVisibility v))
@@ -443,6 +581,8 @@ namespace DevExpress.XtraLayout
 
     public class OptionsFocus
     {
+        public bool AllowFocusTabbedGroups { get; set; } = true;
+        public bool AllowFocusControlOnActivatedTabPage { get; set; }
         public bool EnableAutoTabOrder { get; set; } = true;
         public bool AllowFocusReadonlyEditors { get; set; } = true;
         public bool AllowFocusGroups { get; set; }
@@ -451,6 +591,8 @@ namespace DevExpress.XtraLayout
     public class OptionsView
     {
         public bool EnableIndentsInGroupsWithoutBorders { get; set; }
+        public bool UseParentAutoScaleFactor { get; set; } = true;
+        public bool HighlightDisabledItem { get; set; } = true;
         public bool UseDefaultDragAndDropRendering { get; set; }
         public bool AlwaysScrollActiveControlIntoView { get; set; }
     }

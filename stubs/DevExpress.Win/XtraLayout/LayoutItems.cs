@@ -23,8 +23,6 @@ namespace DevExpress.XtraLayout
 
     public enum TextAlignMode { AlignInLayoutControl, AlignInGroups, AlignInGroupsRecursive, AutoSize, CustomSize }
 
-    public enum TextLocation { Default, Top, Bottom, Left, Right }
-
     public enum ItemVisibility { Always, Never }
 
     public class OptionsTableLayoutItem
@@ -106,8 +104,70 @@ namespace DevExpress.XtraLayout
 
         internal bool Placed { get; private set; }
 
+        private LayoutGroup parent;
+        private string parentName;
+
+        /// <summary>The group holding the item; setting it moves the item into that group.</summary>
         [Browsable(false)]
-        public LayoutGroup Parent { get; internal set; }
+        public LayoutGroup Parent
+        {
+            get => parent;
+            set
+            {
+                if (parent == value)
+                    return;
+                if (parent != null)
+                    parent.Items.Remove(this);
+                if (value != null)
+                    value.Items.Add(this);
+            }
+        }
+
+        internal void SetParent(LayoutGroup group) => parent = group;
+
+        /// <summary>The name of the group the item belongs (or last belonged) to.</summary>
+        public string ParentName
+        {
+            get => parent?.Name ?? parentName;
+            set => parentName = value;
+        }
+
+        /// <summary>Whether the item is selected for customization.</summary>
+        public bool Selected { get; set; }
+
+        /// <summary>Where the item was last shown in its layout control (empty while hidden).</summary>
+        internal Rectangle ViewBounds { get; set; }
+
+        public event EventHandler TextChanged;
+
+        /// <summary>Raised when the item is about to be shown (it was hidden or not yet shown).</summary>
+        public event EventHandler Showing;
+
+        /// <summary>Raised after the item has been shown.</summary>
+        public event EventHandler Shown;
+
+        private bool wasShown;
+
+        internal void RaiseShowing(bool shown)
+        {
+            if (shown && !wasShown)
+                Showing?.Invoke(this, EventArgs.Empty);
+        }
+
+        internal void RaiseShown(bool shown)
+        {
+            bool raise = shown && !wasShown;
+            wasShown = shown;
+            if (raise)
+                Shown?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void UpdateVisibility() => Invalidate();
+
+        /// <summary>Reads the caption from a restored layout.</summary>
+        protected virtual void XtraDeserializeText(DevExpress.Utils.Serializing.XtraEventArgs e) => Text = e.Value as string;
+
+        internal void DeserializeText(string text) => XtraDeserializeText(new DevExpress.Utils.Serializing.XtraEventArgs(text));
 
         public LayoutControl Owner => Parent?.Owner ?? ownerOfRoot;
         internal LayoutControl ownerOfRoot;
@@ -117,10 +177,10 @@ namespace DevExpress.XtraLayout
         public virtual string Text
         {
             get => text ?? Name ?? "";
-            set { text = value; Invalidate(); }
+            set { text = value; Invalidate(); TextChanged?.Invoke(this, EventArgs.Empty); }
         }
 
-        public string CustomizationFormText { get; set; }
+        public virtual string CustomizationFormText { get; set; }
 
         public virtual bool TextVisible
         {
@@ -130,7 +190,7 @@ namespace DevExpress.XtraLayout
 
         public Size TextSize { get; set; }
 
-        public TextLocation TextLocation { get; set; }
+        public Locations TextLocation { get; set; }
 
         public int TextToControlDistance { get; set; } = 5;
 
@@ -139,7 +199,7 @@ namespace DevExpress.XtraLayout
         public LayoutVisibility Visibility
         {
             get => visibility;
-            set { visibility = value; Invalidate(); }
+            set { visibility = value; UpdateVisibility(); }
         }
 
         public bool Visible => visibility != LayoutVisibility.Never && visibility != LayoutVisibility.OnlyInCustomization;
@@ -166,7 +226,7 @@ namespace DevExpress.XtraLayout
 
         public Padding Spacing { get; set; }
 
-        public Size MinSize { get; set; }
+        public virtual Size MinSize { get; set; }
 
         public Size MaxSize { get; set; }
 
@@ -253,7 +313,29 @@ namespace DevExpress.XtraLayout
             Control = control;
         }
 
-        public Control Control
+        /// <summary>An item made for a group; it joins the group's items only when addToParent is set.</summary>
+        public LayoutControlItem(LayoutControlGroup parent, bool addToParent)
+        {
+            if (addToParent)
+                parent?.Add(this);
+        }
+
+        private string controlName;
+
+        /// <summary>The name of the item's control (kept for a control not yet created).</summary>
+        public virtual string ControlName
+        {
+            get => control?.Name ?? controlName;
+            set => controlName = value;
+        }
+
+        /// <summary>The item's default smallest (getMin) or largest size: its control's.</summary>
+        protected virtual Size CalcDefaultMinMaxSize(bool getMin) => control == null ? Size.Empty : getMin ? control.MinimumSize : control.MaximumSize;
+
+        /// <summary>Applies the layout's read-only state to the item's editor; the plain item has none of its own.</summary>
+        protected virtual void UpdateControlReadonlyStatus(DefaultBoolean status) { }
+
+        public virtual Control Control
         {
             get => control;
             set
@@ -288,7 +370,7 @@ namespace DevExpress.XtraLayout
             int h = control?.Height ?? 20;
             if (SizeConstraintsType == SizeConstraintsType.Custom && MinSize.Height > 0)
                 h = Math.Max(h, MinSize.Height);
-            if (ShowsCaption && (TextLocation == TextLocation.Top || TextLocation == TextLocation.Bottom))
+            if (ShowsCaption && (TextLocation == Locations.Top || TextLocation == Locations.Bottom))
                 h += 18;
             return h + 4;
         }
@@ -296,12 +378,15 @@ namespace DevExpress.XtraLayout
         internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown)
         {
             shown = shown && Visible;
+            RaiseShowing(shown);
+            ViewBounds = shown ? bounds : Rectangle.Empty;
             if (control != null && control.Parent == null)
                 owner.Controls.Add(control);
             if (!shown)
             {
                 HideCaption();
                 if (control != null) control.Visible = false;
+                RaiseShown(false);
                 return;
             }
             Rectangle area = Rectangle.Inflate(bounds, -2, -2);
@@ -309,7 +394,7 @@ namespace DevExpress.XtraLayout
             {
                 Label label = CaptionLabel(owner);
                 label.Visible = true;
-                if (TextLocation == TextLocation.Top)
+                if (TextLocation == Locations.Top)
                 {
                     label.Bounds = new Rectangle(area.X, area.Y, area.Width, 16);
                     area = new Rectangle(area.X, area.Y + 18, area.Width, Math.Max(0, area.Height - 18));
@@ -333,6 +418,7 @@ namespace DevExpress.XtraLayout
                 control.Bounds = new Rectangle(area.X, area.Y, area.Width, Math.Max(height, 1));
                 control.Visible = true;
             }
+            RaiseShown(true);
         }
     }
 
@@ -396,8 +482,9 @@ namespace DevExpress.XtraLayout
 
         protected override void InsertItem(int index, BaseLayoutItem item)
         {
-            item.Parent = owner;
+            item.SetParent(owner);
             base.InsertItem(index, item);
+            owner.Owner?.OnItemAdded(item);
             if (item is LayoutControlItem lci && lci.Control != null && owner.Owner != null && lci.Control.Parent != owner.Owner)
                 owner.Owner.Controls.Add(lci.Control);
             owner.Owner?.PerformLayout();
@@ -405,8 +492,8 @@ namespace DevExpress.XtraLayout
 
         protected override void RemoveItem(int index)
         {
-            this[index].Arrange(owner.Owner, Rectangle.Empty, false);
-            this[index].Parent = null;
+            if (owner.Owner != null) this[index].Arrange(owner.Owner, Rectangle.Empty, false);
+            this[index].SetParent(null);
             base.RemoveItem(index);
             owner.Owner?.PerformLayout();
         }
@@ -416,7 +503,7 @@ namespace DevExpress.XtraLayout
             foreach (BaseLayoutItem item in this)
             {
                 if (owner.Owner != null) item.Arrange(owner.Owner, Rectangle.Empty, false);
-                item.Parent = null;
+                item.SetParent(null);
             }
             base.ClearItems();
             owner.Owner?.PerformLayout();

@@ -7,6 +7,8 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraTab
 {
+    public enum TabOrientation { Default, Horizontal, Vertical }
+
     public class XtraTabPage : TabPage
     {
         public XtraTabPage() { }

@@ -17,6 +17,7 @@ namespace DevExpress.Utils.Animation
     {
         public string Caption { get; set; }
         public string Description { get; set; }
+        public bool ShowCaption { get; set; } = true;
         public int AnimationElementCount { get; set; }
     }
 
@@ -40,6 +41,7 @@ namespace DevExpress.Utils.Animation
     {
         public Control Control { get; set; }
         public BaseTransition TransitionType { get; set; }
+        public WaitingIndicatorProperties WaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();
         public WaitingIndicatorProperties BarWaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();
         public WaitingIndicatorProperties LineWaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();
         public WaitingIndicatorProperties RingWaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();

@@ -57,6 +57,7 @@ namespace DevExpress.Utils.Menu
     {
         public DXMenuCheckItem() { }
         public DXMenuCheckItem(string caption, bool check) : base(caption) => Checked = check;
+        public DXMenuCheckItem(string caption, bool check, Image image, EventHandler click) : base(caption, click, image) => Checked = check;
 
         public bool Checked { get; set; }
 
