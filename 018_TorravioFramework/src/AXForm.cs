@@ -1241,7 +1241,7 @@ namespace Torravio.Framework
         /// <summary>
         /// show image of data decribed by parameters
         /// </summary>
-        public void ShowBeacon(object sender, Point p, object data, string propertyName)
+        public void ShowBeacon(object sender, Point p, object data, string propertyName = null)
         {
             if (BeaconShowRequest != null)
                 BeaconShowRequest(sender, new AXBeaconShowArgs(p, data, propertyName));
@@ -2253,7 +2253,11 @@ namespace Torravio.Framework
         /// </summary>
         public enum AXInfoEnumType
         {
-            None, Success, Info, Warning, Critical
+            None, Success, Info, Warning, Critical,
+            // Names 015's editors use: Danger is Critical, Neutral is None; Question is its own kind.
+            Question,
+            Danger = Critical,
+            Neutral = None
         }
 
         public enum DetailOrientationEnum
@@ -2535,7 +2539,7 @@ namespace Torravio.Framework
             _ObjectToBeFocused = null;
         }
 
-        public virtual bool KeyPressed(string key, bool alt, bool control)
+        public virtual bool KeyPressed(string key, bool alt = false, bool control = false)
         {
             return false;
         }

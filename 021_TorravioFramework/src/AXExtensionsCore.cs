@@ -1,6 +1,7 @@
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq.Expressions;
@@ -195,6 +196,98 @@ public static class AXExtensionsCore
         return text == null || text.Length <= startIndex ? string.Empty : text.Substring(startIndex);
     }
 
+    /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags); the default value for an empty text.</summary>
+    public static T ToEnum<T>(this string text) where T : struct
+    {
+        return string.IsNullOrWhiteSpace(text) ? default : (T)Enum.Parse(typeof(T), text.Trim(), true);
+    }
+
+    /// <summary>An identifier split into words: "NovyDoklad2" gives "Novy Doklad 2", "Datum_splatnosti" gives "Datum splatnosti".</summary>
+    public static string DivideIntoWords(this string text)
+    {
+        if (string.IsNullOrEmpty(text))
+            return text;
+        var sb = new StringBuilder();
+        for (int i = 0; i < text.Length; i++)
+        {
+            char c = text[i];
+            if (c == '_')
+            {
+                sb.Append(' ');
+                continue;
+            }
+            if (i > 0 && sb.Length > 0 && sb[sb.Length - 1] != ' ')
+            {
+                char p = text[i - 1];
+                bool wordStart = char.IsUpper(c) && (char.IsLower(p) || char.IsDigit(p) || (i + 1 < text.Length && char.IsUpper(p) && char.IsLower(text[i + 1])));
+                bool numberStart = char.IsDigit(c) && char.IsLetter(p);
+                if (wordStart || numberStart)
+                    sb.Append(' ');
+            }
+            sb.Append(c);
+        }
+        return sb.ToString();
+    }
+
+    /// <summary>
+    /// A time span as text: for editing "h:mm" in whole hours ("-26:05"), which ToTimeSpan reads back;
+    /// otherwise in words, "1 d 2 h 5 min" (zero parts left out, "0 min" for none).
+    /// </summary>
+    public static string ToLongString(this TimeSpan value, bool forEditing = false)
+    {
+        string sign = value < TimeSpan.Zero ? "-" : "";
+        TimeSpan t = value.Duration();
+        if (forEditing)
+            return sign + (long)t.TotalHours + ":" + t.Minutes.ToString("00");
+        var parts = new List<string>();
+        if (t.Days != 0) parts.Add(t.Days + " d");
+        if (t.Hours != 0) parts.Add(t.Hours + " h");
+        if (t.Minutes != 0 || parts.Count == 0) parts.Add(t.Minutes + " min");
+        return sign + string.Join(" ", parts);
+    }
+
+    /// <summary>
+    /// Reads a time span written as "h:mm" (hours may exceed 24), as a number of hours ("1,5"), or in
+    /// words as ToLongString writes it ("1 d 2 h 5 min"); an empty text is zero.
+    /// </summary>
+    public static TimeSpan ToTimeSpan(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text))
+            return TimeSpan.Zero;
+        string t = text.Trim();
+        bool negative = t.StartsWith("-");
+        if (negative)
+            t = t.Substring(1).Trim();
+        TimeSpan result;
+        int colon = t.IndexOf(':');
+        if (colon >= 0)
+        {
+            result = TimeSpan.FromHours(int.Parse(t.Substring(0, colon), CultureInfo.InvariantCulture))
+                + TimeSpan.FromMinutes(int.Parse(t.Substring(colon + 1), CultureInfo.InvariantCulture));
+        }
+        else if (double.TryParse(t.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double hours))
+        {
+            result = TimeSpan.FromHours(hours);
+        }
+        else
+        {
+            result = TimeSpan.Zero;
+            string[] words = t.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i + 1 < words.Length; i += 2)
+            {
+                double n = double.Parse(words[i].Replace(',', '.'), CultureInfo.InvariantCulture);
+                switch (words[i + 1])
+                {
+                    case "d": result += TimeSpan.FromDays(n); break;
+                    case "h": result += TimeSpan.FromHours(n); break;
+                    case "min": result += TimeSpan.FromMinutes(n); break;
+                    default: throw new FormatException("Neznámá jednotka času: " + words[i + 1]);
+                }
+            }
+        }
+        return negative ? result.Negate() : result;
+    }
+
     /// <summary>The text without diacritics ("Žluťoučký kůň" gives "Zlutoucky kun").</summary>
     public static string RemoveDiacritics(this string text)
     {
@@ -288,13 +381,19 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A size in pixels at 96 DPI scaled to the given DPI (rounded, or cut down).</summary>
-    public static int ToDpiIndependent(int value, int dpi, bool round)
+    public static int ToDpiIndependent(this int value, int dpi, bool round = true)
     {
         double scaled = value * dpi / 96.0;
         return round ? (int)Math.Round(scaled) : (int)scaled;
     }
 
-    public static DevExpress.Utils.DefaultBoolean ToDefaultBoolean(bool value)
+    /// <summary>A rectangle in pixels at 96 DPI scaled to the given DPI.</summary>
+    public static Rectangle ToDpiIndependent(this Rectangle value, int dpi)
+    {
+        return new Rectangle(value.X.ToDpiIndependent(dpi), value.Y.ToDpiIndependent(dpi), value.Width.ToDpiIndependent(dpi), value.Height.ToDpiIndependent(dpi));
+    }
+
+    public static DevExpress.Utils.DefaultBoolean ToDefaultBoolean(this bool value)
     {
         return value ? DevExpress.Utils.DefaultBoolean.True : DevExpress.Utils.DefaultBoolean.False;
     }

@@ -440,7 +440,7 @@ public partial class SupervisorCore
         if (muted > 0) Interlocked.Decrement(ref muted);
     }
 
-    public static void ShowWaitWindow(string caption, string description = null)
+    public static void ShowWaitWindow(string caption = null, string description = null)
     {
         if (muted > 0) return;
         PlatformSuperVisor?.ShowWaitWindowPlatform(caption, description);

@@ -3,6 +3,7 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.XtraEditors.Repository;
 using System;
+using Torravio.Framework;
 using System.Runtime.InteropServices;
 
 namespace Torravio.Win.Controls

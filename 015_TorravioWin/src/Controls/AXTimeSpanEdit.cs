@@ -1,4 +1,5 @@
 using System;
+using Torravio.Framework;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.Utils;

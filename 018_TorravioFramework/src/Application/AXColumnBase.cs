@@ -409,7 +409,7 @@ namespace Torravio.Framework.Application
 		/// Returns false when the current user lacks the given right on this column's field for the
 		/// given row. The checks run in order and the first one that decides wins.
 		/// </summary>
-		public bool GetRight(RightEnum forRightType, object data)
+		public bool GetRight(RightEnum forRightType, object data = null)
 		{
 			// The per-row CanEditData callback can only take away edit or protected rights. It
 			// never grants them.

@@ -52,7 +52,12 @@ namespace Torravio.Framework.Application
             Zadna, 
             Cervena,
             Zelena,
-            Modra
+            Modra,
+            // Names 015's text editor uses: Neutral is Zadna, Red is Cervena; the red colour scales are their own.
+            RedColorScale1,
+            RedColorScale2,
+            Neutral = Zadna,
+            Red = Cervena
         }
         /// <summary>
         /// Resolves the member info through the metadata path of FieldName, so dotted paths reach

@@ -26,7 +26,9 @@ namespace Torravio.Framework.Application
         {
             Main,
             Detail,
-            Side
+            Side,
+            BeforeMainPane,
+            AfterMainPane
         }
 
         public AXPane(AXForm form, string name = null) : base(form, name)

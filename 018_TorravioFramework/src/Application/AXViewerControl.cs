@@ -16,7 +16,8 @@ namespace Torravio.Framework.Application
             None,
             Viewer,
             Editable,
-            AggregatedViewer
+            AggregatedViewer,
+            EditableInDetailPreview
         }
 
         private string _CustomGridTypeName;

@@ -6,6 +6,18 @@ namespace DevExpress.LookAndFeel
 {
     public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, Skin }
 
+    /// <summary>The skin's colours for states of things (plain colours here).</summary>
+    public static class DXSkinColors
+    {
+        public static class FillColors
+        {
+            public static System.Drawing.Color Danger => System.Drawing.Color.FromArgb(0xD1, 0x34, 0x38);
+            public static System.Drawing.Color Warning => System.Drawing.Color.FromArgb(0xE8, 0x9B, 0x00);
+            public static System.Drawing.Color Question => System.Drawing.Color.FromArgb(0x2B, 0x57, 0x97);
+            public static System.Drawing.Color Success => System.Drawing.Color.FromArgb(0x3C, 0x8A, 0x2E);
+        }
+    }
+
     public class UserLookAndFeel
     {
         public static UserLookAndFeel Default { get; } = new UserLookAndFeel(null);

@@ -25,9 +25,15 @@ namespace DevExpress.XtraEditors
 
         public BaseEdit()
         {
+            CreateRepositoryItem();
+            Size = new Size(100, 20);
+        }
+
+        /// <summary>Makes the editor's settings (Properties), of the kind registered for the editor.</summary>
+        protected virtual void CreateRepositoryItem()
+        {
             properties = CreateProperties();
             properties.OwnerEdit = this;
-            Size = new Size(100, 20);
         }
 
         private RepositoryItem CreateProperties()
@@ -98,9 +104,34 @@ namespace DevExpress.XtraEditors
                 }
                 editValue = changing.NewValue;
                 UpdateInner();
+                if (acceptCount > 0)
+                    changedWhileAccepting = true;
+                else
+                    OnEditValueChanged();
+            }
+        }
+
+        private int acceptCount;
+        private bool changedWhileAccepting;
+
+        /// <summary>Values set until EndAcceptEditValue raise no EditValueChanged; the end raises it once if the value changed.</summary>
+        protected void BeginAcceptEditValue() => acceptCount++;
+
+        protected void EndAcceptEditValue()
+        {
+            if (acceptCount == 0 || --acceptCount > 0)
+                return;
+            if (changedWhileAccepting)
+            {
+                changedWhileAccepting = false;
                 OnEditValueChanged();
             }
         }
+
+        /// <summary>Raised to turn the input into the value (the repository item's ParseEditValue follows).</summary>
+        public event ConvertEditValueEventHandler ParseEditValue;
+
+        internal void RaiseParseEditValue(ConvertEditValueEventArgs e) => ParseEditValue?.Invoke(this, e);
 
         public virtual object OldEditValue { get; private set; }
 
@@ -249,9 +280,37 @@ namespace DevExpress.XtraEditors
                 inner.Focus();
         }
 
+        private bool loaded;
+
+        /// <summary>Called once, when the editor is first created on screen.</summary>
+        protected virtual void OnLoaded() { }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (!loaded)
+            {
+                loaded = true;
+                OnLoaded();
+            }
+        }
+
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            base.OnKeyUp(e);
+            Properties.RaiseKeyUp(this, e);
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            Properties.RaiseClick(this);
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
+            Properties.RaiseKeyDown(this, e);
             if (!e.Handled && e.KeyCode == Keys.Enter && EnterMoveNextControl)
             {
                 Parent?.SelectNextControl(this, true, true, true, true);

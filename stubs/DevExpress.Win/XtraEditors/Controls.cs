@@ -151,6 +151,26 @@ namespace DevExpress.XtraEditors
 
         public SimpleButtonImageOptions ImageOptions { get; } = new SimpleButtonImageOptions();
 
+        private ImageLocation imageLocation;
+
+        /// <summary>Where the image stands beside the text.</summary>
+        public ImageLocation ImageLocation
+        {
+            get => imageLocation;
+            set
+            {
+                imageLocation = value;
+                switch (value)
+                {
+                    case ImageLocation.MiddleRight: case ImageLocation.TopRight: case ImageLocation.BottomRight: TextImageRelation = TextImageRelation.TextBeforeImage; break;
+                    case ImageLocation.TopCenter: TextImageRelation = TextImageRelation.ImageAboveText; break;
+                    case ImageLocation.BottomCenter: TextImageRelation = TextImageRelation.TextAboveImage; break;
+                    case ImageLocation.MiddleCenter: TextImageRelation = TextImageRelation.Overlay; break;
+                    default: TextImageRelation = TextImageRelation.ImageBeforeText; break;
+                }
+            }
+        }
+
         public new Image Image
         {
             get => base.Image;
@@ -159,7 +179,7 @@ namespace DevExpress.XtraEditors
 
         public bool AllowFocus { get => TabStop; set => TabStop = value; }
 
-        public bool AllowGlyphSkinning { get; set; }
+        public DefaultBoolean AllowGlyphSkinning { get; set; }
 
         public bool AllowHtmlDraw { get; set; }
 
@@ -295,7 +315,13 @@ namespace DevExpress.XtraEditors
 
     public class SplitContainerControl : Control
     {
-        public event EventHandler SplitGroupPanelCollapsed;
+        public event SplitGroupPanelCollapsedEventHandler SplitGroupPanelCollapsed;
+
+        /// <summary>Raised while the splitter is dragged; cancelling keeps it where it was.</summary>
+        public event SplitMovingEventHandler SplitterMoving;
+
+        /// <summary>Raised after the splitter has moved.</summary>
+        public event EventHandler SplitterMoved;
 
         private readonly SplitContainer split = new SplitContainer { Dock = DockStyle.Fill };
 
@@ -306,7 +332,13 @@ namespace DevExpress.XtraEditors
             split.Panel1.Controls.Add(Panel1);
             split.Panel2.Controls.Add(Panel2);
             Controls.Add(split);
-            split.SplitterMoved += (s, e) => SplitterPositionChanged?.Invoke(this, EventArgs.Empty);
+            split.SplitterMoved += (s, e) => { SplitterPositionChanged?.Invoke(this, EventArgs.Empty); SplitterMoved?.Invoke(this, EventArgs.Empty); };
+            split.SplitterMoving += (s, e) =>
+            {
+                var args = new SplitMovingEventArgs(Horizontal ? e.SplitX : e.SplitY);
+                SplitterMoving?.Invoke(this, args);
+                e.Cancel = args.Cancel;
+            };
         }
 
         public SplitGroupPanel Panel1 { get; }
@@ -340,7 +372,13 @@ namespace DevExpress.XtraEditors
         public bool Collapsed
         {
             get => split.Panel1Collapsed || split.Panel2Collapsed;
-            set => split.Panel1Collapsed = value && FixedPanel == SplitFixedPanel.Panel1 || value && FixedPanel != SplitFixedPanel.Panel2;
+            set
+            {
+                bool was = Collapsed;
+                split.Panel1Collapsed = value && FixedPanel == SplitFixedPanel.Panel1 || value && FixedPanel != SplitFixedPanel.Panel2;
+                if (was != Collapsed)
+                    SplitGroupPanelCollapsed?.Invoke(this, new SplitGroupPanelCollapsedEventArgs(split.Panel1Collapsed ? Panel1 : Panel2, Collapsed));
+            }
         }
 
         public event EventHandler SplitterPositionChanged;

@@ -25,6 +25,14 @@ namespace DevExpress.XtraEditors
 
         public event CancelEventHandler QueryPopUp;
 
+        /// <summary>Raised when the popup is about to open.</summary>
+        public event EventHandler BeforePopup;
+
+        protected void RaiseBeforePopup() => BeforePopup?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>The window of the popup; the plain popup editor shows its content in a drop-down instead.</summary>
+        protected virtual Popup.PopupBaseForm CreatePopupForm() => null;
+
         public event EventHandler Popup;
 
         public event CloseUpEventHandler CloseUp;
@@ -41,6 +49,7 @@ namespace DevExpress.XtraEditors
             Properties.RaiseQueryPopUp(this, e);
             if (e.Cancel)
                 return;
+            RaiseBeforePopup();
             Control content = GetPopupContent();
             if (content == null)
                 return;
@@ -311,7 +320,15 @@ namespace DevExpress.XtraEditors
         public DateEdit()
         {
             Picker.ValueChanged += (s, e) => { if (!showing) SetValueFromInput(Picker.Checked ? (object)Picker.Value : null); };
+            Picker.DropDown += (s, e) =>
+            {
+                // The picker opens its own calendar; the popup form is made (and set up) for the editor's code.
+                RaiseBeforePopup();
+                CreatePopupForm()?.Dispose();
+            };
         }
+
+        protected override Popup.PopupBaseForm CreatePopupForm() => new Popup.PopupDateEditForm(this);
 
         protected override Control CreateInner() => new DateTimePicker { Format = DateTimePickerFormat.Short, ShowCheckBox = true, Checked = false };
 

@@ -18,7 +18,30 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>The WinForms control the editor shows: a text box, a combo box for the list editors.</summary>
-        protected virtual Control CreateInner() => new TextBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
+        protected virtual Control CreateInner() => new HookedTextBox(this) { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
+
+        /// <summary>Sees each window message of the text box first; true keeps the box from handling it.</summary>
+        protected virtual bool OnMaskBoxPreWndProc(ref Message msg) => false;
+
+        /// <summary>The text box of a TextEdit, handing its messages to the editor first.</summary>
+        private sealed class HookedTextBox : TextBox
+        {
+            private readonly TextEdit owner;
+
+            public HookedTextBox(TextEdit owner) => this.owner = owner;
+
+            protected override void WndProc(ref Message m)
+            {
+                if (!owner.OnMaskBoxPreWndProc(ref m))
+                    base.WndProc(ref m);
+            }
+        }
+
+        public string SelectedText
+        {
+            get => Box?.SelectedText ?? "";
+            set { if (Box != null) Box.SelectedText = value; }
+        }
 
         /// <summary>The WinForms text box the editor shows, if it shows one.</summary>
         protected TextBox Box => InnerControl as TextBox;
@@ -107,6 +130,12 @@ namespace DevExpress.XtraEditors
         public int SelectionLength { get => box.SelectionLength; set => box.SelectionLength = value; }
 
         public void Select(int start, int length) => box.Select(start, length);
+
+        public Cursor Cursor { get => box.Cursor; set => box.Cursor = value; }
+
+        public bool Focused => box.Focused;
+
+        public bool Focus() => box.Focus();
     }
 
     public class ButtonEdit : TextEdit
@@ -137,8 +166,14 @@ namespace DevExpress.XtraEditors
         {
             var e = new ButtonPressedEventArgs(button);
             OnButtonPressed(e);
-            OnClickButton(e);
+            OnClickButton(new Drawing.EditorButtonObjectInfoArgs(button));
         }
+
+        /// <summary>A click on a button; raises ButtonClick.</summary>
+        protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) => OnClickButton(new ButtonPressedEventArgs(buttonInfo.Button));
+
+        /// <summary>Where the editor shows its parts.</summary>
+        public ViewInfo.ButtonEditViewInfo ViewInfo => new ViewInfo.ButtonEditViewInfo(this, InnerControl);
 
         protected virtual void OnButtonPressed(ButtonPressedEventArgs e)
         {
@@ -225,7 +260,7 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class SpinEdit : TextEdit
+    public class SpinEdit : ButtonEdit
     {
         public SpinEdit()
         {

@@ -161,9 +161,9 @@ namespace DevExpress.XtraPivotGrid
 
     public class PivotGridOptionsPrint
     {
-        public bool PrintColumnHeaders { get; set; } = true;
-        public bool PrintDataHeaders { get; set; } = true;
-        public bool PrintFilterHeaders { get; set; } = true;
+        public DevExpress.Utils.DefaultBoolean PrintColumnHeaders { get; set; }
+        public DevExpress.Utils.DefaultBoolean PrintDataHeaders { get; set; }
+        public DevExpress.Utils.DefaultBoolean PrintFilterHeaders { get; set; }
         public bool MergeColumnFieldValues { get; set; } = true;
         public PivotGridPageSettings PageSettings { get; } = new PivotGridPageSettings();
     }
@@ -197,7 +197,7 @@ namespace DevExpress.XtraPivotGrid
     public class PivotGridOptionsData
     {
         public bool DataFieldUnboundExpressionMode { get; set; }
-        public bool AutoExpandGroups { get; set; } = true;
+        public DevExpress.Utils.DefaultBoolean AutoExpandGroups { get; set; }
         public int DrillDownMaxRowCount { get; set; } = -1;
         public bool FilterByVisibleFieldsOnly { get; set; }
     }

@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.XtraPivotGrid fields and their enums (DevExpress isn't served): a field's area,
 // grouping, summary, top values and filter values, kept as the code sets them.
+using DevExpress.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -63,7 +64,7 @@ namespace DevExpress.XtraPivotGrid
     public class PivotGridFieldOptionsEx
     {
         public bool AllowDrag { get; set; } = true;
-        public bool AllowFilter { get; set; } = true;
+        public DefaultBoolean AllowFilter { get; set; }
         public bool AllowSort { get; set; } = true;
         public bool AllowExpand { get; set; } = true;
         public bool ShowInCustomizationForm { get; set; } = true;

@@ -12,6 +12,21 @@ namespace DevExpress.Utils.Drawing
         public Graphics Graphics { get; }
 
         public void Dispose() { }
+
+        public void DrawImage(Image image, Rectangle bounds) { if (image != null) Graphics.DrawImage(image, bounds); }
+
+        public void DrawImage(Image image, RectangleF bounds) { if (image != null) Graphics.DrawImage(image, bounds); }
+
+        public void FillRectangle(Brush brush, Rectangle bounds) => Graphics.FillRectangle(brush, bounds);
+
+        public void DrawLine(Pen pen, Point from, Point to) => Graphics.DrawLine(pen, from, to);
+
+        public void DrawString(string text, Font font, Brush brush, Rectangle bounds) => Graphics.DrawString(text, font, brush, bounds);
+
+        public void DrawString(string text, Font font, Brush brush, Rectangle bounds, StringFormat format) => Graphics.DrawString(text, font, brush, bounds, format);
+
+        /// <summary>SVG images aren't drawn by this stand-in.</summary>
+        public void DrawSvgImage(DevExpress.Utils.Svg.SvgImage image, Rectangle bounds, DevExpress.Utils.Svg.ISvgPaletteProvider palette = null) { }
     }
 
     public class ObjectInfoArgs

@@ -39,7 +39,7 @@ namespace DevExpress.Utils.Menu
         public bool Visible { get; set; } = true;
         public bool BeginGroup { get; set; }
         public object Tag { get; set; }
-        public Keys Shortcut { get; set; }
+        public Shortcut Shortcut { get; set; }
 
         public event EventHandler Click;
 

@@ -49,4 +49,9 @@ namespace DevExpress.Utils.Svg
                 return new SvgImage(stream);
         }
     }
+
+    /// <summary>The colours an SVG image is drawn in (this stand-in draws no SVG).</summary>
+    public interface ISvgPaletteProvider { }
+
+    public class SvgPalette : ISvgPaletteProvider { }
 }

@@ -36,6 +36,12 @@ namespace DevExpress.XtraEditors.Mask
             set => mask.EditMask = value;
         }
 
+        public bool UseMaskAsDisplayFormat
+        {
+            get => mask.UseMaskAsDisplayFormat;
+            set => mask.UseMaskAsDisplayFormat = value;
+        }
+
         public void Set(string name, object value)
         {
             values[name] = value;

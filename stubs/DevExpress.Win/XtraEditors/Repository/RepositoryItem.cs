@@ -89,11 +89,31 @@ namespace DevExpress.XtraEditors.Repository
 
         internal object RaiseParseEditValue(BaseEdit editor, object value)
         {
-            if (ParseEditValue == null)
-                return value;
             var e = new ConvertEditValueEventArgs(value);
-            ParseEditValue(editor, e);
+            editor?.RaiseParseEditValue(e);
+            ParseEditValue?.Invoke(editor, e);
             return e.Value;
+        }
+
+        /// <summary>Raised on a click into the editor.</summary>
+        public event EventHandler Click;
+
+        internal void RaiseClick(BaseEdit editor) => Click?.Invoke(editor, EventArgs.Empty);
+
+        public event System.Windows.Forms.KeyEventHandler KeyDown;
+
+        public event System.Windows.Forms.KeyEventHandler KeyUp;
+
+        internal void RaiseKeyDown(BaseEdit editor, System.Windows.Forms.KeyEventArgs e) => KeyDown?.Invoke(editor, e);
+
+        internal void RaiseKeyUp(BaseEdit editor, System.Windows.Forms.KeyEventArgs e) => KeyUp?.Invoke(editor, e);
+
+        public bool IsDisposed { get; private set; }
+
+        protected override void Dispose(bool disposing)
+        {
+            IsDisposed = true;
+            base.Dispose(disposing);
         }
 
         /// <summary>The value as text by DisplayFormat; null shows as NullText.</summary>

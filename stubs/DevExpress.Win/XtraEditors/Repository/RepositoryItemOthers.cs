@@ -56,6 +56,10 @@ namespace DevExpress.XtraEditors.Repository
 
         public int Columns { get; set; }
 
+        public RadioGroupItemsLayout ItemsLayout { get; set; }
+
+        public int ColumnIndent { get; set; }
+
         public override string GetDisplayText(object editValue)
         {
             int i = Items.GetItemIndexByValue(editValue);
@@ -80,6 +84,11 @@ namespace DevExpress.XtraEditors.Repository
     {
         public int Minimum { get; set; }
         public int Maximum { get; set; } = 10;
+        public int TickFrequency { get; set; } = 1;
+        public int SmallChange { get; set; } = 1;
+        public int LargeChange { get; set; } = 5;
+        public bool ShowLabels { get; set; }
+        public bool ShowValueToolTip { get; set; }
         public Orientation Orientation { get; set; }
         public TickStyle TickStyle { get; set; } = TickStyle.BottomRight;
     }
@@ -122,6 +131,9 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemColorEdit : RepositoryItemButtonEdit
     {
         public Color AutomaticColor { get; set; }
+
+        /// <summary>The edit value is the colour's ARGB number instead of a Color.</summary>
+        public bool StoreColorAsInteger { get; set; }
     }
 
     public class RepositoryItemCalcEdit : RepositoryItemButtonEdit

@@ -177,6 +177,8 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool ShowToday { get; set; } = true;
 
+        public bool ShowClear { get; set; }
+
         public DateTime MinValue { get; set; }
 
         public DateTime MaxValue { get; set; }
@@ -191,6 +193,8 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemTimeEdit : RepositoryItemDateEdit
     {
         public TimeEditStyle TimeEditStyle { get; set; }
+
+        public string EditMask { get => Mask.EditMask; set => Mask.EditMask = value; }
     }
 
     public enum TimeEditStyle { SpinButtons, TouchUI }

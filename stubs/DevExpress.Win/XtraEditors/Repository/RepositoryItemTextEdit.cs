@@ -18,10 +18,12 @@ namespace DevExpress.XtraEditors.Repository
 
         public RepositoryItemTextEdit()
         {
-            MaskSettings = new MaskSettings(Mask);
+            MaskSettings = new MaskSettings(mask);
         }
 
-        public MaskProperties Mask { get; } = new MaskProperties();
+        private readonly MaskProperties mask = new MaskProperties();
+
+        public virtual MaskProperties Mask => mask;
 
         public MaskSettings MaskSettings { get; }
 
@@ -72,6 +74,9 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
         public BorderStyles ButtonsStyle { get; set; }
+
+        /// <summary>Whether the mouse wheel changes the value (the stand-in's text boxes take no wheel input).</summary>
+        public bool AllowMouseWheel { get; set; } = true;
 
         public bool UseParentBackground { get; set; }
 
@@ -146,5 +151,4 @@ namespace DevExpress.XtraEditors.Repository
         public SpinStyles SpinStyle { get; set; }
     }
 
-    public enum SpinStyles { Vertical, Horizontal }
 }

@@ -4,7 +4,20 @@ namespace DevExpress.XtraEditors.ViewInfo
 {
     public class BaseEditViewInfo { }
 
-    public class ButtonEditViewInfo : BaseEditViewInfo { }
+    public class ButtonEditViewInfo : BaseEditViewInfo
+    {
+        private readonly System.Windows.Forms.Control owner, text;
+
+        public ButtonEditViewInfo() { }
+
+        internal ButtonEditViewInfo(System.Windows.Forms.Control owner, System.Windows.Forms.Control text)
+        {
+            this.owner = owner; this.text = text;
+        }
+
+        /// <summary>The text area, in the editor's coordinates.</summary>
+        public System.Drawing.Rectangle GetTextBounds() => text?.Bounds ?? owner?.ClientRectangle ?? System.Drawing.Rectangle.Empty;
+    }
 
     public class PopupContainerEditViewInfo : ButtonEditViewInfo { }
 }

@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.XtraGrid.Views.Base.ColumnView (DevExpress isn't served): the filter criteria,
 // behaviour options, data controller and layout persistence of a column view.
+using DevExpress.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -171,8 +172,8 @@ namespace DevExpress.XtraGrid.Views.Base
     {
         public bool Editable { get; set; } = true;
         public bool ReadOnly { get; set; }
-        public bool AllowAddRows { get; set; } = true;
-        public bool AllowDeleteRows { get; set; } = true;
+        public DefaultBoolean AllowAddRows { get; set; }
+        public DefaultBoolean AllowDeleteRows { get; set; }
         public bool AutoPopulateColumns { get; set; } = true;
         public bool AllowIncrementalSearch { get; set; }
         public bool AutoSelectAllInEditor { get; set; } = true;

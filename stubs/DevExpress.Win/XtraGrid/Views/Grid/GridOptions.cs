@@ -16,8 +16,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool EnableAppearanceEvenRow { get; set; }
         public bool ShowDetailButtons { get; set; } = true;
         public bool ShowPreview { get; set; }
-        public bool ShowHorizontalLines { get; set; } = true;
-        public bool ShowVerticalLines { get; set; } = true;
+        public DefaultBoolean ShowHorizontalLines { get; set; }
+        public DefaultBoolean ShowVerticalLines { get; set; }
         public bool ShowViewCaption { get; set; }
         public NewItemRowPosition NewItemRowPosition { get; set; }
         public bool AutoCalcPreviewLineCount { get; set; }

@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.XtraGrid.Views.Grid.GridView (DevExpress isn't served): the overridable hooks
 // and the further settings and events of the view that the code uses; the hooks do the plain default.
+using DevExpress.Utils;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -46,7 +47,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
             grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
             if (RowHeight > 0) grid.RowTemplate.Height = RowHeight;
-            grid.CellBorderStyle = OptionsView.ShowHorizontalLines || OptionsView.ShowVerticalLines ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.None;
+            grid.CellBorderStyle = OptionsView.ShowHorizontalLines != DefaultBoolean.False || OptionsView.ShowVerticalLines != DefaultBoolean.False ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.None;
         }
 
         internal bool RaiseBeforeLeaveRow(int rowHandle)
