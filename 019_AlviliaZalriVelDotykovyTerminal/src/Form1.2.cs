@@ -97,7 +97,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                 {
                     // A template start reserves a new order number from the default series for the
                     // current accounting year. A failed reservation aborts the open.
-                    zak = BlokovaneCisloDokladu.Poridit(Alvilia.Aplikace.RadaDokladu.DejVychoziRadu(typeof(ServisniZakazka), UcetniRok.AktualniRok, TypPraceSDatyEnum.Normalni, DatovyProstorZL), null) as ServisniZakazka;
+                    zak = BlokovaneCisloDokladu.Poridit(Alvilia.Aplikace.RadaDokladu.DejVychoziRadu(typeof(ServisniZakazka), UcetniRok.AktualniRok, TypPraceSDatyEnum.Zalozeni, DatovyProstorZL), null) as ServisniZakazka;
                     if (zak == null)
                         return false;
                     if (DrobnyOdberatelOid != 0)

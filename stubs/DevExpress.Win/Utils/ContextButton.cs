@@ -13,6 +13,13 @@ namespace DevExpress.Utils
         public bool Visible { get; set; } = true;
         public ContextItemVisibility Visibility { get; set; }
         public ContextItemAlignment Alignment { get; set; }
+        public ImageOptions ImageOptions { get; } = new ImageOptions();
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public int MaxWidth { get; set; }
+        public int MaxHeight { get; set; }
+        public AppearanceObject AppearanceNormal { get; } = new AppearanceObject();
+        public AppearanceObject AppearanceHover { get; } = new AppearanceObject();
     }
 
     public enum ContextItemVisibility { Auto, Visible, Hidden }

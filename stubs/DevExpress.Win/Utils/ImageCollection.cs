@@ -16,6 +16,9 @@ namespace DevExpress.Utils
 
         public void Clear() => Images.Clear();
 
+        /// <summary>Puts an image of the built-in gallery under its name (the stand-in's gallery has none: null).</summary>
+        public void InsertGalleryImage(string name, string uri, Image image, int index) => Images.Add(image, name);
+
         public ImageCollection() { }
 
         public ImageCollection(IContainer container) => container?.Add(this);

@@ -19,12 +19,10 @@ namespace DevExpress.Utils
         public int ImageIndex { get; set; } = -1;
         public object Images { get; set; }
         public ImageLocation Location { get; set; }
-        public ImageAlignToText ImageToTextAlignment { get; set; }
+        public XtraEditors.ImageAlignToText ImageToTextAlignment { get; set; }
     }
 
     public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
-
-    public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 
     public enum ToolTipAnchor { Default, Object, Cursor }
 
@@ -71,4 +69,9 @@ namespace DevExpress.Utils
     public interface IStyleController
     {
     }
+}
+
+namespace DevExpress.XtraEditors
+{
+    public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 }

@@ -145,7 +145,25 @@ namespace DevExpress.XtraEditors
         {
             Appearance = AppearanceApply.Track(this);
             ImageOptions.Changed += (s, e) => Image = ImageOptions.Image;
+            ImageOptions.LocationChanged += (s, e) => ImageLocation = ImageOptions.Location;
         }
+
+        private DevExpress.XtraEditors.ViewInfo.BaseStyleControlViewInfo viewInfo;
+
+        /// <summary>The state the button is drawn in.</summary>
+        protected DevExpress.XtraEditors.ViewInfo.BaseStyleControlViewInfo ViewInfo => viewInfo ?? (viewInfo = CreateViewInfo());
+
+        protected virtual DevExpress.XtraEditors.ViewInfo.BaseStyleControlViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.SimpleButtonViewInfo(this);
+
+        private void SetState(DevExpress.Utils.Drawing.ObjectState state) => ViewInfo.State = ViewInfo.CalcState(state);
+
+        protected override void OnMouseEnter(EventArgs e) { base.OnMouseEnter(e); SetState(DevExpress.Utils.Drawing.ObjectState.Hot); }
+
+        protected override void OnMouseLeave(EventArgs e) { base.OnMouseLeave(e); SetState(DevExpress.Utils.Drawing.ObjectState.Normal); }
+
+        protected override void OnMouseDown(MouseEventArgs e) { base.OnMouseDown(e); SetState(DevExpress.Utils.Drawing.ObjectState.Pressed); }
+
+        protected override void OnMouseUp(MouseEventArgs e) { base.OnMouseUp(e); SetState(DevExpress.Utils.Drawing.ObjectState.Hot); }
 
         public new AppearanceObject Appearance { get; }
 
@@ -200,6 +218,17 @@ namespace DevExpress.XtraEditors
     public class SimpleButtonImageOptions : ImageOptions
     {
         internal event EventHandler Changed;
+
+        private ImageLocation location;
+
+        /// <summary>Where the image stands beside the text (the button takes it as its ImageLocation).</summary>
+        public new ImageLocation Location
+        {
+            get => location;
+            set { location = value; LocationChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        internal event EventHandler LocationChanged;
 
         public new Image Image
         {

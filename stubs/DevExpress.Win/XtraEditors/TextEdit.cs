@@ -24,7 +24,7 @@ namespace DevExpress.XtraEditors
         protected virtual bool OnMaskBoxPreWndProc(ref Message msg) => false;
 
         /// <summary>The text box of a TextEdit, handing its messages to the editor first.</summary>
-        private sealed class HookedTextBox : TextBox
+        private sealed class HookedTextBox : TextBoxMaskBox
         {
             private readonly TextEdit owner;
 
@@ -53,7 +53,7 @@ namespace DevExpress.XtraEditors
         public override string EditorTypeName => "TextEdit";
 
         /// <summary>The box the user types in.</summary>
-        public TextBoxMaskBox MaskBox => Box == null ? null : new TextBoxMaskBox(Box);
+        public TextBoxMaskBox MaskBox => Box as TextBoxMaskBox;
 
         public int SelectionStart
         {
@@ -117,25 +117,11 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>The text box of a TextEdit.</summary>
-    public class TextBoxMaskBox
+    public class TextBoxMaskBox : TextBox
     {
-        private readonly TextBox box;
+        public string MaskBoxText { get => Text; set => Text = value; }
 
-        internal TextBoxMaskBox(TextBox box) => this.box = box;
-
-        public string MaskBoxText { get => box.Text; set => box.Text = value; }
-
-        public int SelectionStart { get => box.SelectionStart; set => box.SelectionStart = value; }
-
-        public int SelectionLength { get => box.SelectionLength; set => box.SelectionLength = value; }
-
-        public void Select(int start, int length) => box.Select(start, length);
-
-        public Cursor Cursor { get => box.Cursor; set => box.Cursor = value; }
-
-        public bool Focused => box.Focused;
-
-        public bool Focus() => box.Focus();
+        public void MaskBoxSelectAll() => SelectAll();
     }
 
     public class ButtonEdit : TextEdit
@@ -239,7 +225,7 @@ namespace DevExpress.XtraEditors
             Size = new System.Drawing.Size(100, 96);
         }
 
-        protected override Control CreateInner() => new TextBox
+        protected override Control CreateInner() => new TextBoxMaskBox
         {
             BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle, Multiline = true, AcceptsReturn = true,
             ScrollBars = System.Windows.Forms.ScrollBars.Vertical, AutoSize = false

@@ -16,6 +16,8 @@ namespace DevExpress.XtraEditors
 
     public enum TileItemContentShowMode { Default, Always, Hover }
 
+    public enum TileControlImageToTextAlignment { None, Left, Top, Right, Bottom }
+
     public class TileItemAppearances
     {
         public AppearanceObject Normal { get; } = new AppearanceObject();
@@ -31,6 +33,7 @@ namespace DevExpress.XtraEditors
         public int ImageToTextIndent { get; set; }
         public new Point ImageLocation { get; set; }
         public TileItemImageScaleMode ImageScaleMode { get; set; }
+        public new TileControlImageToTextAlignment ImageToTextAlignment { get; set; }
     }
 
     public class TileItemElement

@@ -63,8 +63,10 @@ namespace DevExpress.XtraLayout
     {
         public ColumnDefinitions ColumnDefinitions { get; } = new ColumnDefinitions();
         public RowDefinitions RowDefinitions { get; } = new RowDefinitions();
-        public void AddColumn() => ColumnDefinitions.Add(new ColumnDefinition());
-        public void AddRow() => RowDefinitions.Add(new RowDefinition());
+        public ColumnDefinition AddColumn() { var c = new ColumnDefinition(); ColumnDefinitions.Add(c); return c; }
+        public RowDefinition AddRow() { var r = new RowDefinition(); RowDefinitions.Add(r); return r; }
+        public int RowCount => RowDefinitions.Count;
+        public int ColumnCount => ColumnDefinitions.Count;
     }
 
     public class OptionsItemText

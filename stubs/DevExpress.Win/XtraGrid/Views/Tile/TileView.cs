@@ -38,6 +38,13 @@ namespace DevExpress.XtraGrid.Views.Tile
 
         public event TileViewItemClickEventHandler ItemDoubleClick;
         public event TileViewItemClickEventHandler ItemClick;
+
+        /// <summary>A click on the tile of the row: it becomes the focused row, then ItemClick.</summary>
+        internal void RaiseItemClick(int rowHandle)
+        {
+            FocusedRowHandle = rowHandle;
+            ItemClick?.Invoke(this, new TileViewItemClickEventArgs(new TileViewItem(this, rowHandle)));
+        }
         public event TileViewItemCustomizeEventHandler ItemCustomize;
         public event TileViewCustomItemTemplateEventHandler CustomItemTemplate;
         public event Utils.ContextItemClickEventHandler ContextButtonClick;

@@ -34,6 +34,9 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
     {
         public NavigationEventArgs(IContentContainer source, IContentContainer target, BaseDocument document, NavigationMode mode)
             : base(source, target, document, mode) { }
+
+        /// <summary>The tag of the tile that led to the target, if a tile did.</summary>
+        public object Tag { get; internal set; }
     }
 
     public delegate void NavigationEventHandler(object sender, NavigationEventArgs e);

@@ -40,7 +40,11 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
         public int IndentBetweenGroups { get; set; }
         public int IndentBetweenItems { get; set; }
         public VertAlignment VerticalContentAlignment { get; set; }
-        public TileItemSize ItemSize { get; set; }
+        /// <summary>The size of a tile container's tiles, in pixels (0: the tiles' own sizes).</summary>
+        public int ItemSize { get; set; }
+        public int ColumnCount { get; set; }
+        public int RowCount { get; set; }
+        public HorzAlignment HorizontalContentAlignment { get; set; }
         public DefaultBoolean ShowGroupText { get; set; }
         public Orientation Orientation { get; set; }
         public int LargeItemWidth { get; set; }
@@ -49,8 +53,8 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
         public DefaultBoolean ShowPageHeaders { get; set; }
         public DefaultBoolean DestroyOnRemovingChildren { get; set; }
         public Customization.TransitionAnimation SwitchDocumentAnimationMode { get; set; }
-        public DefaultBoolean AllowDrag { get; set; }
-        public DefaultBoolean AllowDragTilesBetweenGroups { get; set; }
+        public bool AllowDrag { get; set; }
+        public bool AllowDragTilesBetweenGroups { get; set; }
         public TileItemCheckMode ItemCheckMode { get; set; }
         public DefaultBoolean AllowGlyphSkinning { get; set; }
         public DefaultBoolean AllowHtmlDraw { get; set; }
@@ -137,6 +141,9 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
 
         public MessageBoxButtons FlyoutButtons { get; set; } = MessageBoxButtons.OK;
 
+        /// <summary>The message the flyout shows (over its caption) when it has no document.</summary>
+        public FlyoutAction Action { get; set; }
+
         internal override IEnumerable<BaseDocument> ContainedDocuments { get { if (Document != null) yield return Document; } }
     }
 
@@ -167,7 +174,8 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
         public TileItemSize ItemSize { get; set; }
         public DefaultBoolean AllowGlyphSkinning { get; set; }
         public DefaultBoolean AllowHtmlDraw { get; set; }
-        public DefaultBoolean AllowCheck { get; set; }
+        public bool AllowCheck { get; set; }
+        public TileItemContentShowMode TextShowMode { get; set; }
     }
 
     public class BaseTile : Component, ISupportInitialize
@@ -353,7 +361,7 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
                 ShowContent();
         }
 
-        private void Navigate(IContentContainer target, BaseDocument document, NavigationMode mode, bool remember)
+        private void Navigate(IContentContainer target, BaseDocument document, NavigationMode mode, bool remember, object tag = null)
         {
             IContentContainer source = ActiveContentContainer;
             if (source != null)
@@ -366,7 +374,7 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
             ActiveContentContainer = target;
             ShowContent();
             ContentContainerActivated?.Invoke(this, new ContentContainerEventArgs(target));
-            NavigatedTo?.Invoke(this, new NavigationEventArgs(source, target, ActiveDocument, mode == NavigationMode.Back ? NavigationMode.FromPreviousPage : mode));
+            NavigatedTo?.Invoke(this, new NavigationEventArgs(source, target, ActiveDocument, mode == NavigationMode.Back ? NavigationMode.FromPreviousPage : mode) { Tag = tag });
         }
 
         /// <summary>Shows the active container in the content panel.</summary>
@@ -478,8 +486,10 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
         {
             if (tile.RaiseClick())
                 return;
-            if (tile.ActivationTarget != null)
+            if (tile.ActivationTarget is Flyout)
                 ActivateContainer(tile.ActivationTarget);
+            else if (tile.ActivationTarget != null && tile.ActivationTarget != ActiveContentContainer)
+                Navigate(tile.ActivationTarget, null, NavigationMode.New, true, tile.Tag);
             if (tile is Tile t && t.Document != null)
                 ActivateDocument(t.Document);
         }
@@ -491,11 +501,11 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
             DialogResult result;
             using (var form = new Form
             {
-                Text = flyout.Caption ?? "", StartPosition = FormStartPosition.CenterParent, FormBorderStyle = FormBorderStyle.FixedDialog,
+                Text = flyout.Action?.Caption ?? flyout.Caption ?? "", StartPosition = FormStartPosition.CenterParent, FormBorderStyle = FormBorderStyle.FixedDialog,
                 MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false, ClientSize = new Size(600, 160)
             })
             {
-                var label = new Label { Text = flyout.Caption ?? "", Dock = DockStyle.Top, Height = 40, TextAlign = ContentAlignment.MiddleCenter, Font = new Font(SystemFonts.DefaultFont.FontFamily, 14f) };
+                var label = new Label { Text = flyout.Action?.Caption ?? flyout.Caption ?? "", Dock = DockStyle.Top, Height = 40, TextAlign = ContentAlignment.MiddleCenter, Font = new Font(SystemFonts.DefaultFont.FontFamily, 14f) };
                 var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 56, FlowDirection = FlowDirection.RightToLeft };
                 foreach (DialogResult r in Enumerable.Reverse(Results(flyout.FlyoutButtons)))
                 {
