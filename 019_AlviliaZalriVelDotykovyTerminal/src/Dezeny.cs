@@ -20,7 +20,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         };
 
         protected override IQueryable<PripustnaHodnotaParametruProduktu> BaseQuery(IQueryable<PripustnaHodnotaParametruProduktu> query) =>
-            query.Where(x => x.Parametr.Kod == "profile").OrderBy(x => x.Poradi);
+            query.Where(x => x.Parametr != null && x.Parametr.Kod == "profile").OrderBy(x => x.Poradi);
 
         protected override IList Vyber(IQueryable<PripustnaHodnotaParametruProduktu> query) => query.Select(x => new { x.Oid, x.Kod, x.Hodnota }).ToList();
 

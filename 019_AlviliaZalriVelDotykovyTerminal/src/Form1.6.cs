@@ -24,7 +24,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             }
             using (var session = SupervisorCore.GetSession())
             {
-                Sklady = session.Query<Sklad>().Where(x => x.Stredisko.Oid == Stredisko.Oid).ToList();
+                Sklady = session.Query<Sklad>().Where(x => x.Stredisko != null && x.Stredisko.Oid == Stredisko.Oid).ToList();
             }
             Sklad = Sklady.FirstOrDefault(x => x.Kod == Properties.Settings.Default.Sklad) ?? Sklady.FirstOrDefault();
             return true;

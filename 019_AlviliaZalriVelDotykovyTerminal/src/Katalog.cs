@@ -44,14 +44,14 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         /// <summary>Only the products of the category.</summary>
         public void ApplyFilerKategorie(int kategorie)
         {
-            Helper.BaseCriteria = x => x.Kategorie.Any(y => y.Kategorie.Oid == kategorie);
+            Helper.BaseCriteria = x => x.Kategorie.Any(y => y.Kategorie != null && y.Kategorie.Oid == kategorie);
             Helper.SetPage(0);
         }
 
         /// <summary>Only casings: the products of types 30 and 40 that casing receipts take in.</summary>
         public void ApplyFilerKEX()
         {
-            Helper.BaseCriteria = x => x.Typ2.Kod == "30" || x.Typ2.Kod == "40";
+            Helper.BaseCriteria = x => x.Typ2 != null && (x.Typ2.Kod == "30" || x.Typ2.Kod == "40");
         }
 
         protected override void Vybrano(object radek)

@@ -53,7 +53,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             var h = new HledacekHelper<T>(View, Klavesnice,
                 q => { int stredisko = Form1.Stredisko?.Oid ?? 0; return q.Where(x => stredisko == 0 || x.Stredisko == null || x.Stredisko.Oid == stredisko).OrderByDescending(x => x.Datum); },
                 filtr,
-                q => q.Select(x => new { x.Oid, x.Cislo, x.Datum, Subjekt = x.Subjekt.Popis, x.Popis }).ToList(),
+                q => q.Select(x => new { x.Oid, x.Cislo, x.Datum, Subjekt = x.Subjekt != null ? x.Subjekt.Popis : null, x.Popis }).ToList(),
                 true);
             helper = h;
             hledej = h.ApplyFiler;

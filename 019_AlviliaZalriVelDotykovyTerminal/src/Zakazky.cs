@@ -23,7 +23,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         protected override IQueryable<ServisniZakazka> BaseQuery(IQueryable<ServisniZakazka> query)
         {
             int stredisko = Form1.Stredisko?.Oid ?? 0;
-            return query.Where(x => stredisko == 0 || x.Stredisko.Oid == stredisko).OrderByDescending(x => x.DatumZahajeniPlan);
+            return query.Where(x => stredisko == 0 || (x.Stredisko != null && x.Stredisko.Oid == stredisko)).OrderByDescending(x => x.DatumZahajeniPlan);
         }
 
         protected override IList Vyber(IQueryable<ServisniZakazka> query) =>
