@@ -454,6 +454,13 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
             [TileItemSize.Default] = new Size(150, 150), [TileItemSize.Wide] = new Size(310, 150), [TileItemSize.Large] = new Size(310, 310)
         };
 
+        /// <summary>The size of a tile; a container's item size (pixels) stands for a medium tile's side.</summary>
+        private static Size TileSize(TileItemSize size, int itemSize)
+        {
+            Size s = TileSizes[size];
+            return itemSize > 0 ? new Size(s.Width * itemSize / 150, s.Height * itemSize / 150) : s;
+        }
+
         /// <summary>The tiles as large buttons, group by group, in the order of their ids.</summary>
         private Control TilePanel(TileContainer container)
         {
@@ -469,7 +476,7 @@ namespace DevExpress.XtraBars.Docking2010.Views.WindowsUI
                     string text = string.Join(Environment.NewLine, t.Elements.Select(e => e.Text).Where(s => !string.IsNullOrEmpty(s)));
                     var button = new Button
                     {
-                        Text = string.IsNullOrEmpty(text) ? t.Caption ?? t.Name : text, Size = TileSizes[t.Properties.ItemSize],
+                        Text = string.IsNullOrEmpty(text) ? t.Caption ?? t.Name : text, Size = TileSize(t.Properties.ItemSize, container.Properties.ItemSize),
                         FlatStyle = FlatStyle.Flat, Margin = new System.Windows.Forms.Padding(Math.Max(3, container.Properties.IndentBetweenItems / 2)),
                         Image = t.Elements.Select(e => e.ImageOptions.Image).FirstOrDefault(i => i != null), TextImageRelation = TextImageRelation.ImageAboveText
                     };
