@@ -2,6 +2,7 @@ using Torravio.Framework;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -35,8 +36,8 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         /// the order's data space. Each sheet row keeps one movement: per-piece rows (left, right) carry
         /// the chosen price list's code in Text2, other rows point at the sheet's CenikJine, as
         /// NactiDodak reads them back; a row without a chosen price list loses its movement. Other work
-        /// keeps its movement with the new quantity. The package set goes in with the package count,
-        /// and prices and discounts changed on the terminal replace those of their movements.
+        /// keeps its movement with the new quantity. The package set goes in with the package count (the
+        /// set of a package no longer chosen goes out), and prices and discounts changed on the terminal replace those of their movements.
         /// </summary>
         public bool UlozitZL()
         {
@@ -93,6 +94,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                     }
                 }
                 var sada = Zakazka.Balicek?.Sada;
+                // The set of a package no longer chosen leaves the note.
+                var sadyListu = list == null ? new List<int>() : DatovyProstorZL.Session.Query<BalicekZL>().Where(x => x.ZakazkovyList != null && x.ZakazkovyList.Oid == list.Oid && x.Sada != null).Select(x => x.Sada.Oid).ToList();
+                foreach (var stara in DodaciList.PohybyProduktu.Where(x => x.Produkt != null && sadyListu.Contains(x.Produkt.Oid) && x.Produkt.Oid != sada?.Oid).ToList())
+                    stara.Delete();
                 if (sada != null)
                 {
                     var pohybSady = DodaciList.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == sada.Oid);
