@@ -39,7 +39,7 @@ namespace DevExpress.Utils.Menu
         public bool Visible { get; set; } = true;
         public bool BeginGroup { get; set; }
         public object Tag { get; set; }
-        public Keys Shortcut { get; set; }
+        public Shortcut Shortcut { get; set; }
 
         public event EventHandler Click;
 
@@ -57,6 +57,7 @@ namespace DevExpress.Utils.Menu
     {
         public DXMenuCheckItem() { }
         public DXMenuCheckItem(string caption, bool check) : base(caption) => Checked = check;
+        public DXMenuCheckItem(string caption, bool check, Image image, EventHandler click) : base(caption, click, image) => Checked = check;
 
         public bool Checked { get; set; }
 
