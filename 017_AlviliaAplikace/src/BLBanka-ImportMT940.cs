@@ -664,7 +664,7 @@ namespace Alvilia.Aplikace
             return new RadekBankovnihoVypisu
             {
                 Datum = datum,
-                Strana = jeDomacyPrichozi ? StranaBankovniTransakceEnum.Dobropis : StranaBankovniTransakceEnum.Odepsani,
+                Strana = jeDomacyPrichozi ? StranaBankovniTransakceEnum.Příjem : StranaBankovniTransakceEnum.Výdej,
                 Castka = castka,
                 IDBankovniTransakce = symbolReferenceDetailu,
                 KodTransakce = varianta == VariantaSta.IngCz && !string.IsNullOrWhiteSpace(reference)

@@ -449,8 +449,8 @@ namespace Alvilia.Aplikace
             {
                 Datum = datum,
                 Strana = (kodUctovani == '2' || kodUctovani == '4')
-                    ? StranaBankovniTransakceEnum.OdchoziPlatba
-                    : StranaBankovniTransakceEnum.PrichoziPlatba,
+                    ? StranaBankovniTransakceEnum.Výdej
+                    : StranaBankovniTransakceEnum.Příjem,
                 Castka = castka,
                 VariabilniSymbol = variabilniSymbol,
                 SpecifickySymbol = specifickySymbol,

@@ -23,34 +23,37 @@ public static partial class BLBanka
         => SpustImport(
             "NactiVypisIngPl",
             ref Protokol,
-            (ref string protokol) => NactiVypisIngPlCore(
+            (ref string protokol) => NactiVypisStaDvoufazoveCore(
                 bankovniDoklad,
                 jmenoSouborSTA,
+                VariantaSta.IngPl,
                 ref protokol));
 
     public static bool NactiVypisIngCz(BankovniDoklad bankovniDoklad, string jmenoSouborSTA, ref string Protokol)
         => SpustImport(
             "NactiVypisIngCz",
             ref Protokol,
-            (ref string protokol) => NactiVypisIngCzCore(
+            (ref string protokol) => NactiVypisStaDvoufazoveCore(
                 bankovniDoklad,
                 jmenoSouborSTA,
+                VariantaSta.IngCz,
                 ref protokol));
 
     public static bool NactiVypisUnicredit(BankovniDoklad bankovniDoklad, string jmenoSouborSTA, ref string Protokol)
         => SpustImport(
             "NactiVypisUnicredit",
             ref Protokol,
-            (ref string protokol) => NactiVypisUnicreditCore(
+            (ref string protokol) => NactiVypisStaDvoufazoveCore(
                 bankovniDoklad,
                 jmenoSouborSTA,
+                VariantaSta.Unicredit,
                 ref protokol));
 
     public static bool NactiVypisSantanderPL(BankovniDoklad bankovniDoklad, string jmenoSouborCSV, ref string Protokol)
         => SpustImport(
             "NactiVypisSantanderPL",
             ref Protokol,
-            (ref string protokol) => NactiVypisSantanderPLCore(
+            (ref string protokol) => NactiVypisSantanderPLDvoufazoveCore(
                 bankovniDoklad,
                 jmenoSouborCSV,
                 ref protokol));
@@ -78,7 +81,7 @@ public static partial class BLBanka
         => SpustImport(
             "NactiVypisCITFIN",
             ref Protokol,
-            (ref string protokol) => NactiVypisCITFINCore(
+            (ref string protokol) => NactiVypisCitfinDvoufazoveCore(
                 bankovniDoklad,
                 jmenoSouborCSV,
                 ref protokol));
@@ -195,11 +198,11 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
             (ref string protokol) => NactiPohybyFioXMLCore(
                 bankovniDoklad,
                 jmenoSouborXML,
+                ref protokol,
                 operativa,
                 CisloDokladuOperativy,
                 jenTransakceID,
-                novyVS,
-                ref protokol));
+                novyVS));
     public static void NactiPohybySBAXML(BankovniDoklad bankovniDoklad, string jmenoSouborXML, ref string Protokol)
         => ZkusNacistPohybySBAXML(bankovniDoklad, jmenoSouborXML, ref Protokol);
 
@@ -227,7 +230,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisGOPAY",
             ref Protokol,
-            (ref string protokol) => NactiRozpisGOPAYCore(
+            (ref string protokol) => NactiRozpisGoPayDvoufazoveCore(
                 radekBV,
                 jmenoSouborXML,
                 ref protokol));
@@ -236,7 +239,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisPAYU_PAYPRO",
             ref Protokol,
-            (ref string protokol) => NactiRozpisPAYU_PAYPROCore(
+            (ref string protokol) => NactiRozpisPayUDvoufazoveCore(
                 radekBV,
                 jmenoSouborCSV,
                 ref protokol));
@@ -254,7 +257,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisComGate",
             ref Protokol,
-            (ref string protokol) => NactiRozpisComGateCore(
+            (ref string protokol) => NactiRozpisComGateDvoufazoveCore(
                 radekBV,
                 jmenoSouborCSV,
                 ref protokol));
@@ -263,7 +266,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisGLS",
             ref Protokol,
-            (ref string protokol) => NactiRozpisGLSCore(
+            (ref string protokol) => NactiRozpisGlsDvoufazoveCore(
                 radekBV,
                 jmenoSouborCSV,
                 ref protokol));
@@ -272,7 +275,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisInPost",
             ref Protokol,
-            (ref string protokol) => NactiRozpisInPostCore(
+            (ref string protokol) => NactiRozpisInPostDvoufazoveCore(
                 radekBV,
                 jmenoSouborCSV,
                 ref protokol));
@@ -290,7 +293,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisKBSmartPay",
             ref Protokol,
-            (ref string protokol) => NactiRozpisKBSmartPayCore(
+            (ref string protokol) => NactiRozpisKbSmartPayDvoufazoveCore(
                 radekBV,
                 jmenoSouborCSV,
                 ref protokol));
@@ -308,7 +311,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpis_EMAG",
             ref Protokol,
-            (ref string protokol) => NactiRozpis_EMAGCore(
+            (ref string protokol) => NactiRozpisEmagDvoufazoveCore(
                 radekBV,
                 jmenoSouborXLS,
                 ref protokol));
@@ -317,7 +320,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpis_EMAG_HU_part1",
             ref Protokol,
-            (ref string protokol) => NactiRozpis_EMAG_HU_part1Core(
+            (ref string protokol) => NactiRozpisEmagHu1DvoufazoveCore(
                 radekBV,
                 jmenoSouborXLS,
                 ref protokol));
@@ -326,7 +329,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpis_EMAG_HU_part2",
             ref Protokol,
-            (ref string protokol) => NactiRozpis_EMAG_HU_part2Core(
+            (ref string protokol) => NactiRozpisEmagHu2DvoufazoveCore(
                 radekBV,
                 jmenoSouborXLS,
                 ref protokol));
@@ -353,7 +356,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
         => SpustImport(
             "NactiRozpisDPD",
             ref Protokol,
-            (ref string protokol) => NactiRozpisDPDCore(
+            (ref string protokol) => NactiRozpisDpdDvoufazoveCore(
                 radekBV,
                 jmenoSouborXLS,
                 ref protokol));
@@ -600,7 +603,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
 
                     if (Data == ":61:")             //Radek transakce
                     {
-                        if (line.Substring(14, 1) == "C") strana = Torravio.Model.StranaBankovniTransakceEnum.Příjem; else strana = Torravio.Model.StranaBankovniTransakceEnum.Výdej;
+                        if (line.Substring(14, 1) == "C") strana = StranaBankovniTransakceEnum.Příjem; else strana = StranaBankovniTransakceEnum.Výdej;
                         // On a statement that covers a single day, every row gets that day.
                         // Otherwise the row's own YYMMDD date is used, raised to the document date
                         // if it is earlier. For example, 240130 on a statement starting 2024-01-31

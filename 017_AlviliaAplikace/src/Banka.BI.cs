@@ -187,7 +187,7 @@ namespace Alvilia.Aplikace
                 return false;
             }
 
-            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, jenUhradyPodleSymbolu: false, varoval: false);
+            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, false, false);
             return true;
         }
 
@@ -280,7 +280,7 @@ namespace Alvilia.Aplikace
                 return false;
             }
 
-            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, jenUhradyPodleSymbolu: false, varoval: false);
+            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, false, false);
             return true;
         }
 
@@ -625,7 +625,7 @@ namespace Alvilia.Aplikace
                 return false;
             }
 
-            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, jenUhradyPodleSymbolu: false, varoval: false);
+            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, false, false);
             return true;
         }
 
@@ -650,7 +650,7 @@ namespace Alvilia.Aplikace
                 return false;
             }
 
-            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, jenUhradyPodleSymbolu: false, varoval: false);
+            ImportujRadkyRozpisu(rodic, nacteni.Data.Radky, false, false);
             return true;
         }
 
@@ -701,7 +701,7 @@ namespace Alvilia.Aplikace
             // InPost is the only source imported with jenUhradyPodleSymbolu set. The returned
             // count of paired items goes into the protocol.
             int sparovano = ImportujRadkyRozpisu(
-                rodic, nacteni.Data.Radky, jenUhradyPodleSymbolu: true, varoval: false);
+                rodic, nacteni.Data.Radky, parovatPodleHsObj: true, zachovatDatum: false);
             protokol = PripojDoProtokolu(
                 protokol,
                 $"Načteno položek: {nacteni.Data.Radky.Count}, spárováno podle HS/Obj = akcja: {sparovano}.");
