@@ -23,11 +23,12 @@ namespace Alvilia.Aplikace
         }
         /// <summary>
         /// Looks up the row whose column 1 equals radekDPPO in the range "DPPOAktiva" and fills the
-        /// four ref values from columns 2 to 5. Returns an empty string on success, otherwise a
-        /// message; the ref values stay untouched when no row matches.
+        /// four out values from columns 2 to 5. Returns an empty string on success, otherwise a
+        /// message; the out values are 0 when no row matches.
         /// </summary>
-        public static string DejHodnotuAktivaDPPO(Worksheet ws, int radekDPPO, ref decimal brutto, ref decimal korekce, ref decimal netto, ref decimal loni)
+        public static string DejHodnotuAktivaDPPO(Worksheet ws, int radekDPPO, out decimal brutto, out decimal korekce, out decimal netto, out decimal loni)
         {
+            brutto = korekce = netto = loni = 0;
             string vysledek = "";
             string nazevDefinovaneOblasti = "DPPOAktiva";
 
@@ -66,8 +67,9 @@ namespace Alvilia.Aplikace
         /// Same lookup in "DPPOPasiva", but reads the current year from column 2 and the prior year
         /// from column 4; column 3 is skipped.
         /// </summary>
-        public static string DejHodnotuPasivaDPPO(Worksheet ws, int radekDPPO, ref decimal letos, ref decimal loni)
+        public static string DejHodnotuPasivaDPPO(Worksheet ws, int radekDPPO, out decimal letos, out decimal loni)
         {
+            letos = loni = 0;
             string vysledek = "";
             string nazevDefinovaneOblasti = "DPPOPasiva";
 
@@ -100,8 +102,9 @@ namespace Alvilia.Aplikace
         /// Same lookup in the range "DPPO" for the profit-and-loss statement, with the current year
         /// in column 2 and the prior year in column 3.
         /// </summary>
-        public static string DejHodnotuVysledovky(Worksheet ws, int radekDPPO, ref decimal letos, ref decimal loni)
+        public static string DejHodnotuVysledovky(Worksheet ws, int radekDPPO, out decimal letos, out decimal loni)
         {
+            letos = loni = 0;
             string vysledek = "";
             string nazevDefinovaneOblasti = "DPPO";
 

@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {
@@ -160,7 +161,7 @@ namespace Alvilia.Aplikace
                 errorMessage = "Nevybrán zaměstnanec";
             }
             if (!string.IsNullOrWhiteSpace(errorMessage))
-                SupervisorCore.ShowDialogMessage(errorMessage, "Chyba", messageIcon: SupervisorCore.AXDialogIcons.Error);
+                SupervisorCore.ShowDialogMessage(errorMessage, "Chyba", icon: SupervisorCore.AXDialogIcons.Error);
         }
 
         private void testPrumerPracak(object sender, EventArgs e)
@@ -213,7 +214,7 @@ namespace Alvilia.Aplikace
 
                             if (zamestnanci.Count == 0)
                             {
-                                SupervisorCore.ShowDialogMessage("Nenalezen žádný zaměstnanec v databázi.", "Chyba", messageIcon: SupervisorCore.AXDialogIcons.Warning);
+                                SupervisorCore.ShowDialogMessage("Nenalezen žádný zaměstnanec v databázi.", "Chyba", icon: SupervisorCore.AXDialogIcons.Warning);
                                 return;
                             }
 
@@ -230,7 +231,7 @@ namespace Alvilia.Aplikace
                                 // saved.
                                 if (reader.ReadLine() == null)
                                 {
-                                    SupervisorCore.ShowDialogMessage("CSV soubor je prázdný.", "Chyba", messageIcon: SupervisorCore.AXDialogIcons.Warning);
+                                    SupervisorCore.ShowDialogMessage("CSV soubor je prázdný.", "Chyba", icon: SupervisorCore.AXDialogIcons.Warning);
                                     return;
                                 }
 
@@ -290,16 +291,16 @@ namespace Alvilia.Aplikace
                             if (ds.Save(true))
                             {
                                 if (sb.ToString().Length > 0)
-                                    SupervisorCore.ShowDialogMessage("Tito zaměstnanci nenalezeni v systému" + System.Environment.NewLine + sb.ToString(), "Chyba", messageIcon: SupervisorCore.AXDialogIcons.Warning);
+                                    SupervisorCore.ShowDialogMessage("Tito zaměstnanci nenalezeni v systému" + System.Environment.NewLine + sb.ToString(), "Chyba", icon: SupervisorCore.AXDialogIcons.Warning);
                                 else
-                                    SupervisorCore.ShowDialogMessage("Všem zaměstnancům se naimportovala data" + System.Environment.NewLine + sb.ToString(), "Úspěch", messageIcon: SupervisorCore.AXDialogIcons.Success);
+                                    SupervisorCore.ShowDialogMessage("Všem zaměstnancům se naimportovala data" + System.Environment.NewLine + sb.ToString(), "Úspěch", icon: SupervisorCore.AXDialogIcons.Success);
                             }
                             else
                             {
                                 if (ds.Exception != null)
                                     SupervisorCore.LogException(ds.Exception, LogSeverityEnum.Error);
 
-                                SupervisorCore.ShowDialogMessage("Import se nezdařil", "Chyba", messageIcon: SupervisorCore.AXDialogIcons.Warning);
+                                SupervisorCore.ShowDialogMessage("Import se nezdařil", "Chyba", icon: SupervisorCore.AXDialogIcons.Warning);
                             }
                         }
                     }
@@ -347,7 +348,7 @@ namespace Alvilia.Aplikace
 
                         if (wsData == null)
                         {
-                            SupervisorCore.ShowDialogMessage("Chybí list Data.", "Chyba", messageIcon: SupervisorCore.AXDialogIcons.Warning);
+                            SupervisorCore.ShowDialogMessage("Chybí list Data.", "Chyba", icon: SupervisorCore.AXDialogIcons.Warning);
                             return;
                         }
 
@@ -417,7 +418,7 @@ namespace Alvilia.Aplikace
                     }
 
 
-                    SupervisorCore.ShowDialogMessage("Export dat do Excelu byl dokončen.", "Hotovo", messageIcon: SupervisorCore.AXDialogIcons.Success);
+                    SupervisorCore.ShowDialogMessage("Export dat do Excelu byl dokončen.", "Hotovo", icon: SupervisorCore.AXDialogIcons.Success);
                 }
             }
             catch (Exception ex)

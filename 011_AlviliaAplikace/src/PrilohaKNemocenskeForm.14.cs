@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
 
         #region Funkce 
 
-        private string UpravDatumProXML(DateTime datum)
+        private static string UpravDatumProXML(DateTime datum)
         {
             // Builds the date by hand as year-month-day with month and day padded to two digits,
             // so month 3, day 5 gives "-03-05". The year is written as it is, without padding.
@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
             return den;
         }
 
-        private void PridejNepovinneIdentifikacniUdajeOsoby(XElement osoba, XNamespace xmlNamespace, string rodneCislo, DateTime datumNarozeni)
+        private static void PridejNepovinneIdentifikacniUdajeOsoby(XElement osoba, XNamespace xmlNamespace, string rodneCislo, DateTime datumNarozeni)
         {
             if (!string.IsNullOrWhiteSpace(rodneCislo))
                 osoba.Add(new XElement(xmlNamespace + "rodneCislo", rodneCislo.Trim()));

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace DevExpress.Xpo
 {
-    public class XPQuery<T> : IOrderedQueryable<T>
+    public partial class XPQuery<T> : IOrderedQueryable<T>
     {
         public XPQuery(Session session)
         {
