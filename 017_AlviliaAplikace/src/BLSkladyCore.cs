@@ -291,6 +291,18 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Repairs the stock cards of the products (all with null) through BLSklady.OpravSkladoveKarty;
+        /// the corrections made go to the event log.
+        /// </summary>
+        static void OpravSkladoveKartyCore(int[] produkty, bool zobrazitPrubeh)
+        {
+            string protokol = null;
+            BLSklady.OpravSkladoveKarty(true, ref protokol, produkty, zobrazitPrubeh);
+            if (!string.IsNullOrWhiteSpace(protokol))
+                SupervisorCore.LogEvent(nameof(OpravSkladoveKarty), protokol);
+        }
+
+        /// <summary>
         /// Oprava skladovych karet pro produkty, u kterych doslo za posledni 1 den ke zmene napoctu skladove karty
         /// </summary>
         [GodFunction()]
@@ -334,27 +346,27 @@ namespace Alvilia.Aplikace
         {
             // The configured recalculation variant chooses between the monthly and the standard
             // routine. Empty filters and a null product list are passed in both cases.
-            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Mesicni)
+            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
-                PrepoctiSkladoveCenyMesicneCore("", "", "", null, false);
+                BLSklady.PrepoctiSkladoveCenyMesicniCore("", "", "", null);
             }
             else
             {
-                PrepoctiSkladoveCenyCore("", "", "", null, false);
+                BLSklady.PrepoctiSkladoveCenyCore("", "", "", null);
             }
         }
 
         public static void PrepoctiSkladoveCeny(PrubehBehuUlohy p)
         {
-            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Mesicni)
+            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
                 // Only the exception message, if any, is put into the task log. A null result
                 // leaves TextLogu null.
-                p.TextLogu = PrepoctiSkladoveCenyMesicneCore("", "", "", null, false)?.Message;
+                p.TextLogu = BLSklady.PrepoctiSkladoveCenyMesicniCore("", "", "", null)?.Message;
             }
             else
             {
-                p.TextLogu = PrepoctiSkladoveCenyCore("", "", "", null, false)?.Message;
+                p.TextLogu = BLSklady.PrepoctiSkladoveCenyCore("", "", "", null)?.Message;
             }
         }
 
@@ -369,14 +381,14 @@ namespace Alvilia.Aplikace
                 API.GET<string>("PrepoctiSkladoveCenyVybranychPolozek", Array.Empty<object>());
             }
 
-            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Mesicni)
+            if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)
             {
                 // A null return means no exception was reported.
-                return PrepoctiSkladoveCenyMesicneCore("", "", "", kliceProduktuKPrepoctu, false)?.Message;
+                return BLSklady.PrepoctiSkladoveCenyMesicniCore("", "", "", kliceProduktuKPrepoctu)?.Message;
             }
             else
             {
-                return PrepoctiSkladoveCenyCore("", "", "", kliceProduktuKPrepoctu, false)?.Message;
+                return BLSklady.PrepoctiSkladoveCenyCore("", "", "", kliceProduktuKPrepoctu)?.Message;
             }
         }
 

@@ -66,6 +66,35 @@ namespace Alvilia.Aplikace
         public Guid? Guid => GUID?.GUID;
 
         /// <summary>
+        /// Datum poslední změny záznamu z globální identity, null bez GUID.
+        /// </summary>
+        [PersistentAlias("GUID.DatumPoslZmeny")]
+        public DateTime? DatumPosledniZmeny => GUID?.DatumPoslZmeny;
+
+        /// <summary>
+        /// Fotogalerie záznamu (podsložka jeho složky označená jako fotogalerie); chybějící se založí,
+        /// pokud záznam složku má nebo ji lze vytvořit.
+        /// </summary>
+        public Slozka DejFotogalerii()
+        {
+            var fotogalerie = GUID?.Slozka?.Podslozky.FirstOrDefault(x => x.JeFotogalerie);
+            if (fotogalerie == null && GUID != null)
+            {
+                GUID.VytvorSlozkuObjektuPokudPotreba();
+                if (GUID.Slozka != null)
+                {
+                    fotogalerie = new Slozka(Session)
+                    {
+                        Nazev = "Fotogalerie",
+                        JeFotogalerie = true,
+                        Nadslozka = GUID.Slozka
+                    };
+                }
+            }
+            return fotogalerie;
+        }
+
+        /// <summary>
         /// Zda se pro záznamy typu zakládá globální identita <see cref="AXGUID"/>.
         /// </summary>
         [NonPersistent]
@@ -664,6 +693,21 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Předmět emailu s objektem, z jeho emailového obsahu.
+        /// </summary>
+        public virtual string DejPredmetEmailu() => DejEmailovyObsah(new[] { this }).Predmet;
+
+        /// <summary>
+        /// Tělo emailu s objektem, z jeho emailového obsahu.
+        /// </summary>
+        public virtual string DejTeloEmailu() => DejEmailovyObsah(new[] { this }).Telo;
+
+        /// <summary>
+        /// Zda je tělo emailu s objektem v HTML.
+        /// </summary>
+        public virtual bool JeTeloEmailuHtml() => DejEmailovyObsah(new[] { this }).TeloJeHtml;
+
+        /// <summary>
         /// Zda lze objekt tisknout sestavou.
         /// </summary>
         public virtual bool CanBePrinted()
@@ -853,6 +897,15 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Vytiskne objekt v <paramref name="pocetKopii"/> kopiích sestavou <paramref name="nazevSestavy"/>
+        /// (bez ní výchozí sestavou typu); tiskne platforma (<see cref="AplikaceHelperCore.Implementace"/>).
+        /// </summary>
+        public void Vytisknout(int pocetKopii, string nazevSestavy = null)
+        {
+            AplikaceHelperCore.Implementace?.Vytisknout(this, pocetKopii, nazevSestavy);
+        }
+
+        /// <summary>
         /// Přiloží soubor k dokumentům objektu (složka globální identity).
         /// </summary>
         public System.Threading.Tasks.Task PrilozSoubor(System.IO.Stream data, string nazev)
@@ -866,6 +919,17 @@ namespace Alvilia.Aplikace
         public System.Threading.Tasks.Task<Soubor> PrilozSoubor(string cesta)
         {
             return DokumentyHelperCore.Implementace.NahrejSouborDoSlozky(cesta, DejSlozkuDokumentu());
+        }
+
+        /// <summary>
+        /// Přiloží soubory z cest k dokumentům objektu a uloží jeho prostor; chyba uložení se vyhodí.
+        /// </summary>
+        public async System.Threading.Tasks.Task PrilozSouborAUloz(params string[] cesty)
+        {
+            foreach (var cesta in cesty ?? new string[0])
+                await PrilozSoubor(cesta);
+            if (Space != null && !Space.Save(true))
+                throw Space.Exception;
         }
 
         private Slozka DejSlozkuDokumentu()

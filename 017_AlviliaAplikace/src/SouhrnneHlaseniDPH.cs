@@ -322,7 +322,7 @@ namespace Alvilia.Aplikace
                 svetaD.Add(new XAttribute("shvies_forma", shvies));
                 // Obdobi is written as a month for monthly payers and as a quarter otherwise. It
                 // must agree with MesicOd and MesicDo, which are what actually select the data.
-                if (this.TypObdobi == TypObdobíDHEnum.Měsíc) { svetaD.Add(new XAttribute("mesic", this.Obdobi)); }
+                if (this.TypObdobi == TypObdobíDHEnum.Měsíční) { svetaD.Add(new XAttribute("mesic", this.Obdobi)); }
                 else { svetaD.Add(new XAttribute("ctvrt", this.Obdobi)); }
 
                 svetaRr = new XElement("VetaP");
@@ -337,7 +337,7 @@ namespace Alvilia.Aplikace
                   new XAttribute("c_orient", hu.CisloOrientacni != null ? hu.CisloOrientacni : ""),
                   new XAttribute("psc", hu.PSC != null ? hu.PSC : ""), new XAttribute("naz_obce", hu.Obec != null ? hu.Obec : ""),
                   new XAttribute("dic", cisloDicPlatce));
-                if (hu.TypSubjektu == TypSubjektuEnum.Firma) { svetaRr.Add(new XAttribute("typ_ds", "P"), new XAttribute("zkrobchjm", hu.ObchodniJmenoPlatce != null ? hu.ObchodniJmenoPlatce : "")); }
+                if (hu.TypSubjektu == TypDanovehoSubjektuEnum.Právnická_osoba) { svetaRr.Add(new XAttribute("typ_ds", "P"), new XAttribute("zkrobchjm", hu.ObchodniJmenoPlatce != null ? hu.ObchodniJmenoPlatce : "")); }
                 else { svetaRr.Add(new XAttribute("typ_ds", "F"), new XAttribute("prijmeni", hu.PrijmeniPlatce != null ? hu.PrijmeniPlatce : ""), 
                     new XAttribute("jmeno", hu.JmenoPlatce != null ? hu.JmenoPlatce : "")); }
                 svetaRr.Add(new XAttribute("opr_postaveni", hu.VztahOpravneneOsoby != null ? hu.VztahOpravneneOsoby : ""),
@@ -353,7 +353,7 @@ namespace Alvilia.Aplikace
                 int poradiStatuRadek = 0;
                 int poradiStatuRadekNS = 0;
 
-                if (this.FormaHlaseni == FormaSHPHEnum.Původní)
+                if (this.FormaHlaseni == FormaSHPHEnum.Řádné)
                 {
                     // Lines are grouped by state, VAT ID and supply code; pln_pocet is the number
                     // of report lines in a group, not the number of VAT rows.

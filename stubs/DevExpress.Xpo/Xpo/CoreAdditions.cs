@@ -42,3 +42,4 @@ namespace DevExpress.Xpo.Helpers
     {
     }
 }
+
