@@ -9,13 +9,13 @@ public static class AxReportExtensions
     /// <summary>
     /// copies defaults to 1; withPrinterSetting is passed through to the platform call.
     /// </summary>
-    public static void PrintReport(AXReport report, AXForm form, bool withPrinterSetting, int copies = 1)
+    public static void PrintReport(this AXReport report, AXForm form, bool withPrinterSetting, int copies = 1)
     {
         if (SupervisorCore.PlatformSuperVisor is IAxPrintInPlatform platform)
             platform.PrintReportInPlatform(report, withPrinterSetting, copies, form);
     }
 
-    public static void PrintPreview(AXReport report, AXForm form)
+    public static void PrintPreview(this AXReport report, AXForm form)
     {
         if (SupervisorCore.PlatformSuperVisor is IAxPrintInPlatform platform)
             platform.PrintPrevievInPlatform(report, form, false);
@@ -24,7 +24,7 @@ public static class AxReportExtensions
     /// <summary>
     /// Same as PrintPreview but passes true, asking the platform for the dialog variant.
     /// </summary>
-    public static void PrintPreviewDialog(AXReport report, AXForm form)
+    public static void PrintPreviewDialog(this AXReport report, AXForm form)
     {
         if (SupervisorCore.PlatformSuperVisor is IAxPrintInPlatform platform)
             platform.PrintPrevievInPlatform(report, form, true);

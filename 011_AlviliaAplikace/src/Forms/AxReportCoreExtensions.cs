@@ -27,7 +27,7 @@ namespace Alvilia.Aplikace.Forms
         /// <summary>
         /// Exportuje report do PDF pro serverové generování a předávání dokumentů.
         /// </summary>
-        public static Stream ExportReportToPdf(AXReport report, PdfExportOptions options = null)
+        public static Stream ExportReportToPdf(this AXReport report, PdfExportOptions options = null)
         {
             // The caller owns the returned stream and must dispose it. It is not wrapped in using
             // because it has to outlive this method.
@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace.Forms
         /// Exportuje report do CSV pro serverové generování a předávání dokumentů.
         /// </summary>
         /// <param name="report">Report, který chceme exportovat.</param>
-        public static Stream ExportReportToCsv(AXReport report, CsvExportOptions options = null)
+        public static Stream ExportReportToCsv(this AXReport report, CsvExportOptions options = null)
         {
             // The returned stream is owned and disposed by the caller, as with the PDF export.
             MemoryStream buffer = new MemoryStream();
@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace.Forms
         /// Exportuje report do HTML pro serverové generování a předávání dokumentů.
         /// </summary>
         /// <param name="report">Report, který chceme exportovat.</param>
-        public static string ExportReportToHtml(AXReport report, HtmlExportOptions options = null, bool tableLayout = true)
+        public static string ExportReportToHtml(this AXReport report, HtmlExportOptions options = null, bool tableLayout = true)
         {
             string htmlResult = null;
             using (MemoryStream buffer = new MemoryStream())
@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace.Forms
         /// Exportuje report do XLSX pro serverové generování a předávání dokumentů.
         /// </summary>
         /// <param name="report">Report, který chceme exportovat.</param>
-        public static Stream ExportReportToXls(AXReport report, XlsxExportOptions options = null)
+        public static Stream ExportReportToXls(this AXReport report, XlsxExportOptions options = null)
         {
             // As with the PDF export, the caller takes ownership of this stream.
             MemoryStream buffer = new MemoryStream();
@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace.Forms
         /// Exportuje report do MAIL zprávy pro serverové generování a předávání dokumentů.
         /// </summary>
         /// <param name="report">Report, který chceme exportovat.</param>
-        public static MailMessage ExportReportToMailMessage(AXReport report, string from, string to, string subject, MailMessageExportOptions options = null)
+        public static MailMessage ExportReportToMailMessage(this AXReport report, string from, string to, string subject, MailMessageExportOptions options = null)
         {
             // Null options fall through to the library overload that uses the report's default
             // mail options.
@@ -136,7 +136,7 @@ namespace Alvilia.Aplikace.Forms
         /// Exportuje report do TXT pro serverové generování a předávání dokumentů.
         /// </summary>
         /// <param name="report">Report, který chceme exportovat.</param>
-        public static string ExportReportToTxt(AXReport report, TextExportOptions options = null)
+        public static string ExportReportToTxt(this AXReport report, TextExportOptions options = null)
         {
             // The result holds plain text; only the variable name suggests HTML.
             string htmlResult = null;

@@ -12,7 +12,6 @@ using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraReports.Expressions;
 using DevExpress.XtraReports.UI;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;

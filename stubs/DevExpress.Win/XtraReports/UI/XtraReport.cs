@@ -17,7 +17,7 @@ using DevExpress.XtraReports.Parameters;
 
 namespace DevExpress.XtraReports.UI
 {
-    public class XtraReport : XtraReportBase, IServiceProvider
+    public partial class XtraReport : XtraReportBase, IServiceProvider
     {
         private readonly ServiceContainer services = new ServiceContainer();
 
