@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Net.Mail;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {

@@ -153,7 +153,7 @@ public class ChovaniOsob : ChovaniSubjektu
     public override List<AXMenuItem> DejMenuAkci(IAXInteractive proPrvek)
     {
         var mis = base.DejMenuAkci(proPrvek);
-        var mi = new AXMenuButton(proPrvek.Form, nameof(OsobyMenu.slouceni))
+        var mi = new AXMenuButton(proPrvek.Form, "slouceni")
         {
             Caption = "Sloučení osob",
             BeginGroup = true,
@@ -168,7 +168,7 @@ public class ChovaniOsob : ChovaniSubjektu
         // person detail task.
         if (proPrvek.Form is FormKniha && !((FormData)proPrvek.Form).FormJakoHledacek || proPrvek.Form.Task is OsobaDetailFormTask)
         {
-            var mi2 = new AXMenuButton(proPrvek.Form, nameof(OsobyMenu.vytvorVydejkuNaPomucky))
+            var mi2 = new AXMenuButton(proPrvek.Form, "vytvorVydejkuNaPomucky")
             {
                 Caption = "Výdej pomůcek",
                 Enabled = true,
@@ -178,7 +178,7 @@ public class ChovaniOsob : ChovaniSubjektu
             mis.Add(mi2);
         }
 
-        var mi3 = new AXMenuButton(proPrvek.Form, nameof(OsobyMenu.import))
+        var mi3 = new AXMenuButton(proPrvek.Form, "import")
         {
             Caption = "Import osob",
             BeginGroup = true,
@@ -191,7 +191,7 @@ public class ChovaniOsob : ChovaniSubjektu
 
         if (proPrvek.Form is FormKarta)
         {
-            var mi4 = new AXMenuButton(proPrvek.Form, nameof(OsobyMenu.podpis))
+            var mi4 = new AXMenuButton(proPrvek.Form, "podpis")
             {
                 Caption = "Podpis osoby",
                 Enabled = true,

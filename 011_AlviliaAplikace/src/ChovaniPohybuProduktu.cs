@@ -401,17 +401,17 @@ namespace Alvilia.Aplikace
             }
             else if (pohybProd.Sklad.JeSkladPujcovny)
             {
-              info.Criteria &= new BinaryOperator($"{nameof(Produkt.MS)}.{nameof(MaterialovySklad.JsouProduktyPujcovny)}", true, BinaryOperatorType.Equal);
+              info.Criteria &= new BinaryOperator($"{nameof(Produkt.MS)}.{nameof(MaterialovaSkupina.JsouProduktyPujcovny)}", true, BinaryOperatorType.Equal);
             }
             else
             {
-              info.Criteria &= (new BinaryOperator($"{nameof(Produkt.MS)}.{nameof(MaterialovySklad.JsouProduktyPujcovny)}", true, BinaryOperatorType.Equal)).Not();
+              info.Criteria &= (new BinaryOperator($"{nameof(Produkt.MS)}.{nameof(MaterialovaSkupina.JsouProduktyPujcovny)}", true, BinaryOperatorType.Equal)).Not();
             }
           }
           if (cenik != null)
           {
             info.SloupecSCislem = "isnull(Round(SkladoveZustatky[Sklad.Oid = " + pohybProd.Sklad.Oid + " and ZustatekMnozstvi is not null].Max(ZustatekMnozstvi), 3),0)";
-            info.SloupecSPostfixemCisla = "isnull(" + nameof(MaterialovySklad.Jednotka) + "." + nameof(Jednotka.Kod) + ",'')";
+            info.SloupecSPostfixemCisla = "isnull(" + nameof(MaterialovaSkupina.Jednotka) + "." + nameof(Jednotka.Kod) + ",'')";
             // Only placeholders 2 and 3 are used, so the extra column shows the highest valid
             // price from the price list, rounded to two places, followed by the currency code.
             info.SloupecDalsiInfo = string.Format("ToStr({2}) + ' {3}'",
@@ -423,7 +423,7 @@ namespace Alvilia.Aplikace
           else
           {
             info.SloupecSCislem = "isnull(Round(SkladoveZustatky[Sklad.Oid = " + pohybProd.Sklad.Oid + " and ZustatekMnozstvi is not null].Max(ZustatekMnozstvi), 3),0)";
-            info.SloupecSPostfixemCisla = "isnull(" + nameof(MaterialovySklad.Jednotka) + "." + nameof(Jednotka.Kod) + ",'')";
+            info.SloupecSPostfixemCisla = "isnull(" + nameof(MaterialovaSkupina.Jednotka) + "." + nameof(Jednotka.Kod) + ",'')";
           }
         }
         else

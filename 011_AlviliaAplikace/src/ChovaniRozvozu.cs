@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Windows.Forms;
+using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {

@@ -3,6 +3,7 @@ using DevExpress.Xpo;
 using Octokit;
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
+using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {

@@ -198,7 +198,7 @@ namespace Alvilia.Aplikace
                 case nameof(Vydejka.ZeSkladu):
                     if ((data is Vydejka vy) && Role.RolePrihlasenehouzivatele.Stredisko != null)
                     {
-                        info.Criteria = new BinaryOperator(nameof(SkladNU.Stredisko) + "." + nameof(SkladNU.Stredisko.Oid), Role.RolePrihlasenehouzivatele.Stredisko.Oid);
+                        info.Criteria = new BinaryOperator(nameof(Sklad.Stredisko) + "." + nameof(Sklad.Stredisko.Oid), Role.RolePrihlasenehouzivatele.Stredisko.Oid);
                     };
                     break;
                 case nameof(Vydejka.NaSklad):
@@ -207,7 +207,7 @@ namespace Alvilia.Aplikace
                     {
                         if (dokl.ZeSkladu != null)
                         {
-                            info.Criteria = new BinaryOperator(nameof(SkladNU.JeSkladPujcovny), dokl.ZeSkladu.JeSkladPujcovny);
+                            info.Criteria = new BinaryOperator(nameof(Sklad.JeSkladPujcovny), dokl.ZeSkladu.JeSkladPujcovny);
                         }
                     }
                     break;

@@ -144,7 +144,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Základní mzdový doklad",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         mi.Clicked += ZakladniMzdovyDoklad_Clicked;
         vystup.Add(mi);
@@ -158,7 +158,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Mzdový doklad s dovolenými a neschopenkami",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         mi.Clicked += DoplnDovoleneANeschopenky_Clicked;
         vystup.Add(mi);
@@ -171,7 +171,7 @@ namespace Alvilia.Aplikace
         var jmhzMenu = new AXMenu(proPrvek.Form, "JMHZ")
         {
           Caption = "JMHZ",
-          ImageName = nameof(Resources.MoveDown),
+          ImageName = "MoveDown",
           Enabled = true
 
         };
@@ -179,7 +179,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Export dat pro JMHZ do Excelu",
-          ImageName = nameof(Resources.Export),
+          ImageName = "Export",
         };
         mi.Clicked += ExportJMHZdoExcelu_Clicked;
         jmhzMenu.Items.Add(mi);
@@ -187,7 +187,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Import dat pro JMHZ z Excelu",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         miimportjmhz.Clicked += ImportJMHZzExcelu_Clicked;
         jmhzMenu.Items.Add(miimportjmhz);
@@ -195,7 +195,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Import dat pro JMHZ z CSV",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         miimportjmhzz.Clicked += ImportJMHZzCSV_Clicked;
         jmhzMenu.Items.Add(miimportjmhzz);

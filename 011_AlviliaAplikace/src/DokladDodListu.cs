@@ -12,7 +12,7 @@ namespace Alvilia.Aplikace
         {
             Name = "DokladDodListu";
             // Caption falls back from metadata to the type's localized name, then to a fixed text.
-            Caption = SupervisorKlasikCore.DejMetadata(typeof(DodaciList))?.DisplayName ?? typeof(DodaciList).GetLocalName().VysklonujPodstaneJmeno().ToFirstUpper() ?? "DL/Prodejka";
+            Caption = SupervisorKlasikCore.DejMetadata(typeof(DodaciList))?.DisplayName ?? Cestina.VysklonujPodstaneJmeno(typeof(DodaciList).GetLocalName()).ToFirstUpper() ?? "DL/Prodejka";
         }
         protected override object GetFormInternal()
         {

@@ -21,6 +21,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         private AXButtonDataField dotazNaVysledekPresVREP;
         private AXButtonDataField dotazNaVysledekPresDS;
         private AXTextDataField NazevSouboru;
+        // Storage path record of the social-insurance filings, shared with the JMHZ registration forms.
+        private static string koduloziste = "komunikaceSP";
         private AXTextDataField Ossz;
         private AXTextDataField Kod;
         private AXTextDataField IDPodani;
