@@ -343,7 +343,11 @@ namespace Alvilia.Aplikace
             /// <summary>
             /// Spuštění automatické akce navázané na člen dat zadaný parametrem clenDat.
             /// </summary>
-            AutomatickaAkce
+            AutomatickaAkce,
+            /// <summary>
+            /// Akce přiřazená přímo tlačítku (TlacitkoMenuAkce.Akce); bez ní se nespouští nic.
+            /// </summary>
+            Nestandardní
         }
 
         /// <summary>
@@ -804,7 +808,7 @@ namespace Alvilia.Aplikace
                                         }
                                     }
                                     report.IsNested = false;
-                                    report.ObjektPopisu = new ae<string>(string.Format("za obdobi {0}", sched.IntervalDescription));
+                                    report.ObjektPopisu = new { Popis = string.Format("za obdobi {0}", sched.IntervalDescription) };
                                     report.Data = data;
                                 }
                             }

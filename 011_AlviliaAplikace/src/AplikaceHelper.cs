@@ -6,11 +6,13 @@ using Alvilia.Aplikace.Forms;
 using Alvilia.Komunikace.Core;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using static Torravio.Framework.IAXReport;
 using static Torravio.Framework.SupervisorCore;
 using System.IO;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
 
 namespace Alvilia.Aplikace;
 
@@ -39,7 +41,7 @@ public static class AplikaceHelper
 		// attribute name, or the type's local name when the attribute name is blank.
 		if (!type.IsAbstract && typeof(Akce).IsAssignableFrom(type))
 		{
-			AXProxyAttribute proxyAtt = type.GetCustomAttribute<AXProxyAttribute>();
+			AXProxyAttribute proxyAtt = AXExtensionsCore.GetCustomAttribute<AXProxyAttribute>(type);
 			if (proxyAtt != null)
 			{
 				string nazev = proxyAtt.Name;
@@ -464,12 +466,12 @@ public static class AplikaceHelper
         }
     }
 
-    public static Serializace? DejSerializaceObjektu(IAXPersistentSerializable objekt, string? nazev, string? varianta)
+    public static Serializace? DejSerializaceObjektu(this IAXPersistentSerializable objekt, string? nazev, string? varianta = null)
     {
         return Serializace.DejSerializaci(objekt.SerializationType, varianta, nazev);
     }
 
-    public static Serializace? DejSerializaciObjektu(IAXPersistentSerializable objekt, string? varianta = null)
+    public static Serializace? DejSerializaciObjektu(this IAXPersistentSerializable objekt, string? varianta = null)
     {
         return Serializace.DejSerializaci(objekt.SerializationType, varianta);
     }

@@ -430,8 +430,27 @@ namespace Alvilia.Aplikace
         [AXBindable("Rozpis sady?"), PersistentAlias("RadekSady is not null and not RadekSady.Oid=Oid")]
         public bool JeRozpisSady => RadekSady != null && RadekSady != this;
 
+        [AXBindable("Částka Kč sady", "n2"), PersistentAlias("Iif(RadekSady is null,CastkaVynos,Iif(RadekSady.Oid=Oid,Round(CenaVynos*ToDecimal(Mnozstvi*(100-Sleva)/100),2),0))")]
+        public decimal CastkaZohlednujiciSady
+        {
+            // As on stock movements: a kit header carries the kit total, component rows 0, a line
+            // outside a kit its own amount.
+            get
+            {
+                if (RadekSady == null) return CastkaVynos;
+                if (RadekSady == this) return Torravio.Framework.AXMath.Round((decimal)(Mnozstvi * (double)CenaVynos * (100 - Sleva) / 100 * (100 - Sleva2) / 100), 2);
+                return 0;
+            }
+        }
+
         [AXBindable("Dodáno dokladem"), NonPersistent]
         public Doklad DodanoDoklad => DodanoRadek?.Doklad;
+
+        [AXBindable("Sledování zásilky"), NonPersistent]
+        public string PrepravaTrackingURL => (DodanoRadek?.Doklad as DodaciList)?.TrackURL;
+
+        [AXBindable("Číslo zásilky"), NonPersistent]
+        public string PrepravaIDBaliku => (DodanoRadek?.Doklad as DodaciList)?.CisloPrepravy;
 
         [AXBindable("K dispozici", "n3"), PersistentAlias("[<SkladovaKarta>][Sklad.Oid = ^.Sklad.Oid and Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
         public double KDispozici => AXEvaluateAlias<double>();

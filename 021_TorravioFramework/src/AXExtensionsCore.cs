@@ -159,7 +159,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Whether the assembly is a user's own library (it carries <see cref="UserAssemblyAttribute"/>).</summary>
-    public static bool IsUserAssembly(Assembly assembly)
+    public static bool IsUserAssembly(this Assembly assembly)
     {
         return assembly?.GetCustomAttributes(typeof(UserAssemblyAttribute), false).Length > 0;
     }
@@ -351,6 +351,20 @@ public static class AXExtensionsCore
         }
     }
 
+    /// <summary>
+    /// The text as a value of T, read in the invariant culture with either '.' or ',' as the decimal
+    /// point ("12,5" and "12.5" give 12.5); empty text gives the default of T.
+    /// </summary>
+    public static T GetValue<T>(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return default;
+        var cil = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        var hodnota = text.Trim();
+        if (cil == typeof(decimal) || cil == typeof(double) || cil == typeof(float))
+            hodnota = hodnota.Replace(" ", "").Replace(',', '.');
+        return (T)Convert.ChangeType(hodnota, cil, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
     public static string Trim(this string text, int length)
     {
@@ -491,6 +505,12 @@ public static class AXExtensionsCore
 
     #region Criteria, rules and rights
 
+    /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
+    public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
+    {
+        return DevExpress.Xpo.XPQueryExtensions.AddWherePart(query, criteria);
+    }
+
     /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>
     public static XPMemberInfo GetMemberInfo(XPClassInfo classInfo, string path)
     {
@@ -506,7 +526,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A search of the text in the full-text member (null for an empty text).</summary>
-    public static CriteriaOperator GetFulltextCriteria(string text, string fulltextMember)
+    public static CriteriaOperator GetFulltextCriteria(this string text, string fulltextMember)
     {
         if (string.IsNullOrWhiteSpace(text)) return null;
         return new FunctionOperator(FunctionOperatorType.Contains, new OperandProperty(fulltextMember), new OperandValue(text.Trim()));
@@ -553,6 +573,28 @@ public static class AXExtensionsCore
         return obj => evaluator.Fit(obj);
     }
 
+    /// <summary>The criteria as a predicate over objects of T, evaluated against T's class in the session (null without criteria).</summary>
+    public static Func<T, bool> CreatePredicate<T>(this CriteriaOperator criteria, Session session, bool caseSensitive = false)
+    {
+        var predicate = criteria.CreatePredicate(session, session.GetClassInfo(typeof(T)), caseSensitive);
+        return predicate == null ? null : (Func<T, bool>)(obj => predicate(obj));
+    }
+
+    /// <summary>
+    /// The criteria in the form the session's data store evaluates. The store here evaluates the
+    /// criteria language itself, so the criteria come back as they are (null stays null).
+    /// </summary>
+    public static CriteriaOperator ConverSyntax(this CriteriaOperator criteria, Session session)
+    {
+        return criteria;
+    }
+
+    /// <summary>True for a text that has some character other than white space.</summary>
+    public static bool IsNotWhiteSpace(this string text)
+    {
+        return !string.IsNullOrWhiteSpace(text);
+    }
+
     public static AXDataRule GetIAXObjectRules(Type type, AXSpace space)
     {
         return SupervisorCore.Proxy.GetDataRules(type, space);
@@ -570,6 +612,12 @@ public static class AXExtensionsCore
     {
         foreach (var item in items)
             collection.Add(item);
+    }
+
+    /// <summary>Adds the items given one by one, in their order.</summary>
+    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
+    {
+        AddRange(collection, (IEnumerable<T>)items);
     }
 
     #region Graph values

@@ -18,13 +18,13 @@ namespace Alvilia.Aplikace.Forms
         /// </summary>
         public static PropertyInfo DejVlastnost(Type type, string memberName = null)
         {
-            memberName = memberName ?? type.GetCustomAttribute<ListFilterMemberAttribute>()?.MemberName;
+            memberName = memberName ?? AXExtensionsCore.GetCustomAttribute<ListFilterMemberAttribute>(type)?.MemberName;
             PropertyInfo[] properties = type.GetProperties();
             PropertyInfo result =
                 memberName == null
                 ? properties.FirstOrDefault(p => p.IsDefined(typeof(FastLookupAttribute), true))
                     ?? properties.FirstOrDefault(p => p.IsDefined(typeof(MainDisplayAttribute), true))
-                    ?? type.GetProperty(nameof(AXDataObject.ThisString))
+                    ?? type.GetProperty(nameof(DatovyObjekt.ThisString))
                 : type.GetProperty(memberName);
 
             if (result == null)
@@ -177,7 +177,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
-                    DisplayNameAttribute display = field.GetCustomAttribute<DisplayNameAttribute>();
+                    DisplayNameAttribute display = AXExtensionsCore.GetCustomAttribute<DisplayNameAttribute>(field);
                     // Matches the display name or the member name with '_' read as space, ignoring
                     // case.
                     if (string.Equals(display?.DisplayName, value, StringComparison.CurrentCultureIgnoreCase)

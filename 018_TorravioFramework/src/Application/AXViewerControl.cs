@@ -17,7 +17,9 @@ namespace Torravio.Framework.Application
             Viewer,
             Editable,
             AggregatedViewer,
-            EditableInDetailPreview
+            EditableInDetailPreview,
+            // further modes part 011 names
+            DropView, Cards, DataControl, Detail, Exclusive, NestedData
         }
 
         private string _CustomGridTypeName;

@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
-using BalikoBot;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Drawing;
 using DevExpress.XtraReports.UI;
@@ -24,8 +23,8 @@ public class FormPotvrzeniOCistychPrijmech : FormSestavaTyp2<ZamestnanecMzdovyLi
     /// Read once, when the form is constructed. These values are the defaults for the spin
     /// controls.
     /// </summary>
-    public int AktualniMesic = (int)ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-    public int AktualniRok = (int)ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+    public int AktualniMesic = (int)SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+    public int AktualniRok = (int)SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
     public FormPotvrzeniOCistychPrijmech()
         : base(null) { }
 
