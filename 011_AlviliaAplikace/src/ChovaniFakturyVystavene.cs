@@ -20,6 +20,8 @@ using System.Threading.Tasks;
 using Alvilia.Komunikace;
 using Alvilia.Komunikace.Core;
 using DevExpress.Data.Filtering;
+using DevExpress.Spreadsheet;
+using static Alvilia.Aplikace.BLSpolecne;
 
 namespace Alvilia.Aplikace
 {
@@ -83,7 +85,7 @@ namespace Alvilia.Aplikace
                         info.Criteria &= new BinaryOperator("Zeme.Oid", fak.RegistracekDPH.Zeme?.Oid);
                     }
 
-                    info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[1] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.ASC) };
+                    info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[1] { new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>("Poradi", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending) };
                 }
 
             }

@@ -2,6 +2,8 @@ using Torravio.Framework.Application;
 using DevExpress.Xpo;
 using Octokit;
 using Torravio.Framework;
+using DevExpress.Data.Filtering;
+using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {

@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
 		public override void NastavHledacek(HledacekInfo info, IAXInteractive zPrvku, string jakoClen, IAXDataDescription data)
 		{
 			if (jakoClen == nameof(VazbaProduktKategorie.Kategorie))
-				info.Razeni = [new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>($"GUID.{nameof(Kategorie.DlouhyPopis)}", AXLookupInfoBase.LookupInfoSortingTypeEnum.Normal)];
+				info.Razeni = [new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>($"GUID.{nameof(Kategorie.DlouhyPopis)}", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)];
 		}
 	}
 
@@ -62,7 +62,7 @@ namespace Alvilia.Aplikace
 					Caption = @"Náhled konfigurace",
 					ImageName = @"Preview",
 					Tag = (proPrvek.Form as FormKarta)?.FocusedDataObject,
-					ShowMode = AXMenuItem.MenuShowModeEnum.List
+					ShowMode = AXMenuItem.MenuShowModeEnum.Grid
 				};
 				mnu.Clicked += Cmi_Clicked;
 				mnu.Enabled = true;

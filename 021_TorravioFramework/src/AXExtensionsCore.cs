@@ -158,7 +158,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Whether the assembly is a user's own library (it carries <see cref="UserAssemblyAttribute"/>).</summary>
-    public static bool IsUserAssembly(Assembly assembly)
+    public static bool IsUserAssembly(this Assembly assembly)
     {
         return assembly?.GetCustomAttributes(typeof(UserAssemblyAttribute), false).Length > 0;
     }
@@ -340,7 +340,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A size in pixels at 96 DPI scaled to the given DPI (rounded, or cut down).</summary>
-    public static int ToDpiIndependent(int value, int dpi, bool round)
+    public static int ToDpiIndependent(this int value, int dpi, bool round = false)
     {
         double scaled = value * dpi / 96.0;
         return round ? (int)Math.Round(scaled) : (int)scaled;
@@ -402,13 +402,6 @@ public static class AXExtensionsCore
         return output;
     }
 
-    /// <summary>Adds the items to the collection in their order.</summary>
-    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
-    {
-        foreach (var item in items)
-            collection.Add(item);
-    }
-
     #endregion
 
     #region Criteria, rules and rights
@@ -416,7 +409,7 @@ public static class AXExtensionsCore
     /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
     public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
     {
-        return (IQueryable<T>)DevExpress.Data.Linq.Helpers.CriteriaToQueryableExtender.AppendWhere(query, new DevExpress.Data.Linq.CriteriaToExpressionConverter(), criteria);
+        return DevExpress.Xpo.XPQueryExtensions.AddWherePart(query, criteria);
     }
 
     /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>
@@ -434,7 +427,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A search of the text in the full-text member (null for an empty text).</summary>
-    public static CriteriaOperator GetFulltextCriteria(string text, string fulltextMember)
+    public static CriteriaOperator GetFulltextCriteria(this string text, string fulltextMember)
     {
         if (string.IsNullOrWhiteSpace(text)) return null;
         return new FunctionOperator(FunctionOperatorType.Contains, new OperandProperty(fulltextMember), new OperandValue(text.Trim()));
@@ -481,6 +474,28 @@ public static class AXExtensionsCore
         return obj => evaluator.Fit(obj);
     }
 
+    /// <summary>The criteria as a predicate over objects of T, evaluated against T's class in the session (null without criteria).</summary>
+    public static Func<T, bool> CreatePredicate<T>(this CriteriaOperator criteria, Session session, bool caseSensitive = false)
+    {
+        var predicate = criteria.CreatePredicate(session, session.GetClassInfo(typeof(T)), caseSensitive);
+        return predicate == null ? null : (Func<T, bool>)(obj => predicate(obj));
+    }
+
+    /// <summary>
+    /// The criteria in the form the session's data store evaluates. The store here evaluates the
+    /// criteria language itself, so the criteria come back as they are (null stays null).
+    /// </summary>
+    public static CriteriaOperator ConverSyntax(this CriteriaOperator criteria, Session session)
+    {
+        return criteria;
+    }
+
+    /// <summary>True for a text that has some character other than white space.</summary>
+    public static bool IsNotWhiteSpace(this string text)
+    {
+        return !string.IsNullOrWhiteSpace(text);
+    }
+
     public static AXDataRule GetIAXObjectRules(Type type, AXSpace space)
     {
         return SupervisorCore.Proxy.GetDataRules(type, space);
@@ -498,6 +513,12 @@ public static class AXExtensionsCore
     {
         foreach (var item in items)
             collection.Add(item);
+    }
+
+    /// <summary>Adds the items given one by one, in their order.</summary>
+    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
+    {
+        AddRange(collection, (IEnumerable<T>)items);
     }
 
     #region Graph values

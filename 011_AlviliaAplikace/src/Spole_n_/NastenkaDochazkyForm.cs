@@ -156,10 +156,10 @@ namespace Alvilia.Aplikace.Společné
 
             CloseMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CPIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CPIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CP),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CP),
                 Caption = "Zavřít",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             CloseMenuButton.Clicked += CloseMenuButton_Clicked;
@@ -172,11 +172,11 @@ namespace Alvilia.Aplikace.Společné
 
             RefreshMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.RefreshIcon_24X24PNG_C),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.RefreshIcon_16X16PNG_C),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Refresh),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Refresh),
                 Caption = "Obnovit",
                 BeginGroup = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
             };
             RefreshMenuButton.Clicked += RefreshMenuButton_Clicked;
             mMenu.Items.Add(RefreshMenuButton);
@@ -184,11 +184,11 @@ namespace Alvilia.Aplikace.Společné
 
             EditMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.MaintainIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.MaintainIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Maintain),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Maintain),
                 BeginGroup = true,
                 Caption = "Editovat",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             EditMenuButton.Clicked += EditMenuButton_Clicked;
@@ -196,10 +196,10 @@ namespace Alvilia.Aplikace.Společné
 
             SaveMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.SaveIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.SaveIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Save),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Save),
                 Caption = "Uložit",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             SaveMenuButton.Clicked += SaveMenuButton_Clicked;
@@ -207,10 +207,10 @@ namespace Alvilia.Aplikace.Společné
 
             CancelMenuButton = new AXMenuButton(this, null)
             {
-                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.CancelIcon_24X24PNG),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.CancelIcon_16X16PNG),
+                LargeImage = Supervisor.GetLargeImage(ImageTypeEnum.Cancel),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Cancel),
                 Caption = "Storno",
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             CancelMenuButton.Clicked += CancelMenuButton_Clicked;
@@ -219,11 +219,11 @@ namespace Alvilia.Aplikace.Společné
             DetailMenuButton = new AXMenuButton(this, null)
             {
                 LargeImage = Supervisor.GetLargeImage("Zoom"),
-                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.DetailIcon_16X16PNG),
+                SmallImage = Supervisor.GetSmallImage(ImageTypeEnum.Detail),
                 BeginGroup = true,
                 Caption = "Detail",
                 Enabled = true,
-                ImageVisibility = AXControl.AXImageVisibilityEnum.Always,
+                ImageVisibility = AXControl.AXImageVisibilityEnum.Any,
 
             };
             DetailMenuButton.Clicked += DetailMenuButton_Clicked;
@@ -356,7 +356,7 @@ namespace Alvilia.Aplikace.Společné
                 };
                 Add(gridUkoly);
                 gridUkoly.Grid.EnableNewData = false;
-                gridUkoly.ViewerMode = AXViewerControl.ViewerModeEnum.ReadOnly;
+                gridUkoly.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
                 gridUkoly.Grid.ShowBorders = false;
                 gridUkoly.Grid.ShowGroupedColumns = true;
                 gridUkoly.Grid.ShowCaptionWhenGrouped = false;
@@ -802,7 +802,7 @@ namespace Alvilia.Aplikace.Společné
                 GridMesicniDochazky.Grid.EnableNewData = false;
                 GridMesicniDochazky.Grid.CustomContextMenu += GridMesicniDochazky_CustomContextMenu;
                 GridMesicniDochazky.DataSource = SmenyDS;
-                GridMesicniDochazky.ViewerMode = AXViewerControl.ViewerModeEnum.ReadOnly;
+                GridMesicniDochazky.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
             }
             // Focus change events are held back while the data is rebuilt. The unlock at the end
             // must always run after this.
@@ -958,17 +958,17 @@ namespace Alvilia.Aplikace.Společné
             if (GridMesicniDochazky.FocusedDataObject is PracovniSmena)
             {
                 var sm = (PracovniSmena)GridMesicniDochazky.FocusedDataObject;
-                e.AddMenuItem("Přepočti směnu", aktualizovatabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.RefreshIcon_16X16PNG_C), formMenu: true);
+                e.AddMenuItem("Přepočti směnu", aktualizovatabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Refresh), formMenu: true);
                 if (sm.CelodenniAbsence != null)
                 {
                     if (GridMesicniDochazky.Grid.SelectedDataObjects.Count > 1)
-                        e.AddMenuItem("Odstranit celodenní činnosti", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.DeleteIcon_16X16PNG), formMenu: false);
+                        e.AddMenuItem("Odstranit celodenní činnosti", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete), formMenu: false);
                     else
-                        e.AddMenuItem($"Odstranit činnost {sm.CelodenniAbsence.Nazev}", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.DeleteIcon_16X16PNG), formMenu: false);
+                        e.AddMenuItem($"Odstranit činnost {sm.CelodenniAbsence.Nazev}", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete), formMenu: false);
                 }
                 else
                 {
-                    var submenu = e.AddSubMenuItem(@"Celodenní činnost", true, Supervisor.GetSmallImage(ImageTypeEnum.NewIcon_16X16PNG));
+                    var submenu = e.AddSubMenuItem(@"Celodenní činnost", true, Supervisor.GetSmallImage(ImageTypeEnum.New));
                     // The map is rebuilt each time the menu opens. Clicked items are looked up by
                     // menu item, so only the items from the most recent menu are recognised.
                     absence = new Dictionary<AXMenuItem, PolozkaPrace>(); ;
@@ -1151,7 +1151,7 @@ namespace Alvilia.Aplikace.Společné
                 gridUzivatele.Grid.ShowIndentColumn = false;
                 gridUzivatele.Grid.ShowBorders = false;
                 gridUzivatele.Grid.AutoColumnsWidth = true;
-                gridUzivatele.ViewerMode = AXViewerControl.ViewerModeEnum.ReadOnly;
+                gridUzivatele.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
 
                 gridUzivatele.Grid.Columns.Add(new AXColumnBase(this)
                 {
