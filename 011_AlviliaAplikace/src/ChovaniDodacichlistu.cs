@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Graphics;
 using BalikoBot;
-using BalikoBot.BO;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Pdf;
@@ -26,7 +25,6 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using static BalikoBot.BalikoBot;
 using static BL.Schranky;
 
 namespace Alvilia.Aplikace
@@ -159,13 +157,13 @@ namespace Alvilia.Aplikace
                     menuitems.Add(zkontrstavy);
 
 
-                    PridatOdeslani(Carriers.CeskaPosta, "Česká pošta", odeslatprepravci);
+                    PridatOdeslani(Carriers.CP, "Česká pošta", odeslatprepravci);
                     PridatOdeslani(Carriers.GLS, "GLS", odeslatprepravci);
                     PridatOdeslani(Carriers.GEIS, "GEIS", odeslatprepravci);
                     PridatOdeslani(Carriers.PPL, "PPL", odeslatprepravci);
                     PridatOdeslani(Carriers.DPD, "DPD", odeslatprepravci);
-                    PridatOdeslani(Carriers.Zasilkovna, "Zásilkovna", odeslatprepravci);
-                    PridatOdeslani(Carriers.Schenker, "Schenker", odeslatprepravci);
+                    PridatOdeslani(Carriers.ZASILKOVNA, "Zásilkovna", odeslatprepravci);
+                    PridatOdeslani(Carriers.SCHENKER, "Schenker", odeslatprepravci);
                     PridatOdeslani(Carriers.KURIER_123, "123 kuriér", odeslatprepravci);
                     PridatOdeslani(Carriers.FOFR, "FOFR", odeslatprepravci);
                     PridatOdeslani(Carriers.SDS, "SDS", odeslatprepravci);
@@ -1963,7 +1961,7 @@ namespace Alvilia.Aplikace
         [GodFunction]
         public static Task OznacDLJakoOdeslanyDopravciTest()
         {
-            return DodaciList.OznacDLJakoOdeslanyDopravci(BalikoBot.Carriers.Schenker, 1);
+            return DodaciList.OznacDLJakoOdeslanyDopravci(BalikoBot.Carriers.SCHENKER, 1);
         }
 
         [GodFunction]
@@ -1971,7 +1969,7 @@ namespace Alvilia.Aplikace
         {
             using (DatovyProstor dp = new DatovyProstor())
             {
-                IQueryable<FakturaVystavena> fakturyk = dp.Query<DodaciList>().Where(x => x.Balikobot.Any(y => y.StatusBalikobot == StavZasilkyEnumBB.Odeslano) && !x.GUID.Aktivity.Any() && !x.Faktura.GUID.Aktivity.Any()).Select(x => x.Faktura);
+                IQueryable<FakturaVystavena> fakturyk = dp.Query<DodaciList>().Where(x => x.Balikobot.Any(y => y.StatusBalikobot == BalikoBotTrackStatuses.Transit) && !x.GUID.Aktivity.Any() && !x.Faktura.GUID.Aktivity.Any()).Select(x => x.Faktura);
                 var casddd = fakturyk.Count();
                 // At most 1000 invoices are handled per run, and everything is committed once at
                 // the end.
@@ -1995,7 +1993,7 @@ namespace Alvilia.Aplikace
         {
 
             // Refreshes the package states of the shipments via the carrier service.
-            await DodaciList.ZaktualizujStavyBalikobot();
+            await DodaciList.AktualizaceStavuZasilekAsync();
         }
 
 
@@ -2073,7 +2071,7 @@ namespace Alvilia.Aplikace
             // The notes are handed over one at a time in key order, each awaited before the next.
             foreach (DodaciList dl in dp.Query<DodaciList>().Where(x => klice.Contains(x.Oid)).OrderBy(x => x.Oid))
             {
-                await DodaciList.PredejDopravci(dl);
+                await DodaciList.OdeslatDoPrepravciAsync(dl);
             }
         }
 
@@ -2129,7 +2127,7 @@ namespace Alvilia.Aplikace
             {
                 // A non-null result is an error text from the carrier hand-over. It is shown to
                 // the user, and no labels are printed for that document.
-                string result = await DodaciList.PredejDopravci(dodak);
+                string result = await DodaciList.OdeslatDoPrepravciAsync(dodak);
 
                 if (result != null)
                 {

@@ -410,7 +410,7 @@ namespace Alvilia.Aplikace
                 bool pom3=true;
                 foreach (var lstitem in lst)
                 {   
-                    string chyba=await DodaciList.PredejDopravci(od, lstitem.Oid);
+                    string chyba=await DodaciList.OdeslatDoPrepravciAsync(od, lstitem.Oid);
                     if (chyba!=null)
                     {
                         SupervisorCore.ShowDialogMessage(lstitem.TypPrepravce + " - " + chyba, "", AXDialogButtons.OK, AXDialogIcons.Warning);

@@ -16,7 +16,6 @@ using Torravio.Graphics;
 using Microsoft.Win32;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.Data;
-using BalikoBot.Polozky.Zasilka;
 using System.Data;
 using DevExpress.Xpo;
 using SkiaSharp;

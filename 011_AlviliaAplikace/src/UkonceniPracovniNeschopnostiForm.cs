@@ -19,8 +19,6 @@ using Alvilia.Aplikace.Forms;
 using System.Net.Http;
 using System.Net.WebSockets;
 using System.Xml.Serialization;
-using BalikoBot.Services;
-using BalikoBot.Models;
 using System.Text.RegularExpressions;
 using MimeKit;
 

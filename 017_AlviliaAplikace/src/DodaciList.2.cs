@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Torravio.Framework;
 using BalikoBot;
-using BalikoBot.BO;
 using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace

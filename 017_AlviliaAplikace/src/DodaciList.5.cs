@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using BalikoBot;
 
 namespace Alvilia.Aplikace
 {

@@ -16,10 +16,7 @@ using DevExpress.XtraRichEdit.Services;
 
 using Microsoft.Extensions.Primitives;
 using BalikoBot;
-using BalikoBot.BO;
 
-using Baliko = BalikoBot.BO;
-using Zasilkovna.BO;
 using Torravio.Shared;
 using System.Text.Json.Serialization;
 

@@ -222,8 +222,8 @@ namespace Alvilia.Aplikace
 				case Carriers.SCHENKER:
 					return SchenkerClient;
 
-				case Carriers.NOVAPOSTA:
-					// NOVAPOSTA is served by Kurier123Client.
+				case Carriers.KURIER_123:
+					// The 123 courier is served by Kurier123Client.
 					return Kurier123Client;
 
 				case Carriers.FOFR:

@@ -7,7 +7,6 @@ using DevExpress.Utils;
 using Torravio.WMS;
 using System.Data.SqlTypes;
 using BalikoBot;
-using BalikoBot.BO;
 using System.Threading.Tasks;
 using System.ServiceModel;
 using Torravio.Shared;

@@ -470,23 +470,23 @@ namespace Alvilia.Aplikace
                     case TypPrepravceEnum.GLS:
                         return BalikoBot.Carriers.GLS;
                     case TypPrepravceEnum.Zásilkovna:
-                        return BalikoBot.Carriers.Balikobot_Zásilkovna;
+                        return BalikoBot.Carriers.ZASILKOVNA;
                     case TypPrepravceEnum.DPD:
                         return BalikoBot.Carriers.DPD;
                     case TypPrepravceEnum.Česká_Pošta:
-                        return BalikoBot.Carriers.Česká_pošta;
+                        return BalikoBot.Carriers.CP;
                     case TypPrepravceEnum.PPL:
                         return BalikoBot.Carriers.PPL;
                     case TypPrepravceEnum.Schenker:
-                        return BalikoBot.Carriers.Schenker;
+                        return BalikoBot.Carriers.SCHENKER;
                     case TypPrepravceEnum.Geis:
-                        return BalikoBot.Carriers.Geis;
+                        return BalikoBot.Carriers.GEIS;
                     case TypPrepravceEnum.Kurier123:
-                        return BalikoBot.Carriers.Kurier123;
+                        return BalikoBot.Carriers.KURIER_123;
                     case TypPrepravceEnum.FOFR:
                         return BalikoBot.Carriers.FOFR;
                     case TypPrepravceEnum.DHL:
-                        return BalikoBot.Carriers.DHL_Parcel_CZ;
+                        return BalikoBot.Carriers.DHL;
                     case TypPrepravceEnum.SDS:
                         return BalikoBot.Carriers.SDS;
                     case TypPrepravceEnum.QDL:

@@ -2,6 +2,7 @@ using Torravio.Framework;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Komunikace;
+using BalikoBot;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using BalikoBot.ISDocx;
 using Alvilia.Aplikace.Forms;
 using System.Collections;
 using System.Linq.Expressions;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Torravio.Framework.Application;
-using BalikoBot.DTO.InsuranceRegistration;
-using BalikoBot.Services;
 
 namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 {
