@@ -324,7 +324,7 @@ namespace Alvilia.Aplikace
 
         public virtual bool OdskocitDoOpravy(object data, string jakodClen, IAXDataDescription dat, IAXInteractive zPrvku)
         {
-            return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Edit;
+            return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Oprava;
         }
 
         public virtual NavigationDecision KamSkocit(DatovyObjekt data, string clen, IAXInteractive vPrvku)
@@ -470,7 +470,7 @@ namespace Alvilia.Aplikace
                     };
                     mi2.Clicked += heslo_clicked;
                     mi2.ForControl = proPrvek;
-                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.OnContextMenu;
+                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.Context;
                     menu.Add(mi2);
 
                     mi2 = new AXMenuButton(proPrvek.Form, "setpassword");
@@ -480,7 +480,7 @@ namespace Alvilia.Aplikace
                     mi2.Enabled = true;
                     mi2.Clicked += heslo_clicked2;
                     mi2.ForControl = proPrvek;
-                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.OnContextMenu;
+                    mi2.ShowMode = AXMenuItem.MenuShowModeEnum.Context;
                     menu.Add(mi2);
                 }
             }
@@ -930,10 +930,10 @@ namespace Alvilia.Aplikace
             {
                 // In display mode, types that are IBlokovaneCislo still open for viewing and every
                 // other type opens for editing; otherwise only Edit mode edits.
-                if (SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Display)
+                if (SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Zobrazeni)
                     return !typeof(IBlokovaneCislo).IsAssignableFrom(DataType);
                 else
-                    return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Edit;
+                    return SupervisorKlasikCore.Nastaveni.TypVychoziAkce == VychoziRychlaAkceEnum.Oprava;
             }
         }
 
@@ -984,7 +984,7 @@ namespace Alvilia.Aplikace
                 {
                     // Builds a caption such as "Nový doklad" by agreeing the adjective "nový" with
                     // the display name.
-                    return md.DisplayName.SlozPridavneAPodstatnejmeno("nový", 1).ToFirstUpper();
+                    return Cestina.SlozPridavneAPodstatnejmeno(md.DisplayName, "nový", 1).ToFirstUpper();
                 }
 
             }

@@ -2,6 +2,8 @@ using MimeKit;
 using System.Diagnostics;
 using System.Net.Mail;
 using Torravio.Framework;
+using Torravio.Framework.Application;
+using Alvilia.Aplikace.Forms;
 
 namespace Alvilia.Aplikace
 {
