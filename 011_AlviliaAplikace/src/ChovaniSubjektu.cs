@@ -462,7 +462,7 @@ namespace Alvilia.Aplikace
             // any effect.
             if (eshop?.Typ == EshopyEnum.XboardNG)
             {
-                await KomunikaceSFastcentrikem.ExportDoFastCentrinkuProSubjekt(prosubjekt, eshop);
+                await KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuProSubjektAsync(prosubjekt, eshop);
             }
         }
 

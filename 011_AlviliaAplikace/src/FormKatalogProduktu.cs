@@ -684,7 +684,7 @@ namespace Alvilia.Aplikace
 
         private async void XmlFeedFastCentrik_Clicked(object sender, System.EventArgs e)
         {
-            await Alvilia.Komunikace.KomunikaceSFastcentrikem.ExportDoFastCentrinkuFull();
+            await KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuFullAsync(null);
 
         }
 

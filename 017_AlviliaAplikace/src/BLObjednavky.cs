@@ -46,7 +46,7 @@ namespace Alvilia.Aplikace
                         }
                         if (e.Typ == EshopyEnum.Fastcentrik)
                         {
-                            await KomunikaceSFastcentrikem.ImportObjednavekZFastcentriku();
+                            await KomunikaceSFastcentrikemV2.ImportObjednavekZFastcentrikuAsync();
                         }
                         if (e.Typ == EshopyEnum.Mall)
                         {

@@ -761,7 +761,7 @@ public static partial class ExportProduktu
             }
             else
             {
-                KomunikaceSFastcentrikem.ExportDoFastCentrinkuPouzeZmenenych();
+                KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuPouzeZmenenych();
             }
         }
         if (eshop == EshopyEnum.B2BPneu)
