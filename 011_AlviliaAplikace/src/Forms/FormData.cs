@@ -357,7 +357,7 @@ namespace Alvilia.Aplikace.Forms
                             }
                             else
                             {
-                                string text1 = Cestina.VysklonujPodstaneJmeno(DataSourceMetadata.DataType.GetLocalName(), Cestina.PadovaOtazkaEnum.Co, pocet: Cestina.CisloEnum.Mnoho).ToFirstUpper();
+                                string text1 = Cestina.VysklonujPodstaneJmeno(DataSourceMetadata.DataType.GetLocalName(), Cestina.PadovaOtazkaEnum.Co, cislo: Cestina.CisloEnum.Mnozne).ToFirstUpper();
                                 otazka = string.Format("{0} ({1}) budou trvale odstraněny?{2}Přejete si pokračovat?", text1, this.SelectedDataObjects.Count, Environment.NewLine);
                             }
                         }

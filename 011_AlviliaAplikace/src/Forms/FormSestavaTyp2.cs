@@ -54,7 +54,7 @@ namespace Alvilia.Aplikace.Forms
             };
 
             // A deletable temporary user filter named "docasny" is added to every form by default.
-            _Filters.AddUserFilter("docasny", null, true, "Dočasný", canBeDeleted: true);
+            _Filters.AddUserFilter("docasny", null, true, "Dočasný", isdefinedbyprogram: false);
 
             Filters.FilterChanged += Filters_FilterChanged;
         }
