@@ -176,7 +176,7 @@ namespace Alvilia.Aplikace
             // once the form has been drawn.
             SynchronizingObject.BeginInvoke((Delegate)(new Action(async () =>
             {
-                await Task.Delay(100); // počkáme 100ms, aby GUI se stačilo vykreslit
+                await System.Threading.Tasks.Task.Delay(100); // počkáme 100ms, aby GUI se stačilo vykreslit
                 KalendarMenuButton_Clicked(this, new EventArgs());
             })), null);
         }
@@ -192,7 +192,7 @@ namespace Alvilia.Aplikace
                 // the existing comment says the tables load correctly only this way.
                 SynchronizingObject.BeginInvoke((Delegate)(new Action(async () =>
                 {
-                    await Task.Delay(500); // počkáme 500ms, aby GUI se stačilo vykreslit
+                    await System.Threading.Tasks.Task.Delay(500); // počkáme 500ms, aby GUI se stačilo vykreslit
                     nacti(new DateTime(inputRok.Value, 1, 1));        // díky tomu se načtou správně tabulky
                 })), null);
             }

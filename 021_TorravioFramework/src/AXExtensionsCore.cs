@@ -213,10 +213,30 @@ public static class AXExtensionsCore
         return Cast(version.Major) << 48 | Cast(version.Minor) << 32 | Cast(version.Build) << 16 | Cast(version.Revision);
     }
 
-    /// <summary>Logs the exception through the supervisor.</summary>
-    public static void LogException(this Exception ex)
+    /// <summary>Runs the action on the object and gives the object back, so a new object can be set up in one expression.</summary>
+    public static T Then<T>(this T obj, Action<T> action)
     {
-        SupervisorCore.LogException(ex);
+        action(obj);
+        return obj;
+    }
+
+    /// <summary>
+    /// The time span as hours and minutes with the hours not wrapped at a day ("36:30", "-0:45");
+    /// with seconds also ":ss".
+    /// </summary>
+    public static string ToLongString(this TimeSpan value, bool withSeconds = false)
+    {
+        var duration = value.Duration();
+        string text = (int)duration.TotalHours + ":" + duration.Minutes.ToString("00");
+        if (withSeconds)
+            text += ":" + duration.Seconds.ToString("00");
+        return value < TimeSpan.Zero ? "-" + text : text;
+    }
+
+    /// <summary>Logs the exception through the supervisor (with the severity given, else high).</summary>
+    public static void LogException(this Exception ex, LogSeverityEnum severity = LogSeverityEnum.High)
+    {
+        SupervisorCore.LogException(ex, severity);
     }
 
     /// <summary>The text without diacritics ("Žluťoučký kůň" gives "Zlutoucky kun").</summary>

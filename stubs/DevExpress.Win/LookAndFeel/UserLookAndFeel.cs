@@ -39,5 +39,12 @@ namespace DevExpress.LookAndFeel
         }
 
         public string PaletteName { get; set; }
+
+        public string ActiveSvgPaletteName => PaletteName;
+
+        /// <summary>The mask colours a skin is tinted with (kept; nothing is drawn with them).</summary>
+        public System.Drawing.Color SkinMaskColor { get; set; }
+
+        public System.Drawing.Color SkinMaskColor2 { get; set; }
     }
 }

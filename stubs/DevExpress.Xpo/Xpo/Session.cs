@@ -478,6 +478,8 @@ namespace DevExpress.Xpo
         /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
         public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
 
+        public void PreFetch<T>(IEnumerable<T> objects, params string[] propertyNames) => PreFetch((IEnumerable)objects, propertyNames);
+
         public void PreFetch(IEnumerable objects, params string[] propertyNames)
         {
             foreach (var o in objects.OfType<PersistentBase>().ToList())

@@ -438,7 +438,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 // it runs after the form has been shown. It is not awaited here.
                 SynchronizingObject.BeginInvoke(new Action(async () =>
                 {
-                    await Task.Delay(200);
+                    await System.Threading.Tasks.Task.Delay(200);
                     ObnovFormulareOsobPoZobrazeni();
                 }), null);
 

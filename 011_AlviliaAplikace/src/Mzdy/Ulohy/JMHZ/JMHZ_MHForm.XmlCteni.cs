@@ -45,6 +45,16 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         }
 
         /// <summary>
+        /// Date of the child element as the export writes it (yyyy-MM-dd); null when it is missing,
+        /// blank or not a date.
+        /// </summary>
+        private static DateTime? DejDatum(XElement rodic, XNamespace ns, string nazev)
+        {
+            string text = DejText(rodic, ns, nazev);
+            return DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime datum) ? datum : (DateTime?)null;
+        }
+
+        /// <summary>
         /// Flag of the child element: "true" or "1" (as xs:boolean allows); anything else, or a missing
         /// element, is false.
         /// </summary>

@@ -986,7 +986,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 // Jinak lze vyřešit asynchronně
                 SynchronizingObject.BeginInvoke(new Action(async () =>
                 {
-                    await Task.Delay(200);
+                    await System.Threading.Tasks.Task.Delay(200);
                     this.NasledujiciZamestnanec.Enabled = true;
                     this.PredchazejiciZamestnanec.Enabled = false;
                 }), null);
@@ -1018,7 +1018,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 // Jinak lze vyřešit asynchronně
                 SynchronizingObject.BeginInvoke(new Action(async () =>
                 {
-                    await Task.Delay(200);
+                    await System.Threading.Tasks.Task.Delay(200);
                     this.NasledujiciZamestnanec.Enabled = false;
                     this.PredchazejiciZamestnanec.Enabled = true;
                 }), null);
