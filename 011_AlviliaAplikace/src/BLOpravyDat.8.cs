@@ -124,7 +124,7 @@ public partial class BLOpravyDat
             // The Length > 4 check keeps Substring(0,4) in range. Only euro items whose code
             // starts with R21-, R22- or R23- and whose credited amount differs from the paid
             // amount in national currency are selected.
-            foreach (var item in prostor.Query<PolozkaSaldokonta>().Where(x=>x.Druh==11 && x.ZuctovanoDal!=0
+            foreach (var item in prostor.Query<PolozkaSaldokonta>().Where(x=>(int)x.Druh == 11 && x.ZuctovanoDal!=0
                                          && x.Mena !=null && x.Mena.Kod=="EUR" && x.ZuctovanoDal != x.CastkaUhrazenoNarMena && x.Polozka.Length>4 && (x.Polozka.Substring(0,4)=="R21-"
                                          ||  x.Polozka.Substring(0,4)=="R22-" || x.Polozka.Substring(0,4)=="R23-")).OrderBy(x=>x.Polozka))
             {

@@ -432,7 +432,7 @@ namespace Alvilia.Aplikace
                     // must save first.
                     if (formdata is Forms.FormEditovatelneData && ((Forms.FormEditovatelneData)item.Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     {
-                        SupervisorKlasikCore.ShowDialogMessage($"Zakázka nesmí být ve stavu editace", $"Chyba", type: AXDialogIcons.Exclamation);
+                        SupervisorKlasikCore.ShowDialogMessage($"Zakázka nesmí být ve stavu editace", $"Chyba", icon: AXDialogIcons.Exclamation);
                         return;
                     }
 
@@ -441,7 +441,7 @@ namespace Alvilia.Aplikace
                     // Only orders marked as warranty repairs can be invoiced this way.
                     if (zak.ZarucniOprava == false)
                     {
-                        SupervisorKlasikCore.ShowDialogMessage($"Zakázka není záruční oprava", $"Chyba", type: AXDialogIcons.Exclamation);
+                        SupervisorKlasikCore.ShowDialogMessage($"Zakázka není záruční oprava", $"Chyba", icon: AXDialogIcons.Exclamation);
                         return;
                     }
 

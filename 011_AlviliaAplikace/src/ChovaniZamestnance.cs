@@ -365,7 +365,7 @@ namespace Alvilia.Aplikace
                     // vysledek is cleared and the method returns early, so the shared error dialog
                     // at the end does not show a second message on top of this one.
                     vysledek = null;
-                    SupervisorCore.ShowDialogMessage("Pro zaměstnance s rozpisem směn není tato funkce přístupná", "", iconType: SupervisorCore.AXDialogIcons.Error);
+                    SupervisorCore.ShowDialogMessage("Pro zaměstnance s rozpisem směn není tato funkce přístupná", "", icon: SupervisorCore.AXDialogIcons.Error);
                     return;
                   }
 
@@ -400,7 +400,7 @@ namespace Alvilia.Aplikace
 
       if (!string.IsNullOrWhiteSpace(vysledek))
       {
-        SupervisorCore.ShowDialogMessage(vysledek, "Chyba", iconType: SupervisorCore.AXDialogIcons.Error);
+        SupervisorCore.ShowDialogMessage(vysledek, "Chyba", icon: SupervisorCore.AXDialogIcons.Error);
       }
 
     }
@@ -421,7 +421,7 @@ namespace Alvilia.Aplikace
             break;
 
           default:
-            SupervisorCore.ShowDialogMessage("Je potřeba vybrat jen jednoho zaměstnance.", "", iconType: SupervisorCore.AXDialogIcons.Warning);
+            SupervisorCore.ShowDialogMessage("Je potřeba vybrat jen jednoho zaměstnance.", "", icon: SupervisorCore.AXDialogIcons.Warning);
             return;
         }
 

@@ -257,10 +257,10 @@ namespace Alvilia.Aplikace
                         SidloPSC = g.Max(x => x.PolozkaSalda.Subjekt.Sidlo.PSC),
                         castkaMD = g.Sum(x => x.CastkaMD),
                         castkaDal = g.Sum(x => x.CastkaDAL),
-                        castkaMDCM = g.Sum(x => (x.Strana == 1 && x.Mena.Oid == x.PolozkaSalda.Mena.Oid) ? x.Castka : 0),
-                        castkaDalCM = g.Sum(x => (x.Strana == -1 && x.Mena.Oid == x.PolozkaSalda.Mena.Oid) ? x.Castka : 0),
-                        kuhrade = g.Sum(x => (x.Strana == 1 && x.PohybSalda != null) ? x.PohybSalda.Castka : 0),
-                        uhrada = g.Sum(x => (x.Strana == -1 && x.PohybSalda != null) ? x.PohybSalda.Castka : 0),
+                        castkaMDCM = g.Sum(x => ((int)x.Strana == 1 && x.Mena.Oid == x.PolozkaSalda.Mena.Oid) ? x.Castka : 0),
+                        castkaDalCM = g.Sum(x => ((int)x.Strana == -1 && x.Mena.Oid == x.PolozkaSalda.Mena.Oid) ? x.Castka : 0),
+                        kuhrade = g.Sum(x => ((int)x.Strana == 1 && x.PohybSalda != null) ? x.PohybSalda.Castka : 0),
+                        uhrada = g.Sum(x => ((int)x.Strana == -1 && x.PohybSalda != null) ? x.PohybSalda.Castka : 0),
                         kedni = keDni
                     };
 

@@ -236,7 +236,7 @@ namespace Alvilia.Aplikace
 						}
 						else
 						{
-							SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", null, AXDialogIcons.Error);
+							SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", AXDialogButtons.OK, AXDialogIcons.Error);
 						}
 						return;
 					}
@@ -359,7 +359,7 @@ namespace Alvilia.Aplikace
 					}
 					else
 					{
-						SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", null, AXDialogIcons.Error);
+						SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", AXDialogButtons.OK, AXDialogIcons.Error);
 					}
 					return;
 				}
@@ -428,7 +428,7 @@ namespace Alvilia.Aplikace
 						}
 						else
 						{
-							SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", null, AXDialogIcons.Error);
+							SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", AXDialogButtons.OK, AXDialogIcons.Error);
 						}
 						return;
 					}
@@ -499,7 +499,7 @@ namespace Alvilia.Aplikace
 						}
 						else
 						{
-							SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", null, AXDialogIcons.Error);
+							SupervisorCore.ShowDialogMessage($"Nepodařilo se vytvořit soubor s příkazem:{Environment.NewLine}{jmenosouboru}", "ABO", AXDialogButtons.OK, AXDialogIcons.Error);
 						}
 					}
 				}

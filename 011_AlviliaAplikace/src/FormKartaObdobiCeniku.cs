@@ -52,14 +52,14 @@ namespace Alvilia.Aplikace
             base.GenerujMenu();
 
             TlacitkoExportujCenikDoXLS = PridejTlacitkoAkce("Export do Excelu", TlacitkoExportujCenikDoXLS_Clicked, null);
-            TlacitkoExportujCenikDoXLS.ImageVisibility = AXMenuItem.AXImageVisibilityEnum.Any;
+            TlacitkoExportujCenikDoXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             TlacitkoExportujCenikDoXLS.Enabled = true;
 
             TlacitkoNactiPodleXLS = PridejTlacitkoAkce("Import z Excelu", TlacitkoNactiPodleXLS_Clicked, null);
-            TlacitkoNactiPodleXLS.ImageVisibility = AXMenuItem.AXImageVisibilityEnum.Any;
+            TlacitkoNactiPodleXLS.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 
             TlacitkoNactiPodleJinehoCeniku = PridejTlacitkoAkce("Načtení z jiného ceniku", TlacitkoNactiPodleJinehoCeniku_Clicked, null);
-            TlacitkoNactiPodleJinehoCeniku.ImageVisibility = AXMenuItem.AXImageVisibilityEnum.Any;
+            TlacitkoNactiPodleJinehoCeniku.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
 
             CheckTvorbaCen = PridejZatrzitkoAkce("Úprava cen", false, CheckTvorbaCen_valuechanged, "MoveUp");
         }

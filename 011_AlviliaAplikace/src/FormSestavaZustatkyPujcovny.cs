@@ -71,8 +71,8 @@ namespace Alvilia.Aplikace
                     var queryNaProduktu = from p in DejQuery()
                                           where p.Sklad.JeSkladPujcovny && !p.NeskladovyPohyb && p.Produkt.JeSkladovaPolozka && p.Doklad.Datum.Date <= keDni
                                           group p by new { produktOid = p.Produkt.Oid, serieOid = p.Serie.Oid } into g
-                                          where g.Sum(x => x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
-                                              || g.Sum(x=> x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0
+                                          where g.Sum(x => (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
+                                              || g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0
                                           select g;
                     // Product and serial fields are the same for every row of a group, so Max only
                     // lifts that one value into the aggregate. Stock counts receipts (Strana 1) as
@@ -103,8 +103,8 @@ namespace Alvilia.Aplikace
                     var queryNaSklad = from p in DejQuery()
                                           where p.Sklad.JeSkladPujcovny && !p.NeskladovyPohyb && p.Produkt.JeSkladovaPolozka && p.Doklad.Datum.Date <= keDni
                                           group p by new { skladOid = p.Sklad.Oid, produktOid = p.Produkt.Oid, serieOid = p.Serie.Oid } into g
-                                          where g.Sum(x => x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
-                                              || g.Sum(x=> x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0
+                                          where g.Sum(x => (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
+                                              || g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0
                                           select g;
                     // Grouping also by warehouse splits one serial number into a row per
                     // warehouse, so per-warehouse rows of a product add up to its "Za produkt"

@@ -26,11 +26,11 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         protected override void Init()
         {
             base.Init();
-            podminkaNaUcet = Podminky.PridejPodminku<Ucet>(nazev: "ucet", poleDoSestavy: "ucet", popis: "Účet",
+            podminkaNaUcet = Podminky.PridejPodminku<Ucet>(jmeno: "ucet", vyraz: "ucet", popisek: "Účet",
                 varianta: VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<UctovaSkupina>(nazev: "skupina", poleDoSestavy: "ucet.skupina", popis: "Účtová skupina",
+            Podminky.PridejPodminku<UctovaSkupina>(jmeno: "skupina", vyraz: "ucet.skupina", popisek: "Účtová skupina",
                 varianta: VariantaPodminkySestavyEnum.Where);
-            Podminky.PridejPodminku<UctovaTrida>(nazev: "trida", poleDoSestavy: "ucet.skupina.trida", popis: "Účtová třída",
+            Podminky.PridejPodminku<UctovaTrida>(jmeno: "trida", vyraz: "ucet.skupina.trida", popisek: "Účtová třída",
                 varianta: VariantaPodminkySestavyEnum.Where);
 
             checkbox = new AXCheckBoxControl(this, "pokus");

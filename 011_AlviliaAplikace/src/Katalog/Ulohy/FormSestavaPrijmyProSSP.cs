@@ -151,7 +151,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 CisloZamestnance = grouped.Key.OsobniCislo,
                                 Jmeno = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.Osoba.Jmeno),
                                 Prijmeni = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.Osoba.Prijmeni),
-                                a1 = grouped.Sum(x => ((x.DruhMzdy.Skupina <= 6 ) && x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod != "195" ) ? x.Castka : 0 + ((x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod == "195") ? -1 * x.Castka : 0)  ),
+                                a1 = grouped.Sum(x => (((int)x.DruhMzdy.Skupina <= 6 ) && x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod != "195" ) ? x.Castka : 0 + ((x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod == "195") ? -1 * x.Castka : 0)  ),
                                 ab = grouped.Sum(x => (x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod == "195") ? x.Castka : 0),
                             }
                             ).ToList();
@@ -168,7 +168,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 Mesic = grouped.Key.Mesic,
                                 Jmeno = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.Osoba.Jmeno),
                                 Prijmeni = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.Osoba.Prijmeni),
-                                a1 = grouped.Sum(x => ((x.DruhMzdy.Skupina <= 6) && x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod != "195") ? x.Castka : 0 + ((x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod == "195") ? -1 * x.Castka : 0)),
+                                a1 = grouped.Sum(x => (((int)x.DruhMzdy.Skupina <= 6) && x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod != "195") ? x.Castka : 0 + ((x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod == "195") ? -1 * x.Castka : 0)),
                                 ab = grouped.Sum(x => (x.DruhMzdy.PrijemProDavkySSP && x.DruhMzdy.Kod == "195") ? x.Castka : 0),
                             }
                             ).ToList();

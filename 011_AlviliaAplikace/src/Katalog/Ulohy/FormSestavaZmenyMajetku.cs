@@ -229,19 +229,19 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         UcetNazev = g.Max(x => x.Majetek.Ucet != null ? x.Majetek.Ucet.Nazev : ""),
                         OdpisovaSkupinaNazev = g.Max(x => x.Majetek.Ucet != null ? x.Majetek.OdpisovaSkupina.Nazev : ""),
 
-                        VstupniCenaDrive = g.Sum(x => (x.DruhZmeny.DruhZmenyUcetni == 1 || x.DruhZmeny.DruhZmenyUcetni == 2) && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
-                        OdpisyDrive = g.Sum(x => x.DruhZmeny.DruhZmenyUcetni == 3 && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        VstupniCenaDrive = g.Sum(x => ((int)x.DruhZmeny.DruhZmenyUcetni == 1 || (int)x.DruhZmeny.DruhZmenyUcetni == 2) && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        OdpisyDrive = g.Sum(x => (int)x.DruhZmeny.DruhZmenyUcetni == 3 && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
 
 
 
-                        VstupniCenaLetos = g.Sum(x => (x.DruhZmeny.DruhZmenyUcetni == 1 || x.DruhZmeny.DruhZmenyUcetni == 2) && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
-                        OdpisyLetos = g.Sum(x => x.DruhZmeny.DruhZmenyUcetni == 3 && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        VstupniCenaLetos = g.Sum(x => ((int)x.DruhZmeny.DruhZmenyUcetni == 1 || (int)x.DruhZmeny.DruhZmenyUcetni == 2) && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        OdpisyLetos = g.Sum(x => (int)x.DruhZmeny.DruhZmenyUcetni == 3 && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
 
-                        ZustatkovaCenaVyrazeniLetos = g.Sum(x => (x.DruhZmeny.DruhZmenyUcetni == 7) && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
-                        ZustatkovaCenaVyrazeniDrive = g.Sum(x => (x.DruhZmeny.DruhZmenyUcetni == 7) && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        ZustatkovaCenaVyrazeniLetos = g.Sum(x => ((int)x.DruhZmeny.DruhZmenyUcetni == 7) && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        ZustatkovaCenaVyrazeniDrive = g.Sum(x => ((int)x.DruhZmeny.DruhZmenyUcetni == 7) && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
 
-                        VstupniCenaVyrazenLetos = g.Sum(x => (x.DruhZmeny.DruhZmenyUcetni == 6) && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
-                        VstupniCenaVyrazenDrive = g.Sum(x => (x.DruhZmeny.DruhZmenyUcetni == 6) && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        VstupniCenaVyrazenLetos = g.Sum(x => ((int)x.DruhZmeny.DruhZmenyUcetni == 6) && x.Doklad.Datum.Date >= ucetniRok.DatumOd.Date ? x.Castka : 0),
+                        VstupniCenaVyrazenDrive = g.Sum(x => ((int)x.DruhZmeny.DruhZmenyUcetni == 6) && x.Doklad.Datum.Date < ucetniRok.DatumOd.Date ? x.Castka : 0),
 
                         DatumZarazeni = g.Max(x => (DateTime?)(x.DruhZmeny.JeZarazeni ? x.DatumZmeny : null)),
                         DatumVyrazeni = g.Max(x => (DateTime?)(x.DruhZmeny.JeVyrazeni ? x.DatumZmeny : null))
