@@ -144,7 +144,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Základní mzdový doklad",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         mi.Clicked += ZakladniMzdovyDoklad_Clicked;
         vystup.Add(mi);
@@ -158,7 +158,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Mzdový doklad s dovolenými a neschopenkami",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         mi.Clicked += DoplnDovoleneANeschopenky_Clicked;
         vystup.Add(mi);
@@ -171,7 +171,7 @@ namespace Alvilia.Aplikace
         var jmhzMenu = new AXMenu(proPrvek.Form, "JMHZ")
         {
           Caption = "JMHZ",
-          ImageName = nameof(Resources.MoveDown),
+          ImageName = "MoveDown",
           Enabled = true
 
         };
@@ -179,7 +179,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Export dat pro JMHZ do Excelu",
-          ImageName = nameof(Resources.Export),
+          ImageName = "Export",
         };
         mi.Clicked += ExportJMHZdoExcelu_Clicked;
         jmhzMenu.Items.Add(mi);
@@ -187,7 +187,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Import dat pro JMHZ z Excelu",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         miimportjmhz.Clicked += ImportJMHZzExcelu_Clicked;
         jmhzMenu.Items.Add(miimportjmhz);
@@ -195,7 +195,7 @@ namespace Alvilia.Aplikace
         {
           Enabled = true,
           Caption = "Import dat pro JMHZ z CSV",
-          ImageName = nameof(Resources.Download),
+          ImageName = "Download",
         };
         miimportjmhzz.Clicked += ImportJMHZzCSV_Clicked;
         jmhzMenu.Items.Add(miimportjmhzz);
@@ -365,7 +365,7 @@ namespace Alvilia.Aplikace
                     // vysledek is cleared and the method returns early, so the shared error dialog
                     // at the end does not show a second message on top of this one.
                     vysledek = null;
-                    SupervisorCore.ShowDialogMessage("Pro zaměstnance s rozpisem směn není tato funkce přístupná", "", iconType: SupervisorCore.AXDialogIcons.Error);
+                    SupervisorCore.ShowDialogMessage("Pro zaměstnance s rozpisem směn není tato funkce přístupná", "", icon: SupervisorCore.AXDialogIcons.Error);
                     return;
                   }
 
@@ -400,7 +400,7 @@ namespace Alvilia.Aplikace
 
       if (!string.IsNullOrWhiteSpace(vysledek))
       {
-        SupervisorCore.ShowDialogMessage(vysledek, "Chyba", iconType: SupervisorCore.AXDialogIcons.Error);
+        SupervisorCore.ShowDialogMessage(vysledek, "Chyba", icon: SupervisorCore.AXDialogIcons.Error);
       }
 
     }
@@ -421,7 +421,7 @@ namespace Alvilia.Aplikace
             break;
 
           default:
-            SupervisorCore.ShowDialogMessage("Je potřeba vybrat jen jednoho zaměstnance.", "", iconType: SupervisorCore.AXDialogIcons.Warning);
+            SupervisorCore.ShowDialogMessage("Je potřeba vybrat jen jednoho zaměstnance.", "", icon: SupervisorCore.AXDialogIcons.Warning);
             return;
         }
 
