@@ -2,6 +2,7 @@
 // (snake_case field names), only the members the project reads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace BalikoBot
@@ -60,7 +61,7 @@ namespace BalikoBot
     public class BalikoBotAddException : Exception
     {
         public BalikoBotAddException(IEnumerable<BalikoBotError> errors)
-            : base(string.Join(Environment.NewLine, System.Linq.Enumerable.Select(errors, x => x.Message)))
+            : base(string.Join(Environment.NewLine, errors.Select(x => x.Message)))
         {
             Errors = new List<BalikoBotError>(errors);
         }
