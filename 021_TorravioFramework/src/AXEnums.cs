@@ -36,6 +36,7 @@ public enum IAXObjectChangedReasonEnum
 
     // Names the framework's forms and components use for the same reasons.
     Changed = PropertyChanged,
+    State = PropertyChanged,
     SetPropertySuccesfull = PropertyChanged,
     Initialized = Loaded,
     AfterLoaded = Loaded,
@@ -158,12 +159,28 @@ public enum IAXObjectChangedReasonEnum
     TransactionCommitted = Saved,
 
     // Names the accounting, bank and payroll rules use for the same reasons.
+    PublicProperty = Created,
+    RulesChange = PropertyChanged,
+    NewProperty = PropertyChanged,
+    AfterMasterChange = PropertyChanged,
+    Recalculate = PropertyChanged,
+    Server = PropertyChanged,
+    BeforeEdit = Updated,
     Save = Validation,
     Saving = Validation,
     BeforeSave = Validation,
     BeforeSaving = Validation,
+    BeforeSavingData = Validation,
+    SaveChanges = Validation,
+    CommittingDataToParentDataSpace = Validation,
+    CommitingChanges = Validation,
+    CommitChild = Validation,
+    Apply = Validation,
+    CustomRuleDemand = Validation,
+    ObjectDeleting = Deleted,
+    NaRemove = Deleted,
+    UnhandledException = None,
     // Names the job and rental rules use for the same reasons.
-    // Raised while the object is being saved, before it is written: the validation pass.
     SingleObjectChanged = PropertyChanged,
     CommitToUnit = Validation,
     BindingCommitBegin = Validation,
