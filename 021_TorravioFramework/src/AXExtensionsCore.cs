@@ -221,19 +221,6 @@ public static class AXExtensionsCore
         return obj;
     }
 
-    /// <summary>
-    /// The time span as hours and minutes with the hours not wrapped at a day ("36:30", "-0:45");
-    /// with seconds also ":ss".
-    /// </summary>
-    public static string ToLongString(this TimeSpan value, bool withSeconds = false)
-    {
-        var duration = value.Duration();
-        string text = (int)duration.TotalHours + ":" + duration.Minutes.ToString("00");
-        if (withSeconds)
-            text += ":" + duration.Seconds.ToString("00");
-        return value < TimeSpan.Zero ? "-" + text : text;
-    }
-
     /// <summary>Logs the exception through the supervisor (with the severity given, else high).</summary>
     public static void LogException(this Exception ex, LogSeverityEnum severity = LogSeverityEnum.High)
     {
