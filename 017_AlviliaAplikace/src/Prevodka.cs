@@ -292,10 +292,10 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// Disassembly: the cost of each issue line is split over the receipt lines linked to it,
-        /// weighted by the component's price in the issued product's bill of materials times the
-        /// received quantity (by the received quantity alone when a component has no positive
-        /// price). Gives an error text, or an empty text when done; the guard stops the cost
-        /// changes it makes from starting it again.
+        /// weighted by the component's value in the issued product's bill of materials (its Cena:
+        /// count times quantity times stock price), or by the received quantities when a component
+        /// has no positive value there. Gives an error text, or an empty text when done; the guard
+        /// stops the cost changes it makes from starting it again.
         /// </summary>
         public string PrepoctiRozborku()
         {
@@ -312,7 +312,7 @@ namespace Alvilia.Aplikace
                     if (prijmy.Any(x => x.Mnozstvi <= 0))
                         return $"Příjem rozborky produktu {vydej.Produkt} musí mít kladné množství.";
                     var polozky = vydej.Produkt?.Kusovniky.FirstOrDefault()?.Kusovnik?.PolozkyKusovniku;
-                    var vahy = prijmy.Select(p => (polozky?.FirstOrDefault(k => k.Komponenta == p.Produkt)?.Cena ?? 0) * Convert.ToDecimal(p.Mnozstvi)).ToList();
+                    var vahy = prijmy.Select(p => polozky?.FirstOrDefault(k => k.Komponenta == p.Produkt)?.Cena ?? 0).ToList();
                     if (vahy.Any(x => x <= 0))
                         vahy = prijmy.Select(p => Convert.ToDecimal(p.Mnozstvi)).ToList();
                     var castky = RozdelCastkuRozborky(vydej.CastkaNaklad, vahy);
