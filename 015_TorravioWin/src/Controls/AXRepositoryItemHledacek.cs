@@ -1,6 +1,5 @@
 using DevExpress.Accessibility;
 using DevExpress.Utils;
-using DevExpress.Utils.DPI;
 using DevExpress.Utils.Menu;
 using DevExpress.Utils.Svg;
 using DevExpress.Xpo;

@@ -14,10 +14,8 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Registrator;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraGrid.Views.Tile;
 using DevExpress.XtraLayout.Utils;
 using System.ComponentModel;
@@ -465,11 +463,11 @@ namespace Torravio.Win.Controls
                 SuspendLayout();
                 hledacekcontrol1.Dock = DockStyle.Fill;
                 hledacekcontrol1.Location = new Point(0, 0);
-                hledacekcontrol1.Margin = new Padding(0);
+                hledacekcontrol1.Margin = new System.Windows.Forms.Padding(0);
                 hledacekcontrol1.Name = "hledacekcontrol1";
                 hledacekcontrol1.Size = new Size(280, 377);
                 hledacekcontrol1.TabIndex = 0;
-                Margin = new Padding(0);
+                Margin = new System.Windows.Forms.Padding(0);
                 ((ISupportInitialize)this).EndInit();
                 ResumeLayout(false);
             }

@@ -378,7 +378,7 @@ namespace Torravio.Framework.Application
         /// </summary>
         [Flags]
         public enum AXImageVisibilityEnum { None = 0, Small = 1, Large = 2, SmallWithoutText = 3, Any = 255 }
-        public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, None = 255 }
+        public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, Close, Pin, None = 255 }
 
         /// <summary>
         /// Controls in a pane take the pane's name as their name prefix instead of the form's.

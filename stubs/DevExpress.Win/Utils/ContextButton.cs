@@ -15,6 +15,11 @@ namespace DevExpress.Utils
         public ContextItemAlignment Alignment { get; set; }
     }
 
+    /// <summary>A context button showing a rating.</summary>
+    public class RatingContextButton : ContextButton
+    {
+    }
+
     public enum ContextItemVisibility { Auto, Visible, Hidden }
 
     public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearBottom, FarTop, FarBottom, Center, CenterTop, CenterBottom, CenterNear, CenterFar }

@@ -480,6 +480,12 @@ namespace DevExpress.XtraBars
         public object Data { get; set; }
     }
 
+    /// <summary>The link of a button item.</summary>
+    public class BarButtonItemLink : BarItemLink
+    {
+        public BarButtonItemLink(BarItem item, bool beginGroup) : base(item, beginGroup) { }
+    }
+
     public class BarItemLinkCollection : Collection<BarItemLink>
     {
         internal BarItemLinkCollection(object owner) => Owner = owner;
@@ -492,7 +498,7 @@ namespace DevExpress.XtraBars
 
         public BarItemLink Add(BarItem item, bool beginGroup)
         {
-            var link = new BarItemLink(item, beginGroup);
+            var link = item is BarButtonItem ? new BarButtonItemLink(item, beginGroup) : new BarItemLink(item, beginGroup);
             Add(link);
             return link;
         }
@@ -501,6 +507,14 @@ namespace DevExpress.XtraBars
         {
             foreach (BarItem item in items)
                 Add(item);
+        }
+
+        /// <summary>Puts a link to the item at the index.</summary>
+        public BarItemLink Insert(int index, BarItem item)
+        {
+            var link = item is BarButtonItem ? new BarButtonItemLink(item, false) : new BarItemLink(item, false);
+            Insert(index, link);
+            return link;
         }
 
         public void Remove(BarItem item)

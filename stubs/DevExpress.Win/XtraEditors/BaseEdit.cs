@@ -153,8 +153,91 @@ namespace DevExpress.XtraEditors
         protected virtual void OnEditValueChanged()
         {
             IsModified = true;
+            if (Properties.EditValueChangedFiringMode == EditValueChangedFiringMode.Buffered && Properties.EditValueChangedDelay > 0)
+            {
+                // Raised once the value has stood still for the delay.
+                if (bufferTimer == null)
+                {
+                    bufferTimer = new Timer();
+                    bufferTimer.Tick += (s, e) => { bufferTimer.Stop(); RaiseEditValueChanged(); };
+                }
+                bufferTimer.Stop();
+                bufferTimer.Interval = Properties.EditValueChangedDelay;
+                bufferTimer.Start();
+                return;
+            }
+            RaiseEditValueChanged();
+        }
+
+        private Timer bufferTimer;
+
+        private void RaiseEditValueChanged()
+        {
             EditValueChanged?.Invoke(this, EventArgs.Empty);
             Properties.RaiseEditValueChanged(this);
+        }
+
+        /// <summary>The control the editor shows its text in.</summary>
+        internal Control InnerTextControl => inner;
+
+        private int updateCount;
+
+        /// <summary>Holds the editor's layout until EndUpdate.</summary>
+        public void BeginUpdate()
+        {
+            if (updateCount++ == 0)
+                SuspendLayout();
+        }
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0)
+                ResumeLayout(true);
+        }
+
+        public bool IsDisposing => Disposing;
+
+        /// <summary>Handles a key as if it was pressed in the editor.</summary>
+        public void SendKey(KeyEventArgs e) => OnKeyDown(e);
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            Properties.RaiseMouseDown(this, e);
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            Properties.RaiseMouseMove(this, e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (e.Button != MouseButtons.Right)
+                return;
+            var args = new BeforeShowMenuEventArgs(new Utils.Menu.DXPopupMenu(), e.Location);
+            Properties.RaiseBeforeShowMenu(this, args);
+            if (args.Menu.Items.Count > 0)
+            {
+                var strip = new ContextMenuStrip();
+                foreach (Utils.Menu.DXMenuItem item in args.Menu.Items)
+                    Utils.Menu.DXSubMenuItem.AddTo(strip.Items, item);
+                strip.Show(this, e.Location);
+            }
+        }
+
+        protected override void OnEnter(EventArgs e)
+        {
+            base.OnEnter(e);
+            Properties.RaiseEnter(this);
+        }
+
+        protected override void OnLeave(EventArgs e)
+        {
+            base.OnLeave(e);
+            Properties.RaiseLeave(this);
         }
 
         public virtual bool ReadOnly

@@ -8,6 +8,20 @@ namespace DevExpress.XtraEditors
 {
     public enum RadioGroupItemsLayout { Default, Column, Flow }
 
+    /// <summary>A list box of items with check boxes; ItemCheck tells which item got which state.</summary>
+    public class CheckedListBoxControl : CheckedListBox
+    {
+        public int ItemCount => Items.Count;
+
+        public new event Controls.ItemCheckEventHandler ItemCheck;
+
+        protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs ice)
+        {
+            base.OnItemCheck(ice);
+            ItemCheck?.Invoke(this, new Controls.ItemCheckEventArgs(ice.Index, ice.NewValue));
+        }
+    }
+
     public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
 
     public class SplitGroupPanelCollapsedEventArgs : EventArgs
@@ -37,6 +51,32 @@ namespace DevExpress.XtraEditors
 namespace DevExpress.XtraEditors.Controls
 {
     public enum SpinStyles { Vertical, Horizontal }
+
+    public class ItemCheckEventArgs : EventArgs
+    {
+        public ItemCheckEventArgs(int index, CheckState state)
+        {
+            Index = index; State = state;
+        }
+
+        public int Index { get; }
+        public CheckState State { get; }
+    }
+
+    public delegate void ItemCheckEventHandler(object sender, ItemCheckEventArgs e);
+
+    public class BeforeShowMenuEventArgs : EventArgs
+    {
+        public BeforeShowMenuEventArgs(Utils.Menu.DXPopupMenu menu, System.Drawing.Point location)
+        {
+            Menu = menu; Location = location;
+        }
+
+        public Utils.Menu.DXPopupMenu Menu { get; }
+        public System.Drawing.Point Location { get; }
+    }
+
+    public delegate void BeforeShowMenuEventHandler(object sender, BeforeShowMenuEventArgs e);
 
     /// <summary>The month calendar of a date editor's popup.</summary>
     public class CalendarControl : MonthCalendar
@@ -93,5 +133,14 @@ namespace DevExpress.XtraEditors.Popup
         public Controls.CalendarControl Calendar { get; }
 
         protected virtual Controls.CalendarControl CreateCalendar() => new Controls.CalendarControl();
+    }
+}
+
+namespace DevExpress.Utils.Win
+{
+    /// <summary>A control that opens a popup window.</summary>
+    public interface IPopupControl
+    {
+        Control PopupWindow { get; }
     }
 }

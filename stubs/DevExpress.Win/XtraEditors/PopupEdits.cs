@@ -13,9 +13,12 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public class PopupBaseEdit : ButtonEdit
+    public class PopupBaseEdit : ButtonEdit, Utils.Win.IPopupControl
     {
         private ToolStripDropDown dropDown;
+
+        /// <summary>The open popup's window; null while closed.</summary>
+        public Control PopupWindow => dropDown;
 
         public new RepositoryItemPopupBase Properties => (RepositoryItemPopupBase)base.Properties;
 
@@ -28,7 +31,14 @@ namespace DevExpress.XtraEditors
         /// <summary>Raised when the popup is about to open.</summary>
         public event EventHandler BeforePopup;
 
-        protected void RaiseBeforePopup() => BeforePopup?.Invoke(this, EventArgs.Empty);
+        protected void RaiseBeforePopup()
+        {
+            BeforePopup?.Invoke(this, EventArgs.Empty);
+            Properties.RaiseBeforePopup(this);
+        }
+
+        /// <summary>The popup's window when it is a form (the stand-in's popups are drop-downs, not forms).</summary>
+        public Form GetPopupEditForm() => PopupWindow as Form;
 
         /// <summary>The window of the popup; the plain popup editor shows its content in a drop-down instead.</summary>
         protected virtual Popup.PopupBaseForm CreatePopupForm() => null;
@@ -56,6 +66,16 @@ namespace DevExpress.XtraEditors
             dropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             content.Width = Math.Max(content.Width, Width);
             dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Size = content.Size, Margin = Padding.Empty });
+            dropDown.Closing += (s, a) =>
+            {
+                // Closing by a click or focus elsewhere follows the settings; every closing may be refused.
+                if (a.CloseReason == ToolStripDropDownCloseReason.CloseCalled)
+                    return;
+                if (a.CloseReason == ToolStripDropDownCloseReason.AppClicked && !Properties.CloseOnOuterMouseClick
+                    || a.CloseReason == ToolStripDropDownCloseReason.AppFocusChange && !Properties.CloseOnLostFocus
+                    || !Properties.RaiseQueryCloseUp(this))
+                    a.Cancel = true;
+            };
             dropDown.Closed += (s, a) =>
             {
                 dropDown = null;
@@ -72,7 +92,7 @@ namespace DevExpress.XtraEditors
 
         protected virtual void ClosePopup(PopupCloseMode closeMode)
         {
-            if (dropDown == null)
+            if (dropDown == null || !Properties.RaiseQueryCloseUp(this))
                 return;
             ToolStripDropDown d = dropDown;
             dropDown = null;
@@ -111,7 +131,11 @@ namespace DevExpress.XtraEditors
 
         public override string EditorTypeName => "PopupContainerEdit";
 
-        protected override Control GetPopupContent() => Properties.PopupControl;
+        protected override Control GetPopupContent()
+        {
+            Properties.PopupControl?.SetOwnerEdit(this);
+            return Properties.PopupControl;
+        }
 
         protected override void ClosePopup(PopupCloseMode closeMode) => base.ClosePopup(closeMode);
 
@@ -123,6 +147,15 @@ namespace DevExpress.XtraEditors
     public class PopupContainerControl : PanelControl
     {
         public PopupContainerEdit OwnerEdit { get; set; }
+
+        /// <summary>The settings of the editor showing this popup.</summary>
+        public virtual RepositoryItemPopupContainerEdit PopupContainerProperties => OwnerEdit?.Properties;
+
+        /// <summary>Called when an editor opens this control as its popup.</summary>
+        protected internal virtual void SetOwnerEdit(PopupContainerEdit ownerEdit) => OwnerEdit = ownerEdit;
+
+        /// <summary>Redraws the control at once.</summary>
+        public void ForceUpdate() => Refresh();
     }
 
     public class ComboBoxEdit : PopupBaseEdit
@@ -409,7 +442,7 @@ namespace DevExpress.XtraEditors
 
     public class CheckedComboBoxEdit : PopupContainerEdit
     {
-        private CheckedListBox list;
+        private CheckedListBoxControl list;
 
         public new RepositoryItemCheckedComboBoxEdit Properties => (RepositoryItemCheckedComboBoxEdit)base.Properties;
 
@@ -417,7 +450,7 @@ namespace DevExpress.XtraEditors
 
         protected override Control GetPopupContent()
         {
-            list = new CheckedListBox { CheckOnClick = true, Height = 160, BorderStyle = System.Windows.Forms.BorderStyle.None };
+            list = new CheckedListBoxControl { CheckOnClick = true, Height = 160, BorderStyle = System.Windows.Forms.BorderStyle.None };
             foreach (CheckedListBoxItem item in Properties.GetItems())
                 list.Items.Add(item, item.CheckState == CheckState.Checked);
             return list;

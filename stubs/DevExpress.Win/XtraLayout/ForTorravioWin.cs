@@ -122,6 +122,14 @@ namespace DevExpress.XtraLayout.Helpers
 
         protected LayoutControl Owner { get; private set; }
 
+        /// <summary>Focuses the control after the focused one in the layout's tab order.</summary>
+        public void FocusNextComponent()
+        {
+            Control current = Owner?.Controls.Cast<Control>().FirstOrDefault(c => c.ContainsFocus);
+            if (current != null)
+                Owner.SelectNextControl(current, true, true, true, true);
+        }
+
         public virtual void Dispose() => Owner = null;
     }
 }

@@ -95,6 +95,33 @@ namespace DevExpress.XtraEditors.Repository
             return e.Value;
         }
 
+        /// <summary>Milliseconds without a change before a Buffered editor raises EditValueChanged.</summary>
+        public int EditValueChangedDelay { get; set; } = 500;
+
+        public event System.Windows.Forms.MouseEventHandler MouseDown;
+
+        public event System.Windows.Forms.MouseEventHandler MouseMove;
+
+        public event EventHandler Enter;
+
+        public event EventHandler Leave;
+
+        /// <summary>Raised before the editor's context menu opens; the handlers may add items.</summary>
+        public event DevExpress.XtraEditors.Controls.BeforeShowMenuEventHandler BeforeShowMenu;
+
+        internal void RaiseMouseDown(BaseEdit editor, System.Windows.Forms.MouseEventArgs e) => MouseDown?.Invoke(editor, e);
+
+        internal void RaiseMouseMove(BaseEdit editor, System.Windows.Forms.MouseEventArgs e) => MouseMove?.Invoke(editor, e);
+
+        internal void RaiseEnter(BaseEdit editor) => Enter?.Invoke(editor, EventArgs.Empty);
+
+        internal void RaiseLeave(BaseEdit editor) => Leave?.Invoke(editor, EventArgs.Empty);
+
+        internal void RaiseBeforeShowMenu(BaseEdit editor, DevExpress.XtraEditors.Controls.BeforeShowMenuEventArgs e) => BeforeShowMenu?.Invoke(editor, e);
+
+        /// <summary>Where an editor with these settings shows its parts.</summary>
+        public virtual DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo();
+
         /// <summary>Raised on a click into the editor.</summary>
         public event EventHandler Click;
 

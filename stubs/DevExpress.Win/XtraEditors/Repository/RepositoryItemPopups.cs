@@ -31,9 +31,35 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool CloseOnOuterMouseClick { get; set; } = true;
 
+        /// <summary>Whether the popup closes when the focus leaves it.</summary>
+        public bool CloseOnLostFocus { get; set; } = true;
+
+        /// <summary>Whether the popup takes the focus when it opens.</summary>
+        public bool FocusPopupControl { get; set; } = true;
+
+        /// <summary>Whether typing goes on while the popup is open.</summary>
+        public bool AllowInputOnOpenPopup { get; set; } = true;
+
+        public PopupBorderStyles PopupBorderStyle { get; set; }
+
+        /// <summary>Raised before the popup opens.</summary>
+        public event EventHandler BeforePopup;
+
+        internal void RaiseBeforePopup(BaseEdit editor) => BeforePopup?.Invoke(editor, EventArgs.Empty);
+
         public ShowDropDown ShowDropDown { get; set; }
 
         public event CancelEventHandler QueryPopUp;
+
+        /// <summary>Raised before the popup closes; cancelling keeps it open.</summary>
+        public event CancelEventHandler QueryCloseUp;
+
+        internal bool RaiseQueryCloseUp(BaseEdit editor)
+        {
+            var e = new CancelEventArgs();
+            QueryCloseUp?.Invoke(editor, e);
+            return !e.Cancel;
+        }
         public event EventHandler Popup;
         public event CloseUpEventHandler CloseUp;
         public event ClosedEventHandler Closed;
@@ -51,6 +77,8 @@ namespace DevExpress.XtraEditors.Repository
         public PopupContainerControl PopupControl { get; set; }
 
         public bool UsePopupControlMinSize { get; set; }
+
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.PopupContainerEditViewInfo(OwnerEdit, OwnerEdit?.InnerTextControl);
 
         public override void Assign(RepositoryItem item)
         {
@@ -203,6 +231,9 @@ namespace DevExpress.XtraEditors.Repository
     {
         public CheckedListBoxItemCollection Items { get; } = new CheckedListBoxItemCollection();
 
+        /// <summary>How many items the drop-down list shows without scrolling.</summary>
+        public int DropDownRows { get; set; } = 7;
+
         public object DataSource { get; set; }
 
         public string DisplayMember { get; set; }
@@ -287,4 +318,6 @@ namespace DevExpress.XtraEditors.Controls
 namespace DevExpress.XtraEditors.Repository
 {
     public enum EditValueChangedFiringMode { Default, Buffered }
+
+    public enum PopupBorderStyles { Default, Simple, Flat, Style3D, NoBorder }
 }

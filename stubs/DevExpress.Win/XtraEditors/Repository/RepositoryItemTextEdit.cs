@@ -78,6 +78,14 @@ namespace DevExpress.XtraEditors.Repository
         /// <summary>Whether the mouse wheel changes the value (the stand-in's text boxes take no wheel input).</summary>
         public bool AllowMouseWheel { get; set; } = true;
 
+        /// <summary>The button a click into the text presses (-1: none).</summary>
+        public int ActionButtonIndex { get; set; } = -1;
+
+        /// <summary>Whether Enter validates the value.</summary>
+        public bool ValidateOnEnterKey { get; set; }
+
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.ButtonEditViewInfo(OwnerEdit, OwnerEdit?.InnerTextControl);
+
         public bool UseParentBackground { get; set; }
 
         private readonly EditorButton defaultButton = new EditorButton();

@@ -19,7 +19,12 @@ namespace DevExpress.XtraEditors.ViewInfo
         public System.Drawing.Rectangle GetTextBounds() => text?.Bounds ?? owner?.ClientRectangle ?? System.Drawing.Rectangle.Empty;
     }
 
-    public class PopupContainerEditViewInfo : ButtonEditViewInfo { }
+    public class PopupContainerEditViewInfo : ButtonEditViewInfo
+    {
+        public PopupContainerEditViewInfo() { }
+
+        internal PopupContainerEditViewInfo(System.Windows.Forms.Control owner, System.Windows.Forms.Control text) : base(owner, text) { }
+    }
 }
 
 namespace DevExpress.XtraEditors.Drawing
