@@ -37,6 +37,7 @@ public enum IAXObjectChangedReasonEnum
     // Names the framework's forms and components use for the same reasons.
     Changed = PropertyChanged,
     State = PropertyChanged,
+    Assigned = PropertyChanged,
     SetPropertySuccesfull = PropertyChanged,
     Initialized = Loaded,
     AfterLoaded = Loaded,

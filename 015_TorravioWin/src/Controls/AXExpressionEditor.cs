@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Torravio.Framework;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.Design;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo;
 using DevExpress.Data;

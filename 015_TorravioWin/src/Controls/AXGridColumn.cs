@@ -1,4 +1,5 @@
-using Torravio.Win.Controls.Grid;
+using DevExpress.XtraGrid;
+using DevExpress.Sparkline;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using System;
@@ -6,24 +7,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using Torravio.Win.Classses;
-using Torravio.Win.Model;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
-using DevExpress.XtraGrid.Columns.Serializing;
 using System.Drawing;
-using DevExpress.XtraPivotGrid.MRU;
-using DevExpress.Sparkline;
-using DevExpress.XtraSparkline;
 using DevExpress.XtraEditors.Filtering;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
-using DevExpress.Sparkline.Core;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using Torravio.Graphics;
-using DevExpress.Sparkline.Native;
-using Torravio.Win.Controls.Editors;
 using System.Windows.Forms;
 using DevExpress.XtraRichEdit.Model;
 using DevExpress.XtraGrid.Filtering.Provider;
@@ -424,7 +417,7 @@ namespace Torravio.Win.Controls
                 if (img != null)
                 {
                     // Header images are always shown in grayscale.
-                    this.Image = img.ConvertToGrayscale();
+                    this.Image = img.ConvertToGrayScale();
                     switch (AXColumn.HeaderImagePosition)
                     {
                         case ImagePositionEnum.LeftToText:

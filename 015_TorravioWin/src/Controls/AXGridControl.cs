@@ -687,7 +687,7 @@ namespace Torravio.Win.Controls
                     DataField.InsertRow();
                     UpdateData();
                 }
-                view.MoveNextToNextCell();
+                view.MoveNextToNextCell(view.FocusedColumn);
                 // The editor is opened only if at least one row exists.
                 if (view.DataController.ListSourceRowCount > 0)
                     view.ShowEditor();

@@ -13,7 +13,6 @@ using DevExpress.Utils;
 using DevExpress.Utils.Svg;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using DevExpress.XtraBars.Helpers;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Container;
 using DevExpress.XtraEditors.Controls;
@@ -23,7 +22,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Scrolling;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -80,7 +78,7 @@ namespace Torravio.Win.Controls
 					return;
 				}
 				RepositoryItemButtonEdit repositoryItemButtonEdit = new RepositoryItemButtonEdit();
-				((CollectionBase)repositoryItemButtonEdit.Buttons).Clear();
+				repositoryItemButtonEdit.Buttons.Clear();
 				addGoodbuton(axButtonColumn, repositoryItemButtonEdit);
 				addBadbuton(axButtonColumn, repositoryItemButtonEdit);
 				repositoryItemButtonEdit.ButtonsStyle = BorderStyles.UltraFlat;
@@ -134,7 +132,7 @@ namespace Torravio.Win.Controls
 						{
 							rFieldNameEditor = new RepositoryItemComboBox();
 						}
-						((CollectionBase)rFieldNameEditor.Items).Clear();
+						rFieldNameEditor.Items.Clear();
 						foreach (string item in from x in classInfo.Members
 							where x.HasAttribute(typeof(AXBindableAttribute))
 							orderby x.Name
@@ -442,7 +440,7 @@ namespace Torravio.Win.Controls
 				}
 				else if (base.ActiveEditor == null)
 				{
-					this.FocusedColumn = GetNearestCanFocusedColumn(this.FocusedColumn, 1, isEditorFocusing: false, new KeyEventArgs(Keys.Enter));
+					this.FocusedColumn = GetNearestCanFocusedColumn(this.FocusedColumn, 1, false, new KeyEventArgs(Keys.Enter));
 					e.Handled = true;
 				}
 				else if (this.FocusedColumn?.SortIndex >= 0)

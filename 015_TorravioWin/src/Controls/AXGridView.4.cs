@@ -7,22 +7,16 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Win.Forms;
 using DevExpress.Spreadsheet;
 using DevExpress.Utils;
-using DevExpress.Utils.DragDrop;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Menu;
-using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.Layout.Events;
-using DevExpress.XtraGrid.Views.Layout.ViewInfo;
 using DevExpress.XtraPrinting;
 
 namespace Torravio.Win.Controls

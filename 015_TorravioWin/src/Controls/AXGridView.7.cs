@@ -19,7 +19,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraRichEdit.Layout;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Win.Classses;

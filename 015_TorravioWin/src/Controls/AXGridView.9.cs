@@ -11,9 +11,7 @@ using DevExpress.Utils;
 using DevExpress.Utils.Serializing;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Drawing;
 using DevExpress.XtraGrid.Filtering.Provider;
 using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraGrid.Columns;
@@ -24,10 +22,8 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using System.ComponentModel;
 using DevExpress.XtraPrinting;
 using DevExpress.Drawing.Printing;
-using DevExpress.XtraGrid.EditForm;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.Xpo;
-using DevExpress.Utils.MVVM;
 
 
 namespace Torravio.Win.Controls
@@ -318,7 +314,7 @@ namespace Torravio.Win.Controls
         /// </summary>
         void deInit()
         {
-            this.IsEvenOddColorizedChanged -= new EventHandler(AXGridView_IsEvenOddColorizedChanged);
+            AXGridView.IsEvenOddColorizedChanged -= new EventHandler(AXGridView_IsEvenOddColorizedChanged);
             this.PopupMenuShowing -= new PopupMenuShowingEventHandler(this.AXGridView_PopupMenuShowing);
             this.ShownEditor -= new EventHandler(this.AXGridView_ShownEditor);
             this.CustomColumnDisplayText -= new DevExpress.XtraGrid.Views.Base.CustomColumnDisplayTextEventHandler(this.AXGridView_CustomColumnDisplayText);

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data;
 using DevExpress.Utils;
-using DevExpress.Utils.DragDrop;
 using DevExpress.Utils.Drawing;
 using DevExpress.Utils.Svg;
 using DevExpress.XtraEditors;

@@ -14,17 +14,12 @@ using Torravio.Framework.Application;
 using Torravio.Win.Containers;
 using DevExpress.Data;
 using DevExpress.Data.Linq;
-using DevExpress.Data.PivotGrid;
 using DevExpress.PivotGrid.DataBinding;
-using DevExpress.PivotGrid.ServerMode;
-using DevExpress.Printing;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraPivotGrid;
-using DevExpress.XtraPivotGrid.Customization;
 using DevExpress.XtraPivotGrid.Data;
-using DevExpress.XtraPivotGrid.ViewInfo;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Helpers;
 

@@ -5,7 +5,6 @@ namespace Torravio.Win.Controls {
 	using global::Torravio.Framework.Application;
     using global::Torravio.Win.Classses;
 	using DevExpress.Data;
-	using DevExpress.Data.PivotGrid;
 	using DevExpress.Utils;
 	using DevExpress.XtraPivotGrid.Data;
 	using DevExpress.XtraPivotGrid;

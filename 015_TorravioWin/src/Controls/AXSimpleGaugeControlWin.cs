@@ -11,7 +11,6 @@ using DevExpress.XtraGauges.Win.Gauges.Linear;
 using DevExpress.XtraGauges.Win;
 using DevExpress.XtraGauges.Base;
 using DevExpress.XtraGauges.Core.Drawing;
-using DevExpress.XtraGauges.Core.Customization;
 
 namespace Torravio.Win.Controls
 {

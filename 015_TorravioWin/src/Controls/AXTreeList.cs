@@ -1,7 +1,5 @@
-using DevExpress.LookAndFeel.Design;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Paint;
 using DevExpress.Utils.Svg;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
@@ -15,7 +13,6 @@ using DevExpress.Xpo;
 using System.Drawing;
 using DevExpress.XtraRichEdit;
 using System.Text;
-using DevExpress.XtraRichEdit.Import;
 using Torravio.Win.Classses;
 using System;
 
@@ -36,10 +33,8 @@ using System.Xml.Linq;
 
 
 
-using DevExpress.XtraReports.Design;
 
 
-using DevExpress.XtraPrinting.Export;
 
 namespace Torravio.Win.Controls
 {

@@ -3,13 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.ViewInfo;
-using DevExpress.Utils.Drawing.Helpers;
 using DevExpress.Utils.Drawing;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
-using DevExpress.XtraBars.Ribbon.Drawing;
-using DevExpress.XtraBars.Ribbon.Handler;
 using Torravio.Framework;
 
 namespace Torravio.Win.Ribbon

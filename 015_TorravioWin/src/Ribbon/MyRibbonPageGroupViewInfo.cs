@@ -1,12 +1,8 @@
-using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.LookAndFeel;
-using DevExpress.Utils.Drawing.Helpers;
 using DevExpress.Skins;
 using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Drawing.Animation;
 using DevExpress.XtraEditors.Drawing;
-using DevExpress.Internal.HitRegionWorking;
 
 namespace Torravio.Win.Ribbon
 {

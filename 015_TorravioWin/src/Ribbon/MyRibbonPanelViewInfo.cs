@@ -1,5 +1,4 @@
 using System.Drawing;
-using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.XtraBars.Ribbon;
 
 namespace Torravio.Win.Ribbon

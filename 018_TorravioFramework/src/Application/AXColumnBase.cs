@@ -812,6 +812,7 @@ namespace Torravio.Framework.Application
 			Left = 1,
 			MiddleLeft =2,
 			Right = 3,
+			LeftAndRight = 4,
 		}
 
 		public object Data

@@ -41,12 +41,16 @@
               Default,
               Red,
               Green,
-              Blue
+              Blue,
+              // The grid's names: the red, green and yellow fill-and-text schemes.
+              Scheme3,
+              Scheme1 = Red,
+              Scheme2 = Green
           }
   
-          public Func<object, (AXGridCellColorSchemeEnum?, bool)?> GetCellColorFunc { get; set; }
+          public Func<object, (AXGridCellColorSchemeEnum? CellScheme, bool Bold)?> GetCellColorFunc { get; set; }
   
-          public (AXGridCellColorSchemeEnum?, bool)? GetCellColor(object row)
+          public (AXGridCellColorSchemeEnum? CellScheme, bool Bold)? GetCellColor(object row)
           {
               if (GetCellColorFunc != null)
               {

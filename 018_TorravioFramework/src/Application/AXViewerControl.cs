@@ -17,7 +17,20 @@ namespace Torravio.Framework.Application
             Viewer,
             Editable,
             AggregatedViewer,
-            EditableInDetailPreview
+            EditableInDetailPreview,
+            // Modes 015's grid has of its own.
+            Normal,
+            Numerals,
+            Create,
+            EmptyForm,
+            Explore,
+            Report,
+            // Names 015's grid menu uses for the modes above ("Tabulka ke čtení", "Editovatelná tabulka",
+            // "Editovatelná tabulka v detailním náhledu").
+            ReadOnly = Viewer,
+            EditableGrid = Editable,
+            FormView = EditableInDetailPreview,
+            Detailing = EditableInDetailPreview
         }
 
         private string _CustomGridTypeName;

@@ -33,6 +33,7 @@ namespace Torravio.Framework.Application
     {
         OnlyWhenVisible = 0,
         Always = 1,
+        Summary = 2,
     }
 
     /// <summary>

@@ -5,6 +5,9 @@ namespace Torravio.Framework.Application
     /// </summary>
     public enum ImagePositionEnum
     {
-        None,Left,Center, Right
+        None,Left,Center, Right,
+        // Beside the text (flags: the grid combines them).
+        LeftToText = 4,
+        RightFromText = 8
     }
 }

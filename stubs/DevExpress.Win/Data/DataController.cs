@@ -13,7 +13,8 @@ namespace DevExpress.Data
 
         internal ColumnView View { get; }
 
-        public object DataSource => View.GridControl?.DataSource;
+        /// <summary>The list the view shows.</summary>
+        public System.Collections.IList DataSource => View.List;
 
         public int ListSourceRowCount => View.List?.Count ?? 0;
 

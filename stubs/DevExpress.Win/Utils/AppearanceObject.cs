@@ -56,6 +56,12 @@ namespace DevExpress.Utils
 
         public TextOptions TextOptions { get; } = new TextOptions();
 
+        /// <summary>The back colour in use: the one set, else the window's.</summary>
+        public Color GetBackColor() => BackColor.IsEmpty ? SystemColors.Window : BackColor;
+
+        /// <summary>The font in use: the one set, else the default.</summary>
+        public Font GetFont() => Font ?? DefaultFont;
+
         public Color BackColor
         {
             get => backColor;

@@ -210,7 +210,7 @@ namespace DevExpress.XtraEditors
                 {
                     Text = b.DisplayCaption, Enabled = b.Enabled && !Properties.ReadOnly, Margin = Padding.Empty,
                     Width = b.Width > 0 ? b.Width : 22, Height = 20, FlatStyle = FlatStyle.Flat, TabStop = false,
-                    Image = b.ImageOptions?.Image
+                    Image = b.ImageOptions?.Image, Tag = b
                 };
                 button.Click += (s, e) => PerformClick(b);
                 buttonPanel.Controls.Add(button);
@@ -234,6 +234,9 @@ namespace DevExpress.XtraEditors
 
     public class MemoEdit : TextEdit
     {
+        /// <summary>Where the memo shows its text.</summary>
+        public ViewInfo.BaseEditViewInfo GetViewInfo() => new ViewInfo.MemoEditViewInfo(this, InnerControl);
+
         public MemoEdit()
         {
             Size = new System.Drawing.Size(100, 96);

@@ -9,8 +9,41 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : XtraEditors.Container.EditorContainer
+    public class GridControl : XtraEditors.Container.EditorContainer, Utils.ISearchControlClient
     {
+        private Utils.ISearchControl searchControl;
+
+        /// <summary>The search box whose text filters the main view.</summary>
+        public void SetSearchControl(Utils.ISearchControl searchControl) => this.searchControl = searchControl;
+
+        public bool IsAttachedToSearchControl => searchControl != null;
+
+        /// <summary>Turns the typed text into the find text of the main view.</summary>
+        public Utils.SearchControlProviderBase CreateSearchProvider() => new FindTextProvider();
+
+        /// <summary>Filters the main view by the searched text.</summary>
+        public void ApplyFindFilter(Utils.SearchInfoBase searchInfo) => (MainView as ColumnView)?.ApplyFindFilter(searchInfo?.SearchText);
+
+        private sealed class FindTextProvider : Utils.SearchControlProviderBase
+        {
+            protected override Utils.SearchInfoBase GetCriteriaInfoCore(Utils.SearchControlQueryParamsEventArgs args) => new FindText(args.SearchText);
+        }
+
+        private sealed class FindText : Utils.SearchInfoBase
+        {
+            private readonly string text;
+
+            public FindText(string text) => this.text = text;
+
+            public override string SearchText => text;
+        }
+
+        /// <summary>Makes the main view show the data now.</summary>
+        protected void ForceViewInitialize() => ForceInitialize();
+
+        /// <summary>The menu manager the grid's menus use.</summary>
+        public Utils.Menu.IDXMenuManager MenuManager { get; set; }
+
         public const int InvalidRowHandle = -2147483648;
         public const int NewItemRowHandle = -2147483647;
         public const int AutoFilterRowHandle = -2147483646;

@@ -11,6 +11,8 @@ namespace DevExpress.XtraGrid
         public string DisplayFormat { get; set; }
         public object Tag { get; set; }
         public string ShowInColumn { get; set; }
+        /// <summary>Formats the summary's value (with DisplayFormat), if set.</summary>
+        public System.IFormatProvider Format { get; set; }
         public bool ContainsSummary(string fieldName) => FieldName == fieldName;
     }
 
@@ -37,6 +39,14 @@ namespace DevExpress.XtraGrid
         {
             var s = new GridColumnSummaryItem(type, fieldName, format);
             Add(s);
+            return s;
+        }
+
+        /// <summary>A summary whose value the provider formats.</summary>
+        public GridColumnSummaryItem Add(Data.SummaryItemType type, string fieldName, string format, System.IFormatProvider formatProvider)
+        {
+            GridColumnSummaryItem s = Add(type, fieldName, format);
+            s.Format = formatProvider;
             return s;
         }
     }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using DevExpress.Data.Async.Helpers;
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.Xpo;
 

@@ -32,11 +32,41 @@ namespace DevExpress.Utils.Drawing
     public class ObjectInfoArgs
     {
         public Rectangle Bounds { get; set; }
+
+        /// <summary>The parts drawn inside the object (an image, a sort glyph...).</summary>
+        public System.Collections.Generic.List<DrawElementInfo> InnerElements { get; } = new System.Collections.Generic.List<DrawElementInfo>();
+    }
+
+    /// <summary>A part drawn inside an object; a hidden one takes no room.</summary>
+    public class DrawElementInfo
+    {
+        public bool Visible { get; set; } = true;
+        public Rectangle Bounds { get; set; }
     }
 
     public class ObjectPainter
     {
         public void DrawObject(ObjectInfoArgs e) { }
+
+        /// <summary>Lays the object's visible inner parts out again within its bounds, side by side from the right.</summary>
+        public void CalcObjectBounds(ObjectInfoArgs e)
+        {
+            int right = e.Bounds.Right;
+            foreach (DrawElementInfo element in e.InnerElements)
+            {
+                if (!element.Visible)
+                {
+                    element.Bounds = Rectangle.Empty;
+                    continue;
+                }
+                int width = element.Bounds.Width;
+                right -= width;
+                element.Bounds = new Rectangle(right, e.Bounds.Y, width, e.Bounds.Height);
+            }
+        }
+
+        /// <summary>The object's bounds for a client area: the same rectangle (the stand-in draws no borders).</summary>
+        public Rectangle CalcBoundsByClientRectangle(ObjectInfoArgs e) => e.Bounds;
     }
 
     public class GraphicsInfo

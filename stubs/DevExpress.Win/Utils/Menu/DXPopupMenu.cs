@@ -2,6 +2,7 @@
 // WinForms ContextMenuStrip whose clicks run the items' Click handlers.
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -34,6 +35,8 @@ namespace DevExpress.Utils.Menu
         public string Caption { get; set; }
         public Image Image { get; set; }
         public Svg.SvgImage SvgImage { get; set; }
+        /// <summary>The tooltip of the item; its text items show as the menu item's tooltip.</summary>
+        public SuperToolTip SuperTip { get; set; }
         public ImageOptions ImageOptions { get; } = new ImageOptions();
         public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
@@ -48,6 +51,8 @@ namespace DevExpress.Utils.Menu
         internal virtual ToolStripItem ToToolStrip()
         {
             var item = new ToolStripMenuItem(Caption, Image ?? ImageOptions.Image) { Enabled = Enabled, Visible = Visible, Tag = this };
+            if (SuperTip != null)
+                item.ToolTipText = string.Join(System.Environment.NewLine, SuperTip.Items.Select(i => i?.ToString()).Where(t => !string.IsNullOrEmpty(t)));
             item.Click += (s, e) => GenerateClickEvent();
             return item;
         }
@@ -85,9 +90,13 @@ namespace DevExpress.Utils.Menu
 
         public DXMenuItemCollection Items { get; } = new DXMenuItemCollection();
 
+        /// <summary>Raised when the sub-menu is about to open.</summary>
+        public event EventHandler BeforePopup;
+
         internal override ToolStripItem ToToolStrip()
         {
             var item = (ToolStripMenuItem)base.ToToolStrip();
+            item.DropDownOpening += (s, e) => BeforePopup?.Invoke(this, EventArgs.Empty);
             foreach (DXMenuItem child in Items)
                 AddTo(item.DropDownItems, child);
             return item;

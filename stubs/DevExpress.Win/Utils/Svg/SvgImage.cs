@@ -53,5 +53,9 @@ namespace DevExpress.Utils.Svg
     /// <summary>The colours an SVG image is drawn in (this stand-in draws no SVG).</summary>
     public interface ISvgPaletteProvider { }
 
-    public class SvgPalette : ISvgPaletteProvider { }
+    public class SvgPalette : ISvgPaletteProvider
+    {
+        /// <summary>The palette's named colours (the stand-in's palettes have none).</summary>
+        public System.Collections.Generic.List<SvgColor> Colors { get; } = new System.Collections.Generic.List<SvgColor>();
+    }
 }

@@ -46,6 +46,9 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemToggleSwitch : RepositoryItemCheckEdit
     {
+        /// <summary>Whether the switch shows its on/off text.</summary>
+        public bool ShowText { get; set; }
+
         public string OnText { get; set; }
         public string OffText { get; set; }
     }
@@ -122,6 +125,9 @@ namespace DevExpress.XtraEditors.Repository
         public string Caption { get; set; }
 
         public bool SingleClick { get; set; }
+
+        /// <summary>Whether a click beside the link text opens the link too.</summary>
+        public bool StartLinkOnClickingEmptySpace { get; set; } = true;
 
         public event OpenLinkEventHandler OpenLink;
 

@@ -60,7 +60,22 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public class GridGroupSummaryItemCollection : System.Collections.Generic.List<GridSummaryItem>
     {
+        /// <summary>A group summary shown in a column's group footer.</summary>
+        public GridGroupSummaryItem Add(Data.SummaryItemType type, string fieldName, Columns.GridColumn showInColumn, string displayFormat)
+        {
+            var item = new GridGroupSummaryItem { SummaryType = type, FieldName = fieldName, ShowInGroupColumnFooter = showInColumn, DisplayFormat = displayFormat };
+            Add(item);
+            return item;
+        }
+
+        public GridGroupSummaryItem Add(Data.SummaryItemType type, string fieldName, Columns.GridColumn showInColumn, string displayFormat, System.IFormatProvider formatProvider)
+        {
+            GridGroupSummaryItem item = Add(type, fieldName, showInColumn, displayFormat);
+            item.Format = formatProvider;
+            return item;
+        }
     }
+
 }
 
 namespace DevExpress.XtraGrid.Views.Grid
