@@ -11,6 +11,16 @@ namespace Torravio.Framework;
 /// </summary>
 public class AXDatalayer : ThreadSafeDataLayer
 {
+    /// <summary>
+    /// The filters with every node of type TFrom replaced by what change makes of it (inner nodes first).
+    /// </summary>
+    public static IEnumerable<DevExpress.Data.Filtering.CriteriaOperator> ChangeFilter<TFrom, TTo>(Func<TFrom, TTo> change, params DevExpress.Data.Filtering.CriteriaOperator[] filters)
+        where TFrom : DevExpress.Data.Filtering.CriteriaOperator
+        where TTo : DevExpress.Data.Filtering.CriteriaOperator
+    {
+        return filters.Select(f => f.Rewrite(node => node is TFrom from ? change(from) : node)).ToList();
+    }
+
     public AXDatalayer(XPDictionary dictionary, IDataStore provider) : base(dictionary, provider)
     {
     }

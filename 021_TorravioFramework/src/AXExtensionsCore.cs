@@ -196,6 +196,22 @@ public static class AXExtensionsCore
         return text == null || text.Length <= startIndex ? string.Empty : text.Substring(startIndex);
     }
 
+    /// <summary>Whether the type is one of the types given.</summary>
+    public static bool IsOneofTypes(this Type type, params Type[] types)
+    {
+        return types != null && types.Contains(type);
+    }
+
+    /// <summary>The numbers of a text ("1;2,5;3" or "1 2.5 3") as values of a graph; what is no number is left out.</summary>
+    public static double[] ToGraphValues(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text))
+            return Array.Empty<double>();
+        return text.Split(new[] { ';', ' ', '|', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+            .Select(s => double.TryParse(s.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (double?)d : null)
+            .Where(d => d.HasValue).Select(d => d.Value).ToArray();
+    }
+
     /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags); the default value for an empty text.</summary>
     public static T ToEnum<T>(this string text) where T : struct
     {
@@ -453,6 +469,76 @@ public static class AXExtensionsCore
 
     #region Criteria, rules and rights
 
+    /// <summary>
+    /// The criteria with every node rewritten by change, inner nodes first (the nodes' operands are
+    /// replaced in place); a null criteria stays null.
+    /// </summary>
+    public static CriteriaOperator Rewrite(this CriteriaOperator criteria, Func<CriteriaOperator, CriteriaOperator> change)
+    {
+        switch (criteria)
+        {
+            case null:
+                return null;
+            case GroupOperator g:
+                for (int i = 0; i < g.Operands.Count; i++)
+                    g.Operands[i] = g.Operands[i].Rewrite(change);
+                break;
+            case BinaryOperator b:
+                b.LeftOperand = b.LeftOperand.Rewrite(change);
+                b.RightOperand = b.RightOperand.Rewrite(change);
+                break;
+            case UnaryOperator u:
+                u.Operand = u.Operand.Rewrite(change);
+                break;
+            case InOperator inOp:
+                inOp.LeftOperand = inOp.LeftOperand.Rewrite(change);
+                for (int i = 0; i < inOp.Operands.Count; i++)
+                    inOp.Operands[i] = inOp.Operands[i].Rewrite(change);
+                break;
+            case BetweenOperator between:
+                between.TestExpression = between.TestExpression.Rewrite(change);
+                between.BeginExpression = between.BeginExpression.Rewrite(change);
+                between.EndExpression = between.EndExpression.Rewrite(change);
+                break;
+            case FunctionOperator f:
+                for (int i = 0; i < f.Operands.Count; i++)
+                    f.Operands[i] = f.Operands[i].Rewrite(change);
+                break;
+        }
+        return change(criteria);
+    }
+
+    /// <summary>
+    /// The criteria comparing dates by day only: a comparison of a member with a date ("Datum = 5.3.2024
+    /// 14:30") becomes the same comparison with the whole day (from midnight to the next midnight).
+    /// </summary>
+    public static CriteriaOperator IgnoreTimePart(this CriteriaOperator criteria)
+    {
+        return criteria.Rewrite(node =>
+        {
+            if (!(node is BinaryOperator b) || !(b.RightOperand is OperandValue v) || !(v.Value is DateTime d))
+                return node;
+            DateTime day = d.Date, next = d.Date.AddDays(1);
+            CriteriaOperator left = b.LeftOperand;
+            switch (b.OperatorType)
+            {
+                case BinaryOperatorType.Equal:
+                    return new BinaryOperator(left, new OperandValue(day), BinaryOperatorType.GreaterOrEqual) & new BinaryOperator(left, new OperandValue(next), BinaryOperatorType.Less);
+                case BinaryOperatorType.NotEqual:
+                    return new BinaryOperator(left, new OperandValue(day), BinaryOperatorType.Less) | new BinaryOperator(left, new OperandValue(next), BinaryOperatorType.GreaterOrEqual);
+                case BinaryOperatorType.Less:
+                case BinaryOperatorType.GreaterOrEqual:
+                    return new BinaryOperator(left, new OperandValue(day), b.OperatorType);
+                case BinaryOperatorType.LessOrEqual:
+                    return new BinaryOperator(left, new OperandValue(next), BinaryOperatorType.Less);
+                case BinaryOperatorType.Greater:
+                    return new BinaryOperator(left, new OperandValue(next), BinaryOperatorType.GreaterOrEqual);
+                default:
+                    return node;
+            }
+        });
+    }
+
     /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
     public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
     {
@@ -474,7 +560,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>A search of the text in the full-text member (null for an empty text).</summary>
-    public static CriteriaOperator GetFulltextCriteria(string text, string fulltextMember)
+    public static CriteriaOperator GetFulltextCriteria(this string text, string fulltextMember)
     {
         if (string.IsNullOrWhiteSpace(text)) return null;
         return new FunctionOperator(FunctionOperatorType.Contains, new OperandProperty(fulltextMember), new OperandValue(text.Trim()));

@@ -299,6 +299,14 @@ public class AXView : IListServer, IList, ITypedList, IDisposable
 
     public int LoadGeneration => Volatile.Read(ref _loadGeneration);
 
+    /// <summary>
+    /// Applies an order of the loaded rows that waited for the load to finish. This view orders its rows
+    /// as it loads them (by sortInfo), so no order is left waiting and there is nothing to apply.
+    /// </summary>
+    public void PerformDeferredLocalOrder()
+    {
+    }
+
     public void ProcessCollection()
     {
         if (FakeProcess || IsDisposed || !nacistDataZeServeru)
@@ -1132,7 +1140,7 @@ public class AXView : IListServer, IList, ITypedList, IDisposable
         throw new NotImplementedException();
     }
 
-    int ICollection.Count => snapshot.Keys.Length;
+    public int Count => snapshot.Keys.Length;
 
     bool ICollection.IsSynchronized => false;
 

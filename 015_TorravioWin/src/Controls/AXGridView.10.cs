@@ -1,6 +1,7 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data;
+using DevExpress.Data.Helpers;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.Utils.Svg;

@@ -257,7 +257,7 @@ namespace Torravio.Win.Controls
 			}
 			// Sparkline cells read a string from the row without throwing and turn it into graph
 			// values. A missing field or a non-string value leaves e.Value unchanged.
-			if (e.IsGetData && aXColumn is AXSparkLineColumn && !string.IsNullOrWhiteSpace(aXColumn.FieldName) && e.Row is IAXDataDescription aXDataObject && aXDataObject.GetValue(aXColumn.FieldName, (string)null, throwOnError: false) is string value)
+			if (e.IsGetData && aXColumn is AXSparkLineColumn && !string.IsNullOrWhiteSpace(aXColumn.FieldName) && e.Row is IAXDataDescription aXDataObject && aXDataObject.GetValue(aXColumn.FieldName, (string)null) is string value)
 			{
 				e.Value = value.ToGraphValues();
 			}

@@ -197,7 +197,7 @@ namespace Torravio.Win.Controls
 					{
 						aXGridColumn.AXColumn.HAlignment = HorzAlignment.Far;
 					}
-					aXGridColumn.AXColumn.EndUpdate(refreshViews: true);
+					aXGridColumn.AXColumn.EndUpdate(true);
 				}
 				if (dXMenuItem.Caption == "Tabulka ke čtení")
 				{

@@ -416,14 +416,14 @@ namespace Torravio.Win.Controls
 					// clears it, so later top-row changes stay ignored.
 					if (base.GridControl.IsHandleCreated)
 					{
-						base.GridControl.BeginInvoke(async delegate
+						base.GridControl.BeginInvoke(new Action(async delegate
 						{
 							// The flag is cleared only after the delayed LayoutChanged has run on
 							// the UI thread.
 							await Task.Delay(100);
 							LayoutChanged();
 							changiglayout = false;
-						});
+						}));
 					}
 				}
 			}

@@ -131,6 +131,9 @@ namespace DevExpress.Xpo.Metadata
 
     public class XPClassInfo : XPTypeInfo
     {
+        /// <summary>The members a path ("Adresa.Obec") runs through from this class; throws for a member not found.</summary>
+        public MemberInfoCollection ParsePath(string path) => MemberInfoCollection.ParsePath(this, path);
+
         private List<XPMemberInfo> ownMembers;
         private XPMemberInfo keyProperty;
         private bool keySearched;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.Data.Async.Helpers;
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.Xpo;
 
@@ -216,7 +217,7 @@ public sealed class AXViewAsync : IListSource, IDisposable
 	/// </summary>
 	public IList GetList()
 	{
-		ObjectDisposedException.ThrowIf(disposed, this);
+		if (disposed) throw new ObjectDisposedException(GetType().FullName);
 		if (asyncList != null)
 			return asyncList;
 		lock (refreshLock)
