@@ -39,4 +39,19 @@ namespace DevExpress.Utils
 
         public void Dispose() => DisposeCore();
     }
+
+    /// <summary>Hands the typed text on as it is, as the find text of the client.</summary>
+    internal sealed class FindTextSearchProvider : SearchControlProviderBase
+    {
+        protected override SearchInfoBase GetCriteriaInfoCore(SearchControlQueryParamsEventArgs args) => new FindText(args.SearchText);
+
+        private sealed class FindText : SearchInfoBase
+        {
+            private readonly string text;
+
+            public FindText(string text) => this.text = text;
+
+            public override string SearchText => text;
+        }
+    }
 }

@@ -201,7 +201,10 @@ namespace DevExpress.XtraBars
 
         public bool ActAsDropDown { get; set; }
 
-        public Control DropDownControl { get; set; }
+        public DevExpress.Utils.Menu.IDXDropDownControl DropDownControl { get; set; }
+
+        /// <summary>Whether the button draws the arrow of its drop-down.</summary>
+        public bool AllowDrawArrow { get; set; }
 
         public bool DropDownEnabled { get; set; } = true;
 
@@ -473,6 +476,21 @@ namespace DevExpress.XtraBars
 
         public bool Visible { get; set; } = true;
 
+        /// <summary>The bar the link is on (null for a link elsewhere).</summary>
+        public Bar Bar { get; internal set; }
+
+        /// <summary>The WinForms item showing the link, once shown.</summary>
+        internal ToolStripItem Shown { get; set; }
+
+        /// <summary>Puts the focus on the link's editor or button.</summary>
+        public void Focus()
+        {
+            if (Shown is ToolStripControlHost host)
+                host.Control.Focus();
+            else
+                Shown?.Select();
+        }
+
         public string Caption { get => Item.Caption; set => Item.Caption = value; }
 
         public BarItemLinkAlignment Alignment { get; set; }
@@ -484,6 +502,8 @@ namespace DevExpress.XtraBars
     public class BarButtonItemLink : BarItemLink
     {
         public BarButtonItemLink(BarItem item, bool beginGroup) : base(item, beginGroup) { }
+
+        public new BarButtonItem Item => (BarButtonItem)base.Item;
     }
 
     public class BarItemLinkCollection : Collection<BarItemLink>
@@ -525,6 +545,8 @@ namespace DevExpress.XtraBars
 
         protected override void InsertItem(int index, BarItemLink item)
         {
+            if (Owner is Bar bar)
+                item.Bar = bar;
             base.InsertItem(index, item);
             item.Item.Links.AddLink(item);
             Changed?.Invoke(this, EventArgs.Empty);

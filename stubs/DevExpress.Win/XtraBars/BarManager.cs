@@ -103,6 +103,12 @@ namespace DevExpress.XtraBars
 
         public void ShowPopupMenu(DXPopupMenu menu, Control control, Point pos) => menu.ShowPopup(control, pos);
 
+        /// <summary>Whether item images take the skin's colours (the stand-in draws them as they are).</summary>
+        public bool AllowGlyphSkinning { get; set; }
+
+        /// <summary>The links the user has selected (pressed or highlighted).</summary>
+        internal BarSelectionInfo SelectionInfo { get; } = new BarSelectionInfo();
+
         /// <summary>Puts each bar into the dock control on its side.</summary>
         internal void Rebuild()
         {
@@ -127,6 +133,7 @@ namespace DevExpress.XtraBars
                 if (link.BeginGroup && target.Count > 0)
                     target.Add(new ToolStripSeparator());
                 ToolStripItem item = link.Item.CreateToolStripItem(link, inMenu);
+                link.Shown = item;
                 if (link.Item.Alignment == BarItemLinkAlignment.Right || link.Alignment == BarItemLinkAlignment.Right)
                     item.Alignment = ToolStripItemAlignment.Right;
                 target.Add(item);
@@ -201,12 +208,40 @@ namespace DevExpress.XtraBars
         public Bar()
         {
             ItemLinks = new BarItemLinkCollection(this);
-            ItemLinks.Changed += (s, e) => Manager?.Rebuild();
+            ItemLinks.Changed += (s, e) => { if (!Updating) Manager?.Rebuild(); };
         }
 
         public Bar(BarManager manager) : this() => manager?.Bars.Add(this);
 
         public Bar(BarManager manager, string name) : this(manager) => BarName = name;
+
+        private int updateCount;
+
+        /// <summary>Holds the bar's rebuilding until EndUpdate.</summary>
+        public void BeginUpdate() => updateCount++;
+
+        public void EndUpdate()
+        {
+            if (updateCount > 0 && --updateCount == 0)
+                Manager?.Rebuild();
+        }
+
+        internal bool Updating => updateCount > 0;
+
+        public void ClearLinks() { ItemLinks.Clear(); LinksPersistInfo.Clear(); }
+
+        /// <summary>Puts a link to the item before the given link (at the end when that link isn't on the bar).</summary>
+        public BarItemLink InsertItem(BarItemLink before, BarItem item)
+        {
+            int index = before == null ? -1 : ItemLinks.IndexOf(before);
+            return index < 0 ? ItemLinks.Add(item) : ItemLinks.Insert(index, item);
+        }
+
+        public void Dispose()
+        {
+            ClearLinks();
+            Manager?.Bars.Remove(this);
+        }
 
         public BarManager Manager { get; internal set; }
 
@@ -293,7 +328,7 @@ namespace DevExpress.XtraBars
         {
             if (!bar.Visible)
                 return;
-            ToolStrip strip = bar.IsMainMenu ? new MenuStrip() : bar.Manager?.StatusBar == bar ? new StatusStrip() : new ToolStrip();
+            ToolStrip strip = bar.IsMainMenu ? new MenuStrip() : bar.Manager?.StatusBar == bar ? new StatusStrip() : new Controls.CustomBarControl(bar);
             strip.Dock = DockStyle == BarDockStyle.Left || DockStyle == BarDockStyle.Right ? System.Windows.Forms.DockStyle.Fill : System.Windows.Forms.DockStyle.Top;
             strip.GripStyle = ToolStripGripStyle.Hidden;
             strip.Text = bar.Text;
@@ -317,6 +352,23 @@ namespace DevExpress.XtraBars
         public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel(null);
 
         public BarManagerProperties PropertiesBar { get; } = new BarManagerProperties();
+
+        public BarAppearances AppearancesBar { get; } = new BarAppearances();
+    }
+
+    /// <summary>The look of bars: the dock area, the bars' items and their font.</summary>
+    public class BarAppearances
+    {
+        public Utils.AppearanceObject Dock { get; } = new Utils.AppearanceObject();
+
+        public BarStateAppearances BarAppearance { get; } = new BarStateAppearances();
+
+        public System.Drawing.Font ItemsFont { get; set; }
+    }
+
+    public class BarStateAppearances
+    {
+        public Utils.AppearanceObject Normal { get; } = new Utils.AppearanceObject();
     }
 
     public class BarManagerProperties
@@ -398,6 +450,29 @@ namespace DevExpress.XtraBars
     {
         private ToolStripDropDown dropDown;
 
+        public PopupControlContainer() { }
+
+        public PopupControlContainer(IContainer container) => container?.Add(this);
+
+        public new XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get => base.BorderStyle == System.Windows.Forms.BorderStyle.None ? XtraEditors.Controls.BorderStyles.NoBorder : XtraEditors.Controls.BorderStyles.Default;
+            set => base.BorderStyle = value == XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+        }
+
+        /// <summary>The bar item link that opened the popup (null when opened otherwise).</summary>
+        public object Activator { get; set; }
+
+        /// <summary>The open popup (null while closed).</summary>
+        public IPopup IPopup => dropDown == null ? null : new OpenPopup(dropDown);
+
+        private sealed class OpenPopup : IPopup
+        {
+            public OpenPopup(Control form) => PopupForm = form;
+
+            public Control PopupForm { get; }
+        }
+
         public BarManager Manager { get; set; }
 
         public Ribbon.RibbonControl Ribbon { get; set; }
@@ -431,6 +506,36 @@ namespace DevExpress.XtraBars
 
 namespace DevExpress.XtraBars
 {
+    /// <summary>The bar links the user has selected; the stand-in's bars keep no selection, so Clear has none to drop.</summary>
+    public class BarSelectionInfo
+    {
+        public void Clear() { }
+    }
+
+    /// <summary>An open popup: the window it shows in.</summary>
+    public interface IPopup
+    {
+        Control PopupForm { get; }
+    }
+
     [Flags]
     public enum BarCanDockStyle { None = 0, Floating = 1, Left = 2, Top = 4, Right = 8, Bottom = 16, Standalone = 32, All = 63 }
+}
+
+namespace DevExpress.XtraBars.Controls
+{
+    /// <summary>The strip showing a bar's links.</summary>
+    public class CustomBarControl : ToolStrip
+    {
+        public CustomBarControl(Bar bar) => Bar = bar;
+
+        public Bar Bar { get; }
+
+        /// <summary>The link shown at a screen point, or null.</summary>
+        public BarItemLink GetLinkByPoint(Point screenPoint)
+        {
+            ToolStripItem item = GetItemAt(PointToClient(screenPoint));
+            return item == null ? null : Bar.ItemLinks.FirstOrDefault(l => l.Shown == item);
+        }
+    }
 }

@@ -59,6 +59,7 @@ namespace DevExpress.XtraEditors
                 inner = value;
                 inner.Dock = DockStyle.Fill;
                 inner.KeyDown += (s, e) => OnKeyDown(e);
+                inner.PreviewKeyDown += (s, e) => { if (Properties.RaiseQueryProcessKey(this, e.KeyData)) e.IsInputKey = true; };
                 inner.KeyUp += (s, e) => OnKeyUp(e);
                 inner.KeyPress += (s, e) => OnKeyPress(e);
                 inner.MouseDown += (s, e) => OnMouseDown(e);

@@ -153,6 +153,17 @@ namespace DevExpress.XtraEditors
 
         private ImageLocation imageLocation;
 
+        /// <summary>Light draws the button flat, without its border until the mouse is over it.</summary>
+        public DevExpress.XtraEditors.Controls.PaintStyles PaintStyle
+        {
+            get => FlatStyle == FlatStyle.Flat ? DevExpress.XtraEditors.Controls.PaintStyles.Light : DevExpress.XtraEditors.Controls.PaintStyles.Default;
+            set
+            {
+                FlatStyle = value == DevExpress.XtraEditors.Controls.PaintStyles.Light ? FlatStyle.Flat : FlatStyle.Standard;
+                FlatAppearance.BorderSize = value == DevExpress.XtraEditors.Controls.PaintStyles.Light ? 0 : 1;
+            }
+        }
+
         /// <summary>Where the image stands beside the text.</summary>
         public ImageLocation ImageLocation
         {
@@ -190,12 +201,8 @@ namespace DevExpress.XtraEditors
 
         public BorderStyles ButtonStyle { get; set; }
 
-        public PaintStyles PaintStyle { get; set; }
-
         public DefaultBoolean ShowFocusRectangle { get; set; }
     }
-
-    public enum PaintStyles { Default, Light }
 
     public class SimpleButtonImageOptions : ImageOptions
     {

@@ -28,10 +28,25 @@ namespace DevExpress.XtraEditors
         protected override void OnEditValueChanged()
         {
             base.OnEditValueChanged();
-            if (client == null)
+            if (Properties.AllowAutoApply)
+                ApplySearch();
+        }
+
+        protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.KeyCode == System.Windows.Forms.Keys.Enter && !Properties.AllowAutoApply)
+                ApplySearch();
+        }
+
+        /// <summary>Filters the client (the editor's own, else its settings') by the text.</summary>
+        private void ApplySearch()
+        {
+            ISearchControlClient target = client ?? Properties.Client;
+            if (target == null)
                 return;
-            using (SearchControlProviderBase provider = client.CreateSearchProvider())
-                client.ApplyFindFilter(provider?.GetCriteriaInfo(new SearchControlQueryParamsEventArgs(Convert.ToString(EditValue))));
+            using (SearchControlProviderBase provider = target.CreateSearchProvider())
+                target.ApplyFindFilter(provider?.GetCriteriaInfo(new SearchControlQueryParamsEventArgs(Convert.ToString(EditValue))));
         }
     }
 }
@@ -45,5 +60,23 @@ namespace DevExpress.XtraEditors.Repository
         public bool ShowSearchByButton { get; set; }
         public ShowDefaultButtonsMode ShowDefaultButtonsMode { get; set; }
         public int FindDelay { get; set; } = 1000;
+
+        /// <summary>The control the editors of these settings search in.</summary>
+        public ISearchControlClient Client { get; set; }
+
+        /// <summary>Whether the search runs as the text changes (else on Enter).</summary>
+        public bool AllowAutoApply { get; set; } = true;
+    }
+
+    /// <summary>The button that clears a search editor.</summary>
+    public class ClearButton : Controls.EditorButton
+    {
+        public ClearButton() : base(Controls.ButtonPredefines.Clear) { }
+    }
+
+    /// <summary>The button that runs a search editor's search.</summary>
+    public class SearchButton : Controls.EditorButton
+    {
+        public SearchButton() : base(Controls.ButtonPredefines.Search) { }
     }
 }

@@ -110,7 +110,8 @@ namespace DevExpress.Utils
     /// <summary>An item of a super tooltip showing an image or text.</summary>
     public class ToolTipItem
     {
-        public Image Image { get; set; }
+        public Image Image { get => ImageOptions.Image; set => ImageOptions.Image = value; }
+        public ImageOptions ImageOptions { get; } = new ImageOptions();
         public string Text { get; set; }
 
         public override string ToString() => Text ?? "";
@@ -211,4 +212,46 @@ namespace DevExpress.Utils.Serializing
             root.Save(stream);
         }
     }
+}
+
+namespace DevExpress.Utils.Layout
+{
+    public enum StackPanelLayoutDirection { LeftToRight, RightToLeft, TopDown, BottomUp }
+
+    /// <summary>A panel placing its controls one after another in its direction.</summary>
+    public class StackPanel : FlowLayoutPanel
+    {
+        private StackPanelLayoutDirection direction;
+
+        public StackPanel()
+        {
+            WrapContents = false;
+        }
+
+        /// <summary>The size the panel needs for its controls.</summary>
+        public System.Drawing.Size CalcBestSize() => PreferredSize;
+
+        public new XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get => base.BorderStyle == System.Windows.Forms.BorderStyle.None ? XtraEditors.Controls.BorderStyles.NoBorder : XtraEditors.Controls.BorderStyles.Simple;
+            set => base.BorderStyle = value == XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+        }
+
+        public StackPanelLayoutDirection LayoutDirection
+        {
+            get => direction;
+            set
+            {
+                direction = value;
+                FlowDirection = value == StackPanelLayoutDirection.TopDown ? FlowDirection.TopDown
+                    : value == StackPanelLayoutDirection.BottomUp ? FlowDirection.BottomUp
+                    : value == StackPanelLayoutDirection.RightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+            }
+        }
+    }
+}
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum PaintStyles { Default, Light }
 }

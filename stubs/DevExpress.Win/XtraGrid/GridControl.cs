@@ -19,24 +19,10 @@ namespace DevExpress.XtraGrid
         public bool IsAttachedToSearchControl => searchControl != null;
 
         /// <summary>Turns the typed text into the find text of the main view.</summary>
-        public Utils.SearchControlProviderBase CreateSearchProvider() => new FindTextProvider();
+        public Utils.SearchControlProviderBase CreateSearchProvider() => new Utils.FindTextSearchProvider();
 
         /// <summary>Filters the main view by the searched text.</summary>
         public void ApplyFindFilter(Utils.SearchInfoBase searchInfo) => (MainView as ColumnView)?.ApplyFindFilter(searchInfo?.SearchText);
-
-        private sealed class FindTextProvider : Utils.SearchControlProviderBase
-        {
-            protected override Utils.SearchInfoBase GetCriteriaInfoCore(Utils.SearchControlQueryParamsEventArgs args) => new FindText(args.SearchText);
-        }
-
-        private sealed class FindText : Utils.SearchInfoBase
-        {
-            private readonly string text;
-
-            public FindText(string text) => this.text = text;
-
-            public override string SearchText => text;
-        }
 
         /// <summary>Makes the main view show the data now.</summary>
         protected void ForceViewInitialize() => ForceInitialize();

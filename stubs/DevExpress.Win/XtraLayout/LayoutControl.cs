@@ -582,6 +582,7 @@ namespace DevExpress.XtraLayout
     public class OptionsFocus
     {
         public bool AllowFocusTabbedGroups { get; set; } = true;
+        public bool AllowFocusControlOnLabelClick { get; set; } = true;
         public bool AllowFocusControlOnActivatedTabPage { get; set; }
         public bool EnableAutoTabOrder { get; set; } = true;
         public bool AllowFocusReadonlyEditors { get; set; } = true;

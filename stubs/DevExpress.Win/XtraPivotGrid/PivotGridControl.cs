@@ -14,6 +14,9 @@ namespace DevExpress.XtraPivotGrid
 {
     public class PivotGridControl : UserControl
     {
+        /// <summary>The menu manager the pivot grid's menus use.</summary>
+        public DevExpress.Utils.Menu.IDXMenuManager MenuManager { get; set; }
+
         private readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AutoGenerateColumns = false };
         private object dataSource;
         private int updateCount;

@@ -12,7 +12,7 @@ using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList
 {
-    public class TreeList : TreeView
+    public class TreeList : TreeView, DevExpress.Utils.ISearchControlClient
     {
         private object dataSource;
         private TreeListNode focusedNode;
@@ -134,6 +134,17 @@ namespace DevExpress.XtraTreeList
         }
 
         public void ForceInitialize() { }
+
+        private DevExpress.Utils.ISearchControl searchControl;
+
+        /// <summary>The search box whose text finds nodes of the tree.</summary>
+        public void SetSearchControl(DevExpress.Utils.ISearchControl searchControl) => this.searchControl = searchControl;
+
+        public bool IsAttachedToSearchControl => searchControl != null;
+
+        public DevExpress.Utils.SearchControlProviderBase CreateSearchProvider() => new DevExpress.Utils.FindTextSearchProvider();
+
+        public void ApplyFindFilter(DevExpress.Utils.SearchInfoBase searchInfo) => ApplyFindFilter(searchInfo?.SearchText);
 
         /// <summary>The data row behind a node by its id.</summary>
         public object GetRow(int nodeId) => FindNodeByID(nodeId)?.DataRow;

@@ -42,6 +42,7 @@ namespace DevExpress.Utils.Animation
         public Control Control { get; set; }
         public BaseTransition TransitionType { get; set; }
         public WaitingIndicatorProperties WaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();
+        public DefaultBoolean ShowWaitingIndicator { get; set; }
         public WaitingIndicatorProperties BarWaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();
         public WaitingIndicatorProperties LineWaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();
         public WaitingIndicatorProperties RingWaitingIndicatorProperties { get; } = new WaitingIndicatorProperties();

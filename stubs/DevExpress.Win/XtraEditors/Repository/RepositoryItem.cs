@@ -125,6 +125,16 @@ namespace DevExpress.XtraEditors.Repository
         /// <summary>Raised on a click into the editor.</summary>
         public event EventHandler Click;
 
+        /// <summary>Asks whether the editor keeps a key (IsNeededKey) rather than the form taking it.</summary>
+        public event QueryProcessKeyEventHandler QueryProcessKey;
+
+        internal bool RaiseQueryProcessKey(BaseEdit editor, System.Windows.Forms.Keys keyData)
+        {
+            var e = new QueryProcessKeyEventArgs(keyData);
+            QueryProcessKey?.Invoke(editor, e);
+            return e.IsNeededKey;
+        }
+
         internal void RaiseClick(BaseEdit editor) => Click?.Invoke(editor, EventArgs.Empty);
 
         public event System.Windows.Forms.KeyEventHandler KeyDown;
