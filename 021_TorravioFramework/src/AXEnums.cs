@@ -38,6 +38,7 @@ public enum IAXObjectChangedReasonEnum
     Changed = PropertyChanged,
     State = PropertyChanged,
     Assigned = PropertyChanged,
+    Other = Updated,
     SetPropertySuccesfull = PropertyChanged,
     Initialized = Loaded,
     AfterLoaded = Loaded,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Design;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo;
 using Torravio.Framework;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Torravio.Framework;
 using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Design;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo;

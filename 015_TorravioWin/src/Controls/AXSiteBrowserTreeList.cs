@@ -92,7 +92,7 @@ namespace Torravio.Win.Controls
                 // not walked. If nothing matches, Children stays null.
                 foreach (PropertyInfo pi in node.GetType().GetProperties())
                 {
-                    var tmpAttr = pi.GetCustomAttribute<AXSerializableAttribute>();
+                    var tmpAttr = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<AXSerializableAttribute>(pi);
                     if (typeof(IAXSerializable).IsAssignableFrom(pi.PropertyType) && !typeof(Framework.AXForm).IsAssignableFrom(pi.PropertyType))
                     {
                         object tmp = pi.GetValue(node, null);

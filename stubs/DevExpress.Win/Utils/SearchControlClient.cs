@@ -27,6 +27,8 @@ namespace DevExpress.Utils
     {
         public SearchControlQueryParamsEventArgs(string searchText) => SearchText = searchText;
         public string SearchText { get; }
+        /// <summary>How the text is matched (Contains unless set).</summary>
+        public DevExpress.Data.Filtering.FilterCondition FilterCondition { get; set; } = DevExpress.Data.Filtering.FilterCondition.Contains;
     }
 
     public abstract class SearchControlProviderBase : IDisposable

@@ -193,6 +193,8 @@ namespace DevExpress.XtraBars
 
         public BarButtonItem(BarManager manager, string caption, int imageIndex) : this(manager, caption) => ImageIndex = imageIndex;
 
+        public BarButtonItem(BarManager manager, string caption, int imageIndex, BarShortcut shortcut) : this(manager, caption, imageIndex) => ItemShortcut = shortcut;
+
         public BarButtonStyle ButtonStyle { get; set; }
 
         public int GroupIndex { get; set; }

@@ -16,6 +16,30 @@ namespace DevExpress.XtraEditors.Repository
     /// <summary>The settings of a rich text editor.</summary>
     public class RepositoryItemRichTextEdit : RepositoryItem
     {
+        public int MaxHeight { get; set; }
+
+        public DevExpress.XtraRichEdit.DocumentFormat DocumentFormat { get; set; }
+
+        public RichEditScrollbarOptions OptionsVerticalScrollbar { get; } = new RichEditScrollbarOptions();
+
+        public RichEditImportOptions OptionsImport { get; } = new RichEditImportOptions();
+    }
+
+    public class RichEditScrollbarOptions
+    {
+        public DevExpress.XtraRichEdit.RichEditScrollbarVisibility Visibility { get; set; }
+    }
+
+    public class RichEditImportOptions
+    {
+        public HtmlImportOptions Html { get; } = new HtmlImportOptions();
+    }
+
+    public class HtmlImportOptions
+    {
+        public bool AutoDetectEncoding { get; set; } = true;
+
+        public System.Text.Encoding Encoding { get; set; }
     }
 
     /// <summary>The settings of a sparkline cell; View is the kind of chart.</summary>
@@ -254,4 +278,38 @@ namespace DevExpress.Utils.Layout
 namespace DevExpress.XtraEditors.Controls
 {
     public enum PaintStyles { Default, Light }
+}
+
+namespace DevExpress.XtraRichEdit
+{
+    public enum RichEditScrollbarVisibility { Auto, Visible, Hidden }
+}
+
+namespace DevExpress.Utils.Paint
+{
+    /// <summary>Draws text and shapes for custom-drawn cells: plain GDI+ here, with nothing of its own to free.</summary>
+    public class XPaint : IDisposable
+    {
+        public void Dispose() { }
+    }
+}
+
+namespace DevExpress.XtraEditors
+{
+    /// <summary>A scroll bar of an editor or list; its UI mode sets how wide and how shown it is.</summary>
+    public class ScrollBarBase : Control
+    {
+        public ScrollUIMode UIMode { get; set; }
+
+        /// <summary>Puts the scroll bar (if any) into the mode.</summary>
+        public static void ApplyUIMode(ScrollBarBase scrollBar, ScrollUIMode mode)
+        {
+            if (scrollBar != null)
+                scrollBar.UIMode = mode;
+        }
+    }
+
+    public class VScrollBarBase : ScrollBarBase { }
+
+    public class HScrollBarBase : ScrollBarBase { }
 }

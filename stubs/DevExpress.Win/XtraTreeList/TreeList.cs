@@ -144,7 +144,76 @@ namespace DevExpress.XtraTreeList
 
         public DevExpress.Utils.SearchControlProviderBase CreateSearchProvider() => new DevExpress.Utils.FindTextSearchProvider();
 
-        public void ApplyFindFilter(DevExpress.Utils.SearchInfoBase searchInfo) => ApplyFindFilter(searchInfo?.SearchText);
+        void DevExpress.Utils.ISearchControlClient.ApplyFindFilter(DevExpress.Utils.SearchInfoBase searchInfo) => ApplyFindFilter(searchInfo?.SearchText);
+
+        /// <summary>Whether the control is being designed (not run).</summary>
+        public bool IsDesignMode => DesignMode;
+
+        private List<TreeListNode> VisibleNodes()
+        {
+            var list = new List<TreeListNode>();
+            void Walk(IEnumerable nodes)
+            {
+                foreach (TreeListNode n in nodes)
+                {
+                    list.Add(n);
+                    if (n.Expanded)
+                        Walk(n.Nodes);
+                }
+            }
+            Walk(Nodes);
+            return list;
+        }
+
+        /// <summary>The node's place among the nodes shown (expanded parents' children included), or -1.</summary>
+        public int GetVisibleIndexByNode(TreeListNode node) => node == null ? -1 : VisibleNodes().IndexOf(node);
+
+        public TreeListNode GetNodeByVisibleIndex(int index)
+        {
+            List<TreeListNode> nodes = VisibleNodes();
+            return index >= 0 && index < nodes.Count ? nodes[index] : null;
+        }
+
+        /// <summary>The node's index among its parent's nodes.</summary>
+        public int GetNodeIndex(TreeListNode node) => node == null ? -1 : (node.ParentNode?.Nodes ?? Nodes).IndexOf(node);
+
+        public void MoveFirst() => FocusedNode = GetNodeByVisibleIndex(0);
+
+        public void MoveLast()
+        {
+            List<TreeListNode> nodes = VisibleNodes();
+            if (nodes.Count > 0) FocusedNode = nodes[nodes.Count - 1];
+        }
+
+        public void MoveNext()
+        {
+            TreeListNode next = GetNodeByVisibleIndex(GetVisibleIndexByNode(FocusedNode) + 1);
+            if (next != null) FocusedNode = next;
+        }
+
+        public void MovePrev()
+        {
+            TreeListNode prev = GetNodeByVisibleIndex(GetVisibleIndexByNode(FocusedNode) - 1);
+            if (prev != null) FocusedNode = prev;
+        }
+
+        /// <summary>The width the column needs for its caption and the texts of the nodes shown.</summary>
+        public int CalcColumnBestWidth(Columns.TreeListColumn column)
+        {
+            int width = TextRenderer.MeasureText(column?.Caption ?? "", Font).Width;
+            foreach (TreeListNode node in VisibleNodes())
+                width = Math.Max(width, TextRenderer.MeasureText(Convert.ToString(node.GetValue(column)) ?? "", Font).Width);
+            return width + 10;
+        }
+
+        /// <summary>The filter of the nodes; the stand-in tree keeps it for the code that reads it.</summary>
+        public DevExpress.Data.Filtering.CriteriaOperator ActiveFilterCriteria { get; set; }
+
+        /// <summary>Shows the find panel (the stand-in finds through ApplyFindFilter).</summary>
+        public void ShowFindPanel() { }
+
+        /// <summary>The field shown as each node's preview.</summary>
+        public string PreviewFieldName { get; set; }
 
         /// <summary>The data row behind a node by its id.</summary>
         public object GetRow(int nodeId) => FindNodeByID(nodeId)?.DataRow;

@@ -44,7 +44,7 @@ namespace DevExpress.XtraTreeList
     {
         public VirtualTreeGetChildNodesInfo(object node) { Node = node; }
         public object Node { get; }
-        public IEnumerable Children { get; set; }
+        public IList Children { get; set; }
     }
 
     public delegate void VirtualTreeGetCellValueEventHandler(object sender, VirtualTreeGetCellValueInfo e);
@@ -196,5 +196,13 @@ namespace DevExpress.XtraTreeList
         public FocusedColumnChangedEventArgs(TreeListColumn oldColumn, TreeListColumn column) { OldColumn = oldColumn; Column = column; }
         public TreeListColumn OldColumn { get; }
         public TreeListColumn Column { get; }
+    }
+
+    /// <summary>An object dropped on the tree.</summary>
+    public class DragObjectDropEventArgs : EventArgs
+    {
+        public DragObjectDropEventArgs(object dragObject) => DragObject = dragObject;
+
+        public object DragObject { get; }
     }
 }

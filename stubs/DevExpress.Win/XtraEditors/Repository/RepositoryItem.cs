@@ -154,11 +154,14 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         /// <summary>The value as text by DisplayFormat; null shows as NullText.</summary>
-        public virtual string GetDisplayText(object editValue)
+        public virtual string GetDisplayText(object editValue) => GetDisplayText(DisplayFormat, editValue);
+
+        /// <summary>The value as text by the format given; null shows as NullText.</summary>
+        public virtual string GetDisplayText(FormatInfo format, object editValue)
         {
             if (editValue == null || editValue is DBNull)
                 return NullText ?? "";
-            return DisplayFormat.GetDisplayText(editValue);
+            return (format ?? DisplayFormat).GetDisplayText(editValue);
         }
 
         /// <summary>Makes an editor of the registered kind that uses a copy of these settings.</summary>

@@ -60,7 +60,7 @@ namespace DevExpress.XtraGauges.Win.Gauges
     public abstract class GaugeBase : IGauge, ISupportInitialize
     {
         public string Name { get; set; }
-        public bool AutoSize { get; set; }
+        public DevExpress.Utils.DefaultBoolean AutoSize { get; set; }
         public Rectangle Bounds { get; set; }
         internal GaugeControl Control { get; set; }
         internal abstract IEnumerable<string> ScaleTexts();

@@ -59,7 +59,7 @@ namespace DevExpress.XtraTreeList.Columns
 
         public FixedStyle Fixed { get; set; }
 
-        public global::DevExpress.Data.ColumnSortOrder SortOrder { get; set; }
+        public System.Windows.Forms.SortOrder SortOrder { get; set; }
 
         public int SortIndex { get; set; } = -1;
 
