@@ -39,6 +39,7 @@ public enum IAXObjectChangedReasonEnum
     State = PropertyChanged,
     Assigned = PropertyChanged,
     Other = Updated,
+    LayoutChanged = Updated,
     SetPropertySuccesfull = PropertyChanged,
     Initialized = Loaded,
     AfterLoaded = Loaded,

@@ -15,6 +15,7 @@ using Torravio.Win.Containers;
 using DevExpress.Data;
 using DevExpress.Data.Linq;
 using DevExpress.PivotGrid.DataBinding;
+using DevExpress.PivotGrid.ServerMode;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors.Controls;
@@ -673,7 +674,7 @@ namespace Torravio.Win.Controls
 				this.OptionsData.DataFieldUnboundExpressionMode = DataFieldUnboundExpressionMode.UseSummaryValues;
 				this.OptionsView.ShowFilterHeaders = PivotControl.ShowFilterPanel;
 				this.OptionsMenu.EnableFormatRulesMenu = true;
-				foreach (var field in this.Fields)
+				foreach (var @field in this.Fields)
 				{
 					if (field is AXPivotGridField)
 					{
@@ -763,9 +764,9 @@ namespace Torravio.Win.Controls
 						this.OptionsBehavior.ApplyBestFitOnFieldDragging = true;
 						this.OptionsFilterPopup.ShowOnlyAvailableItems = false;
 
-						foreach (var field in this.Fields)
+						foreach (var @field in this.Fields)
 						{
-							(field as AXPivotGridField)?.UpdateControl();
+							(@field as AXPivotGridField)?.UpdateControl();
 						}
 
 						// Limits drill-down to one row.
@@ -878,8 +879,7 @@ namespace Torravio.Win.Controls
 
 					expression = expression.Replace(
 						"[" + sourceField.AXColumn.FieldName + "]",
-						"[" + sourceField.ExpressionFieldName + "]",
-						StringComparison.Ordinal);
+						"[" + sourceField.ExpressionFieldName + "]");
 				}
 
 				ExpressionDataBinding dataBinding = expressionField.DataBinding as ExpressionDataBinding;

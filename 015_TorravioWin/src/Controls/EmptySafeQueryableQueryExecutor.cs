@@ -4,6 +4,10 @@ using System.Linq;
 using System.Threading;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
+using DevExpress.PivotGrid.CriteriaVisitors;
+using DevExpress.PivotGrid.DataCalculation;
+using DevExpress.PivotGrid.ServerMode;
+using DevExpress.PivotGrid.ServerMode.Queryable;
 
 namespace Torravio.Win.Controls {
     /// <summary>

@@ -77,7 +77,57 @@ namespace DevExpress.XtraPivotGrid
             if (updateCount > 0 && --updateCount == 0) RefreshData();
         }
 
-        public void BeginRefresh() => BeginUpdate();
+        /// <summary>Raised when the pivot grid starts showing its data anew.</summary>
+        public event EventHandler BeginRefresh;
+
+        /// <summary>Whether BeginUpdate holds the showing of the data.</summary>
+        public bool IsUpdateLocked => updateCount > 0;
+
+        /// <summary>The fields the data source offers (its rows' property names).</summary>
+        public string[] GetFieldList()
+        {
+            IList list = dataSource is IListSource ls ? ls.GetList() : dataSource as IList;
+            PropertyDescriptorCollection props = list is ITypedList typed ? typed.GetItemProperties(null)
+                : list != null && list.Count > 0 ? TypeDescriptor.GetProperties(list[0]) : null;
+            return props?.Cast<PropertyDescriptor>().Select(p => p.Name).ToArray() ?? new string[0];
+        }
+
+        /// <summary>Saves where each field stands (area, index, visibility, width), one field a line.</summary>
+        public void SaveLayoutToStream(System.IO.Stream stream)
+        {
+            var writer = new System.IO.StreamWriter(stream);
+            foreach (PivotGridField f in Fields)
+                writer.WriteLine(string.Join("\t", f.Name, f.FieldName, f.Area, f.AreaIndex, f.Visible, f.Width));
+            writer.Flush();
+        }
+
+        /// <summary>Puts the fields where SaveLayoutToStream saved them (matched by name, else by field name).</summary>
+        public void RestoreLayoutFromStream(System.IO.Stream stream)
+        {
+            var reader = new System.IO.StreamReader(stream);
+            string line;
+            BeginUpdate();
+            try
+            {
+                while ((line = reader.ReadLine()) != null)
+                {
+                    string[] p = line.Split('\t');
+                    if (p.Length < 6)
+                        continue;
+                    PivotGridField f = Fields.FirstOrDefault(x => !string.IsNullOrEmpty(p[0]) && x.Name == p[0]) ?? Fields.FirstOrDefault(x => x.FieldName == p[1]);
+                    if (f == null)
+                        continue;
+                    if (Enum.TryParse(p[2], out PivotArea area)) f.Area = area;
+                    if (int.TryParse(p[3], out int index)) f.AreaIndex = index;
+                    if (bool.TryParse(p[4], out bool visible)) f.Visible = visible;
+                    if (int.TryParse(p[5], out int width)) f.Width = width;
+                }
+            }
+            finally
+            {
+                EndUpdate();
+            }
+        }
 
         public void SetOLAPConnectionStringAsync(string connectionString, Action<PivotGridControl> completed = null)
         {
@@ -95,6 +145,7 @@ namespace DevExpress.XtraPivotGrid
         public void RefreshData()
         {
             if (updateCount > 0) return;
+            BeginRefresh?.Invoke(this, EventArgs.Empty);
             grid.Columns.Clear();
             grid.Rows.Clear();
             var rows = (dataSource is IListSource ls ? ls.GetList() : dataSource as IEnumerable)?.Cast<object>().ToList();
@@ -123,7 +174,19 @@ namespace DevExpress.XtraPivotGrid
             return f;
         }
 
-        public new void AddRange(IEnumerable<PivotGridField> fields) { base.AddRange(fields); owner.RefreshData(); }
+        public new void Add(PivotGridField field)
+        {
+            field.PivotGrid = owner;
+            base.Add(field);
+        }
+
+        public new void AddRange(IEnumerable<PivotGridField> fields)
+        {
+            foreach (PivotGridField f in fields)
+                f.PivotGrid = owner;
+            base.AddRange(fields);
+            owner.RefreshData();
+        }
 
     }
 
@@ -197,9 +260,12 @@ namespace DevExpress.XtraPivotGrid
         public CustomizationFormStyle CustomizationFormStyle { get; set; }
     }
 
+    public enum DataFieldUnboundExpressionMode { Default, UseSummaryValues }
+
     public class PivotGridOptionsData
     {
-        public bool DataFieldUnboundExpressionMode { get; set; }
+        public DataFieldUnboundExpressionMode DataFieldUnboundExpressionMode { get; set; }
+
         public DevExpress.Utils.DefaultBoolean AutoExpandGroups { get; set; }
         public int DrillDownMaxRowCount { get; set; } = -1;
         public bool FilterByVisibleFieldsOnly { get; set; }

@@ -12,7 +12,37 @@ namespace DevExpress.XtraPivotGrid
     public enum PivotFilterType { Excluded, Included }
     public enum PivotGroupInterval { Default, Date, DateDay, DateDayOfWeek, DateDayOfYear, DateWeekOfMonth, DateWeekOfYear, DateMonth, DateQuarter, DateYear, YearAge, MonthAge, WeekAge, DayAge, Alphabetical, Numeric, Hour, Custom, DateMonthYear, DateQuarterYear, DateHour, DateHourMinute, DateHourMinuteSecond, Minute, Second, DateWeekYear }
     public enum PivotTopValueType { Absolute, Percent, Sum }
-    public enum PivotSummaryType { Count, Sum, Min, Max, Average, StdDev, StdDevp, Var, Varp, Custom, CountDistinct, Median, Mode }
+    /// <summary>The value of a cell whose summary could not be computed.</summary>
+    public class PivotErrorValue
+    {
+    }
+
+    [Flags]
+    public enum PivotGridAllowedAreas { None = 0, RowArea = 1, ColumnArea = 2, FilterArea = 4, DataArea = 8, All = 15 }
+
+    public enum ExcelFilterNumericValuesTabFilterType { Default, Range, List }
+
+    public class PivotGridFieldOptionsFilter
+    {
+        public Utils.DefaultBoolean PopupExcelFilterShowBlanks { get; set; }
+        public ExcelFilterNumericValuesTabFilterType PopupExcelFilterNumericValuesTabFilterType { get; set; }
+    }
+
+    public class PivotGridFieldSummaryFilter
+    {
+        public object StartValue { get; set; }
+        public object EndValue { get; set; }
+    }
+
+    /// <summary>The looks of a field's header, values, totals and cells.</summary>
+    public class PivotGridFieldAppearances
+    {
+        public Utils.AppearanceObject Header { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject Value { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject ValueTotal { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject ValueGrandTotal { get; } = new Utils.AppearanceObject();
+        public Utils.AppearanceObject Cell { get; } = new Utils.AppearanceObject();
+    }
     public enum PivotSortOrder { Ascending, Descending }
 
     public class PivotGridFieldBase : Component
@@ -36,7 +66,7 @@ namespace DevExpress.XtraPivotGrid
         public int TopValueCount { get; set; }
         public PivotTopValueType TopValueType { get; set; }
         public bool TopValueShowOthers { get; set; }
-        public PivotSummaryType SummaryType { get; set; }
+        public global::DevExpress.Data.PivotGrid.PivotSummaryType SummaryType { get; set; }
         public PivotSortOrder SortOrder { get; set; }
         public global::DevExpress.Data.UnboundColumnType UnboundType { get; set; }
         public string UnboundExpression { get; set; }
@@ -58,7 +88,26 @@ namespace DevExpress.XtraPivotGrid
         public PivotGrid.DataBinding.DataBindingBase DataBinding { get; set; }
         /// <summary>The name under which expressions refer to this field.</summary>
         public string ExpressionFieldName => string.IsNullOrEmpty(Name) ? FieldName : Name;
-        public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
+        public PivotGridFieldAppearances Appearance { get; } = new PivotGridFieldAppearances();
+
+        /// <summary>The pivot grid the field is in.</summary>
+        public PivotGridControl PivotGrid { get; internal set; }
+
+        /// <summary>The areas the user may drag the field to.</summary>
+        public PivotGridAllowedAreas AllowedAreas { get; set; } = PivotGridAllowedAreas.All;
+
+        public PivotGridFieldOptionsFilter OptionsFilter { get; } = new PivotGridFieldOptionsFilter();
+
+        /// <summary>The range of summary values the field's values are filtered by.</summary>
+        public PivotGridFieldSummaryFilter SummaryFilter { get; } = new PivotGridFieldSummaryFilter();
+
+        public Utils.FormatInfo TotalCellFormat { get; } = new Utils.FormatInfo();
+
+        /// <summary>Shows all values of the field expanded (the stand-in shows the rows flat, so all are).</summary>
+        public void ExpandAll() { }
+
+        /// <summary>Shows the field's values collapsed (the stand-in shows the rows flat, so nothing collapses).</summary>
+        public void CollapseAll() { }
     }
 
     public class PivotGridFieldOptionsEx
@@ -99,4 +148,9 @@ namespace DevExpress.XtraPivotGrid
 
         protected virtual bool OnChanging(PivotFilterType filterType, bool showBlanks, IList<object> values) => true;
     }
+}
+
+namespace DevExpress.Data.PivotGrid
+{
+    public enum PivotSummaryType { Count, Sum, Min, Max, Average, StdDev, StdDevp, Var, Varp, Custom, CountDistinct, Median, Mode }
 }
