@@ -164,7 +164,7 @@ namespace Torravio.Win.Controls
                     // The first create-menu item decides the class of the new object. If that item
                     // is a submenu, its first child is used instead. Only an item whose Data is a
                     // Type leads to an object being created.
-                    AXMenuItem mi = CalendarControl.GetContextMenuInfo().GetCreateMenuItems().FirstOrDefault();
+                    AXMenuItem mi = AXBehaviour.GetContextMenuInfo(CalendarControl).GetCreateMenuItems().FirstOrDefault();
                     if (mi is AXMenu)
                         mi = ((AXMenu)mi).Items.FirstOrDefault();
                     if (mi?.Data is Type)

@@ -33,8 +33,11 @@ namespace DevExpress.Utils
         public Trimming Trimming { get; set; }
     }
 
-    public class AppearanceObject
+    public class AppearanceObject : System.IDisposable
     {
+        /// <summary>Frees nothing: the appearance holds no resources of its own.</summary>
+        public void Dispose() { }
+
         private Color backColor, foreColor, borderColor, backColor2;
         private Font font;
 

@@ -14,6 +14,9 @@ namespace DevExpress.Utils
 
         public void AddImage(Image image, string name) => Images.Add(image, name);
 
+        /// <summary>Puts a gallery image (named, with its gallery path) into the collection; the index is the designer's order.</summary>
+        public void InsertGalleryImage(string name, string galleryPath, Image image, int index) => Images.Add(image, name);
+
         public void Clear() => Images.Clear();
 
         public ImageCollection() { }
@@ -40,5 +43,10 @@ namespace DevExpress.Utils
         public Image this[string name] => byName.TryGetValue(name, out Image image) ? image : null;
 
         public void Add(Image image, string name) => byName[name] = image;
+    }
+
+    /// <summary>The images of a collection as the designer stored them (not kept by the stand-in).</summary>
+    public class ImageCollectionStreamer
+    {
     }
 }

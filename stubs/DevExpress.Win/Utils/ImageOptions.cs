@@ -18,11 +18,9 @@ namespace DevExpress.Utils
         public Size SvgImageSize { get; set; }
         public int ImageIndex { get; set; } = -1;
         public object Images { get; set; }
-        public ImageLocation Location { get; set; }
+        public DevExpress.XtraEditors.ImageLocation Location { get; set; }
         public ImageAlignToText ImageToTextAlignment { get; set; }
     }
-
-    public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
 
     public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 

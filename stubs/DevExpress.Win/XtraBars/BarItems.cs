@@ -176,7 +176,6 @@ namespace DevExpress.XtraBars
         public Image LargeImage { get; set; }
         public int LargeImageIndex { get; set; } = -1;
         public Utils.Svg.SvgImage LargeSvgImage { get; set; }
-        public bool AllowGlyphSkinning { get; set; }
     }
 
     public class BarButtonItem : BarItem

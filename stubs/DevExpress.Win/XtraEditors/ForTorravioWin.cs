@@ -52,6 +52,8 @@ namespace DevExpress.XtraEditors.Controls
 {
     public enum SpinStyles { Vertical, Horizontal }
 
+    public enum EditValueChangedFiringMode { Default, Buffered }
+
     public class ItemCheckEventArgs : EventArgs
     {
         public ItemCheckEventArgs(int index, CheckState state)

@@ -114,10 +114,25 @@ namespace DevExpress.XtraScheduler
         public object Id { get; }
         public string DisplayName { get; set; }
         public System.Drawing.Color Color { get; set; }
+        public AppointmentStatusType Type { get; set; } = AppointmentStatusType.Custom;
+        public string MenuCaption { get; set; }
     }
+
+    public enum AppointmentStatusType { Free, Tentative, Busy, OutOfOffice, WorkingElsewhere, Custom }
 
     public class AppointmentStatusCollection : List<AppointmentStatus>
     {
+        /// <summary>A status of the type, shown by the brush.</summary>
+        public AppointmentStatus Add(object id, AppointmentStatusType type, string displayName, string menuCaption, System.Drawing.Brush brush)
+        {
+            var s = Add(id, displayName);
+            s.Type = type;
+            s.MenuCaption = menuCaption;
+            if (brush is System.Drawing.SolidBrush solid)
+                s.Color = solid.Color;
+            return s;
+        }
+
         public AppointmentStatus Add(object id, string displayName)
         {
             var s = new AppointmentStatus(id, displayName);

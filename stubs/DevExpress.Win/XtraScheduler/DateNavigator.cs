@@ -33,10 +33,11 @@ namespace DevExpress.XtraScheduler
             set { if (value is DateTime d) SetDate(d); }
         }
 
-        public new Day FirstDayOfWeek
+        /// <summary>The day the weeks start with.</summary>
+        public new DayOfWeek FirstDayOfWeek
         {
-            get => base.FirstDayOfWeek;
-            set => base.FirstDayOfWeek = value;
+            get => base.FirstDayOfWeek == Day.Default ? System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek : (DayOfWeek)(((int)base.FirstDayOfWeek + 1) % 7);
+            set => base.FirstDayOfWeek = (Day)(((int)value + 6) % 7);
         }
 
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();

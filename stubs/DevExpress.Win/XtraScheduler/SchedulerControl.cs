@@ -17,6 +17,12 @@ namespace DevExpress.XtraScheduler
     {
         private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false };
         private readonly ServiceContainer services = new ServiceContainer();
+
+        public new XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get => base.BorderStyle == System.Windows.Forms.BorderStyle.None ? XtraEditors.Controls.BorderStyles.NoBorder : XtraEditors.Controls.BorderStyles.Default;
+            set => base.BorderStyle = value == XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+        }
         private SchedulerDataStorage storage;
         private SchedulerViewType activeViewType = SchedulerViewType.Day;
         private DateTime start = DateTime.Today;

@@ -123,6 +123,9 @@ namespace DevExpress.Xpo
             this.criteria = criteria;
         }
 
+        /// <summary>A view of the class's objects with the listed properties (read as the Type form reads them), meeting the criteria.</summary>
+        public XPView(Session session, XPClassInfo objClassInfo, string properties, CriteriaOperator criteria) : this(session, objClassInfo.ClassType, properties, criteria) { }
+
         public XPView(Session session, XPClassInfo objClassInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria) : this(session, objClassInfo)
         {
             foreach (var p in properties) AddProperty(CriteriaOperator.ToString(p), p);

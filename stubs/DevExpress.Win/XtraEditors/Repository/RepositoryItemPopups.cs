@@ -317,7 +317,6 @@ namespace DevExpress.XtraEditors.Controls
 
 namespace DevExpress.XtraEditors.Repository
 {
-    public enum EditValueChangedFiringMode { Default, Buffered }
 
     public enum PopupBorderStyles { Default, Simple, Flat, Style3D, NoBorder }
 }

@@ -17,6 +17,8 @@ using DevExpress.XtraReports.Parameters;
 
 namespace DevExpress.XtraReports.UI
 {
+    public enum ReportUnit { HundredthsOfAnInch, TenthsOfAMillimeter, Pixels }
+
     public class XtraReport : XtraReportBase, IServiceProvider
     {
         private readonly ServiceContainer services = new ServiceContainer();
@@ -34,6 +36,20 @@ namespace DevExpress.XtraReports.UI
         public bool RequestParameters { get; set; } = true;
 
         public bool Landscape { get; set; }
+
+        /// <summary>The page size in report units (see ReportUnit), when the paper kind doesn't give it.</summary>
+        public int PageHeight { get; set; }
+
+        public int PageWidth { get; set; }
+
+        /// <summary>The unit sizes and margins are given in.</summary>
+        public ReportUnit ReportUnit { get; set; }
+
+        /// <summary>The grid the designer snaps controls to, in report units.</summary>
+        public float SnapGridSize { get; set; }
+
+        /// <summary>The version of the designer that saved the report.</summary>
+        public string Version { get; set; }
 
         public Drawing.Printing.DXPaperKind PaperKind { get; set; } = Drawing.Printing.DXPaperKind.A4;
 

@@ -9,6 +9,12 @@ namespace DevExpress.XtraScheduler.Reporting
     public class XtraSchedulerReport : XtraReport
     {
         public SchedulerPrintAdapter SchedulerAdapter { get; set; }
+
+        /// <summary>The colours the report prints in.</summary>
+        public PrintColorSchema PrintColorSchema { get; set; }
+
+        /// <summary>The views (day, week...) the report prints.</summary>
+        public System.Collections.Generic.List<ReportViewBase> Views { get; } = new System.Collections.Generic.List<ReportViewBase>();
     }
 
     public abstract class SchedulerPrintAdapter : Component
