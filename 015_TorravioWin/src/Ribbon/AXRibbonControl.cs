@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using DevExpress.XtraBars.Ribbon;
+using DevExpress.XtraBars.Ribbon.Handler;
+using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.Utils.Drawing;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;

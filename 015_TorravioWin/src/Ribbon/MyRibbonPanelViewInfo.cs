@@ -1,5 +1,6 @@
 using System.Drawing;
 using DevExpress.XtraBars.Ribbon;
+using DevExpress.XtraBars.Ribbon.ViewInfo;
 
 namespace Torravio.Win.Ribbon
 {

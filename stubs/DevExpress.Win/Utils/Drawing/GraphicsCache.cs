@@ -37,6 +37,14 @@ namespace DevExpress.Utils.Drawing
         public System.Collections.Generic.List<DrawElementInfo> InnerElements { get; } = new System.Collections.Generic.List<DrawElementInfo>();
     }
 
+    /// <summary>The arguments a group (a box with a caption) is drawn with.</summary>
+    public class GroupObjectInfoArgs : ObjectInfoArgs
+    {
+        public string Caption { get; set; }
+        public bool ShowCaption { get; set; } = true;
+        public object Tag { get; set; }
+    }
+
     /// <summary>A part drawn inside an object; a hidden one takes no room.</summary>
     public class DrawElementInfo
     {

@@ -46,7 +46,63 @@ namespace DevExpress.XtraBars.Ribbon
             Height = 96;
             Controls.Add(tabs);
             tabs.SelectedIndexChanged += (s, e) => SelectedPageChanged?.Invoke(this, EventArgs.Empty);
+            // The page headers are the tab control's: their mouse input is the ribbon's.
+            tabs.MouseDown += (s, e) => OnMouseDown(e);
+            tabs.MouseMove += (s, e) => OnMouseMove(e);
+            tabs.MouseUp += (s, e) => OnMouseUp(e);
             ExpandCollapseItem = new BarButtonItem();
+        }
+
+        private ViewInfo.RibbonViewInfo viewInfo;
+        private Handler.BaseHandler handler;
+
+        /// <summary>Where the ribbon shows its parts; made by CreateViewInfo when first asked for.</summary>
+        public ViewInfo.RibbonViewInfo ViewInfo => viewInfo ?? (viewInfo = CreateViewInfo());
+
+        protected virtual ViewInfo.RibbonViewInfo CreateViewInfo() => new ViewInfo.RibbonViewInfo(this);
+
+        /// <summary>Handles the mouse on the ribbon; made by CreateHandler when first needed.</summary>
+        internal Handler.BaseHandler Handler => handler ?? (handler = CreateHandler());
+
+        protected virtual Handler.BaseHandler CreateHandler() => new Handler.RibbonHandler(this);
+
+        /// <summary>What is at a point of the ribbon.</summary>
+        public ViewInfo.RibbonHitInfo CalcHitInfo(Point point) => ViewInfo.CalcHitInfo(point);
+
+        /// <summary>The header of the page (its tab), in the ribbon's coordinates; empty for a page not shown.</summary>
+        internal Rectangle PageHeaderBounds(RibbonPage page)
+        {
+            for (int i = 0; i < tabs.TabPages.Count; i++)
+                if (tabs.TabPages[i].Tag == page)
+                {
+                    Rectangle r = tabs.GetTabRect(i);
+                    r.Offset(tabs.Left, tabs.Top);
+                    return r;
+                }
+            return Rectangle.Empty;
+        }
+
+        /// <summary>The page whose header is at the point, or null.</summary>
+        internal RibbonPage PageAt(Point point) => Pages.FirstOrDefault(p => PageHeaderBounds(p).Contains(point));
+
+        /// <summary>Holds rebuilding the pages until EndUpdate.</summary>
+        public void BeginUpdate() => updateCount++;
+
+        public void EndUpdate()
+        {
+            if (--updateCount <= 0) { updateCount = 0; Rebuild(); }
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            Handler.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            Handler.OnMouseUp(e);
         }
 
         public RibbonBarManager Manager { get; }
@@ -302,5 +358,102 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonStatusBar StatusBar { get; set; }
 
         public RibbonVisibility RibbonVisibility { get; set; }
+    }
+}
+
+namespace DevExpress.XtraBars.Ribbon.ViewInfo
+{
+    public enum RibbonHitTest { None, Page, PageGroup, Item, ApplicationButton, Toolbar }
+
+    /// <summary>What is at a point of a ribbon: a page header, or nothing.</summary>
+    public class RibbonHitInfo
+    {
+        public RibbonHitTest HitTest { get; set; }
+        public RibbonPage Page { get; set; }
+    }
+
+    public class RibbonCaptionViewInfo
+    {
+        /// <summary>The caption area (the stand-in ribbon shows no caption of its own).</summary>
+        public System.Drawing.Rectangle Bounds { get; set; }
+    }
+
+    /// <summary>Where a ribbon shows its parts.</summary>
+    public class RibbonViewInfo
+    {
+        public RibbonViewInfo(RibbonControl ribbon) => Ribbon = ribbon;
+
+        public RibbonControl Ribbon { get; }
+
+        public RibbonBarManager Manager => Ribbon.Manager;
+
+        public RibbonCaptionViewInfo Caption { get; } = new RibbonCaptionViewInfo();
+
+        private RibbonPanelViewInfo panel;
+
+        /// <summary>The panel of the selected page's groups.</summary>
+        public RibbonPanelViewInfo Panel => panel ?? (panel = CreatePanelInfo());
+
+        protected virtual RibbonPanelViewInfo CreatePanelInfo() => new RibbonPanelViewInfo(this);
+
+        /// <summary>The header (tab) of a page, in the ribbon's coordinates; empty for a page not shown.</summary>
+        public System.Drawing.Rectangle GetPageHeaderBounds(RibbonPage page) => Ribbon.PageHeaderBounds(page);
+
+        /// <summary>What is at the point: the page whose header is there.</summary>
+        public virtual RibbonHitInfo CalcHitInfo(System.Drawing.Point point)
+        {
+            RibbonPage page = Ribbon.PageAt(point);
+            return new RibbonHitInfo { Page = page, HitTest = page != null ? RibbonHitTest.Page : RibbonHitTest.None };
+        }
+    }
+
+    /// <summary>The panel of a ribbon page's groups.</summary>
+    public class RibbonPanelViewInfo
+    {
+        public RibbonPanelViewInfo(RibbonViewInfo viewInfo) => ViewInfo = viewInfo;
+
+        public RibbonViewInfo ViewInfo { get; }
+
+        protected virtual RibbonPageGroupViewInfo CreateGroupViewInfo(RibbonPageGroup group) => new RibbonPageGroupViewInfo(ViewInfo, group);
+
+        protected virtual System.Drawing.Rectangle CalcContentBounds() => ViewInfo.Ribbon.ClientRectangle;
+    }
+
+    /// <summary>A group of a ribbon page as it is drawn.</summary>
+    public class RibbonPageGroupViewInfo
+    {
+        public RibbonPageGroupViewInfo(RibbonViewInfo viewInfo, RibbonPageGroup group)
+        {
+            ViewInfo = viewInfo; PageGroup = group;
+        }
+
+        public RibbonViewInfo ViewInfo { get; }
+
+        public RibbonPageGroup PageGroup { get; }
+
+        protected RibbonControl Ribbon => ViewInfo?.Ribbon;
+
+        protected virtual Utils.Drawing.GroupObjectInfoArgs SetupDrawArgs() => new Utils.Drawing.GroupObjectInfoArgs { Caption = PageGroup?.Text, Tag = this };
+    }
+}
+
+namespace DevExpress.XtraBars.Ribbon.Handler
+{
+    /// <summary>Handles the mouse on a ribbon.</summary>
+    public abstract class BaseHandler
+    {
+        protected BaseHandler(RibbonControl ribbon) => Ribbon = ribbon;
+
+        public RibbonControl Ribbon { get; }
+
+        public virtual void OnMouseDown(System.Windows.Forms.MouseEventArgs e) { }
+
+        public virtual void OnMouseUp(System.Windows.Forms.MouseEventArgs e) { }
+    }
+
+    /// <summary>The ribbon's own handler: the tab control selects pages itself.</summary>
+    public class RibbonHandler : BaseHandler
+    {
+        public RibbonHandler(RibbonControl ribbon) : base(ribbon) { }
     }
 }
