@@ -20,8 +20,13 @@ namespace DevExpress.Utils
         public int ButtonPanelHeight { get; set; }
     }
 
-    public class FlyoutPanel : Panel
+    public class FlyoutPanel : Panel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public FlyoutPanel()
         {
             Visible = false;
@@ -61,8 +66,13 @@ namespace DevExpress.Utils
     }
 
     /// <summary>The content area of a flyout panel.</summary>
-    public class FlyoutPanelControl : Panel
+    public class FlyoutPanelControl : Panel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public FlyoutPanel FlyoutPanel { get; set; }
 
         public new XtraEditors.Controls.BorderStyles BorderStyle { get; set; }

@@ -6,8 +6,13 @@ using System.Drawing;
 
 namespace DevExpress.Utils
 {
-    public class ImageCollection : Component
+    public class ImageCollection : Component, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public object ImageStream { get; set; }
 
         public void AddImage(Image image) => Images.Add(image, "image" + Images.Keys.Count);

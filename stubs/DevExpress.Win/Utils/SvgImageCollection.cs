@@ -8,8 +8,13 @@ using DevExpress.Utils.Svg;
 
 namespace DevExpress.Utils
 {
-    public class SvgImageCollection : Component
+    public class SvgImageCollection : Component, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private readonly List<KeyValuePair<string, SvgImage>> images = new List<KeyValuePair<string, SvgImage>>();
 
         public SvgImageCollection() { }

@@ -343,8 +343,13 @@ namespace DevExpress.XtraBars
         public override BarDockStyle DockStyle => BarDockStyle.Standalone;
     }
 
-    public class BarAndDockingController : Component
+    public class BarAndDockingController : Component, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public BarAndDockingController() { }
 
         public BarAndDockingController(IContainer container) => container?.Add(this);
@@ -446,8 +451,13 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A panel shown as a drop-down of a bar button.</summary>
-    public class PopupControlContainer : Panel, IDXDropDownControl
+    public class PopupControlContainer : Panel, IDXDropDownControl, ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private ToolStripDropDown dropDown;
 
         public PopupControlContainer() { }

@@ -242,8 +242,13 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class PanelControl : Panel
+    public class PanelControl : Panel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public PanelControl()
         {
             Appearance = AppearanceApply.Track(this);
@@ -309,8 +314,13 @@ namespace DevExpress.XtraEditors
 
     public enum SplitPanelVisibility { Both, Panel1, Panel2 }
 
-    public class SplitGroupPanel : Panel
+    public class SplitGroupPanel : Panel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public int MinSize { get; set; }
 
         public GroupElementLocation CaptionLocation { get; set; }
@@ -320,8 +330,13 @@ namespace DevExpress.XtraEditors
         public bool ShowCaption { get; set; }
     }
 
-    public class SplitContainerControl : Control
+    public class SplitContainerControl : Control, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public event SplitGroupPanelCollapsedEventHandler SplitGroupPanelCollapsed;
 
         /// <summary>Raised while the splitter is dragged; cancelling keeps it where it was.</summary>

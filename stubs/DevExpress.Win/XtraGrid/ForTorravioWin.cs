@@ -243,8 +243,13 @@ namespace DevExpress.Utils.Layout
     public enum StackPanelLayoutDirection { LeftToRight, RightToLeft, TopDown, BottomUp }
 
     /// <summary>A panel placing its controls one after another in its direction.</summary>
-    public class StackPanel : FlowLayoutPanel
+    public class StackPanel : FlowLayoutPanel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private StackPanelLayoutDirection direction;
 
         public StackPanel()

@@ -9,8 +9,13 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.XtraGrid
 {
-    public class GridControl : XtraEditors.Container.EditorContainer, Utils.ISearchControlClient
+    public class GridControl : XtraEditors.Container.EditorContainer, Utils.ISearchControlClient, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private Utils.ISearchControl searchControl;
 
         /// <summary>The search box whose text filters the main view.</summary>

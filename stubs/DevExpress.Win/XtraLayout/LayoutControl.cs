@@ -401,15 +401,23 @@ namespace DevExpress.XtraLayout
         [Browsable(false)]
         public Form CustomizationForm { get; private set; }
 
+        private int itemNumber;
+
         /// <summary>Raised for each item that joins the layout; the sender is the item.</summary>
         public event EventHandler ItemAdded;
 
         internal void OnItemAdded(BaseLayoutItem item)
         {
-            ItemAdded?.Invoke(item, EventArgs.Empty);
+            var added = new List<BaseLayoutItem> { item };
             if (item is LayoutGroup group)
-                foreach (BaseLayoutItem inner in All(group))
-                    ItemAdded?.Invoke(inner, EventArgs.Empty);
+                added.AddRange(All(group));
+            foreach (BaseLayoutItem each in added)
+            {
+                // An item joins the layout under a name of its own ("item1", "item2"...) unless it has one.
+                if (string.IsNullOrEmpty(each.Name))
+                    each.Name = "item" + (++itemNumber);
+                ItemAdded?.Invoke(each, EventArgs.Empty);
+            }
         }
 
         /// <summary>Raised on a right click, with the menu to show (shown when it has items).</summary>

@@ -89,7 +89,7 @@ namespace DevExpress.XtraLayout
         public bool ShowSaveButton { get; set; } = true;
     }
 
-    public abstract class BaseLayoutItem : Component
+    public abstract class BaseLayoutItem : Component, System.ComponentModel.ISupportInitialize
     {
         public HorzAlignment ContentHorzAlignment { get; set; }
 

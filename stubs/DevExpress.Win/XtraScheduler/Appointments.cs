@@ -342,8 +342,13 @@ namespace DevExpress.XtraScheduler
         }
     }
 
-    public class SchedulerStorage : SchedulerDataStorage
+    public class SchedulerStorage : SchedulerDataStorage, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public SchedulerStorage() { }
 
         public SchedulerStorage(IContainer container) : base(container) { }

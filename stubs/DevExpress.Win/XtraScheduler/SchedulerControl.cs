@@ -13,8 +13,13 @@ namespace DevExpress.XtraScheduler
 
     public enum SchedulerGroupType { None, Date, Resource }
 
-    public class SchedulerControl : UserControl, IServiceProvider
+    public class SchedulerControl : UserControl, IServiceProvider, ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, HideSelection = false };
         private readonly ServiceContainer services = new ServiceContainer();
 

@@ -12,8 +12,13 @@ using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList
 {
-    public class TreeList : TreeView, DevExpress.Utils.ISearchControlClient
+    public class TreeList : TreeView, DevExpress.Utils.ISearchControlClient, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         private object dataSource;
         private TreeListNode focusedNode;
         internal bool Syncing;

@@ -151,8 +151,13 @@ namespace DevExpress.XtraScheduler.UI
     {
     }
 
-    public class SchedulerBarController : Component
+    public class SchedulerBarController : Component, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public SchedulerBarController() { }
 
         public SchedulerBarController(IContainer container) => container?.Add(this);

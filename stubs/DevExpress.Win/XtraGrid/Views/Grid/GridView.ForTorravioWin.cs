@@ -92,8 +92,13 @@ namespace DevExpress.XtraGrid.Views.Base
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel => DevExpress.LookAndFeel.UserLookAndFeel.Default;
     }
 
-    public partial class BaseView
+    public partial class BaseView : System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets the view's settings: the view shows its data once they are all set.</summary>
+        public void BeginInit() => BeginUpdate();
+
+        public void EndInit() => EndUpdate();
+
         /// <summary>Whether the clones of the view follow its settings.</summary>
         public bool SynchronizeClones { get; set; } = true;
 
