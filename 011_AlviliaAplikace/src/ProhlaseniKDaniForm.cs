@@ -16,7 +16,6 @@ using Torravio.Graphics;
 using Microsoft.Win32;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.Data;
-using BalikoBot.Polozky.Zasilka;
 using System.Data;
 using DevExpress.Xpo;
 using SkiaSharp;
@@ -26,6 +25,7 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Data.OleDb;
 using System.Collections.Generic;
+using static Torravio.Framework.SupervisorCore;
 
 namespace Alvilia.Aplikace
 {

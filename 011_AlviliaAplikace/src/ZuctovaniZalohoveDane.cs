@@ -70,11 +70,11 @@ namespace Alvilia.Aplikace
 
             var showCard = new AXMenu(this, "Seznam") { Caption = "Editace", AllowMinimize = false };
 
-            KalendarMenuButton = new AXMenuButton(this, null) { ImageName = "Calendar", Caption = "Načíst pro rok", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+            KalendarMenuButton = new AXMenuButton(this, null) { ImageName = "Calendar", Caption = "Načíst pro rok", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
             KalendarMenuButton.Clicked += KalendarMenuButton_Clicked;
             showCard.Items.Add(KalendarMenuButton);
 
-            UlozitMenuButton = new AXMenuButton(this, null) { ImageName = "Save", Caption = "Uložit", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+            UlozitMenuButton = new AXMenuButton(this, null) { ImageName = "Save", Caption = "Uložit", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
             UlozitMenuButton.Clicked += UlozitMenuButton_Clicked;
             showCard.Items.Add(UlozitMenuButton);
 
@@ -83,7 +83,7 @@ namespace Alvilia.Aplikace
             // click handler reads back. Only the first button starts a menu group.
             foreach (Serializace sestava in DejSestavy())
             {
-                TiskMenuButton = new AXMenuButton(this, null) { ImageName = "PrintDialog", Caption = sestava.Popisek, BeginGroup = first, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+                TiskMenuButton = new AXMenuButton(this, null) { ImageName = "PrintDialog", Caption = sestava.Popisek, BeginGroup = first, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
                 TiskMenuButton.Enabled = false;
                 TiskMenuButton.Tag = sestava;
                 TiskMenuButton.Clicked += newAXPrintMenuButton_Click;
@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
 
             mnuList.Items.Add(showCard);
 
-            var mzdovyDokladMenuButton = new AXMenuButton(this, null) { ImageName = "Categories", Caption = "Vytvořit mzdový doklad RZD", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Always };
+            var mzdovyDokladMenuButton = new AXMenuButton(this, null) { ImageName = "Categories", Caption = "Vytvořit mzdový doklad RZD", Enabled = true, BeginGroup = true, ImageVisibility = AXControl.AXImageVisibilityEnum.Any };
             mzdovyDokladMenuButton.Clicked += ButtonMzdovyDoklad_Clicked;
             showCard.Items.Add(mzdovyDokladMenuButton);
 
@@ -176,7 +176,7 @@ namespace Alvilia.Aplikace
             // once the form has been drawn.
             SynchronizingObject.BeginInvoke((Delegate)(new Action(async () =>
             {
-                await Task.Delay(100); // počkáme 100ms, aby GUI se stačilo vykreslit
+                await System.Threading.Tasks.Task.Delay(100); // počkáme 100ms, aby GUI se stačilo vykreslit
                 KalendarMenuButton_Clicked(this, new EventArgs());
             })), null);
         }
@@ -192,7 +192,7 @@ namespace Alvilia.Aplikace
                 // the existing comment says the tables load correctly only this way.
                 SynchronizingObject.BeginInvoke((Delegate)(new Action(async () =>
                 {
-                    await Task.Delay(500); // počkáme 500ms, aby GUI se stačilo vykreslit
+                    await System.Threading.Tasks.Task.Delay(500); // počkáme 500ms, aby GUI se stačilo vykreslit
                     nacti(new DateTime(inputRok.Value, 1, 1));        // díky tomu se načtou správně tabulky
                 })), null);
             }

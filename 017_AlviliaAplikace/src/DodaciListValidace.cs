@@ -220,7 +220,7 @@ namespace Alvilia.Aplikace
                                 platba.Druh = item;
                             }
                         }
-                        if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Nic && data.Rada.ProfilEET != null)
+                        if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence && data.Rada.ProfilEET != null)
                             data.JeTrzbaEET = true;
                         else
                             data.JeTrzbaEET = false;
@@ -292,13 +292,13 @@ namespace Alvilia.Aplikace
                 }
 
                 // The price refill is asked for only when rows exist and no order is being loaded.
-                if (e.PropertyName == nameof(BaseDL.Cenik) && data.Cenik != null && !data.IsDeleted && data.PohybyProduktu.Count > 0 && !NacitaniObjednavky)
+                if (e.PropertyName == nameof(DodaciList.Cenik) && data.Cenik != null && !data.IsDeleted && data.PohybyProduktu.Count > 0 && !NacitaniObjednavky)
                 {
                     if (SupervisorCore.ShowDialogMessage($"Změnily se podklady ke stanovení ceny.{Environment.NewLine}Doplnit znovu ceny v řádcích?", "Změna ceníku", SupervisorCore.AXDialogButtons.YesNo) == SupervisorCore.AXDialogResultEnum.Yes)
                     {
                         // This condition can never hold inside this block, because the property is
                         // Cenik, so the call without arguments always runs.
-                        if (e.PropertyName == nameof(BaseDL.JsouCenySDPH) && data.Cenik == null && e.OldValue is bool oldValue)
+                        if (e.PropertyName == nameof(DodaciList.JsouCenySDPH) && data.Cenik == null && e.OldValue is bool oldValue)
                             data.DoplnProdejniCeny(oldValue);
                         else
                             data.DoplnProdejniCeny();
@@ -470,23 +470,23 @@ namespace Alvilia.Aplikace
                     case TypPrepravceEnum.GLS:
                         return BalikoBot.Carriers.GLS;
                     case TypPrepravceEnum.Zásilkovna:
-                        return BalikoBot.Carriers.Balikobot_Zásilkovna;
+                        return BalikoBot.Carriers.ZASILKOVNA;
                     case TypPrepravceEnum.DPD:
                         return BalikoBot.Carriers.DPD;
                     case TypPrepravceEnum.Česká_Pošta:
-                        return BalikoBot.Carriers.Česká_pošta;
+                        return BalikoBot.Carriers.CP;
                     case TypPrepravceEnum.PPL:
                         return BalikoBot.Carriers.PPL;
                     case TypPrepravceEnum.Schenker:
-                        return BalikoBot.Carriers.Schenker;
+                        return BalikoBot.Carriers.SCHENKER;
                     case TypPrepravceEnum.Geis:
-                        return BalikoBot.Carriers.Geis;
+                        return BalikoBot.Carriers.GEIS;
                     case TypPrepravceEnum.Kurier123:
-                        return BalikoBot.Carriers.Kurier123;
+                        return BalikoBot.Carriers.KURIER_123;
                     case TypPrepravceEnum.FOFR:
                         return BalikoBot.Carriers.FOFR;
                     case TypPrepravceEnum.DHL:
-                        return BalikoBot.Carriers.DHL_Parcel_CZ;
+                        return BalikoBot.Carriers.DHL;
                     case TypPrepravceEnum.SDS:
                         return BalikoBot.Carriers.SDS;
                     case TypPrepravceEnum.QDL:
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace
                             {
                                 // With Nepripojit, a ledger entry from an earlier save is removed
                                 // and its item's amount set to 0.
-                                if (druh.VariantaPohledávky == VariantaPohledavkyZProdejky.Nepripojit)
+                                if (druh.VariantaPohledávky == VariantaPohledavkyZProdejky.Bez_saldokonta)
                                 {
                                     // nejsou pravidla pro založení položky salda, ale existuje navázaný pohyb salda
                                     if (platbaProdejky.PohybSalda != null)
@@ -956,7 +956,7 @@ namespace Alvilia.Aplikace
                 {
                     if (radek.Doklad is ObjednavkaDosla doklad)
                     {
-                        if (doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zadani || doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno ||
+                        if (doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zápis || doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Zrušeno ||
                             doklad.SystemovyStav == SystemoveStavyObjednavkyEnum.Schválení)
                         {
                             if (doklad.Oid != odChybyD)
@@ -1293,13 +1293,13 @@ namespace Alvilia.Aplikace
                 if (string.IsNullOrWhiteSpace(kodRadyFV))
                     kodRadyFV = "F1";
                 string textChyby = "";
+                // Counts the invoices saved. It is also the progress counter shown in the wait
+                // window.
+                int oid = 0;
                 using (DatovyProstor space = new DatovyProstor<FakturaVystavena>(null, true))
                 {
                     DataInfo datainfoFV = SupervisorKlasikCore.DejDataInfo(typeof(FakturaVystavena), space.Session);
                     List<FakturaVystavena> vystavene = new List<FakturaVystavena>();
-                    // Counts the invoices saved. It is also the progress counter shown in the wait
-                    // window.
-                    int oid = 0;
                     foreach (var Fakturace in skupinyFaktur)
                     {
                         List<DodaciList> akceptovatelneDodaciLists = new();

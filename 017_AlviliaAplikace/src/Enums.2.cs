@@ -117,7 +117,11 @@ public enum OdpovedNaPozadevekObjektuEnum
     Žádná = 0,
     OK = 1,
     Storno = 2,
-    Přepracovat = 3
+    Přepracovat = 3,
+    Bez_reakce = 4,
+    Dříve_než_požadováno = 5,
+    Přesně_jak_jsme_požadovali = 6,
+    Později_než_požadováno = 7
 }
 
 /// <summary>
@@ -967,6 +971,20 @@ public enum TypSouboruImportuEnum
     Isdoc = 3
 }
 
+/// <summary>How a wage item is paid out; LiceniNa is a settlement item of the net-pay calculation.</summary>
+public enum TypPlatby
+{
+    Nezadáno = 0,
+    LiceniNa = 1
+}
+
+/// <summary>Whether a settlement wage item is submitted for the net-pay calculation (AAno) or not (ANe).</summary>
+public enum Predlozit
+{
+    ANe = 0,
+    AAno = 1
+}
+
 public enum TypSrazkyZeMzdyEnum
 {
     Bez_omezení = 0,
@@ -975,7 +993,14 @@ public enum TypSrazkyZeMzdyEnum
     Nepřednostní = 3,
     Převod_výplaty = 4,
     Odbory = 5,
-    Důchodové_podnik = 9
+    Všeobecne = 6,
+    Obchodní = 7,
+    Místní_poplatek = 8,
+    Důchodové_podnik = 9,
+    Spotřebitelský_úvěr = 10,
+    Odborový_manažerský_poplatek = 11,
+    Místní_úřad = 12,
+    Jiný_dlužník = 13
 }
 
 public enum TypUcetnihoMesiceEnum

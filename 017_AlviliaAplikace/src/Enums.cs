@@ -88,6 +88,7 @@ namespace Alvilia.Aplikace
         Zboží = 1,
         Služba = 2,
         Není_předmětem_DPH = 3,
+        Z_hlediska_CR_default_Osvobozeno = 4,
     }
 
     public enum DS_SmerPohybuProduktuEnum
@@ -150,9 +151,11 @@ namespace Alvilia.Aplikace
         RequiresPriceEntry = 4,
         [Description("Časově měřitelný")]
         Timeable = 8,
+        [Description("Vážená položka")]
+        Weighable = 16,
         /// <summary>
-        /// Bit 16 is skipped here, and bits 512, 65536 and 131072 are skipped further down, so
-        /// those values carry no meaning in this enum.
+        /// Bits 512, 65536 and 131072 are skipped further down, so those values carry no meaning
+        /// in this enum.
         /// </summary>
         [Description("Ruční položka prodeje")]
         ManualSaleItem = 32,
@@ -514,6 +517,10 @@ namespace Alvilia.Aplikace
         Nextis = 23,
         Dotykacka = 24,
         GoogleFeed = 25,
+        Velnolio = 26,
+        Norbero = 27,
+        Galmeria = 28,
+        DunlopEuro = 29,
     }
 
     public enum FormaPredaniEnum

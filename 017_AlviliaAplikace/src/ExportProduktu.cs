@@ -757,11 +757,11 @@ public static partial class ExportProduktu
         {
             if (full)
             {
-                await KomunikaceSFastcentrikem.ExportDoFastCentrinkuFull(produkty?.ToArray());
+                await KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuFullAsync(produkty?.ToArray());
             }
             else
             {
-                KomunikaceSFastcentrikem.ExportDoFastCentrinkuPouzeZmenenych();
+                KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuPouzeZmenenych();
             }
         }
         if (eshop == EshopyEnum.B2BPneu)

@@ -506,7 +506,7 @@ namespace Alvilia.Aplikace
             CastkaZaokrouhleni = 0;
             // For computed invoices the line amounts must add up to the base. The whole difference
             // goes onto the first line, and an empty line is created when there are none.
-            if (ZpusobPorizeni == ZpusobPorizeniFDEnum.Vypocitano)
+            if (ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH)
             {
                 var radek = Radky.FirstOrDefault();
                 if(radek == null)
@@ -747,7 +747,7 @@ namespace Alvilia.Aplikace
             {
                 // A group fits when either the group or the invoice uses "everything the same", or
                 // when both have the same place of supply.
-                if (skupinaDPH.MistoPlneni == MistoPlneniDPHEnum.Vse_stejne || MistoPlneni == MistoPlneniDPHEnum.Vse_stejne || skupinaDPH.MistoPlneni == MistoPlneni)
+                if (skupinaDPH.MistoPlneni == MistoPlneniDPHEnum.Neurceno || MistoPlneni == MistoPlneniDPHEnum.Neurceno || skupinaDPH.MistoPlneni == MistoPlneni)
                 {
                     RadekDPH rados = RadkyDPH.Where(x => x.SkupinaDPH == skupinaDPH && x.DokladZaloha == null).FirstOrDefault();
                     if (rados == null)

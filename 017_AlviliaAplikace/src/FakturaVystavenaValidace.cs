@@ -68,7 +68,7 @@ namespace Alvilia.Aplikace
 
                 UpozornitNaNeuplneZuctovani(prostor, data);
             }
-            if ((data.EditaceZuctovanehoDokladu) && (Role.RolePrihlasenehouzivatele.MaPravoUctovat))
+            if ((data.EditaceZuctovanehoDokladu) && (Role.RolePrihlasenehouzivatele.PravoUctovat))
             {
                 MaSeProvestZuctovani(prostor, data);
             }
@@ -1124,6 +1124,42 @@ namespace Alvilia.Aplikace
             return true;
         }
 
+        /// <summary>
+        /// One invoice row per work movement that is not invoiced yet: its product, text, billed
+        /// hours (or hours), revenue price and amount; the movement is then linked to the row.
+        /// </summary>
+        public virtual bool NactiPohybyZVykazuPrace(FakturaVystavena faktura, IEnumerable<int> klicePohybuPraci, ref string chyba, string varianta = null)
+        {
+            if (faktura.DatovyProstor.ReadOnly)
+            {
+                chyba = "Faktura není ve stavu editace";
+                return false;
+            }
+            var klice = klicePohybuPraci?.ToList() ?? new List<int>();
+            var pohyby = faktura.Session.Query<PohybPrace>().Where(x => klice.Contains(x.Oid)).ToList();
+            faktura.Radky.SuspendChangedEvents();
+            foreach (PohybPrace pohyb in pohyby.Where(x => x.RadekFaktury == null).OrderBy(x => x.Datum))
+            {
+                RadekFakturyVystavene radek = new RadekFakturyVystavene(faktura.Session);
+                faktura.Radky.Add(radek);
+                radek.Produkt = pohyb.TypPrace?.Produkt;
+                radek.Text = string.IsNullOrWhiteSpace(pohyb.FakturacniText) ? pohyb.Text : pohyb.FakturacniText;
+                radek.DataRules.SuspendValidations();
+                radek.Mnozstvi = pohyb.FakturacniHodiny ?? pohyb.Hodin;
+                radek.SkupinaDPH = pohyb.SkupinaDPH;
+                radek.Cena = pohyb.CenaVynos;
+                radek.Castka = pohyb.CastkaVynos;
+                radek.DataRules.ResumeValidations();
+                radek.Stredisko = pohyb.Stredisko;
+                radek.Zakazka = pohyb.Zakazka;
+                radek.Stroj = pohyb.Stroj;
+                pohyb.RadekFaktury = radek;
+            }
+            faktura.Radky.ResumeChangedEvents();
+            faktura.PrepoctiDoklad();
+            return true;
+        }
+
         public override Collection<string> PropertiesToValidate
         {
             get
@@ -1647,7 +1683,7 @@ namespace Alvilia.Aplikace
                 {
                     // EET applies only when enabled, when the series has a profile, and when the
                     // payment method requires it.
-                    if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Zadne && data.Rada?.ProfilEET != null && data.ZpusobUhrady != null && data.ZpusobUhrady.JePlatbaEET)
+                    if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Bez_evidence && data.Rada?.ProfilEET != null && data.ZpusobUhrady != null && data.ZpusobUhrady.JePlatbaEET)
                     {
                         data.JeTrzbaEET = true;
                     }

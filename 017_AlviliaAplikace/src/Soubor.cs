@@ -28,7 +28,8 @@ namespace Alvilia.Aplikace
         public enum UmisteniSouboruEnum
         {
 	        Torravio,
-	        URL
+	        URL,
+	        DiskuUzivatele
         }
 
 		bool _Vychozi;
@@ -346,7 +347,7 @@ namespace Alvilia.Aplikace
 						}
 
 						// A failed save is displayed, not thrown.
-						if (!p.Save(commit: true))
+						if (!p.Save(true))
 							SupervisorCore.ShowException(p.Exception);
 					}
 				}

@@ -20,7 +20,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 				// The VAT template rows are refilled on edit only for book-entered, approved tax
 				// documents that are being edited from their own data space with write access.
 				if(data.DatovyProstor.UrcujiciTypDatLogiky == typeof(ZalohaDosla) && !DataSpace.ReadOnly &&
-				   data.ZpusobPorizeni == ZpusobPorizeniEnum.Kniha && data.Schvaleno && data.JeDanovyDoklad) {
+				   data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH && data.Schvaleno && data.JeDanovyDoklad) {
 					data.DoplnSablonuRadkuDPH();
 					data.ForceObjectValidation();
 				}
@@ -58,7 +58,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 
 			if(e.PropertyName == "MistoPlneni") {
 				if(data.Schvaleno) {
-					if(data.ZpusobPorizeni == ZpusobPorizeniEnum.Kniha) {
+					if(data.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_DPH) {
 						data.DoplnSablonuRadkuDPH();
 						nastavMesicDPH(data);
 					}
@@ -206,7 +206,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 				// Toto je stejné80 pro všechny typy dokladů. Napřed se pokusí najít položku dokladu,
 				// která je s dokladem spojená.
 				if(!fd.IsNew)
-					fd.PolozkaSalda = PolozkaSaldokonta.Query(fd.Session).FirstOrDefault(x => x.Doklad.Oid == fd.Oid);
+					fd.PolozkaSalda = fd.Session.Query<PolozkaSaldokonta>().FirstOrDefault(x => x.Doklad.Oid == fd.Oid);
 
 				// Pokud nebyla nalezena, vytvořím novou.
 				// Vytvoří se vždy, protože je oblíbenou možností uživatele změnit původní doklad,
@@ -275,7 +275,7 @@ public partial class ZalohaDoslaValidace : DokladValidace<ZalohaDosla> {
 			// The VAT month is looked up only when it differs from DUZP's month and year. If no
 			// matching record exists, MesicDPH becomes null.
 			if(zd.MesicDPH == null || zd.MesicDPH.Mesic != mesic || zd.MesicDPH.Rok != rok)
-				zd.MesicDPH = MesicDPH.Query(zd.Session).FirstOrDefault(x => x.Rok == rok && x.Mesic == mesic);
+				zd.MesicDPH = zd.Session.Query<MesicDPH>().FirstOrDefault(x => x.Rok == rok && x.Mesic == mesic);
 		} else {
 			zd.MesicDPH = null;
 		}

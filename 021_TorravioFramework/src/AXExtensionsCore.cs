@@ -48,6 +48,13 @@ public static class AXExtensionsCore
         return dot < 0 ? null : path.Substring(0, dot);
     }
 
+    /// <summary>"A.B.C" gives "C"; a path of one member gives itself.</summary>
+    public static string GetLastPathMember(this string path)
+    {
+        if (path == null) return null;
+        return path.Substring(path.LastIndexOf('.') + 1);
+    }
+
     /// <summary>Whether the object's class (its XPO class info, a view's columns, or its .NET type) has the member path.</summary>
     public static bool ContainsPropery(this object obj, string path)
     {
@@ -152,7 +159,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Whether the assembly is a user's own library (it carries <see cref="UserAssemblyAttribute"/>).</summary>
-    public static bool IsUserAssembly(Assembly assembly)
+    public static bool IsUserAssembly(this Assembly assembly)
     {
         return assembly?.GetCustomAttributes(typeof(UserAssemblyAttribute), false).Length > 0;
     }
@@ -202,14 +209,28 @@ public static class AXExtensionsCore
         return types != null && types.Contains(type);
     }
 
-    /// <summary>The numbers of a text ("1;2,5;3" or "1 2.5 3") as values of a graph; what is no number is left out.</summary>
-    public static double[] ToGraphValues(this string text)
+    /// <summary>
+    /// The version as one number that sorts like the version: 16 bits for each of major, minor, build and
+    /// revision (a missing part counts as 0).
+    /// </summary>
+    public static ulong ToInt(this Version version)
     {
-        if (string.IsNullOrWhiteSpace(text))
-            return Array.Empty<double>();
-        return text.Split(new[] { ';', ' ', '|', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
-            .Select(s => double.TryParse(s.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (double?)d : null)
-            .Where(d => d.HasValue).Select(d => d.Value).ToArray();
+        if (version == null) return 0;
+        ulong Cast(int part) => part < 0 ? 0UL : (ulong)(part & 0xFFFF);
+        return Cast(version.Major) << 48 | Cast(version.Minor) << 32 | Cast(version.Build) << 16 | Cast(version.Revision);
+    }
+
+    /// <summary>Runs the action on the object and gives the object back, so a new object can be set up in one expression.</summary>
+    public static T Then<T>(this T obj, Action<T> action)
+    {
+        action(obj);
+        return obj;
+    }
+
+    /// <summary>Logs the exception through the supervisor (with the severity given, else high).</summary>
+    public static void LogException(this Exception ex, LogSeverityEnum severity = LogSeverityEnum.High)
+    {
+        SupervisorCore.LogException(ex, severity);
     }
 
     /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags); the default value for an empty text.</summary>
@@ -343,8 +364,22 @@ public static class AXExtensionsCore
         }
     }
 
+    /// <summary>
+    /// The text as a value of T, read in the invariant culture with either '.' or ',' as the decimal
+    /// point ("12,5" and "12.5" give 12.5); empty text gives the default of T.
+    /// </summary>
+    public static T GetValue<T>(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return default;
+        var cil = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        var hodnota = text.Trim();
+        if (cil == typeof(decimal) || cil == typeof(double) || cil == typeof(float))
+            hodnota = hodnota.Replace(" ", "").Replace(',', '.');
+        return (T)Convert.ChangeType(hodnota, cil, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
     /// <summary>The first <paramref name="length"/> characters of the text (the whole text when shorter).</summary>
-    public static string Trim(string text, int length)
+    public static string Trim(this string text, int length)
     {
         return text == null || text.Length <= length ? text : text.Substring(0, length);
     }
@@ -377,7 +412,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Every key of both sequences once, with the item of each side that has it (else the default).</summary>
-    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
+    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(this IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
         Func<A, B, K, R> projection, A defaultA = default, B defaultB = default)
     {
         var aLookup = a.ToLookup(selectKeyA);
@@ -387,6 +422,20 @@ public static class AXExtensionsCore
         return from key in keys
                from xa in aLookup[key].DefaultIfEmpty(defaultA)
                from xb in bLookup[key].DefaultIfEmpty(defaultB)
+               select projection(xa, xb, key);
+    }
+
+    /// <summary>As above, the item of the missing side made from the key.</summary>
+    public static IEnumerable<R> FullOuterJoin<A, B, K, R>(this IEnumerable<A> a, IEnumerable<B> b, Func<A, K> selectKeyA, Func<B, K> selectKeyB,
+        Func<A, B, K, R> projection, Func<K, A> defaultA, Func<K, B> defaultB)
+    {
+        var aLookup = a.ToLookup(selectKeyA);
+        var bLookup = b.ToLookup(selectKeyB);
+        var keys = new HashSet<K>(aLookup.Select(x => x.Key));
+        keys.UnionWith(bLookup.Select(x => x.Key));
+        return from key in keys
+               from xa in aLookup[key].DefaultIfEmpty(defaultA(key))
+               from xb in bLookup[key].DefaultIfEmpty(defaultB(key))
                select projection(xa, xb, key);
     }
 
@@ -542,7 +591,7 @@ public static class AXExtensionsCore
     /// <summary>The query restricted to the elements that fit the criteria (unchanged when there is none).</summary>
     public static IQueryable<T> AddWherePart<T>(this IQueryable<T> query, CriteriaOperator criteria)
     {
-        return (IQueryable<T>)DevExpress.Data.Linq.Helpers.CriteriaToQueryableExtender.AppendWhere(query, new DevExpress.Data.Linq.CriteriaToExpressionConverter(), criteria);
+        return DevExpress.Xpo.XPQueryExtensions.AddWherePart(query, criteria);
     }
 
     /// <summary>The member at the path ("Adresa.Obec") of the class; null when the path names none.</summary>
@@ -607,6 +656,28 @@ public static class AXExtensionsCore
         return obj => evaluator.Fit(obj);
     }
 
+    /// <summary>The criteria as a predicate over objects of T, evaluated against T's class in the session (null without criteria).</summary>
+    public static Func<T, bool> CreatePredicate<T>(this CriteriaOperator criteria, Session session, bool caseSensitive = false)
+    {
+        var predicate = criteria.CreatePredicate(session, session.GetClassInfo(typeof(T)), caseSensitive);
+        return predicate == null ? null : (Func<T, bool>)(obj => predicate(obj));
+    }
+
+    /// <summary>
+    /// The criteria in the form the session's data store evaluates. The store here evaluates the
+    /// criteria language itself, so the criteria come back as they are (null stays null).
+    /// </summary>
+    public static CriteriaOperator ConverSyntax(this CriteriaOperator criteria, Session session)
+    {
+        return criteria;
+    }
+
+    /// <summary>True for a text that has some character other than white space.</summary>
+    public static bool IsNotWhiteSpace(this string text)
+    {
+        return !string.IsNullOrWhiteSpace(text);
+    }
+
     public static AXDataRule GetIAXObjectRules(Type type, AXSpace space)
     {
         return SupervisorCore.Proxy.GetDataRules(type, space);
@@ -615,6 +686,37 @@ public static class AXExtensionsCore
     public static AXDataRight GetIAXObjectRights(Type type, AXSpace space)
     {
         return SupervisorCore.Proxy.GetRights(type, space);
+    }
+
+    #endregion
+
+    /// <summary>Adds the items to the collection in their order.</summary>
+    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, IEnumerable<T> items)
+    {
+        foreach (var item in items)
+            collection.Add(item);
+    }
+
+    /// <summary>Adds the items given one by one, in their order.</summary>
+    public static void AddRange<T>(this System.Collections.ObjectModel.Collection<T> collection, params T[] items)
+    {
+        AddRange(collection, (IEnumerable<T>)items);
+    }
+
+    #region Graph values
+
+    /// <summary>Values of a small graph (sparkline) stored as text: invariant numbers separated by ';'.</summary>
+    public static string ToGraphString(this IEnumerable<double> values)
+    {
+        return values == null ? null : string.Join(";", values.Select(x => x.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+    }
+
+    /// <summary>The values written by <see cref="ToGraphString"/>; parts that are no number are left out.</summary>
+    public static double[] ToGraphValues(this string text)
+    {
+        if (string.IsNullOrWhiteSpace(text)) return new double[0];
+        return text.Split(';').Select(x => double.TryParse(x, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? (double?)v : null)
+            .Where(x => x.HasValue).Select(x => x.Value).ToArray();
     }
 
     #endregion

@@ -54,6 +54,7 @@ namespace Torravio.Framework
         VidetHodnotu = Read,
         Zakouknout = Read,
         UR = Read,
+        Export = Read,
         NotEditable = Read,
         Editable = Edit,
         Editace = Edit,
@@ -77,6 +78,7 @@ namespace Torravio.Framework
         Noveobjekty = Create,
         Porizovat = Create,
         ZA = Create,
+        Import = Create,
         Deletable = Delete,
         DeleteDataObject = Delete,
         DeleteAny = Delete,
@@ -84,6 +86,7 @@ namespace Torravio.Framework
         Erase = Delete,
         Vymazání = Delete,
         SmazaniobjektuNapi = Delete,
+        ZM = Delete,
         ReadWrite = Read | Edit,
         ReadAndRemove = Read | Delete,
         WritePlusRemove = Edit | Delete,
@@ -93,10 +96,22 @@ namespace Torravio.Framework
         Full = All,
         FullRights = All,
         FullControl = All,
+        Ridit = All,
         AllDataRights = All,
         AccessAll = All,
         UplnePrava = All,
         VsechnaPrava = All,
-        Plne = All
+        Plne = All,
+        NoRight_Full = Read,
+        Any = All,
+        ExcludeRights = All,
+        NoApplicable = All,
+
+        // Names the accounting rules use for the same rights.
+        ok = Read,
+        DeviceData = All,
+        Default = All,
+        DataDirectFromDBUpdate = All,
+        DeleniPrUp = All,
     }
 }

@@ -18,6 +18,8 @@ namespace Torravio.Framework.Application
             Editable,
             AggregatedViewer,
             EditableInDetailPreview,
+            // further modes part 011 names
+            DropView, Cards, DataControl, Detail, Exclusive, NestedData,
             // Modes 015's grid has of its own.
             Normal,
             Numerals,

@@ -19,10 +19,10 @@ namespace DevExpress.Utils
 
         public void AddImage(Image image, string name) => Images.Add(image, name);
 
-        /// <summary>Puts a gallery image (named, with its gallery path) into the collection; the index is the designer's order.</summary>
-        public void InsertGalleryImage(string name, string galleryPath, Image image, int index) => Images.Add(image, name);
-
         public void Clear() => Images.Clear();
+
+        /// <summary>Puts an image of the built-in gallery under its name (the stand-in's gallery has none: null).</summary>
+        public void InsertGalleryImage(string name, string uri, Image image, int index) => Images.Add(image, name);
 
         public ImageCollection() { }
 
@@ -50,8 +50,4 @@ namespace DevExpress.Utils
         public void Add(Image image, string name) => byName[name] = image;
     }
 
-    /// <summary>The images of a collection as the designer stored them (not kept by the stand-in).</summary>
-    public class ImageCollectionStreamer
-    {
-    }
 }

@@ -19,10 +19,8 @@ namespace DevExpress.Utils
         public int ImageIndex { get; set; } = -1;
         public object Images { get; set; }
         public DevExpress.XtraEditors.ImageLocation Location { get; set; }
-        public ImageAlignToText ImageToTextAlignment { get; set; }
+        public XtraEditors.ImageAlignToText ImageToTextAlignment { get; set; }
     }
-
-    public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 
     public enum ToolTipAnchor { Default, Object, Cursor }
 
@@ -69,4 +67,9 @@ namespace DevExpress.Utils
     public interface IStyleController
     {
     }
+}
+
+namespace DevExpress.XtraEditors
+{
+    public enum ImageAlignToText { None, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom, TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight }
 }

@@ -375,6 +375,8 @@ namespace DevExpress.Xpo
 
     public class XPCollection : XPBaseCollection
     {
+        public XPCollection(Type objType) : this(Session.DefaultSession, objType) { }
+
         public XPCollection(Session session, Type objType) : this(session, objType, null) { }
 
         public XPCollection(Session session, Type objType, CriteriaOperator theCriteria, params SortProperty[] sortProperties)
@@ -413,6 +415,12 @@ namespace DevExpress.Xpo
         }
 
         public int Add(object newObject) => BaseAdd(newObject);
+
+        /// <summary>Adds each of the objects in turn.</summary>
+        public void AddRange(IEnumerable objects)
+        {
+            foreach (var o in objects) BaseAdd(o);
+        }
 
         public void Remove(object theObject) => BaseRemove(theObject);
 

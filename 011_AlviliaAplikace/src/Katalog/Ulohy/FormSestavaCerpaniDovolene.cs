@@ -25,8 +25,8 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
     private AXCheckBoxControl JenDPPaDPC;
 
     //Pomocné proměnné
-    public int AktualniMesic = ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-    public int AktualniRok = ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+    public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+    public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
 
     //Objekt sestavy
     public List<MujZamestnanec> MojiZamestnanci = new();
@@ -200,8 +200,8 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
                             Mesic = grouped.Key.Mesic,
                             Jmeno = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.Osoba.Jmeno),
                             Prijmeni = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.Osoba.Prijmeni),
-                            Hodiny = grouped.Sum(x => (x.DruhMzdy.CerpaniDovolene == 1 || x.DruhMzdy.CerpaniDovolene == 2) && x.Hodiny > 0 ? x.Hodiny : 0),
-                            Dny = grouped.Sum(x => (x.DruhMzdy.CerpaniDovolene == 1 || x.DruhMzdy.CerpaniDovolene == 2) && x.Dny > 0 ? x.Dny : 0),
+                            Hodiny = grouped.Sum(x => ((int)x.DruhMzdy.CerpaniDovolene == 1 || (int)x.DruhMzdy.CerpaniDovolene == 2) && x.Hodiny > 0 ? x.Hodiny : 0),
+                            Dny = grouped.Sum(x => ((int)x.DruhMzdy.CerpaniDovolene == 1 || (int)x.DruhMzdy.CerpaniDovolene == 2) && x.Dny > 0 ? x.Dny : 0),
                             Rok = grouped.Max(x => x.SkupinaDokladu.Doklad.Rok),
                             DatumUkonceni = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.DatumUkonceni),
                             DruhVydelecneCinnosti = grouped.Max(x => x.SkupinaDokladu.Zamestnanec.VydelecnaCinnost.Kod),

@@ -17,9 +17,7 @@ using DevExpress.XtraReports.Parameters;
 
 namespace DevExpress.XtraReports.UI
 {
-    public enum ReportUnit { HundredthsOfAnInch, TenthsOfAMillimeter, Pixels }
-
-    public class XtraReport : XtraReportBase, IServiceProvider
+    public partial class XtraReport : XtraReportBase, IServiceProvider
     {
         private readonly ServiceContainer services = new ServiceContainer();
 
@@ -42,14 +40,14 @@ namespace DevExpress.XtraReports.UI
 
         public int PageWidth { get; set; }
 
-        /// <summary>The unit sizes and margins are given in.</summary>
-        public ReportUnit ReportUnit { get; set; }
-
         /// <summary>The grid the designer snaps controls to, in report units.</summary>
         public float SnapGridSize { get; set; }
 
         /// <summary>The version of the designer that saved the report.</summary>
         public string Version { get; set; }
+
+        /// <summary>Whether the preview warns about content outside the print margins.</summary>
+        public bool ShowPrintMarginsWarning { get; set; } = true;
 
         public Drawing.Printing.DXPaperKind PaperKind { get; set; } = Drawing.Printing.DXPaperKind.A4;
 
