@@ -171,6 +171,17 @@ namespace DevExpress.XtraEditors
 
         private ImageLocation imageLocation;
 
+        /// <summary>Light draws the button flat, without its border until the mouse is over it.</summary>
+        public DevExpress.XtraEditors.Controls.PaintStyles PaintStyle
+        {
+            get => FlatStyle == FlatStyle.Flat ? DevExpress.XtraEditors.Controls.PaintStyles.Light : DevExpress.XtraEditors.Controls.PaintStyles.Default;
+            set
+            {
+                FlatStyle = value == DevExpress.XtraEditors.Controls.PaintStyles.Light ? FlatStyle.Flat : FlatStyle.Standard;
+                FlatAppearance.BorderSize = value == DevExpress.XtraEditors.Controls.PaintStyles.Light ? 0 : 1;
+            }
+        }
+
         /// <summary>Where the image stands beside the text.</summary>
         public ImageLocation ImageLocation
         {
@@ -208,12 +219,8 @@ namespace DevExpress.XtraEditors
 
         public BorderStyles ButtonStyle { get; set; }
 
-        public PaintStyles PaintStyle { get; set; }
-
         public DefaultBoolean ShowFocusRectangle { get; set; }
     }
-
-    public enum PaintStyles { Default, Light }
 
     public class SimpleButtonImageOptions : ImageOptions
     {
@@ -264,8 +271,13 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class PanelControl : Panel
+    public class PanelControl : Panel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public PanelControl()
         {
             Appearance = AppearanceApply.Track(this);
@@ -331,8 +343,13 @@ namespace DevExpress.XtraEditors
 
     public enum SplitPanelVisibility { Both, Panel1, Panel2 }
 
-    public class SplitGroupPanel : Panel
+    public class SplitGroupPanel : Panel, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public int MinSize { get; set; }
 
         public GroupElementLocation CaptionLocation { get; set; }
@@ -342,8 +359,13 @@ namespace DevExpress.XtraEditors
         public bool ShowCaption { get; set; }
     }
 
-    public class SplitContainerControl : Control
+    public class SplitContainerControl : Control, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public event SplitGroupPanelCollapsedEventHandler SplitGroupPanelCollapsed;
 
         /// <summary>Raised while the splitter is dragged; cancelling keeps it where it was.</summary>
