@@ -17,6 +17,7 @@ namespace Torravio.Framework.Application
             Viewer,
             Editable,
             AggregatedViewer,
+            EditableInDetailPreview,
             // further modes part 011 names
             DropView, Cards, DataControl, Detail, Exclusive, NestedData
         }
