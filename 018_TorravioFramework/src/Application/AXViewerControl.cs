@@ -19,7 +19,20 @@ namespace Torravio.Framework.Application
             AggregatedViewer,
             EditableInDetailPreview,
             // further modes part 011 names
-            DropView, Cards, DataControl, Detail, Exclusive, NestedData
+            DropView, Cards, DataControl, Detail, Exclusive, NestedData,
+            // Modes 015's grid has of its own.
+            Normal,
+            Numerals,
+            Create,
+            EmptyForm,
+            Explore,
+            Report,
+            // Names 015's grid menu uses for the modes above ("Tabulka ke čtení", "Editovatelná tabulka",
+            // "Editovatelná tabulka v detailním náhledu").
+            ReadOnly = Viewer,
+            EditableGrid = Editable,
+            FormView = EditableInDetailPreview,
+            Detailing = EditableInDetailPreview
         }
 
         private string _CustomGridTypeName;
