@@ -37,6 +37,9 @@ public enum IAXObjectChangedReasonEnum
     // Names the framework's forms and components use for the same reasons.
     Changed = PropertyChanged,
     State = PropertyChanged,
+    Assigned = PropertyChanged,
+    Other = Updated,
+    LayoutChanged = Updated,
     SetPropertySuccesfull = PropertyChanged,
     Initialized = Loaded,
     AfterLoaded = Loaded,

@@ -10,30 +10,23 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Graphics;
 using Torravio.Win.Classses;
-using Torravio.Win.Forms;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Linq.Helpers;
-using DevExpress.Entity.ProjectModel;
 using DevExpress.Spreadsheet;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
-using DevExpress.XtraCharts.Designer.Native;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Controls;
-using DevExpress.XtraGrid.Drawing;
-using DevExpress.XtraGrid.Export;
 using DevExpress.XtraGrid.Menu;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Base.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraLayout.Customization.Controls;
-using DevExpress.XtraSpreadsheet.Urls.Internal;
 using DevExpress.XtraVerticalGrid.Events;
 
 namespace Torravio.Win.Controls
@@ -204,7 +197,7 @@ namespace Torravio.Win.Controls
 					{
 						aXGridColumn.AXColumn.HAlignment = HorzAlignment.Far;
 					}
-					aXGridColumn.AXColumn.EndUpdate(refreshViews: true);
+					aXGridColumn.AXColumn.EndUpdate(true);
 				}
 				if (dXMenuItem.Caption == "Tabulka ke čtení")
 				{

@@ -22,6 +22,11 @@ namespace DevExpress.Utils
         public AppearanceObject AppearanceHover { get; } = new AppearanceObject();
     }
 
+    /// <summary>A context button showing a rating.</summary>
+    public class RatingContextButton : ContextButton
+    {
+    }
+
     public enum ContextItemVisibility { Auto, Visible, Hidden }
 
     public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearBottom, FarTop, FarBottom, Center, CenterTop, CenterBottom, CenterNear, CenterFar }

@@ -95,8 +95,45 @@ namespace DevExpress.XtraEditors.Repository
             return e.Value;
         }
 
+        /// <summary>Milliseconds without a change before a Buffered editor raises EditValueChanged.</summary>
+        public int EditValueChangedDelay { get; set; } = 500;
+
+        public event System.Windows.Forms.MouseEventHandler MouseDown;
+
+        public event System.Windows.Forms.MouseEventHandler MouseMove;
+
+        public event EventHandler Enter;
+
+        public event EventHandler Leave;
+
+        /// <summary>Raised before the editor's context menu opens; the handlers may add items.</summary>
+        public event DevExpress.XtraEditors.Controls.BeforeShowMenuEventHandler BeforeShowMenu;
+
+        internal void RaiseMouseDown(BaseEdit editor, System.Windows.Forms.MouseEventArgs e) => MouseDown?.Invoke(editor, e);
+
+        internal void RaiseMouseMove(BaseEdit editor, System.Windows.Forms.MouseEventArgs e) => MouseMove?.Invoke(editor, e);
+
+        internal void RaiseEnter(BaseEdit editor) => Enter?.Invoke(editor, EventArgs.Empty);
+
+        internal void RaiseLeave(BaseEdit editor) => Leave?.Invoke(editor, EventArgs.Empty);
+
+        internal void RaiseBeforeShowMenu(BaseEdit editor, DevExpress.XtraEditors.Controls.BeforeShowMenuEventArgs e) => BeforeShowMenu?.Invoke(editor, e);
+
+        /// <summary>Where an editor with these settings shows its parts.</summary>
+        public virtual DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo();
+
         /// <summary>Raised on a click into the editor.</summary>
         public event EventHandler Click;
+
+        /// <summary>Asks whether the editor keeps a key (IsNeededKey) rather than the form taking it.</summary>
+        public event QueryProcessKeyEventHandler QueryProcessKey;
+
+        internal bool RaiseQueryProcessKey(BaseEdit editor, System.Windows.Forms.Keys keyData)
+        {
+            var e = new QueryProcessKeyEventArgs(keyData);
+            QueryProcessKey?.Invoke(editor, e);
+            return e.IsNeededKey;
+        }
 
         internal void RaiseClick(BaseEdit editor) => Click?.Invoke(editor, EventArgs.Empty);
 
@@ -117,11 +154,14 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         /// <summary>The value as text by DisplayFormat; null shows as NullText.</summary>
-        public virtual string GetDisplayText(object editValue)
+        public virtual string GetDisplayText(object editValue) => GetDisplayText(DisplayFormat, editValue);
+
+        /// <summary>The value as text by the format given; null shows as NullText.</summary>
+        public virtual string GetDisplayText(FormatInfo format, object editValue)
         {
             if (editValue == null || editValue is DBNull)
                 return NullText ?? "";
-            return DisplayFormat.GetDisplayText(editValue);
+            return (format ?? DisplayFormat).GetDisplayText(editValue);
         }
 
         /// <summary>Makes an editor of the registered kind that uses a copy of these settings.</summary>
