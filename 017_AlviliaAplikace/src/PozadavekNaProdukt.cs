@@ -446,6 +446,12 @@ namespace Alvilia.Aplikace
         [AXBindable("Dodáno dokladem"), NonPersistent]
         public Doklad DodanoDoklad => DodanoRadek?.Doklad;
 
+        [AXBindable("Sledování zásilky"), NonPersistent]
+        public string PrepravaTrackingURL => (DodanoRadek?.Doklad as DodaciList)?.TrackURL;
+
+        [AXBindable("Číslo zásilky"), NonPersistent]
+        public string PrepravaIDBaliku => (DodanoRadek?.Doklad as DodaciList)?.CisloPrepravy;
+
         [AXBindable("K dispozici", "n3"), PersistentAlias("[<SkladovaKarta>][Sklad.Oid = ^.Sklad.Oid and Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
         public double KDispozici => AXEvaluateAlias<double>();
 
