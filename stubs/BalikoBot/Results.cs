@@ -19,7 +19,6 @@ namespace BalikoBot
     /// <summary> Outcome of withdrawing one parcel (200 = withdrawn, else the reason code). </summary>
     public class BalikoBotDropResult
     {
-        [JsonProperty("package_id")] public int PackageId { get; set; }
         [JsonProperty("status")] public int Status { get; set; }
     }
 
@@ -34,7 +33,6 @@ namespace BalikoBot
     /// <summary> Tracking history of one parcel. </summary>
     public class BalikoBotTrack
     {
-        [JsonProperty("carrier_id")] public string CarrierId { get; set; }
         [JsonProperty("items")] public List<BalikoBotTrackItem> Items { get; set; } = new List<BalikoBotTrackItem>();
     }
 
@@ -47,7 +45,6 @@ namespace BalikoBot
     /// <summary> A pickup order of the parcels handed over so far. </summary>
     public class BalikoBotOrder
     {
-        [JsonProperty("order_id")] public string OrderId { get; set; }
         [JsonProperty("handover_url")] public string HandoverUrl { get; set; }
     }
 
