@@ -33,8 +33,11 @@ namespace DevExpress.Utils
         public Trimming Trimming { get; set; }
     }
 
-    public class AppearanceObject
+    public class AppearanceObject : System.IDisposable
     {
+        /// <summary>Frees nothing: the appearance holds no resources of its own.</summary>
+        public void Dispose() { }
+
         private Color backColor, foreColor, borderColor, backColor2;
         private Font font;
 
@@ -55,6 +58,12 @@ namespace DevExpress.Utils
         public AppearanceOptions Options { get; } = new AppearanceOptions();
 
         public TextOptions TextOptions { get; } = new TextOptions();
+
+        /// <summary>The back colour in use: the one set, else the window's.</summary>
+        public Color GetBackColor() => BackColor.IsEmpty ? SystemColors.Window : BackColor;
+
+        /// <summary>The font in use: the one set, else the default.</summary>
+        public Font GetFont() => Font ?? DefaultFont;
 
         public Color BackColor
         {

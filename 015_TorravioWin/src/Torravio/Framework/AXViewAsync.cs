@@ -217,7 +217,7 @@ public sealed class AXViewAsync : IListSource, IDisposable
 	/// </summary>
 	public IList GetList()
 	{
-		ObjectDisposedException.ThrowIf(disposed, this);
+		if (disposed) throw new ObjectDisposedException(GetType().FullName);
 		if (asyncList != null)
 			return asyncList;
 		lock (refreshLock)
