@@ -12,10 +12,42 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
     /// </summary>
     public class Soucet
     {
-      /// <summary>
-      /// This is the only running total kept on Soucet.
-      /// </summary>
+      public int PocetPojistencu { get; set; }
+      public decimal UhrnZakladu { get; set; }
+      public decimal VysePojistnehoZaZamestnance { get; set; }
+      public decimal VysePojistnehoZaZamestnavatele { get; set; }
+      public int PocetPojistencuSeSlevou { get; set; }
+      public decimal UhrnZakladuSeSlevou { get; set; }
+      public decimal VyseSlevyPojistnehoZaZamestnance { get; set; }
+      public decimal VyseSlevyPojistnehoZaZamestnavatele { get; set; }
+      public decimal CelkemSleva { get; set; }
+      public int PocetPojistencuSlevaDuchodce { get; set; }
+      public decimal UhrnZakladuSeSlevouDuchodce { get; set; }
       public decimal UhrnPojistnehSlevaDUchodce { get; set; }
+    }
+
+    /// <summary>
+    /// Zaměstnanec s pojistným na sociální pojištění za měsíc hlášení (totéž jako v přehledu SP,
+    /// navíc klíč zaměstnance a příznak pojištění).
+    /// </summary>
+    public class MujZamestnanec
+    {
+      public int ZamestnanecOid { get; set; }
+      public string VS { get; set; }
+      public string RC { get; set; }
+      public DateTime DatumNarozeni { get; set; }
+      public int Cislo { get; set; }
+      public string Jmeno { get; set; }
+      public string Prijmeni { get; set; }
+      public string Titul { get; set; }
+      public bool SocialniPojisteni { get; set; }
+      public decimal ZakladSP { get; set; }
+      public decimal ZamestnanecSP { get; set; }
+      public decimal PodnikSP { get; set; }
+      public decimal Sleva5P { get; set; }
+      public string DuvodSlevy5P { get; set; }
+      public decimal SlevaDuchodce { get; set; }
+      public decimal KratsiRozsahPracovniDoby { get; set; }
     }
 
     public class BezPriznakuDto : AXBindableObjectBase
