@@ -154,7 +154,7 @@ namespace Alvilia.Aplikace
 
                 // The import reports errors through the out string; a non-empty value stops the
                 // follow-up steps below.
-                bl.AktualizujPohybyProduktuPodleNetklasikAktualniData(rok, mesicOd, mesicDo, out chyba, false);
+                bl.AktualizujPohybyProduktuPodleNetklasikAktualniData(rok, mesicOd, mesicDo, ref chyba, false);
 
                 if (!string.IsNullOrWhiteSpace(chyba))
                 {

@@ -497,7 +497,7 @@ namespace Alvilia.Aplikace
 
                         if (objednavka.ZablokujKOprave())
                         {
-                            ok = objednavka.Stornovat(out protokolStorna, scredit);
+                            ok = objednavka.Stornovat(ref protokolStorna, scredit);
                         }
                         else
                         {
@@ -666,7 +666,7 @@ namespace Alvilia.Aplikace
                             // the lock nothing changes.
                             if (objednavka.ZablokujKOprave())
                             {
-                                ok = objednavka.Stornovat(out protokolStorna, scredit);
+                                ok = objednavka.Stornovat(ref protokolStorna, scredit);
                             }
                             else
                             {

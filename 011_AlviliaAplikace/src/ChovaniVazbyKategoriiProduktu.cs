@@ -84,7 +84,7 @@ namespace Alvilia.Aplikace
 				// Change tracking is suspended on the temporary space because everything created
 				// here is discarded after the preview.
 				using var ds = new DatovyProstor();
-				_ = ds.SuspendTrackingChanges();
+				ds.SuspendTrackingChanges();
 				if (ChovaniAplikace.DejFormDetailu((AXMenuItem)sender, typeof(Konfigurace)) is FormKarta frm)
 				{
 					frm.DataSpace = ds;
@@ -99,7 +99,7 @@ namespace Alvilia.Aplikace
 					// The temporary configuration is deleted after the dialog closes; the data
 					// space is disposed at the end of the using scope, so preview edits are not
 					// kept.
-					_ = konfigTemp.Delete();
+					konfigTemp.Delete();
 				}
 			}
 		}

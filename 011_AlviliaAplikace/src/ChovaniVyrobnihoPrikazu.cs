@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
                     planVyrobyBtn.Clicked += async (sender, e) => {
                         try
                         {
-                            await planVyroby.Run();
+                            await planVyroby.RunEx();
                         }
                         catch (Exception ex)
                         {

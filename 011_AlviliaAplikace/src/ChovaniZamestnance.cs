@@ -358,7 +358,7 @@ namespace Alvilia.Aplikace
                   // template.
                   if (zam.SablonaRozvrhuSmen == null)
                   {
-                    d.DoplnDovoleneANemocenske(zam, out vysledek);
+                    d.DoplnDovoleneANemocenske(zam, ref vysledek);
                   }
                   else
                   {

@@ -135,7 +135,7 @@ namespace Alvilia.Aplikace
                             string chyba = "";
                             // A series can be returned together with a non-empty error; it still
                             // counts as created and its message goes into the summary.
-                            RadaDokladu novaRada = RadaDokladu.VytvorRaduProNovyRok(staraRada, out chyba);
+                            RadaDokladu novaRada = RadaDokladu.VytvorRaduProNovyRok(staraRada, ref chyba);
                             if (novaRada != null)
                             {
                                 collection.BaseAdd(novaRada);

@@ -134,7 +134,7 @@ public class FormDokladFakturaVystavena : FormDoklad<FakturaVystavena>
         if (KliceDodacichListuKNacteni != null && Doklad != null)
         {
             String warning = "";
-            if (!Doklad.NactiPohybyZDodacichListu(KliceDodacichListuKNacteni, out warning))
+            if (!Doklad.NactiPohybyZDodacichListu(KliceDodacichListuKNacteni, ref warning))
             {
                 ShowDialogMessage(warning, "", AXDialogButtons.Ok);
             }
@@ -162,7 +162,8 @@ public class FormDokladFakturaVystavena : FormDoklad<FakturaVystavena>
             try
             {
                 ShowWaitWindow("načítám podklady k fakturaci ...");
-                if (!Doklad.NactiPohybyZVykazuPrace(KlicePraciKNacteni, out String warning, varianta))
+                String warning = "";
+                if (!Doklad.NactiPohybyZVykazuPrace(KlicePraciKNacteni, ref warning, varianta))
                 {
                     ShowDialogMessage(warning, "", AXDialogButtons.Ok);
                 }
@@ -328,7 +329,7 @@ public class FormDokladFakturaVystavena : FormDoklad<FakturaVystavena>
         if (KliceVydejekKNacteni != null && Doklad != null)
         {
             var warning = "";
-            if (!Doklad.NactiPohybyZVydejek(KliceVydejekKNacteni, out warning))
+            if (!Doklad.NactiPohybyZVydejek(KliceVydejekKNacteni, ref warning))
             {
                 ShowDialogMessage(warning, "", AXDialogButtons.Ok);
             }
@@ -362,7 +363,7 @@ public class FormDokladFakturaVystavena : FormDoklad<FakturaVystavena>
             if (doklad != null)
             {
                 var hlaska = "";
-                doklad.NactiSeJakoDobropis(KlicPuvodniFVProDObropis, out hlaska);
+                doklad.NactiSeJakoDobropis(KlicPuvodniFVProDObropis, ref hlaska);
                 // Any non-empty message is shown. The return value of NactiSeJakoDobropis is not
                 // checked.
                 if (!string.IsNullOrWhiteSpace(hlaska))

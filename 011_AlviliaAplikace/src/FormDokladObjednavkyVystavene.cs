@@ -200,7 +200,7 @@ namespace Alvilia.Aplikace
                         // locking fails, nothing is modified.
                         if (OV.ZablokujKOprave())
                         {
-                            bl = OV.Uzavrit(out chyba);
+                            bl = OV.Uzavrit(ref chyba);
 
                             if (bl)
                             {
@@ -231,7 +231,7 @@ namespace Alvilia.Aplikace
                     {
                         // In edit or new mode only the object is changed. Saving is left to the
                         // user's normal save.
-                        if (!OV.Uzavrit(out chyba))
+                        if (!OV.Uzavrit(ref chyba))
                         {
                             SupervisorCore.ShowDialogMessage($"Chyba při stornu:{System.Environment.NewLine} {chyba}", "", SupervisorCore.AXDialogButtons.Ok);
                         }
@@ -331,7 +331,7 @@ namespace Alvilia.Aplikace
                     // depends on both Stornovat and Ulozit succeeding.
                     if (OV.ZablokujKOprave())
                     {
-                        bl = OV.Stornovat(out chyba);
+                        bl = OV.Stornovat(ref chyba);
 
                         if (bl)
                         {
@@ -358,7 +358,7 @@ namespace Alvilia.Aplikace
                 }
                 else if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
                 {
-                    if (!OV.Stornovat(out chyba))
+                    if (!OV.Stornovat(ref chyba))
                     {
                         SupervisorCore.ShowDialogMessage($"Chyba při stornu:{System.Environment.NewLine} {chyba}", "", SupervisorCore.AXDialogButtons.Ok);
                     }
@@ -450,7 +450,7 @@ namespace Alvilia.Aplikace
             if (KliceObjednavekKNacteni != null)
             {
                 var chyba = "";
-                Doklad.NactiZObjednavekDoslych(KliceObjednavekKNacteni.Select(x => (int)x.Key).ToList(), out chyba);
+                Doklad.NactiZObjednavekDoslych(KliceObjednavekKNacteni.Select(x => (int)x.Key).ToList(), ref chyba);
                 // The keys are consumed once, even when loading reports an error. The error text
                 // is shown only if it is not blank.
                 KliceObjednavekKNacteni = null;
@@ -466,7 +466,7 @@ namespace Alvilia.Aplikace
             if (KlicePozadavkuKNacteni != null)
             {
                 var chyba = "";
-                Doklad.NactiZPozadavku(KlicePozadavkuKNacteni.Select(x => (int)x.Key).ToList(), out chyba);
+                Doklad.NactiZPozadavku(KlicePozadavkuKNacteni.Select(x => (int)x.Key).ToList(), ref chyba);
                 // The keys are cleared as with incoming orders, so a repeated PoNacti does not add
                 // the request lines again.
                 KlicePozadavkuKNacteni = null;

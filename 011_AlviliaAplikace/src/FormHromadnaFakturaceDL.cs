@@ -59,8 +59,8 @@ namespace Alvilia.Aplikace
         protected override void Init()
         {
             base.Init();
-            podminkaNaDatum = Podminky.PridejPodminku<DateTime>("datum", "Datum", "Datum vystavení DL", VariantaPodminkySestavyEnum.Between);
-            podminkaNaDatumDo = Podminky.PridejPodminku<DateTime>("datumdo", "DatumDo", "Datum dodání", VariantaPodminkySestavyEnum.Between);
+            podminkaNaDatum = Podminky.PridejPodminku<DateTime>("datum", "Datum", "Datum vystavení DL", VariantaPodminkySestavyEnum.Where);
+            podminkaNaDatumDo = Podminky.PridejPodminku<DateTime>("datumdo", "DatumDo", "Datum dodání", VariantaPodminkySestavyEnum.Where);
             podminkaNaSubjekt = Podminky.PridejPodminku<Subjekt>("Subjekt", "Subjekt", "Odběratel", VariantaPodminkySestavyEnum.Where);
             podminkaNaSubjekt.CustomCriteria += PodminkaNaSubjekt_CustomCriteria;
             podminkaNaRefakturacniSubjekt = Podminky.PridejPodminku<Subjekt>("podminkaNaRefakturacniSubjekt", "Subjekt.Firma.FakturovatNaSubjekt", "Refakturace na", VariantaPodminkySestavyEnum.Where);

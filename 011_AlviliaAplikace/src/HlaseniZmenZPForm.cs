@@ -1006,7 +1006,7 @@ namespace Alvilia.Aplikace
             {
                 foreach (var item in SouboryKOtevreni)
                 {
-                    await Task.Run(() => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(item) { UseShellExecute = true }));
+                    await System.Threading.Tasks.Task.Run(() => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(item) { UseShellExecute = true }));
                 }
             }
             else

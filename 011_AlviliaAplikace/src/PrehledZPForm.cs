@@ -529,7 +529,7 @@ public class PrehledZPForm : FormSestavaTyp2<ZamestnanecMesic>
 			{
 				foreach (string item in SouboryKOtevreni)
 				{
-					await Task.Run(() => Process.Start(new ProcessStartInfo(item)
+					await System.Threading.Tasks.Task.Run(() => Process.Start(new ProcessStartInfo(item)
 					{
 						UseShellExecute = true
 					}));

@@ -11,7 +11,6 @@ namespace Alvilia.Aplikace
     using System.ComponentModel;
     using System.Linq;
     using System.Threading.Tasks;
-    using Serializace = Alvilia.Aplikace.Serializace;
 
     public class ZuctovaniZalohoveDane : Uloha
     {

@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             // The employee condition starts preset to the passed employee and is switched on only
             // when that employee was found.
-            podminkaZamestnanec = Podminky.PridejPodminku<Zamestnanec>("Zamestnanec", "SkupinaDokladu.Zamestnanec", "Zaměstnanec", VariantaPodminkySestavyEnum.Equal, null, zamestnanecZKarty);
+            podminkaZamestnanec = Podminky.PridejPodminku<Zamestnanec>("Zamestnanec", "SkupinaDokladu.Zamestnanec", "Zaměstnanec", VariantaPodminkySestavyEnum.Where, null, zamestnanecZKarty);
 
             podminkaZamestnanec.CustomCriteria += PodminkaZamestnanec_CustomCriteria;
             podminkaZamestnanec.Vybrana = zamestnanecZKarty != null;

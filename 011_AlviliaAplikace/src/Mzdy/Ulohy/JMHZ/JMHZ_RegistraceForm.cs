@@ -491,7 +491,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhZamestnani = DruhZamestnaniZamestnance.HPP_HlavniPomer;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhZamestnani = DruhZamestnaniZamestnance.Pracovně_právní_vztah;
             }
 
             return;
@@ -528,7 +528,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             else
             {
                 // pokud je data null, tak nastav default hodnotu
-                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhZamestnani = DruhZamestnaniZamestnance.HPP_HlavniPomer;
+                MojiZamestnanci[this.ZobrazenyZamestnanec].DruhZamestnani = DruhZamestnaniZamestnance.Pracovně_právní_vztah;
             }
 
             return;
