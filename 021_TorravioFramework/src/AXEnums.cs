@@ -198,6 +198,7 @@ public enum IAXObjectChangedReasonEnum
     After = PropertyChanged,
 
     // Names the accounting, bank and payroll rules use for the same reasons.
+
 }
 
 public enum LogSeverityEnum
