@@ -157,7 +157,7 @@ namespace Alvilia.Aplikace
                 }
                 else
                 {
-                    SupervisorCore.ShowDialogMessage(zprava, "", informationIcon: SupervisorCore.AXDialogIcons.Error);
+                    SupervisorCore.ShowDialogMessage(zprava, "", icon: SupervisorCore.AXDialogIcons.Error);
                 }
             }
         }

@@ -370,7 +370,7 @@ public static class UlohaPrevoduYpsilonu
             }
             catch (Exception ex)
             {
-                ex.ShowException(context: row);
+                ex.ShowException(data: row);
             }
         }
     }

@@ -315,7 +315,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
                 // HideWaitForm also runs in finally, so the wait window closes even when the send
                 // throws; calling it twice after success is harmless to the flow shown.
-                SupervisorCore.ShowWaitWindow(WaitMessage: "Odesílám hlášení REGZEL_DOPL.");
+                SupervisorCore.ShowWaitWindow(caption: "Odesílám hlášení REGZEL_DOPL.");
 
                 var soubory = new List<byte[]> { obsahSouboru };
                 var nazvySouboru = new List<string> { nazevSouboru };
