@@ -7,7 +7,7 @@ using Torravio.Model;
 namespace Alvilia.Aplikace.Dokumenty.Ulohy
 {
     /// <summary>
-    /// Vykonává správu <see cref="Slozka"/>, kterou provadí <see cref="Klasik.Aplikace.Forms.FormKniha{Slozka}"/>.
+    /// Vykonává správu <see cref="Slozka"/>, kterou provadí <see cref="Alvilia.Aplikace.Forms.FormKniha{Slozka}"/>.
     /// </summary>
 	public class KnihaSlozek : Uloha
     {
@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace.Dokumenty.Ulohy
     }
 
     /// <summary>
-    /// Vykonává správu <see cref="Soubor"/>, kterou provadí <see cref="Klasik.Aplikace.Forms.FormKniha{Soubor}"/>.
+    /// Vykonává správu <see cref="Soubor"/>, kterou provadí <see cref="Alvilia.Aplikace.Forms.FormKniha{Soubor}"/>.
     /// </summary>
     public class KnihaSouboru : Uloha
     {
@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace.Dokumenty.Ulohy
     }
 
     /// <summary>
-    /// Vykonává správu <see cref="VerzeSouboru"/>, kterou provadí <see cref="Klasik.Aplikace.Forms.FormKniha{VerzeSouboru}"/>.
+    /// Vykonává správu <see cref="VerzeSouboru"/>, kterou provadí <see cref="Alvilia.Aplikace.Forms.FormKniha{VerzeSouboru}"/>.
     /// </summary>
     public class KnihaVerziSouboru : Uloha
     {
