@@ -94,8 +94,8 @@ namespace Alvilia.Aplikace
 
             // Filters are built only in a book form that shows activities or links to activities;
             // on link rows the user paths are reached through "Aktivita.".
-            bool vazbaNaAktivitu = jeKniha && (doFiltru.Form.DataType == typeof(VazbaAktivityNaGUID));
-            bool vyfiltrovatAktivity = jeKniha && (vazbaNaAktivitu || (typeof(Aktivita).IsAssignableFrom(doFiltru.Form.DataType)));
+            bool vazbaNaAktivitu = jeKniha && (((Forms.FormData)doFiltru.Form).DataType == typeof(VazbaAktivityNaGUID));
+            bool vyfiltrovatAktivity = jeKniha && (vazbaNaAktivitu || (typeof(Aktivita).IsAssignableFrom(((Forms.FormData)doFiltru.Form).DataType)));
 			if (vyfiltrovatAktivity)
 			{
                 AXNamedFilter filtrUzivatel = new AXNamedFilter(doFiltru, "podleuzivatele") { Caption = "Uživatelé", FilterOperation = AXFilterOperationEnum.Or, ImageName = "Employee", IsQuickAccess = true, CanBeSerialized = true };

@@ -484,7 +484,7 @@ namespace Alvilia.Aplikace
         private async void Eshop_Clicked(object sender, EventArgs e)
         {
             List<int> zaznamy = new List<int>();
-            if (((sender as AXMenuItem)?.Form as FormData) is IAXFocusedDataProvider f)
+            if (((sender as AXMenuItem)?.Form as FormData) is IAXDataSelectionProvider f)
             {
                 foreach (IAXDataDescription d in f.SelectedDataObjects)
                 {
