@@ -589,7 +589,7 @@ namespace Alvilia.Aplikace
                             {
                                 ChovaniAplikace.VytiskniData(typeof(FakturaVystavena),
                                     fakturaceDL.FakturyKTisku.Select(x => new UrceniDat<FakturaVystavena>(x)).ToArray(),
-                                    pocetKopii: pocetKopii);
+                                    pocetkopii: pocetKopii);
 
                             }
                         }

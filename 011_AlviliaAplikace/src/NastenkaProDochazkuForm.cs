@@ -951,7 +951,7 @@ namespace Alvilia.Aplikace
                             // "1/2 den" marks the half-day leave variant.
                             if (pres.PohybyPrace.Count == 0 || absence[polozk].Absence)
                             {
-                                new BLDochazka().GenerujVykazAbsence(pres, absence[polozk], odstranit: false, polovinanapulvno: polozk.Caption.Contains("1/2 den"));
+                                new BLDochazka().GenerujVykazAbsence(pres, absence[polozk], vymazat: false, pulden: polozk.Caption.Contains("1/2 den"));
                             }
                             // When the day ends up with a single movement that has a work item,
                             // its duration is set to the daily fund if there is no attendance, or
@@ -1007,7 +1007,7 @@ namespace Alvilia.Aplikace
                 }
                 // Only the focused shift is cleared, even when the menu offered removal for
                 // several selected rows.
-                new BLDochazka().GenerujVykazAbsence(pres, pres.CelodenniAbsence, odstranit: true, polovinanapulvno: false);
+                new BLDochazka().GenerujVykazAbsence(pres, pres.CelodenniAbsence, vymazat: true, pulden: false);
                 if (!DataSpace.Save(true))
                 {
                     SupervisorCore.LogException(DataSpace.Exception, LogSeverityEnum.Error);
