@@ -403,6 +403,10 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(VyrobaRadek), value, ref _VyrobaRadek);
         }
 
+        /// <summary>State of the production order whose line makes this one (null without one).</summary>
+        [AXBindable("Stav výroby"), NonPersistent]
+        public StavVyrobnihoPrikazu StavVyroby => (VyrobaRadek?.Doklad as VyrobniPrikaz)?.Stav;
+
         private decimal _KoeficientPolozkySady;
         [AXBindable("Koeficient položky sady")]
         public decimal KoeficientPolozkySady

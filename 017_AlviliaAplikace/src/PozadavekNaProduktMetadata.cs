@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
             {
                 // Reads the nested value path "StavVyroby.Barva", so a colour value of 3 yields
                 // the image name "color3".
-                string barva = $"{nameof(PozadavekNaProdukt.StavVyroby)}.{nameof(RozpracovanostIkona.Barva)}";
+                string barva = $"{nameof(PozadavekNaProdukt.StavVyroby)}.{nameof(StavVyrobnihoPrikazu.Barva)}";
                 int? color = data.GetValue<int?>(barva);
                 if (color != null)
                     return $"color{color}";
