@@ -52,6 +52,53 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void AnnualTaxSettlementTakesIncomeInsuranceAdvancesAndBonusesFromTheWageItems()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zamestnanec = new Zamestnanec(session);
+                var mzda = new DruhMzdy(session) { Kod = "101", ZakladDane = true };
+                var sp = new DruhMzdy(session) { Kod = "511" };
+                var zp = new DruhMzdy(session) { Kod = "512" };
+                var zaloha = new DruhMzdy(session) { Kod = "501" };
+                var sleva = new DruhMzdy(session) { Kod = "503" };
+                var zvyhodneni = new DruhMzdy(session) { Kod = "504" };
+                var objekty = new System.Collections.Generic.List<object> { zamestnanec, mzda, sp, zp, zaloha, sleva, zvyhodneni };
+
+                void Mesic(int mesic, params (DruhMzdy druh, decimal castka)[] polozky)
+                {
+                    var doklad = new MzdovyDoklad(session) { Rok = 2026, Mesic = mesic };
+                    var skupina = new SkupinaMzdovehoDokladu(session) { Zamestnanec = zamestnanec };
+                    doklad.Skupiny.Add(skupina);
+                    objekty.Add(doklad);
+                    objekty.Add(skupina);
+                    foreach (var (druh, castka) in polozky)
+                    {
+                        var slozka = new MzdovaSlozka(session) { DruhMzdy = druh, Castka = castka };
+                        skupina.Radky.Add(slozka);
+                        objekty.Add(slozka);
+                    }
+                }
+
+                // January: an advance of 4 500 less the taxpayer credit of 2 570 is withheld;
+                // February: the child credit exceeds the tax, so 1 267 is paid as a bonus.
+                Mesic(1, (mzda, 30000m), (sp, 2130m), (zp, 1350m), (zaloha, 4500m), (sleva, -2570m));
+                Mesic(2, (mzda, 20000m), (sp, 1420m), (zp, 900m), (zaloha, 3000m), (sleva, -2570m), (zvyhodneni, -1697m));
+                var rok = new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = 2026 };
+                objekty.Add(rok);
+                session.Save(objekty);
+
+                BLMzdyZalnovio.NapoctPodkladyProRocniZuctovaniDaneZamestnance(rok);
+
+                Assert.Equal(50000m, rok.RZD_prijmy);
+                Assert.Equal(5800m, rok.RZD_pojistne);
+                Assert.Equal(1930m, rok.RZD_zalohy);
+                Assert.Equal(1267m, rok.RZD_vyplacenebonusy);
+            }
+        }
+
+        [Fact]
         public void LeaveTakesWeekdaysWithoutHolidaysOrOnlyThePlannedShifts()
         {
             SupervisorCore.UseInMemoryDataStore = true;
