@@ -99,6 +99,48 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void ControlStatementPutsDocumentsUpTo10000WithVatIntoA5()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var mesic = new MesicDPH(session) { Rok = 2026, Mesic = 11 };
+                var skupina = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1 };
+                var objekty = new System.Collections.Generic.List<object> { mesic, skupina };
+
+                FakturaVystavena Faktura(string evidencniCislo, decimal zaklad)
+                {
+                    var faktura = new FakturaVystavena(session);
+                    var radek = new RadekDPH(session)
+                    {
+                        MesicDPH = mesic, SkupinaDPH = skupina, DIC = "CZ12345678", EvidencniCisloDD = evidencniCislo,
+                        Datum = new DateTime(2026, 11, 10), ZakladKC = zaklad, DanPovinnostKC = zaklad * 0.21m,
+                    };
+                    faktura.RadkyDPH.Add(radek);
+                    objekty.Add(faktura);
+                    objekty.Add(radek);
+                    return faktura;
+                }
+
+                var velka = Faktura("FV1", 10000m);
+                var mala = Faktura("FV2", 8000m);
+                var hlaseni = new KontrolniHlaseniDPH(session) { Rok = 2026, MesicOd = 11, MesicDo = 11 };
+                objekty.Add(hlaseni);
+                session.Save(objekty);
+
+                hlaseni.sestavitVykaz();
+
+                // 12 100 with VAT stays a numbered A4 row; 9 680 goes to A5 without a number.
+                var a4 = hlaseni.VetyA4.Single(x => x.Doklad == velka);
+                var a5 = hlaseni.VetyA4.Single(x => x.Doklad == mala);
+                Assert.False(a4.JeA5);
+                Assert.Equal(1, a4.CisloRadku);
+                Assert.True(a5.JeA5);
+                Assert.Equal(0, a5.CisloRadku);
+            }
+        }
+
+        [Fact]
         public void LeaveTakesWeekdaysWithoutHolidaysOrOnlyThePlannedShifts()
         {
             SupervisorCore.UseInMemoryDataStore = true;
