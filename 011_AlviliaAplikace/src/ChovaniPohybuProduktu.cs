@@ -455,25 +455,25 @@ namespace Alvilia.Aplikace
           }
 
           info.Criteria =
-            (new BinaryOperator(nameof(DPH.NabizetProProdej), true, BinaryOperatorType.Equal) &
-            new BinaryOperator(nameof(DPH.PlatnaOd), datum, BinaryOperatorType.LessOrEqual) &
-            new BinaryOperator(nameof(DPH.PlatnaDo), datum, BinaryOperatorType.GreaterOrEqual));
+            (new BinaryOperator(nameof(SkupinaDPH.NabizetProProdej), true, BinaryOperatorType.Equal) &
+            new BinaryOperator(nameof(SkupinaDPH.PlatnaOd), datum, BinaryOperatorType.LessOrEqual) &
+            new BinaryOperator(nameof(SkupinaDPH.PlatnaDo), datum, BinaryOperatorType.GreaterOrEqual));
 
           if (pohybSkupinyDPH.Doklad != null)
           {
             // VAT groups must either match the note's place of supply or be the domestic one.
             // Under reverse charge, they are also limited to the VAT registration's country.
             info.Criteria &=
-              (new BinaryOperator(nameof(DPH.MistoPlneni), dodaciList.MistoPlneni) | new BinaryOperator(nameof(DPH.MistoPlneni), MistoPlneniDPHEnum.TuzemskyNebPNR));
+              (new BinaryOperator(nameof(SkupinaDPH.MistoPlneni), dodaciList.MistoPlneni) | new BinaryOperator(nameof(SkupinaDPH.MistoPlneni), MistoPlneniDPHEnum.TuzemskyNebPNR));
 
             if (dodaciList.MistoPlneni == MistoPlneniDPHEnum.RezimPrenesenihDaniSTrPZbozi && dodaciList.RegistracekDPH != null)
             {
-              info.Criteria &= new BinaryOperator(nameof(DPH.Zeme) + ".Oid", pohybSkupinyDPH.Doklad.RegistracekDPH?.Zeme?.Oid, BinaryOperatorType.Equal);
+              info.Criteria &= new BinaryOperator(nameof(SkupinaDPH.Zeme) + ".Oid", pohybSkupinyDPH.Doklad.RegistracekDPH?.Zeme?.Oid, BinaryOperatorType.Equal);
             }
 
             info.Razeni = new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>[]
             {
-              new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>(nameof(DPH.Poradi), AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)
+              new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>(nameof(SkupinaDPH.Poradi), AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)
             };
           }
         }

@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using BLRizenySklad;
+using static Alvilia.Aplikace.BLRizenySklad;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;

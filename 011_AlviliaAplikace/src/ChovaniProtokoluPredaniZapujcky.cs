@@ -127,12 +127,12 @@ namespace Alvilia.Aplikace
                         {
                             // pro zadaného odběratele přidáme i odpovídající osoby právního zástupce
                             info.Criteria =
-                                    new BinaryOperator(nameof(Subjekt.VychoziVazba) + "." + nameof(Vazba.Nadsubjekt) + "." + nameof(Subjekt.Oid), odberatel.Oid) |
-                                    new BinaryOperator(nameof(Subjekt.VychoziVazba) + "." + nameof(Vazba.Nadsubjekt) + "." + nameof(Subjekt.Oid), odberatel.PravniSubjekt.Oid);
+                                    new BinaryOperator(nameof(Subjekt.VychoziVazba) + "." + nameof(VazbaOsoby.Nadsubjekt) + "." + nameof(Subjekt.Oid), odberatel.Oid) |
+                                    new BinaryOperator(nameof(Subjekt.VychoziVazba) + "." + nameof(VazbaOsoby.Nadsubjekt) + "." + nameof(Subjekt.Oid), odberatel.PravniSubjekt.Oid);
                         }
                         else
                         {
-                            info.Criteria = new BinaryOperator(nameof(Subjekt.VychoziVazba) + "." + nameof(Vazba.Nadsubjekt) + "." + nameof(Subjekt.Oid), odberatel.Oid);
+                            info.Criteria = new BinaryOperator(nameof(Subjekt.VychoziVazba) + "." + nameof(VazbaOsoby.Nadsubjekt) + "." + nameof(Subjekt.Oid), odberatel.Oid);
                         }
                     }
                 }

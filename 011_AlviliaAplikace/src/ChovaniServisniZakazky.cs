@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
                 info.Criteria = new BinaryOperator(nameof(Subjekt.JeOdberatel), true);
                 // The lookup shows the subject name followed by its default seat. IsNull turns a
                 // missing seat into an empty string so the whole text does not become null.
-                info.NazevZobrazovanehoSloupce = $"{nameof(PravniSubjekt.ThisString)} + ' ' + IsNull({nameof(PravniSubjekt.VychoziVazba)}.{nameof(Vazba.Sidlo)}.{nameof(Sidlo.ThisString)},'')";
+                info.NazevZobrazovanehoSloupce = $"{nameof(Subjekt.ThisString)} + ' ' + IsNull({nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Sidlo)}.{nameof(Sidlo.ThisString)},'')";
             }
 
             // This filter applies only once a customer is chosen; otherwise the base criteria stay
@@ -43,8 +43,8 @@ namespace Alvilia.Aplikace
                 // A contact qualifies when the parent subject of its default link is either the
                 // chosen customer or that customer's legal subject. This covers contacts filed
                 // under a branch as well as under the company itself.
-                info.Criteria = new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(Vazba.Nadsubjekt)}.{nameof(Subjekt.Oid)}", o.Oid)
-                    | new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(Vazba.Nadsubjekt)}.{nameof(Subjekt.Oid)}", (o.PravniSubjekt).Oid);
+                info.Criteria = new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Nadsubjekt)}.{nameof(Subjekt.Oid)}", o.Oid)
+                    | new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Nadsubjekt)}.{nameof(Subjekt.Oid)}", (o.PravniSubjekt).Oid);
             }
 
             if (jakoClen == nameof(ServisniZakazka.ZodpovednaOsoba) && data is ServisniZakazka sz)

@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using BLMzdy;
+using static Alvilia.Aplikace.BLMzdy;
 using DevExpress.Xpo;
 using Alvilia.Aplikace.Forms;
 using System.Collections;

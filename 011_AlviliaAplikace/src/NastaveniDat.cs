@@ -1,6 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using BLRizenySklad;
+using static Alvilia.Aplikace.BLRizenySklad;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace.Core;
 using Alvilia.Komunikace.Core.AI;
