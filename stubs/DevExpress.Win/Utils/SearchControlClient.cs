@@ -27,6 +27,8 @@ namespace DevExpress.Utils
     {
         public SearchControlQueryParamsEventArgs(string searchText) => SearchText = searchText;
         public string SearchText { get; }
+        /// <summary>How the text is matched (Contains unless set).</summary>
+        public DevExpress.Data.Filtering.FilterCondition FilterCondition { get; set; } = DevExpress.Data.Filtering.FilterCondition.Contains;
     }
 
     public abstract class SearchControlProviderBase : IDisposable
@@ -38,5 +40,20 @@ namespace DevExpress.Utils
         protected virtual void DisposeCore() { }
 
         public void Dispose() => DisposeCore();
+    }
+
+    /// <summary>Hands the typed text on as it is, as the find text of the client.</summary>
+    internal sealed class FindTextSearchProvider : SearchControlProviderBase
+    {
+        protected override SearchInfoBase GetCriteriaInfoCore(SearchControlQueryParamsEventArgs args) => new FindText(args.SearchText);
+
+        private sealed class FindText : SearchInfoBase
+        {
+            private readonly string text;
+
+            public FindText(string text) => this.text = text;
+
+            public override string SearchText => text;
+        }
     }
 }

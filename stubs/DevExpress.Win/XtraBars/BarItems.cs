@@ -176,7 +176,6 @@ namespace DevExpress.XtraBars
         public Image LargeImage { get; set; }
         public int LargeImageIndex { get; set; } = -1;
         public Utils.Svg.SvgImage LargeSvgImage { get; set; }
-        public bool AllowGlyphSkinning { get; set; }
     }
 
     public class BarButtonItem : BarItem
@@ -193,6 +192,8 @@ namespace DevExpress.XtraBars
 
         public BarButtonItem(BarManager manager, string caption, int imageIndex) : this(manager, caption) => ImageIndex = imageIndex;
 
+        public BarButtonItem(BarManager manager, string caption, int imageIndex, BarShortcut shortcut) : this(manager, caption, imageIndex) => ItemShortcut = shortcut;
+
         public BarButtonStyle ButtonStyle { get; set; }
 
         public int GroupIndex { get; set; }
@@ -201,7 +202,10 @@ namespace DevExpress.XtraBars
 
         public bool ActAsDropDown { get; set; }
 
-        public Control DropDownControl { get; set; }
+        public DevExpress.Utils.Menu.IDXDropDownControl DropDownControl { get; set; }
+
+        /// <summary>Whether the button draws the arrow of its drop-down.</summary>
+        public bool AllowDrawArrow { get; set; }
 
         public bool DropDownEnabled { get; set; } = true;
 
@@ -473,11 +477,34 @@ namespace DevExpress.XtraBars
 
         public bool Visible { get; set; } = true;
 
+        /// <summary>The bar the link is on (null for a link elsewhere).</summary>
+        public Bar Bar { get; internal set; }
+
+        /// <summary>The WinForms item showing the link, once shown.</summary>
+        internal ToolStripItem Shown { get; set; }
+
+        /// <summary>Puts the focus on the link's editor or button.</summary>
+        public void Focus()
+        {
+            if (Shown is ToolStripControlHost host)
+                host.Control.Focus();
+            else
+                Shown?.Select();
+        }
+
         public string Caption { get => Item.Caption; set => Item.Caption = value; }
 
         public BarItemLinkAlignment Alignment { get; set; }
 
         public object Data { get; set; }
+    }
+
+    /// <summary>The link of a button item.</summary>
+    public class BarButtonItemLink : BarItemLink
+    {
+        public BarButtonItemLink(BarItem item, bool beginGroup) : base(item, beginGroup) { }
+
+        public new BarButtonItem Item => (BarButtonItem)base.Item;
     }
 
     public class BarItemLinkCollection : Collection<BarItemLink>
@@ -492,7 +519,7 @@ namespace DevExpress.XtraBars
 
         public BarItemLink Add(BarItem item, bool beginGroup)
         {
-            var link = new BarItemLink(item, beginGroup);
+            var link = item is BarButtonItem ? new BarButtonItemLink(item, beginGroup) : new BarItemLink(item, beginGroup);
             Add(link);
             return link;
         }
@@ -503,6 +530,14 @@ namespace DevExpress.XtraBars
                 Add(item);
         }
 
+        /// <summary>Puts a link to the item at the index.</summary>
+        public BarItemLink Insert(int index, BarItem item)
+        {
+            var link = item is BarButtonItem ? new BarButtonItemLink(item, false) : new BarItemLink(item, false);
+            Insert(index, link);
+            return link;
+        }
+
         public void Remove(BarItem item)
         {
             BarItemLink link = this.FirstOrDefault(l => l.Item == item);
@@ -511,6 +546,8 @@ namespace DevExpress.XtraBars
 
         protected override void InsertItem(int index, BarItemLink item)
         {
+            if (Owner is Bar bar)
+                item.Bar = bar;
             base.InsertItem(index, item);
             item.Item.Links.AddLink(item);
             Changed?.Invoke(this, EventArgs.Empty);

@@ -49,4 +49,13 @@ namespace DevExpress.Utils.Svg
                 return new SvgImage(stream);
         }
     }
+
+    /// <summary>The colours an SVG image is drawn in (this stand-in draws no SVG).</summary>
+    public interface ISvgPaletteProvider { }
+
+    public class SvgPalette : ISvgPaletteProvider
+    {
+        /// <summary>The palette's named colours (the stand-in's palettes have none).</summary>
+        public System.Collections.Generic.List<SvgColor> Colors { get; } = new System.Collections.Generic.List<SvgColor>();
+    }
 }

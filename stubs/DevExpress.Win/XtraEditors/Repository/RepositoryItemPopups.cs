@@ -31,9 +31,35 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool CloseOnOuterMouseClick { get; set; } = true;
 
+        /// <summary>Whether the popup closes when the focus leaves it.</summary>
+        public bool CloseOnLostFocus { get; set; } = true;
+
+        /// <summary>Whether the popup takes the focus when it opens.</summary>
+        public bool FocusPopupControl { get; set; } = true;
+
+        /// <summary>Whether typing goes on while the popup is open.</summary>
+        public bool AllowInputOnOpenPopup { get; set; } = true;
+
+        public PopupBorderStyles PopupBorderStyle { get; set; }
+
+        /// <summary>Raised before the popup opens.</summary>
+        public event EventHandler BeforePopup;
+
+        internal void RaiseBeforePopup(BaseEdit editor) => BeforePopup?.Invoke(editor, EventArgs.Empty);
+
         public ShowDropDown ShowDropDown { get; set; }
 
         public event CancelEventHandler QueryPopUp;
+
+        /// <summary>Raised before the popup closes; cancelling keeps it open.</summary>
+        public event CancelEventHandler QueryCloseUp;
+
+        internal bool RaiseQueryCloseUp(BaseEdit editor)
+        {
+            var e = new CancelEventArgs();
+            QueryCloseUp?.Invoke(editor, e);
+            return !e.Cancel;
+        }
         public event EventHandler Popup;
         public event CloseUpEventHandler CloseUp;
         public event ClosedEventHandler Closed;
@@ -51,6 +77,8 @@ namespace DevExpress.XtraEditors.Repository
         public PopupContainerControl PopupControl { get; set; }
 
         public bool UsePopupControlMinSize { get; set; }
+
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.PopupContainerEditViewInfo(OwnerEdit, OwnerEdit?.InnerTextControl);
 
         public override void Assign(RepositoryItem item)
         {
@@ -177,6 +205,8 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool ShowToday { get; set; } = true;
 
+        public bool ShowClear { get; set; }
+
         public DateTime MinValue { get; set; }
 
         public DateTime MaxValue { get; set; }
@@ -191,6 +221,8 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemTimeEdit : RepositoryItemDateEdit
     {
         public TimeEditStyle TimeEditStyle { get; set; }
+
+        public string EditMask { get => Mask.EditMask; set => Mask.EditMask = value; }
     }
 
     public enum TimeEditStyle { SpinButtons, TouchUI }
@@ -198,6 +230,9 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemCheckedComboBoxEdit : RepositoryItemPopupContainerEdit
     {
         public CheckedListBoxItemCollection Items { get; } = new CheckedListBoxItemCollection();
+
+        /// <summary>How many items the drop-down list shows without scrolling.</summary>
+        public int DropDownRows { get; set; } = 7;
 
         public object DataSource { get; set; }
 
@@ -282,5 +317,6 @@ namespace DevExpress.XtraEditors.Controls
 
 namespace DevExpress.XtraEditors.Repository
 {
-    public enum EditValueChangedFiringMode { Default, Buffered }
+
+    public enum PopupBorderStyles { Default, Simple, Flat, Style3D, NoBorder }
 }

@@ -35,6 +35,17 @@ namespace DevExpress.XtraReports.UI
 
         public bool Landscape { get; set; }
 
+        /// <summary>The page size in report units (see ReportUnit), when the paper kind doesn't give it.</summary>
+        public int PageHeight { get; set; }
+
+        public int PageWidth { get; set; }
+
+        /// <summary>The grid the designer snaps controls to, in report units.</summary>
+        public float SnapGridSize { get; set; }
+
+        /// <summary>The version of the designer that saved the report.</summary>
+        public string Version { get; set; }
+
         /// <summary>Whether the preview warns about content outside the print margins.</summary>
         public bool ShowPrintMarginsWarning { get; set; } = true;
 
