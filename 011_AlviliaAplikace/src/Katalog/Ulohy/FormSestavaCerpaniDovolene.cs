@@ -344,9 +344,9 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
                     var binaryCriteria = Podminky.DejCriteriaPodminky("VydelecnaCinnost") as BinaryOperator;
 
                     List<BLMzdy.DovolenaZamestnance> myList = new();
-                    List<Metodika.Zamestnanec> mojiZam = new();
+                    List<Zamestnanec> mojiZam = new();
 
-                    var zamestnanci = DatovyProstor.Session.Query<Metodika.Zamestnanec>();
+                    var zamestnanci = DatovyProstor.Session.Query<Zamestnanec>();
                     var query = zamestnanci.AsQueryable();
 
                     if (JenAktivni.Checked)

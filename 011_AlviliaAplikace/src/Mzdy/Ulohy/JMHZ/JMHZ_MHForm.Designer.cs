@@ -84,10 +84,10 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 			Add((IComponent)NazevSouboru);
 
             Podminky.PridejPodminku<Zamestnanec>(
-                            property: "Zamestnanec",
-                            klic: "Zamestnanec",
-                            caption: "Zaměstnanec",
-                            variantaPodminky: VariantaPodminkySestavyEnum.Where
+                            jmeno: "Zamestnanec",
+                            vyraz: "Zamestnanec",
+                            popisek: "Zaměstnanec",
+                            varianta: VariantaPodminkySestavyEnum.Where
                         );
 
             if (this.DataSpace != null)
