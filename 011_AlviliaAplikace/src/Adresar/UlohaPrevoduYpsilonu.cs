@@ -173,10 +173,10 @@ public static class UlohaPrevoduYpsilonu
 
         // Contact categories are resolved once per run by their system category. If one is
         // missing, null is added to the contact's categories.
-        var kontaktniTelefon = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Telefon);
-        var kontaktniMobil = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.MobilniTelefon);
-        var kontaktniEmail = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Email);
-        var kontaktniWeb = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Web);
+        var kontaktniTelefon = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_1);
+        var kontaktniMobil = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_2);
+        var kontaktniEmail = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Email);
+        var kontaktniWeb = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Www);
 
         var uzivatel = Uzivatel.DejPrihlasenehoUzivatele(uow);
 
@@ -289,10 +289,10 @@ public static class UlohaPrevoduYpsilonu
         DataTable dt = new();
         da.Fill(dt);
 
-        var kontaktniTelefon = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Telefon);
-        var kontaktniMobil = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.MobilniTelefon);
-        var kontaktniEmail = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Email);
-        var kontaktniWeb = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Web);
+        var kontaktniTelefon = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_1);
+        var kontaktniMobil = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_2);
+        var kontaktniEmail = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Email);
+        var kontaktniWeb = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Www);
 
 
         foreach (DataRow row in dt.Rows)
@@ -574,10 +574,10 @@ public static class UlohaPrevoduYpsilonu
         DataTable dt = new();
         da.Fill(dt);
 
-        var kontaktniTelefon = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Telefon);
-        var kontaktniMobil = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.MobilniTelefon);
-        var kontaktniEmail = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Email);
-        var kontaktniWeb = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktu.Web);
+        var kontaktniTelefon = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_1);
+        var kontaktniMobil = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_2);
+        var kontaktniEmail = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Email);
+        var kontaktniWeb = uow.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Www);
 
 
         foreach (DataRow row in dt.Rows)
