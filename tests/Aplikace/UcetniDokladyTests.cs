@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using Alvilia.Aplikace;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Aplikace
+{
+    /// <summary>
+    /// Accounting documents in a session of the in-memory store: the totals of a received invoice
+    /// from its VAT lines, the header check of an issued invoice, and the working days a leave takes.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class UcetniDokladyTests
+    {
+        [Fact]
+        public void ReceivedInvoiceTotalsItsVatLinesWithoutTheReverseChargeTax()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakladni = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba };
+                var prenesena = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, JePrenesenaDanovaPovinnost = true };
+                var faktura = new FakturaDosla(session) { ZpusobPorizeni = ZpusobPorizeniFDEnum.Zápis_DPH };
+                faktura.RadkyDPH.Add(new RadekDPH(session) { SkupinaDPH = zakladni, ZakladCM = 1000m, DanOdpocetCM = 210m });
+                faktura.RadkyDPH.Add(new RadekDPH(session) { SkupinaDPH = prenesena, ZakladCM = 500m, DanOdpocetCM = 105m });
+
+                faktura.PrepoctiSouctyDPH();
+
+                // The reverse-charge tax is not paid to the supplier, so only 210.00 counts; the
+                // invoice entered by its VAT lines gets a line that carries the whole base.
+                Assert.Equal(1500m, faktura.CastkaBezDPH);
+                Assert.Equal(210m, faktura.CastkaDPH);
+                Assert.Equal(1500m, faktura.Radky.Sum(x => x.Castka));
+            }
+        }
+
+        [Fact]
+        public void IssuedInvoiceWithoutPaymentMethodIsRefused()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var faktura = new FakturaVystavena(session) { KurzMeny = 1 };
+
+                var chyby = FakturaVystavenaValidace.ChybyPovinnychUdajuHlavicky(faktura).ToList();
+
+                Assert.Contains("Nazadán způsob úhrady", chyby);
+                Assert.DoesNotContain("Nazadán kurz měny", chyby);
+            }
+        }
+
+        [Fact]
+        public void AnnualTaxSettlementTakesIncomeInsuranceAdvancesAndBonusesFromTheWageItems()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zamestnanec = new Zamestnanec(session);
+                var mzda = new DruhMzdy(session) { Kod = "101", ZakladDane = true };
+                var sp = new DruhMzdy(session) { Kod = "511" };
+                var zp = new DruhMzdy(session) { Kod = "512" };
+                var zaloha = new DruhMzdy(session) { Kod = "501" };
+                var sleva = new DruhMzdy(session) { Kod = "503" };
+                var zvyhodneni = new DruhMzdy(session) { Kod = "504" };
+                var objekty = new System.Collections.Generic.List<object> { zamestnanec, mzda, sp, zp, zaloha, sleva, zvyhodneni };
+
+                void Mesic(int mesic, params (DruhMzdy druh, decimal castka)[] polozky)
+                {
+                    var doklad = new MzdovyDoklad(session) { Rok = 2026, Mesic = mesic };
+                    var skupina = new SkupinaMzdovehoDokladu(session) { Zamestnanec = zamestnanec };
+                    doklad.Skupiny.Add(skupina);
+                    objekty.Add(doklad);
+                    objekty.Add(skupina);
+                    foreach (var (druh, castka) in polozky)
+                    {
+                        var slozka = new MzdovaSlozka(session) { DruhMzdy = druh, Castka = castka };
+                        skupina.Radky.Add(slozka);
+                        objekty.Add(slozka);
+                    }
+                }
+
+                // January: an advance of 4 500 less the taxpayer credit of 2 570 is withheld;
+                // February: the child credit exceeds the tax, so 1 267 is paid as a bonus.
+                Mesic(1, (mzda, 30000m), (sp, 2130m), (zp, 1350m), (zaloha, 4500m), (sleva, -2570m));
+                Mesic(2, (mzda, 20000m), (sp, 1420m), (zp, 900m), (zaloha, 3000m), (sleva, -2570m), (zvyhodneni, -1697m));
+                var rok = new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = 2026 };
+                objekty.Add(rok);
+                session.Save(objekty);
+
+                BLMzdyZalnovio.NapoctPodkladyProRocniZuctovaniDaneZamestnance(rok);
+
+                Assert.Equal(50000m, rok.RZD_prijmy);
+                Assert.Equal(5800m, rok.RZD_pojistne);
+                Assert.Equal(1930m, rok.RZD_zalohy);
+                Assert.Equal(1267m, rok.RZD_vyplacenebonusy);
+            }
+        }
+
+        [Fact]
+        public void ControlStatementPutsDocumentsUpTo10000WithVatIntoA5()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var mesic = new MesicDPH(session) { Rok = 2026, Mesic = 11 };
+                var skupina = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1 };
+                var objekty = new System.Collections.Generic.List<object> { mesic, skupina };
+
+                FakturaVystavena Faktura(string evidencniCislo, decimal zaklad)
+                {
+                    var faktura = new FakturaVystavena(session);
+                    var radek = new RadekDPH(session)
+                    {
+                        MesicDPH = mesic, SkupinaDPH = skupina, DIC = "CZ12345678", EvidencniCisloDD = evidencniCislo,
+                        Datum = new DateTime(2026, 11, 10), ZakladKC = zaklad, DanPovinnostKC = zaklad * 0.21m,
+                    };
+                    faktura.RadkyDPH.Add(radek);
+                    objekty.Add(faktura);
+                    objekty.Add(radek);
+                    return faktura;
+                }
+
+                var velka = Faktura("FV1", 10000m);
+                var mala = Faktura("FV2", 8000m);
+                var hlaseni = new KontrolniHlaseniDPH(session) { Rok = 2026, MesicOd = 11, MesicDo = 11 };
+                objekty.Add(hlaseni);
+                session.Save(objekty);
+
+                hlaseni.sestavitVykaz();
+
+                // 12 100 with VAT stays a numbered A4 row; 9 680 goes to A5 without a number.
+                var a4 = hlaseni.VetyA4.Single(x => x.Doklad == velka);
+                var a5 = hlaseni.VetyA4.Single(x => x.Doklad == mala);
+                Assert.False(a4.JeA5);
+                Assert.Equal(1, a4.CisloRadku);
+                Assert.True(a5.JeA5);
+                Assert.Equal(0, a5.CisloRadku);
+            }
+        }
+
+        [Fact]
+        public void LeaveTakesWeekdaysWithoutHolidaysOrOnlyThePlannedShifts()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var bezSmen = new Osoba(session);
+                var seSmenami = new Osoba(session);
+                var stedryDen = new StatniSvatek(session) { Datum = new DateTime(2026, 12, 24), Nazev = "Štědrý den" };
+                var svatek = new StatniSvatek(session) { Datum = new DateTime(2026, 12, 25), Nazev = "1. svátek vánoční" };
+                var smena = new PracovniSmena(session) { Subjekt = seSmenami, ZakladniDobaOd = new DateTime(2027, 1, 4, 6, 0, 0), DenniFond = 8 };
+                var volno = new PracovniSmena(session) { Subjekt = seSmenami, ZakladniDobaOd = new DateTime(2027, 1, 5, 6, 0, 0), DenniFond = 0 };
+                session.Save(new object[] { bezSmen, seSmenami, stedryDen, svatek, smena, volno });
+
+                var dny = new PracovniDnyDovolene(session, new[] { bezSmen.Oid, seSmenami.Oid }, new DateTime(2026, 12, 1), new DateTime(2027, 1, 31));
+
+                // 21.–27. 12.: five weekdays, two of them holidays.
+                Assert.Equal(3m, dny.SumaDnu(bezSmen.Oid, new DateTime(2026, 12, 21), new DateTime(2026, 12, 27), false));
+                // 4.–8. 1.: the month has shifts, so only the 4th with its working-time fund counts.
+                Assert.Equal(1m, dny.SumaDnu(seSmenami.Oid, new DateTime(2027, 1, 4), new DateTime(2027, 1, 8), false));
+            }
+        }
+    }
+}
