@@ -52,7 +52,12 @@ namespace Torravio.Framework.Application
             Zadna, 
             Cervena,
             Zelena,
-            Modra
+            Modra,
+            // Names 015's text editor uses: Neutral is Zadna, Red is Cervena; the red colour scales are their own.
+            RedColorScale1,
+            RedColorScale2,
+            Neutral = Zadna,
+            Red = Cervena
         }
         /// <summary>
         /// Resolves the member info through the metadata path of FieldName, so dotted paths reach
@@ -375,7 +380,7 @@ namespace Torravio.Framework.Application
         public enum AXImageVisibilityEnum { None = 0, Small = 1, Large = 2, SmallWithoutText = 3, Any = 255,
             // placements part 011 names beside the image sizes
             Menu = 4, ToolBar = 8, ForContainer = 16, Context = 32, OnlyMenu = 64, WhenEnabled = 128, JenKomplexnim = 256, JenzKlasickeho = 512, Scaleable = 1024 }
-        public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, OpenForm, Navigation, Lookup, Hyper, None = 255 }
+        public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, OpenForm, Navigation, Lookup, Hyper, Close, Pin, None = 255 }
 
         /// <summary>
         /// Controls in a pane take the pane's name as their name prefix instead of the form's.

@@ -6,8 +6,13 @@ using System.Drawing;
 
 namespace DevExpress.Utils
 {
-    public class ImageCollection : Component
+    public class ImageCollection : Component, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public object ImageStream { get; set; }
 
         public void AddImage(Image image) => Images.Add(image, "image" + Images.Keys.Count);
@@ -15,6 +20,9 @@ namespace DevExpress.Utils
         public void AddImage(Image image, string name) => Images.Add(image, name);
 
         public void Clear() => Images.Clear();
+
+        /// <summary>Puts an image of the built-in gallery under its name (the stand-in's gallery has none: null).</summary>
+        public void InsertGalleryImage(string name, string uri, Image image, int index) => Images.Add(image, name);
 
         public ImageCollection() { }
 
@@ -41,4 +49,5 @@ namespace DevExpress.Utils
 
         public void Add(Image image, string name) => byName[name] = image;
     }
+
 }

@@ -18,7 +18,30 @@ namespace DevExpress.XtraEditors
         }
 
         /// <summary>The WinForms control the editor shows: a text box, a combo box for the list editors.</summary>
-        protected virtual Control CreateInner() => new TextBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
+        protected virtual Control CreateInner() => new HookedTextBox(this) { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle };
+
+        /// <summary>Sees each window message of the text box first; true keeps the box from handling it.</summary>
+        protected virtual bool OnMaskBoxPreWndProc(ref Message msg) => false;
+
+        /// <summary>The text box of a TextEdit, handing its messages to the editor first.</summary>
+        private sealed class HookedTextBox : TextBoxMaskBox
+        {
+            private readonly TextEdit owner;
+
+            public HookedTextBox(TextEdit owner) => this.owner = owner;
+
+            protected override void WndProc(ref Message m)
+            {
+                if (!owner.OnMaskBoxPreWndProc(ref m))
+                    base.WndProc(ref m);
+            }
+        }
+
+        public string SelectedText
+        {
+            get => Box?.SelectedText ?? "";
+            set { if (Box != null) Box.SelectedText = value; }
+        }
 
         /// <summary>The WinForms text box the editor shows, if it shows one.</summary>
         protected TextBox Box => InnerControl as TextBox;
@@ -30,7 +53,7 @@ namespace DevExpress.XtraEditors
         public override string EditorTypeName => "TextEdit";
 
         /// <summary>The box the user types in.</summary>
-        public TextBoxMaskBox MaskBox => Box == null ? null : new TextBoxMaskBox(Box);
+        public TextBoxMaskBox MaskBox => Box as TextBoxMaskBox;
 
         public int SelectionStart
         {
@@ -94,19 +117,11 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>The text box of a TextEdit.</summary>
-    public class TextBoxMaskBox
+    public class TextBoxMaskBox : TextBox
     {
-        private readonly TextBox box;
+        public string MaskBoxText { get => Text; set => Text = value; }
 
-        internal TextBoxMaskBox(TextBox box) => this.box = box;
-
-        public string MaskBoxText { get => box.Text; set => box.Text = value; }
-
-        public int SelectionStart { get => box.SelectionStart; set => box.SelectionStart = value; }
-
-        public int SelectionLength { get => box.SelectionLength; set => box.SelectionLength = value; }
-
-        public void Select(int start, int length) => box.Select(start, length);
+        public void MaskBoxSelectAll() => SelectAll();
     }
 
     public class ButtonEdit : TextEdit
@@ -137,8 +152,14 @@ namespace DevExpress.XtraEditors
         {
             var e = new ButtonPressedEventArgs(button);
             OnButtonPressed(e);
-            OnClickButton(e);
+            OnClickButton(new Drawing.EditorButtonObjectInfoArgs(button));
         }
+
+        /// <summary>A click on a button; raises ButtonClick.</summary>
+        protected virtual void OnClickButton(Drawing.EditorButtonObjectInfoArgs buttonInfo) => OnClickButton(new ButtonPressedEventArgs(buttonInfo.Button));
+
+        /// <summary>Where the editor shows its parts.</summary>
+        public ViewInfo.ButtonEditViewInfo ViewInfo => new ViewInfo.ButtonEditViewInfo(this, InnerControl);
 
         protected virtual void OnButtonPressed(ButtonPressedEventArgs e)
         {
@@ -175,7 +196,7 @@ namespace DevExpress.XtraEditors
                 {
                     Text = b.DisplayCaption, Enabled = b.Enabled && !Properties.ReadOnly, Margin = Padding.Empty,
                     Width = b.Width > 0 ? b.Width : 22, Height = 20, FlatStyle = FlatStyle.Flat, TabStop = false,
-                    Image = b.ImageOptions?.Image
+                    Image = b.ImageOptions?.Image, Tag = b
                 };
                 button.Click += (s, e) => PerformClick(b);
                 buttonPanel.Controls.Add(button);
@@ -199,12 +220,15 @@ namespace DevExpress.XtraEditors
 
     public class MemoEdit : TextEdit
     {
+        /// <summary>Where the memo shows its text.</summary>
+        public ViewInfo.BaseEditViewInfo GetViewInfo() => new ViewInfo.MemoEditViewInfo(this, InnerControl);
+
         public MemoEdit()
         {
             Size = new System.Drawing.Size(100, 96);
         }
 
-        protected override Control CreateInner() => new TextBox
+        protected override Control CreateInner() => new TextBoxMaskBox
         {
             BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle, Multiline = true, AcceptsReturn = true,
             ScrollBars = System.Windows.Forms.ScrollBars.Vertical, AutoSize = false
@@ -225,7 +249,7 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class SpinEdit : TextEdit
+    public class SpinEdit : ButtonEdit
     {
         public SpinEdit()
         {

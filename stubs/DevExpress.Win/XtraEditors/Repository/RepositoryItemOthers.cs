@@ -46,6 +46,9 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemToggleSwitch : RepositoryItemCheckEdit
     {
+        /// <summary>Whether the switch shows its on/off text.</summary>
+        public bool ShowText { get; set; }
+
         public string OnText { get; set; }
         public string OffText { get; set; }
     }
@@ -55,6 +58,10 @@ namespace DevExpress.XtraEditors.Repository
         public RadioGroupItemCollection Items { get; } = new RadioGroupItemCollection();
 
         public int Columns { get; set; }
+
+        public RadioGroupItemsLayout ItemsLayout { get; set; }
+
+        public int ColumnIndent { get; set; }
 
         public override string GetDisplayText(object editValue)
         {
@@ -80,6 +87,11 @@ namespace DevExpress.XtraEditors.Repository
     {
         public int Minimum { get; set; }
         public int Maximum { get; set; } = 10;
+        public int TickFrequency { get; set; } = 1;
+        public int SmallChange { get; set; } = 1;
+        public int LargeChange { get; set; } = 5;
+        public bool ShowLabels { get; set; }
+        public bool ShowValueToolTip { get; set; }
         public Orientation Orientation { get; set; }
         public TickStyle TickStyle { get; set; } = TickStyle.BottomRight;
     }
@@ -114,6 +126,9 @@ namespace DevExpress.XtraEditors.Repository
 
         public bool SingleClick { get; set; }
 
+        /// <summary>Whether a click beside the link text opens the link too.</summary>
+        public bool StartLinkOnClickingEmptySpace { get; set; } = true;
+
         public event OpenLinkEventHandler OpenLink;
 
         internal void RaiseOpenLink(BaseEdit editor, OpenLinkEventArgs e) => OpenLink?.Invoke(editor, e);
@@ -122,6 +137,9 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemColorEdit : RepositoryItemButtonEdit
     {
         public Color AutomaticColor { get; set; }
+
+        /// <summary>The edit value is the colour's ARGB number instead of a Color.</summary>
+        public bool StoreColorAsInteger { get; set; }
     }
 
     public class RepositoryItemCalcEdit : RepositoryItemButtonEdit

@@ -18,10 +18,12 @@ namespace DevExpress.XtraEditors.Repository
 
         public RepositoryItemTextEdit()
         {
-            MaskSettings = new MaskSettings(Mask);
+            MaskSettings = new MaskSettings(mask);
         }
 
-        public MaskProperties Mask { get; } = new MaskProperties();
+        private readonly MaskProperties mask = new MaskProperties();
+
+        public virtual MaskProperties Mask => mask;
 
         public MaskSettings MaskSettings { get; }
 
@@ -72,6 +74,17 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
         public BorderStyles ButtonsStyle { get; set; }
+
+        /// <summary>Whether the mouse wheel changes the value (the stand-in's text boxes take no wheel input).</summary>
+        public bool AllowMouseWheel { get; set; } = true;
+
+        /// <summary>The button a click into the text presses (-1: none).</summary>
+        public int ActionButtonIndex { get; set; } = -1;
+
+        /// <summary>Whether Enter validates the value.</summary>
+        public bool ValidateOnEnterKey { get; set; }
+
+        public override DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo CreateViewInfo() => new DevExpress.XtraEditors.ViewInfo.ButtonEditViewInfo(OwnerEdit, OwnerEdit?.InnerTextControl);
 
         public bool UseParentBackground { get; set; }
 
@@ -146,5 +159,4 @@ namespace DevExpress.XtraEditors.Repository
         public SpinStyles SpinStyle { get; set; }
     }
 
-    public enum SpinStyles { Vertical, Horizontal }
 }
