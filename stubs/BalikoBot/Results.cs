@@ -2,6 +2,7 @@
 // (snake_case field names), only the members the project reads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace BalikoBot
@@ -18,7 +19,6 @@ namespace BalikoBot
     /// <summary> Outcome of withdrawing one parcel (200 = withdrawn, else the reason code). </summary>
     public class BalikoBotDropResult
     {
-        [JsonProperty("package_id")] public int PackageId { get; set; }
         [JsonProperty("status")] public int Status { get; set; }
     }
 
@@ -33,7 +33,6 @@ namespace BalikoBot
     /// <summary> Tracking history of one parcel. </summary>
     public class BalikoBotTrack
     {
-        [JsonProperty("carrier_id")] public string CarrierId { get; set; }
         [JsonProperty("items")] public List<BalikoBotTrackItem> Items { get; set; } = new List<BalikoBotTrackItem>();
     }
 
@@ -46,7 +45,6 @@ namespace BalikoBot
     /// <summary> A pickup order of the parcels handed over so far. </summary>
     public class BalikoBotOrder
     {
-        [JsonProperty("order_id")] public string OrderId { get; set; }
         [JsonProperty("handover_url")] public string HandoverUrl { get; set; }
     }
 
@@ -60,7 +58,7 @@ namespace BalikoBot
     public class BalikoBotAddException : Exception
     {
         public BalikoBotAddException(IEnumerable<BalikoBotError> errors)
-            : base(string.Join(Environment.NewLine, System.Linq.Enumerable.Select(errors, x => x.Message)))
+            : base(string.Join(Environment.NewLine, errors.Select(x => x.Message)))
         {
             Errors = new List<BalikoBotError>(errors);
         }
