@@ -202,7 +202,7 @@ namespace Alvilia.Aplikace
                 }
 
                 var query = session.Query<VerzeSouboru>()
-                    .Where(x => x.Url != null && x.Soubor.Umisteni == Soubor.UmisteniSouboruEnum.Externi)
+                    .Where(x => x.Url != null && x.Soubor.Umisteni == Soubor.UmisteniSouboruEnum.URL)
                     .Take(top)
                     .ToArray();
 
@@ -280,7 +280,7 @@ namespace Alvilia.Aplikace
                         soubor.Url = null;
                         soubor.LokalniNahravanySoubor = filePath;
                         soubor.MacUzivateleNahravani = SupervisorCore.UserMacAdress;
-                        soubor.Soubor.Umisteni = Soubor.UmisteniSouboruEnum.Lokalni;
+                        soubor.Soubor.Umisteni = Soubor.UmisteniSouboruEnum.DiskuUzivatele;
                         soubor.Soubor.Save();
 
                         // Generate thumbnail if this is an image
