@@ -1,0 +1,45 @@
+using Alvilia.Aplikace;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Aplikace
+{
+    /// <summary>
+    /// Checking and repairing stock cards: a card is counted again from the stock movements; the
+    /// check reports the difference, the repair writes the counted balance.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class OpravaSkladovychKaretTests
+    {
+        [Fact]
+        public void ACardIsCountedAgainFromTheMovementsAndRepairedOnlyWhenAsked()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int produktOid, kartaOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ms = new MaterialovaSkupina(session) { SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka };
+                var produkt = new Produkt(session) { Kod = "OPRAVA1", Nazev = "Vrut", MS = ms };
+                var sklad = new Sklad(session) { Kod = "OPR" };
+                var karta = new SkladovaKarta(session) { Polozka = produkt, Sklad = sklad, ZustatekMnozstvi = 3 };
+                var prijem = new PohybProduktu(session) { Produkt = produkt, Sklad = sklad, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 7 };
+                var vydej = new PohybProduktu(session) { Produkt = produkt, Sklad = sklad, Strana = DruhPrijemVydejEnum.Výdej, Mnozstvi = 2 };
+                session.Save(new object[] { ms, produkt, sklad, karta, prijem, vydej });
+                produktOid = produkt.Oid;
+                kartaOid = karta.Oid;
+            }
+
+            string kontrola = null;
+            BLSklady.OpravSkladoveKarty(false, ref kontrola, new[] { produktOid });
+            Assert.Contains("Zůstatek mn karta 3 pohyby 5", kontrola);
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(3, session.GetObjectByKey<SkladovaKarta>(kartaOid).ZustatekMnozstvi);
+
+            string oprava = null;
+            BLSklady.OpravSkladoveKarty(true, ref oprava, new[] { produktOid });
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(5, session.GetObjectByKey<SkladovaKarta>(kartaOid).ZustatekMnozstvi);
+        }
+    }
+}
