@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using Alvilia.Aplikace;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Aplikace
+{
+    /// <summary>
+    /// Jobs and rentals in a session of the in-memory store: the state of a production job follows its
+    /// dates, a rental's state follows the return dates of its lines, and the daily ride plan is filled
+    /// with the machines that log rides.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class ZakazkyTests
+    {
+        [Fact]
+        public void AProductionJobsStateFollowsItsDates()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var prijato = new StavZakazky(session) { SystemovyStavVyroby = SystemovyStavVyrobniZakazkyEnum.Přijato };
+                var veVyrobe = new StavZakazky(session) { SystemovyStavVyroby = SystemovyStavVyrobniZakazkyEnum.Ve_výrobě };
+                var vyrobeno = new StavZakazky(session) { SystemovyStavVyroby = SystemovyStavVyrobniZakazkyEnum.Vyrobeno };
+                session.Save(new object[] { prijato, veVyrobe, vyrobeno });
+                var zakazka = new VyrobniZakazka(session);
+                var validace = new VyrobniZakazkaValidace(null);
+
+                validace.NastavStavVyrobniZakazky(zakazka);
+                Assert.Same(prijato, zakazka.Stav);
+
+                zakazka.DatumZahajeni = new DateTime(2026, 3, 2);
+                validace.NastavStavVyrobniZakazky(zakazka);
+                Assert.Equal(SystemovyStavVyrobniZakazkyEnum.Ve_výrobě, zakazka.SystemovyStavVZ);
+
+                // A finish date wins over the start; with nothing invoiced the job is made, not closed.
+                zakazka.DatumUkonceni = new DateTime(2026, 3, 9);
+                validace.NastavStavVyrobniZakazky(zakazka);
+                Assert.Same(vyrobeno, zakazka.Stav);
+            }
+        }
+
+        [Fact]
+        public void ARentalIsLentUntilEveryLineIsReturned()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zapujcka = new Zapujcka(session) { DatumZahajeni = new DateTime(2026, 5, 4) };
+                var vraceny = new RadekZapujcky(session) { DatumVratky = new DateTime(2026, 5, 6) };
+                var zapujceny = new RadekZapujcky(session);
+                zapujcka.Radky.Add(vraceny);
+                zapujcka.Radky.Add(zapujceny);
+                var validace = new ZapujckaValidace(null);
+
+                validace.NastavStavZapujcky(zapujcka);
+                Assert.Equal(Alvilia.Aplikace.StavZapujckyEnum.Zapůjčeno, zapujcka.StavZapujcky);
+
+                zapujceny.DatumVratky = new DateTime(2026, 5, 8);
+                validace.NastavStavZapujcky(zapujcka);
+                Assert.Equal(Alvilia.Aplikace.StavZapujckyEnum.Vráceno, zapujcka.StavZapujcky);
+
+                // A reservation stays a reservation whatever its lines.
+                zapujcka.StavRezervace = Zapujcka.StavRezervaceEnum.Rezervace;
+                validace.NastavStavZapujcky(zapujcka);
+                Assert.Equal(Alvilia.Aplikace.StavZapujckyEnum.Rezervace, zapujcka.StavZapujcky);
+            }
+        }
+
+        [Fact]
+        public void TheRidePlanTakesTheMachinesThatLogRidesWithTheirLastDriver()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ridic = new Zamestnanec(session);
+                var nakladak = new Stroj(session) { Kod = "N1", VykazujeJizdy = true };
+                var vyrazeny = new Stroj(session) { Kod = "N2", VykazujeJizdy = true, JeVyrazen = true };
+                var bagr = new Stroj(session) { Kod = "B1" };
+                var kniha = new VykazJizd(session) { Stroj = nakladak, Zamestnanec = ridic, Datum = new DateTime(2026, 6, 1) };
+                session.Save(new object[] { ridic, nakladak, vyrazeny, bagr, kniha });
+                var plan = new PlanJizd(session) { Datum = new DateTime(2026, 6, 2) };
+
+                plan.NactiStrojePodleKnihyJizd();
+
+                var jizda = Assert.Single(plan.Jizdy);
+                Assert.Same(nakladak, jizda.Stroj);
+                Assert.Same(ridic, jizda.Ridic);
+            }
+        }
+    }
+}
