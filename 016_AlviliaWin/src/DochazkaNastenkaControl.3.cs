@@ -63,6 +63,15 @@ namespace Alvilia.Win
             await LoadUzivatele(false);
         }
 
+        /// <summary>
+        /// A shortcut button of the attendance board (its Tag is the task it stands for) opens that task.
+        /// </summary>
+        private void Form_SelectedTabChaged(object sender, EventArgs e)
+        {
+            if ((sender as AXMenuButton)?.Tag is IAXTask task)
+                AXFormHlavniRibbon.Naviguj(new IAXNavigationEventArgs { SelectedTask = task });
+        }
+
         private async void gridView1_SelectionChanged(object sender, DevExpress.Data.SelectionChangedEventArgs e)
         {
             // Selection changes caused by loading are ignored, so a refresh does not trigger

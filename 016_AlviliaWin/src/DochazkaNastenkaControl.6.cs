@@ -119,7 +119,7 @@ namespace Alvilia.Win
         /// Absence menu handler: the clicked item's value in absence is the key of the work item
         /// recorded on each selected shift.
         /// </summary>
-        private async void btnTest_Click(object? sender, EventArgs e)
+        private async void zalozitabs(object? sender, EventArgs e)
         {
             {
                 var menu = sender as DXMenuItem;

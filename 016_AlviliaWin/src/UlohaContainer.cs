@@ -444,10 +444,10 @@ namespace Alvilia.Win
             // Only the top-level ribbon window's caption is updated, and only when this container
             // is the one it currently shows.
             var me = GetMostParent(this);
-            if (me is FormHlavniRibbon)
+            if (me is AXFormHlavniRibbon)
             {
-                if (((FormHlavniRibbon)me).FormContainer == this)
-                    ((FormHlavniRibbon)me).FormCaption = Form.GetCaption();
+                if (((AXFormHlavniRibbon)me).FormContainer == this)
+                    ((AXFormHlavniRibbon)me).FormCaption = Form.GetCaption();
             }
 
         }
