@@ -8,7 +8,7 @@ using Torravio.Framework.Collections;
 using Torravio.Win;
 using Torravio.Win.Navigation;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.NastaveniVzhledu;
+using static Alvilia.Aplikace.NastaveniVzhledu;
 using Alvilia.Aplikace.Ribbon;
 using Alvilia.Win.Dialogy;
 using Alvilia.Aplikace.Navigace;
@@ -89,7 +89,7 @@ namespace Alvilia.Win
                     barSubItemRezim.Visibility = BarItemVisibility.Never;
                 }
                 barmenupohledy.Visibility = IsMainForm? BarItemVisibility.Always:BarItemVisibility.Never;
-                if (Uzivatel.PrihlasenehyUzivatel?.Role != null && (Uzivatel.PrihlasenehyUzivatel.Role.VychoziPravoKUloham & TypPristupu1.TvorbaMenu) == TypPristupu1.TvorbaMenu)
+                if (Uzivatel.PrihlasenehyUzivatel?.Role != null && (Uzivatel.PrihlasenehyUzivatel.Role.VychoziPravoKUloham & UzivatelskePravoKUloze.PravoKUlozeEnum.TvorbaMenu) == UzivatelskePravoKUloze.PravoKUlozeEnum.TvorbaMenu)
                 {
                     AXDesigner.Visibility = BarItemVisibility.Always;
                 }
@@ -309,7 +309,7 @@ namespace Alvilia.Win
             {
                 UpdateRibbon(riboontobeupdated.Item1, riboontobeupdated.Item2);
             }
-            BeginInvoke(aap);
+            BeginInvoke((System.Windows.Forms.MethodInvoker)PoZobrazeni);
         }
 
         private void SelectPageAfterShown()
@@ -442,7 +442,7 @@ namespace Alvilia.Win
             Refresh();
             BeginInvoke((System.Windows.Forms.MethodInvoker)delegate
             {
-                SelectTask(e);
+                Naviguj(e);
             });
 
         }

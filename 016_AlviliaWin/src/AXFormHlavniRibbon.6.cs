@@ -278,7 +278,7 @@ namespace Alvilia.Win
 
         #region << Zmeny dat >>
 
-        public void FormHlavni_ZmenyDat(Torravio.Win.AXRibbonForm sender, Torravio.Framework.ZmenaUDat[] zmeny)
+        public void FormHlavni_ZmenyDat(object sender, Torravio.Framework.ZmenaUDat[] zmeny)
         {
             foreach (Torravio.Framework.ZmenaUDat zud in zmeny)
             {

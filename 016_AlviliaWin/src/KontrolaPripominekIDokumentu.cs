@@ -8,14 +8,17 @@ using Alvilia.Aplikace;
 namespace Alvilia.Win
 {
     /// <summary>
-    /// The main window's periodic check (its background worker): the keys of the logged-in user's active reminders
-    /// that are due and were not shown since they fell due.
+    /// The main window's periodic check (its background worker): on every fifth round the unsent documents (e-mail
+    /// attachments) are sent again; the result is the keys of the logged-in user's active reminders that are due and
+    /// were not shown since they fell due.
     /// </summary>
     public class KontrolaPripominekIDokumentu
     {
-        public Task<int[]> SpustitProvador(bool kontrolovatDokumenty)
+        public async Task<int[]> SpustitProvador(bool kontrolovatDokumenty)
         {
-            return Task.Run(() =>
+            if (kontrolovatDokumenty)
+                await ChovaniAplikace.OdesliNeodeslaneDokumenty();
+            return await Task.Run(() =>
             {
                 var uzivatel = Uzivatel.OidPrihlasenehoUzivatele;
                 var ted = DateTime.Now;
