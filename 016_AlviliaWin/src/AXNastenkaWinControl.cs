@@ -311,7 +311,7 @@ namespace Alvilia.Win
                 string[] url = val?.Split(new string[] { "<href=", ">" }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault()?.Split(' ');
                 if (url?.Length == 2)
                 {
-                    var dinfo = SupervisorAlviliaCore.DejDataInfos().FirstOrDefault(x => x.Kod?.ToLower() == url[1])?.ObjectDataType;
+                    var dinfo = SupervisorKlasikCore.DejDataInfos().FirstOrDefault(x => x.Kod?.ToLower() == url[1])?.ObjectDataType;
                     if (dinfo != null)
                     {
                         ChovaniAplikace.ZobrazData(dinfo, Convert.ToInt32(url[0]));
@@ -453,7 +453,7 @@ namespace Alvilia.Win
                                 // The data type is found through the AXGUID record for the Guid,
                                 // and at most one Oid is selected. The record opens only when
                                 // exactly one row matches.
-                                var type = SupervisorAlviliaCore.DejTypDat(sess.Query<AXGUID>().Where(x => x.GUID == guid).Select(x => x.DataInfo.Oid).FirstOrDefault());
+                                var type = SupervisorKlasikCore.DejTypDat(sess.Query<AXGUID>().Where(x => x.GUID == guid).Select(x => x.DataInfo.Oid).FirstOrDefault());
                                 var classinfo = sess.GetClassInfo(type);
                                 var props = sess.SelectData(classinfo, new DevExpress.Data.Filtering.CriteriaOperatorCollection { DevExpress.Data.Filtering.CriteriaOperator.Parse("Oid") }, new DevExpress.Data.Filtering.BinaryOperator("GUID.GUID", guid), true, 1, null);
                                 if (type != null && props.Count == 1)
@@ -507,7 +507,7 @@ namespace Alvilia.Win
                     int datainfooid = (int)value.DataSet.GetValue(0, "DataInfoOid");
                     if (datainfooid > 0 && oidz > 0)
                     {
-                        var type = SupervisorAlviliaCore.DejTypDat(datainfooid);
+                        var type = SupervisorKlasikCore.DejTypDat(datainfooid);
                         return new Tuple<Type, int>(type, oidz);
 
                     }

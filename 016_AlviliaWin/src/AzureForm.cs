@@ -66,12 +66,12 @@ namespace Alvilia.Win
                             if (SourceObject is AXForm)
                             {
                                 AXForm f = (AXForm)this.SourceObject;
-                                kol = Serializace.Query(f.SerializationType, Alvilia.Aplikace.SupervisorAlviliaCore.SystemovaSession).ToList();
+                                kol = Serializace.Query(f.SerializationType, Alvilia.Aplikace.SupervisorKlasikCore.SystemovaSession).ToList();
                             }
                             if (this.SourceObject is Alvilia.Aplikace.Serializace)
                             {
                                 Alvilia.Aplikace.Serializace f = (Alvilia.Aplikace.Serializace)this.SourceObject;
-                                kol = Serializace.Query(f.Trida, f.Varianta, Alvilia.Aplikace.SupervisorAlviliaCore.SystemovaSession, true).ToList();
+                                kol = Serializace.Query(f.Trida, f.Varianta, Alvilia.Aplikace.SupervisorKlasikCore.SystemovaSession, true).ToList();
                             }
                             // Vlastní plnění ComboBoxu dostupnými serializacemi
                             foreach (Serializace ser in kol)
@@ -159,7 +159,7 @@ namespace Alvilia.Win
                 {
                     try
                     {
-                        ser.KopirujSerializaci(Alvilia.Aplikace.SupervisorAlviliaCore.SystemovaSession, false);
+                        ser.KopirujSerializaci(Alvilia.Aplikace.SupervisorKlasikCore.SystemovaSession, false);
                     }
                     catch (Exception ex)
                     {

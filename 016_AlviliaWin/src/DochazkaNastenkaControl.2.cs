@@ -5,7 +5,7 @@ using DevExpress.Data;
 using DevExpress.LookAndFeel;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Role;
+using static Alvilia.Aplikace.Role;
 using System;
 using System.Drawing;
 using System.Linq;

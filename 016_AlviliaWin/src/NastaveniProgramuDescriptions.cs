@@ -1,4 +1,5 @@
 using System.Reflection;
+using Alvilia.Aplikace;
 
 namespace Alvilia.Win;
 

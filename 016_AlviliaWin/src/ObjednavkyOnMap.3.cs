@@ -55,7 +55,7 @@ namespace Alvilia.Win
 				}
 			}
 
-			var typDopravaVlastni = View.DataSpace.Query<ZpusobDodani>().Where(x => x.Typ == TypDodavace.Vlastni).Select(x => x.Oid).ToArray();
+			var typDopravaVlastni = View.DataSpace.Query<ZpusobDodani>().Where(x => x.Typ == TypDodaniEnum.Vlastní_rozvoz).Select(x => x.Oid).ToArray();
 			if (VybranyRozvoz == null) { return; }
 			// Only orders with a positive latitude get a pin. The view's current filter criteria
 			// are applied on top.

@@ -11,6 +11,8 @@ using DevExpress.XtraMap;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Reporting;
 using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
 
 namespace Alvilia.Win
 {
@@ -95,7 +97,7 @@ namespace Alvilia.Win
             MapCustomElement depoMarker = new MapCustomElement()
             {
                 Text = "Depo",
-                Location = new GeoPoint(SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Latitude, SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Longitude),
+                Location = new GeoPoint(SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Latitude, SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Longitude),
                 Image = svgImageCollection1.GetImage(0),
                 EnableSelection = DefaultBoolean.False,
                 EnableHighlighting = DefaultBoolean.False
@@ -259,7 +261,7 @@ namespace Alvilia.Win
             // half a second after load.
             await Task.Delay(500);
             // Slovakia only for a seat country coded SK; every other country zooms to Czechia.
-            if (SupervisorAlviliaCore.FirmaMajiteleLicence.Sidlo.Zeme.Kod == "SK")
+            if (SupervisorKlasikCore.FirmaMajiteleLicence.Sidlo.Zeme.Kod == "SK")
             {
 
                 ZoomToSlovakia();

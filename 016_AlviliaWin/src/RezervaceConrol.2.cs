@@ -300,8 +300,8 @@ namespace Alvilia.Win
             // Only reservations not yet started are taken. A reservation with no end date counts
             // as open, so it overlaps any later period.
             var rezervace = ApplyBasicCriteria(session.Query<RadekZapujcky>(), criteria, session)
-                .Where(x => x.Stav == StavRadkuEnum.Rezervace
-                    && x.Zapujcka.StavRezervace == StavRezervaceEnum.Rezervace
+                .Where(x => x.Stav == StavZapujckyStrojeEnum.Rezervace
+                    && x.Zapujcka.StavRezervace == Zapujcka.StavRezervaceEnum.Rezervace
                     && x.Zapujcka.DatumZahajeni == null
                     && ((start <= x.Zapujcka.DatumRezervaceOd && x.Zapujcka.DatumRezervaceOd <= end)
                     || (start <= x.Zapujcka.DatumRezervaceDo && x.Zapujcka.DatumRezervaceDo <= end)
@@ -322,7 +322,7 @@ namespace Alvilia.Win
             // Items still out have no lower bound, since they occupy the machine up to now
             // whatever their start.
             var rezervace = ApplyBasicCriteria(session.Query<RadekZapujcky>(), criteria, session)
-                .Where(x => x.Stav == StavRadkuEnum.Zapujceno
+                .Where(x => x.Stav == StavZapujckyStrojeEnum.Zapůjčeno
                     && x.DatumZapujckyVypocteny < end
                     );
 
@@ -338,7 +338,7 @@ namespace Alvilia.Win
             // Returned items are taken when the loan or return date falls in the period, or when
             // the loan spans it.
             var rezervace = ApplyBasicCriteria(session.Query<RadekZapujcky>(), criteria, session)
-                .Where(x => x.Stav == StavRadkuEnum.Vraceno
+                .Where(x => x.Stav == StavZapujckyStrojeEnum.Vráceno
                 && ((start <= x.DatumZapujckyVypocteny && x.DatumZapujckyVypocteny <= end)
                     || (start <= x.DatumVratky && x.DatumVratky <= end)
                     || (x.DatumZapujckyVypocteny < start && (end < x.DatumVratky || x.DatumVratky == null))

@@ -114,7 +114,7 @@ namespace Alvilia.Win
                 int index = 0;
                 foreach (ViewRecord rec in view)
                 {
-                    var dataTyp = SupervisorAlviliaCore.DejTypDat((int)rec["DataInfo.Oid"]);
+                    var dataTyp = SupervisorKlasikCore.DejTypDat((int)rec["DataInfo.Oid"]);
                     var metadata = SupervisorCore.GetMetadata(dataTyp);
                     var obrazek = metadata?.GetImage();
                     // Rows fill the placeholders in order. Extra rows are skipped, and

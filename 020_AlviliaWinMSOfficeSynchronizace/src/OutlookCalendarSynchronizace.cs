@@ -103,13 +103,13 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                     // Any other priority leaves the appointment's importance unchanged.
                     switch (klasikObjekt.Priorita)
                     {
-                        case (Prioritka.VelkaPriorita):
+                        case (Aktivita.PrioritaEnum.Vysoká):
                             syncObjekt.Importance = OlImportance.olImportanceHigh;
                             break;
-                        case (Prioritka.Normalni):
+                        case (Aktivita.PrioritaEnum.Normální):
                             syncObjekt.Importance = OlImportance.olImportanceNormal;
                             break;
-                        case (Prioritka.NizkaPriorita):
+                        case (Aktivita.PrioritaEnum.Nizká):
                             syncObjekt.Importance = OlImportance.olImportanceLow;
                             break;
                     }
