@@ -46,7 +46,7 @@ namespace Alvilia.Win
                 // the positions are filled.
                 Task.Run(async () =>
                 {
-                    await NaplnGPSObjednavek();
+                    await TrasyInit();
                 }).Wait();
             }
             catch (Exception ex)

@@ -287,6 +287,19 @@ namespace Alvilia.Win
             checkEditLayout.Enabled = true;
         }
 
+        /// <summary>
+        /// A company setting (one of no user) counts as restricted when the user's role may not change the task's
+        /// company settings.
+        /// </summary>
+        private bool CheckAndApplyCompanyRightsRestriction(Serializace serialization)
+        {
+            Uloha task = serialization.Uzivatel == null ? GetTaskFromSerializableControl() : null;
+            if (task == null)
+                return false;
+            var rights = Role.RolePrihlasenehouzivatele.DejPravo(task);
+            return (rights & UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_podnikové_nastavení) != UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_podnikové_nastavení;
+        }
+
         private void ConfigureForExistingSerialization(Serializace currentSerialization)
         {
             bool hasRestrictedRights = CheckAndApplyCompanyRightsRestriction(currentSerialization);
@@ -454,7 +467,7 @@ namespace Alvilia.Win
 
         private Serializace.TypSerializaceEnum GetSerializationType(IAXPersistentSerializable element)
         {
-            if (element is FormAlvilia formAlvilia)
+            if (element is FormKlasik formAlvilia)
             {
                 return formAlvilia.DejRozliseni();
             }
@@ -464,7 +477,7 @@ namespace Alvilia.Win
                 return Serializace.TypSerializaceEnum.TiskovaSestava;
             }
 
-            return Serializace.TypSerializaceEnum.NeniUrceno;
+            return Serializace.TypSerializaceEnum.Neurceno;
         }
 
         private void SaveSettings()
@@ -579,7 +592,7 @@ namespace Alvilia.Win
             {
                 // Both flags must be set in the task's rights mask. A missing task skips this
                 // check entirely.
-                var hasUserModificationRight = (rights & UzivatelskePravoKUloze.PravoKUlozeEnum.ZmenaUzivatelskehoNastaveni) == UzivatelskePravoKUloze.PravoKUlozeEnum.ZmenaUzivatelskehoNastaveni;
+                var hasUserModificationRight = (rights & UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_uživatelské_nastavení) == UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_uživatelské_nastavení;
                 if (!hasUserModificationRight)
                 {
                     throw new Exception("Nedostatečná práva k úpravám uživatelského nastavení.");
@@ -587,7 +600,7 @@ namespace Alvilia.Win
             }
             else
             {
-                var hasCompanyModificationRight = (rights & UzivatelskePravoKUloze.PravoKUlozeEnum.ZmenaPodnikovehoNastaveni) == UzivatelskePravoKUloze.PravoKUlozeEnum.ZmenaPodnikovehoNastaveni;
+                var hasCompanyModificationRight = (rights & UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_podnikové_nastavení) == UzivatelskePravoKUloze.PravoKUlozeEnum.Nastavovat_podnikové_nastavení;
                 if (!hasCompanyModificationRight)
                 {
                     throw new Exception("Nedostatečná práva k úpravám podnikového nastavení.");
