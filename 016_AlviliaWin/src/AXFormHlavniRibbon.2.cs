@@ -268,7 +268,7 @@ namespace Alvilia.Win
             else
                 return parent.ActiveControl;
         }
-        private void vicecarovychkodu(object sender, EventArgs e)
+        private void vicecarovychkodu(string sender)
         {
             // The grid is found two parents above the focused editor, and only a grid inside a
             // document form is handled.

@@ -679,7 +679,7 @@ namespace Alvilia.Win
                         {
                             if (changingtabstimer == null)
                             {
-                                changingtabstimer = new Timer { Interval = 500 };
+                                changingtabstimer = new System.Windows.Forms.Timer { Interval = 500 };
                                 changingtabstimer.Tick += Changingtabstimer_Tick;
                             }
                             changingtabstimer.Start();

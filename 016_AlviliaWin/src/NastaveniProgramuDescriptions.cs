@@ -1,5 +1,4 @@
 using System.Reflection;
-using Alvilia.Aplikace;
 
 namespace Alvilia.Win;
 
@@ -168,242 +167,242 @@ internal static class NastaveniProgramuDescriptions
     }
 
     /// <summary>
-    /// Keys come from nameof, so renaming a property on NastaveniProgramu breaks compilation
-    /// instead of silently dropping its text. Entries use indexer assignment, so a repeated key
+    /// Keys are the property names of the settings; they were nameof of a NastaveniProgramu that had them all,
+    /// and now stand in its settings sections, so they are written out. Entries use indexer assignment, so a repeated key
     /// does not throw; the later text overwrites the earlier one.
     /// </summary>
     private static readonly IReadOnlyDictionary<string, string> SpecificDescriptions =
         new Dictionary<string, string>(StringComparer.Ordinal)
         {
-            [nameof(NastaveniProgramu.OteviratPouzeJednuInstanciDat)] =
+            ["OteviratPouzeJednuInstanciDat"] =
                 "Zabrání otevření stejného datového záznamu ve více editačních oknech současně.",
-            [nameof(NastaveniProgramu.PocetVyhledanychVetHledacku)] =
+            ["PocetVyhledanychVetHledacku"] =
                 "Určuje maximální počet záznamů načtených jedním vyhledáním v hledáčku.",
-            [nameof(NastaveniProgramu.StartovaciUloha)] =
+            ["StartovaciUloha"] =
                 "Určuje identifikátor úlohy, která se má otevřít po přihlášení do programu.",
-            [nameof(NastaveniProgramu.UkazovatSklademACenu)] =
+            ["UkazovatSklademACenu"] =
                 "Určuje, zda se mají v rychlých přehledech produktů zobrazovat skladová dostupnost a cena.",
-            [nameof(NastaveniProgramu.VychoziPravoKRadam)] =
+            ["VychoziPravoKRadam"] =
                 "Nastavuje výchozí přístupové právo nově vytvořených dokladových řad.",
-            [nameof(NastaveniProgramu.NovaProdejkaPouzePresZaplatit)] =
+            ["NovaProdejkaPouzePresZaplatit"] =
                 "Povolí založení nové prodejky pouze prostřednictvím akce Zaplatit, aby se neobcházelo dokončení platby.",
-            [nameof(NastaveniProgramu.TypVychoziAkce)] =
+            ["TypVychoziAkce"] =
                 "Určuje, zda výchozí rychlá akce nad záznamem provede otevření, opravu nebo použije standardní chování formuláře.",
-            [nameof(NastaveniProgramu.TemaVzhledu)] =
+            ["TemaVzhledu"] =
                 "Název DevExpress skinu použitého pro vzhled celé aplikace.",
-            [nameof(NastaveniProgramu.BarevneSchema)] =
+            ["BarevneSchema"] =
                 "Barevná paleta použitá uvnitř zvoleného vektorového tématu.",
-            [nameof(NastaveniProgramu.PocetSekundNaDotaz)] =
+            ["PocetSekundNaDotaz"] =
                 "Časový limit databázového dotazu v sekundách; po jeho překročení může být dotaz ukončen chybou timeoutu.",
-            [nameof(NastaveniProgramu.RezimTabletu)] =
+            ["RezimTabletu"] =
                 "Zapne dotykové ovládání, větší ovládací prvky a posouvání vhodné pro tablet.",
-            [nameof(NastaveniProgramu.MaleRozliseni)] =
+            ["MaleRozliseni"] =
                 "Přizpůsobí rozložení programu obrazovkám s malým rozlišením.",
-            [nameof(NastaveniProgramu.ViceZalozekStejneUlohy)] =
+            ["ViceZalozekStejneUlohy"] =
                 "Povolí otevřít stejnou úlohu ve více záložkách současně.",
-            [nameof(NastaveniProgramu.FullTextBezCTRL)] =
+            ["FullTextBezCTRL"] =
                 "Spustí fulltextové hledání psaním bez nutnosti držet klávesu Ctrl.",
-            [nameof(NastaveniProgramu.AutomatickaSirkaSloupcu)] =
+            ["AutomatickaSirkaSloupcu"] =
                 "Automaticky přizpůsobuje šířku sloupců tabulek dostupnému prostoru.",
-            [nameof(NastaveniProgramu.PouzivatAnimace)] =
+            ["PouzivatAnimace"] =
                 "Zapíná animace DevExpress a hardwarově akcelerované vykreslování uživatelského rozhraní.",
-            [nameof(NastaveniProgramu.TypIkon)] =
+            ["TypIkon"] =
                 "Určuje sadu a styl ikon používaných v programu.",
-            [nameof(NastaveniProgramu.VetsiOdsazeniURadkuTabulek)] =
+            ["VetsiOdsazeniURadkuTabulek"] =
                 "Zvětší svislé odsazení řádků tabulek pro lepší čitelnost nebo dotykové ovládání.",
-            [nameof(NastaveniProgramu.BarevneRozliseniRadkuTabulek)] =
+            ["BarevneRozliseniRadkuTabulek"] =
                 "Zapne barevné odlišení řádků tabulek podle jejich stavu a pravidel vzhledu.",
-            [nameof(NastaveniProgramu.ObarvovatFormularePodleBarvyTypu)] =
+            ["ObarvovatFormularePodleBarvyTypu"] =
                 "Obarví formuláře podle barvy typu datového objektu; funguje pouze u podporovaných témat.",
-            [nameof(NastaveniProgramu.VelikostPisma)] =
+            ["VelikostPisma"] =
                 "Velikost výchozího písma aplikace v bodech; program ji omezuje na rozsah 8 až 12 bodů.",
-            [nameof(NastaveniProgramu.DotazNaUzavreniProgramu)] =
+            ["DotazNaUzavreniProgramu"] =
                 "Před ukončením aplikace zobrazí potvrzovací dotaz.",
-            [nameof(NastaveniProgramu.DruhPisma)] =
+            ["DruhPisma"] =
                 "Název výchozího fontu používaného v uživatelském rozhraní.",
-            [nameof(NastaveniProgramu.StylProgramu)] =
+            ["StylProgramu"] =
                 "Určuje styl hlavního ribbonu a celkové navigace programu.",
-            [nameof(NastaveniProgramu.HamburgerMenu)] =
+            ["HamburgerMenu"] =
                 "Použije pro hlavní navigaci kompaktní hamburger menu.",
-            [nameof(NastaveniProgramu.EmailovyKlient)] =
+            ["EmailovyKlient"] =
                 "Určuje klienta nebo způsob, kterým aplikace otevírá a odesílá e-maily.",
-            [nameof(NastaveniProgramu.OdesilatEmailyNaPozadi)] =
+            ["OdesilatEmailyNaPozadi"] =
                 "Odesílá e-maily na pozadí, aby jejich zpracování neblokovalo uživatelské rozhraní.",
-            [nameof(NastaveniProgramu.DocumentsPath)] =
+            ["DocumentsPath"] =
                 "Kořenová cesta k podnikovému úložišti dokumentů.",
-            [nameof(NastaveniProgramu.Exporty)] =
+            ["Exporty"] =
                 "Výchozí adresář pro soubory vytvářené exportními funkcemi.",
-            [nameof(NastaveniProgramu.Importy)] =
+            ["Importy"] =
                 "Výchozí adresář, ze kterého se vybírají soubory pro import.",
-            [nameof(NastaveniProgramu.WinklasikDataPath)] =
+            ["WinklasikDataPath"] =
                 "Cesta k datům původního systému WinKlasik používaná při migraci nebo integraci.",
-            [nameof(NastaveniProgramu.WinklasikDataSkladPath)] =
+            ["WinklasikDataSkladPath"] =
                 "Cesta ke skladovým datům původního systému WinKlasik.",
-            [nameof(NastaveniProgramu.WinklasikSQLAnalysisServicesDatabase)] =
+            ["WinklasikSQLAnalysisServicesDatabase"] =
                 "Název databáze SQL Analysis Services používané pro analytická data WinKlasik.",
-            [nameof(NastaveniProgramu.DruhEET)] =
+            ["DruhEET"] =
                 "Určuje režim evidence tržeb EET: bez evidence, zkušební nebo ostrý provoz.",
-            [nameof(NastaveniProgramu.CisloCerifikatuEET)] =
+            ["CisloCerifikatuEET"] =
                 "Sériové číslo certifikátu použitého pro elektronickou evidenci tržeb.",
-            [nameof(NastaveniProgramu.REGTrzebSK)] =
+            ["REGTrzebSK"] =
                 "Zapíná podporu slovenské registrace tržeb.",
-            [nameof(NastaveniProgramu.UzivatelskaKnihovna)] =
+            ["UzivatelskaKnihovna"] =
                 "Cesta nebo identifikátor podnikové uživatelské knihovny rozšiřující funkce aplikace.",
-            [nameof(NastaveniProgramu.CisloCerifikatuPodpisu)] =
+            ["CisloCerifikatuPodpisu"] =
                 "Sériové číslo certifikátu používaného pro elektronický podpis dokumentů.",
-            [nameof(NastaveniProgramu.IcoMajiteleLicence)] =
+            ["IcoMajiteleLicence"] =
                 "IČO subjektu, pro který je licence aplikace vystavena.",
-            [nameof(NastaveniProgramu.ObchodniRejstrik)] =
+            ["ObchodniRejstrik"] =
                 "Text zápisu společnosti v obchodním rejstříku používaný na výstupech.",
-            [nameof(NastaveniProgramu.LicenceJmeno)] =
+            ["LicenceJmeno"] =
                 "Přihlašovací jméno k Torravio účtu používanému pro ověření licence.",
-            [nameof(NastaveniProgramu.LicenceHeslo)] =
+            ["LicenceHeslo"] =
                 "Heslo k Torravio účtu používanému pro ověření licence.",
-            [nameof(NastaveniProgramu.TypPristupuKDokumentum)] =
+            ["TypPristupuKDokumentum"] =
                 "Určuje typ úložiště a způsob přístupu k podnikovým dokumentům.",
-            [nameof(NastaveniProgramu.StorageKey)] =
+            ["StorageKey"] =
                 "Přístupový klíč k Azure Storage účtu s podnikovými dokumenty.",
-            [nameof(NastaveniProgramu.StorageName)] =
+            ["StorageName"] =
                 "Název Azure Storage účtu s podnikovými dokumenty.",
-            [nameof(NastaveniProgramu.Container)] =
+            ["Container"] =
                 "Název Azure Blob kontejneru, do kterého se ukládají dokumenty.",
-            [nameof(NastaveniProgramu.APIUrl)] =
+            ["APIUrl"] =
                 "Základní URL adresa podnikového Torravio API; prázdná hodnota použije standardní konfiguraci.",
-            [nameof(NastaveniProgramu.SignalR)] =
+            ["SignalR"] =
                 "Zapíná komunikaci v reálném čase přes SignalR pro události poskytované podnikovým API.",
-            [nameof(NastaveniProgramu.KontrolovatPripominky)] =
+            ["KontrolovatPripominky"] =
                 "Při práci v programu kontroluje a zobrazuje splatné uživatelské připomínky.",
-            [nameof(NastaveniProgramu.OdesilatEmailyPresSMTP)] =
+            ["OdesilatEmailyPresSMTP"] =
                 "Použije pro odesílání e-mailů přímo nakonfigurovaný SMTP server.",
-            [nameof(NastaveniProgramu.SMTPServer)] =
+            ["SMTPServer"] =
                 "Název nebo IP adresa SMTP serveru pro odchozí poštu.",
-            [nameof(NastaveniProgramu.SMTPServerPort)] =
+            ["SMTPServerPort"] =
                 "Síťový port SMTP serveru pro odchozí poštu.",
-            [nameof(NastaveniProgramu.EmailOdesilateleSMTP)] =
+            ["EmailOdesilateleSMTP"] =
                 "Uživatelské jméno a současně výchozí adresa odesílatele pro SMTP.",
-            [nameof(NastaveniProgramu.HesloOdesilateleSMTP)] =
+            ["HesloOdesilateleSMTP"] =
                 "Heslo účtu použitého pro přihlášení k SMTP serveru.",
-            [nameof(NastaveniProgramu.IntervalOdesilaniEmailu)] =
+            ["IntervalOdesilaniEmailu"] =
                 "Interval v milisekundách mezi zpracováním položek fronty odchozích e-mailů.",
-            [nameof(NastaveniProgramu.CreditCheckLogin)] =
+            ["CreditCheckLogin"] =
                 "Přihlašovací jméno ke službě CreditCheck.",
-            [nameof(NastaveniProgramu.CreditCheckHeslo)] =
+            ["CreditCheckHeslo"] =
                 "Heslo ke službě CreditCheck.",
-            [nameof(NastaveniProgramu.AdresaProRegistraci)] =
+            ["AdresaProRegistraci"] =
                 "URL registrační stránky služby CreditCheck.",
-            [nameof(NastaveniProgramu.DaktelaLogin)] =
+            ["DaktelaLogin"] =
                 "Přihlašovací jméno k integraci kontaktního centra Daktela.",
-            [nameof(NastaveniProgramu.DaktelaHeslo)] =
+            ["DaktelaHeslo"] =
                 "Heslo k integraci kontaktního centra Daktela.",
-            [nameof(NastaveniProgramu.DaktelaApi)] =
+            ["DaktelaApi"] =
                 "Základní URL adresa API kontaktního centra Daktela.",
-            [nameof(NastaveniProgramu.OdesilatSmsPresBranu)] =
+            ["OdesilatSmsPresBranu"] =
                 "Zapíná odesílání SMS prostřednictvím nakonfigurované SMS brány.",
-            [nameof(NastaveniProgramu.OpenVOXUrl)] =
+            ["OpenVOXUrl"] =
                 "URL adresa SMS brány OpenVOX.",
-            [nameof(NastaveniProgramu.OpenVOXLogin)] =
+            ["OpenVOXLogin"] =
                 "Přihlašovací jméno k SMS bráně OpenVOX.",
-            [nameof(NastaveniProgramu.OpenVOXHeslo)] =
+            ["OpenVOXHeslo"] =
                 "Heslo k SMS bráně OpenVOX.",
-            [nameof(NastaveniProgramu.LoginSMSConnect)] =
+            ["LoginSMSConnect"] =
                 "Přihlašovací jméno ke službě SMS Connect.",
-            [nameof(NastaveniProgramu.HesloSMSConnect)] =
+            ["HesloSMSConnect"] =
                 "Heslo ke službě SMS Connect.",
-            [nameof(NastaveniProgramu.MaximalniPocetZnakuSMS)] =
+            ["MaximalniPocetZnakuSMS"] =
                 "Maximální počet znaků jedné odesílané SMS zprávy.",
-            [nameof(NastaveniProgramu.DatovaSchrankaMaterskeFirmy)] =
+            ["DatovaSchrankaMaterskeFirmy"] =
                 "Identifikátor datové schránky mateřské společnosti.",
-            [nameof(NastaveniProgramu.GenerovatVychoziBaliky)] =
+            ["GenerovatVychoziBaliky"] =
                 "Při validaci dodacího listu automaticky vytvoří výchozí balíky pro expedované položky.",
-            [nameof(NastaveniProgramu.OdesilatMetriky)] =
+            ["OdesilatMetriky"] =
                 "Povolí odesílání provozních a diagnostických metrik aplikace.",
-            [nameof(NastaveniProgramu.KontrolovatFulltext)] =
+            ["KontrolovatFulltext"] =
                 "Při fulltextovém hledání ověřuje dostupnost a správnou konfiguraci fulltextových indexů.",
-            [nameof(NastaveniProgramu.VkladatPopisDoKlicovychSlov)] =
+            ["VkladatPopisDoKlicovychSlov"] =
                 "Při změně popisu produktu vloží jeho obsah také do klíčových slov produktu.",
-            [nameof(NastaveniProgramu.TypSeskupeni)] =
+            ["TypSeskupeni"] =
                 "Určuje způsob seskupování produktů při plnění datového skladu.",
-            [nameof(NastaveniProgramu.Synchronizovat)] =
+            ["Synchronizovat"] =
                 "Zapíná synchronizaci aktivit s navazujícími službami programu.",
-            [nameof(NastaveniProgramu.UpozornovatNaNevyplnenouVazbuAktivit)] =
+            ["UpozornovatNaNevyplnenouVazbuAktivit"] =
                 "Upozorní uživatele, pokud aktivita nemá vyplněnou požadovanou vazbu na datový objekt.",
-            [nameof(NastaveniProgramu.VychoziBezpecnostAktivit)] =
+            ["VychoziBezpecnostAktivit"] =
                 "Nastavuje výchozí úroveň přístupových práv nově vytvářených aktivit.",
-            [nameof(NastaveniProgramu.TypRizenehoSkladu)] =
+            ["TypRizenehoSkladu"] =
                 "Určuje způsob práce řízeného skladu, například evidenci po paletách nebo jako společnou hromadu.",
-            [nameof(NastaveniProgramu.NekopirovatKN)] =
+            ["NekopirovatKN"] =
                 "Při kopírování produktu nepřenese jeho klíčová slova.",
-            [nameof(NastaveniProgramu.NacitatStavyRadkuOD)] =
+            ["NacitatStavyRadkuOD"] =
                 "U objednávek došlých průběžně načítá dostupnost a stav jejich řádků.",
-            [nameof(NastaveniProgramu.NacitatCenyKPorovnaniNaPrijemce)] =
+            ["NacitatCenyKPorovnaniNaPrijemce"] =
                 "Na příjemce načte dodavatelské ceny z ceníku subjektu pro porovnání s pořizovací cenou.",
-            [nameof(NastaveniProgramu.NacitatProdejniCenyNaPrijemce)] =
+            ["NacitatProdejniCenyNaPrijemce"] =
                 "Na příjemce doplní prodejní ceny podle nastaveného prodejního ceníku.",
-            [nameof(NastaveniProgramu.BankaDoplnitCastkuCiziMeny)] =
+            ["BankaDoplnitCastkuCiziMeny"] =
                 "Při párování banky dopočítá částku v měně položky salda, pokud doklad používá národní měnu.",
-            [nameof(NastaveniProgramu.BankaPrepocistCastkuPodleCastkyMenySalda)] =
+            ["BankaPrepocistCastkuPodleCastkyMenySalda"] =
                 "Při párování banky dovolí přepočítat částku dokladu z částky v měně párovaného salda.",
-            [nameof(NastaveniProgramu.BankaDeleteFirstZeroFromVS)] =
+            ["BankaDeleteFirstZeroFromVS"] =
                 "Před párováním bankovního dokladu odstraní z variabilního symbolu vedoucí nuly.",
-            [nameof(NastaveniProgramu.BankaZamenaStranyDobropisu)] =
+            ["BankaZamenaStranyDobropisu"] =
                 "Při párování dobropisu zamění stranu příjmu a výdeje bankovního dokladu.",
-            [nameof(NastaveniProgramu.AktualizovatStavyObjednavekPoZmenachVDokladech)] =
+            ["AktualizovatStavyObjednavekPoZmenachVDokladech"] =
                 "Po změně skladových dokladů přepočítá navazující stavy objednávek.",
-            [nameof(NastaveniProgramu.DetailniParovani)] =
+            ["DetailniParovani"] =
                 "Zapíná řádkové párování faktur došlých s příjemkami a produkty namísto pouze souhrnného párování.",
-            [nameof(NastaveniProgramu.ZObjednavkyVyrobniPrevodka)] =
+            ["ZObjednavkyVyrobniPrevodka"] =
                 "Při vytvoření skladového dokladu z objednávky použije výrobní převodku.",
-            [nameof(NastaveniProgramu.AktualniDatumPokladnihoDokladuzDLFV)] =
+            ["AktualniDatumPokladnihoDokladuzDLFV"] =
                 "Pokladnímu dokladu vytvořenému z dodacího listu nebo faktury nastaví aktuální datum.",
-            [nameof(NastaveniProgramu.PosilatFakturyNaFirmu)] =
+            ["PosilatFakturyNaFirmu"] =
                 "Při odesílání faktury použije e-mailovou adresu firmy.",
-            [nameof(NastaveniProgramu.PosilatFakturyNaFirmuaPobocku)] =
+            ["PosilatFakturyNaFirmuaPobocku"] =
                 "Při odesílání faktury zahrne e-mail firmy i příslušné pobočky.",
-            [nameof(NastaveniProgramu.F12UloziAPoridiNovyDoklad)] =
+            ["F12UloziAPoridiNovyDoklad"] =
                 "Klávesa F12 uloží aktuální doklad a ihned založí nový doklad stejného typu.",
-            [nameof(NastaveniProgramu.PotvrditPlatceDPH)] =
+            ["PotvrditPlatceDPH"] =
                 "Při práci s dokladem vyžádá potvrzení nebo kontrolu stavu plátce DPH.",
-            [nameof(NastaveniProgramu.NeprimaKotace)] =
+            ["NeprimaKotace"] =
                 "Používá kurzy měn v nepřímé kotaci, tedy jako množství cizí měny za jednotku národní měny.",
-            [nameof(NastaveniProgramu.PovolitDuplicitniSerioveCislo)] =
+            ["PovolitDuplicitniSerioveCislo"] =
                 "Povolí evidovat stejné sériové číslo u více skladových položek.",
-            [nameof(NastaveniProgramu.SkladoveCenyZaSerie)] =
+            ["SkladoveCenyZaSerie"] =
                 "Počítá skladovou cenu samostatně pro jednotlivé série produktu.",
-            [nameof(NastaveniProgramu.ZuctovatVydejSNulovouCenou)] =
+            ["ZuctovatVydejSNulovouCenou"] =
                 "Povolí účetní zpracování výdeje, jehož skladová cena je nulová.",
-            [nameof(NastaveniProgramu.ZuctovatRadkySamostatne)] =
+            ["ZuctovatRadkySamostatne"] =
                 "Vytváří účetní zápisy samostatně za jednotlivé řádky skladového dokladu.",
-            [nameof(NastaveniProgramu.InventurniPrebytkyPrijemkou)] =
+            ["InventurniPrebytkyPrijemkou"] =
                 "Pro inventurní přebytky vytváří samostatnou příjemku.",
-            [nameof(NastaveniProgramu.KumulovatRadkyFV)] =
+            ["KumulovatRadkyFV"] =
                 "Při vytváření faktury vydané slučuje shodné řádky do jedné položky.",
-            [nameof(NastaveniProgramu.SumarDPHnaTiskuDL)] =
+            ["SumarDPHnaTiskuDL"] =
                 "Na tisku dodacího listu zobrazí souhrn DPH.",
-            [nameof(NastaveniProgramu.DoplnitAnalytikuKUctuPorizeni)] =
+            ["DoplnitAnalytikuKUctuPorizeni"] =
                 "Při účtování majetku doplní analytickou část účtu pořízení.",
-            [nameof(NastaveniProgramu.UzavritDrobnySDlouhodobym)] =
+            ["UzavritDrobnySDlouhodobym"] =
                 "Při uzávěrce dlouhodobého majetku současně uzavře také drobný majetek.",
-            [nameof(NastaveniProgramu.StrojDefaultVlastni)] =
+            ["StrojDefaultVlastni"] =
                 "Nově založený stroj označí ve výchozím stavu jako vlastní.",
-            [nameof(NastaveniProgramu.PujcovneBezJistiny)] =
+            ["PujcovneBezJistiny"] =
                 "Povolí vytvořit zápůjčku bez převzetí peněžní jistiny.",
-            [nameof(NastaveniProgramu.PujcovneNaDny)] =
+            ["PujcovneNaDny"] =
                 "Omezuje účtování půjčovného na celé dny.",
-            [nameof(NastaveniProgramu.PujcovneFakturovatTydny)] =
+            ["PujcovneFakturovatTydny"] =
                 "Při výpočtu půjčovného používá také týdenní sazby.",
-            [nameof(NastaveniProgramu.PujcovnaProtokoly)] =
+            ["PujcovnaProtokoly"] =
                 "Při výdeji a vrácení zápůjčky vytváří předávací a vratné protokoly.",
-            [nameof(NastaveniProgramu.ZastupceOdberatejeKontaktniOsoba)] =
+            ["ZastupceOdberatejeKontaktniOsoba"] =
                 "Použije zástupce odběratele na zápůjčce jako kontaktní osobu.",
-            [nameof(NastaveniProgramu.JmenoZamestanceNaZavazku)] =
+            ["JmenoZamestanceNaZavazku"] =
                 "Do závazku vytvořeného ze mzdy doplní jméno zaměstnance.",
-            [nameof(NastaveniProgramu.ZakladniDokladPoDnech)] =
+            ["ZakladniDokladPoDnech"] =
                 "Vytváří základní mzdový doklad rozepsaný po jednotlivých dnech.",
-            [nameof(NastaveniProgramu.AktualizovatNarokDovolene)] =
+            ["AktualizovatNarokDovolene"] =
                 "Při zpracování mezd aktualizuje vypočtený nárok zaměstnance na dovolenou.",
-            [nameof(NastaveniProgramu.VytvaretDokladZakonnePojisteni)] =
+            ["VytvaretDokladZakonnePojisteni"] =
                 "Při zpracování mezd vytváří účetní doklad zákonného pojištění.",
-            [nameof(NastaveniProgramu.PouzivatNoveZadavaniMzdovychDokladu)] =
+            ["PouzivatNoveZadavaniMzdovychDokladu"] =
                 "Zapíná novou variantu pořizování mzdových dokladů."
         };
 }

@@ -1307,7 +1307,7 @@ namespace Alvilia.Win
         var prostredi = Alvilia.Komunikace.Core.OutlookComDiagnostics.InspectEnvironment();
         throw new OutlookIntegrationException(
           "Microsoft Outlook lze otevřít pouze v interaktivním Windows klientu TORRAVIO.",
-          Alvilia.Komunikace.Core.OutlookComFailureKind.Unknown,
+          Alvilia.Komunikace.Core.OutlookComFailureKind.Unexpected,
           Alvilia.Komunikace.Core.OutlookComDiagnostics.CreateTechnicalException(null, "nalezení STA UI vlákna", prostredi));
       }
 
@@ -1345,7 +1345,7 @@ namespace Alvilia.Win
       // A missing or unconfigured Outlook is an expected environment state and is logged as Info.
       // Other failures log the technical inner exception as Error.
       if (outlookVyjimka.FailureKind == Alvilia.Komunikace.Core.OutlookComFailureKind.NotConfigured ||
-          outlookVyjimka.FailureKind == Alvilia.Komunikace.Core.OutlookComFailureKind.NotInstalled)
+          outlookVyjimka.FailureKind == Alvilia.Komunikace.Core.OutlookComFailureKind.NotRegistered)
       {
         Torravio.Framework.SupervisorCore.LogException(outlookVyjimka, Torravio.Framework.LogSeverityEnum.Info);
       }
