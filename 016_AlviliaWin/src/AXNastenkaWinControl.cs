@@ -202,7 +202,7 @@ namespace Alvilia.Win
                         SupervisorCore.LogException(fillEx, LogSeverityEnum.Warning);
                     }
                     SupervisorCore.ShowWaitWindow();
-                    var dashboard = await StahniNastenkuAsync(dashboardViewer1.Dashboard as AlviliaDashboard);
+                    var dashboard = await StahniNastenkuAsync(dashboardViewer1.Dashboard as KlasikDashboard);
                     // The viewer's dashboard is replaced only when the download produced a new
                     // instance; in that case the old instance was already disposed inside
                     // StahniNastenkuAsync.
@@ -543,14 +543,14 @@ namespace Alvilia.Win
             }
         }
 
-        private AlviliaDashboard LoadDashboard()
+        private KlasikDashboard LoadDashboard()
         {
-            var dashboard = new AlviliaDashboard();
+            var dashboard = new KlasikDashboard();
             dashboard.Load(this.Nastenka?.XmlLayout);
             return dashboard;
         }
 
-        private AlviliaDashboard SetDashboardParams(AlviliaDashboard dashboard)
+        private KlasikDashboard SetDashboardParams(KlasikDashboard dashboard)
         {
             // Only the parameters that the dashboard already declares take the values from the
             // "filtr" list; unknown names are skipped.
@@ -586,7 +586,7 @@ namespace Alvilia.Win
                 this.BeginInvoke(new MethodInvoker(async () =>
                 {
                     IOverlaySplashScreenHandle gif = null;
-                    AlviliaDashboard dashboard = null;
+                    KlasikDashboard dashboard = null;
                     try
                     {
                         // The control may be disposed between queuing and running, so this is
@@ -696,7 +696,7 @@ namespace Alvilia.Win
         /// true if the extract file or any JSON file is reported new. A status other than OK
         /// throws, and no file is changed.
         /// </summary>
-        public async Task<bool> IsNewDashboardAsync(AlviliaDashboard dashboard)
+        public async Task<bool> IsNewDashboardAsync(KlasikDashboard dashboard)
         {
             var extractds = dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault();
 
@@ -776,7 +776,7 @@ namespace Alvilia.Win
         /// these sources, or a missing API path, is returned unchanged. The caller must treat the
         /// argument as disposed whenever a different instance comes back.
         /// </summary>
-        public async Task<AlviliaDashboard> StahniNastenkuAsync(AlviliaDashboard dashboard)
+        public async Task<KlasikDashboard> StahniNastenkuAsync(KlasikDashboard dashboard)
         {
             var extractds = dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault();
 
