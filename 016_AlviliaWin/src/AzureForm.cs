@@ -146,7 +146,7 @@ namespace Alvilia.Win
                 if (SourceObject is AXForm)
                 {
                     AXForm f = (AXForm)this.SourceObject;
-                    Type typ = f.SerializationType;
+                    var typ = f.SerializationType;
                     if (f.Serialization is Alvilia.Aplikace.Serializace)
                         ser = (Alvilia.Aplikace.Serializace)f.Serialization;
                 }
