@@ -442,7 +442,7 @@ namespace Alvilia.Win
             Refresh();
             BeginInvoke((System.Windows.Forms.MethodInvoker)delegate
             {
-                Naviguj(e);
+                Form_Main_OnNavigate(sender, e);
             });
 
         }
