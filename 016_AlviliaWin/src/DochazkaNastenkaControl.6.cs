@@ -26,7 +26,7 @@ namespace Alvilia.Win
         /// Loads employees off the UI thread, then binds, sorts by name and refocuses the chosen
         /// employee.
         /// </summary>
-        private async Task LoadData(bool donotreloadothers = false)
+        private async Task LoadUzivatele(bool donotreloadothers = false)
         {
             // Calls made while a load is running are dropped, not queued.
             if (isloading)
