@@ -39,7 +39,7 @@ namespace Alvilia.Win
     
         public bool zaserie = false;
         public bool pouzivateKategorie = true;
-        private (DateTime, DateTime) LastInterval;
+        private (DateTime zacatek, DateTime konec) LastInterval;
 
         public RezervaceConrol()
         {
