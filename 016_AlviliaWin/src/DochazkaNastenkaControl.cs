@@ -23,7 +23,7 @@ namespace Alvilia.Win
         private bool forcefocusedchanged;
         private bool absenceloading;
         private bool isloading;
-        private (int, DateTime, DateTime) tobeloaded;
+        private (int oid, DateTime datumOd, DateTime datumDo) tobeloaded;
         private UzivatelDochazkyNast uzivatel;
         private Dictionary<DevExpress.Utils.Menu.DXMenuItem, int> absence;
         private Torravio.Framework.Application.AXControl aXControl;
