@@ -48,7 +48,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
         {
             // Appointments arriving from Outlook always become a Udalost. An existing record is
             // updated only while its sync flag is on.
-            if ((smer & SmerSynchronizaceEnum.ZKlasiku) == SmerSynchronizaceEnum.ZKlasiku && !syncObjekt.IsRecurring)
+            if ((smer & SmerSynchronizaceEnum.from_torravio) == SmerSynchronizaceEnum.from_torravio && !syncObjekt.IsRecurring)
             {
                 if (klasikObjekt == null)
                 {
@@ -88,7 +88,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
 
             // This direction writes the record into Outlook and is skipped for records whose sync
             // flag is off.
-            if ((smer & SmerSynchronizaceEnum.DoKlasiku) == SmerSynchronizaceEnum.DoKlasiku && klasikObjekt.Synchronizovat)
+            if ((smer & SmerSynchronizaceEnum.to_torravio) == SmerSynchronizaceEnum.to_torravio && klasikObjekt.Synchronizovat)
             {
                 if (syncObjekt == null && SyncFolders.Count > 0)
                 {
@@ -117,7 +117,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                     syncObjekt.End = klasikObjekt.DatumDo;
                     syncObjekt.Subject = klasikObjekt.Nazev;
                     syncObjekt.AllDayEvent = klasikObjekt.Celodenni;
-                    syncObjekt.Sensitivity = klasikObjekt.Bezpecnost == Aktivita.PravaKAktiviteEnum.Soukroma ? OlSensitivity.olPrivate : OlSensitivity.olNormal;
+                    syncObjekt.Sensitivity = klasikObjekt.Bezpecnost == Aktivita.PravaKAktiviteEnum.Soukromá ? OlSensitivity.olPrivate : OlSensitivity.olNormal;
                     // The item is saved before its EntryID is read, so the stored key belongs to
                     // the saved item.
                     syncObjekt.Save();
@@ -146,19 +146,19 @@ namespace Alvilia.Win.MSOfficeSynchronizace
         public override SmerSynchronizaceEnum RozhodniSmerSynchronizace(Aktivita klasikObjekt, AppointmentItem syncObjekt)
         {
             if (syncObjekt == null)
-                return SmerSynchronizaceEnum.DoKlasiku;
+                return SmerSynchronizaceEnum.to_torravio;
 
             if (klasikObjekt == null)
-                return SmerSynchronizaceEnum.ZKlasiku;
+                return SmerSynchronizaceEnum.from_torravio;
 
             // On equal timestamps the record wins.
             if (klasikObjekt.GetAXGUID().DatumPoslZmeny >= syncObjekt.LastModificationTime)
             {
-                return SmerSynchronizaceEnum.DoKlasiku;
+                return SmerSynchronizaceEnum.to_torravio;
             }
             else
             {
-                return SmerSynchronizaceEnum.ZKlasiku;
+                return SmerSynchronizaceEnum.from_torravio;
             }
         }
 

@@ -90,7 +90,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                     var schema = OutlookHelper.DejSchemaKalendarePrihlasenehoUzivatele(a.Session);
                     // Only schemas whose direction flags include Export push single activities to
                     // the client.
-                    if (schema != null && (schema.SmerSynchronizace & SchemaSynchronizace.SmerSynchronizaceEnum.Export) == SchemaSynchronizace.SmerSynchronizaceEnum.Export)
+                    if (schema != null && (schema.SmerSynchronizace & SmerSynchronizaceEnum.from_torravio) == SmerSynchronizaceEnum.from_torravio)
                     {
                         var oCal = new OutlookCalendarSynchronizace(schema);
                         oCal.DataSpace = a.DatovyProstor;

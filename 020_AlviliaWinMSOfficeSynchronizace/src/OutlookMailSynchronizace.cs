@@ -142,7 +142,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
         public override void SyncObjektu(EmailovaZprava klasikObjekt, MailItem syncObjekt, SmerSynchronizaceEnum smer)
         {
             // Mail is only copied from Outlook into records. Any other direction does nothing.
-            if (syncObjekt != null && (smer == SmerSynchronizaceEnum.ZKlasiku) && (smer == SmerSynchronizaceEnum.ZKlasiku))
+            if (syncObjekt != null && (smer == SmerSynchronizaceEnum.from_torravio) && (smer == SmerSynchronizaceEnum.from_torravio))
             {
                 // Matching is a lower-case substring test, so an entry "example.com" skips every
                 // sender address containing it. A sender with no address is never skipped.
@@ -184,9 +184,9 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                 // Direction follows the sender: an address belonging to the current user marks the
                 // message outgoing.
                 if (Uzivatel.EmailyUzivatele.Contains(klasikObjekt.Odesilatel))
-                    klasikObjekt.Smer = SmerPostyEnum.Odchozi;
+                    klasikObjekt.Smer = SmerPostyEnum.Odeslaná;
                 else
-                    klasikObjekt.Smer = SmerPostyEnum.Prichozi;
+                    klasikObjekt.Smer = SmerPostyEnum.Přijatá;
 
                 var schemaOutlook = Schema as OutlookSchemaSynchronizace;
                 // Without an Outlook schema, or when the schema disables attachments, the record

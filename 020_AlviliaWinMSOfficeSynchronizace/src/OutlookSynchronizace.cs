@@ -375,14 +375,14 @@ namespace Alvilia.Win.MSOfficeSynchronizace
             switch (priority)
             {
                 case OlImportance.olImportanceLow:
-                    return Aktivita.PrioritaEnum.Mala;
+                    return Aktivita.PrioritaEnum.Nizká;
                 case OlImportance.olImportanceNormal:
-                    // Normal importance and any unknown value both map to Nepodstatna.
-                    return Aktivita.PrioritaEnum.Nepodstatna;
+                    // Normal importance and any unknown value both map to Normální.
+                    return Aktivita.PrioritaEnum.Normální;
                 case OlImportance.olImportanceHigh:
-                    return Aktivita.PrioritaEnum.Dulezita;
+                    return Aktivita.PrioritaEnum.Vysoká;
                 default:
-                    return Aktivita.PrioritaEnum.Nepodstatna;
+                    return Aktivita.PrioritaEnum.Normální;
             }
         }
 
@@ -421,7 +421,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
         public override SmerSynchronizaceEnum RozhodniSmerSynchronizace(A klasikObjekt, O syncObjekt)
         {
             // Every pair is synchronised in both directions; no pair is ever skipped.
-            return SmerSynchronizaceEnum.SynchronizujOboustranne;
+            return SmerSynchronizaceEnum.both_ways;
         }
 
         /// <summary>
