@@ -68,7 +68,7 @@ namespace Alvilia.Win
                     JednotkaKod = g.Max(x => x.Produkt.Jednotka.Kod),
                     MSKod = g.Max(x => x.Produkt.MS.Kod),
                     MSNazev = g.Max(x => x.Produkt.MS.Nazev),
-                    Mnozstvi = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Prijem ? x.Mnozstvi : -x.Mnozstvi)
+                    Mnozstvi = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Příjem ? x.Mnozstvi : -x.Mnozstvi)
                 });
 
                 // Products already at zero in 99 need no transfer lines.
@@ -79,7 +79,7 @@ namespace Alvilia.Win
                         .Select(g => new
                         {
                             sklad = g.Key,
-                            zustatek = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Prijem ? x.Mnozstvi : -x.Mnozstvi)
+                            zustatek = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Příjem ? x.Mnozstvi : -x.Mnozstvi)
                         });
 
                     var produkt = vp.Query<Produkt>()
@@ -121,7 +121,7 @@ namespace Alvilia.Win
                             prevodka.PohybyProduktu.Add(pp);
                             // Every line is an issue from 99 to NaSklad; for a negative 99 balance
                             // the quantity itself is negative.
-                            pp.Strana = DruhPrijemVydejEnum.Vydej;
+                            pp.Strana = DruhPrijemVydejEnum.Výdej;
                             pp.DP = dp80;
                             pp.Sklad = sklad99;
                             pp.Produkt = produkt;

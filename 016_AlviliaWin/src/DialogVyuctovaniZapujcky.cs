@@ -473,7 +473,7 @@ namespace Alvilia.Win
                 {
                     this.comboBoxEditZpusobUhradyFV.Properties.Items.Add(item);
 
-                    if (item.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Hotove)
+                    if (item.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Hotově)
                     {
                         zpusobUhradyHotove = item;
                     }
@@ -689,7 +689,7 @@ namespace Alvilia.Win
             castkaKVyuctovaniBezDPH = 0;
             castkaKVyuctovaniSDPH = 0;
 
-            if (typVyuctovani == TypVyuctovaniZapujckyEnum.Konecne)
+            if (typVyuctovani == TypVyuctovaniZapujckyEnum.Konečné)
             {
                 castkaKVyuctovaniBezDPH = this.Zapujcka.CenaZapujcky;
                 castkaKVyuctovaniSDPH = this.Zapujcka.CenaZapujckysDPH;
@@ -1144,14 +1144,14 @@ namespace Alvilia.Win
         private void comboBoxEditTypVyuctovani_SelectedIndexChanged(object sender, EventArgs e)
         {
             var textBoxValueTyp = this.comboBoxEditTypVyuctovani.EditValue.ToString() ?? "";
-            var typVusuctovani = TypVyuctovaniZapujckyEnum.Default;
+            var typVusuctovani = TypVyuctovaniZapujckyEnum.Neurčeno;
             if (textBoxValueTyp == "Konečné vyúčtování")
             {
-                typVusuctovani = TypVyuctovaniZapujckyEnum.Konecne;
+                typVusuctovani = TypVyuctovaniZapujckyEnum.Konečné;
             }
             else if (textBoxValueTyp == "Průběžné vyúčtování zápůjček")
             {
-                typVusuctovani = TypVyuctovaniZapujckyEnum.PrubezneZapujcek;
+                typVusuctovani = TypVyuctovaniZapujckyEnum.Průběžné;
             }
             else if (textBoxValueTyp == "Vyúčtování prodejů")
             {

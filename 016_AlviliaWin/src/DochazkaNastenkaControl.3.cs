@@ -296,7 +296,7 @@ namespace Alvilia.Win
 
                     // Only an approved state counts as used. Any other kept state, including null,
                     // counts as pending.
-                    if (dovolena.Stav == StavDovoleneEnum.Schvalena)
+                    if (dovolena.Stav == StavDovoleneEnum.Schvalen)
                         schvalenoDny += dny;
                     else
                         naPotvrzeniDny += dny;

@@ -101,18 +101,18 @@ namespace Alvilia.Win
          InitializeComponent();
 
          comboBoxEdit1.Properties.Items.Clear();
-         VazbaProTyp.Add(SupervisorCore.Translate("Je rovno"), OperatorPodminkyEnum.JeRovno);
-         VazbaProTyp.Add(SupervisorCore.Translate("Není rovno"), OperatorPodminkyEnum.NeniRovno);
+         VazbaProTyp.Add(SupervisorCore.Translate("Je rovno"), OperatorPodminkyEnum.RovnaSe);
+         VazbaProTyp.Add(SupervisorCore.Translate("Není rovno"), OperatorPodminkyEnum.NeRovnaSe);
          VazbaProTyp.Add(SupervisorCore.Translate("Je menší"), OperatorPodminkyEnum.JeMensi);
          VazbaProTyp.Add(SupervisorCore.Translate("Je menší rovno"), OperatorPodminkyEnum.JeMensiRovno);
          VazbaProTyp.Add(SupervisorCore.Translate("Je větší"), OperatorPodminkyEnum.JeVetsi);
          VazbaProTyp.Add(SupervisorCore.Translate("Je větší rovno"), OperatorPodminkyEnum.JeVetsiRovno);
          VazbaProTyp.Add(SupervisorCore.Translate("Začíná na"), OperatorPodminkyEnum.ZacinaNa);
          VazbaProTyp.Add(SupervisorCore.Translate("Obsahuje"), OperatorPodminkyEnum.Obsahuje);
-         VazbaProTyp.Add(SupervisorCore.Translate("Neobsahuje"), OperatorPodminkyEnum.NeObsahuje);
+         VazbaProTyp.Add(SupervisorCore.Translate("Neobsahuje"), OperatorPodminkyEnum.Neobsahuje);
          VazbaProTyp.Add(SupervisorCore.Translate("Je mezi"), OperatorPodminkyEnum.JeMezi);
-         VazbaProTyp.Add(SupervisorCore.Translate("Je prázdné"), OperatorPodminkyEnum.JePrazdne);
-         VazbaProTyp.Add(SupervisorCore.Translate("Není prázdné"), OperatorPodminkyEnum.NeniPrazdne);
+         VazbaProTyp.Add(SupervisorCore.Translate("Je prázdné"), OperatorPodminkyEnum.JePrazna);
+         VazbaProTyp.Add(SupervisorCore.Translate("Není prázdné"), OperatorPodminkyEnum.NeniPrazdna);
          // "Je jedním z" is offered only when the condition supports a list of values.
          // UpdateComboOperator shows an empty text for any operator that has no entry here.
          if (podminka is ISeznamHodnotPodminky podmSeznam && podmSeznam.PodporujeSeznam)
@@ -272,8 +272,8 @@ namespace Alvilia.Win
       {
          get
          {
-            return Podminka.TypOperatoru != OperatorPodminkyEnum.JeRovno &&
-                  Podminka.TypOperatoru != OperatorPodminkyEnum.NeniRovno;
+            return Podminka.TypOperatoru != OperatorPodminkyEnum.RovnaSe &&
+                  Podminka.TypOperatoru != OperatorPodminkyEnum.NeRovnaSe;
          }
       }
 

@@ -1026,11 +1026,11 @@ namespace Alvilia.Win
 
         private static StavDovoleneEnum DejVyraznejsiStav(StavDovoleneEnum prvni, StavDovoleneEnum druhy)
         {
-            if (prvni == StavDovoleneEnum.Neschvalena || druhy == StavDovoleneEnum.Neschvalena)
-                return StavDovoleneEnum.Neschvalena;
+            if (prvni == StavDovoleneEnum.Neschvaleno || druhy == StavDovoleneEnum.Neschvaleno)
+                return StavDovoleneEnum.Neschvaleno;
             if (prvni == StavDovoleneEnum.Plan || druhy == StavDovoleneEnum.Plan)
                 return StavDovoleneEnum.Plan;
-            return StavDovoleneEnum.Schvalena;
+            return StavDovoleneEnum.Schvalen;
         }
 
         private static bool JeVyraznejsiStav(StavDovoleneEnum stav, StavDovoleneEnum aktualniStav)
@@ -1042,7 +1042,7 @@ namespace Alvilia.Win
         {
             switch (stav)
             {
-                case StavDovoleneEnum.Neschvalena:
+                case StavDovoleneEnum.Neschvaleno:
                     return 3;
                 case StavDovoleneEnum.Plan:
                     return 2;
@@ -1094,7 +1094,7 @@ namespace Alvilia.Win
                 foreach (var dovolena in skupina.OrderBy(x => x.DatumOd).ThenBy(x => x.DatumDo).ThenBy(x => x.Oid))
                 {
                     dovolena.PocetDnu = DejPocetDnu(dovolena);
-                    if (DejStavProZobrazeni(dovolena.Stav) != StavDovoleneEnum.Neschvalena)
+                    if (DejStavProZobrazeni(dovolena.Stav) != StavDovoleneEnum.Neschvaleno)
                         zbyva -= dovolena.PocetDnu;
                     dovolena.ZbyvaDnu = zbyva;
                 }
@@ -1113,7 +1113,7 @@ namespace Alvilia.Win
             foreach (var dovolena in nacteneDovolene)
             {
                 var stav = DejStavProZobrazeni(dovolena.Stav);
-                if (stav == StavDovoleneEnum.Neschvalena)
+                if (stav == StavDovoleneEnum.Neschvaleno)
                     continue;
 
                 decimal dny = DejPocetDnuVRoce(dovolena, rok);
@@ -1190,7 +1190,7 @@ namespace Alvilia.Win
                 Obdobi = FormatujObdobi(od, doDatum),
                 Dny = dny,
                 Stav = DejTextStavu(stav),
-                SchvaleneDny = stav == StavDovoleneEnum.Schvalena ? dny : 0
+                SchvaleneDny = stav == StavDovoleneEnum.Schvalen ? dny : 0
             };
         }
 
@@ -1274,9 +1274,9 @@ namespace Alvilia.Win
         {
             switch (stav)
             {
-                case StavDovoleneEnum.Schvalena:
+                case StavDovoleneEnum.Schvalen:
                     return "Schvaleno";
-                case StavDovoleneEnum.Neschvalena:
+                case StavDovoleneEnum.Neschvaleno:
                     return "Neschvaleno";
                 default:
                     return "Plan";
@@ -1289,16 +1289,16 @@ namespace Alvilia.Win
         /// </summary>
         private static StavDovoleneEnum DejStavProZobrazeni(StavDovoleneEnum? stav)
         {
-            return stav ?? StavDovoleneEnum.Schvalena;
+            return stav ?? StavDovoleneEnum.Schvalen;
         }
 
         private static Color DejBarvu(StavDovoleneEnum stav)
         {
             switch (stav)
             {
-                case StavDovoleneEnum.Schvalena:
+                case StavDovoleneEnum.Schvalen:
                     return Color.FromArgb(45, 156, 84);
-                case StavDovoleneEnum.Neschvalena:
+                case StavDovoleneEnum.Neschvaleno:
                     return Color.FromArgb(214, 57, 57);
                 default:
                     return Color.FromArgb(48, 114, 208);

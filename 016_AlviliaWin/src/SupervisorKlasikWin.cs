@@ -616,7 +616,7 @@ namespace Alvilia.Win
           // With on-premise document storage, the workbook is looked up among stored files by full
           // name. When missing, it is downloaded once and saved as a new file with a first
           // version.
-          if (Alvilia.Aplikace.SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == Torravio.Framework.TypUlozisteEnum.OnPremise)
+          if (Alvilia.Aplikace.SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == Torravio.Framework.TypUlozisteEnum.Lokalni)
           {
             using (var session = new Alvilia.Aplikace.DatovyProstor<Alvilia.Aplikace.Soubor>(null, true))
             {
@@ -2042,15 +2042,15 @@ namespace Alvilia.Win
     {
       switch (dokovani)
       {
-        case Alvilia.Aplikace.Akce.DokovaniEnum.DoLeva:
+        case Alvilia.Aplikace.Akce.DokovaniEnum.Vlevo:
           return DockingStyle.Left;
-        case Alvilia.Aplikace.Akce.DokovaniEnum.DoPrava:
+        case Alvilia.Aplikace.Akce.DokovaniEnum.Vpravo:
           return DockingStyle.Right;
-        case Alvilia.Aplikace.Akce.DokovaniEnum.Nahoru:
+        case Alvilia.Aplikace.Akce.DokovaniEnum.Nahore:
           return DockingStyle.Top;
-        case Alvilia.Aplikace.Akce.DokovaniEnum.Dolu:
+        case Alvilia.Aplikace.Akce.DokovaniEnum.Dole:
           return DockingStyle.Bottom;
-        case Alvilia.Aplikace.Akce.DokovaniEnum.JakoOkno:
+        case Alvilia.Aplikace.Akce.DokovaniEnum.Okno:
           return DockingStyle.Float;
         default:
           return DockingStyle.Fill;
