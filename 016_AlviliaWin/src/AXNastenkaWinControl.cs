@@ -202,7 +202,7 @@ namespace Alvilia.Win
                         SupervisorCore.LogException(fillEx, LogSeverityEnum.Warning);
                     }
                     SupervisorCore.ShowWaitWindow();
-                    var dashboard = await StahniNastenkuAsync(dashboardViewer1.Dashboard as AlviliaDashboard);
+                    var dashboard = await StahniNastenkuAsync(dashboardViewer1.Dashboard as KlasikDashboard);
                     // The viewer's dashboard is replaced only when the download produced a new
                     // instance; in that case the old instance was already disposed inside
                     // StahniNastenkuAsync.
@@ -311,7 +311,7 @@ namespace Alvilia.Win
                 string[] url = val?.Split(new string[] { "<href=", ">" }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault()?.Split(' ');
                 if (url?.Length == 2)
                 {
-                    var dinfo = SupervisorAlviliaCore.DejDataInfos().FirstOrDefault(x => x.Kod?.ToLower() == url[1])?.ObjectDataType;
+                    var dinfo = SupervisorKlasikCore.DejDataInfos().FirstOrDefault(x => x.Kod?.ToLower() == url[1])?.ObjectDataType;
                     if (dinfo != null)
                     {
                         ChovaniAplikace.ZobrazData(dinfo, Convert.ToInt32(url[0]));
@@ -453,7 +453,7 @@ namespace Alvilia.Win
                                 // The data type is found through the AXGUID record for the Guid,
                                 // and at most one Oid is selected. The record opens only when
                                 // exactly one row matches.
-                                var type = SupervisorAlviliaCore.DejTypDat(sess.Query<AXGUID>().Where(x => x.GUID == guid).Select(x => x.DataInfo.Oid).FirstOrDefault());
+                                var type = SupervisorKlasikCore.DejTypDat(sess.Query<AXGUID>().Where(x => x.GUID == guid).Select(x => x.DataInfo.Oid).FirstOrDefault());
                                 var classinfo = sess.GetClassInfo(type);
                                 var props = sess.SelectData(classinfo, new DevExpress.Data.Filtering.CriteriaOperatorCollection { DevExpress.Data.Filtering.CriteriaOperator.Parse("Oid") }, new DevExpress.Data.Filtering.BinaryOperator("GUID.GUID", guid), true, 1, null);
                                 if (type != null && props.Count == 1)
@@ -507,7 +507,7 @@ namespace Alvilia.Win
                     int datainfooid = (int)value.DataSet.GetValue(0, "DataInfoOid");
                     if (datainfooid > 0 && oidz > 0)
                     {
-                        var type = SupervisorAlviliaCore.DejTypDat(datainfooid);
+                        var type = SupervisorKlasikCore.DejTypDat(datainfooid);
                         return new Tuple<Type, int>(type, oidz);
 
                     }
@@ -543,14 +543,14 @@ namespace Alvilia.Win
             }
         }
 
-        private AlviliaDashboard LoadDashboard()
+        private KlasikDashboard LoadDashboard()
         {
-            var dashboard = new AlviliaDashboard();
+            var dashboard = new KlasikDashboard();
             dashboard.Load(this.Nastenka?.XmlLayout);
             return dashboard;
         }
 
-        private AlviliaDashboard SetDashboardParams(AlviliaDashboard dashboard)
+        private KlasikDashboard SetDashboardParams(KlasikDashboard dashboard)
         {
             // Only the parameters that the dashboard already declares take the values from the
             // "filtr" list; unknown names are skipped.
@@ -586,7 +586,7 @@ namespace Alvilia.Win
                 this.BeginInvoke(new MethodInvoker(async () =>
                 {
                     IOverlaySplashScreenHandle gif = null;
-                    AlviliaDashboard dashboard = null;
+                    KlasikDashboard dashboard = null;
                     try
                     {
                         // The control may be disposed between queuing and running, so this is
@@ -696,7 +696,7 @@ namespace Alvilia.Win
         /// true if the extract file or any JSON file is reported new. A status other than OK
         /// throws, and no file is changed.
         /// </summary>
-        public async Task<bool> IsNewDashboardAsync(AlviliaDashboard dashboard)
+        public async Task<bool> IsNewDashboardAsync(KlasikDashboard dashboard)
         {
             var extractds = dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault();
 
@@ -776,7 +776,7 @@ namespace Alvilia.Win
         /// these sources, or a missing API path, is returned unchanged. The caller must treat the
         /// argument as disposed whenever a different instance comes back.
         /// </summary>
-        public async Task<AlviliaDashboard> StahniNastenkuAsync(AlviliaDashboard dashboard)
+        public async Task<KlasikDashboard> StahniNastenkuAsync(KlasikDashboard dashboard)
         {
             var extractds = dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault();
 
