@@ -1,9 +1,10 @@
+using System;
 using DevExpress.Xpo;
-using DevExpress.XtraEditors;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Framework.Business;
 using Torravio.Win;
+using Torravio.Win.Controls;
 using Xunit;
 
 namespace Torravio.Tests.Win
@@ -43,18 +44,27 @@ namespace Torravio.Tests.Win
         public override RightEnum DefaultRight => RightEnum.Read;
     }
 
-    /// <summary>A text field of a form bound to a data object shows in an editor through 015's binder.</summary>
+    /// <summary>
+    /// A text field of a form bound to a data object, placed in a layout: its item gets the editor from the WinForms
+    /// supervisor, and the editor is bound to the field through 015's binder.
+    /// </summary>
     [Collection("SupervisorCore")]
-    public class AXBaseEditBinderTests
+    public class AXBaseEditBinderTests : IDisposable
     {
-        private static TextEdit BoundEditor(AXSpace space, AXDataObject data)
+        public AXBaseEditBinderTests() { SupervisorCore.PlatformSuperVisor = new SupervisorWin(); }
+
+        public void Dispose() { SupervisorCore.PlatformSuperVisor = null; }
+
+        private static AXTextEdit BoundEditor(AXSpace space, AXDataObject data)
         {
             var form = new AXForm { DataSpace = space };
             var source = new AXDataObjectDataSource(form) { Data = data };
-            var field = new AXTextDataField(form) { FieldName = "Jmeno", DataSource = source, ValidateAfterVauleChanged = true };
-            var edit = new TextEdit();
-            new AXBaseEditBinder(edit, field);
-            return edit;
+            var field = new AXTextDataField(form) { Name = "Jmeno", FieldName = "Jmeno", DataSource = source, ValidateAfterVauleChanged = true };
+            var layout = new LayoutKlasik { AXSite = form };
+            var item = new AXLayoutItemControl { Name = AXLayoutItemControl.GetLayoutItemName(field) };
+            layout.Root.AddItem(item);
+            item.DataField = field;
+            return Assert.IsType<AXTextEdit>(item.Control);
         }
 
         [Fact]
