@@ -1,0 +1,52 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Alvilia.Aplikace;
+using BalikoBot;
+using Torravio.Framework;
+using Torravio.Tests.Komunikace;
+using Xunit;
+
+namespace Torravio.Tests.Aplikace
+{
+    /// <summary>
+    /// A delivery note handed to its carrier through the shipping service (the BalikoBot client
+    /// pointed at a local server).
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class BalikobotTests
+    {
+        private static DodaciList NovyDodaciList()
+        {
+            using (var session = SupervisorCore.GetSession())
+            {
+                var dl = new DodaciList(session)
+                {
+                    VydejniMisto = new VydejniMisto(session) { BalikobotAPIUserName = "sklad", BalikobotAPIPassword = "heslo" },
+                    ZpusobDodani = new ZpusobDodani(session) { TypPrepravce = TypPrepravceEnum.GLS },
+                    ZpusobUhrady = new ZpusobUhrady(session),
+                    ProvozovnaAdresa = new PostovniAdresa(session) { Adresat1 = "Jan Novák", Ulice = "Lipová 12", Obec = "Brno", PSC = "60200" },
+                    PocetBaliku = 1,
+                };
+                session.Save(new object[] { dl.VydejniMisto, dl.ZpusobDodani, dl.ZpusobUhrady, dl.ProvozovnaAdresa, dl });
+                return dl;
+            }
+        }
+
+        [Fact]
+        public async Task TheParcelGoesToTheCarrierAndItsRefusalComesBackAsText()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using var server = new LocalHttpServer(r => (400, "{\"errors\":[{\"message\":\"PSČ neexistuje\"}]}"));
+            BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
+            var dl = NovyDodaciList();
+
+            Assert.Equal("Balikobot: PSČ neexistuje", await DodaciList.OdeslatDoPrepravciAsync(dl));
+
+            // One record per parcel, to the delivery method's carrier, with the delivery address.
+            var request = server.Requests.Single();
+            Assert.Equal("/gls/add", request.PathAndQuery);
+            Assert.Contains("\"rec_name\":\"Jan Novák\"", request.Body);
+            Assert.Contains("\"rec_zip\":\"60200\"", request.Body);
+        }
+    }
+}
