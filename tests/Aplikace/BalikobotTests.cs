@@ -48,5 +48,29 @@ namespace Torravio.Tests.Aplikace
             Assert.Contains("\"rec_name\":\"Jan Novák\"", request.Body);
             Assert.Contains("\"rec_zip\":\"60200\"", request.Body);
         }
+        [Fact]
+        public async Task AParcelsTrackedStateReachesItsDeliveryNote()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using var server = new LocalHttpServer(r => (200, "[{\"carrier_id\":\"GLS-71\",\"status_id\":1,\"status_text\":\"Doručeno\"}]"));
+            BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
+            var dl = NovyDodaciList();
+            using (var session = SupervisorCore.GetSession())
+            {
+                var odeslany = session.GetObjectByKey<DodaciList>(dl.Oid);
+                odeslany.VyexportovanoPreprSpol = true;
+                var balik = new BalikobotPackage(session) { Doklad = odeslany, CarrierBalikobot = Carriers.GLS, CarrierID = "GLS-71", PackageID = 71 };
+                session.Save(new object[] { odeslany, balik });
+            }
+
+            await DodaciList.AktualizaceStavuZasilekAsync();
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var odeslany = session.GetObjectByKey<DodaciList>(dl.Oid);
+                Assert.Equal(BalikoBotTrackStatuses.Delivered, odeslany.Balikobot.Single().StatusBalikobot);
+                Assert.Equal("Doručeno", odeslany.StavPrepravy);
+            }
+        }
     }
 }
