@@ -26,7 +26,7 @@ namespace Alvilia.Win
         /// Loads employees off the UI thread, then binds, sorts by name and refocuses the chosen
         /// employee.
         /// </summary>
-        private async Task LoadData(bool donotreloadothers = false)
+        private async Task LoadUzivatele(bool donotreloadothers = false)
         {
             // Calls made while a load is running are dropped, not queued.
             if (isloading)
@@ -119,7 +119,7 @@ namespace Alvilia.Win
         /// Absence menu handler: the clicked item's value in absence is the key of the work item
         /// recorded on each selected shift.
         /// </summary>
-        private async void btnTest_Click(object? sender, EventArgs e)
+        private async void zalozitabs(object? sender, EventArgs e)
         {
             {
                 var menu = sender as DXMenuItem;
