@@ -162,7 +162,7 @@ public enum IAXObjectChangedReasonEnum
     TransactionCommitted = Saved,
 
     // Names the accounting, bank and payroll rules use for the same reasons.
-    PublicProperty = Created,
+    PublicProperty = Loaded,
     RulesChange = PropertyChanged,
     NewProperty = PropertyChanged,
     AfterMasterChange = PropertyChanged,

@@ -61,9 +61,11 @@ public class AXValueInfosHolder : IEnumerable<AXValueInfo>
 
     public AXValueInfo GetValueInfo(string propertyName)
     {
-        // A member not set since loading has an info too (unchanged, no original recorded): callers read
-        // it without a null check.
-        return propertyName != null && infos.TryGetValue(propertyName, out var info) ? info : new AXValueInfo { Data = Owner, PropertyName = propertyName };
+        // No member name is the object as a whole (a rule's whole-object error lands in State). A member not
+        // set since loading has an info too (unchanged, no original recorded): callers read it without a null check.
+        if (propertyName == null)
+            return State;
+        return infos.TryGetValue(propertyName, out var info) ? info : new AXValueInfo { Data = Owner, PropertyName = propertyName };
     }
 
     /// <summary>Records a new value; the first change of a member keeps the old value as the original.</summary>

@@ -90,6 +90,6 @@ public partial class SupervisorCore
     {
     }
 
-    public static AXEnvironment CurrentEnviroment { get; set; }
+    public static AXEnvironment CurrentEnviroment { get; set; } = new AXEnvironment();
 
 }

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using Alvilia.Aplikace;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Aplikace
+{
+    /// <summary>
+    /// An issued invoice as the program makes one: numbered from its series in a data space, totalled by its
+    /// own rules, and refused on saving while its payment method is empty.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class FakturaVystavenaTests
+    {
+        [Fact]
+        public void InvoiceIsNumberedFromItsSeriesTotalledWithVatAndRefusedWithoutPaymentMethod()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            // What the start gives the business layer: its platform helper and the invoice's rules (the start
+            // registers every rule of the application supervisor's assemblies); a user of a role logs in.
+            AplikaceHelperCore.Implementace ??= new ImplementaceHelper();
+            foreach (var typ in new[] { typeof(FakturaVystavenaValidace), typeof(RadekFakturyVystaveneValidace) })
+                SupervisorCore.Proxy.AddType(typ);
+            int oidRady;
+            using (var s = SupervisorCore.GetSession())
+            {
+                var typFaktury = new DataInfo(s) { XPObjectType = new XPObjectType(s, typeof(FakturaVystavena).Assembly.GetName().Name, typeof(FakturaVystavena).FullName) };
+                var rok = new UcetniRok(s) { Rok = "2026", DatumOd = new DateTime(2026, 1, 1), DatumDo = new DateTime(2026, 12, 31) };
+                var rada = new RadaDokladu(s) { Rada = "FV", CisloOd = 1, CisloDo = 999, TypDokladu = typFaktury, UcetniRok = rok };
+                var role = new Role(s) { Nazev = "Fakturace", JeAdministrator = true };
+                var uzivatel = new Uzivatel(s) { Name = "fakturant", Password = "heslo", Role = role };
+                s.Save(new object[] { typFaktury.XPObjectType, typFaktury, rok, rada, role, uzivatel });
+                oidRady = rada.Oid;
+            }
+            Assert.True(new SupervisorKlasikCore().Login("fakturant", "heslo"));
+
+            using (var prostor = new DatovyProstor<FakturaVystavena>("test"))
+            {
+                var rada = prostor.Session.GetObjectByKey<RadaDokladu>(oidRady);
+                var faktura = Doklad.Poridit<FakturaVystavena>(rada);
+                Assert.NotNull(faktura);
+                var dph = new SkupinaDPH(prostor.Session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba };
+                faktura.Radky.Add(new RadekFakturyVystavene(prostor.Session) { Mnozstvi = 2, Cena = 500m, SkupinaDPH = dph });
+
+                faktura.PrepoctiDoklad();
+
+                Assert.Equal(1, faktura.Cislo);
+                Assert.Equal(1000m, faktura.CastkaBezDPH);
+                Assert.Equal(210m, faktura.CastkaDPH);
+
+                Assert.False(prostor.Save());
+                Assert.Contains("způsob úhrady", prostor.Exception?.Message);
+            }
+        }
+    }
+}
