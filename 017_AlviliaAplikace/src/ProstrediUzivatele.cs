@@ -402,7 +402,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
                 try
                 {
-                    string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+                    string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
 					using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
 					{
@@ -443,7 +443,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
                 try
                 {
-                    string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+                    string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
                     using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
                     {
@@ -491,7 +491,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
                 try
                 {
-                    string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+                    string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
                     using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
                     {
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
                 try
                 {
-                    string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+                    string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
                     using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
                     {
@@ -587,7 +587,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
                 try
                 {
-					string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+					string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
 					using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
                     {
@@ -627,7 +627,7 @@ namespace Alvilia.Aplikace
 				var paymentTerminal = prac?.Terminal;
 				try
 				{
-					string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+					string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
 					using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
 					{
@@ -676,7 +676,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
 				try
 				{
-					string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+					string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
 					using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
 					{
@@ -721,7 +721,7 @@ namespace Alvilia.Aplikace
                     {
                         using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
                         {
-							string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+							string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 							var response = await terminal.SendSaleRequest(100, 0, "", ecrIdentifier);
 
                             if (SupervisorCore.ShowDialogMessage(SupervisorCore.Translate("Chcete transakci vrátit?"), "", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
@@ -741,7 +741,7 @@ namespace Alvilia.Aplikace
                         {
                             using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
                             {
-								string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+								string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
                                 var response = await terminal.SendSaleRequest(100, 0, "", ecrIdentifier);
 
                                 if (SupervisorCore.ShowDialogMessage(SupervisorCore.Translate("Chcete transakci vrátit?"), "", AXDialogButtons.YesNo) == AXDialogResultEnum.Yes)
@@ -803,7 +803,7 @@ namespace Alvilia.Aplikace
                 var paymentTerminal = dp.Query<WorkStation>().FirstOrDefault(x => x.MachineName == Environment.MachineName)?.Terminal;
                 try
                 {
-					string ecrIdentifier = $"\x1d241ZUK1H\x1dTORRAVIO\x1d{SupervisorCore.ApplicationVersion}\x1d13.14";
+					string ecrIdentifier = $"\u001d241ZUK1H\u001dTORRAVIO\u001d{SupervisorCore.ApplicationVersion}\u001d13.14";
 
 					using (Alvilia.Komunikace.GpeTerminal terminal = new Alvilia.Komunikace.GpeTerminal(paymentTerminal.IPAddress, paymentTerminal.Port.ToString()))
 					{
