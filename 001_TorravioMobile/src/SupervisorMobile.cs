@@ -65,8 +65,8 @@ namespace Torravio.Mobile
         {
             try
             {
-                var nazev = Licence.NazevUzivatelskeKnihovny;
-                var url = Licence.UrlProVerzi;
+                var nazev = LicenceUzivatele.Licence.NazevUzivatelskeKnihovny;
+                var url = LicenceUzivatele.Licence.UrlProVerzi;
                 if (nazev != null)
                 {
                     var knihovna = SupervisorKlasikCore.DejNazevUzivatelskeKnihovny(ApplicationVersion, JmenoUzivatelskeKnihovny, true);
@@ -98,6 +98,9 @@ namespace Torravio.Mobile
 
 
         public static string JmenoUzivatelskeKnihovny { get;  set; }
+
+        /// <summary>The app's service App registers.</summary>
+        public static Services.TorravioService TorravioService => DependencyService.Get<Services.TorravioService>();
 
         public static Assembly DejUzivatelskouKnihovnu()
         {

@@ -155,6 +155,14 @@ namespace Alvilia.Aplikace
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Session, object> _SessionyNebe =
             new System.Runtime.CompilerServices.ConditionalWeakTable<Session, object>();
 
+        /// <summary>
+        /// Soubor uživatelské knihovny dané verze programu ve společné složce dat ("{název}.{verze}[.Core].dll").
+        /// </summary>
+        public static string DejNazevUzivatelskeKnihovny(Version verze, string nazev, bool core = false)
+        {
+            return Path.Combine(PlatformSuperVisor.GetCommonDataFolder("Knihovny").FullName, $"{nazev}.{verze}{(core ? ".Core" : "")}.dll");
+        }
+
         public static string DejNazevDatabazeNebe(TypNebeEnum typ)
         {
             switch (typ)

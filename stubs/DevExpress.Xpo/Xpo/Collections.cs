@@ -116,6 +116,13 @@ namespace DevExpress.Xpo
             }
         }
 
+        /// <summary>The load condition in the criteria language.</summary>
+        public string CriteriaString
+        {
+            get => criteria?.ToString();
+            set => Criteria = CriteriaOperator.Parse(value);
+        }
+
         /// <summary>A condition over the loaded objects: only those that fit it are shown.</summary>
         public CriteriaOperator Filter
         {

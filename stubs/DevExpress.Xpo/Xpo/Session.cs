@@ -300,6 +300,14 @@ namespace DevExpress.Xpo
 
         public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, alwaysGetFromDb);
 
+        /// <summary>Loads the collections (each by its own criteria).</summary>
+        public Task BulkLoadAsync(CancellationToken cancellationToken, params XPCollection[] collections)
+        {
+            foreach (var c in collections)
+                c.Load();
+            return Task.CompletedTask;
+        }
+
         public Task<T> GetObjectByKeyAsync<T>(object id, CancellationToken cancellationToken = default) =>
             Task.FromResult(GetObjectByKey<T>(id));
 
