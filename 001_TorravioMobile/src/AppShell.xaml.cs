@@ -12,7 +12,7 @@ using Acr.UserDialogs;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
 using Microsoft.AppCenter.Crashes;
-using System.Net;
+using Xamarin.Forms.Xaml;
 using Torravio.Framework;
 using Alvilia.Komunikace;
 

@@ -12,6 +12,8 @@ namespace Torravio.Mobile
         Task FilterData(string filter);
         IItems Items { get; }
         bool SearchVisible { get; set; }
+        /// <summary>The icon of the search button (search or cancel search).</summary>
+        string SearchIcon { get; }
         bool IsSearchView { get; }
         string SearchFilter { get; set; }
         Type DataType { get; }

@@ -560,6 +560,9 @@ namespace Alvilia.Aplikace
             return SetMemberValue(value, propertyName);
         }
 
+        /// <summary>Oznámí změnu popisu objektu (ThisString) jeho posluchačům.</summary>
+        public void ThisStringChanged() => OnChanged(nameof(ThisString));
+
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
             base.OnChanged(propertyName, oldValue, newValue);

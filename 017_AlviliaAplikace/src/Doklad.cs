@@ -2276,6 +2276,11 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Zablokuje doklad k opravě mimo vlákno volajícího (blokuje přihlášený uživatel).
+        /// </summary>
+        public Task<bool> ZablokujKOpraveAsync(int uzivatel) => Task.Run(ZablokujKOprave);
+
+        /// <summary>
         /// Upravuje ucetni zapisy pro jeden doklad
         /// </summary>
         /// <param name="chyby"></param>

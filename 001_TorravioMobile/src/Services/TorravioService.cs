@@ -22,8 +22,11 @@ namespace Torravio.Mobile.Services
         /// <summary>A list is loading its data.</summary>
         public static bool IsLoadingData { get; set; }
 
-        /// <summary>The open detail models by their data type.</summary>
-        public Dictionary<Type, DetailDataBaseViewModel> Data { get; } = new Dictionary<Type, DetailDataBaseViewModel>();
+        /// <summary>The open detail models, one per data type, in the order they were opened.</summary>
+        public List<DetailDataBaseViewModel> Data { get; } = new List<DetailDataBaseViewModel>();
+
+        /// <summary>The open model of the data type, or null.</summary>
+        public DetailDataBaseViewModel GetModel(Type type) => Data.FirstOrDefault(m => m.DataType == type);
 
         /// <summary>The last opened detail model, or null when none is open.</summary>
         public DetailDataBaseViewModel CurrentModel { get; private set; }
@@ -125,7 +128,8 @@ namespace Torravio.Mobile.Services
             model.Nested = nested;
             if (data is DatovyObjekt o)
                 model.Item = o;
-            Data[type] = model;
+            Data.Remove(GetModel(type));
+            Data.Add(model);
             CurrentModel = model;
             return model;
         }
@@ -133,19 +137,21 @@ namespace Torravio.Mobile.Services
         /// <summary>Closes the model of the type; the model opened before it becomes the current one.</summary>
         public void RemoveModel(Type type, bool nested = false)
         {
-            if (Data.TryGetValue(type, out var model))
+            var model = GetModel(type);
+            if (model != null)
             {
-                Data.Remove(type);
+                Data.Remove(model);
                 if (!nested)
                     model.Item?.DatovyProstor?.Cancel();
                 model.OnCancelled();
             }
-            CurrentModel = Data.Values.LastOrDefault();
+            CurrentModel = Data.LastOrDefault();
         }
 
         public bool SaveModel(Type type)
         {
-            if (!Data.TryGetValue(type, out var model) || model.Item?.DatovyProstor == null)
+            var model = GetModel(type);
+            if (model?.Item?.DatovyProstor == null)
                 return false;
             return model.Item.DatovyProstor.Ulozit();
         }
@@ -160,7 +166,7 @@ namespace Torravio.Mobile.Services
         {
             return Task.Run(() =>
             {
-                Data.TryGetValue(type, out var model);
+                var model = GetModel(type);
                 if (model?.Item != null)
                     return model.Item;
                 var space = new DatovyProstor(type);
@@ -210,7 +216,7 @@ namespace Torravio.Mobile.Services
         /// <summary>Opens the list screen of the type to choose a record for the current model.</summary>
         public Task Search<T>(string filter = null, string member = null) where T : DatovyObjekt => Search(typeof(T), filter);
 
-        public async Task Search(Type type, string filter)
+        public async Task Search(Type type, string filter = null)
         {
             if (listRoutes.TryGetValue(type, out var route))
                 await Shell.Current.GoToAsync(filter == null ? route : $"{route}?filter={Uri.EscapeDataString(filter)}");

@@ -70,6 +70,10 @@ namespace Torravio.Mobile.ViewModels
             }
         }
         public String Heslo { get; set; }
+        /// <summary>Stock documents are saved while their lines are entered (the app's screens read it).</summary>
+        public bool UkladatPrubezneSkladoveDoklady { get; set; }
+        /// <summary>Packed lines are inserted into the document as they are packed.</summary>
+        public bool VkladatPrubezne { get; set; }
         public String PIN { get; set; }
 
 

@@ -46,8 +46,8 @@ namespace Torravio.Mobile.ViewModels
 				foreach (var item in await forModel.Item.Session.Query<VerzeSouboru>().Where(x => x.Soubor.Slozky.Any(y => y.Slozka.Objekt.GUID == data || y.Slozka.Nadslozka.Objekt.GUID == data)).Select(x => new dokumentWrapper()
 				{
 					Nahled = x.Soubor.Nahled,
-					JeOdkaz = x.Soubor.Umisteni == UmisteniSouboru.Databaze,
-					Datum = x.DatumVytvoreniSouboru,
+					JeOdkaz = x.Soubor.Umisteni == Soubor.UmisteniSouboruEnum.Torravio,
+					Datum = x.DatumVytvoreniSouboru.GetValueOrDefault(),
 					Nazev = x.Soubor.Nazev,
 					Pripona = x.Soubor.Pripona,
 					Velikost = x.Soubor.Velikost,

@@ -84,7 +84,7 @@ namespace Torravio.Mobile.Views
                         .Where(x => x.Soubor.Slozky.Any(y=>y.Slozka.Objekt.GUID == guid || y.Slozka.Nadslozka.Objekt.GUID == guid))
                         .Select(x => new dokumentWrapper
                         {
-                            JeOdkaz = x.Soubor.Umisteni == PolozkaUmisteni.DokumentOdkaz,
+                            JeOdkaz = x.Soubor.Umisteni == Soubor.UmisteniSouboruEnum.URL,
                             Datum = x.Datum,
                             Nazev = x.Soubor.Nazev,
                             Pripona = x.Soubor.Pripona,

@@ -7,6 +7,7 @@ using ZXing.Net.Mobile.Forms;
 using Alvilia.Aplikace;
 using static Torravio.Mobile.Componennts.Barcode;
 using Torravio.Mobile.Services;
+using Torravio.Framework;
 
 namespace Torravio.Mobile.Views
 {

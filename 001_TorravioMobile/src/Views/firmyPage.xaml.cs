@@ -57,7 +57,7 @@ namespace Torravio.Mobile.Views
         {
             // A sender that is not a SwipeItem yields null here and goes straight to the base
             // handler.
-            SwipeItem swipe = sender as SwipeItem;
+            DevExpress.XamarinForms.DataGrid.SwipeItem swipe = sender as DevExpress.XamarinForms.DataGrid.SwipeItem;
             if (swipe != null)
             {
                 // Rows that are not FirmaListViewItem are not handled here.

@@ -17,7 +17,7 @@ namespace Torravio.Mobile.Views
             // The projection has no CelkemKS member, so the piece-count label has nothing to bind
             // to.
             CreateViewmodel<Alvilia.Aplikace.InventuraZasob>()
-                .CreateItems(x => new { x.Oid, Cislo = x.ThisString, Text = x.Popis, Date = x.Datum, Sklad = x.SkladInventury.ThisString, Stav = x.SystemovyStav == StavDokladu.Probiha ? "Probíhá" : "Dokončna" }, x => (object)x.Oid);
+                .CreateItems(x => new { x.Oid, Cislo = x.ThisString, Text = x.Popis, Date = x.Datum, Sklad = x.SkladInventury.ThisString, Stav = x.SystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura ? "Probíhá" : "Dokončna" }, x => (object)x.Oid);
         }
         protected override async void OnAppearing()
         {
@@ -35,7 +35,7 @@ namespace Torravio.Mobile.Views
         async Task ontoogle(bool load=true)
         {
             if (sklademstrediskotoggle.IsToggled)
-                await SetWhereExpression<Alvilia.Aplikace.InventuraZasob>(x => x.SystemovyStav == Alvilia.Aplikace.StavDokladu.Probiha, load);
+                await SetWhereExpression<Alvilia.Aplikace.InventuraZasob>(x => x.SystemovyStav == Alvilia.Aplikace.SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura, load);
             else
                 await SetWhereExpression<Alvilia.Aplikace.InventuraZasob>(null, load);
         }

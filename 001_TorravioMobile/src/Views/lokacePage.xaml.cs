@@ -53,7 +53,7 @@ namespace Torravio.Mobile.Views
 
             if (prodata is PohybProduktu csp && proClen == "Lokace")
             {
-                if (csp.Strana == PohybStyp.Vydej && csp.Produkt?.Oid is int poid)
+                if (csp.Strana == DruhPrijemVydejEnum.Výdej && csp.Produkt?.Oid is int poid)
                 {
                     // Only locations where this product still has a positive balance, in any
                     // warehouse; the movement's own warehouse is not applied.

@@ -68,7 +68,7 @@ namespace Torravio.Mobile.Views
             {
                 // When Strana is -1, only batches with a positive balance at the movement's own
                 // warehouse are offered; otherwise every batch of the product is listed.
-                if (m.Sklad?.Oid is int skoid && m.Strana == -1)
+                if (m.Sklad?.Oid is int skoid && (int)m.Strana == -1)
                     await SetWhereExpression<Alvilia.Aplikace.Serie>(x => x.Produkt.Oid == proid && x.SkladoveZustatky.Any(y => y.Sklad.Oid == skoid && y.ZustatekMnozstvi>0), true);
                 else
                     await SetWhereExpression<Alvilia.Aplikace.Serie>(x => x.Produkt.Oid == proid, true);

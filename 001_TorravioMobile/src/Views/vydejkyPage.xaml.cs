@@ -10,7 +10,7 @@ namespace Torravio.Mobile.Views
     // Learn more about making custom code visible in the Xamarin.Forms previewer
     // by visiting https://aka.ms/xamarinforms-previewer
     [DesignTimeVisible(false)]
-    public partial class vydejkyPage : Torravio.Mobile.ListPage
+    public partial class vydejkyPage : Torravio.Mobile.Views.ListPage
     {
         /// <summary>
         /// The XAML template binds Item.Date, Item.Description and Item.ThisString, so renaming a
