@@ -2281,6 +2281,23 @@ namespace Alvilia.Aplikace
         public Task<bool> ZablokujKOpraveAsync(int uzivatel) => Task.Run(ZablokujKOprave);
 
         /// <summary>
+        /// Očíslované změny položek dokladu v pořadí, v jakém vznikly.
+        /// </summary>
+        [NonPersistent]
+        public List<CisZmenyItem> ZmenyPolozek { get; } = new List<CisZmenyItem>();
+
+        /// <summary>
+        /// Zapíše další očíslovanou změnu položky dokladu; nova říká, že položka dosud žádnou změnu neměla.
+        /// </summary>
+        public CisZmenyItem NovaHodnotaPolozkyCisZmeny(object polozka, CisZmenyDataObjektu druh, out bool nova)
+        {
+            nova = polozka == null || !ZmenyPolozek.Any(x => Equals(x.Polozka, polozka));
+            var zmena = new CisZmenyItem { Cislo = ZmenyPolozek.Count + 1, Polozka = polozka, Druh = druh };
+            ZmenyPolozek.Add(zmena);
+            return zmena;
+        }
+
+        /// <summary>
         /// Upravuje ucetni zapisy pro jeden doklad
         /// </summary>
         /// <param name="chyby"></param>

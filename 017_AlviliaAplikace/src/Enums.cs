@@ -343,6 +343,8 @@ namespace Alvilia.Aplikace
     {
         Příjem = 1,
         Výdej = -1,
+        Neurceno = 0,
+        Neviditelny = 2,
     }
 
     public enum DruhPrispevkuEnum

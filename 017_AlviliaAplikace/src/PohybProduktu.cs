@@ -693,6 +693,15 @@ namespace Alvilia.Aplikace
             set { SetMemberValue<double>("Mnozstvi", value, ref _Mnozstvi); }
         }
 
+        private double _NabaleneMnozstvi;
+        /// <summary>Množství nabalené (napočítané) při vychystávání v mobilní aplikaci.</summary>
+        [AXBindable("Nabalené množství", "n3"), NonPersistent]
+        public double NabaleneMnozstvi
+        {
+            get { return GetMemberValue<double>("NabaleneMnozstvi", ref _NabaleneMnozstvi); }
+            set { SetMemberValue<double>("NabaleneMnozstvi", value, ref _NabaleneMnozstvi); }
+        }
+
         [AXBindable("Požadováno", "n3"), DbType("decimal(18,3)")]
         public double Pozadovano
         {

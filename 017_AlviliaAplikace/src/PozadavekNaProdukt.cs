@@ -171,6 +171,16 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(Mnozstvi), value, ref _Mnozstvi);
         }
 
+        private double _NabaleneMnozstvi;
+        /// <summary>Množství nabalené (napočítané) při vychystávání v mobilní aplikaci.</summary>
+        [AXBindable("Nabalené množství")]
+        [NonPersistent]
+        public double NabaleneMnozstvi
+        {
+            get => GetMemberValue(nameof(NabaleneMnozstvi), ref _NabaleneMnozstvi);
+            set => SetMemberValue(nameof(NabaleneMnozstvi), value, ref _NabaleneMnozstvi);
+        }
+
         private double _PotvrzeneMnozstvi;
         [AXBindable("Potvrzené množství")]
         public double PotvrzeneMnozstvi
@@ -461,6 +471,10 @@ namespace Alvilia.Aplikace
         [AXBindable("K dispozici", "n3"), PersistentAlias("[<SkladovaKarta>][Sklad.Oid = ^.Sklad.Oid and Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
         public double KDispozici => AXEvaluateAlias<double>();
 
+        /// <summary>Množství produktu k dispozici na všech skladech firmy.</summary>
+        [AXBindable("K dispozici ve firmě", "n3"), PersistentAlias("[<SkladovaKarta>][Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
+        public double KDispoziciFirma2 => AXEvaluateAlias<double>();
+
         [AXBindable("Částka před slevou", "n2"), PersistentAlias("Round(CenaVynos*ToDecimal(Mnozstvi),2)")]
         public decimal CastkaPredSlevou => AXEvaluateAlias<decimal>();
 
@@ -469,6 +483,12 @@ namespace Alvilia.Aplikace
 
         [AXBindable("Částka bez DPH", "n2"), PersistentAlias("Iif(SkupinaDPH is null or Doklad is null or not Doklad.JsouCenySDPH,CastkaVynos,Round(CastkaVynos/ToDecimal((100+SkupinaDPH.Sazba)/100),2))")]
         public decimal CastkaBezDph => AXEvaluateAlias<decimal>();
+
+        [AXBindable("Cena s DPH", "n2"), PersistentAlias("Iif(SkupinaDPH is null or Doklad is null or Doklad.JsouCenySDPH,CenaVynos,Round(CenaVynos*(100+ToDecimal(SkupinaDPH.Sazba))/100,2))")]
+        public decimal CenaSDph => AXEvaluateAlias<decimal>();
+
+        [AXBindable("Cena bez DPH", "n2"), PersistentAlias("Iif(SkupinaDPH is null or Doklad is null or not Doklad.JsouCenySDPH,CenaVynos,Round(CenaVynos/ToDecimal((100+SkupinaDPH.Sazba)/100),2))")]
+        public decimal CenaBezDph => AXEvaluateAlias<decimal>();
 
         [AXBindable("Sada?"), PersistentAlias("RadekSady is not null and RadekSady.Oid=Oid")]
         public bool JeSada => RadekSady != null && RadekSady == this;

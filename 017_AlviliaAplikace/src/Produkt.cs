@@ -638,6 +638,14 @@ namespace Alvilia.Aplikace
         [AXBindable("Cena")]
         [PersistentAlias("[<CenaProduktu>][Produkt.Oid = ^.Oid and CenikNaObdobi.Cenik.Vychozi and CenikNaObdobi.PlatnyOd<=LocalDateTimeToday() and CenikNaObdobi.PlatnyDo>=LocalDateTimeToday()].Max(Cena)")]
         public decimal Cena => AXEvaluateAlias<decimal>(nameof(Cena));
+
+        /// <summary>Současná cena v hlavním ceníku bez DPH a s DPH (katalog mobilní aplikace).</summary>
+        [AXBindable("Cena bez DPH")]
+        [PersistentAlias("[<CenaProduktu>][Produkt.Oid = ^.Oid and CenikNaObdobi.Cenik.Vychozi and CenikNaObdobi.PlatnyOd<=LocalDateTimeToday() and CenikNaObdobi.PlatnyDo>=LocalDateTimeToday()].Max(CenaBezDph)")]
+        public decimal CenabezDPH => AXEvaluateAlias<decimal>(nameof(CenabezDPH));
+        [AXBindable("Cena s DPH")]
+        [PersistentAlias("[<CenaProduktu>][Produkt.Oid = ^.Oid and CenikNaObdobi.Cenik.Vychozi and CenikNaObdobi.PlatnyOd<=LocalDateTimeToday() and CenikNaObdobi.PlatnyDo>=LocalDateTimeToday()].Max(CenaSDph)")]
+        public decimal CenaSDPH => AXEvaluateAlias<decimal>(nameof(CenaSDPH));
         /// <summary>
         /// Kolekce aktuálních cen v cenících. Obsahuje i ceny vypočtené na základě kursových lístků
         /// </summary>

@@ -2,10 +2,8 @@ namespace Torravio.Mobile.Components
 {
     using Torravio.Mobile.Services;
     using Torravio.Mobile.ViewModels;
-    using DevExpress.Data.Utils;
     using DevExpress.Xpo;
     using DevExpress.Xpo.Metadata;
-    using DevExpress.Xpo.Utils;
     using Alvilia.Aplikace;
     using System;
     using System.Linq;

@@ -15,7 +15,6 @@ using Torravio.Mobile.Views;
 namespace Torravio.Mobile.Components
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath(@"Componennts\MyView.xaml")]
     public partial class DokumentyView : ContentView
     {
         public DokumentyView()

@@ -15,7 +15,7 @@ namespace Torravio.Mobile.Components
     {
         public NumericEntry()
         {
-            Keyboard = Keyboard.Numeric;
+            Keyboard = Xamarin.Forms.Keyboard.Numeric;
 
             ReturnCommand = new Command(() => { ReturnCommandExecute(); });
 

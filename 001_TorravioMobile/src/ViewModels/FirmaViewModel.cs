@@ -86,7 +86,7 @@ namespace Torravio.Mobile.ViewModels
 
                 // Only high-priority activities linked to this company are fetched. The HTML body
                 // is converted to plain text for display.
-                Aktivity = await Item.Session.Query<VazbaAktivityNaGUID>().Where(x => x.Subjekt.Firma.Oid == oid && x.Aktivita.Priorita == Aktivita.PrioritaEnum.Hight).
+                Aktivity = await Item.Session.Query<VazbaAktivityNaGUID>().Where(x => x.Subjekt.Firma.Oid == oid && x.Aktivita.Priorita == Aktivita.PrioritaEnum.Vysoká).
                     Select(x => new
                     {
                         Aktivita = AplikaceHelperCore.ConvertHTMLString2PlainString(x.Aktivita.Telo),
@@ -118,7 +118,7 @@ namespace Torravio.Mobile.ViewModels
                     var query = Item.Session.Query<PohybProduktu>().Where(x => x.Doklad.Subjekt.Firma.Oid == oid);
                     // Keeps only movements whose DP code starts with "5".
                     if (PouzeProdeje) query = query.Where(x => x.DP.Kod.StartsWith("5"));
-                    if (PouzeZbozi) query = query.Where(x => x.Produkt.MS.SystemovyDruhProduktu == Produkt.SystemovyDruhProduktuEnum.ZBOZI);
+                    if (PouzeZbozi) query = query.Where(x => x.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka);
                     query = query.OrderByDescending(x => x.Doklad.Datum);
 
                     Pohyby = await query.Select(x =>

@@ -66,7 +66,7 @@ namespace Torravio.Mobile.ViewModels
 			SupervisorMobile.HideLoading();
 			if (Torravio?.CurrentModel == this)
 			{
-				MemberBeingSearched = nameof(InventuraZasob.Produkt);
+				MemberBeingSearched = nameof(RadekInventuryZasobUzivatele.Produkt);
 				return Torravio?.Search<Produkt>(ck);
 			}
 			return Task.Delay(0);

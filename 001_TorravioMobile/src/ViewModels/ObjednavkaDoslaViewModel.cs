@@ -180,7 +180,7 @@ namespace Torravio.Mobile.ViewModels
                                 {
                                     if (oids.Length > 0)
                                     {
-                                        using (var s = SupervisorCore.GetSession(null, AutoCreateOption.SchemaAlreadyExists))
+                                        using (var s = SupervisorCore.GetSession(null, DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists))
                                         {
                                             var malokace = Role.RolePrihlasenehouzivatele.Sklad.MaLokace;
                                             var sklad = Role.RolePrihlasenehouzivatele.Sklad.Oid;
@@ -192,7 +192,7 @@ namespace Torravio.Mobile.ViewModels
                                             // Max over this warehouse's balances gives the stock
                                             // level. vydejka sums transfer movements on side 1 in
                                             // this warehouse newer than seven days before today.
-                                            var pr = s.Query<Produkt>().Where(x => oids.Contains(x.Oid)).Select(x => new { oid = x.Oid, skladem = malokace ? 0 : x.SkladoveZustatky.Where(y => y.Sklad.Oid == sklad).Max(y => y.ZustatekMnozstvi), lokace = malokace ? "" : null, obrazek = images ? new ImageMetadata(x.GUID.Obrazek.Nahled, x.GUID.Obrazek.GUID, x.GUID.Obrazek.CelyNazev, x.GUID.Obrazek.AktualniVerze.Url) : null, vydejka = malokace ? 0 : x.Pohyby.Where(y => (int)y.Strana == 1 && y.DP.JePrevod && y.Datum > datum && y.Sklad.Oid == sklad).Sum(y => y.Mnozstvi) }).ToArray();
+                                            var pr = s.Query<Produkt>().Where(x => oids.Contains(x.Oid)).Select(x => new { oid = x.Oid, skladem = malokace ? 0 : x.SkladoveZustatky.Where(y => y.Sklad.Oid == sklad).Max(y => y.ZustatekMnozstvi), lokace = malokace ? "" : null, obrazek = images ? new ImageMetadata(x.GUID.Obrazek.Nahled, x.GUID.GUID, x.GUID.Obrazek.CelyNazev, x.GUID.Obrazek.AktualniVerze.Url) : null, vydejka = malokace ? 0 : x.Pohyby.Where(y => (int)y.Strana == 1 && y.DP.JePrevod && y.Datum > datum && y.Sklad.Oid == sklad).Sum(y => y.Mnozstvi) }).ToArray();
                                             foreach (var row in pr)
                                             {
                                                 // Cache.Add throws on a duplicate key. Two

@@ -389,7 +389,7 @@ namespace Torravio.Mobile.ViewModels
                 {
                     // Only lines whose product has DalsiCleneni equal to Member are matched here;
                     // a scan of any other product falls through to adding a new line.
-                    var pp = doklad.PozadavkyNaProdukt.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni == Alvilia.Aplikace.DalsiCleneniProduktu.Member);
+                    var pp = doklad.PozadavkyNaProdukt.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni == Alvilia.Aplikace.DalsiCleneniProduktu.Žádné);
                     if (pp != null)
                     {        
                         // The return value decides the beep: false means the quantity could not be

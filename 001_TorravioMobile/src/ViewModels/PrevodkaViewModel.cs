@@ -14,7 +14,7 @@ namespace Torravio.Mobile.ViewModels
         /// Only rows on the minus side of the transfer are shown, so each transfer line appears
         /// once.
         /// </summary>
-        protected override Func<PohybProduktu, bool> OmezeniRadku => x => x.Strana == StranaPohybu.Mínus;
+        protected override Func<PohybProduktu, bool> OmezeniRadku => x => x.Strana == DruhPrijemVydejEnum.Výdej;
 
         public PrevodkaViewModel()
             : base(false)

@@ -9,7 +9,6 @@ using Torravio.Mobile.Services;
 using Xamarin.Forms;
 using ZXing;
 using Torravio.Mobile.Componennts;
-using static Alvilia.Aplikace.SkladOmezeniEnum;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
@@ -360,7 +359,7 @@ namespace Torravio.Mobile.ViewModels
                 {
                     // Only products without further breakdown (DalsiCleneni == Dne) are matched to
                     // an existing line; products tracked on serial batches always get a new line.
-                    var pp = doklad.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni == DalsiCleneniProduktu.Dne);
+                    var pp = doklad.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni == DalsiCleneniProduktu.Žádné);
 
                     if (pp != null)
                     {
@@ -461,7 +460,7 @@ namespace Torravio.Mobile.ViewModels
 
 
                                     //kontrola existence ve výdeji položek evidovaných na sériích
-                                    if (npp.Strana == DruhPrijemVydejEnum.Vydej && npp.Produkt.DalsiCleneni != DalsiCleneniProduktu.Dne)
+                                    if (npp.Strana == DruhPrijemVydejEnum.Výdej && npp.Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné)
                                     {
 
                                         if (await SupervisorMobile.ConfirmAsync(
@@ -477,7 +476,7 @@ namespace Torravio.Mobile.ViewModels
                                             Torravio.AddModel(npp);
 
 
-                                            await Shell.Current.Navigation.PushAsync(new Views.novaSeriePage(modal: true, skoc: true));
+                                            await Shell.Current.Navigation.PushAsync(new Views.novaSeriePage(true, true));
                                         }
                                     }
 

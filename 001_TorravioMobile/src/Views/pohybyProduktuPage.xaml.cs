@@ -138,7 +138,7 @@ namespace Torravio.Mobile.Views
                                     }
                                     // A new batch is offered only on the receipt side and only for
                                     // serial-tracked products; issues reuse existing batches.
-                                    if (npp.Strana == DruhPrijemVydejEnum.Prijem && npp.Produkt.DalsiCleneni == DalsiCleneniProduktu.Serie)
+                                    if (npp.Strana == DruhPrijemVydejEnum.Příjem && npp.Produkt.DalsiCleneni == DalsiCleneniProduktu.Šarže)
                                     {
                                         if (await SupervisorMobile.ConfirmAsync($"produkt {produkt.Nazev} je evidován na série, přejete si založit novou sérii?"))
                                         {

@@ -88,7 +88,7 @@ namespace Torravio.Mobile.Views
                             // A product whose DalsiCleneni is Merne is never merged into an
                             // existing row: each scan adds a new request line, while any other
                             // product already listed only has its quantity raised by one.
-                            var chyba = doklad.PozadavkyNaProdukt.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Merne);
+                            var chyba = doklad.PozadavkyNaProdukt.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Výrobní_čísla);
                             if (chyba != null)
                             {
                                 chyba.Mnozstvi++;

@@ -30,6 +30,7 @@ namespace DevExpress.XamarinForms.Editors
         public static readonly BindableProperty StartIconProperty = P<ImageSource>(nameof(StartIcon));
         public static readonly BindableProperty EndIconProperty = P<ImageSource>(nameof(EndIcon));
         public static readonly BindableProperty IsEndIconVisibleProperty = P(nameof(IsEndIconVisible), true);
+        public static readonly BindableProperty IsStartIconVisibleProperty = P(nameof(IsStartIconVisible), true);
         public static readonly BindableProperty IsErrorIconVisibleProperty = P(nameof(IsErrorIconVisible), false);
         public static readonly BindableProperty ClearIconVisibilityProperty = P(nameof(ClearIconVisibility), IconVisibility.Auto);
 
@@ -48,6 +49,7 @@ namespace DevExpress.XamarinForms.Editors
         public ImageSource StartIcon { get => (ImageSource)GetValue(StartIconProperty); set => SetValue(StartIconProperty, value); }
         public ImageSource EndIcon { get => (ImageSource)GetValue(EndIconProperty); set => SetValue(EndIconProperty, value); }
         public bool IsEndIconVisible { get => (bool)GetValue(IsEndIconVisibleProperty); set => SetValue(IsEndIconVisibleProperty, value); }
+        public bool IsStartIconVisible { get => (bool)GetValue(IsStartIconVisibleProperty); set => SetValue(IsStartIconVisibleProperty, value); }
         public bool IsErrorIconVisible { get => (bool)GetValue(IsErrorIconVisibleProperty); set => SetValue(IsErrorIconVisibleProperty, value); }
         public IconVisibility ClearIconVisibility { get => (IconVisibility)GetValue(ClearIconVisibilityProperty); set => SetValue(ClearIconVisibilityProperty, value); }
 
@@ -115,7 +117,7 @@ namespace DevExpress.XamarinForms.Editors
             frame.BorderColor = BoxMode == BoxMode.Plain ? Color.Transparent : focused ? FocusedBorderColor : BorderColor;
             box.Padding = BoxPadding;
             startIcon.Source = StartIcon;
-            startIcon.IsVisible = StartIcon != null;
+            startIcon.IsVisible = StartIcon != null && IsStartIconVisible;
             endIcon.Source = EndIcon;
             endIcon.IsVisible = EndIcon != null && IsEndIconVisible;
             clearIcon.IsVisible = !IsReadOnly && HasValue

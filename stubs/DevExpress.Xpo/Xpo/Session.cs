@@ -483,6 +483,10 @@ namespace DevExpress.Xpo
                 .Select(o => evaluators.Select(e => e.Evaluate(o)).ToArray()).ToList();
         }
 
+        public Task<List<object[]>> SelectDataAsync(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting, CancellationToken cancellationToken = default) =>
+            Task.FromResult(SelectData(classInfo, properties, criteria, selectDeleted, topReturnedRecords, sorting));
+
         /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
         public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
 
