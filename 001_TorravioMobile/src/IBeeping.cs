@@ -5,6 +5,6 @@ namespace Torravio.Mobile
     /// </summary>
     public interface IBeeping
     {
-        void Beep(int number, bool warning);
+        void Beep(int number, bool warning = false);
     }
 }

@@ -1359,6 +1359,9 @@ namespace Torravio.Framework
         /// cleared. In read-only mode with nothing to commit, OnSaved is not called, so neither the
         /// callback nor Saved fires and IsSaving stays true.
         /// </summary>
+        /// <summary>Saves off the caller's thread; the result is Save's.</summary>
+        public Task<bool> SaveAsync(bool workflow) => Task.Run(() => Save(workflow));
+
         public virtual void SaveAsync(SavedHandler callback, bool runworkflows = true)
         {
             IsSaving = true;

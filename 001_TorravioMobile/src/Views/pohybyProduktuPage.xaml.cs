@@ -87,7 +87,7 @@ namespace Torravio.Mobile.Views
                 {
                     // Serial-tracked lines are never merged: each scan of such a product gets its
                     // own line, so only non-serial products raise an existing line's quantity.
-                    var pp = doklad.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Serie);
+                    var pp = doklad.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == oid && x.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Výrobní_čísla);
                     if (pp != null)
                     {
                         // A repeated product only raises the existing line's quantity by one; no
@@ -138,7 +138,7 @@ namespace Torravio.Mobile.Views
                                     }
                                     // A new batch is offered only on the receipt side and only for
                                     // serial-tracked products; issues reuse existing batches.
-                                    if (npp.Strana == DruhPrijemVydejEnum.Příjem && npp.Produkt.DalsiCleneni == DalsiCleneniProduktu.Šarže)
+                                    if (npp.Strana == DruhPrijemVydejEnum.Příjem && npp.Produkt.DalsiCleneni == DalsiCleneniProduktu.Výrobní_čísla)
                                     {
                                         if (await SupervisorMobile.ConfirmAsync($"produkt {produkt.Nazev} je evidován na série, přejete si založit novou sérii?"))
                                         {

@@ -20,7 +20,7 @@ namespace Torravio.Mobile.Views {
                     catch (System.Exception ex) {
                         // This is an async void handler, so failures from the service or
                         // navigation are shown as an alert instead of escaping it.
-                        await global::Torravio.Mobile.Views.SupervisorMobile.AlertAsync(ex.Message);
+                        await global::Torravio.Mobile.SupervisorMobile.AlertAsync(ex.Message);
                     }
                 }
             }
@@ -60,7 +60,7 @@ namespace Torravio.Mobile.Views {
                     if (vm.JeEditovan) {
                         // Only an explicit true from the dialog deletes; any other result keeps
                         // the line.
-                        if ((await global::Torravio.Mobile.Views.SupervisorMobile.ConfirmAsync($"Přejete si opravdu vymazat produkt {pp.Data.Produkt.ThisString}?", null, null, null, new System.Nullable<System.Threading.CancellationToken>()) == true)) {
+                        if ((await global::Torravio.Mobile.SupervisorMobile.ConfirmAsync($"Přejete si opravdu vymazat produkt {pp.Data.Produkt.ThisString}?", null, null, null, new System.Nullable<System.Threading.CancellationToken>()) == true)) {
                             pp.Data.Delete();
                         }
                     }
