@@ -792,6 +792,7 @@ public enum TypDodaniEnum
     Osobní_odběr = 0,
     Přepravce = 1,
     Vlastní_rozvoz = 2,
+    PoštouRezervace = 3,
     Jiný = 99
 }
 

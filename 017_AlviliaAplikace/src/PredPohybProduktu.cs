@@ -172,6 +172,26 @@ namespace Alvilia.Aplikace
         }
         double _Mnozstvi;
 
+        [AXBindable("Nabalené množství")]
+        public double NabaleneMnozstvi
+        {
+            get { return GetMemberValue<double>(nameof(NabaleneMnozstvi), ref _NabaleneMnozstvi); }
+            set { SetMemberValue<double>(nameof(NabaleneMnozstvi), value, ref _NabaleneMnozstvi); }
+        }
+        double _NabaleneMnozstvi;
+
+        [AXBindable("Potvrzené množství")]
+        public double PotvrzeneMnozstvi
+        {
+            get { return GetMemberValue<double>(nameof(PotvrzeneMnozstvi), ref _PotvrzeneMnozstvi); }
+            set { SetMemberValue<double>(nameof(PotvrzeneMnozstvi), value, ref _PotvrzeneMnozstvi); }
+        }
+        double _PotvrzeneMnozstvi;
+
+        /// <summary>Verze záznamu, se kterou byl objekt načten (porovnává se s verzí na serveru).</summary>
+        [NonPersistent]
+        public int DataGen => this.Version();
+
         [AXBindable("Sklad")]
         public Sklad Sklad
         {

@@ -73,7 +73,7 @@ namespace Torravio.Mobile.Views
                         }
                         // Postal orders need a parcel count above zero; this is checked before
                         // saving so an incomplete order is never stored.
-                        if (objednavka.ZpusobDodani?.Typ == TypDodaniEnum.PoštouVeFormátuAPLEXu && objednavka.PocetBaliku == 0)
+                        if (objednavka.ZpusobDodani?.Typ == TypDodaniEnum.Přepravce && objednavka.PocetBaliku == 0)
                         {
                             SupervisorMobile.Alert("Zadejte počet balíků! ");
                             return;
@@ -88,7 +88,7 @@ namespace Torravio.Mobile.Views
 
                         SupervisorMobile.ShowLoading("probíhá dokončení objednávky ...");
 
-                        if (objednavka.ZpusobDodani?.Typ == TypDodaniEnum.PoštouVeFormátuAPLEXu)
+                        if (objednavka.ZpusobDodani?.Typ == TypDodaniEnum.Přepravce)
                         {
                             // Runs off the UI thread; the warehouse Oid is null when the logged-in
                             // role has no warehouse.
