@@ -56,7 +56,7 @@ namespace Torravio.Mobile.Views
 
                 // A missing product, GUID object or GUID value makes this null, and ?? true turns
                 // that into a return, so no image page opens without an identifier.
-                if (!produkt?.GUID?.GUID.HasValue ?? true) return;
+                if (!(produkt?.GUID?.GUID).HasValue) return;
 
                 await Shell.Current.Navigation.PushAsync(new ImageDetailPage(new ImageMetadata(produkt.GUID.Obrazek.Nahled, produkt.GUID?.GUID, produkt.GUID.Obrazek.CelyNazev, produkt.GUID.Obrazek.UrlAktualniVerze)));
             }

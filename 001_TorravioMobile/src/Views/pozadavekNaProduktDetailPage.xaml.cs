@@ -60,8 +60,8 @@ namespace Torravio.Mobile.Views
                 pppp.Produkt is Alvilia.Aplikace.Produkt produkt &&
                 produkt.GUID?.GUID is Guid guid)
                 {
-                    await Shell.Current.Navigation.PushAsync(new ImageDetailPage(new ImageMetadata(bytes: produkt.GUID.Obrazek.Nahled,idObrazku: produkt.GUID?.GUID.Value, nazev: produkt.GUID.Obrazek.CelyNazev,
-     url: produkt.GUID.Obrazek.UrlAktualniVerze)));
+                    await Shell.Current.Navigation.PushAsync(new ImageDetailPage(new ImageMetadata(produkt.GUID.Obrazek.Nahled, produkt.GUID?.GUID, produkt.GUID.Obrazek.CelyNazev,
+     produkt.GUID.Obrazek.UrlAktualniVerze)));
                 }
             }
             catch(Exception ex)

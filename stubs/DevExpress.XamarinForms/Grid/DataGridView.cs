@@ -83,6 +83,16 @@ namespace DevExpress.XamarinForms.DataGrid
         /// <summary>The row handle (index) of a row object.</summary>
         internal int GetRowHandle(object item) => rows.IndexOf(item);
 
+        /// <summary>The value of the field (a member path) of the row's item; null for no such row.</summary>
+        public object GetCellValue(int rowHandle, string fieldName)
+        {
+            if (rowHandle < 0 || rowHandle >= rows.Count) return null;
+            object value = rows[rowHandle];
+            foreach (var name in fieldName.Split('.'))
+                value = value?.GetType().GetProperty(name)?.GetValue(value);
+            return value;
+        }
+
         internal void OnRowTapped(object item, string fieldName)
         {
             var args = new DataGridGestureEventArgs(item, GetRowHandle(item), fieldName);
