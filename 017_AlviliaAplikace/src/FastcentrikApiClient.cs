@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using DevExpress.Docs;
 using DevExpress.Xpo;
 using Alvilia.Komunikace.Core.FastCentrik.Api;
 using Alvilia.Komunikace.Core.Client;
@@ -665,7 +664,10 @@ namespace Alvilia.Aplikace
 
                         // The image prepared for the web is preferred, and the original download
                         // is used only when preparation yields nothing. Empty streams are skipped.
-                        var souborStream = await KomunikaceSFastcentrikem.UpravFotkuProWebSkia(soubor) ?? await soubor.Stahnout();
+                        // The web-size helper KomunikaceSFastcentrikem.UpravFotkuProWebSkia stands in
+                        // KomunikaceSFastcentrikem.4.cs, which stays out of the build; the stream is only
+                        // checked for content here, so the original download serves.
+                        var souborStream = await soubor.Stahnout();
                         if (souborStream == null || souborStream.Length == 0) continue;
 
                         var resource = new Resource

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Alvilia.Komunikace.Core.FastCentrik.Model
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     /// </summary>
     public class Category
     {
+        public string Code { get; set; }
+        public string ParentCode { get; set; }
+        public bool IsDisabled { get; set; }
+        public List<CategoryLang> Descriptions { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     /// </summary>
     public class CommodityCategory
     {
+        public string CategoryCode { get; set; }
+        public bool IsMain { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     /// </summary>
     public class CommodityPerson
     {
+        public string PersonCode { get; set; }
     }
 }

@@ -5,5 +5,6 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     /// </summary>
     public class OkResponseOfCommodity
     {
+        public Commodity Item { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     public class Order
     {
         public string OrderNumber { get; set; }
-        public DateTime? OrderDate { get; set; }
+        public DateTime OrderDate { get; set; }
         public DateTime? LastChange { get; set; }
         public OrderStatus Status { get; set; }
         public Price TotalPrice { get; set; }
@@ -31,8 +31,8 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
         public string FirstName { get; set; }
         public string LastName { get; set; }
 
-        public Address InvoiceAddress { get; set; }
-        public Address DeliveryAddress { get; set; }
+        public OrderInvoiceAddress InvoiceAddress { get; set; }
+        public OrderAddress DeliveryAddress { get; set; }
 
         public Delivery Delivery { get; set; }
         public Price DeliveryPrice { get; set; }
@@ -76,9 +76,9 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     }
 
     /// <summary>
-    /// An invoice or delivery address of an order; company ids only on the invoice address.
+    /// The delivery address of an order.
     /// </summary>
-    public class Address
+    public class OrderAddress
     {
         public string FirstName { get; set; }
         public string Surname { get; set; }
@@ -87,6 +87,13 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
         public string City { get; set; }
         public string PostalCode { get; set; }
         public Country Country { get; set; }
+    }
+
+    /// <summary>
+    /// The invoice address of an order: the delivery address's fields and the company ids.
+    /// </summary>
+    public class OrderInvoiceAddress : OrderAddress
+    {
         public string CIN { get; set; }
         public string VATIN { get; set; }
     }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Alvilia.Komunikace.Core.FastCentrik.Model
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Alvilia.Komunikace.Core.FastCentrik.Model
     /// </summary>
     public class OrderListResponse
     {
+        public List<Order> Items { get; set; }
     }
 }
