@@ -197,7 +197,7 @@ namespace Alvilia.Aplikace
                 {
                     // Union also drops an identical parameter already present, so the template is
                     // appended at most once.
-                    sParametry = sParametry.Union(new NamedParameter[] { new NamedParameter() { Name = "serializacesablony", Value = serializace } }).ToArray();
+                    sParametry = sParametry.Union(new object[] { new NamedParameter() { Name = "serializacesablony", Value = serializace } }).ToArray();
                 }
 
                 // A nested form works in the caller's data space so its changes are saved together

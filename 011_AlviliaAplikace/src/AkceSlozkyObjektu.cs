@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
         {
             // Matches folders by the GUID of their owning object, so one folder per selected
             // object is found.
-            return new InOperator(nameof(Slozka.Objekt) + "." + nameof(ObjektBase.GUID), DejGuidVybranychDatVolajicihoPrvku());
+            return new InOperator(nameof(Slozka.Objekt) + "." + nameof(AXGUID.GUID), DejGuidVybranychDatVolajicihoPrvku());
         }
     }
 }

@@ -821,7 +821,7 @@ public static class AplikaceHelper
 
 							if (firstAdded == null)
 							{
-								SouborVeSlozce? sslozka = await DokumentyHelper.VytvorDokument(fi.Name, slozka, cesta);
+								VerzeSouboru? sslozka = await DokumentyHelper.VytvorDokument(fi.Name, slozka, cesta);
 
 								firstAdded = sslozka?.Soubor;
 							}

@@ -142,7 +142,7 @@ public static class BLDalvotia
                 pr.Kod = kod.Contains("_") ? kod : $"ax_{kod}";
                 pr.KodDodavatele = kod;
                 pr.MS = ms;
-                pr.DruhSazbyDPH = DruhSazbyDPHEnum.Zakladni;
+                pr.DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba;
                 produkty.Add(kod,pr);
             }
 

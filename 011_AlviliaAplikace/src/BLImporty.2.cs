@@ -53,13 +53,13 @@ namespace Alvilia.Aplikace
                     }
                     produkt.Jednotka = jednotka ?? context.VychoziJednotka;
 
-                    DruhSazbyDPHEnum sazbaDph = DruhSazbyDPHEnum.Zakladni;
+                    DruhSazbyDPHEnum sazbaDph = DruhSazbyDPHEnum.Základní_sazba;
 
                     if (!string.IsNullOrWhiteSpace(props.KodSazbyDph))
                     {
                         switch (props.KodSazbyDph)
                         {
-                            case "S": sazbaDph = DruhSazbyDPHEnum.Snizena; break;
+                            case "S": sazbaDph = DruhSazbyDPHEnum.Snížená_sazba; break;
                             case "D": sazbaDph = DruhSazbyDPHEnum.DP2; break;
                             case "O": sazbaDph = DruhSazbyDPHEnum.Osvobozena; break;
                             case "B": sazbaDph = DruhSazbyDPHEnum.Nulova; break;
@@ -79,7 +79,7 @@ namespace Alvilia.Aplikace
                         }
                         else if (sazba > 10 && sazba <= 15)
                         {
-                            sazbaDph = DruhSazbyDPHEnum.Snizena;
+                            sazbaDph = DruhSazbyDPHEnum.Snížená_sazba;
                         }
                     }
                     produkt.DruhSazbyDPH = sazbaDph;

@@ -384,7 +384,7 @@ namespace Alvilia.Aplikace
                             Jednotka lcJednotka = null;
                             // When the VAT column is absent or unrecognised, the standard rate is
                             // used.
-                            DruhSazbyDPHEnum lcDruhSazbyDPH = DruhSazbyDPHEnum.Zakladni;
+                            DruhSazbyDPHEnum lcDruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba;
                             Ucet lcTrzbovyUcetObj = null;
                             Firma lcDodavatel = null;
                             Zeme lcZeme = null;
@@ -468,10 +468,10 @@ namespace Alvilia.Aplikace
                                         switch (lcDphSazba)
                                         {
                                             case "S":
-                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Snizena1;
+                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Snížená_sazba;
                                                 break;
                                             case "D":
-                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Snizena2;
+                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                                                 break;
                                             case "O":
                                                 lcDruhSazbyDPH = DruhSazbyDPHEnum.Osvobozena;
@@ -495,11 +495,11 @@ namespace Alvilia.Aplikace
                                         }
                                         else if (sazbaDPHCislo > 0 && sazbaDPHCislo <= 10)
                                         {
-                                            lcDruhSazbyDPH = DruhSazbyDPHEnum.Snizena2;
+                                            lcDruhSazbyDPH = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                                         }
                                         else if (sazbaDPHCislo > 10 && sazbaDPHCislo <= 15)
                                         {
-                                            lcDruhSazbyDPH = DruhSazbyDPHEnum.Snizena1;
+                                            lcDruhSazbyDPH = DruhSazbyDPHEnum.Snížená_sazba;
                                         }
 
                                     }

@@ -489,7 +489,7 @@ namespace Alvilia.Aplikace
                 skNT21.NabizetProNakup = true;
                 skNT21.NabizetProProdej = false;
                 skNT21.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNT21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNT21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNT21.Sazba = 21;
                 skNT21.JeOdpocet = true;
                 skNT21.JePovinnost = false;
@@ -509,7 +509,7 @@ namespace Alvilia.Aplikace
                 skNT20.NabizetProNakup = false;
                 skNT20.NabizetProProdej = false;
                 skNT20.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNT20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNT20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNT20.Sazba = 20;
                 skNT20.JeOdpocet = true;
                 skNT20.JePovinnost = false;
@@ -532,7 +532,7 @@ namespace Alvilia.Aplikace
                 skNT15.NabizetProNakup = true;
                 skNT15.NabizetProProdej = false;
                 skNT15.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNT15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNT15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNT15.Sazba = 15;
                 skNT15.JeOdpocet = true;
                 skNT15.JePovinnost = false;
@@ -552,7 +552,7 @@ namespace Alvilia.Aplikace
                 skNT14.NabizetProNakup = false;
                 skNT14.NabizetProProdej = false;
                 skNT14.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNT14.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNT14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNT14.Sazba = 14;
                 skNT14.JeOdpocet = true;
                 skNT14.JePovinnost = false;
@@ -572,7 +572,7 @@ namespace Alvilia.Aplikace
                 skNT10OLD.NabizetProNakup = false;
                 skNT10OLD.NabizetProProdej = false;
                 skNT10OLD.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNT10OLD.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNT10OLD.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNT10OLD.Sazba = 10;
                 skNT10OLD.JeOdpocet = true;
                 skNT10OLD.JePovinnost = false;
@@ -592,7 +592,7 @@ namespace Alvilia.Aplikace
                 skNT10.NabizetProNakup = true;
                 skNT10.NabizetProProdej = false;
                 skNT10.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNT10.DruhSazby = DruhSazbyDPHEnum.Snizena2;
+                skNT10.DruhSazby = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                 skNT10.Sazba = 10;
                 skNT10.JeOdpocet = true;
                 skNT10.JePovinnost = false;
@@ -617,7 +617,7 @@ namespace Alvilia.Aplikace
                 skNP21.NabizetProNakup = true;
                 skNP21.NabizetProProdej = false;
                 skNP21.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNP21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNP21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNP21.JePrenesenaDanovaPovinnost = true;
                 skNP21.Sazba = 21;
                 skNP21.JeOdpocet = true;
@@ -637,7 +637,7 @@ namespace Alvilia.Aplikace
                 skNP20.NabizetProNakup = false;
                 skNP20.NabizetProProdej = false;
                 skNP20.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNP20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNP20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNP20.JePrenesenaDanovaPovinnost = true;
                 skNP20.Sazba = 20;
                 skNP20.JeOdpocet = true;
@@ -661,7 +661,7 @@ namespace Alvilia.Aplikace
                 skNP15.NabizetProNakup = true;
                 skNP15.NabizetProProdej = false;
                 skNP15.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skNP15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNP15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNP15.JePrenesenaDanovaPovinnost = true;
                 skNP15.Sazba = 15;
                 skNP15.JeOdpocet = true;
@@ -685,7 +685,7 @@ namespace Alvilia.Aplikace
                 skNEZ21.NabizetProNakup = true;
                 skNEZ21.NabizetProProdej = false;
                 skNEZ21.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNEZ21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNEZ21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNEZ21.Sazba = 21;
                 skNEZ21.JeOdpocet = true;
                 skNEZ21.JePovinnost = true;
@@ -704,7 +704,7 @@ namespace Alvilia.Aplikace
                 skNEZ20.NabizetProNakup = false;
                 skNEZ20.NabizetProProdej = false;
                 skNEZ20.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNEZ20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNEZ20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNEZ20.Sazba = 20;
                 skNEZ20.JeOdpocet = false;
                 skNEZ20.JePovinnost = true;
@@ -727,7 +727,7 @@ namespace Alvilia.Aplikace
                 skNEZ15.NabizetProNakup = true;
                 skNEZ15.NabizetProProdej = false;
                 skNEZ15.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNEZ15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNEZ15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNEZ15.Sazba = 15;
                 skNEZ15.JeOdpocet = true;
                 skNEZ15.JePovinnost = true;
@@ -746,7 +746,7 @@ namespace Alvilia.Aplikace
                 skNEZ14.NabizetProNakup = false;
                 skNEZ14.NabizetProProdej = false;
                 skNEZ14.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNEZ14.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNEZ14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNEZ14.Sazba = 14;
                 skNEZ14.JeOdpocet = true;
                 skNEZ14.JePovinnost = true;
@@ -765,7 +765,7 @@ namespace Alvilia.Aplikace
                 skNEZ10OLD.NabizetProNakup = false;
                 skNEZ10OLD.NabizetProProdej = false;
                 skNEZ10OLD.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNEZ10OLD.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNEZ10OLD.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNEZ10OLD.Sazba = 10;
                 skNEZ10OLD.JeOdpocet = true;
                 skNEZ10OLD.JePovinnost = true;
@@ -785,7 +785,7 @@ namespace Alvilia.Aplikace
                 skNES10.NabizetProNakup = true;
                 skNES10.NabizetProProdej = false;
                 skNES10.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNES10.DruhSazby = DruhSazbyDPHEnum.Snizena2;
+                skNES10.DruhSazby = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                 skNES10.Sazba = 10;
                 skNES10.JeOdpocet = true;
                 skNES10.JePovinnost = true;
@@ -807,7 +807,7 @@ namespace Alvilia.Aplikace
                 skNES21.NabizetProNakup = true;
                 skNES21.NabizetProProdej = false;
                 skNES21.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNES21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNES21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNES21.Sazba = 21;
                 skNES21.JeOdpocet = true;
                 skNES21.JePovinnost = true;
@@ -826,7 +826,7 @@ namespace Alvilia.Aplikace
                 skNES20.NabizetProNakup = false;
                 skNES20.NabizetProProdej = false;
                 skNES20.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNES20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNES20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNES20.Sazba = 20;
                 skNES20.JeOdpocet = false;
                 skNES20.JePovinnost = true;
@@ -849,7 +849,7 @@ namespace Alvilia.Aplikace
                 skNES15.NabizetProNakup = true;
                 skNES15.NabizetProProdej = false;
                 skNES15.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNES15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNES15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNES15.Sazba = 15;
                 skNES15.JeOdpocet = true;
                 skNES15.JePovinnost = true;
@@ -868,7 +868,7 @@ namespace Alvilia.Aplikace
                 skNES14.NabizetProNakup = false;
                 skNES14.NabizetProProdej = false;
                 skNES14.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNES14.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNES14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNES14.Sazba = 14;
                 skNES14.JeOdpocet = true;
                 skNES14.JePovinnost = true;
@@ -887,7 +887,7 @@ namespace Alvilia.Aplikace
                 skNES10OLD.NabizetProNakup = false;
                 skNES10OLD.NabizetProProdej = false;
                 skNES10OLD.MistoPlneni = MistoPlneniDPHEnum.EU;
-                skNES10OLD.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNES10OLD.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNES10OLD.Sazba = 10;
                 skNES10OLD.JeOdpocet = true;
                 skNES10OLD.JePovinnost = true;
@@ -930,7 +930,7 @@ namespace Alvilia.Aplikace
                 skNZZ21.NabizetProNakup = true;
                 skNZZ21.NabizetProProdej = false;
                 skNZZ21.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZZ21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNZZ21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZZ21.Sazba = 21;
                 skNZZ21.JeOdpocet = true;
                 skNZZ21.JePovinnost = true;
@@ -949,7 +949,7 @@ namespace Alvilia.Aplikace
                 skNZZ20.NabizetProNakup = false;
                 skNZZ20.NabizetProProdej = false;
                 skNZZ20.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZZ20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNZZ20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZZ20.Sazba = 20;
                 skNZZ20.JeOdpocet = true;
                 skNZZ20.JePovinnost = true;
@@ -972,7 +972,7 @@ namespace Alvilia.Aplikace
                 skNZZ15.NabizetProNakup = true;
                 skNZZ15.NabizetProProdej = false;
                 skNZZ15.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZZ15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNZZ15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZZ15.Sazba = 15;
                 skNZZ15.JeOdpocet = true;
                 skNZZ15.JePovinnost = true;
@@ -991,7 +991,7 @@ namespace Alvilia.Aplikace
                 skNZZ14.NabizetProNakup = false;
                 skNZZ14.NabizetProProdej = false;
                 skNZZ14.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZZ14.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNZZ14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZZ14.Sazba = 14;
                 skNZZ14.JeOdpocet = true;
                 skNZZ14.JePovinnost = true;
@@ -1010,7 +1010,7 @@ namespace Alvilia.Aplikace
                 skNZZ10OLD.NabizetProNakup = false;
                 skNZZ10OLD.NabizetProProdej = false;
                 skNZZ10OLD.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZZ10OLD.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNZZ10OLD.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZZ10OLD.Sazba = 10;
                 skNZZ10OLD.JeOdpocet = true;
                 skNZZ10OLD.JePovinnost = true;
@@ -1030,7 +1030,7 @@ namespace Alvilia.Aplikace
                 skNZZ10.NabizetProNakup = true;
                 skNZZ10.NabizetProProdej = false;
                 skNZZ10.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZZ10.DruhSazby = DruhSazbyDPHEnum.Snizena2;
+                skNZZ10.DruhSazby = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                 skNZZ10.Sazba = 10;
                 skNZZ10.JeOdpocet = true;
                 skNZZ10.JePovinnost = true;
@@ -1052,7 +1052,7 @@ namespace Alvilia.Aplikace
                 skNZS21.NabizetProNakup = true;
                 skNZS21.NabizetProProdej = false;
                 skNZS21.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZS21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNZS21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZS21.Sazba = 21;
                 skNZS21.JeOdpocet = true;
                 skNZS21.JePovinnost = true;
@@ -1071,7 +1071,7 @@ namespace Alvilia.Aplikace
                 skNZS20.NabizetProNakup = false;
                 skNZS20.NabizetProProdej = false;
                 skNZS20.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZS20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skNZS20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZS20.Sazba = 20;
                 skNZS20.JeOdpocet = true;
                 skNZS20.JePovinnost = true;
@@ -1094,7 +1094,7 @@ namespace Alvilia.Aplikace
                 skNZS15.NabizetProNakup = true;
                 skNZS15.NabizetProProdej = false;
                 skNZS15.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZS15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNZS15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZS15.Sazba = 15;
                 skNZS15.JeOdpocet = true;
                 skNZS15.JePovinnost = true;
@@ -1113,7 +1113,7 @@ namespace Alvilia.Aplikace
                 skNZS14.NabizetProNakup = false;
                 skNZS14.NabizetProProdej = false;
                 skNZS14.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZS14.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNZS14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZS14.Sazba = 14;
                 skNZS14.JeOdpocet = true;
                 skNZS14.JePovinnost = true;
@@ -1132,7 +1132,7 @@ namespace Alvilia.Aplikace
                 skNZS10.NabizetProNakup = false;
                 skNZS10.NabizetProProdej = false;
                 skNZS10.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
-                skNZS10.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skNZS10.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZS10.Sazba = 10;
                 skNZS10.JeOdpocet = true;
                 skNZS10.JePovinnost = true;
@@ -1182,7 +1182,7 @@ namespace Alvilia.Aplikace
                 skPT21.NabizetProNakup = false;
                 skPT21.NabizetProProdej = true;
                 skPT21.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPT21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skPT21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skPT21.Sazba = 21;
                 skPT21.JeOdpocet = false;
                 skPT21.JePovinnost = true;
@@ -1202,7 +1202,7 @@ namespace Alvilia.Aplikace
                 skPT20.NabizetProNakup = false;
                 skPT20.NabizetProProdej = false;
                 skPT20.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPT20.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skPT20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skPT20.Sazba = 20;
                 skPT20.JeOdpocet = false;
                 skPT20.JePovinnost = true;
@@ -1225,7 +1225,7 @@ namespace Alvilia.Aplikace
                 skPT15.NabizetProNakup = false;
                 skPT15.NabizetProProdej = true;
                 skPT15.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPT15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skPT15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skPT15.Sazba = 15;
                 skPT15.JeOdpocet = false;
                 skPT15.JePovinnost = true;
@@ -1245,7 +1245,7 @@ namespace Alvilia.Aplikace
                 skPT14.NabizetProNakup = false;
                 skPT14.NabizetProProdej = false;
                 skPT14.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPT14.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skPT14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skPT14.Sazba = 14;
                 skPT14.JeOdpocet = false;
                 skPT14.JePovinnost = true;
@@ -1265,7 +1265,7 @@ namespace Alvilia.Aplikace
                 skPT10OLD.NabizetProNakup = false;
                 skPT10OLD.NabizetProProdej = false;
                 skPT10OLD.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPT10OLD.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skPT10OLD.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skPT10OLD.Sazba = 10;
                 skPT10OLD.JeOdpocet = false;
                 skPT10OLD.JePovinnost = true;
@@ -1285,7 +1285,7 @@ namespace Alvilia.Aplikace
                 skPT10.NabizetProNakup = false;
                 skPT10.NabizetProProdej = true;
                 skPT10.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPT10.DruhSazby = DruhSazbyDPHEnum.Snizena2;
+                skPT10.DruhSazby = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                 skPT10.Sazba = 10;
                 skPT10.JeOdpocet = false;
                 skPT10.JePovinnost = true;
@@ -1307,7 +1307,7 @@ namespace Alvilia.Aplikace
                 skPP21.NabizetProNakup = false;
                 skPP21.NabizetProProdej = true;
                 skPP21.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPP21.DruhSazby = DruhSazbyDPHEnum.Zakladni;
+                skPP21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skPP21.JePrenesenaDanovaPovinnost = true;
                 skPP21.Sazba = 0;
                 skPP21.JeOdpocet = false;
@@ -1326,7 +1326,7 @@ namespace Alvilia.Aplikace
                 skPP15.NabizetProNakup = false;
                 skPP15.NabizetProProdej = true;
                 skPP15.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
-                skPP15.DruhSazby = DruhSazbyDPHEnum.Snizena;
+                skPP15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skPP15.JePrenesenaDanovaPovinnost = true;
                 skPP15.Sazba = 0;
                 skPP15.JeOdpocet = false;

@@ -288,7 +288,7 @@ namespace Alvilia.Aplikace
                 {
                     // A credit line is an incoming payment, so it offers VAT groups meant for
                     // sales. A debit line offers VAT groups meant for purchases.
-                    if (radek.Strana == StranaBankovniTransakceEnum.Kredit)
+                    if (radek.Strana == StranaBankovniTransakceEnum.Příjem)
                     {
                         info.Criteria = new BinaryOperator("NabizetProProdej", true);
                     }

@@ -367,7 +367,7 @@ namespace Alvilia.Aplikace
 							case TypParovaniProduktuEnum.EAN:
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.EAN)).ToDictionary(x => x.EAN);
 								break;
-							case TypParovaniProduktuEnum.Zkraceny:
+							case TypParovaniProduktuEnum.Kód:
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.Kod)).ToDictionary(x => x.Kod);
 								break;
 							case TypParovaniProduktuEnum.Dodavatelský_kód:
@@ -406,14 +406,14 @@ namespace Alvilia.Aplikace
 										var newProdukt = new Produkt(prostor);
 										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.EAN)
 											newProdukt.EAN = product.Key;
-										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.Zkraceny)
+										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.Kód)
 											newProdukt.Kod = product.Key;
 										if (sablonaImportuPrijmu.TypParovani == TypParovaniProduktuEnum.Dodavatelský_kód)
 											newProdukt.KodDodavatele = product.Key;
 
 										newProdukt.Kod = product.ProduktPodle;
 										newProdukt.Nazev = product.Nazev;
-										newProdukt.DruhSazbyDPH = DruhSazbyDPHEnum.Zakladni;
+										newProdukt.DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba;
 										newProdukt.MS = sablonaImportuPrijmu?.MS.GetDataObject(prostor.Session) as MaterialovaSkupina;
 										newProdukt.Jednotka = prostor.Query<Jednotka>().FirstOrDefault(x => x.Kod == "ks");
 
@@ -582,7 +582,7 @@ namespace Alvilia.Aplikace
 					{
 						// An unknown file type is read as XML.
 						default:
-						case TypSouboruImportuEnum.Xml_Yamato:
+						case TypSouboruImportuEnum.Xml:
 							XElement xDoc = XElement.Load(openFileDialog.FileName);
 							foreach (var item in xDoc.Descendants("Product"))
 							{

@@ -65,7 +65,7 @@ public class DialogPrijetiZalohy : FormKlasik
 
 		//vyber default skupiny dph: 
 		SkupinaDPH skupinadph = this.DataSpace.Query<SkupinaDPH>()
-			.Where(x => x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko && x.DruhSazby == DruhSazbyDPHEnum.Zakladni && x.NabizetProProdej == true)
+			.Where(x => x.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko && x.DruhSazby == DruhSazbyDPHEnum.Základní_sazba && x.NabizetProProdej == true)
 			.OrderBy(x => x.Poradi).FirstOrDefault();
 
 		skupinaDPHLookup.Data = skupinadph;

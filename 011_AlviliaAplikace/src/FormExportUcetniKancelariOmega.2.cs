@@ -122,12 +122,12 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                     strArray1[19] = num.ToString();
                     strArray1[20] = "19";
                     strArray1[21] = "23";
-                    decimal decimal1 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.ZakladCM);
-                    decimal decimal2 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM);
+                    decimal decimal1 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
+                    decimal decimal2 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
                     decimal decimal3 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nizka).Sum(x => x.ZakladCM);
                     decimal decimal4 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
-                    decimal decimal5 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.DanPovinnostCM);
-                    decimal decimal6 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.DanPovinnostCM);
+                    decimal decimal5 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanPovinnostCM);
+                    decimal decimal6 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanPovinnostCM);
                     strArray1[22] = AXMath.Round(decimal2, 2).ToString();
                     strArray1[23] = AXMath.Round(decimal1, 2).ToString();
                     strArray1[24] = AXMath.Round(decimal3, 2).ToString();
@@ -162,7 +162,7 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                             str2 = "14";
                             str3 = "";
                         }
-                        else if (skupinaDph.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                        else if (skupinaDph.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                         {
                             // Negative invoices use the 2403/2504 codes and non-negative ones use
                             // 03/04.

@@ -170,12 +170,12 @@ namespace Alvilia.Aplikace
                         poleObsahu[21] = "23";
                         // Each VAT base and tax column sums all VAT rows of one rate kind and
                         // rounds the total, not the individual rows.
-                        poleObsahu[22] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM), 2).ToString();
-                        poleObsahu[23] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.ZakladCM), 2).ToString();
+                        poleObsahu[22] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM), 2).ToString();
+                        poleObsahu[23] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM), 2).ToString();
                         poleObsahu[24] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.PrenesenaDanovaPovinnost).Sum(x => x.ZakladCM), 2).ToString();
                         poleObsahu[25] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM), 2).ToString();
-                        poleObsahu[26] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.DanPovinnostCM), 2).ToString();
-                        poleObsahu[27] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.DanPovinnostCM), 2).ToString();
+                        poleObsahu[26] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanPovinnostCM), 2).ToString();
+                        poleObsahu[27] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanPovinnostCM), 2).ToString();
                         poleObsahu[28] = AXMath.Round(ds.CastkaZaokrouhleni, 2).ToString();
 
 
@@ -217,7 +217,7 @@ namespace Alvilia.Aplikace
 
                         if (skupina is not null)
                         {
-                            if (skupina.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                            if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                             {
                                 if (ds.Castka < 0)
                                 {

@@ -144,14 +144,14 @@ namespace Alvilia.Aplikace
                     else
                     {
                         zakladTuzemskaKratka = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druha15).Sum(x => x.ZakladCM);
-                        zakladTuzemskaZakladni = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM);
+                        zakladTuzemskaZakladni = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
                         zakladZahranicniTuzemska = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.TretiZeme).Sum(x => x.ZakladCM);
                         zakladTuzemskaOsvobozena = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
                         // The deduction is net of any liability on the same line. For example, a
                         // deduction of 210 with a liability of 210 gives 0, as with a
                         // reverse-charge line.
                         odpocetTuzemskaKratka = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druha15).Sum(x => (x.DanOdpocetCM - x.DanPovinnostCM));
-                        odpocetTuzemskaZakladni = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => (x.DanOdpocetCM - x.DanPovinnostCM));
+                        odpocetTuzemskaZakladni = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => (x.DanOdpocetCM - x.DanPovinnostCM));
                     }
 
                     sl[22] = AXMath.Round(zakladTuzemskaZakladni, 2).ToString();

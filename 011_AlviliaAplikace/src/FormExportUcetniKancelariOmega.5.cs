@@ -202,14 +202,14 @@ namespace Alvilia.Aplikace
                                 }
                                 else
                                 {
-                                    D23 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena1).Sum(x => x.ZakladCM);
-                                    D22 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM);
-                                    D24 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena2).Sum(x => x.ZakladCM);
+                                    D23 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
+                                    D22 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
+                                    D24 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
                                     D25 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeni).Sum(x => x.ZakladCM);
                                     // Net VAT is deduction minus liability. For example, a
                                     // deduction of 210 with a liability of 210 gives 0.
-                                    D27 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena1).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
-                                    D29 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                                    D27 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                                    D29 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
                                 }
                                 data[22] = D22.Round(2).ToString();
                                 data[23] = D23.Round(2).ToString();
@@ -274,7 +274,7 @@ namespace Alvilia.Aplikace
                                         R02Radek = $"{verze}D";
                                         R02Dal = "";
                                     }
-                                    else if (skupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena1)
+                                    else if (skupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                     {
                                         if (radekDPH.ZakladCM < 0)
                                         {
@@ -450,7 +450,7 @@ namespace Alvilia.Aplikace
                                             {
                                                 if (sk.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                                 {
-                                                    if (sk.DruhSazby == DruhSazbyDPHEnum.Snizena1)
+                                                    if (sk.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                                     {
                                                         R02Typ = "B";
                                                         R02Radek = $"{verze}B";
@@ -515,7 +515,7 @@ namespace Alvilia.Aplikace
                                             {
                                                 if (sk.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                                 {
-                                                    if (sk.DruhSazby == DruhSazbyDPHEnum.Snizena1)
+                                                    if (sk.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                                     {
                                                         R02Typ = "09";
                                                         R02Radek = "10";

@@ -155,14 +155,14 @@ namespace Alvilia.Aplikace
                                 else
                                 {
                                     zakladKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Kracena).Sum(x => x.ZakladCM);
-                                    zakladZakladni = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM);
+                                    zakladZakladni = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
                                     zakladDruhaKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.DruhaKracena).Sum(x => x.ZakladCM);
                                     zakladNulova = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
                                     // The tax figure is the deduction minus the liability, so a
                                     // line carrying both, for example 210 deducted and 210 owed,
                                     // contributes 0.
                                     danKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Kracena).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
-                                    danZakladni = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                                    danZakladni = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
                                 }
 
                                 // The R01 header has 56 fixed positions. Unassigned slots stay

@@ -232,15 +232,15 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            sazba21 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.ZakladCM);
-                            sazba15 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM);
+                            sazba21 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
+                            sazba15 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
                             sazba10 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.VelkaSnizena).Sum(x => x.ZakladCM);
                             sazbad0 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Bez).Sum(x => x.ZakladCM);
                             // The VAT column is the deduction minus the liability per row. For
                             // example, a deduction of 210 with a liability of 0 gives 210, while a
                             // reverse-charge row with 210 on both sides gives 0.
-                            dph15 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
-                            dph21 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                            dph15 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                            dph21 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
                         }
 
                         oz[22] = AXMath.Round(sazba15, 2).ToString();
@@ -330,7 +330,7 @@ namespace Alvilia.Aplikace
                                 string_typdokladu2 = mailPrium + "D";
                                 string_forma = "";
                             }
-                            else if (sk.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                            else if (sk.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                             {
                                 if (radek.ZakladCM < 0)
                                 {
@@ -432,7 +432,7 @@ namespace Alvilia.Aplikace
                                         string_typdokladu = "V";
                                         string_forma = "";
                                     }
-                                    else if (sk2.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                    else if (sk2.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                     {
                                         if (radek.ZakladCM < 0)
                                         {
@@ -595,7 +595,7 @@ namespace Alvilia.Aplikace
                                     {
                                         if (skd.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                         {
-                                            if (skd.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                            if (skd.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                             {
                                                 string_typdokladu = "B";
                                                 string_typdokladu2 = mailPrium + "B";
@@ -665,7 +665,7 @@ namespace Alvilia.Aplikace
                                     {
                                         if (skd.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                         {
-                                            if (skd.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                            if (skd.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                             {
                                                 string_typdokladu = "09b";
                                                 string_typdokladu_split = "10b";

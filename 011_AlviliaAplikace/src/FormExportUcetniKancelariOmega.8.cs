@@ -189,16 +189,16 @@ namespace Alvilia.Aplikace
                             else
                             {
                                 zaklad0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
-                                zaklad15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.ZakladCM);
-                                zaklad21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.ZakladCM);
+                                zaklad15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
+                                zaklad21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
 
                                 zaklad10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Bezpredmetna).Sum(x => x.ZakladCM);
 
                                 // VAT per rate is the deduction minus the obligation. For example,
                                 // 210 deducted and 0 owed gives 210, while a reverse-charge line
                                 // with 210 deducted and 210 owed nets to 0.
-                                dph15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
-                                dph21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                                dph15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                                dph21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
                             }
 
                             data[22] = AXMath.Round(zaklad21, 2) + "";
@@ -275,7 +275,7 @@ namespace Alvilia.Aplikace
                                     dd = cisloRady + "D";
                                     sds = "";
                                 }
-                                else if (skupinaDPHPozitivni.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                else if (skupinaDPHPozitivni.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                 {
                                     // A negative base on the marker line, such as a credit note,
                                     // switches to the Ao/C2 codes with the fixed 28Ao tax code
@@ -388,7 +388,7 @@ namespace Alvilia.Aplikace
                                             sdx = "V";
                                             sds = "";
                                         }
-                                        else if (skupinaDPHPozitivni.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                        else if (skupinaDPHPozitivni.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                         {
                                             if (marker.ZakladCM < 0)
                                             {
@@ -529,7 +529,7 @@ namespace Alvilia.Aplikace
                                         {
                                             if (skupina.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                             {
-                                                if (skupina.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                                if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                                 {
                                                     sdx = "B";
                                                     dd = cisloRady + "B";
@@ -608,7 +608,7 @@ namespace Alvilia.Aplikace
                                         {
                                             if (skupina.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                             {
-                                                if (skupina.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                                if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                                 {
                                                     sdx = "09";
                                                     ds = "10";

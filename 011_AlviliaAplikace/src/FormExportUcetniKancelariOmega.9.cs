@@ -211,7 +211,7 @@ namespace Alvilia.Aplikace
                                 // the two tax variables.
                                 if (r.JeDPH)
                                 {
-                                    if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni)
+                                    if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba)
                                     {
                                         zaklad = r.Zaklad;
                                         if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
@@ -229,7 +229,7 @@ namespace Alvilia.Aplikace
                                             dAUo = "D2";
                                         }
                                     }
-                                    else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snizena)
+                                    else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                     {
                                         dphZaklad = r.Zaklad;
                                         if (doklad.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)

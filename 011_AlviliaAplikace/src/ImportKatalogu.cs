@@ -229,7 +229,7 @@ public static class ImportKatalogu
                                 // in, so the half-built object does not fail its rules.
                                 produktTemp.DataRules?.SuspendValidations();
                                 produktTemp.Kod = kod;
-                                produktTemp.DruhSazbyDPH = DruhSazbyDPHEnum.Zakladni;
+                                produktTemp.DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba;
                                 produktTemp.MS = ms;
                                 produktTemp.Jednotka = us;
 
@@ -308,16 +308,16 @@ public static class ImportKatalogu
                                 var stringDruhDPH = dejHodnotuStringZBunky(sheetSource[rowIndex, ColDruhSazbyDPH].Value);
                                 if (!string.IsNullOrEmpty(stringDruhDPH))
                                 {
-                                    DruhSazbyDPHEnum sazbaDPH = DruhSazbyDPHEnum.Zakladni;
+                                    DruhSazbyDPHEnum sazbaDPH = DruhSazbyDPHEnum.Základní_sazba;
                                     if (prepisovatHodnotuSloupce("DruhSazbyDPH", sazbaDPH))
                                     {
                                         switch (stringDruhDPH)
                                         {
                                             case "2":
-                                                sazbaDPH = DruhSazbyDPHEnum.Zakladni;
+                                                sazbaDPH = DruhSazbyDPHEnum.Základní_sazba;
                                                 break;
                                             case "1":
-                                                sazbaDPH = DruhSazbyDPHEnum.Snizena2;
+                                                sazbaDPH = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                                                 break;
                                             case "4":
                                                 sazbaDPH = DruhSazbyDPHEnum.OsvobozenoBezNarokuNaOdbpocet;

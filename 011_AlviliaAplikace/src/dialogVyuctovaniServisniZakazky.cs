@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace
 
                 // The default VAT group is the first basic-rate group offered for sale, ordered by
                 // Poradi, with MistoPlneni equal to 1.
-                var result = zakazka.Session.Query<SkupinaDPH>().Where(x => (int)x.MistoPlneni == 1 && x.DruhSazby == DruhSazbyDPHEnum.Zakladni && x.NabizetProProdej == true)
+                var result = zakazka.Session.Query<SkupinaDPH>().Where(x => (int)x.MistoPlneni == 1 && x.DruhSazby == DruhSazbyDPHEnum.Základní_sazba && x.NabizetProProdej == true)
                    .OrderBy(x => x.Poradi)
                    .FirstOrDefault();
                 skupinaDPHLookup.Data = result;

@@ -597,6 +597,125 @@ namespace Alvilia.Aplikace
             pripominka.Text = DejDlouhyPopis();
         }
 
+        /// <summary>
+        /// Připomínka k objektu pro přihlášeného uživatele; bez ní null.
+        /// </summary>
+        public Pripominka DejPripominkuUzivatele()
+        {
+            return GUID?.Pripominky.FirstOrDefault(x => x.Uzivatel != null && x.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele);
+        }
+
+        #region Správa objektů (administrátor)
+
+        /// <summary>
+        /// Token pro práci s hesly objektů: heslo přihlášeného uživatele, pokud souhlasí s jeho přihlašovacím heslem; jinak null.
+        /// </summary>
+        public static System.Threading.Tasks.Task<string> DejHesloToken(string hesloUzivatele)
+        {
+            var uzivatel = Uzivatel.PrihlasenehyUzivatel;
+            return System.Threading.Tasks.Task.FromResult(uzivatel != null && hesloUzivatele == uzivatel.Password ? hesloUzivatele : null);
+        }
+
+        /// <summary>
+        /// Heslo objektu (člen Heslo) rozšifrované tokenem z <see cref="DejHesloToken"/>; bez hesla null.
+        /// </summary>
+        public static System.Threading.Tasks.Task<string> DejHeslo(IAXDataDescription data, string hesloToken)
+        {
+            using (var session = SupervisorCore.GetSession())
+            {
+                var objekt = session.GetObjectByKey(data.DataType, data.Key) as DatovyObjekt;
+                var heslo = objekt?.ClassInfo.FindMember("Heslo")?.GetValue(objekt) as string;
+                return System.Threading.Tasks.Task.FromResult(string.IsNullOrEmpty(heslo) ? null : SupervisorKlasikCore.Decrypt(heslo, hesloToken));
+            }
+        }
+
+        /// <summary>
+        /// Uloží objektu (člen Heslo) nové heslo zašifrované tokenem z <see cref="DejHesloToken"/>; false, když objekt heslo nemá.
+        /// </summary>
+        public static System.Threading.Tasks.Task<bool> NastavHeslo(IAXDataDescription data, string noveHeslo, string hesloToken)
+        {
+            using (var uow = new UnitOfWork(SupervisorCore.GetSession().DataLayer))
+            {
+                var objekt = uow.GetObjectByKey(data.DataType, data.Key) as DatovyObjekt;
+                var clen = objekt?.ClassInfo.FindMember("Heslo");
+                if (clen == null)
+                    return System.Threading.Tasks.Task.FromResult(false);
+                clen.SetValue(objekt, SupervisorKlasikCore.Encrypt(noveHeslo, hesloToken));
+                uow.CommitChanges();
+                return System.Threading.Tasks.Task.FromResult(true);
+            }
+        }
+
+        /// <summary>
+        /// Smaže objekt; všechny odkazy jiných objektů na něj se předtím vynulují.
+        /// </summary>
+        public static void VymazObjekt(IAXDataDescription data)
+        {
+            using (var uow = new UnitOfWork(SupervisorCore.GetSession().DataLayer))
+            {
+                var objekt = uow.GetObjectByKey(data.DataType, data.Key);
+                if (objekt == null)
+                    return;
+                PresmerujOdkazy(uow, objekt, null);
+                uow.Delete(objekt);
+                uow.CommitChanges();
+            }
+        }
+
+        /// <summary>
+        /// Sloučí objekt <paramref name="zdroj"/> do <paramref name="cil"/>: odkazy na zdroj převede na cíl a zdroj smaže.
+        /// </summary>
+        public static bool SlucObjekty(IAXDataDescription zdroj, IAXDataDescription cil, Session session)
+        {
+            var uow = session ?? new UnitOfWork(SupervisorCore.GetSession().DataLayer);
+            try
+            {
+                var z = uow.GetObjectByKey(zdroj.DataType, zdroj.Key);
+                var c = uow.GetObjectByKey(cil.DataType, cil.Key);
+                if (z == null || c == null || z == c)
+                    return false;
+                PresmerujOdkazy(uow, z, c);
+                uow.Delete(z);
+                if (session == null)
+                    uow.CommitTransaction();
+                return true;
+            }
+            finally
+            {
+                if (session == null)
+                    uow.Dispose();
+            }
+        }
+
+        static void PresmerujOdkazy(Session session, object z, object na)
+        {
+            foreach (var typ in typeof(DatovyObjekt).Assembly.GetTypes().Where(t => typeof(DatovyObjekt).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition))
+            {
+                var info = session.GetClassInfo(typ);
+                foreach (var clen in info.ObjectProperties.Where(m => m.ReferenceType.ClassType.IsInstanceOfType(z)))
+                {
+                    foreach (var odkazujici in session.GetObjects(info, new BinaryOperator(clen.Name, z), null, 0, false, true).Cast<object>().ToList())
+                    {
+                        clen.SetValue(odkazujici, na);
+                        session.Save(odkazujici);
+                    }
+                }
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Znovu načte kolekce vazeb objektu, které nejsou agregované (jejich prvky mění jiné objekty).
+        /// </summary>
+        public void AktualizujNeagregovaneVazby()
+        {
+            foreach (var vazba in ClassInfo.CollectionProperties.Where(x => !x.IsAggregated))
+            {
+                (vazba.GetValue(this) as XPBaseCollection)?.Reload();
+            }
+        }
+
         #endregion
 
         #region Email
@@ -894,6 +1013,14 @@ namespace Alvilia.Aplikace
         public System.IO.Stream VytisknoutDoPdf(string nazevSestavy = null)
         {
             return AplikaceHelperCore.Implementace?.VytisknoutDoPdf(this, nazevSestavy);
+        }
+
+        /// <summary>
+        /// Vytiskne objekt sestavou <paramref name="nazevSestavy"/> (bez ní výchozí sestavou typu).
+        /// </summary>
+        public void Vytisknout(string nazevSestavy = null)
+        {
+            AplikaceHelperCore.Implementace?.Vytisknout(this, nazevSestavy);
         }
 
         /// <summary>

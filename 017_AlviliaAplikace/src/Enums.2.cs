@@ -846,7 +846,8 @@ public enum TypParovaniProduktuEnum
     EAN = 0,
     Dodavatelský_kód = 1,
     Kód = 2,
-    Kód_výrobce = 3
+    Kód_výrobce = 3,
+    Nazev = 4
 }
 
 public enum TypPlatceDPHEnum

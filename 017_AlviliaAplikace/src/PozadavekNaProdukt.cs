@@ -155,6 +155,14 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(Poznamka), value, ref _Poznamka);
         }
 
+        private string _CarovyKod;
+        [AXBindable("Čárový kód")]
+        public string CarovyKod
+        {
+            get => GetMemberValue(nameof(CarovyKod), ref _CarovyKod);
+            set => SetMemberValue(nameof(CarovyKod), value, ref _CarovyKod);
+        }
+
         private double _Pozadovano;
         [AXBindable("Požadováno")]
         public double Pozadovano

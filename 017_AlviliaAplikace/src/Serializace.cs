@@ -277,6 +277,9 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         Kniha = 9,
         Sestava = 11,
         Analyza = 13,
+        Definice = 14,
+        Tabulka = 15,
+        TypTridaPrvni = 16,
     }
 
     #endregion TypSerializaceEnum enum
@@ -1240,6 +1243,14 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
             .OrderByDescending(x => FunkcePoradiNacitani(x)).ThenByDescending(x => x.Oid);
     }
 
+    /// <summary>
+    /// Všechny serializace (uložená rozložení) dané třídy, pro všechny varianty.
+    /// </summary>
+    static public IQueryable<Serializace> DejSerializace(string trida)
+    {
+        return Query(trida).Where(x => x.Trida == trida);
+    }
+
     static public IQueryable<Serializace> DejSerializace(string trida, string varianta, Session session = null)
     {
         var result = new List<Serializace>();
@@ -1667,7 +1678,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         }
     }
 
-    static public Serializace DejNovouSerializaciObjektu(string nazev, string trida, string varianta, bool systemova = false, Session session = null)
+    static public Serializace DejNovouSerializaciObjektu(string nazev, string trida, string varianta = null, bool systemova = false, Session session = null)
     {
         session = session ?? ProstorNastaveni;
 

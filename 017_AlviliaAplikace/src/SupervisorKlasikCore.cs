@@ -15,6 +15,11 @@ namespace Alvilia.Aplikace
     /// </summary>
     public class SupervisorKlasikCore : SupervisorCore
     {
+        /// <summary>
+        /// Metadata aplikace k datovému typu; bez nich null.
+        /// </summary>
+        public static Metadata DejMetadata(Type typ) => GetMetadata(typ) as Metadata;
+
         #region Prostředí uživatele
 
         private static ProstrediUzivatele _ProstrediUzivateleProcesu;
@@ -316,6 +321,14 @@ namespace Alvilia.Aplikace
         {
             NactiDataInfos();
             return DejDataInfo(_KliceDataInfo.Keys.FirstOrDefault(x => x.Name == nazevTypu), session);
+        }
+
+        /// <summary>
+        /// Záznam datového modelu s klíčem <paramref name="klic"/> (bez relace v systémové).
+        /// </summary>
+        public static DataInfo DejDataInfo(int klic, Session session = null)
+        {
+            return (session ?? SystemovaSession).GetObjectByKey<DataInfo>(klic);
         }
 
         public static DataInfo DejDataInfo(Type typ, AXSpace prostor)

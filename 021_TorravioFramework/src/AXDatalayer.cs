@@ -1,3 +1,4 @@
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
@@ -19,6 +20,20 @@ public class AXDatalayer : ThreadSafeDataLayer
         where TTo : DevExpress.Data.Filtering.CriteriaOperator
     {
         return filters.Select(f => f.Rewrite(node => node is TFrom from ? change(from) : node)).ToList();
+    }
+
+    /// <summary>
+    /// The filters compared without regard to case (PostgreSQL compares text case-sensitively): each text constant
+    /// lower-cased and the operand compared with it (first operand of a function) passed through Lower.
+    /// </summary>
+    public static DevExpress.Data.Filtering.CriteriaOperator[] CriteriaToLower1(params DevExpress.Data.Filtering.CriteriaOperator[] filters)
+    {
+        var binary = ChangeFilter<BinaryOperator, DevExpress.Data.Filtering.CriteriaOperator>(b => b.RightOperand is OperandValue v && v.Value is string s
+            ? new BinaryOperator(new FunctionOperator(FunctionOperatorType.Lower, b.LeftOperand), new OperandValue(s.ToLower()), b.OperatorType) : b, filters);
+        return ChangeFilter<FunctionOperator, DevExpress.Data.Filtering.CriteriaOperator>(f => f.OperatorType != FunctionOperatorType.Lower && f.Operands.Skip(1).Any(o => o is OperandValue { Value: string })
+            ? new FunctionOperator(f.OperatorType, new DevExpress.Data.Filtering.CriteriaOperator[] { new FunctionOperator(FunctionOperatorType.Lower, f.Operands[0]) }
+                .Concat(f.Operands.Skip(1).Select(o => o is OperandValue { Value: string t } ? new OperandValue(t.ToLower()) : o)).ToArray())
+            : f, binary.ToArray()).ToArray();
     }
 
     public AXDatalayer(XPDictionary dictionary, IDataStore provider) : base(dictionary, provider)

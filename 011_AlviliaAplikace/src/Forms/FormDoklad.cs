@@ -1083,9 +1083,9 @@ namespace Alvilia.Aplikace.Forms
             // before the reversal.
             if (StavEditace == TypPraceSDatyEnum.Oprava && Doklad is Doklad doklad)
             {
-                if (doklad?.AutomatickeUctovani is var variantaUcetnihoDokladu && variantaUcetnihoDokladu != SablonaDokladu.VariantaAutomatickehoUctovaniEnum.NeuctovatAVerifikovat)
+                if (doklad?.AutomatickeUctovani is var variantaUcetnihoDokladu && variantaUcetnihoDokladu != SablonaDokladu.VariantaAutomatickehoUctovaniEnum.Ne)
                 {
-                    if (doklad is not null && variantaUcetnihoDokladu == SablonaDokladu.VariantaAutomatickehoUctovaniEnum.UctovatZeSablonys)
+                    if (doklad is not null && variantaUcetnihoDokladu == SablonaDokladu.VariantaAutomatickehoUctovaniEnum.Pouze_již_zaučtované)
                     {
                         if (doklad.UcetniZapisy.Any())
                         {

@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace.Forms
 
 		private String PropertyName { get; set; }
 		// Methods
-		public FormHTMLText(Type dataType, string propertyName, AXFormTask task)
+		public FormHTMLText(Type dataType, string propertyName, AXFormTask task = null)
 			: base(dataType, task)
 		{
 			this._DataType = dataType;

@@ -573,11 +573,11 @@ namespace Alvilia.Aplikace.Forms
                 TlacitkoZuctuj.ImageName = "Categories";
                 // The buttons are shown to everyone but enabled only for users with the right to
                 // post.
-                TlacitkoZuctuj.Enabled = Role.RolePrihlasenehouzivatele.MaPravoUctovat;
+                TlacitkoZuctuj.Enabled = Role.RolePrihlasenehouzivatele.PravoUctovat;
 
                 TlacitkoOductuj = PridejTlacitkoAkce("Odúčtovat", new EventHandler(TlacitkoOductovat_Clicked));
                 TlacitkoOductuj.ImageName = "Cancel";
-                TlacitkoOductuj.Enabled = Role.RolePrihlasenehouzivatele.MaPravoUctovat;
+                TlacitkoOductuj.Enabled = Role.RolePrihlasenehouzivatele.PravoUctovat;
             }
             
             if (new Type[] { typeof(FakturaVystavena) }.Contains(typeof(T)))
@@ -586,7 +586,7 @@ namespace Alvilia.Aplikace.Forms
                 // post.
                 TlacitkoVlozPrilohy = PridejTlacitkoAkce("Vložit přílohy", new EventHandler(TlacitkoVlozPrilohy_Clicked));
                 TlacitkoVlozPrilohy.ImageName = "Add";
-                TlacitkoVlozPrilohy.Enabled = Role.RolePrihlasenehouzivatele.MaPravoUctovat;
+                TlacitkoVlozPrilohy.Enabled = Role.RolePrihlasenehouzivatele.PravoUctovat;
             }
         }
 

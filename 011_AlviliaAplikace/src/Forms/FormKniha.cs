@@ -99,7 +99,7 @@ public class FormKniha : FormData
         base.OnRunning(args);
     }
 
-    public FormKniha(Type dataType, Torravio.Framework.AXFormTask task) : base(dataType, task) { }
+    public FormKniha(Type dataType, Torravio.Framework.AXFormTask task = null) : base(dataType, task) { }
 
     public override string SerializationType
     {

@@ -149,7 +149,7 @@ namespace Alvilia.Aplikace.Forms
 
             // The designer button is created only for users with administrator rights; for
             // everyone else the field stays null.
-            if (Role.Role.RolePrihlasenehouzivatele.PravoSpravce)
+            if (Role.RolePrihlasenehouzivatele.PravoSpravce)
             {
                 DesignerMenuButton = new AXMenuButton(this)
                 {

@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 ImageName = "outlook%20inspired/driving",
                 Caption = "Rezervace aut",
-                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(Rezervace))),
+                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Kniha, typeof(Rezervace))),
                 BeginGroup = true,
                 Enabled = true,
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Large
@@ -74,7 +74,7 @@ namespace Alvilia.Aplikace.Forms
                 ImageName = "icon%20builder/business_briefcase",
                 Caption = "Zakázky",
                 BeginGroup = true,
-                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(ObchodniZakazka))),
+                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Kniha, typeof(ObchodniZakazka))),
                 Enabled = true,
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Large
             };
@@ -87,7 +87,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 Caption = "Nabídky",
                 BeginGroup = true,
-                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(Nabidka))),
+                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Kniha, typeof(Nabidka))),
                 Enabled = true,
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
@@ -98,7 +98,7 @@ namespace Alvilia.Aplikace.Forms
             AXMenuButton ObjednavkyMenuButton = new AXMenuButton(this)
             {
                 Caption = "Objednávky",
-                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(ObjednavkaVystavena))),
+                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Kniha, typeof(ObjednavkaVystavena))),
                 Enabled = true,
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
@@ -109,7 +109,7 @@ namespace Alvilia.Aplikace.Forms
             AXMenuButton DodaciListyMenuButton = new AXMenuButton(this)
             {
                 Caption = "Dodací listy",
-                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.FormCrud, typeof(DodaciList))),
+                Tag = Supervisor.GetTaskByName(AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Kniha, typeof(DodaciList))),
                 Enabled = true,
                 ImageVisibility = AXControl.AXImageVisibilityEnum.Small
             };
@@ -117,7 +117,7 @@ namespace Alvilia.Aplikace.Forms
             a.Items.Add(DodaciListyMenuButton);
 
             // This button gets no Tag, so subscribers must not assume Tag is always set.
-            if (Role.Role.RolePrihlasenehouzivatele.JeAdministrator)
+            if (Role.RolePrihlasenehouzivatele.JeAdministrator)
             {
                 AXMenuButton VykazZaStrediskaMenuButton = new AXMenuButton(this)
                 {

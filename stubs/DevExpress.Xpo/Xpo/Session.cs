@@ -468,7 +468,7 @@ namespace DevExpress.Xpo
 
         /// <summary>The values of expressions for each object that fits the criteria (one row per object).</summary>
         public List<object[]> SelectData(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
-            bool selectDeleted, int topReturnedRecords, SortingCollection sorting)
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting = null)
         {
             var evaluators = properties.Select(XpoEvaluation.CreateEvaluator).ToList();
             return GetObjects(classInfo, criteria, sorting, 0, topReturnedRecords, selectDeleted, false).Cast<object>()
