@@ -117,7 +117,7 @@ public partial class BLImporty
             #region + Načtení účtů z XLS najednou
 
             string lcUcet = "";
-            TypUctuEnum lnTypUctu = TypUctuEnum.AktivniPasivni;
+            TypUctuEnum lnTypUctu = TypUctuEnum.AktivníIPasivní;
             string lcMena = "";
             string lcNazev = "";
             string lcTypUctu = "";
@@ -144,7 +144,7 @@ public partial class BLImporty
                     for (int iRadek = i_start; iRadek < iMax; iRadek++)
                     {
                         lcUcet = "";
-                        lnTypUctu = TypUctuEnum.AktivniPasivni;
+                        lnTypUctu = TypUctuEnum.AktivníIPasivní;
                         lcMena = "";
                         lcNazev = "";
                         lcTypUctu = "";
@@ -250,7 +250,7 @@ public partial class BLImporty
                                 }
                                 else if (lcTypUctu == "AP")
                                 {
-                                    lnTypUctu = TypUctuEnum.AktivniPasivni;
+                                    lnTypUctu = TypUctuEnum.AktivníIPasivní;
                                 }
                                 else if (lcTypUctu == "ND")
                                 {
@@ -306,7 +306,7 @@ public partial class BLImporty
                                     lnTypUctu = TypUctuEnum.PomocnyAdministrativni;
                                 }
                                 else
-                                { lnTypUctu = TypUctuEnum.AktivniPasivni; }
+                                { lnTypUctu = TypUctuEnum.AktivníIPasivní; }
                             }
 
                             if (i_ColSaldo >= 0)
@@ -418,7 +418,7 @@ public partial class BLImporty
                 for (int iRadek = i_start; iRadek < iMax; iRadek++)
                 {
                     lcUcet = "";
-                    lnTypUctu = TypUctuEnum.AktivniPasivni;
+                    lnTypUctu = TypUctuEnum.AktivníIPasivní;
                     lcMena = "";
                     lcNazev = "";
                     lcTypUctu = "";

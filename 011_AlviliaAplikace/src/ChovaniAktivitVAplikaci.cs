@@ -141,9 +141,9 @@ namespace Alvilia.Aplikace
                         AXNamedFilter filtrPriorita = new AXNamedFilter(doFiltru,
                             "podlepriority")
                         {Caption ="Priorita", FilterOperation = AXFilterOperationEnum.Or, ImageName = "High", IsQuickAccess = true, CanBeSerialized = false};
-						filtrPriorita.Add("podletypu" + Aktivita.PrioritaEnum.Vysoka.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Vysoka), false, Aktivita.PrioritaEnum.Vysoka.ToString());
-                        filtrPriorita.Add("priorita" + Aktivita.PrioritaEnum.Normalni.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Normalni), false, Aktivita.PrioritaEnum.Normalni.ToString());
-                        filtrPriorita.Add("priorita" + Aktivita.PrioritaEnum.Nizka.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Nizka), false, Aktivita.PrioritaEnum.Nizka.ToString());
+						filtrPriorita.Add("podletypu" + Aktivita.PrioritaEnum.Vysoká.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Vysoká), false, Aktivita.PrioritaEnum.Vysoká.ToString());
+                        filtrPriorita.Add("priorita" + Aktivita.PrioritaEnum.Normální.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Normální), false, Aktivita.PrioritaEnum.Normální.ToString());
+                        filtrPriorita.Add("priorita" + Aktivita.PrioritaEnum.Nizká.ToString(), new BinaryOperator("Priorita", Aktivita.PrioritaEnum.Nizká), false, Aktivita.PrioritaEnum.Nizká.ToString());
 						vysledek.Add(filtrPriorita);
                     }
                 }
@@ -281,19 +281,19 @@ namespace Alvilia.Aplikace
 					{
 						Caption = "Vysoká", Enabled = true, ImageName = "High",
 						Tag = new Tuple<IEnumerable<int>, Aktivita.PrioritaEnum>(aktivity,
-							Aktivita.PrioritaEnum.Vysoka)
+							Aktivita.PrioritaEnum.Vysoká)
 					}.Then(x => x.Clicked += priorita_Clicked));
 					menuPriorita.Items.Add(new AXMenuButton(tabulka.Form)
 					{
 						Caption = "Normální", Enabled = true,
 						Tag = new Tuple<IEnumerable<int>, Aktivita.PrioritaEnum>(aktivity,
-							Aktivita.PrioritaEnum.Normalni)
+							Aktivita.PrioritaEnum.Normální)
 					}.Then(x => x.Clicked += priorita_Clicked));
 					menuPriorita.Items.Add(new AXMenuButton(tabulka.Form)
 					{
 						Caption = "Nízká", Enabled = true, ImageName = "Low",
 						Tag = new Tuple<IEnumerable<int>, Aktivita.PrioritaEnum>(aktivity,
-							Aktivita.PrioritaEnum.Nizka)
+							Aktivita.PrioritaEnum.Nizká)
 					}.Then(x => x.Clicked += priorita_Clicked));
 					if (pravoEditace)
 					{

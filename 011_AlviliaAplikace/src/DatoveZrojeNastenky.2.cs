@@ -390,12 +390,12 @@ namespace Alvilia.Aplikace
                                    .OrderBy(x => x.Datum).Take(10).ToList();
 
                     var narozeninyOsoba = DataSpace.Query<Osoba>().Where(x => x.DatumNarozeni != null && x.DatumNarozeni.Value.DayOfYear >= DateTime.Today.DayOfYear && x.DatumNarozeni.Value.DayOfYear < datumDo.DayOfYear)
-                                                                  .Select(x => new { DataInfoOid = x.DataInfo.Oid, x.Oid, Uzivatel = "", Datum = x.DatumNarozeni.Value, Nazev = x.ThisString, Kategorie = "", Priorita = Aktivita.PrioritaEnum.Normalni }).OrderBy(x => x.Datum.DayOfYear).Take(10).ToList();
+                                                                  .Select(x => new { DataInfoOid = x.DataInfo.Oid, x.Oid, Uzivatel = "", Datum = x.DatumNarozeni.Value, Nazev = x.ThisString, Kategorie = "", Priorita = Aktivita.PrioritaEnum.Normální }).OrderBy(x => x.Datum.DayOfYear).Take(10).ToList();
                     // The birthday is moved into the current year. The day is clamped to the
                     // month's length, so 29 February becomes the 28th in a non-leap year. Age is
                     // days divided by 365, and Convert.ToInt16 rounds to the nearest whole number
                     // rather than truncating.
-                    narozeninyOsoba = narozeninyOsoba.Select(x => new { x.DataInfoOid, x.Oid, x.Uzivatel, Datum = new DateTime(DateTime.Today.Year, x.Datum.Month, Math.Min(x.Datum.Day, DateTime.DaysInMonth(DateTime.Today.Year, x.Datum.Month))), Nazev = $"Narozeniny {x.Nazev} - {Convert.ToInt16((DateTime.Today - x.Datum).TotalDays / 365)} let", Kategorie = "", Priorita = Aktivita.PrioritaEnum.Normalni }).ToList();
+                    narozeninyOsoba = narozeninyOsoba.Select(x => new { x.DataInfoOid, x.Oid, x.Uzivatel, Datum = new DateTime(DateTime.Today.Year, x.Datum.Month, Math.Min(x.Datum.Day, DateTime.DaysInMonth(DateTime.Today.Year, x.Datum.Month))), Nazev = $"Narozeniny {x.Nazev} - {Convert.ToInt16((DateTime.Today - x.Datum).TotalDays / 365)} let", Kategorie = "", Priorita = Aktivita.PrioritaEnum.Normální }).ToList();
 
                     // Both lists have the same anonymous type, which lets them be unioned. The
                     // result holds at most 20 rows.
