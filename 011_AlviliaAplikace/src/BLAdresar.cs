@@ -53,7 +53,7 @@ namespace Alvilia.Aplikace
             // numbers are checked in VIES.
             if (overovaneDic.StartsWith("CZ"))
             {
-                var iopCZ = await OvereniPlatceDPH.OverPlatceDPH(overovaneDic.Substring(2));
+                var iopCZ = await Alvilia.Komunikace.Core.OvereniPlatceDPH.OverPlatceDPH(overovaneDic.Substring(2));
                 // The registry call is awaited, so the DIČ may have been edited meanwhile. The
                 // answer is then discarded so it is not applied to the wrong number.
                 if (!string.Equals(overovaneDic, firma.Dic?.Trim(), StringComparison.OrdinalIgnoreCase))
@@ -225,7 +225,7 @@ namespace Alvilia.Aplikace
             // The result is recorded first, then the return value is read from the stored check
             // result.
             BLAdresarCore.ZaznamenejOvereniPlatceDPH(firma, iop);
-            return firma.VysledekKontrolyDPH == Firma.VysledekKontrolyDPHEnum.PlatceDPHSpolehlivy;
+            return firma.VysledekKontrolyDPH == Firma.VysledekKontrolyDPHEnum.Spolehlivý_plátce;
         }
 
         [GodFunction]
