@@ -4,7 +4,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.XtraPrinting;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Validace;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,7 +2,6 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Validace;
 using System;
 using System.Data;
 using System.Linq;

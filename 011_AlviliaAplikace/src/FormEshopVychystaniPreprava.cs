@@ -2,7 +2,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB.Helpers;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Alvilia.Aplikace.Validace;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

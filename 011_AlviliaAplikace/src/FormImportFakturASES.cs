@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraPrinting.Native;
 using System.Data.OleDb;
 using DevExpress.Xpo;
-using Alvilia.Aplikace.Validace;
 using DevExpress.Spreadsheet;
 using System.Xml.Schema;
 
