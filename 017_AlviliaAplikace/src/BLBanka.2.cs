@@ -90,7 +90,7 @@ namespace Alvilia.Aplikace
                 bool jenTransakceID = !string.IsNullOrWhiteSpace(idVypisu);
 
                 NacteniImportu<DataVypisuFio> nacteni = NactiDataVypisuFio(xmlText, operativa, idVypisu, novyVS);
-                if (nacteni.NactenoDobre == false)
+                if (nacteni.JePlatne == false)
                 {
                     // Errors that belong to a specific row are prefixed with that row's number.
                     // Header errors have no prefix.
@@ -106,17 +106,17 @@ namespace Alvilia.Aplikace
                     return new Tuple<BankovniDoklad, string>(null, "Chybí základní data pro vytvoření výpisu v hlavičce.");
                 }
 
-                DatovyProstor prostor = (DatovyProstor)session;
+                DatovyProstor prostor = new DatovyProstor(session);
                 long cisloOperativniho = 0;
 
                 BankovniDoklad? bankovniDoklad;
                 // Prefers the document series valid on the statement end date. Otherwise falls
-                // back to the series with no validity date.
-                RadyDokladu? rada = SupervisorKlasik.Doklady.NajdiZKeduProDobuPlatnosti<RadyDokladu>(prostor, kodradyBV, dataVypisu.DatumDo.Value);
-                if (rada == null)
-                {
-                    rada = SupervisorKlasik.Doklady.NajdiZKeduProDobuPlatnosti<RadyDokladu>(prostor, kodradyBV, null);
-                }
+                // back to any series with this code.
+                DateTime datumDo = dataVypisu.DatumDo.Value;
+                RadaDokladu? rada = prostor.Query<RadaDokladu>().Where(x => x.Rada == kodradyBV).ToList()
+                    .Where(x => x.TypDokladu == null || x.TypDokladu.ObjectDataType == typeof(BankovniDoklad))
+                    .OrderByDescending(x => x.UcetniRok != null && x.UcetniRok.DatumOd <= datumDo && x.UcetniRok.DatumDo >= datumDo)
+                    .FirstOrDefault();
                 if (rada == null)
                 {
                     return new Tuple<BankovniDoklad, string>(null, $"Chybí řada dokladů pro provedení importu");
@@ -125,14 +125,15 @@ namespace Alvilia.Aplikace
                 {
                     //nalezení operativního výpisu pro stejnou řadu dokladů a aktualizace dat hlavičky  - podle POPLATKU - pokud podle popuatku bude existovat více operativních dokladů (např. banka bude účtovat poplatky pro spěšný platební styk zvlášť)  tady to nevidím 
 
-                    cisloOperativniho = rada.IdCislovaneOperativniDokladyOperativni.VratIdPosledního(prostor);
-                    // The running statement is the last numbered operational document of the
-                    // series. When none exists, a new document is created below.
-                    bankovniDoklad = prostor.Query<BankovniDoklad>().FirstOrDefault(x => x.Cislo == cisloOperativniho);
+                    // The running statement is the last numbered document of the series. When
+                    // none exists, a new document is created below.
+                    bankovniDoklad = prostor.Query<BankovniDoklad>().Where(x => x.Rada == rada).OrderByDescending(x => x.Cislo).FirstOrDefault();
+                    cisloOperativniho = bankovniDoklad?.Cislo ?? 0;
                 }
                 else //import jen jedné konkrétní transakce z plné měsíční historie
                 {
-                    bankovniDoklad = NajdiDoklad(session, rada, dataVypisu.CisloVypisu.Value, dataVypisu.DatumOd.Value);
+                    int cisloVypisu = dataVypisu.CisloVypisu.Value;
+                    bankovniDoklad = prostor.Query<BankovniDoklad>().FirstOrDefault(x => x.Rada == rada && x.VypisCislo == cisloVypisu);
                 }
 
                 if (bankovniDoklad == null && jenTransakceID)
@@ -150,46 +151,21 @@ namespace Alvilia.Aplikace
                     return new Tuple<BankovniDoklad, string>(null, $"Chybí bankovní účet pro rádu kódů dokladů '{kodradyBV}'");
                 }
 
-                DruhPohybuDokladu? druhPohybu = bankovniDoklad is null
-                    ? SupervisorKlasik.Banka.DefaultDruhPohybu(prostor, rada, null)
-                    : bankovniDoklad.DruhPohybu;
-
                 //operativ nenalezen - bude vytvořen nový
                 if (bankovniDoklad == null)
                 {
                     bankovniDoklad = new BankovniDoklad(prostor)
                     {
                         Mena = ucetBanky.Mena,
-                        ObjemValut = 0,
-                        Kurz = 1.0
                     };
-                    SupervisorKlasik.Doklady.NastavCitateleAZapisovatele(bankovniDoklad);
-
-                    bankovniDoklad.RadaDokladu = rada;
-                    bankovniDoklad.DruhPohybu = druhPohybu;
-                    if (druhPohybu != null)
-                    {
-                        bankovniDoklad.SazbaDPH = druhPohybu.SazbaDPH;
-                    }
-
-                    foreach (KeyValuePair<Sklad, SkladPolozka> kvp in SupervisorKlasik.Sklady.NactiDefaultVychoziPolozky(prostor, null, druhPohybu == null ? null : druhPohybu.Sklady))
-                    {
-                        bankovniDoklad.DefaultVychoziSkladoveKartyPodleSkladu.Add(kvp.Key, kvp.Value);
-                    }
-                    bankovniDoklad.ZmenaParovaciUdaje();
-                    bankovniDoklad.Partner = SupervisorKlasik.Doklady.NajdiUpresniPartnera((DatovyProstor)prostor, druhPohybu, null);
-                    bankovniDoklad.VazbaUctovaniSal.ZmenaPredkontace();
-
+                    bankovniDoklad.Rada = rada;
+                    bankovniDoklad.BankovniUcet = ucetBanky;
                     bankovniDoklad.VypisCislo = dataVypisu.CisloVypisu.Value;
-
                 }
 
                 ImportujDataVypisuFio(bankovniDoklad, dataVypisu, operativa, cisloOperativniho, ref log);
+                bankovniDoklad.DoplnDruhPohybu(false);
 
-                // Marks the document as changed before the header number check and the commit, so
-                // that changes to its totals and rows are saved with it.
-                bankovniDoklad.OznacenJakoUpraveny();
-                SupervisorKlasik.Doklady.KontrolaČíselHlaviččekDokladů(4, prostor, bankovniDoklad);
                 prostor.CommitChanges();
 
                 return new Tuple<BankovniDoklad, string>(bankovniDoklad, "");
