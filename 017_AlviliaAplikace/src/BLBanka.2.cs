@@ -154,17 +154,14 @@ namespace Alvilia.Aplikace
                 //operativ nenalezen - bude vytvořen nový
                 if (bankovniDoklad == null)
                 {
-                    bankovniDoklad = new BankovniDoklad(prostor)
-                    {
-                        Mena = ucetBanky.Mena,
-                    };
-                    bankovniDoklad.Rada = rada;
+                    // A document of the series is made as this version makes one: numbered from the series.
+                    bankovniDoklad = Doklad.Poridit<BankovniDoklad>(rada);
+                    bankovniDoklad.Mena = ucetBanky.Mena;
                     bankovniDoklad.BankovniUcet = ucetBanky;
                     bankovniDoklad.VypisCislo = dataVypisu.CisloVypisu.Value;
                 }
 
                 ImportujDataVypisuFio(bankovniDoklad, dataVypisu, operativa, cisloOperativniho, ref log);
-                bankovniDoklad.DoplnDruhPohybu(false);
 
                 prostor.CommitChanges();
 
