@@ -46,7 +46,7 @@ namespace Torravio.Win
                 case AXLabelControl _: control = new AXLabelWinControl(); break;
                 case AXButtonDataField _: control = new AXButtonControl(); break;
                 case AXBrowserControl _: control = new AXBrowserControlWin(); break;
-                case AXViewerControl _: control = new AXViewerControlWin(); break;
+                case AXViewerControl viewer: control = new AXViewerControlWin(item, viewer); break;
                 default: return null;
             }
             // Buttons, labels, browsers and viewers show their own caption or none.

@@ -35,6 +35,8 @@ namespace DevExpress.XtraEditors
         public bool ShowMdiChildCaptionInParentTitle { get; set; }
 
         public FormBorderEffect FormBorderEffect { get; set; }
+
+        public new int DeviceDpi => ScreenDpi.Value;
     }
 
     public enum FormBorderEffect { Default, None, Shadow, Glow }
@@ -55,6 +57,28 @@ namespace DevExpress.XtraEditors
 
         public UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this));
         private UserLookAndFeel lookAndFeel;
+
+        public new int DeviceDpi => ScreenDpi.Value;
+    }
+
+    /// <summary>
+    /// The screen's DPI, which the controls give as their DeviceDpi: Mono's WinForms has no Control.DeviceDpi,
+    /// so a caller reading it from a control of this library gets it from here.
+    /// </summary>
+    internal static class ScreenDpi
+    {
+        private static int? value;
+
+        public static int Value
+        {
+            get
+            {
+                if (value == null)
+                    using (var g = Graphics.FromHwnd(IntPtr.Zero))
+                        value = (int)Math.Round(g.DpiX);
+                return value.Value;
+            }
+        }
     }
 
     /// <summary>Puts an appearance's colours and font on a WinForms control.</summary>

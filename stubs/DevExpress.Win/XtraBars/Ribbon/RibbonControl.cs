@@ -34,6 +34,8 @@ namespace DevExpress.XtraBars.Ribbon
     {
         public BarEditItem SearchEditItem { get; } = new BarEditItem();
 
+        public new int DeviceDpi => XtraEditors.ScreenDpi.Value;
+
         private readonly TabControl tabs = new TabControl { Dock = DockStyle.Fill };
         private int updateCount;
         private bool minimized;

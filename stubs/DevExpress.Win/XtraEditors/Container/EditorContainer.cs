@@ -7,5 +7,7 @@ namespace DevExpress.XtraEditors.Container
     public class EditorContainer : UserControl
     {
         public Repository.RepositoryItemCollection RepositoryItems { get; } = new Repository.RepositoryItemCollection();
+
+        public new int DeviceDpi => ScreenDpi.Value;
     }
 }
