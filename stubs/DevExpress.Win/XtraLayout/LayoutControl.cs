@@ -159,7 +159,10 @@ namespace DevExpress.XtraLayout
                 ArrangeTable(owner, area, items, shown);
             else
             {
-                // Items added by code: one under another, each the full width.
+                // Items added by code: one under another, each the full width, their captions equally wide.
+                int textWidth = items.OfType<LayoutControlItem>().Select(i => i.LeftCaptionWidth(owner.Font)).DefaultIfEmpty(0).Max();
+                foreach (LayoutControlItem item in items.OfType<LayoutControlItem>())
+                    item.AlignedTextWidth = textWidth;
                 int y = area.Y;
                 foreach (BaseLayoutItem item in items)
                 {

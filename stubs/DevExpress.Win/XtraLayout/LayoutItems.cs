@@ -367,6 +367,13 @@ namespace DevExpress.XtraLayout
 
         private bool ShowsCaption => TextVisible && !string.IsNullOrEmpty(Text);
 
+        /// <summary>The caption width shared by the items of a group, so their editors line up (0: its own).</summary>
+        internal int AlignedTextWidth { get; set; }
+
+        /// <summary>The width its caption takes left of the control; 0 with no caption there.</summary>
+        internal int LeftCaptionWidth(Font font) => !Visible || !ShowsCaption || TextLocation == Locations.Top ? 0
+            : TextSize.Width > 0 ? TextSize.Width : TextRenderer.MeasureText(Text, font).Width + 4;
+
         internal override int PreferredHeight(int width)
         {
             int h = control?.Height ?? 20;
@@ -403,7 +410,7 @@ namespace DevExpress.XtraLayout
                 }
                 else
                 {
-                    int w = TextSize.Width > 0 ? TextSize.Width : TextRenderer.MeasureText(Text, label.Font).Width + 4;
+                    int w = AlignedTextWidth > 0 ? AlignedTextWidth : LeftCaptionWidth(label.Font);
                     w = Math.Min(w, area.Width / 2);
                     label.Bounds = new Rectangle(area.X, area.Y, w, Math.Min(area.Height, 22));
                     area = new Rectangle(area.X + w + 4, area.Y, Math.Max(0, area.Width - w - 4), area.Height);

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using DevExpress.XtraEditors;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Framework.Business;
+using Torravio.Win;
+using Torravio.Win.Controls;
+using Xunit;
+
+namespace Torravio.Tests.Win
+{
+    /// <summary>
+    /// A table of a form: the viewer that a layout item gets for it shows, once its window is shown, the rows of the
+    /// bound object's collection through the columns the form gives its view.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class AXViewerControlWinTests : IDisposable
+    {
+        public AXViewerControlWinTests() { SupervisorCore.PlatformSuperVisor = new SupervisorWin(); }
+
+        public void Dispose() { SupervisorCore.PlatformSuperVisor = null; }
+
+        [Fact]
+        public void TheViewerInALayoutShowsTheRowsOfTheCollectionThroughTheViewsColumns()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zapocet = new VzajemnyZapocet(session);
+                zapocet.Radky.Add(new RadekZapoctu(session) { CastkaZbyvaPred = 1200m, Castka = 450m, Poznamka = "Faktura 2026001" });
+                zapocet.Radky.Add(new RadekZapoctu(session) { CastkaZbyvaPred = 800m, Castka = 800m, Poznamka = "Dobropis 2026003" });
+                var form = new AXForm { DataSpace = new AXBusinessObject(session) };
+                var source = new AXDataObjectDataSource(form) { Data = zapocet };
+                var radky = new AXViewerControl(form) { Name = "Radky", FieldName = "Radky", DataSource = source };
+                radky.Views.Add(new AXGridViewControl(form, "Tabulka"));
+                radky.Grid.Columns.Add(new AXColumnBase(form, null) { FieldName = "Poznamka", Caption = "Poznámka", ColumnIndex = 0 });
+                radky.Grid.Columns.Add(new AXColumnBase(form, null) { FieldName = "CastkaZbyvaPo", Caption = "Zbývá po zápočtu", ColumnIndex = 1 });
+                form.Run(); // as its form container does
+                var layout = new LayoutKlasik { AXSite = form, Dock = DockStyle.Fill };
+                var item = new AXLayoutItemControl { Name = AXLayoutItemControl.GetLayoutItemName(radky) };
+                layout.Root.AddItem(item);
+                item.DataField = radky;
+                var viewer = Assert.IsType<AXViewerControlWin>(item.Control);
+
+                using (var window = new XtraForm())
+                {
+                    window.Controls.Add(layout);
+                    window.Show();
+                    viewer.AfterShown();
+
+                    var view = Assert.IsType<AXGridView>(viewer.Grid.MainView);
+                    Assert.Equal(new[] { "Poznámka", "Zbývá po zápočtu" }, view.VisibleColumns.Select(c => c.Caption));
+                    Assert.Equal(2, view.DataRowCount);
+                    Assert.Equal("Faktura 2026001", view.GetRowCellDisplayText(0, view.VisibleColumns[0]));
+                    Assert.Equal("750", view.GetRowCellDisplayText(0, view.VisibleColumns[1]));
+                }
+            }
+        }
+    }
+}
