@@ -31,6 +31,6 @@ namespace Torravio.Mobile
         /// Replaces the filter expression applied to the typed records on the next load.
         /// </summary>
         void SetCondition<T>(System.Linq.Expressions.Expression<Func<T, bool>> e);
-        void SetOrder(bool desc);
+        void SetOrder(bool desc = true);
     }
 }

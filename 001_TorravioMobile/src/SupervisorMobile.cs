@@ -101,6 +101,10 @@ namespace Torravio.Mobile
 
         /// <summary>The app's service App registers.</summary>
         public static Services.TorravioService TorravioService => DependencyService.Get<Services.TorravioService>();
+        /// <summary>
+        /// The data space of the screen currently shown (the service's current detail model).
+        /// </summary>
+        public static DatovyProstor DataStore => TorravioService?.CurrentModel?.Item?.DatovyProstor;
 
         public static Assembly DejUzivatelskouKnihovnu()
         {

@@ -705,6 +705,23 @@ namespace Alvilia.Aplikace
                 && x.Strana == DruhPrijemVydejEnum.Výdej && !x.Uzavreno && x.DodanoRadek == null);
         }
 
+        /// <summary>
+        /// Oids of the open orders whose lines can be dispatched now from stock, as the picking planner
+        /// (<see cref="RizenySkladState.VychystejZkouska"/>) plans them: from warehouse sklad (all warehouses when
+        /// vsechnySklady or no warehouse is given); pouzeVlastni keeps to the warehouse's own orders, otherwise
+        /// transport orders may be planned from it too. The transfer plan (prevody, naSklad, varianta) and the
+        /// location filter (bezLokaci) are not filled in by this planner.
+        /// </summary>
+        public static int[] DejObjednavkyKVybaveni(int? sklad, Dictionary<int, Tuple<double, double>> prevody = null, int? naSklad = null, bool pouzeVlastni = false, bool vsechnySklady = false, bool bezLokaci = false, Vydejka.PrevodMeziSkladyEnum varianta = Vydejka.PrevodMeziSkladyEnum.Vše)
+        {
+            RizenySkladState rizenySklad = new RizenySkladState();
+            int[] sklady = vsechnySklady || sklad == null ? null : new[] { sklad.Value };
+            int[] objednavky = rizenySklad.VychystejZkouska(sklady, !pouzeVlastni, true, null, true).ToArray();
+            if (rizenySklad.PosledniChyba != null)
+                throw new InvalidOperationException("Rozvrh vychystání se nepodařilo spočítat.", rizenySklad.PosledniChyba);
+            return objednavky;
+        }
+
         public void OdesliVyzvuKVyzvednuti()
         {
             var odesilatEmail = Sablona?.OdesilatVyzvuEmailem ?? true;

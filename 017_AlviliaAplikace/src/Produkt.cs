@@ -917,6 +917,16 @@ namespace Alvilia.Aplikace
             get => GetMemberValue(nameof(InterniCarovyKod), ref _InterniCarovyKod);
             set => SetMemberValue(nameof(InterniCarovyKod), value, ref _InterniCarovyKod);
         }
+        string _Naradek;
+        /// <summary>
+        /// Text shown to the picker when the scanner jumps to this product's line (mobile picking).
+        /// </summary>
+        [AXBindable("Na řádek")]
+        public string Naradek
+        {
+            get => GetMemberValue(nameof(Naradek), ref _Naradek);
+            set => SetMemberValue(nameof(Naradek), value, ref _Naradek);
+        }
         string _EAN;
         [AXBindable("EAN"), Kopirovat(true, true)]
         public string EAN

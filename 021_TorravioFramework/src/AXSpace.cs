@@ -1360,7 +1360,7 @@ namespace Torravio.Framework
         /// callback nor Saved fires and IsSaving stays true.
         /// </summary>
         /// <summary>Saves off the caller's thread; the result is Save's.</summary>
-        public Task<bool> SaveAsync(bool workflow) => Task.Run(() => Save(workflow));
+        public Task<bool> SaveAsync(bool workflow = true) => Task.Run(() => Save(workflow));
 
         public virtual void SaveAsync(SavedHandler callback, bool runworkflows = true)
         {

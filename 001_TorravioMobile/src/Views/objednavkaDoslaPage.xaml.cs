@@ -26,6 +26,7 @@ namespace Torravio.Mobile.Views
     [DesignTimeVisible(false)]
     public partial class objednavkaDoslaPage : DetailPage
     {
+        bool Nabalit { get; set; }
         protected override void GoingBack()
         {
             // Pairs with the subscription in the constructor. Without it, a page that has been
@@ -165,7 +166,7 @@ namespace Torravio.Mobile.Views
                 // that row is swiped open, the first tap only closes it and does not open
                 // anything.
                 var swipe = ((grid.Parent?.Parent as SwipeView));
-                if (swipe != null && swipe.IsOpen)
+                if (swipe != null && ((ISwipeViewController)swipe).IsOpen)
                 {
                     swipe.Close();
                     return;
@@ -207,7 +208,7 @@ namespace Torravio.Mobile.Views
                     (wrapper as PozadavekNaProduktViewModel).Nabalit = model.Nabalit;
                     // The detail page is editable only while the order itself is being edited
                     // (JeEditovan).
-                    await Shell.Current.Navigation.PushAsync(new pozadavekNaProduktDetailPage(istab: true, editable: model.JeEditovan));
+                    await Shell.Current.Navigation.PushAsync(new pozadavekNaProduktDetailPage(true, model.JeEditovan));
 
                     model.IsBusy = false;
 
@@ -275,7 +276,7 @@ namespace Torravio.Mobile.Views
                             // no IsBusy guard. Any error is shown to the user as an alert.
                             var mod = torravio.AddModel<Alvilia.Aplikace.PozadavekNaProdukt>(item.Data) as PozadavekNaProduktViewModel;
                             mod.Nabalit = model.Nabalit;
-                            await Shell.Current.Navigation.PushAsync(new pozadavekNaProduktDetailPage(istab: true, editable: model.JeEditovan));
+                            await Shell.Current.Navigation.PushAsync(new pozadavekNaProduktDetailPage(true, model.JeEditovan));
                         }
                         catch (Exception ex)
                         {

@@ -149,7 +149,7 @@ namespace Torravio.Mobile.Views
                             // Keeps only unblocked orders returned by the lookup whose delivery
                             // type is non-zero or whose state is the system state KVyrizeni; an
                             // empty oids list yields an empty page.
-                            await SetWhereExpression<ObjednavkaDosla> ( x => x.JeBlokovany == false && ( x.ZpusobDodani.Typ != 0 || x.Stav.SystemovyStav == (int)TypStavuObjednavkyDosle.KVyrizeni ) && oids.Contains ( x.Oid ), load );
+                            await SetWhereExpression<ObjednavkaDosla> ( x => x.JeBlokovan == false && ( x.ZpusobDodani.Typ != 0 || x.Stav.SystemovyStav == SystemoveStavyObjednavkyEnum.Vyskladnění ) && oids.Contains ( x.Oid ), load );
                         } catch ( Exception ) {
                             // A failed lookup only clears the busy flag; the previous filter stays
                             // in place.

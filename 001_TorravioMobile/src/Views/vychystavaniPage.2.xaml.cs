@@ -11,10 +11,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Torravio.Mobile.Views
 {
-    [QueryProperty(nameof(Nabalit), "nabalit")]
-    [DesignTimeVisible(false)]
     public partial class vychystavaniPage : ContentPage
     {
+        // the page has no XAML, so the named elements XamlG would declare are declared here
+        private vychystavaniPage self;
+        private CollectionView ItemsListView;
         /// <summary>
         /// Builds the page in code; the list is disabled while IsBusy is true, using the "negation"
         /// converter from page or application resources.

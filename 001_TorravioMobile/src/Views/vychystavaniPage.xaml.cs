@@ -23,6 +23,7 @@ namespace Torravio.Mobile.Views
     [QueryProperty(nameof(Nabalit), "nabalit")]
     public partial class vychystavaniPage : ContentPage
     {
+        bool Nabalit { get; set; }
 
         public vychystavaniPage()
         {

@@ -272,6 +272,15 @@ namespace Alvilia.Komunikace
 
 
 
+        /// <summary>
+        /// The PDF print of object T with the given Oid from the API's print route (/api/tisk/{type}); a named report
+        /// (e.g. "stitek") goes as the sestava parameter.
+        /// </summary>
+        public static Task<System.IO.Stream> PrintAsync<T>(int oid, string sestava = null)
+        {
+            return HTTP.GetAsync(APIUrl + $"/api/tisk/{typeof(T).Name}?oid={oid}" + (sestava == null ? "" : "&sestava=" + Uri.EscapeDataString(sestava)));
+        }
+
         public static SelectedData SelectData(SelectStatement[] array)
         {
             if (APIUrl == null)
