@@ -240,9 +240,9 @@ namespace Torravio.Mobile
             HideLoading();
             UserDialogs.Instance.Alert(message);
         }
-        public static async Task AlertAsync(string message)
+        public static async Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = default)
         {
-            await UserDialogs.Instance.AlertAsync(message);
+            await UserDialogs.Instance.AlertAsync(message, title, okText, cancelToken);
         }
         public static void ShowLoading(string message)
         {

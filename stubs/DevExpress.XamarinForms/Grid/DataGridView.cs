@@ -17,6 +17,7 @@ namespace DevExpress.XamarinForms.DataGrid
     public enum SummaryType { None, Sum, Min, Max, Count, Average }
     public enum GridSortMode { None, Single, Multiple }
 
+    [ContentProperty(nameof(Columns))]
     public class DataGridView : ContentView
     {
         public static readonly BindableProperty ItemsSourceProperty = Bind.Create<DataGridView, object>(nameof(ItemsSource), changed: (b, o, n) => ((DataGridView)b).OnItemsSourceChanged(o, n));
