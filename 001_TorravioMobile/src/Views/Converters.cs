@@ -45,6 +45,13 @@ namespace Torravio.Mobile.Views
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 
+    /// <summary>False when the camera is not wanted (a barcode reader is there, App's ShowCameraButton); else the bound flag, true without one.</summary>
+    public class FalseIfCameraNotWantedConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => AppShell.ShowCameraButton && (value as bool? ?? true);
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
     /// <summary>True when there are any bytes (an image is stored).</summary>
     public class AnyBytesToLogicalConverter : IValueConverter
     {

@@ -14,7 +14,6 @@ using Plugin.Media;
 using DevExpress.XamarinForms.Navigation;
 using DevExpress.XamarinForms.DataGrid;
 using DevExpress.XamarinForms.CollectionView;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace Torravio.Mobile.Views
 {
@@ -110,10 +109,7 @@ namespace Torravio.Mobile.Views
             ItemsListView = new Xamarin.Forms.CollectionView { SelectionMode = Xamarin.Forms.SelectionMode.Single };
             ItemsListView.SetBinding(ItemsView.ItemsSourceProperty, "Radky");
 
-            var rowTemplateLoader = new si { root = this };
-            var rowTemplate = new DataTemplate(rowTemplateLoader.LoadDataTemplate);
-            rowTemplateLoader.parentValues = new object[] { rowTemplate, ItemsListView, rowsLayout, rowsGrid, rowsTab, Tabs, pageGrid, this };
-            ItemsListView.ItemTemplate = rowTemplate;
+            ItemsListView.ItemTemplate = CreateItemTemplate();
             rowsLayout.Children.Add(ItemsListView);
 
             var totals = new StackLayout

@@ -3,14 +3,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using DevExpress.XamarinForms.Navigation;
-using DevExpress.XamarinForms.DataGrid;
 using Torravio.Mobile.Components;
 using Plugin.Media;
 
 namespace Torravio.Mobile.Views
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[DesignTimeVisible(false)]
 	public partial class prijemkaPage : DetailPage
 	{
 		/// <summary>

@@ -154,7 +154,7 @@ namespace Torravio.Mobile.Views
                         if (!d.Torravio.Data.Any(x => x.Key == typeof(PohybProduktu)))
                         {
                             d.Torravio.AddModel(w.Data);
-                            await Shell.Current.Navigation.PushAsync(new pohybProduktuDetailPage(editovat: d.JeEditovan));
+                            await Shell.Current.Navigation.PushAsync(new pohybProduktuDetailPage(true, d.JeEditovan));
                         }
                     }
 
@@ -221,7 +221,7 @@ namespace Torravio.Mobile.Views
                     // Shows the second tab first, so the lines being filled in are visible.
                     Tabs.SelectedItemIndex = 1;
 
-                    d.NactiVydejku(y);
+                    d.NactiVydejku(new[] { y });
                 }
             }
         }
