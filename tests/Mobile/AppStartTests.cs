@@ -29,6 +29,11 @@ namespace Torravio.Tests.Mobile
             var modify = AXDatalayer.UseAPI2Modify;
             var prefetch = AXDatalayer.UseAPI2Prefetch;
             var selectsNative = AXDatalayer.MaximumSelectsNative;
+            // SupervisorCore.Start runs once per process and App calls it on the thread pool; marked as already
+            // run here, so the app's start leaves the process's one start to the supervisor tests.
+            var started = typeof(SupervisorCore).GetField("started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var wasStarted = started.GetValue(null);
+            started.SetValue(null, 1);
             try
             {
                 Forms.Init(null, null);
@@ -47,6 +52,7 @@ namespace Torravio.Tests.Mobile
             }
             finally
             {
+                started.SetValue(null, wasStarted);
                 SupervisorCore.ApplicationSupervisor = application;
                 SupervisorCore.PlatformSuperVisor = platform;
                 SupervisorCore.UseInMemoryDataStore = inMemory;
