@@ -51,9 +51,12 @@ namespace Torravio.Mobile.Views
                 model.OnSearchingData -= OnSearchingData;
                 model.OnSearchingData += OnSearchingData;
                 BindingContext = model;
+                model.PropertyChanged += (x, e) => { if (e.PropertyName == "JeEditovan" && model.JeEditovan) PriZacatkuEditace(); };
                 if (model.Item == null)
                     await model.Open(Parameters);
                 NavigatedTo();
+                if (model.JeEditovan)
+                    PriZacatkuEditace();
             }
         }
 
@@ -72,6 +75,11 @@ namespace Torravio.Mobile.Views
         {
             ViewModel?.Item?.Delete();
             return true;
+        }
+
+        /// <summary>Called when editing of the shown data starts (or the screen opens it already in editing).</summary>
+        protected virtual void PriZacatkuEditace()
+        {
         }
 
         /// <summary>Called before the screen is left.</summary>

@@ -17,6 +17,10 @@ namespace Torravio.Mobile.Views
 {
 	public partial class vydejkaPage : DetailPage
 	{
+		// the page has no XAML, so the named elements XamlG would declare are declared here
+		private vydejkaPage self;
+		private TabView Tabs;
+		private Xamarin.Forms.CollectionView ItemsListView;
 		/// <summary>
 		/// Builds the page in code; bindings assume a BindingContext exposing Item, Radky,
 		/// JeEditovan and NavBarColor. Both floating buttons show only while JeEditovan is true.
@@ -95,7 +99,7 @@ namespace Torravio.Mobile.Views
 			ItemsListView = new CollectionView();
 			ItemsListView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("Radky"));
 			ItemsListView.SelectionMode = SelectionMode.Single;
-			ItemsListView.ItemTemplate = new DataTemplate(LoadItemTemplate);
+			ItemsListView.ItemTemplate = new DataTemplate(CreateItemView);
 			radkyStack.Children.Add(ItemsListView);
 
 			var souhrn = new StackLayout

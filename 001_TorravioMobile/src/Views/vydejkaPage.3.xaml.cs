@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Aplikace = Alvilia.Aplikace;
 using Torravio.Mobile.Services;
 using DevExpress.Xpo;
 using System.ComponentModel;
@@ -11,21 +10,14 @@ using Alvilia.Aplikace;
 using Torravio.Mobile.ViewModels;
 using Xamarin.Forms.Xaml;
 using static Acr.UserDialogs.UserDialogs;
-using static Torravio.Framework.XF.AppSettingsWrapper;
-using static Klasik.MobileMain.Modul;
-using static Torravio.Data.Constants;
 using Torravio.Framework;
 using Torravio.Framework.Core;
 using System.Collections.Concurrent;
 using DevExpress.Data.Filtering;
-using static Aplikace.AToPLInterop;
-using static Torravio.Mobile.NFCDevice;
-using static Aplikace.Rada;
 
 
 namespace Torravio.Mobile.Views;
 
-[DesignTimeVisible(false)]
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class vydejkaPage : DetailPage
 {
@@ -33,7 +25,7 @@ public partial class vydejkaPage : DetailPage
     {
         // A tap on a row whose swipe menu is open only closes the menu and opens nothing; the
         // row's grid sits two levels below its SwipeView.
-        if (sender is Grid g && g.Parent?.Parent is SwipeView swipeView && swipeView.IsOpen)
+        if (sender is Grid g && g.Parent?.Parent is SwipeView swipeView && ((ISwipeViewController)swipeView).IsOpen)
         {
             swipeView.Close();
             return;

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 
 namespace Torravio.Mobile.Views
 {
-    [DesignTimeVisible(false)]
     public partial class vydejkaPage : DetailPage
     {
         /// <summary>
@@ -85,7 +84,7 @@ namespace Torravio.Mobile.Views
                 }
             };
             var tap = new TapGestureRecognizer();
-            tap.Tapped += TapGestureRecognizer_Tapped;
+            tap.Tapped += ToggleUkazatDoklad;
             // The tap is attached to the grid, not the swipe view, so tapping the divider line
             // below the grid opens nothing.
             grid.GestureRecognizers.Add(tap);
