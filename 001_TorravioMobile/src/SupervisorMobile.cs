@@ -101,6 +101,10 @@ namespace Torravio.Mobile
 
         /// <summary>The app's service App registers.</summary>
         public static Services.TorravioService TorravioService => DependencyService.Get<Services.TorravioService>();
+        /// <summary>
+        /// The data space of the screen currently shown (the service's current detail model).
+        /// </summary>
+        public static DatovyProstor DataStore => TorravioService?.CurrentModel?.Item?.DatovyProstor;
 
         public static Assembly DejUzivatelskouKnihovnu()
         {
@@ -236,9 +240,9 @@ namespace Torravio.Mobile
             HideLoading();
             UserDialogs.Instance.Alert(message);
         }
-        public static async Task AlertAsync(string message)
+        public static async Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = default)
         {
-            await UserDialogs.Instance.AlertAsync(message);
+            await UserDialogs.Instance.AlertAsync(message, title, okText, cancelToken);
         }
         public static void ShowLoading(string message)
         {
