@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
 						odeslatPresSmtp?.Invoke(sender, args);
 						break;
 
-					case NastaveniVzhledu.VychoziZpusobOdeslaniEmailuEnum.Pravidla:
+					case NastaveniVzhledu.VychoziZpusobOdeslaniEmailuEnum.PodleNastaveniFirmy:
 						if (SupervisorKlasikCore.Nastaveni.VychoziZpusobOdeslaniEmailu == VychoziZpusobOdeslaniEmailuFirmyEnum.SMTP)
 						{
 							odeslatPresSmtp?.Invoke(sender, args);

@@ -114,7 +114,7 @@ public class MesicniDochazkaForm : FormCiselnik<PracovniSmena>
         this.Collection.LoadData();
         // The balance is a running sum, so shifts must be walked in start order; the sorting is
         // cleared afterwards so the displayed collection keeps its own order.
-        using (XPCollection pracovnismena = new XPCollection(this.Collection.Collection))
+        using (XPCollection pracovnismena = new XPCollection((XPBaseCollection)this.Collection.Collection))
         {
             pracovnismena.Sorting.Add(new SortProperty("ZakladniDobaOd", DevExpress.Xpo.DB.SortingDirection.Ascending));
             foreach (PracovniSmena smena in pracovnismena)

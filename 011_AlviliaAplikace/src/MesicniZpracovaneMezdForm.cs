@@ -193,7 +193,7 @@ namespace Alvilia.Aplikace
                         // A successful unposting returns the closing to the net-wage state so
                         // posting or net-wage storno can run again; on failure the state is left
                         // as it was.
-                        uzaverka.Stav = StavUzaverkyMezdEnum.VytvoreneCisteMzdy;
+                        uzaverka.Stav = StavUzaverkyMezdEnum.ČistéMzdy;
                     }
 
                     UlozitZmeny();
@@ -254,7 +254,7 @@ namespace Alvilia.Aplikace
                     {
                         // Posting success moves the closing to the state in which only unposting
                         // or moving to the next month is enabled.
-                        uzaverka.Stav = StavUzaverkyMezdEnum.VytvoreneMzdoveZalohy;
+                        uzaverka.Stav = StavUzaverkyMezdEnum.Zúčtováno;
                     }
 
                     UlozitZmeny();
@@ -295,7 +295,7 @@ namespace Alvilia.Aplikace
                     {
                         // Storno of net wages returns to the state after standing advances, so net
                         // wages can be calculated again.
-                        uzaverka.Stav = StavUzaverkyMezdEnum.VytvoreneStaleZalohy;
+                        uzaverka.Stav = StavUzaverkyMezdEnum.VytvořenyZálohy;
                     }
 
                     UlozitZmeny();
@@ -332,7 +332,7 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            uzaverka.Stav = StavUzaverkyMezdEnum.VytvoreneCisteMzdy;
+                            uzaverka.Stav = StavUzaverkyMezdEnum.ČistéMzdy;
                         }
                         SupervisorCore.ShowWaitWindow($"Zápis čistých mezd");
                         // Net wages are saved before the follow-up steps, so a failure in a later
@@ -445,7 +445,7 @@ namespace Alvilia.Aplikace
                         BLMzdy.StornujStaleZalohy(uzaverka, ref protokol);
                         // The state goes back to the entered month whatever StornujStaleZalohy
                         // returned; its result is not checked.
-                        uzaverka.Stav = StavUzaverkyMezdEnum.ZadanyMesic;
+                        uzaverka.Stav = StavUzaverkyMezdEnum.Otevřeno;
 
                         UlozitZmeny();
                         MemoDataFieldProtokol.Data = protokol;
@@ -475,7 +475,7 @@ namespace Alvilia.Aplikace
                         BLMzdy.VytvorStaleZalohy(uzaverka, ref protokol);
                         // The state advances to standing advances without checking the result of
                         // VytvorStaleZalohy.
-                        uzaverka.Stav = StavUzaverkyMezdEnum.VytvoreneStaleZalohy;
+                        uzaverka.Stav = StavUzaverkyMezdEnum.VytvořenyZálohy;
 
                         UlozitZmeny();
                         MemoDataFieldProtokol.Data = protokol;
@@ -512,7 +512,7 @@ namespace Alvilia.Aplikace
 
                 // Going back lands in the posted state, so the returned month can be unposted or
                 // closed again.
-                uzaverka.Stav = StavUzaverkyMezdEnum.VytvoreneMzdoveZalohy;
+                uzaverka.Stav = StavUzaverkyMezdEnum.Zúčtováno;
                 UlozitZmeny();
                 protokol += string.Format("Návrat do období zpracování mezd {0}/{1}", uzaverka.Mesic, uzaverka.Rok);
             }
@@ -557,7 +557,7 @@ namespace Alvilia.Aplikace
                         uzaverka.Mesic++;
                     }
 
-                    uzaverka.Stav = StavUzaverkyMezdEnum.ZadanyMesic;
+                    uzaverka.Stav = StavUzaverkyMezdEnum.Otevřeno;
 
                     int scislo = 15;
                     if (uzaverka.DatumSplatnosti != null)
@@ -851,7 +851,7 @@ namespace Alvilia.Aplikace
                         uzaverka.Mesic++;
                     }
 
-                    uzaverka.Stav = StavUzaverkyMezdEnum.ZadanyMesic;
+                    uzaverka.Stav = StavUzaverkyMezdEnum.Otevřeno;
 
                     // The due day carries over from the previous due date, capped at 28 so every
                     // month has that day; without one it defaults to the 15th. E.g. previous due
@@ -983,7 +983,7 @@ namespace Alvilia.Aplikace
             {
                 // Check boxes are only editable in the standing-advance state, when net wages are
                 // about to be calculated.
-                if (uzaverka.Stav == StavUzaverkyMezdEnum.ZadanyMesic)
+                if (uzaverka.Stav == StavUzaverkyMezdEnum.Otevřeno)
                 {
                     buttonVytvoritZalohy.Enabled = true;
                     buttonPredchoziMesic.Enabled = true;
@@ -996,7 +996,7 @@ namespace Alvilia.Aplikace
                 
 
                 }
-                else if (uzaverka.Stav == StavUzaverkyMezdEnum.VytvoreneStaleZalohy)
+                else if (uzaverka.Stav == StavUzaverkyMezdEnum.VytvořenyZálohy)
                 {
                     int[] arr = { 3, 6, 9, 12 };
                     buttonStornovatZalohy.Enabled = true;
@@ -1026,7 +1026,7 @@ namespace Alvilia.Aplikace
                     }
 
                 }
-                else if (uzaverka.Stav == StavUzaverkyMezdEnum.VytvoreneCisteMzdy)
+                else if (uzaverka.Stav == StavUzaverkyMezdEnum.ČistéMzdy)
                 {
                     buttonStornovatCisteMzdy.Enabled = true;
                     buttonZuctujMzdy.Enabled = true;
@@ -1038,7 +1038,7 @@ namespace Alvilia.Aplikace
                 
                     
                 }
-                else if (uzaverka.Stav == StavUzaverkyMezdEnum.VytvoreneMzdoveZalohy)
+                else if (uzaverka.Stav == StavUzaverkyMezdEnum.Zúčtováno)
                 {
                     buttonOductujMzdy.Enabled = true;
                     buttonDalsiMesic.Enabled = true;

@@ -162,12 +162,12 @@ namespace Alvilia.Aplikace
                     // DatumOd; when none is found, Mesic becomes null and the protocol line
                     // dereferences it.
                     var dalsiMesic = DatovyProstor.Query<UcetniMesic>()
-                        .Where(x => x.DatumOd > aktUcetniMesis.DatumOd && x.Typ == TypUcetnihoObdobiEnum.Mesic)
+                        .Where(x => x.DatumOd > aktUcetniMesis.DatumOd && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                         .OrderBy(x =>  x.DatumOd)
                         .FirstOrDefault();
 
                     uzaverka.Mesic = dalsiMesic;
-                    uzaverka.Stav = StavUzaverkyMajetkuEnum.Cisty;
+                    uzaverka.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                     uzaverka.VypoctenyOdpisy = false;
                     uzaverka.Zuctovano = false;
                     uzaverka.UzaverkaDokoncena = false;
@@ -238,7 +238,7 @@ namespace Alvilia.Aplikace
             // saved in both cases.
             if (BLMajetek.StornujDokladUcetniOdpisy(uzaverka, ref zprava))
             {
-                uzaverka.Stav = StavUzaverkyMajetkuEnum.Cisty;
+                uzaverka.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                 uzaverka.VypoctenyOdpisy = false;
             }
             else
@@ -264,7 +264,7 @@ namespace Alvilia.Aplikace
             // is created.
             var vsechnaVyrazeni = space.Query<RadekZmenaMajetku>().Where(
                 x => x.Doklad.JeUcetniDoklad
-                && x.DruhZmeny.DruhZmenyUcetni == DruhZmenyUcetniEnum.Vyrazeni
+                && x.DruhZmeny.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.Vyřazení_vstupní_cena
                 && x.Doklad.Datum >= uzaverka.Mesic.DatumOd
                 && x.Doklad.Datum <= uzaverka.Mesic.DatumDo
                 );
@@ -296,7 +296,7 @@ namespace Alvilia.Aplikace
                 if (BLMajetek.VytvorDokladUcetniOdpisy(uzaverka, ref zprava))
                 {
                     NastavPoctyZuctovanychDokladu();
-                    uzaverka.Stav = StavUzaverkyMajetkuEnum.Odpisy;
+                    uzaverka.Stav = StavUzaverkyMajetkuEnum.Probíhá_uzávěrka;
                     uzaverka.VypoctenyOdpisy = true;
                 }
                 else
@@ -328,12 +328,12 @@ namespace Alvilia.Aplikace
                     // before the current one; when none is found, the protocol line dereferences a
                     // null Mesic.
                     var predchoziMesic = DatovyProstor.Query<UcetniMesic>()
-                        .Where(x => x.DatumOd < aktUcetniMesis.DatumOd && x.Typ == TypUcetnihoObdobiEnum.Mesic)
+                        .Where(x => x.DatumOd < aktUcetniMesis.DatumOd && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                         .OrderByDescending(x => x.DatumDo)
                         .FirstOrDefault();
 
                     uzaverka.Mesic = predchoziMesic;
-                    uzaverka.Stav = StavUzaverkyMajetkuEnum.Odpisy;
+                    uzaverka.Stav = StavUzaverkyMajetkuEnum.Probíhá_uzávěrka;
                     uzaverka.VypoctenyOdpisy = true;
                     uzaverka.Zuctovano = true;
                     NastavPoctyZuctovanychDokladu();

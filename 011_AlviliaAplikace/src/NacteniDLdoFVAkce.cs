@@ -23,7 +23,7 @@ namespace Alvilia.Aplikace
             {
                 CriteriaOperator op;
                 var form = (FormDoklad)Creator.Form;
-                op = new BinaryOperator("Typ", TypDodacihoListuEnum.Odberaty);
+                op = new BinaryOperator("Typ", TypDodacihoListuEnum.Dodací_list);
                 if (form.Doklad != null && form.DokladSubjekt != null)
                 {
                     op &= new BinaryOperator("PravniSubjekt.Oid", form.DokladSubjekt.Oid)

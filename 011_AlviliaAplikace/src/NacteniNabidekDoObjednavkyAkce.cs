@@ -29,7 +29,7 @@ namespace Alvilia.Aplikace
                     op &= new BinaryOperator("PravniSubjekt.Oid",
                                form.DokladSubjekt.Oid);
                 }
-                op &= new BinaryOperator("Stav.SystemovyStav", SystemoveStavNabidkyEnum.Akceptovana);
+                op &= new BinaryOperator("Stav.SystemovyStav", SystemoveStavNabidkyEnum.Objednáno);
                 return op;
             }
             return base.DejFiltrHledacku();

@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
                 FormDoklad formDokl = ((FormDoklad)Creator.Form);
                 if (formDokl.Doklad != null)
                 {
-                    PravniSubjekt subjekt = formDokl.DokladSubjekt;
+                    Subjekt subjekt = formDokl.DokladSubjekt;
                 }
                 return null;
             }

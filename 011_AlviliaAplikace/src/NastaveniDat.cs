@@ -118,13 +118,13 @@ namespace Alvilia.Aplikace {
         [AXEnumSerializable]
         [Category("Noční úlohy")]
         [DisplayName("Přepočet skl. cen")]
-        public VariantaSpusteniNocniUlohy VariantaSpousteniPrepoctuCen { get; set; } = VariantaSpusteniNocniUlohy.Anoapouze;
+        public VariantaSpusteniNocniUlohy VariantaSpousteniPrepoctuCen { get; set; } = VariantaSpusteniNocniUlohy.V_neděli;
 
         //-------------------------------------------------------------------------------------------
         [AXEnumSerializable]
         [Category("Noční úlohy")]
         [DisplayName("Naplňení DS sklad")]
-        public VariantaSpusteniNocniUlohy VariantaSpousteniDSProdeje { get; set; } = VariantaSpusteniNocniUlohy.Anoapouze;
+        public VariantaSpusteniNocniUlohy VariantaSpousteniDSProdeje { get; set; } = VariantaSpusteniNocniUlohy.V_neděli;
 
         //-------------------------------------------------------------------------------------------
         [AXEnumSerializable]
@@ -136,19 +136,19 @@ namespace Alvilia.Aplikace {
         [AXEnumSerializable]
         [Category("Noční úlohy")]
         [DisplayName("Úplná synchronizace s eshopy")]
-        public VariantaSpusteniNocniUlohy VariantaSpousteniFullEshopSync { get; set; } = VariantaSpusteniNocniUlohy.ANO;
+        public VariantaSpusteniNocniUlohy VariantaSpousteniFullEshopSync { get; set; } = VariantaSpusteniNocniUlohy.Každou_noc;
 
         //-------------------------------------------------------------------------------------------
         [AXEnumSerializable]
         [Category("Noční úlohy")]
         [DisplayName("Aktualizace Creditcheck")]
-        public VariantaSpusteniNocniUlohy VariantaSpousteniAktualizaceCreditcheck { get; set; } = VariantaSpusteniNocniUlohy.ANO;
+        public VariantaSpusteniNocniUlohy VariantaSpousteniAktualizaceCreditcheck { get; set; } = VariantaSpusteniNocniUlohy.Každou_noc;
 
         //-------------------------------------------------------------------------------------------
         [AXEnumSerializable]
         [Category("Noční úlohy")]
         [DisplayName("Oprava skl. karet")]
-        public VariantaSpusteniNocniUlohy VariantaSpousteniOpravySklKaret { get; set; } = VariantaSpusteniNocniUlohy.ANO;
+        public VariantaSpusteniNocniUlohy VariantaSpousteniOpravySklKaret { get; set; } = VariantaSpusteniNocniUlohy.Každou_noc;
 
         //-------------------------------------------------------------------------------------------
         [AXSerializable]
@@ -1084,7 +1084,7 @@ namespace Alvilia.Aplikace {
         [AXEnumSerializable]
         [Category("AI")]
         [DisplayName("Poskytovatel AI API")]
-        public AiProviderKind AiProvider { get; set; } = AiProviderKind.LmStudio;
+        public AiProviderKind AiProvider { get; set; } = AiProviderKind.OpenAiCompatible;
 
         /// <summary>
         /// The default points to a local server on port 1234 with the /v1 path. The display name

@@ -156,13 +156,13 @@ namespace Alvilia.Aplikace
         }
 
         #region TimerInterval
-        private int _TimerInterval;
+        private int _TimerInterval = -1;
 
         [AXBindable("TimerInterval"),AXSerializable]
         public int TimerInterval
         {
             // -1 by default, which leaves the refresh timer off. Only positive values start it.
-            get { return GetMemberValue<int>("TimerInterval", ref _TimerInterval, -1); }
+            get { return GetMemberValue<int>("TimerInterval", ref _TimerInterval); }
             set { SetMemberValue("TimerInterval", value, ref _TimerInterval); }
         }
       

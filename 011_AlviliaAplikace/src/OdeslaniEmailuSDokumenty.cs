@@ -114,7 +114,7 @@ internal static class OdeslaniEmailuSDokumenty
                 // HTML bodies are converted to plain text unless the configured client is
                 // Outlook_eM_Client.
                 if (telaJeHtml && AplikaceHelper.NastaveniProgramuObsolote.Vzhled
-                    .EmailovyKlient != EmailKlientEnum.Outlook_eM_Client)
+                    .EmailovyKlient != EmailKlientEnum.Outlook)
                 {
                     telo = new ImplementaceHelper().ConvertHTMLString2PlainString(telo);
                     telaJeHtml = false;

@@ -594,11 +594,11 @@ namespace Alvilia.Aplikace
 									   ? (x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele && x.DruhSrazky != default(DruhPrispevkuEnum) ? x.Castka : decimal.Zero)
 									   : (x.DruhMzdy == "545" ? x.Castka : decimal.Zero))
 								   + (rok >= 2024 ? y.Max(x => x.a_prispevek_z_karty) + y.Max(x => x.b_prispevek_z_karty) + y.Max(x => x.c_prispevek_z_karty) + y.Max(x => x.d_prispevek_z_karty) + y.Max(x => x.e_prispevek_z_karty) : decimal.Zero),
-							   a_penzijni_pripojisteni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.PenzijniPriporoveni && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
-							   b_doplnkove_penzijni_sporeni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.DoplnkovePenzijniSporeni && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
-							   c_penzijni_pojisteni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.PojisteniNaStariPrislusniku && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
-							   d_zivotni_pojisteni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.ZivotniPojisteni && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
-							   e_dlouhodoby_investicni_produkt = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.DlouhodobyInvestičniProdukt && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
+							   a_penzijni_pripojisteni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.a_penzijní_připojištění && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
+							   b_doplnkove_penzijni_sporeni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.b_doplňkové_penzijní_spoření && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
+							   c_penzijni_pojisteni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.c_penzijní_pojištění && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
+							   d_zivotni_pojisteni = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.d_životní_pojištění && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
+							   e_dlouhodoby_investicni_produkt = y.Sum(x => x.DruhSrazky == DruhPrispevkuEnum.e_dlouholetý_investiční_produkt && x.TypSrazky == TypSrazkyZeMzdyEnum.PrispevekZamestnavatele ? x.Castka : decimal.Zero),
 							   a_prispevek_z_karty = y.Max(x => x.a_prispevek_z_karty),
 							   b_prispevek_z_karty = y.Max(x => x.b_prispevek_z_karty),
 							   c_prispevek_z_karty = y.Max(x => x.c_prispevek_z_karty),

@@ -371,7 +371,7 @@ public partial class PrepocetPohledavekZavazkuForm : FormKlasik
         buttonVyberPolozky = new AXButtonDataField(this, "prepocetCenButton");
         buttonVyberPolozky.Caption = "Prepočti ceny";
         Add(buttonVyberPolozky);
-        buttonVyberPolozky.Clicked += ButtonVyberPolozky_Clicked;
+        buttonVyberPolozky.Clicked += prepocetCenButton_Clicked;
 
         textBoxRok = new AXTextDataField(this, nameof(textBoxRok));
         textBoxRok.Caption = "Rok";
@@ -443,13 +443,31 @@ public partial class PrepocetPohledavekZavazkuForm : FormKlasik
         }
         catch (Exception ex)
         {
-            ex.Log().ShowError(task);
+            SupervisorCore.ShowException(ex);
         }
         finally
         {
             SupervisorCore.HideWaitForm();
         }
 
+    }
+
+    private void buttonOductujPrijemky_Clicked(object sender, EventArgs e)
+    {
+        using var session = SupervisorCore.GetSession();
+
+        var uzaverka = ParametrySklad.DejUzaverku(session);
+        DateTime dt = new DateTime((int)textBoxRok.Data, (int)textBoxMesic.Data, 1);
+        int pocetOductovaneho = 0;
+        int pocetChyb = 0;
+        string message = "";
+        BLSkladyCore.OductujDoklady<Prijemka>(dt, dt.AddMonths(1).AddDays(-1), ref pocetOductovaneho, ref pocetChyb, ref message);
+        NastavKontrolyZuctovani(uzaverka);
+    }
+
+    // The chosen year is read when the recalculation runs; a change needs nothing refreshed.
+    private void HledacekRok_DataChanged(object sender, EventArgs e)
+    {
     }
 
     private void buttonUzavriOtevriPorizeni_Clicked(object sender, EventArgs e)

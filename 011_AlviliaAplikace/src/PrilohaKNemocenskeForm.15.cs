@@ -299,7 +299,7 @@ namespace Alvilia.Aplikace
                 var prilohaOid = UlozDataAVratPrilohuOid(nemocenskaOid);
                 // The full saved path is kept so the exported file can be found from the
                 // submission record.
-                UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.Pouze_ulozeno, NemocenskeHlaseniStavEnum.Exportovano, nazevSouboru, nemocenskaOid, plnaCesta, prilohaOid);
+                UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.Pouze_ulozeno, NemocenskeHlaseniStavEnum.Vygenerovano, nazevSouboru, nemocenskaOid, plnaCesta, prilohaOid);
                 SupervisorCore.ShowDialogMessage("XML soubor uložen do odresáře " + cesta, String.Empty, AXDialogButtons.OK, AXDialogIcons.Warning);
             }
         }

@@ -596,7 +596,7 @@ namespace Alvilia.Aplikace
                         // itself begins or ends mid-month.
                         DateTime obdobiOd = new DateTime(RozhodneObdobiOd.Year, RozhodneObdobiOd.Month, 1);
                         DateTime obdobiDo = new DateTime(RozhodneObdobiDo.Year, RozhodneObdobiDo.Month, DateTime.DaysInMonth(RozhodneObdobiDo.Year, RozhodneObdobiDo.Month));
-                        decimal pocetPracDnu = BLMzdy.DejDnyVObdobi(obdobiOd, obdobiDo, BLMzdy.KtereDnyEnum.Pracovni);
+                        decimal pocetPracDnu = BLMzdy.DejDnyVObdobi(obdobiOd, obdobiDo, BLMzdy.KtereDnyEnum.Pracovní_dny);
                         // The daily wage is rounded up before it is multiplied. Example: 150.40
                         // per hour x 8 hours = 1203.20, rounded up to 1204, x 21 working days =
                         // 25284.

@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace
         {
             return
                 (new ContainsOperator($"{nameof(Soubor.Slozky)}",
-                    new InOperator($"{nameof(SouborVeSlozce.Slozka)}.{nameof(Slozka.Objekt)}.{nameof(ObjektBase.GUID)}", DejGuidVybranychDatVolajicihoPrvku())));
+                    new InOperator($"{nameof(SouborVeSlozce.Slozka)}.{nameof(Slozka.Objekt)}.{nameof(AXGUID.GUID)}", DejGuidVybranychDatVolajicihoPrvku())));
 
         }
     }

@@ -410,7 +410,7 @@ namespace Alvilia.Aplikace
                 // documents.
                 Supervisor.ShowDialogMessage($"{log}{(String.IsNullOrWhiteSpace(log) ? null : Environment.NewLine)}Vystaveno {pocet} DDPP");
 
-                this.Supervisor.HideWaitForm();
+                Supervisor.HideWaitForm();
             }
         }
 

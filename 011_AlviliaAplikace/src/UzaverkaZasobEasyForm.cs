@@ -122,6 +122,23 @@ namespace Alvilia.Aplikace
             }
         }
 
+        private void ButtonOductujPrijemky_Clicked(object sender, EventArgs e)
+        {
+            using (var session = SupervisorCore.GetSession())
+            {
+                var uzaverka = ParametrySklad.DejUzaverku(session);
+                var datDoklad = new DateTime((int)textBoxRok.Data, (int)textBoxMesic.Data, 1);
+
+                int z = 0;
+                int ne = 0;
+                string val = "";
+
+                BLSkladyCore.OductujDoklady<Prijemka>(datDoklad, datDoklad.AddMonths(1).AddDays(-1), ref z, ref ne, ref val);
+
+                NastavKontrolyZuctovani(uzaverka);
+            }
+        }
+
         private void ButtonUzavriOtevri_Clicked(object sender, EventArgs e)
         {
             using (var session = SupervisorCore.GetSession())

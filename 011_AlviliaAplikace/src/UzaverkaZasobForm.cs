@@ -150,7 +150,7 @@ namespace Alvilia.Aplikace
 			// The range runs from the first to the last day of the month. For example, 2024/2
 			// gives 1 Feb to 29 Feb. The counters and protocol are filled by reference and are not
 			// shown afterwards.
-			BLSkladyCore.ZuctujDoklady<Prijemka>(mesic, mesic.AddMonths(1).AddDays(-1.0), ref pocetUspesne, ref pocetNeuspesneProRok, ref protokol, avizovat: false);
+			BLSkladyCore.ZuctujDoklady<Prijemka>(mesic, mesic.AddMonths(1).AddDays(-1.0), ref pocetUspesne, ref pocetNeuspesneProRok, ref protokol, false);
 			// The counts are refreshed from the stored period, not from the typed one.
 			NastavKontrolyZuctovani(aktualniUzaverka);
 		}

@@ -331,7 +331,7 @@ namespace Alvilia.Aplikace
                 if (datumDo.Month - datumOd.Month == 0)
                 {
                     zam.MesicniUdaje[datumOd.Month - 1].dnyNeschopnosti += BLMzdy.DejDnyVObdobi(
-                        datumOd, datumDo, BLMzdy.KtereDnyEnum.Vsechny);
+                        datumOd, datumDo, BLMzdy.KtereDnyEnum.Kalendářní_dny);
                 }
                 else
                 {
@@ -344,7 +344,7 @@ namespace Alvilia.Aplikace
                             if (zam.MesicniUdaje[datumOd.Month - 1 + i].mesic != 0)
                             {
                                 zam.MesicniUdaje[datumOd.Month - 1 + i].dnyNeschopnosti += (BLMzdy.DejDnyVObdobi(dodt, doott,
-                                    BLMzdy.KtereDnyEnum.Vsechny));
+                                    BLMzdy.KtereDnyEnum.Kalendářní_dny));
                             }
                            
                         }
@@ -356,7 +356,7 @@ namespace Alvilia.Aplikace
                             if (zam.MesicniUdaje[datumOd.Month - 1 + i].mesic != 0)
                             {
                                 zam.MesicniUdaje[datumOd.Month - 1 + i].dnyNeschopnosti += (BLMzdy.DejDnyVObdobi(dodt, doott,
-                                BLMzdy.KtereDnyEnum.Vsechny));
+                                BLMzdy.KtereDnyEnum.Kalendářní_dny));
                             }
                         }
                         else
@@ -366,7 +366,7 @@ namespace Alvilia.Aplikace
                             if (zam.MesicniUdaje[datumOd.Month - 1 + i].mesic != 0)
                             {
                                 zam.MesicniUdaje[datumOd.Month - 1 + i].dnyNeschopnosti += (BLMzdy.DejDnyVObdobi(dodt, doott,
-                                BLMzdy.KtereDnyEnum.Vsechny));
+                                BLMzdy.KtereDnyEnum.Kalendářní_dny));
                             }
                         }
 
@@ -391,7 +391,7 @@ namespace Alvilia.Aplikace
                 if (datumDo.Month - datumOd.Month == 0)
                 {
                     zam.MesicniUdaje[datumOd.Month - 1].dnyDovolene += BLMzdy.DejDnyVObdobi(
-                        datumOd, datumDo, BLMzdy.KtereDnyEnum.Vsechny);
+                        datumOd, datumDo, BLMzdy.KtereDnyEnum.Kalendářní_dny);
                     if (dov.PulDen == true)
                     {
                         zam.MesicniUdaje[datumOd.Month - 1].dnyDovolene -= 0.5m;
@@ -409,7 +409,7 @@ namespace Alvilia.Aplikace
                             if (zam.MesicniUdaje[datumOd.Month - 1 + i].mesic != 0)
                             {
                                 zam.MesicniUdaje[datumOd.Month - 1 + i].dnyDovolene += (BLMzdy.DejDnyVObdobi(dodt, doott,
-                                    BLMzdy.KtereDnyEnum.Vsechny));
+                                    BLMzdy.KtereDnyEnum.Kalendářní_dny));
                             }
 
                         }
@@ -421,7 +421,7 @@ namespace Alvilia.Aplikace
                             if (zam.MesicniUdaje[datumOd.Month - 1 + i].mesic != 0)
                             {
                                 zam.MesicniUdaje[datumOd.Month - 1 + i].dnyDovolene += (BLMzdy.DejDnyVObdobi(dodt, doott,
-                                       BLMzdy.KtereDnyEnum.Vsechny));
+                                       BLMzdy.KtereDnyEnum.Kalendářní_dny));
                                 if (dov.PulDen == true)
                                 {
                                     zam.MesicniUdaje[datumOd.Month - 1 ].dnyDovolene -= 0.5m;
@@ -435,7 +435,7 @@ namespace Alvilia.Aplikace
                             if (zam.MesicniUdaje[datumOd.Month - 1 + i].mesic != 0)
                             {
                                 zam.MesicniUdaje[datumOd.Month - 1 + i].dnyDovolene += (BLMzdy.DejDnyVObdobi(dodt, doott,
-                                    BLMzdy.KtereDnyEnum.Vsechny));
+                                    BLMzdy.KtereDnyEnum.Kalendářní_dny));
                             }
                         }
 

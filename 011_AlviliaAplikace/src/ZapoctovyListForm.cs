@@ -604,7 +604,7 @@ namespace Alvilia.Aplikace
                 // month supplies the name and phone of the person who prepared the report. If no
                 // header exists, the previous values stay in place.
                 hlavickazamestnance = space.Session.Query<HlavickaHlaseniMzdy>().Select(p => new
-                HlavickaHlaseniMzdy() { Rok = p.Rok, Mesic = p.Mesic, ZpracovalJmeno = p.ZpracovalJmeno, ZpracovalPrijmeni = p.ZpracovalPrijmeni, KontaktniTelefon = p.KontaktniTelefon }).ToList().OrderByDescending(x => x.Rok).ThenByDescending(x => x.Mesic).FirstOrDefault();
+                HlavickaHlaseniMzdy(space.Session) { Rok = p.Rok, Mesic = p.Mesic, ZpracovalJmeno = p.ZpracovalJmeno, ZpracovalPrijmeni = p.ZpracovalPrijmeni, KontaktniTelefon = p.KontaktniTelefon }).ToList().OrderByDescending(x => x.Rok).ThenByDescending(x => x.Mesic).FirstOrDefault();
 
                 if (hlavickazamestnance != null)
                 {
@@ -976,7 +976,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         decimal UrciDnyVNeschopnosti(ZamestnanecNemocenska nem, MujZamestnanec zam)
         {
-            return BLMzdy.DejDnyVObdobi(nem.Datum, nem.DatumDo ?? zam.ZamestnanDo.Value, BLMzdy.KtereDnyEnum.Nemoc);
+            return BLMzdy.DejDnyVObdobi(nem.Datum, nem.DatumDo ?? zam.ZamestnanDo.Value, BLMzdy.KtereDnyEnum.Kalendářní_dny);
         }
 
         /// <summary>

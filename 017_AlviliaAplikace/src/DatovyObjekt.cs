@@ -618,6 +618,24 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Odešle hned přes SMTP bránu email s jednou přílohou (např. PDF sestavy) na adresu <paramref name="prijemce"/>.
+        /// </summary>
+        public static void OdesliEmail(string prijemce, string odesilatel, string telo, string predmet, string nazevPrilohy, System.IO.Stream priloha)
+        {
+            var message = new MimeKit.MimeMessage { Subject = predmet };
+            message.From.Add(new MimeKit.MailboxAddress("", odesilatel));
+            message.To.Add(new MimeKit.MailboxAddress("", prijemce));
+            var telo2 = new MimeKit.BodyBuilder { TextBody = telo };
+            priloha.Position = 0;
+            telo2.Attachments.Add(nazevPrilohy, priloha);
+            message.Body = telo2.ToMessageBody();
+            Alvilia.Komunikace.SMTPBrana.OdesliEmail(message);
+        }
+
+        public static System.Threading.Tasks.Task OdesliEmailAsync(string prijemce, string odesilatel, string telo, string predmet, string nazevPrilohy, System.IO.Stream priloha)
+            => System.Threading.Tasks.Task.Run(() => OdesliEmail(prijemce, odesilatel, telo, predmet, nazevPrilohy, priloha));
+
+        /// <summary>
         /// Připraví email s objektem k odeslání přes SMTP bránu (odešle jej automat odesílání): příjemce a odesílatel
         /// podle objektu, předmět, tělo ze sestavy <paramref name="sestavaTelo"/>, příloha ze sestavy
         /// <paramref name="sestavaPriloha"/> (u dokladů), vazba na objekt. Uloží se s relací objektu.

@@ -1000,7 +1000,8 @@ public enum TypSrazkyZeMzdyEnum
     Spotřebitelský_úvěr = 10,
     Odborový_manažerský_poplatek = 11,
     Místní_úřad = 12,
-    Jiný_dlužník = 13
+    Jiný_dlužník = 13,
+    PrispevekZamestnavatele = 14
 }
 
 public enum TypUcetnihoMesiceEnum

@@ -442,6 +442,10 @@ namespace Alvilia.Aplikace
         Nařízená_karanténa = 2,
         Nemůže_pečovat_o_dítě = 3,
         Uzavřená_škola = 4,
+        prohlaseniOVystavenePracNeschopnosti = 5,
+        vyuzitiDnuNaPece = 6,
+        pecePoUzOSE = 7,
+        vyuzitiZarucnihoDne = 8,
     }
 
     public enum DuvodProVolnyPristupNaTrhPraceEnum

@@ -447,6 +447,8 @@ namespace Alvilia.Aplikace {
 				this.SetMemberValue(value,nameof(Subjekt));
 			}
 		}
+		[NonPersistent]
+		public Zamestnanec Zamestnanec => Subjekt?.Uzivatel?.Zamestnanec;
 		[AXBindable("Nazev")]
 		public string Nazev {
 			get {

@@ -221,7 +221,7 @@ public class FormPotvrzeniOCistychPrijmech : FormSestavaTyp2<ZamestnanecMzdovyLi
         else
         {
             // With no employee chosen, the method returns null without running the query.
-            AXForm.ShowDialogMessage("Není vybrán zaměstnanec");
+            SupervisorCore.ShowDialogMessage("Není vybrán zaměstnanec");
             return Out;
         }
 

@@ -108,7 +108,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             // For a variant name not listed in DejVarianty, null is returned.
             IList ret = null;
             // This right is computed but not used by either variant.
-            var ove = Rights == null || (bool)Rights.HasDataRight(RightEnum.Calculate, "CenaNaklad", null);
+            var ove = DataSpace.GetIAXObjectRights(typeof(PohybProduktu)) is not {} Rights || (bool)Rights.HasDataRight(RightEnum.Read, "CenaNaklad", null);
             // Both dates are cast without a null check, so an empty date field throws here.
             DateTime datumOd = (DateTime)datetimeEditControlOd.Data;
             DateTime datumDo = (DateTime)datetimeEditControlDo.Data;

@@ -330,7 +330,7 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
                     if (uzaverka.Rok == rok)
                     {
                         PomocnyMesic = uzaverka.Mesic;
-                        if (uzaverka.Stav < Torravio.Framework.SupervisorKlasik.ORM.EnumStavUzaverky.Uzavrena)
+                        if (uzaverka.Stav < StavUzaverkyMezdEnum.Zúčtováno)
                         {
                             PomocnyMesic--;
                         }

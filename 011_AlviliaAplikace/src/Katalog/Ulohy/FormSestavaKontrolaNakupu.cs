@@ -136,7 +136,7 @@ public class FormSestavaKontrolaNakupu : FormSestavaTyp2<Produkt>
                 prijemkaKod = (string) null,
                 fakturaKod = (string) null,
                 Datum = new DateTime?(),
-                castka = new Decimal?(),
+                castka = new Decimal(),
                 mena = (string) null
             }).Where(x => x.prijemkaPR != null).ToList();
         }

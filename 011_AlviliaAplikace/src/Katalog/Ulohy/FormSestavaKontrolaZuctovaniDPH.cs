@@ -89,10 +89,10 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             // The accounting month number is the highest posting month whose date span contains
             // the first day of the range. If no month matches, Max on an empty set throws.
-            int ucetniMesicOd = DatovyProstor.Query<UcetniMesic>().Where(x => x.DatumOd <= odDne && x.DatumDo >= odDne && x.Typ == UcetniMesicTypeEnum.UctovaciMesic).Max(x => x.Cislo);
+            int ucetniMesicOd = DatovyProstor.Query<UcetniMesic>().Where(x => x.DatumOd <= odDne && x.DatumDo >= odDne && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).Max(x => x.Cislo);
             // The accounting month for the last day of the range is found the same way; posting
             // filters compare month numbers, so both ends must fall in the same accounting year.
-            int ucetniMesicDo = DatovyProstor.Query<UcetniMesic>().Where(x => x.DatumOd <= poDen && x.DatumDo >= poDen && x.Typ == UcetniMesicTypeEnum.UctovaciMesic).Max(x => x.Cislo);
+            int ucetniMesicDo = DatovyProstor.Query<UcetniMesic>().Where(x => x.DatumOd <= poDen && x.DatumDo >= poDen && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).Max(x => x.Cislo);
              
 
             switch (ZvolenaVarianta)

@@ -240,7 +240,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 Poznamka         = p.Poznamka,
                 Mnozstvi            = p.Mnozstvi,
                 PotvrzeneMnozstvi   = p.PotvrzeneMnozstvi,
-                CenaVynos        = p.CenaBezDph,
+                CenaVynos        = p.CenaVynos,
                 MenaKod          = p.Doklad.Mena.Kod,
                 Sleva            = p.Sleva,
                 Sleva2           = p.Sleva2,

@@ -50,7 +50,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
          
             this.LookupControlPokladna = new AXLookUpControl((Torravio.Framework.AXForm)this,"LookupControlPokladna") { Caption = "Pokladna", Enabled = true };
-            this.LookupControlPokladna.LookupClassinfo = this.DatovyProstor.Session.GetClassInfo<Alvilia.Aplikace.Katalog.Pokladna>();
+            this.LookupControlPokladna.LookupClassinfo = this.DatovyProstor.Session.GetClassInfo<Alvilia.Aplikace.Pokladna>();
             this.LookupControlPokladna.CustomCriteria += LookupControlPokladna_CustomCriteria;
             this.Add((System.ComponentModel.IComponent)this.LookupControlPokladna);
 

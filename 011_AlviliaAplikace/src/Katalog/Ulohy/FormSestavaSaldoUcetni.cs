@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy {
             // The default month is the latest accounting period that has already ended, and the
             // month lookup is limited to that month's year. If no such month exists, the criteria
             // compare against null and both lookups start empty.
-            lookUpUcetniMesic.Criteria = new BinaryOperator("UcetniRok.Oid", (um = DatovyProstor.Query<UcetniMesic>().Where(x => x.DatumDo < DateTime.Now && x.Typ == TypUcetnihoObdobiEnum.UctovaciObdobi).OrderByDescending(x => x.DatumDo).FirstOrDefault())?.UcetniRok?.Oid);
+            lookUpUcetniMesic.Criteria = new BinaryOperator("UcetniRok.Oid", (um = DatovyProstor.Query<UcetniMesic>().Where(x => x.DatumDo < DateTime.Now && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).OrderByDescending(x => x.DatumDo).FirstOrDefault())?.UcetniRok?.Oid);
             lookUpUcetniMesic.Data = um;
             this.Add(lookUpUcetniMesic);
 
@@ -121,7 +121,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy {
                 lookUpUcetniMesic.Criteria = new BinaryOperator("UcetniRok.Oid", rok.Oid);
                 // Choosing a year moves the month to the year's highest-numbered accounting
                 // period, even if that period has not ended yet.
-                UcetniMesic mesic = DatovyProstor.Query<UcetniMesic>().Where(x => x.UcetniRok == rok && x.Typ == TypUcetnihoObdobiEnum.UctovaciObdobi).OrderByDescending(x => x.Cislo).FirstOrDefault();
+                UcetniMesic mesic = DatovyProstor.Query<UcetniMesic>().Where(x => x.UcetniRok == rok && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).OrderByDescending(x => x.Cislo).FirstOrDefault();
 
                 lookUpUcetniMesic.Data = mesic;
                 lookUpUcetniMesic.Update();

@@ -133,7 +133,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
       {
         case "Tržby za doklad":
           vystup = (from doklad in this.DejQuery()
-                    where doklad.Datum.Date >= datumOd.Date && doklad.Datum.Date <= datumDo.Date && doklad.Typ == DodaciList.DodaciListTypEnum.Prodejka
+                    where doklad.Datum.Date >= datumOd.Date && doklad.Datum.Date <= datumDo.Date && doklad.Typ == TypDodacihoListuEnum.Prodejka
                     select new
                     {
                       // ThisString is the receipt's display text and serves as the document
@@ -145,16 +145,16 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                       MenaKod = doklad.Mena.Kod,
                       RadaKod = doklad.Rada.Rada,
                       Zaloha = doklad.CastkaOdpocetZalohy,
-                      Hotove = doklad.Platby.Where(x => x.Druh.Platidlo == PlatidloEnum.Hotove).Sum(x => x.Castka),
-                      Kartou = doklad.Platby.Where(x => x.Druh.Platidlo == PlatidloEnum.Kreditni).Sum(x => x.Castka),
-                      zaklad21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.PrvniSnizena).Sum(x => x.ZakladCM),
-                      dan21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.PrvniSnizena).Sum(x => x.DanPovinnostCM),
-                      zaklad15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.DruhaSnizena).Sum(x => x.ZakladCM),
-                      dan15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.DruhaSnizena).Sum(x => x.DanPovinnostCM),
-                      zaklad10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.TretiSnizena).Sum(x => x.ZakladCM),
-                      dan10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.TretiSnizena).Sum(x => x.DanPovinnostCM),
-                      zaklad0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni || x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM),
-                      dan0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Zakladni || x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.DanPovinnostCM),
+                      Hotove = doklad.Platby.Where(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Hotovost).Sum(x => x.Castka),
+                      Kartou = doklad.Platby.Where(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Platební_karta).Sum(x => x.Castka),
+                      zaklad21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM),
+                      dan21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanPovinnostCM),
+                      zaklad15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM),
+                      dan15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanPovinnostCM),
+                      zaklad10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM),
+                      dan10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.DanPovinnostCM),
+                      zaklad0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Není_předmětem_DPH || x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM),
+                      dan0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Není_předmětem_DPH || x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.DanPovinnostCM),
                       zaklad = doklad.RadkyDPH.Sum(x => x.ZakladCM),
                       dan = doklad.RadkyDPH.Sum(x => x.DanPovinnostCM),
                       dph = (from dph in doklad.RadkyDPH
@@ -172,15 +172,15 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
           // Left join of receipts to VAT rows, giving one output row per receipt and VAT row; a
           // receipt without VAT rows still appears once with an empty radek.
           var abc = (from doklad in this.DejQuery()
-                     where doklad.Datum.Date >= datumOd.Date && doklad.Datum.Date <= datumDo.Date && doklad.Typ == DodaciList.DodaciListTypEnum.Prodejka
+                     where doklad.Datum.Date >= datumOd.Date && doklad.Datum.Date <= datumDo.Date && doklad.Typ == TypDodacihoListuEnum.Prodejka
                      join dph in this.DataSpace.Query<RadekDPH>().Where(x => x.Doklad is DodaciList && x.Doklad.Datum.Date >= datumOd.Date && x.Doklad.Datum.Date <= datumDo.Date) on doklad equals dph.Doklad into soucin
                      from radek in soucin.DefaultIfEmpty()
                      select new
                      {
                        DL = doklad.ThisString,
                        castka = doklad.Castka,
-                       Hotove = doklad.Platby.Where(x => x.Druh.Platidlo == PlatidloEnum.Hotove).Sum(x => x.Castka),
-                       Kartou = doklad.Platby.Where(x => x.Druh.Platidlo == PlatidloEnum.Kreditni).Sum(x => x.Castka),
+                       Hotove = doklad.Platby.Where(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Hotovost).Sum(x => x.Castka),
+                       Kartou = doklad.Platby.Where(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Platební_karta).Sum(x => x.Castka),
                        datum = doklad.Datum,
                        skupina = radek.SkupinaDPH.Text,
                        sazba = radek.SkupinaDPH.Sazba,

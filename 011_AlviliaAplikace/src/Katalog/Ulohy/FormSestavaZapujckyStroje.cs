@@ -108,7 +108,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 var servis = DataSpace.Query<PohybProduktu>();
                 // Only stock issues on a document are summed, using the revenue amount.
                 var queryservisMat = servis
-                                        .Where(x => x.Strana == StranaMaterialu.Vyskladneni
+                                        .Where(x => x.Strana == DruhPrijemVydejEnum.Výdej
                                                     && x.DP != null && x.Zakazka.DataInfo.Oid == serzakdi
                                                     && x.Stroj != null)
                                         .GroupBy(x => x.Stroj.Oid)

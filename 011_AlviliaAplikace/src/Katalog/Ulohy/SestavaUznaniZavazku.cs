@@ -16,7 +16,7 @@ public class SestavaUznaniZavazku : Uloha
 	{
 		// The setting is read on each open. Only the Normalni variant gets the standard form;
 		// every other value falls through to the U form.
-		if (SupervisorKlasikCore.Nastaveni.VariantaUznaniZavazku == VariantaUznaniZavazkuEnum.Normalni)
+		if (SupervisorKlasikCore.Nastaveni.VariantaUznaniZavazku == VariantaUznaniZavazkuEnum.Operativní)
 		{
 			return new FormSestavaUznaniZavazku(null);
 		}

@@ -180,7 +180,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy
                 dochazka.JePrichod = false;
                 dochazka.JeOdchod = true;
             }
-            dochazka.TypZapisu = ZaznamDochazky.TypZapisuDochazkyEnum.Docházkový_terminál;
+            dochazka.TypZapisu = ZaznamDochazky.TypZapisuDochazkyEnum.VirtuálníTerminál;
             // A record with no selected user, or with no shift starting that day, is saved without
             // a shift.
             dochazka.Smena = null;

@@ -181,7 +181,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy
                 // Keeps only date, hour and minute, e.g. 22:15:59 becomes 22:15:00.
                 casdochazky = casdochazky.Date.AddHours(casdochazky.Hour).AddMinutes(casdochazky.Minute);
 
-                dochazka.TypZapisu = ZaznamDochazky.TypZapisuDochazkyEnum.Docházkový_terminál;
+                dochazka.TypZapisu = ZaznamDochazky.TypZapisuDochazkyEnum.VirtuálníTerminál;
 
                 // The shift is matched by the date of the recorded time, not of today, so a
                 // back-dated entry attaches to that day's shift.

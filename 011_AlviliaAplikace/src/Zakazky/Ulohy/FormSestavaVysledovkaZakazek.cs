@@ -48,7 +48,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
             // passed. Months that are still running are skipped. If no month qualifies, both
             // lookups start empty.
             var mesic = DatovyProstor.Query<UcetniMesic>()
-                .Where(x => x.DatumDo < DateTime.Now && x.Typ == DochazkaObdobiTypEnum.Aktivni)
+                .Where(x => x.DatumDo < DateTime.Now && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                 .OrderByDescending(x => x.DatumDo)
                 .FirstOrDefault();
             
@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
                 lookUpUcetniMesic.Criteria = new BinaryOperator("UcetniRok.Oid", rok.Oid);
 
                 var mesic = DatovyProstor.Query<UcetniMesic>()
-                    .Where(x => x.UcetniRok == rok && x.Typ == DochazkaObdobiTypEnum.Aktivni)
+                    .Where(x => x.UcetniRok == rok && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                     .OrderByDescending(x => x.Cislo)
                     .FirstOrDefault();
                     

@@ -253,11 +253,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 var srazkaZavazky = 0m;
                 var osvobozenePrijmy = mzdoveSlozkyZamestnance.Where(x => x.DruhMzdy != null && (x.DruhMzdy.Kod == "220" || x.DruhMzdy.Kod == "221" || x.DruhMzdy.Kod == "230" || x.DruhMzdy.Kod == "356" || x.DruhMzdy.Kod == "213" || x.DruhMzdy.Kod == "215")).Sum(x => x.Castka);
                 var slozkySPrispevkem = mzdoveSlozkyZamestnance.Where(x => x.Srazka != null && x.Srazka.DruhPrispevkuZamestnavatele != 0).ToList();
-                var prispevekPenzPripoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.PenzijniPripojisteni).Sum(x => x.Castka);
-                var prispevekDoplnPenzPripoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.DoplnkovePenzijniSporeni).Sum(x => x.Castka);
-                var prispevekPenzPoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.PenzijniPojisteni).Sum(x => x.Castka);
-                var prispevekZivotPoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.ZivotniPojisteni).Sum(x => x.Castka);
-                var prispevekDip = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.DlouhodobyInvesticniProdukt).Sum(x => x.Castka);
+                var prispevekPenzPripoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.a_penzijní_připojištění).Sum(x => x.Castka);
+                var prispevekDoplnPenzPripoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.b_doplňkové_penzijní_spoření).Sum(x => x.Castka);
+                var prispevekPenzPoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.c_penzijní_pojištění).Sum(x => x.Castka);
+                var prispevekZivotPoj = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.d_životní_pojištění).Sum(x => x.Castka);
+                var prispevekDip = slozkySPrispevkem.Where(x => x.Srazka.DruhPrispevkuZamestnavatele == DruhPrispevkuEnum.e_dlouholetý_investiční_produkt).Sum(x => x.Castka);
                 var osvobozenoCelkem = osvobozenePrijmy;
                 // The total settled income is the larger of the row 81 income and the taxable base
                 // plus exempt income, never below zero.
