@@ -403,7 +403,7 @@ public class PrehledZPForm : FormSestavaTyp2<ZamestnanecMesic>
 					{
 						pojistovna
 					};
-					AXReport report = DejReport<List<ZdravPoj>>(dataReportu);
+					AXReport report = DejReport(dataReportu);
 					byte[] obsahPdf;
 					using (MemoryStream memoryStream = new MemoryStream())
 					{

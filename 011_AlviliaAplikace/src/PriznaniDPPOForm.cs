@@ -609,7 +609,7 @@ namespace Alvilia.Aplikace
 
             // The profit and loss statement must cover months 1 to 12, while the balance sheet
             // below must have MesicOd 0.
-            var vysledovka = this.DatovyProstor.Query<UcetniVykaz>().Where(x => x.UcetniRok.DatumDo.Year == zarok && x.MesicOd == 1 && x.MesicDo == 12 && x.Definice.Druh == UcetniVykaz.DruhVykazuEnum.Vysledovka && x.Zaokrouhleni == UcetniVykaz.ZaokrouhleniEnum.TisiceucetniJednotky && x.Rozsah == UcetniVykaz.RozsahVykazuEnum.PlnyRozsah).OrderByDescending(x => x.DatumSestaveni).FirstOrDefault();
+            var vysledovka = this.DatovyProstor.Query<UcetniVykaz>().Where(x => x.UcetniRok.DatumDo.Year == zarok && x.MesicOd == 1 && x.MesicDo == 12 && x.Definice.Druh == DruhUcetnihoVykazuEnum.Výkaz_zisku_a_ztráty && x.Zaokrouhleni == ZaokrouhleniUcetnihoVykazuEnum.Tisíce && x.Rozsah == RozsahUcetnihoVykazuEnum.V_plném_rozsahu).OrderByDescending(x => x.DatumSestaveni).FirstOrDefault();
             if (vysledovka !=  null)
             {
                 this.txtVysledovka = $"v plném rozsahu v tis. Kč OBDOBÍ {vysledovka.UcetniRok?.Rok} {vysledovka.MesicOd}-{vysledovka.MesicDo}{Environment.NewLine}sestaven dne {vysledovka.DatumSestaveni}";
@@ -633,7 +633,7 @@ namespace Alvilia.Aplikace
             if (ok)
             {
                 workbook = new Workbook();
-                var rozvaha = this.DatovyProstor.Query<UcetniVykaz>().Where(x => x.UcetniRok.DatumDo.Year == zarok && x.MesicOd == 0 && x.MesicDo == 12 && x.Definice.Druh == UcetniVykaz.DruhVykazuEnum.Rozvaha && x.Zaokrouhleni == UcetniVykaz.ZaokrouhleniEnum.TisiceucetniJednotky && x.Rozsah == UcetniVykaz.RozsahVykazuEnum.PlnyRozsah).OrderByDescending(x => x.DatumSestaveni).FirstOrDefault();
+                var rozvaha = this.DatovyProstor.Query<UcetniVykaz>().Where(x => x.UcetniRok.DatumDo.Year == zarok && x.MesicOd == 0 && x.MesicDo == 12 && x.Definice.Druh == DruhUcetnihoVykazuEnum.Rozvaha && x.Zaokrouhleni == ZaokrouhleniUcetnihoVykazuEnum.Tisíce && x.Rozsah == RozsahUcetnihoVykazuEnum.V_plném_rozsahu).OrderByDescending(x => x.DatumSestaveni).FirstOrDefault();
                 if (rozvaha != null)
                 {
                     this.txtRozvaha = $"v plném rozsahu v tis. Kč OBDOBÍ {rozvaha.UcetniRok?.Rok} {rozvaha.MesicOd}-{rozvaha.MesicDo}{Environment.NewLine}sestaven dne {rozvaha.DatumSestaveni}";

@@ -599,7 +599,7 @@ namespace Alvilia.Aplikace
         private void PodminkaZamc_CustomLookupCriteria(object sender, CustomCriteriaEventArgs e)
         {
             // Limits the employee lookup to people whose activity code is "DPP".
-            e.Criteria = new BinaryOperator($"{nameof(VydelecnaCinnost)}.{nameof(VydelecnaCinnost.Kod)}", "DPP");
+            e.Criteria = new BinaryOperator($"{nameof(Zamestnanec.VydelecnaCinnost)}.{nameof(DruhVydelecneCinnosti.Kod)}", "DPP");
         }
 
         private async void OdeslatPresDS_Clicked(object sender, EventArgs e)

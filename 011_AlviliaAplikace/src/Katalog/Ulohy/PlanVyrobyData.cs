@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Torravio.Framework;
 using DevExpress.Xpo;
@@ -104,6 +105,47 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             // Any other defined value selects orders in either state 20 or 30.
             return dotaz.Where(x => x.Stav != null && ((int) x.Stav.SystemovyStav == 20 || (int) x.Stav.SystemovyStav == 30));
+        }
+
+        /// <summary>
+        /// Řádky plánu: výrobky výrobních příkazů vybraných podle VyberPrikazy, jen produkty z dotazu
+        /// <paramref name="produkty"/>; barva je hodnota zvoleného parametru na sérii řádku. Seřazeno podle
+        /// termínu zahájení a čísla příkazu.
+        /// </summary>
+        public static List<RadekPlanuVyroby> Nacti(AXSpace prostor, IQueryable<Produkt> produkty, DateTime od, DateTime doData, VyberStavuPlanuVyroby stav, int? parametrBarvyOid)
+        {
+            var kliceProduktu = new HashSet<int>(produkty.Select(p => p.Oid));
+            var radky = new List<RadekPlanuVyroby>();
+            foreach (var prikaz in VyberPrikazy(Pristupne<VyrobniPrikaz>(prostor), od, doData, stav).ToList())
+            {
+                foreach (var vyrobek in prikaz.Vyrobky)
+                {
+                    if (vyrobek.Produkt == null || !kliceProduktu.Contains(vyrobek.Produkt.Oid))
+                        continue;
+                    var serie = vyrobek.Serie;
+                    var radek = new RadekPlanuVyroby
+                    {
+                        VyrobniPrikazOid = prikaz.Oid,
+                        RadekOid = vyrobek.Oid,
+                        ProduktOid = vyrobek.Produkt.Oid,
+                        KodProduktu = vyrobek.Produkt.Kod,
+                        NazevProduktu = vyrobek.Produkt.Nazev,
+                        SerieOid = serie?.Oid,
+                        VyrobniCislo = serie?.VyrobniCislo,
+                        SerioveCislo = serie?.Cislo,
+                        Mnozstvi = vyrobek.Mnozstvi,
+                        ZvlastniPozadavky = vyrobek.Poznamka
+                    };
+                    if (parametrBarvyOid.HasValue && serie != null)
+                    {
+                        radek.Barva = prostor.Query<HodnotaParametruProduktu>()
+                            .FirstOrDefault(h => h.Serie != null && h.Serie.Oid == serie.Oid && h.Parametr != null && h.Parametr.Oid == parametrBarvyOid.Value)?.Hodnota;
+                    }
+                    DoplnVyrobniPrikaz(radek, prikaz.Cislo, prikaz.Datum, prikaz.Stav?.Nazev, od, doData);
+                    radky.Add(radek);
+                }
+            }
+            return radky.OrderBy(r => r.TerminVyroby).ThenBy(r => r.CisloVyrobnihoPrikazu).ToList();
         }
 
         /// <summary>
