@@ -347,7 +347,9 @@ namespace Alvilia.Aplikace
             /// <summary>
             /// Akce přiřazená přímo tlačítku (TlacitkoMenuAkce.Akce); bez ní se nespouští nic.
             /// </summary>
-            Nestandardní
+            Nestandardní,
+            // spuštění úlohy s parametry v jednom řetězci "parameters" (hlavní okno desktopu, 016)
+            GenerovaniKlik, FormUloha, EditCiselnikSform
         }
 
         /// <summary>

@@ -389,7 +389,9 @@ namespace Alvilia.Aplikace
             TabletOffice,
             TabletOfficeEx,
             UniversalAppsUI,
-            MacOS
+            MacOS,
+            // styly hlavního okna desktopu (016)
+            Ribbon, Toolbar, Tabs, Plovouci, Privodni, MaterialDesign, MaterialDesignKlasik, MaterialDesignKlasikSede, WindowsKontextovyRychlyPristup, TouchDevice, Click
         }
         /// <summary>
         /// The style defaults to Office2013 until a saved value is loaded.

@@ -158,7 +158,7 @@ namespace Alvilia.Win
                 {
                     Nazev = "Administrátoři",
                     JeAdministrator = true,
-                    VychoziPravoKUloham = UzivatelskePravoKUloze.PravoKUlozeEnum.VseMuze,
+                    VychoziPravoKUloham = UzivatelskePravoKUloze.PravoKUlozeEnum.Vše,
                 }.Save();
                 SupervisorKlasikCore.UpdateDataInfo(typeof(DataInfo));
             }

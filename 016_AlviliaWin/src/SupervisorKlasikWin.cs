@@ -588,7 +588,7 @@ namespace Alvilia.Win
     {
       // When the role forbids the task, it returns true as if it had been handled, so the base
       // class does not open it either.
-      if (task is Alvilia.Aplikace.Uloha && Alvilia.Aplikace.Role.RolePrihlasenehouzivatele.DejPravo(task as Alvilia.Aplikace.Uloha) == Alvilia.Aplikace.UzivatelskePravoKUloze.PravoKUlozeEnum.Zakazat)
+      if (task is Alvilia.Aplikace.Uloha && Alvilia.Aplikace.Role.RolePrihlasenehouzivatele.DejPravo(task as Alvilia.Aplikace.Uloha) == Alvilia.Aplikace.UzivatelskePravoKUloze.PravoKUlozeEnum.Žádné)
       {
         return true;
       }
@@ -741,7 +741,7 @@ namespace Alvilia.Win
                 }
                 else
                 {
-                  if (axControl.Form is Alvilia.Aplikace.Forms.FormEditovatelneData && ((Alvilia.Aplikace.Forms.FormEditovatelneData) axControl.Form).StavEditace != Alvilia.Aplikace.TypPraceSDatyEnum.Ctení)
+                  if (axControl.Form is Alvilia.Aplikace.Forms.FormEditovatelneData && ((Alvilia.Aplikace.Forms.FormEditovatelneData) axControl.Form).StavEditace != Alvilia.Aplikace.TypPraceSDatyEnum.Zobrazeni)
                   {
                     Alvilia.Aplikace.ChovaniAplikace.OpravData(axControl, typ, key);
                   }

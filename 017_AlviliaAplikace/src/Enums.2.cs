@@ -895,7 +895,9 @@ public enum TypPraceSDatyEnum
     Zadny = 0,
     Zalozeni = 1,
     Oprava = 2,
-    Zobrazeni = 3
+    Zobrazeni = 3,
+    // formulář čeká na výběr číselné řady
+    NaRade = 4
 }
 
 public enum TypPrepravceEnum

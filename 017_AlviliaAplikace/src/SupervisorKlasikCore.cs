@@ -233,10 +233,15 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Načte klíče záznamů datového modelu (<see cref="DataInfo"/>) ze systémové relace.
         /// </summary>
-        public static void NactiDataInfos()
+        public static void NactiDataInfos(bool znovu = false)
         {
             lock (_ZamekDataInfo)
             {
+                if (znovu)
+                {
+                    _KliceDataInfo.Clear();
+                    _TypyDataInfo.Clear();
+                }
                 foreach (var di in SystemovaSession.Query<DataInfo>().ToList())
                 {
                     var typ = di.ObjectDataType;
@@ -318,6 +323,14 @@ namespace Alvilia.Aplikace
             return DejDataInfo(_KliceDataInfo.Keys.FirstOrDefault(x => x.Name == nazevTypu), session);
         }
 
+        /// <summary>
+        /// Záznam datového modelu s klíčem <paramref name="oid"/> (systémová relace).
+        /// </summary>
+        public static DataInfo DejDataInfo(int oid)
+        {
+            return DejDataInfo(DejTypDat(oid));
+        }
+
         public static DataInfo DejDataInfo(Type typ, AXSpace prostor)
         {
             return DejDataInfo(typ, prostor?.Session);
@@ -397,6 +410,29 @@ namespace Alvilia.Aplikace
         /// Sestava aplikace mimo jádro (úlohy, formuláře), kterou nastavuje její start.
         /// </summary>
         public static System.Reflection.Assembly NeCOREAssemby { get; set; }
+
+        /// <summary>
+        /// Název uživatelské knihovny zákazníka, jak ji zná nastavení přihlášení (null = žádná).
+        /// </summary>
+        public static string JmenoUzivatelskeKnihovny { get; set; }
+
+        /// <summary>
+        /// Název uživatelské knihovny, kterou licence přiděluje verzi programu (null = žádná).
+        /// </summary>
+        public static string DejNazevUzivatelskeKnihovny(Version verze, LicenceUzivatele licence)
+        {
+            return string.IsNullOrEmpty(licence?.NazevUzivatelskeKnihovny) ? null : licence.NazevUzivatelskeKnihovny;
+        }
+
+        public static AXMenuTree DejStromoveMenu() => Menu.DejStromoveMenu();
+
+        /// <summary>
+        /// Při založení databáze dotáhne datové schéma (tabulky, indexy) relace.
+        /// </summary>
+        public static void UpdateDataSchema(Session session)
+        {
+            ApplicationSupervisor.UpdateSchema(session);
+        }
 
         /// <summary>
         /// Sestavy, jejichž typy framework čte: tato a sestava mimo jádro, je-li nastavena.

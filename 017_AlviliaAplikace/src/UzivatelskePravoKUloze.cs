@@ -108,6 +108,11 @@ namespace Alvilia.Aplikace
             /// </summary>
             Nastavovat_uživatelské_nastavení = 4,
 
+            /// <summary>
+            /// úprava menu hlavního okna
+            /// </summary>
+            TvorbaMenu = 8,
+
             Vše = 1023
 
         }

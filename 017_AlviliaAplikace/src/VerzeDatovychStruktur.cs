@@ -130,6 +130,19 @@ namespace Alvilia.Aplikace
         /// nothing runs. The SQL goes through the passed session, not the locally opened ones.
         /// Always returns true.
         /// </summary>
+        /// <summary>
+        /// Po změně datových struktur zapíše verzi programu jako verzi dat (řádek verze, nový při jeho chybění).
+        /// </summary>
+        public static bool PoZmeneVerzeDat(Session session, System.Version verzeDat, System.Version verzeProgramu)
+        {
+            var zaznam = session.Query<VerzeDatovychStruktur>().FirstOrDefault() ?? new VerzeDatovychStruktur(session);
+            zaznam.VerzeDat = verzeProgramu;
+            zaznam.ProbihaZmenaVerzi = false;
+            zaznam.Save();
+            (session as UnitOfWork)?.CommitChanges();
+            return true;
+        }
+
         public static bool PredZmenouVerzeDat(Session session, System.Version verzeDat, System.Version verzeProgramu)
         {
             if (verzeDat.Major != 0)
