@@ -16,7 +16,6 @@ using Alvilia.Aplikace;
 using DevExpress.Utils;
 using Torravio.Win.Ribbon;
 using Torravio.Win;
-using DevExpress.Pdf.Native;
 using System.Reflection;
 using Alvilia.Win.Forms;
 using DevExpress.XtraBars.Navigation;

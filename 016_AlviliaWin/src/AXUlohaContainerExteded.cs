@@ -1,7 +1,6 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Win;
-using DevExpress.Data.Extensions;
 using DevExpress.XtraEditors.Controls;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Core;

@@ -17,8 +17,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.EditForm.Helpers;
-using DevExpress.XtraGrid.Views.Grid.Controls;
 using Alvilia.Aplikace;
 using Alvilia.Komunikace.Core.AI.Invoices;
 

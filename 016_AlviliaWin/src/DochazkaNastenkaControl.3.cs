@@ -14,7 +14,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Drawing;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.Dashboard.Model;
 using DevExpress.XtraEditors.Controls;
 
 namespace Alvilia.Win

@@ -1,11 +1,6 @@
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Dochazka;
-using Alvilia.Aplikace.Model;
-using Alvilia.Win.Controls;
-using Alvilia.Win.Dochazka;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraExport;
 
 using System.Windows.Forms;
 using DevExpress.XtraScheduler;

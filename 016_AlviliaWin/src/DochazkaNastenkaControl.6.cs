@@ -16,7 +16,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Katalog.Ulohy;
-using Alvilia.Tisky;
 
 namespace Alvilia.Win
 {

@@ -13,11 +13,9 @@ using Alvilia.Aplikace;
 
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
-using DevExpress.Utils.ToolTip;
 using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraLayout.Utils;
 
 namespace Alvilia.Win

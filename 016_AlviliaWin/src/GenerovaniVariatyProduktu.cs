@@ -1,4 +1,3 @@
-using Torravio.Data.Interface;
 using Alvilia.Aplikace;
 
 namespace Alvilia.Win

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using DevExpress.XtraEditors;
 using Torravio.Framework;
-using Torravio.Framework.Reporting;
-using Torravio.Framework.Settings;
 using Alvilia.Aplikace;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;

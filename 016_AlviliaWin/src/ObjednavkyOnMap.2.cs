@@ -1,4 +1,3 @@
-using DevExpress.Utils.Text;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGauges.Core.Drawing;
@@ -7,7 +6,6 @@ using DevExpress.XtraGauges.Win.Gauges.Digital;
 using System;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Core.Forms;
 using Torravio.Win;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using DevExpress.XtraPdfViewer;
 
 namespace Alvilia.Win
 {

@@ -1,14 +1,11 @@
 using System.ComponentModel;
 using DevExpress.XtraBars;
-using Alvilia.Win.Controls;
 using System.Drawing;
 using Torravio.Framework;
 using Torravio.Win.Containers;
 using DevExpress.XtraEditors.Controls;
 using Torravio.Framework.Application;
 using DevExpress.XtraBars.Ribbon;
-using Alvilia.Win.Controls.DockPanels;
-using Torravio.Win.Components;
 using DevExpress.XtraBars.Docking;
 using Torravio.Win;
 

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using DevExpress.XtraPrinting;
 using Torravio.Framework;
-using Torravio.Framework.Reporting;
 using DevExpress.XtraBars;
 using System.Windows.Forms;
 using DevExpress.XtraReports.UI;

@@ -10,7 +10,6 @@ using Torravio.Framework.Application;
 using Torravio.Win;
 using DevExpress.Data.Filtering;
 using DevExpress.Drawing;
-using DevExpress.Office.Utils;
 using DevExpress.Utils;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;

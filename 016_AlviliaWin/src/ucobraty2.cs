@@ -1,5 +1,4 @@
 using DevExpress.Data.Filtering;
-using DevExpress.Office.Utils;
 using DevExpress.Spreadsheet.Functions;
 using DevExpress.Xpo;
 using System;

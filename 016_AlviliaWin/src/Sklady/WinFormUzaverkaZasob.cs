@@ -4,7 +4,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.ViewInfo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Reporting;
 using System;
 using System.Drawing;
 using System.Linq;
