@@ -73,14 +73,14 @@ namespace Alvilia.Win
                         foreach (AXMenuItem item in subMenu.Items)
                         {
                             // Only items flagged for the quick toolbar are shown here.
-                            if ((item.ShowMode & ShowMode.QuickToolBar) == ShowMode.QuickToolBar)
+                            if ((item.ShowMode & AXMenuItem.MenuShowModeEnum.Quick) == AXMenuItem.MenuShowModeEnum.Quick)
                             {
                                 BarItem menuItem = container.GetMenuItem(item);
-                                if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.SmallImage)
+                                if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.Small)
                                 {
                                     menuItem.RibbonStyle = RibbonItemStyles.SmallWithText;
                                 }
-                                if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.LargeImage)
+                                if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.Large)
                                 {
                                     menuItem.RibbonStyle = RibbonItemStyles.Large;
                                 }

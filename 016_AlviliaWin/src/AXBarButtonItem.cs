@@ -165,7 +165,7 @@ namespace Alvilia.Win
                 ButtonStyle = BarButtonStyle.Check;
             // TextOnly items leave out the Large ribbon style, so the ribbon cannot show them as
             // large glyph buttons.
-            if (AXMenuItem.ImageVisibility == Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.TextOnly)
+            if (AXMenuItem.ImageVisibility == Torravio.Framework.Application.AXControl.AXImageVisibilityEnum.None)
                 RibbonStyle = RibbonItemStyles.SmallWithoutText | RibbonItemStyles.SmallWithText;
             else
                 RibbonStyle = RibbonItemStyles.Large | RibbonItemStyles.SmallWithText | RibbonItemStyles.SmallWithoutText;

@@ -1,4 +1,5 @@
 using DevExpress.XtraBars.Ribbon;
+using DevExpress.XtraBars.Ribbon.Gallery;
 using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.Utils;
 using System;
@@ -15,7 +16,10 @@ using DevExpress.XtraSplashScreen;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraGrid.Views.Layout;
+using DevExpress.XtraGrid.Views.Printing;
 using DevExpress.XtraLayout;
 using Alvilia.Aplikace;
 using Torravio.Framework;
@@ -27,6 +31,8 @@ using AplikacniObjektWindows.GridView;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraGrid.Columns.FilterPopup;
+using DevExpress.XtraGrid.Views.BandedGrid;
 using Alvilia.Aplikace.Forms;
 using static Alvilia.Aplikace.AplikacniObjekty.UtridenekategorieGridview;
 

@@ -19,6 +19,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using DevExpress.Dashboard;
 
 #endregion inc
 

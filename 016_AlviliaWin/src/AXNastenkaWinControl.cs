@@ -11,6 +11,7 @@ using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
 using DevExpress.DashboardCommon;
 using DevExpress.DashboardWin;
+using DevExpress.DashboardWin.Native;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.DataAccess.Json;
 using DevExpress.Utils;

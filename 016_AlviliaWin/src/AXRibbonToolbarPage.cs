@@ -155,14 +155,14 @@ namespace Alvilia.Win
                         {
                             // Only items flagged for the ribbon page are built; ShowMode is a flag
                             // set, so one item can also go to the quick toolbar.
-                            if ((item.ShowMode & ShowMode.RibbonPage) == ShowMode.RibbonPage)
+                            if ((item.ShowMode & AXMenuItem.MenuShowModeEnum.Ribbon) == AXMenuItem.MenuShowModeEnum.Ribbon)
                             {
                                 BarItem menuItem = GetMenuItem(item);
                                 // In the Click style every image mode maps to a small button:
                                 // large images keep their text, all other modes lose it.
                                 if (AplikaceHelper.NastaveniProgramuObsolote.Vzhled.StylProgramu == NastaveniVzhledu.StylRibonuEnum.Click)
                                 {
-                                    if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.LargeImage)
+                                    if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.Large)
                                     {
                                         menuItem.RibbonStyle = RibbonItemStyles.SmallWithText;
                                     }
@@ -175,19 +175,19 @@ namespace Alvilia.Win
                                 {
                                     // Outside the Click style an image mode not listed here leaves
                                     // the style GetMenuItem gave the item.
-                                    if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.SmallImage)
+                                    if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.Small)
                                     {
                                         menuItem.RibbonStyle = RibbonItemStyles.SmallWithText;
                                     }
-                                    if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.LargeImage)
+                                    if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.Large)
                                     {
                                         menuItem.RibbonStyle = RibbonItemStyles.Large;
                                     }
-                                    if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.Image)
+                                    if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.SmallWithoutText)
                                     {
                                         menuItem.RibbonStyle = RibbonItemStyles.SmallWithoutText;
                                     }
-                                    if (item.ImageVisibility == AXMenuItem.AXImageVisibilityEnum.NoImage)
+                                    if (item.ImageVisibility == AXControl.AXImageVisibilityEnum.None)
                                     {
                                         menuItem.RibbonStyle = RibbonItemStyles.All;
                                     }

@@ -17,7 +17,9 @@ using Torravio.Framework;
 using DevExpress.XtraBars;
 using Alvilia.Komunikace;
 using Torravio.Win.Controls;
+using Alvilia.Komunikace.Messages;
 using Torravio.Win;
+using DevExpress.Utils.KeyboardHandler;
 using DevExpress.Spreadsheet;
 
 namespace Alvilia.Win

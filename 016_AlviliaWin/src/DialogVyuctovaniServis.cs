@@ -1,7 +1,11 @@
+using Torravio.Conversion;
+using Torravio.Interface;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Filters;
+using Alvilia.Aplikace.ReportControlBag;
 using System;
 using System.Collections.Generic;
 using System.Linq;

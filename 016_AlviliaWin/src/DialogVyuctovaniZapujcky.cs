@@ -14,11 +14,15 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraLayout;
 using sc = Alvilia.Aplikace.SupervisorKlasikCore;
+using Torravio.Framework.Configuration;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
+using Torravio.Reporting;
 
 
 using Torravio.Framework.Core;
+using Torravio.Win.Framework;
+using Torravio.Framework.Controls;
 
 namespace Alvilia.Win
 {

@@ -1,4 +1,6 @@
 using Torravio.Framework;
+using Torravio.Win.Data;
+using Torravio.Win.Datasource;
 using DevExpress.Data;
 using DevExpress.LookAndFeel;
 using DevExpress.Xpo;
@@ -12,6 +14,8 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
+using Alvilia.Aplikace.Pracovnik;
+using Torravio.Framework.Interface;
 
 namespace Alvilia.Win
 {

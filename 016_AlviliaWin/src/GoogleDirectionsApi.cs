@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using DevExpress.XtraMap;
 using DevExpress.Map;
 using System.Linq;
+using Alvilia.Komunikace.core.GoogleApi;
 using Newtonsoft.Json;
 
 namespace Alvilia.Win

@@ -18,5 +18,8 @@ namespace Alvilia.Win
         public IAXSerialization SelectedSerialization { get; set; }
 
         public string Parameters { get; set; }
+
+        /// <summary>The form the navigation opened (set by the container that ran the task).</summary>
+        public AXForm Form { get; set; }
     }
 }

@@ -7,6 +7,8 @@ using DevExpress.XtraMap;
 using Klasik;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
+using Alvilia.Aplikace.Reports;
+using Alvilia.Aplikace.UserControls;
 using Alvilia.Win;
 using System;
 using System.Linq;
@@ -19,12 +21,18 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Torravio.Framework;
 using Torravio.Win;
+using DevExpress.Utils.DragDrop;
 using DevExpress.XtraEditors.Controls;
 using Image = System.Drawing.Image;
 using DevExpress.XtraLayout;
 using System.Windows.Forms;
+using DevExpress.Utils.Extensions;
 using System.Globalization;
 using System.Diagnostics;
+using DevExpress.ClipboardSource.SpreadsheetML;
+using DevExpress.Pdf.Flattening;
+using DevExpress.XtraGrid.Views.Layout;
+using DevExpress.XtraEditors.Filtering.Templates;
 
 #pragma warning disable
 #nullable disable

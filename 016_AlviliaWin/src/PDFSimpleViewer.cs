@@ -1,3 +1,4 @@
+using DevExpress.XtraPdfViewer;
 
 namespace Alvilia.Win
 {

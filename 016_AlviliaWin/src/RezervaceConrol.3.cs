@@ -6,6 +6,7 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Layout.Events;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 using Alvilia.Aplikace;

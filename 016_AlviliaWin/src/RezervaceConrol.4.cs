@@ -1,4 +1,5 @@
 using Torravio.Framework;
+using Torravio.Framework.Session;
 using Torravio.Win;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Tile;
@@ -6,6 +7,7 @@ using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
+using Alvilia.Aplikace.Reporting.Data;
 using System.Collections;
 using System.ComponentModel;
 using static DevExpress.XtraScheduler.TimelineView;

@@ -1,5 +1,6 @@
 using Torravio.Framework;
 using DevExpress.Data.Filtering;
+using DevExpress.Services;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors;

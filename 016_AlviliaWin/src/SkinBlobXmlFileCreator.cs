@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using DevExpress.Skins;
+using DevExpress.Skins.Info;
+using DevExpress.Utils.Zip;
 using DevExpress.Utils.Svg;
 
 namespace Alvilia.Win;

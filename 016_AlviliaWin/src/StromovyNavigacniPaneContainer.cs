@@ -5,6 +5,7 @@ using DevExpress.Utils.Svg;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraNavBar;
+using DevExpress.XtraNavBar.Forms;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;

@@ -22,20 +22,26 @@ using DevExpress.Xpo;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Calendar;
 using DevExpress.XtraEditors.Container;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGauges.Base;
 using DevExpress.XtraGauges.Core.Base;
 using DevExpress.XtraGauges.Core.Model;
 using DevExpress.XtraGauges.Win;
+using DevExpress.XtraGauges.Win.Base;
 using DevExpress.XtraGauges.Win.Gauges.Circular;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraLayout;
+using DevExpress.XtraLayout.Customization;
+using DevExpress.XtraPdfViewer;
 using DevExpress.XtraPivotGrid;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Preview;
@@ -45,6 +51,7 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Localization;
 using DevExpress.XtraScheduler.UI;
+using DevExpress.XtraSplashForm;
 using DevExpress.XtraSplashScreen;
 using DevExpress.XtraSpreadsheet;
 using DevExpress.XtraTreeList;
@@ -52,6 +59,7 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.XtraVerticalGrid;
+using Alvilia.Win.Tex;
 
 
 namespace Alvilia.Win
@@ -1429,7 +1437,7 @@ namespace Alvilia.Win
 
     public override void RunFilterFormInternal(Torravio.Framework.Application.IAXDataSource datasource, Control control)
     {
-      using (var f = new AXFilterForm())
+      using (var f = new Torravio.Win.Forms.AXFilterForm())
       {
         f.FromControl = control;
         f.DataSource = datasource;

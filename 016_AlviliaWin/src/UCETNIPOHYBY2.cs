@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvilia.Aplikace;
 using Torravio.Framework;
+using Torravio.Framework.Support.OperatorSupport;
+using Torravio.Win.OperationSupport.OperatorSupport;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
 using DevExpress.Spreadsheet.Functions;

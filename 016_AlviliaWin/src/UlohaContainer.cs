@@ -1,5 +1,6 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
+using Alvilia.Win.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,9 +17,11 @@ using Torravio.Win.Controls;
 using Alvilia.Aplikace.Forms;
 
 
+using Torravio.Win.Components;
 using Alvilia.Win.Forms;
 
 using NameValueCollection = System.Collections.Generic.Dictionary<string, object>;
+using Alvilia.Win.Controls.DockPanels;
 using System.Collections;
 
 
@@ -163,7 +166,7 @@ namespace Alvilia.Win
         {
             if (Form is FormCiselnik)
             {
-                using (AXFilterForm form = new AXFilterForm())
+                using (Torravio.Win.Forms.AXFilterForm form = new Torravio.Win.Forms.AXFilterForm())
                 {
                     SupervisorKlasikWin.CenterOnOwnerScreen(form, ParentForm);
                     form.ShowDialog();

@@ -99,7 +99,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 
 	public void ukazpdf() {
 		// Expects a fill-docked pane; with none, FirstOrDefault yields null and this throws.
-		Panes.FirstOrDefault(x => x.Pane.Dock == AXPane.AXPaneDockingEnum.dockStyleFill).Pane.Visible = true;
+		Panes.FirstOrDefault(x => x.Pane.Dock == AXPane.AXPaneDockingEnum.Main).Pane.Visible = true;
 	}
 
 	private void init(AXForm form, AXFormsContainer container, AXFormHlavniRibbon parentForm,
@@ -176,7 +176,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 				new Size(maxw, msize.Height + margins + 10.ToDpiIndependent(DeviceDpi)));
 		} else if (!form.Maximizied) {
 			var h = form.Height;
-			rec = new Rectangle(form.Left, form.Top, maxw, (h + margins).ToDpiIndependent());
+			rec = new Rectangle(form.Left, form.Top, maxw, (h + margins).ToDpiIndependent(DeviceDpi));
 		}
 
 		// The main window is never resized from here.

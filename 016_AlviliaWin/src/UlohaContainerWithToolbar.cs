@@ -79,7 +79,7 @@ public class UlohaContainerWithToolbar : UlohaContainerWithBars {
 		components = new System.ComponentModel.Container();
 		barAndDockingController1 = new DevExpress.XtraBars.BarAndDockingController(components);
 		barManager1 = new DevExpress.XtraBars.BarManager(components);
-		bar1 = new Torravio.Win.AXBar();
+		bar1 = new AXBar();
 		barDockControlTop = new DevExpress.XtraBars.BarDockControl();
 		barDockControlBottom = new DevExpress.XtraBars.BarDockControl();
 		barDockControlLeft = new DevExpress.XtraBars.BarDockControl();

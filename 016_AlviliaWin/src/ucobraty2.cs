@@ -1,4 +1,5 @@
 using DevExpress.Data.Filtering;
+using DevExpress.Office.Utils;
 using DevExpress.Spreadsheet.Functions;
 using DevExpress.Xpo;
 using System;

@@ -47,6 +47,8 @@ public enum IAXObjectChangedReasonEnum
     CopyComplete = Created,
     Reset = Saved,
     ModificationReset = Saved,
+    Visible = PropertyChanged,
+    ImageChanged = PropertyChanged,
 
     // Names the business rules use for the same reasons.
     Nic = None,

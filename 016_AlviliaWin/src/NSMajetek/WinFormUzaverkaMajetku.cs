@@ -6,6 +6,7 @@ using Alvilia.Aplikace;
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Customization;
 using DevExpress.XtraWaitForm;
 #endregion
 

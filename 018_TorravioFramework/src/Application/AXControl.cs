@@ -379,7 +379,9 @@ namespace Torravio.Framework.Application
         [Flags]
         public enum AXImageVisibilityEnum { None = 0, Small = 1, Large = 2, SmallWithoutText = 3, Any = 255,
             // placements part 011 names beside the image sizes
-            Menu = 4, ToolBar = 8, ForContainer = 16, Context = 32, OnlyMenu = 64, WhenEnabled = 128, JenKomplexnim = 256, JenzKlasickeho = 512, Scaleable = 1024 }
+            Menu = 4, ToolBar = 8, ForContainer = 16, Context = 32, OnlyMenu = 64, WhenEnabled = 128, JenKomplexnim = 256, JenzKlasickeho = 512, Scaleable = 1024,
+            // the item shows its state by its back colour only (desktop bar items, 016)
+            backcolor = 2048 }
         public enum HyperlinkButtonTypeEnum { Dots = 0, Search, Text, Image, Right, Up, Down, Left, OpenForm, Navigation, Lookup, Hyper, Close, Pin, None = 255 }
 
         /// <summary>

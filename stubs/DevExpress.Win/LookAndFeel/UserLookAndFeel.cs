@@ -30,6 +30,9 @@ namespace DevExpress.LookAndFeel
 
         public string ActiveSkinName => SkinName;
 
+        /// <summary>The look and feel in effect: the default one when this one follows it.</summary>
+        public UserLookAndFeel ActiveLookAndFeel => UseDefaultLookAndFeel && this != Default ? Default : this;
+
         public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
 
         public bool UseDefaultLookAndFeel { get; set; } = true;

@@ -62,6 +62,13 @@ namespace DevExpress.Utils
 
         public void ShowBeakForm() => ShowPopup();
 
+        /// <summary>Shows the panel at a point of its parent (no beak is drawn).</summary>
+        public void ShowBeakForm(System.Drawing.Point point)
+        {
+            if (Parent != null) Location = Parent.PointToClient(point);
+            ShowPopup();
+        }
+
         public void HideBeakForm() => HidePopup();
     }
 

@@ -31,6 +31,8 @@ namespace DevExpress.XtraBars
 
         public BarShortcut(Keys key) => Key = key;
 
+        public BarShortcut(Shortcut shortcut) => Key = (Keys)shortcut;
+
         public BarShortcut(Keys key1, Keys key2) => Key = key1;
 
         public Keys Key { get; }
@@ -96,6 +98,8 @@ namespace DevExpress.XtraBars
         public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
 
         public Image Glyph { get => ImageOptions.Image; set { ImageOptions.Image = value; Refresh(); } }
+
+        public DevExpress.Utils.DefaultBoolean AllowGlyphSkinning { get => ImageOptions.AllowGlyphSkinning; set => ImageOptions.AllowGlyphSkinning = value; }
 
         public Image LargeGlyph { get => ImageOptions.LargeImage; set => ImageOptions.LargeImage = value; }
 
@@ -237,6 +241,11 @@ namespace DevExpress.XtraBars
         private bool isChecked;
 
         public BarCheckItem() { }
+
+        public BarCheckItem(BarManager manager) : this(manager, false) { }
+
+        /// <summary>The checked state, set without raising CheckedChanged.</summary>
+        protected bool fDown { get => isChecked; set { isChecked = value; Refresh(); } }
 
         public BarCheckItem(BarManager manager, bool isChecked)
         {
@@ -455,10 +464,20 @@ namespace DevExpress.XtraBars
             Caption = caption;
             manager?.Items.Add(this);
         }
+
+        public BarSubItem(BarManager manager, string caption, BarItem[] items) : this(manager, caption) => ItemLinks.AddRange(items);
+
+        public BarSubItem(BarManager manager, string caption, int imageIndex) : this(manager, caption) => ImageIndex = imageIndex;
+
+        public BarSubItem(BarManager manager, string caption, int imageIndex, BarItem[] items) : this(manager, caption, items) => ImageIndex = imageIndex;
     }
 
     public class BarButtonGroup : BarLinkContainerItem
     {
+        public BarButtonGroup() { }
+
+        public BarButtonGroup(BarManager manager) => manager?.Items.Add(this);
+
         public BorderStyles Border { get; set; }
 
     }

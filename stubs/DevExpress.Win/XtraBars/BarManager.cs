@@ -359,12 +359,22 @@ namespace DevExpress.XtraBars
         public BarManagerProperties PropertiesBar { get; } = new BarManagerProperties();
 
         public BarAppearances AppearancesBar { get; } = new BarAppearances();
+
+        public RibbonAppearances AppearancesRibbon { get; } = new RibbonAppearances();
     }
 
     /// <summary>The look of bars: the dock area, the bars' items and their font.</summary>
+    /// <summary>Appearances of a ribbon form (kept; the form's title is drawn by the window system).</summary>
+    public class RibbonAppearances
+    {
+        public Utils.AppearanceObject FormCaption { get; } = new Utils.AppearanceObject();
+    }
+
     public class BarAppearances
     {
         public Utils.AppearanceObject Dock { get; } = new Utils.AppearanceObject();
+
+        public Utils.AppearanceObject Bar { get; } = new Utils.AppearanceObject();
 
         public BarStateAppearances BarAppearance { get; } = new BarStateAppearances();
 

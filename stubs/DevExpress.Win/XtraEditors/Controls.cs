@@ -34,10 +34,15 @@ namespace DevExpress.XtraEditors
 
         public bool ShowMdiChildCaptionInParentTitle { get; set; }
 
+        /// <summary>When the form is shown relative to its initialisation (kept; WinForms shows it as usual).</summary>
+        protected virtual FormShowMode ShowMode => FormShowMode.Default;
+
         public FormBorderEffect FormBorderEffect { get; set; }
     }
 
     public enum FormBorderEffect { Default, None, Shadow, Glow }
+
+    public enum FormShowMode { Default, AfterInitialization, Manual }
 
     /// <summary>The icon of an XtraForm; an SVG icon isn't drawn.</summary>
     public class IconOptions
@@ -136,6 +141,10 @@ namespace DevExpress.XtraEditors
     public class SimpleButton : Button
     {
         public IStyleController StyleController { get; set; }
+
+        /// <summary>A border other than the default draws the button flat.</summary>
+        public BorderStyles BorderStyle { get => borderStyle; set { borderStyle = value; FlatStyle = value == BorderStyles.Default ? FlatStyle.Standard : FlatStyle.Flat; } }
+        private BorderStyles borderStyle;
 
         public bool AutoWidthInLayoutControl { get; set; }
 
@@ -352,7 +361,7 @@ namespace DevExpress.XtraEditors
 
         public int MinSize { get; set; }
 
-        public GroupElementLocation CaptionLocation { get; set; }
+        public Utils.Locations CaptionLocation { get; set; }
 
         public string Text2 { get; set; }
 

@@ -12,10 +12,14 @@ namespace DevExpress.XtraNavBar
 
     public enum NavPaneState { Expanded, Collapsed }
 
+    public enum NavBarViewKind { Default, ExplorerBar, SideBar, NavigationPane }
+
     public class OptionsNavPane
     {
         public int ExpandedWidth { get; set; } = 200;
-        public NavPaneState ActualNavPaneState { get; set; }
+        public NavPaneState ActualNavPaneState { get => state; set { if (state == value) return; state = value; StateChanged?.Invoke(); } }
+        private NavPaneState state;
+        internal Action StateChanged;
     }
 
     public class NavBarGroupControlContainer : Panel
@@ -79,11 +83,25 @@ namespace DevExpress.XtraNavBar
         {
             Groups = new NavBarGroupCollection(this);
             AutoScroll = true;
+            OptionsNavPane.StateChanged = OnNavPaneStateChanged;
         }
 
         public NavBarGroupCollection Groups { get; }
 
         public OptionsNavPane OptionsNavPane { get; } = new OptionsNavPane();
+
+        /// <summary>The group shown open in a navigation pane (null = none chosen).</summary>
+        public NavBarGroup ActiveGroup { get; set; }
+
+        /// <summary>Height of a group's client area in a navigation pane; -1 = what the group asks for.</summary>
+        public int NavigationPaneGroupClientHeight { get; set; } = -1;
+
+        public NavBarViewKind PaintStyleKind { get; set; }
+
+        /// <summary>Raised when the pane is expanded or collapsed (OptionsNavPane.ActualNavPaneState).</summary>
+        public event EventHandler NavPaneStateChanged;
+
+        protected virtual void OnNavPaneStateChanged() => NavPaneStateChanged?.Invoke(this, EventArgs.Empty);
 
         public void BeginUpdate() => updateCount++;
 

@@ -225,6 +225,12 @@ namespace DevExpress.XtraTreeList
 
         public IEnumerable<TreeListNode> FindNodes(Func<TreeListNode, bool> predicate) => GetNodeList().Where(predicate);
 
+        /// <summary>Editors the columns use (kept with the tree).</summary>
+        public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemCollection();
+
+        /// <summary>Expands the node's parents and scrolls it into view.</summary>
+        public void MakeNodeVisible(TreeListNode node) => node?.TreeNode.EnsureVisible();
+
         public TreeListNode FocusedNode
         {
             get => focusedNode;

@@ -37,7 +37,13 @@ namespace DevExpress.Utils.Animation
 
     public class PushTransition : BaseTransition { }
 
-    public class Transition
+    /// <summary>A transition as the manager's list hands it out.</summary>
+    public interface ITransition
+    {
+        Control Control { get; set; }
+    }
+
+    public class Transition : ITransition
     {
         public Control Control { get; set; }
         public BaseTransition TransitionType { get; set; }

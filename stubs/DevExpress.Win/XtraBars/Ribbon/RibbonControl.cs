@@ -163,6 +163,28 @@ namespace DevExpress.XtraBars.Ribbon
 
         public object ApplicationButtonDropDownControl { get; set; }
 
+        public event EventHandler ApplicationButtonClick;
+
+        public System.Drawing.Image ApplicationIcon { get; set; }
+
+        /// <summary>The program's name in the form's title ("document - application").</summary>
+        public string ApplicationCaption { get => applicationCaption; set { applicationCaption = value; ShowCaption(); } }
+
+        /// <summary>The open document's name in the form's title.</summary>
+        public string ApplicationDocumentCaption { get => applicationDocumentCaption; set { applicationDocumentCaption = value; ShowCaption(); } }
+
+        private string applicationCaption, applicationDocumentCaption;
+
+        private void ShowCaption()
+        {
+            var form = FindForm();
+            if (form == null) return;
+            var document = applicationDocumentCaption?.Trim();
+            form.Text = string.IsNullOrEmpty(document) ? applicationCaption : string.IsNullOrWhiteSpace(applicationCaption) ? document : document + " - " + applicationCaption;
+        }
+
+        public PersistentRepository RepositoryItems => Manager.RepositoryItems;
+
         public bool Minimized
         {
             get => minimized;
