@@ -1,4 +1,5 @@
 using Alvilia.Komunikace;
+using Alvilia.Komunikace.core.GoogleApi;
 using static Alvilia.Komunikace.Core.OvereniPlatceDPH;
 using Torravio.Framework;
 using DevExpress.Xpo;

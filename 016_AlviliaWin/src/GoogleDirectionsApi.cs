@@ -17,6 +17,9 @@ namespace Alvilia.Win
 
         private static string Key = "YOUR_GOOGLE_MAPS_API_KEY";
 
+        /// <summary>Adresa služby Directions (nastavení; běh mimo produkci ji nasměruje na vlastní stroj).</summary>
+        public static string AdresaSluzby { get; set; } = "https://maps.googleapis.com/maps/api/directions/json";
+
  
 
         /// <summary>
@@ -47,7 +50,7 @@ namespace Alvilia.Win
                 waypointsStr = "optimize:false|" + string.Join("|", waypoints);
             }
 
-            string url = $"https://maps.googleapis.com/maps/api/directions/json?origin={origin}&destination={destination}&waypoints={HttpUtility.UrlEncode(waypointsStr)}&key={Key}";
+            string url = $"{AdresaSluzby}?origin={origin}&destination={destination}&waypoints={HttpUtility.UrlEncode(waypointsStr)}&key={Key}";
 
             HttpClient client = new HttpClient();
             var response = await client.GetStringAsync(url);
