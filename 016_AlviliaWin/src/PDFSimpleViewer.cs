@@ -1,5 +1,3 @@
-using DevExpress.XtraPdfViewer;
-
 namespace Alvilia.Win
 {
     /// <summary>

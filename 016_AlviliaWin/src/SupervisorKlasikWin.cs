@@ -22,26 +22,20 @@ using DevExpress.Xpo;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Calendar;
 using DevExpress.XtraEditors.Container;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGauges.Base;
 using DevExpress.XtraGauges.Core.Base;
 using DevExpress.XtraGauges.Core.Model;
 using DevExpress.XtraGauges.Win;
-using DevExpress.XtraGauges.Win.Base;
 using DevExpress.XtraGauges.Win.Gauges.Circular;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Customization;
-using DevExpress.XtraPdfViewer;
 using DevExpress.XtraPivotGrid;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Preview;
@@ -51,7 +45,6 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Localization;
 using DevExpress.XtraScheduler.UI;
-using DevExpress.XtraSplashForm;
 using DevExpress.XtraSplashScreen;
 using DevExpress.XtraSpreadsheet;
 using DevExpress.XtraTreeList;
@@ -59,7 +52,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using DevExpress.XtraVerticalGrid;
-using Alvilia.Win.Tex;
 
 
 namespace Alvilia.Win
@@ -616,7 +608,7 @@ namespace Alvilia.Win
           // With on-premise document storage, the workbook is looked up among stored files by full
           // name. When missing, it is downloaded once and saved as a new file with a first
           // version.
-          if (Alvilia.Aplikace.SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == Torravio.Framework.TypUlozisteEnum.Lokalni)
+          if (Alvilia.Aplikace.SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == Alvilia.Aplikace.TypUlozisteEnum.Lokalni)
           {
             using (var session = new Alvilia.Aplikace.DatovyProstor<Alvilia.Aplikace.Soubor>(null, true))
             {
@@ -904,7 +896,7 @@ namespace Alvilia.Win
             {
               var certificat = Alvilia.Aplikace.AplikaceHelper.DejCertifikatPodpisu(Alvilia.Aplikace.Uzivatel.PrihlasenehyUzivatel);
               string pathxml = null;
-              if (Alvilia.Komunikace.Core.ISDOC.ExportFaktury(knowledge.Oid, ref pathxml, certificat,
+              if (Alvilia.Komunikace.Core.ISDOC.ExportFaktury(knowledge.Oid, out pathxml, certificat,
                 knowledge.Cislo.ToString(), null, null, knowledge) && pathxml != null)
               {
                 paths.Add(pathxml);

@@ -159,5 +159,32 @@ namespace Alvilia.Aplikace
             get => GetMemberValue(nameof(EmailyPouzeSoukrome), ref _EmailyPouzeSoukrome);
             set => SetMemberValue(nameof(EmailyPouzeSoukrome), value, ref _EmailyPouzeSoukrome);
         }
+
+        private string _Profil;
+        /// <summary>
+        /// Profil Outlooku, ke kterému se synchronizace přihlašuje (prázdný = anonymní přihlášení).
+        /// </summary>
+        [AXBindable("Profil Outlooku")]
+        public string Profil
+        {
+            get => GetMemberValue(nameof(Profil), ref _Profil);
+            set => SetMemberValue(nameof(Profil), value, ref _Profil);
+        }
+
+        private string _Heslo;
+        [AXBindable("Heslo profilu")]
+        public string Heslo
+        {
+            get => GetMemberValue(nameof(Heslo), ref _Heslo);
+            set => SetMemberValue(nameof(Heslo), value, ref _Heslo);
+        }
+
+        private bool _NestahovatPrilohy;
+        [AXBindable("Nestahovat přílohy")]
+        public bool NestahovatPrilohy
+        {
+            get => GetMemberValue(nameof(NestahovatPrilohy), ref _NestahovatPrilohy);
+            set => SetMemberValue(nameof(NestahovatPrilohy), value, ref _NestahovatPrilohy);
+        }
     }
 }

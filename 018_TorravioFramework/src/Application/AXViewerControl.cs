@@ -20,6 +20,8 @@ namespace Torravio.Framework.Application
             EditableInDetailPreview,
             // further modes part 011 names
             DropView, Cards, DataControl, Detail, Exclusive, NestedData,
+            // the grid of a code list form and of a book form (016)
+            Ciselnik, Kniha,
             // Modes 015's grid has of its own.
             Normal,
             Numerals,

@@ -464,6 +464,8 @@ namespace DevExpress.XtraLayout
 
         public LayoutControlItem AddItem() => Root.AddItem();
 
+        public LayoutControlGroup AddGroup() => Root.AddGroup();
+
         public virtual void Clear() => Root.Clear();
 
         /// <summary>Empties the layout; the hidden items go too when clearHiddenItems, their controls are disposed when disposeControls.</summary>

@@ -262,6 +262,13 @@ namespace DevExpress.XtraLayout
 
         public void RestoreFromCustomization() => Visibility = LayoutVisibility.Always;
 
+        /// <summary>Brings a hidden item back into <paramref name="group"/> (at its table cell options).</summary>
+        public void RestoreFromCustomization(LayoutGroup group)
+        {
+            if (group != null && Parent != group) group.AddItem(this);
+            RestoreFromCustomization();
+        }
+
         public void BeginInit() { }
 
         public void EndInit() { }

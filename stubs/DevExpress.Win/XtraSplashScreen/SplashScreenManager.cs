@@ -107,6 +107,8 @@ namespace DevExpress.XtraSplashScreen
 
         public static IOverlaySplashScreenHandle ShowOverlayForm(Control owner, OverlayWindowOptions options) => new OverlayHandle();
 
+        public static IOverlaySplashScreenHandle ShowOverlayForm(Control owner, bool? fadeIn, bool? fadeOut, System.Drawing.Color? backColor, System.Drawing.Color? foreColor, int? opacity, System.Drawing.Image image, IOverlayWindowPainter customPainter) => new OverlayHandle();
+
         public static void CloseOverlayForm(IOverlaySplashScreenHandle handle) => handle?.Close();
 
         private sealed class OverlayHandle : IOverlaySplashScreenHandle

@@ -10,5 +10,7 @@ public enum OutlookComFailureKind
    ServerStartFailed,
    ServerUnavailable,
    CallRejected,
-   DialogOpen
+   DialogOpen,
+   // no Outlook profile/helper is set up for the user
+   NotConfigured
 }
