@@ -227,7 +227,7 @@ namespace Alvilia.Win
                                 Obrazek = obrazek,
                                 Text = String.Format(
                                     "{0} ({1})",
-                                   (((string)rec["Nazev"]).VysklonujPodstaneJmeno()).ToFirstUpper(),
+                                   (Cestina.VysklonujPodstaneJmeno((string)rec["Nazev"])).ToFirstUpper(),
                                     pocetZaznamu),
                                 Klic = rec["DataInfo.Oid"]
                             };

@@ -19,7 +19,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using DevExpress.Dashboard;
 
 #endregion inc
 

@@ -56,7 +56,7 @@ namespace Alvilia.Win
                     ucetOdKod = CovertToWhereClauseoperator("Ucet",parameters[0].TextValue);
                 }
 
-                CriteriaOperator whereClause = !(new BinaryOperator(nameof(UcetniMesic) + "." + nameof(UcetniMesic.Typ), TypUcetnihoMesiceEnum.Uzaverka));
+                CriteriaOperator whereClause = !(new BinaryOperator(nameof(UcetniMesic) + "." + nameof(UcetniMesic.Typ), TypUcetnihoMesiceEnum.UzavřeníÚčtů));
 
                 if (parameters[1].IsText)
                 {

@@ -1,6 +1,5 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using Alvilia.Win.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,11 +16,9 @@ using Torravio.Win.Controls;
 using Alvilia.Aplikace.Forms;
 
 
-using Torravio.Win.Components;
 using Alvilia.Win.Forms;
 
 using NameValueCollection = System.Collections.Generic.Dictionary<string, object>;
-using Alvilia.Win.Controls.DockPanels;
 using System.Collections;
 
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Torravio.Win;
 using Alvilia.Aplikace;
-using Klasik.Sys;
 
 namespace Alvilia.Win;
 

@@ -608,6 +608,15 @@ public static class AXExtensionsCore
         return member;
     }
 
+    /// <summary>Whether the text holds every word of the searched text, case and diacritics aside (an empty search always matches).</summary>
+    public static bool FullTextContains(this string text, string searched)
+    {
+        if (string.IsNullOrWhiteSpace(searched)) return true;
+        if (text == null) return false;
+        var t = text.RemoveDiacritics().ToLowerInvariant();
+        return searched.RemoveDiacritics().ToLowerInvariant().Split((char[])null, StringSplitOptions.RemoveEmptyEntries).All(w => t.Contains(w));
+    }
+
     /// <summary>A search of the text in the full-text member (null for an empty text).</summary>
     public static CriteriaOperator GetFulltextCriteria(this string text, string fulltextMember)
     {

@@ -1,4 +1,3 @@
-using Klasik.WinForm;
 
 namespace Alvilia.Win.Sklady
 {

@@ -7,6 +7,7 @@ namespace DevExpress.Utils
     public class ContextButton
     {
         public string Name { get; set; }
+        public System.Guid Id { get; set; }
         public string Caption { get; set; }
         public string ToolTip { get; set; }
         public object Tag { get; set; }

@@ -79,6 +79,9 @@ namespace DevExpress.Utils
 
         public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
 
+        /// <summary>Raised before a tip found by ShowFor is shown; the handler may change its text.</summary>
+        public event ToolTipControllerBeforeShowEventHandler BeforeShow;
+
         public void SetToolTip(Control control, string text) => tip.SetToolTip(control, text);
 
         public void ShowHint(string text, Point location) => tip.Show(text, Form.ActiveForm, location);
@@ -93,7 +96,11 @@ namespace DevExpress.Utils
             var e = new ToolTipControllerGetActiveObjectInfoEventArgs(control, null, null, point);
             GetActiveObjectInfo?.Invoke(this, e);
             if (e.Info != null)
-                tip.Show(e.Info.Text, control, point.X, point.Y + 16);
+            {
+                var show = new ToolTipControllerShowEventArgs(control, e.Info.Object, e.Info.Text);
+                BeforeShow?.Invoke(this, show);
+                tip.Show(show.ToolTip, control, point.X, point.Y + 16);
+            }
         }
 
         protected override void Dispose(bool disposing)

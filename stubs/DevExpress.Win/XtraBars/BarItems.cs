@@ -494,6 +494,9 @@ namespace DevExpress.XtraBars
 
         public bool BeginGroup { get; set; }
 
+        /// <summary>The style of this link in a ribbon (kept; the stand-in's bars show items one way).</summary>
+        public Ribbon.RibbonItemStyles UserRibbonStyle { get; set; }
+
         public bool Visible { get; set; } = true;
 
         /// <summary>The bar the link is on (null for a link elsewhere).</summary>

@@ -341,6 +341,9 @@ namespace DevExpress.XtraLayout
                 Add(page);
         }
 
+        /// <summary>Designer code hands the pages over as layout items; each is a group.</summary>
+        public void AddRange(BaseLayoutItem[] pages) => AddRange(pages.Cast<LayoutGroup>().ToArray());
+
         protected override void InsertItem(int index, LayoutGroup item)
         {
             item.SetParent(owner);

@@ -339,6 +339,11 @@ namespace DevExpress.XtraBars.Ribbon
 
         public bool ShowCaptionButton { get; set; }
 
+        /// <summary>The group's image (shown when the group is collapsed).</summary>
+        public System.Drawing.Image Glyph { get => ImageOptions.Image; set => ImageOptions.Image = value; }
+
+        public bool AllowMinimize { get; set; } = true;
+
         public BarItemLinkCollection ItemLinks { get; }
 
         public Utils.ImageOptions ImageOptions { get; } = new Utils.ImageOptions();

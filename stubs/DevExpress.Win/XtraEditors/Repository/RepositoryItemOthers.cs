@@ -150,7 +150,7 @@ namespace DevExpress.XtraEditors.Repository
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum CheckBoxStyle { Default, CheckBox, Radio, Custom, SvgCheckBox1, SvgStar1, SvgStar2, SvgFlag1, SvgFlag2, SvgHeart1, SvgHeart2, SvgThumbsUp1, SvgToggle1, SvgLock1, SvgLock2 }
+    public enum CheckBoxStyle { Default, CheckBox, Radio, Custom, SvgCheckBox1, SvgCheckBox2, SvgCheckBox3, SvgRadio1, SvgRadio2, SvgStar1, SvgStar2, SvgFlag1, SvgFlag2, SvgHeart1, SvgHeart2, SvgThumbsUp1, SvgToggle1, SvgLock1, SvgLock2 }
 
     public class CheckBoxOptions
     {

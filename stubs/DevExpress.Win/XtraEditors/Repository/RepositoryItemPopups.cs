@@ -268,6 +268,13 @@ namespace DevExpress.XtraEditors.Repository
             return string.Join(SeparatorChar + " ", values);
         }
 
+        /// <summary>The checked items as the given edit value checks them.</summary>
+        public object GetCheckedItems(object editValue)
+        {
+            SetCheckedFromValue(editValue);
+            return GetCheckedItems();
+        }
+
         internal void SetCheckedFromValue(object value)
         {
             var wanted = new HashSet<string>();
