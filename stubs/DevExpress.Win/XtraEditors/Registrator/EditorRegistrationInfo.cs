@@ -76,6 +76,7 @@ namespace DevExpress.XtraEditors.Registrator
             Add<PictureEdit, RepositoryItemPictureEdit>();
             Add<PopupContainerEdit, RepositoryItemPopupContainerEdit>();
             Add<HyperLinkEdit, RepositoryItemHyperLinkEdit>();
+            Add<BreadCrumbEdit, RepositoryItemBreadCrumbEdit>();
             Add<ColorEdit, RepositoryItemColorEdit>();
             Add<CalcEdit, RepositoryItemCalcEdit>();
             Add<MRUEdit, RepositoryItemMRUEdit>();
