@@ -919,7 +919,7 @@ namespace Alvilia.Win
             var parameters = NamedParameters.Parse(NamedParameters.ToString(form.Parameters));
             if (!string.IsNullOrWhiteSpace(form.Serialization?.Name))
             {
-                parameters.SetParameter("serializace", form.Serialization.Name, replace: true);
+                parameters.SetParameter("serializace", form.Serialization.Name, createIfNotExist: true);
             }
 
             return NamedParameters.ToString(parameters);
@@ -960,7 +960,7 @@ namespace Alvilia.Win
                 return args;
             }
 
-            parameters.SetParameter("serializace", serializace.Nazev, replace: true);
+            parameters.SetParameter("serializace", serializace.Nazev, createIfNotExist: true);
             return NamedParameters.ToString(parameters);
         }
 

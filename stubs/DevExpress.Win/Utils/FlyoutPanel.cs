@@ -60,6 +60,8 @@ namespace DevExpress.Utils
 
         public void HidePopup(bool immediate) => Visible = false;
 
+        public void ShowPopup(bool immediate) => ShowPopup();
+
         public void ShowBeakForm() => ShowPopup();
 
         /// <summary>Shows the panel at a point of its parent (no beak is drawn).</summary>

@@ -84,6 +84,19 @@ namespace DevExpress.XtraLayout
 
         public LayoutControlItem AddItem() => AddItem("", null);
 
+        /// <summary>Adds an item next to <paramref name="baseItem"/>: before it (Left, Top) or after it (Right, Bottom).</summary>
+        public LayoutControlItem AddItem(string text, Control control, BaseLayoutItem baseItem, InsertType insertType)
+        {
+            var item = AddItem(text, control);
+            int i = baseItem == null ? -1 : Items.IndexOf(baseItem);
+            if (i >= 0)
+            {
+                Items.Remove(item);
+                Items.Insert(insertType == InsertType.Left || insertType == InsertType.Top ? i : i + 1, item);
+            }
+            return item;
+        }
+
         public BaseLayoutItem AddItem(BaseLayoutItem item)
         {
             Add(item);
@@ -466,6 +479,8 @@ namespace DevExpress.XtraLayout
         public LayoutControlItem AddItem(string text, Control control) => Root.AddItem(text, control);
 
         public LayoutControlItem AddItem() => Root.AddItem();
+
+        public LayoutControlItem AddItem(string text, Control control, BaseLayoutItem baseItem, InsertType insertType) => Root.AddItem(text, control, baseItem, insertType);
 
         public LayoutControlGroup AddGroup() => Root.AddGroup();
 

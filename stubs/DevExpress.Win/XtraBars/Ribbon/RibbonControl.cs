@@ -282,6 +282,9 @@ namespace DevExpress.XtraBars.Ribbon
 
         public RibbonControl Ribbon { get; internal set; }
 
+        /// <summary>The pages the page belongs to (its ribbon's), null while it is in none.</summary>
+        public RibbonPageCollection Collection => Ribbon?.Pages;
+
         public string Name { get; set; }
 
         public string Text { get => text; set { text = value; Ribbon?.Rebuild(); } }
