@@ -300,6 +300,14 @@ namespace DevExpress.Xpo
 
         public T GetObjectByKey<T>(object id, bool alwaysGetFromDb) => (T)GetObjectByKey(GetClassInfo(typeof(T)), id, alwaysGetFromDb);
 
+        /// <summary>Loads the collections (each by its own criteria).</summary>
+        public Task BulkLoadAsync(CancellationToken cancellationToken, params XPCollection[] collections)
+        {
+            foreach (var c in collections)
+                c.Load();
+            return Task.CompletedTask;
+        }
+
         public Task<T> GetObjectByKeyAsync<T>(object id, CancellationToken cancellationToken = default) =>
             Task.FromResult(GetObjectByKey<T>(id));
 
@@ -474,6 +482,10 @@ namespace DevExpress.Xpo
             return GetObjects(classInfo, criteria, sorting, 0, topReturnedRecords, selectDeleted, false).Cast<object>()
                 .Select(o => evaluators.Select(e => e.Evaluate(o)).ToArray()).ToList();
         }
+
+        public Task<List<object[]>> SelectDataAsync(XPClassInfo classInfo, CriteriaOperatorCollection properties, CriteriaOperator criteria,
+            bool selectDeleted, int topReturnedRecords, SortingCollection sorting, CancellationToken cancellationToken = default) =>
+            Task.FromResult(SelectData(classInfo, properties, criteria, selectDeleted, topReturnedRecords, sorting));
 
         /// <summary>Loads the named members (references, collections, paths) of the objects now.</summary>
         public void PreFetch(XPClassInfo classInfo, IEnumerable objects, params string[] propertyNames) => PreFetch(objects, propertyNames);
