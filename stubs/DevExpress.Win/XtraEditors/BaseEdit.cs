@@ -50,6 +50,9 @@ namespace DevExpress.XtraEditors
 
         public RepositoryItem Properties => properties;
 
+        /// <summary>The smallest height that shows the editor's text.</summary>
+        public int CalcMinHeight() => PreferredSize.Height;
+
         /// <summary>The WinForms control that shows the value and takes the input.</summary>
         protected Control InnerControl
         {

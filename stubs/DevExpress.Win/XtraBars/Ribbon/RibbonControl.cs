@@ -30,7 +30,7 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonControl Ribbon { get; }
     }
 
-    public class RibbonControl : Control, ISupportInitialize
+    public class RibbonControl : Control, ISupportInitialize, Utils.Menu.IDXMenuManager
     {
         public BarEditItem SearchEditItem { get; } = new BarEditItem();
 
@@ -184,6 +184,9 @@ namespace DevExpress.XtraBars.Ribbon
         }
 
         public PersistentRepository RepositoryItems => Manager.RepositoryItems;
+
+        /// <summary>Shows a popup menu as the ribbon's bar manager does.</summary>
+        public void ShowPopupMenu(Utils.Menu.DXPopupMenu menu, Control control, System.Drawing.Point pos) => Manager.ShowPopupMenu(menu, control, pos);
 
         public bool Minimized
         {
@@ -384,6 +387,9 @@ namespace DevExpress.XtraBars.Ribbon
     public class RibbonForm : XtraForm
     {
         public RibbonControl Ribbon { get; set; }
+
+        /// <summary>Whether the ribbon is drawn into the window's glass frame (kept; the window system draws the frame).</summary>
+        public Utils.DefaultBoolean AllowFormGlass { get; set; }
 
         public RibbonStatusBar StatusBar { get; set; }
 
