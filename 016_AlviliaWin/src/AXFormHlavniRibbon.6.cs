@@ -7,13 +7,10 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Controls;
 using Torravio.Framework.Core;
-using Torravio.Framework.Data;
 using Torravio.Win;
 using Torravio.Win.Containers;
 using Torravio.Win.Controls;
-using Torravio.Win.Grid;
 using Torravio.Win.Ribbon;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
@@ -230,7 +227,7 @@ namespace Alvilia.Win
                                 Obrazek = obrazek,
                                 Text = String.Format(
                                     "{0} ({1})",
-                                   (((string)rec["Nazev"]).VysklonujPodstaneJmeno()).ToFirstUpper(),
+                                   (Cestina.VysklonujPodstaneJmeno((string)rec["Nazev"])).ToFirstUpper(),
                                     pocetZaznamu),
                                 Klic = rec["DataInfo.Oid"]
                             };

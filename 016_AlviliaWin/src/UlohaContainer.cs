@@ -1,6 +1,5 @@
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using Alvilia.Win.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,11 +16,9 @@ using Torravio.Win.Controls;
 using Alvilia.Aplikace.Forms;
 
 
-using Torravio.Win.Components;
 using Alvilia.Win.Forms;
 
 using NameValueCollection = System.Collections.Generic.Dictionary<string, object>;
-using Alvilia.Win.Controls.DockPanels;
 using System.Collections;
 
 
@@ -166,7 +163,7 @@ namespace Alvilia.Win
         {
             if (Form is FormCiselnik)
             {
-                using (AXFilterForm form = new AXFilterForm())
+                using (Torravio.Win.Forms.AXFilterForm form = new Torravio.Win.Forms.AXFilterForm())
                 {
                     SupervisorKlasikWin.CenterOnOwnerScreen(form, ParentForm);
                     form.ShowDialog();

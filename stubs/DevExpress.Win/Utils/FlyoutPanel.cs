@@ -60,7 +60,16 @@ namespace DevExpress.Utils
 
         public void HidePopup(bool immediate) => Visible = false;
 
+        public void ShowPopup(bool immediate) => ShowPopup();
+
         public void ShowBeakForm() => ShowPopup();
+
+        /// <summary>Shows the panel at a point of its parent (no beak is drawn).</summary>
+        public void ShowBeakForm(System.Drawing.Point point)
+        {
+            if (Parent != null) Location = Parent.PointToClient(point);
+            ShowPopup();
+        }
 
         public void HideBeakForm() => HidePopup();
     }

@@ -84,6 +84,19 @@ namespace DevExpress.XtraLayout
 
         public LayoutControlItem AddItem() => AddItem("", null);
 
+        /// <summary>Adds an item next to <paramref name="baseItem"/>: before it (Left, Top) or after it (Right, Bottom).</summary>
+        public LayoutControlItem AddItem(string text, Control control, BaseLayoutItem baseItem, InsertType insertType)
+        {
+            var item = AddItem(text, control);
+            int i = baseItem == null ? -1 : Items.IndexOf(baseItem);
+            if (i >= 0)
+            {
+                Items.Remove(item);
+                Items.Insert(insertType == InsertType.Left || insertType == InsertType.Top ? i : i + 1, item);
+            }
+            return item;
+        }
+
         public BaseLayoutItem AddItem(BaseLayoutItem item)
         {
             Add(item);
@@ -344,6 +357,9 @@ namespace DevExpress.XtraLayout
                 Add(page);
         }
 
+        /// <summary>Designer code hands the pages over as layout items; each is a group.</summary>
+        public void AddRange(BaseLayoutItem[] pages) => AddRange(pages.Cast<LayoutGroup>().ToArray());
+
         protected override void InsertItem(int index, LayoutGroup item)
         {
             item.SetParent(owner);
@@ -466,6 +482,10 @@ namespace DevExpress.XtraLayout
         public LayoutControlItem AddItem(string text, Control control) => Root.AddItem(text, control);
 
         public LayoutControlItem AddItem() => Root.AddItem();
+
+        public LayoutControlItem AddItem(string text, Control control, BaseLayoutItem baseItem, InsertType insertType) => Root.AddItem(text, control, baseItem, insertType);
+
+        public LayoutControlGroup AddGroup() => Root.AddGroup();
 
         public virtual void Clear() => Root.Clear();
 

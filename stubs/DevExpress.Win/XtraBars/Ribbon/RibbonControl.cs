@@ -30,7 +30,7 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonControl Ribbon { get; }
     }
 
-    public class RibbonControl : Control, ISupportInitialize
+    public class RibbonControl : Control, ISupportInitialize, Utils.Menu.IDXMenuManager
     {
         public BarEditItem SearchEditItem { get; } = new BarEditItem();
 
@@ -165,6 +165,31 @@ namespace DevExpress.XtraBars.Ribbon
 
         public object ApplicationButtonDropDownControl { get; set; }
 
+        public event EventHandler ApplicationButtonClick;
+
+        public System.Drawing.Image ApplicationIcon { get; set; }
+
+        /// <summary>The program's name in the form's title ("document - application").</summary>
+        public string ApplicationCaption { get => applicationCaption; set { applicationCaption = value; ShowCaption(); } }
+
+        /// <summary>The open document's name in the form's title.</summary>
+        public string ApplicationDocumentCaption { get => applicationDocumentCaption; set { applicationDocumentCaption = value; ShowCaption(); } }
+
+        private string applicationCaption, applicationDocumentCaption;
+
+        private void ShowCaption()
+        {
+            var form = FindForm();
+            if (form == null) return;
+            var document = applicationDocumentCaption?.Trim();
+            form.Text = string.IsNullOrEmpty(document) ? applicationCaption : string.IsNullOrWhiteSpace(applicationCaption) ? document : document + " - " + applicationCaption;
+        }
+
+        public PersistentRepository RepositoryItems => Manager.RepositoryItems;
+
+        /// <summary>Shows a popup menu as the ribbon's bar manager does.</summary>
+        public void ShowPopupMenu(Utils.Menu.DXPopupMenu menu, Control control, System.Drawing.Point pos) => Manager.ShowPopupMenu(menu, control, pos);
+
         public bool Minimized
         {
             get => minimized;
@@ -262,6 +287,9 @@ namespace DevExpress.XtraBars.Ribbon
 
         public RibbonControl Ribbon { get; internal set; }
 
+        /// <summary>The pages the page belongs to (its ribbon's), null while it is in none.</summary>
+        public RibbonPageCollection Collection => Ribbon?.Pages;
+
         public string Name { get; set; }
 
         public string Text { get => text; set { text = value; Ribbon?.Rebuild(); } }
@@ -319,6 +347,11 @@ namespace DevExpress.XtraBars.Ribbon
 
         public bool ShowCaptionButton { get; set; }
 
+        /// <summary>The group's image (shown when the group is collapsed).</summary>
+        public System.Drawing.Image Glyph { get => ImageOptions.Image; set => ImageOptions.Image = value; }
+
+        public bool AllowMinimize { get; set; } = true;
+
         public BarItemLinkCollection ItemLinks { get; }
 
         public Utils.ImageOptions ImageOptions { get; } = new Utils.ImageOptions();
@@ -356,6 +389,9 @@ namespace DevExpress.XtraBars.Ribbon
     public class RibbonForm : XtraForm
     {
         public RibbonControl Ribbon { get; set; }
+
+        /// <summary>Whether the ribbon is drawn into the window's glass frame (kept; the window system draws the frame).</summary>
+        public Utils.DefaultBoolean AllowFormGlass { get; set; }
 
         public RibbonStatusBar StatusBar { get; set; }
 
