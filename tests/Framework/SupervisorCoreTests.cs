@@ -69,6 +69,9 @@ namespace Torravio.Tests.Framework
         [Fact]
         public void StartReadsTheApplicationsTasksAndHandsOverToTheApplicationThenThePlatformOnlyOnce()
         {
+            // The process's one start may already have been taken by another test's program (the mobile App
+            // starts in the background): this test begins as a fresh process.
+            typeof(SupervisorCore).GetField("started", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             var platform = new TestPlatform();
             SupervisorCore.ApplicationSupervisor = new TestApplication(platform.Calls);
             SupervisorCore.PlatformSuperVisor = platform;

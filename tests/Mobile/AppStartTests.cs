@@ -30,10 +30,8 @@ namespace Torravio.Tests.Mobile
             var prefetch = AXDatalayer.UseAPI2Prefetch;
             var selectsNative = AXDatalayer.MaximumSelectsNative;
             // SupervisorCore.Start runs once per process and App calls it on the thread pool; marked as already
-            // run here, so the app's start leaves the process's one start to the supervisor tests.
-            var started = typeof(SupervisorCore).GetField("started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            var wasStarted = started.GetValue(null);
-            started.SetValue(null, 1);
+            // run (and left so), the app's background start reads no types into the other tests' proxy.
+            typeof(SupervisorCore).GetField("started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 1);
             try
             {
                 Forms.Init(null, null);
@@ -52,7 +50,6 @@ namespace Torravio.Tests.Mobile
             }
             finally
             {
-                started.SetValue(null, wasStarted);
                 SupervisorCore.ApplicationSupervisor = application;
                 SupervisorCore.PlatformSuperVisor = platform;
                 SupervisorCore.UseInMemoryDataStore = inMemory;
