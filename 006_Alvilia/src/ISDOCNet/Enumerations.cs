@@ -102,6 +102,11 @@ namespace ISDOCNet
       Item0 = 0,
 
       [XmlEnum("1")]
-      Item1 = 1
+      Item1 = 1,
+
+      /// <summary>
+      /// Metoda neurčena (export řádků faktury ji neuvádí).
+      /// </summary>
+      Unknown = 2
    }
 }

@@ -123,17 +123,17 @@ namespace Alvilia.Komunikace.Core
 
             switch (zpusobUhrady)
             {
-                case ISDOCNet.PaymentMeansCode.Šek:
+                case ISDOCNet.PaymentMeansCode.PlatbaSekem:
                     return zpusobUhradyCash;
 
-                case ISDOCNet.PaymentMeansCode.Platební_karta:
-                case ISDOCNet.PaymentMeansCode.Dobírka:
+                case ISDOCNet.PaymentMeansCode.PlatbaKartou:
+                case ISDOCNet.PaymentMeansCode.PlatbaDobirkou:
                     return zpusobUhradyInKar;
 
-                case ISDOCNet.PaymentMeansCode.Převod_v_hotovosti:
+                case ISDOCNet.PaymentMeansCode.PlatbaVHotovosti:
                     return zpusobUhradyInCSW;
 
-                case ISDOCNet.PaymentMeansCode.Příkaz_k_úhradě:
+                case ISDOCNet.PaymentMeansCode.PrevodNaUcet:
                     return zpusobUhradyInPskt;
 
                 default:
@@ -150,25 +150,25 @@ namespace Alvilia.Komunikace.Core
             switch (zpusobUhrady.Kod)
             {
                 case "HOT":
-                    return ISDOCNet.PaymentMeansCode.Šek;
+                    return ISDOCNet.PaymentMeansCode.PlatbaSekem;
 
                 case "KAR":
-                    return ISDOCNet.PaymentMeansCode.Platební_karta;
+                    return ISDOCNet.PaymentMeansCode.PlatbaKartou;
 
                 case "DOB":
-                    return ISDOCNet.PaymentMeansCode.Převod_v_hotovosti;
+                    return ISDOCNet.PaymentMeansCode.PlatbaVHotovosti;
 
                 case "PRE":
-                    return ISDOCNet.PaymentMeansCode.Příkaz_k_úhradě;
+                    return ISDOCNet.PaymentMeansCode.PrevodNaUcet;
 
                 case "CAM":
-                    return ISDOCNet.PaymentMeansCode.Mobil_;
+                    return ISDOCNet.PaymentMeansCode.Campiri;
 
                 case "BEZ":
-                    return ISDOCNet.PaymentMeansCode.Bez_platby;
+                    return ISDOCNet.PaymentMeansCode.Bezkempu;
 
                 default:
-                    return ISDOCNet.PaymentMeansCode.Šek;
+                    return ISDOCNet.PaymentMeansCode.PlatbaSekem;
             }
         }
 
@@ -338,7 +338,7 @@ namespace Alvilia.Komunikace.Core
 
             // For a corrective tax document, all amounts and quantities are negated further on;
             // the link to the original document is optional only after the user agrees.
-            if (invoice.DocumentType == ISDOCNet.DocumentType.Opravný_daňový_doklad)
+            if (invoice.DocumentType == ISDOCNet.DocumentType.Item2)
             {
                 dobropis = true;
                 doklve = invoice.OriginalDocumentReference?.ID;
@@ -1267,7 +1267,7 @@ namespace Alvilia.Komunikace.Core
                     fv = session.Query<FakturaVystavena>().FirstOrDefault(x => x.Oid == oid);
                 foreach (var radekDPH in fv.RadkyDPH)
                 {
-                    if (radekDPH.SkupinaDPH.DruhSazby != DruhSazbyDPHEnum.Bez_DPH)
+                    if (radekDPH.SkupinaDPH.DruhSazby != DruhSazbyDPHEnum.Není_předmětem_DPH)
                     {
                         VatApplicable = true; //pokud je ALES jedna sazba != NDPH
                     }
@@ -1380,7 +1380,7 @@ namespace Alvilia.Komunikace.Core
                         DLrefapb.IssueDate = skpf.DL?.Datum;
                         DLrefapb.ID = skpf.DL?.Cislo.ToString();
 
-                        invoice.DeliveryNoteReferences.AddRange(DLrefapb);
+                        invoice.DeliveryNoteReferences.Add(DLrefapb);
                     }
 
                     if (skpf.DL?.PohybyProduktu != null)
@@ -1551,7 +1551,7 @@ namespace Alvilia.Komunikace.Core
                         var storeBatch = new ISDOCNet.StoreBatch();
                         storeBatch.Name = d.Serie?.Cislo;
                         storeBatch.Quantity = new ISDOCNet.Quantity("ks", Convert.ToDecimal(1));
-                        storeBatch.BatchOrSerialNumber = ISDOCNet.BatchOrSerialNumberType.SerialNumber;
+                        storeBatch.BatchOrSerialNumber = ISDOCNet.BatchOrSerialNumberType.S;
 
                         invoiceLine.Item.StoreBatches.Add(storeBatch);
                     }
