@@ -31,9 +31,17 @@ namespace ISDOCNet
 
         public string IssuingSystem { get; set; }
 
+        [XmlElement(DataType = "date")]
         public DateTime? IssueDate { get; set; }
 
+        [XmlIgnore]
+        public bool IssueDateSpecified => IssueDate.HasValue;
+
+        [XmlElement(DataType = "date")]
         public DateTime? TaxPointDate { get; set; }
+
+        [XmlIgnore]
+        public bool TaxPointDateSpecified => TaxPointDate.HasValue;
 
         public bool VATApplicable { get; set; }
 
@@ -49,7 +57,13 @@ namespace ISDOCNet
 
         public decimal? CurrRate { get; set; }
 
+        [XmlIgnore]
+        public bool CurrRateSpecified => CurrRate.HasValue;
+
         public decimal? RefCurrRate { get; set; }
+
+        [XmlIgnore]
+        public bool RefCurrRateSpecified => RefCurrRate.HasValue;
 
         public AccountingSupplierParty AccountingSupplierParty { get; set; }
 
@@ -142,9 +156,17 @@ namespace ISDOCNet
 
         public string ExternalOrderID { get; set; }
 
+        [XmlElement(DataType = "date")]
         public DateTime? IssueDate { get; set; }
 
+        [XmlIgnore]
+        public bool IssueDateSpecified => IssueDate.HasValue;
+
+        [XmlElement(DataType = "date")]
         public DateTime? ExternalOrderIssueDate { get; set; }
+
+        [XmlIgnore]
+        public bool ExternalOrderIssueDateSpecified => ExternalOrderIssueDate.HasValue;
 
         public string ReferenceNumber { get; set; }
     }
@@ -154,7 +176,11 @@ namespace ISDOCNet
 
         public string ID { get; set; }
 
+        [XmlElement(DataType = "date")]
         public DateTime? IssueDate { get; set; }
+
+        [XmlIgnore]
+        public bool IssueDateSpecified => IssueDate.HasValue;
     }
 
     /// <summary>

@@ -15,17 +15,38 @@ namespace ISDOCNet
 
         public decimal? LineExtensionAmount { get; set; }
 
+        [XmlIgnore]
+        public bool LineExtensionAmountSpecified => LineExtensionAmount.HasValue;
+
         public decimal? LineExtensionAmountCurr { get; set; }
+
+        [XmlIgnore]
+        public bool LineExtensionAmountCurrSpecified => LineExtensionAmountCurr.HasValue;
 
         public decimal? LineExtensionAmountTaxInclusive { get; set; }
 
+        [XmlIgnore]
+        public bool LineExtensionAmountTaxInclusiveSpecified => LineExtensionAmountTaxInclusive.HasValue;
+
         public decimal? LineExtensionAmountTaxInclusiveCurr { get; set; }
+
+        [XmlIgnore]
+        public bool LineExtensionAmountTaxInclusiveCurrSpecified => LineExtensionAmountTaxInclusiveCurr.HasValue;
 
         public decimal? LineExtensionTaxAmount { get; set; }
 
+        [XmlIgnore]
+        public bool LineExtensionTaxAmountSpecified => LineExtensionTaxAmount.HasValue;
+
         public decimal? UnitPrice { get; set; }
 
+        [XmlIgnore]
+        public bool UnitPriceSpecified => UnitPrice.HasValue;
+
         public decimal? UnitPriceTaxInclusive { get; set; }
+
+        [XmlIgnore]
+        public bool UnitPriceTaxInclusiveSpecified => UnitPriceTaxInclusive.HasValue;
 
         public ClassifiedTaxCategory ClassifiedTaxCategory { get; set; }
 
@@ -76,9 +97,15 @@ namespace ISDOCNet
 
         public decimal? Percent { get; set; }
 
+        [XmlIgnore]
+        public bool PercentSpecified => Percent.HasValue;
+
         public VATCalculationMethod VATCalculationMethod { get; set; }
 
         public bool? VATApplicable { get; set; }
+
+        [XmlIgnore]
+        public bool VATApplicableSpecified => VATApplicable.HasValue;
     }
 
     [DebuggerStepThrough()]

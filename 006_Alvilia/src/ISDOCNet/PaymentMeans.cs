@@ -15,6 +15,9 @@ namespace ISDOCNet
 
         public decimal? PaidAmount { get; set; }
 
+        [XmlIgnore]
+        public bool PaidAmountSpecified => PaidAmount.HasValue;
+
         public PaymentMeansCode PaymentMeansCode { get; set; }
 
         public Details Details { get; set; }
@@ -26,7 +29,11 @@ namespace ISDOCNet
     [DebuggerStepThrough()]
     public class Details {
 
+        [XmlElement(DataType = "date")]
         public DateTime? PaymentDueDate { get; set; }
+
+        [XmlIgnore]
+        public bool PaymentDueDateSpecified => PaymentDueDate.HasValue;
 
         public string ID { get; set; }
 
