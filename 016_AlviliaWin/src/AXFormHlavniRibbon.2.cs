@@ -1,5 +1,4 @@
 using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Ribbon.Gallery;
 using DevExpress.XtraBars.Ribbon.ViewInfo;
 using DevExpress.Utils;
 using System;
@@ -16,10 +15,7 @@ using DevExpress.XtraSplashScreen;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.Printing;
 using DevExpress.XtraLayout;
 using Alvilia.Aplikace;
 using Torravio.Framework;
@@ -27,14 +23,10 @@ using Torravio.Win;
 using Torravio.Win.Controls;
 using Torravio.Framework.Application;
 using Torravio.Win.Ribbon;
-using AplikacniObjektWindows.GridView;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors.Repository;
-using DevExpress.XtraGrid.Columns.FilterPopup;
-using DevExpress.XtraGrid.Views.BandedGrid;
 using Alvilia.Aplikace.Forms;
-using static Alvilia.Aplikace.AplikacniObjekty.UtridenekategorieGridview;
 
 namespace Alvilia.Win
 {

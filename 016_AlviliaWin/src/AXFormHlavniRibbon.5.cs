@@ -11,8 +11,6 @@ using Torravio.Framework;
 using Torravio.Win;
 using Torravio.Win.Containers;
 using Torravio.Win.Controls;
-using Torravio.Win.Gauge;
-using Torravio.Win.PropertyTree.Controls;
 using Torravio.Win.Ribbon;
 using DevExpress.Data.Filtering;
 using DevExpress.LookAndFeel;
@@ -21,7 +19,6 @@ using DevExpress.Utils;
 using DevExpress.Utils.Win;
 using DevExpress.Xpo;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Helpers;
 using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraBars.Ribbon.ViewInfo;
@@ -33,17 +30,7 @@ using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win.Navrh;
-using Torravio.Framework.Nastaveni;
-using Alvilia.Aplikace.Registrator;
 using System.Threading;
-using Alvilia.Aplikace.Udalosti;
-using Klasik.Core.DB.ASQL;
-using Alvilia.Win.Reporting;
-using DevExpress.XtraRichEdit.Import.OpenXml;
-using Torravio.Framework.Tridy;
-using Torravio.Framework.Pomocnici;
-using Torravio.Win.PropertyTree;
 
 namespace Alvilia.Win
 {

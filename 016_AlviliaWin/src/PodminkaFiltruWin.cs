@@ -18,7 +18,7 @@ using System.Windows.Forms;
 
 namespace Alvilia.Win
 {
-   public class PodminkaFiltruWin : UserControl
+   public class PodminkaFiltruWin : XtraUserControl
    {
       private IPodminkaSestavy _Podminka;
       public IPodminkaSestavy Podminka

@@ -197,7 +197,7 @@ namespace Alvilia.Win
 
 			Serialization.Viditelna = checkEditVisible.Checked;
 			Serialization.Parent = comboBoxEditOdvozeno.EditValue as IAXSerialization;
-			Serialization.XmlSerialization = ISerializableHelper.SerializeSetting((IAXSerializableBase)SerializableControl);
+			Serialization.XmlSerialization = ISerializableHelper.SerializeSetting((IAXSerializableBase)SerializableControl, SupervisorCore.UserMode);
 
 			if (comboBoxEditRole.EditValue is Role role)
 			{

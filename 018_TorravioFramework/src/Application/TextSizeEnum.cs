@@ -11,6 +11,8 @@ namespace Torravio.Framework.Application
         Big =2,
         Normal = 0,
         Small = -2,
-        Tiny = -4
+        Tiny = -4,
+        TextSize40 = 40,
+        TextSize50 = 50
     }
 }

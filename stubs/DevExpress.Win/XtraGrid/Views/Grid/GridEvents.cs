@@ -148,14 +148,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int RowHandle { get; }
     }
 
-    public delegate void RowAllowEventHandler(object sender, RowAllowEventArgs e);
-
-    public class RowAllowEventArgs : RowEventArgs
-    {
-        public RowAllowEventArgs(int rowHandle, bool allow) : base(rowHandle) { Allow = allow; }
-        public bool Allow { get; set; }
-    }
-
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 
     public class RowStyleEventArgs : RowEventArgs
@@ -189,4 +181,15 @@ namespace DevExpress.XtraGrid.Views.Grid
     }
 
     public enum GridMenuType { User, Summary, Column, Group, Row, AutoFilter }
+}
+
+namespace DevExpress.XtraGrid.Views.Base
+{
+    public delegate void RowAllowEventHandler(object sender, RowAllowEventArgs e);
+
+    public class RowAllowEventArgs : DevExpress.XtraGrid.Views.Grid.RowEventArgs
+    {
+        public RowAllowEventArgs(int rowHandle, bool allow) : base(rowHandle) { Allow = allow; }
+        public bool Allow { get; set; }
+    }
 }
