@@ -475,7 +475,7 @@ namespace Alvilia.Win
                 {
                     if (this == SupervisorWin.MainForm)
                     {
-                        if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Nepouzivat && ChovaniAplikace.ExistujiNeodeslaneEET)
+                        if (SupervisorKlasikCore.Nastaveni.DruhEET != Alvilia.Aplikace.DruhEETEnum.Bez_evidence && ChovaniAplikace.ExistujiNeodeslaneEET)
                         {
                             if (SupervisorCore.ShowDialogMessage($"Existují neodeslané tržby EET! Přejete si opravdu ukončit program {SupervisorCore.ProgramName}?", "Dotaz", SupervisorCore.AXDialogButtons.YesNo) ==
                             SupervisorCore.AXDialogResultEnum.No)

@@ -194,7 +194,7 @@ namespace Alvilia.Win
 				else
 				{
 					placedRectangle = new Rectangle(rectangle.X, rectangle.Y, Size.Width, Size.Height)
-						.FromDpiIndependent((double)DeviceDpi)
+						.ToDpiIndependent(DeviceDpi)
 						.PlaceIntoRectangle(screenRectangle);
 				}
 
@@ -511,8 +511,8 @@ namespace Alvilia.Win
 			// Falls back to measured text height plus a scaled margin when the tree reports no row
 			// height. For example, with a 20 px row and a 12 px header, the minimum is 4 * 20 + 12
 			// = 92. Ten visible nodes give 10 * 20 + 12 = 212 before capping.
-			var radek = treeList1.RowHeight > 0 ? treeList1.RowHeight : TextRenderer.MeasureText("X", treeList1.Font).Height + 6.ToDpiIndependent((double)DeviceDpi);
-			var headerheight = SystemInformation.BorderSize.Height * 2 + 10.ToDpiIndependent((double)DeviceDpi);
+			var radek = treeList1.RowHeight > 0 ? treeList1.RowHeight : TextRenderer.MeasureText("X", treeList1.Font).Height + 6.ToDpiIndependent(DeviceDpi);
+			var headerheight = SystemInformation.BorderSize.Height * 2 + 10.ToDpiIndependent(DeviceDpi);
 			var minimalHeight = radek * 4 + headerheight;
 			var contentHeight = Math.Max(minimalHeight, pocetViditelnychUzlu * radek + headerheight);
 			// The cap is never below the four-row minimum. So the height always lies between the
@@ -520,7 +520,7 @@ namespace Alvilia.Win
 			var maximalHeight = Math.Max(minimalHeight, DejMaximalniVyskuPopupuHledani(minimalHeight));
 
 			var newHeight = Math.Min(contentHeight, maximalHeight);
-			return new Size(300.ToDpiIndependent((double)DeviceDpi), newHeight);
+			return new Size(300.ToDpiIndependent(DeviceDpi), newHeight);
 		}
 
 		int DejMaximalniVyskuPopupuHledani(int minimalHeight)
@@ -537,7 +537,7 @@ namespace Alvilia.Win
 			}
 
 			var editorScreenRect = editor.RectangleToScreen(editor.DisplayRectangle);
-			var popupHeightOverhead = SystemInformation.FrameBorderSize.Height * 2 + SystemInformation.HorizontalScrollBarHeight + 8.ToDpiIndependent((double)DeviceDpi);
+			var popupHeightOverhead = SystemInformation.FrameBorderSize.Height * 2 + SystemInformation.HorizontalScrollBarHeight + 8.ToDpiIndependent(DeviceDpi);
 			// Room for the popup is measured on both sides of the editor, minus frame, scrollbar
 			// and margin, and the larger side wins. The popup may open upward or downward.
 			var spaceBelow = monitorRectangle.Bottom - editorScreenRect.Bottom - popupHeightOverhead;

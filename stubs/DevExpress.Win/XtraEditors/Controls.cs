@@ -52,6 +52,7 @@ namespace DevExpress.XtraEditors
         public Icon Icon { get; set; }
         public Image Image { get; set; }
         public Utils.Svg.SvgImage SvgImage { get; set; }
+        public Utils.DxImageUri ImageUri { get; set; } = new Utils.DxImageUri();
         public bool ShowIcon { get; set; } = true;
     }
 

@@ -103,6 +103,9 @@ namespace DevExpress.XtraNavBar
 
         protected virtual void OnNavPaneStateChanged() => NavPaneStateChanged?.Invoke(this, EventArgs.Empty);
 
+        /// <summary>Closes the popup a collapsed pane shows its group in; this pane shows its groups in place, so there is none open.</summary>
+        public void HideNavPaneForm() { }
+
         public void BeginUpdate() => updateCount++;
 
         public void EndUpdate()

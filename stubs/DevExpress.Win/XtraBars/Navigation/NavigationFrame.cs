@@ -55,11 +55,16 @@ namespace DevExpress.XtraBars.Navigation
         }
     }
 
-    public class SelectedPageChangedEventArgs : EventArgs
+    public class NavigationPageEventArgs : EventArgs
     {
-        public SelectedPageChangedEventArgs(NavigationPageBase oldPage, NavigationPageBase page) { OldPage = oldPage; Page = page; }
-        public NavigationPageBase OldPage { get; }
+        public NavigationPageEventArgs(NavigationPageBase page) { Page = page; }
         public NavigationPageBase Page { get; }
+    }
+
+    public class SelectedPageChangedEventArgs : NavigationPageEventArgs
+    {
+        public SelectedPageChangedEventArgs(NavigationPageBase oldPage, NavigationPageBase page) : base(page) { OldPage = oldPage; }
+        public NavigationPageBase OldPage { get; }
     }
 
     public delegate void SelectedPageChangedEventHandler(object sender, SelectedPageChangedEventArgs e);

@@ -23,11 +23,39 @@ namespace DevExpress.XtraBars.Ribbon
 
     public enum RibbonQuickAccessToolbarLocation { Default, Above, Below, Hidden }
 
+    public enum RibbonCaptionAlignment { Default, Left, Center, Right }
+
     public class RibbonBarManager : BarManager
     {
         public RibbonBarManager(RibbonControl ribbon) => Ribbon = ribbon;
 
         public RibbonControl Ribbon { get; }
+
+        /// <summary>Whether F10 / Alt would move the focus to the menu (the stand-in's ribbon has no key navigation).</summary>
+        public bool UseF10KeyForMenu { get; set; } = true;
+
+        public bool UseAltKeyForMenu { get; set; } = true;
+    }
+
+    public delegate void RibbonPageChangingEventHandler(object sender, RibbonPageChangingEventArgs e);
+
+    /// <summary>A page is about to be selected; Cancel keeps the previous one.</summary>
+    public class RibbonPageChangingEventArgs : CancelEventArgs
+    {
+        public RibbonPageChangingEventArgs(RibbonPage page, RibbonPage prevPage) { Page = page; PrevPage = prevPage; }
+        public RibbonPage Page { get; }
+        public RibbonPage PrevPage { get; }
+    }
+
+    public delegate void RibbonCustomizationMenuEventHandler(object sender, RibbonCustomizationMenuEventArgs e);
+
+    /// <summary>The ribbon's right-click menu is about to show: its items may be changed; Link is the clicked item's link (null on a page header).</summary>
+    public class RibbonCustomizationMenuEventArgs : EventArgs
+    {
+        public RibbonCustomizationMenuEventArgs(PopupMenu menu, BarItemLink link) { CustomizationMenu = menu; Link = link; }
+        public PopupMenu CustomizationMenu { get; }
+        public BarItemLink Link { get; }
+        public bool ShowCustomizationMenu { get; set; } = true;
     }
 
     public class RibbonControl : Control, ISupportInitialize, Utils.Menu.IDXMenuManager
@@ -48,6 +76,13 @@ namespace DevExpress.XtraBars.Ribbon
             Height = 96;
             Controls.Add(tabs);
             tabs.SelectedIndexChanged += (s, e) => SelectedPageChanged?.Invoke(this, EventArgs.Empty);
+            tabs.Selecting += (s, e) =>
+            {
+                if (rebuilding || SelectedPageChanging == null) return;
+                var args = new RibbonPageChangingEventArgs(e.TabPage?.Tag as RibbonPage, SelectedPage);
+                SelectedPageChanging(this, args);
+                e.Cancel = args.Cancel;
+            };
             // The page headers are the tab control's: their mouse input is the ribbon's.
             tabs.MouseDown += (s, e) => OnMouseDown(e);
             tabs.MouseMove += (s, e) => OnMouseMove(e);
@@ -105,7 +140,38 @@ namespace DevExpress.XtraBars.Ribbon
         {
             base.OnMouseUp(e);
             Handler.OnMouseUp(e);
+            if (e.Button == MouseButtons.Right && ShowCustomizationMenu != null)
+            {
+                // The right-click menu of the ribbon (here: of its page headers): the handlers fill it, then it shows.
+                var menu = new PopupMenu(Manager) { Ribbon = this };
+                var args = new RibbonCustomizationMenuEventArgs(menu, null);
+                ShowCustomizationMenu(this, args);
+                if (args.ShowCustomizationMenu && menu.ItemLinks.Count > 0)
+                    menu.ShowPopup(Control.MousePosition);
+            }
         }
+
+        public event RibbonPageChangingEventHandler SelectedPageChanging;
+
+        public event RibbonCustomizationMenuEventHandler ShowCustomizationMenu;
+
+        /// <summary>Whether the program's own shortcuts (Ctrl+F1 and the like) reach the ribbon; kept, the stand-in has none.</summary>
+        public static bool AllowSystemShortcuts { get; set; } = true;
+
+        public bool AllowKeyTips { get; set; } = true;
+
+        public RibbonCaptionAlignment RibbonCaptionAlignment { get; set; }
+
+        /// <summary>Items shown in the form's caption bar (the stand-in shows them in no place of their own).</summary>
+        public BarItemLinkCollection CaptionBarItemLinks { get; } = new BarItemLinkCollection(null);
+
+        public Utils.DefaultBoolean AllowContentChangeAnimation { get; set; }
+
+        /// <summary>Lays the ribbon out again from its pages.</summary>
+        public void UpdateViewInfo() => Rebuild();
+
+        /// <summary>The current pages and groups become the layout a reset returns to (the stand-in keeps no other layout).</summary>
+        public void SetCurrentLayoutAsDefault() { }
 
         public RibbonBarManager Manager { get; }
 
@@ -151,7 +217,7 @@ namespace DevExpress.XtraBars.Ribbon
 
         public bool AllowCustomization { get; set; }
 
-        public bool ShowApplicationButton { get; set; }
+        public Utils.DefaultBoolean ShowApplicationButton { get; set; }
 
         public Utils.DefaultBoolean ShowExpandCollapseButton { get; set; }
 
@@ -217,6 +283,7 @@ namespace DevExpress.XtraBars.Ribbon
             if (updateCount > 0)
                 return;
             RibbonPage selected = SelectedPage;
+            rebuilding = true;
             tabs.TabPages.Clear();
             foreach (RibbonPage page in Pages.Where(p => p.Visible))
             {
@@ -233,7 +300,10 @@ namespace DevExpress.XtraBars.Ribbon
             }
             if (selected != null)
                 SelectedPage = selected;
+            rebuilding = false;
         }
+
+        private bool rebuilding;
     }
 
     public class RibbonOptionsTouch
@@ -422,6 +492,9 @@ namespace DevExpress.XtraBars.Ribbon.ViewInfo
         public RibbonViewInfo(RibbonControl ribbon) => Ribbon = ribbon;
 
         public RibbonControl Ribbon { get; }
+
+        /// <summary>The ribbon's area, in its own coordinates.</summary>
+        public System.Drawing.Rectangle Bounds => Ribbon.ClientRectangle;
 
         public RibbonBarManager Manager => Ribbon.Manager;
 
