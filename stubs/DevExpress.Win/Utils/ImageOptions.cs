@@ -59,6 +59,8 @@ namespace DevExpress.Utils
         public string Uri { get; set; }
 
         public static implicit operator DxImageUri(string uri) => new DxImageUri(uri);
+
+        public static explicit operator string(DxImageUri uri) => uri?.Uri;
     }
 
     public enum GroupStyle { Default, Title, Card, Inherited, Light }
