@@ -1,3 +1,4 @@
+using System.Linq;
 using DevExpress.XtraLayout;
 
 namespace Torravio.Win.Controls
@@ -16,6 +17,25 @@ namespace Torravio.Win.Controls
         public AXTabbedControlGroup(LayoutGroup parent)
             : base(parent as LayoutControlGroup)
         {
+        }
+
+        /// <summary>The name of the selected page, or null.</summary>
+        public string SelectedTabPageName => SelectedTabPage?.Name;
+
+        /// <summary>Selects the page with the caption (no change when none has it).</summary>
+        public void UpdateSelectedPageByCaption(string caption)
+        {
+            var page = TabPages.FirstOrDefault(p => p.Text == caption);
+            if (page != null)
+                SelectedTabPage = page;
+        }
+
+        /// <summary>Selects the page with the name (no change when none has it).</summary>
+        public void UpdateSelectedPageByName(string name)
+        {
+            var page = TabPages.FirstOrDefault(p => p.Name == name);
+            if (page != null)
+                SelectedTabPage = page;
         }
     }
 }

@@ -130,6 +130,23 @@ namespace DevExpress.XtraLayout.Helpers
                 Owner.SelectNextControl(current, true, true, true, true);
         }
 
+        /// <summary>Scrolls the layout so that the item's control shows.</summary>
+        public void PlaceItemIntoView(BaseLayoutItem item)
+        {
+            if (item is LayoutControlItem lci && lci.Control != null && Owner != null && Owner.Contains(lci.Control))
+                Owner.ScrollControlIntoView(lci.Control);
+        }
+
+        /// <summary>The layout's control that holds the focus, or null.</summary>
+        public Control FindFocusedControl() => Owner?.Controls.Cast<Control>().FirstOrDefault(c => c.ContainsFocus);
+
+        /// <summary>The items the focus moves through, for a handler to filter.</summary>
+        public class FilterFocusListEventArgs : EventArgs
+        {
+            public FilterFocusListEventArgs(System.Collections.ArrayList focusList) => FocusList = focusList;
+            public System.Collections.ArrayList FocusList { get; }
+        }
+
         public virtual void Dispose() => Owner = null;
     }
 }

@@ -564,6 +564,19 @@ namespace DevExpress.XtraLayout
 
         public void ShowCustomizationForm() { }
 
+        /// <summary>The form type a user customization shows (kept; the stand-in's ShowCustomizationForm shows none).</summary>
+        public void RegisterUserCustomizationForm(Type formType) => UserCustomizationFormType = formType;
+
+        public Type UserCustomizationFormType { get; private set; }
+
+        /// <summary>Puts the item among the layout's hidden items: in the layout, not shown.</summary>
+        public void AddToHiddenItems(BaseLayoutItem item)
+        {
+            if (item.Parent == null)
+                Root.Add(item);
+            item.Visibility = Utils.LayoutVisibility.OnlyInCustomization;
+        }
+
         public void HideCustomizationForm() { }
 
         /// <summary>Saves which items are hidden, by name, one per line.</summary>
@@ -627,6 +640,10 @@ namespace DevExpress.XtraLayout
         public bool HighlightDisabledItem { get; set; } = true;
         public bool UseDefaultDragAndDropRendering { get; set; }
         public bool AlwaysScrollActiveControlIntoView { get; set; }
+        public bool UseSkinIndents { get; set; } = true;
+        public bool EnableTransparentBackColor { get; set; } = true;
+        /// <summary>Whether the layout's editors are read-only (Default: as each editor says).</summary>
+        public DevExpress.Utils.DefaultBoolean IsReadOnly { get; set; }
     }
 }
 
