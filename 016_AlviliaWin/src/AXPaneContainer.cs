@@ -128,9 +128,10 @@ namespace Alvilia.Win
             AXLoad();
         }
 
-        void IAXPaneContainer.Focus()
+        bool IAXPaneContainer.Focus()
         {
             FocusInternal(true);
+            return ContainsFocus;
         }
 
         bool TryFindObjectToSelect(IAXDataDescription data)

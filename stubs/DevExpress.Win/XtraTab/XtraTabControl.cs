@@ -55,7 +55,18 @@ namespace DevExpress.XtraTab
 
         public event TabPageChangedEventHandler SelectedPageChanged;
 
-        public bool ShowTabHeader { get; set; } = true;
+        /// <summary>False hides the tab headers (the pages show without them).</summary>
+        public DefaultBoolean ShowTabHeader
+        {
+            get => showTabHeader;
+            set
+            {
+                showTabHeader = value;
+                if (value == DefaultBoolean.False) { base.Appearance = TabAppearance.FlatButtons; SizeMode = TabSizeMode.Fixed; ItemSize = new System.Drawing.Size(0, 1); }
+            }
+        }
+
+        private DefaultBoolean showTabHeader;
 
         public AppearanceObject Appearance { get; } = new AppearanceObject();
 
