@@ -70,8 +70,6 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
-
     public class RepositoryItemPictureEdit : RepositoryItem
     {
         public System.Drawing.Size SvgImageSize { get; set; }
@@ -150,6 +148,8 @@ namespace DevExpress.XtraEditors.Repository
 
 namespace DevExpress.XtraEditors.Controls
 {
+    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
+
     public enum CheckBoxStyle { Default, CheckBox, Radio, Custom, SvgCheckBox1, SvgCheckBox2, SvgCheckBox3, SvgRadio1, SvgRadio2, SvgStar1, SvgStar2, SvgFlag1, SvgFlag2, SvgHeart1, SvgHeart2, SvgThumbsUp1, SvgToggle1, SvgLock1, SvgLock2 }
 
     public class CheckBoxOptions
