@@ -139,6 +139,14 @@ namespace DevExpress.XtraEditors
 
         public event EventHandler SelectedIndexChanged;
 
+        /// <summary>Where the item's radio button is, in the group's coordinates (empty for no such item).</summary>
+        public Rectangle GetItemRectangle(int index)
+        {
+            if (index < 0 || index >= Panel.Controls.Count) return Rectangle.Empty;
+            Control radio = Panel.Controls[index];
+            return RectangleToClient(radio.RectangleToScreen(radio.ClientRectangle));
+        }
+
         protected override void OnEditValueChanged()
         {
             base.OnEditValueChanged();

@@ -269,6 +269,19 @@ namespace DevExpress.XtraLayout
             RestoreFromCustomization();
         }
 
+        /// <summary>Brings a hidden item back next to <paramref name="baseItem"/> in its group: before it (Left, Top) or after it (Right, Bottom).</summary>
+        public void RestoreFromCustomization(BaseLayoutItem baseItem, InsertType insertType)
+        {
+            LayoutGroup group = baseItem?.Parent;
+            if (group != null && baseItem != this)
+            {
+                Parent?.Items.Remove(this);
+                int i = group.Items.IndexOf(baseItem);
+                group.Items.Insert(insertType == InsertType.Left || insertType == InsertType.Top ? i : i + 1, this);
+            }
+            RestoreFromCustomization();
+        }
+
         public void BeginInit() { }
 
         public void EndInit() { }
