@@ -47,6 +47,22 @@ namespace DevExpress.Utils
 
     public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
 
+    /// <summary>A form's component standing for the program's default tool tip controller (ToolTipController.DefaultController).</summary>
+    public class DefaultToolTipController : Component
+    {
+        public DefaultToolTipController() { }
+
+        public DefaultToolTipController(IContainer container) => container?.Add(this);
+
+        public ToolTipController DefaultController => ToolTipController.DefaultController;
+
+        /// <summary>Whether the tips may hold HTML text (Default leaves the controller's setting).</summary>
+        public void SetAllowHtmlText(Control control, DefaultBoolean value)
+        {
+            if (value != DefaultBoolean.Default) DefaultController.AllowHtmlText = value == DefaultBoolean.True;
+        }
+    }
+
     public class ToolTipController : Component
     {
         public int ReshowDelay { get => tip.ReshowDelay; set => tip.ReshowDelay = value; }
