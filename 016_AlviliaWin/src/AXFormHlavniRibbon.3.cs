@@ -4,16 +4,9 @@ using Torravio.Framework.Core;
 using System.Linq;
 using System.Windows.Forms;
 using Torravio.Framework;
-using Torravio.Framework.Collections;
 using Torravio.Win;
-using Torravio.Win.Navigation;
 using Alvilia.Aplikace;
 using static Alvilia.Aplikace.NastaveniVzhledu;
-using Alvilia.Aplikace.Ribbon;
-using Alvilia.Win.Dialogy;
-using Alvilia.Aplikace.Navigace;
-using Alvilia.Aplikace.Navigace.Components;
-using Alvilia.Aplikace.Widgets;
 using Torravio.Win.Ribbon;
 using System.Windows.Forms.VisualStyles;
 using DevExpress.LookAndFeel;
@@ -23,27 +16,15 @@ using DevExpress.XtraBars.Navigation;
 using DevExpress.XtraSplashScreen;
 using DevExpress.XtraBars.Ribbon;
 using System.Reflection;
-using Torravio.Win.Ribbon.Base;
 using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraEditors;
 using DevExpress.Utils;
 using System.Runtime.CompilerServices;
-using Alvilia.Win.Navigace.Components;
-using Klasik.Embedded.Properties;
 using Alvilia.Komunikace;
-using Alvilia.Win.Translation;
 using Torravio.Win.Controls;
-using Alvilia.Aplikace.Controls;
-using DevExpress.XtraLayout.Controls;
 using DevExpress.XtraLayout;
 using DevExpress.XtraLayout.Utils;
-using DevExpress.XtraLayout.Items;
-using Torravio.Framework.Components.Sum;
-using Alvilia.Aplikace.Mapa;
-using Torravio.Framework.Navigation;
 using Alvilia.Aplikace.Forms;
-using Torravio.Win.Components;
-using Torravio.Framework.Components;
 namespace Alvilia.Win
 {
     public partial class AXFormHlavniRibbon : RibbonForm, IAXWinMainForm, IAXWinForm, IAXDocumentManager
@@ -494,7 +475,7 @@ namespace Alvilia.Win
                 {
                     if (this == SupervisorWin.MainForm)
                     {
-                        if (SupervisorKlasikCore.Nastaveni.DruhEET != DruhEETEnum.Nepouzivat && ChovaniAplikace.ExistujiNeodeslaneEET)
+                        if (SupervisorKlasikCore.Nastaveni.DruhEET != Alvilia.Aplikace.DruhEETEnum.Bez_evidence && ChovaniAplikace.ExistujiNeodeslaneEET)
                         {
                             if (SupervisorCore.ShowDialogMessage($"Existují neodeslané tržby EET! Přejete si opravdu ukončit program {SupervisorCore.ProgramName}?", "Dotaz", SupervisorCore.AXDialogButtons.YesNo) ==
                             SupervisorCore.AXDialogResultEnum.No)

@@ -1,6 +1,5 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Framework.Attributes;
 using Torravio.Win;
 using Torravio.Win.Containers;
 using Torravio.Win.Controls;
@@ -8,26 +7,19 @@ using Torravio.Win.Interfaces;
 using DevExpress.Data.Filtering;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
-using DevExpress.Utils.Extensions;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraBars.Docking2010.Views;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraLayout;
-using DevExpress.XtraLayout.Customization;
 using DevExpress.XtraLayout.Helpers;
 using DevExpress.XtraLayout.Utils;
 using DevExpress.XtraTab;
-using DevExpress.XtraTreeList.Design;
 using DevExpress.Xpo;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.EvidovanyMajetek;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win.Controls;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,9 +128,10 @@ namespace Alvilia.Win
             AXLoad();
         }
 
-        void IAXPaneContainer.Focus()
+        bool IAXPaneContainer.Focus()
         {
             FocusInternal(true);
+            return ContainsFocus;
         }
 
         bool TryFindObjectToSelect(IAXDataDescription data)
