@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
             var kriteriumZakazky = new InOperator("Zakazka.Oid", DejKliceVybranychDatVolajicihoPrvku());
             var kriteriumPodzakazky = new InOperator("Zakazka.Parent.Oid", DejKliceVybranychDatVolajicihoPrvku());
 
-            return (kriteriumZakazky | kriteriumPodzakazky) & new BinaryOperator("DP.Strana", DruhPrijemVydejEnum.NeniNastaven);
+            return (kriteriumZakazky | kriteriumPodzakazky) & new BinaryOperator("DP.Strana", DruhPrijemVydejEnum.Neurceno);
         }
     }
 

@@ -36,7 +36,7 @@ public static class BLDalvotia
         using AXSpace d = new DatovyProstor();
         
         // Null when no eshop of this type exists; the product loop then throws on eshop.Oid.
-        Eshop eshop = d.Query<Eshop>().FirstOrDefault(x => x.Typ == TypEshopuEnum.FebioCloudEshop);
+        Eshop eshop = d.Query<Eshop>().FirstOrDefault(x => x.Typ == EshopyEnum.Dalvotia);
 
 
         UniqueIndex<string, ParametrProduktu> parametryProduktu =

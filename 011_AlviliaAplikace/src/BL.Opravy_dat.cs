@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
                         uow.BeginTransaction();
                         // Setting the serial breakdown is what makes a serial number required on
                         // this product's moves from now on.
-                        produkt.DalsiCleneni = DalsiCleneniProduktu.Serie;
+                        produkt.DalsiCleneni = DalsiCleneniProduktu.Výrobní_čísla;
                         // Konfigurovat mirrors whether a configurator exists.
                         if (produkt.Konfigurator != null)
                             produkt.Konfigurovat = true;
@@ -78,7 +78,7 @@ namespace Alvilia.Aplikace
                     foreach (Produkt produkt in new XPQuery<Produkt>(uow).Where(x => x.MS != null  && x.MS.Kod == "30" ).ToList())
                     {
                         uow.BeginTransaction();
-                        produkt.DalsiCleneni = DalsiCleneniProduktu.Serie;
+                        produkt.DalsiCleneni = DalsiCleneniProduktu.Výrobní_čísla;
                         if (produkt.Konfigurator != null)
                             produkt.Konfigurovat = true;
                         else

@@ -145,7 +145,7 @@ namespace Alvilia.Aplikace
 
                         MaterialovaSkupina lcms = null;
                         Jednotka lcjednotka = null;
-                        DruhSazbyDPHEnum lcsazba = DruhSazbyDPHEnum.ZakladniSnizenaNeveritelna;
+                        DruhSazbyDPHEnum lcsazba = DruhSazbyDPHEnum.Základní_sazba;
 
                         Typ2Produktu lcTyp = null;
 

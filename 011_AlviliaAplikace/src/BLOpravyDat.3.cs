@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
 			{
 				try
 				{
-					var list = (from x in session.Query<Produkt>() where (x.DruhSpotrebniDane == DruhSpotrebniDaneCode.Etanol) select x);
+					var list = (from x in session.Query<Produkt>() where (x.DruhSpotrebniDane == SpotrebniDanEnum.Spotřební_daň_alkohol) select x);
 					foreach(var item in list)
 					{
 						// The first record for the product is used whatever its period; an

@@ -35,8 +35,8 @@ public partial class BLOpravyDat
                 {
                     g.Key.ProduktOid,
                     g.Key.SerieOid,
-                    Mnozstvi = g.Sum(x => x.Strana == KonecnaStranaPohybuEnum.MA ? x.Mnozstvi : -x.Mnozstvi),
-                    Castka = g.Sum(x => x.Strana == KonecnaStranaPohybuEnum.MA ? x.CastkaNaklad : -x.CastkaNaklad)
+                    Mnozstvi = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Příjem ? x.Mnozstvi : -x.Mnozstvi),
+                    Castka = g.Sum(x => x.Strana == DruhPrijemVydejEnum.Příjem ? x.CastkaNaklad : -x.CastkaNaklad)
                 }).ToList();
 
                 decimal predhodnecelkem = 0;

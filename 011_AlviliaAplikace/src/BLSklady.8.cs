@@ -200,7 +200,7 @@ namespace Alvilia.Aplikace
                     int pocet = dtbPohyby.Count();
                     int radek = 0;
                     bool uzaverka = false;
-                    bool varianta = SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.ZasobyNaklady_OdpisovaneNakladovymUctem;
+                    bool varianta = SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.B_třída_5_Náklady;
                     int oidUzivVyjiReservační = 0;
                     List<int> KliceProduktuPrijmoveDoklayUreservující = new List<int>();//Uchovává klíče produktů již zpracovaných v aktuálním dokladu
                     #endregion

@@ -185,7 +185,7 @@ namespace Alvilia.Aplikace
                 // The period runs from the first day of mesicOd to the last day of mesicDo; if
                 // mesicDo is less than mesicOd the range is reversed while the query above finds
                 // nothing.
-                PocetDniVObdobi = BLMzdy.DejDnyVObdobi(new DateTime(rok, mesicOd, 1), new DateTime(rok, mesicDo, DateTime.DaysInMonth(rok, mesicDo)), BLMzdy.KtereDnyEnum.FondNemocenska);
+                PocetDniVObdobi = BLMzdy.DejDnyVObdobi(new DateTime(rok, mesicOd, 1), new DateTime(rok, mesicDo, DateTime.DaysInMonth(rok, mesicDo)), BLMzdy.KtereDnyEnum.Kalendářní_dny);
                 PocetHodinVObdobi = PocetDniVObdobi * DenniUvazekHodin;
                 FondPracovniDobyHodiny.Data = PocetHodinVObdobi;
                 // The fields are updated together with FondHodiny and FondDny so the header and
@@ -207,7 +207,7 @@ namespace Alvilia.Aplikace
         {
             // Recounts from the rok and months kept by the last DejData call, so DejData must run
             // first; otherwise the zero defaults make the DateTime constructor throw.
-            PocetDniVObdobi = BLMzdy.DejDnyVObdobi(new DateTime(rok, mesicOd, 1), new DateTime(rok, mesicDo, DateTime.DaysInMonth(rok, mesicDo)), BLMzdy.KtereDnyEnum.FondNemocenska);
+            PocetDniVObdobi = BLMzdy.DejDnyVObdobi(new DateTime(rok, mesicOd, 1), new DateTime(rok, mesicDo, DateTime.DaysInMonth(rok, mesicDo)), BLMzdy.KtereDnyEnum.Kalendářní_dny);
             PocetHodinVObdobi = PocetDniVObdobi * DenniUvazekHodin;
             return new
             {

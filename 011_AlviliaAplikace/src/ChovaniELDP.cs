@@ -62,7 +62,7 @@ namespace Alvilia.Aplikace
 					if (eldp != null)
 					{
 						string htmlBody = string.Format("Dobrý den,\n\r\n\rv příloze Vám zasíláme ELDP za rok {0}.", eldp.Rok);
-						AXReport report = ChovaniAplikace.DejReport(d);
+						AXReport report = ChovaniAplikace.DejReport(d, null);
 						// The dialog is used without being shown to find the employee record for
 						// this single ELDP key.
 						DialogExportELDP dialog = new DialogExportELDP(null)

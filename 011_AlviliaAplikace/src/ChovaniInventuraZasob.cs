@@ -153,7 +153,7 @@ namespace Alvilia.Aplikace
                                     }
                                     // Frees the source and puts it back to the counted state.
                                     item.SloucenoDoInventury = null;
-                                    item.SystemovyStav = SystemovyStavInventuryZasobEnum.NaSkladeFYZ;
+                                    item.SystemovyStav = SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura;
                                 }
                                 space.SuspendTrackingChanges();
                                 // The merged rows are deleted outright. Their quantities still
@@ -336,7 +336,7 @@ namespace Alvilia.Aplikace
                                 // Marks the source as merged. Undoing the merge later finds the
                                 // sources through this link and resets their state.
                                 slouOD.SloucenoDoInventury = fi;
-                                slouOD.SystemovyStav = SystemovyStavInventuryZasobEnum.PridelenoDoInventuryVModiSUlozeny;
+                                slouOD.SystemovyStav = SystemovyStavInventuryZasobEnum.Inventura_sloučena;
                                 slouOD.ForceObjectSaving();
                                 if (slouOD.Datum < fi.Datum)
                                 {

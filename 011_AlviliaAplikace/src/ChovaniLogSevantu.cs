@@ -27,7 +27,7 @@ namespace Alvilia.Aplikace
                 {
                     // The URL of the first Servant profile goes into the button's Tag as the base
                     // address.
-                    var servantUrl = Session.Query<Eshop>().Where(x => x.Typ == PrenosEshopuProfilEnum.servant).Select(x => x.APIUrlExport).FirstOrDefault();
+                    var servantUrl = Session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Servant).Select(x => x.APIUrlExport).FirstOrDefault();
                     if (servantUrl != null)
                     {
                         AXMenuButton mbVystavitServant

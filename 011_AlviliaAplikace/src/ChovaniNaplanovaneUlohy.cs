@@ -45,7 +45,7 @@ namespace Alvilia.Aplikace
 
                         // Uses its own data space, so the queued request is saved apart from the
                         // form's unsaved edits.
-                        var uzivatel = dsp.Session.GetObjectByKey<Uzivatel>(ProstrediUzivatele.OidPrihlasenehoUzivatele);
+                        var uzivatel = dsp.Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
                         var naplanovanaUloha = dsp.Session.GetObjectByKey<NaplanovanaUloha>(naplOid);
 
                         // Copies the scheduled job into a new request dated now with one

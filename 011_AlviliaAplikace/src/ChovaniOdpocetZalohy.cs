@@ -18,7 +18,7 @@ namespace Alvilia.Aplikace
                 // (below) settle received ones.
                 if (ozal.Doklad is FakturaVystavena || ozal.Doklad is DodaciList)
                 {
-                    info.Criteria = (new BinaryOperator("Druh", DruhPolozkySaldaEnum.ZalohaVydana))
+                    info.Criteria = (new BinaryOperator("Druh", DruhPolozkySaldaEnum.Poskytnuta_záloha))
                         & (new BinaryOperator("CastkaZbyvaDodat", 0, BinaryOperatorType.NotEqual));
                     // Without a legal entity on the document, advances of every entity are
                     // offered.
@@ -29,7 +29,7 @@ namespace Alvilia.Aplikace
                 }
                 if (ozal.Doklad is FakturaDosla)
                 {
-                    info.Criteria = (new BinaryOperator("Druh", DruhPolozkySaldaEnum.ZalohaPrijata))
+                    info.Criteria = (new BinaryOperator("Druh", DruhPolozkySaldaEnum.Prijatá_záloha))
                         & (new BinaryOperator("CastkaZbyvaDodat", 0, BinaryOperatorType.NotEqual));
                     if (ozal.Doklad.PravniSubjekt != null)
                     {

@@ -216,7 +216,7 @@ public class ChovaniOsob : ChovaniSubjektu
                     if (ofd.ShowDialog() == DialogResult.OK && ofd.FileName != null)
                     {
                         var data = File.ReadAllBytes(ofd.FileName);
-                        os.Podepis(data, new AxSignatureMetadata() { Name = os.CeleJmeno, DateTimeUTC = DateTime.UtcNow });
+                        DatovyObjekt.Podepis(os.Guid!.Value, data, new AxSignatureMetadata() { Name = os.CeleJmeno, DateTimeUTC = DateTime.UtcNow }, PodpisObjektu.TypObrazkuPodpisuEnum.bitmap);
                     }
                 }
             }

@@ -65,7 +65,7 @@ namespace Alvilia.Aplikace
                                     {
                                         DateTimeUTC = DateTime.UtcNow,
                                         DocumentName = ""
-                                    }, PodpisObjektu.TypObrazkuPodpisuEnum.ImageData, null, dok.IsNew ? dok.Session : null);
+                                    }, PodpisObjektu.TypObrazkuPodpisuEnum.bitmap, null, dok.IsNew ? dok.Session : null);
                                     // Reloads so the attached signature shows in the form.
                                     dok.PodpisReload();
                                 }

@@ -17,7 +17,7 @@ namespace Alvilia.Aplikace
         public override void NastavHledacek(HledacekInfo info, IAXInteractive zPrvku, string jakoClen, IAXDataDescription data)
         {
             base.NastavHledacek(info, zPrvku, jakoClen, data);
-            if (jakoClen == nameof(VazbaPrilohyAutomatickehoEmailu.Serializace))
+            if (jakoClen == nameof(PrilohaAutomatickehoEmailu.Sestava))
             {
                 var p = data as PrilohaAutomatickehoEmailu;
                 if (p != null && !string.IsNullOrWhiteSpace(p.ObjektExpression))

@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
                         info.Criteria = info.Criteria & (new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", rfv.Faktura.MistoPlneni) | new DevExpress.Data.Filtering.BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno));
                         // For this place of supply the VAT group must also belong to the country
                         // of the invoice's VAT registration.
-                        if (rfv.Faktura.MistoPlneni == MistoPlneniDPHEnum.DodaniSlui)
+                        if (rfv.Faktura.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU)
                         {
                             if (rfv.Faktura.RegistracekDPH != null)
                             {

@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace
                 {
                     // When the stock-take has no criteria text, the product lookup keeps its
                     // current filter.
-                    var criteria = radek.Inventura?.CriteriaText?.ToCriteria(DatovyProstor.SessionBase);
+                    var criteria = radek.Inventura?.CriteriaText?.ToCriteria(radek.Inventura.Space);
                     if (criteria != null)
                     {
                         info.Criteria = criteria;

@@ -23,7 +23,7 @@ namespace Alvilia.Aplikace
             {
                 // With no person set, the always-false criterion leaves the lookup empty.
                 if (vsp.Osoba == null) { info.Criteria = CriteriaOperator.Parse("0=1"); }
-                else info.Criteria = new BinaryOperator(nameof(Kontakt.NaKoho), vsp.Osoba);
+                else info.Criteria = new BinaryOperator(nameof(KontakBase.NaKoho), vsp.Osoba);
             }
         }
     }

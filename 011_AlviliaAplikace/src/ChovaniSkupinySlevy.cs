@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
             {
                 // The cast assumes the menu item belongs to a FormData; with no focused discount
                 // group nothing opens.
-                int? idskupinySlev = ((FormData)((AXMenuItem)sender).Form).FocusedDataObject?.Key;
+                int? idskupinySlev = (int?)((FormData)((AXMenuItem)sender).Form).FocusedDataObject?.Key;
                 if (idskupinySlev == null)
                     return;
 

@@ -104,7 +104,7 @@ namespace Alvilia.Aplikace
             // returned flag.
             if (!dovolena.Stav.HasValue)
             {
-                dovolena.Stav = StavDovoleneEnum.Navrh;
+                dovolena.Stav = StavDovoleneEnum.Plan;
             }
 
             if (dovolena.DatumZadosti == System.DateTime.MinValue)

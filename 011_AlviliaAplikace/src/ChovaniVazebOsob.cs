@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
             podleTypu.Caption = "Podle typu";
             // Union means that ticking several types shows links of any ticked type, not only
             // links matching all of them.
-            podleTypu.FilterOperation = Torravio.Framework.Application.AXFilterOperationEnum.Union;
+            podleTypu.FilterOperation = Torravio.Framework.Application.AXFilterOperationEnum.Or;
             podleTypu.Add("firma", new DevExpress.Data.Filtering.BinaryOperator("Podsubjekt.DataInfo.Oid", SupervisorKlasikCore.DejKlicDataInfa(typeof(Firma))), false, "Firmy", true);
             podleTypu.Add("pobocka", new DevExpress.Data.Filtering.BinaryOperator("Podsubjekt.DataInfo.Oid", SupervisorKlasikCore.DejKlicDataInfa(typeof(Pobocka))), false, "Pobočky", true);
             podleTypu.Add("osoba", new DevExpress.Data.Filtering.BinaryOperator("Podsubjekt.DataInfo.Oid", SupervisorKlasikCore.DejKlicDataInfa(typeof(Osoba))), false, "Osoby", true);

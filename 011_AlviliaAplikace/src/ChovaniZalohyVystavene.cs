@@ -276,7 +276,7 @@ namespace Alvilia.Aplikace
                                                             }
 
                                                             FV.PravniSubjektJmeno = jmenoFirmyEditovane;
-                                                            FV.MistoPlneni = MistoPlneniDPHEnum.MistoSidla;
+                                                            FV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                                             FV.VariabilniSymbol = s_VS;
                                                             string koduhrady = "PRE";
 

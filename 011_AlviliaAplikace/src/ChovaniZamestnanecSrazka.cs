@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
             base.NastavHledacek(info, zPrvku, jakoClen, data);
             if (jakoClen == "DruhMzdy" && data is ZamestnanecSrazka)
             {
-                info.Criteria = new BinaryOperator("Skupina", SkupinaDruhuMezdEnum.V4_ZrazkyZPlatuUcitanoAPlnence);
+                info.Criteria = new BinaryOperator("Skupina", SkupinaDruhuMezdEnum.SrážkyZeMzdy);
                 info.KdeRadit = "Kod";
             }
         }

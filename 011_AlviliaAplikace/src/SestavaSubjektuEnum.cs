@@ -17,5 +17,6 @@ namespace Alvilia.Aplikace
         FirmaPobocky = 32,
         Osoba = 64,
         FirmaOsoby = 128,
+        VsechnySubjekty = 255,
     }
 }

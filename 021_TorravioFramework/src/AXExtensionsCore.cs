@@ -625,7 +625,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Writes the values straight into the objects that fit the condition and saves them; gives their count.</summary>
-    public static int FastUpdate<T>(Session session, Expression<Func<T, bool>> condition, params (string member, object value)[] values)
+    public static int FastUpdate<T>(this Session session, Expression<Func<T, bool>> condition, params (string member, object value)[] values)
     {
         int count = 0;
         foreach (var obj in session.Query<T>().Where(condition).ToList())
