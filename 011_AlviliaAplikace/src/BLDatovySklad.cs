@@ -169,15 +169,15 @@ namespace Alvilia.Aplikace
 						ucdatum.KalendarniRok = _orok;
 						if (_omesic == 0)
 						{
-							ucdatum.TypObdobi = DS_TypUcetnihoObdobiEnum.Otevreni;
+							ucdatum.TypObdobi = DS_TypUcetnihoObdobiEnum.OtevřeníÚčtů;
 						}
 						else if (_omesic == 13)
 						{
-							ucdatum.TypObdobi = DS_TypUcetnihoObdobiEnum.Uzavreni;
+							ucdatum.TypObdobi = DS_TypUcetnihoObdobiEnum.UzavřeníÚčtů;
 						}
 						else
 						{
-							ucdatum.TypObdobi = DS_TypUcetnihoObdobiEnum.Bezne;
+							ucdatum.TypObdobi = DS_TypUcetnihoObdobiEnum.MěsíčníObrat;
 						}
 						// Only ordinary months get a calendar month and quarter. Opening and
 						// closing periods leave them empty because they belong to no calendar
@@ -246,14 +246,14 @@ namespace Alvilia.Aplikace
 					zeme.Kod = lastpoz;
 					zeme.Nazev = r["nazev"] as string;
 					int typ = (int)(decimal)r["typ"];
-					zeme.Typ = DS_Zeme.TypZemeDSEnum.Ostatni;
+					zeme.Typ = DS_Zeme.TypZemeDSEnum.Tuzemsko;
 					if (typ == 3)
 					{
-						zeme.Typ = DS_Zeme.TypZemeDSEnum.GIB;
+						zeme.Typ = DS_Zeme.TypZemeDSEnum.TřetíZemě;
 					}
 					else if (typ == 3)
 					{
-						zeme.Typ = DS_Zeme.TypZemeDSEnum.EU;
+						zeme.Typ = DS_Zeme.TypZemeDSEnum.EvropskáUnie;
 
 					}
 					zemes.Add(lastpoz, zeme);
@@ -268,7 +268,7 @@ namespace Alvilia.Aplikace
 				zeme = new DS_Zeme(session);
 				zeme.Kod = "CZ";
 				zeme.Nazev = "Česká republika";
-				zeme.Typ = DS_Zeme.TypZemeDSEnum.Ostatni;
+				zeme.Typ = DS_Zeme.TypZemeDSEnum.Tuzemsko;
 				zemes.Add(zeme.Kod, zeme);
 				zeme.Save();
 			}
@@ -741,14 +741,14 @@ namespace Alvilia.Aplikace
 					zeme.Kod = lastpoz;
 					zeme.Nazev = r["nazev"] as string;
 					int typZeme = (int)(decimal)r["typ"];
-					zeme.Typ = DS_Zeme.TypZemeDSEnum.Ostatni;
+					zeme.Typ = DS_Zeme.TypZemeDSEnum.Tuzemsko;
 					if (typZeme == 3)
 					{
-						zeme.Typ = DS_Zeme.TypZemeDSEnum.GIB;
+						zeme.Typ = DS_Zeme.TypZemeDSEnum.TřetíZemě;
 					}
 					else if (typZeme == 3)
 					{
-						zeme.Typ = DS_Zeme.TypZemeDSEnum.EU;
+						zeme.Typ = DS_Zeme.TypZemeDSEnum.EvropskáUnie;
 
 					}
 					zemes.Add(lastpoz, zeme);
@@ -762,7 +762,7 @@ namespace Alvilia.Aplikace
 				zeme = new DS_Zeme(uow);
 				zeme.Kod = "CZ";
 				zeme.Nazev = "Česká republika";
-				zeme.Typ = DS_Zeme.TypZemeDSEnum.Ostatni;
+				zeme.Typ = DS_Zeme.TypZemeDSEnum.Tuzemsko;
 				zemes.Add(zeme.Kod, zeme);
 				zeme.Save();
 			}
@@ -1015,7 +1015,7 @@ namespace Alvilia.Aplikace
 			}
 			// In own-item grouping mode the item table is built from item types, with an empty
 			// material group. Otherwise it is built from the real item list.
-			if (typSeskupeni == TypSeskupeniDSEnum.vlastni_Polozka)
+			if (typSeskupeni == TypSeskupeniDSEnum.TypMístoPoložky)
 			{
 				strSql = "Select o0c9a.typ as polozka, o0c9a.nazev,o0c9a.typ as typ,'' as ms from O0C9A";
 			}
@@ -1300,7 +1300,7 @@ namespace Alvilia.Aplikace
 				strSql = @"Select YEAR(K0M2.datum) as rok, MONTH(K0M2.datum) as mesic,";
 				// In own-item grouping mode, the item type code stands in for the item, matching
 				// the item list loaded at line 966.
-				if (typSeskupeni == TypSeskupeniDSEnum.vlastni_Polozka)
+				if (typSeskupeni == TypSeskupeniDSEnum.TypMístoPoložky)
 				{
 					strSql += @"O0C7.typ as polozka,";
 				}
@@ -1569,14 +1569,14 @@ namespace Alvilia.Aplikace
 					zeme.Kod = lastpoz;
 					zeme.Nazev = r["nazev"] as string;
 					int typZeme = (int)(decimal)r["typ"];
-					zeme.Typ = DS_Zeme.TypZemeDSEnum.Ostatni;
+					zeme.Typ = DS_Zeme.TypZemeDSEnum.Tuzemsko;
 					if (typZeme == 3)
 					{
-						zeme.Typ = DS_Zeme.TypZemeDSEnum.GIB;
+						zeme.Typ = DS_Zeme.TypZemeDSEnum.TřetíZemě;
 					}
 					else if (typZeme == 3)
 					{
-						zeme.Typ = DS_Zeme.TypZemeDSEnum.EU;
+						zeme.Typ = DS_Zeme.TypZemeDSEnum.EvropskáUnie;
 
 					}
 					zemes.Add(lastpoz, zeme);

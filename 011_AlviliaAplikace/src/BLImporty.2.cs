@@ -60,8 +60,8 @@ namespace Alvilia.Aplikace
                         switch (props.KodSazbyDph)
                         {
                             case "S": sazbaDph = DruhSazbyDPHEnum.Snížená_sazba; break;
-                            case "D": sazbaDph = DruhSazbyDPHEnum.DP2; break;
-                            case "O": sazbaDph = DruhSazbyDPHEnum.Osvobozena; break;
+                            case "D": sazbaDph = DruhSazbyDPHEnum.Druhá_snížená_Sazba; break;
+                            case "O": sazbaDph = DruhSazbyDPHEnum.Osvobozeno; break;
                             case "B": sazbaDph = DruhSazbyDPHEnum.Nulova; break;
                         }
                     }
@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
                         }
                         else if (sazba > 0 && sazba <= 10)
                         {
-                            sazbaDph = DruhSazbyDPHEnum.DP2;
+                            sazbaDph = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                         }
                         else if (sazba > 10 && sazba <= 15)
                         {

@@ -241,7 +241,7 @@ namespace Alvilia.Aplikace
                 }
 
                 //ZpusobDanovychOdpisu
-                ZpusobDanovehoOdpisuMajetkuEnum zpusobDanovehoOdpisu = ZpusobDanovehoOdpisuMajetkuEnum.off;
+                ZpusobDanovehoOdpisuMajetkuEnum zpusobDanovehoOdpisu = ZpusobDanovehoOdpisuMajetkuEnum.Neodepisovat;
                 // When the column is missing, every row is rejected and the same message repeats
                 // once per row.
                 if (i_zpusobDanovehoOdpisu >= 0)
@@ -264,7 +264,7 @@ namespace Alvilia.Aplikace
                 }
 
                 //ZpusobUcetnichOdpisu
-                ZpusobUcetnihoOdpisuMajetkuEnum zpusobUcetnihoOdpisu = ZpusobUcetnihoOdpisuMajetkuEnum.off;
+                ZpusobUcetnihoOdpisuMajetkuEnum zpusobUcetnihoOdpisu = ZpusobUcetnihoOdpisuMajetkuEnum.Neodepisovat;
                 if (i_zpusobUcetnihoOdpisu >= 0)
                 {
                     int zpusobUcetnihoOdpisuInt = dejHodnotuIntZBunky(worksheet.Cells[row, i_zpusobUcetnihoOdpisu].Value);
@@ -290,7 +290,7 @@ namespace Alvilia.Aplikace
                 // A depreciation group is required as soon as a group is given or either
                 // depreciation method is not off. With both methods off and no group, the asset is
                 // created without one.
-                if (!string.IsNullOrEmpty(odpisSkupinaStr) || zpusobUcetnihoOdpisu != ZpusobUcetnihoOdpisuMajetkuEnum.off || zpusobDanovehoOdpisu != ZpusobDanovehoOdpisuMajetkuEnum.off)
+                if (!string.IsNullOrEmpty(odpisSkupinaStr) || zpusobUcetnihoOdpisu != ZpusobUcetnihoOdpisuMajetkuEnum.Neodepisovat || zpusobDanovehoOdpisu != ZpusobDanovehoOdpisuMajetkuEnum.Neodepisovat)
                 {
                     if (string.IsNullOrEmpty(odpisSkupinaStr))
                     {

@@ -474,10 +474,10 @@ namespace Alvilia.Aplikace
                                                 lcDruhSazbyDPH = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                                                 break;
                                             case "O":
-                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Osvobozena;
+                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Osvobozeno;
                                                 break;
                                             case "B":
-                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.MimoSazba;
+                                                lcDruhSazbyDPH = DruhSazbyDPHEnum.Není_předmětem_DPH;
                                                 break;
                                             default: break;
                                         }
@@ -491,7 +491,7 @@ namespace Alvilia.Aplikace
                                         sazbaDPHCislo = cell.NumericValue;
                                         if (sazbaDPHCislo == 0)
                                         {
-                                            lcDruhSazbyDPH = DruhSazbyDPHEnum.MimoSazba;
+                                            lcDruhSazbyDPH = DruhSazbyDPHEnum.Není_předmětem_DPH;
                                         }
                                         else if (sazbaDPHCislo > 0 && sazbaDPHCislo <= 10)
                                         {

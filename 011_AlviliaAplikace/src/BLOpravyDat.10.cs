@@ -222,13 +222,13 @@ namespace Alvilia.Aplikace
                 {
                     // The current months are loaded once up front so every entry is matched
                     // against the same in-memory list.
-                    List<UcetniMesic> aktualniMesice = session.Query<UcetniMesic>().Where(x => x.Typ == TypUcetnihoMesiceEnum.AktualnyMesic).ToList();
+                    List<UcetniMesic> aktualniMesice = session.Query<UcetniMesic>().Where(x => x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).ToList();
                     foreach (UcetniZapis item in session.Query<UcetniZapis>().Where(x => x.Datum.Date >= datumOd.Date))
                     {
                         // Only entries already sitting in a current-type month are moved, and only
                         // between months of that type; entries in any other kind of month are left
                         // untouched.
-                        if (item.UcetniMesic.Typ == TypUcetnihoMesiceEnum.AktualnyMesic)
+                        if (item.UcetniMesic.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                         {
                             // The matching month is the one whose date range contains the entry
                             // date, compared by date only, with both ends inclusive. If ranges

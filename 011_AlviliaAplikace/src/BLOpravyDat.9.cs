@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
                     // The whole table is loaded with ToList before filtering because the character
                     // check runs in memory. A Czech entry is exported only if every character of
                     // its text is in allowedChars, so any other character drops the whole row.
-                    var li = s.Query<Slovnik>().ToList().Where(x => x.Jazyk == Slovnik.JazykEnum.Cestina && x.Text.All(c=>allowedChars.Contains(c))).Select(x =>$"\"{x.Text.Replace("\n","").Replace("\"","\"\"")}\",\"{x.Preklad.Replace("\n", "").Replace("\"", "\"\"")}\"").ToList();
+                    var li = s.Query<Slovnik>().ToList().Where(x => x.Jazyk == Slovnik.JazykEnum.česky && x.Text.All(c=>allowedChars.Contains(c))).Select(x =>$"\"{x.Text.Replace("\n","").Replace("\"","\"\"")}\",\"{x.Preklad.Replace("\n", "").Replace("\"", "\"\"")}\"").ToList();
                     System.IO.File.WriteAllLines(@"c:\torravio\SlovniikEN.csv",li);
                 }
             }
@@ -207,7 +207,7 @@ namespace Alvilia.Aplikace
 
                 using (Session s = SupervisorCore.GetSession())
                 {
-                    var li = s.Query<Slovnik>().ToList().Where(x => x.Jazyk == Slovnik.JazykEnum.Cestina && x.Text.All(c => allowedChars.Contains(c))).Select(x => $"\"{x.Text.Replace("\n", "").Replace("\"", "\"\"")}\",\"{x.Preklad.Replace("\n", "").Replace("\"", "\"\"")}\"").ToList();
+                    var li = s.Query<Slovnik>().ToList().Where(x => x.Jazyk == Slovnik.JazykEnum.česky && x.Text.All(c => allowedChars.Contains(c))).Select(x => $"\"{x.Text.Replace("\n", "").Replace("\"", "\"\"")}\",\"{x.Preklad.Replace("\n", "").Replace("\"", "\"\"")}\"").ToList();
                     System.IO.File.WriteAllLines(@"c:\users\uzivatel\downloads\SlovniikEN.csv", li);
                 }
             }

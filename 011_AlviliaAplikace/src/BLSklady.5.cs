@@ -393,7 +393,7 @@ namespace Alvilia.Aplikace
                                     karta.KartaSkupiny.ZustatekCastka += AXMath.Round(pohyb.CastkaNaklad * (decimal)(int)pohyb.Strana, 2);
 
 
-                                    if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Neclenit && pohyb.Serie != null && seriovyPrepocet)
+                                    if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && seriovyPrepocet)
                                     {
                                         pohyb.Serie.PrepocetZustatekMm += pohyb.Mnozstvi * (int)pohyb.Strana;
                                         pohyb.Serie.PrepocetZustatekKc += pohyb.CastkaNaklad * (decimal)(int)pohyb.Strana;
@@ -428,7 +428,7 @@ namespace Alvilia.Aplikace
                                         }
                                         else
                                         {
-                                            if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Neclenit || pohyb.Serie == null || seriovyPrepocet == false)
+                                            if (pohyb.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné || pohyb.Serie == null || seriovyPrepocet == false)
                                             {
 
                                                 // The average cost is per warehouse group. Quantity
@@ -533,7 +533,7 @@ namespace Alvilia.Aplikace
                                     karta.ZustatekMnozstvi += AXMath.Round((pohyb.Mnozstvi * (int)pohyb.Strana), 3);
                                     karta.KartaSkupiny.ZustatekCastka += AXMath.Round((pohyb.CastkaNaklad * (decimal)(int)pohyb.Strana), 2);
 
-                                    if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Neclenit && pohyb.Serie != null && seriovyPrepocet)
+                                    if (pohyb.Produkt?.DalsiCleneni != DalsiCleneniProduktu.Žádné && pohyb.Serie != null && seriovyPrepocet)
                                     {
                                         pohyb.Serie.PrepocetZustatekMm += pohyb.Mnozstvi * (int)pohyb.Strana;
                                         pohyb.Serie.PrepocetZustatekKc += pohyb.CastkaNaklad * (decimal)(int)pohyb.Strana;

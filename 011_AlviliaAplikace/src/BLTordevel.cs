@@ -62,7 +62,7 @@ public static class BLTordevel
 					{
 						PohybProduktu pp = new(dp);
 						p.PohybyProduktu.Add(pp);
-						pp.Strana = DruhPrijemVydejEnum.Zadna;
+						pp.Strana = DruhPrijemVydejEnum.Neurceno;
 						pp.DP = d;
 						pp.Mnozstvi = r;
 						pp.Produkt = rzi.Produkt; 

@@ -205,7 +205,7 @@ namespace Alvilia.Aplikace
                         }
                         // The closing is reopened and its depreciation and posting flags are
                         // cleared so it can be processed again.
-                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevrena;
+                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                         uzav.VypoctenyOdpisy = false;
                         uzav.Zuctovano = false;
                         uzav.UzaverkaDokoncena = false;
@@ -297,7 +297,7 @@ namespace Alvilia.Aplikace
                             return;
                         }
                         uzav.Mesic = umes;
-                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevrena;
+                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                         uzav.VypoctenyOdpisy = false;
                         uzav.Zuctovano = false;
                         uzav.UzaverkaDokoncena = false;

@@ -170,7 +170,7 @@ namespace Alvilia.Aplikace
         private static NastaveniPohybu ZjistiNastaveniZPohybu(PohybPrace pohyb, Produkt vychoziProdukt)
         {
             if (pohyb.TypPrace == null)
-                return new NastaveniPohybu(vychoziProdukt, true, TypPrace.TimeRoundingTypeEnum.Neprovadet);
+                return new NastaveniPohybu(vychoziProdukt, true, TypPrace.TimeRoundingTypeEnum.None);
 
             return new NastaveniPohybu(
                 pohyb.TypPrace.Produkt ?? vychoziProdukt,
@@ -187,19 +187,19 @@ namespace Alvilia.Aplikace
         {
             switch (typ)
             {
-                case TypPrace.TimeRoundingTypeEnum.Nahoru_Hodiny:
+                case TypPrace.TimeRoundingTypeEnum.UpToHour:
                     return Math.Ceiling(hodiny);
-                case TypPrace.TimeRoundingTypeEnum.Nahoru_Pulhodiny:
+                case TypPrace.TimeRoundingTypeEnum.UpToHalfHour:
                     return Math.Ceiling(hodiny * 2) / 2;
-                case TypPrace.TimeRoundingTypeEnum.Nahoru_Ctvrthodiny:
+                case TypPrace.TimeRoundingTypeEnum.UpToQuarter:
                     return Math.Ceiling(hodiny * 4) / 4;
-                case TypPrace.TimeRoundingTypeEnum.Nahoru_Desetiny:
+                case TypPrace.TimeRoundingTypeEnum.UpToTenth:
                     return Math.Ceiling(hodiny * 10) / 10;
-                case TypPrace.TimeRoundingTypeEnum.Nejblizsi_Hodiny:
+                case TypPrace.TimeRoundingTypeEnum.MathToHour:
                     return Math.Round(hodiny, 0, MidpointRounding.AwayFromZero);
-                case TypPrace.TimeRoundingTypeEnum.Nejblizsi_Pulhodiny:
+                case TypPrace.TimeRoundingTypeEnum.MathToHalfHour:
                     return Math.Round(hodiny * 2, 0, MidpointRounding.AwayFromZero) / 2;
-                case TypPrace.TimeRoundingTypeEnum.Nejblizsi_Ctvrthodiny:
+                case TypPrace.TimeRoundingTypeEnum.MathToQuarter:
                     return Math.Round(hodiny * 4, 0, MidpointRounding.AwayFromZero) / 4;
                 // Neprovadet and any other value leave the hours unchanged.
                 default:
@@ -302,7 +302,7 @@ var sablona = obchodniZakazka.SablonaPlanFakturace;
 
         private static void OznacitKRucniFakturaci(PohybPrace pohyb)
         {
-            pohyb.StavFakturace = PohybPrace.StavFakturaceEnum.KFakturaciRucni;
+            pohyb.StavFakturace = PohybPrace.StavFakturaceEnum.CekaNaRucniFakturaci;
         }
 
     }

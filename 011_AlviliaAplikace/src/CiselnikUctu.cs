@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
                             XUcet = new Ucet(DataSpace.Session);
                             XUcet.Kod = cisouctu;
                             XUcet.Nazev = nazev;
-                            cTyp = TypUctuEnum.SmisenyAktivniPasivni;
+                            cTyp = TypUctuEnum.AktivníIPasivní;
                             bool lSkupina = false;
                             // An explicit type column wins; lSkupina records whether it was
                             // recognised, and otherwise the type is taken from the account number
@@ -131,35 +131,35 @@ namespace Alvilia.Aplikace
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "AP")
                                 {
-                                    cTyp = TypUctuEnum.SmisenyAktivniPasivni;
+                                    cTyp = TypUctuEnum.AktivníIPasivní;
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "AP")
                                 {
-                                    cTyp = TypUctuEnum.SmisenyAktivniPasivni;
+                                    cTyp = TypUctuEnum.AktivníIPasivní;
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "ND")
                                 {
-                                    cTyp = TypUctuEnum.NakladoveDomaci;
+                                    cTyp = TypUctuEnum.NákladovýDaňový;
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "NN")
                                 {
-                                    cTyp = TypUctuEnum.NakladoveNedomaci;
+                                    cTyp = TypUctuEnum.NákladovyNedaňový;
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "VD")
                                 {
-                                    cTyp = TypUctuEnum.VynosoveDomaci;
+                                    cTyp = TypUctuEnum.VýnosovýDaňový;
                                 }
                                 else if (cTypucetu.Substring(0, 2) == "VN")
                                 {
-                                    cTyp = TypUctuEnum.VynosoveNedomaci;
+                                    cTyp = TypUctuEnum.VýnosovýNedaňový;
                                 }
                                 else if (cTypucetu.Substring(0, 1) == "U")
                                 {
-                                    cTyp = TypUctuEnum.Uctovy;
+                                    cTyp = TypUctuEnum.Uzávěrkový;
                                 }
                                 else if (cTypucetu.Substring(0, 1) == "P")
                                 {
-                                    cTyp = TypUctuEnum.Podsuvaha;
+                                    cTyp = TypUctuEnum.Podrozvahový;
                                 }
                                 else
                                 {
@@ -175,23 +175,23 @@ namespace Alvilia.Aplikace
 
                                 if (cisouctu.Substring(0, 1).ToUpper() == "5")
                                 {
-                                    cTyp = TypUctuEnum.NakladoveDomaci;
+                                    cTyp = TypUctuEnum.NákladovýDaňový;
                                 }
                                 else if (cisouctu.Substring(0, 1).ToUpper() == "6")
                                 {
-                                    cTyp = TypUctuEnum.VynosoveDomaci;
+                                    cTyp = TypUctuEnum.VýnosovýDaňový;
                                 }
                                 else if (cisouctu.Substring(0, 2).ToUpper() == "70" || cisouctu.Substring(0, 2).ToUpper() == "71")
                                 {
-                                    cTyp = TypUctuEnum.Uctovy;
+                                    cTyp = TypUctuEnum.Uzávěrkový;
                                 }
                                 else if (cisouctu.Substring(0, 2).ToUpper() == "75")
                                 {
-                                    cTyp = TypUctuEnum.Podsuvaha;
+                                    cTyp = TypUctuEnum.Podrozvahový;
                                 }
                                 else
                                 {
-                                    cTyp = TypUctuEnum.SmisenyAktivniPasivni;
+                                    cTyp = TypUctuEnum.AktivníIPasivní;
                                 }
                             }
 
