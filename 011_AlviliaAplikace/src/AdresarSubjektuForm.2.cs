@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using static DevExpress.Skins.XtraForm.FormPainter;
 
 namespace Alvilia.Aplikace
 {

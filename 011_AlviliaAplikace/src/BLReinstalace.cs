@@ -1822,9 +1822,9 @@ namespace Alvilia.Aplikace
                 DoplnSkupinu(uow, "04", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "05", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "06", TypUctuEnum.Aktivní);
-                DoplnSkupinu(uow, "07", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "08", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "09", TypUctuEnum.Cizi);
+                DoplnSkupinu(uow, "07", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "08", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "09", TypUctuEnum.Pasivní);
 
                 DoplnSkupinu(uow, "11", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "12", TypUctuEnum.Aktivní);
@@ -1834,50 +1834,50 @@ namespace Alvilia.Aplikace
 
                 DoplnSkupinu(uow, "21", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "22", TypUctuEnum.Aktivní);
-                DoplnSkupinu(uow, "23", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "24", TypUctuEnum.Cizi);
+                DoplnSkupinu(uow, "23", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "24", TypUctuEnum.Pasivní);
                 DoplnSkupinu(uow, "25", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "26", TypUctuEnum.Aktivní);
                 DoplnSkupinu(uow, "29", TypUctuEnum.Aktivní);
 
                 DoplnSkupinu(uow, "31", TypUctuEnum.Aktivní);
-                DoplnSkupinu(uow, "32", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "33", TypUctuEnum.Oboustranny);
-                DoplnSkupinu(uow, "34", TypUctuEnum.Oboustranny);
+                DoplnSkupinu(uow, "32", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "33", TypUctuEnum.AktivníIPasivní);
+                DoplnSkupinu(uow, "34", TypUctuEnum.AktivníIPasivní);
                 DoplnSkupinu(uow, "35", TypUctuEnum.Aktivní);
-                DoplnSkupinu(uow, "36", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "37", TypUctuEnum.Oboustranny);
-                DoplnSkupinu(uow, "38", TypUctuEnum.Oboustranny);
+                DoplnSkupinu(uow, "36", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "37", TypUctuEnum.AktivníIPasivní);
+                DoplnSkupinu(uow, "38", TypUctuEnum.AktivníIPasivní);
                 DoplnSkupinu(uow, "39", TypUctuEnum.Aktivní);
 
-                DoplnSkupinu(uow, "41", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "42", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "43", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "45", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "46", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "47", TypUctuEnum.Cizi);
-                DoplnSkupinu(uow, "48", TypUctuEnum.Oboustranny);
-                DoplnSkupinu(uow, "49", TypUctuEnum.Cizi);
+                DoplnSkupinu(uow, "41", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "42", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "43", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "45", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "46", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "47", TypUctuEnum.Pasivní);
+                DoplnSkupinu(uow, "48", TypUctuEnum.AktivníIPasivní);
+                DoplnSkupinu(uow, "49", TypUctuEnum.Pasivní);
 
-                DoplnSkupinu(uow, "50", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "51", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "52", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "53", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "54", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "55", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "56", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "57", TypUctuEnum.Naklad);
-                DoplnSkupinu(uow, "58", TypUctuEnum.Naklad);
-                // Group 59 is given TypUctuEnum.Naklad57, unlike the other cost groups.
-                DoplnSkupinu(uow, "59", TypUctuEnum.Naklad57);
+                DoplnSkupinu(uow, "50", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "51", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "52", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "53", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "54", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "55", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "56", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "57", TypUctuEnum.NákladovýDaňový);
+                DoplnSkupinu(uow, "58", TypUctuEnum.NákladovýDaňový);
+                // Group 59 is given TypUctuEnum.NákladovyNedaňový, unlike the other cost groups.
+                DoplnSkupinu(uow, "59", TypUctuEnum.NákladovyNedaňový);
 
-                DoplnSkupinu(uow, "60", TypUctuEnum.Vynos);
-                DoplnSkupinu(uow, "64", TypUctuEnum.Vynos);
-                DoplnSkupinu(uow, "66", TypUctuEnum.Vynos);
-                DoplnSkupinu(uow, "69", TypUctuEnum.Vynos);
+                DoplnSkupinu(uow, "60", TypUctuEnum.VýnosovýDaňový);
+                DoplnSkupinu(uow, "64", TypUctuEnum.VýnosovýDaňový);
+                DoplnSkupinu(uow, "66", TypUctuEnum.VýnosovýDaňový);
+                DoplnSkupinu(uow, "69", TypUctuEnum.VýnosovýDaňový);
 
-                DoplnSkupinu(uow, "70", TypUctuEnum.Zaverkovy);
-                DoplnSkupinu(uow, "71", TypUctuEnum.Zaverkovy);
+                DoplnSkupinu(uow, "70", TypUctuEnum.Uzávěrkový);
+                DoplnSkupinu(uow, "71", TypUctuEnum.Uzávěrkový);
 
                 uow.CommitChanges();
                 foreach (var item in uow.Query<Ucet>())

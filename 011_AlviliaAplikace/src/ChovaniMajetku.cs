@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
                 // to null if there is none; returning skips the base jump for this field.
                 if(jakodClen == "NaOsobu")
                 {
-                    majetek.NaOsobu = ((DatovyProstor)majetek.Session).Query<Osoba>().FirstOrDefault(x => x.Prijmeni == "sklad");
+                    majetek.NaOsobu = majetek.Session.Query<Osoba>().FirstOrDefault(x => x.Prijmeni == "sklad");
                     return;
                 }                
             }

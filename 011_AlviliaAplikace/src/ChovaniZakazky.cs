@@ -108,7 +108,7 @@ namespace Alvilia.Aplikace
             {
                 // Only representatives whose default link points to the order's customer are
                 // offered.
-                info.Criteria = new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaSubjektu.Nadsubjekt)}.{nameof(DatovyObjekt.Oid)}", odberatel.Oid);
+                info.Criteria = new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Nadsubjekt)}.{nameof(DatovyObjekt.Oid)}", odberatel.Oid);
             }
 
             if (jakoClen == "ProvozovnaAdresa2")
@@ -164,7 +164,7 @@ namespace Alvilia.Aplikace
                         foreach (var stav in ses.Query<StavZakazky>())
                         {
                             // The colour string of each state becomes a 16x16 solid image.
-                            _KategorieDict.Add(stav.Oid, new Tuple<string, System.Drawing.Image>(stav.Nazev, Supervisor.SmallImages.GetColorImage(((string)stav.Barva).ToColor(), 255)));
+                            _KategorieDict.Add(stav.Oid, new Tuple<string, System.Drawing.Image>(stav.Nazev, Supervisor.SmallImages.GetColorImage(stav.Barva.ToColor(), 255)));
                         }
                     }
                 }

@@ -22,7 +22,7 @@ namespace Alvilia.Aplikace
                             }
                             else
                             {
-                                info.Criteria = new BinaryOperator(nameof(KKBPVKSO.Subjekt) + "." + nameof(Subjekt.Oid), zo.Subjekt.Oid);
+                                info.Criteria = new BinaryOperator(nameof(BankovniUcet.Subjekt) + "." + nameof(Subjekt.Oid), zo.Subjekt.Oid);
                             }
                         }
                         info.CustomLookedUpObject += Info_CustomLookedUpObject;
