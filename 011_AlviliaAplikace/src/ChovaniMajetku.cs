@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
                 // to null if there is none; returning skips the base jump for this field.
                 if(jakodClen == "NaOsobu")
                 {
-                    majetek.NaOsobu = ((DatovyProstor)majetek.Session).Query<Osoba>().FirstOrDefault(x => x.Prijmeni == "sklad");
+                    majetek.NaOsobu = majetek.Session.Query<Osoba>().FirstOrDefault(x => x.Prijmeni == "sklad");
                     return;
                 }                
             }
@@ -205,7 +205,7 @@ namespace Alvilia.Aplikace
                         }
                         // The closing is reopened and its depreciation and posting flags are
                         // cleared so it can be processed again.
-                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevrena;
+                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                         uzav.VypoctenyOdpisy = false;
                         uzav.Zuctovano = false;
                         uzav.UzaverkaDokoncena = false;
@@ -297,7 +297,7 @@ namespace Alvilia.Aplikace
                             return;
                         }
                         uzav.Mesic = umes;
-                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevrena;
+                        uzav.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                         uzav.VypoctenyOdpisy = false;
                         uzav.Zuctovano = false;
                         uzav.UzaverkaDokoncena = false;
