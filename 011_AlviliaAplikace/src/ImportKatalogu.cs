@@ -320,13 +320,13 @@ public static class ImportKatalogu
                                                 sazbaDPH = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                                                 break;
                                             case "4":
-                                                sazbaDPH = DruhSazbyDPHEnum.OsvobozenoBezNarokuNaOdbpocet;
+                                                sazbaDPH = DruhSazbyDPHEnum.Osvobozeno;
                                                 break;
                                             case "3":
-                                                sazbaDPH = DruhSazbyDPHEnum.OsvobozenoSNarokemNaOdbpocet;
+                                                sazbaDPH = DruhSazbyDPHEnum.Osvobozeno;
                                                 break;
                                             case "0":
-                                                sazbaDPH = DruhSazbyDPHEnum.NeniObrat;
+                                                sazbaDPH = DruhSazbyDPHEnum.Není_předmětem_DPH;
                                                 break;
                                             default:
                                                 break;

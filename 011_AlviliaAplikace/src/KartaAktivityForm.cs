@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
             {
                 // The notice about missing rights is shown only while the card is in an edit state
                 // other than the enum's default.
-                return StavEditace != default(AXFormStatusEnum);
+                return StavEditace != default(TypPraceSDatyEnum);
             }
         }
 

@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
             this.Add(comboRok);
 
             // The query result is not used by the lookup setup that follows.
-            var obce = this.DatovyProstor.Session.Query<KodVZD_Obec>().Select(x => x.KratkyPopis).ToList();
+            var obce = this.DatovyProstor.Session.Query<KodVZD_Obec>().Select(x => x.GUID.KratkyPopis).ToList();
             this.hledacekObec = new AXLookUpControl(this, "hledcekobec");
             this.hledacekObec.Caption = "Obec hledacek";
             this.hledacekObec.DataMemberInfo = typeof(KodVZD_Obec);

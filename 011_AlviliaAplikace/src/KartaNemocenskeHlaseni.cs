@@ -6,7 +6,7 @@ public class KartaNemocenskeHlaseni : Uloha
     {
         // The task name is derived from the internal-card task type and the record type, so it
         // stays tied to NemocenskeHlaseni rather than being a literal.
-        Name = AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.InterniKarta, typeof(NemocenskeHlaseni));
+        Name = AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Karta, typeof(NemocenskeHlaseni));
         Caption = "Nemocenské hlášení";
     }
     protected override object GetFormInternal()

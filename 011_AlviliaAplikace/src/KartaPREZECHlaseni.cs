@@ -9,7 +9,7 @@ public class KartaPREZECHlaseni:Uloha
 	{
 		// The name is derived from the task type and entity type, so this card registers under the
 		// same name as its automated task rather than a fixed string.
-		Name=AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.PREZECHlaseni,typeof(PREZECHlaseni));
+		Name=AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Karta,typeof(PREZECHlaseni));
 		Caption="PREZEC hlášení";
 	}
 

@@ -8,7 +8,6 @@ using System.IO.Compression;
 using System.Net.Http;
 using MimeKit.IO;
 using Octokit;
-using Pdf = DevExpress.XtraPrinting.Pdf;
 
 namespace Alvilia.Aplikace;
 

@@ -9,7 +9,7 @@ namespace Alvilia.Aplikace
         {
             // The task name is derived from the task kind and entity type, so automatic lookup
             // finds this screen for service orders.
-            Name = AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.KartaServisniZakazkaUloha, typeof(ServisniZakazka));
+            Name = AutomatickaUloha.DejJmenoAutomatickeUlohy(TypUlohyEnum.Karta, typeof(ServisniZakazka));
             Caption = "Servisní zakázka";
         }
 

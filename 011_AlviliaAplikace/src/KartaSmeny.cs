@@ -32,7 +32,7 @@ public class KartaSmeny : FormKarta<PracovniSmena>
             // used.
             foreach(PohybPrace pohyb in FocusedDataObject.PohybyPrace)
             {
-                Pozadavek pozadavek = pohyb.Pozadavek;
+                PozadavekNaPraci pozadavek = pohyb.Pozadavek;
             }
         }
     }

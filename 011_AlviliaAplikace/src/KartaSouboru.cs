@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace
         {
             base.GenerujMenu();
             // Opening in place is offered only with local shared document storage.
-            if (SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == Torravio.Framework.TypUlozisteEnum.Lokalni)
+            if (SupervisorKlasikCore.Nastaveni.TypPristupuKDokumentum == Alvilia.Aplikace.TypUlozisteEnum.Lokalni)
             {
                 var otevrit = new AXMenuButton(this, "otevrit") { Caption = "Otevřít", ImageName= "Open", Enabled = true };
                 otevrit.Clicked += otevrit_Clicked;

@@ -131,7 +131,7 @@ namespace Alvilia.Aplikace
             {
                 if (FocusedDataObject is Zapujcka zapujcka)
                 {
-                    if (zapujcka.StavZapujcky == StavZapujckyEnum.PrijataZapujcka)
+                    if (zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno)
                     {
                         var now = DateTime.Now;
                         // The return time is cut to whole minutes; for example 14:37:52.8 becomes
@@ -173,7 +173,7 @@ namespace Alvilia.Aplikace
                 // not returned, has no handover protocol and is not the leftover of a partial
                 // return.
                 if (zapujcka.Radky.Any(x =>
-                    x.DatumVratky == null && x.RadekProtokoluPredani == null && x.JeNevracenyZbytekCastecneVratky() == false) && zapujcka.StavZapujcky == StavZapujckyEnum.PrijataZapujcka)
+                    x.DatumVratky == null && x.RadekProtokoluPredani == null && x.JeNevracenyZbytekCastecneVratky() == false) && zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno)
                 {
                     vratitZapujcku = true;
                 }
@@ -210,7 +210,7 @@ namespace Alvilia.Aplikace
                 {
                     var cv = vysledekDialoguDokonceni.Value;
 
-                    var doklad = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.ProdejkaServisniFaktura)?.Doklad;
+                    var doklad = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_prodej)?.Doklad;
 
                     // Zero copies means the receipt is not printed; a template key of zero or less
                     // falls back to the default template.
@@ -276,9 +276,9 @@ namespace Alvilia.Aplikace
                 {
                     // Only movements in either lendable state are started; reservation is cleared
                     // and the start time is set to now.
-                    if (zapujcka.StavZapujcky == StavZapujckyEnum.KladnotažnýPohyb || zapujcka.StavZapujcky == StavZapujckyEnum.NeoznačenýKladnotažnýPohyb)
+                    if (zapujcka.StavZapujcky == StavZapujckyEnum.Rezervace || zapujcka.StavZapujcky == StavZapujckyEnum.Nabídka)
                     {
-                        zapujcka.StavRezervace = Zapujcka.StavRezervaceEnum.Bez;
+                        zapujcka.StavRezervace = Zapujcka.StavRezervaceEnum.Zápůjčka;
                         zapujcka.DatumZahajeni = DateTime.Now;
                     }
                 }
@@ -328,9 +328,9 @@ namespace Alvilia.Aplikace
             base.PriAktualizaciMenu();
 
             if (buttonVratit != null)
-                buttonVratit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazeni && Data is Zapujcka z && z.StavZapujcky == StavZapujckyEnum.PrijataZapujcka;
+                buttonVratit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazeni && Data is Zapujcka z && z.StavZapujcky == StavZapujckyEnum.Zapůjčeno;
             if (buttonZapujcit != null)
-                buttonZapujcit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazeni && Data is Zapujcka z1 && (z1.StavZapujcky == StavZapujckyEnum.KladnotažnýPohyb || z1.StavZapujcky == StavZapujckyEnum.NeoznačenýKladnotažnýPohyb);
+                buttonZapujcit.Enabled = StavEditace != TypPraceSDatyEnum.Zobrazeni && Data is Zapujcka z1 && (z1.StavZapujcky == StavZapujckyEnum.Rezervace || z1.StavZapujcky == StavZapujckyEnum.Nabídka);
 
             if(buttonStorno is not null)
             {

@@ -71,7 +71,7 @@ namespace Alvilia.Aplikace
                 if (eldp != null)
                 {
                     bool bezChyb = true;
-                    if (eldp.Typ == TypELDZEnum.OpravneELDP || eldp.Typ == TypELDZEnum.OpravneZE || eldp.Typ == TypELDZEnum.OpravneVyhotoveniELDPZbytek)
+                    if (eldp.Typ == TypELDZEnum.Opravný_Zaměstnání_trvá || eldp.Typ == TypELDZEnum.Opravný_Zaměstnání_ukončeno || eldp.Typ == TypELDZEnum.Opravný_Změstnání_ukončeno_smrtí)
                     {
 						if (eldp.DatumVyhotoveniPuvodnihoELDP != null && eldp.DatumVyhotoveniPuvodnihoELDP != DateTime.MinValue)
 						{

@@ -253,6 +253,7 @@ namespace Alvilia.Aplikace
         Uhrazeno = 2,
         Záloha = 3,
         Započteno = 4,
+        DobropisRozpusteni = 5,
     }
 
     public enum DruhPohybuSaldaUcetniEnum

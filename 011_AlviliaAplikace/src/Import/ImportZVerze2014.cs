@@ -23,7 +23,7 @@ namespace Alvilia.Aplikace.Import
 
             using (DatovyProstor p = new DatovyProstor())
             {
-                KategorieKontaktu katPostovni = p.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Postovni);
+                KategorieKontaktu katPostovni = p.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Korespondencní_adresa);
                 KategorieKontaktu katSidlo = p.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Sídlo);
                 // A new subject category is created on every run, so running this twice leaves two
                 // categories with this name.
@@ -109,7 +109,7 @@ namespace Alvilia.Aplikace.Import
                                 if (kontakt is Telefon && kontakt.Vychozi)
                                     vazba.Telefon1 = kontakt as Telefon;
 
-                                if (kontakt is Telefon && kontakt.Kategorie.Any(y => y.SystemovaKategorie == SystemoveKategorieKontaktuEnum.DalsiTelefon))
+                                if (kontakt is Telefon && kontakt.Kategorie.Any(y => y.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Telefon_2))
                                     vazba.Telefon2 = kontakt as Telefon;
 
                                 // Emaily

@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace.Sestavy
             DateTime datumOd = (DateTime)datetimeEditControlOd.Data;
             DateTime datumDo = (DateTime)datetimeEditControlDo.Data;
 
-            var jePravoProCenu = (bool)(DataSpace.GetIAXObjectRights(typeof(PohybProduktu))?.HasDataRight(RightEnum.Seek, "CenaNaklad", null) ?? (ActionResult)true);
+            var jePravoProCenu = (bool)(DataSpace.GetIAXObjectRights(typeof(PohybProduktu))?.HasDataRight(RightEnum.Read, "CenaNaklad", null) ?? (ActionResult)true);
 
             System.Collections.IList data = null;
 
@@ -149,7 +149,7 @@ namespace Alvilia.Aplikace.Sestavy
             {
                 // Only plain delivery notes dated within the inclusive range are taken, with
                 // amounts without VAT.
-                var dlQuery = DejQuery().Where(x => x.Datum >= datumOd && x.Datum <= datumDo && x.Typ == TypDodacihoListu.Dodaci).Select(p => new
+                var dlQuery = DejQuery().Where(x => x.Datum >= datumOd && x.Datum <= datumDo && x.Typ == TypDodacihoListuEnum.Dodací_list).Select(p => new
                 {
                     SkupinaOid = p.SkupinaFaktury.Oid,
                     DLKodRady = p.Rada.Rada,

@@ -100,14 +100,14 @@ namespace Alvilia.Aplikace.Společné
         private AXTextDataField PridelText(string name, string text)
         {
             
-            var field = new AXTextDataField(this, name.Replace(" ", "")) { Caption = name, TextSize = TextSizeEnum.Huge, Data = text };
+            var field = new AXTextDataField(this, name.Replace(" ", "")) { Caption = name, TextSize = TextSizeEnum.LARGE, Data = text };
             Add(field);
             return field;
         }
 
         private AXSimpleGraphControl PridejGraf(string name, object data = null)
         {
-            var field = new AXSimpleGraphControl(this, name.Replace(" ", "")) { Caption = name, TextSize = TextSizeEnum.XXLarge, Data = data };
+            var field = new AXSimpleGraphControl(this, name.Replace(" ", "")) { Caption = name, TextSize = TextSizeEnum.LARGE, Data = data };
             Add(field);
             return field;
         }

@@ -149,6 +149,9 @@ namespace DevExpress.Xpo
             }
         }
 
+        /// <summary>Filters the grouped records (read on each group's first object).</summary>
+        public CriteriaOperator GroupCriteria { get; set; }
+
         /// <summary>The criteria in the criteria language.</summary>
         public string CriteriaString
         {
@@ -210,6 +213,7 @@ namespace DevExpress.Xpo
                 foreach (var g in groups)
                 {
                     var members = g.ToList();
+                    if (!ReferenceEquals(GroupCriteria, null) && !(members.Count > 0 && Equals(XpoEvaluation.CreateEvaluator(GroupCriteria).Evaluate(members[0]), true))) continue;
                     var values = new object[props.Count];
                     for (int i = 0; i < props.Count; i++)
                     {

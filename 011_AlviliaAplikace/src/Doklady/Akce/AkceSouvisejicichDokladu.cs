@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace.Doklady.Akce
         /// </summary>
         private IEnumerable<int> dejobjektysalda(int[] salda,Session s)
         {
-            var query = s.Query<PohybSaldokonta>().Where(x => salda.Contains(x.PolozkaSalda.Oid)).Select(x => new { GUID = x.Objekt.GUID.GUID, Oid = x.Objekt.DataInfo.Oid }).ToArray();
+            var query = s.Query<PohybSaldokonta>().Where(x => salda.Contains(x.PolozkaSalda.Oid)).Select(x => new { GUID = x.Objekt.GUID, Oid = x.Objekt.DataInfo.Oid }).ToArray();
             List<int> res = new List<int>();
             foreach (var qu in query.GroupBy(x => x.Oid))
             {

@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace.Doklady.Akce
         public override CriteriaOperator DejFiltrVazby()
         {
             var oids = DejKliceVybranychDatVolajicihoPrvku().OfType<int>().ToArray();
-            var t = base.Creator.Form.DataSpace.Query<Alvilia.Aplikace.Doklady.VyrobniPrikaz>()
+            var t = base.Creator.Form.DataSpace.Query<Alvilia.Aplikace.VyrobniPrikaz>()
                .Where(x => oids.Contains(x.ObjednavkaDosla.Oid))
                .Select(x => x.Oid).ToArray();
             // Filters request rows on the production orders found above, with Strana fixed to 1.

@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace.Doklady.Akce
         public override CriteriaOperator DejFiltrVazby()
         {
             return  new InOperator("PolozkaSalda.Doklad.Oid", DejKliceVybranychDatVolajicihoPrvku())
-                & new BinaryOperator("Druh", DruhPohybuSaldaOperativniEnum.Vznik).Not();
+                & new BinaryOperator("Druh", DruhPohybuSaldaOperativniEnum.Dodáno).Not();
         }
     }
 }

@@ -331,11 +331,11 @@ namespace Alvilia.Aplikace.Doklady.Ulohy
                     // Unified list of sazby
                     var sazby = new[]
                     {
-                DruhSazbyDPHEnum.Snižena2,
-                DruhSazbyDPHEnum.Snižena,
-                DruhSazbyDPHEnum.NeníPlátce,
+                DruhSazbyDPHEnum.Druhá_snížená_Sazba,
+                DruhSazbyDPHEnum.Snížená_sazba,
+                DruhSazbyDPHEnum.Není_předmětem_DPH,
                 DruhSazbyDPHEnum.Osvobozeno,
-                DruhSazbyDPHEnum.Základní
+                DruhSazbyDPHEnum.Základní_sazba
             };
 
                     // Add all combinations that don't already exist

@@ -185,6 +185,13 @@ namespace DevExpress.XtraEditors.Repository
     {
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
 
+        public bool ImmediatePopup { get; set; }
+
+        public DevExpress.XtraEditors.Controls.SearchMode SearchMode { get; set; }
+
+        public int PopupWidth { get; set; }
+
+        public int AutoSearchColumnIndex { get; set; }
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
@@ -301,6 +308,8 @@ namespace DevExpress.XtraEditors.Repository
 
 namespace DevExpress.XtraEditors.Controls
 {
+    public enum SearchMode { OnlyInPopup, AutoComplete, AutoFilter, AutoSearch }
+
     public class LookUpColumnInfo
     {
         public LookUpColumnInfo() { }
