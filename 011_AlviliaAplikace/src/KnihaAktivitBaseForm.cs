@@ -28,7 +28,7 @@ namespace Alvilia.Aplikace
         {
             // Opens the calling user's sync settings record; when the user has none the query
             // gives 0 and nothing opens.
-            var oidnastavenisync = DataSpace.Query<OutlookSchemaSynchronizace>().Where(x => x.TypOutlookSynchronizace == OutlookSchemaSynchronizace.TableTypEnum.SynchPoloha && x.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele).Select(x => x.Oid).FirstOrDefault();
+            var oidnastavenisync = DataSpace.Query<OutlookSchemaSynchronizace>().Where(x => x.TypOutlookSynchronizace == OutlookSchemaSynchronizace.TypOutlookPolozkyEnum.SynchPoloha && x.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele).Select(x => x.Oid).FirstOrDefault();
             if (oidnastavenisync > 0)
                 ChovaniAplikace.OpravData(typeof(OutlookSchemaSynchronizace), oidnastavenisync);
         }

@@ -53,6 +53,7 @@ public enum ModulEnum
     Mzdy = 1 << 13,
     Workflow = 1 << 14,
     CRM = 1 << 15,
+    Fibron = 1 << 16,
     /// <summary>
     /// 65535 sets bits 0 through 15, so it includes bit 10 as well as every named module. A test
     /// such as (value &amp; ModulEnum.ALL) == ModulEnum.ALL passes only when all sixteen bits are

@@ -101,7 +101,8 @@ namespace Alvilia.Aplikace
             ProKalendar = 4,
             ProKontakty = 5,
             ProPoznamky = 6,
-            ProUkoly = 7
+            ProUkoly = 7,
+            SynchPoloha = 8
         }
 
         public enum TableTypEnum
