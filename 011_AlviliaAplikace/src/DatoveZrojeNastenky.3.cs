@@ -33,7 +33,7 @@ public static partial class DatoveZrojeNastenky
 		AXMetadata? metadata = GetMetadata(proTyp);
 		if (metadata != null)
 		{
-			var image = metadata.GetImage(null, null);
+			var image = metadata.GetImage();
 			images.Add(SupervisorKlasikCore.DejKlicDataInfa(proTyp), image);
 		}
 	}

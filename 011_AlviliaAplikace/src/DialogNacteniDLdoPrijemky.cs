@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace
                     vazbaPrenos.Vydej = pohyb;
                 }
 
-                Close(isChanged: true);
+                Close(true);
 
             }
             else

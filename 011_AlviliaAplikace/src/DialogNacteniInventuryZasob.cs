@@ -163,7 +163,7 @@ namespace Alvilia.Aplikace
                 // once chosen, and the default is whatever RazeniInventury already held.
                 if (((AXRadioEdit)sender).SelectedIndex == 1)
                 {
-                    RazeniInventury = RazeniInventuryEnum.DleSkladuANazvuProduktu;
+                    RazeniInventury = RazeniInventuryEnum.Nazev;
                 }
             }
         }

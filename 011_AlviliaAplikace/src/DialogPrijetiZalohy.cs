@@ -333,7 +333,7 @@ public class DialogPrijetiZalohy : FormKlasik
 
 			if (!string.IsNullOrWhiteSpace(textovyErr))
 			{
-				PlatformSuperVisor.ShowDialogMessage(textovyErr, "", AXDialogButtons.OK, null);
+				SupervisorCore.ShowDialogMessage(textovyErr, "", AXDialogButtons.OK, null);
 			}
 
 			// The dialog closes after every attempt, including failed ones. The user sees the

@@ -281,7 +281,7 @@ namespace Alvilia.Aplikace
                 var fd = this.Doklad;
                 // Entry by line records has no ISDOC import, so the dialog ends here before any
                 // file is chosen.
-                if (fd.ZpusobPorizeni == ZpusobPorizeniFDEnum.SZaznamemRadku)
+                if (fd.ZpusobPorizeni == ZpusobPorizeniFDEnum.Zápis_řádků)
                 {
                     SupervisorCore.ShowDialogMessage("Pro způsob pořízení zápisem řádků není podporován import z ISDOC");
                     return;
@@ -420,7 +420,7 @@ namespace Alvilia.Aplikace
                         y.Produkt != null &&
                         y.NeskladovyPohyb == false &&
                         y.FakturaDosla == null &&
-                        y.Strana == StranaMJEnum.Prijem == true &&
+                        y.Strana == DruhPrijemVydejEnum.Příjem == true &&
                         y.Doklad.DatumPorizeni >= DateTime.Today.AddDays(-60))
                     .OrderByDescending(y=> y.Datum)
                     .ThenByDescending(y => y.Doklad.Oid)

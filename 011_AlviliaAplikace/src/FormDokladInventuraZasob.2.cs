@@ -239,7 +239,7 @@ public partial class FormDokladInventuraZasob
                     if (SupervisorCore.ShowDialogMessage(textdotazu, "",AXDialogButtons.YesNoCancel, AXDialogIcons.Info) != AXDialogResultEnum.Yes) { return; }
                     // The refresh always uses the default sort order; the only difference from
                     // reloading balances is the last argument, true here.
-                    znovunactipolozky2(doklad, true, false, false, RazeniInventuryEnum.PodleCislaZboZarucPusv, true);
+                    znovunactipolozky2(doklad, true, false, false, RazeniInventuryEnum.Kod, true);
                 }
             }
         }
@@ -257,7 +257,7 @@ public partial class FormDokladInventuraZasob
             if (doklad != null) {
                 // Reloads balances and prices without asking for criteria or confirmation, and
                 // does so even when the list is empty or the stock-taking is closed.
-                znovunactipolozky2(doklad, true, false, false, RazeniInventuryEnum.PodleCislaZboZarucPusv, false);
+                znovunactipolozky2(doklad, true, false, false, RazeniInventuryEnum.Kod, false);
             }
         } catch (Exception ee) {
             SupervisorCore.ShowException(ee);

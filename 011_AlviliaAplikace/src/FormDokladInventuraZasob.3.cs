@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
         /// <param name="doklad">Pro datum a vytvořené položky</param>
         /// <param name="doplnitEvidencniMnozstvi">Zda doplnit jako evidenční množství</param>
         /// <param name="doplnitSkutecneMnozstvi">Zda doplnit jako skutečný stav</param>
-        private void nactipolozky(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.Automaticky)
+        private void nactipolozky(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.Kod)
         {
             CriteriaOperator hc = doklad.Criteria;
             SupervisorCore.ShowWaitWindow("Sestavení inventury", "Načtení soupisu zásob");
@@ -114,11 +114,11 @@ namespace Alvilia.Aplikace
             // Any other sort value leaves the lines in the order the database returns them.
             switch (razeni)
             {
-                case RazeniInventuryEnum.Automaticky:
+                case RazeniInventuryEnum.Kod:
                     vysl = vysl.OrderBy(x => x.PolozkaKod);
                     break;
 
-                case RazeniInventuryEnum.Sledovatelnost:
+                case RazeniInventuryEnum.Nazev:
                     vysl = vysl.OrderBy(x => x.PolozkaNazev);
                     break;
             }

@@ -18,7 +18,7 @@ namespace Alvilia.Aplikace
         /// <param name="doplnitEvidencniMnozstvi">Parametr určuje, zda doplnit položky evidenčním množstvím.</param>
         /// <param name="doplnitSkutecneMnozstvi">Parametr určuje, zda doplnit položky skutečným množstvím.</param>
         /// <param name="vcetnulovych">Parametr určuje, zda v načtení mají být zahrnuty i položky s nulovými hodnotami, které nebyly do dokladu.</param>
-        private void znovunactipolozky(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.Defaultni)
+        private void znovunactipolozky(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.Kod)
         {
             var xx = doklad.Criteria;
             SupervisorCore.ShowWaitWindow("Sestavení inventury", "Opakované načtení soupisu zásob");
@@ -108,7 +108,7 @@ namespace Alvilia.Aplikace
             // Any other sort value keeps the order produced by the join.
             switch (razeni)
             {
-                case RazeniInventuryEnum.Defaultni:
+                case RazeniInventuryEnum.Kod:
                     pv = pv.OrderBy(x => x.PolozkaKod);
                     break;
                 case RazeniInventuryEnum.Nazev:
@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
             // If the document is no longer in progress, the recorded quantity stays fixed and
             // every change is written to the correction instead.
             var xx1 = false;
-            if (doklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Rozpracovany)
+            if (doklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura)
                 xx1 = true;
             foreach (RadekInventuryZasob item in doklad.Radky)
             {

@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace;
 
 public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
 {
-    private void znovunactipolozky2(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.PodleKodu, bool doplnitChybejiciPolozky = true)
+    private void znovunactipolozky2(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.Kod, bool doplnitChybejiciPolozky = true)
     {
         try
         {
@@ -118,8 +118,8 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
                         }).ToList();
             switch (razeni)
             {
-                case RazeniInventuryEnum.PodleKodu: prep = prep.OrderBy(x => x.PolozkaKod).ToList(); break;
-                case RazeniInventuryEnum.PodleNazvu: prep = prep.OrderBy(x => x.PolozkaNazev).ToList(); break;
+                case RazeniInventuryEnum.Kod: prep = prep.OrderBy(x => x.PolozkaKod).ToList(); break;
+                case RazeniInventuryEnum.Nazev: prep = prep.OrderBy(x => x.PolozkaNazev).ToList(); break;
             }
             SupervisorCore.ShowWaitWindow("Aktualizace soupisu položek", "Úprava dokladu");
             bool jePrazdnyDoklad = !doklad.Radky.Any();
@@ -127,7 +127,7 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
             // Once the stock-taking has left the draft state, the book quantity is kept frozen and
             // only the correction field records the difference against the fresh totals.
             bool zaklad0 = false;
-            if (doklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Rozpracovano)
+            if (doklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura)
             {
                 zaklad0 = true;
             }

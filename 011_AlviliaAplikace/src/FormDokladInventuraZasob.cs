@@ -115,7 +115,7 @@ namespace Alvilia.Aplikace
                         DatovyProstor.SuspendTrackingChanges();
 
                         bool nactiJenMaximalni = false;
-                        if (SupervisorKlasikCore.Nastaveni.InventuraBalikuMaxMin == InventuraZjisteneMnozstviBaleniEnum.Maximalni)
+                        if (SupervisorKlasikCore.Nastaveni.InventuraBalikuMaxMin == InventuraZjisteneMnozstviBaleniEnum.Max)
                         {
                             nactiJenMaximalni = true;
                         }

@@ -110,7 +110,7 @@ public class FormDokladPrevodka : FormDoklad<Prevodka>
         {
             // Movements from orders are loaded only for issue documents, or whenever JeBrirovan is
             // set.
-            if( Doklad.DruhPrevodky == DruhPrevodkyEnum.Vydejka || SupervisorKlasikCore.JeBrirovan )
+            if( Doklad.DruhPrevodky == DruhPrevodkyEnum.Výroba || SupervisorKlasikCore.JeBrirovan )
             {
                 string chybaNacitani = null;
 
@@ -136,7 +136,7 @@ public class FormDokladPrevodka : FormDoklad<Prevodka>
         if( oidSZ > 0 )
         {
             var model = Doklad;
-            if( model != null && model.DruhPrevodky == DruhPrevodkyEnum.Prevod )
+            if( model != null && model.DruhPrevodky == DruhPrevodkyEnum.Skladový_převod )
             {
                 var servisniZakazka = model.Session.GetObjectByKey<ServisniZakazka>( oidSZ );
 
@@ -225,7 +225,7 @@ public class FormDokladPrevodka : FormDoklad<Prevodka>
         if( oidSZ > 0 )
         {
             var model = Doklad;
-            if( model != null && model.DruhPrevodky == DruhPrevodkyEnum.Prevod )
+            if( model != null && model.DruhPrevodky == DruhPrevodkyEnum.Skladový_převod )
             {
                 var servisniZakazka = model.Session.GetObjectByKey<ServisniZakazka>(oidSZ);
 

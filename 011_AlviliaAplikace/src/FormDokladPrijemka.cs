@@ -610,7 +610,7 @@ namespace Alvilia.Aplikace
                     {
                         // An existing invoice is opened for editing, and this receipt's lines are
                         // loaded into it only when that form is in edit mode.
-                        AXFormTask formjine = ChovaniAplikace.OpravData(typeof(FakturaDosla), konkretniPrijemka.FakturaDosla.Oid);
+                        var formjine = ChovaniAplikace.OpravData(typeof(FakturaDosla), konkretniPrijemka.FakturaDosla.Oid);
                         FormDokladFakturaDosla fakturaform = formjine as FormDokladFakturaDosla;
                         if (fakturaform != null)
                         {
@@ -814,7 +814,7 @@ namespace Alvilia.Aplikace
                 DoplnFakturuZHlavicky();
                 // The form reloads without committed objects so that the invoice just written into
                 // the lines is shown.
-                this.Form.ReloadData(loadCommitedObjects: false);
+                this.Form.ReloadData();
             }
             catch (Exception x)
             {

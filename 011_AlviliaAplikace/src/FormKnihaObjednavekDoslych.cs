@@ -353,7 +353,7 @@ namespace Alvilia.Aplikace
 
                     // Passing null applies the update to the unfulfilled orders as a whole, not
                     // just the selected rows, which is why the prompt warns it can take long.
-                    await ObjednavkaDoslaValidace.AktualizujStavyObjenavek(null);
+                    await ObjednavkaDoslaValidace.AktualizujStavyObjenavekDoslych(null);
 
                     ReloadData(false);
                 }

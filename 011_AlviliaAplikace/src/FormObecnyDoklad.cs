@@ -299,12 +299,12 @@ namespace Alvilia.Aplikace
                                     // "DPH2024/1-3"; an existing item with that code is reused
                                     // instead of creating a duplicate.
                                     string kodZavazku = $"DPH{pdph.Rok}/{pdph.MesicOd}-{pdph.MesicDo}";
-                                    polozkaSaldokonta = space.Session.Query<PolozkaSaldokonta>().Where(x => x.Druh == DruhPolozkySaldaEnum.Zavazek && x.Polozka == kodZavazku).FirstOrDefault();
+                                    polozkaSaldokonta = space.Session.Query<PolozkaSaldokonta>().Where(x => x.Druh == DruhPolozkySaldaEnum.Jiný_závazek && x.Polozka == kodZavazku).FirstOrDefault();
                                     if (polozkaSaldokonta is null)
                                     {
                                         polozkaSaldokonta = new PolozkaSaldokonta(space);
                                         polozkaSaldokonta.Polozka = kodZavazku;
-                                        polozkaSaldokonta.Druh = DruhPolozkySaldaEnum.Zavazek;
+                                        polozkaSaldokonta.Druh = DruhPolozkySaldaEnum.Jiný_závazek;
                                         polozkaSaldokonta.Mena = mena;
                                         polozkaSaldokonta.KurzMeny = 1;
                                         polozkaSaldokonta.DatumZapisu = datumUcto;

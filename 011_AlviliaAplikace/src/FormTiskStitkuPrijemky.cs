@@ -64,6 +64,12 @@ namespace Alvilia.Aplikace
         {
             UpdateCeny();
         }
+        private Dictionary<string, decimal> dejceny(UpdatabelCollection<DataProStitky> coll, int cenikOid)
+        {
+            var kody = coll.Select(x => x.Kod).Distinct().ToArray();
+            return DatovyProstor.Query<CenaProduktu>().Where(x => x.CenikNaObdobi.Cenik.Oid == cenikOid && x.CenikNaObdobi.JePlatny == true && kody.Contains(x.Produkt.Kod))
+                .Select(x => new { x.Produkt.Kod, x.Cena }).ToArray().GroupBy(x => x.Kod).ToDictionary(x => x.Key, x => x.First().Cena);
+        }
         /// <summary>
         /// Rewrites Cena from the first price list and Cena2 from the second. An item whose Kod has
         /// no price in that list gets null rather than keeping its old value. If a lookup is empty,
@@ -143,7 +149,7 @@ namespace Alvilia.Aplikace
                         var klic = SupervisorKlasikCore.DejKlicDataInfa(typeof(Prijemka));
                         // For a batch, this takes only the earliest incoming movement that has no
                         // links to issues, so it yields at most one row.
-                        pohyby = DatovyProstor.Query<PohybProduktu>().Where(x => x.Serie.Oid == oid && x.Strana == StranaPohybuProduktuEnum.Prijem && !x.VazbyPrijmuNaVydeje.Any()).OrderBy(x => x.Datum).Take(1).ToArray();
+                        pohyby = DatovyProstor.Query<PohybProduktu>().Where(x => x.Serie.Oid == oid && x.Strana == DruhPrijemVydejEnum.Příjem && !x.VazbyPrijmuNaVydeje.Any()).OrderBy(x => x.Datum).Take(1).ToArray();
                     }
                 }
                 if (item is IAXDataDescription description2 && description2.DataType == typeof(Prijemka))
