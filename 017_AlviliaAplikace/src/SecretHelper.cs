@@ -35,10 +35,16 @@ namespace Alvilia.Aplikace
         {
             if (_key == null)
                 throw new InvalidOperationException("Šifrovací klíč databáze není načten.");
+            return Decrypt(text, _key);
+        }
+
+        /// <summary>Base64 of a 16-byte IV followed by the AES-CBC cipher text, decrypted with the key given.</summary>
+        internal static string Decrypt(string text, byte[] key)
+        {
             var data = Convert.FromBase64String(text);
             using (var aes = Aes.Create())
             {
-                aes.Key = _key;
+                aes.Key = key;
                 aes.IV = data.Take(16).ToArray();
                 using (var decryptor = aes.CreateDecryptor())
                     return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 16, data.Length - 16));

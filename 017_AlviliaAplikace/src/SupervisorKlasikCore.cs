@@ -539,15 +539,8 @@ namespace Alvilia.Aplikace
         /// </summary>
         public static string Decrypt(string text, string heslo)
         {
-            var data = Convert.FromBase64String(text);
-            using (var aes = System.Security.Cryptography.Aes.Create())
             using (var sha = System.Security.Cryptography.SHA256.Create())
-            {
-                aes.Key = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(heslo ?? string.Empty));
-                aes.IV = data.Take(16).ToArray();
-                using (var decryptor = aes.CreateDecryptor())
-                    return System.Text.Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 16, data.Length - 16));
-            }
+                return SecretHelper.Decrypt(text, sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(heslo ?? string.Empty)));
         }
 
         #endregion
