@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
             LookupControlBU.Criteria = new GroupOperator(GroupOperatorType.And, new CriteriaOperator[]
                 {
                 new BinaryOperator("Subjekt.Oid", fi.Oid),
-                new InOperator("TypABO", new object[] { TypABOEnum.Advanis, TypABOEnum.GlobalPayment, TypABOEnum.Amazon }),
+                new InOperator("TypABO", new object[] { TypABOEnum.Fio_XML, TypABOEnum.GLOBAL_PAYMENT_API, TypABOEnum.AMAZON_SETTLEMENT_XML }),
                 });
             LookupControlBU.DataChanged += LookupControlBU_DataChanged;
             Add(LookupControlBU);
@@ -508,7 +508,7 @@ namespace Alvilia.Aplikace
 
                     //Advanis template
                     BankovniUcet BU = (BankovniUcet)LookupControlBU.Data;
-                    if (BU.TypABO == TypABOEnum.Advanis)
+                    if (BU.TypABO == TypABOEnum.Fio_XML)
                     {
                         // Advanis imports need both the token and the document series code.
                         // Without them only the error message at the end is shown.
@@ -716,7 +716,7 @@ namespace Alvilia.Aplikace
                         }
 
                     }
-                    else if (BU.TypABO == TypABOEnum.GlobalPayment)
+                    else if (BU.TypABO == TypABOEnum.GLOBAL_PAYMENT_API)
                     {
                         // Global Payment transactions are imported only day by day, so variants 0
                         // to 2 are refused with the same message.
@@ -753,7 +753,7 @@ namespace Alvilia.Aplikace
                                     if (checkVsechnyGPucty.Data is bool && (bool)checkVsechnyGPucty.Data)
                                     {
                                         var fi = SupervisorKlasikCore.DejFirmuProgramu(DatovyProstor);
-                                        var bankovniUcty = fi.BankovniUcty.Where(x => x.TypABO == TypABOEnum.GlobalPayment).OrderBy(x => x.Cislo).ToArray();
+                                        var bankovniUcty = fi.BankovniUcty.Where(x => x.TypABO == TypABOEnum.GLOBAL_PAYMENT_API).OrderBy(x => x.Cislo).ToArray();
 
                                         if (bankovniUcty.Count() > 0)
                                         {
@@ -792,7 +792,7 @@ namespace Alvilia.Aplikace
                         }
 
                     }
-                    else if (BU.TypABO == TypABOEnum.Amazon)
+                    else if (BU.TypABO == TypABOEnum.AMAZON_SETTLEMENT_XML)
                     {
 
                         // The series code is checked before the variant, so a missing code is
@@ -969,7 +969,7 @@ namespace Alvilia.Aplikace
 
                     //Fio banka
                     BankovniUcet BU = (BankovniUcet)LookupControlBU.Data;
-                    if (BU.TypABO == TypABOEnum.Advanis)
+                    if (BU.TypABO == TypABOEnum.Fio_XML)
                     {
                         if (string.IsNullOrWhiteSpace(BU.Token) || string.IsNullOrWhiteSpace(BU.KodRadyBankovnichDokladu))
                         {

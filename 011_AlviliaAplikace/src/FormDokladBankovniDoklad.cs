@@ -176,14 +176,14 @@ namespace Alvilia.Aplikace
             {
                 case TypABOEnum.GPC:
                 case TypABOEnum.ASPO33:
-                case TypABOEnum.IngPl:
-                case TypABOEnum.CSOB:
+                case TypABOEnum.ING_PL_STA:
+                case TypABOEnum.CSOB_KM:
                 case TypABOEnum.CITFIN:
                 case TypABOEnum.NemeckaABOBankAustria:
-                case TypABOEnum.SantanderPl:
-                case TypABOEnum.ING:
+                case TypABOEnum.SAN_PL_CSV:
+                case TypABOEnum.ING_CZ_STA:
                 case TypABOEnum.Moneta:
-                case TypABOEnum.Unicredit:
+                case TypABOEnum.UNICREDIT_STA:
                 case TypABOEnum.JT:
                 case TypABOEnum.TXT:
                 case TypABOEnum.SantanderCZ:
@@ -285,9 +285,9 @@ namespace Alvilia.Aplikace
             {
                 case TypABOEnum.GPC:
                 case TypABOEnum.ASPO33:
-                case TypABOEnum.CSOB:
+                case TypABOEnum.CSOB_KM:
                 case TypABOEnum.CITFIN:
-                case TypABOEnum.SantanderPl:
+                case TypABOEnum.SAN_PL_CSV:
                 case TypABOEnum.Rb_Ck:
                 case TypABOEnum.Unicredit_txt:
                 case TypABOEnum.Raiffeisenbank_ABO_SK:
@@ -341,11 +341,11 @@ namespace Alvilia.Aplikace
         {
             switch (bankovniDoklad.BankovniUcet.TypABO)
             {
-                case TypABOEnum.CSOB:
+                case TypABOEnum.CSOB_KM:
                     return BLBanka.NactiVypisCSOB(bankovniDoklad, jmenoSouboru, ref protokol);
                 case TypABOEnum.CITFIN:
                     return BLBanka.NactiVypisCITFIN(bankovniDoklad, jmenoSouboru, ref protokol);
-                case TypABOEnum.SantanderPl:
+                case TypABOEnum.SAN_PL_CSV:
                     return BLBanka.NactiVypisSantanderPL(bankovniDoklad, jmenoSouboru, ref protokol);
                 case TypABOEnum.GPC:
                 case TypABOEnum.ASPO33:
@@ -364,11 +364,11 @@ namespace Alvilia.Aplikace
                 case TypABOEnum.Gemini_wincom_SEPA_7_16BOS:
                 case TypABOEnum.Gemini_wincom_SEPA_7_16BOT:
                     return BLBanka.NactiVypisGpc(bankovniDoklad, jmenoSouboru, ref protokol);
-                case TypABOEnum.IngPl:
+                case TypABOEnum.ING_PL_STA:
                     return BLBanka.NactiVypisIngPl(bankovniDoklad, jmenoSouboru, ref protokol);
-                case TypABOEnum.ING:
+                case TypABOEnum.ING_CZ_STA:
                     return BLBanka.NactiVypisIngCz(bankovniDoklad, jmenoSouboru, ref protokol);
-                case TypABOEnum.Unicredit:
+                case TypABOEnum.UNICREDIT_STA:
                     return BLBanka.NactiVypisUnicredit(bankovniDoklad, jmenoSouboru, ref protokol);
                 case TypABOEnum.JT:
                     return BLBanka.ZkusNacistPohybySBAXML(bankovniDoklad, jmenoSouboru, ref protokol);

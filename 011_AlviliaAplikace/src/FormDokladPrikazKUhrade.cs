@@ -53,6 +53,35 @@ namespace Alvilia.Aplikace
 		}
 
 		/// <summary>
+		/// Adds a line for each row of a semicolon-separated file: account number/bank code (or
+		/// IBAN), amount, variable, constant and specific symbol, message. Rows whose amount does
+		/// not parse, e.g. a header, are skipped.
+		/// </summary>
+		private void nactipohybyZCSV()
+		{
+			var doklad = Doklad;
+			if (doklad == null) return;
+			using (var dialog = new System.Windows.Forms.OpenFileDialog { Filter = "csv soubory (*.csv)|*.csv|Všechny soubory (*.*)|*.*" })
+			{
+				if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
+				foreach (var sloupce in File.ReadAllLines(dialog.FileName).Select(x => x.Split(';')))
+				{
+					if (sloupce.Length < 2 || !decimal.TryParse(sloupce[1].Replace(" ", ""), out var castka)) continue;
+					var radek = new RadekPrikazuKUhrade(doklad.Session);
+					doklad.Radky.Add(radek);
+					var ucet = sloupce[0].Trim().Split('/');
+					if (ucet.Length == 2) { radek.CisloBU = ucet[0]; radek.KodBanky = ucet[1]; }
+					else radek.IBAN = ucet[0];
+					radek.Castka = castka;
+					radek.VariabilniSymbol = sloupce.ElementAtOrDefault(2)?.Trim();
+					radek.KonstantniSymbol = sloupce.ElementAtOrDefault(3)?.Trim();
+					radek.SpecifickySymbol = sloupce.ElementAtOrDefault(4)?.Trim();
+					radek.Text = sloupce.ElementAtOrDefault(5)?.Trim();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Vola se v okamziku, kdy se aktualizuje menu. Provede se napr.
 		/// vzdy po vytvoreni noveho dokladu.
 		/// </summary>
@@ -521,7 +550,7 @@ namespace Alvilia.Aplikace
 
 				case TypABOEnum.Ini:
 				case TypABOEnum.EPOS:
-				case TypABOEnum.KB:
+				case TypABOEnum.KB_KM:
 				case TypABOEnum.MKB:
 				case TypABOEnum.EPOS_CZECH:
 				case TypABOEnum.SlovenskaSporitelna:

@@ -875,6 +875,29 @@ namespace Alvilia.Aplikace
       }
     }
 
+    /// <summary>
+    /// Pairs incoming rows that have no ledger item with an open item owing exactly the row's
+    /// amount: by the variable symbol first, then by the words of the row's text (only when one
+    /// item matches).
+    /// </summary>
+    public void DoplnPolozkySaldaDleTextu()
+    {
+      var kandidati = Session.Query<PolozkaSaldokonta>().ToList().Where(x => x.MajiZaplatit > 0)
+        .Select(x => new KandidatSalda { Oid = x.Oid, MajiZaplatit = x.MajiZaplatit, Tokeny = TokenizujKlicovaSlova(x.KlicovaSlova) }).ToList();
+      foreach (RadekBankovnihoDokladu rdok in this.Radky.ToList())
+      {
+        if (rdok.PolozkaSalda != null || rdok.MaRozpis || rdok.Strana != StranaBankovniTransakceEnum.Příjem)
+          continue;
+        var sCastkou = kandidati.Where(x => x.MajiZaplatit == rdok.Castka).ToList();
+        int? oid = NajdiOidSalda(sCastkou, rdok.VariabilniSymbol, true) ?? NajdiOidSalda(sCastkou, rdok.Text, false);
+        if (oid != null)
+        {
+          rdok.JeUhradaSalda = true;
+          rdok.PolozkaSalda = Session.GetObjectByKey<PolozkaSaldokonta>(oid.Value);
+        }
+      }
+    }
+
     private class KandidatSalda
     {
       public int Oid;
