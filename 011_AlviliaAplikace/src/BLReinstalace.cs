@@ -66,13 +66,13 @@ namespace Alvilia.Aplikace
                 StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavNabidky nabPodbtvrzeno = new StavNabidky(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavNabidkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
-                StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaObjednavku, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
+                StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaOdpoved, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednáno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
                 StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
-                StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
+                StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvaKZaplacení, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
                 StavObjednavkyDosle stObDPCekaniNaPlatbu = new StavObjednavkyDosle(uow) { Nazev = "Čekání na platbu", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaPlatbu, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
                 StavObjednavkyDosle stObDPCekaniNaZbozi = new StavObjednavkyDosle(uow) { Nazev = "Čekání na zboží", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(255, 128, 128) };
@@ -82,15 +82,15 @@ namespace Alvilia.Aplikace
 
                 StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyVystavene stOVPotvrzeno = new StavObjednavkyVystavene(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
-                StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
+                StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyVystavene stOVPCekaniNaZboží = new StavObjednavkyVystavene(uow) { Nazev = "Potvrzeno", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyVystavene stOVPVybaveno = new StavObjednavkyVystavene(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
 
                 StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
-                StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnit, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
+                StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnění, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
                 StavDodacihoListu stDNaCeste = new StavDodacihoListu(uow) { Nazev = "Na cestě", SystemovyStav = SystemoveStavyDLEnum.NaCestě, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
-                StavDodacihoListu stDKeFakturaci = new StavDodacihoListu(uow) { Nazev = "K fakturaci", SystemovyStav = SystemoveStavyDLEnum.KeFakturaci, Barva = AplikaceHelper.FromArgb(255, 192, 128) };
+                StavDodacihoListu stDKeFakturaci = new StavDodacihoListu(uow) { Nazev = "K fakturaci", SystemovyStav = SystemoveStavyDLEnum.Fakturace, Barva = AplikaceHelper.FromArgb(255, 192, 128) };
                 StavDodacihoListu stDKZaplaceni = new StavDodacihoListu(uow) { Nazev = "K zaplacení", SystemovyStav = SystemoveStavyDLEnum.Kzaplaceni, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavDodacihoListu stDVybaveno = new StavDodacihoListu(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyDLEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
 
@@ -216,17 +216,17 @@ namespace Alvilia.Aplikace
                 KategorieKontaktu kc12 = new KategorieKontaktu(uow);
                 kc12.TypKontaktu = dataInfoAdresaPostovni;
                 kc12.Nazev = "Korespondenční adresa";
-                kc12.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Korespondencni;
+                kc12.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Korespondencní_adresa;
 
                 KategorieKontaktu kc13 = new KategorieKontaktu(uow);
                 kc13.TypKontaktu = dataInfoAdresaPostovni;
                 kc13.Nazev = "Dodací adresa";
-                kc13.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Dodaci;
+                kc13.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Dodací_adresa;
 
                 KategorieKontaktu kc21 = new KategorieKontaktu(uow);
                 kc21.TypKontaktu = dataInfoTelefon;
                 kc21.Nazev = "Telefon 1";
-                kc21.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Telefon;
+                kc21.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Telefon_1;
 
                 KategorieKontaktu kc22 = new KategorieKontaktu(uow);
                 kc22.TypKontaktu = dataInfoTelefon;
@@ -241,7 +241,7 @@ namespace Alvilia.Aplikace
                 KategorieKontaktu kc24 = new KategorieKontaktu(uow);
                 kc24.TypKontaktu = dataInfoAdresaElektronicka;
                 kc24.Nazev = "Služební email";
-                kc24.SystemovaKategorie = SystemoveKategorieKontaktuEnum.SluzebniEmail;
+                kc24.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Email;
 
 
                 KategorieKontaktu kc26 = new KategorieKontaktu(uow);
@@ -252,7 +252,7 @@ namespace Alvilia.Aplikace
                 KategorieKontaktu kc25 = new KategorieKontaktu(uow);
                 kc25.TypKontaktu = dataInfoWeb;
                 kc25.Nazev = "Webová stránka";
-                kc25.SystemovaKategorie = SystemoveKategorieKontaktuEnum.WebovaStranka;
+                kc25.SystemovaKategorie = SystemoveKategorieKontaktuEnum.Www;
 
 
                 #endregion
@@ -296,7 +296,7 @@ namespace Alvilia.Aplikace
                 StavNabidky nabZapis = new StavNabidky(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavNabidkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavNabidky nabPodbtvrzeno = new StavNabidky(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavNabidkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
                 StavNabidky nabKeSchvaleni = new StavNabidky(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavNabidkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
-                StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaObjednavku, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
+                StavNabidky nabCekaniNaObj = new StavNabidky(uow) { Nazev = "Čekání na objednávku", SystemovyStav = SystemoveStavNabidkyEnum.CekaniNaOdpoved, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavNabidky nabObjednano = new StavNabidky(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavNabidkyEnum.Objednáno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavNabidky nabStornovano = new StavNabidky(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavNabidkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
                 #endregion
@@ -304,7 +304,7 @@ namespace Alvilia.Aplikace
                 #region Stav objednavky doslé
                 StavObjednavkyDosle stObDzapis = new StavObjednavkyDosle(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyDosle stObDPotvrzeno = new StavObjednavkyDosle(uow) { Nazev = "Potvrzení", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
-                StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
+                StavObjednavkyDosle stObDKeSchvaleni = new StavObjednavkyDosle(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyDosle stObDPVyzvatkZaplaceni = new StavObjednavkyDosle(uow) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvaKZaplacení, Barva = AplikaceHelper.FromArgb(192, 255, 255) };
                 StavObjednavkyDosle stObDPCekaniNaPlatbu = new StavObjednavkyDosle(uow) { Nazev = "Čekání na platbu", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaPlatbu, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
                 StavObjednavkyDosle stObDPCekaniNaZbozi = new StavObjednavkyDosle(uow) { Nazev = "Čekání na zboží", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(255, 128, 128) };
@@ -316,7 +316,7 @@ namespace Alvilia.Aplikace
                 #region Stav objednávky vydané
                 StavObjednavkyVystavene stOVzapis = new StavObjednavkyVystavene(uow) { Nazev = "Zaevidováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
                 StavObjednavkyVystavene stOVPotvrzeno = new StavObjednavkyVystavene(uow) { Nazev = "Objednáno", SystemovyStav = SystemoveStavyObjednavkyEnum.Potvrzeno, Barva = AplikaceHelper.FromArgb(192, 192, 0) };
-                StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.KeSchvaleni, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
+                StavObjednavkyVystavene stOVKeSchvaleni = new StavObjednavkyVystavene(uow) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.Schválení, Barva = AplikaceHelper.FromArgb(128, 128, 255) };
                 StavObjednavkyVystavene stOVPCekaniNaZboží = new StavObjednavkyVystavene(uow) { Nazev = "Potvrzeno", SystemovyStav = SystemoveStavyObjednavkyEnum.CekaniNaZboží, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavObjednavkyVystavene stOVPVybaveno = new StavObjednavkyVystavene(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyObjednavkyEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 StavObjednavkyVystavene stOVStornovano = new StavObjednavkyVystavene(uow) { Nazev = "Stornováno", SystemovyStav = SystemoveStavyObjednavkyEnum.Zrušeno, Barva = AplikaceHelper.FromArgb(128, 128, 128) };
@@ -324,25 +324,25 @@ namespace Alvilia.Aplikace
 
                 #region Stav dodaciho listu
                 StavDodacihoListu stDLzapis = new StavDodacihoListu(uow) { Nazev = "Zápis", SystemovyStav = SystemoveStavyDLEnum.Zápis, Barva = AplikaceHelper.FromArgb(255, 255, 128) };
-                StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnit, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
+                StavDodacihoListu stDLvykladnit = new StavDodacihoListu(uow) { Nazev = "Vyskladnit", SystemovyStav = SystemoveStavyDLEnum.Vyskladnění, Barva = AplikaceHelper.FromArgb(255, 0, 0) };
                 StavDodacihoListu stDNaCeste = new StavDodacihoListu(uow) { Nazev = "Na cestě", SystemovyStav = SystemoveStavyDLEnum.NaCestě, Barva = AplikaceHelper.FromArgb(0, 192, 192) };
-                StavDodacihoListu stDKeFakturaci = new StavDodacihoListu(uow) { Nazev = "K fakturaci", SystemovyStav = SystemoveStavyDLEnum.KeFakturaci, Barva = AplikaceHelper.FromArgb(255, 192, 128) };
+                StavDodacihoListu stDKeFakturaci = new StavDodacihoListu(uow) { Nazev = "K fakturaci", SystemovyStav = SystemoveStavyDLEnum.Fakturace, Barva = AplikaceHelper.FromArgb(255, 192, 128) };
                 StavDodacihoListu stDKZaplaceni = new StavDodacihoListu(uow) { Nazev = "K zaplacení", SystemovyStav = SystemoveStavyDLEnum.Kzaplaceni, Barva = AplikaceHelper.FromArgb(0, 192, 0) };
                 StavDodacihoListu stDVybaveno = new StavDodacihoListu(uow) { Nazev = "Vybaveno", SystemovyStav = SystemoveStavyDLEnum.Vybaveno, Barva = AplikaceHelper.FromArgb(192, 192, 192) };
                 #endregion
 
                 #region Příchod --- Odchod
-                TypPrichodOdchod typPchOdsmena = new TypPrichodOdchod(uow) { Nazev = "Směna", NazevPrichod = "do práce", NazevOdchod = "KONEC", Poradi = 1, Kod = "SM", DruhDoby = DruhPracovniDobyEnum.PracovniDoba, Barva = Color.ForestGreen.ToArgb() };
+                TypPrichodOdchod typPchOdsmena = new TypPrichodOdchod(uow) { Nazev = "Směna", NazevPrichod = "do práce", NazevOdchod = "KONEC", Poradi = 1, Kod = "SM", DruhDoby = DruhPracovniDobyEnum.OdpracovanáDoba, Barva = Color.ForestGreen.ToArgb() };
                 TypPrichodOdchod typPchOdobed = new TypPrichodOdchod(uow) { Nazev = "Oběd", NazevPrichod = "z oběda", NazevOdchod = "na oběd", Poradi = 2, Kod = "OB", DruhDoby = DruhPracovniDobyEnum.Přestavka, Barva = Color.DodgerBlue.ToArgb() };
-                TypPrichodOdchod typPchOdsluzebne = new TypPrichodOdchod(uow) { Nazev = "Služebně", NazevPrichod = "z pochůzky", NazevOdchod = "na pochůzku", Poradi = 3, Kod = "SO", DruhDoby = DruhPracovniDobyEnum.PracovniDoba, Barva = Color.ForestGreen.ToArgb() };
+                TypPrichodOdchod typPchOdsluzebne = new TypPrichodOdchod(uow) { Nazev = "Služebně", NazevPrichod = "z pochůzky", NazevOdchod = "na pochůzku", Poradi = 3, Kod = "SO", DruhDoby = DruhPracovniDobyEnum.OdpracovanáDoba, Barva = Color.ForestGreen.ToArgb() };
                 TypPrichodOdchod typPchOdlekar = new TypPrichodOdchod(uow) { Nazev = "Lékař", NazevPrichod = "od lékaře", NazevOdchod = "k lékaři", Poradi = 4, Kod = "L", DruhDoby = DruhPracovniDobyEnum.Absence, Barva = AplikaceHelper.FromArgb(255, 51, 51) };
                 TypPrichodOdchod typPchOdnemoc = new TypPrichodOdchod(uow) { Nazev = "Nemoc", NazevPrichod = "nemoc", NazevOdchod = "nemoc", Poradi = 5, Kod = "N", DruhDoby = DruhPracovniDobyEnum.Absence, Barva = AplikaceHelper.FromArgb(255, 51, 51) };
                 TypPrichodOdchod tp6 = new TypPrichodOdchod(uow) { Nazev = "Náhradní volno", NazevPrichod = "Náhradní volno", NazevOdchod = "Náhradní volno", Poradi = 6, Kod = "NV", DruhDoby = DruhPracovniDobyEnum.Absence, Barva = AplikaceHelper.FromArgb(255, 51, 51) };
-                TypPrichodOdchod typPchOdsoukromě = new TypPrichodOdchod(uow) { Nazev = "Soukromě", NazevPrichod = "soukromě", NazevOdchod = "soukromě", Poradi = 7, Kod = "SK", DruhDoby = DruhPracovniDobyEnum.Soukromé, Barva = Color.Yellow.ToArgb() };
+                TypPrichodOdchod typPchOdsoukromě = new TypPrichodOdchod(uow) { Nazev = "Soukromě", NazevPrichod = "soukromě", NazevOdchod = "soukromě", Poradi = 7, Kod = "SK", DruhDoby = DruhPracovniDobyEnum.PracovníVolno, Barva = Color.Yellow.ToArgb() };
                 // Placené volno has the same Poradi (7) as Soukromě, so sorting by Poradi does not
                 // separate these two.
                 TypPrichodOdchod typPchOdpV = new TypPrichodOdchod(uow) { Nazev = "Placené volno", NazevPrichod = "placené volno", NazevOdchod = "placené volno", Poradi = 7, Kod = "PV", DruhDoby = DruhPracovniDobyEnum.Absence, Barva = AplikaceHelper.FromArgb(255, 51, 51) };
-                TypPrichodOdchod typPchOdsCesta = new TypPrichodOdchod(uow) { Nazev = "Služební cesta", NazevPrichod = "ze služební cesty", NazevOdchod = "na službní cestu", Poradi = 8, Kod = "SC", DruhDoby = DruhPracovniDobyEnum.PracovniDoba, Barva = Color.ForestGreen.ToArgb() };
+                TypPrichodOdchod typPchOdsCesta = new TypPrichodOdchod(uow) { Nazev = "Služební cesta", NazevPrichod = "ze služební cesty", NazevOdchod = "na službní cestu", Poradi = 8, Kod = "SC", DruhDoby = DruhPracovniDobyEnum.OdpracovanáDoba, Barva = Color.ForestGreen.ToArgb() };
 
                 #endregion
 
@@ -362,11 +362,11 @@ namespace Alvilia.Aplikace
                 #endregion
 
                 #region Způsoby uhrady 
-                ZpusobUhrady zu1 = new ZpusobUhrady(uow) { Kod = "PRE", Nazev = "Převodem", JeDobirka = false, JeUhradaHotoveKartou = false, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Prevodem };
-                ZpusobUhrady zu2 = new ZpusobUhrady(uow) { Kod = "HOT", Nazev = "Hotově", JeDobirka = false, JeUhradaHotoveKartou = true, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Hotove };
+                ZpusobUhrady zu1 = new ZpusobUhrady(uow) { Kod = "PRE", Nazev = "Převodem", JeDobirka = false, JeUhradaHotoveKartou = false, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem };
+                ZpusobUhrady zu2 = new ZpusobUhrady(uow) { Kod = "HOT", Nazev = "Hotově", JeDobirka = false, JeUhradaHotoveKartou = true, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Hotově };
                 ZpusobUhrady zu3 = new ZpusobUhrady(uow) { Kod = "KAR", Nazev = "Kartou", JeDobirka = false, JeUhradaHotoveKartou = true, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Kartou };
                 ZpusobUhrady zu4 = new ZpusobUhrady(uow) { Kod = "DOB", Nazev = "Dobírkou", JeDobirka = true, JeUhradaHotoveKartou = false, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Dobirkou };
-                ZpusobUhrady zu5 = new ZpusobUhrady(uow) { Kod = "ZAL", Nazev = "Záloha předem", JeDobirka = false, JeUhradaHotoveKartou = false, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.PlatbaPredem };
+                ZpusobUhrady zu5 = new ZpusobUhrady(uow) { Kod = "ZAL", Nazev = "Záloha předem", JeDobirka = false, JeUhradaHotoveKartou = false, Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Záloha };
                 #endregion
 
                 #region Způsoby dodání
@@ -929,7 +929,7 @@ namespace Alvilia.Aplikace
                 skNZZ21.PlatnaDo = DateTime.MaxValue;
                 skNZZ21.NabizetProNakup = true;
                 skNZZ21.NabizetProProdej = false;
-                skNZZ21.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZZ21.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZZ21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZZ21.Sazba = 21;
                 skNZZ21.JeOdpocet = true;
@@ -948,7 +948,7 @@ namespace Alvilia.Aplikace
                 skNZZ20.PlatnaDo = new DateTime(2012, 12, 31);
                 skNZZ20.NabizetProNakup = false;
                 skNZZ20.NabizetProProdej = false;
-                skNZZ20.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZZ20.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZZ20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZZ20.Sazba = 20;
                 skNZZ20.JeOdpocet = true;
@@ -971,7 +971,7 @@ namespace Alvilia.Aplikace
                 skNZZ15.PlatnaDo = DateTime.MaxValue;
                 skNZZ15.NabizetProNakup = true;
                 skNZZ15.NabizetProProdej = false;
-                skNZZ15.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZZ15.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZZ15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZZ15.Sazba = 15;
                 skNZZ15.JeOdpocet = true;
@@ -990,7 +990,7 @@ namespace Alvilia.Aplikace
                 skNZZ14.PlatnaDo = new DateTime(2012, 12, 31);
                 skNZZ14.NabizetProNakup = false;
                 skNZZ14.NabizetProProdej = false;
-                skNZZ14.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZZ14.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZZ14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZZ14.Sazba = 14;
                 skNZZ14.JeOdpocet = true;
@@ -1009,7 +1009,7 @@ namespace Alvilia.Aplikace
                 skNZZ10OLD.PlatnaDo = new DateTime(2011, 12, 31);
                 skNZZ10OLD.NabizetProNakup = false;
                 skNZZ10OLD.NabizetProProdej = false;
-                skNZZ10OLD.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZZ10OLD.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZZ10OLD.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZZ10OLD.Sazba = 10;
                 skNZZ10OLD.JeOdpocet = true;
@@ -1029,7 +1029,7 @@ namespace Alvilia.Aplikace
                 skNZZ10.PlatnaDo = DateTime.MaxValue;
                 skNZZ10.NabizetProNakup = true;
                 skNZZ10.NabizetProProdej = false;
-                skNZZ10.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZZ10.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZZ10.DruhSazby = DruhSazbyDPHEnum.Druhá_snížená_Sazba;
                 skNZZ10.Sazba = 10;
                 skNZZ10.JeOdpocet = true;
@@ -1051,7 +1051,7 @@ namespace Alvilia.Aplikace
                 skNZS21.PlatnaDo = DateTime.MaxValue;
                 skNZS21.NabizetProNakup = true;
                 skNZS21.NabizetProProdej = false;
-                skNZS21.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZS21.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZS21.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZS21.Sazba = 21;
                 skNZS21.JeOdpocet = true;
@@ -1070,7 +1070,7 @@ namespace Alvilia.Aplikace
                 skNZS20.PlatnaDo = new DateTime(2012, 12, 31);
                 skNZS20.NabizetProNakup = false;
                 skNZS20.NabizetProProdej = false;
-                skNZS20.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZS20.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZS20.DruhSazby = DruhSazbyDPHEnum.Základní_sazba;
                 skNZS20.Sazba = 20;
                 skNZS20.JeOdpocet = true;
@@ -1093,7 +1093,7 @@ namespace Alvilia.Aplikace
                 skNZS15.PlatnaDo = DateTime.MaxValue;
                 skNZS15.NabizetProNakup = true;
                 skNZS15.NabizetProProdej = false;
-                skNZS15.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZS15.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZS15.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZS15.Sazba = 15;
                 skNZS15.JeOdpocet = true;
@@ -1112,7 +1112,7 @@ namespace Alvilia.Aplikace
                 skNZS14.PlatnaDo = new DateTime(2012, 12, 31);
                 skNZS14.NabizetProNakup = false;
                 skNZS14.NabizetProProdej = false;
-                skNZS14.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZS14.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZS14.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZS14.Sazba = 14;
                 skNZS14.JeOdpocet = true;
@@ -1131,7 +1131,7 @@ namespace Alvilia.Aplikace
                 skNZS10.PlatnaDo = new DateTime(2011, 12, 31);
                 skNZS10.NabizetProNakup = false;
                 skNZS10.NabizetProProdej = false;
-                skNZS10.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skNZS10.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skNZS10.DruhSazby = DruhSazbyDPHEnum.Snížená_sazba;
                 skNZS10.Sazba = 10;
                 skNZS10.JeOdpocet = true;
@@ -1153,7 +1153,7 @@ namespace Alvilia.Aplikace
                 skNBEZ.NabizetProNakup = true;
                 skNBEZ.NabizetProProdej = false;
                 skNBEZ.MistoPlneni = MistoPlneniDPHEnum.Neurceno;
-                skNBEZ.DruhSazby = DruhSazbyDPHEnum.Nulova;
+                skNBEZ.DruhSazby = DruhSazbyDPHEnum.Není_předmětem_DPH;
                 skNBEZ.Sazba = 0;
                 skNBEZ.JeOdpocet = false;
                 skNBEZ.JePovinnost = false;
@@ -1407,7 +1407,7 @@ namespace Alvilia.Aplikace
                 skPZZ.PlatnaDo = DateTime.MaxValue;
                 skPZZ.NabizetProNakup = false;
                 skPZZ.NabizetProProdej = true;
-                skPZZ.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skPZZ.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skPZZ.DruhSazby = DruhSazbyDPHEnum.Osvobozeno;
                 skPZZ.Sazba = 0;
                 skPZZ.JeOdpocet = false;
@@ -1425,7 +1425,7 @@ namespace Alvilia.Aplikace
                 skPZS.PlatnaDo = DateTime.MaxValue;
                 skPZS.NabizetProNakup = false;
                 skPZS.NabizetProProdej = true;
-                skPZS.MistoPlneni = MistoPlneniDPHEnum.Zahranici;
+                skPZS.MistoPlneni = MistoPlneniDPHEnum.MimoEU;
                 skPZS.DruhSazby = DruhSazbyDPHEnum.Osvobozeno;
                 skPZS.Sazba = 0;
                 skPZS.JeOdpocet = false;
@@ -1478,7 +1478,7 @@ namespace Alvilia.Aplikace
                 skPBEZ.NabizetProNakup = false;
                 skPBEZ.NabizetProProdej = true;
                 skPBEZ.MistoPlneni = MistoPlneniDPHEnum.Neurceno;
-                skPBEZ.DruhSazby = DruhSazbyDPHEnum.Nulova;
+                skPBEZ.DruhSazby = DruhSazbyDPHEnum.Není_předmětem_DPH;
                 skPBEZ.Sazba = 0;
                 skPBEZ.JeOdpocet = false;
                 skPBEZ.JePovinnost = true;

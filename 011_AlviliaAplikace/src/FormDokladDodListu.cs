@@ -9,7 +9,6 @@ using DevExpress.Xpo;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Data;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
@@ -318,7 +317,7 @@ namespace Alvilia.Aplikace
                                      DocumentType = AxSignatureMetadata.VerifyTypeEnum.None,
                                      Name = "Podpis",
                                  },
-                                 PodpisObjektu.TypObrazkuPodpisuEnum.Krivky
+                                 PodpisObjektu.TypObrazkuPodpisuEnum.vektor
                                  , null, data.IsNew ? data.Session : null);
 
                             // Saved again so the attached signature is persisted with the document
@@ -450,19 +449,19 @@ namespace Alvilia.Aplikace
                 // in read mode.
                 tlacitkoFakturovat.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
-                    && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
+                    && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Dodací_list;
             }
             if (tlacitkoDopravce != null)
             {
                 tlacitkoDopravce.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
-                    && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
+                    && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Dodací_list;
             }
             if (tlacitkoDopravceDrop != null)
             {
                 tlacitkoDopravceDrop.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni &&
                     this.Data is DodaciList
-                    && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Vydejkovy;
+                    && ((DodaciList)this.Data).Typ == TypDodacihoListuEnum.Dodací_list;
             }
             if (tlacitkoNactiZObjednavek != null)
             {

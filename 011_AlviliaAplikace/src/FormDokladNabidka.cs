@@ -291,16 +291,16 @@ namespace Alvilia.Aplikace
             if (rozhodnuto == TypPraceSDatyEnum.Oprava && Doklad != null)
             {
                 Nabidka doklad = Doklad;
-                if (doklad.SystemovyStav == SystemoveStavNabidkyEnum.Rozpracovano
+                if (doklad.SystemovyStav == SystemoveStavNabidkyEnum.Zápis
                     || doklad.SystemovyStav == SystemoveStavNabidkyEnum.Neurčeno
-                    || doklad.SystemovyStav == SystemoveStavNabidkyEnum.Zrusit
+                    || doklad.SystemovyStav == SystemoveStavNabidkyEnum.Zrušeno
                     || doklad.SystemovyStav == SystemoveStavNabidkyEnum.EDI_NaJihlavu
                     || doklad.SystemovyStav == SystemoveStavNabidkyEnum.EDI_NevalidniDataJSON) 
                     return rozhodnuto;
 
                 // This ordinal comparison relies on the enum values being declared in workflow
                 // order, so any state added after Vystavene is read-only too.
-                if (doklad.SystemovyStav >= SystemoveStavNabidkyEnum.Vystavene)
+                if (doklad.SystemovyStav >= SystemoveStavNabidkyEnum.Odeslano)
                 {
                     // doklad.Stav is dereferenced without a null check, so a quote at Vystavene or
                     // later is expected to always carry a Stav.

@@ -419,13 +419,13 @@ namespace Alvilia.Aplikace
 						var obj = Doklad;
 
 						// These states can be edited directly, so no rework is done.
-						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.NezpracovanaNeboPredSchvalenim || obj.SystemovyStav == SystemoveStavyObjednavkyEnum.NENACTENA || obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Rozpracovana)
+						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Doplnění || obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Neurčeno || obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Zápis)
 						{
 							return res;
 						}
 
 						var prepracujstring = $"Objednávka již byla potvrzena.";
-						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.OdeslanaKeSchvaleni)
+						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Schválení)
 						{
 							prepracujstring = $"Objednávka již byla odeslána ke schválení.";
 						}
@@ -433,11 +433,11 @@ namespace Alvilia.Aplikace
 						{
 							prepracujstring = $"Objednávka byla stornována.";
 						}
-						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.ColNSdodanaANeuzavrena)
+						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Vybaveno)
 						{
 							prepracujstring = $"Objednávka již je vybavena.";
 						}
-						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Odeslana)
+						if (obj.SystemovyStav == SystemoveStavyObjednavkyEnum.Potvrzeno)
 						{
 							prepracujstring = $"Objednávka byla odeslána k potvrzení";
 						}
@@ -501,7 +501,7 @@ namespace Alvilia.Aplikace
 
 							// Without deposits the way stays "not present", so no corrective
 							// document and no refund form follow.
-							Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum zpusob = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.Nepritomen;
+							Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum zpusob = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.Ponechat;
 
 							if (obj.Zalohy.Count > 0)
 							{
@@ -530,7 +530,7 @@ namespace Alvilia.Aplikace
 
 									// The dialog starts with "cancel and create corrective tax
 									// document" as the default choice.
-									formdialog.jakstorno = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.StornoAVytvorOpravnyDD;
+									formdialog.jakstorno = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.Vynulovat;
 
 									formdialog.ShowDialog();
 
@@ -540,7 +540,7 @@ namespace Alvilia.Aplikace
 
 							var cdd = false;
 
-							if (zpusob == Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.StornoAVytvorOpravnyDD)
+							if (zpusob == Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.Vynulovat)
 							{
 								cdd = true;
 							}
@@ -583,7 +583,7 @@ namespace Alvilia.Aplikace
 
 							// Refund forms open even if cancelling failed, one per deposit, each
 							// linked to its original deposit by Oid.
-							if (zpusob == Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.StornoAVytvorDobropis)
+							if (zpusob == Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.Vratka)
 							{
 								foreach (ZalohaVystavena item in obj.Zalohy)
 								{
@@ -681,7 +681,7 @@ namespace Alvilia.Aplikace
 
 						if (Doklad.ZablokujKOprave())
 						{
-							ok = j.RezervujProdukty(ref hlaska, logLevel: true);
+							ok = j.RezervujProdukty(ref hlaska);
 
 							if (ok)
 							{
@@ -713,7 +713,7 @@ namespace Alvilia.Aplikace
 					}
 					else if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
 					{
-						if (!j.RezervujProdukty(ref hlaska, logLevel: true))
+						if (!j.RezervujProdukty(ref hlaska))
 						{
 							SupervisorCore.ShowDialogMessage($"Chyba při rezervaci:{Environment.NewLine} {hlaska}");
 						}

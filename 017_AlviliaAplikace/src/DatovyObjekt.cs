@@ -1179,6 +1179,14 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Po připojení podpisu zahodí držené hodnoty objektu, aby se členy odvozené z podpisu načetly znovu.
+        /// </summary>
+        public void PodpisReload()
+        {
+            ResetCachedValues();
+        }
+
+        /// <summary>
         /// Podpis se jménem, subjektem a ověřeným dokladem zadanými zvlášť.
         /// </summary>
         public static PodpisObjektu Podepis(Guid objekt, byte[] data, string jmeno, int? subjektOid,

@@ -528,7 +528,10 @@ public enum SystemoveStavNabidkyEnum
     Objednáno = 40,
     Odstoupeno = 41,
     Zrušeno = 42,
-    Nepřijato = 43
+    Nepřijato = 43,
+    Potvrzeno = 11,
+    EDI_NaJihlavu = 50,
+    EDI_NevalidniDataJSON = 51
 }
 
 /// <summary>
@@ -547,7 +550,8 @@ public enum SystemoveStavyDLEnum
     Vybaveno = 50,
     Uživatelský_1 = 91,
     Uživatelský_2 = 92,
-    Uživatelský_3 = 93
+    Uživatelský_3 = 93,
+    Kzaplaceni = 43
 }
 
 /// <summary>
@@ -568,7 +572,11 @@ public enum SystemoveStavyObjednavkyEnum
     Vybaveno = 40,
     Vráceno = 41,
     Zrušeno = 42,
-    Uživatelský = 91
+    Uživatelský = 91,
+    Potvrzeno = 11,
+    CekaniNaZboží = 34,
+    KVybaveni = 36,
+    Fakturace = 43
 }
 
 public enum SystemovyStavInventuryZasobEnum

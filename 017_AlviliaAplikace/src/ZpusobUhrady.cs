@@ -148,6 +148,7 @@ namespace Alvilia.Aplikace
             Kartou = 2,
             Záloha = 3,
             Jiný = 4,
+            Dobirkou = 5,
         }
 
         /// <summary>
