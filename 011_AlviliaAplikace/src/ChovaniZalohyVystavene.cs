@@ -89,6 +89,21 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Each selected advance gets its payment call e-mail, which the SMTP gateway then sends.
+        /// </summary>
+        private static void VyzviKPlatbe(int[] ids)
+        {
+            using (var prostor = new DatovyProstor())
+            {
+                foreach (var zaloha in prostor.Query<ZalohaVystavena>().Where(x => ids.Contains(x.Oid)).ToList())
+                {
+                    zaloha.OdeslatVyzvuKPlatbe();
+                }
+                prostor.Ulozit();
+            }
+        }
+
+        /// <summary>
         /// A tax document whose template is an advance template with a DDPP report gets that report
         /// by name; in every other case the base choice applies.
         /// </summary>

@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace
                 SupervisorCore.ShowWaitWindow("Načítám saldokonto k úhradě ...");
                 // Only ledger items with more than 1 left to pay and an outgoing payment method
                 // are taken; an item owing exactly 1 or less is skipped.
-                var podminky = DataSpace.Query<PolozkaSaldokonta>().Where(x => x.MameZaplatit > 1 &&  x.ZpusobUhrady != null && x.ZpusobUhrady.Typ == TypClearingu.Vydej).AsQueryable();
+                var podminky = DataSpace.Query<PolozkaSaldokonta>().Where(x => x.MameZaplatit > 1 &&  x.ZpusobUhrady != null && x.ZpusobUhrady.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem).AsQueryable();
                 // Without a currency on the order, items in every currency are loaded.
                 if (doklad.Mena != null)
                 {
@@ -133,12 +133,12 @@ namespace Alvilia.Aplikace
                 }
                 if (Zalohy == false)
                 {
-                    podminky = podminky.Where(x => x.Druh != DruhPohybuNaUctu.Zaloha);
+                    podminky = podminky.Where(x => x.Druh != DruhPolozkySaldaEnum.Poskytnuta_záloha);
                 }
                 if(Mzdove == false)
                 {
                     // The wage checkbox removes items of kind Dotace.
-                    podminky = podminky.Where(x => x.Druh != DruhPohybuNaUctu.Dotace);
+                    podminky = podminky.Where(x => x.Druh != DruhPolozkySaldaEnum.Závazek_z_mezd);
                 }
                 if (Dobropisy == false)
                 {
@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace
                 {
                     // Unticking "other" keeps only advances, Dotace items and credit notes, so
                     // with all four boxes unticked the result is empty and nothing is added.
-                    podminky = podminky.Where(x => x.Druh == DruhPohybuNaUctu.Zaloha || x.Druh == DruhPohybuNaUctu.Dotace || x.JeDobropis == true);
+                    podminky = podminky.Where(x => x.Druh == DruhPolozkySaldaEnum.Poskytnuta_záloha || x.Druh == DruhPolozkySaldaEnum.Závazek_z_mezd || x.JeDobropis == true);
                 }
                 var DoklList = podminky.ToArray();
                 

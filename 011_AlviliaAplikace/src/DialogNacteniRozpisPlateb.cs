@@ -265,11 +265,11 @@ public class DialogNacteniRozpisPlateb : Forms.FormKlasik
         // These take the first movement type that settles a balance on the MD side and on the DAL
         // side. FirstOrDefault gives null when none exists.
         var druhPohybuNajemne = Session.Query<Alvilia.Aplikace.DruhPohybuBanky>()
-                                            .Where(x => x.Strana == EnumStrana.MD && x.JeUhradaSalda == true)
+                                            .Where(x => x.Strana == StranaBankovniTransakceEnum.Příjem && x.JeUhradaSalda == true)
                                             .FirstOrDefault();
 
         var druhPohybuDotace = Session.Query<Alvilia.Aplikace.DruhPohybuBanky>()
-                                            .Where(x => x.Strana == EnumStrana.DAL && x.JeUhradaSalda == true)
+                                            .Where(x => x.Strana == StranaBankovniTransakceEnum.Výdej && x.JeUhradaSalda == true)
                                             .FirstOrDefault();
 
 

@@ -190,7 +190,7 @@ namespace Alvilia.Aplikace
             {
                 q = q.Where(x => !KlicePohledavekKNacteni.Contains(x.Oid));
             }
-            var q2 = q.Where(z => z.Druh == PolozkaSaldokontaDruh.Pohledavka
+            var q2 = q.Where(z => z.Druh == DruhPolozkySaldaEnum.Pohledávka_z_fakturace
             && (z.ZpusobUhrady == null || !z.ZpusobUhrady.JeUhradaHotoveKartou) //nebudu dodávat položky, které jsou uhrazeny hotově kartou
             );
 

@@ -311,7 +311,7 @@ namespace Alvilia.Aplikace
                     // Open range (-1, 1) with zero excluded: only remainders below one unit that
                     // are not yet fully settled, e.g. 0.40 or -0.75 qualify, while 1.00 or 0 do
                     // not.
-                    var salda = s.Where(x => x.Druh == (int)DruhDokladuPolozkySaldokonta.ZaloznaFaktura
+                    var salda = s.Where(x => x.Druh == DruhPolozkySaldaEnum.Prijatá_záloha
                     && x.Mena.Oid == oidVybraneMeny
                     && x.CastkaZbyvaDodat < 1 && x.CastkaZbyvaDodat > -1
                     && x.CastkaZbyvaDodat != 0

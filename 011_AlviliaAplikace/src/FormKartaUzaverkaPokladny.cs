@@ -32,7 +32,7 @@ namespace Alvilia.Aplikace
     {
       UzaverkaPokladny u = FocusedDataObject;
       // vyhodnoceni CastkaCelkem proti vycetce
-      if ((u != null) && (control?.FieldName == nameof(UzaverkaPokladny.CastkaCelkem)))
+      if ((u != null) && (control?.FieldName == nameof(Vycetka.CastkaCelkem)))
       {
         // Lifted decimal arithmetic: if VycetkaZustatek is null the difference is null, and both
         // comparisons below are false for null, so the field is reported ok. Example: count 1 000,

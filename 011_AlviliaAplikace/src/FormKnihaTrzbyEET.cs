@@ -57,7 +57,7 @@ namespace Alvilia.Aplikace
 
                 // One EET instance is refilled for each sale.
                 var eet = new EET.EET(sercis);
-                var tuple = ds.Query<TrzbaEET>().Where(x => x.Stav == StavTrzbyEET.Pripravena);
+                var tuple = ds.Query<TrzbaEET>().Where(x => x.Stav == StavTrzbyEET.Podepsano);
                 int pocetOk = 0;
                 int pocetChyba = 0;
 
@@ -74,7 +74,7 @@ namespace Alvilia.Aplikace
                         trzba.FIK = eet.FIK;
                         trzba.DatumOdpovedi = eet.DatumOdpovedi;
                         trzba.DatumRegistrace = DateTime.Now;
-                        trzba.Stav = StavTrzbyEET.Registrovana;
+                        trzba.Stav = StavTrzbyEET.Odeslano;
                         // Chyba is an appended log, so each attempt adds a timestamped line.
                         trzba.Chyba += $"{trzba.DatumRegistrace:d.MM.yyyy H:mm:ss} Úspěšně odesláno{Environment.NewLine}";
                         pocetOk++;

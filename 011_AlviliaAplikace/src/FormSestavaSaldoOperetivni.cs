@@ -114,7 +114,7 @@ namespace Alvilia.Aplikace
             {
                 // Items entered after the cut-off are left out whatever their payments. Kinds Jine
                 // and PrevodovyPPOD and items marked JeJineSaldo are never listed here.
-                var query = DejQuery().Where(p => p.PolozkaSalda.DatumZapisu.Date <= stavKeDni.Date && !p.PolozkaSalda.JeJineSaldo && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.Jine && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.PrevodovyPPOD);
+                var query = DejQuery().Where(p => p.PolozkaSalda.DatumZapisu.Date <= stavKeDni.Date && !p.PolozkaSalda.JeJineSaldo && p.PolozkaSalda.Druh != DruhPolozkySaldaEnum.Jiné_saldokonto && p.PolozkaSalda.Druh != DruhPolozkySaldaEnum.PrevodovyPPOD);
 
                 if (ZvolenaVarianta == "Pohledávky položkově")
                 {
@@ -142,7 +142,7 @@ namespace Alvilia.Aplikace
                 {
                     // Payroll liabilities are dropped unless the user ticks the box. This applies
                     // in both branches.
-                    query = query.Where(x => x.PolozkaSalda.Druh != TypPolozkySaldaEnum.MzdovyZavazek);
+                    query = query.Where(x => x.PolozkaSalda.Druh != DruhPolozkySaldaEnum.Závazek_z_mezd);
                 }
 
                 // Each queried row is one movement of a ledger item. Grouping by the item's Oid
@@ -174,12 +174,12 @@ namespace Alvilia.Aplikace
                     SubjektObec = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Obec),
                     SubjektZeme = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Zeme.Kod),
                     CastkaKUhrade = p.Max(x => x.PolozkaSalda.CastkaKUhrade),
-                    CastkaUhrazeno = p.Sum(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == TypPolozkySaldaEnum.UhradaFAFO || x.Druh == TypPolozkySaldaEnum.UhradaFAPO || x.Druh == TypPolozkySaldaEnum.Jine) ? x.Castka : 0),
+                    CastkaUhrazeno = p.Sum(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == DruhPohybuSaldaOperativniEnum.Uhrazeno || x.Druh == DruhPohybuSaldaOperativniEnum.Záloha || x.Druh == DruhPohybuSaldaOperativniEnum.Započteno) ? x.Castka : 0),
                     Mena = p.Max(x => x.PolozkaSalda.Mena.Kod),
                     KurzMeny = p.Max(x => x.PolozkaSalda.KurzMeny),
                     ZeDne = p.Max(x => x.PolozkaSalda.DatumZapisu),
                     Splatna = p.Max(x => x.PolozkaSalda.DatumSplatnosti),
-                    DatumUhrady = p.Max(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == TypPolozkySaldaEnum.UhradaFAFO || x.Druh == TypPolozkySaldaEnum.UhradaFAPO || x.Druh == TypPolozkySaldaEnum.Jine) ? x.Datum : (DateTime?)null),
+                    DatumUhrady = p.Max(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == DruhPohybuSaldaOperativniEnum.Uhrazeno || x.Druh == DruhPohybuSaldaOperativniEnum.Záloha || x.Druh == DruhPohybuSaldaOperativniEnum.Započteno) ? x.Datum : (DateTime?)null),
                     StrediskoKod = p.Max(x => x.PolozkaSalda.Doklad.Stredisko.Kod),
                     StrediskoNazev = p.Max(x => x.PolozkaSalda.Doklad.Stredisko.Nazev),
                     ZakazkaKod = p.Max(x => x.PolozkaSalda.Doklad.Zakazka.Kod),
@@ -244,7 +244,7 @@ namespace Alvilia.Aplikace
 
                 // This base query does not test JeJineSaldo. Only the combined balance variant
                 // excludes those items, in the else branch below.
-                var query = DejQuery().Where(p => p.PolozkaSalda.DatumZapisu.Date <= stavKeDni.Date && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.Jine && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.PrevodovyPPOD);
+                var query = DejQuery().Where(p => p.PolozkaSalda.DatumZapisu.Date <= stavKeDni.Date && p.PolozkaSalda.Druh != DruhPolozkySaldaEnum.Jiné_saldokonto && p.PolozkaSalda.Druh != DruhPolozkySaldaEnum.PrevodovyPPOD);
 
                 if (ZvolenaVarianta == "Pohledávky za dlužníka")
                 {
@@ -267,7 +267,7 @@ namespace Alvilia.Aplikace
 
                 if (!checkMzdoveZavazky.Checked)
                 {
-                    query = query.Where(x => x.PolozkaSalda.Druh != TypPolozkySaldaEnum.MzdovyZavazek);
+                    query = query.Where(x => x.PolozkaSalda.Druh != DruhPolozkySaldaEnum.Závazek_z_mezd);
                 }
 
                 var groupQuery = query.GroupBy((q) => new
@@ -299,12 +299,12 @@ namespace Alvilia.Aplikace
                     SubjektZeme = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Zeme.Kod),
                     CastkaKUhrade = p.Max(x => x.PolozkaSalda.CastkaKUhrade),
                     castkaKUhradeKc = p.Max(x => x.PolozkaSalda.CastkaPredpisNarMena),
-                    CastkaUhrazeno = p.Sum(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == TypPolozkySaldaEnum.UhradaFAFO || x.Druh == TypPolozkySaldaEnum.UhradaFAPO || x.Druh == TypPolozkySaldaEnum.Jine) ? x.Castka : 0),
+                    CastkaUhrazeno = p.Sum(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == DruhPohybuSaldaOperativniEnum.Uhrazeno || x.Druh == DruhPohybuSaldaOperativniEnum.Záloha || x.Druh == DruhPohybuSaldaOperativniEnum.Započteno) ? x.Castka : 0),
                     Mena = p.Max(x => x.PolozkaSalda.Mena.Kod),
                     KurzMeny = p.Max(x => x.PolozkaSalda.KurzMeny),
                     ZeDne = p.Max(x => x.PolozkaSalda.DatumZapisu),
                     Splatna = p.Max(x => x.PolozkaSalda.DatumSplatnosti),
-                    DatumUhrady = p.Max(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == TypPolozkySaldaEnum.UhradaFAFO || x.Druh == TypPolozkySaldaEnum.UhradaFAPO || x.Druh == TypPolozkySaldaEnum.Jine) ? x.Datum : (DateTime?)null),
+                    DatumUhrady = p.Max(x => x.Datum.Date <= stavKeDni.Date && (x.Druh == DruhPohybuSaldaOperativniEnum.Uhrazeno || x.Druh == DruhPohybuSaldaOperativniEnum.Záloha || x.Druh == DruhPohybuSaldaOperativniEnum.Započteno) ? x.Datum : (DateTime?)null),
                 });
 
                 switch (comboVariantaUhrazene.Data.ToString())

@@ -233,7 +233,7 @@ namespace Alvilia.Aplikace
                 // Sums split by side (MD or DAL) and by amount kind (currency Castka versus home
                 // CastkaKC), counting only entries dated on or before poDen. Fields without a
                 // natural aggregate are pulled via Max because they are constant within one item.
-                var query = this.DataSpace.Query<UcetniZapis>().Where(x => x.PolozkaSalda != null && x.PolozkaSalda.Druh == PolozkaDruh.Kc && x.PolozkaSalda.Mena.Oid == this.oidVybraneMeny).GroupBy(q => new { PolozkaOid = q.PolozkaSalda.Oid }).Select(p => new
+                var query = this.DataSpace.Query<UcetniZapis>().Where(x => x.PolozkaSalda != null && x.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Prijatá_záloha && x.PolozkaSalda.Mena.Oid == this.oidVybraneMeny).GroupBy(q => new { PolozkaOid = q.PolozkaSalda.Oid }).Select(p => new
                 {
                     PolozkaOid = p.Key.PolozkaOid,
                     PolozkaKod = p.Max(q => q.PolozkaSalda.Polozka),

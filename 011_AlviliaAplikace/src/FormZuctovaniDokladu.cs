@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
                         SupervisorKlasikCore.DejKlicDataInfa(typeof(ZalohaVystavena)),
                         SupervisorKlasikCore.DejKlicDataInfa(typeof(ZalohaDosla)),
                     };
-            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.Podrobne)
+            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby)
             {
                 poleTypuDokladu.Add(SupervisorKlasikCore.DejKlicDataInfa(typeof(DodaciList)));
             }
@@ -119,7 +119,7 @@ namespace Alvilia.Aplikace
 
         private void TlacitkoTiskuPripravy_Clicked(object sender, EventArgs e)
         {
-            Vytiskni();
+            Vytisknout();
         }
 
         public void AkceClicked(object sender, EventArgs e)

@@ -289,6 +289,7 @@ namespace Alvilia.Aplikace
         Závazek_z_mezd = 12,
         Jiný_závazek = 14,
         Jiné_saldokonto = 20,
+        PrevodovyPPOD = 21,
     }
 
     public enum DruhPorizeniPujcovnyEnum
