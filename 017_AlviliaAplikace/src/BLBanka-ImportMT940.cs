@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
         /// does not belong to the document; the document header is changed only after every check
         /// has passed.
         /// </summary>
-        private static bool ImportujDataBankovnihoVypisu(BankovniDoklad doklad, DataBankovnihoVypisu data, string jmenoSouboru,
+        internal static bool ImportujDataBankovnihoVypisu(BankovniDoklad doklad, DataBankovnihoVypisu data, string jmenoSouboru,
             ref string protokol, bool povolitPrazdnyVypis = false, bool kontrolovatIdPayPal = false)
         {
             // A blank IBAN in the input skips this check, and so does a document account without
