@@ -75,5 +75,38 @@ namespace Torravio.Tests.Aplikace
                 File.Delete(soubor);
             }
         }
+
+        [Fact]
+        public void SearchByKeywordsAndAmountPairsTheIncomingLineWithTheOnlyReceivableWhoseWordsItNames()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            AplikaceHelperCore.Implementace ??= new ImplementaceHelper();
+            SupervisorCore.Proxy.AddType(typeof(RadekBankovnihoDokladuValidace));
+            int oidMeny, oidNovaka;
+            using (var s = SupervisorCore.GetSession())
+            {
+                var czk = new Mena(s) { Kod = "CZK", ISOKod = "CZK" };
+                var novak = new PolozkaSaldokonta(s) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_fakturace, CastkaPredpis = 480m, Mena = czk, KlicovaSlova = "FV2026007 Jan Novák" };
+                var dvorak = new PolozkaSaldokonta(s) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_fakturace, CastkaPredpis = 480m, Mena = czk, KlicovaSlova = "FV2026008 Petr Dvořák" };
+                s.Save(new object[] { czk, novak, dvorak });
+                oidMeny = czk.Oid;
+                oidNovaka = novak.Oid;
+            }
+            using (var prostor = new DatovyProstor<BankovniDoklad>((string)null))
+            {
+                var s = prostor.Session;
+                var doklad = new BankovniDoklad(s) { Mena = s.GetObjectByKey<Mena>(oidMeny) };
+                var radek = new RadekBankovnihoDokladu(s);
+                doklad.Radky.Add(radek);
+                radek.Strana = StranaBankovniTransakceEnum.Příjem;
+                radek.Castka = 480m;
+                radek.Text = "Platba NOVAK";
+
+                doklad.DoplnPolozkySaldaDleTextu();
+
+                Assert.Equal(oidNovaka, radek.PolozkaSalda?.Oid);
+                Assert.True(radek.JeUhradaSalda);
+            }
+        }
     }
 }
