@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Alvilia.Aplikace;
+using DevExpress.Xpo;
 using Torravio.Framework;
 using Xunit;
 
@@ -106,6 +107,52 @@ namespace Torravio.Tests.Aplikace
 
                 Assert.Equal(oidNovaka, radek.PolozkaSalda?.Oid);
                 Assert.True(radek.JeUhradaSalda);
+            }
+        }
+
+        [Fact]
+        public void DownloadedCardStatementGoesIntoANewDocumentOfTheAccountSeriesWithFeesOnTheirOwnLineAndOnlyOnce()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            AplikaceHelperCore.Implementace ??= new ImplementaceHelper();
+            SupervisorCore.Proxy.AddType(typeof(RadekBankovnihoDokladuValidace));
+            int oidUctu;
+            using (var s = SupervisorCore.GetSession())
+            {
+                var typ = new DataInfo(s) { XPObjectType = new XPObjectType(s, typeof(BankovniDoklad).Assembly.GetName().Name, typeof(BankovniDoklad).FullName) };
+                var rok = new UcetniRok(s) { Rok = "2026", DatumOd = new DateTime(2026, 1, 1), DatumDo = new DateTime(2026, 12, 31) };
+                var rada = new RadaDokladu(s) { Rada = "BGP", CisloOd = 1, CisloDo = 999, TypDokladu = typ, UcetniRok = rok };
+                var czk = new Mena(s) { Kod = "CZK", ISOKod = "CZK" };
+                var ucet = new BankovniUcet(s) { Cislo = "55/0100", Mena = czk, KodRadyBankovnichDokladu = "BGP", TypABO = TypABOEnum.GLOBAL_PAYMENT_API };
+                var role = new Role(s) { Nazev = "Banka", JeAdministrator = true };
+                var uzivatel = new Uzivatel(s) { Name = "bankovni", Password = "heslo", Role = role };
+                s.Save(new object[] { typ.XPObjectType, typ, rok, rada, czk, ucet, role, uzivatel });
+                oidUctu = ucet.Oid;
+            }
+            Assert.True(new SupervisorKlasikCore().Login("bankovni", "heslo"));
+            var vypis = new AXImportBanky.BLBankovniVypis { CisloVypisu = 41, DatumOd = new DateTime(2026, 2, 10), DatumDo = new DateTime(2026, 2, 10), KonecnyZustatek = 1190m };
+            vypis.Transakce.Add(new AXImportBanky.BLBankovniTransakce { IDTransakce = "T1", Datum = new DateTime(2026, 2, 10), Castka = 1000m, Poplatky = 12m, VS = "2026010" });
+            vypis.Transakce.Add(new AXImportBanky.BLBankovniTransakce { IDTransakce = "T2", Datum = new DateTime(2026, 2, 10), Castka = 202m });
+
+            using (var prostor = new DatovyProstor<BankovniDoklad>("test"))
+            {
+                var ucet = prostor.Session.GetObjectByKey<BankovniUcet>(oidUctu);
+                var import = new AXImportGlobalPayment();
+
+                var prvni = import.ImportujBankovniTransakce(prostor, ucet, vypis, 0, "", "", true);
+
+                Assert.True(prvni.IsSuccess, prvni.Protocol);
+                var doklad = prvni.Value;
+                Assert.Equal("BGP", doklad.Rada.Rada);
+                Assert.Equal(41, doklad.VypisCislo);
+                Assert.Equal(1190m, doklad.Konecnyzustatek);
+                Assert.Equal(new[] { 12m, 202m, 1000m }, doklad.Radky.Select(x => x.Castka).OrderBy(x => x));
+                Assert.Equal(StranaBankovniTransakceEnum.Výdej, doklad.Radky.Single(x => x.Castka == 12m).Strana);
+
+                var znovu = import.ImportujBankovniTransakce(prostor, ucet, vypis, 0, "", "", true);
+
+                Assert.Same(doklad, znovu.Value);
+                Assert.Equal(3, doklad.Radky.Count);
             }
         }
     }
