@@ -120,7 +120,7 @@ namespace Torravio.Tests.Aplikace
             using (var s = SupervisorCore.GetSession())
             {
                 var typ = new DataInfo(s) { XPObjectType = new XPObjectType(s, typeof(BankovniDoklad).Assembly.GetName().Name, typeof(BankovniDoklad).FullName) };
-                var rok = new UcetniRok(s) { Rok = "2026", DatumOd = new DateTime(2026, 1, 1), DatumDo = new DateTime(2026, 12, 31) };
+                var rok = new UcetniRok(s) { Rok = "2033", DatumOd = new DateTime(2033, 1, 1), DatumDo = new DateTime(2033, 12, 31) };
                 var rada = new RadaDokladu(s) { Rada = "BGP", CisloOd = 1, CisloDo = 999, TypDokladu = typ, UcetniRok = rok };
                 var czk = new Mena(s) { Kod = "CZK", ISOKod = "CZK" };
                 var ucet = new BankovniUcet(s) { Cislo = "55/0100", Mena = czk, KodRadyBankovnichDokladu = "BGP", TypABO = TypABOEnum.GLOBAL_PAYMENT_API };
@@ -130,9 +130,9 @@ namespace Torravio.Tests.Aplikace
                 oidUctu = ucet.Oid;
             }
             Assert.True(new SupervisorKlasikCore().Login("bankovni", "heslo"));
-            var vypis = new AXImportBanky.BLBankovniVypis { CisloVypisu = 41, DatumOd = new DateTime(2026, 2, 10), DatumDo = new DateTime(2026, 2, 10), KonecnyZustatek = 1190m };
-            vypis.Transakce.Add(new AXImportBanky.BLBankovniTransakce { IDTransakce = "T1", Datum = new DateTime(2026, 2, 10), Castka = 1000m, Poplatky = 12m, VS = "2026010" });
-            vypis.Transakce.Add(new AXImportBanky.BLBankovniTransakce { IDTransakce = "T2", Datum = new DateTime(2026, 2, 10), Castka = 202m });
+            var vypis = new AXImportBanky.BLBankovniVypis { CisloVypisu = 41, DatumOd = new DateTime(2033, 2, 10), DatumDo = new DateTime(2033, 2, 10), KonecnyZustatek = 1190m };
+            vypis.Transakce.Add(new AXImportBanky.BLBankovniTransakce { IDTransakce = "T1", Datum = new DateTime(2033, 2, 10), Castka = 1000m, Poplatky = 12m, VS = "2033010" });
+            vypis.Transakce.Add(new AXImportBanky.BLBankovniTransakce { IDTransakce = "T2", Datum = new DateTime(2033, 2, 10), Castka = 202m });
 
             using (var prostor = new DatovyProstor<BankovniDoklad>("test"))
             {
