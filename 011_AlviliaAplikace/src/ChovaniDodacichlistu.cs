@@ -25,7 +25,6 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using static BL.Schranky;
 
 namespace Alvilia.Aplikace
 {
@@ -187,7 +186,7 @@ namespace Alvilia.Aplikace
                 {
                     // The Servant item appears only when a Servant e-shop has an export URL. The
                     // URL travels in the button tag to the click handler.
-                    string servantapiurl = s.Query<Eshop>().Where(x => x.Typ == EshopTypeEnum.Servant).Select(x => x.APIUrlExport).FirstOrDefault();
+                    string servantapiurl = s.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Servant).Select(x => x.APIUrlExport).FirstOrDefault();
                     if (servantapiurl != null)
                     {
                         AXMenuButton odskocit = new AXMenuButton(proPrvek.Form, "vystavfakturu");
@@ -201,7 +200,7 @@ namespace Alvilia.Aplikace
                     }
                     // The Fulfillment export, receipt and API items all depend on a Fulfillment
                     // e-shop having an export URL.
-                    servantapiurl = s.Query<Eshop>().Where(x => x.Typ == EshopTypeEnum.Fulfillment).Select(x => x.APIUrlExport).FirstOrDefault();
+                    servantapiurl = s.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Fullfillment).Select(x => x.APIUrlExport).FirstOrDefault();
                     if (servantapiurl != null)
                     {
                         AXMenuButton odskocit = new AXMenuButton(proPrvek.Form, "vystavfakturu");
@@ -1996,6 +1995,20 @@ namespace Alvilia.Aplikace
             await DodaciList.AktualizaceStavuZasilekAsync();
         }
 
+
+        /// <summary>
+        /// The delivery notes selected in the book of the menu item (the focused one when none is selected), loaded in
+        /// <paramref name="session"/>.
+        /// </summary>
+        private static Task<DodaciList[]> SelectedDodaciList(object sender, Session session)
+        {
+            if (sender is not AXMenuItem item || item.Form is not FormData form)
+                return Task.FromResult<DodaciList[]>(null);
+            var klice = form.SelectedDataObjects.Select(x => x.Key).ToList();
+            if (klice.Count == 0 && form.FocusedDataObject != null)
+                klice.Add(form.FocusedDataObject.Key);
+            return Task.FromResult(klice.Select(k => session.GetObjectByKey<DodaciList>(k)).Where(x => x != null).ToArray());
+        }
 
         private async void Balikobot_Clicked(object sender, EventArgs e)
         {

@@ -238,8 +238,8 @@ namespace Alvilia.Aplikace
 									TypUkolu     = radekSablony.TypUkolu,
 									Splneno      = null,
 									Prubeh       = 0,
-									Stav         = Ukol.StavEnum.Nepotvrceny,
-									Bezpecnost   = Aktivita.PravaKAktiviteEnum.Vse,
+									Stav         = Ukol.StavEnum.Nezahájen,
+									Bezpecnost   = Aktivita.PravaKAktiviteEnum.Veřejná,
 									DatumOd      = obdobiOd,
 									DatumDo      = obdobiDo
 								};
@@ -376,6 +376,20 @@ namespace Alvilia.Aplikace
 					u.Splneno != null &&
 					u.DatumOd == obdobiOd &&
 					u.DatumDo == obdobiDo);
+		}
+
+		/// <summary>
+		/// Contracts with an invoicing plan template; PouzeVybrane keeps only the chosen ones.
+		/// </summary>
+		private static List<ObchodniZakazka> NactiZakazky(Session s, RezimGenerovani rezim, IEnumerable<int> vybraneZakazky)
+		{
+			var zakazky = s.Query<ObchodniZakazka>().Where(z => z.SablonaPlanFakturace != null);
+			if (rezim == RezimGenerovani.PouzeVybrane)
+			{
+				var klice = (vybraneZakazky ?? Enumerable.Empty<int>()).ToArray();
+				zakazky = zakazky.Where(z => klice.Contains(z.Oid));
+			}
+			return zakazky.ToList();
 		}
 
 		private static ObjednavkaDosla NajdiObjednavku(Session s, Zakazka zakazka, DateTime obdobiOd, DateTime obdobiDo) =>

@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
             {
                 int[] objedn = rs.VychystejZkouska(null, false, true, null, true).ToArray();
                 // Also leaves out orders still in the Zalozena state.
-                e.Criteria = new InOperator("Oid", objedn) & (new BinaryOperator(nameof(ObjednavkaDosla.Stav) + "." + nameof(StavObjednavky.SystemovyStav), SystemoveStavyObjednavkyEnum.Zápis)).Not();
+                e.Criteria = new InOperator("Oid", objedn) & (new BinaryOperator(nameof(ObjednavkaDosla.Stav) + "." + nameof(StavObjednavkyDosle.SystemovyStav), SystemoveStavyObjednavkyEnum.Zápis)).Not();
             }
             SupervisorCore.HideWaitForm();
         }
@@ -449,7 +449,7 @@ namespace Alvilia.Aplikace
 
                 if (sender is AXMenuItem)
                 {
-                    ZpusobStornaZalohyEnum zpusob = ZpusobStornaZalohyEnum.Storno;
+                    ZpusobStornaZalohyEnum zpusob = ZpusobStornaZalohyEnum.Ponechat;
                     using DatovyProstor dp = new DatovyProstor("ObjednavkaVystavena");
 
                     bool nalezena = false;
@@ -485,7 +485,7 @@ namespace Alvilia.Aplikace
 
                             dl.popisZaloh = popis;
                             dl.jakstorno = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.
-                           ZklasickouDobropisFVNeboVrubopisRDD;
+                           Vynulovat;
 
                             dl.ShowDialog();
 
@@ -493,7 +493,7 @@ namespace Alvilia.Aplikace
                         }
 
                         bool scredit = false;
-                        if (zpusob == ZpusobStornaZalohyEnum.ZklasickouDobropisFVNeboVrubopisRDD) scredit = true;
+                        if (zpusob == ZpusobStornaZalohyEnum.Vynulovat) scredit = true;
 
                         if (objednavka.ZablokujKOprave())
                         {
@@ -519,7 +519,7 @@ namespace Alvilia.Aplikace
                     }
 
                     bool naVZ = false;
-                    if (nalezena && zpusob == ZpusobStornaZalohyEnum.StornoACreditNote)
+                    if (nalezena && zpusob == ZpusobStornaZalohyEnum.Vratka)
                     {
                         naVZ = true;
                         protokol += String.Format("{0}{0}Nyni bude vytvořen storno doklad k přijaté záloze", Environment.NewLine);
@@ -569,7 +569,7 @@ namespace Alvilia.Aplikace
 
                 if (sender is AXMenuItem)
                 {
-                    ZpusobStornaZalohyEnum zpusob = ZpusobStornaZalohyEnum.Storno;
+                    ZpusobStornaZalohyEnum zpusob = ZpusobStornaZalohyEnum.Ponechat;
                     using DatovyProstor dp = new DatovyProstor("ObjednavkaDosla");
 
                     bool nalezena = false;
@@ -627,19 +627,19 @@ namespace Alvilia.Aplikace
                             if (maPlatbu)
                             {
                                 dl.jakstorno = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.
-                                   StornoACreditNote;
+                                   Vratka;
                             }
                             else 
                             {
                                 if (objednavka.Zalohy.Count > 0)
                                 {
                                     dl.jakstorno = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.
-                                       ZklasickouDobropisFVNeboVrubopisRDD;
+                                       Vynulovat;
                                 }
                                 else
                                 {
                                     dl.jakstorno = Alvilia.Aplikace.Doklad.ZpusobStornaZalohyEnum.
-                                       Storno;
+                                       Ponechat;
                                 }
                             }
 
@@ -657,7 +657,7 @@ namespace Alvilia.Aplikace
 
                             // Only the classic method asks Stornovat to cancel the advance invoice
                             // as well.
-                            if (zpusob == ZpusobStornaZalohyEnum.ZklasickouDobropisFVNeboVrubopisRDD)
+                            if (zpusob == ZpusobStornaZalohyEnum.Vynulovat)
                                 {
                                 scredit = true;
                             }
@@ -702,7 +702,7 @@ namespace Alvilia.Aplikace
                     bool naVZ = false;
                     // A credit note form is opened for every advance only after the cancel has
                     // been saved with StornoACreditNote.
-                    if (nalezena && zpusob == ZpusobStornaZalohyEnum.StornoACreditNote)
+                    if (nalezena && zpusob == ZpusobStornaZalohyEnum.Vratka)
                     {
                         naVZ = true;
                         protokol += String.Format("{0}{0}Nyni bude vytvořen storno doklad k přijaté záloze", Environment.NewLine);
@@ -882,7 +882,7 @@ namespace Alvilia.Aplikace
 
                                     // Fulfilled and cancelled orders are skipped. Only open orders
                                     // are locked and updated.
-                                    if (od.SystemovyStav == SystemoveStavyObjednavkyEnum.VybavenaAkceptovana)
+                                    if (od.SystemovyStav == SystemoveStavyObjednavkyEnum.Vybaveno)
                                     {
                                         protokol += $"Překočeno - již vybavena{Environment.NewLine}";
                                     }
@@ -1029,6 +1029,60 @@ namespace Alvilia.Aplikace
             }
         }
 
+
+        private void nactiDL_Clicked(object? sender, EventArgs e)
+        {
+            if (sender is AXMenuItem item && item.Form is FormData form)
+            {
+                // All selected orders are loaded into one new delivery note.
+                if (ChovaniAplikace.DejFormDetailu(item, typeof(DodaciList)) is FormDokladDodListu f)
+                {
+                    f.KliceObjenavekKNacteni = form.SelectedDataObjects.Select(x => (int)x.Key).ToArray();
+                    f.Poridit();
+                    f.Show();
+                }
+            }
+        }
+
+        private void VytvorVY_Clicked(object? sender, EventArgs e)
+        {
+            if (sender is AXMenuItem item && item.Form is FormData form)
+            {
+                // All selected orders are loaded into one new dispatch slip.
+                if (ChovaniAplikace.DejFormDetailu(item, typeof(Vydejka)) is FormDokladVydejka f)
+                {
+                    f.KliceObjenavekKNacteni = form.SelectedDataObjects.Select(x => (int)x.Key).ToArray();
+                    f.Poridit();
+                    f.Show();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sends the pick-up notice of each selected order and saves it; the errors are shown together.
+        /// </summary>
+        private void VyzviKOdberu(int[] klice)
+        {
+            string protokol = "";
+            foreach (int oid in klice)
+            {
+                using DatovyProstor dp = new DatovyProstor("VyzvaKOdberu");
+                ObjednavkaDosla? objednavka = dp.Session.GetObjectByKey<ObjednavkaDosla>(oid);
+                if (objednavka == null) continue;
+                try
+                {
+                    objednavka.OdesliVyzvuKVyzvednuti();
+                    if (!dp.Save(true))
+                        protokol += $"{objednavka.ThisString}: {dp.Exception?.Message}{Environment.NewLine}";
+                }
+                catch (Exception ex)
+                {
+                    protokol += $"{objednavka.ThisString}: {ex.Message}{Environment.NewLine}";
+                }
+            }
+            if (protokol.Length > 0)
+                SupervisorCore.ShowDialogMessage(protokol);
+        }
 
         private void VystavVP_Clicked(object? sender, EventArgs e)
         {
@@ -2078,7 +2132,7 @@ namespace Alvilia.Aplikace
             CriteriaOperator klickriterium = new InOperator(nameof(DatovyObjekt.Oid), klice);
             var vybraneObjednavky = dt.Query<ObjednavkaDosla>()
                 .AddWherePart(klickriterium)
-                .Where(x => (int)x.Stav.SystemovyStav == (int)SystemoveStavyObjednavkyEnum.Odeslana);
+                .Where(x => (int)x.Stav.SystemovyStav == (int)SystemoveStavyObjednavkyEnum.Potvrzeno);
 
             Mena nm = dt.Session.GetObjectByKey<Mena>(Mena.OidNarodniMeny);
 
@@ -2126,11 +2180,11 @@ namespace Alvilia.Aplikace
                     continue;
                 }
 
-                String protokol1;
+                String protokol1 = "";
 
                 // The whole loop shares one data space. A failed save leaves pending changes that
                 // the next Save will try again.
-                if (novaZF.NactiPohybyZObjednavekDoslych(new List<int>() { vyskladnovaciPriklad}, out protokol1))
+                if (novaZF.NactiPohybyZObjednavekDoslych(new List<int>() { vyskladnovaciPriklad}, ref protokol1))
                 {
                     if (dt.Save(true))
                     {
@@ -2245,7 +2299,7 @@ namespace Alvilia.Aplikace
         /// <param name="eshop">Eshop, na který se stav objednávek exportuje</param>
         public void ExportStavuObjednavekNaEshop(EshopyEnum? eshop)
         {
-            if (eshop == EshopyEnum.Altetorcom)
+            if (eshop == EshopyEnum.Tordevel)
             {
                 var task = BLYpsilon.ExportStavuAsync();
                 // Blocks the calling thread until the export finishes. Any other e-shop value does

@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
                 info.Criteria = new BinaryOperator(nameof(Subjekt.JeOdberatel), true);
                 // The lookup shows the subject name followed by its default seat. IsNull turns a
                 // missing seat into an empty string so the whole text does not become null.
-                info.NazevZobrazovanehoSloupce = $"{nameof(Subjekt.ThisString)} + ' ' + IsNull({nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Sidlo)}.{nameof(Sidlo.ThisString)},'')";
+                info.NazevZobrazovanehoSloupce = $"{nameof(Subjekt.ThisString)} + ' ' + IsNull({nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Sidlo)}.{nameof(PostovniAdresa.ThisString)},'')";
             }
 
             // This filter applies only once a customer is chosen; otherwise the base criteria stay
@@ -68,7 +68,7 @@ namespace Alvilia.Aplikace
                 // Two conditions must both hold: the person is in that employee list and is
                 // flagged as a service technician.
                 var ni = new InOperator(nameof(Osoba.Oid), oidNi);
-                var pt = new BinaryOperator(nameof(Zamestnanec.ServisniTechnik), true);
+                var pt = new BinaryOperator(nameof(Osoba.ServisniTechnik), true);
                 info.Criteria = new GroupOperator(GroupOperatorType.And, ni, pt);
             }
 
@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
             {
                 // The condition depends only on the rental-products module flag, not on the
                 // product itself. When the flag is off, the list is empty.
-                info.Criteria = new BinaryOperator($"{nameof(AplikaceKlasikBase.MS)}.{nameof(Moduly.JsouProduktyPujcovny)}", true);
+                info.Criteria = new BinaryOperator($"{nameof(Produkt.MS)}.{nameof(MaterialovaSkupina.JsouProduktyPujcovny)}", true);
                 info.NazevFiltruHledacku = "Produkty půjčovny";
                 info.KdeRadit = nameof(Produkt.Nazev);
             }
@@ -481,6 +481,36 @@ namespace Alvilia.Aplikace
             await VyzvatKOdberu(sender);
         }
         
+        /// <summary>
+        /// Sends the call-to-collect of every selected service job and saves it; failures are shown together.
+        /// </summary>
+        private Task VyzvatKOdberu(object sender)
+        {
+            if (sender is not AXMenuItem item || item.Form is not Forms.FormKniha form)
+                return Task.CompletedTask;
+            string protokol = "";
+            foreach (int oid in form.SelectedDataObjects.Select(x => (int)x.Key))
+            {
+                using var dp = new DatovyProstor();
+                var zakazka = dp.Session.GetObjectByKey<ServisniZakazka>(oid);
+                if (zakazka == null) continue;
+                try
+                {
+                    zakazka.OdesliVyzvuKVyzvednuti();
+                    if (!dp.Save(true))
+                        protokol += $"{zakazka.ThisString}: {dp.Exception?.Message}{Environment.NewLine}";
+                }
+                catch (Exception ex)
+                {
+                    protokol += $"{zakazka.ThisString}: {ex.Message}{Environment.NewLine}";
+                }
+            }
+            if (protokol.Length > 0)
+                SupervisorCore.ShowDialogMessage(protokol);
+            form.ReloadData(false);
+            return Task.CompletedTask;
+        }
+
         private void VytvorVYprevod_Clicked(object sender, System.EventArgs e)
         {
             if (sender is AXMenuItem item)

@@ -151,7 +151,7 @@ namespace Alvilia.Aplikace
 
                         if (!string.IsNullOrWhiteSpace(telefon1))
                         {
-                            firma.VychoziVazba.CreateIfNull(nameof(Subjekt.Telefon1));
+                            firma.VychoziVazba.CreateIfNull(nameof(VazbaOsoby.Telefon1));
                             // Telephone numbers and e-mail are written only into empty slots, so
                             // contact data entered by hand is never overwritten by the import.
                             if (string.IsNullOrWhiteSpace(firma.VychoziVazba.Telefon1?.Cislo))
@@ -161,7 +161,7 @@ namespace Alvilia.Aplikace
                         }
                         if (!string.IsNullOrWhiteSpace(telefon2))
                         {
-                            firma.VychoziVazba.CreateIfNull(nameof(Subjekt.Telefon2));
+                            firma.VychoziVazba.CreateIfNull(nameof(VazbaOsoby.Telefon2));
                             if (string.IsNullOrWhiteSpace(firma.VychoziVazba.Telefon2?.Cislo))
                             {
                                 firma.VychoziVazba.Telefon2.Cislo = telefon2;
@@ -169,7 +169,7 @@ namespace Alvilia.Aplikace
                         }
                         if (!string.IsNullOrWhiteSpace(email))
                         {
-                            firma.VychoziVazba.CreateIfNull(nameof(Subjekt.Email));
+                            firma.VychoziVazba.CreateIfNull(nameof(VazbaOsoby.Email));
                             if (string.IsNullOrWhiteSpace(firma.VychoziVazba.Email?.Email))
                             {
                                 firma.VychoziVazba.Email.Email = email;
@@ -460,7 +460,7 @@ namespace Alvilia.Aplikace
         {
             // Only shops of type XboardNG receive an export. Other shop types pass through without
             // any effect.
-            if (eshop?.Typ == EshopyEnum.XboardNG)
+            if (eshop?.Typ == EshopyEnum.Fastcentrik)
             {
                 await KomunikaceSFastcentrikemV2.ExportDoFastCentrinkuProSubjektAsync(prosubjekt, eshop);
             }

@@ -13,7 +13,7 @@ namespace Alvilia.Aplikace
     public class FormEshopVychystaniKOdberu : FormEshopVychystaniObjednavek
     {
 
-        public FormEshopVychystaniKOdberu(AXFormTask task = null) : base(task, x => x.ZpusobDodani.Typ != ZpusobDodani.ZpusobyDodani.OsobniOdber, "Rezervovat a vyzvat k odběru")
+        public FormEshopVychystaniKOdberu(AXFormTask task = null) : base(task, x => x.ZpusobDodani.Typ != TypDodaniEnum.Osobní_odběr, "Rezervovat a vyzvat k odběru")
         {
         }
 

@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace
         /// expression, so an order must pass both.
         /// </summary>
         public CriteriaOperator DejDiltrAkce() {
-            if(BLRizenySklad.Typ == BLRizenySklad.TypRizenehoSkladu.Heureka)
+            if(BLRizenySklad.Typ == BLRizenySklad.TypRizenehoSkladu.Paleta)
             {
                 var kandidati = DataSpace.Query<ObjednavkaDosla>().TransformExpression(filtrkvybaveni);
 

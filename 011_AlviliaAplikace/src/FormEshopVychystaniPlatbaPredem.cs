@@ -13,7 +13,7 @@ namespace Alvilia.Aplikace
     {
         public FormEshopVychystaniPlatbaPredem(AXFormTask task = null) : 
             
-            base(task, x => x.ZpusobUhrady.Typ == ZpusobUhrady.ZpusobyUhrady.PlatbaPredem && x.SystemovyStav == SystemovyStavObjednavky.POZADOVAVA_ZALOHU, "Rezervovat a vyzvat k plabě") { }
+            base(task, x => x.ZpusobUhrady.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Záloha && x.SystemovyStav == SystemoveStavyObjednavkyEnum.VyzvaKZaplacení, "Rezervovat a vyzvat k plabě") { }
 
         
         /// <summary>

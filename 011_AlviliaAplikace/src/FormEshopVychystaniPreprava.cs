@@ -22,7 +22,7 @@ namespace Alvilia.Aplikace
     {
         public FormEshopVychystaniPreprava(AXFormTask task = null) : 
             
-            base(task, x => x.ZpusobDodani.Typ != ZpusobDodani.ZpusobyDodani.OsobniOdber, "Vyskladnit a odeslat") { }
+            base(task, x => x.ZpusobDodani.Typ != TypDodaniEnum.Osobní_odběr, "Vyskladnit a odeslat") { }
 
         
         protected override async void AkceClicked(object sender, EventArgs e) {
@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace
                     // The two exports run in order, catalogue before stock; Wait inside Task.Run
                     // blocks only a pool thread, and any fault surfaces through the outer await
                     // into the catch.
-                    await Task.Run(() => { BLYpsilon.ExportKataloguAsync().Wait(); BLYpsilon.ExportStavuAsync().Wait(); });
+                    await Task.Run(() => { BLYpsilon.ExportKataloguZmen().Wait(); BLYpsilon.ExportStavuAsync().Wait(); });
                 }
             }
             catch (Exception ex)

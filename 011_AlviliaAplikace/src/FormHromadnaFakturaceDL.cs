@@ -351,7 +351,7 @@ namespace Alvilia.Aplikace
                             // FakturovatDL gets all marked rows together with the current series
                             // code, and it writes the invoice Oids back into the rows. The invoice
                             // list below is read only after this call.
-                            string protokol = validace.FakturovatDL(DLkToFaka, ref protokolString, false, items, datum: datum);
+                            validace.FakturovatDL(DLkToFaka, ref protokolString, false, items, datumVystaveni: datum);
 
                             // Rows of one invoice share OidFaktury. Max of the email only picks
                             // one address per invoice for the grouping.
@@ -434,7 +434,7 @@ namespace Alvilia.Aplikace
 
                 // Only issued notes that do not yet have an invoice are offered, on top of the
                 // conditions from DejQuery.
-                var pujcky = DejQuery().Where(p => p.Faktura == null && p.Typ == TypDokladuFirmyEnum.Vydany);
+                var pujcky = DejQuery().Where(p => p.Faktura == null && p.Typ == TypDodacihoListuEnum.Dodací_list);
 
                 // In book mode the selection is limited to the Oids passed in OidDL. This mode can
                 // only be turned on through NastavitPodleKnihy, which enables the checkbox.
@@ -447,7 +447,7 @@ namespace Alvilia.Aplikace
                 {
                     // "Delivered" means the note has a shipment state whose StavTorravio is Doruceno.
                     // Notes with no shipment state are left out.
-                    pujcky = pujcky.Where(x => x.StavPrepravyTorravio != null && x.StavPrepravyTorravio.StavTorravio == StavZasilkyTorravioEnum.Doruceno);
+                    pujcky = pujcky.Where(x => x.StavPrepravyTorravio != null && x.StavPrepravyTorravio.StavTorravio == StavyDopravyTorravioEnum.Doručeno);
                 }
 
                 ((AXComponent)ButtonVybrat).Enabled = false;
@@ -496,20 +496,20 @@ namespace Alvilia.Aplikace
                             // The key prefixes are "F" for the company Oid, "S" for the branch
                             // (customer) Oid and "Z" for the loan Oid. Notes with equal keys end
                             // up on one invoice.
-                            case VariantaHromadneFakturace.FirmaOdberatele:
+                            case VariantaHromadneFakturace.Za_právní_subjekt:
                                 Subjekt odb0 = zapůjčka.Odberatel.PravniSubjekt;
                                 if (odb0 != null)
                                 {
                                     skupina = $"F{odb0.Oid}";
                                 }
                                 break;
-                            case VariantaHromadneFakturace.PobockaOdberatele:
+                            case VariantaHromadneFakturace.Za_subjekt:
                                 if (zapůjčka.Odberatel != null)
                                 {
                                     skupina = $"S{zapůjčka.Odberatel.Oid}";
                                 }
                                 break;
-                            case VariantaHromadneFakturace.FirmaOdberateleHS_Obj:
+                            case VariantaHromadneFakturace.Za_právní_subjekt_a_číslo_objednávky:
                                 Subjekt odb00 = zapůjčka.Odberatel.PravniSubjekt;
                                 if (odb00 != null)
                                 {
@@ -520,21 +520,21 @@ namespace Alvilia.Aplikace
                                     skupina = $"F{odb00.Oid.ToString().Trim()}HSOBJ{(zapůjčka.HS_Obj?.ToLower().Trim())}";
                                 }
                                 break;
-                            case VariantaHromadneFakturace.PobockaOdberateleHS_Obj:
+                            case VariantaHromadneFakturace.Za_subjekt_a_číslo_objednávky:
                                 if (zapůjčka.Odberatel != null)
                                 {
                                     skupina = $"S{zapůjčka.Odberatel.Oid.ToString().Trim()}HSOBJ{(zapůjčka.HS_Obj?.ToLower().Trim())}";
                                 }
                                 break;
-                            case VariantaHromadneFakturace.Zakazka:
+                            case VariantaHromadneFakturace.Za_zakázku:
                                 skupina = $"Z{zapůjčka.Oid.ToString().Trim()}";
                                 break;
                             // PojmenovaneDL sets no loan key, so the note falls through to the
                             // customer's ZpusobFakturaceDL rules below.
-                            case VariantaHromadneFakturace.PojmenovaneDL:
+                            case VariantaHromadneFakturace.Dle_nastavení_fakturace_na_subjektu:
                                 creGroup = true;
                                 break;
-                            case VariantaHromadneFakturace.FirmaOdberateleId_Zakazky_odberatele:
+                            case VariantaHromadneFakturace.Za_právní_subjekt_a_zakázku_odběratele:
                                 Subjekt odb1 = zapůjčka.Odberatel.PravniSubjekt;
                                 if (odb1 != null)
                                 {
@@ -558,26 +558,26 @@ namespace Alvilia.Aplikace
                     }
                     if (creGroup)
                     {
-                        if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.DodaciList)
+                        if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Každý_DL_samostaně)
                         {
                             // "D" plus the note Oid gives every note its own invoice.
                             skupinaFakt = $"D{DL.Oid}";
                         }
-                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Pobocka)
+                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Za_subjekt)
                         {
                             skupinaFakt = $"S{DL.Subjekt?.Oid}";
                         }
-                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Firma)
+                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Za_firmu)
                         {
                             skupinaFakt = $"F{FA?.Oid ?? 0}";
                         }
-                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.FirmaHS_OBJ)
+                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Za_firmu_a_číslo_objednávky)
                         {
                             // Here HS_Obj is only trimmed, not lowercased. With company Oid 12 and
                             // HS_Obj "Abc " the key is "F12HSOBJAbc".
                             skupinaFakt = $"F{FA?.Oid ?? 0}HSOBJ{(DL.HS_Obj != null ? DL.HS_Obj.Trim() : "")}";
                         }
-                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.FirmaIdCizi)
+                        else if (FA != null && FA.ZpusobFakturaceDL == ZpusobFakturaceDLEnum.Za_firmu_a_zakázku_odběratele)
                         {
                             // Notes of the same company are split by the customer's order
                             // (CiziZakazka) Oid. Notes with no such order all share

@@ -177,15 +177,15 @@ namespace Alvilia.Aplikace
 
                 if (RadioZpusob.SelectedIndex == 2)
                 {
-                    dl.Typ = TypDodacihoListuEnum.FormaFindet;
+                    dl.Typ = TypDodacihoListuEnum.Dodací_list;
                 }
                 else if (RadioZpusob.SelectedIndex == 0 || RadioZpusob.SelectedIndex == 1)
                 {
-                    dl.Typ = TypDodacihoListuEnum.VysledekObchodu;
+                    dl.Typ = TypDodacihoListuEnum.Prodejka;
                     // Receipt modes put the whole amount on a single payment. Cash is required;
                     // card gets the amount only in mode 1 and only when a card payment exists,
                     // otherwise cash gets it and card is set to zero.
-                    var platbaHotove = dl.Platby.FirstOrDefault(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Hotove);
+                    var platbaHotove = dl.Platby.FirstOrDefault(x => x.Druh.Platidlo == SystemoveDruhyPlatbyEnum.Hotovost);
 
                     if (platbaHotove != null)
                     {
@@ -211,7 +211,7 @@ namespace Alvilia.Aplikace
                 }
                 else
                 {
-                    dl.Typ = TypDodacihoListuEnum.JineFakturacne;
+                    dl.Typ = TypDodacihoListuEnum.Vnitrodoklad;
 
                 }
 

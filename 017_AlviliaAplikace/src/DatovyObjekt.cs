@@ -768,22 +768,37 @@ namespace Alvilia.Aplikace
         {
             if (data == null)
                 return null;
-            var email = new EmailovaZprava(data.Session)
-            {
-                Smer = SmerPostyEnum.Odeslaná,
-                Odesilatel = odesilatel ?? data.DejEmailOdesilatele(),
-                Prijemci = prijemci ?? data.DejPrijemceEmailu(),
-                Nazev = predmet != null ? predmet(data) : data.ThisString,
-                Datum = DateTime.Now,
-                DatumOd = DateTime.Now,
-                ZobrazovatVKalendari = false,
-                VazbaNaDoklad = data as Doklad,
-                VazbaNaDokladSestavaTelo = sestavaTelo,
-                VazbaNaDokladSestavaPriloha = sestavaPriloha,
-                Telo = string.IsNullOrEmpty(sestavaTelo) ? null : AplikaceHelperCore.Implementace?.VyexportujDataDoHtml(data, sestavaTelo),
-                Automat = automat,
-                OdeslatPresSMTPBranu = true
-            };
+            return NaplnEmail(new EmailovaZprava(data.Session), data, sestavaTelo, sestavaPriloha, predmet, prijemci, dalsiObjekt, odesilatel, automat, objekt);
+        }
+
+        /// <summary>
+        /// Jako předchozí, ale naplní již založenou emailovou zprávu <paramref name="email"/> (např. tu, kterou
+        /// pořídil formulář); bez ní založí novou.
+        /// </summary>
+        public static EmailovaZprava OdesliEmail<T>(T data, string sestavaTelo, string sestavaPriloha, Func<T, string> predmet,
+            EmailovaZprava email, DatovyObjekt dalsiObjekt) where T : DatovyObjekt
+        {
+            if (data == null)
+                return null;
+            return NaplnEmail(email ?? new EmailovaZprava(data.Session), data, sestavaTelo, sestavaPriloha, predmet, null, dalsiObjekt, null, null, null);
+        }
+
+        private static EmailovaZprava NaplnEmail<T>(EmailovaZprava email, T data, string sestavaTelo, string sestavaPriloha, Func<T, string> predmet,
+            string prijemci, DatovyObjekt dalsiObjekt, string odesilatel, AutomatickyEmail automat, AXGUID objekt) where T : DatovyObjekt
+        {
+            email.Smer = SmerPostyEnum.Odeslaná;
+            email.Odesilatel = odesilatel ?? data.DejEmailOdesilatele();
+            email.Prijemci = prijemci ?? data.DejPrijemceEmailu();
+            email.Nazev = predmet != null ? predmet(data) : data.ThisString;
+            email.Datum = DateTime.Now;
+            email.DatumOd = DateTime.Now;
+            email.ZobrazovatVKalendari = false;
+            email.VazbaNaDoklad = data as Doklad;
+            email.VazbaNaDokladSestavaTelo = sestavaTelo;
+            email.VazbaNaDokladSestavaPriloha = sestavaPriloha;
+            email.Telo = string.IsNullOrEmpty(sestavaTelo) ? null : AplikaceHelperCore.Implementace?.VyexportujDataDoHtml(data, sestavaTelo);
+            email.Automat = automat;
+            email.OdeslatPresSMTPBranu = true;
             if (objekt != null)
                 email.Objekty.Add(new VazbaAktivityNaGUID(data.Session) { Objekt = objekt });
             else

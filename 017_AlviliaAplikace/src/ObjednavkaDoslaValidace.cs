@@ -181,6 +181,33 @@ namespace Alvilia.Aplikace
             }
         }
 
+        /// <summary>
+        /// Povolí vyskladnění vybraných objednávek mobilním skladníkem: každou zablokuje k opravě, předá ji (s řádky)
+        /// mobilnímu skladníkovi, načte stavy k dispozici a uloží; chyby ukáže najednou.
+        /// </summary>
+        public async Task PovolitVyskladnitOD(int[] klice)
+        {
+            var chyby = "";
+            foreach (var oid in klice)
+            {
+                using var prostor = new DatovyProstor<ObjednavkaDosla>("povolit vyskladnit");
+                var objednavka = prostor.Session.GetObjectByKey<ObjednavkaDosla>(oid);
+                if (objednavka == null || !objednavka.ZablokujKOprave())
+                {
+                    chyby += $"Objednávku {objednavka?.ThisString ?? oid.ToString()} se nepodařilo zablokovat k opravě{Environment.NewLine}";
+                    continue;
+                }
+                objednavka.PovolenoVyskladnit = true;
+                objednavka.MobilniSkladnik = true;
+                await objednavka.NactiKdispozici(true);
+                if (!prostor.Save(true))
+                    chyby += $"Chyba při zápisu objednávky {objednavka.ThisString}{Environment.NewLine}   {prostor.Exception?.Message}{Environment.NewLine}";
+                objednavka.OdblokujCislo(false);
+            }
+            if (chyby.Length > 0)
+                SupervisorCore.ShowDialogMessage(chyby);
+        }
+
         [ApiAttribute]
         public static string HromadnaRezervaceObjednavek(IEnumerable<object> klice)
         {
