@@ -835,7 +835,7 @@ namespace Alvilia.Aplikace
 
         public static bool ImportFakturXMLTorravio(List<int> cislaFV, string jmenoSOuboruXML, ref string protokol)
          {
-            return BLFaktury.ImportFakturXMLTorravio(cislaFV, jmenoSOuboruXML, ref protokol);
+            return BLFaktury.ImportFakturXMLTorravio(cislaFV, jmenoSOuboruXML, ref protokol, null);
         }
 
         /// <summary>
@@ -2132,7 +2132,7 @@ namespace Alvilia.Aplikace
                                 }
                                 else if (spoluctu == "E")
                                 {
-                                    FV.MistoPlneni = MistoPlneniDPHEnum.RCtypA2;
+                                    FV.MistoPlneni = MistoPlneniDPHEnum.EU;
 
                                     if (celkem21 != 0)
                                     {
@@ -2177,7 +2177,7 @@ namespace Alvilia.Aplikace
                                 }
                                 else if (spoluctu == "Z")
                                 {
-                                    FV.MistoPlneni = MistoPlneniDPHEnum.RCtypA3;
+                                    FV.MistoPlneni = MistoPlneniDPHEnum.EU;
                                     if (celkem21 != 0)
                                     {
                                         kodDPHklasik = (int)ESKDPHSKUPINAKod.DoVEU;
@@ -2628,12 +2628,12 @@ namespace Alvilia.Aplikace
 
         public static bool ImportFakturXMLGardeTia(string jmenoSOuboruXML, ref string protokol)
         {
-            return BLFaktury.ImportFakturXMLGardeTia(jmenoSOuboruXML, ref protokol);
+            return BLFaktury.ImportFakturXMLGardeTia(jmenoSOuboruXML, ref protokol, null);
         }
 
         public static Task<BLFaktury.ImportResult> ImportFakturXMLPohoda(List<int> cislaFV, string jmenoSOuboruXML, bool prepsat, FakturaImportConfig configObject, VatMappingConfig vatConfig)
         {
-            return BLFaktury.ImportFakturXMLPohoda_new(cislaFV, jmenoSOuboruXML, prepsat, configObject, vatConfig);
+            return BLFaktury.ImportFakturXMLPohoda_new(cislaFV, jmenoSOuboruXML, prepsat, configObject, vatConfig, null);
         }
 
 
@@ -2945,7 +2945,7 @@ namespace Alvilia.Aplikace
                             {
                                 using (Session s = SupervisorCore.GetSession())
                                 {
-                                    if (!s.Query<Eshop>().Any(x => x.Typ == EshopTypEnum.Orion_edi && x.Exportovat))
+                                    if (!s.Query<Eshop>().Any(x => x.Typ == EshopyEnum.Edi && x.Exportovat))
                                     {
                                         SupervisorCore.ShowDialogMessage("Nenalezeno nastavení typu EDI v číselníků eshopů.");
                                         return;

@@ -335,7 +335,7 @@ namespace Alvilia.Aplikace
                     var DLkToFaka = this.DLkFakturaci
                         .Where(x => x.Fakturovat)
                         .Select(x => x)
-                        .ToList();
+                        .ToList<DLkFakturaci>();
 
                     DateTime? datum = null;
 

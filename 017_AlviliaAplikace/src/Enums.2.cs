@@ -1357,3 +1357,18 @@ public enum VerzeAplikace
     EIS = 1,
     ERP = 2
 }
+
+/// <summary>
+/// Sale VAT groups by their WinKlasik code (SkupinaDPH.DanSkupWinklasik), as the standard sale groups
+/// are set up: PT21 7, PT15 2, PT10 72, POB 11, PBEZ 17, PEZ 29, PES 51.
+/// </summary>
+public enum ESKDPHSKUPINAKod
+{
+    Zakladni = 7,
+    Snizena = 2,
+    SnizenapoII = 72,
+    Osvobozeno = 11,
+    DaneMimoSystem = 17,
+    DoVEU = 29,
+    NeosvobozenoVEU = 51
+}
