@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
                 // the UI thread free meanwhile.
                 if(dodakyfaktury.faktury?.Any() == true) 
                 {
-                    await Task.Run(() => VytvorLokalniFaktury(dodakyfaktury));
+                    await System.Threading.Tasks.Task.Run(() => VytvorLokalniFaktury(dodakyfaktury));
                 }
                 // The reload runs after invoicing so the shipped orders no longer pass the filter.
                 SupervisorCore.ShowWaitWindow("Probíhá znovunačtení objednávek", null);
@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace
                     // The two exports run in order, catalogue before stock; Wait inside Task.Run
                     // blocks only a pool thread, and any fault surfaces through the outer await
                     // into the catch.
-                    await Task.Run(() => { BLYpsilon.ExportKataloguZmen().Wait(); BLYpsilon.ExportStavuAsync().Wait(); });
+                    await System.Threading.Tasks.Task.Run(() => { BLYpsilon.ExportKataloguZmen().Wait(); BLYpsilon.ExportStavuAsync().Wait(); });
                 }
             }
             catch (Exception ex)
