@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
 			if (doFiltru.Form is Forms.FormKniha f)
             {
                 jeKniha = true;
-                kalendarFiltr = f.Task is KalendarTask;
+                kalendarFiltr = f.Task?.Caption == "Kalendář";
                 zakazkoveFiltrovani = false;
             }
 
@@ -521,8 +521,8 @@ namespace Alvilia.Aplikace
 							// The new record is saved in the default-first group and the deleted
 							// one in the existing group, so the re-parented links have their new
 							// owner before the old one is removed.
-							vedlej.SavingGroupOrder = SavingGroupOrderEnum.DefaultFirst;
-							aktivita.SavingGroupOrder = SavingGroupOrderEnum.Existing;
+							vedlej.SavingGroupOrder = SavingGroupOrderEnum.Before;
+							aktivita.SavingGroupOrder = SavingGroupOrderEnum.After;
 						}
 					}
 

@@ -296,7 +296,7 @@ namespace Alvilia.Aplikace
 
                             if (activeZam != null)
                             {
-                                decimal odpracovaneHodiny = vstupy.Sum(x => (x.DruhMzdy.Kod == "122" || x.DruhMzdy.Kod == "120" || x.DruhMzdy.Skupina == SkupinaDruhuMezdEnum.Sluzby) ? x.Hodiny : 0);
+                                decimal odpracovaneHodiny = vstupy.Sum(x => (x.DruhMzdy.Kod == "122" || x.DruhMzdy.Kod == "120" || x.DruhMzdy.Skupina == SkupinaDruhuMezdEnum.NáhradyMzdy) ? x.Hodiny : 0);
                                 decimal cerpaniDovolene = vstupy.Sum(x => x.DruhMzdy.CerpaniDovolene != CerpaniDovoleneEnum.Není_dovolená ? x.Hodiny : 0);
                                 decimal dnyNeschopnosti = vstupy.Sum(x => x.DruhMzdy.Kod == "195" ? x.Dny : 0);
                                 decimal neomluveneHodiny = vstupy.Sum(x => x.DruhMzdy.Kod == "901" ? x.Hodiny : 0);

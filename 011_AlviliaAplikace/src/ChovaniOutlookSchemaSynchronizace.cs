@@ -24,7 +24,7 @@ namespace Alvilia.Aplikace
                 AXLookupInfoBase li = new AXCheckedLookupValuesInfo(proPrvek);
                 // The folder list is filled when the lookup asks for data, not when the lookup is
                 // defined.
-                li.CustomGetDataList += new CustomListHandler(li_CustomGetDataList);
+                li.CustomGetDataList += li_CustomGetDataList;
                 return li;
             }
             return base.DefinujInfoHledacku(proPrvek, jakoClen, data);
@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace
                 OutlookSchemaSynchronizace data = e.Data as OutlookSchemaSynchronizace;
                 if (data != null)
                 {
-                    e.List = data.GetFolders();
+                    e.List = OutlookSchemaSynchronizace.OutlooklHelper.GetFolders(data);
                     // Marks the list as supplied so the framework does not load its own values.
                     e.Handled = true;
                 }

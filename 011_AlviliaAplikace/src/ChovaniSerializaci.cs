@@ -315,8 +315,8 @@ namespace Alvilia.Aplikace
             base.NastavStrategiiNacitaniDat(strategie);
             // Build and user references load synchronously so export and import can read them at
             // once.
-            strategie.SetStrategy(typeof(Serializace), "Sestaveni", SynchroLoadingEnum.Synchro, false);
-            strategie.SetStrategy(typeof(Serializace), "Uzivatel", SynchroLoadingEnum.Synchro, false);
+            strategie.SetStrategy(typeof(Serializace), "Sestaveni", 1, false);
+            strategie.SetStrategy(typeof(Serializace), "Uzivatel", 1, false);
         }
 
         private void nactiser_Clicked(object sender, EventArgs e)

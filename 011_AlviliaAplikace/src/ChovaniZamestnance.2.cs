@@ -61,7 +61,7 @@ namespace Alvilia.Aplikace
                 kodRady = "VYO";
 
             RadaDokladu rada = null;
-            DataInfo datainfoVY = SupervisorKlasikCore.DejDataInfo(typeof(Vydejka), (Session)vydejkaForm.DatovyProstor);
+            DataInfo datainfoVY = SupervisorKlasikCore.DejDataInfo(typeof(Vydejka), (DevExpress.Xpo.Session)vydejkaForm.DatovyProstor);
             rada = (vydejkaForm.DatovyProstor).Query<RadaDokladu>()
                     .Where(x => x.TypDokladu != null && x.TypDokladu == datainfoVY && x.UcetniRok.DatumOd.Year == DateTime.Today.Year && x.Rada == kodRady)
                     .FirstOrDefault();
@@ -374,7 +374,7 @@ namespace Alvilia.Aplikace
                             }
                             dataRowCount = 0;
 
-                            var z = ds.Query<Zamestnanec>().Where(x => x.OsobniCislo == osobniCislo).FirstOrDefault();
+                            var z = ds.Query<Zamestnanec>().Where(x => x.OsobniCislo.ToString() == osobniCislo).FirstOrDefault();
                             if (z == null)
                             {
                                 UlozPopisVRadku(wsData, r, dataHeaders, "Pozn.");
@@ -525,6 +525,26 @@ namespace Alvilia.Aplikace
             if (value == null) return;
 
             ws.Cells[row, col].Value = value.Value ? "ANO" : "NE";
+        }
+
+        /// <summary>
+        /// Marks a row of the export whose personal number has no employee in the ERP.
+        /// </summary>
+        public void UlozPopisVRadku(Worksheet ws, int row, Dictionary<string, int> h, string header)
+        {
+            SetIfNotEmpty(ws, row, h, header, "Zaměstnanec nenalezen v ERP");
+        }
+
+        /// <summary>
+        /// Fills the employee's JMHZ record into the export row, under the headers the JMHZ import reads.
+        /// </summary>
+        public void DoplnEvidencniKartu(Worksheet ws, int row, Dictionary<string, int> h, Zamestnanec z)
+        {
+            SetIfNotEmpty(ws, row, h, "OIČ", z.Oic);
+            SetIfNotEmpty(ws, row, h, "IP PPV (IZ)", z.IDPPV);
+            SetIfNotEmpty(ws, row, h, "Předchozí příjmení", z.Osoba?.DrivejsiPrijmeni);
+            SetIfNotEmpty(ws, row, h, "Datum nástupu", z.DatumNastupu);
+            SetIfNotEmpty(ws, row, h, "Datum ukončení", z.DatumUkonceni);
         }
 
         public string GetText(Worksheet ws, int row, Dictionary<string,int> h, string header)
@@ -696,7 +716,9 @@ namespace Alvilia.Aplikace
 
             // Parsing ignores case. Enum.TryParse also accepts numeric strings, so "5" can succeed
             // even if 5 is not a defined member.
-            if (!Enum.TryParse(target_type, value.Trim(), true, out object enum_value))
+            object enum_value;
+            try { enum_value = Enum.Parse(target_type, value.Trim(), true); } catch (ArgumentException) { enum_value = null; }
+            if (enum_value == null)
             {
                 warnings?.Add($"Neplatná textová hodnota '{value}' pro enum {propertyName} u osobního čísla {osobniCislo}.");
                 return;

@@ -101,18 +101,18 @@ namespace Alvilia.Aplikace
       if (jakoClen == nameof(Zamestnanec.PoznamkaZahlavi) && data is Zamestnanec zam)
       {
         // Only notes for the employee's document type and of the header kind are offered.
-        info.Criteria = new BinaryOperator(nameof(zam.TypDokladu) + "." + nameof(DatovyObjekt.Oid), zam.DataInfo.Oid)
+        info.Criteria = new BinaryOperator(nameof(PoznamkaVDokladu.TypDokladu) + "." + nameof(DatovyObjekt.Oid), zam.DataInfo.Oid)
                 & new BinaryOperator(nameof(PoznamkaVDokladu.DruhPoznamky), DruhPoznamkyVDokladuEnum.Záhlaví);
       }
       if (jakoClen == nameof(Zamestnanec.PoznamkaZapati) && data is Zamestnanec zam2)
       {
         // Same filter as for the header, but for footer notes.
-        info.Criteria = new BinaryOperator(nameof(zam2.TypDokladu) + "." + nameof(DatovyObjekt.Oid), zam2.DataInfo.Oid)
+        info.Criteria = new BinaryOperator(nameof(PoznamkaVDokladu.TypDokladu) + "." + nameof(DatovyObjekt.Oid), zam2.DataInfo.Oid)
                 & new BinaryOperator(nameof(PoznamkaVDokladu.DruhPoznamky), DruhPoznamkyVDokladuEnum.Zápatí);
       }
       if (jakoClen == nameof(Zamestnanec.AktualniMesicniUdaje) && data is Zamestnanec zam3)
       {
-        info.Criteria = new BinaryOperator(nameof(AktualniMesicniUdaje.Zamestnanec) + "." + nameof(DatovyObjekt.Oid), zam3.Oid);
+        info.Criteria = new BinaryOperator(nameof(ZamestnanecMesic.Zamestnanec) + "." + nameof(DatovyObjekt.Oid), zam3.Oid);
         // Shows the month record as "Mesic/Rok", for example 3/2024.
         info.NazevZobrazovanehoSloupce = "tostr(" + nameof(Zamestnanec.AktualniMesicniUdaje.Mesic) + ") +'/'+tostr(" + nameof(Zamestnanec.AktualniMesicniUdaje.Rok) + ")";
         // Newest first: descending by year, then by month within the year.
@@ -222,7 +222,7 @@ namespace Alvilia.Aplikace
       {
         Caption = "Hromadné tisky",
         Enabled = true,
-        ShowMode = AXMenuItem.MenuShowModeEnum.Expandable | AXMenuItem.MenuShowModeEnum.Enabled_Visible,
+        ShowMode = AXMenuItem.MenuShowModeEnum.Expandable | AXMenuItem.MenuShowModeEnum.Enabled,
       };
       vystup.Add(menuTisky);
 

@@ -194,9 +194,9 @@ namespace Alvilia.Aplikace
                                 .Where(x => x.CastkaZbyvaUhradit > 0)
                                 .Select(x => new
                                 {
-                                    PohledavkaZavazek = x.Druh < DruhPolozkySaldaEnum.KvalifikovanyJednorazovyZavazek ? "Pohledávka" : "Závazek",
+                                    PohledavkaZavazek = x.Druh < DruhPolozkySaldaEnum.Závazek_z_fakturace ? "Pohledávka" : "Závazek",
                                     Druh = x.Druh,
-                                    Koeficient = x.Druh < DruhPolozkySaldaEnum.KvalifikovanyJednorazovyZavazek ? 1 : -1,
+                                    Koeficient = x.Druh < DruhPolozkySaldaEnum.Závazek_z_fakturace ? 1 : -1,
                                     Polozka = x.Polozka,
                                     Mena = x.Mena.Kod,
                                     Kurz = x.KurzMeny,
@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace
                                    Oid = x.Oid,
                                    DataInfoOid = x.DataInfo.Oid,
                                    PohledavkaZavazek = "Závazek",
-                                   Druh = DruhPolozkySaldaEnum.DanoveZavazky,
+                                   Druh = DruhPolozkySaldaEnum.Jiný_závazek,
                                    Polozka = "DPH",
                                    Datum = DateTime.Today,
                                    Odberatel = "ČR",
@@ -262,7 +262,7 @@ namespace Alvilia.Aplikace
                                }).ToList();
 
                     var soc = DataSpace.Query<PolozkaSaldokonta>()
-                              .Where(x => x.DatumSplatnosti >= prvnihotentomesic.AddMonths(-1) && x.DatumSplatnosti < prvnihotentomesic && x.Druh == DruhPolozkySaldaEnum.SocialniZdravotniPojisteni)
+                              .Where(x => x.DatumSplatnosti >= prvnihotentomesic.AddMonths(-1) && x.DatumSplatnosti < prvnihotentomesic && x.Druh == DruhPolozkySaldaEnum.Závazek_z_mezd)
                               .Select(x => new
                               {
                                   Oid = x.Oid,
@@ -312,7 +312,7 @@ namespace Alvilia.Aplikace
                 if (jmena == "Všechny úkoly")
                 {
                     var  list = DataSpace.Query<ResitelUkolu>()
-                        .Where(x => x.Ukol.Bezpecnost != Aktivita.BezpecnostEnum.Neviditelná && (x.Ukol.DatumDo >= DateTime.Today || x.Ukol.Splneno == null))
+                        .Where(x => x.Ukol.Bezpecnost != Aktivita.PravaKAktiviteEnum.Soukromá && (x.Ukol.DatumDo >= DateTime.Today || x.Ukol.Splneno == null))
                     .Select(x => new {
                         DataInfoOid = x.Ukol.DataInfo.Oid,
                         x.Ukol.Oid,
@@ -364,13 +364,13 @@ namespace Alvilia.Aplikace
                 }
                 if (jmena == "Aktivity")
                 {
-                    var Uzivatele = DataSpace.Query<UzivatelAktivity>().Where(x => x.Aktivita.Bezpecnost != Aktivita.BezpecnostEnum.Neviditelná).Select(x => new { Aktivita = x.Aktivita.Oid, Uzivatel = x.Uzivatel.ThisString });
+                    var Uzivatele = DataSpace.Query<UzivatelAktivity>().Where(x => x.Aktivita.Bezpecnost != Aktivita.PravaKAktiviteEnum.Soukromá).Select(x => new { Aktivita = x.Aktivita.Oid, Uzivatel = x.Uzivatel.ThisString });
                     var Vazby = DataSpace.Query<VazbaAktivityNaGUID>().Select(x => new { Aktivita = x.Aktivita.Oid, Objekt = x.Objekt.KratkyPopis, Typ = x.Objekt.DataInfo.Name }).ToList();
 
                     // The GroupJoin plus DefaultIfEmpty pairs act as left joins. Activities with
                     // no user or no linked object stay in, with nulls. An activity with 2 users
                     // and 3 links gives 6 rows.
-                    var sloceno = DataSpace.Query<Aktivita>().Where(x => x.Bezpecnost != Aktivita.BezpecnostEnum.Neviditelná).Select(x => new { Aktivita = x.Oid, Zacatel = x.DatumOd, Konec = x.DatumDo, x.Nazev, Kategorie = x.Kategorie.Nazev, Typ = x.GUID.DataInfo.Name }).ToList()
+                    var sloceno = DataSpace.Query<Aktivita>().Where(x => x.Bezpecnost != Aktivita.PravaKAktiviteEnum.Soukromá).Select(x => new { Aktivita = x.Oid, Zacatel = x.DatumOd, Konec = x.DatumDo, x.Nazev, Kategorie = x.Kategorie.Nazev, Typ = x.GUID.DataInfo.Name }).ToList()
                                          .GroupJoin(Uzivatele, a => a.Aktivita, u => u.Aktivita, (a, au) => new { a, au })
                                          .SelectMany(x => x.au.DefaultIfEmpty(), (a, u) => new { Aktivita = a.a, Uzivatel = u == null ? null : u.Uzivatel })
                                          .GroupJoin(Vazby, a => a.Aktivita.Aktivita, v => v.Aktivita, (a, av) => new { a, av })

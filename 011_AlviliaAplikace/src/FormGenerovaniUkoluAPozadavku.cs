@@ -91,13 +91,13 @@ public class FormGenerovaniUkoluAPozadavku : FormKlasik
         // none, the year filter below compares against null and the list stays empty until a year
         // is chosen.
         var aktualniMesic = DatovyProstor.Query<UcetniMesic>()
-            .Where(x => x.DatumDo < DateTime.Now && x.Typ == TypUcetnihoMesiceEnum.KMIDovany)
+            .Where(x => x.DatumDo < DateTime.Now && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
             .OrderByDescending(x => x.DatumDo)
             .FirstOrDefault();
         lookUpUcetniMesic.Criteria = new DevExpress.Data.Filtering.GroupOperator(
             DevExpress.Data.Filtering.GroupOperatorType.And,
             new DevExpress.Data.Filtering.BinaryOperator("UcetniRok.Oid", aktualniMesic?.UcetniRok?.Oid),
-            new DevExpress.Data.Filtering.BinaryOperator("Typ", TypUcetnihoMesiceEnum.KMIDovany));
+            new DevExpress.Data.Filtering.BinaryOperator("Typ", TypUcetnihoMesiceEnum.MěsíčníObrat));
         lookUpUcetniMesic.Data = aktualniMesic;
         Add(lookUpUcetniMesic);
 
@@ -153,7 +153,7 @@ public class FormGenerovaniUkoluAPozadavku : FormKlasik
         {
             lookUpUcetniMesic.Criteria = new DevExpress.Data.Filtering.BinaryOperator("UcetniRok.Oid", rok.Oid);
             var aktualniMesic = DatovyProstor.Query<UcetniMesic>()
-                .Where(x => x.UcetniRok == rok && x.Typ == TypUcetnihoMesiceEnum.KMIDovany)
+                .Where(x => x.UcetniRok == rok && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                 .OrderByDescending(x => x.Cislo)
                 .FirstOrDefault();
             lookUpUcetniMesic.Data = aktualniMesic;

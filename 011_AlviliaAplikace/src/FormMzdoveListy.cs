@@ -743,6 +743,53 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Builds the first page: the personal data of each chosen employee (narrowed by
+        /// ZamestnanciOids like the second page), with the employment figures of its current month.
+        /// </summary>
+        public List<MujZamestnanec> VytvorStranu1()
+        {
+            var zamestnanci = ZamestnanciOids.Any() ? DejQuery().Where(zam => ZamestnanciOids.Contains(zam.Oid)).ToList() : DejQuery().ToList();
+            List<MujZamestnanec> ret = new List<MujZamestnanec>();
+            foreach (Zamestnanec z in zamestnanci)
+            {
+                ZamestnanecMesic mesic = z.AktualniMesicniUdaje;
+                ret.Add(new MujZamestnanec
+                {
+                    ZamcOid = z.Oid,
+                    ZamestnanecCislo = z.OsobniCislo,
+                    Jmeno = z.Osoba?.Jmeno,
+                    Prijmeni = z.Osoba?.Prijmeni,
+                    Nastup = z.DatumNastupu,
+                    Vystup = z.DatumUkonceni,
+                    DruhPPV = z.ThisStringDruhVydelecneCinnosti,
+                    PracUvazekHodinDen = mesic?.DenniUvazek ?? 0,
+                    PracUvazekHodinTyden = mesic?.TydenniUvazek ?? 0,
+                    DenniUvazek = mesic?.DenniUvazek ?? 0,
+                    TydenniUvazek = mesic?.TydenniUvazek ?? 0,
+                    Ulice = z.Ulice,
+                    Obec = z.Obec,
+                    Duchod = z.DuchodDruh?.ToString(),
+                    DuchodOdeDne = z.DuchodOdeDne,
+                    DuchodCastka = z.DuchodCastka,
+                    DuchodVymer = z.DuchodVymer,
+                    RodneCislo = z.RodneCislo,
+                    RodnePrijmeni = z.Osoba?.RodnePrijmeni,
+                    DrivejsiPrijmeni = z.Osoba?.DrivejsiPrijmeni,
+                    MistoNarozeni = z.MistoNarozeni,
+                    CisloOP = z.CisloOP,
+                    StatniPrislusnost = z.Osoba?.StatniPrislusnost?.ToString(),
+                    RodinnyStav = z.Osoba?.RodinnyStav?.ToString(),
+                    Profese = z.Profese?.ToString(),
+                    Funkce = z.Funkce,
+                    Stredisko = z.Stredisko?.ToString(),
+                    Cinnost = z.Cinnost?.ToString(),
+                    ZdravPojistovna = mesic?.ZdravotniPojistovna?.ToString(),
+                });
+            }
+            return ret;
+        }
+
+        /// <summary>
         /// Builds the second page: for each employee, sheet rows for the chosen year whose month
         /// lies between Od and Do inclusive, with one decimal column per month.
         /// </summary>

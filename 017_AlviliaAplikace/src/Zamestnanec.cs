@@ -1176,5 +1176,12 @@ namespace Alvilia.Aplikace {
             get { return GetPropertyValue<KategorizaceRizikaEnum>("KategorizaceRizika"); }
             set { SetPropertyValue<KategorizaceRizikaEnum>("KategorizaceRizika", value); }
         }
+
+        [AXBindable("Zařazen do rozpočtu")]
+        public bool JeZarazenDoRozpoctu
+        {
+            get { return GetPropertyValue<bool>("JeZarazenDoRozpoctu"); }
+            set { SetPropertyValue<bool>("JeZarazenDoRozpoctu", value); }
+        }
     }
 }

@@ -571,7 +571,7 @@ namespace Alvilia.Aplikace.Společné
 
             // Criteria changes take effect only after the data is refreshed. The totals below read
             // this refreshed collection.
-            SmenyDS.UpdateData(persistentAlso: false, refreshSmart: false);
+            SmenyDS.UpdateData();
             // Totals are rebuilt from scratch on each recalculation.
             napocet = new NapocetSmenZaMesic();
             // Reset on every call, so switching months never mixes totals from the previous month.
@@ -958,13 +958,13 @@ namespace Alvilia.Aplikace.Společné
             if (GridMesicniDochazky.FocusedDataObject is PracovniSmena)
             {
                 var sm = (PracovniSmena)GridMesicniDochazky.FocusedDataObject;
-                e.AddMenuItem("Přepočti směnu", aktualizovatabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Refresh), formMenu: true);
+                e.AddMenuItem("Přepočti směnu", aktualizovatabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Refresh));
                 if (sm.CelodenniAbsence != null)
                 {
                     if (GridMesicniDochazky.Grid.SelectedDataObjects.Count > 1)
-                        e.AddMenuItem("Odstranit celodenní činnosti", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete), formMenu: false);
+                        e.AddMenuItem("Odstranit celodenní činnosti", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete));
                     else
-                        e.AddMenuItem($"Odstranit činnost {sm.CelodenniAbsence.Nazev}", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete), formMenu: false);
+                        e.AddMenuItem($"Odstranit činnost {sm.CelodenniAbsence.Nazev}", zrusitabsenci, -1, Supervisor.GetSmallImage(ImageTypeEnum.Delete));
                 }
                 else
                 {
@@ -975,18 +975,18 @@ namespace Alvilia.Aplikace.Společné
                     foreach (var p in base.DataSpace.Session.Query<PolozkaPrace>())
                     {
 
-                        absence.Add(submenu.AddButtonItem(p.Nazev, zalozitabs, formMenu: true), p);
+                        absence.Add(submenu.AddButtonItem(p.Nazev, zalozitabs), p);
                         // Vacation ("DOV") gets an extra half-day entry. zalozitabs recognises it
                         // by the "1/2 den" text in its caption.
                         if (p.Kod == "DOV")
-                            absence.Add(submenu.AddButtonItem(p.Nazev + " - 1/2 den", zalozitabs, formMenu: true), p);
+                            absence.Add(submenu.AddButtonItem(p.Nazev + " - 1/2 den", zalozitabs), p);
 
 
                     }
                     // This second pass adds every work item to the submenu a second time.
                     foreach (var p in base.DataSpace.Session.Query<PolozkaPrace>())
                     {
-                        absence.Add(submenu.AddButtonItem(p.Nazev, zalozitabs, formMenu: true), p);
+                        absence.Add(submenu.AddButtonItem(p.Nazev, zalozitabs), p);
 
 
                     }
@@ -1209,7 +1209,7 @@ namespace Alvilia.Aplikace.Společné
                     Mask = "t"
                 });
 
-                gridUzivatele.EndUpdate(dataBind: true);
+                gridUzivatele.EndUpdate();
             }
             gridUzivatele.Data = joinrs;
 
