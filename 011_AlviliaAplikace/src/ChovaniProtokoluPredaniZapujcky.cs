@@ -59,8 +59,8 @@ namespace Alvilia.Aplikace
 
                     bool ok = await Supervisor.GetSignotecSign(
                         dest,
-                        signerName: prot.Odberatel?.VychoziVazba?.OsobaNazev,
-                        comment: prot.Poznamka);
+                        name: prot.Odberatel?.VychoziVazba?.OsobaNazev,
+                        description: prot.Poznamka);
 
                     if (ok)
                     {
@@ -86,14 +86,14 @@ namespace Alvilia.Aplikace
                             {
                                 DateTimeUTC = DateTime.UtcNow,
                                 DocumentName = "",
-                                DocumentType = AxSignatureMetadata.VerifyTypeEnum.Generic,
+                                DocumentType = AxSignatureMetadata.VerifyTypeEnum.None,
                                 Name = "Podpis",
                                 Duration_ms = 0,
                                 Points_count = 0,
                                 VerifiedDocumentNumber = null,
                                 VerifiedDocumentNumberHash = null
                             },
-                            PodpisObjektu.TypObrazkuPodpisuEnum.BezPozadi,
+                            PodpisObjektu.TypObrazkuPodpisuEnum.bitmap,
                             null,
                             prot.IsNew ? prot.Session : null);
                         // Reloads the signature so the card shows the stored one instead of the

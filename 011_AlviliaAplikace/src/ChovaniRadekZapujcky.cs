@@ -153,11 +153,11 @@ namespace Alvilia.Aplikace
                 // A set-aside-to-stock line picks from non-rental warehouses and other lines from
                 // rental ones; both are limited to the loan's centre or to warehouses with no
                 // centre. Base-price lines get no list here.
-                if (rd.TypRadku == TypRadkuZapujckyEnum.TP_OdlozeniNaSklad)
+                if (rd.TypRadku == TypRadkuZapujckyEnum.Prodej)
                 {
                     oid = rd.Session.Query<Sklad>().Where(x => x.JeSkladPujcovny == false && (x.Stredisko == null || x.Stredisko.Oid == strediskoOid)).Select(x => x.Oid).ToList();
                 }
-                else if (rd.TypRadku != TypRadkuZapujckyEnum.TP_ZakladniCena)
+                else if (rd.TypRadku != TypRadkuZapujckyEnum.Služba)
                 {
                     oid = rd.Session.Query<Sklad>().Where(x => x.JeSkladPujcovny == true && (x.Stredisko == null || x.Stredisko.Oid == strediskoOid)).Select(x => x.Oid).ToList();
                 }
@@ -201,19 +201,19 @@ namespace Alvilia.Aplikace
                 RadekZapujcky rd = data as RadekZapujcky;
                 // The product can only be changed while the reservation state is undetermined and
                 // the line is unissued or in the Prectene state.
-                if (rd != null && rd.Zapujcka.StavRezervace == StavRezervaceEnum.SR_Nezjisten)
+                if (rd != null && rd.Zapujcka.StavRezervace == StavRezervaceEnum.Zápůjčka)
                 {
-                    if (rd.Stav == Torravio.Framework.StavZapujckyStrojeEnum.NevydanytypId || rd.Stav == Torravio.Framework.StavZapujckyStrojeEnum.Prectene)
+                    if (rd.Stav == StavZapujckyStrojeEnum.Rezervace || rd.Stav == StavZapujckyStrojeEnum.Nabídka)
                     {
                         Cenik cenik = rd?.Zapujcka?.Cenik;
                         int strediskoOid = rd?.Zapujcka?.Stredisko?.Oid ?? 0;
 
                         // Base-price lines accept services only.
-                        if (rd.TypRadku == TypRadkuZapujckyEnum.TP_ZakladniCena)
+                        if (rd.TypRadku == TypRadkuZapujckyEnum.Služba)
                         {
                             info.Criteria = CriteriaOperator.Parse("JeSluzba==true");
                         }
-                        else if (rd.TypRadku == Alvilia.Aplikace.RadekZapujcky.TypRadkuZapujckyEnum.TP_OdlozeniNaSklad)
+                        else if (rd.TypRadku == TypRadkuZapujckyEnum.Prodej)
                         {
                             // Set-aside lines are priced from the sale price list and limited to
                             // stock items that are not rental items.

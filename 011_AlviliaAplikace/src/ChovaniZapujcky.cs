@@ -1054,16 +1054,16 @@ namespace Alvilia.Aplikace
                                                         }
 
                                                         if (vysledek.Value.VyuctovatNaFakturu == true)
-                                                            zapujcka.TypDL = ZpusobVyuctovaniZapujckyEnum.Celkove;
+                                                            zapujcka.TypDL = ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci;
                                                         else
-                                                            zapujcka.TypDL = ZpusobVyuctovaniZapujckyEnum.Castecne;
+                                                            zapujcka.TypDL = ZpusobVyuctovaniZapujckyEnum.Prodejka;
                                                         zapujcka.CastkaHotove = vysledek.Value.CastkaHotove;
                                                         zapujcka.CastkaKartou = vysledek.Value.CastkaKartou;
 
                                                         DodaciList dl = null;
                                                         FakturaVystavena faktura = null;
                                                         //konečné vyúčtování
-                                                        if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Koncove)
+                                                        if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Konečné)
                                                         {
                                                             DateTime dat = vysledek.Value.DatumVyuctovani ?? DateTime.Today;
 
@@ -1075,7 +1075,7 @@ namespace Alvilia.Aplikace
                                                             if (!zapujcka.DokladyZapujcky.Any(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && x.Doklad is DodaciList))
                                                             {
                                                                 prubeznyZDL = zapujcka.DokladyZapujcky
-                                                                    .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VyuctovaniZapujcky && x.Doklad is DodaciList)
+                                                                    .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_storno_průběžný && x.Doklad is DodaciList)
                                                                     .OrderByDescending(x => x.KeDni ?? x.Doklad.Datum)
                                                                     .ThenByDescending(x => x.Doklad.Oid)
                                                                     .FirstOrDefault();
@@ -1095,7 +1095,7 @@ namespace Alvilia.Aplikace
 
                                                             dl = zapujcka.VytvorKonecnyDL(dat, ref error);
                                                             if (dl == null && prubeznyZDL != null)
-                                                                prubeznyZDL.DruhDokladu = DruhDokladuZapujckyEnum.VyuctovaniZapujcky;
+                                                                prubeznyZDL.DruhDokladu = DruhDokladuZapujckyEnum.DL_storno_průběžný;
                                                         }
                                                         else if (vysledek.Value.TypVyuctovani == TypVyuctovaniZapujckyEnum.Průběžné)
                                                         {
@@ -1133,7 +1133,7 @@ namespace Alvilia.Aplikace
                                                                 // Only a partial note that will not be invoiced and
                                                                 // has no payment transactions yet sends its card
                                                                 // amount to the terminal.
-                                                                if (!vysledek.Value.Fakturovatdl && dl.Typ == TypDodacihoListuEnum.Castecny && dl.PlatebniTransakce.Count == 0)
+                                                                if (!vysledek.Value.Fakturovatdl && dl.Typ == TypDodacihoListuEnum.Prodejka && dl.PlatebniTransakce.Count == 0)
                                                                 {
                                                                     castkaZDLDoTerminalu = dl.CastkaKartouNarMena;
                                                                     variabilniSymbolZDLKTerminalu = zapujcka.Cislo.ToString();
@@ -1151,7 +1151,7 @@ namespace Alvilia.Aplikace
                                                                 SupervisorCore.HideWaitForm();
 
                                                                 //vystavení faktury
-                                                                if (vysledek.Value.Fakturovatdl == true && dl != null && (vysledek.Value.TypVyuctovani != TypVyuctovaniZapujckyEnum.Koncove || dl.Castka != 0))
+                                                                if (vysledek.Value.Fakturovatdl == true && dl != null && (vysledek.Value.TypVyuctovani != TypVyuctovaniZapujckyEnum.Konečné || dl.Castka != 0))
                                                                 {
                                                                     FakturaVystavena fakt = faktura;
                                                                     if (dl.Faktura == null && fakt == null)
@@ -1260,7 +1260,7 @@ namespace Alvilia.Aplikace
                                                                                 // With a deposit payment method, the amount left
                                                                                 // after the deposit replaces the note's amount for
                                                                                 // the terminal.
-                                                                                if (z != null && z.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Zaloha)
+                                                                                if (z != null && z.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Záloha)
                                                                                 {
                                                                                     castkaZDLDoTerminalu = fakt.CastkaPoOdpoctuZalohy;
                                                                                     variabilniSymbolZDLKTerminalu = fakt.VariabilniSymbol;
@@ -1296,7 +1296,7 @@ namespace Alvilia.Aplikace
                                                 {
                                                     // The deposit is returned only for a rental that was
                                                     // handed over or has at least the closed state.
-                                                    if ((zapujcka.StavZapujcky >= StavZapujckyEnum.Uzavrena) || zapujcka.StavZapujcky == StavZapujckyEnum.Predana)
+                                                    if ((zapujcka.StavZapujcky >= StavZapujckyEnum.Vráceno) || zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno)
                                                     {
                                                         decimal castkaKartou = 0;
                                                         decimal castkaHotove = 0;
@@ -1310,7 +1310,7 @@ namespace Alvilia.Aplikace
                                                         DruhPohybuPokladny druhVratkyJitiny = prostor.Session.GetObjectByKey<DruhPohybuPokladny>(Zapujcka.OidDPVydejJistiny);
 
                                                         PokladniDoklad pokladniDoklad = null;
-                                                        var dokladJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VratkaKauce)?.Doklad;
+                                                        var dokladJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Vratka_jistiny)?.Doklad;
                                                         DateTime datum = vysledek.Value.DatumVratkyJistina ?? DateTime.Now;
 
 
@@ -1327,7 +1327,7 @@ namespace Alvilia.Aplikace
                                                                 if (pokladniDoklad != null)
                                                                 {
                                                                     pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.VÝDEJ;
-                                                                    zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.VratkaKauce, Doklad = pokladniDoklad, KeDni = datum });
+                                                                    zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.Vratka_jistiny, Doklad = pokladniDoklad, KeDni = datum });
                                                                 }
                                                             }
                                                             if (pokladniDoklad != null)
@@ -1347,7 +1347,7 @@ namespace Alvilia.Aplikace
                                                                 radek.Zakazka = zapujcka;
                                                                 pokladniDoklad.Zakazka = zapujcka;
 
-                                                                DokladZapujcky dokZap = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VratkaKauce);
+                                                                DokladZapujcky dokZap = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Vratka_jistiny);
                                                                 if (dokZap != null)
                                                                     dokZap.KeDni = datum;
                                                             }
@@ -1522,7 +1522,7 @@ namespace Alvilia.Aplikace
 
                                         PokladniDoklad pokladniDoklad = null;
 
-                                        var dokladJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Zaloha)?.Doklad;
+                                        var dokladJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Příjem_jistiny)?.Doklad;
                                         if (dokladJistiny is PokladniDoklad)
                                             pokladniDoklad = (PokladniDoklad)dokladJistiny;
 
@@ -1553,7 +1553,7 @@ namespace Alvilia.Aplikace
                                                 if (pokladniDoklad != null)
                                                 {
                                                     pokladniDoklad.DruhDokladu = DruhPokladnihoDokladuEnum.PŘÍJEM;
-                                                    zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.Zaloha, Doklad = pokladniDoklad, KeDni = datum });
+                                                    zapujcka.DokladyZapujcky.Add(new DokladZapujcky(prostor.Session) { DruhDokladu = DruhDokladuZapujckyEnum.Příjem_jistiny, Doklad = pokladniDoklad, KeDni = datum });
                                                 }
                                             }
                                             if (pokladniDoklad != null)
@@ -1570,7 +1570,7 @@ namespace Alvilia.Aplikace
                                                 radek.Zakazka = zapujcka;
                                                 pokladniDoklad.Zakazka = zapujcka;
 
-                                                DokladZapujcky dokZap = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Zaloha);
+                                                DokladZapujcky dokZap = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Příjem_jistiny);
                                                 if (dokZap != null)
                                                     dokZap.KeDni = datum;
 
@@ -1598,7 +1598,7 @@ namespace Alvilia.Aplikace
 
                                                 polozka.Polozka = $"{druhJistiny}-{zapujcka.Cislo}";
                                                 polozka.VariabilniSymbol = zapujcka.Cislo.ToString();
-                                                polozka.Druh = DruhPolozkySaldaEnum.Zaloha;
+                                                polozka.Druh = DruhPolozkySaldaEnum.Prijatá_záloha;
 
                                                 zapujcka.PolozkaJistiny = polozka;
                                             }
@@ -1838,12 +1838,12 @@ namespace Alvilia.Aplikace
                     {
                         DateTimeUTC = DateTime.UtcNow,
                         DocumentName = "",
-                        DocumentType = AxSignatureMetadata.VerifyTypeEnum.Doklad,
+                        DocumentType = AxSignatureMetadata.VerifyTypeEnum.None,
                         Name = "Podpis",
                         Duration_ms = 0,
                         Points_count = 0
                     },
-                    PodpisObjektu.TypObrazkuPodpisuEnum.Objekt,
+                    PodpisObjektu.TypObrazkuPodpisuEnum.bitmap,
                     null,
                     zapujcka.IsNew ? zapujcka.Session : null
                 );

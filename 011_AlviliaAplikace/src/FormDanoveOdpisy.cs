@@ -269,7 +269,7 @@ namespace Alvilia.Aplikace
 
         if (zmenaMajetku != null)
         {
-          zmenaMajetku.DruhDokladu = DruhZmenovehoDokladuMajetkuEnum.DanovyOdpis;
+          zmenaMajetku.DruhDokladu = DruhZmenovehoDokladuMajetkuEnum.Uzávěrkový_doklad;
 
           strZprava = $"Doklad {zmenaMajetku.ThisString} ke dni {zmenaMajetku.Datum.Date:d}{Environment.NewLine}";
           SupervisorCore.ShowWaitWindow($"Vytváří se daňové odpisy - doklad {zmenaMajetku.ThisString}");
@@ -277,7 +277,7 @@ namespace Alvilia.Aplikace
           // Every depreciation line and the document itself are dated to the last day of the
           // accounting year.
           DateTime datumOdpisu = prRok.DatumDo;
-          UcetniMesic? posledniMesic = prRok.UcetniMesice.Where(x => x.Typ == TypUcetnihoMesiceEnum.Radny).OrderByDescending(x => x.Cislo).FirstOrDefault();
+          UcetniMesic? posledniMesic = prRok.UcetniMesice.Where(x => x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).OrderByDescending(x => x.Cislo).FirstOrDefault();
 
           zmenaMajetku.Datum = datumOdpisu;
 
@@ -291,7 +291,7 @@ namespace Alvilia.Aplikace
           {
             var kCisloPU = majetek.Cislo;
             Tuple<decimal, string> kVysledek;
-            if (majetek.ZpusobDanovychOdpisu == ZpusobDanovehoOdpisuMajetkuEnum.Ucetni)
+            if (majetek.ZpusobDanovychOdpisu == ZpusobDanovehoOdpisuMajetkuEnum.Účetní_odpisy_uznané_daňově)
             {
               // For assets whose tax depreciation follows the accounting method, the amount is the
               // sum of this year's accounting depreciation movements, with both year bounds

@@ -272,7 +272,7 @@ namespace Alvilia.Aplikace
             var dataSpace = this.DataSpace;
 
             var zapujckyIQ = dataSpace.Session.Query<Zapujcka>()
-                .Where(x => x.DatumZahajeni != null && x.TypDL == TypDL.Zapujcka);
+                .Where(x => x.DatumZahajeni != null && x.TypDL == ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci);
 
             // If the user's role has no centre, loans are not limited by centre.
             int? oidMS = Role.RolePrihlasenehouzivatele.Stredisko?.Oid;
@@ -303,8 +303,8 @@ namespace Alvilia.Aplikace
 
             // Rows and their billing links are loaded in bulk. Without this, the per-row checks
             // below would load them one loan at a time.
-            dataSpace.Session.PreFetch(zapujcky, x => x.Radky);
-            dataSpace.Session.PreFetch(zapujcky.SelectMany(x => x.Radky), x => x.RadkyVyuctovani);
+            dataSpace.Session.PreFetch(zapujcky, nameof(Zapujcka.Radky));
+            dataSpace.Session.PreFetch(zapujcky.SelectMany(x => x.Radky), nameof(RadekZapujcky.RadkyVyuctovani));
 
             var zapujckyKVyuctovani = new List<BLZakazky.VyberZapujckyPrubeznaFakturace>();
 
@@ -319,7 +319,7 @@ namespace Alvilia.Aplikace
                         new BLZakazky.VyberZapujckyPrubeznaFakturace()
                         {
                             Zapujcka = zapuj,
-                            DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Konecna,
+                            DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Konečná,
                             KeDni = keDniKonecne,
                             Fakturovat = true,
                         });
@@ -332,7 +332,7 @@ namespace Alvilia.Aplikace
                         new BLZakazky.VyberZapujckyPrubeznaFakturace()
                         {
                             Zapujcka = zapuj,
-                            DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Prubezna,
+                            DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Průběžná,
                             KeDni = keDniPrubezne,
                             Fakturovat = true,
                         });
@@ -345,7 +345,7 @@ namespace Alvilia.Aplikace
                         new BLZakazky.VyberZapujckyPrubeznaFakturace()
                         {
                             Zapujcka = zapuj,
-                            DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.SluzbyProdej,
+                            DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Prodej_služba,
                             KeDni = keSluzbamProdejum,
                             Fakturovat = true,
                         });
@@ -384,10 +384,10 @@ namespace Alvilia.Aplikace
                     $"(Radky[{radkyPoKonci} and {maVyuctovaniUzDok} and (ZpusobUctovaniRadku = ? or {maVyuctovaniVsude})].Exists() or " +
                     $"Radky[{radkyPredKoncem} and {maVyuctovaniUzDok}].Exists())",
 
-                    Torravio.Framework.StavZapujckyEnum.KonecnePotvrzena, Torravio.Framework.StavZapujckyEnum.MimoPujcovnu,
-                    keDniDpl, keDniDpl, DruhDokladuZapujckyEnum.DL, ZpusobUctovaniRadkuZapujckyEnum.PeriodaVPevneSazbe,
-                    DruhDokladuZapujckyEnum.DL, DruhDokladuZapujckyEnum.JDL, DruhDokladuZapujckyEnum.KON, keDniDpl,
-                    DruhDokladuZapujckyEnum.DL));
+                    Torravio.Framework.StavZapujckyEnum.Vráceno, Torravio.Framework.StavZapujckyEnum.Zapůjčeno,
+                    keDniDpl, keDniDpl, DruhDokladuZapujckyEnum.DL_konečný, ZpusobUctovaniRadkuZapujckyEnum.Dny,
+                    DruhDokladuZapujckyEnum.DL_konečný, DruhDokladuZapujckyEnum.DL_průběžný, DruhDokladuZapujckyEnum.DL_prodej, keDniDpl,
+                    DruhDokladuZapujckyEnum.DL_konečný));
             }
 
             if (this.checkboxPrubezna.Checked)
@@ -401,11 +401,11 @@ namespace Alvilia.Aplikace
                     $@"(ZpusobUctovaniRadku != ? and DatumVratky is not null and DatumVratky < ? and {maVyuctovaniVsude}))" +
                     $@"].Exists()",
 
-                    Torravio.Framework.StavZapujckyEnum.MimoPujcovnu,
-                    Torravio.Framework.VariantaPrubeznehoVyuctovaniEnum.Mesicni,
-                    keDniDpl, DruhDokladuZapujckyEnum.DL, ZpusobUctovaniRadkuZapujckyEnum.PeriodaVPevneSazbe,
-                    keDniDpl, ZpusobUctovaniRadkuZapujckyEnum.PeriodaVPevneSazbe,
-                    keDniDpl, DruhDokladuZapujckyEnum.DL, DruhDokladuZapujckyEnum.JDL, DruhDokladuZapujckyEnum.KON));
+                    Torravio.Framework.StavZapujckyEnum.Zapůjčeno,
+                    Torravio.Framework.VariantaPrubeznehoVyuctovaniEnum.Ke_konci_měsíce,
+                    keDniDpl, DruhDokladuZapujckyEnum.DL_konečný, ZpusobUctovaniRadkuZapujckyEnum.Dny,
+                    keDniDpl, ZpusobUctovaniRadkuZapujckyEnum.Dny,
+                    keDniDpl, DruhDokladuZapujckyEnum.DL_konečný, DruhDokladuZapujckyEnum.DL_průběžný, DruhDokladuZapujckyEnum.DL_prodej));
             }
 
             if (this.checkboxSluzbyProdej.Checked)
@@ -416,9 +416,9 @@ namespace Alvilia.Aplikace
                     $"Radky[{radkyPoKonci} and ZpusobUctovaniRadku != ? and Produkt.MS is not null and {maVazbuNaSluzbyProdej} and" +
                     $" {maVyuctovaniVsude}].Exists()",
 
-                    Torravio.Framework.StavZapujckyEnum.MimoPujcovnu, keDniDpl, keDniDpl, ZpusobUctovaniRadkuZapujckyEnum.PeriodaVPevneSazbe,
-                    DruhProduktuEnum.Služba, DruhProduktuEnum.Prodej, DruhDokladuZapujckyEnum.DL,
-                    DruhDokladuZapujckyEnum.JDL, DruhDokladuZapujckyEnum.KON));
+                    Torravio.Framework.StavZapujckyEnum.Zapůjčeno, keDniDpl, keDniDpl, ZpusobUctovaniRadkuZapujckyEnum.Dny,
+                    DruhProduktuEnum.Služba, DruhProduktuEnum.SkladováPoložka, DruhDokladuZapujckyEnum.DL_konečný,
+                    DruhDokladuZapujckyEnum.DL_průběžný, DruhDokladuZapujckyEnum.DL_prodej));
             }
 
             // If no kind is ticked, a criterion that is always false makes the query return
@@ -463,7 +463,7 @@ namespace Alvilia.Aplikace
             // Either a priced row is still unbilled, or a zero-priced returned row has no DL yet,
             // so it still needs a delivery note.
             return relevantnyRadky.Any(x => this.JeRadekKVyuctovaniKonecne(x, posledniVratka)) || // Existuje fakturovatelny zbyvajici radek
-                   radkyKonec.Any(x => x.Castka == decimal.Zero && !this.MaVyuctovani(x, DruhDokladuZapujckyEnum.DL)); // Existuje nefakturovany nulovy radek 
+                   radkyKonec.Any(x => x.Castka == decimal.Zero && !this.MaVyuctovani(x, DruhDokladuZapujckyEnum.DL_konečný)); // Existuje nefakturovany nulovy radek 
         }
 
         private bool DejPrubezneVyuctovani(Zapujcka zapujcka, DateTime keDni, out DateTime vyuctovatKeDni)
@@ -472,7 +472,7 @@ namespace Alvilia.Aplikace
 
             // This relies on the enum order. Values below Mesicni mean no interim billing,
             // matching the ">= Mesicni" test in the server filter.
-            if (zapujcka.PrubezneVyuctovat < VariantaPrubeznehoVyuctovaniEnum.Mesicni)
+            if (zapujcka.PrubezneVyuctovat < VariantaPrubeznehoVyuctovaniEnum.Ke_konci_měsíce)
             {
                 return false;
             }
@@ -503,7 +503,7 @@ namespace Alvilia.Aplikace
             // null, which makes the interim check fail.
             switch (zapujcka.PrubezneVyuctovat)
             {
-                case VariantaPrubeznehoVyuctovaniEnum.Mesicni:
+                case VariantaPrubeznehoVyuctovaniEnum.Ke_konci_měsíce:
                 {
                     // Monthly billing runs only to a month end. If the chosen day is not the last
                     // of its month, the date drops back to the last day of the previous month. The
@@ -517,12 +517,12 @@ namespace Alvilia.Aplikace
                     return keDniVypocteno;
                 }
 
-                case VariantaPrubeznehoVyuctovaniEnum.Denni:
+                case VariantaPrubeznehoVyuctovaniEnum.K_zadanému_datu:
                 {
                     return keDniVypocteno;
                 }
 
-                case VariantaPrubeznehoVyuctovaniEnum.Tydenni:
+                case VariantaPrubeznehoVyuctovaniEnum.Dle_periody:
                 {
                     // A weekly loan with a period of zero or less cannot have a period end, so it
                     // gets no interim date.
@@ -540,7 +540,7 @@ namespace Alvilia.Aplikace
                         .Select(x =>
                         {
                             // Only JDL documents move the start of a weekly period.
-                            var vyuctovanoPoDen = this.DejVyuctovanoPoDen(x, DruhDokladuZapujckyEnum.JDL);
+                            var vyuctovanoPoDen = this.DejVyuctovanoPoDen(x, DruhDokladuZapujckyEnum.DL_průběžný);
 
                             DateTime zacatekPeriody;
                             if (vyuctovanoPoDen != null)
@@ -630,7 +630,7 @@ namespace Alvilia.Aplikace
                 return false;
             }
 
-            if (this.MaVyuctovani(radek, DruhDokladuZapujckyEnum.DL))
+            if (this.MaVyuctovani(radek, DruhDokladuZapujckyEnum.DL_konečný))
             {
                 return false;
             }
@@ -640,7 +640,7 @@ namespace Alvilia.Aplikace
                 return !this.JeJednorazoveVyuctovan(radek);
             }
 
-            var vyuctovanPodoData = this.DejVyuctovanoPoDen(radek, DruhDokladuZapujckyEnum.JDL, DruhDokladuZapujckyEnum.KON);
+            var vyuctovanPodoData = this.DejVyuctovanoPoDen(radek, DruhDokladuZapujckyEnum.DL_průběžný, DruhDokladuZapujckyEnum.DL_prodej);
             if (vyuctovanPodoData != null)
             {
                 // A daily-rated row still needs final billing when it has been billed only up to a
@@ -653,7 +653,7 @@ namespace Alvilia.Aplikace
 
         private bool JeRadekKVyuctovaniPrubezne(RadekZapujcky radek, DateTime keDni)
         {
-            if (this.MaVyuctovani(radek, DruhDokladuZapujckyEnum.DL))
+            if (this.MaVyuctovani(radek, DruhDokladuZapujckyEnum.DL_konečný))
             {
                 return false;
             }
@@ -671,7 +671,7 @@ namespace Alvilia.Aplikace
                 return false;
             }
 
-            var vyuctovanPodoData = this.DejVyuctovanoPoDen(radek, DruhDokladuZapujckyEnum.JDL);
+            var vyuctovanPodoData = this.DejVyuctovanoPoDen(radek, DruhDokladuZapujckyEnum.DL_průběžný);
             if (vyuctovanPodoData != null)
             {
                 // A daily-rated row is due for interim billing only if its last JDL billing ends
@@ -721,7 +721,7 @@ namespace Alvilia.Aplikace
             // DL links always count. Links of other kinds count only when their document has a
             // positive amount without VAT. The billed-to date is DoData, or else the document
             // date, and the latest one wins.
-            var datumyVyuctovani = this.DejVazbyVyuctovani(radek, druhyDokladu).Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL || x.RadekDL?.Doklad?.CastkaBezDPH > 0)
+            var datumyVyuctovani = this.DejVazbyVyuctovani(radek, druhyDokladu).Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný || x.RadekDL?.Doklad?.CastkaBezDPH > 0)
                                          .Select(x => x.DoData ?? x.RadekDL?.Doklad?.Datum).Where(x => x != null).ToList();
 
             return datumyVyuctovani.Count > 0 ? datumyVyuctovani.Max() : null;
@@ -773,7 +773,7 @@ namespace Alvilia.Aplikace
                     protokol,
                     this.ZapujckyKVyuctovani.Where(x => x.Fakturovat),
                     fakturovat,
-                    vyuctovatOd, vystaveniFV: vystavitKeDni);
+                    vyuctovatOd, datumVystaveniFV: vystavitKeDni);
                 
                 // Printing happens only when invoices were created, printing is ticked and the
                 // copy count is positive.

@@ -52,44 +52,12 @@ namespace Alvilia.Aplikace
             // A set, so a document referenced by several row types is loaded only once.
             HashSet<int> dokladyOid = new HashSet<int>{};
 
-            // Dýlčí "menu" typy WLE
-            PridejOidDokladuHlaseni<WLE_B2>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_ES>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_F>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_F4>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_H>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_HD>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_OD>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_P>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_PH>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_PO>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_UBZ>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_UHMF>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_UHZ>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_VL>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_VR>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_VZ>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_Z>(hlaseni, dokladyOid);
-
-            // Inventury
-            PridejOidDokladuHlaseni<WSZ_I>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WSZU_I>(hlaseni, dokladyOid);
-
-            // Hlavní "menu" typy WLE
-            PridejOidDokladuHlaseni<WLE_F1>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_F2>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_F3>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_OBP>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_PD>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_PDHB>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<WLE_SL>(hlaseni, dokladyOid);
-
-            // Hlavní tlačítka DHP
-            PridejOidDokladuHlaseni<DH_OPPD_DPH_OznPrim>(hlaseni, dokladyOid);
-            PridejOidDokladuHlaseni<DH_OPPD_DPH_OznPlat>(hlaseni, dokladyOid);
-
-            // Přijaté platby
-            PridejOidDokladuHlaseni<Platba>(hlaseni, dokladyOid);
+            // Věty hlášení, které odkazují na doklad
+            PridejOidDokladuHlaseni<KHDPHA1>(hlaseni, dokladyOid);
+            PridejOidDokladuHlaseni<KHDPHA2>(hlaseni, dokladyOid);
+            PridejOidDokladuHlaseni<KHDPHA4>(hlaseni, dokladyOid);
+            PridejOidDokladuHlaseni<KHDPHB1>(hlaseni, dokladyOid);
+            PridejOidDokladuHlaseni<KHDPHB2>(hlaseni, dokladyOid);
 
             // With nothing referenced, there is no query and no recalculation.
             if (dokladyOid.Count == 0)
@@ -113,6 +81,15 @@ namespace Alvilia.Aplikace
 
             // Runs only after the loading is complete.
             PrepocitejHromadneVypocetDokladu(hlaseni);
+        }
+
+        /// <summary>
+        /// Po hromadném načtení dokladů zahodí zapamatované odvozené hodnoty hlášení, aby se
+        /// vypočetly znovu z dokladů, které už jsou v session.
+        /// </summary>
+        private void PrepocitejHromadneVypocetDokladu(KontrolniHlaseniDPH hlaseni)
+        {
+            hlaseni.ResetCachedValues();
         }
 
         private void PridejOidDokladuHlaseni<T>(KontrolniHlaseniDPH hlaseni, HashSet<int> dokladyOid)

@@ -81,7 +81,7 @@ namespace Alvilia.Aplikace
                     var printRangeName = "Tisknout";
                     // Both scopes use the same print range name; only the page-break column below
                     // differs by scope.
-                    if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Zkraceny)
+                    if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                     {
                         printRangeName = "Tisknout";
                     }
@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace
                             // shortened one.
                             var registr = wsh["Odstrankovat"];
                             var registrColumn = 0;
-                            if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Zkraceny)
+                            if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                             {
                                 registrColumn = 1;
                             }
@@ -139,7 +139,7 @@ namespace Alvilia.Aplikace
                         var nazevVykazu = "VÝKAZ";
                         string datumy = vykaz.UcetniRok.ThisString;
                         string doplnek = "";
-                        if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Zkraceny)
+                        if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                         {
                             doplnek = " ve zkráceném rozsahu";
                         }
@@ -223,7 +223,7 @@ namespace Alvilia.Aplikace
                     wb.LoadDocument(stream);
 
                     var printRangeName = "Tisknout";
-                    if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Zkraceny)
+                    if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                     {
                         printRangeName = "Tisknout";
                     }
@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace
                         {
                             var registr = wb.Worksheets[0]["Odstrankovat"];
                             var registrColumn = 0;
-                            if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Zkraceny)
+                            if (vykaz.Rozsah == RozsahUcetnihoVykazuEnum.Ve_zkráceném_rozsahu)
                             {
                                 registrColumn = 1;
                             }

@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace
                     {
                         // Only offer or reservation states may be lent out; any other state gets
                         // the message instead.
-                        if (zap.StavZapujcky == StavZapujckyEnum.Ma || zap.StavZapujcky == StavZapujckyEnum.Rezervace)
+                        if (zap.StavZapujcky == StavZapujckyEnum.Nabídka || zap.StavZapujcky == StavZapujckyEnum.Rezervace)
                         {
                             // Unlike the return action, this keeps seconds and fractions of the
                             // current time.

@@ -77,7 +77,7 @@ namespace Alvilia.Aplikace
                             // With a loan set, only its own issued items count. The Any check
                             // skips items that already have an unsaved row on this protocol, so
                             // pressing the button twice adds no duplicates.
-                            foreach (var zapujckaRadek in protokol.Zapujcka.Radky.Where(x => x.Stav == StavZapujckyStrojeEnum.Vydane && x.RadekProtokoluPredani == null))
+                            foreach (var zapujckaRadek in protokol.Zapujcka.Radky.Where(x => x.Stav == StavZapujckyStrojeEnum.Zapůjčeno && x.RadekProtokoluPredani == null))
                             {
                                 if (!protokol.Radky.Any(x => x.RadekZapujcky == zapujckaRadek))
                                 {

@@ -92,8 +92,8 @@ namespace Alvilia.Aplikace
                         SerieOid = g.Key.serieOid,
                         SerieCislo = g.Max(x => x.Serie.Cislo),
                         VyrobniCislo = g.Max(x => x.Serie.VyrobniCislo),
-                        Skladem = (double)g.Sum(x=> x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi),
-                        Zapujceno = g.Sum(x=> x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0),
+                        Skladem = (double)g.Sum(x=> (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi),
+                        Zapujceno = g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0),
                         NakupniCena = (decimal)(zobrazitCenu ? g.Max(x => x.Produkt.PosledniNakupCena) : 0)
                     }).ToList();
                     // Both variants repeat the same filter and sums and differ only in the
@@ -126,8 +126,8 @@ namespace Alvilia.Aplikace
                         SerieOid = g.Key.serieOid,
                         SerieCislo = g.Max(x => x.Serie.Cislo),
                         VyrobniCislo = g.Max(x => x.Serie.VyrobniCislo),
-                        Skladem = (double)g.Sum(x=> x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi),
-                        Zapujceno = g.Sum(x=> x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0),
+                        Skladem = (double)g.Sum(x=> (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi),
+                        Zapujceno = g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0),
                         NakupniCena = (decimal)(zobrazitCenu ? g.Max(x => x.Produkt.PosledniNakupCena) : 0)
                     }).ToList();
                     break;

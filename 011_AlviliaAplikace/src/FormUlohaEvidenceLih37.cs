@@ -132,8 +132,8 @@ namespace Alvilia.Aplikace
                 IQueryable<PohybProduktu> POHYBY = DataSpace.Query<PohybProduktu>()
                     .Where(p => p.Doklad.Datum.Date >= DenOd && p.Doklad.Datum.Date <= DenDo &&
                                 p.Sklad.JeDanovySklad && p.Produkt.JeSkladovaPolozka &&
-                                (p.Produkt.DruhSpotrebniDane == DruhSpotrebniDaneEnum.Alkohol ||
-                                 p.Produkt.DruhSpotrebniDane == DruhSpotrebniDaneEnum.PivoASmdm));
+                                (p.Produkt.DruhSpotrebniDane == SpotrebniDanEnum.Spotřební_daň_alkohol ||
+                                 p.Produkt.DruhSpotrebniDane == SpotrebniDanEnum.Spotřební_daň_pivo));
 
                 // The projection is materialised with ToList, so both joins run in memory against
                 // the OPA and OBJ lists. They are inner joins, so a movement whose product lacks

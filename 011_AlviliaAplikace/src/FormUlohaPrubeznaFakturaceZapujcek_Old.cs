@@ -356,8 +356,8 @@ namespace Alvilia.Aplikace
                                                                                 select new BLZakazky.VyberZapujckyPrubeznaFakturace
                                                                                 {
                                                                                     Zapujcka = x,
-                                                                                    DruhDL = x.StavZapujcky == StavZapujckyEnum.UzavrenaPronajem ?
-                                     BLZakazky.DruhFakturaceZapujckyEnum.Konecna : BLZakazky.DruhFakturaceZapujckyEnum.Prubezna,
+                                                                                    DruhDL = x.StavZapujcky == StavZapujckyEnum.Vráceno ?
+                                     BLZakazky.DruhFakturaceZapujckyEnum.Konečná : BLZakazky.DruhFakturaceZapujckyEnum.Průběžná,
                                                                                     Fakturovat = true
                                                                                 }).ToList();
 
@@ -375,7 +375,7 @@ namespace Alvilia.Aplikace
                             // The kind set in the query is overwritten here. It stays Žádná unless
                             // one of the branches below finds something due, and Žádná rows never
                             // reach the grid.
-                            zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Žádná;
+                            zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Neurčeno;
                             DateTime? datumOdZapujckaProvedena = null;
                             if(zapujcka.PrubezneDLpoDen != null)
                             {
@@ -396,19 +396,19 @@ namespace Alvilia.Aplikace
                                 var datumOd = datumOdZapujckaProvedena.Value;
                                 // Closed rentals are billed once, to their end date. Without an
                                 // end date they get no kind and are left out.
-                                if(zapujcka.StavZapujcky == StavZapujckyEnum.UzavrenaPronajem)
+                                if(zapujcka.StavZapujcky == StavZapujckyEnum.Vráceno)
                                 {
                                     if(zapujcka.DatumUkonceni != null)
                                     {
                                         zakazkaOmezena.KeDni = zapujcka.DatumUkonceni.Value;
-                                        zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Konecna;
+                                        zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Konečná;
                                         // vraceni zapujcky - muzeme provedt konecnou fakturaci
                                         // pokud uzivatel nechce musi vybrat jen fakturace pronajmu
                                     }
                                 }
                                 else
                                 {
-                                    if(zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.ManualneMesic)
+                                    if(zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.Ke_konci_měsíce)
                                     {
                                         DateTime datumFakturace = datumKeDni;
                                         // A date that is already the last day of its month is
@@ -427,10 +427,10 @@ namespace Alvilia.Aplikace
                                         if(datumOd.Date < datumFakturace) //pri prubezne neni na datum do potreba
                                         {
                                             zakazkaOmezena.KeDni = datumFakturace;
-                                            zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Prubezna;
+                                            zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Průběžná;
                                         }
                                     }
-                                    else if(zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.ManualneDen) // kazdy den
+                                    else if(zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.Dle_periody) // kazdy den
                                     {
                                         if(zapujcka.PeriodaPrubeznehoVyuctovani > 0)
                                         {
@@ -444,16 +444,16 @@ namespace Alvilia.Aplikace
                                             if(datumDo <= datumKeDni)
                                             {
                                                 zakazkaOmezena.KeDni = datumDo;
-                                                zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Prubezna;
+                                                zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Průběžná;
                                             }
                                         }
                                     }
-                                    else if(zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.ManualneRuckou) //zapujcka se bude vyuctovat manualne = tj. kdykoliv zadat DL 
+                                    else if(zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.K_zadanému_datu) //zapujcka se bude vyuctovat manualne = tj. kdykoliv zadat DL 
                                     {
                                         if(datumOd < datumKeDni)
                                         {
                                             zakazkaOmezena.KeDni = datumKeDni;
-                                            zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Prubezna;
+                                            zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Průběžná;
                                         }
                                     }
 
@@ -462,8 +462,8 @@ namespace Alvilia.Aplikace
                                 // Only reached when no rental billing is due. Service and sale
                                 // rows are then billed up to the latest return date among rows not
                                 // yet billed that falls on or before the chosen date.
-                                if(zapujcka.StavZapujcky == StavZapujckyEnum.Zarucena &&
-                                   zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Žádná)
+                                if(zapujcka.StavZapujcky == StavZapujckyEnum.Zapůjčeno &&
+                                   zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Neurčeno)
                                 {
                                     // MinValue marks that no matching row was found.
                                     DateTime datumSluzbaVratka = DateTime.MinValue;
@@ -490,22 +490,22 @@ namespace Alvilia.Aplikace
                                     if (datumSluzbaVratka != DateTime.MinValue)
                                     {
                                         zakazkaOmezena.KeDni = datumSluzbaVratka;
-                                        zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Služby;
+                                        zakazkaOmezena.DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Prodej_služba;
                                     }
                                 }
                             }
                             // A row is listed only if its computed kind matches a ticked option.
                             // The option boxes therefore filter after the kinds are worked out,
                             // not in the query.
-                            if (zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Konecna && checkboxKonecna.Checked)
+                            if (zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Konečná && checkboxKonecna.Checked)
                             {
                                 zapujckykFakturaci.Add(zakazkaOmezena);
                             }
-                            else if (zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Prubezna && checkboxPrubezna.Checked)
+                            else if (zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Průběžná && checkboxPrubezna.Checked)
                             {
                                 zapujckykFakturaci.Add(zakazkaOmezena);
                             }
-                            else if (zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Služby && checkboxSluzbyProdej.Checked)
+                            else if (zakazkaOmezena.DruhDL == BLZakazky.DruhFakturaceZapujckyEnum.Prodej_služba && checkboxSluzbyProdej.Checked)
                             {
                                 zapujckykFakturaci.Add(zakazkaOmezena);
                             }

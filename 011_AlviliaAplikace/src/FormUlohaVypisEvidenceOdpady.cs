@@ -102,6 +102,106 @@ namespace Alvilia.Aplikace
             TabulkaNapoctyABC.Enabled = false;
             this.Add(TabulkaNapoctyABC);
         }
+        /// <summary>
+        /// Sestaví hlášení: vybere pohyby produktů, které jsou odpadem, za zadané období (oba dny
+        /// včetně), seznam partnerů s kontrolou jejich údajů a nápočty podle kódu odpadu (celkem
+        /// a podle původu A/B/C) s počátečním stavem z pohybů před obdobím.
+        /// </summary>
+        private void ButtonVybrat_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                SupervisorCore.ShowWaitWindow("Sestavuje se hlášení", null);
+                DenOd = dateEditOdeDen.Data is DateTime od ? od.Date : DenOd;
+                DenDo = dateEditPoDen.Data is DateTime po ? po.Date : DenDo;
+
+                var pohyby = DataSpace.Query<PohybProduktu>()
+                    .Where(p => p.Produkt.Odpad != null && p.Doklad.Datum.Date <= DenDo)
+                    .ToList()
+                    .OrderBy(p => p.Doklad.Datum)
+                    .ToList();
+
+                VybranePohyby.Clear();
+                VybraneSubjekty.Clear();
+                foreach (var p in pohyby.Where(p => p.Doklad.Datum.Date >= DenOd))
+                {
+                    Subjekt subjekt = p.Doklad.Subjekt;
+                    VybranePohyby.Add(new RadekEvidenceOdpadu
+                    {
+                        Oid = p.Oid,
+                        Doklad = p.Doklad.ThisString,
+                        Datum = p.Doklad.Datum,
+                        Ico = p.Doklad.Ico,
+                        SubjektOid = subjekt?.Oid ?? 0,
+                        Firma = p.Doklad.PravniSubjektJmeno ?? subjekt?.ThisString,
+                        Subjekt = subjekt,
+                        HSobj = p.Doklad.HS_Obj,
+                        ProduktKod = p.Produkt.Kod,
+                        OdpadKod = p.Produkt.Odpad.Kod,
+                        OdpadKategorie = p.Produkt.Odpad.Kategorie,
+                        OdpadNazev = p.Produkt.Odpad.Nazev,
+                        DP = p.DP?.ThisString,
+                        ZpusobNakladani = p.DP?.ZpusobNakladaniSOdpady?.Kod,
+                        Prijem = p.Strana == DruhPrijemVydejEnum.Příjem ? (decimal)p.Mnozstvi : 0,
+                        Vydej = p.Strana == DruhPrijemVydejEnum.Výdej ? (decimal)p.Mnozstvi : 0,
+                    });
+                    if (subjekt != null && !VybraneSubjekty.Any(x => x.Subjekt.Oid == subjekt.Oid))
+                    {
+                        var soe = new SubjektEvidenceOdpadu { Subjekt = subjekt, ZUJ = subjekt.Sidlo?.ZUJ, IČP = subjekt.GlnSubjekt };
+                        zkontrolujSubjekt(soe);
+                        VybraneSubjekty.Add(soe);
+                    }
+                }
+
+                // Movements before the period make the opening balance; receipts add, issues subtract.
+                var napocty = pohyby.Select(p => new
+                {
+                    p.Produkt.Odpad.Kod,
+                    p.Produkt.Odpad.Kategorie,
+                    Puvod = p.Produkt.PuvodOdpadu.ToString(),
+                    PocStav = p.Doklad.Datum.Date < DenOd ? (decimal)p.Mnozstvi * (p.Strana == DruhPrijemVydejEnum.Výdej ? -1 : p.Strana == DruhPrijemVydejEnum.Příjem ? 1 : 0) : 0,
+                    Prijem = p.Doklad.Datum.Date >= DenOd && p.Strana == DruhPrijemVydejEnum.Příjem ? (decimal)p.Mnozstvi : 0,
+                    Vydej = p.Doklad.Datum.Date >= DenOd && p.Strana == DruhPrijemVydejEnum.Výdej ? (decimal)p.Mnozstvi : 0,
+                }).ToList();
+                NapoctyOdpadu = napocty.GroupBy(x => new { x.Kod, x.Kategorie, x.Puvod }).OrderBy(g => g.Key.Kod).Select(g => new NapocetOdpadu
+                {
+                    odpadKod = g.Key.Kod,
+                    odpadKategorie = g.Key.Kategorie,
+                    zpusobNabyti = g.Key.Puvod,
+                    pocstav = g.Sum(x => x.PocStav),
+                    prijem = g.Sum(x => x.Prijem),
+                    vydej = g.Sum(x => x.Vydej),
+                    zustatek = g.Sum(x => x.PocStav + x.Prijem - x.Vydej),
+                }).ToList();
+                NapoctyOdpadu2 = napocty.GroupBy(x => x.Kod).OrderBy(g => g.Key).Select(g => new NapocetOdpadu2
+                {
+                    odpadKod = g.Key,
+                    pocstav = g.Sum(x => x.PocStav),
+                    prijem = g.Sum(x => x.Prijem),
+                    vydej = g.Sum(x => x.Vydej),
+                    zustatek = g.Sum(x => x.PocStav + x.Prijem - x.Vydej),
+                }).ToList();
+
+                Tabulka.Data = VybranePohyby;
+                TabulkaSubjekty.Data = VybraneSubjekty;
+                TabulkaNapocty.Data = NapoctyOdpadu2;
+                TabulkaNapoctyABC.Data = NapoctyOdpadu;
+                Tabulka.Enabled = TabulkaSubjekty.Enabled = TabulkaNapocty.Enabled = TabulkaNapoctyABC.Enabled = true;
+                ButtonExportovat.Enabled = VybranePohyby.Count > 0;
+                MemoDataFieldProtokol.Data = string.Join(Environment.NewLine,
+                    new[] { $"Pohybů odpadů: {VybranePohyby.Count}, subjektů: {VybraneSubjekty.Count}" }
+                    .Concat(VybraneSubjekty.Where(x => x.chyba).Select(x => $"{x.Subjekt.ThisString}: chybí {x.Poznamka}")));
+            }
+            catch (Exception ex)
+            {
+                SupervisorCore.ShowException(ex);
+            }
+            finally
+            {
+                SupervisorCore.HideWaitForm();
+            }
+        }
+
         private void TabulkaSubjekty_CustomDoubleClick(object sender, CustomActionEventArgs e)
         {
             SubjektEvidenceOdpadu dvoj = TabulkaSubjekty.FocusedView.FocusedObject as SubjektEvidenceOdpadu;
