@@ -23,15 +23,15 @@ namespace Alvilia.Aplikace
                 // Text is "x" are always left out. ToList loads the whole set first, so the saves
                 // inside the loop do not change what is being enumerated.
                 foreach (var pol in  xsp.Query<PolozkaSaldokonta>().Where(x => x.DatumZapisu.Year <= 2019
-                    && x.Druh == (int)DruhPohybuSalda.Operativni && x.CastkaZbyvaUhradit != 0
+                    && x.Druh < DruhPolozkySaldaEnum.Jiné_saldokonto && x.CastkaZbyvaUhradit != 0
                     && x.Text != "x").ToList())
                 {
                     pocetSUpravou++;
                     var PuvodniCastka = pol.CastkaZbyvaUhradit;
                     PohybSaldokonta pohY = new PohybSaldokonta(xsp);
                     pohY.PolozkaSalda = pol;
-                    pohY.Druh = DruhPohybuSaldaOperativniEnum.Uprava;
-                    pohY.Strana = StranaPohybuSaldokonta.Domus;                    
+                    pohY.Druh = DruhPohybuSaldaOperativniEnum.Započteno;
+                    pohY.Strana = StranaPohybuSaldokonta.My;                    
                     // Every write-off is dated 31 Dec 2019, whatever year the item itself was
                     // written in.
                     pohY.Datum = new DateTime(2019, 12, 31);

@@ -5,7 +5,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using static DevExpress.Utils.Drawing.Helpers.NativeMethods;
 
 namespace Alvilia.Aplikace
 {
@@ -18,13 +17,13 @@ namespace Alvilia.Aplikace
 			{
 				try
 				{
-					Eshop? eshopMall = session.Query<Eshop>().Where(x => x.Typ == EshopyTyp.Mallcz).FirstOrDefault();
+					Eshop? eshopMall = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Mall).FirstOrDefault();
 					if (eshopMall == null)
 					{
 						SupervisorCore.ShowDialogMessage("Nenalezen eshop MALL");
 						return;
 					}
-					Eshop? eshopKasa = session.Query<Eshop>().Where(x => x.Typ == EshopyTyp.Kasafotonl).FirstOrDefault();
+					Eshop? eshopKasa = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Kasa).FirstOrDefault();
 					if (eshopKasa == null)
 					{
 						SupervisorCore.ShowDialogMessage("Nenalezen eshop KASA");

@@ -255,7 +255,7 @@ public partial class BLOpravyDat
         {
             int pocet = 0;
             // Movement type "54" must exist; otherwise the run stops before any change.
-            var dp54 = DP.Query<Torravio.Model.DruhPohybuMaterialu>().Where(x => x.Kod == "54").FirstOrDefault();
+            var dp54 = DP.Query<DruhPohybuMaterialu>().Where(x => x.Kod == "54").FirstOrDefault();
             if (dp54 == null)
             {
                 SupervisorCore.ShowDialogMessage("DP 54 nenalezen", "");
@@ -333,11 +333,11 @@ public partial class BLOpravyDat
             var q=DP.Query<SkladovaKarta>().Where(x => x.Sklad != null && x.KartaSkupiny == null);
             // Lookup of existing group cards keyed by the trimmed group code joined to the trimmed
             // item code. Duplicate keys make ToDictionary throw.
-            var d = DP.Query<Torravio.Model.SkladovaKartaSkupiny>().ToDictionary(x => x.SkupinaSkladu.Kod.Trim() + x.Polozka.Kod.Trim(), x=>x);
+            var d = DP.Query<SkladovaKartaSkupiny>().ToDictionary(x => x.SkupinaSkladu.Kod.Trim() + x.Polozka.Kod.Trim(), x=>x);
             var ext = q.Count();
             foreach (var p in q)
             {
-                Torravio.Model.SkladovaKartaSkupiny gksk = null;
+                SkladovaKartaSkupiny gksk = null;
                 if (p.KartaSkupiny == null)
                 {
                     var key = p.Sklad.Skupina.Kod.Trim() + p.Polozka.Kod.Trim();
@@ -346,7 +346,7 @@ public partial class BLOpravyDat
                         d.TryGetValue(key, out gksk);
                         if (gksk == null)
                         {
-                            gksk = new Torravio.Model.SkladovaKartaSkupiny(DP)
+                            gksk = new SkladovaKartaSkupiny(DP)
                             {
                                 Polozka = p.Polozka,
                                 SkupinaSkladu = p.Sklad.Skupina
@@ -427,7 +427,7 @@ public partial class BLOpravyDat
             // One business order is created for each distinct customer with a receivable entry
             // dated 2020 or later. jeZakazka is computed but does not keep customers that already
             // have an order from getting another one.
-            foreach (var od in DP.Query<UcetniZapis>().Where(x => x.Datum.Year >= 2020 && x.Subjekt != null && x.Ucet.Typ == Torravio.Model.TypUctu.Pohledavka).GroupBy(x => x.Subjekt).Select(x => x.Key).ToList())
+            foreach (var od in DP.Query<UcetniZapis>().Where(x => x.Datum.Year >= 2020 && x.Subjekt != null && x.Ucet.TypSaldokonta == TypSaldokontnihoUctuEnum.Pohledávka).GroupBy(x => x.Subjekt).Select(x => x.Key).ToList())
             {
                 bool jeZakazka = DP.Query<ObchodniZakazka>().Where(x => x.Odberatel != null
                  && x.Odberatel.Oid == od.Oid).Any();
@@ -457,7 +457,7 @@ public partial class BLOpravyDat
         using (DatovyProstor DP = new DatovyProstor())
         {
             string info = "";
-            foreach (Torravio.Model.Osoba o in DP.Query<Osoba>())
+            foreach (Osoba o in DP.Query<Osoba>())
             {
                 var vv=o.VychoziVazba;
 

@@ -16,7 +16,7 @@ public partial class BLOpravyDat
         using (var session = SupervisorCore.GetSession())
         {
            // Only rental lines whose product's MS has the system kind Sluzba are changed.
-           var data = session.Query<RadekZapujcky>().Where(x=>x.Produkt!=null && x.Produkt.MS!=null && x.Produkt.MS.SystemovyDruhProduktu== DruhProduktu.Sluzba).ToList();
+           var data = session.Query<RadekZapujcky>().Where(x=>x.Produkt!=null && x.Produkt.MS!=null && x.Produkt.MS.SystemovyDruhProduktu== DruhProduktuEnum.Služba).ToList();
            foreach (var radek in data)
            {
                // Quantity becomes borrowed minus returned. For example, 5 borrowed and 2 returned
@@ -133,15 +133,15 @@ public partial class BLOpravyDat
                 // their current rate.
                 if (item.CastkaUhrazeno==0)
                 {
-                    message += $"{item.Polozka} aktualni {item.KurzMeny.Round(3)} uhrazeno=0 {System.Environment.NewLine}";
+                    message += $"{item.Polozka} aktualni {((double)item.KurzMeny).Round(3)} uhrazeno=0 {System.Environment.NewLine}";
                 }
                 else
                 {
                     // The new rate is the credited amount divided by the paid amount, rounded to 3
                     // decimals. For example, 2500 / 100 gives 25.000.
-                    var novyKurz = (item.ZuctovanoDal / item.CastkaUhrazeno).ToDouble().Round(3);
-                    message += $"{item.Polozka} aktualni {item.KurzMeny.Round(3)} nový {novyKurz}  MD {item.ZuctovanoMD} DAL {item.ZuctovanoDal}{System.Environment.NewLine}";
-                    item.KurzMeny = novyKurz.ToFloat();
+                    var novyKurz = ((double)(item.ZuctovanoDal / item.CastkaUhrazeno)).Round(3);
+                    message += $"{item.Polozka} aktualni {((double)item.KurzMeny).Round(3)} nový {novyKurz}  MD {item.ZuctovanoMD} DAL {item.ZuctovanoDal}{System.Environment.NewLine}";
+                    item.KurzMeny = (float)novyKurz;
                     pocetOK++;
                 }
             }

@@ -144,9 +144,9 @@ namespace Alvilia.Aplikace
                 foreach (var lic in dp.Query<LicenceUzivatele>())
                 {
                     if (!string.IsNullOrEmpty(lic.UrlKnihovny))
-                        lic.KomponentyLicence.Add(new KomponentaLicence(dp) { Typ = KomponetaAplikaceEnum.knihovna, Url = lic.UrlKnihovny });
+                        lic.KomponentyLicence.Add(new KomponentaLicence(dp) { Typ = KomponetaAplikaceEnum.UserAssemblyDesktop, Url = lic.UrlKnihovny });
                     if (!string.IsNullOrEmpty(lic.UrlKnihovnyCore))
-                        lic.KomponentyLicence.Add(new KomponentaLicence(dp) { Typ = KomponetaAplikaceEnum.knihovnaCore, Url = lic.UrlKnihovnyCore });
+                        lic.KomponentyLicence.Add(new KomponentaLicence(dp) { Typ = KomponetaAplikaceEnum.UserAssembly, Url = lic.UrlKnihovnyCore });
                 }
                 // If the save fails, the exception is logged and then rethrown, so the caller sees
                 // the failure.
@@ -404,7 +404,7 @@ namespace Alvilia.Aplikace
         {
             using (Session a = SupervisorCore.GetSession())
             {
-                foreach (var df in a.Query<Doklady.DodaciList>().Where(x => x.Subjekt != null && x.Subjekt.Sidlo != null))
+                foreach (var df in a.Query<DodaciList>().Where(x => x.Subjekt != null && x.Subjekt.Sidlo != null))
                 {
                     // This only fills a registered office that has no municipality code. The
                     // priority is Rezerva1 first, then the linked post office, then a lookup by

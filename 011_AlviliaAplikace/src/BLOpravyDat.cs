@@ -161,7 +161,7 @@ namespace Alvilia.Aplikace
                         ss.KurzMeny = polozka.KurzMeny;
                         ss.ZpusobUhrady = polozka.ZpusobUhrady;
                         ss.Text = polozka.Popis;
-                        ss.Druh = DruhPolozkySaldaEnum.ZalohaPrijata;
+                        ss.Druh = DruhPolozkySaldaEnum.Prijatá_záloha;
                     }
                     // Zero turnovers are skipped. A Dal turnover becomes an advance application on
                     // the payable side, and any other turnover becomes an issued-invoice movement
@@ -172,8 +172,8 @@ namespace Alvilia.Aplikace
                         if (uo.Strana == StranaObratuUctuEnum.Dal)
                         {
                             PohybSaldokonta ps = new PohybSaldokonta(ds);
-                            ps.Druh = DruhPohybuSaldaOperativniEnum.UplatneniZalohy;
-                            ps.Strana = StranaPohybuSaldokonta.Zavazek;
+                            ps.Druh = DruhPohybuSaldaOperativniEnum.Záloha;
+                            ps.Strana = StranaPohybuSaldokonta.Oni;
                             polozka.PolozkaSalda.Pohyby.Add(ps);
                             ps.Objekt = uo.Doklad == null ? null : uo.Doklad.GUID;
                             // The movement is saved before Castka and Datum are set, and those two
@@ -185,8 +185,8 @@ namespace Alvilia.Aplikace
                         else
                         {
                             PohybSaldokonta ps = new PohybSaldokonta(ds);
-                            ps.Druh = DruhPohybuSaldaOperativniEnum.VystavenaFaktura;
-                            ps.Strana = StranaPohybuSaldokonta.Pohledavka;
+                            ps.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
+                            ps.Strana = StranaPohybuSaldokonta.My;
                             polozka.PolozkaSalda.Pohyby.Add(ps);
                             ps.Objekt = uo.Doklad == null ? null : uo.Doklad.GUID;
                             ps.Save();
@@ -221,15 +221,15 @@ namespace Alvilia.Aplikace
                         ss.KurzMeny = polozka.KurzMeny;
                         ss.ZpusobUhrady = polozka.ZpusobUhrady;
                         ss.Text = polozka.Popis;
-                        ss.Druh = DruhPolozkySaldaEnum.ZalohaDosla;
+                        ss.Druh = DruhPolozkySaldaEnum.Poskytnuta_záloha;
                     }
                     foreach (var uo in polozka.PolozkaSalda.UcetniObraty.Where(x => x.Castka != 0M))
                     {
                         if (uo.Strana == StranaObratuUctuEnum.MD)
                         {
                             PohybSaldokonta ps = new PohybSaldokonta(ds);
-                            ps.Druh = DruhPohybuSaldaOperativniEnum.UplatneniZalohy;
-                            ps.Strana = StranaPohybuSaldokonta.Pohledavka;
+                            ps.Druh = DruhPohybuSaldaOperativniEnum.Záloha;
+                            ps.Strana = StranaPohybuSaldokonta.My;
                             polozka.PolozkaSalda.Pohyby.Add(ps);
                             ps.Objekt = uo.Doklad == null ? null : uo.Doklad.GUID;
                             ps.Save();
@@ -239,8 +239,8 @@ namespace Alvilia.Aplikace
                         else
                         {
                             PohybSaldokonta ps = new PohybSaldokonta(ds);
-                            ps.Druh = DruhPohybuSaldaOperativniEnum.VystavenaFaktura;
-                            ps.Strana = StranaPohybuSaldokonta.Zavazek;
+                            ps.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
+                            ps.Strana = StranaPohybuSaldokonta.Oni;
                             polozka.PolozkaSalda.Pohyby.Add(ps);
                             ps.Objekt = uo.Doklad == null ? null : uo.Doklad.GUID;
                             ps.Save();
@@ -288,35 +288,35 @@ namespace Alvilia.Aplikace
                     // advance on a receivable stays Pohledavka, and an issued advance on a payable
                     // stays Zavazek. Any other receivable gets Zavazek and any other payable gets
                     // Pohledavka.
-                    StranaPohybuSaldokonta strana = StranaPohybuSaldokonta.Pohledavka;
+                    StranaPohybuSaldokonta strana = StranaPohybuSaldokonta.My;
                     if (polozka.JePohledavka)
                     {
-                        if (polozka.Druh == DruhPolozkySaldaEnum.ZalohaDosla)
+                        if (polozka.Druh == DruhPolozkySaldaEnum.Poskytnuta_záloha)
                         {
-                            strana = StranaPohybuSaldokonta.Pohledavka;
+                            strana = StranaPohybuSaldokonta.My;
                         }
                         else
                         {
-                            strana = StranaPohybuSaldokonta.Zavazek;
+                            strana = StranaPohybuSaldokonta.Oni;
                         }
                     }
                     else
                     {
-                        if (polozka.Druh == DruhPolozkySaldaEnum.ZalohaPrijata)
+                        if (polozka.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                         {
-                            strana = StranaPohybuSaldokonta.Zavazek;
+                            strana = StranaPohybuSaldokonta.Oni;
                         }
                         else
                         {
-                            strana = StranaPohybuSaldokonta.Pohledavka;
+                            strana = StranaPohybuSaldokonta.My;
                         }
                     }
-                    var pohyb = polozka.Pohyby.Where(x => x.Druh == DruhPohybuSaldaOperativniEnum.UplatneniZalohy && x.Strana == strana).FirstOrDefault();
+                    var pohyb = polozka.Pohyby.Where(x => x.Druh == DruhPohybuSaldaOperativniEnum.Záloha && x.Strana == strana).FirstOrDefault();
                     if (pohyb == null)
                     {
                         pohyb = new PohybSaldokonta(ds);
                         pohyb.PolozkaSalda = polozka;
-                        pohyb.Druh = DruhPohybuSaldaOperativniEnum.UplatneniZalohy;
+                        pohyb.Druh = DruhPohybuSaldaOperativniEnum.Záloha;
                         pohyb.Strana = strana;
                         pohyb.Datum = polozka.DatumZapisu;
                     }
@@ -377,35 +377,35 @@ namespace Alvilia.Aplikace
                 foreach (PolozkaSaldokonta polozka in saldaFakturyPohl.ToList())
                 {
                     decimal castka = polozka.CastkaZbyvaUhradit;
-                    StranaPohybuSaldokonta strana = StranaPohybuSaldokonta.Pohledavka;
+                    StranaPohybuSaldokonta strana = StranaPohybuSaldokonta.My;
                     if (polozka.JePohledavka)
                     {
-                        if (polozka.Druh == DruhPolozkySaldaEnum.ZalohaDosla)
+                        if (polozka.Druh == DruhPolozkySaldaEnum.Poskytnuta_záloha)
                         {
-                            strana = StranaPohybuSaldokonta.Pohledavka;
+                            strana = StranaPohybuSaldokonta.My;
                         }
                         else
                         {
-                            strana = StranaPohybuSaldokonta.Zavazek;
+                            strana = StranaPohybuSaldokonta.Oni;
                         }
                     }
                     else
                     {
-                        if (polozka.Druh == DruhPolozkySaldaEnum.ZalohaPrijata)
+                        if (polozka.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                         {
-                            strana = StranaPohybuSaldokonta.Zavazek;
+                            strana = StranaPohybuSaldokonta.Oni;
                         }
                         else
                         {
-                            strana = StranaPohybuSaldokonta.Pohledavka;
+                            strana = StranaPohybuSaldokonta.My;
                         }
                     }
-                    var pohyb = polozka.Pohyby.Where(x => x.Druh == DruhPohybuSaldaOperativniEnum.UplatneniZalohy && x.Strana == strana).FirstOrDefault();
+                    var pohyb = polozka.Pohyby.Where(x => x.Druh == DruhPohybuSaldaOperativniEnum.Záloha && x.Strana == strana).FirstOrDefault();
                     if (pohyb == null)
                     {
                         pohyb = new PohybSaldokonta(ds);
                         pohyb.PolozkaSalda = polozka;
-                        pohyb.Druh = DruhPohybuSaldaOperativniEnum.UplatneniZalohy;
+                        pohyb.Druh = DruhPohybuSaldaOperativniEnum.Záloha;
                         pohyb.Strana = strana;
                         pohyb.Datum = polozka.DatumZapisu;
                     }
@@ -431,35 +431,35 @@ namespace Alvilia.Aplikace
                     decimal castka = polozka.CastkaZbyvaDodat;
                     // The side rules here are the reverse of those for the unpaid pass, so the
                     // delivery movement sits opposite the payment movement of the same item.
-                    StranaPohybuSaldokonta strana = StranaPohybuSaldokonta.Zavazek;
+                    StranaPohybuSaldokonta strana = StranaPohybuSaldokonta.Oni;
                     if (polozka.JePohledavka)
                     {
-                        if (polozka.Druh == DruhPolozkySaldaEnum.ZalohaDosla)
+                        if (polozka.Druh == DruhPolozkySaldaEnum.Poskytnuta_záloha)
                         {
-                            strana = StranaPohybuSaldokonta.Zavazek;
+                            strana = StranaPohybuSaldokonta.Oni;
                         }
                         else
                         {
-                            strana = StranaPohybuSaldokonta.Pohledavka;
+                            strana = StranaPohybuSaldokonta.My;
                         }
                     }
                     else
                     {
-                        if (polozka.Druh == DruhPolozkySaldaEnum.ZalohaPrijata)
+                        if (polozka.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                         {
-                            strana = StranaPohybuSaldokonta.Pohledavka;
+                            strana = StranaPohybuSaldokonta.My;
                         }
                         else
                         {
-                            strana = StranaPohybuSaldokonta.Zavazek;
+                            strana = StranaPohybuSaldokonta.Oni;
                         }
                     }
-                    var pohyb = polozka.Pohyby.Where(x => x.Druh == DruhPohybuSaldaOperativniEnum.VystavenaFaktura && x.Strana == strana).FirstOrDefault();
+                    var pohyb = polozka.Pohyby.Where(x => x.Druh == DruhPohybuSaldaOperativniEnum.Dodáno && x.Strana == strana).FirstOrDefault();
                     if (pohyb == null)
                     {
                         pohyb = new PohybSaldokonta(ds);
                         pohyb.PolozkaSalda = polozka;
-                        pohyb.Druh = DruhPohybuSaldaOperativniEnum.VystavenaFaktura;
+                        pohyb.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
                         pohyb.Strana = strana;
                         pohyb.Datum = polozka.DatumZapisu;
                     }
@@ -477,6 +477,42 @@ namespace Alvilia.Aplikace
                 return chyby;
             }
 
+        }
+
+        /// <summary>
+        /// Books the unpaid remainder of imported other receivables and payables that the ledger has
+        /// already settled as a payment movement, so that they show as paid as well. Returns the
+        /// collected validation errors; an empty string means success.
+        /// </summary>
+        public static string OpravaJinePohledavkyPoImportu()
+        {
+            var chyby = "";
+            using (DatovyProstor ds = new DatovyProstor<PolozkaSaldokonta>())
+            {
+                var jinaSalda = ds.Query<PolozkaSaldokonta>()
+                    .Where(x => (x.Druh == DruhPolozkySaldaEnum.Jiná_pohledávka || x.Druh == DruhPolozkySaldaEnum.Jiný_závazek) && x.Vyrovnana && !x.JeUhrazena);
+
+                foreach (PolozkaSaldokonta polozka in jinaSalda.ToList())
+                {
+                    // They pay a receivable and we pay a payable, the same sides as a bank payment.
+                    PohybSaldokonta pohyb = new PohybSaldokonta(ds);
+                    pohyb.PolozkaSalda = polozka;
+                    pohyb.Druh = DruhPohybuSaldaOperativniEnum.Uhrazeno;
+                    pohyb.Strana = polozka.JePohledavka ? StranaPohybuSaldokonta.Oni : StranaPohybuSaldokonta.My;
+                    pohyb.Datum = polozka.DatumZapisu;
+                    pohyb.Castka = polozka.CastkaZbyvaUhradit;
+                    if (!ds.Save())
+                    {
+                        if (ds.Exception != null)
+                        {
+                            SupervisorCore.LogException(ds.Exception);
+                        }
+                        chyby += ds.GetValidationErrors();
+                        ds.Prerusit(false);
+                    }
+                }
+                return chyby;
+            }
         }
 
         [GodFunction]

@@ -165,7 +165,7 @@ namespace Alvilia.Aplikace
                                         {
                                             // Salda items of this kind are exported without a
                                             // paired document number.
-                                            if (isal.Druh == DruhPolozkySaldaEnum.KoeficientKCerpanCest)
+                                            if (isal.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                                             {
                                                 cisloSalda = "";
                                             }
@@ -495,7 +495,7 @@ namespace Alvilia.Aplikace
                                     {
                                         if (isal.Doklad != null)
                                         {
-                                            if (isal.Druh == DruhPolozkySaldaEnum.KoeficientKCerpanCest)
+                                            if (isal.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                                             {
                                                 villa = "";
                                             }
@@ -508,7 +508,7 @@ namespace Alvilia.Aplikace
                                         {
                                             // Without a paired document, only this kind of salda
                                             // item passes on its variable symbol as the reference.
-                                            if (isal.Druh == DruhPolozkySaldaEnum.KOpravaSkartaceStravy)
+                                            if (isal.Druh == DruhPolozkySaldaEnum.Jiné_saldokonto)
                                             {
                                                 villa = isal.VariabilniSymbol;
                                             }

@@ -71,7 +71,7 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                     // null and string.Join writes them as empty fields.
                     string[] strArray1 = new string[55];
                     strArray1[0] = "R01";
-                    if (fakturaVystavena.MistoPlneni == MistoPlneniDPHEnum.MestoSidla)
+                    if (fakturaVystavena.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                     {
                         if (fakturaVystavena.Castka < 0.0M)
                         {
@@ -124,8 +124,8 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                     strArray1[21] = "23";
                     decimal decimal1 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                     decimal decimal2 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
-                    decimal decimal3 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nizka).Sum(x => x.ZakladCM);
-                    decimal decimal4 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
+                    decimal decimal3 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
+                    decimal decimal4 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                     decimal decimal5 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanPovinnostCM);
                     decimal decimal6 = fakturaVystavena.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanPovinnostCM);
                     strArray1[22] = AXMath.Round(decimal2, 2).ToString();
@@ -154,10 +154,10 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                     // and falls back to the first row of any kind. With no VAT rows this is null,
                     // so the invoice gets its R01 line but no R02 lines, no export stamp and no
                     // count in vyexportovano.
-                    SkupinaDPH? skupinaDph = (fakturaVystavena.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.DruhSazby != DruhSazbyDPHEnum.Nulova && x.DokladZaloha == null) ?? fakturaVystavena.RadkyDPH.FirstOrDefault())?.SkupinaDPH;
+                    SkupinaDPH? skupinaDph = (fakturaVystavena.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.DruhSazby != DruhSazbyDPHEnum.Osvobozeno && x.DokladZaloha == null) ?? fakturaVystavena.RadkyDPH.FirstOrDefault())?.SkupinaDPH;
                     if (skupinaDph != null)
                     {
-                        if (skupinaDph.MistoPlneni == MistoPlneniDPHEnum.JineNizTuzemsko)
+                        if (skupinaDph.MistoPlneni == MistoPlneniDPHEnum.EU)
                         {
                             str2 = "14";
                             str3 = "";
@@ -183,7 +183,7 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                             else
                                 str4 = "A1";
                         }
-                        else if (skupinaDph.DruhSazby == DruhSazbyDPHEnum.Nulova)
+                        else if (skupinaDph.DruhSazby == DruhSazbyDPHEnum.Osvobozeno)
                         {
                             str2 = "V";
                             str3 = "";

@@ -172,8 +172,8 @@ namespace Alvilia.Aplikace
                         // rounds the total, not the individual rows.
                         poleObsahu[22] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM), 2).ToString();
                         poleObsahu[23] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM), 2).ToString();
-                        poleObsahu[24] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.PrenesenaDanovaPovinnost).Sum(x => x.ZakladCM), 2).ToString();
-                        poleObsahu[25] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM), 2).ToString();
+                        poleObsahu[24] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM), 2).ToString();
+                        poleObsahu[25] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM), 2).ToString();
                         poleObsahu[26] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanPovinnostCM), 2).ToString();
                         poleObsahu[27] = AXMath.Round(ds.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanPovinnostCM), 2).ToString();
                         poleObsahu[28] = AXMath.Round(ds.CastkaZaokrouhleni, 2).ToString();
@@ -367,7 +367,7 @@ namespace Alvilia.Aplikace
                                 }
                                 else
                                 {
-                                    var ps = ds.PolozkaSalda.Pohyby.FirstOrDefault(x => x.Druh == DruhPohybuSaldaOperativniEnum.Uhrada);
+                                    var ps = ds.PolozkaSalda.Pohyby.FirstOrDefault(x => x.Druh == DruhPohybuSaldaOperativniEnum.Uhrazeno);
                                     if (ps is not null)
                                     {
                                         var bd = sess.Query<BankovniDoklad>().FirstOrDefault(x => x.GUID.GUID == ps.Objekt.GUID);

@@ -137,20 +137,20 @@ namespace Alvilia.Aplikace
                     // column and leaves all deductions at zero. A domestic invoice splits the
                     // bases by rate kind, and rate kinds other than the four listed are left out
                     // of the totals.
-                    if (FD.MistoPlneni == MistoPlneniDPHEnum.Zahranici)
+                    if (FD.MistoPlneni == MistoPlneniDPHEnum.EU)
                     {
                         zakladTuzemskaOsvobozena = FD.RadkyDPH.Sum(x => x.ZakladCM);
                     }
                     else
                     {
-                        zakladTuzemskaKratka = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druha15).Sum(x => x.ZakladCM);
+                        zakladTuzemskaKratka = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                         zakladTuzemskaZakladni = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
-                        zakladZahranicniTuzemska = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.TretiZeme).Sum(x => x.ZakladCM);
-                        zakladTuzemskaOsvobozena = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
+                        zakladZahranicniTuzemska = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
+                        zakladTuzemskaOsvobozena = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                         // The deduction is net of any liability on the same line. For example, a
                         // deduction of 210 with a liability of 210 gives 0, as with a
                         // reverse-charge line.
-                        odpocetTuzemskaKratka = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druha15).Sum(x => (x.DanOdpocetCM - x.DanPovinnostCM));
+                        odpocetTuzemskaKratka = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => (x.DanOdpocetCM - x.DanPovinnostCM));
                         odpocetTuzemskaZakladni = FD.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => (x.DanOdpocetCM - x.DanPovinnostCM));
                     }
 
@@ -192,7 +192,7 @@ namespace Alvilia.Aplikace
                     sl[53] = FD.EvidencniCisloDD; //R01 E
                     sl[54] = FD.CisloPuvodnihoDD; //R01 F
                     //55 = prezdarita DUZP
-                    if (FD.MistoPlneni == MistoPlneniDPHEnum.Zahranici)
+                    if (FD.MistoPlneni == MistoPlneniDPHEnum.EU)
                     {
                         sl[55] = FD.DUZP.ToString("d"); //R01 M
                     }
@@ -222,7 +222,7 @@ namespace Alvilia.Aplikace
                         {
                             // Both rate kinds produce the same codes, so the rate kind has no
                             // effect on the output here.
-                            if (skupina.DruhSazby == DruhSazbyDPHEnum.Druha15)
+                            if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                             {
                                 Strana = "A";
                                 StranaIn = subjekt + "A";
@@ -368,7 +368,7 @@ namespace Alvilia.Aplikace
                                         // Domestic deduction uses side A with B2, foreign
                                         // deduction uses side C with B1. The rate kind never
                                         // changes the codes.
-                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Druha15)
+                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                         {
                                             Strana = "A"; //380xx
                                             StranaIn = subjekt + "A"; // 374xx
@@ -383,7 +383,7 @@ namespace Alvilia.Aplikace
                                     }
                                     else
                                     {
-                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Druha15)
+                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                         {
                                             Strana = "C";
                                             StranaIn = subjekt + "C";
@@ -439,7 +439,7 @@ namespace Alvilia.Aplikace
                                 {
                                     if (skupina.MistoPlneni == MistoPlneniDPHEnum.Tuzemsko)
                                     {
-                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Druha15) // Tuzemska kratka
+                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba) // Tuzemska kratka
                                         {
                                             Strana = "A";
                                             StranaIn = subjekt + "A"; // misto 377xx 374xx 
@@ -454,7 +454,7 @@ namespace Alvilia.Aplikace
                                     }
                                     else
                                     {
-                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Druha15)
+                                        if (skupina.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                         {
                                             // Foreign liability uses the fixed codes "07" and
                                             // "08", which carry no subject prefix.

@@ -111,7 +111,7 @@ namespace Alvilia.Aplikace
                                 // A domestic reverse-charge VAT row with a non-zero deduction
                                 // forces type 130/DF, whatever the invoice's own place of supply
                                 // is.
-                                if (doklad.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.TuzemskoReverseCharge && x.DanOdpocetCM != 0) != null)
+                                if (doklad.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge && x.DanOdpocetCM != 0) != null)
                                 {
                                     data[1] = "130";
                                     R01Typ = "DF";
@@ -196,7 +196,7 @@ namespace Alvilia.Aplikace
                                 // and first reduced rates. Under purchase reverse charge, the
                                 // whole base goes into D25 and the rest stay 0.
                                 decimal D22 = 0, D23 = 0, D24 = 0, D25 = 0, D27 = 0, D29 = 0;
-                                if (doklad.MistoPlneni == MistoPlneniDPHEnum.PorizeniReverseCharge)
+                                if (doklad.MistoPlneni == MistoPlneniDPHEnum.EU)
                                 {
                                     D25 = doklad.RadkyDPH.Sum(x => x.ZakladCM);
                                 }
@@ -205,7 +205,7 @@ namespace Alvilia.Aplikace
                                     D23 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                                     D22 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
                                     D24 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
-                                    D25 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeni).Sum(x => x.ZakladCM);
+                                    D25 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                                     // Net VAT is deduction minus liability. For example, a
                                     // deduction of 210 with a liability of 210 gives 0.
                                     D27 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
@@ -232,7 +232,7 @@ namespace Alvilia.Aplikace
                                 data[54] = doklad.CisloPuvodnihoDD;
                                 // The DUZP in column 55 is written only for the two reverse-charge
                                 // places of supply.
-                                if (doklad.MistoPlneni == MistoPlneniDPHEnum.PorizeniReverseCharge || doklad.MistoPlneni == MistoPlneniDPHEnum.TuzemskoReverseCharge)
+                                if (doklad.MistoPlneni == MistoPlneniDPHEnum.EU || doklad.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                 {
                                     data[55] = doklad.DUZP.ToString("d");
                                 }
@@ -267,7 +267,7 @@ namespace Alvilia.Aplikace
                                     {
                                         R02Typ = "V";
                                     }
-                                    else if (skupinaDPH.MistoPlneni == MistoPlneniDPHEnum.TuzemskoReverseCharge)
+                                    else if (skupinaDPH.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                     {
                                         doklDuzpReverz = true;
                                         R02Typ = "V";

@@ -123,7 +123,7 @@ namespace Alvilia.Aplikace
                                 // carries a deduction, or when the supply place is EU. This check
                                 // comes before the sign test, so an EU credit note still gets 130,
                                 // not 350.
-                                if (doklad.RadkyDPH.Any(x => x.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.TuzemskyPrenesena && x.DanOdpocetCM != 0)
+                                if (doklad.RadkyDPH.Any(x => x.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge && x.DanOdpocetCM != 0)
                                     || doklad.MistoPlneni == MistoPlneniDPHEnum.EU)
                                 {
                                     typDokladu = "130";
@@ -154,14 +154,14 @@ namespace Alvilia.Aplikace
                                 }
                                 else
                                 {
-                                    zakladKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Kracena).Sum(x => x.ZakladCM);
+                                    zakladKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                                     zakladZakladni = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
-                                    zakladDruhaKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.DruhaKracena).Sum(x => x.ZakladCM);
-                                    zakladNulova = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
+                                    zakladDruhaKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
+                                    zakladNulova = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                                     // The tax figure is the deduction minus the liability, so a
                                     // line carrying both, for example 210 deducted and 210 owed,
                                     // contributes 0.
-                                    danKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Kracena).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
+                                    danKracena = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
                                     danZakladni = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanOdpocetCM - x.DanPovinnostCM);
                                 }
 
@@ -219,7 +219,7 @@ namespace Alvilia.Aplikace
                                 row[45] = AXMath.Round(doklad.CastkaOdpocetZalohy,2).ToString();        //ZaokrCastkaZal
                                 row[53] = doklad.EvidencniCisloDD;                                      //EC
                                 row[54] = doklad.CisloPuvodnihoDD;
-                                if ((doklad.MistoPlneni == MistoPlneniDPHEnum.MimoEU) || (doklad.MistoPlneni == MistoPlneniDPHEnum.TuzemskyPrenesena))
+                                if ((doklad.MistoPlneni == MistoPlneniDPHEnum.MimoEU) || (doklad.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge))
                                 {
                                     row[55] = doklad.DUZP.ToString("d");                                //DatumZdPlneOld
                                 }
@@ -269,14 +269,14 @@ namespace Alvilia.Aplikace
                                     {
                                         stranaZap_HD = "V";
                                     }
-                                    else if (sk.MistoPlneni == MistoPlneniDPHEnum.TuzemskyPrenesena)
+                                    else if (sk.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                     {
                                         priznakDphTuzemskyOsvobozen = true;
                                         stranaZap_HD = "V";
                                         TagStranaZap_HD = $"{rozpocetoveOrganizace}D";
                                         TagStranaZap_DAN = "";
                                     }
-                                    else if ((sk.DruhSazby == DruhSazbyDPHEnum.Kracena))
+                                    else if ((sk.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba))
                                     {
                                         // A negative reduced-rate base, as on a credit note, uses
                                         // the Ao/C2 codes instead of A/B2.
@@ -375,12 +375,12 @@ namespace Alvilia.Aplikace
                                         foreach (RadekDPH rad in doklad.RadkyDPH.Where(x => x.ZakladCM != 0))
                                         {
                                             SkupinaDPH DPHnaSklade = rad.SkupinaDPH;
-                                            if (DPHnaSklade.MistoPlneni == MistoPlneniDPHEnum.TuzemskyPrenesena)
+                                            if (DPHnaSklade.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                             {
                                                 stranaZap_HD = "V";
                                                 TagStranaZap_DAN = "";
                                             }
-                                            else if (DPHnaSklade.DruhSazby == DruhSazbyDPHEnum.Kracena)
+                                            else if (DPHnaSklade.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                             {
                                                 // This checks the sign of rp, the first deducting
                                                 // line, not of rad. When there are no deductions rp
@@ -399,7 +399,7 @@ namespace Alvilia.Aplikace
                                             }
                                             else
                                             {
-                                                if (DPHnaSklade.DruhSazby == DruhSazbyDPHEnum.Nulova)
+                                                if (DPHnaSklade.DruhSazby == DruhSazbyDPHEnum.Osvobozeno)
                                                 {
                                                     // Zero-rate lines are skipped here, so they get no
                                                     // +/− pair.

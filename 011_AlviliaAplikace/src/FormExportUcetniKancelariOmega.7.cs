@@ -75,7 +75,7 @@ namespace Alvilia.Aplikace
                 return ret;
             }
 
-            s.PreFetch(fak, nameof(FakturaVydana.UcetniZapisy), nameof(Doklad.RadkyDPH));
+            s.PreFetch(fak, nameof(FakturaDosla.UcetniZapisy), nameof(Doklad.RadkyDPH));
 
             // All stamping and saving happens inside one transaction committed after the loop. A
             // failed invoice is only logged, so the remaining invoices are still committed.
@@ -234,8 +234,8 @@ namespace Alvilia.Aplikace
                         {
                             sazba21 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                             sazba15 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
-                            sazba10 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.VelkaSnizena).Sum(x => x.ZakladCM);
-                            sazbad0 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Bez).Sum(x => x.ZakladCM);
+                            sazba10 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
+                            sazbad0 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                             // The VAT column is the deduction minus the liability per row. For
                             // example, a deduction of 210 with a liability of 0 gives 210, while a
                             // reverse-charge row with 210 on both sides gives 0.
@@ -282,7 +282,7 @@ namespace Alvilia.Aplikace
                         // advance-payment groups. Every entry whose Zapis is in one of these
                         // groups is left out of the ledger rows below and exported only as
                         // deduction rows at the end.
-                        var skupinyZALOH = f.UcetniZapisy.Where(x => x.Radek == 0 && x.Ucet.Kod.Substring(0, 3) == "321" && x.Strana == StranaObratuUctuEnum.Strana1).Select(x => x.Zapis).ToList();
+                        var skupinyZALOH = f.UcetniZapisy.Where(x => x.Radek == 0 && x.Ucet.Kod.Substring(0, 3) == "321" && x.Strana == StranaObratuUctuEnum.MD).Select(x => x.Zapis).ToList();
 
                         // Any row with a non-zero VAT liability switches the invoice to the Úhrady
                         // branch. In that branch the VAT rows are written per group, both as
@@ -449,7 +449,7 @@ namespace Alvilia.Aplikace
                                     {
                                         // Rows with no rate (Bez) produce no base pair in the
                                         // multi-group block.
-                                        if (sk2.DruhSazby == DruhSazbyDPHEnum.Bez)
+                                        if (sk2.DruhSazby == DruhSazbyDPHEnum.Osvobozeno)
                                             continue;
 
                                         string_typdokladu = "A";
@@ -739,9 +739,9 @@ namespace Alvilia.Aplikace
                         // For each advance group, ordered by Zapis, its rows with Radek greater
                         // than 0 on side 2 of an account starting with 314 are each exported as a
                         // deduction row of type P.
-                        foreach (var uz in f.UcetniZapisy.Where(x => x.Zapis > 0 && x.Radek == 0 && x.Ucet.Kod.Substring(0, 3) == "321" && x.Strana==StranaObratuUctuEnum.Strana1).OrderBy(x => x.Zapis))
+                        foreach (var uz in f.UcetniZapisy.Where(x => x.Zapis > 0 && x.Radek == 0 && x.Ucet.Kod.Substring(0, 3) == "321" && x.Strana==StranaObratuUctuEnum.MD).OrderBy(x => x.Zapis))
                         {
-                            foreach (var ru in f.UcetniZapisy.Where(x => x.Zapis == uz.Zapis && x.Radek > 0 && x.Ucet.Kod.Substring(0, 3) == "314" && x.Strana == StranaObratuUctuEnum.Strana2).OrderBy(x => x.Radek))
+                            foreach (var ru in f.UcetniZapisy.Where(x => x.Zapis == uz.Zapis && x.Radek > 0 && x.Ucet.Kod.Substring(0, 3) == "314" && x.Strana == StranaObratuUctuEnum.Dal).OrderBy(x => x.Radek))
                             {
                                 string sZaloha = "";
                                 var polsalda = ru.PolozkaSalda;
@@ -751,7 +751,7 @@ namespace Alvilia.Aplikace
                                     // first side-1 entry on the same ledger item. When there is no
                                     // ledger item, or no such entry, the reference column stays
                                     // empty.
-                                    var uz2 = s.Query<UcetniZapis>().FirstOrDefault(x => x.PolozkaSalda == polsalda && x.Strana == StranaObratuUctuEnum.Strana1);
+                                    var uz2 = s.Query<UcetniZapis>().FirstOrDefault(x => x.PolozkaSalda == polsalda && x.Strana == StranaObratuUctuEnum.MD);
 
                                     if (uz2 != null)
                                     {                                        

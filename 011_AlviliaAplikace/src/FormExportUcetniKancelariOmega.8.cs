@@ -101,7 +101,7 @@ namespace Alvilia.Aplikace
 
                             // A second-type non-community VAT line with a non-zero deduction
                             // forces code 130/DF, whatever the invoice's own place of supply.
-                            if (doklad.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.NespolecenstviDruhe && x.DanOdpocetCM != 0) != null)
+                            if (doklad.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge && x.DanOdpocetCM != 0) != null)
                             {
                                 data[1] = "130";
                                 txt = "DF";
@@ -137,14 +137,14 @@ namespace Alvilia.Aplikace
 
                             // Series TUZ and ZAH are mapped to the DF and zDF codes. Any other
                             // series name is passed through unchanged.
-                            if (doklad.BlokovacCislaDokladu.Rada.Rada == "TUZ")
+                            if (doklad.Rada.Rada == "TUZ")
                                 data[3] = "DF";
-                            else if (doklad.BlokovacCislaDokladu.Rada.Rada == "ZAH")
+                            else if (doklad.Rada.Rada == "ZAH")
                                 data[3] = "zDF";
                             else
-                                data[3] = doklad.BlokovacCislaDokladu.Rada.Rada;
+                                data[3] = doklad.Rada.Rada;
 
-                            data[4] = doklad.BlokovacCislaDokladu.Cislo + ""; 
+                            data[4] = doklad.Cislo + ""; 
                             data[5] = doklad.EvidencniCisloDD;
                             data[6] = doklad.PravniSubjektJmeno;
                             data[7] = doklad.Ico;
@@ -182,17 +182,17 @@ namespace Alvilia.Aplikace
                             // For this place of supply, every VAT line base is summed into the
                             // zero-rate column whatever its rate, and both VAT amount columns stay
                             // 0.
-                            if (doklad.MistoPlneni == MistoPlneniDPHEnum.NespolecenstviPrvni)
+                            if (doklad.MistoPlneni == MistoPlneniDPHEnum.EU)
                             {
                                 zaklad0 = doklad.RadkyDPH.Sum(x => x.ZakladCM);
                             }
                             else
                             {
-                                zaklad0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova).Sum(x => x.ZakladCM);
+                                zaklad0 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                                 zaklad15 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                                 zaklad21 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
 
-                                zaklad10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Bezpredmetna).Sum(x => x.ZakladCM);
+                                zaklad10 = doklad.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
 
                                 // VAT per rate is the deduction minus the obligation. For example,
                                 // 210 deducted and 0 owed gives 210, while a reverse-charge line
@@ -220,7 +220,7 @@ namespace Alvilia.Aplikace
 
                             // The tax-point date in the last column is filled only for the two
                             // non-community places of supply; otherwise it stays empty.
-                            if (doklad.MistoPlneni == MistoPlneniDPHEnum.NespolecenstviPrvni || doklad.MistoPlneni == MistoPlneniDPHEnum.NespolecenstviDruhe)
+                            if (doklad.MistoPlneni == MistoPlneniDPHEnum.EU || doklad.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                 data[55] = doklad.DUZP.ToString("d");
 
                             // A line break is added only once the output already holds something,
@@ -267,7 +267,7 @@ namespace Alvilia.Aplikace
                                 {
                                     sdx = "V";
                                 }
-                                else if (skupinaDPHPozitivni.MistoPlneni == MistoPlneniDPHEnum.NespolecenstviDruhe)
+                                else if (skupinaDPHPozitivni.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                 {
                                     JeDokladCistiNaPD = true;
 
@@ -383,7 +383,7 @@ namespace Alvilia.Aplikace
                                         data2[0] = "R02"; // marker radku
                                         data2[1] = "0";
 
-                                        if (radek.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.NespolecenstviDruhe)
+                                        if (radek.SkupinaDPH.MistoPlneni == MistoPlneniDPHEnum.ReverseCharge)
                                         {
                                             sdx = "V";
                                             sds = "";

@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace
                                         // For a ZalohaPDP saldo item the variable symbol is left
                                         // empty. For any other kind it is the number of the linked
                                         // document.
-                                        if (ps.Druh == DruhPolozkySaldaEnum.ZalohaPDP)
+                                        if (ps.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                                         {
                                             vs = "";
                                         }
@@ -248,11 +248,11 @@ namespace Alvilia.Aplikace
                                             dAUo = "D2";
                                         }
                                     }
-                                    else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Nulova)
+                                    else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno)
                                     {
                                         dphZaklad0 = r.Zaklad;
                                     }
-                                    else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.NeniPlatceDPH)
+                                    else if (r.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Není_předmětem_DPH)
                                     {
                                         dphZakladNe = r.Zaklad;
                                     }

@@ -82,14 +82,14 @@ namespace Alvilia.Aplikace
                     // The bases are summed per VAT rate kind across all VAT lines of the document,
                     // so several lines with the same kind add up into one column. A kind with no
                     // lines gives 0.
-                    decimal ZakladZ = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.ZakladniSazby).Sum(x => x.ZakladCM);
-                    decimal ZakladN = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.SnizeneSazby).Sum(x => x.ZakladCM);
-                    decimal ZakladO = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.OsvobozenoOdaneSazby).Sum(x => x.ZakladCM);
-                    decimal ZakladP = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.JineSazby).Sum(x => x.ZakladCM);
+                    decimal ZakladZ = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
+                    decimal ZakladN = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
+                    decimal ZakladO = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
+                    decimal ZakladP = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Není_předmětem_DPH).Sum(x => x.ZakladCM);
 
 
-                    decimal dphZ = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.ZakladniSazby).Sum(x => x.DanPovinnostCM);
-                    decimal dphN = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.SnizeneSazby).Sum(x => x.DanPovinnostCM);
+                    decimal dphZ = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.DanPovinnostCM);
+                    decimal dphN = item.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.DanPovinnostCM);
 
                     // Column order is reduced rate first (22) and then standard rate (23), the
                     // reverse of the order the sums are computed above. The same swap applies to
@@ -285,7 +285,7 @@ namespace Alvilia.Aplikace
                                         // Settlements of a subsidy-funded operation export no
                                         // linked document number. Other settlements carry the
                                         // number of the settled document.
-                                        if (p.PolozkaSalda.Druh == DruhPolozkySaldaEnum.ZuctovaniOperaceSeZdrojemDotaci)
+                                        if (p.PolozkaSalda.Druh == DruhPolozkySaldaEnum.Prijatá_záloha)
                                         {
                                             DK = "";
                                         }
@@ -351,7 +351,7 @@ namespace Alvilia.Aplikace
                                 // type "V" and no DP codes.
                                 if (p.JeDPH)
                                 {
-                                    if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.ZakladniSazby)
+                                    if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba)
                                     {
                                         ZakladZny = p.Zaklad;
                                         if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
@@ -369,7 +369,7 @@ namespace Alvilia.Aplikace
                                             DP4 = "D2";
                                         }
                                     }
-                                    else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.SnizeneSazby)
+                                    else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                     {
                                         ZakladN = p.Zaklad;
                                         if (item.DruhDokladu == DruhPokladnihoDokladuEnum.VÝDEJ)
@@ -388,11 +388,11 @@ namespace Alvilia.Aplikace
                                             DP4 = "D2";
                                         }
                                     }
-                                    else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.OsvobozenoOdaneSazby)
+                                    else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno)
                                     {
                                         ZakladN_OZ = p.Zaklad;
                                     }
-                                    else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.JineSazby)
+                                    else if (p.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Není_předmětem_DPH)
                                     {
                                         ZakladO = p.Zaklad;
                                     }

@@ -30,6 +30,15 @@ namespace Alvilia.Aplikace
             session.PreFetch(this.sklady, nameof(Sklad.Skupina));
         }
 
+        /// <summary>
+        /// Loads the stock cards of a whole chunk of products at once, so that Dopln does not query
+        /// each product's cards on its own.
+        /// </summary>
+        public void Prednacti(IEnumerable<Produkt> produkty)
+        {
+            this.session.PreFetch(produkty, nameof(Produkt.SkladoveZustatky));
+        }
+
         public int Dopln(Produkt produkt, bool pouzeSkladoveProdukty = true)
         {
             // Objects from another session cannot be linked to the ones created here.

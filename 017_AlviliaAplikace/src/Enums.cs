@@ -673,5 +673,6 @@ namespace Alvilia.Aplikace
         EU = 2,
         MimoEU = 3,
         Registrace_v_EU = 4,
+        ReverseCharge = 5,
     }
 }
