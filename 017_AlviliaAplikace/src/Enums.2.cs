@@ -528,7 +528,10 @@ public enum SystemoveStavNabidkyEnum
     Objednáno = 40,
     Odstoupeno = 41,
     Zrušeno = 42,
-    Nepřijato = 43
+    Nepřijato = 43,
+    Potvrzeno = 11,
+    EDI_NaJihlavu = 50,
+    EDI_NevalidniDataJSON = 51
 }
 
 /// <summary>
@@ -547,7 +550,8 @@ public enum SystemoveStavyDLEnum
     Vybaveno = 50,
     Uživatelský_1 = 91,
     Uživatelský_2 = 92,
-    Uživatelský_3 = 93
+    Uživatelský_3 = 93,
+    Kzaplaceni = 43
 }
 
 /// <summary>
@@ -568,7 +572,11 @@ public enum SystemoveStavyObjednavkyEnum
     Vybaveno = 40,
     Vráceno = 41,
     Zrušeno = 42,
-    Uživatelský = 91
+    Uživatelský = 91,
+    Potvrzeno = 11,
+    CekaniNaZboží = 34,
+    KVybaveni = 36,
+    Fakturace = 43
 }
 
 public enum SystemovyStavInventuryZasobEnum
@@ -1348,4 +1356,19 @@ public enum VerzeAplikace
     CRM = 0,
     EIS = 1,
     ERP = 2
+}
+
+/// <summary>
+/// Sale VAT groups by their WinKlasik code (SkupinaDPH.DanSkupWinklasik), as the standard sale groups
+/// are set up: PT21 7, PT15 2, PT10 72, POB 11, PBEZ 17, PEZ 29, PES 51.
+/// </summary>
+public enum ESKDPHSKUPINAKod
+{
+    Zakladni = 7,
+    Snizena = 2,
+    SnizenapoII = 72,
+    Osvobozeno = 11,
+    DaneMimoSystem = 17,
+    DoVEU = 29,
+    NeosvobozenoVEU = 51
 }
