@@ -1220,12 +1220,6 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Po připojení podpisu (<see cref="Podepis(Guid, byte[], AxSignatureMetadata, PodpisObjektu.TypObrazkuPodpisuEnum, int?, Session)"/>)
-        /// ohlásí změnu podpisu, aby zobrazení objektu podpis načetlo znovu.
-        /// </summary>
-        public void PodpisReload() => OnChanged("Podpis");
-
-        /// <summary>
         /// Znovu vytvoří popisy a klíčová slova globálních identit všech záznamů typu <typeparamref name="T"/>.
         /// </summary>
         public static void PregenerovaniPopisu<T>() where T : DatovyObjekt
