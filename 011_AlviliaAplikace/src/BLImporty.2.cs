@@ -151,7 +151,7 @@ namespace Alvilia.Aplikace
                     if ((props.SpalneTeplo ?? 0) > 0)
                     {
                         produkt.SpalneTeplo = (double)props.SpalneTeplo;
-                        produkt.DruhSpotrebniDane = SpotrebniDanEnum.AlkoholSTD;
+                        produkt.DruhSpotrebniDane = SpotrebniDanEnum.Spotřební_daň_alkohol;
                     }
 
                     if (!string.IsNullOrWhiteSpace(props.IcoDodavatele))

@@ -254,19 +254,19 @@ public partial class BLImporty
                                 }
                                 else if (lcTypUctu == "ND")
                                 {
-                                    lnTypUctu = TypUctuEnum.NakladovyDaznyBezEKV;
+                                    lnTypUctu = TypUctuEnum.NákladovýDaňový;
                                 }
                                 else if (lcTypUctu == "NN")
                                 {
-                                    lnTypUctu = TypUctuEnum.NakladovyNedaznyBezEKV;
+                                    lnTypUctu = TypUctuEnum.NákladovyNedaňový;
                                 }
                                 else if (lcTypUctu == "VD")
                                 {
-                                    lnTypUctu = TypUctuEnum.VynosovyDaznyBezEKV;
+                                    lnTypUctu = TypUctuEnum.VýnosovýDaňový;
                                 }
                                 else if (lcTypUctu == "VN")
                                 {
-                                    lnTypUctu = TypUctuEnum.VynosovyNedaznyBezEKV;
+                                    lnTypUctu = TypUctuEnum.VýnosovýNedaňový;
                                 }
                                 else if (lcTypUctu == "U")
                                 {
@@ -274,7 +274,7 @@ public partial class BLImporty
                                 }
                                 else if (lcTypUctu == "PO")
                                 {
-                                    lnTypUctu = TypUctuEnum.PomocnyAdministrativni;
+                                    lnTypUctu = TypUctuEnum.Podrozvahový;
                                 }
                                 else
                                 {
@@ -291,11 +291,11 @@ public partial class BLImporty
                             {
                                 if (lcUcet.Substring(0, 1).ToUpper() == "5")
                                 {
-                                    lnTypUctu = TypUctuEnum.NakladovyDaznyBezEKV;
+                                    lnTypUctu = TypUctuEnum.NákladovýDaňový;
                                 }
                                 else if (lcUcet.Substring(0, 1).ToUpper() == "6")
                                 {
-                                    lnTypUctu = TypUctuEnum.VynosovyDaznyBezEKV;
+                                    lnTypUctu = TypUctuEnum.VýnosovýDaňový;
                                 }
                                 else if (lcUcet.Substring(0, 2).ToUpper() == "70" || lcUcet.Substring(0, 2).ToUpper() == "71")
                                 {
@@ -303,7 +303,7 @@ public partial class BLImporty
                                 }
                                 else if (lcUcet.Substring(0, 2).ToUpper() == "75")
                                 {
-                                    lnTypUctu = TypUctuEnum.PomocnyAdministrativni;
+                                    lnTypUctu = TypUctuEnum.Podrozvahový;
                                 }
                                 else
                                 { lnTypUctu = TypUctuEnum.AktivníIPasivní; }

@@ -122,9 +122,9 @@ namespace Alvilia.Aplikace
                 {
                     int cnt;
                     // The contact categories are looked up here but not used by the import below.
-                    KategorieKontaktu katOdber = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == KategorieKontaktu.Kategorie.Odberatel);
-                    KategorieKontaktu katDodav = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == KategorieKontaktu.Kategorie.Dodavatel);
-                    KategorieKontaktu katZ = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == KategorieKontaktu.Kategorie.Zamestnanec);
+                    KategorieKontaktu katOdber = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Odberatel);
+                    KategorieKontaktu katDodav = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Dodavatel);
+                    KategorieKontaktu katZ = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Zamestnanec);
 
                     string vIco = "";
                     string vCiziID = "";
@@ -418,9 +418,9 @@ namespace Alvilia.Aplikace
                 //-------------------
 
                 int cnt=0;
-                KategorieKontaktu katOdber = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == KategorieKontaktu.Kategorie.Odberatel);
-                KategorieKontaktu katDodav = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == KategorieKontaktu.Kategorie.Dodavatel);
-                KategorieKontaktu katZ = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == KategorieKontaktu.Kategorie.Zamestnanec);
+                KategorieKontaktu katOdber = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Odberatel);
+                KategorieKontaktu katDodav = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Dodavatel);
+                KategorieKontaktu katZ = datovyProstor.Query<KategorieKontaktu>().FirstOrDefault(x => x.SystemovaKategorie == SystemoveKategorieKontaktuEnum.Zamestnanec);
 
                 string vIco = "";
                 string vCiziID = "";

@@ -120,6 +120,33 @@ namespace Alvilia.Aplikace
                 return email.Trim().ToLowerInvariant();
             }
 
+            // Rows of the CSV after its header line: external id; name and surname; e-mail.
+            List<Tuple<string, string, string>> getZaznam(string cesta)
+            {
+                return File.ReadAllLines(cesta).Skip(1).Select(x => x.Split(';')).Where(x => x.Length >= 3)
+                    .Select(x => Tuple.Create(x[0].Trim(), x[1].Trim(), x[2].Trim())).ToList();
+            }
+
+            // The private contact of the person (SoukromaVazba) with its e-mail address, created when missing.
+            void ensureOsobniKontakt(Osoba osoba)
+            {
+                osoba.CreateIfNull(nameof(Osoba.SoukromaVazba));
+                osoba.SoukromaVazba.CreateIfNull(nameof(VazbaOsoby.Email));
+            }
+
+            // A new person: the first word is the first name, the rest the surname.
+            Osoba createMissingPerson(Session session, string jmenoAPrijmeni, string email, string cizOid)
+            {
+                var casti = jmenoAPrijmeni.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                var osoba = new Osoba(session) { Jmeno = casti[0], Prijmeni = casti.Length > 1 ? casti[1].Trim() : null, CiziOid = string.IsNullOrWhiteSpace(cizOid) ? null : cizOid };
+                if (!string.IsNullOrWhiteSpace(email))
+                {
+                    ensureOsobniKontakt(osoba);
+                    osoba.SoukromaVazba.Email.Email = email;
+                }
+                return osoba;
+            }
+
             // The person import reads a fixed CSV path. Matching tries the external id first, then
             // the e-mail, then the normalised name, and a person is created only when all three
             // fail and a name is given.
@@ -289,7 +316,7 @@ namespace Alvilia.Aplikace
 
                     // The pairing type is fixed to product name, so only the Kod lookups are
                     // built. ToDictionary throws on a duplicate or null key.
-                    var xPairingType = TypParovaniProduktuEnum.NazvemProduktu;
+                    var xPairingType = TypParovaniProduktuEnum.Nazev;
 
                     switch (xPairingType)
                     {
@@ -309,7 +336,7 @@ namespace Alvilia.Aplikace
                                 .ToLookup(x => x.Produkt.KodDodavatele);
                             break;
 
-                        case TypParovaniProduktuEnum.NazvemProduktu:
+                        case TypParovaniProduktuEnum.Nazev:
                             var hashSetNazev = dp.Query<Produkt>()
                                 .ToDictionary(x => x.Kod);
 

@@ -123,12 +123,12 @@ namespace Alvilia.Aplikace
 					S.LockingOption = LockingOption.None;
 					S.BeginTransaction();
 					SupervisorCore.ShowWaitWindow("Přepočet skladových cen", "Načtení dat");
-					var sklKarty = new XPCollection<Cea2018.Data.SkladovaKarta>(S, true);
+					var sklKarty = new XPCollection<SkladovaKarta>(S, true);
 					if (KliceProduktuKPrepoctu != null)
 					{
 						sklKarty.Criteria = new DevExpress.Data.Filtering.InOperator("Polozka.Oid", KliceProduktuKPrepoctu);
 					}
-					var sklKartyDict = new Dictionary<string, Cea2018.Data.SkladovaKarta>();
+					var sklKartyDict = new Dictionary<string, SkladovaKarta>();
 					// Quantities restart from zero on every card in scope and are rebuilt from the
 					// full history below. The key joins the item code and the warehouse code with
 					// no separator; when two cards give the same key, only the first is kept.
@@ -146,7 +146,7 @@ namespace Alvilia.Aplikace
 					{
 						kartySkladovychSkupin.Criteria = new DevExpress.Data.Filtering.InOperator("Polozka.Oid", KliceProduktuKPrepoctu);
 					}
-					var dictSkladoveKartySkupiny = new Dictionary<string, Cea2018.Data.SkladovaKartaSkupiny>();
+					var dictSkladoveKartySkupiny = new Dictionary<string, SkladovaKartaSkupiny>();
 					foreach (var sks in kartySkladovychSkupin)
 					{
 						// Values are held per item and warehouse group, while quantities are held
@@ -489,14 +489,14 @@ namespace Alvilia.Aplikace
 												}
 											}
 											// pokud se jedná o dodací list pocházející z převodky, cena musí být vzata ze zapojeného příjmového listu
-											else if (pohyb.Doklad.DataInfo.Oid == typZL.Oid && pohyb.DP.JePrevod && ((Cea2018.Data.DodaciList)pohyb.Doklad).PrijemZPrevodu != null)
+											else if (pohyb.Doklad.DataInfo.Oid == typZL.Oid && pohyb.DP.JePrevod && ((DodaciList)pohyb.Doklad).PrijemZPrevodu != null)
 											{  // jde o převodkový výdej pohlídaný dl
 													 // cena je vzata z pohybu v přiřazené příjemce a na položku produktu je přepočtena pouze jednou
 												if(pohyb.Doklad.Oid != maxOidDoklad)
 												{ // začínáme nový doklad
 													maxOidDoklad = pohyb.Doklad.Oid;
 													zpracovaneProdukty.Clear();
-													oidPRprevod = ((Cea2018.Data.DodaciList)pohyb.Doklad).PrijemZPrevodu.Oid;
+													oidPRprevod = ((DodaciList)pohyb.Doklad).PrijemZPrevodu.Oid;
 												}
 												if (!zpracovaneProdukty.Exists(x => x == pohyb.Produkt.Oid))
 												{ // NOVÝ produkt v dokladu, vše platí na kompletní produkt

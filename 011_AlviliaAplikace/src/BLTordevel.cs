@@ -23,9 +23,9 @@ public static class BLTordevel
 			if (s is not null)
 			{
 				// Read-only share lets other readers keep the catalog file open during the import.
-				await using (FileStream fs = new(s, FileMode.Open, FileAccess.Read, FileShare.Read, bufferSize: 1024 * 80, FileOptions.SequentialScan | FileOptions.Asynchronous))
+				using (FileStream fs = new(s, FileMode.Open, FileAccess.Read, FileShare.Read, bufferSize: 1024 * 80, FileOptions.SequentialScan | FileOptions.Asynchronous))
 				{
-					await BLYpsilon.ImportZEshopTordevelKatalog(fs, nahratObrazky: true, udelatInterniUpdates: false, vyhnoutSeVsemNaceneniProduktu: false);
+					await BLYpsilon.ImportZEshopTordevelKatalog(fs, complete: true, onlysomeproducts: true);
 				}
 			}
 		}

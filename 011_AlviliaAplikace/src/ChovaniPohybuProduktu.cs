@@ -226,7 +226,7 @@ namespace Alvilia.Aplikace
                 // The jump is offered only from the last line, so editing an earlier line does not
                 // spawn a new row.
                 if (radek.CisloRadku == radek.Doklad.PohybyProduktu.Max(x => x.CisloRadku))
-                  return new NavigationDecision("CarovyKod", skocitIdentickyDalsi: true);
+                  return new NavigationDecision("CarovyKod", moveNext: true);
               }
             }
           }
@@ -262,7 +262,7 @@ namespace Alvilia.Aplikace
                 else if (clen == "CenaVynos" && radek.Produkt != null)
                 {
                   if (radek.CisloRadku == radek.Doklad.PohybyProduktu.Max(x => x.CisloRadku))
-                    return new NavigationDecision("CarovyKod", skocitIdentickyDalsi: true);
+                    return new NavigationDecision("CarovyKod", moveNext: true);
                 }
               }
             }
@@ -289,7 +289,7 @@ namespace Alvilia.Aplikace
         // balance of that product are offered. Without a batch, only balances with no batch are
         // counted; with a batch, only balances of that batch. The same sum, rounded to three
         // places and shown as zero when there is none, is displayed with the product's unit code.
-        if (pohyb.Strana == TypPohybuEnum.Naskladneni && pohyb.Produkt != null)
+        if (pohyb.Strana == DruhPrijemVydejEnum.Příjem && pohyb.Produkt != null)
         {
           if (pohyb.Serie == null)
           {
@@ -317,7 +317,7 @@ namespace Alvilia.Aplikace
       }
       if (jakoClen == "Serie" && data is PohybProduktu pohyb1)
       {
-        if (pohyb1.Strana == TypPohybuEnum.Naskladneni)
+        if (pohyb1.Strana == DruhPrijemVydejEnum.Příjem)
         {
           if (pohyb1.Doklad is DodaciList && SupervisorKlasikCore.JeFendevan)
           {
@@ -349,15 +349,15 @@ namespace Alvilia.Aplikace
             // an empty IN would exclude everything.
             if (pohyb1.Doklad != null && pohyb1.Produkt != null && pohyb1.Produkt.DalsiCleneni == DalsiCleneniProduktu.LotVSeriiProOdberatele)
             {
-              var oidy = pohyb1.Doklad.PohybyProduktu.Where(x => x.Serie != null && x.Strana == TypPohybuEnum.Naskladneni).Select(x => x.Serie.Oid).ToArray();
+              var oidy = pohyb1.Doklad.PohybyProduktu.Where(x => x.Serie != null && x.Strana == DruhPrijemVydejEnum.Příjem).Select(x => x.Serie.Oid).ToArray();
               if (oidy.Any())
               {
                 info.Criteria &= new InOperator("Oid", oidy).Not();
               }
             }
-            else if (pohyb1.Doklad != null && pohyb1.Produkt != null && pohyb1.Produkt.DalsiCleneni == DalsiCleneniProduktu.Lot)
+            else if (pohyb1.Doklad != null && pohyb1.Produkt != null && pohyb1.Produkt.DalsiCleneni == DalsiCleneniProduktu.Šarže)
             {
-              var oidy = pohyb1.Doklad.PohybyProduktu.Where(x => x.Serie != null && x.Strana == TypPohybuEnum.Naskladneni).Select(x => x.Serie.Oid).ToArray();
+              var oidy = pohyb1.Doklad.PohybyProduktu.Where(x => x.Serie != null && x.Strana == DruhPrijemVydejEnum.Příjem).Select(x => x.Serie.Oid).ToArray();
               if (oidy.Any())
               {
                 info.Criteria &= new InOperator("Oid", oidy).Not();
@@ -464,9 +464,9 @@ namespace Alvilia.Aplikace
             // VAT groups must either match the note's place of supply or be the domestic one.
             // Under reverse charge, they are also limited to the VAT registration's country.
             info.Criteria &=
-              (new BinaryOperator(nameof(SkupinaDPH.MistoPlneni), dodaciList.MistoPlneni) | new BinaryOperator(nameof(SkupinaDPH.MistoPlneni), MistoPlneniDPHEnum.TuzemskyNebPNR));
+              (new BinaryOperator(nameof(SkupinaDPH.MistoPlneni), dodaciList.MistoPlneni) | new BinaryOperator(nameof(SkupinaDPH.MistoPlneni), MistoPlneniDPHEnum.Tuzemsko));
 
-            if (dodaciList.MistoPlneni == MistoPlneniDPHEnum.RezimPrenesenihDaniSTrPZbozi && dodaciList.RegistracekDPH != null)
+            if (dodaciList.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU && dodaciList.RegistracekDPH != null)
             {
               info.Criteria &= new BinaryOperator(nameof(SkupinaDPH.Zeme) + ".Oid", pohybSkupinyDPH.Doklad.RegistracekDPH?.Zeme?.Oid, BinaryOperatorType.Equal);
             }
@@ -487,7 +487,7 @@ namespace Alvilia.Aplikace
           var stredisko = pohybCinnosti.Stredisko;
           if (stredisko != null)
           {
-            CriteriaOperator kriterium = CriteriaOperator.Parse(nameof(StrediskoProProdukt.Stredisko) + ".Oid = ?", stredisko.Oid);
+            CriteriaOperator kriterium = CriteriaOperator.Parse(nameof(VazbaStrediskoCinnost.Stredisko) + ".Oid = ?", stredisko.Oid);
             info.Criteria = info.Criteria & CriteriaOperator.Parse(
               $"{nameof(Cinnost.PripustnaStrediska)}[{kriterium}].Exists()"
             );
@@ -588,7 +588,7 @@ namespace Alvilia.Aplikace
           else
           {
             if (pohyb.Produkt?.Konfigurovat == true && (doklad is Prijemka || doklad is Vydejka || doklad is DodaciList
-              || (doklad is Prevodka && pohyb.Strana == TypPohybuEnum.Naskladneni)))
+              || (doklad is Prevodka && pohyb.Strana == DruhPrijemVydejEnum.Příjem)))
             {
               var pohybProduktu = (proPrvek as AXColumnsView)?.FocusedDataObject as PohybProduktu;
               AXMenuButton buttonrozepsat3 = new AXMenuButton(proPrvek.Form)
@@ -601,7 +601,7 @@ namespace Alvilia.Aplikace
               buttonrozepsat3.Clicked += ButtonKonfigurovat_Clicked;
               list.Add(buttonrozepsat3);
             }
-            else if (doklad is DodaciList && pohyb.Produkt != null && pohyb.Produkt.DalsiCleneni != DalsiCleneniProduktu.Nerozliseno)
+            else if (doklad is DodaciList && pohyb.Produkt != null && pohyb.Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné)
             {
               AXMenuButton buttonrozepsat = new AXMenuButton(proPrvek.Form)
               {
@@ -609,13 +609,13 @@ namespace Alvilia.Aplikace
                 ImageName = "Wizard",
                 Enabled = (proPrvek as AXColumnsView)?.FocusedDataObject is PohybProduktu pohybProduktu
                   && (pohybProduktu.Produkt?.DalsiCleneni == DalsiCleneniProduktu.LotVSeriiProOdberatele
-                  || pohybProduktu.Produkt?.DalsiCleneni == DalsiCleneniProduktu.Lot),
+                  || pohybProduktu.Produkt?.DalsiCleneni == DalsiCleneniProduktu.Šarže),
                 ForControl = proPrvek,
               };
               buttonrozepsat.Clicked += ButtonRozepsatNaSarze_Clicked;
               list.Add(buttonrozepsat);
             }
-            else if (doklad is Prijemka && pohyb.Produkt != null && pohyb.Produkt.DalsiCleneni != DalsiCleneniProduktu.Nerozliseno)
+            else if (doklad is Prijemka && pohyb.Produkt != null && pohyb.Produkt.DalsiCleneni != DalsiCleneniProduktu.Žádné)
             {
               AXMenuButton buttonrozepsat = new AXMenuButton(proPrvek.Form)
               {
@@ -623,7 +623,7 @@ namespace Alvilia.Aplikace
                 ImageName = "Wizard",
                 Enabled = (proPrvek as AXColumnsView)?.FocusedDataObject is PohybProduktu pohybProduktu
                   && (pohybProduktu.Produkt?.DalsiCleneni == DalsiCleneniProduktu.LotVSeriiProOdberatele
-                  || pohybProduktu.Produkt?.DalsiCleneni == DalsiCleneniProduktu.Lot),
+                  || pohybProduktu.Produkt?.DalsiCleneni == DalsiCleneniProduktu.Šarže),
                 ForControl = proPrvek,
               };
               buttonrozepsat.Clicked += ButtonRozepsatNaSarzePrijem_Clicked;
@@ -672,7 +672,7 @@ namespace Alvilia.Aplikace
       {
         if (menuItem != null && menuItem.ForControl is IAXFocusedDataProvider provider && provider.FocusedDataObject != null)
         {
-          SupervisorCore.FastEdit(provider.FocusedDataObject, nameof(Pohyb.Poznamka));
+          SupervisorCore.FastEdit(provider.FocusedDataObject, nameof(PohybProduktu.Poznamka));
         }
       }
     }

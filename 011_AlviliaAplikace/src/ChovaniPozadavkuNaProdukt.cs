@@ -47,7 +47,7 @@ namespace Alvilia.Aplikace
 					// Only open issue lines for stock products that are not yet delivered are
 					// recalculated; every other key in the dictionary keeps the value it came
 					// with.
-					var kdispquery = session.Query<PozadavekNaProdukt>().Where(x => pozadavkyValues.Keys.Contains(x.Oid)).Where(x => x.Strana == StranaExpediceEnum.Vydej && x.Produkt.JeSkladovaPolozka == true && x.Produkt != null && x.DodanoRadek == null && !x.Uzavreno);
+					var kdispquery = session.Query<PozadavekNaProdukt>().Where(x => pozadavkyValues.Keys.Contains(x.Oid)).Where(x => x.Strana == DruhPrijemVydejEnum.Výdej && x.Produkt.JeSkladovaPolozka == true && x.Produkt != null && x.DodanoRadek == null && !x.Uzavreno);
 					if (kdispquery.Any())
 					{
 						// Keys are the negated GetHashCode of each loaded line, so the dictionary
@@ -256,7 +256,7 @@ namespace Alvilia.Aplikace
 				{
 					// Moving to a service issue is offered for non-stock products, or when the
 					// confirmed quantity does not exceed what is available.
-					if (pp.Produkt?.JeSkladovaPolozka == false || (pp.PotvrzeneMnozstvi <= pp.KDispozici2))
+					if (pp.Produkt?.JeSkladovaPolozka == false || (pp.PotvrzeneMnozstvi <= pp.KDispozici))
 					{
 						AXMenuButton btn = new AXMenuButton(proPrvek.Form);
 						btn.Caption = $"Převzít do výdejky";
@@ -684,7 +684,7 @@ namespace Alvilia.Aplikace
                         info.Criteria = new BinaryOperator("NabizetProProdej", true) & new BinaryOperator("PlatnaOd", datumkpomist, BinaryOperatorType.LessOrEqual) & new BinaryOperator("PlatnaDo", datumkpomist, BinaryOperatorType.GreaterOrEqual);
 						// Groups with no place of supply set match every document.
 						info.Criteria &= new BinaryOperator("MistoPlneni", d.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Neurceno);
-						if (d.MistoPlneni == MistoPlneniDPHEnum.ZEUVyzadujiciEUviDPH)
+						if (d.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU)
 						{
 							if (d.RegistracekDPH != null)
 							{

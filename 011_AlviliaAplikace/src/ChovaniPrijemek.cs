@@ -102,7 +102,7 @@ namespace Alvilia.Aplikace
 				{
 					// The first Servant profile's export URL is carried in the button's Tag and
 					// used later as the HTTP base address.
-					var servantUrl = Session.Query<Eshop>().Where(x => x.Typ == PrenosEshopuProfilEnum.servant).Select(x => x.APIUrlExport).FirstOrDefault();
+					var servantUrl = Session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Servant).Select(x => x.APIUrlExport).FirstOrDefault();
 					if (servantUrl != null)
 					{
 						AXMenuButton mbVystavitFaktruru
@@ -117,7 +117,7 @@ namespace Alvilia.Aplikace
 					}
 					// The Fulfillment button is shown only when a fulfilment-receipt profile
 					// exists; its URL is stored in Tag as well.
-					servantUrl = Session.Query<Eshop>().Where(x => x.Typ == PrenosEshopuProfilEnum.fulfillmentPrijem).Select(x => x.APIUrlExport).FirstOrDefault();
+					servantUrl = Session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Fullfillment).Select(x => x.APIUrlExport).FirstOrDefault();
 					if (servantUrl != null)
 					{
 						AXMenuButton mbVystavitFaktruru
@@ -338,7 +338,7 @@ namespace Alvilia.Aplikace
 				int pujcovnaOid = 0;
 
 				// Looks for an existing rental acquisition that already refers to this receipt.
-				var pujcovna = fd.DataSpace.Query<DokladPorizeniPujcovny>().Where(x => x.DruhDokladu == TypDokladuPrijmoveKnihyEnum.Prijemka
+				var pujcovna = fd.DataSpace.Query<DokladPorizeniPujcovny>().Where(x => x.DruhDokladu == DruhDokladuPorizeniPujcovnyEnum.Příjem_zboží
 					&& x.Doklad.Oid == prijemkaOid).FirstOrDefault()?.PorizeniPujcovny;
 
 				if (pujcovna is PorizeniPujcovna pp)

@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace
 		public override void NastavHledacek(HledacekInfo info, IAXInteractive zPrvku, string jakoClen, IAXDataDescription data)
 		{
 			if (jakoClen == nameof(VazbaProduktKategorie.Kategorie))
-				info.Razeni = [new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>($"GUID.{nameof(Kategorie.DlouhyPopis)}", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)];
+				info.Razeni = [new Tuple<string, AXLookupInfoBase.LookupInfoSortingTypeEnum>($"GUID.{nameof(KategorieProduktu.DlouhyPopis)}", AXLookupInfoBase.LookupInfoSortingTypeEnum.Ascending)];
 		}
 	}
 
@@ -46,6 +46,22 @@ namespace Alvilia.Aplikace
 			}
 
 			return menu;
+		}
+
+		/// <summary>
+		/// Opens label printing for the products priced in the focused price list period, with that price list.
+		/// </summary>
+		private void Tlacitko_Clicked(object sender, EventArgs e)
+		{
+			FormData form = (sender as AXMenuButton)?.Form as FormData;
+			FormTiskStitkuPrijemky fts = new FormTiskStitkuPrijemky();
+			fts.Run();
+			if (form?.FocusedDataObject?.GetDataObject(form.DataSpace.Session) is CenikNaObdobi cenik)
+			{
+				fts.NastavData(cenik.CenyProduktu.Select(x => x.Produkt).Where(x => x != null).Distinct().ToList());
+				fts.updatecenik(cenik.Cenik?.Kod);
+			}
+			fts.Show();
 		}
 	}
 
@@ -153,7 +169,7 @@ namespace Alvilia.Aplikace
 			var novaPolozka = new PolozkaKonfiguratoru(s);
 			// Default ordering by line number is paused while fields are filled and resumed at the
 			// end.
-			_ = DatovyObjekt.ZastavVychoziRazeni<PolozkaKonfiguratoru>(novaPolozka.Session, nameof(PolozkaExportovaneKonfigurace.CisloRadku));
+			_ = DatovyObjekt.ZastavVychoziRazeni<PolozkaKonfiguratoru>(novaPolozka.Session, nameof(PolozkaKonfiguratoru.CisloRadku));
 			novaPolozka.Vychozi = pk.Vychozi;
 			novaPolozka.Povinny = pk.Povinny;
 			if (pk.Produkt is not null)
@@ -177,7 +193,7 @@ namespace Alvilia.Aplikace
 			// Null-conditional because the map is null outside a top-level copy; a repeated key
 			// would throw here.
 			polozky?.Add(pk, novaPolozka);
-			_ = DatovyObjekt.SpustVychoziRazeni<PolozkaKonfiguratoru>(novaPolozka.Session, nameof(PolozkaExportovaneKonfigurace.CisloRadku));
+			_ = DatovyObjekt.SpustVychoziRazeni<PolozkaKonfiguratoru>(novaPolozka.Session, nameof(PolozkaKonfiguratoru.CisloRadku));
 			return novaPolozka;
 		}
 	}

@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
             {
                 using (var session = SupervisorCore.GetSession())
                 {
-                    var apiurlservant = session.Query<Eshop>().Where(x => x.Typ == Katalog.Ulohy.TypPripojeniESHOP.Servant).Select(x => x.APIUrlExport).FirstOrDefault();
+                    var apiurlservant = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Servant).Select(x => x.APIUrlExport).FirstOrDefault();
                     if (apiurlservant != null)
                     {
                         var menuSoft = new AXMenuButton(proPrvek.Form, "vystavfakturu")
@@ -53,7 +53,7 @@ namespace Alvilia.Aplikace
                         menuList.Add(menuSoft);
                     }
 
-                    var apiurlfulfillment = session.Query<Eshop>().Where(x => x.Typ == Katalog.Ulohy.TypPripojeniESHOP.Fulfillment).Select(x => x.APIUrlExport).FirstOrDefault();
+                    var apiurlfulfillment = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Fullfillment).Select(x => x.APIUrlExport).FirstOrDefault();
                     if (apiurlfulfillment != null)
                     {
                         var menuFulfillment = new AXMenuButton(proPrvek.Form, "vystavfakturu")

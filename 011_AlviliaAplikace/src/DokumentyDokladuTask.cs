@@ -2,6 +2,7 @@ using Torravio.Framework;
 using Alvilia.Komunikace;
 using DevExpress.Data.Filtering;
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Torravio.Framework.Application;
 using DevExpress.Xpo;
@@ -207,6 +208,31 @@ namespace Alvilia.Aplikace
                 Data = null;
             }
             base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Shows the given voucher: its files (from the voucher's folder) and its job, cost centre, approval and
+        /// payment release. Without <paramref name="force"/> the voucher already shown is not loaded again.
+        /// </summary>
+        public void SetData(IAXDataDescription data, bool force)
+        {
+            if (!force && Data != null && Equals(Data.Data?.Key, data?.Key) && Data.Data?.DataType == data?.DataType)
+                return;
+            var pdf = new PDFDokumentCursor { Data = data };
+            if (data?.GetDataObject(DataSpace.Session) is Doklad doklad)
+            {
+                pdf.DokladOid = doklad.Oid;
+                pdf.SlozkaOid = doklad.GUID?.Slozka?.Oid ?? 0;
+                pdf.Urls = doklad.GUID?.Slozka?.Soubory.Where(x => x.Soubor != null)
+                    .Select(x => new PDFDokumentFileInfo { Url = x.Soubor.UrlAktualniVerze, Nazev = System.IO.Path.GetFileNameWithoutExtension(x.Soubor.Nazev), Pripona = x.Soubor.Pripona })
+                    .ToArray() ?? new PDFDokumentFileInfo[0];
+                pdf.ZakazkaOid = doklad.Zakazka?.Oid ?? 0;
+                pdf.StrediskoOid = doklad.Stredisko?.Oid ?? 0;
+                pdf.Schvaleno = doklad.Schvaleno;
+                pdf.Proplatit = (doklad as FakturaDosla)?.PovolenoProplatit ?? false;
+            }
+            Data = pdf;
+            nastavzakazku(pdf);
         }
 
         public void update()

@@ -85,7 +85,7 @@ public class ExportImportKatalogu
                 }));
             }
 
-            foreach (var poids in exportKatalogu.parametry.Where(x => x.Typ == (int)TypParametruProduktuEnum.Vyber).Select(x => x.Oid).Distinct().ToArray().EnumerateInBatches(1000))
+            foreach (var poids in exportKatalogu.parametry.Where(x => x.Typ == (int)TypParametruProduktuEnum.Definované_hodnoty).Select(x => x.Oid).Distinct().ToArray().EnumerateInBatches(1000))
             {
                 exportKatalogu.hodnotyParametru.AddRange(session.Query<PripustnaHodnotaParametruProduktu>().Where(x => poids.Contains(x.Parametr.Oid)).Select(x => new hodnotaParametru()
                 {
@@ -284,8 +284,8 @@ public class ExportImportKatalogu
             var session = prostor.Session;
             var json = System.IO.File.ReadAllText(System.IO.Path.Combine(cast, "katalog.json"));
             var katalog = Newtonsoft.Json.JsonConvert.DeserializeObject<ExportKatalogu>(json);
-            var materiálMs = session.Query<MaterialovaSkupina>().FirstOrDefault(x => x.SystemovyDruhProduktu == SystemovyDruhProduktuEnum.Kusovnikova);
-            var variantyMs = session.Query<MaterialovaSkupina>().FirstOrDefault(x => x.SystemovyDruhProduktu == SystemovyDruhProduktuEnum.Varianty);
+            var materiálMs = session.Query<MaterialovaSkupina>().FirstOrDefault(x => x.SystemovyDruhProduktu == DruhProduktuEnum.SkladováPoložka);
+            var variantyMs = session.Query<MaterialovaSkupina>().FirstOrDefault(x => x.SystemovyDruhProduktu == DruhProduktuEnum.Skupina_variant);
             // Products, parameters and categories are matched by Kod, not by Oid, because Oids
             // differ between databases. ToDictionary throws on a duplicate or null Kod in the
             // target database.

@@ -180,7 +180,7 @@ public partial class FormDokladInventuraZasob
                 // Filling in actual counts is offered only for a new stock-taking; any other state
                 // turns it off.
                 if (Doklad is InventuraZasob idoklad) {
-                    if (idoklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Nova || idoklad.Radky.Any()) {
+                    if (idoklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura || idoklad.Radky.Any()) {
                         kriteria.DoplnitSkutecnost = false;
                     }
                 }
@@ -217,7 +217,7 @@ public partial class FormDokladInventuraZasob
             // A refresh needs an existing list; with no lines nothing happens.
             if (doklad.Radky.Any()) { //položky jsou již vytvořeny
                 var pok = true;
-                if (doklad.SystemovyStav == SystemovyStavInventuryZasobEnum.Uzavrena) {
+                if (doklad.SystemovyStav == SystemovyStavInventuryZasobEnum.Inventura_dokončena) {
                     // Only Cancel on the warning about a closed stock-taking stops the refresh;
                     // Yes and No both continue.
                     if (SupervisorCore.ShowDialogMessage(string.Concat("Inventura je již dokončena", Environment.NewLine, "Opravdu pokračovat?"), "", AXDialogButtons.YesNoCancel, AXDialogIcons.Warning) == AXDialogResultEnum.Cancel) {

@@ -129,7 +129,7 @@ namespace Alvilia.Aplikace
             doklad.Radky.SuspendChangedEvents();
             DatovyProstor.SuspendTrackingChanges();
             bool jsouNactenePoCitariIAleBezInital = false;
-            if (doklad.SystemovyStav != SystemovyStavInventuryZasobEnum.InitOManual)
+            if (doklad.SystemovyStav != SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura)
             {
                 jsouNactenePoCitariIAleBezInital = true;
             }

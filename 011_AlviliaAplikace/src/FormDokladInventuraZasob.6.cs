@@ -20,7 +20,7 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
         base.PriAktualizaciMenu();
         // Falls back to Ukoncovana when Data is not an InventuraZasob. In that case the body is
         // skipped and no button state changes.
-        SystemovyStavInventuryZasobEnum saveStavSystemovyStav = SystemovyStavInventuryZasobEnum.Ukoncovana;
+        SystemovyStavInventuryZasobEnum saveStavSystemovyStav = SystemovyStavInventuryZasobEnum.Vyhodnocení_inventury;
 
         if (Data is InventuraZasob dok)
         {
@@ -30,29 +30,29 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
             {
                 // The count sheet can only be set up while the document is being created or edited
                 // and the inventory is still Nova.
-                TlacitkoNastavSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova;
+                TlacitkoNastavSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura;
             }
             if (TlacitkoAktualizujSoupis != null)
             {
-                TlacitkoAktualizujSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Ukoncovana);
+                TlacitkoAktualizujSoupis.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Vyhodnocení_inventury);
             }
             if (TlacitkoNactiZMobilu != null)
             {
                 // Mobile counts need at least one user row, in addition to an editable Nova
                 // inventory.
-                TlacitkoNactiZMobilu.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.RadkyUzivatele.Any();
+                TlacitkoNactiZMobilu.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura && dok.RadkyUzivatele.Any();
             }
             if (TlacitkoNactiZustatky != null)
             {
                 // Balances can still be loaded after the inventory has started, but not once it is
                 // Ukoncovana.
-                TlacitkoNactiZustatky.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena);
+                TlacitkoNactiZustatky.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && (saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura || saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura);
             }
             if (TlacitkoVytvorVydejku != null)
             {
                 // Issues and the remaining actions run only in browse mode, so they never act on
                 // unsaved edits. Of these, only issues also require the Zahajena state.
-                TlacitkoVytvorVydejku.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Zahajena;
+                TlacitkoVytvorVydejku.Enabled = StavEditace == TypPraceSDatyEnum.Zobrazeni && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura;
             }
             if (TlacitkoVytvorPrijemku != null)
             {
@@ -70,7 +70,7 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
             {
                 // Location editing requires an inventory warehouse with MaLokace set. A null
                 // SkladInventury disables the button.
-                TlacitkoUpravLokace.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Nova && dok.SkladInventury?.MaLokace == true;
+                TlacitkoUpravLokace.Enabled = (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava) && saveStavSystemovyStav == SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura && dok.SkladInventury?.MaLokace == true;
             }
         }
     }

@@ -414,9 +414,10 @@ this.Add(checkboxPrepsatDoklad);
 						
 						FakturaVystavena FV = null;
 						chybaprivytvoreniFV = false;
+						DateTime datumRady = dicHlavicky.Values.FirstOrDefault()?.DUZP ?? DateTime.Today;
 						RadaDokladu radFV = ds.Query<RadaDokladu>().FirstOrDefault(x => x.TypDokladu != null && x.TypDokladu == datainfoFV &&
 						x.Rada == config.DokladovaRada &&
-						x.UcetniRok.DatumOd <= (dicHlavicky.Values.FirstOrDefault()?.DUZP ?? DateTime.Today) && x.UcetniRok.DatumDo >= (dicHlavicky.Values.FirstOrDefault()?.DUZP ?? DateTime.Today));
+						x.UcetniRok.DatumOd <= datumRady && x.UcetniRok.DatumDo >= datumRady);
 						if (radFV == null)
 						{
 							chyby += String.Format("Nenalezena řada {0} pro datum {1}",config.DokladovaRada, dicHlavicky.Values.FirstOrDefault()?.DUZP ?? DateTime.Today);
@@ -566,7 +567,7 @@ this.Add(checkboxPrepsatDoklad);
 
 													if (!String.IsNullOrWhiteSpace(FV.Ico))
 													{
-														await BLAdresarCore.ZkusNacistZAresuPodleIca(firma1);
+														await BLAdresarCore.ZkusNacistZAresuPodleIca(firma1, false);
 													}
 													if (!String.IsNullOrWhiteSpace(dic))
 													{

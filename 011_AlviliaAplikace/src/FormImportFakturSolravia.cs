@@ -336,7 +336,7 @@ public class FormImportFakturSolravia : FormKlasik
                            novaFV.Ico = HFnorrafen.ico;
                            novaFV.DIC = HFnorrafen.dic;
                            novaFV.PravniSubjektJmeno = HFnorrafen.odberatel;
-                           novaFV.MistoPlneni = MistoPlneniDPHEnum.IDMistoPlneni;
+                           novaFV.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
 
                            novaFV.VariabilniSymbol = HFnorrafen.cislo;
                            string koduhrady = "PRE";

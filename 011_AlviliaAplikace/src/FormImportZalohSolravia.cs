@@ -282,7 +282,7 @@ namespace Alvilia.Aplikace
                                         zv.DatumPorizeni = hlavicka.datumVystaveni;
                                         zv.DUZP = hlavicka.DUZP;
                                         zv.PravniSubjektJmeno = hlavicka.odberatel;
-                                        zv.MistoPlneni = MistoPlneniDPHEnum.MistoSidlaSubjektu;
+                                        zv.MistoPlneni = MistoPlneniDPHEnum.Tuzemsko;
                                         zv.VariabilniSymbol = hlavicka.cislo;
 
                                         var koduhrady = "PRE";

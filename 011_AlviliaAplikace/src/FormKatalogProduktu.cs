@@ -142,7 +142,7 @@ namespace Alvilia.Aplikace
 
 
             }
-            if (eshopy.Any(x => x == EshopyEnum.Pneub2b))
+            if (eshopy.Any(x => x == EshopyEnum.B2BPneu))
             {
                 var tlacitkoPneuB2B = new AXMenuButton(this, "pneub2b");
                 tlacitkoPneuB2B.Enabled = true;
@@ -388,7 +388,7 @@ namespace Alvilia.Aplikace
             {
                 // The file contains the Newtonsoft JSON serialization of the feed object returned
                 // by DejFeed2.
-                System.IO.File.WriteAllText(saveFileDialog1.FileName, Newtonsoft.Json.JsonConvert.SerializeObject(ChovaniProduktu.DejFeed2(null, true, true)));
+                System.IO.File.WriteAllText(saveFileDialog1.FileName, Newtonsoft.Json.JsonConvert.SerializeObject(Feeds.productFeed3Helper.DejFeed(null, true, true)));
             }
         }
 
@@ -719,7 +719,7 @@ namespace Alvilia.Aplikace
         {
             try
             {
-                Alvilia.Aplikace.Forms.ImportKatalogu.ImportProduktu();
+                Alvilia.Aplikace.ImportKatalogu.ImportProduktu();
             }
             catch (Exception ex)
             {

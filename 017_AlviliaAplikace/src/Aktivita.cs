@@ -542,14 +542,6 @@ namespace Alvilia.Aplikace
         {
             get { return GetCollection<PozadavekNaPraci>(nameof(PozadavkyPrace)); }
         }
-
-        /// <summary>Keeps the [Sablona] members of this activity as a template of the signed-in user, saved with the activity.</summary>
-        public void UlozJakoSablonu()
-        {
-            var sablona = new SablonaObjektu(Session) { Uzivatel = Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele), TypObjektu = SupervisorKlasikCore.DejDataInfo(GetType(), Session) };
-            sablona.VemSablonuPodleObjektu(this);
-            sablona.Save();
-        }
     }
 
 

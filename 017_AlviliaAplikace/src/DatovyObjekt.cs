@@ -869,6 +869,14 @@ namespace Alvilia.Aplikace
             sablona?.NastavObjekt(this);
         }
 
+        /// <summary>Keeps the [Sablona] members of this object as a template of its type: of the signed-in user, or common to all (podnikova).</summary>
+        public void UlozJakoSablonu(bool podnikova = false)
+        {
+            var sablona = new SablonaObjektu(Session) { Uzivatel = podnikova ? null : Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele), TypObjektu = SupervisorKlasikCore.DejDataInfo(GetType(), Session) };
+            sablona.VemSablonuPodleObjektu(this);
+            sablona.Save();
+        }
+
         #endregion
 
         #region Kopírování

@@ -9,5 +9,6 @@ namespace Alvilia.Aplikace
         DodavatelskyKód = 1,
         OdberatelskyKód = 2,
         EanKód = 3,
+        KódVýrobce = 4,
     }
 }

@@ -15,6 +15,9 @@ namespace Alvilia.Aplikace
         {
         }
 
+        /// <summary>Kód druhu pohybu počátečního stavu zásob.</summary>
+        public const string kodDruhPohybuMaterialu01 = "01";
+
         private bool _JeObrat;
         private bool _JeOdvodSpotrebniDane;
         private ModifikaceProtiuctuZasobyEnum _ModifikaceProtiuctuZasob;

@@ -358,7 +358,8 @@ public enum SpotrebniDanEnum
     Spotřební_daň_alkohol = 1,
     Spotřební_daň_pivo = 2,
     Spotřební_daň_víno = 3,
-    Daň_z_pevných_paliv = 4
+    Daň_z_pevných_paliv = 4,
+    Plyn = 5
 }
 
 public enum StavDovoleneEnum
@@ -509,7 +510,10 @@ public enum SystemoveKategorieKontaktuEnum
     Www = 8,
     Bankovní_ucet = 9,
     Fakturacni_email = 10,
-    Tuzemska_adresa = 11
+    Tuzemska_adresa = 11,
+    Odberatel = 12,
+    Dodavatel = 13,
+    Zamestnanec = 14
 }
 
 /// <summary>
@@ -1303,7 +1307,10 @@ public enum VariantaUctovaniZapujckyDnyiMnozstviEnum
 public enum VariantaUctovaniZasobEnum
 {
     A_třída_1_Zásoby = 0,
-    B_třída_5_Náklady = 1
+    B_třída_5_Náklady = 1,
+    PrirustkovyZpusob = 2,
+    UzavreneUkonceni = 3,
+    ZahrnutSmlyouvDoEvidSKaSkladuZbozi = 4
 }
 
 public enum VariantaVypocetCastkyEnum

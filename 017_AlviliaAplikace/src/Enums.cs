@@ -109,6 +109,7 @@ namespace Alvilia.Aplikace
         Žádné = 0,
         Šarže = 1,
         Výrobní_čísla = 2,
+        LotVSeriiProOdberatele = 3,
     }
 
     /// <summary>
@@ -334,6 +335,7 @@ namespace Alvilia.Aplikace
         Výroba = 2,
         Balení = 3,
         Výroba_rozborka = 4,
+        SpolecenaZakazka = 5,
     }
 
     /// <summary>
@@ -391,6 +393,7 @@ namespace Alvilia.Aplikace
         Snížená_sazba = 1,
         Základní_sazba = 2,
         Osvobozeno = 3,
+        Nulova = 5,
     }
 
     public enum DruhUcetnihoVykazuEnum
@@ -528,6 +531,7 @@ namespace Alvilia.Aplikace
         Norbero = 27,
         Galmeria = 28,
         DunlopEuro = 29,
+        Nordadex360 = 30,
     }
 
     public enum FormaPredaniEnum

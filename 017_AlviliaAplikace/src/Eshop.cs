@@ -477,6 +477,15 @@ namespace Alvilia.Aplikace
             }
         }
 
+        /// <summary>
+        /// Nahraje exportovaný text (CSV) na FTP eshopu (soubor <see cref="NazevSouboru"/> ve složce <see cref="FTPFolder"/>).
+        /// </summary>
+        public string NahrejNaFTP(string data, bool smazatSlozkuPredNahranim)
+        {
+            using (var ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(data)))
+                return NahrejNaFTP(ms, FTPFolder, NazevSouboru ?? "export.csv", smazatSlozkuPredNahranim);
+        }
+
         public string NahrejNaFTP(Stream data, string nazevSouboru)
         {
             return NahrejNaFTP(data, FTPFolder, nazevSouboru, false);

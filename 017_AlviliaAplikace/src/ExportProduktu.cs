@@ -425,6 +425,124 @@ public static partial class ExportProduktu
     }
 
 
+    public static void ExportKataloguDalvotia(ref string protokol) => ExportKataloguCsv(EshopyEnum.Dalvotia, ref protokol);
+
+    public static Task<PrubehBehuUlohy> ExportKataloguSkolaservis() => BeziciUloha.SpustUlohu(ExportKataloguSkolaservis);
+
+    public static void ExportKataloguSkolaservis(PrubehBehuUlohy p)
+    {
+        string hlaseni = null;
+        try
+        {
+            ExportKataloguSkolaservis(ref hlaseni);
+        }
+        catch (Exception ex)
+        {
+            hlaseni = $"Neočekávaná chyba:{Environment.NewLine}{ex.Message}";
+        }
+        p.TextLogu = hlaseni;
+        SupervisorCore.ShowDialogMessage(hlaseni);
+    }
+
+    public static void ExportKataloguSkolaservis(ref string protokol) => ExportKataloguCsv(EshopyEnum.Skolaservis, ref protokol);
+
+    /// <summary>
+    /// CSV katalog eshopu (kód;název;EAN;cena;k dispozici) z produktů označených k exportu na tento eshop, s cenou
+    /// posledního období ceníku katalogu eshopu, nahraný na FTP eshopu (soubor NazevSouboru, jinak KATALOG.csv).
+    /// </summary>
+    static void ExportKataloguCsv(EshopyEnum typ, ref string protokol)
+    {
+        using (var session = SupervisorCore.GetSession())
+        {
+            var eshop = session.Query<Eshop>().FirstOrDefault(x => x.Typ == typ);
+            if (eshop?.FTPServer == null)
+            {
+                protokol = "Chyba, nazadán ftp server pro eshop";
+                return;
+            }
+            var cenik = eshop.CenikKatalog ?? eshop.Cenik;
+            if (cenik == null)
+            {
+                protokol = "Chyba, nazadán ceník pro export katalogu";
+                return;
+            }
+            var obdobi = session.Query<CenikNaObdobi>().Where(x => x.Cenik != null && x.Cenik.Oid == cenik.Oid).OrderByDescending(x => x.PlatnyOd).FirstOrDefault();
+            if (obdobi == null)
+            {
+                protokol = $"Chyba, nenalezen platný ceník {cenik.Kod}";
+                return;
+            }
+            var katalog = session.Query<Produkt>().Where(x => x.KodyEshop.Any(y => y.Exportovat && y.Eshop.Oid == eshop.Oid))
+                .Select(x => new
+                {
+                    kod = x.Kod,
+                    nazev = x.Nazev,
+                    ean = x.EAN,
+                    cena = x.Ceny.Where(y => y.CenikNaObdobi != null && y.CenikNaObdobi.Oid == obdobi.Oid).Max(z => z.Cena),
+                    zustatek = x.SkladoveZustatky.Sum(y => y.MnozstviKDispozici)
+                }).ToList();
+            var sb = new System.Text.StringBuilder();
+            foreach (var p in katalog)
+                sb.AppendLine(string.Join(";", p.kod, p.nazev, p.ean, Math.Max(p.cena, 0m).ToString("#0.00"), p.zustatek.ToString()));
+            string soubor = eshop.NazevSouboru ?? "KATALOG.csv";
+            using (var ms = new MemoryStream(System.Text.Encoding.GetEncoding(1250).GetBytes(sb.ToString())))
+            {
+                protokol += eshop.NahrejNaFTP(ms, soubor) + Environment.NewLine;
+            }
+            protokol += $"Vyexportováno {katalog.Count} položek katalogu do souboru {soubor}{Environment.NewLine}";
+            eshop.ZalogujExport(protokol, DateTime.Now);
+        }
+    }
+
+    /// <summary>
+    /// XML feed pro FORDIST: kód, EAN, název, cena posledního období ceníku eshopu a množství k dispozici na skladu
+    /// eshopu (všechny sklady, když eshop žádný nemá); uloží se do souborového úložiště a na FTP eshopu, jsou-li zadány.
+    /// </summary>
+    public static XElement ExportDoFordist(DevExpress.Data.Filtering.CriteriaOperator omezeniProduktu = null)
+    {
+        DateTime odKdy = DateTime.Now;
+        XElement vratit = new XElement("Export");
+        using (DevExpress.Xpo.Session session = SupervisorCore.GetSession())
+        {
+            var eshop = session.Query<Eshop>().FirstOrDefault(x => x.Typ == EshopyEnum.Fordist);
+            if (eshop == null)
+                return null;
+            int OidSklad = eshop.Sklad?.Oid ?? 0;
+            int OidCenikNaObdobi = eshop.Cenik == null ? 0 : session.Query<CenikNaObdobi>().Where(x => x.Cenik.Oid == eshop.Cenik.Oid).OrderByDescending(x => x.PlatnyOd).Select(x => x.Oid).FirstOrDefault();
+            var produkty = session.Query<Produkt>().Where(x => x.KodyEshop.Any(y => y.Eshop.Oid == eshop.Oid && y.Exportovat));
+            if (!ReferenceEquals(omezeniProduktu, null))
+                produkty = produkty.AddWherePart(omezeniProduktu);
+            var katalog = produkty.Select(x => new
+            {
+                kod = x.Kod,
+                ean = x.EAN,
+                nazev = x.Nazev,
+                cena = x.Ceny.Where(y => y.CenikNaObdobi != null && y.CenikNaObdobi.Oid == OidCenikNaObdobi).Max(z => z.Cena),
+                kDispozici = x.SkladoveZustatky.Where(y => y.Sklad.Oid == OidSklad || OidSklad == 0).Sum(y => y.MnozstviKDispozici)
+            }).ToList();
+            foreach (var item in katalog)
+            {
+                vratit.Add(new XElement("Item",
+                    new XElement("code", item.kod),
+                    new XElement("ean", item.ean),
+                    new XElement("name", item.nazev),
+                    new XElement("price", item.cena.ToString("#0.00")),
+                    new XElement("instock", item.kDispozici.ToString("#0.00"))));
+            }
+            string hlaseni = $"FORDIST - vybráno {katalog.Count} produktů{Environment.NewLine}";
+            if (!string.IsNullOrWhiteSpace(eshop.SouboroveUloziste))
+            {
+                string soubor = eshop.NazevSouboru ?? "expfordist.xml";
+                vratit.Save(Path.Combine(eshop.SouboroveUloziste, soubor));
+                hlaseni += $"Exportováno do souboru {soubor}{Environment.NewLine}";
+            }
+            if (!string.IsNullOrWhiteSpace(eshop.FTPServer))
+                hlaseni += eshop.NahrejNaFTP(vratit, false);
+            eshop.ZalogujExport(hlaseni, odKdy);
+        }
+        return vratit;
+    }
+
     public static XElement ExportDoMall(DevExpress.Data.Filtering.CriteriaOperator omezeniProduktu = null)
     {
         string uzivatelskeHlaseni = null;

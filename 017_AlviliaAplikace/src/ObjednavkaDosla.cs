@@ -712,6 +712,21 @@ namespace Alvilia.Aplikace
         /// transport orders may be planned from it too. The transfer plan (prevody, naSklad, varianta) and the
         /// location filter (bezLokaci) are not filled in by this planner.
         /// </summary>
+        /// <summary>
+        /// Oids of the open issue lines of received orders (not closed, not delivered, not yet ordered from a supplier)
+        /// of stock products whose confirmed quantity exceeds what is available on the line's warehouse.
+        /// </summary>
+        public static int[] DejPozadavkyKObjednani()
+        {
+            using (var session = SupervisorCore.GetSession())
+            {
+                return session.Query<ObjednavkaDosla>().SelectMany(x => x.PozadavkyNaProdukt)
+                    .Where(x => x.Strana == DruhPrijemVydejEnum.Výdej && !x.Uzavreno && x.DodanoRadek == null && x.ObjednanoRadek == null
+                        && x.Produkt != null && x.Produkt.JeSkladovaPolozka && x.PotvrzeneMnozstvi > x.KDispozici)
+                    .Select(x => x.Oid).ToArray();
+            }
+        }
+
         public static int[] DejObjednavkyKVybaveni(int? sklad, Dictionary<int, Tuple<double, double>> prevody = null, int? naSklad = null, bool pouzeVlastni = false, bool vsechnySklady = false, bool bezLokaci = false, Vydejka.PrevodMeziSkladyEnum varianta = Vydejka.PrevodMeziSkladyEnum.Vše)
         {
             RizenySkladState rizenySklad = new RizenySkladState();
