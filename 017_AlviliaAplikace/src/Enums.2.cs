@@ -358,7 +358,8 @@ public enum SpotrebniDanEnum
     Spotřební_daň_alkohol = 1,
     Spotřební_daň_pivo = 2,
     Spotřební_daň_víno = 3,
-    Daň_z_pevných_paliv = 4
+    Daň_z_pevných_paliv = 4,
+    Plyn = 5
 }
 
 public enum StavDovoleneEnum
@@ -509,7 +510,10 @@ public enum SystemoveKategorieKontaktuEnum
     Www = 8,
     Bankovní_ucet = 9,
     Fakturacni_email = 10,
-    Tuzemska_adresa = 11
+    Tuzemska_adresa = 11,
+    Odberatel = 12,
+    Dodavatel = 13,
+    Zamestnanec = 14
 }
 
 /// <summary>
@@ -1368,7 +1372,10 @@ public enum VariantaUctovaniZapujckyDnyiMnozstviEnum
 public enum VariantaUctovaniZasobEnum
 {
     A_třída_1_Zásoby = 0,
-    B_třída_5_Náklady = 1
+    B_třída_5_Náklady = 1,
+    PrirustkovyZpusob = 2,
+    UzavreneUkonceni = 3,
+    ZahrnutSmlyouvDoEvidSKaSkladuZbozi = 4
 }
 
 public enum VariantaVypocetCastkyEnum
@@ -1413,4 +1420,19 @@ public enum VerzeAplikace
     CRM = 0,
     EIS = 1,
     ERP = 2
+}
+
+/// <summary>
+/// Sale VAT groups by their WinKlasik code (SkupinaDPH.DanSkupWinklasik), as the standard sale groups
+/// are set up: PT21 7, PT15 2, PT10 72, POB 11, PBEZ 17, PEZ 29, PES 51.
+/// </summary>
+public enum ESKDPHSKUPINAKod
+{
+    Zakladni = 7,
+    Snizena = 2,
+    SnizenapoII = 72,
+    Osvobozeno = 11,
+    DaneMimoSystem = 17,
+    DoVEU = 29,
+    NeosvobozenoVEU = 51
 }
