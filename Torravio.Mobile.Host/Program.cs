@@ -38,11 +38,25 @@ namespace Torravio.Mobile.Host
             }
         }
 
+        /// <summary>This machine's network instead of the device's (Essentials' Connectivity has no platform part here).</summary>
+        class HostConnectivity : IConnectivityService
+        {
+            public HostConnectivity()
+            {
+                System.Net.NetworkInformation.NetworkChange.NetworkAvailabilityChanged += (s, e) => ConnectivityChanged?.Invoke(this, e);
+            }
+
+            public bool HasInternet => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+
+            public event EventHandler ConnectivityChanged;
+        }
+
         [STAThread]
         static void Main()
         {
             Forms.Init(null, null);
             DependencyService.RegisterSingleton<IPreferencesService>(new FilePreferences());
+            DependencyService.RegisterSingleton<IConnectivityService>(new HostConnectivity());
             DependencyService.Register<IStatusBarPlatformSpecific, Statusbar>();
             DependencyService.Register<IBeeping, BeepingService>();
             DependencyService.Register<IBarcodeReaderService, BarcodeReaderService>();

@@ -28,7 +28,7 @@ namespace Torravio.Mobile
         {
             InitializeComponent();
 
-            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+            DependencyService.Get<IConnectivityService>().ConnectivityChanged += Connectivity_ConnectivityChanged;
         }
         #endregion
         #region Navigace a navigacni metody
@@ -47,7 +47,7 @@ namespace Torravio.Mobile
         {
             try
             {
-                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
+                if (DependencyService.Get<IConnectivityService>().HasInternet)
                 {
                     var modalstack = Navigation.ModalStack.LastOrDefault();
                     if (modalstack is Torravio.Mobile.Views.LostInternetPage)
@@ -78,7 +78,7 @@ namespace Torravio.Mobile
         /// <summary>
         /// Async void event handler; CheckInternetStatus catches and logs its own errors.
         /// </summary>
-        private  async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        private  async void Connectivity_ConnectivityChanged(object sender, EventArgs e)
         {
             await CheckInternetStatus();
         }

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Torravio.Tests.Mobile
 {
+    [Collection("SupervisorCore")]
     public class NastaveniViewModelTests
     {
         class MemoryPreferences : IPreferencesService
