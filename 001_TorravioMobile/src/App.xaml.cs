@@ -28,6 +28,7 @@ namespace Torravio.Mobile
 
             SupervisorCore.ApplicationSupervisor = new SupervisorKlasikCore();
             SupervisorCore.PlatformSuperVisor = new SupervisorMobile();
+            AplikaceHelperCore.Implementace = new ImplementaceHelper();
 
             // Start runs on the thread pool so the constructor and UI thread are not blocked.
             Task.Run(() => { SupervisorCore.Start(); });

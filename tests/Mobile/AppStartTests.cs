@@ -29,6 +29,7 @@ namespace Torravio.Tests.Mobile
             var modify = AXDatalayer.UseAPI2Modify;
             var prefetch = AXDatalayer.UseAPI2Prefetch;
             var selectsNative = AXDatalayer.MaximumSelectsNative;
+            var implementace = Alvilia.Aplikace.AplikaceHelperCore.Implementace;
             // SupervisorCore.Start runs once per process and App calls it on the thread pool; marked as already
             // run (and left so), the app's background start reads no types into the other tests' proxy.
             typeof(SupervisorCore).GetField("started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 1);
@@ -58,6 +59,7 @@ namespace Torravio.Tests.Mobile
                 AXDatalayer.UseAPI2Modify = modify;
                 AXDatalayer.UseAPI2Prefetch = prefetch;
                 AXDatalayer.MaximumSelectsNative = selectsNative;
+                Alvilia.Aplikace.AplikaceHelperCore.Implementace = implementace;
             }
         }
     }

@@ -59,6 +59,7 @@ namespace Torravio.Tests.Mobile
             var modify = AXDatalayer.UseAPI2Modify;
             var prefetch = AXDatalayer.UseAPI2Prefetch;
             var selectsNative = AXDatalayer.MaximumSelectsNative;
+            var implementace = Alvilia.Aplikace.AplikaceHelperCore.Implementace;
             var server = SupervisorCore.ServerName;
             var database = SupervisorCore.DatabaseName;
             var apiUrl = Alvilia.Komunikace.API.APIUrl;
@@ -137,6 +138,7 @@ namespace Torravio.Tests.Mobile
                 AXDatalayer.UseAPI2Modify = modify;
                 AXDatalayer.UseAPI2Prefetch = prefetch;
                 AXDatalayer.MaximumSelectsNative = selectsNative;
+                Alvilia.Aplikace.AplikaceHelperCore.Implementace = implementace;
             }
         }
     }

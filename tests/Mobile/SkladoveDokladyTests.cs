@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Linq;
+using System.Threading.Tasks;
+using Alvilia.Aplikace;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Torravio.Mobile;
+using Torravio.Mobile.Services;
+using Torravio.Mobile.ViewModels;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Torravio.Tests.Mobile
+{
+    /// <summary>
+    /// Stock documents entered on the app's screens through their view models and saved as the screens
+    /// save them, into the in-memory store the app connects to.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class SkladoveDokladyTests
+    {
+        class MemoryPreferences : IPreferencesService
+        {
+            public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
+            public string Get(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
+            public void Set(string key, string value) => Values[key] = value;
+        }
+
+        static async Task Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+                await Task.Delay(50);
+        }
+
+        /// <summary>
+        /// Starts the app on its own database, seeds it, logs the user in through the app's service and
+        /// runs the test; then puts back the statics the app and the test changed.
+        /// </summary>
+        static async Task VAplikaci(string databaze, Action<Session> seed, Func<TorravioService, Task> test)
+        {
+            var application = SupervisorCore.ApplicationSupervisor;
+            var platform = SupervisorCore.PlatformSuperVisor;
+            var inMemory = SupervisorCore.UseInMemoryDataStore;
+            var timeout = SupervisorCore.CommandTimeout;
+            var select = AXDatalayer.UseAPI2Select;
+            var modify = AXDatalayer.UseAPI2Modify;
+            var prefetch = AXDatalayer.UseAPI2Prefetch;
+            var selectsNative = AXDatalayer.MaximumSelectsNative;
+            var implementace = AplikaceHelperCore.Implementace;
+            var server = SupervisorCore.ServerName;
+            var database = SupervisorCore.DatabaseName;
+            var current = Application.Current;
+            var nastaveni = typeof(SupervisorMobile).GetField("nastaveni", BindingFlags.NonPublic | BindingFlags.Static);
+            var settings = nastaveni.GetValue(null);
+            var systemova = typeof(SupervisorKlasikCore).GetField("_SystemovaSession", BindingFlags.NonPublic | BindingFlags.Static);
+            var systemSession = systemova.GetValue(null);
+            typeof(SupervisorCore).GetField("started", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
+            try
+            {
+                Forms.Init(null, null);
+                nastaveni.SetValue(null, null);
+                systemova.SetValue(null, null);
+                var store = new MemoryPreferences();
+                store.Values["Server"] = "(local)";
+                store.Values["Databaze"] = databaze;
+                store.Values["Uzivatel"] = "skladnik";
+                DependencyService.RegisterSingleton<IPreferencesService>(store);
+                new App();
+
+                SupervisorCore.PlatformSuperVisor.ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, "(local)", databaze, null, null, DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
+                using (var session = SupervisorCore.GetSession())
+                {
+                    var role = new Role(session) { Nazev = "Sklad", JeAdministrator = true };
+                    session.Save(new object[] { role, new Uzivatel(session) { Name = "skladnik", Password = "4711", Role = role } });
+                    seed(session);
+                }
+                var service = DependencyService.Get<TorravioService>();
+                Assert.True(await service.Connect("skladnik", "4711"));
+                await test(service);
+            }
+            finally
+            {
+                Application.Current = current;
+                nastaveni.SetValue(null, settings);
+                systemova.SetValue(null, systemSession);
+                SupervisorKlasikCore.ResetProcessUserEnvironment();
+                SupervisorCore.PlatformSuperVisor?.ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, server, database, null, null, DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
+                AplikaceHelperCore.Implementace = implementace;
+                SupervisorCore.ApplicationSupervisor = application;
+                SupervisorCore.PlatformSuperVisor = platform;
+                SupervisorCore.UseInMemoryDataStore = inMemory;
+                SupervisorCore.CommandTimeout = timeout;
+                AXDatalayer.UseAPI2Select = select;
+                AXDatalayer.UseAPI2Modify = modify;
+                AXDatalayer.UseAPI2Prefetch = prefetch;
+                AXDatalayer.MaximumSelectsNative = selectsNative;
+            }
+        }
+
+        [Fact]
+        public async Task AReceiptWithAScannedProductIsSavedToTheStore()
+        {
+            int produkt = 0;
+            await VAplikaci("MobilPrijemka", session =>
+            {
+                var p = new Produkt(session) { Nazev = "Šroub M6", Kod = "SR6" };
+                p.Save();
+                produkt = p.Oid;
+            }, async service =>
+            {
+                // The receipt screen opens a new receipt through its model, a product picked from the list
+                // becomes a line, and the screen's save stores it.
+                var model = Assert.IsType<PrijemkaViewModel>(service.AddModel(typeof(Prijemka), null));
+                await model.Open(null);
+                var prijemka = Assert.IsType<Prijemka>(model.Item);
+                Assert.True(model.JeEditovan);
+
+                await model.TakeData(typeof(Produkt), produkt);
+                await Until(() => prijemka.PohybyProduktu.Count == 1);
+                await model.TakeData(typeof(Produkt), produkt);
+
+                Assert.True(await model.Save(), prijemka.DatovyProstor?.Exception?.ToString() ?? "no exception");
+
+                using (var session = SupervisorCore.GetSession())
+                {
+                    var ulozena = session.Query<Prijemka>().Single();
+                    var radek = ulozena.PohybyProduktu.Single();
+                    Assert.Equal(produkt, radek.Produkt.Oid);
+                    Assert.Equal(2, radek.Mnozstvi);
+                }
+            });
+        }
+    }
+}
