@@ -10,6 +10,7 @@ using Torravio.Mobile;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace Torravio.Tests.Mobile
@@ -56,6 +57,7 @@ namespace Torravio.Tests.Mobile
             var settings = nastaveni.GetValue(null);
             var systemova = typeof(SupervisorKlasikCore).GetField("_SystemovaSession", BindingFlags.NonPublic | BindingFlags.Static);
             var systemSession = systemova.GetValue(null);
+            var alerts = new List<string>();
             typeof(SupervisorCore).GetField("started", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
             try
             {
@@ -67,7 +69,14 @@ namespace Torravio.Tests.Mobile
                 store.Values["Databaze"] = databaze;
                 store.Values["Uzivatel"] = "skladnik";
                 DependencyService.RegisterSingleton<IPreferencesService>(store);
-                new App();
+                var app = new App();
+                // What the platform's renderer does when it shows the page: the page's dialogs go out from now on.
+                typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(app.MainPage, true);
+                MessagingCenter.Subscribe<Page, AlertArguments>(alerts, Page.AlertSignalName, (page, alert) =>
+                {
+                    lock (alerts) alerts.Add(alert.Message);
+                    alert.SetResult(true);
+                });
 
                 SupervisorCore.PlatformSuperVisor.ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, "(local)", databaze, null, null, DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
                 using (var session = SupervisorCore.GetSession())
@@ -79,9 +88,11 @@ namespace Torravio.Tests.Mobile
                 var service = DependencyService.Get<TorravioService>();
                 Assert.True(await service.Connect("skladnik", "4711"));
                 await test(service);
+                Assert.Empty(alerts);
             }
             finally
             {
+                MessagingCenter.Unsubscribe<Page, AlertArguments>(alerts, Page.AlertSignalName);
                 Application.Current = current;
                 nastaveni.SetValue(null, settings);
                 systemova.SetValue(null, systemSession);
@@ -118,7 +129,7 @@ namespace Torravio.Tests.Mobile
                 Assert.True(model.JeEditovan);
 
                 await model.TakeData(typeof(Produkt), produkt);
-                await Until(() => prijemka.PohybyProduktu.Count == 1);
+                await Until(() => prijemka.PohybyProduktu.Any(x => x.Produkt != null));
                 await model.TakeData(typeof(Produkt), produkt);
 
                 Assert.True(await model.Save(), prijemka.DatovyProstor?.Exception?.ToString() ?? "no exception");
@@ -129,6 +140,49 @@ namespace Torravio.Tests.Mobile
                     var radek = ulozena.PohybyProduktu.Single();
                     Assert.Equal(produkt, radek.Produkt.Oid);
                     Assert.Equal(2, radek.Mnozstvi);
+                }
+            });
+        }
+
+        [Fact]
+        public async Task AnInventoryLineCountedOnItsScreenIsSavedWithTheInventory()
+        {
+            int inventura = 0, produkt = 0;
+            await VAplikaci("MobilInventura", session =>
+            {
+                var p = new Produkt(session) { Nazev = "Matice M6", Kod = "MA6" };
+                var rok = new UcetniRok(session) { Rok = "2026", DatumOd = new DateTime(2026, 1, 1), DatumDo = new DateTime(2026, 12, 31) };
+                var rada = new RadaDokladu(session) { Rada = "INV", CisloOd = 1, CisloDo = 999, UcetniRok = rok };
+                var i = new InventuraZasob(session) { Popis = "Sklad 1", Rada = rada, Cislo = 1 };
+                session.Save(new object[] { p, rok, rada, i });
+                produkt = p.Oid;
+                inventura = i.Oid;
+            }, async service =>
+            {
+                // The inventory list opens the inventory on its screen, which goes into editing; a picked
+                // product becomes the user's line, its line screen takes the counted quantity, and the
+                // inventory screen's save stores it.
+                var model = Assert.IsType<InventuraZasobViewModel>(service.AddModel(typeof(InventuraZasob), null));
+                model.Key = inventura;
+                await model.Open(null);
+                await model.Edit();
+                var inventuraZasob = Assert.IsType<InventuraZasob>(model.Item);
+
+                await model.TakeData(typeof(Produkt), produkt);
+                await Until(() => inventuraZasob.RadkyUzivatele.Any(x => x.Produkt != null));
+                var radek = new RadekInventuryViewModel(inventuraZasob, inventuraZasob.RadkyUzivatele[0].Produkt);
+                Assert.Equal(1, radek.Mnozstvi);
+                radek.Mnozstvi = 7;
+                radek.Ulozit();
+
+                Assert.True(await model.Save(), inventuraZasob.DatovyProstor?.Exception?.ToString() ?? "no exception");
+
+                using (var session = SupervisorCore.GetSession())
+                {
+                    var ulozeny = session.GetObjectByKey<InventuraZasob>(inventura).RadkyUzivatele.Single();
+                    Assert.Equal(produkt, ulozeny.Produkt.Oid);
+                    Assert.Equal(7, ulozeny.Mnozstvi);
+                    Assert.Equal("skladnik", ulozeny.Uzivatel.Name);
                 }
             });
         }
