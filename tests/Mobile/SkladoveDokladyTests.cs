@@ -111,7 +111,7 @@ namespace Torravio.Tests.Mobile
         }
 
         [Fact]
-        public async Task AReceiptWithAScannedProductIsSavedToTheStore()
+        public async Task AReceiptWithAPickedProductIsSavedToTheStore()
         {
             int produkt = 0;
             await VAplikaci("MobilPrijemka", session =>
