@@ -358,7 +358,8 @@ public enum SpotrebniDanEnum
     Spotřební_daň_alkohol = 1,
     Spotřební_daň_pivo = 2,
     Spotřební_daň_víno = 3,
-    Daň_z_pevných_paliv = 4
+    Daň_z_pevných_paliv = 4,
+    Plyn = 5
 }
 
 public enum StavDovoleneEnum
@@ -509,7 +510,10 @@ public enum SystemoveKategorieKontaktuEnum
     Www = 8,
     Bankovní_ucet = 9,
     Fakturacni_email = 10,
-    Tuzemska_adresa = 11
+    Tuzemska_adresa = 11,
+    Odberatel = 12,
+    Dodavatel = 13,
+    Zamestnanec = 14
 }
 
 /// <summary>
@@ -528,7 +532,10 @@ public enum SystemoveStavNabidkyEnum
     Objednáno = 40,
     Odstoupeno = 41,
     Zrušeno = 42,
-    Nepřijato = 43
+    Nepřijato = 43,
+    Potvrzeno = 11,
+    EDI_NaJihlavu = 50,
+    EDI_NevalidniDataJSON = 51
 }
 
 /// <summary>
@@ -547,7 +554,8 @@ public enum SystemoveStavyDLEnum
     Vybaveno = 50,
     Uživatelský_1 = 91,
     Uživatelský_2 = 92,
-    Uživatelský_3 = 93
+    Uživatelský_3 = 93,
+    Kzaplaceni = 43
 }
 
 /// <summary>
@@ -568,7 +576,11 @@ public enum SystemoveStavyObjednavkyEnum
     Vybaveno = 40,
     Vráceno = 41,
     Zrušeno = 42,
-    Uživatelský = 91
+    Uživatelský = 91,
+    Potvrzeno = 11,
+    CekaniNaZboží = 34,
+    KVybaveni = 36,
+    Fakturace = 43
 }
 
 public enum SystemovyStavInventuryZasobEnum
@@ -763,7 +775,64 @@ public enum TypABOEnum
     EMAG_HU_XLS_2 = 44,
 
     [System.ComponentModel.Description("PayPal - CSV")]
-    PAYPAL_CSV = 45
+    PAYPAL_CSV = 45,
+
+    GPC = 46,
+    ASPO33 = 47,
+    NemeckaABOBankAustria = 48,
+    Moneta = 49,
+    JT = 50,
+    TXT = 51,
+    SantanderCZ = 52,
+    Unicredit_txt = 53,
+    Gemini_7_8 = 54,
+    Gemini_7_16 = 55,
+    Gemini_collative_7_16 = 56,
+    Gemini_collative_7_8 = 57,
+    Gemini_custom1 = 58,
+    Gemini_custom2 = 59,
+    ImportTransakci = 60,
+    SCA = 61,
+    Visa_CSV = 62,
+    Rb_Ck = 63,
+    Rb_XML = 64,
+    Raiffeisenbank_ABO_SK = 65,
+    Unicredit_ABO_xml = 66,
+    Gemini_wincom_HB = 67,
+    Gemini_wincom_HBT = 68,
+    Gemini_war_custom_1 = 69,
+    Gemini_wincom_7_16BOS = 70,
+    Gemini_wincom_GPC_7_16BOS = 71,
+    Gemini_wincom_GPC_7_16BOT = 72,
+    Gemini_wincom_GPC_7_16EXT = 73,
+    Gemini_wincom_7_16EXT = 74,
+    Gemini_wincom_SEPA_7_16BOS = 75,
+    Gemini_wincom_SEPA_7_16BOT = 76,
+    Gemini_WAR_custom_1 = 77,
+    Gemini_WAR_v3 = 78,
+    Gemini_COLLATIVE_7_16BOS_CZ = 79,
+    Kb_xml = 80,
+    Zadny = 81,
+    ABO = 82,
+    KonvertibilniMarka = 83,
+    KonvertibilniMarkaOld = 84,
+    DPKonvertibilniMarka = 85,
+    DPKonvertibilniMarkaOld = 86,
+    EPOSUniverzalni = 87,
+    Komercni = 88,
+    CSOBORDER = 89,
+    CSOBORDERDPKonvertibilni = 90,
+    Ini = 91,
+    EPOS = 92,
+    MKB = 93,
+    EPOS_CZECH = 94,
+    SlovenskaSporitelna = 95,
+    ESSOX = 96,
+    MONETA = 97,
+    CitiBanka = 98,
+    KBSporitelna = 99,
+    UniCredit = 100,
+    SlovakiaMinorityBank = 101
 }
 
 public enum TypDanoveRezidenceEnum
@@ -1303,7 +1372,10 @@ public enum VariantaUctovaniZapujckyDnyiMnozstviEnum
 public enum VariantaUctovaniZasobEnum
 {
     A_třída_1_Zásoby = 0,
-    B_třída_5_Náklady = 1
+    B_třída_5_Náklady = 1,
+    PrirustkovyZpusob = 2,
+    UzavreneUkonceni = 3,
+    ZahrnutSmlyouvDoEvidSKaSkladuZbozi = 4
 }
 
 public enum VariantaVypocetCastkyEnum
@@ -1348,4 +1420,19 @@ public enum VerzeAplikace
     CRM = 0,
     EIS = 1,
     ERP = 2
+}
+
+/// <summary>
+/// Sale VAT groups by their WinKlasik code (SkupinaDPH.DanSkupWinklasik), as the standard sale groups
+/// are set up: PT21 7, PT15 2, PT10 72, POB 11, PBEZ 17, PEZ 29, PES 51.
+/// </summary>
+public enum ESKDPHSKUPINAKod
+{
+    Zakladni = 7,
+    Snizena = 2,
+    SnizenapoII = 72,
+    Osvobozeno = 11,
+    DaneMimoSystem = 17,
+    DoVEU = 29,
+    NeosvobozenoVEU = 51
 }

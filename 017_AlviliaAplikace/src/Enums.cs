@@ -109,6 +109,7 @@ namespace Alvilia.Aplikace
         Žádné = 0,
         Šarže = 1,
         Výrobní_čísla = 2,
+        LotVSeriiProOdberatele = 3,
     }
 
     /// <summary>
@@ -289,6 +290,7 @@ namespace Alvilia.Aplikace
         Závazek_z_mezd = 12,
         Jiný_závazek = 14,
         Jiné_saldokonto = 20,
+        PrevodovyPPOD = 21,
     }
 
     public enum DruhPorizeniPujcovnyEnum
@@ -334,6 +336,7 @@ namespace Alvilia.Aplikace
         Výroba = 2,
         Balení = 3,
         Výroba_rozborka = 4,
+        SpolecenaZakazka = 5,
     }
 
     /// <summary>
@@ -391,6 +394,7 @@ namespace Alvilia.Aplikace
         Snížená_sazba = 1,
         Základní_sazba = 2,
         Osvobozeno = 3,
+        Nulova = 5,
     }
 
     public enum DruhUcetnihoVykazuEnum
@@ -528,6 +532,7 @@ namespace Alvilia.Aplikace
         Norbero = 27,
         Galmeria = 28,
         DunlopEuro = 29,
+        Nordadex360 = 30,
     }
 
     public enum FormaPredaniEnum
@@ -673,5 +678,6 @@ namespace Alvilia.Aplikace
         EU = 2,
         MimoEU = 3,
         Registrace_v_EU = 4,
+        ReverseCharge = 5,
     }
 }
