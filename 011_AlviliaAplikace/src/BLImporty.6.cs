@@ -602,7 +602,7 @@ public partial class BLImporty
 
                                 // An existing item is reused without updating its dates, company,
                                 // rate or currency.
-                                if (polozkySalda.TryGetValue((lcPolozka, DruhPolozkySaldaEnum.PohledavkaTuzemska), out PolozkaSaldokonta ps))
+                                if (polozkySalda.TryGetValue((lcPolozka, DruhPolozkySaldaEnum.Pohledávka_z_fakturace), out PolozkaSaldokonta ps))
                                 {
                                     polozkaSalda = ps;
                                 }
@@ -611,7 +611,7 @@ public partial class BLImporty
                                     polozkaSalda = new PolozkaSaldokonta(datovyProstor);
                                     polozkaSalda.Polozka = lcPolozka;
                                     polozkaSalda.VariabilniSymbol = lcVS;
-                                    polozkaSalda.Druh = DruhPolozkySaldaEnum.PohledavkaTuzemska;
+                                    polozkaSalda.Druh = DruhPolozkySaldaEnum.Pohledávka_z_fakturace;
                                     polozkaSalda.DatumZapisu = ldZDN;
                                     polozkaSalda.DatumSplatnosti = ldSplatna;
 
@@ -637,7 +637,7 @@ public partial class BLImporty
 
                                     // The new item is registered so that later rows with the same
                                     // key add their movements to this item.
-                                    polozkySalda.Add((lcPolozka, DruhPolozkySaldaEnum.PohledavkaTuzemska), polozkaSalda);
+                                    polozkySalda.Add((lcPolozka, DruhPolozkySaldaEnum.Pohledávka_z_fakturace), polozkaSalda);
                                 }
                             }
 
@@ -659,7 +659,7 @@ public partial class BLImporty
                                 }
 
 
-                                if (polozkySalda.TryGetValue((lcPolozka, DruhPolozkySaldaEnum.ZavazekTuzemsky), out PolozkaSaldokonta zs))
+                                if (polozkySalda.TryGetValue((lcPolozka, DruhPolozkySaldaEnum.Závazek_z_fakturace), out PolozkaSaldokonta zs))
                                 {
                                     polozkaSalda = zs;
                                 }
@@ -669,7 +669,7 @@ public partial class BLImporty
 
                                     polozkaSalda.Polozka = lcPolozka;
                                     polozkaSalda.VariabilniSymbol = lcVS;
-                                    polozkaSalda.Druh = DruhPolozkySaldaEnum.ZavazekTuzemsky;
+                                    polozkaSalda.Druh = DruhPolozkySaldaEnum.Závazek_z_fakturace;
                                     polozkaSalda.DatumZapisu = ldZDN;
                                     polozkaSalda.DatumSplatnosti = ldSplatna;
 
@@ -691,7 +691,7 @@ public partial class BLImporty
                                     {
                                         polozkaSalda.CisloBU = lcCisloBU;
                                     }
-                                    polozkySalda.Add((lcPolozka, DruhPolozkySaldaEnum.ZavazekTuzemsky), polozkaSalda);
+                                    polozkySalda.Add((lcPolozka, DruhPolozkySaldaEnum.Závazek_z_fakturace), polozkaSalda);
                                 }
                             }
                         }
@@ -743,8 +743,8 @@ public partial class BLImporty
                             {
                                 PohybSaldokonta pohybSaldokonta = new PohybSaldokonta(datovyProstor);
                                 pohybSaldokonta.PolozkaSalda = polozkaSalda;
-                                pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Predpis;
-                                pohybSaldokonta.Strana = StranaPohybuSaldokonta.MD;
+                                pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
+                                pohybSaldokonta.Strana = StranaPohybuSaldokonta.My;
                                 pohybSaldokonta.Castka = lnSaldoMDCM;
                                 pohybSaldokonta.Datum = ldZDN;
                                 pohybSaldokonta.Objekt = ucetniDoklad.GUID;
@@ -759,13 +759,13 @@ public partial class BLImporty
                                 {
 
                                     polozkaSalda.CastkaPredpis = lnSaldoMDCM;
-                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Predpis;
-                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.MD;
+                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
+                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.My;
                                 }
                                 if (lcSaldo == "Z")
                                 {
-                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Uhrada;
-                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.MD;
+                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Uhrazeno;
+                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.My;
                                 }
                             }
                             // Castka holds the foreign-currency amount and CastkaKC holds the
@@ -823,14 +823,14 @@ public partial class BLImporty
                                 // payable it is the prescription and sets the prescribed amount.
                                 if (lcSaldo == "P")
                                 {
-                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Uhrada;
-                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.DAL;
+                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Uhrazeno;
+                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.Oni;
                                 }
 
                                 if (lcSaldo == "Z")
                                 {
-                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Predpis;
-                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.DAL;
+                                    pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
+                                    pohybSaldokonta.Strana = StranaPohybuSaldokonta.Oni;
 
                                     polozkaSalda.CastkaPredpis = lnSaldoDALCM;
                                 }

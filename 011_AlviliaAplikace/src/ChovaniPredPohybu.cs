@@ -62,8 +62,8 @@ namespace Alvilia.Aplikace
 
 						.Session
 						.Query<ObjednavkaDosla>()
-						.Where(x => x.Stav.SystemovyStav != ObjednavkaDosla.TypStavu.Dokončena &&
-							x.Stav.SystemovyStav != ObjednavkaDosla.TypStavu.Zrušena)
+						.Where(x => x.Stav.SystemovyStav != SystemoveStavyObjednavkyEnum.Vybaveno &&
+							x.Stav.SystemovyStav != SystemoveStavyObjednavkyEnum.Zrušeno)
 						.SelectMany(x => x.PozadavkyNaProdukt)
 						.Where(x => x.Sklad.Oid == 2 && x.Produkt.JeSkladovaPolozka && x.DodanoRadek == null)
 						.Select(x => new { produkt = x.Produkt.Oid, PotvrzeneMnozstvi = x.PotvrzeneMnozstvi })

@@ -402,7 +402,7 @@ namespace Alvilia.Aplikace
                 {
 
                     string token = string.Empty;
-                    int lastId = 0;
+                    long lastId = 0;
                     Eshop eshop = session.Query<Eshop>()
                                 .Where(x => x.Typ == EshopyEnum.Fullfillment)
                                 .FirstOrDefault();
