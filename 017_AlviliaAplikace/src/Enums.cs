@@ -290,6 +290,7 @@ namespace Alvilia.Aplikace
         Závazek_z_mezd = 12,
         Jiný_závazek = 14,
         Jiné_saldokonto = 20,
+        PrevodovyPPOD = 21,
     }
 
     public enum DruhPorizeniPujcovnyEnum
@@ -677,5 +678,6 @@ namespace Alvilia.Aplikace
         EU = 2,
         MimoEU = 3,
         Registrace_v_EU = 4,
+        ReverseCharge = 5,
     }
 }
