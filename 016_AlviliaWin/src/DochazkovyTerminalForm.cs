@@ -176,7 +176,7 @@ namespace Alvilia.Win
                 }
                 if (uzivatel.Subjekt.Obrazek != null)
                 {
-                    this.pictureEdit1.Image = Image.FromStream(new MemoryStream(uzivatel.Subjekt.Obrazek));
+                    this.pictureEdit1.Image = Image.FromStream(new MemoryStream(uzivatel.Subjekt.Obrazek.Nahled));
                 }
                 else
                 {

@@ -224,7 +224,10 @@ public enum PraceNaZakazceStranaEnum
     P2 = 1,
     S1 = 2,
     S2 = 3,
-    Nove = 4
+    Nove = 4,
+    Levy = 5,
+    Pravy = 6,
+    Jine = 7
 }
 
 public enum PraceProbihaPrevazneEnum

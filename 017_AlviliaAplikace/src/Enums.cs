@@ -316,6 +316,8 @@ namespace Alvilia.Aplikace
         Přestavka = 1,
         Absence = 2,
         PracovníVolno = 3,
+        Nemoc = 4,
+        PolitickyOdpor = 5,
     }
 
     public enum DruhPracovnihoOpravneniEnum
@@ -368,6 +370,7 @@ namespace Alvilia.Aplikace
         Služba = 2,
         Sada = 3,
         Skupina_variant = 4,
+        Prace = 5,
     }
 
     public enum DruhRadkuZapujckyEnum

@@ -642,7 +642,7 @@ namespace Alvilia.Aplikace
 		public enum TypDochazkyEnum
 		{ Začátek, Příchod, Odchod, Konec, Jiný }
 		public enum TypZapisuDochazkyEnum
-		{ HardwarovýTerminál, VirtuálníTerminál, EditaceUživatelem, GenerovanýProgramem }
+		{ HardwarovýTerminál, VirtuálníTerminál, EditaceUživatelem, GenerovanýProgramem, Prima, Ucetni }
 
 	}
 

@@ -54,6 +54,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                     PohybProduktu pohyb;
                     bool kusy = false;
                     Cenik cenik = null;
+                    CenikZL cenikZL = null;
                     if (p.JinaPrace)
                         pohyb = pohyby.FirstOrDefault();
                     else
@@ -61,14 +62,19 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                         RadekZL radek = list?.Radky.FirstOrDefault(x => x.Produkt?.Oid == p.Produkt.Oid);
                         kusy = radek != null && (radek.Strana == PraceNaZakazceStranaEnum.Levy || radek.Strana == PraceNaZakazceStranaEnum.Pravy);
                         if (p.VybranyCenik is int i)
-                            cenik = kusy ? (i < list.Ceniky.Length ? list.Ceniky[i] : null) : list?.CenikJine;
+                        {
+                            if (kusy)
+                                cenikZL = i < list.Ceniky.Length ? list.Ceniky[i] : null;
+                            else
+                                cenik = list?.CenikJine;
+                        }
                         else if (p.Balicek is int b && b < (list?.Ceniky.Length ?? 0))
-                            cenik = list.Ceniky[b];
-                        bool jeTentoCenik(PohybProduktu x) => cenik != null && (kusy ? x.Text2 == cenik.Kod : x.Cenik?.Oid == cenik.Oid);
+                            cenikZL = list.Ceniky[b];
+                        bool jeTentoCenik(PohybProduktu x) => cenikZL != null ? x.Text2 == cenikZL.Kod : cenik != null && x.Cenik?.Oid == cenik.Oid;
                         foreach (var stary in pohyby.Where(x => !jeTentoCenik(x)))
                             stary.Delete();
                         pohyb = pohyby.FirstOrDefault(jeTentoCenik);
-                        if (pohyb == null && cenik != null)
+                        if (pohyb == null && (cenik != null || cenikZL != null))
                         {
                             pohyb = new PohybProduktu(DatovyProstorZL.Session);
                             DodaciList.PohybyProduktu.Add(pohyb);
@@ -80,11 +86,12 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                     pohyb.Produkt = p.Produkt;
                     pohyb.Text1 = p.Nazev;
                     pohyb.Mnozstvi = p.Mnozstvi;
-                    if (cenik != null)
+                    if (cenik != null || cenikZL != null)
                     {
-                        pohyb.Cenik = cenik;
-                        if (kusy)
-                            pohyb.Text2 = cenik.Kod;
+                        if (cenik != null)
+                            pohyb.Cenik = cenik;
+                        else
+                            pohyb.Text2 = cenikZL.Kod;
                         pohyb.CenaVynos = p.Cena;
                     }
                     if (p.JeSkupinaSlevPrace)
@@ -103,8 +110,9 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                     var pohybSady = DodaciList.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == sada.Oid);
                     if (pohybSady == null)
                     {
-                        pohybSady = new PohybProduktu(DatovyProstorZL.Session) { Produkt = sada, Text1 = sada.Nazev, Zakazka = Zakazka, Cenik = Zakazka.Balicek.Cenik };
-                        pohybSady.CenaVynos = Cenik.DejCenuPolozky(Zakazka.Session, sada, Zakazka.Balicek.Cenik, DateTime.Today);
+                        pohybSady = new PohybProduktu(DatovyProstorZL.Session) { Produkt = sada, Text1 = sada.Nazev, Zakazka = Zakazka, Text2 = Zakazka.Balicek.Cenik?.Kod };
+                        if (list != null && Zakazka.Balicek.Cenik != null)
+                            pohybSady.CenaVynos = Alvilia.Aplikace.ZakazkovyList.DejCenuPolozky(list, sada, Zakazka.Odberatel, Zakazka.Balicek.Cenik)[0].Item1;
                         DodaciList.PohybyProduktu.Add(pohybSady);
                     }
                     pohybSady.Mnozstvi = PocetBalicku;

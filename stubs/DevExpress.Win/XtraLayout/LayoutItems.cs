@@ -373,6 +373,9 @@ namespace DevExpress.XtraLayout
 
         public bool TrimClientAreaToControl { get; set; } = true;
 
+        /// <summary>Whether the control takes the item's whole client area; if not, it keeps its size, placed by ControlAlignment.</summary>
+        public bool FillControlToClientArea { get; set; } = true;
+
         public Size ControlMaxSize { get; set; }
 
         public Size ControlMinSize { get; set; }
@@ -445,6 +448,12 @@ namespace DevExpress.XtraLayout
                 if (MaxSize.Width > 0 && SizeConstraintsType == SizeConstraintsType.Custom)
                     area.Width = Math.Min(area.Width, MaxSize.Width);
                 control.Bounds = new Rectangle(area.X, area.Y, area.Width, Math.Max(height, 1));
+                if (!FillControlToClientArea)
+                {
+                    int w = Math.Min(control.Width, area.Width), h = Math.Min(control.Height, area.Height), a = (int)ControlAlignment;
+                    control.Bounds = new Rectangle(area.X + ((a & 0x222) != 0 ? (area.Width - w) / 2 : (a & 0x444) != 0 ? area.Width - w : 0),
+                        area.Y + ((a & 0x70) != 0 ? (area.Height - h) / 2 : (a & 0x700) != 0 ? area.Height - h : 0), w, h);
+                }
                 control.Visible = true;
             }
             RaiseShown(true);
