@@ -196,25 +196,25 @@ namespace Alvilia.Win
                             case FormNastenka _:
                                 {
                                     // For a dashboard form, focus goes to the first non-dashboard
-                                    // form in the same site. It is used only if that form is a
-                                    // FormView and not a FormReport.
-                                    if (!(AXLayout.AXSite is AXSite site))
+                                    // form in the same window. It is used only if that form is a
+                                    // FormData and not a FormSestava.
+                                    if (!(FormContainer?.ParentAXForm is AXFormHlavniRibbon site))
                                     {
                                         return;
                                     }
 
-                                    var containers = site.Containers.OfType<IAXFormContainer>();
+                                    var containers = site.FormContainers.Select(x => x.FormContainer);
                                     var f = containers.FirstOrDefault(x => !(x is Alvilia.Aplikace.Forms.FormNastenka));
                                     var focused = f?.Form is FormNastenka ? null : f?.Form;
-                                    var view = focused is FormReport ? null : (focused as FormView);
+                                    var view = focused is FormSestava ? null : (focused as FormData);
                                     if (view == null)
                                     {
                                         return;
                                     }
 
-                                    // A data source matches only when it takes exactly one type
-                                    // and that type is the view's default object type.
-                                    var viewers = Pane.Controls.OfType<AXDataSource>().Where(x => view != null && x.TakeTypes.Count == 1 && x.TakeTypes[0] == view.DefaultObjectType);
+                                    // A data source matches only when its data type is the
+                                    // view's.
+                                    var viewers = Pane.Controls.OfType<AXDataSource>().Where(x => view != null && x.DataType == view.DataType);
                                     var viewer = viewers.FirstOrDefault();
 
 
@@ -228,18 +228,18 @@ namespace Alvilia.Win
                                                 AXLayoutItemControl viewControl = (AXLayoutItemControl)item;
                                                 if (viewControl.DataField != null)
                                                 {
-                                                    if (viewControl.Clientname == viewer.Name)
+                                                    if (viewControl.DataField.DataSource == viewer)
                                                     {
                                                         if (viewControl.Control is AXViewerControlWin)
                                                         {
-                                                            if (view.FocusedDataObject == null)
+                                                            // The view's focused object comes from its collection (FormData has
+                                                            // no setter): with none, the viewer just takes the focus.
+                                                            if (view.FocusedDataObject != null)
                                                             {
-                                                                view.FocusedDataObject = view.DefaultDataSource.Filter(new FunctionOperator(FunctionOperatorType.IsNull, new OperandProperty("OID"))).FirstOrDefault();
+                                                                ((AXViewerControlWin)viewControl.Control).FindData(view.FocusedDataObject);
                                                             }
 
-                                                            ((AXViewerControlWin)viewControl.Control).FindData(view.FocusedDataObject as IAXDataDescription);
-
-                                                            ((AXViewerControlWin)viewControl.Control).FocusToInvoice();
+                                                            ((AXViewerControlWin)viewControl.Control).Focus();
                                                         }
                                                         // Stops at the first layout item bound to the
                                                         // matching data source, whether or not its control
@@ -257,11 +257,9 @@ namespace Alvilia.Win
                                 {
                                     if (Pane.FocusedControl != null)
                                     {
-                                        // Resolves the pane's focused control through the
-                                        // "AllParent" form control; the column's Tag holds its
-                                        // layout item.
-                                        var column = (AXPaneColumn)Pane.FindFormControlByName("AllParent").FindControlByName(Pane.FocusedControl.Name);
-                                        ((AXLayoutItemControl)column.Tag)?.FocusToControl(false);
+                                        // The layout item that shows the pane's focused control
+                                        // gives its editor the focus.
+                                        AXLayout.Items.OfType<AXLayoutItemControl>().FirstOrDefault(x => x.DataField == Pane.FocusedControl)?.Control?.Focus();
                                     }
 
                                     break;
@@ -1247,7 +1245,7 @@ namespace Alvilia.Win
 
             foreach (object item in e.FocusList)
             {
-                if (item is LayoutControlItem && !(((LayoutControlItem)item).Control is AXFormLabelControl))
+                if (item is LayoutControlItem && !(((LayoutControlItem)item).Control is AXLabelWinControl))
                 {
                     newList.Add(item);
                 }

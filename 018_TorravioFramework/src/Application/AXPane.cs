@@ -241,6 +241,11 @@ namespace Torravio.Framework.Application
         [AXSerializable]
         public DataFieldsColl Controls { get; set; }
 
+        /// <summary>
+        /// The pane's control that takes the focus when the pane is focused (its layout item's editor).
+        /// </summary>
+        public AXControl FocusedControl { get; set; }
+
 
         /// <summary>
         /// Falls back to Name when Caption is empty or whitespace.
