@@ -7,14 +7,9 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Torravio.Win;
-using BaseMethodAttribute = Torravio.Framework.Application.BaseMethodAttribute;
 using AXColumnsView = Torravio.Framework.Application.AXColumnsView;
-using AXCommandGroupEnum = Torravio.Win.AXCommandGroupEnum;
-using AXCommandStateEnum = Torravio.Win.AXCommandStateEnum;
-using AXTypedCommand = Torravio.Framework.Application.AXTypedCommand;
 using DevExpress.XtraBars;
 using Alvilia.Aplikace;
-using KlasikMethodAttribute = Alvilia.Aplikace.KlasikMethodAttribute;
 using Torravio.Framework.Application;
 using AXNamedFilter = Torravio.Framework.Application.AXNamedFilter;
 using DevExpress.XtraEditors.Repository;
@@ -28,8 +23,8 @@ using Torravio.Framework;
 using DevExpress.XtraEditors;
 using DevExpress.XtraScheduler.Native;
 using DevExpress.XtraGrid.Views.Tile;
-using UserQueryAttribute = Alvilia.Aplikace.UserQueryAttribute;
 using AXDataComponent = Torravio.Framework.Application.AXDataComponent;
+using StavZapujckyStrojeEnum = Alvilia.Aplikace.StavZapujckyStrojeEnum;
 
 namespace Alvilia.Win
 {
@@ -292,6 +287,39 @@ namespace Alvilia.Win
 
         public ILookup<String, (Int32, String)> Sklady { get; set; } = null;
         public Int32[] SkladyOids { get; set; }
+
+        /// <summary>
+        /// The rental rows under the view's filter, of the warehouses of the chosen rental group (all warehouses while
+        /// no group is chosen).
+        /// </summary>
+        private IQueryable<RadekZapujcky> ApplyBasicCriteria(IQueryable<RadekZapujcky> query, CriteriaOperator criteria, Session session)
+        {
+            query = query.AddWherePart(criteria);
+            if (SkladyOids != null)
+                query = query.Where(x => x.Sklad != null && SkladyOids.Contains(x.Sklad.Oid));
+            return query;
+        }
+
+        /// <summary>
+        /// Loads the interval: the machines' remaining capacities and the reservations under the view's filter (a filter
+        /// naming a member the rental rows lack is left out), then the activities and the tiles; the interval is then
+        /// the one last loaded.
+        /// </summary>
+        private void LoadData2(DateTime start, DateTime end)
+        {
+            var criteria = ((AXDataComponent)view?.Viewer)?.DataSource?.Filters?.Filter;
+            try
+            {
+                Reservations = SetCapacities(start, end, criteria).ToList();
+            }
+            catch (InvalidOperationException ex) when (JeNeplatnyClenFiltru(ex))
+            {
+                Reservations = SetCapacities(start, end, null).ToList();
+            }
+            LastInterval = (start, end);
+            updateActivities(Reservations.ToArray());
+            UpdateReservations();
+        }
 
         private void DejRezervace(DateTime start, DateTime end, CriteriaOperator criteria, List<Reservation> data)
         {

@@ -6,10 +6,11 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout.Events;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 using Alvilia.Aplikace;
+using Torravio.Win.Controls;
+using StavZapujckyStrojeEnum = Alvilia.Aplikace.StavZapujckyStrojeEnum;
 using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
@@ -20,7 +21,6 @@ public partial class RezervaceConrol : XtraUserControl, IAXCustomGrid
 {
     private AXGridView? cRucniProcessView;
     private AXGridView? cCelkemProcessView;
-    private XpoDataSupport? _suport;
     private Zapujcka cZapujcka;
     private bool locked = false;
 
@@ -45,7 +45,7 @@ public partial class RezervaceConrol : XtraUserControl, IAXCustomGrid
                 LabelName = x.Zapujcka.Stredisko.Nazev,
                 Location = x.Zapujcka.ProvozovnaAdresa.Obec,
                 ResourceId = x.Produkt.GUID.GUID,
-                Value = x.Produkt.Jednotka2.Typ == 5 ? x.Zapujceno : 1,
+                Value = (int)x.Produkt.Jednotka2.Typ == 5 ? x.Zapujceno : 1,
                 Subject = x.Zapujcka.NazevOdberatele,
                 Popis = x.Zapujcka.Popis,
                 Barva = x.Zapujcka.Stredisko.Barva,
@@ -95,7 +95,7 @@ public partial class RezervaceConrol : XtraUserControl, IAXCustomGrid
             LabelName = x.Zapujcka.Stredisko.Nazev,
             Location = x.Zapujcka.ProvozovnaAdresa.Obec,
             ResourceId = x.Produkt.GUID.GUID,
-            Value = x.Produkt.Jednotka2.Typ == 5 ? x.Zapujceno : 1,
+            Value = (int)x.Produkt.Jednotka2.Typ == 5 ? x.Zapujceno : 1,
             Subject = x.Zapujcka.NazevOdberatele,
             Popis = x.Zapujcka.Popis,
             Barva = x.Zapujcka.Stredisko.Barva,

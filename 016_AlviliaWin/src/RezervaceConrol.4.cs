@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Session;
 using Torravio.Win;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Tile;
@@ -7,7 +6,6 @@ using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reporting.Data;
 using System.Collections;
 using System.ComponentModel;
 using static DevExpress.XtraScheduler.TimelineView;
@@ -62,9 +60,9 @@ namespace Alvilia.Win
                     // end date, so the end day is not counted as booked. A reservation that starts
                     // and ends on the same date nets to zero.
                     dayNavic = reslookup[item.Id].GroupBy(x => x.Start.Date)
-                        .Select(x => new av<DateTime, double>(x.Key, x.Sum(y => y.Value)))
+                        .Select(x => new { date = x.Key, value = x.Sum(y => y.Value) })
                         .Union(reslookup[item.Id].GroupBy(x => x.End.Date)
-                        .Select(x => new av<DateTime, double>(x.Key, x.Sum(y => -y.Value)))).GroupBy(x => x.date).ToDictionary(x => x.Key, x => x.Sum(y => y.value));
+                        .Select(x => new { date = x.Key, value = x.Sum(y => -y.Value) })).GroupBy(x => x.date).ToDictionary(x => x.Key, x => x.Sum(y => y.value));
                 }
                 // Running sum over the days. For example, Value 3 from the 10th to the 12th with
                 // capacity 5 stores (3, 5) for the 10th and 11th and (0, 5) for the 12th.

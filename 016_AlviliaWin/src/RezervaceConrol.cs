@@ -201,7 +201,7 @@ namespace Alvilia.Win
                     // ToArray runs the query before the session is disposed at the end of the
                     // using block.
                     ids = ses.Query<Produkt>()
-                            .AddWherePart(searchControl2.Text.GetFulltextCriteria())
+                            .AddWherePart(searchControl2.Text.GetFulltextCriteria("GUID.KlicovaSlova"))
                             .Select(x=>x.GUID.GUID).ToArray();
                 }
             }

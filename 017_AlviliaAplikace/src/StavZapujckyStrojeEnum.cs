@@ -14,5 +14,6 @@ namespace Alvilia.Aplikace
         Autovýúčtování_bez_spotřeb = 6,
         Nabídka = 8,
         Stornováno = 9,
+        Schvalena = 10,
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.XtraEditors.SearchControl (DevExpress isn't served): a text editor whose text,
-// as it changes, goes through its client's search provider to the client's find filter.
+// as it changes, goes through its client's search provider to the client's find filter; Enter adds it to the recent searches.
 using System;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
@@ -37,6 +37,21 @@ namespace DevExpress.XtraEditors
             base.OnKeyDown(e);
             if (e.KeyCode == System.Windows.Forms.Keys.Enter && !Properties.AllowAutoApply)
                 ApplySearch();
+            if (e.KeyCode == System.Windows.Forms.Keys.Enter)
+                AddMRUItem(Convert.ToString(EditValue));
+        }
+
+        /// <summary>Asked before a search text joins the recent searches (the list's top); a handler may cancel it.</summary>
+        public event Controls.AddingMRUItemEventHandler AddingMRUItem;
+
+        private void AddMRUItem(string text)
+        {
+            if (string.IsNullOrEmpty(text) || Properties.Items.Contains(text))
+                return;
+            var e = new Controls.AddingMRUItemEventArgs(text);
+            AddingMRUItem?.Invoke(this, e);
+            if (!e.Cancel)
+                Properties.Items.Insert(0, e.Item);
         }
 
         /// <summary>Filters the client (the editor's own, else its settings') by the text.</summary>
@@ -78,5 +93,17 @@ namespace DevExpress.XtraEditors.Repository
     public class SearchButton : Controls.EditorButton
     {
         public SearchButton() : base(Controls.ButtonPredefines.Search) { }
+    }
+}
+
+namespace DevExpress.XtraEditors.Controls
+{
+    public delegate void AddingMRUItemEventHandler(object sender, AddingMRUItemEventArgs e);
+
+    public class AddingMRUItemEventArgs : System.ComponentModel.CancelEventArgs
+    {
+        public AddingMRUItemEventArgs(object item) { Item = item; }
+
+        public object Item { get; set; }
     }
 }

@@ -42,6 +42,19 @@ namespace DevExpress.XtraScheduler
             Views = new SchedulerViewRepository(this);
             list.SelectedIndexChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
             list.DoubleClick += (s, e) => OnDoubleClick(e);
+            AddService(typeof(DevExpress.Services.IMouseHandlerService), new SchedulerMouseHandlerService(this));
+            list.MouseWheel += (s, e) => (GetService(typeof(DevExpress.Services.IMouseHandlerService)) as DevExpress.Services.IMouseHandlerService)
+                ?.OnMouseWheel(new DevExpress.Portable.Input.PortableMouseEventArgs(e.X, e.Y, e.Delta));
+        }
+
+        /// <summary>The scheduler's own wheel handling: the visible interval moves a day back (wheel away) or on.</summary>
+        private sealed class SchedulerMouseHandlerService : DevExpress.Services.IMouseHandlerService
+        {
+            private readonly SchedulerControl control;
+
+            public SchedulerMouseHandlerService(SchedulerControl control) { this.control = control; }
+
+            public void OnMouseWheel(DevExpress.Portable.Input.PortableMouseEventArgs e) => control.Start = control.Start.AddDays(e.Delta > 0 ? -1 : 1);
         }
 
         public SchedulerDataStorage DataStorage

@@ -116,7 +116,7 @@ namespace DevExpress.XtraScheduler
         public TimeScaleCollection Scales { get; } = new TimeScaleCollection();
         public bool ShowResourceHeaders { get; set; } = true;
         public bool EnableInfiniteScrolling { get; set; }
-        public bool DeferredScrolling { get; set; }
+        public DeferredScrollingOption DeferredScrolling { get; } = new DeferredScrollingOption();
         public bool TimelineScrollBarVisible { get; set; } = true;
         public bool DateTimeScrollbarVisible { get; set; } = true;
         public int ResourceHeight { get; set; }
@@ -199,5 +199,11 @@ namespace DevExpress.XtraScheduler
         public bool ShowReminder { get; set; } = true;
         public int AppointmentInterspacing { get; set; }
         public bool AutoAdjustForeColor { get; set; } = true;
+    }
+
+    /// <summary>Whether the timeline redraws only when its scrollbar is released (the stand-in list redraws at once).</summary>
+    public class DeferredScrollingOption
+    {
+        public bool Allow { get; set; }
     }
 }

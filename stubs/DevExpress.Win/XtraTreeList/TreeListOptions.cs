@@ -67,15 +67,13 @@ namespace DevExpress.XtraTreeList
 
     public class TreeListOptionsFind
     {
-        public FindPanelBehavior Behavior { get; set; }
+        public XtraEditors.FindPanelBehavior Behavior { get; set; }
         public bool AlwaysVisible { get; set; }
         public bool AllowFindPanel { get; set; } = true;
         public int FindDelay { get; set; } = 1000;
         public global::DevExpress.Data.Filtering.FilterCondition Condition { get; set; }
         public bool ExpandNodesOnIncrementalSearch { get; set; }
     }
-
-    public enum FindPanelBehavior { Default, Filter, Search }
 
     public enum ShowFilterPanelMode { Default, ShowAlways, Never }
 
@@ -133,4 +131,9 @@ namespace DevExpress.XtraTreeList
         public bool Allow { get; set; } = true;
         public TreeListHitInfo HitInfo { get; internal set; }
     }
+}
+
+namespace DevExpress.XtraEditors
+{
+    public enum FindPanelBehavior { Default, Filter, Search }
 }

@@ -19,11 +19,23 @@ namespace DevExpress.Utils.Drawing
 
         public void FillRectangle(Brush brush, Rectangle bounds) => Graphics.FillRectangle(brush, bounds);
 
+        public void FillRectangle(Color color, Rectangle bounds)
+        {
+            using (var brush = new SolidBrush(color))
+                Graphics.FillRectangle(brush, bounds);
+        }
+
         public void DrawLine(Pen pen, Point from, Point to) => Graphics.DrawLine(pen, from, to);
 
         public void DrawString(string text, Font font, Brush brush, Rectangle bounds) => Graphics.DrawString(text, font, brush, bounds);
 
         public void DrawString(string text, Font font, Brush brush, Rectangle bounds, StringFormat format) => Graphics.DrawString(text, font, brush, bounds, format);
+
+        public void DrawString(string text, Font font, Color color, Rectangle bounds, StringFormatInfo format)
+        {
+            using (var brush = new SolidBrush(color))
+                Graphics.DrawString(text, font, brush, bounds, format?.Value);
+        }
 
         /// <summary>SVG images aren't drawn by this stand-in.</summary>
         public void DrawSvgImage(DevExpress.Utils.Svg.SvgImage image, Rectangle bounds, DevExpress.Utils.Svg.ISvgPaletteProvider palette = null) { }
@@ -84,5 +96,16 @@ namespace DevExpress.Utils.Drawing
         public Graphics AddGraphics(Graphics graphics) => Graphics = graphics;
 
         public void ReleaseGraphics() => Graphics = null;
+    }
+}
+
+namespace DevExpress.Utils
+{
+    /// <summary>Text layout (alignment, wrapping) for the cache's DrawString.</summary>
+    public class StringFormatInfo
+    {
+        public StringFormatInfo(StringFormat format) { Value = format; }
+
+        public StringFormat Value { get; }
     }
 }

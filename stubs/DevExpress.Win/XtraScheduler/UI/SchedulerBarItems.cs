@@ -1,6 +1,8 @@
 // Stand-in for the ribbon and bar items of DevExpress.XtraScheduler.UI (DevExpress isn't served): bar
 // items bound to a scheduler by its bar controller; the code handles their clicks like any bar item.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using DevExpress.XtraBars;
 
@@ -185,9 +187,41 @@ namespace DevExpress.XtraScheduler.UI
         public bool ValidateOnEnterKey { get; set; }
     }
 
-    /// <summary>A tree of the scheduler's resources.</summary>
+    /// <summary>A tree of the scheduler's resources: one ResourceTreeData row for each resource of its storage, under its parent.</summary>
     public class ResourcesTree : XtraTreeList.TreeList
     {
-        public SchedulerControl SchedulerControl { get; set; }
+        private SchedulerControl schedulerControl;
+        private SchedulerDataStorage storage;
+        private List<Resource> bound = new List<Resource>();
+
+        public SchedulerControl SchedulerControl
+        {
+            get => schedulerControl;
+            set
+            {
+                schedulerControl = value;
+                Bind();
+            }
+        }
+
+        /// <summary>Rebuilds the rows from the storage of the scheduler (after the storage or its resources change).</summary>
+        private void Bind()
+        {
+            if (storage != null)
+                storage.Changed -= Storage_Changed;
+            storage = schedulerControl?.DataStorage;
+            if (storage != null)
+                storage.Changed += Storage_Changed;
+            KeyFieldName = nameof(Native.ResourceTreeData.Id);
+            ParentFieldName = nameof(Native.ResourceTreeData.ParentId);
+            bound = storage?.Resources.Items.ToList() ?? new List<Resource>();
+            DataSource = bound.Select(r => new Native.ResourceTreeData(r)).ToList();
+        }
+
+        private void Storage_Changed(object sender, EventArgs e)
+        {
+            if (!storage.Resources.Items.SequenceEqual(bound))
+                Bind();
+        }
     }
 }

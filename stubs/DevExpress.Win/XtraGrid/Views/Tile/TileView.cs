@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.TableLayout;
 using DevExpress.XtraGrid.Columns;
@@ -45,6 +47,22 @@ namespace DevExpress.XtraGrid.Views.Tile
             FocusedRowHandle = rowHandle;
             ItemClick?.Invoke(this, new TileViewItemClickEventArgs(new TileViewItem(this, rowHandle)));
         }
+        /// <summary>
+        /// A click on an element of the tile's HTML template. The stand-in shows the tiles as grid rows, so the clicked
+        /// cell's column stands for the element of the first template that has an id and shows that column (${Field}).
+        /// </summary>
+        public event TileViewHtmlElementMouseEventHandler HtmlElementMouseClick;
+
+        internal void RaiseHtmlElementMouseClick(int rowHandle, GridColumn column)
+        {
+            var template = TileHtmlTemplates.FirstOrDefault()?.Template;
+            if (HtmlElementMouseClick == null || column == null || string.IsNullOrEmpty(template))
+                return;
+            var m = Regex.Match(template, "id=\"([^\"]+)\"[^>]*>[^<]*\\$\\{" + Regex.Escape(column.FieldName) + "\\}");
+            if (m.Success)
+                HtmlElementMouseClick(this, new TileViewHtmlElementMouseEventArgs(rowHandle, new Utils.Html.DxHtmlElement(m.Groups[1].Value)));
+        }
+
         public event TileViewItemCustomizeEventHandler ItemCustomize;
         public event TileViewCustomItemTemplateEventHandler CustomItemTemplate;
         public event Utils.ContextItemClickEventHandler ContextButtonClick;

@@ -11,6 +11,16 @@ namespace DevExpress.XtraGrid.Views.Tile
         public TileViewItem Item { get; }
     }
 
+    public delegate void TileViewHtmlElementMouseEventHandler(object sender, TileViewHtmlElementMouseEventArgs e);
+
+    /// <summary>A mouse action on an element of a tile's HTML template: the tile's row and the element.</summary>
+    public class TileViewHtmlElementMouseEventArgs : EventArgs
+    {
+        public TileViewHtmlElementMouseEventArgs(int rowHandle, Utils.Html.DxHtmlElement element) { RowHandle = rowHandle; Element = element; }
+        public int RowHandle { get; }
+        public Utils.Html.DxHtmlElement Element { get; }
+    }
+
     public delegate void TileViewItemCustomizeEventHandler(object sender, TileViewItemCustomizeEventArgs e);
 
     public class TileViewItemCustomizeEventArgs : EventArgs
