@@ -1430,7 +1430,7 @@ namespace Alvilia.Win
                 // stripped first. "QuantityConfidenceText" and "RawQuantity" both map to
                 // "Quantity", so the read-only AI cell, the correction cell and the confidence
                 // cell share one color.
-                string? field = fieldName?.Replace("ConfidenceText", string.Empty, StringComparison.Ordinal);
+                string? field = fieldName?.Replace("ConfidenceText", string.Empty);
                 if (field?.StartsWith("Raw", StringComparison.Ordinal) == true)
                 {
                     field = field.Substring(3);
@@ -1506,7 +1506,7 @@ namespace Alvilia.Win
                 // The grid asks by column field name, so the suffix and the "Raw" prefix are
                 // stripped first. "RawTaxAmount" and "TaxAmountConfidenceText" both map to
                 // "TaxAmount".
-                string? field = fieldName?.Replace("ConfidenceText", string.Empty, StringComparison.Ordinal);
+                string? field = fieldName?.Replace("ConfidenceText", string.Empty);
                 if (field?.StartsWith("Raw", StringComparison.Ordinal) == true)
                 {
                     field = field.Substring(3);

@@ -118,6 +118,8 @@ namespace DevExpress.XtraEditors
     {
         public IStyleController StyleController { get; set; }
 
+        public string ToolTip { get; set; }
+
         public LabelControl()
         {
             AutoSize = true;

@@ -13,6 +13,18 @@ namespace DevExpress.XtraEditors
     {
         public int ItemCount => Items.Count;
 
+        private XtraEditors.Controls.CheckedListBoxControlItems items;
+
+        /// <summary>The items, each a ListBoxItem whose Value is what was added.</summary>
+        public new XtraEditors.Controls.CheckedListBoxControlItems Items => items ?? (items = new XtraEditors.Controls.CheckedListBoxControlItems(base.Items));
+
+        /// <summary>NoBorder shows none; any other style a single line.</summary>
+        public new XtraEditors.Controls.BorderStyles BorderStyle
+        {
+            get => base.BorderStyle == System.Windows.Forms.BorderStyle.None ? XtraEditors.Controls.BorderStyles.NoBorder : XtraEditors.Controls.BorderStyles.Default;
+            set => base.BorderStyle = value == XtraEditors.Controls.BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+        }
+
         public new event Controls.ItemCheckEventHandler ItemCheck;
 
         protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs ice)

@@ -450,7 +450,7 @@ namespace DevExpress.XtraEditors
 
         protected override Control GetPopupContent()
         {
-            list = new CheckedListBoxControl { CheckOnClick = true, Height = 160, BorderStyle = System.Windows.Forms.BorderStyle.None };
+            list = new CheckedListBoxControl { CheckOnClick = true, Height = 160, BorderStyle = XtraEditors.Controls.BorderStyles.NoBorder };
             foreach (CheckedListBoxItem item in Properties.GetItems())
                 list.Items.Add(item, item.CheckState == CheckState.Checked);
             return list;

@@ -78,6 +78,29 @@ namespace DevExpress.XtraEditors.Controls
     public class ListBoxItem
     {
         public object Value { get; set; }
+
+        /// <summary>What a list shows for the item.</summary>
+        public override string ToString() => Convert.ToString(Value);
+    }
+
+    /// <summary>The items of a CheckedListBoxControl over its list's own items: an added value is kept in a CheckedListBoxItem.</summary>
+    public class CheckedListBoxControlItems : IEnumerable
+    {
+        private readonly System.Windows.Forms.CheckedListBox.ObjectCollection items;
+
+        public CheckedListBoxControlItems(System.Windows.Forms.CheckedListBox.ObjectCollection items) { this.items = items; }
+
+        public int Count => items.Count;
+
+        public ListBoxItem this[int index] => items[index] as ListBoxItem ?? new ListBoxItem { Value = items[index] };
+
+        public int Add(object value) => items.Add(value as ListBoxItem ?? new CheckedListBoxItem(value));
+
+        public int Add(object value, bool isChecked) => items.Add(value as ListBoxItem ?? new CheckedListBoxItem(value), isChecked);
+
+        public void Clear() => items.Clear();
+
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
     public class CheckedListBoxItem : ListBoxItem
