@@ -280,6 +280,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         Definice = 14,
         Tabulka = 15,
         TypTridaPrvni = 16,
+        TiskovaSestava = 17,
     }
 
     #endregion TypSerializaceEnum enum

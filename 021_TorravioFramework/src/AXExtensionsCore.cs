@@ -458,6 +458,11 @@ public static class AXExtensionsCore
         return new Rectangle(value.X.ToDpiIndependent(dpi), value.Y.ToDpiIndependent(dpi), value.Width.ToDpiIndependent(dpi), value.Height.ToDpiIndependent(dpi));
     }
 
+    public static Size ToDpiIndependent(this Size value, int dpi)
+    {
+        return new Size(value.Width.ToDpiIndependent(dpi), value.Height.ToDpiIndependent(dpi));
+    }
+
     public static DevExpress.Utils.DefaultBoolean ToDefaultBoolean(this bool value)
     {
         return value ? DevExpress.Utils.DefaultBoolean.True : DevExpress.Utils.DefaultBoolean.False;

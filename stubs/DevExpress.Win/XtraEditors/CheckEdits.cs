@@ -341,6 +341,11 @@ namespace DevExpress.XtraEditors
         }
     }
 
+    /// <summary>A colour editor whose popup also offers custom colours; here the colour editor itself.</summary>
+    public class ColorPickEdit : ColorEdit
+    {
+    }
+
     public class ColorEdit : ButtonEdit
     {
         public new RepositoryItemColorEdit Properties => (RepositoryItemColorEdit)base.Properties;

@@ -318,3 +318,35 @@ namespace DevExpress.XtraEditors
 
     public class HScrollBarBase : ScrollBarBase { }
 }
+
+namespace DevExpress.XtraEditors
+{
+    public enum FormatConditionValueType { Automatic, Number, Percent }
+
+    /// <summary>A format rule drawing a bar in proportion to the value between Minimum and Maximum; kept as set (the stand-in's grid draws no rules).</summary>
+    public class FormatConditionRuleDataBar : FormatConditionRuleAppearanceBase
+    {
+        public Utils.DefaultBoolean AllowAnimation { get; set; }
+        public decimal Maximum { get; set; }
+        public FormatConditionValueType MinimumType { get; set; }
+        public FormatConditionValueType MaximumType { get; set; }
+        public bool ShowBarOnly { get; set; }
+    }
+}
+
+namespace DevExpress.Data
+{
+    /// <summary>Hands a list to a grid for display, with the properties it shows; kept as set.</summary>
+    public class RealTimeSource : System.ComponentModel.Component
+    {
+        public string DisplayableProperties { get; set; }
+    }
+}
+
+namespace DevExpress.Data.Mask
+{
+    /// <summary>The mask kind of a time-span editor, named in MaskSettings.</summary>
+    public class TimeSpanMaskManager
+    {
+    }
+}

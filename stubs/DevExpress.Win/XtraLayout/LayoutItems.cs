@@ -289,11 +289,15 @@ namespace DevExpress.XtraLayout
         protected void Invalidate() => Owner?.PerformLayout();
 
         /// <summary>The label showing the caption, made when first needed.</summary>
+        /// <summary>A click on the item's caption.</summary>
+        public event EventHandler Click;
+
         internal Label CaptionLabel(LayoutControl owner)
         {
             if (caption == null)
             {
                 caption = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true };
+                caption.Click += (s, e) => Click?.Invoke(this, EventArgs.Empty);
                 owner.Controls.Add(caption);
             }
             caption.Text = Text;

@@ -25,6 +25,9 @@ namespace DevExpress.XtraNavBar
     public class NavBarGroupControlContainer : Panel
     {
         public NavBarControl NavBar => Parent as NavBarControl ?? Parent?.Parent as NavBarControl;
+
+        public global::DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new global::DevExpress.LookAndFeel.UserLookAndFeel(this));
+        private global::DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel;
     }
 
     public class NavBarCalcGroupClientHeightEventArgs : EventArgs
@@ -141,3 +144,10 @@ namespace DevExpress.XtraNavBar
     }
 }
 
+namespace DevExpress.XtraNavBar.Forms
+{
+    /// <summary>The popup form a collapsed navigation pane shows its group in (the stand-in's pane does not collapse into one).</summary>
+    public class SkinNavPaneForm : System.Windows.Forms.Form
+    {
+    }
+}

@@ -21,6 +21,7 @@ namespace DevExpress.XtraRichEdit
         RichEditControlOptionsBase Options { get; }
         bool LoadDocument(Stream stream, DocumentFormat format);
         void ReplaceService<T>(T service) where T : class;
+        T GetService<T>() where T : class;
     }
 
     public class RichEditDocumentServer : IRichEditDocumentServer

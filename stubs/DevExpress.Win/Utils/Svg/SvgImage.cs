@@ -58,4 +58,10 @@ namespace DevExpress.Utils.Svg
         /// <summary>The palette's named colours (the stand-in's palettes have none).</summary>
         public System.Collections.Generic.List<SvgColor> Colors { get; } = new System.Collections.Generic.List<SvgColor>();
     }
+
+    public static class SvgPaletteHelper
+    {
+        /// <summary>The palette of the look and feel's skin for an element state (the stand-in's palettes have no colours).</summary>
+        public static ISvgPaletteProvider GetSvgPalette(DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel, DevExpress.Utils.Drawing.ObjectState state) => new SvgPalette();
+    }
 }
