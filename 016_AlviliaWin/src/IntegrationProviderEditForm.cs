@@ -943,7 +943,7 @@ namespace Alvilia.Win
             {
                 // PersistKeySet keeps the imported private key on disk after the certificate
                 // object is disposed.
-                return X509CertificateLoader.LoadPkcs12FromFile(
+                return new X509Certificate2(
                     dialog.FileName,
                     password,
                     X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);

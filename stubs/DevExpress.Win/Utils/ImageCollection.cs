@@ -21,6 +21,18 @@ namespace DevExpress.Utils
 
         public void Clear() => Images.Clear();
 
+        /// <summary>Cuts a strip of images laid one under another into pieces of ImageSize and adds each.</summary>
+        public void AddImageStripVertical(Image strip)
+        {
+            for (int y = 0; y + ImageSize.Height <= strip.Height; y += ImageSize.Height)
+            {
+                var piece = new Bitmap(ImageSize.Width, ImageSize.Height);
+                using (var g = Graphics.FromImage(piece))
+                    g.DrawImage(strip, new Rectangle(Point.Empty, ImageSize), new Rectangle(0, y, ImageSize.Width, ImageSize.Height), GraphicsUnit.Pixel);
+                AddImage(piece);
+            }
+        }
+
         /// <summary>Puts an image of the built-in gallery under its name (the stand-in's gallery has none: null).</summary>
         public void InsertGalleryImage(string name, string uri, Image image, int index) => Images.Add(image, name);
 

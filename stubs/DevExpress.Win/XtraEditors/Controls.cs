@@ -114,6 +114,11 @@ namespace DevExpress.XtraEditors
         }
     }
 
+    /// <summary>A bar that resizes the docked control beside it.</summary>
+    public class SplitterControl : Splitter
+    {
+    }
+
     public class LabelControl : Label
     {
         public IStyleController StyleController { get; set; }

@@ -182,7 +182,7 @@ namespace DevExpress.XtraTreeList.Nodes
     }
 
     /// <summary>The child nodes of a node or the root nodes of a tree list.</summary>
-    public class TreeListNodes : IEnumerable
+    public class TreeListNodes : IEnumerable<TreeListNode>
     {
         private readonly List<TreeListNode> items = new List<TreeListNode>();
 
@@ -233,6 +233,8 @@ namespace DevExpress.XtraTreeList.Nodes
 
         public int IndexOf(TreeListNode node) => items.IndexOf(node);
 
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
+        public IEnumerator<TreeListNode> GetEnumerator() => items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 }
