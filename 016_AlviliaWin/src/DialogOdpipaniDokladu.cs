@@ -17,9 +17,7 @@ using Torravio.Framework;
 using DevExpress.XtraBars;
 using Alvilia.Komunikace;
 using Torravio.Win.Controls;
-using Alvilia.Komunikace.Messages;
 using Torravio.Win;
-using DevExpress.Utils.KeyboardHandler;
 using DevExpress.Spreadsheet;
 
 namespace Alvilia.Win
@@ -952,7 +950,7 @@ namespace Alvilia.Win
             var ean = produkt?.EAN ?? "-";
             var kodDodavatele = produkt?.KodDodavatele ?? "-";
             var dodavatel = produkt?.Dodavatel?.ThisString ?? "-";
-            var popis = string.IsNullOrWhiteSpace(produkt?.Popis) ? "-" : produkt.Popis.ConvertHTMLString2PlainString();
+            var popis = string.IsNullOrWhiteSpace(produkt?.Popis) ? "-" : AXExtensions.ConvertHTMLString2PlainString(produkt.Popis);
             var vaha = produkt != null ? $"{produkt.VahaKg:n3} kg" : "-";
             var mnozstvi = fokusovanyRadek != null ? $"{fokusovanyRadek.Mnozstvi:n3}" : "-";
             var potvrzeno = fokusovanyRadek != null ? $"{fokusovanyRadek.Zkontrolovano:n3}" : "-";
