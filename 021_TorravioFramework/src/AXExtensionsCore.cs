@@ -463,6 +463,12 @@ public static class AXExtensionsCore
         return new Size(value.Width.ToDpiIndependent(dpi), value.Height.ToDpiIndependent(dpi));
     }
 
+    /// <summary>The size scaled by the factor (rounded).</summary>
+    public static Size MultiplyBy(this Size value, double factor)
+    {
+        return new Size((int)Math.Round(value.Width * factor), (int)Math.Round(value.Height * factor));
+    }
+
     public static DevExpress.Utils.DefaultBoolean ToDefaultBoolean(this bool value)
     {
         return value ? DevExpress.Utils.DefaultBoolean.True : DevExpress.Utils.DefaultBoolean.False;

@@ -126,3 +126,22 @@ namespace DevExpress.Utils
         }
     }
 }
+
+namespace DevExpress.Utils
+{
+    /// <summary>A mouse event a control raises as its Click/MouseDown, which a handler may mark handled.</summary>
+    public class DXMouseEventArgs : System.Windows.Forms.MouseEventArgs
+    {
+        public DXMouseEventArgs(System.Windows.Forms.MouseButtons button, int clicks, int x, int y, int delta) : base(button, clicks, x, y, delta) { }
+
+        public bool Handled { get; set; }
+    }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+    /// <summary>A click on a hyperlink in a grid cell.</summary>
+    public class GridHyperlinkClickEventArgs : DevExpress.Utils.HyperlinkClickEventArgs
+    {
+    }
+}

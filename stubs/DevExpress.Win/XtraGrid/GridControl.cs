@@ -164,7 +164,9 @@ namespace DevExpress.XtraGrid
         internal void ForwardMouseDown(MouseEventArgs e) => OnMouseDown(e);
         internal void ForwardMouseUp(MouseEventArgs e) => OnMouseUp(e);
         internal void ForwardMouseMove(MouseEventArgs e) => OnMouseMove(e);
-        internal void ForwardClick(EventArgs e) => OnClick(e);
+        /// <summary>The grid's Click, with the mouse event as DevExpress gives it (DXMouseEventArgs).</summary>
+        internal void ForwardClick(EventArgs e) => OnClick(e is System.Windows.Forms.MouseEventArgs m && !(e is Utils.DXMouseEventArgs)
+            ? new Utils.DXMouseEventArgs(m.Button, m.Clicks, m.X, m.Y, m.Delta) : e);
         internal void ForwardDoubleClick(EventArgs e) => OnDoubleClick(e);
 
         protected override void Dispose(bool disposing)
