@@ -237,7 +237,7 @@ namespace Alvilia.Win
                 }
                 else
                 {
-                    var criteria = searchInfo.SearchText.GetFulltextCriteria();
+                    var criteria = searchInfo.SearchText.GetFulltextCriteria("GUID.KlicovaSlova");
                     view.DataSource.Filters.SystemFilters.SetFilter(criteria, "fullTextSearch");
                 }
             }

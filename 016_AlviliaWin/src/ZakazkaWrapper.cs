@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using DevExpress.Utils;
 
 namespace Alvilia.Win
 {
@@ -19,7 +20,7 @@ namespace Alvilia.Win
         public int? StavOid { get; set; }
         public int Poradi { get; set; }
         public int Typ { get; set; }
-        public Color Barva { get; set; }
+        public Color? Barva { get; set; }
         public int? Aktivita { get; set; }
         public DateTime? PristiKrok { get; set; }
         public DateTime? PoslAktivita { get; set; }
@@ -27,14 +28,16 @@ namespace Alvilia.Win
         public bool Hidden { get; set; }
 
         /// <summary>The tile's tooltip: name, customer, status and the dates of the last and next activity.</summary>
-        public string DejPopis()
+        public SuperToolTip DejPopis()
         {
             var popis = Nazev + Environment.NewLine + Odberatel + Environment.NewLine + Stav;
             if (PoslAktivita.HasValue)
                 popis += Environment.NewLine + "Poslední aktivita: " + PoslAktivita.Value.ToString("g");
             if (PristiKrok.HasValue)
                 popis += Environment.NewLine + "Další krok: " + PristiKrok.Value.ToString("g");
-            return popis;
+            var tip = new SuperToolTip();
+            tip.Items.Add(popis);
+            return tip;
         }
     }
 }

@@ -553,7 +553,7 @@ namespace Alvilia.Win
 					this.view.DataSource.Filters.SystemFilters.RemoveFilter("fullTextSearch");
 					return;
 				}
-				CriteriaOperator fulltextCriteria = searchInfo.SearchText.GetFulltextCriteria();
+				CriteriaOperator fulltextCriteria = searchInfo.SearchText.GetFulltextCriteria("GUID.KlicovaSlova");
 				this.view.DataSource.Filters.SystemFilters.SetFilter(fulltextCriteria, "fullTextSearch", true);
 			}
 		}

@@ -91,6 +91,16 @@ public static class AXExtensionsCore
         return key == null ? null : record[key.Name];
     }
 
+    /// <summary>A view record's value of the named property as T (T's default when it has none).</summary>
+    public static T GetValue<T>(this ViewRecord record, string propertyName)
+    {
+        object value = record[propertyName];
+        if (value == null || value is DBNull) return default;
+        if (value is T typed) return typed;
+        Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        return (T)(type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
+    }
+
     #endregion
 
     #region Types and attributes

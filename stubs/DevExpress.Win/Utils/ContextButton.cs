@@ -21,6 +21,25 @@ namespace DevExpress.Utils
         public int MaxHeight { get; set; }
         public AppearanceObject AppearanceNormal { get; } = new AppearanceObject();
         public AppearanceObject AppearanceHover { get; } = new AppearanceObject();
+        public ContextItemAlignmentOptions AlignmentOptions { get; } = new ContextItemAlignmentOptions();
+        public ContextItemImageOptionsCollection ImageOptionsCollection { get; } = new ContextItemImageOptionsCollection();
+    }
+
+    /// <summary>Where a context button sits within its panel.</summary>
+    public class ContextItemAlignmentOptions
+    {
+        public ContextItemPanel Panel { get; set; }
+        public ContextItemPosition Position { get; set; }
+    }
+
+    public enum ContextItemPanel { Default, Inner }
+
+    public enum ContextItemPosition { Default, BeforeTextOrImage }
+
+    /// <summary>A context button's images by state.</summary>
+    public class ContextItemImageOptionsCollection
+    {
+        public ImageOptions ItemNormal { get; } = new ImageOptions();
     }
 
     /// <summary>A context button showing a rating.</summary>
@@ -30,7 +49,7 @@ namespace DevExpress.Utils
 
     public enum ContextItemVisibility { Auto, Visible, Hidden }
 
-    public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearBottom, FarTop, FarBottom, Center, CenterTop, CenterBottom, CenterNear, CenterFar }
+    public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearBottom, FarTop, FarBottom, Center, CenterTop, CenterBottom, CenterNear, CenterFar, TopRight }
 
     public delegate void ContextItemClickEventHandler(object sender, ContextItemClickEventArgs e);
 
