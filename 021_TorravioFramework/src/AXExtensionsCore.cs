@@ -91,6 +91,16 @@ public static class AXExtensionsCore
         return key == null ? null : record[key.Name];
     }
 
+    /// <summary>A view record's value of the named property as T (T's default when it has none).</summary>
+    public static T GetValue<T>(this ViewRecord record, string propertyName)
+    {
+        object value = record[propertyName];
+        if (value == null || value is DBNull) return default;
+        if (value is T typed) return typed;
+        Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+        return (T)(type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
+    }
+
     #endregion
 
     #region Types and attributes
@@ -456,6 +466,17 @@ public static class AXExtensionsCore
     public static Rectangle ToDpiIndependent(this Rectangle value, int dpi)
     {
         return new Rectangle(value.X.ToDpiIndependent(dpi), value.Y.ToDpiIndependent(dpi), value.Width.ToDpiIndependent(dpi), value.Height.ToDpiIndependent(dpi));
+    }
+
+    public static Size ToDpiIndependent(this Size value, int dpi)
+    {
+        return new Size(value.Width.ToDpiIndependent(dpi), value.Height.ToDpiIndependent(dpi));
+    }
+
+    /// <summary>The size scaled by the factor (rounded).</summary>
+    public static Size MultiplyBy(this Size value, double factor)
+    {
+        return new Size((int)Math.Round(value.Width * factor), (int)Math.Round(value.Height * factor));
     }
 
     public static DevExpress.Utils.DefaultBoolean ToDefaultBoolean(this bool value)
