@@ -23,6 +23,9 @@ using Torravio.Reporting;
 using Torravio.Framework.Core;
 using Torravio.Win.Framework;
 using Torravio.Framework.Controls;
+using StavZapujckyEnum = Alvilia.Aplikace.StavZapujckyEnum;
+using VariantaPrubeznehoVyuctovaniEnum = Alvilia.Aplikace.VariantaPrubeznehoVyuctovaniEnum;
+using ZpusobVyuctovaniZapujckyEnum = Alvilia.Aplikace.ZpusobVyuctovaniZapujckyEnum;
 
 namespace Alvilia.Win
 {

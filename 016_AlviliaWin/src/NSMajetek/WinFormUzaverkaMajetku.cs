@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Customization;
 using DevExpress.XtraWaitForm;
+using StavUzaverkyMajetkuEnum = Alvilia.Aplikace.StavUzaverkyMajetkuEnum;
 #endregion
 
 namespace Alvilia.Win.NSMajetek

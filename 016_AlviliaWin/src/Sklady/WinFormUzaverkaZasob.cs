@@ -8,6 +8,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using VariantaUctovaniZasobEnum = Alvilia.Aplikace.VariantaUctovaniZasobEnum;
 
 namespace Alvilia.Win.Sklady
 {

@@ -6,6 +6,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using VariantaUctovaniZasobEnum = Alvilia.Aplikace.VariantaUctovaniZasobEnum;
 
 namespace Alvilia.Win.Sklady
 {

@@ -11,6 +11,9 @@ namespace DevExpress.Utils
 
         public DxImageUri ImageUri { get; set; } = new DxImageUri();
 
+        /// <summary>Where the image sits in its owner.</summary>
+        public ContentAlignment Alignment { get; set; }
+
         public DefaultBoolean AllowGlyphSkinning { get; set; }
 
         public Image Image { get; set; }

@@ -25,6 +25,8 @@ namespace DevExpress.XtraEditors
                 SetValueFromInput(Box.CheckState == CheckState.Indeterminate ? null : (object)Box.Checked);
             };
             base.EditValue = false;
+            // A click on the caption (past the check glyph) is a click on the caption's link, if it has one.
+            Box.MouseUp += (s, e) => { if (e.X > 18) Properties.RaiseHyperlinkClick(this); };
         }
 
         private CheckBox Box => (CheckBox)InnerControl;

@@ -23,6 +23,9 @@ namespace DevExpress.XtraEditors
 
         public IconOptions IconOptions { get; } = new IconOptions();
 
+        /// <summary>The images the form's HTML templates name (an image collection).</summary>
+        public object HtmlImages { get; set; }
+
         public AppearanceObject Appearance => appearance ?? (appearance = Track(new AppearanceObject()));
         private AppearanceObject appearance;
 

@@ -349,4 +349,9 @@ namespace DevExpress.Data.Mask
     public class TimeSpanMaskManager
     {
     }
+
+    /// <summary>The mask kind of a numeric editor, named in MaskSettings.</summary>
+    public class NumericMaskManager
+    {
+    }
 }

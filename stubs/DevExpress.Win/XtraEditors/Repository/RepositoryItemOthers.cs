@@ -32,6 +32,16 @@ namespace DevExpress.XtraEditors.Repository
 
         internal void RaiseCheckedChanged(BaseEdit editor) => CheckedChanged?.Invoke(editor, EventArgs.Empty);
 
+        /// <summary>A click on the link of the caption (its href).</summary>
+        public event DevExpress.Utils.HyperlinkClickEventHandler HyperlinkClick;
+
+        internal void RaiseHyperlinkClick(BaseEdit editor)
+        {
+            var href = System.Text.RegularExpressions.Regex.Match(Caption ?? "", "href\\s*=\\s*[\"']?([^\"'>]*)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (href.Success)
+                HyperlinkClick?.Invoke(editor, new DevExpress.Utils.HyperlinkClickEventArgs { Link = href.Groups[1].Value, Text = Caption });
+        }
+
         public override void Assign(RepositoryItem item)
         {
             base.Assign(item);
