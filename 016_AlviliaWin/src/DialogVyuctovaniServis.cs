@@ -1,11 +1,7 @@
-using Torravio.Conversion;
-using Torravio.Interface;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraLayout;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Filters;
-using Alvilia.Aplikace.ReportControlBag;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,7 +108,7 @@ namespace Alvilia.Win
                 var Zapujcka = this.Zapujcka;
                 // Takes the first delivery-note entry of the focused Zapujcka. Null when there is
                 // none or its document is not a DodaciList.
-                return Zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DodaciList)?.Doklad as DodaciList;
+                return Zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný)?.Doklad as DodaciList;
             }
         }
 

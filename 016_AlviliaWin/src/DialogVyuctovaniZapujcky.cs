@@ -14,15 +14,11 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraLayout;
 using sc = Alvilia.Aplikace.SupervisorKlasikCore;
-using Torravio.Framework.Configuration;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Torravio.Reporting;
 
 
 using Torravio.Framework.Core;
-using Torravio.Win.Framework;
-using Torravio.Framework.Controls;
 using StavZapujckyEnum = Alvilia.Aplikace.StavZapujckyEnum;
 using VariantaPrubeznehoVyuctovaniEnum = Alvilia.Aplikace.VariantaPrubeznehoVyuctovaniEnum;
 using ZpusobVyuctovaniZapujckyEnum = Alvilia.Aplikace.ZpusobVyuctovaniZapujckyEnum;
@@ -234,7 +230,7 @@ namespace Alvilia.Win
                     // While the loan is past Evidovano but not yet Vraceno, the deposit counts as
                     // not loaded. This keeps the return toggle from being pre-checked further
                     // down. The amount field stays editable.
-                    if (zapujcka.StavZapujcky > StavZapujckyEnum.Evidovano && zapujcka.StavZapujcky < StavZapujckyEnum.Vraceno)
+                    if (zapujcka.StavZapujcky > StavZapujckyEnum.Evidovano && zapujcka.StavZapujcky < StavZapujckyEnum.Vráceno)
                     {
                         jeNacteno = false;
                     }
@@ -265,7 +261,7 @@ namespace Alvilia.Win
                 // The deposit return is pre-checked only for a returned loan whose deposit has not
                 // been returned yet. Every other case clears it, including a loan without a
                 // received deposit.
-                if (jeNacteno && this.Zapujcka.StavZapujcky == StavZapujckyEnum.Vraceno && zapujcka.JizVracenJistina == 0)
+                if (jeNacteno && this.Zapujcka.StavZapujcky == StavZapujckyEnum.Vráceno && zapujcka.JizVracenJistina == 0)
                 {
                     this.checkEditvratitjistinu.Checked = true;
                 }
@@ -304,11 +300,11 @@ namespace Alvilia.Win
 
                 // A delivery note recorded as DodaciList means a final settlement document already
                 // exists for this loan.
-                bool zapujckaFakturovana = zapujcka.DokladyZapujcky.Any(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DodaciList && x.Doklad is DodaciList);
+                bool zapujckaFakturovana = zapujcka.DokladyZapujcky.Any(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && x.Doklad is DodaciList);
                 // A returned loan whose price is already fully billed, and that has no final
                 // delivery note yet, is still offered a final settlement. The note is then issued
                 // with nothing left to pay, and invoicing is switched off for it further down.
-                jeKonecneVyuctovaniBezDoplatku = zapujcka.StavZapujcky == StavZapujckyEnum.Vraceno && zapujcka.CenaZapujcky == zapujcka.JizVyuctovano && !zapujckaFakturovana;
+                jeKonecneVyuctovaniBezDoplatku = zapujcka.StavZapujcky == StavZapujckyEnum.Vráceno && zapujcka.CenaZapujcky == zapujcka.JizVyuctovano && !zapujckaFakturovana;
                 // There is something to settle when the price differs from what is already billed.
                 // The zero-surplus final case above also counts.
                 bool jeCoVyuctovat = zapujcka.CenaZapujcky != zapujcka.JizVyuctovano || jeKonecneVyuctovaniBezDoplatku;
@@ -316,7 +312,7 @@ namespace Alvilia.Win
                 // The settle toggle starts on for a returned loan. It also starts on for a loan
                 // still in Evidovano that already has billed amounts, which is the correction
                 // case.
-                if (jeCoVyuctovat && ((zapujcka.StavZapujcky >= StavZapujckyEnum.Vraceno)
+                if (jeCoVyuctovat && ((zapujcka.StavZapujcky >= StavZapujckyEnum.Vráceno)
                     || (zapujcka.StavZapujcky == StavZapujckyEnum.Evidovano && zapujcka.JizVyuctovano != 0)))
                 {
                     this.checkEditVybavit.Checked = true;
@@ -335,7 +331,7 @@ namespace Alvilia.Win
                     comboBoxEdit1.Properties.Items.Add(x);
                 }
 
-                if (zapujcka.StavZapujcky >= StavZapujckyEnum.Vraceno)
+                if (zapujcka.StavZapujcky >= StavZapujckyEnum.Vráceno)
                 {
                     if (jeCoVyuctovat)
                     {
@@ -387,7 +383,7 @@ namespace Alvilia.Win
                 this.comboBoxEditTypVyuctovani.SelectedIndex = JeCoVyuctovat ? 0 : -1;
                 if (!JeCoVyuctovat)
                 {
-                    if (zapujcka.StavZapujcky >= StavZapujckyEnum.Vraceno)
+                    if (zapujcka.StavZapujcky >= StavZapujckyEnum.Vráceno)
                     {
                         DuvodNelzeVyuctovat = $"Cena zápůjčky ({zapujcka.CenaZapujcky:n2}) se rovná již vyúčtované částce ({zapujcka.JizVyuctovano:n2}). Nové konečné vyúčtování proto není nabízeno.";
                     }
@@ -491,7 +487,7 @@ namespace Alvilia.Win
                 {
                     // Correcting an existing invoice-type delivery note collects no payment, so
                     // cash and card are zeroed.
-                    if (dodak.Typ == TypDodacihoListuEnum.FakturaVystavena)
+                    if (dodak.Typ == TypDodacihoListuEnum.Dodací_list)
                     {
                         checkEditnaFakturu.Checked = true;
 
@@ -545,7 +541,7 @@ namespace Alvilia.Win
                     }
                     // For a loan not yet returned, the payment prefill is cleared whatever the
                     // customer setting.
-                    if (zapujcka.StavZapujcky < StavZapujckyEnum.Vraceno)
+                    if (zapujcka.StavZapujcky < StavZapujckyEnum.Vráceno)
                     {
                         this.HotoveEdit.EditValue = 0;
                         this.KartouEdit.EditValue = 0;
@@ -632,12 +628,12 @@ namespace Alvilia.Win
             get
             {
                 var zapujcka = this.Zapujcka;
-                var dokladKV = zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DodaciList && x.Doklad is DodaciList);
+                var dokladKV = zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_konečný && x.Doklad is DodaciList);
 
                 if (dokladKV == null && zapujcka != null)
                 {
                     dokladKV = zapujcka.DokladyZapujcky
-                        .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.VyuctovaniDodaciList && x.Doklad is DodaciList)
+                        .Where(x => x.DruhDokladu == DruhDokladuZapujckyEnum.DL_průběžný && x.Doklad is DodaciList)
                         .OrderByDescending(x => x.KeDni ?? x.Doklad.Datum)
                         .ThenByDescending(x => x.Doklad.Oid)
                         .FirstOrDefault();
@@ -660,7 +656,7 @@ namespace Alvilia.Win
             get
             {
                 // When several return records exist, the first one in DokladyZapujcky is taken.
-                return this.Zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.PokladniDokladVratkaJistiny)?.Doklad as PokladniDoklad;
+                return this.Zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Vratka_jistiny)?.Doklad as PokladniDoklad;
             }
         }
 
@@ -668,7 +664,7 @@ namespace Alvilia.Win
         {
             get
             {
-                return this.Zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.PokladniDokladPrijemJistiny)?.Doklad as PokladniDoklad;
+                return this.Zapujcka?.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Příjem_jistiny)?.Doklad as PokladniDoklad;
             }
         }
 
@@ -850,7 +846,7 @@ namespace Alvilia.Win
         private void NastavTypVystupnihoDokladu(Zapujcka zapujcka)
         {
             var dokladLzeVystavitNaFakturu = this.jeVynucenoVyuctovaniNaFakturu ||
-                (this.jePovolenoVyuctovaniNaFakturu && zapujcka.TypDL == ZpusobVyuctovaniZapujckyEnum.FakturaVystavena);
+                (this.jePovolenoVyuctovaniNaFakturu && zapujcka.TypDL == ZpusobVyuctovaniZapujckyEnum.DL_k_fakturaci);
 
             this.checkEditnaFakturu.Checked = dokladLzeVystavitNaFakturu;
             this.checkEditNaProdejku.Checked = !dokladLzeVystavitNaFakturu;
