@@ -57,7 +57,7 @@ namespace Alvilia.Win.Sklady
         {
             // Only one closing is expected to be in progress or open at a time. If several match,
             // the first one the query returns is edited.
-            var aktualniUzaverka = DatovyProstor.Query<UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.PostupnaUzaverka || x.Stav == StavUzaverkyZasobEnum.OtevrenaEvidence).FirstOrDefault();
+            var aktualniUzaverka = DatovyProstor.Query<UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.Probíhá || x.Stav == StavUzaverkyZasobEnum.Nezahájeno).FirstOrDefault();
 
             if (aktualniUzaverka == null)
             {
@@ -73,14 +73,14 @@ namespace Alvilia.Win.Sklady
         {
             //vytvořím novou uzávěrku, posouvám na ní datum
             uzaverka = new UzaverkaZasob(DatovyProstor);
-            uzaverka.Stav = StavUzaverkyZasobEnum.OtevrenaEvidence;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Nezahájeno;
             uzaverka.DatumCasZahajeni = DateTime.Now;
 
             // When Close passes in the closing it has just finished, that record is linked as the
             // previous one. Otherwise the finished closing with the latest closing date is used.
             if (predchazejiciUzaverka == null)
             {
-                predchazejiciUzaverka = DatovyProstor.Query<UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.UzaverkaHotova).OrderByDescending(x => x.UzavrenoKeDni).FirstOrDefault();
+                predchazejiciUzaverka = DatovyProstor.Query<UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.Uzavřeno).OrderByDescending(x => x.UzavrenoKeDni).FirstOrDefault();
             }
 
             if (predchazejiciUzaverka != null)
@@ -330,14 +330,14 @@ namespace Alvilia.Win.Sklady
 
         private void simpleButtonZahajitCastecnaBlokace_Click(object sender, EventArgs e)
         {
-            uzaverka.Stav = StavUzaverkyZasobEnum.PostupnaUzaverka;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Probíhá;
             uzaverka.UzavrenaEditaceCastecne = true;
             UlozitOperaci("Nastavena částečná blokace zápisů", "");
         }
 
         private void simpleButtonPrerusitCastecnaBlokace_Click(object sender, EventArgs e)
         {
-            uzaverka.Stav = StavUzaverkyZasobEnum.OtevrenaEvidence;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Nezahájeno;
             uzaverka.UzavrenaEditaceCastecne = false;
             UlozitOperaci("Přerušena částečná blokace zápisů", "");
         }
@@ -545,7 +545,7 @@ namespace Alvilia.Win.Sklady
         {
             //uloží se údaje
             uzaverka.UzaverkaDokoncena = true;
-            uzaverka.Stav = StavUzaverkyZasobEnum.UzaverkaHotova;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Uzavřeno;
 
             UlozitOperaci("Kompletní uzavření evidence zásob za období", "");
 
@@ -564,7 +564,7 @@ namespace Alvilia.Win.Sklady
         /// </summary>
         private void simpleButtonOtevrit_Click(object sender, EventArgs e)
         {
-            uzaverka.Stav = StavUzaverkyZasobEnum.ZalozenaVesmePredchoziUzaverka;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Stornováno;
             UlozitOperaci("Storno uzávěrky a přechod na uzávěrku", "");
             uzaverka = uzaverka.PredchoziUzaverka;
             UlozitOperaci("Opětovné otevření uzávěrky", "");

@@ -37,7 +37,7 @@ namespace Alvilia.Win.Sklady
         {
             // Must be set before NastavPoctyZuctovanychDokladu, which returns zero counts when it
             // is false.
-            if(SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.Zasoby)
+            if(SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby)
             {
                 uctujiSeZasoby = true;
             }
@@ -57,7 +57,7 @@ namespace Alvilia.Win.Sklady
         {
             // Only one open closing, in Uzaverka or Priprava, is expected; the first match is
             // used. If none is found, a new one is created.
-            var akUzaverka = ((AXSpace)DatovyProstor).Query<Alvilia.Aplikace.UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.Uzaverka || x.Stav == StavUzaverkyZasobEnum.Priprava).FirstOrDefault();            
+            var akUzaverka = ((AXSpace)DatovyProstor).Query<Alvilia.Aplikace.UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.Probíhá || x.Stav == StavUzaverkyZasobEnum.Nezahájeno).FirstOrDefault();            
             if (akUzaverka==null)
             {
                 VytvorUzaverku();
@@ -75,11 +75,11 @@ namespace Alvilia.Win.Sklady
         private void VytvorUzaverku(UzaverkaZasob predchazejiciUzaverka = null)
         {
             uzaverka = new UzaverkaZasob((AXSpace)DatovyProstor);
-            uzaverka.Stav = StavUzaverkyZasobEnum.Priprava;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Nezahájeno;
             uzaverka.DatumCasZahajeni = DateTime.Now;
             if (predchazejiciUzaverka == null)
             {
-                predchazejiciUzaverka = ((AXSpace)DatovyProstor).Query<Alvilia.Aplikace.UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.Uzavreno).OrderByDescending(x => x.UzavrenoKeDni).FirstOrDefault();
+                predchazejiciUzaverka = ((AXSpace)DatovyProstor).Query<Alvilia.Aplikace.UzaverkaZasob>().Where(x => x.Stav == StavUzaverkyZasobEnum.Uzavřeno).OrderByDescending(x => x.UzavrenoKeDni).FirstOrDefault();
             }
             if (predchazejiciUzaverka != null)
             {
@@ -341,14 +341,14 @@ namespace Alvilia.Win.Sklady
         {
             // Starting the partial block moves the closing from Priprava to Uzaverka. Lifting it
             // moves it back, and both states are found by NactiAkualniUzaverku.
-            uzaverka.Stav = StavUzaverkyZasobEnum.Uzaverka;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Probíhá;
             uzaverka.UzavrenaEditaceCastecne = true;
             UlozitOperaci("Nastavena částečná blokace zápisů","");
         }
 
         private void simpleButtonPrerusitCastecnaBlokace_Click(object sender, EventArgs e)
         {
-            uzaverka.Stav = StavUzaverkyZasobEnum.Priprava;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Nezahájeno;
             uzaverka.UzavrenaEditaceCastecne = false;
             UlozitOperaci("Přerušena částečná blokace zápisů", "");
         }
@@ -514,7 +514,7 @@ namespace Alvilia.Win.Sklady
         {
             // The finished closing is stored as Uzavreno before a successor is created from it.
             uzaverka.UzaverkaDokoncena = true;
-            uzaverka.Stav = StavUzaverkyZasobEnum.Uzavreno;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Uzavřeno;
             UlozitOperaci("Kompletní uzavření evidence zásob za období", "");
             // The just-closed record is passed in, so the next period is derived from its
             // UzavrenoKeDni.
@@ -527,7 +527,7 @@ namespace Alvilia.Win.Sklady
         {
             // The current closing is cancelled and logged in its own protocol. The previous one
             // then becomes current and gets its own entry.
-            uzaverka.Stav = StavUzaverkyZasobEnum.Storno;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Stornováno;
             UlozitOperaci("Storno uzávěrky a přechod na uzávěrku", "");
             uzaverka = uzaverka.PredchoziUzaverka;
             UlozitOperaci("Opětovné otevření uzávěrky", "");
