@@ -45,7 +45,7 @@ namespace Alvilia.Win.NSMajetek
         {
             // The form resumes the first closing in state Nova or Probihajici, and it creates one
             // only when none is open.
-            var akt = DatovyProstor.Query<UzaverkaMajetku>().Where(x => x.Stav == StavUzaverkyMajetkuEnum.Nova || x.Stav == StavUzaverkyMajetkuEnum.Probihajici).FirstOrDefault();
+            var akt = DatovyProstor.Query<UzaverkaMajetku>().Where(x => x.Stav == StavUzaverkyMajetkuEnum.Otevřeno || x.Stav == StavUzaverkyMajetkuEnum.Probíhá_uzávěrka).FirstOrDefault();
 
             if (akt == null)
             {
@@ -69,13 +69,13 @@ namespace Alvilia.Win.NSMajetek
                 int aktRokOid = UcetniRok.AktualniRok.Oid;
 
                 uzaverka = new UzaverkaMajetku(DatovyProstor.Session);
-                uzaverka.Stav = StavUzaverkyMajetkuEnum.Nova;
+                uzaverka.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
 
                 if (predchazejiciUzaverka == null)
                 {
                     // When no previous closing is given, the latest closed one is taken by its
                     // month end date.
-                    predchazejiciUzaverka = DatovyProstor.Query<UzaverkaMajetku>().Where(x => x.Stav == StavUzaverkyMajetkuEnum.Uzavrena).OrderByDescending(x => x.Mesic.DatumDo).FirstOrDefault();
+                    predchazejiciUzaverka = DatovyProstor.Query<UzaverkaMajetku>().Where(x => x.Stav == StavUzaverkyMajetkuEnum.Uzavřeno).OrderByDescending(x => x.Mesic.DatumDo).FirstOrDefault();
                 }
 
                 // nazaloha předhozího
@@ -84,7 +84,7 @@ namespace Alvilia.Win.NSMajetek
                     uzaverka.PredchoziUzaverka = predchazejiciUzaverka;
 
                     //nejprve zkus najít nasledujici měsícv aktualnim roce
-                    var dalsiM = DatovyProstor.Query<UcetniMesic>().Where(x => x.UcetniRok.Oid == predchazejiciUzaverka.Mesic.UcetniRok.Oid && x.DatumOd > predchazejiciUzaverka.Mesic.DatumDo && x.Typ == TypUcetnihoMesice.Bezny).OrderBy(x => x.DatumDo).FirstOrDefault();
+                    var dalsiM = DatovyProstor.Query<UcetniMesic>().Where(x => x.UcetniRok.Oid == predchazejiciUzaverka.Mesic.UcetniRok.Oid && x.DatumOd > predchazejiciUzaverka.Mesic.DatumDo && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).OrderBy(x => x.DatumDo).FirstOrDefault();
 
                     // At a year end, the first regular month of the next year by start date is
                     // used.
@@ -93,7 +93,7 @@ namespace Alvilia.Win.NSMajetek
                         //najdi nasledující ťrok
                         var nasledujiciRok = DatovyProstor.Query<UcetniRok>().Where(x => x.DatumOd > predchazejiciUzaverka.Mesic.UcetniRok.DatumDo).OrderBy(x => x.DatumOd).FirstOrDefault();
 
-                        dalsiM = DatovyProstor.Query<UcetniMesic>().Where(x => x.UcetniRok.Oid == nasledujiciRok.Oid && x.Typ == TypUcetnihoMesice.Bezny).OrderBy(x => x.DatumDo).FirstOrDefault();
+                        dalsiM = DatovyProstor.Query<UcetniMesic>().Where(x => x.UcetniRok.Oid == nasledujiciRok.Oid && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat).OrderBy(x => x.DatumDo).FirstOrDefault();
 
                         
                     }
@@ -359,7 +359,7 @@ namespace Alvilia.Win.NSMajetek
 
                         // The state moves to Probihajici even when the document could not be
                         // created in the branch above.
-                        uzaverka.Stav = StavUzaverkyMajetkuEnum.Probihajici;
+                        uzaverka.Stav = StavUzaverkyMajetkuEnum.Probíhá_uzávěrka;
                         uzaverka.VypoctenyOdpisy = true;
 
                         //Zalogovat operaci
@@ -419,7 +419,7 @@ namespace Alvilia.Win.NSMajetek
                 }
 
                 // The closing returns to Nova so that depreciation can be calculated again.
-                uzaverka.Stav = StavUzaverkyMajetkuEnum.Nova;
+                uzaverka.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
                 uzaverka.VypoctenyOdpisy = false;
                 //Zalogovat operaci
                 UlozitOperaci("Storno odpisu", $"Změnový doklad ke stornu - řada {radaDokladu} číslo {cisloDokladu}");
@@ -601,7 +601,7 @@ namespace Alvilia.Win.NSMajetek
             // The closed record keeps its log. VytvorUzaverku then starts a new closing for the
             // following month, linked back to this one.
             uzaverka.UzaverkaDokoncena = true;
-            uzaverka.Stav = StavUzaverkyMajetkuEnum.Uzavrena;
+            uzaverka.Stav = StavUzaverkyMajetkuEnum.Uzavřeno;
 
             UlozitOperaci($"Měsíční uzavření evidence majetku", "");
 
@@ -621,11 +621,11 @@ namespace Alvilia.Win.NSMajetek
         {
             // Reopening marks the current closing as Storno and logs it, then makes the previous
             // closing the active one in state Probihajici.
-            uzaverka.Stav = StavUzaverkyMajetkuEnum.Storno;
+            uzaverka.Stav = StavUzaverkyMajetkuEnum.Stornováno;
             UlozitOperaci($"Storno uzávěrky a přechod na uzávěrku", "");
 
             uzaverka = uzaverka.PredchoziUzaverka;
-            uzaverka.Stav = StavUzaverkyMajetkuEnum.Probihajici;
+            uzaverka.Stav = StavUzaverkyMajetkuEnum.Probíhá_uzávěrka;
             UlozitOperaci($"Opětovné otevření uzávěrky", "");
 
             NastavPoctyZuctovanychDokladu();
