@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvilia.Aplikace;
 using Torravio.Framework;
-using Torravio.Framework.Support.OperatorSupport;
-using Torravio.Win.OperationSupport.OperatorSupport;
 using DevExpress.Data.Filtering;
 using DevExpress.Spreadsheet;
 using DevExpress.Spreadsheet.Functions;
@@ -27,9 +25,9 @@ namespace Alvilia.Win
             if (parameters.Count >= 2)
             {
                 CriteriaOperator whereClause = null;
-                // Only year-type periods are summed. Months 2 and 3 narrow them to an inclusive
+                // Only monthly-turnover periods are summed. Months 2 and 3 narrow them to an inclusive
                 // month range, so 1 and 3 cover months 1, 2 and 3.
-                whereClause = new BinaryOperator("Obdobi.TypObdobi", DS_TypUcetnihoObdobiEnum.Rok);
+                whereClause = new BinaryOperator("Obdobi.TypObdobi", DS_TypUcetnihoObdobiEnum.MěsíčníObrat);
                 if (parameters[0].IsNumeric)
                     whereClause &= new BinaryOperator("Obdobi.KalendarniRok", (int)parameters[0].NumericValue); //rok
                 if (parameters.Count > 2 && parameters[2].IsNumeric)

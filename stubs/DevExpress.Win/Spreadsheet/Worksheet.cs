@@ -194,6 +194,9 @@ namespace DevExpress.Spreadsheet
 
         public string GetReferenceA1() => ColumnName(LeftColumnIndex) + (TopRowIndex + 1) + (RowCount == 1 && ColumnCount == 1 ? "" : ":" + ColumnName(RightColumnIndex) + (BottomRowIndex + 1));
 
+        /// <summary>The A1 reference, with its sheet's name in front when asked (Sheet1!A1).</summary>
+        public string GetReferenceA1(ReferenceElement options) => ((options & ReferenceElement.IncludeSheetName) != 0 ? Worksheet.Name + "!" : "") + GetReferenceA1();
+
         internal static string ColumnName(int index)
         {
             string s = "";
@@ -325,5 +328,12 @@ namespace DevExpress.Spreadsheet
         public double Size { get; set; } = 11;
         public string Name { get; set; } = "Calibri";
         public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Empty;
+    }
+
+    [System.Flags]
+    public enum ReferenceElement
+    {
+        None = 0,
+        IncludeSheetName = 1
     }
 }
