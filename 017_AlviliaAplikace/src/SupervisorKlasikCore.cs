@@ -157,6 +157,16 @@ namespace Alvilia.Aplikace
         public static string NazevDatabazeAlfaNebe { get; set; } = "alfa_nebe";
         public static string NazevDatabazeBetaNebe { get; set; } = "beta_nebe";
 
+        /// <summary>
+        /// Kód funkce osoby nazvané „Expedient“ (kontaktní osoba odesílatele zásilek u firmy majitele licence);
+        /// bez takové funkce prázdný.
+        /// </summary>
+        public static string DejKodKontaktniFunkceExpedient()
+        {
+            using (var session = SupervisorCore.GetSession())
+                return session.Query<FunkceOsoby>().Where(x => x.Nazev == "Expedient").Select(x => x.Kod).FirstOrDefault() ?? "";
+        }
+
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Session, object> _SessionyNebe =
             new System.Runtime.CompilerServices.ConditionalWeakTable<Session, object>();
 
