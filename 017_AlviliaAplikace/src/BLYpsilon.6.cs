@@ -60,9 +60,9 @@ namespace Alvilia.Aplikace
         /// S <paramref name="onlysomeproducts"/> se produkty chybějící v XML nezneplatňují; s <paramref name="idProduktu"/>
         /// se importují jen produkty s těmito ID.
         /// </summary>
-        public static Task<bool> ImportZEshopTordevelKatalog(Stream xml, bool complete, bool onlysomeproducts, ISet<string>? idProduktu = null)
+        public static async Task<bool> ImportZEshopTordevelKatalog(Stream xml, bool complete, bool onlysomeproducts, ISet<string>? idProduktu = null)
         {
-            XmlReader reader = XmlReader.Create(xml, new XmlReaderSettings { Async = false, IgnoreWhitespace = true, CheckCharacters = false });
+            using XmlReader reader = XmlReader.Create(xml, new XmlReaderSettings { Async = false, IgnoreWhitespace = true, CheckCharacters = false });
             Task<XElement[]> readBatch()
             {
                 var batch = new List<XElement>();
@@ -79,7 +79,7 @@ namespace Alvilia.Aplikace
                 }
                 return Task.FromResult(batch.ToArray());
             }
-            return ImportTordevel(false, readBatch, null, complete, onlysomeproducts);
+            return await ImportTordevel(false, readBatch, null, complete, onlysomeproducts);
         }
 
         /// <summary>ID produktu e-shopu (atribut id prvku, jako TordevelProdukt.Id); porovnává se s Produkt.IDpolozkyEshop.</summary>
@@ -158,6 +158,7 @@ namespace Alvilia.Aplikace
                 var cenikF = prostor.Session.GetObjectByKey<CenikNaObdobi>(cenikNaObdobiFOid);
                 var zemePL = zemePolskoOid is { } pl ? prostor.Session.GetObjectByKey<Zeme>(pl) : null;
                 var zemeSK = zemeSlovenskoOid is { } sk ? prostor.Session.GetObjectByKey<Zeme>(sk) : null;
+                var vyrobci = new Dictionary<string, Vyrobce>();
 
                 foreach (TordevelProdukt polozka in polozky)
                 {
@@ -176,7 +177,11 @@ namespace Alvilia.Aplikace
                     if (polozka.SazbaDph != null && sazby.TryGetValue(polozka.SazbaDph, out var druh))
                         produkt.DruhSazbyDPH = druh;
                     if (polozka.Vyrobce != null)
-                        produkt.Vyrobce = prostor.Query<Vyrobce>().FirstOrDefault(x => x.Nazev == polozka.Vyrobce) ?? new Vyrobce(prostor.Session) { Nazev = polozka.Vyrobce };
+                    {
+                        if (!vyrobci.TryGetValue(polozka.Vyrobce, out var vyrobce))
+                            vyrobci[polozka.Vyrobce] = vyrobce = prostor.Query<Vyrobce>().FirstOrDefault(x => x.Nazev == polozka.Vyrobce) ?? new Vyrobce(prostor.Session) { Nazev = polozka.Vyrobce };
+                        produkt.Vyrobce = vyrobce;
+                    }
 
                     NastavLokalizaci(produkt, zemePL, polozka.NazevPL, polozka.SazbaDphPL);
                     NastavLokalizaci(produkt, zemeSK, polozka.NazevSK, polozka.SazbaDphSK);
