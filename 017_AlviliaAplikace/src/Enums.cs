@@ -318,6 +318,8 @@ namespace Alvilia.Aplikace
         Přestavka = 1,
         Absence = 2,
         PracovníVolno = 3,
+        Nemoc = 4,
+        PolitickyOdpor = 5,
     }
 
     public enum DruhPracovnihoOpravneniEnum
@@ -371,6 +373,7 @@ namespace Alvilia.Aplikace
         Služba = 2,
         Sada = 3,
         Skupina_variant = 4,
+        Prace = 5,
     }
 
     public enum DruhRadkuZapujckyEnum

@@ -23,6 +23,9 @@ namespace DevExpress.XtraEditors
 
         public IconOptions IconOptions { get; } = new IconOptions();
 
+        /// <summary>The images the form's HTML templates name (an image collection).</summary>
+        public object HtmlImages { get; set; }
+
         public AppearanceObject Appearance => appearance ?? (appearance = Track(new AppearanceObject()));
         private AppearanceObject appearance;
 
@@ -114,9 +117,16 @@ namespace DevExpress.XtraEditors
         }
     }
 
+    /// <summary>A bar that resizes the docked control beside it.</summary>
+    public class SplitterControl : Splitter
+    {
+    }
+
     public class LabelControl : Label
     {
         public IStyleController StyleController { get; set; }
+
+        public string ToolTip { get; set; }
 
         public LabelControl()
         {

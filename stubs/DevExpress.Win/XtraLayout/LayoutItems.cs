@@ -289,11 +289,15 @@ namespace DevExpress.XtraLayout
         protected void Invalidate() => Owner?.PerformLayout();
 
         /// <summary>The label showing the caption, made when first needed.</summary>
+        /// <summary>A click on the item's caption.</summary>
+        public event EventHandler Click;
+
         internal Label CaptionLabel(LayoutControl owner)
         {
             if (caption == null)
             {
                 caption = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true };
+                caption.Click += (s, e) => Click?.Invoke(this, EventArgs.Empty);
                 owner.Controls.Add(caption);
             }
             caption.Text = Text;
@@ -373,6 +377,9 @@ namespace DevExpress.XtraLayout
 
         public bool TrimClientAreaToControl { get; set; } = true;
 
+        /// <summary>Whether the control takes the item's whole client area; if not, it keeps its size, placed by ControlAlignment.</summary>
+        public bool FillControlToClientArea { get; set; } = true;
+
         public Size ControlMaxSize { get; set; }
 
         public Size ControlMinSize { get; set; }
@@ -445,6 +452,12 @@ namespace DevExpress.XtraLayout
                 if (MaxSize.Width > 0 && SizeConstraintsType == SizeConstraintsType.Custom)
                     area.Width = Math.Min(area.Width, MaxSize.Width);
                 control.Bounds = new Rectangle(area.X, area.Y, area.Width, Math.Max(height, 1));
+                if (!FillControlToClientArea)
+                {
+                    int w = Math.Min(control.Width, area.Width), h = Math.Min(control.Height, area.Height), a = (int)ControlAlignment;
+                    control.Bounds = new Rectangle(area.X + ((a & 0x222) != 0 ? (area.Width - w) / 2 : (a & 0x444) != 0 ? area.Width - w : 0),
+                        area.Y + ((a & 0x70) != 0 ? (area.Height - h) / 2 : (a & 0x700) != 0 ? area.Height - h : 0), w, h);
+                }
                 control.Visible = true;
             }
             RaiseShown(true);
