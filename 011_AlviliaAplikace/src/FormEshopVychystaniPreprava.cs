@@ -25,6 +25,26 @@ namespace Alvilia.Aplikace
             base(task, x => x.ZpusobDodani.Typ != TypDodaniEnum.Osobní_odběr, "Vyskladnit a odeslat") { }
 
         
+        /// <summary>
+        /// Writes the PDF of each invoice the dispatch issued into the folder Faktury in the user's documents,
+        /// named after the invoice; an invoice with no print report is skipped.
+        /// </summary>
+        private static void VytvorLokalniFaktury(ObjednavkaDoslaValidace.VysledekVychystaniObjednavek vysledek)
+        {
+            string slozka = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Faktury");
+            System.IO.Directory.CreateDirectory(slozka);
+            using var prostor = new DatovyProstor();
+            foreach (int oid in vysledek.faktury)
+            {
+                var faktura = prostor.Session.GetObjectByKey<FakturaVystavena>(oid);
+                if (faktura == null) continue;
+                using AXReport report = AplikaceHelper.DejReport(faktura, null);
+                if (report == null) continue;
+                string nazev = string.Concat(faktura.ThisString.Split(System.IO.Path.GetInvalidFileNameChars()));
+                report.ExportToPdf(System.IO.Path.Combine(slozka, nazev + ".pdf"));
+            }
+        }
+
         protected override async void AkceClicked(object sender, EventArgs e) {
             try
             {
