@@ -1,6 +1,4 @@
 using Torravio.Framework;
-using Torravio.Win.Data;
-using Torravio.Win.Datasource;
 using DevExpress.Data;
 using DevExpress.LookAndFeel;
 using DevExpress.Xpo;
@@ -14,8 +12,6 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
-using Alvilia.Aplikace.Pracovnik;
-using Torravio.Framework.Interface;
 
 namespace Alvilia.Win
 {

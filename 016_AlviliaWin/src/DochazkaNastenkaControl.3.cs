@@ -160,21 +160,16 @@ namespace Alvilia.Win
 
                         return psmena
                                   .Dochazka
-                                  .OrderBy(d => d.DatumACasOdchoduSUpravou)
+                                  .OrderBy(d => d.Cas)
                                   .Select(x => new DochazkaSmenyNast
                                   {
-                                      NaprikladKUpraveOid = x.Oid,
-                                      MistaZmenyNaprikladKuOid = smenaoid,
-
-                                      DatumACasOdchoduSUpravou = x.DatumACasOdchoduSUpravou,
-                                      DatumACasPrichoduSUpravou = x.DatumACasPrichoduSUpravou,
-
-                                      Typ = x.Typ,
-                                
+                                      Oid = x.Oid,
                                       Cas = x.Cas,
-                                      Poznamka2 = x.Poznamka2,
-                                      ZdrojOid = x.ZdrojOid,
-                                      JeZdrojemAAktualna = x.JeZdrojemAAktualna
+                                      Duvod = x.TypPrichodOdchod?.Nazev,
+                                      JeOdchod = x.JeOdchod,
+                                      JeKonec = x.JeKonecSmeny,
+                                      Typ = x.Typ,
+                                      Poznamka = x.Poznamka
                                   }).ToArray();
                     }
                 });
@@ -218,19 +213,16 @@ namespace Alvilia.Win
                         if (psmena == null)
                             return new VykazSmenyNast[0];
 
-                        return psmena.Vykaz.Select(v => new VykazSmenyNast
+                        return psmena.PohybyPrace.Select(v => new VykazSmenyNast
                         {
                             Oid = v.Oid,
                             Doba = v.Doba,
-                            DobaNF = v.DobaNF,
-                            Dohodnuto = v.Dohodnuto.Count == 0 ? null : v.Dohodnuto[0].Cas.TotalHours,
-                            DohodnutoNF = v.DohodnutoNF.Count == 0 ? null : v.DohodnutoNF[0].Cas.TotalHours,
-                            Ciselnik = v.Ciselnik.Nazev,
-                            Cinnost = $"{v.Ciselnik.Zkratka} {v.Text}",
-                            Text = v.Text,
-                            ZdrojOid = v.ZdrojOid,
-                            ZdrojOznaceni = v.ZdrojOznaceni,
-                            DxEncryptedToken = v.DxEncryptedToken,
+                            Hodin = v.Hodin,
+                            Prace = v.Prace?.Nazev,
+                            ZakazkaOid = v.Zakazka?.Oid ?? 0,
+                            ZakazkaCislo = v.Zakazka?.Cislo ?? 0,
+                            ZakazkaNazev = v.Zakazka?.Nazev,
+                            Poznamka = v.Text,
                         }).ToArray();
                     }
                 });
@@ -268,7 +260,7 @@ namespace Alvilia.Win
               .Where(x => x.Subjekt != null &&
                           x.Subjekt.Oid == oid &&
                           x.DatumDo >= zacatekRoku &&
-                          x.DatumOd <= konecRoku && (x.Stav == null || x.Stav != StavDovoleneEnum.Zamitnuta))
+                          x.DatumOd <= konecRoku && (x.Stav == null || x.Stav != StavDovoleneEnum.Neschvaleno))
               .Select(x => new { x.DatumOd, x.DatumDo, x.PulDen, x.Stav })
               .ToArray();
 

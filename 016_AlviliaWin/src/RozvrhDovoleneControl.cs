@@ -398,7 +398,7 @@ namespace Alvilia.Win
             schedulerControl1.TimelineView.CellsAutoHeightOptions.AutoHeightMode = SchedulerCellAutoHeightMode.None;
             schedulerControl1.TimelineView.CellsAutoHeightOptions.MinHeight = 30;
             schedulerControl1.TimelineView.AppointmentDisplayOptions.StatusDisplayType = AppointmentStatusDisplayType.Never;
-            schedulerControl1.TimelineView.AppointmentDisplayOptions.AutoAdjustForeColor = DevExpress.XtraScheduler.AdjustColorMode.True;
+            schedulerControl1.TimelineView.AppointmentDisplayOptions.AutoAdjustForeColor = true;
             schedulerControl1.TimelineView.AppointmentDisplayOptions.SnapToCellsMode = AppointmentSnapToCellsMode.Never;
             schedulerControl1.TimelineView.AppointmentDisplayOptions.StartTimeVisibility = AppointmentTimeVisibility.Never;
             schedulerControl1.TimelineView.AppointmentDisplayOptions.EndTimeVisibility = AppointmentTimeVisibility.Never;
@@ -826,6 +826,107 @@ namespace Alvilia.Win
                                            schedulerControl1.TimelineView.LayoutChanged();
                                        }
                                    }));
+        }
+
+        /// <summary>
+        /// Loads the leave that the hosting view's filter lets through, every employee (and each
+        /// subject of a leave) as a row under its cost centre, the entitlements, public holidays and
+        /// working days, and binds the rows to the tree and the timeline. Row ids come from the
+        /// Oids, so the focused row survives a reload. False when there is no view yet.
+        /// </summary>
+        private bool LoadData()
+        {
+            if (view == null)
+                return false;
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var kriteria = PrevedCriteriaNaSubjektDovolenou(session, DejCriteria(session));
+                var dovolene = new DevExpress.Xpo.XPCollection<SubjektDovolena>(session, kriteria).Where(x => x.Subjekt != null).ToArray();
+                var resources = new Dictionary<Guid, DovolenaResource>();
+
+                Guid DejStredisko(Stredisko stredisko)
+                {
+                    var id = stredisko == null ? BezStrediskaResourceId : new Guid(stredisko.Oid, 1, 0, new byte[8]);
+                    if (!resources.ContainsKey(id))
+                        resources.Add(id, new DovolenaResource { Id = id, Oid = stredisko?.Oid ?? 0, Typ = DovolenaResourceTyp.Stredisko, Stredisko = stredisko?.Nazev ?? BezStrediskaNazev, StrediskoKod = stredisko?.Kod });
+                    return id;
+                }
+
+                DovolenaResource DejSubjekt(Subjekt subjekt)
+                {
+                    var id = new Guid(subjekt.Oid, 2, 0, new byte[8]);
+                    if (!resources.TryGetValue(id, out var resource))
+                    {
+                        var zamestnanec = subjekt.Zamestnanec;
+                        resource = new DovolenaResource
+                        {
+                            Id = id,
+                            ParentId = DejStredisko(zamestnanec?.Stredisko),
+                            Oid = subjekt.Oid,
+                            ZamestnanecOid = zamestnanec?.Oid ?? 0,
+                            OsobniCislo = zamestnanec?.OsobniCislo ?? 0,
+                            Jmeno = subjekt.DejKratkyPopis(),
+                            Stredisko = zamestnanec?.Stredisko?.Nazev ?? BezStrediskaNazev,
+                            StrediskoKod = zamestnanec?.Stredisko?.Kod,
+                            Typ = DovolenaResourceTyp.Subjekt
+                        };
+                        resources.Add(id, resource);
+                    }
+                    return resource;
+                }
+
+                foreach (var zamestnanec in session.Query<Zamestnanec>().Where(x => x.Osoba != null).ToArray())
+                    DejSubjekt(zamestnanec.Osoba);
+
+                nacteneDovolene = dovolene.Select(x =>
+                {
+                    var resource = DejSubjekt(x.Subjekt);
+                    return new DovolenaZaznam
+                    {
+                        Oid = x.Oid,
+                        ResourceId = resource.Id,
+                        ZamestnanecOid = resource.ZamestnanecOid,
+                        SubjektOid = resource.Oid,
+                        OsobniCislo = resource.OsobniCislo,
+                        Jmeno = resource.Jmeno,
+                        Stredisko = resource.Stredisko,
+                        DatumOd = x.DatumOd,
+                        DatumDo = x.DatumDo,
+                        PulDen = x.PulDen,
+                        Stav = x.Stav,
+                        Duvod = x.Duvod,
+                        Poznamka = x.Poznamka
+                    };
+                }).ToArray();
+
+                // Entitlements by employee and year; the daily hours are those of the year.
+                var zamestnanciOids = new HashSet<int>(resources.Values.Where(x => x.ZamestnanecOid > 0).Select(x => x.ZamestnanecOid));
+                var subjektyZamestnancu = resources.Values.Where(x => x.ZamestnanecOid > 0).GroupBy(x => x.ZamestnanecOid).ToDictionary(g => g.Key, g => g.First().Oid);
+                var roky = session.Query<ZamestnanecRok>().Where(x => x.Zamestnanec != null).ToArray().Where(x => zamestnanciOids.Contains(x.Zamestnanec.Oid)).ToArray();
+                var denniUvazky = new Dictionary<string, decimal>();
+                foreach (var rok in roky)
+                    denniUvazky[DejNarokKey(rok.Zamestnanec.Oid, rok.Rok)] = NarokDovolene.DejDenniUvazek(session, subjektyZamestnancu[rok.Zamestnanec.Oid], rok.Rok);
+                narokyDovolene = new Dictionary<string, decimal>();
+                foreach (var rok in roky)
+                    narokyDovolene[DejNarokKey(rok.Zamestnanec.Oid, rok.Rok)] = DejNarokDny(rok, denniUvazky);
+
+                statniSvatky = NactiStatniSvatky(session);
+                pracovniDny = SestavPracovniDny(session, nacteneDovolene.Select(x => x.SubjektOid).ToArray(), nacteneDovolene);
+                DopocitejZustatkyDovolene(nacteneDovolene, narokyDovolene);
+                dovolenaDny = SestavDnyDovolene(nacteneDovolene);
+                Resources = resources;
+            }
+
+            schedulerDataStorage1.Resources.Mappings.Id = nameof(DovolenaResource.Id);
+            schedulerDataStorage1.Resources.Mappings.ParentId = nameof(DovolenaResource.ParentId);
+            schedulerDataStorage1.Resources.Mappings.Caption = nameof(DovolenaResource.ThisString);
+            schedulerDataStorage1.Resources.DataSource = Resources.Values
+                .OrderBy(x => x.Typ)
+                .ThenBy(x => x.ThisString)
+                .ToList();
+            AktualizujSouctyZdroju();
+            return true;
         }
 
         /// <summary>

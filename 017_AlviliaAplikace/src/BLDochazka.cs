@@ -3,6 +3,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace Alvilia.Aplikace
 {
@@ -623,5 +624,33 @@ namespace Alvilia.Aplikace
         }
 
         public Boolean OmezitObed = true;
+
+        /// <summary>
+        /// Subjekty zaměstnanců docházkové nástěnky podle oid (neznámá oid se vynechají).
+        /// </summary>
+        public static Task<Subjekt[]> NactiZamestnanceAsync(Session session, int[] subjektOids)
+        {
+            return session.Query<Subjekt>().Where(x => subjektOids.Contains(x.Oid)).ToArrayAsync();
+        }
+
+        /// <summary>
+        /// Přehled celodenních absencí zaměstnanců v měsíci data: pro každý subjekt text jako
+        /// "DOV 3., 4., NEM 12." (kód činnosti a dny). Subjekt bez absence má prázdný text.
+        /// </summary>
+        public static System.Collections.Generic.Dictionary<int, string> NactiPrehledAbsenceZamestnancu2(Session session, Subjekt[] zamestnanci, DateTime mesic)
+        {
+            DateTime od = new DateTime(mesic.Year, mesic.Month, 1);
+            DateTime doExcl = od.AddMonths(1);
+            int[] oids = zamestnanci.Select(x => x.Oid).ToArray();
+            var absence = session.Query<PracovniSmena>()
+                .Where(x => x.Subjekt != null && oids.Contains(x.Subjekt.Oid) && x.CelodenniAbsence != null
+                    && x.ZakladniDobaOd >= od && x.ZakladniDobaOd < doExcl)
+                .Select(x => new { Subjekt = x.Subjekt.Oid, x.CelodenniAbsence.Kod, x.ZakladniDobaOd })
+                .ToArray();
+            return oids.Distinct().ToDictionary(oid => oid, oid => string.Join(", ", absence
+                .Where(x => x.Subjekt == oid)
+                .GroupBy(x => x.Kod)
+                .Select(g => g.Key + " " + string.Join(", ", g.Select(x => x.ZakladniDobaOd.Day).Distinct().OrderBy(d => d).Select(d => d + ".")))));
+        }
     }
 }

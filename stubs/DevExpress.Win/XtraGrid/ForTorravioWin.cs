@@ -66,6 +66,12 @@ namespace DevExpress.XtraEditors
         public Utils.AppearanceObject Appearance { get; } = new Utils.AppearanceObject();
     }
 
+    /// <summary>A format rule whose cells are those for which its criteria expression holds (e.g. "Not IsNullOrEmpty([Absence])").</summary>
+    public class FormatConditionRuleExpression : FormatConditionRuleAppearanceBase
+    {
+        public string Expression { get; set; }
+    }
+
     public class FormatPredefinedAppearance
     {
         public FormatPredefinedAppearance(string name, Color back, Color fore)

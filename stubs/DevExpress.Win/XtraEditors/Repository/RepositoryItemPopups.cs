@@ -221,8 +221,6 @@ namespace DevExpress.XtraEditors.Repository
         public DateTime NullDateCalendarValue { get; set; }
     }
 
-    public enum VistaCalendarViewStyle { Default, MonthView, YearView, YearsGroupView, CenturyView, QuarterView, All }
-
     public enum CalendarView { Default, Classic, Vista, Fluent, TouchUI, ClassicNew }
 
     public class RepositoryItemTimeEdit : RepositoryItemDateEdit
@@ -304,6 +302,13 @@ namespace DevExpress.XtraEditors.Repository
     }
 
     public enum EditValueTypeCollection { CSV, List }
+}
+
+namespace DevExpress.XtraEditors
+{
+    /// <summary>The views of the calendar a date editor opens; they combine (a month picker: YearView | YearsGroupView).</summary>
+    [Flags]
+    public enum VistaCalendarViewStyle { Default = 0, MonthView = 1, YearView = 2, YearsGroupView = 4, CenturyView = 8, QuarterView = 16, All = MonthView | YearView | YearsGroupView | CenturyView | QuarterView }
 }
 
 namespace DevExpress.XtraEditors.Controls
