@@ -230,7 +230,7 @@ namespace Alvilia.Win
                     // While the loan is past Evidovano but not yet Vraceno, the deposit counts as
                     // not loaded. This keeps the return toggle from being pre-checked further
                     // down. The amount field stays editable.
-                    if (zapujcka.StavZapujcky > StavZapujckyEnum.Evidovano && zapujcka.StavZapujcky < StavZapujckyEnum.Vráceno)
+                    if (zapujcka.StavZapujcky > StavZapujckyEnum.Rezervace && zapujcka.StavZapujcky < StavZapujckyEnum.Vráceno)
                     {
                         jeNacteno = false;
                     }
@@ -313,7 +313,7 @@ namespace Alvilia.Win
                 // still in Evidovano that already has billed amounts, which is the correction
                 // case.
                 if (jeCoVyuctovat && ((zapujcka.StavZapujcky >= StavZapujckyEnum.Vráceno)
-                    || (zapujcka.StavZapujcky == StavZapujckyEnum.Evidovano && zapujcka.JizVyuctovano != 0)))
+                    || (zapujcka.StavZapujcky == StavZapujckyEnum.Rezervace && zapujcka.JizVyuctovano != 0)))
                 {
                     this.checkEditVybavit.Checked = true;
                 }
@@ -361,7 +361,7 @@ namespace Alvilia.Win
                         this.comboBoxEditTypVyuctovani.Properties.Items.Add("Vyúčtování prodejů");
                     }
 
-                    if (zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.OdpovidajiciPolozkyVydej)
+                    if (zapujcka.PrubezneVyuctovat == VariantaPrubeznehoVyuctovaniEnum.K_zadanému_datu)
                     {
                         this.comboBoxEditTypVyuctovani.Properties.Items.Add("Průběžné vyúčtování zápůjček");
                     }
@@ -512,7 +512,7 @@ namespace Alvilia.Win
                     this.checkEditStornovat.Visible = true;
                     // Storno is pre-checked only for a loan back in Evidovano with billed amounts,
                     // which is a correction of a running state.
-                    if (zapujcka.StavZapujcky == StavZapujckyEnum.Evidovano && zapujcka.JizVyuctovano != 0)
+                    if (zapujcka.StavZapujcky == StavZapujckyEnum.Rezervace && zapujcka.JizVyuctovano != 0)
                     {
                         checkEditStornovat.Checked = true;
                     }

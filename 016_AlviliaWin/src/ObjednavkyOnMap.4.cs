@@ -4,11 +4,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Tile;
 using DevExpress.XtraMap;
-using Klasik;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Aplikace.Reports;
-using Alvilia.Aplikace.UserControls;
 using Alvilia.Win;
 using System;
 using System.Linq;
@@ -26,13 +23,8 @@ using DevExpress.XtraEditors.Controls;
 using Image = System.Drawing.Image;
 using DevExpress.XtraLayout;
 using System.Windows.Forms;
-using DevExpress.Utils.Extensions;
 using System.Globalization;
 using System.Diagnostics;
-using DevExpress.ClipboardSource.SpreadsheetML;
-using DevExpress.Pdf.Flattening;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraEditors.Filtering.Templates;
 
 #pragma warning disable
 #nullable disable

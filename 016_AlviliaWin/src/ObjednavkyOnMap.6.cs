@@ -4,7 +4,6 @@ using DevExpress.Utils.Serializing;
 using DevExpress.Utils.Svg;
 using DevExpress.Xpo;
 using DevExpress.XtraMap;
-using DevExpress.XtraMap.Drawing;
 using DevExpress.XtraReports.UI;
 using Alvilia.Komunikace.core.GoogleApi;
 using System;
@@ -38,8 +37,8 @@ namespace Alvilia.Win
                 // One row per order with no Distinct, so an address shared by several orders is
                 // looked up once per order.
                 var qq = sess.Query<Alvilia.Aplikace.ObjednavkaDosla>()
-                    .Where(x => x.SystemovyStav != Alvilia.Aplikace.ObjednavkaDosla.SO.SystemovyStav.Vydana
-                    && x.SystemovyStav != Alvilia.Aplikace.ObjednavkaDosla.SO.SystemovyStav.Vyrizena
+                    .Where(x => x.SystemovyStav != Alvilia.Aplikace.SystemoveStavyObjednavkyEnum.Vybaveno
+                    && x.SystemovyStav != Alvilia.Aplikace.SystemoveStavyObjednavkyEnum.Vyřízeno
                     && x.ProvozovnaAdresa.Longitude == 0
                     && x.ProvozovnaAdresa.Ulice != null)
                     .Select(x => new

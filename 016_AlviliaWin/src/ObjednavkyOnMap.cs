@@ -1,5 +1,4 @@
 using Torravio.Framework;
-using Torravio.Framework.Communicator;
 using BingMapsRESTToolkit;
 using DevExpress.Data.Filtering;
 using DevExpress.Map;
@@ -9,7 +8,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Tile;
 using DevExpress.XtraMap;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Reporting;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;

@@ -583,7 +583,8 @@ public enum SystemoveStavyObjednavkyEnum
     Potvrzeno = 11,
     CekaniNaZboží = 34,
     KVybaveni = 36,
-    Fakturace = 43
+    Fakturace = 43,
+    Vyřízeno = 44
 }
 
 public enum SystemovyStavInventuryZasobEnum

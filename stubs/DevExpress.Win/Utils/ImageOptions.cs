@@ -42,7 +42,13 @@ namespace DevExpress.Utils
     {
         public DefaultBoolean AllowHtmlText { get; set; }
 
-        public System.Collections.Generic.List<object> Items { get; } = new System.Collections.Generic.List<object>();
+        public ToolTipItemCollection Items { get; } = new ToolTipItemCollection();
+    }
+
+    /// <summary>The lines of a super tip: texts, titles among them.</summary>
+    public class ToolTipItemCollection : System.Collections.Generic.List<object>
+    {
+        public void AddTitle(string title) => Add(title);
     }
 
     public class SerializableAppearanceObject : AppearanceObject

@@ -68,6 +68,15 @@ namespace DevExpress.XtraEditors
         private UserLookAndFeel lookAndFeel;
 
         public new int DeviceDpi => ScreenDpi.Value;
+
+        /// <summary>Called once, when the control is first loaded (a user control loads once).</summary>
+        protected virtual void OnFirstLoad() { }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            OnFirstLoad();
+        }
     }
 
     /// <summary>

@@ -86,8 +86,12 @@ namespace DevExpress.XtraLayout
 
         /// <summary>Adds an item next to <paramref name="baseItem"/>: before it (Left, Top) or after it (Right, Bottom).</summary>
         public LayoutControlItem AddItem(string text, Control control, BaseLayoutItem baseItem, InsertType insertType)
+            => (LayoutControlItem)AddItem(new LayoutControlItem { Text = text, Control = control }, baseItem, insertType);
+
+        /// <summary>Adds an item next to <paramref name="baseItem"/>: before it (Left, Top) or after it (Right, Bottom).</summary>
+        public BaseLayoutItem AddItem(BaseLayoutItem item, BaseLayoutItem baseItem, InsertType insertType)
         {
-            var item = AddItem(text, control);
+            Add(item);
             int i = baseItem == null ? -1 : Items.IndexOf(baseItem);
             if (i >= 0)
             {

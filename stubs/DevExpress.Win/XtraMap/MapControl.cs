@@ -45,7 +45,7 @@ namespace DevExpress.XtraMap
 
         public Utils.ToolTipController ToolTipController { get; set; }
 
-        public object SelectionMode { get; set; }
+        public ElementSelectionMode SelectionMode { get; set; }
         public bool EnableAnimation { get; set; } = true;
         public bool ShowToolTips { get; set; } = true;
         public InteractiveClusterModeBase InteractiveClusterMode { get; set; }
@@ -296,6 +296,21 @@ namespace DevExpress.XtraMap
         public object PointSource { get; set; }
         public MapColorizer Colorizer { get; set; }
         public HeatmapAlgorithmBase Algorithm { get; set; }
+    }
+
+    public enum ElementSelectionMode { None, Single, Multiple, Extended }
+
+    /// <summary>The points of a heat map: the rows of DataSource, their coordinates read from the members Mappings names.</summary>
+    public class HeatmapDataSourceAdapter
+    {
+        public object DataSource { get; set; }
+        public HeatmapPointMappingInfo Mappings { get; } = new HeatmapPointMappingInfo();
+    }
+
+    public class HeatmapPointMappingInfo
+    {
+        public string XCoordinate { get; set; }
+        public string YCoordinate { get; set; }
     }
 
     public abstract class HeatmapAlgorithmBase { }
