@@ -643,8 +643,10 @@ namespace Alvilia.Aplikace
             DateTime doExcl = od.AddMonths(1);
             int[] oids = zamestnanci.Select(x => x.Oid).ToArray();
             var absence = session.Query<PracovniSmena>()
-                .Where(x => x.Subjekt != null && oids.Contains(x.Subjekt.Oid) && x.CelodenniAbsence != null
+                .Where(x => x.Subjekt != null && oids.Contains(x.Subjekt.Oid)
                     && x.ZakladniDobaOd >= od && x.ZakladniDobaOd < doExcl)
+                .ToArray()
+                .Where(x => x.CelodenniAbsence != null)
                 .Select(x => new { Subjekt = x.Subjekt.Oid, x.CelodenniAbsence.Kod, x.ZakladniDobaOd })
                 .ToArray();
             return oids.Distinct().ToDictionary(oid => oid, oid => string.Join(", ", absence

@@ -1,0 +1,47 @@
+using System;
+using Alvilia.Aplikace;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Aplikace
+{
+    /// <summary>
+    /// The attendance board's absence overview: a person's whole-day activities of the month, by
+    /// activity code and day.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class DochazkaTests
+    {
+        [Fact]
+        public void TheMonthsOverviewListsTheWholeDayActivitiesByCodeAndDay()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var dovolena = new PolozkaPrace(session) { Kod = "DOV", Nazev = "Dovolená" };
+                var pracovnik = new Osoba(session);
+                var kolega = new Osoba(session);
+                var ulozit = new System.Collections.Generic.List<object> { dovolena, pracovnik, kolega };
+                PracovniSmena Smena(Osoba kdo, DateTime den, PolozkaPrace cinnost)
+                {
+                    var smena = new PracovniSmena(session) { Subjekt = kdo, ZakladniDobaOd = den.AddHours(7) };
+                    ulozit.Add(smena);
+                    if (cinnost != null)
+                        ulozit.Add(new PohybPrace(session) { Smena = smena, Prace = cinnost, Doba = TimeSpan.FromHours(8) });
+                    return smena;
+                }
+                Smena(pracovnik, new DateTime(2026, 3, 4), dovolena);
+                Smena(pracovnik, new DateTime(2026, 3, 3), dovolena);
+                Smena(pracovnik, new DateTime(2026, 3, 5), null);
+                // Another month's leave stays out of March.
+                Smena(pracovnik, new DateTime(2026, 4, 1), dovolena);
+                session.Save(ulozit);
+
+                var prehled = BLDochazka.NactiPrehledAbsenceZamestnancu2(session, new Subjekt[] { pracovnik, kolega }, new DateTime(2026, 3, 17));
+
+                Assert.Equal("DOV 3., 4.", prehled[pracovnik.Oid]);
+                Assert.Equal("", prehled[kolega.Oid]);
+            }
+        }
+    }
+}
