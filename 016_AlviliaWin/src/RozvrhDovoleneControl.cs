@@ -853,12 +853,12 @@ namespace Alvilia.Win
                     return id;
                 }
 
-                DovolenaResource DejSubjekt(Subjekt subjekt)
+                DovolenaResource DejSubjekt(Subjekt subjekt, Zamestnanec zamestnanec = null)
                 {
                     var id = new Guid(subjekt.Oid, 2, 0, new byte[8]);
                     if (!resources.TryGetValue(id, out var resource))
                     {
-                        var zamestnanec = subjekt.Zamestnanec;
+                        zamestnanec ??= subjekt.Zamestnanec;
                         resource = new DovolenaResource
                         {
                             Id = id,
@@ -877,7 +877,7 @@ namespace Alvilia.Win
                 }
 
                 foreach (var zamestnanec in session.Query<Zamestnanec>().Where(x => x.Osoba != null).ToArray())
-                    DejSubjekt(zamestnanec.Osoba);
+                    DejSubjekt(zamestnanec.Osoba, zamestnanec);
 
                 nacteneDovolene = dovolene.Select(x =>
                 {
