@@ -1,5 +1,4 @@
 using DevExpress.Data.Filtering;
-using DevExpress.Office.Utils;
 using DevExpress.Spreadsheet.Functions;
 using DevExpress.Xpo;
 using System;
@@ -53,15 +52,15 @@ namespace Alvilia.Win
                 }
 
                 // Leaves out closing periods so that closing postings do not distort the turnover.
-                CriteriaOperator whereClause = !(new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniObdobi.TypObdobi), DS_TypUcetnihoObdobiEnum.Uzaverka));
+                CriteriaOperator whereClause = !(new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniDatum.TypObdobi), DS_TypUcetnihoObdobiEnum.UzavřeníÚčtů));
 
                 if (parameters[1].IsText)
                 {
-                    whereClause &= new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniObdobi.UcetniRok) + "." + nameof(DS_UcetniObdobi.UcetniRok.Oznaceni), parameters[1].TextValue);
+                    whereClause &= new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniDatum.UcetniRok) + "." + nameof(DS_UcetniDatum.UcetniRok.Oznaceni), parameters[1].TextValue);
                 }
                 else if (parameters[1].IsNumeric)
                 {
-                    whereClause &= new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniObdobi.UcetniRok) + "." + nameof(DS_UcetniObdobi.UcetniRok.Oznaceni), parameters[1].NumericValue.ToString());
+                    whereClause &= new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniDatum.UcetniRok) + "." + nameof(DS_UcetniDatum.UcetniRok.Oznaceni), parameters[1].NumericValue.ToString());
                 }
                 else
                 {
@@ -74,7 +73,7 @@ namespace Alvilia.Win
                 {
                     int od = (int)parameters[2].NumericValue;
                     int @do = (int)parameters[3].NumericValue;
-                    whereClause &= new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniObdobi.UcetniMesic) + "." + nameof(DS_UcetniObdobi.UcetniMesic.Cislo), od, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniObdobi.UcetniMesic) + "." + nameof(DS_UcetniObdobi.UcetniMesic.Cislo), @do, BinaryOperatorType.LessOrEqual);
+                    whereClause &= new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniDatum.UcetniMesic) + "." + nameof(DS_UcetniDatum.UcetniMesic.Cislo), od, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniDatum.UcetniMesic) + "." + nameof(DS_UcetniDatum.UcetniMesic.Cislo), @do, BinaryOperatorType.LessOrEqual);
                 }
 
                 CriteriaOperator stredisko = null;

@@ -62,6 +62,7 @@ namespace Alvilia.Aplikace
         Odpis = 3,
         Vyřazení_vstupní_cena = 6,
         Vyřazení_cena_zůstatku = 7,
+        VyrazeniDoInventarniKarty = 8,
     }
 
     public enum CastkaZuctovaniZasobEnum

@@ -6,7 +6,6 @@ using Alvilia.Aplikace;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraEditors.Customization;
 using DevExpress.XtraWaitForm;
 using StavUzaverkyMajetkuEnum = Alvilia.Aplikace.StavUzaverkyMajetkuEnum;
 #endregion
@@ -221,7 +220,7 @@ namespace Alvilia.Win.NSMajetek
                     //Kontrola vyrazeneho majetku
                     string kontrolaVyradeni = "";
 
-                    var zmenyMajetku = DatovyProstor.Query<RadekZmenaMajetku>().Where(x => x.Doklad.JeUcetniDoklad && x.DruhZmeny.DruhZmenyUcetni == DruhZmenyUcetniMajetkuEnum.VyrazeniDoInventarniKarty && x.Doklad.Datum >= uzaverka.Mesic.DatumOd && x.Doklad.Datum <= uzaverka.Mesic.DatumDo);
+                    var zmenyMajetku = DatovyProstor.Query<RadekZmenaMajetku>().Where(x => x.Doklad.JeUcetniDoklad && x.DruhZmeny.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.VyrazeniDoInventarniKarty && x.Doklad.Datum >= uzaverka.Mesic.DatumOd && x.Doklad.Datum <= uzaverka.Mesic.DatumDo);
 
                     foreach (var zmena in zmenyMajetku)
                     {
@@ -295,7 +294,7 @@ namespace Alvilia.Win.NSMajetek
                             // DejUcetniOdpis call, so it is not queried again for each asset.
                             var sazby = new DevExpress.Xpo.XPCollection<OdpisoveSazbyMajetku>(DatovyProstor.Session);
 
-                            zmenovyDoklad.DruhDokladu = DruhZmenovehoDokladuMajetkuEnum.Interni;
+                            zmenovyDoklad.DruhDokladu = DruhZmenovehoDokladuMajetkuEnum.Uzávěrkový_doklad;
                             zmenovyDoklad.Datum = uzaverka.Mesic.DatumDo;
                             SupervisorCore.ShowWaitWindow("Vytváří se účetní odpisy ...");
 

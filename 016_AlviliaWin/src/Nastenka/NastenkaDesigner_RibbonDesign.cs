@@ -8,26 +8,18 @@ using DevExpress.DashboardWin.Native;
 using Torravio.Win.Controls;
 using Alvilia.Aplikace.Forms;
 using DevExpress.XtraNavBar;
-using Torravio.Win.Application;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Columns;
 using Torravio.Framework;
-using Alvilia.Aplikace.Controls;
-using DevExpress.DataAccess.UI.Wizard;
 using DevExpress.DashboardCommon;
-using DevExpress.DataAccess.Native.Web;
-using DevExpress.DataAccess.Sql;
 using DevExpress.DataAccess.ConnectionParameters;
 using DevExpress.XtraScheduler;
 using DevExpress.Data.Linq.Helpers;
 using System.Linq;
 using System.IO;
-using DevExpress.Dashboard.Data;
 using Torravio.Framework.Core;
 using DevExpress.XtraEditors;
 using DevExpress.DataAccess.Json;
-using DevExpress.DashboardWin.Commands;
 using DevExpress.XtraReports.UI;
 
 namespace Alvilia.Win.Nastenka

@@ -35,7 +35,7 @@ namespace Alvilia.Win.Sklady
         /// </summary>
         private void WinFormUzaverkaZasob_Load(object sender, EventArgs e)
         {
-            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.DvaZpusoby)
+            if (SupervisorKlasikCore.Nastaveni.VariantaUctovaniZasob == VariantaUctovaniZasobEnum.A_třída_1_Zásoby)
             {
                 uctujiSeZasoby = true;
             }

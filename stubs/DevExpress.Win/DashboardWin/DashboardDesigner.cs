@@ -5,4 +5,9 @@ namespace DevExpress.DashboardWin
     public class DashboardDesigner : DashboardViewer
     {
     }
+
+    // a data item's context menu in the designer (nothing here raises it: the stand-in has no design surface)
+    public class DataItemPopupMenuShowingEventArgs : System.EventArgs
+    {
+    }
 }
