@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace
                 PredSynchronizaci(odData, veSmeru);
                 List<int> oidsToSearch = new List<int>();
 
-                if ((veSmeru & SmerSynchronizaceEnum.Nacitat) == SmerSynchronizaceEnum.Nacitat)
+                if ((veSmeru & SmerSynchronizaceEnum.from_torravio) == SmerSynchronizaceEnum.from_torravio)
                 {
                     string progressText = $"stahuji {this.Metadata.DisplayName} ...";
                     Supervisor.AsyncOperation.ShowAsyncOperationProgress(progressText);
@@ -178,13 +178,13 @@ namespace Alvilia.Aplikace
                         if (klasikObjekt != null) klasikObjekt.PotlacitZaznamPosledniZmeny = true;
                         SynchronizovanyObjektKlasiku = klasikObjekt;
                         SmerSynchronizaceEnum smer = RozhodniSmerSynchronizace(klasikObjekt, syncObjekt);
-                        if (SmerSynchronizaceEnum.Nacitat == smer)
+                        if (SmerSynchronizaceEnum.from_torravio == smer)
                         {
                             // Only objects whose Oid is still 0 are collected here, so the list
                             // can hold only zeros; it is passed to the send phase as the set of
                             // Oids to leave out.
                             if ((klasikObjekt != null) && (klasikObjekt.Oid == 0)) oidsToSearch.Add(klasikObjekt.Oid);
-                            SyncObjektu(klasikObjekt, syncObjekt, SmerSynchronizaceEnum.Nacitat);
+                            SyncObjektu(klasikObjekt, syncObjekt, SmerSynchronizaceEnum.from_torravio);
                         }
 
                         Supervisor.AsyncOperation.ReportAsyncOperationProgress(progressText, pocitadlo, celkem);
@@ -207,7 +207,7 @@ namespace Alvilia.Aplikace
                     Supervisor.AsyncOperation.HideAsyncOperationDescription(progressText);
                 }
 
-                if ((veSmeru & SmerSynchronizaceEnum.Odesilat) == SmerSynchronizaceEnum.Odesilat)
+                if ((veSmeru & SmerSynchronizaceEnum.to_torravio) == SmerSynchronizaceEnum.to_torravio)
                 {
                     string progressText = $"odesílám {this.Metadata.DisplayName}...";
                     Supervisor.AsyncOperation.ShowAsyncOperationProgress(progressText);
@@ -417,7 +417,7 @@ namespace Alvilia.Aplikace
 
         public override void SyncObjektu(K klasikObjekt, DataRow syncObjekt, SmerSynchronizaceEnum smer)
         {
-            if (smer == SmerSynchronizaceEnum.Nacitat)
+            if (smer == SmerSynchronizaceEnum.from_torravio)
             {
                 if (klasikObjekt == null)
                 {
@@ -482,7 +482,7 @@ namespace Alvilia.Aplikace
 
         public override SmerSynchronizaceEnum RozhodniSmerSynchronizace(K klasikObjekt, DataRow syncObjekt)
         {
-            return SmerSynchronizaceEnum.Nacitat;
+            return SmerSynchronizaceEnum.from_torravio;
         }
 
         UniqueIndex<string, ElektronickaAdresa> _Adresy = null;

@@ -75,6 +75,15 @@ namespace Alvilia.Aplikace
             set => SetMemberValue(nameof(DatumPoslSync), value, ref _DatumPoslSync);
         }
 
+        private DateTime? _SynchronizovatOd;
+        /// <summary>The earliest date a synchronisation reads changes from (Synchronizace raises an earlier start to it).</summary>
+        [AXBindable("Synchronizovat od")]
+        public DateTime? SynchronizovatOd
+        {
+            get => GetMemberValue(nameof(SynchronizovatOd), ref _SynchronizovatOd);
+            set => SetMemberValue(nameof(SynchronizovatOd), value, ref _SynchronizovatOd);
+        }
+
         [Association("SchemaSynchronizace-Objekty"), Aggregated]
         [AXBindable("Synchronizované objekty")]
         public XPCollection<SynchronizaceID> Objekty => GetCollection<SynchronizaceID>(nameof(Objekty));

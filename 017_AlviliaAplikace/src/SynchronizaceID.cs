@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using Torravio.Framework;
 
@@ -135,6 +136,18 @@ namespace Alvilia.Aplikace
             {
                 SetMemberValue<int>(nameof(VerzeCiziPoslSync), value, ref _VerzeCiziPoslSync);
             }
+        }
+    }
+
+    public static class SynchronizaceIDExtensions
+    {
+        /// <summary>
+        /// The object's identifier in the outside system of the given schema (its SynchronizaceID through AXGUID), or null
+        /// while the object is not tied to that schema.
+        /// </summary>
+        public static string DejSynchronizacniID(this DatovyObjekt objekt, SchemaSynchronizace schema)
+        {
+            return objekt.GetAXGUID()?.Synchronizace.FirstOrDefault(x => x.Schema == schema)?.SyncID;
         }
     }
 }
