@@ -20,6 +20,9 @@ namespace Alvilia.Win
         /// <summary>Adresa služby Directions (nastavení; běh mimo produkci ji nasměruje na vlastní stroj).</summary>
         public static string AdresaSluzby { get; set; } = "https://maps.googleapis.com/maps/api/directions/json";
 
+        /// <summary>Adresa trasy v prohlížeči map (nastavení, jako AdresaSluzby).</summary>
+        public static string AdresaMapy { get; set; } = "https://www.google.com/maps/dir/?api=1";
+
  
 
         /// <summary>

@@ -688,7 +688,7 @@ namespace Alvilia.Win
 
             Process.Start(new ProcessStartInfo
             {
-                FileName = "https://www.google.com/maps/dir/?api=1" + url,
+                FileName = GoogleDirectionsApi.AdresaMapy + url,
                 UseShellExecute = true
             });
         }
