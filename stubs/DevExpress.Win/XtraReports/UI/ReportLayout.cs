@@ -1,5 +1,6 @@
 // Stand-in part of DevExpress.XtraReports.UI (DevExpress isn't served): a report's layout XML is kept as
-// it was loaded and given back when saved; the stand-in reads nothing out of it.
+// it was loaded and given back when saved (a report built in code saves its element with its name); the
+// stand-in reads nothing out of it.
 using System.IO;
 using System.Runtime.CompilerServices;
 
@@ -21,6 +22,8 @@ namespace DevExpress.XtraReports.UI
         {
             if (layouts.TryGetValue(report, out var bytes))
                 stream.Write(bytes, 0, bytes.Length);
+            else
+                new System.Xml.Linq.XElement(nameof(XtraReport), new System.Xml.Linq.XAttribute("Name", report.Name ?? "")).Save(stream);
         }
     }
 }
