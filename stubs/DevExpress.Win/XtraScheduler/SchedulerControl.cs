@@ -102,7 +102,14 @@ namespace DevExpress.XtraScheduler
         public DateTime Start
         {
             get => start;
-            set { start = value; RefreshData(); VisibleIntervalChanged?.Invoke(this, EventArgs.Empty); }
+            set { start = value; RefreshData(); if (IsHandleCreated) VisibleIntervalChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        /// <summary>The interval becomes visible when the control is created on the screen (moves before that raise nothing).</summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            VisibleIntervalChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public TimeInterval LimitInterval { get; set; } = new TimeInterval(DateTime.MinValue, DateTime.MaxValue);
