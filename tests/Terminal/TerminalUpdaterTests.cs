@@ -9,7 +9,7 @@ using Xunit;
 namespace Torravio.Tests.Terminal
 {
     /// <summary>The terminal's start asks the release service for a newer version and goes on without one.</summary>
-    [Collection("TerminalApi")]
+    [Collection("SupervisorCore")]
     public class TerminalUpdaterTests
     {
         private static async Task<bool> CheckAgainst(LocalHttpServer server)

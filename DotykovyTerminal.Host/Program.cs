@@ -1,0 +1,37 @@
+// Host example for the touch terminal (part 019). There is no SQL server here: the terminal's database is the XPO
+// stand-in's in-memory store, which lasts only as long as the process. This host puts the plainest seed into the
+// database that the terminal's login resolves (the TorravioApi stand-in answers server "localhost" and the database
+// typed at the login): a centre, a role in that centre and a user of that role. Then it starts the terminal's own
+// Main in the same process.
+// Usage: mono DotykovyTerminal.Host.exe [database] [user] [password]   (defaults: zalrivel dilna 1234)
+using System;
+using Alvilia.Aplikace;
+using Torravio.Framework;
+
+namespace DotykovyTerminal.Host
+{
+    internal static class Program
+    {
+        [STAThread]
+        private static void Main(string[] args)
+        {
+            string database = args.Length > 0 ? args[0] : "zalrivel";
+            string user = args.Length > 1 ? args[1] : "dilna";
+            string password = args.Length > 2 ? args[2] : "1234";
+
+            new SupervisorKlasikCore().ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, "localhost", database, null, null,
+                DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna" };
+                stredisko.Save();
+                var role = new Role(session) { Nazev = "Dílna", Stredisko = stredisko };
+                role.Save();
+                new Uzivatel(session) { Name = user, Password = password, Role = role }.Save();
+            }
+            SupervisorCore.DisconnectFromDatabase();
+
+            typeof(Alvilia.ZalriVel.DotykovyTerminal.DotykackaWinSupervisor).Assembly.EntryPoint.Invoke(null, null);
+        }
+    }
+}
