@@ -1,8 +1,10 @@
 // Host example for the touch terminal (part 019). There is no SQL server here: the terminal's database is the XPO
 // stand-in's in-memory store, which lasts only as long as the process. This host puts the plainest seed into the
 // database that the terminal's login resolves (the TorravioApi stand-in answers server "localhost" and the database
-// typed at the login): a centre, a role in that centre and a user of that role. Then it starts the terminal's own
-// Main in the same process.
+// typed at the login): a centre with its store, a role in that centre and a user of that role, and this year's
+// accounting year with the centre's goods-receipt series (PR), which a frame receipt takes its number from, and one
+// casing product (product type 30, the casings the receipt's catalogue offers) to receive. Then it
+// starts the terminal's own Main in the same process.
 // Usage: mono DotykovyTerminal.Host.exe [database] [user] [password]   (defaults: zalrivel dilna 1234)
 using System;
 using Alvilia.Aplikace;
@@ -23,8 +25,20 @@ namespace DotykovyTerminal.Host
                 DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
             using (var session = SupervisorCore.GetSession())
             {
-                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna" };
+                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna", KodRadyPR = "PR" };
                 stredisko.Save();
+                new Sklad(session) { Kod = "800", Nazev = "Dílna", Stredisko = stredisko }.Save();
+                int rok = DateTime.Today.Year;
+                var ucetniRok = new UcetniRok(session) { Rok = rok.ToString(), DatumOd = new DateTime(rok, 1, 1), DatumDo = new DateTime(rok, 12, 31) };
+                ucetniRok.Save();
+                var typ = new DevExpress.Xpo.XPObjectType(session, typeof(Prijemka).Assembly.GetName().Name, typeof(Prijemka).FullName);
+                typ.Save();
+                var dataInfo = new DataInfo(session) { XPObjectType = typ, Name = "Příjemka" };
+                dataInfo.Save();
+                new RadaDokladu(session) { Rada = "PR", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = dataInfo }.Save();
+                var kostry = new Typ2Produktu(session) { Kod = "30", Nazev = "Kostry" };
+                kostry.Save();
+                new Produkt(session) { Kod = "K315", Nazev = "Kostra 315/80 R22,5", Typ2 = kostry }.Save();
                 var role = new Role(session) { Nazev = "Dílna", Stredisko = stredisko };
                 role.Save();
                 new Uzivatel(session) { Name = user, Password = password, Role = role }.Save();
