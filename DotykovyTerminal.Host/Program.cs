@@ -31,10 +31,7 @@ namespace DotykovyTerminal.Host
                 int rok = DateTime.Today.Year;
                 var ucetniRok = new UcetniRok(session) { Rok = rok.ToString(), DatumOd = new DateTime(rok, 1, 1), DatumDo = new DateTime(rok, 12, 31) };
                 ucetniRok.Save();
-                var typ = new DevExpress.Xpo.XPObjectType(session, typeof(Prijemka).Assembly.GetName().Name, typeof(Prijemka).FullName);
-                typ.Save();
-                var dataInfo = new DataInfo(session) { XPObjectType = typ, Name = "Příjemka" };
-                dataInfo.Save();
+                var dataInfo = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(Prijemka)));
                 new RadaDokladu(session) { Rada = "PR", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = dataInfo }.Save();
                 var kostry = new Typ2Produktu(session) { Kod = "30", Nazev = "Kostry" };
                 kostry.Save();
