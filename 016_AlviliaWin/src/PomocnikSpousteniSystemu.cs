@@ -341,6 +341,8 @@ END");
             {
                 var assembly = typeof(AplikaceHelper).Assembly;
 
+                // This build compiles the application (011) and its data objects (017) into one assembly: nothing to tell apart there.
+                if (assembly != typeof(DatovyObjekt).Assembly)
                 foreach (TypeInfo assemblyTypeInfo in assembly.DefinedTypes)
                 {
                     Type typ = assemblyTypeInfo.AsType();

@@ -19,6 +19,7 @@ namespace Alvilia.Win
             // OnStarting and the login.
             SupervisorCore.ApplicationSupervisor = new SupervisorKlasikCore();
             SupervisorCore.PlatformSuperVisor = new SupervisorKlasikWin();
+            AplikaceHelper.Start();
             SupervisorCore.Start();
         }
     }
