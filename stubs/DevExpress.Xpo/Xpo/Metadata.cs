@@ -395,6 +395,9 @@ namespace DevExpress.Xpo.Metadata
 
         public bool IsDelayed => HasAttribute(typeof(DelayedAttribute));
 
+        /// <summary>Delayed by the member's own declaration, not only by an attribute added at run time.</summary>
+        internal bool IsDeclaredDelayed => ReadAttributes().OfType<DelayedAttribute>().Any();
+
         /// <summary>A SQL Server row version column (DbType "RowVersion"/"timestamp").</summary>
         internal bool IsRowVersion =>
             (FindAttributeInfo(typeof(DbTypeAttribute)) as DbTypeAttribute)?.DbColumnTypeName is string t

@@ -258,7 +258,8 @@ namespace DevExpress.Xpo
             foreach (var m in ci.PersistentProperties)
             {
                 if (!row.TryGetValue(m.Name, out var value)) continue;
-                if (m.IsDelayed)
+                // a member delayed only at run time (a loading strategy's attribute) keeps the getter its class wrote, so it loads as written
+                if (m.IsDelayed && m.IsDeclaredDelayed)
                 {
                     obj.SetDelayedStoredValue(m, value);
                     continue;
