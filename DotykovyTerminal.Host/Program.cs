@@ -1,7 +1,8 @@
 // Host example for the touch terminal (part 019). There is no SQL server here: the terminal's database is the XPO
 // stand-in's in-memory store, which lasts only as long as the process. This host puts the plainest seed into the
 // database that the terminal's login resolves (the TorravioApi stand-in answers server "localhost" and the database
-// typed at the login): a centre with its store, a role in that centre and a user of that role, and this year's
+// typed at the login): a centre with its store, a role in that centre (with the right to view, create and edit in
+// the document series) and a user of that role, and this year's
 // accounting year with the centre's goods-receipt series (PR), which a frame receipt takes its number from, and one
 // casing product (product type 30, the casings the receipt's catalogue offers) to receive. Then it
 // starts the terminal's own Main in the same process.
@@ -36,7 +37,7 @@ namespace DotykovyTerminal.Host
                 var kostry = new Typ2Produktu(session) { Kod = "30", Nazev = "Kostry" };
                 kostry.Save();
                 new Produkt(session) { Kod = "K315", Nazev = "Kostra 315/80 R22,5", Typ2 = kostry }.Save();
-                var role = new Role(session) { Nazev = "Dílna", Stredisko = stredisko };
+                var role = new Role(session) { Nazev = "Dílna", Stredisko = stredisko, VychoziPravoKRadam = RightEnum.Zobrazit | RightEnum.Zalozit | RightEnum.Opravit };
                 role.Save();
                 new Uzivatel(session) { Name = user, Password = password, Role = role }.Save();
             }
