@@ -4,7 +4,9 @@
 // typed at the login): a centre with its store, a role in that centre (with the right to view, create and edit in
 // the document series) and a user of that role, and this year's
 // accounting year with the centre's goods-receipt series (PR), which a frame receipt takes its number from, and one
-// casing product (product type 30, the casings the receipt's catalogue offers) to receive. Then it
+// casing product (product type 30, the casings the receipt's catalogue offers) to receive, the national currency
+// (Kč, a receipt's default currency) and a current internal-EAN prefix (29, which numbers the received casings'
+// series). Then it
 // starts the terminal's own Main in the same process.
 // Usage: mono DotykovyTerminal.Host.exe [database] [user] [password]   (defaults: zalrivel dilna 1234)
 using System;
@@ -26,6 +28,7 @@ namespace DotykovyTerminal.Host
                 DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
             using (var session = SupervisorCore.GetSession())
             {
+                new Mena(session) { Kod = "Kč", Nazev = "Koruna česká" }.Save();
                 var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna", KodRadyPR = "PR" };
                 stredisko.Save();
                 new Sklad(session) { Kod = "800", Nazev = "Dílna", Stredisko = stredisko }.Save();
@@ -37,6 +40,7 @@ namespace DotykovyTerminal.Host
                 var kostry = new Typ2Produktu(session) { Kod = "30", Nazev = "Kostry" };
                 kostry.Save();
                 new Produkt(session) { Kod = "K315", Nazev = "Kostra 315/80 R22,5", Typ2 = kostry }.Save();
+                new PosledniEAN(session) { Prefix = "29", DelkaInternalEAN = 13, Aktualni = true }.Save();
                 var role = new Role(session) { Nazev = "Dílna", Stredisko = stredisko, VychoziPravoKRadam = RightEnum.Zobrazit | RightEnum.Zalozit | RightEnum.Opravit };
                 role.Save();
                 new Uzivatel(session) { Name = user, Password = password, Role = role }.Save();
