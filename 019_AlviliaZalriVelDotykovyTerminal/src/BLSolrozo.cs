@@ -39,6 +39,8 @@ namespace Alvilia.ZalriVel
                     continue;
                 }
                 var session = prijemka.Session;
+                // The series' own rules (its number from the internal EAN series) run in the receipt's data space.
+                prijemka.DatovyProstor?.PridejValidacniLogiku(typeof(Serie));
                 for (int i = 0; i < radek.Kusu; i++)
                 {
                     var serie = new Serie(session) { Produkt = radek.Kostra, RezervaInt = radek.PocetCyklu };
