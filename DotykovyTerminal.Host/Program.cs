@@ -3,7 +3,8 @@
 // database that the terminal's login resolves (the TorravioApi stand-in answers server "localhost" and the database
 // typed at the login): a centre with its store, a role in that centre (with the right to view, create and edit in
 // the document series) and a user of that role, and this year's
-// accounting year with the centre's goods-receipt series (PR), which a frame receipt takes its number from, and one
+// accounting year with the centre's goods-receipt series (PR), which a frame receipt takes its number from, with its
+// default template giving the rows the movement kind 'Příjem', and one
 // casing product (product type 30, the casings the receipt's catalogue offers) to receive, the national currency
 // (Kč, a receipt's default currency) and a current internal-EAN prefix (29, which numbers the received casings'
 // series). Then it
@@ -36,7 +37,11 @@ namespace DotykovyTerminal.Host
                 var ucetniRok = new UcetniRok(session) { Rok = rok.ToString(), DatumOd = new DateTime(rok, 1, 1), DatumDo = new DateTime(rok, 12, 31) };
                 ucetniRok.Save();
                 var dataInfo = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(Prijemka)));
-                new RadaDokladu(session) { Rada = "PR", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = dataInfo }.Save();
+                var prijem = new DruhPohybuMaterialu(session) { Kod = "10", Nazev = "Příjem", Strana = DruhPrijemVydejEnum.Příjem, JeNakup = true };
+                prijem.Save();
+                var sablona = new SablonaDokladu(session) { DPVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, DPHodnota = prijem };
+                sablona.Save();
+                new RadaDokladu(session) { Rada = "PR", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = dataInfo, SablonaDefault = sablona }.Save();
                 var kostry = new Typ2Produktu(session) { Kod = "30", Nazev = "Kostry" };
                 kostry.Save();
                 new Produkt(session) { Kod = "K315", Nazev = "Kostra 315/80 R22,5", Typ2 = kostry }.Save();
