@@ -9,13 +9,6 @@ namespace Torravio.Tests.Mobile
     [Collection("SupervisorCore")]
     public class NastaveniViewModelTests
     {
-        class MemoryPreferences : IPreferencesService
-        {
-            public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
-            public string Get(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
-            public void Set(string key, string value) => Values[key] = value;
-        }
-
         [Fact]
         public void SavedSettingsAreThereAtTheNextStart()
         {

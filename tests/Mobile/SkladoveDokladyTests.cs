@@ -22,13 +22,6 @@ namespace Torravio.Tests.Mobile
     [Collection("SupervisorCore")]
     public class SkladoveDokladyTests
     {
-        class MemoryPreferences : IPreferencesService
-        {
-            public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
-            public string Get(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
-            public void Set(string key, string value) => Values[key] = value;
-        }
-
         static async Task Until(Func<bool> condition)
         {
             for (int i = 0; i < 200 && !condition(); i++)
