@@ -7,7 +7,10 @@
 // default template giving the rows the movement kind 'Příjem', and one
 // casing product (product type 30, the casings the receipt's catalogue offers) to receive, the national currency
 // (Kč, a receipt's default currency) and a current internal-EAN prefix (29, which numbers the received casings'
-// series). Then it
+// series); for a job: the order series ZA, the centre's delivery-note series DL with the movement kind 50 that a
+// delivery note's rows default to, and the order-sheet template "Osobní" (the tile a new order is started from) with
+// one work row (P01, 4 pieces) priced 150 in its price list A, and the walk-in customer (the company whose ICO
+// starts with six zeros) that a new order gets. Then it
 // starts the terminal's own Main in the same process.
 // Usage: mono DotykovyTerminal.Host.exe [database] [user] [password]   (defaults: zalrivel dilna 1234)
 using System;
@@ -16,7 +19,7 @@ using Torravio.Framework;
 
 namespace DotykovyTerminal.Host
 {
-    internal static class Program
+    public static class Program
     {
         [STAThread]
         private static void Main(string[] args)
@@ -24,13 +27,19 @@ namespace DotykovyTerminal.Host
             string database = args.Length > 0 ? args[0] : "zalrivel";
             string user = args.Length > 1 ? args[1] : "dilna";
             string password = args.Length > 2 ? args[2] : "1234";
+            Seed(database, user, password);
+            typeof(Alvilia.ZalriVel.DotykovyTerminal.DotykackaWinSupervisor).Assembly.EntryPoint.Invoke(null, null);
+        }
 
+        /// <summary>Puts the plainest seed into the database on server "localhost".</summary>
+        public static void Seed(string database, string user, string password)
+        {
             new SupervisorKlasikCore().ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, "localhost", database, null, null,
                 DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
             using (var session = SupervisorCore.GetSession())
             {
                 new Mena(session) { Kod = "Kč", Nazev = "Koruna česká" }.Save();
-                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna", KodRadyPR = "PR" };
+                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna", KodRadyPR = "PR", KodRadyDL = "DL" };
                 stredisko.Save();
                 new Sklad(session) { Kod = "800", Nazev = "Dílna", Stredisko = stredisko }.Save();
                 int rok = DateTime.Today.Year;
@@ -42,6 +51,20 @@ namespace DotykovyTerminal.Host
                 var sablona = new SablonaDokladu(session) { DPVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, DPHodnota = prijem };
                 sablona.Save();
                 new RadaDokladu(session) { Rada = "PR", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = dataInfo, SablonaDefault = sablona }.Save();
+                new RadaDokladu(session) { Rada = "ZA", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(ServisniZakazka))) }.Save();
+                new DruhPohybuMaterialu(session) { Kod = "50", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej }.Save();
+                new RadaDokladu(session) { Rada = "DL", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(DodaciList))) }.Save();
+                new Firma(session) { Ico = "00000000", Nazev = "Drobný odběratel" }.Save();
+                var jednotka = new Jednotka(session) { Kod = "ks", Nazev = "kus" };
+                jednotka.Save();
+                var cenik = new CenikZL(session) { Kod = "A", Nazev = "Osobní" };
+                cenik.Save();
+                var list = new ZakazkovyList(session) { Nazev = "Osobní", Cenik1 = cenik };
+                list.Save();
+                var prezuti = new Produkt(session) { Kod = "P01", Nazev = "Přezutí kola", Jednotka = jednotka };
+                prezuti.Save();
+                new RadekZL(session) { ZakazkovyList = list, Poradi = 1, Produkt = prezuti, Strana = PraceNaZakazceStranaEnum.Levy, Mnozstvi = 4 }.Save();
+                new CenaZL(session) { ZakazkovyList = list, Produkt = prezuti, Cenik = cenik, Cena = 150 }.Save();
                 var kostry = new Typ2Produktu(session) { Kod = "30", Nazev = "Kostry" };
                 kostry.Save();
                 new Produkt(session) { Kod = "K315", Nazev = "Kostra 315/80 R22,5", Typ2 = kostry }.Save();
@@ -51,8 +74,6 @@ namespace DotykovyTerminal.Host
                 new Uzivatel(session) { Name = user, Password = password, Role = role }.Save();
             }
             SupervisorCore.DisconnectFromDatabase();
-
-            typeof(Alvilia.ZalriVel.DotykovyTerminal.DotykackaWinSupervisor).Assembly.EntryPoint.Invoke(null, null);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             radky.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Množství", DataPropertyName = nameof(PraceNaZakazce.Mnozstvi), ReadOnly = true });
             var ceniky = UI.Zakazka?.ZakazkovyList?.Ceniky;
             for (int i = 0; i < Math.Min(5, ceniky?.Length ?? 0); i++)
-                radky.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = ceniky[i].Kod, DataPropertyName = "Cenik" + i, Tag = i });
+                radky.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = ceniky[i].Kod, DataPropertyName = "Cenik" + i, Tag = i, ReadOnly = true });
             radky.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Částka", DataPropertyName = nameof(PraceNaZakazce.Castka), ReadOnly = true, DefaultCellStyle = { Format = "N2" } });
             Obnov();
         }

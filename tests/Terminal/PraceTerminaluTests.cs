@@ -1,0 +1,169 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Win;
+using Alvilia.ZalriVel.DotykovyTerminal;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Terminal
+{
+    /// <summary>
+    /// The terminal's jobs, run as after its start and login: its own database seeded as the host seeds it, the business
+    /// layer's rules of the receipt and the order, and the user logged in by the terminal's login callback.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class PraceTerminaluTests
+    {
+        /// <summary>Starts and logs in the terminal on its own database; on dispose the other tests get their state back.</summary>
+        private sealed class PrihlasenyTerminal : IDisposable
+        {
+            private readonly SupervisorCore application = SupervisorCore.ApplicationSupervisor, platform = SupervisorCore.PlatformSuperVisor;
+            private readonly string server = SupervisorCore.ServerName, database = SupervisorCore.DatabaseName;
+            private readonly bool pooling = SupervisorCore.IsPoolingEnabled, precreation = SupervisorCore.IsPoolingPrecreationEnabled;
+            private readonly IAplikaceHelper implementace = AplikaceHelperCore.Implementace;
+            // The test's rules go into a proxy of its own; the other tests get theirs back.
+            private readonly FieldInfo proxy = typeof(SupervisorCore).GetField("proxy", BindingFlags.NonPublic | BindingFlags.Static);
+            private readonly object puvodniProxy;
+            // The process's system session stays on the database it was first opened on.
+            private readonly FieldInfo systemova = typeof(SupervisorKlasikCore).GetField("_SystemovaSession", BindingFlags.NonPublic | BindingFlags.Static);
+            private readonly object systemSession;
+            // The terminal caches the logged-in user's centre on first read.
+            private readonly FieldInfo stredisko = typeof(DotykackaWinSupervisor).GetField("stredisko", BindingFlags.NonPublic | BindingFlags.Static);
+            // The document series are cached for the process on first use.
+            private readonly FieldInfo rady = typeof(RadaDokladu).GetField("rady", BindingFlags.NonPublic | BindingFlags.Static);
+            private readonly Timer timer = new Timer { Interval = 50 };
+
+            /// <summary>The text of the terminal's last error dialog; the test closes it as the user would.</summary>
+            public string Chyba { get; private set; }
+
+            public PrihlasenyTerminal(string databaze)
+            {
+                puvodniProxy = proxy.GetValue(null);
+                systemSession = systemova.GetValue(null);
+                systemova.SetValue(null, null);
+                stredisko.SetValue(null, null);
+                rady.SetValue(null, null);
+                proxy.SetValue(null, null);
+                // What the terminal's start gives the business layer (AplikaceHelper.Start, and the rules of the receipt,
+                // its movements and their series, and of the order, that SupervisorCore.Start reads into the proxy).
+                DotykovyTerminal.Host.Program.Seed(databaze, "dilna", "1234");
+                AplikaceHelperCore.Implementace = new AplikaceHelperCoreImplementace();
+                foreach (var typ in new[] { typeof(Alvilia.ZalriVel.Data.ValidacePrijemkaSolrozo), typeof(PohybyProduktuValidace), typeof(ValidaceSerie), typeof(ServisniZakazkaSolrozoValidace) })
+                    SupervisorCore.Proxy.AddType(typ);
+                SupervisorCore.ApplicationSupervisor = new SolrozoSupervisor();
+                SupervisorCore.PlatformSuperVisor = new DotykackaWinSupervisor();
+                var connect = (Func<TorravioStartupArguments, Task<bool>>)Delegate.CreateDelegate(typeof(Func<TorravioStartupArguments, Task<bool>>),
+                    typeof(Alvilia.ZalriVel.DotykovyTerminal.Program).GetMethod("ConnectAsync", BindingFlags.NonPublic | BindingFlags.Static));
+                Assert.True(connect(new TorravioStartupArguments { Server = "localhost", Database = databaze, ApplicationUserName = "dilna", ApplicationPassword = "1234" }).GetAwaiter().GetResult());
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<Torravio.Win.Forms.ExceptionForm>().FirstOrDefault();
+                    if (dialog == null) return;
+                    Chyba = dialog.Controls.OfType<Label>().Single().Text;
+                    dialog.Close();
+                };
+                timer.Start();
+            }
+
+            public void Dispose()
+            {
+                timer.Dispose();
+                SupervisorKlasikCore.ResetProcessUserEnvironment();
+                systemova.SetValue(null, systemSession);
+                stredisko.SetValue(null, null);
+                rady.SetValue(null, null);
+                DotykackaWinSupervisor.PrijemKostry = null;
+                DotykackaWinSupervisor.UI = null;
+                SupervisorCore.IsPoolingEnabled = pooling;
+                SupervisorCore.IsPoolingPrecreationEnabled = precreation;
+                SupervisorCore.PlatformSuperVisor?.ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, server, database, null, null, DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
+                // The data-model keys are cached for the process; they are read again from the restored database.
+                SupervisorKlasikCore.NactiDataInfos(true);
+                SupervisorCore.ApplicationSupervisor = application;
+                SupervisorCore.PlatformSuperVisor = platform;
+                AplikaceHelperCore.Implementace = implementace;
+                proxy.SetValue(null, puvodniProxy);
+            }
+        }
+
+        /// <summary>"Přijmout kostru": one piece of the casing for cycle I, saved by the terminal's own helper.</summary>
+        [Fact]
+        public void ACasingReceivedForCycleOneIsSavedAsAReceiptOfSeriesPR()
+        {
+            using var terminal = new PrihlasenyTerminal("PrijemKostry");
+            Assert.True(DataHelperPrijemKostry.VyvorPrijemKostry());
+            var helper = DotykackaWinSupervisor.PrijemKostry;
+            helper.Produkt = helper.DatovyProstor.Query<Produkt>().Single(x => x.Kod == "K315");
+            helper.PocetKusuCyklusI = 1;
+            Assert.True(helper.Ulozit());
+
+            // There is no printer here: the label print's error comes up in the terminal's error dialog.
+            Assert.Equal("No printers are installed.", terminal.Chyba);
+            Assert.Null(DotykackaWinSupervisor.PrijemKostry);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var prijemka = Assert.Single(session.Query<Prijemka>().ToList());
+                Assert.Equal("PR", prijemka.Rada.Rada);
+                Assert.Equal(1, prijemka.Cislo);
+                var pohyb = Assert.Single(prijemka.PohybyProduktu);
+                Assert.Equal("K315", pohyb.Produkt.Kod);
+                Assert.Equal(1, pohyb.Mnozstvi);
+                Assert.Equal(DruhPrijemVydejEnum.Příjem, pohyb.Strana);
+                Assert.Equal("Příjem", pohyb.DP.Nazev);
+                Assert.Equal(1, pohyb.Serie.RezervaInt);
+                Assert.Equal("2900000000018", pohyb.Serie.Cislo);
+            }
+        }
+
+        /// <summary>
+        /// "Nová zakázka" → "Osobní": a new order from the sheet template; its work row priced from the sheet's price
+        /// list A; "bez platby" finishes it: the order and its service delivery note are saved.
+        /// </summary>
+        [Fact]
+        public async Task ANewOrderFinishedWithoutPaymentIsSavedWithItsServiceDeliveryNote()
+        {
+            var settings = Alvilia.ZalriVel.DotykovyTerminal.Properties.Settings.Default;
+            int kopie = settings.PocetVytiskuDodakuPriPrevodem;
+            using var terminal = new PrihlasenyTerminal("Zakazka");
+            using var form = new Form1();
+            try
+            {
+                // No delivery-note copies are printed (there is no printer here).
+                settings.PocetVytiskuDodakuPriPrevodem = 0;
+                Assert.True(form.NactiZakazku(0, "Osobní"));
+                Assert.True(form.NactiDodak());
+                var prace = Assert.Single(form.Prace);
+                prace.NastavCenik(0);
+                Assert.Equal(600m, prace.Castka);
+                await form.DokoncitZL();
+            }
+            finally
+            {
+                settings.PocetVytiskuDodakuPriPrevodem = kopie;
+            }
+
+            Assert.Null(terminal.Chyba);
+            Assert.Null(form.Zakazka);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakazka = Assert.Single(session.Query<ServisniZakazka>().ToList());
+                Assert.Equal("ZA", zakazka.Rada.Rada);
+                Assert.Equal("Osobní", zakazka.ZakazkovyList.Nazev);
+                Assert.NotNull(zakazka.DatumUkonceni);
+                var dodaciList = Assert.Single(session.Query<DodaciList>().ToList());
+                Assert.Equal("DL", dodaciList.Rada.Rada);
+                Assert.Equal("Servis", dodaciList.DopravniDispozice);
+                Assert.Equal(zakazka.Oid, dodaciList.Zakazka.Oid);
+                var pohyb = Assert.Single(dodaciList.PohybyProduktu);
+                Assert.Equal("P01", pohyb.Produkt.Kod);
+                Assert.Equal(4, pohyb.Mnozstvi);
+                Assert.Equal(150m, pohyb.CenaVynos);
+                Assert.Equal("A", pohyb.Text2);
+            }
+        }
+    }
+}
