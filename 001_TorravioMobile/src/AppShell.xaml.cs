@@ -27,6 +27,15 @@ namespace Torravio.Mobile
         public AppShell()
         {
             InitializeComponent();
+            // The detail screens by the data type they show: the lists and the screens' links open them by these routes.
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Prijemka), "prijemka", typeof(prijemkaPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Vydejka), "vydejka", typeof(vydejkaPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.InventuraZasob), "inventura", typeof(inventuraPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.ObjednavkaDosla), "objednavkaDosla", typeof(objednavkaDoslaPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.PredPohybProduktu), "predPohybProduktu", typeof(PredPohybProduktuDetailPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Zakazka), "zakazka", typeof(zakazkaPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.PohybProduktu), "pohybproduktu", typeof(pohybProduktuDetailPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Serie), "seriekartadetail", typeof(seriekartaPage));
 
             DependencyService.Get<IConnectivityService>().ConnectivityChanged += Connectivity_ConnectivityChanged;
         }

@@ -112,6 +112,12 @@ namespace Torravio.Tests.Mobile
                 Assert.Equal(oid, Uzivatel.OidPrihlasenehoUzivatele);
                 Assert.True(ListPage.isloggedin);
                 Assert.Single(alerts);
+
+                // A receipt opened from its list shows on its detail screen.
+                await DependencyService.Get<TorravioService>().GoToData(typeof(Prijemka));
+                var prijemka = Assert.IsType<prijemkaPage>(Shell.Current.CurrentPage);
+                await Until(() => prijemka.ViewModel?.Item != null);
+                Assert.IsType<Prijemka>(prijemka.ViewModel.Item);
             }
             finally
             {

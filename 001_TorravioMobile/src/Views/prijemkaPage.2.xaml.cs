@@ -124,7 +124,7 @@ namespace Torravio.Mobile.Views
             var totalsIcon = new AXLabel
             {
                 Text = "\uF5FD",
-                FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"],
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 BackgroundColor = Color.Transparent,
                 FontSize = Device.GetNamedSize(NamedSize.Body, typeof(Label))

@@ -113,7 +113,7 @@ namespace Torravio.Mobile.Views
 
 			var ikona = new AXLabel();
 			ikona.Text = "\uF5FD";
-			ikona.FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"];
+			ikona.FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"];
 			ikona.VerticalOptions = LayoutOptions.CenterAndExpand;
 			ikona.BackgroundColor = Color.Transparent;
 			ikona.FontSize = Device.GetNamedSize(NamedSize.Body, typeof(Label));
