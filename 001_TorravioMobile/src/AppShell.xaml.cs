@@ -32,7 +32,6 @@ namespace Torravio.Mobile
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Vydejka), "vydejka", typeof(vydejkaPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.InventuraZasob), "inventura", typeof(inventuraPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.ObjednavkaDosla), "objednavkaDosla", typeof(objednavkaDoslaPage));
-            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.PredPohybProduktu), "predPohybProduktu", typeof(PredPohybProduktuDetailPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Zakazka), "zakazka", typeof(zakazkaPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.PohybProduktu), "pohybproduktu", typeof(pohybProduktuDetailPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Serie), "seriekartadetail", typeof(seriekartaPage));

@@ -112,8 +112,9 @@ namespace Torravio.Mobile.Services
         static DetailDataBaseViewModel CreateModel(Type dataType)
         {
             var t = ModelTypeFor(dataType);
-            var ctor = t.GetConstructors().FirstOrDefault(c => c.GetParameters().All(p => p.IsOptional));
-            return (DetailDataBaseViewModel)ctor.Invoke(ctor.GetParameters().Select(p => p.DefaultValue).ToArray());
+            // A model with no parameterless constructor gets its parameters' defaults (VydejkaViewModel: no packing).
+            var ctor = t.GetConstructors().OrderBy(c => c.GetParameters().Count(p => !p.IsOptional)).First();
+            return (DetailDataBaseViewModel)ctor.Invoke(ctor.GetParameters().Select(p => p.IsOptional ? p.DefaultValue : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
         }
 
         /// <summary>Opens a detail model on the object; it becomes the current model.</summary>

@@ -13,7 +13,7 @@ namespace DevExpress.XamarinForms.DataGrid
 {
     public enum EditorShowMode { Default, Never, Tap, DoubleTap, LongPress }
     public enum FullSwipeMode { Default, None, Start, End, Both }
-    public enum GridTotalSummaryVisibility { None, Always }
+    public enum GridTotalSummaryVisibility { None, Always, Default }
     public enum SummaryType { None, Sum, Min, Max, Count, Average }
     public enum GridSortMode { None, Single, Multiple }
 
