@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Torravio.Mobile.Views
 {	
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class firmaPage : DetailPage {
         private DevExpress.XamarinForms.Navigation.TabView Tabs;
         private DevExpress.XamarinForms.Navigation.TabView SkladTabs;
@@ -18,14 +17,6 @@ namespace Torravio.Mobile.Views
         private Switch pouzepossplatnosti;
 
         #region Konstruktory
-
-        public firmaPage()
-        {
-            // The view model is set before the controls are built, so every binding created in
-            // InitializeComponent resolves against it from the start.
-            this.BindingContext = new Torravio.Mobile.ViewModels.firmaPageViewModel();
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {
@@ -93,7 +84,7 @@ namespace Torravio.Mobile.Views
             pohybyGrid.SetBinding(DataGridView.ItemsSourceProperty, "Pohyby");
             pohybyGrid.TapConfirmed += DataGridView_TapConfirmed;
             var pohybyColumn = new TemplateColumn { IsVisible = true, FieldName = "Oid", IsReadOnly = true, AllowSort = DevExpress.Utils.DefaultBoolean.False };
-            pohybyColumn.DisplayTemplate = new DataTemplate(new nb { root = this, parentValues = new object[] { pohybyColumn, pohybyGrid, this } }.LoadDataTemplate);
+            pohybyColumn.DisplayTemplate = new DataTemplate(new ReceiptItemTemplate().LoadDataTemplate);
             pohybyGrid.Columns.Add(pohybyColumn);
 
             var pohybyRefresh = new RefreshView { Content = new Grid { Children = { pohybyGrid } } };
@@ -159,7 +150,6 @@ namespace Torravio.Mobile.Views
             slevyGrid.SetBinding(DataGridView.IsReadOnlyProperty, "JeEditovan");
             var skupinaSlevColumn = new TemplateColumn { IsVisible = true, Caption = "Skupina slev", IsReadOnly = true, SortIndex = 1 };
             skupinaSlevColumn.SetBinding(GridColumn.FieldNameProperty, "Produkt.Nazev");
-            skupinaSlevColumn.DisplayTemplate = new DataTemplate(new nc { root = this, parentValues = new object[] { skupinaSlevColumn, slevyGrid, this } }.LoadDataTemplate);
             slevyGrid.Columns.Add(skupinaSlevColumn);
             slevyGrid.Columns.Add(new NumberColumn { FieldName = "Sleva", Width = new GridLength(100), DisplayFormat = "0 '%'" });
             slevyTabs.Items.Add(new TabViewItem { HeaderText = "Slevy", Content = slevyGrid });
@@ -173,7 +163,6 @@ namespace Torravio.Mobile.Views
             cenyGrid.SetBinding(DataGridView.ItemsSourceProperty, "Item.Nettoceny");
             var produktColumn = new TemplateColumn { IsVisible = true, IsReadOnly = true, SortIndex = 1 };
             produktColumn.SetBinding(GridColumn.FieldNameProperty, "Produkt.Nazev");
-            produktColumn.DisplayTemplate = new DataTemplate(new nd { root = this, parentValues = new object[] { produktColumn, cenyGrid, this } }.LoadDataTemplate);
             cenyGrid.Columns.Add(produktColumn);
             cenyGrid.Columns.Add(new NumberColumn { FieldName = "Cena", Width = new GridLength(100), DisplayFormat = "n2" });
             slevyTabs.Items.Add(new TabViewItem { HeaderText = "Ceny", Content = cenyGrid });
@@ -203,7 +192,6 @@ namespace Torravio.Mobile.Views
             saldoGrid.SetBinding(DataGridView.ItemsSourceProperty, "Saldo");
             var polozkaColumn = new TemplateColumn { IsVisible = true, MinWidth = 120D, IsReadOnly = true, AllowSort = DevExpress.Utils.DefaultBoolean.False, Caption = "Položka" };
             polozkaColumn.SetBinding(GridColumn.FieldNameProperty, "DatumSplatnosti");
-            polozkaColumn.DisplayTemplate = new DataTemplate(new ne { root = this, parentValues = new object[] { polozkaColumn, saldoGrid, this } }.LoadDataTemplate);
             saldoGrid.Columns.Add(polozkaColumn);
             saldoGrid.Columns.Add(new DateColumn { FieldName = "DatumSplatnosti", Caption = "Splatnost", DisplayFormat = "dd.MM.yyyy" });
             var myDluzimeColumn = new TextColumn { FieldName = "MyDluzime", DisplayFormat = "c0", Caption = "My dlužíme" };
@@ -228,7 +216,7 @@ namespace Torravio.Mobile.Views
             aktivityGrid.SetBinding(DataGridView.ItemsSourceProperty, "Aktivity");
             var zacatekColumn = new TemplateColumn { IsVisible = true, IsReadOnly = true, SortIndex = 1 };
             zacatekColumn.SetBinding(GridColumn.FieldNameProperty, "Zacatek");
-            zacatekColumn.DisplayTemplate = new DataTemplate(new nf { root = this, parentValues = new object[] { zacatekColumn, aktivityGrid, this } }.LoadDataTemplate);
+            zacatekColumn.DisplayTemplate = new DataTemplate(new EntryItemTemplate().LoadDataTemplate);
             aktivityGrid.Columns.Add(zacatekColumn);
             Tabs.Items.Add(new TabViewItem { HeaderText = "Aktivity", Content = new Grid { Children = { new StackLayout { Children = { aktivityGrid } } } } });
 
@@ -268,57 +256,5 @@ namespace Torravio.Mobile.Views
         }
 
         #endregion Konstruktory
-
-        #region Zakladni udaje
-
-        /// <summary>
-        /// The header text is matched literally, so renaming the "Popis" tab stops its description
-        /// from loading.
-        /// </summary>
-        private void Tabs_ItemHeaderTapped(object sender, DevExpress.XamarinForms.Navigation.ItemHeaderTappedEventArgs e)
-        {
-            if (e.TabContent.Header == "Popis")
-            { (BindingContext as ViewModels.firmaPageViewModel).Popis_Nacti(); }
-        }
-
-        #endregion Zakladni udaje
-
-        #region Dokumenty
-
-        private void DataGridView_TapConfirmed(object sender, DataGridGestureEventArgs e)
-        {
-        }
-        #endregion Dokumenty
-
-        #region Sklad
-
-        /// <summary>
-        /// Both SkladTabs and slevyTabs use this handler, so one switch covers the headers of both
-        /// views.
-        /// </summary>
-        private void SkladTabs_ItemHeaderTapped(object sender, DevExpress.XamarinForms.Navigation.ItemHeaderTappedEventArgs e)
-        {
-            // Headers with no case, such as "Prodeje", load nothing here. A BindingContext that is
-            // not a firmaPageViewModel makes the cast null and throws.
-            switch (e.TabContent.Header)
-            {
-                case "Pohyby":
-                    (BindingContext as ViewModels.firmaPageViewModel).Pohyby_Nacti();
-                    break;
-
-                case "Slevy":
-                    (BindingContext as ViewModels.firmaPageViewModel).Slevy_Nacti();
-                    break;
-
-                case "Ceny":
-                    (BindingContext as ViewModels.firmaPageViewModel).Ceny_Nacti();
-                    break;
-
-                case "Saldo":
-                    (BindingContext as ViewModels.firmaPageViewModel).Saldo_Nacti();
-                    break;
-            }
-        }
-        #endregion Sklad
     }
 }

@@ -4,7 +4,6 @@ using Torravio.Mobile.Services;
 
 namespace Torravio.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class firmaPage : DetailPage
     {
         private sealed class EntryItemTemplate
