@@ -35,6 +35,7 @@ namespace Torravio.Mobile
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Zakazka), "zakazka", typeof(zakazkaPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.PohybProduktu), "pohybproduktu", typeof(pohybProduktuDetailPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Serie), "seriekartadetail", typeof(seriekartaPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Firma), "firma", typeof(firmaPage));
 
             DependencyService.Get<IConnectivityService>().ConnectivityChanged += Connectivity_ConnectivityChanged;
         }

@@ -177,9 +177,9 @@ namespace Torravio.Mobile.ViewModels
                     ProdejeZaTypy = query.Select(x => new
                     {
                         x.Typ,
-                        Tento = query.Where(y => y.Typ == x.Typ && y.Rok == -1).Sum(y => y.Castka),
-                        DrivejsiRok = query.Where(y => y.Typ == x.Typ && y.Rok == -2).Sum(y => y.Castka),
-                        PredchoziRok = query.Where(y => y.Typ == x.Typ && y.Rok == -3).Sum(y => y.Castka),
+                        Rok1 = query.Where(y => y.Typ == x.Typ && y.Rok == -1).Sum(y => y.Castka),
+                        Rok2 = query.Where(y => y.Typ == x.Typ && y.Rok == -2).Sum(y => y.Castka),
+                        Rok3 = query.Where(y => y.Typ == x.Typ && y.Rok == -3).Sum(y => y.Castka),
                     }).ToArray();
                     OnPropertyChanged(nameof(ProdejeZaTypy));
 
