@@ -44,6 +44,8 @@ namespace Torravio.Mobile.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            if (!await OnWillAppear())
+                return;
             var service = DependencyService.Get<TorravioService>();
             if (BindingContext == null && service != null && DataType != null)
             {
@@ -58,6 +60,12 @@ namespace Torravio.Mobile.Views
                 if (model.JeEditovan)
                     PriZacatkuEditace();
             }
+        }
+
+        /// <summary>Asked each time the screen is about to appear; false leaves it without opening its model.</summary>
+        protected virtual Task<bool> OnWillAppear()
+        {
+            return Task.FromResult(true);
         }
 
         /// <summary>Called once the screen shows its model.</summary>

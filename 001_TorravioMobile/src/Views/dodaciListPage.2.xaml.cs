@@ -7,9 +7,28 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Torravio.Mobile.Views
 {
-	[DesignTimeVisible(false)]
 	public partial class dodaciListPage : DetailPage
 	{
+		// the page has no XAML, so the named elements and the template's links that XamlG would declare are declared here
+		private dodaciListPage self;
+		private global::DevExpress.XamarinForms.Navigation.TabView Tabs;
+		private global::Xamarin.Forms.CollectionView ItemsListView;
+
+		private sealed partial class mn
+		{
+			internal object[] parentValues;
+			internal dodaciListPage root;
+		}
+
+		/// <summary>Loads the page from the XAML a resource loader or file provider supplies.</summary>
+		private void __InitComponentRuntime()
+		{
+			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(dodaciListPage));
+			self = global::Xamarin.Forms.NameScopeExtensions.FindByName<dodaciListPage>(this, "self");
+			Tabs = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::DevExpress.XamarinForms.Navigation.TabView>(this, "Tabs");
+			ItemsListView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.CollectionView>(this, "ItemsListView");
+		}
+
 		/// <summary>
 		/// Falls back to runtime XAML loading when a resource loader or file provider supplies
 		/// content.
@@ -31,11 +50,11 @@ namespace Torravio.Mobile.Views
 			}
 			var __intance1 = new global::Xamarin.Forms.Xaml.BindingExtension();
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo (__intance1, new global::System.Uri ($"Views\\dodaciListPage.xaml;assembly=" + "Torravio.Mobile", System.UriKind.Relative), 12, 14);
-			var __intance2 = new global::Torravio.Mobile.ByteArrayToImageSourceConverter();
+			var __intance2 = new global::Torravio.Mobile.Views.ByteArrayToImageSourceConverter();
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo (__intance2, new global::System.Uri ($"Views\\dodaciListPage.xaml;assembly=" + "Torravio.Mobile", System.UriKind.Relative), 15, 14);
-			var __intance3 = new global::Torravio.Mobile.NumberToColorConverter();
+			var __intance3 = new global::Torravio.Mobile.Views.NumberToColorConverter();
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo (__intance3, new global::System.Uri ($"Views\\dodaciListPage.xaml;assembly=" + "Torravio.Mobile", System.UriKind.Relative), 16, 14);
-			var __intance4 = new global::Torravio.Mobile.AnyTextToLogicalConverter();
+			var __intance4 = new global::Torravio.Mobile.Views.AnyTextToLogicalConverter();
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo (__intance4, new global::System.Uri ($"Views\\dodaciListPage.xaml;assembly=" + "Torravio.Mobile", System.UriKind.Relative), 17, 14);
 			var resources = new global::Xamarin.Forms.ResourceDictionary();
 			global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo (resources, new global::System.Uri ($"Views\\dodaciListPage.xaml;assembly=" + "Torravio.Mobile", System.UriKind.Relative), 14, 10);

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Torravio.Mobile.Views
 {
-	[DesignTimeVisible(false)]
 	public partial class dodaciListPage : DetailPage
 	{
         protected override async Task<bool> OnWillAppear()
@@ -101,7 +100,7 @@ namespace Torravio.Mobile.Views
                 // The tap is attached to the grid and not to the SwipeView, so tapping opens the
                 // line while swipes still reach the swipe actions.
                 var tap = new TapGestureRecognizer();
-                tap.Tapped += root.TapGestureRecognizer_Tapped;
+                tap.Tapped += root.Tapped_Row;
                 grid.GestureRecognizers.Add(tap);
                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -271,7 +270,7 @@ namespace Torravio.Mobile.Views
                 var barcodeIcon = new Label
                 {
                     Text = "\uF02A",
-                    FontFamily = (string)FindResource("FontAwesomeSolid"),
+                    FontFamily = (string)(OnPlatform<string>)FindResource("FontAwesomeSolid"),
                     FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                     FontAttributes = FontAttributes.Bold,
                     VerticalOptions = LayoutOptions.CenterAndExpand
@@ -327,7 +326,7 @@ namespace Torravio.Mobile.Views
                 return new Label
                 {
                     Text = icon,
-                    FontFamily = (string)FindResource("FontAwesomeSolid"),
+                    FontFamily = (string)(OnPlatform<string>)FindResource("FontAwesomeSolid"),
                     FontSize = 20d,
                     FontAttributes = FontAttributes.Bold,
                     TextColor = Color.White,
