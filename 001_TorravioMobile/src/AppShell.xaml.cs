@@ -36,6 +36,7 @@ namespace Torravio.Mobile
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.PohybProduktu), "pohybproduktu", typeof(pohybProduktuDetailPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Serie), "seriekartadetail", typeof(seriekartaPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Firma), "firma", typeof(firmaPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.DodaciList), "dodaciList", typeof(dodaciListPage));
 
             DependencyService.Get<IConnectivityService>().ConnectivityChanged += Connectivity_ConnectivityChanged;
         }
