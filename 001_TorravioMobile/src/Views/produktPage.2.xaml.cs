@@ -4,20 +4,15 @@ namespace Torravio.Mobile.Views
     using Torravio.Mobile.Components;
     using DevExpress.Utils;
     using DevExpress.XamarinForms.DataGrid;
+    using EditorShowMode = DevExpress.XamarinForms.DataGrid.EditorShowMode;
     using DevExpress.XamarinForms.Navigation;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class produktPage : DetailPage
     {
         private TabView Tabs;
         private TabView SkladTabs;
-
-        public produktPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the page in code; every binding resolves against the BindingContext, which must
@@ -292,19 +287,6 @@ namespace Torravio.Mobile.Views
             detailGrid.Children.Add(Tabs);
             rootLayout.Children.Add(detailGrid);
             Content = rootLayout;
-        }
-
-        /// <summary>
-        /// Wired only to the EAN scan button; the code scan button uses Button_Clicked1.
-        /// </summary>
-        private void Button_Clicked(object sender, EventArgs e)
-        {
-            JsemNaton();
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
         }
 
     }

@@ -7,14 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Torravio.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class produktPage : DetailPage
     {
-        public produktPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// async void because it is an event handler; the catch below is what keeps a failure from
         /// escaping to the UI thread unobserved.

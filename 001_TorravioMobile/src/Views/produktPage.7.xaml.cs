@@ -6,11 +6,6 @@ namespace Torravio.Mobile.Views
 {
     public partial class produktPage : DetailPage
     {
-        public produktPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Page resources win over application ones. The application indexer throws for a key found
         /// in neither.

@@ -9,12 +9,16 @@ using Xamarin.Forms;
 
 namespace DevExpress.XamarinForms.DataGrid
 {
-    public class CellStyle : BindableObject
+    public class RowStyleBase : BindableObject
     {
-        public static readonly BindableProperty PaddingProperty = Bind.Create<CellStyle, Thickness>(nameof(Padding));
+        public static readonly BindableProperty PaddingProperty = Bind.Create<RowStyleBase, Thickness>(nameof(Padding));
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+    }
+
+    public class CellStyle : RowStyleBase
+    {
         public static readonly BindableProperty FontSizeProperty = Bind.Create<CellStyle, double>(nameof(FontSize));
         public static readonly BindableProperty FontAttributesProperty = Bind.Create<CellStyle, FontAttributes>(nameof(FontAttributes));
-        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }

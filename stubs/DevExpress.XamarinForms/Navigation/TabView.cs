@@ -9,7 +9,7 @@ using Xamarin.Forms;
 namespace DevExpress.XamarinForms.Navigation
 {
     public enum ContentAlignment { Start, Center, End, Fill }
-    public enum HeaderContentPosition { Top, Bottom, Left, Right }
+    public enum Position { Top, Bottom, Left, Right }
 
     public class ItemHeaderTappedEventArgs : EventArgs
     {
@@ -41,7 +41,7 @@ namespace DevExpress.XamarinForms.Navigation
             Bind.Create<TabView, T>(name, value, changed: (b, o, n) => ((TabView)b).Redraw());
 
         public static readonly BindableProperty SelectedItemIndexProperty = Bind.Create<TabView, int>(nameof(SelectedItemIndex), 0, BindingMode.TwoWay, (b, o, n) => ((TabView)b).Redraw());
-        public static readonly BindableProperty HeaderPanelPositionProperty = P(nameof(HeaderPanelPosition), HeaderContentPosition.Top);
+        public static readonly BindableProperty HeaderPanelPositionProperty = P(nameof(HeaderPanelPosition), Position.Top);
         public static readonly BindableProperty HeaderPanelContentAlignmentProperty = P(nameof(HeaderPanelContentAlignment), ContentAlignment.Start);
         public static readonly BindableProperty HeaderPanelBackgroundColorProperty = P(nameof(HeaderPanelBackgroundColor), Color.Default);
         public static readonly BindableProperty HeaderPanelHeightProperty = P(nameof(HeaderPanelHeight), -1d);
@@ -60,7 +60,7 @@ namespace DevExpress.XamarinForms.Navigation
         public static readonly BindableProperty SwipeEnabledProperty = P(nameof(SwipeEnabled), true);
 
         public int SelectedItemIndex { get => (int)GetValue(SelectedItemIndexProperty); set => SetValue(SelectedItemIndexProperty, value); }
-        public HeaderContentPosition HeaderPanelPosition { get => (HeaderContentPosition)GetValue(HeaderPanelPositionProperty); set => SetValue(HeaderPanelPositionProperty, value); }
+        public Position HeaderPanelPosition { get => (Position)GetValue(HeaderPanelPositionProperty); set => SetValue(HeaderPanelPositionProperty, value); }
         public ContentAlignment HeaderPanelContentAlignment { get => (ContentAlignment)GetValue(HeaderPanelContentAlignmentProperty); set => SetValue(HeaderPanelContentAlignmentProperty, value); }
         public Color HeaderPanelBackgroundColor { get => (Color)GetValue(HeaderPanelBackgroundColorProperty); set => SetValue(HeaderPanelBackgroundColorProperty, value); }
         public double HeaderPanelHeight { get => (double)GetValue(HeaderPanelHeightProperty); set => SetValue(HeaderPanelHeightProperty, value); }
@@ -141,7 +141,7 @@ namespace DevExpress.XamarinForms.Navigation
             }
             root.Children.Clear();
             root.RowDefinitions.Clear();
-            bool bottom = HeaderPanelPosition == HeaderContentPosition.Bottom;
+            bool bottom = HeaderPanelPosition == Position.Bottom;
             root.RowDefinitions.Add(new RowDefinition { Height = bottom ? GridLength.Star : GridLength.Auto });
             root.RowDefinitions.Add(new RowDefinition { Height = bottom ? GridLength.Auto : GridLength.Star });
             root.Children.Add(headers, 0, bottom ? 1 : 0);
