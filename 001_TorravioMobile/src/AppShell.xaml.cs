@@ -37,6 +37,7 @@ namespace Torravio.Mobile
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Serie), "seriekartadetail", typeof(seriekartaPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Firma), "firma", typeof(firmaPage));
             TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.DodaciList), "dodaciList", typeof(dodaciListPage));
+            TorravioService.RegisterDetailRoute(typeof(Alvilia.Aplikace.Produkt), "produkt", typeof(produktPage));
 
             DependencyService.Get<IConnectivityService>().ConnectivityChanged += Connectivity_ConnectivityChanged;
         }
