@@ -323,6 +323,8 @@ namespace Torravio.Framework {
             }
             // Same Loaded sequence as Load, so new and fetched objects look alike to listeners.
             OnObjectChanged(this, new IAXObjectChangedEventArgs(this, IAXObjectChangedReasonEnum.Loaded));
+            // Then the new object is announced as created, so the rules give it their defaults.
+            OnObjectChanged(this, new IAXObjectChangedEventArgs(this, IAXObjectChangedReasonEnum.Created));
         }
 
         /// <summary>

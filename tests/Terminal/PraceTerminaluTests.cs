@@ -153,6 +153,8 @@ namespace Torravio.Tests.Terminal
                 var zakazka = Assert.Single(session.Query<ServisniZakazka>().ToList());
                 Assert.Equal("ZA", zakazka.Rada.Rada);
                 Assert.Equal("Osobní", zakazka.ZakazkovyList.Nazev);
+                // The order's rule gives a new order the user's centre, whose open orders the terminal lists.
+                Assert.Equal("DIL", zakazka.Stredisko.Kod);
                 Assert.NotNull(zakazka.DatumUkonceni);
                 var dodaciList = Assert.Single(session.Query<DodaciList>().ToList());
                 Assert.Equal("DL", dodaciList.Rada.Rada);
