@@ -30,7 +30,7 @@ public class PodnikoveNastaveni : NastaveniBase
     /// <summary>
     /// Default is the first enum member, Bez_evidence, so no sales registration unless set.
     /// </summary>
-    private PodnikoveNastaveni.DruhEETEnum druhEET;
+    private Alvilia.Aplikace.DruhEETEnum druhEET;
     private bool odesilatEmailyPresSMTP;
     private VychoziZpusobOdeslaniEmailuFirmyEnum? _VychoziZpusobOdeslaniEmailu;
     private string creditCheckLogin;
@@ -51,7 +51,7 @@ public class PodnikoveNastaveni : NastaveniBase
     [AXEnumSerializable]
     [Category("EET")]
     [DisplayName("Evidence EET")]
-    public PodnikoveNastaveni.DruhEETEnum DruhEET
+    public Alvilia.Aplikace.DruhEETEnum DruhEET
     {
         get
         {

@@ -154,12 +154,15 @@ namespace Alvilia.Win
                 ReportProgress(SupervisorCore.Translate("Vytvářím indexy a metadata..."));
                 SupervisorKlasikCore.UpdateDataSchema(uow);
                 ReportProgress(SupervisorCore.Translate("Zakládám roli a uživatele") + uzivatel + " ...");
-                new Role(uow)
+                var role = new Role(uow)
                 {
                     Nazev = "Administrátoři",
                     JeAdministrator = true,
                     VychoziPravoKUloham = UzivatelskePravoKUloze.PravoKUlozeEnum.Vše,
-                }.Save();
+                };
+                role.Save();
+                new Uzivatel(uow) { Name = uzivatel, Password = heslo, Role = role }.Save();
+                ((UnitOfWork)uow).CommitChanges();
                 SupervisorKlasikCore.UpdateDataInfo(typeof(DataInfo));
             }
         }

@@ -60,8 +60,9 @@ namespace Alvilia.Win
   {
     private static int _zpracovavaNezachycenouVyjimkuUi = 0;
 
-    public static System.Drawing.Icon AppIcon;
-    public static System.Drawing.Image AppImage;
+    // The program's own icon art isn't in the files: the system's application icon and a blank image stand in.
+    public static System.Drawing.Icon AppIcon = System.Drawing.SystemIcons.Application;
+    public static System.Drawing.Image AppImage = new System.Drawing.Bitmap(32, 32);
 
 
     static SupervisorKlasikWin()

@@ -398,9 +398,12 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A menu of bar items shown where the code asks, as a ContextMenuStrip.</summary>
-    public class PopupMenu : Component, IDXDropDownControl
+    public class PopupMenu : Component, IDXDropDownControl, System.ComponentModel.ISupportInitialize
     {
         public object Tag { get; set; }
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public void ClearLinks() { ItemLinks.Clear(); LinksPersistInfo.Clear(); }
 

@@ -233,7 +233,7 @@ namespace DevExpress.Data.Filtering.Helpers
         object ReadPath(string path, Frame frame)
         {
             if (string.IsNullOrEmpty(path)) return frame?.Value;
-            while (path.StartsWith("^."))
+            while (path.StartsWith("^.", StringComparison.Ordinal))
             {
                 frame = frame?.Parent;
                 path = path.Substring(2);

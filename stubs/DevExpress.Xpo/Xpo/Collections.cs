@@ -240,7 +240,7 @@ namespace DevExpress.Xpo
             {
                 EnsureLoaded();
                 if (ReferenceEquals(filter, null)) return items;
-                return visible ??= items.Where(o => Session.Fit(o, filter)).ToList();
+                return visible ??= items.Where(XpoEvaluation.CreateEvaluator(filter).Fit).ToList();
             }
         }
 

@@ -494,7 +494,19 @@ namespace DevExpress.Xpo.Metadata
         public override bool IsPublic => property.GetGetMethod() != null;
         public override bool IsReadOnly => property.GetSetMethod(true) == null;
         protected override IEnumerable<Attribute> ReadAttributes() => property.GetCustomAttributes(true).OfType<Attribute>();
-        public override object GetValue(object theObject) => property.GetValue(theObject, null);
+        private Func<object, object> getter;
+
+        /// <summary>Reads the property through a compiled getter (queries and filters read members of many objects).</summary>
+        public override object GetValue(object theObject)
+        {
+            if (getter == null)
+            {
+                var o = System.Linq.Expressions.Expression.Parameter(typeof(object));
+                getter = System.Linq.Expressions.Expression.Lambda<Func<object, object>>(System.Linq.Expressions.Expression.Convert(
+                    System.Linq.Expressions.Expression.Property(System.Linq.Expressions.Expression.Convert(o, property.DeclaringType), property), typeof(object)), o).Compile();
+            }
+            return getter(theObject);
+        }
 
         public override void SetValue(object theObject, object theValue)
         {

@@ -973,7 +973,14 @@ namespace DevExpress.Xpo
             (DataLayer?.ConnectionProvider as ConnectionProviderSql)?.NoServer()
             ?? new NotSupportedException("No SQL server here: SQL commands can't run against the in-memory data store.");
 
-        public int ExecuteNonQuery(string sql) => throw NoServer();
+        /// <summary>
+        /// A schema statement (CREATE, ALTER, DROP: tables, indexes, catalogs) changes nothing in the in-memory store,
+        /// which keeps no schema; it runs as done. Any other command needs the server.
+        /// </summary>
+        private static bool IsSchemaStatement(string sql) =>
+            System.Text.RegularExpressions.Regex.IsMatch(sql ?? "", @"^\s*(CREATE|ALTER|DROP)\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+        public int ExecuteNonQuery(string sql) => IsSchemaStatement(sql) ? 0 : throw NoServer();
         public int ExecuteNonQuery(string sql, string[] parameterNames, object[] parameterValues) => throw NoServer();
         public int ExecuteNonQuery(string sql, params object[] parameterValues) => throw NoServer();
         public object ExecuteScalar(string sql) => throw NoServer();

@@ -69,9 +69,12 @@ namespace DevExpress.XtraBars.Navigation
 
     public delegate void SelectedPageChangedEventHandler(object sender, SelectedPageChangedEventArgs e);
 
-    public class NavigationFrame : Panel
+    public class NavigationFrame : Panel, ISupportInitialize
     {
         private NavigationPageBase selected;
+
+        public void BeginInit() { }
+        public void EndInit() { }
 
         public NavigationFrame()
         {
