@@ -9,6 +9,7 @@ using Torravio.Framework;
 using Torravio.Mobile;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
+using Torravio.Mobile.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
@@ -133,6 +134,35 @@ namespace Torravio.Tests.Mobile
                     var radek = ulozena.PohybyProduktu.Single();
                     Assert.Equal(produkt, radek.Produkt.Oid);
                     Assert.Equal(2, radek.Mnozstvi);
+                }
+            });
+        }
+
+        [Fact]
+        public async Task TheReceiptsListShowsReceiptsWithAndWithoutAStore()
+        {
+            await VAplikaci("MobilPrijemky", session =>
+            {
+                var sklad = new Sklad(session) { Kod = "S1", Nazev = "Hlavní" };
+                session.Save(new object[] { sklad, new Prijemka(session) { Popis = "bez skladu" }, new Prijemka(session) { Popis = "na sklad", Sklad = sklad } });
+            }, async service =>
+            {
+                // The list page as the flyout opens it for a logged-in user: its view model loads the rows.
+                ListPage.isloggedin = true;
+                try
+                {
+                    var model = (IQuerableModel)new prijemkyPage().ViewModel;
+                    await model.Items.Load();
+                    await Until(() => model.Items.Count == 2);
+
+                    object Clen(object row, string name) => row.GetType().GetProperty(name).GetValue(row);
+                    var sklady = model.Items.Cast<object>().ToDictionary(x => (string)Clen(x, "Popis"), x => Clen(x, "Sklad"));
+                    Assert.Null(sklady["bez skladu"]);
+                    Assert.Equal("S1 Hlavní", sklady["na sklad"]);
+                }
+                finally
+                {
+                    ListPage.isloggedin = false;
                 }
             });
         }

@@ -63,9 +63,41 @@ namespace DevExpress.Xpo
             }
         }
 
-        /// <summary>Puts the loaded objects in place of each XPQuery in an expression.</summary>
+        /// <summary>
+        /// Puts the loaded objects in place of each XPQuery in an expression; as the store evaluates a
+        /// query, a member reached through a null reference is null (a value type's default).
+        /// </summary>
         private sealed class SourceLoader : ExpressionVisitor
         {
+            protected override Expression VisitMember(MemberExpression node)
+            {
+                var target = Visit(node.Expression);
+                if (target == null || target.Type.IsValueType || target is ParameterExpression || !UsesParameter(target))
+                    return node.Update(target);
+                var value = Expression.Variable(target.Type);
+                return Expression.Block(node.Type, new[] { value }, Expression.Assign(value, target),
+                    Expression.Condition(Expression.ReferenceEqual(value, Expression.Constant(null, target.Type)),
+                        Expression.Default(node.Type), node.Update(value)));
+            }
+
+            /// <summary>True for a part read from a lambda's parameter (not a value the query captures).</summary>
+            private static bool UsesParameter(Expression e)
+            {
+                var finder = new ParameterFinder();
+                finder.Visit(e);
+                return finder.Found;
+            }
+
+            private sealed class ParameterFinder : ExpressionVisitor
+            {
+                public bool Found;
+                protected override Expression VisitParameter(ParameterExpression node)
+                {
+                    Found = true;
+                    return node;
+                }
+            }
+
             protected override Expression VisitConstant(ConstantExpression node)
             {
                 if (node.Value != null && node.Value.GetType().IsGenericType && node.Value.GetType().GetGenericTypeDefinition() == typeof(XPQuery<>))
