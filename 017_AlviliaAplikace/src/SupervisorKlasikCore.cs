@@ -502,7 +502,8 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Přihlásí uživatele podle jména a hesla: prostředí procesu dostane jeho a jeho roli.
+        /// Přihlásí uživatele podle jména a hesla: prostředí procesu dostane jeho a jeho roli
+        /// a kritéria mohou číst jejich Oid funkcemi PrihlasenyUzivatelOid() a StrediskoRoleOid().
         /// </summary>
         public override bool Login(string userName, string password)
         {
@@ -511,6 +512,7 @@ namespace Alvilia.Aplikace
                 return false;
             ProstrediUzivateleProcesu.OidPrihlasenehoUzivatele = uzivatel.Oid;
             ProstrediUzivateleProcesu.OidPrihlaseneRole = uzivatel.Role?.Oid ?? -1;
+            KontextUzivateleFunkce.Register();
             return true;
         }
 
