@@ -10,7 +10,11 @@
 // series); for a job: the order series ZA, the centre's delivery-note series DL with the movement kind 50 that a
 // delivery note's rows default to, and the order-sheet template "Osobní" (the tile a new order is started from) with
 // one work row (P01, 4 pieces) priced 150 in its price list A, and the walk-in customer (the company whose ICO
-// starts with six zeros) that a new order gets. Then it
+// starts with six zeros) that a new order gets; for a job paid on the spot: the walk-in customer's price list MO with
+// prices including VAT, the material group P (work) of P01 with its binding to movement kind 50, the invoice item 10
+// (work) and the VAT group 21 % that an invoice's work row takes, the payment methods KAR (card) and HOT (cash), the
+// centre's issued-invoice series FV whose template gives the receivable account 311000, and this workstation with
+// its payment terminal at 127.0.0.1, port 2050, protocol GPE (the GpeTerminalDevice stand-in). Then it
 // starts the terminal's own Main in the same process.
 // Usage: mono DotykovyTerminal.Host.exe [database] [user] [password]   (defaults: zalrivel dilna 1234)
 using System;
@@ -38,8 +42,9 @@ namespace DotykovyTerminal.Host
                 DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
             using (var session = SupervisorCore.GetSession())
             {
-                new Mena(session) { Kod = "Kč", Nazev = "Koruna česká" }.Save();
-                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna", KodRadyPR = "PR", KodRadyDL = "DL" };
+                var koruna = new Mena(session) { Kod = "Kč", Nazev = "Koruna česká" };
+                koruna.Save();
+                var stredisko = new Stredisko(session) { Kod = "DIL", Nazev = "Dílna", KodRadyPR = "PR", KodRadyDL = "DL", KodRadyFV = "FV" };
                 stredisko.Save();
                 new Sklad(session) { Kod = "800", Nazev = "Dílna", Stredisko = stredisko }.Save();
                 int rok = DateTime.Today.Year;
@@ -52,16 +57,31 @@ namespace DotykovyTerminal.Host
                 sablona.Save();
                 new RadaDokladu(session) { Rada = "PR", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = dataInfo, SablonaDefault = sablona }.Save();
                 new RadaDokladu(session) { Rada = "ZA", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(ServisniZakazka))) }.Save();
-                new DruhPohybuMaterialu(session) { Kod = "50", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej }.Save();
+                var vydej = new DruhPohybuMaterialu(session) { Kod = "50", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej };
+                vydej.Save();
                 new RadaDokladu(session) { Rada = "DL", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(DodaciList))) }.Save();
-                new Firma(session) { Ico = "00000000", Nazev = "Drobný odběratel" }.Save();
+                new Firma(session) { Ico = "00000000", Nazev = "Drobný odběratel", Cenik = new Cenik(session) { Kod = "MO", Nazev = "Maloobchod", Mena = koruna, CenySDani = true } }.Save();
+                var sablonaFV = new SablonaFakturaVystavena(session) { UcetHodnota = new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" } };
+                sablonaFV.Save();
+                new RadaDokladu(session) { Rada = "FV", CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena))), SablonaDefault = sablonaFV }.Save();
+                new ZpusobUhrady(session) { Kod = "KAR", Nazev = "Kartou", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Kartou }.Save();
+                new ZpusobUhrady(session) { Kod = "HOT", Nazev = "Hotově" }.Save();
+                var terminal = new PlatebniTerminal(session) { Kod = "GPE", Nazev = "Platební terminál", IPAddress = "127.0.0.1", Port = 2050, Protocol = "GPE" };
+                terminal.Save();
+                new WorkStation(session) { Name = Environment.MachineName, MachineName = Environment.MachineName, Terminal = terminal }.Save();
                 var jednotka = new Jednotka(session) { Kod = "ks", Nazev = "kus" };
                 jednotka.Save();
                 var cenik = new CenikZL(session) { Kod = "A", Nazev = "Osobní" };
                 cenik.Save();
                 var list = new ZakazkovyList(session) { Nazev = "Osobní", Cenik1 = cenik };
                 list.Save();
-                var prezuti = new Produkt(session) { Kod = "P01", Nazev = "Přezutí kola", Jednotka = jednotka };
+                var prace = new MaterialovaSkupina(session) { Kod = "P", Nazev = "Práce", SystemovyDruhProduktu = DruhProduktuEnum.Prace };
+                prace.Save();
+                new VazbaDPMS(session) { DP = vydej, MS = prace }.Save();
+                new Produkt(session) { Kod = "10", Nazev = "Práce", Jednotka = jednotka, MS = prace, DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba }.Save();
+                new SkupinaDPH(session) { Kod = "21", Zkratka = "21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, MistoPlneni = MistoPlneniDPHEnum.Tuzemsko,
+                    NabizetProProdej = true, PlatnaOd = ucetniRok.DatumOd, PlatnaDo = ucetniRok.DatumDo }.Save();
+                var prezuti = new Produkt(session) { Kod = "P01", Nazev = "Přezutí kola", Jednotka = jednotka, MS = prace };
                 prezuti.Save();
                 new RadekZL(session) { ZakazkovyList = list, Poradi = 1, Produkt = prezuti, Strana = PraceNaZakazceStranaEnum.Levy, Mnozstvi = 4 }.Save();
                 new CenaZL(session) { ZakazkovyList = list, Produkt = prezuti, Cenik = cenik, Cena = 150 }.Save();
