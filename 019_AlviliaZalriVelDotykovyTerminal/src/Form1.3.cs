@@ -84,8 +84,9 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             {
                 await _workflow.DokoncilZL(DatovyProstorZL, Zakazka.Oid, zpusobuhrady);
                 // Clearing happens only after the workflow has finished the order; if it throws,
-                // the order stays loaded.
-                VycistiZL();
+                // or leaves its invoice unpaid on the terminal, the order stays loaded to retry.
+                if (faktura == null)
+                    VycistiZL();
             }
             catch (Exception ex)
             {
