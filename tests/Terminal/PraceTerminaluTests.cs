@@ -1,5 +1,9 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -49,10 +53,12 @@ namespace Torravio.Tests.Terminal
                 rady.SetValue(null, null);
                 proxy.SetValue(null, null);
                 // What the terminal's start gives the business layer (AplikaceHelper.Start, and the rules of the receipt,
-                // its movements and their series, and of the order, that SupervisorCore.Start reads into the proxy).
+                // its movements and their series, of the order, its delivery note and its invoice, that SupervisorCore.Start
+                // reads into the proxy).
                 DotykovyTerminal.Host.Program.Seed(databaze, "dilna", "1234");
                 AplikaceHelperCore.Implementace = new AplikaceHelperCoreImplementace();
-                foreach (var typ in new[] { typeof(Alvilia.ZalriVel.Data.ValidacePrijemkaSolrozo), typeof(PohybyProduktuValidace), typeof(ValidaceSerie), typeof(ServisniZakazkaSolrozoValidace) })
+                foreach (var typ in new[] { typeof(Alvilia.ZalriVel.Data.ValidacePrijemkaSolrozo), typeof(PohybyProduktuValidace), typeof(ValidaceSerie), typeof(ServisniZakazkaSolrozoValidace),
+                    typeof(DodaciListValidace), typeof(Alvilia.ZalriVel.Data.ValidaceFakturSolrozo), typeof(RadekFakturyVystaveneValidace) })
                     SupervisorCore.Proxy.AddType(typ);
                 SupervisorCore.ApplicationSupervisor = new SolrozoSupervisor();
                 SupervisorCore.PlatformSuperVisor = new DotykackaWinSupervisor();
@@ -165,6 +171,127 @@ namespace Torravio.Tests.Terminal
                 Assert.Equal(4, pohyb.Mnozstvi);
                 Assert.Equal(150m, pohyb.CenaVynos);
                 Assert.Equal("A", pohyb.Text2);
+            }
+        }
+
+        /// <summary>
+        /// "Dokončit a zaplatit KARTOU": the finished order is invoiced, paid by card, and the invoice goes to this
+        /// workstation's payment terminal (the GPE stand-in). Declined: the terminal says so and the order stays for
+        /// another try; approved on that try: the payment is recorded on the invoice and the order is done.
+        /// </summary>
+        [Fact]
+        public void AnOrderFinishedByCardIsInvoicedAndPaidOnThePaymentTerminal()
+        {
+            var settings = Alvilia.ZalriVel.DotykovyTerminal.Properties.Settings.Default;
+            int kopie = settings.PocetVytiskuDodakuPriVyberuPenez, kopieFaktury = settings.PocetVytiskuFakturPriKartou;
+            using var terminal = new PrihlasenyTerminal("ZakazkaKartou");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (var session = SupervisorCore.GetSession())
+            {
+                var platebniTerminal = session.Query<WorkStation>().Single(x => x.MachineName == Environment.MachineName).Terminal;
+                platebniTerminal.Port = port;
+                platebniTerminal.Save();
+            }
+            using var form = new Form1();
+            // The terminal's dialog is paid with its ZAPLATIT and left with ZPĚT once the terminal has answered;
+            // the question whether to skip an unfinished payment is answered No.
+            string prubeh = null, dotaz = null;
+            bool zaplaceno = false;
+            using var obsluha = new Timer { Interval = 50 };
+            obsluha.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<Form>().LastOrDefault();
+                var tlacitka = Prvky<Button>(dialog).ToList();
+                if (dialog is DialogPlatebniTerminal)
+                {
+                    var zavrit = tlacitka.Single(x => x.Text == "ZPĚT");
+                    if (!zaplaceno)
+                    {
+                        zaplaceno = true;
+                        tlacitka.Single(x => x.Text == "ZAPLATIT").PerformClick();
+                    }
+                    else if (zavrit.Enabled)
+                    {
+                        prubeh = Prvky<DevExpress.XtraEditors.MemoEdit>(dialog).Single().Text;
+                        zavrit.PerformClick();
+                    }
+                }
+                else if (tlacitka.FirstOrDefault(x => x.Text == "No") is Button ne)
+                {
+                    dotaz = dialog.Text;
+                    ne.PerformClick();
+                }
+            };
+            obsluha.Start();
+            try
+            {
+                // No delivery notes or invoices are printed (there is no printer here).
+                settings.PocetVytiskuDodakuPriVyberuPenez = settings.PocetVytiskuFakturPriKartou = 0;
+                Assert.True(form.NactiZakazku(0, "Osobní"));
+                Assert.True(form.NactiDodak());
+                Assert.Single(form.Prace).NastavCenik(0);
+
+                SGpeTerminalem(port, "--decline", () => Dokoncit(form));
+                Assert.Contains("Odmítnuto", prubeh);
+                Assert.Equal($"Platba nebyla dokončena. Zbývá uhradit {600m:N2}. Chcete přeskočit platbu na terminálu?", dotaz);
+                Assert.NotNull(form.Zakazka);
+
+                zaplaceno = false;
+                dotaz = null;
+                SGpeTerminalem(port, "", () => Dokoncit(form));
+                Assert.Contains($"Platba {600m:F2} OK, autorizační kód 100001", prubeh);
+                Assert.Null(dotaz);
+            }
+            finally
+            {
+                settings.PocetVytiskuDodakuPriVyberuPenez = kopie;
+                settings.PocetVytiskuFakturPriKartou = kopieFaktury;
+            }
+
+            Assert.Null(terminal.Chyba);
+            Assert.Null(form.Zakazka);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakazka = Assert.Single(session.Query<ServisniZakazka>().ToList());
+                Assert.NotNull(zakazka.DatumUkonceni);
+                var faktura = Assert.Single(session.Query<FakturaVystavena>().ToList());
+                Assert.Equal("FV", faktura.Rada.Rada);
+                Assert.Equal("KAR", faktura.ZpusobUhrady.Kod);
+                Assert.Equal(600m, faktura.CastkaPoOdpoctuZalohy);
+                var platba = Assert.Single(faktura.PlatebniTransakce);
+                Assert.Equal("************0019", platba.CisloKarty);
+                Assert.Equal("100001", platba.AutorizacniKod);
+            }
+        }
+
+        /// <summary>Runs the terminal's finish step with a card payment, pumping the form's messages until it ends.</summary>
+        private static void Dokoncit(Form1 form)
+        {
+            var dokonceni = form.DokoncitZL("KAR");
+            while (!dokonceni.IsCompleted)
+                Application.DoEvents();
+            dokonceni.GetAwaiter().GetResult();
+        }
+
+        private static System.Collections.Generic.IEnumerable<T> Prvky<T>(Control control) =>
+            control == null ? Enumerable.Empty<T>() : control.Controls.OfType<Control>().SelectMany(Prvky<T>).Concat(control.Controls.OfType<T>());
+
+        /// <summary>Runs the step with the GPE payment terminal stand-in listening on this machine.</summary>
+        private static void SGpeTerminalem(int port, string volba, Action krok)
+        {
+            using var device = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(Path.GetDirectoryName(typeof(PraceTerminaluTests).Assembly.Location), "GpeTerminalDevice.exe")}\" --port {port} {volba}")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            try
+            {
+                device.StandardOutput.ReadLine();
+                krok();
+            }
+            finally
+            {
+                device.Kill();
             }
         }
     }
