@@ -348,8 +348,8 @@ namespace Alvilia.Aplikace
             /// Akce přiřazená přímo tlačítku (TlacitkoMenuAkce.Akce); bez ní se nespouští nic.
             /// </summary>
             Nestandardní,
-            // spuštění úlohy s parametry v jednom řetězci "parameters" (hlavní okno desktopu, 016)
-            GenerovaniKlik, FormUloha, EditCiselnikSform
+            // jména jiné verze, jimiž desktop (016) spouští úlohu s parametry v jednom řetězci "parameters"
+            GenerovaniKlik = SpusteniUlohy, FormUloha = SpusteniUlohy, EditCiselnikSform = SpusteniUlohy
         }
 
         /// <summary>

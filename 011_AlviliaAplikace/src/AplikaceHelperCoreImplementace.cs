@@ -193,6 +193,10 @@ namespace Alvilia.Aplikace
         {
             SupervisorCore.ShowWaitWindow("Počáteční nastavení", "základní číselníky...");
             BLReinstalace.PrvotniNaplneniCiselnikuKompletni();
+            // The ERP build's side navigation (its "menu" serialization) comes with the program.
+            Serializace.ZacniSledovatZmeny();
+            Serializace.DejNovouSerializaciObjektu(null, "menu").XmlSerialization = System.Xml.Linq.XElement.Parse(Properties.Resources.menu);
+            Serializace.Ulozit(true);
             if (SupervisorCore.DatabaseType == SupervisorCore.AXDatabaseTypeEnum.MicrosoftSQLserver)
             {
                 // The catalog is accent-insensitive and becomes the default, so searches match

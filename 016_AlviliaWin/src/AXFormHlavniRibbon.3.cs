@@ -414,7 +414,7 @@ namespace Alvilia.Win
         {
             if (sender is HamburgerMenu)
             {
-                flyoutPanel1.HidePopup(true);
+                flyoutPanel1?.HidePopup(true);
             }
             if (sender == stromovyNavigacniPane1)
             {

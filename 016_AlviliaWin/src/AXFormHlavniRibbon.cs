@@ -50,7 +50,7 @@ public partial class AXFormHlavniRibbon : RibbonForm, IAXWinMainForm, IAXWinForm
 	private bool ischangingpage;
 	private System.Windows.Forms.Timer changingtabstimer;
 	private Tuple<UlohaContainerWithRibbon, UlohaContainerWithRibbon> riboontobeupdated;
-	public readonly List<AXFormsContainer> FormContainers;
+	public readonly List<AXFormsContainer> FormContainers = new List<AXFormsContainer>();
 	private bool menuvytvoreno;
 	internal Tuple<Rectangle, bool> RectangleToBeSet;
 	internal PripominkaForm Pripominky;

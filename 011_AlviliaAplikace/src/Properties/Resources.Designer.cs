@@ -45,6 +45,11 @@ namespace Alvilia.Aplikace.Properties
             get { return ResourceManager.GetString("gpsobce", resourceCulture); }
         }
 
+        public static string menu
+        {
+            get { return ResourceManager.GetString("menu", resourceCulture); }
+        }
+
         public static string obce
         {
             get { return ResourceManager.GetString("obce", resourceCulture); }

@@ -75,6 +75,9 @@ namespace DevExpress.XtraBars.Ribbon
             Dock = DockStyle.Top;
             Height = 96;
             Controls.Add(tabs);
+            Controls.Add(header);
+            Toolbar.ItemLinks.Changed += (s, e) => RebuildHeader();
+            PageHeaderItemLinks.Changed += (s, e) => RebuildHeader();
             tabs.SelectedIndexChanged += (s, e) => SelectedPageChanged?.Invoke(this, EventArgs.Empty);
             tabs.Selecting += (s, e) =>
             {
@@ -277,11 +280,40 @@ namespace DevExpress.XtraBars.Ribbon
             base.Refresh();
         }
 
+        /// <summary>
+        /// The strip above the pages: the application button (its drop-down menu, or ApplicationButtonClick without one),
+        /// the quick access toolbar's items, and the page header items on the right.
+        /// </summary>
+        private readonly ToolStrip header = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
+
+        private void RebuildHeader()
+        {
+            if (updateCount > 0)
+                return;
+            header.Items.Clear();
+            var button = new ToolStripButton("\u2630") { Name = "ApplicationButton" };
+            button.Click += (s, e) =>
+            {
+                if (ApplicationButtonDropDownControl is PopupMenu menu)
+                    menu.ShowPopup(header.PointToScreen(new Point(button.Bounds.Left, button.Bounds.Bottom)));
+                else
+                    ApplicationButtonClick?.Invoke(this, EventArgs.Empty);
+            };
+            header.Items.Add(button);
+            BarManager.AddLinks(header.Items, Toolbar.ItemLinks, false);
+            int first = header.Items.Count;
+            BarManager.AddLinks(header.Items, PageHeaderItemLinks.Reverse(), false);
+            for (int i = first; i < header.Items.Count; i++)
+                header.Items[i].Alignment = ToolStripItemAlignment.Right;
+            header.PerformLayout();
+        }
+
         /// <summary>Makes a tab page with a tool strip for every visible ribbon page.</summary>
         internal void Rebuild()
         {
             if (updateCount > 0)
                 return;
+            RebuildHeader();
             RibbonPage selected = SelectedPage;
             rebuilding = true;
             tabs.TabPages.Clear();
