@@ -78,7 +78,7 @@ namespace DevExpress.XtraBars.Ribbon
             Controls.Add(header);
             Toolbar.ItemLinks.Changed += (s, e) => RebuildHeader();
             PageHeaderItemLinks.Changed += (s, e) => RebuildHeader();
-            tabs.SelectedIndexChanged += (s, e) => SelectedPageChanged?.Invoke(this, EventArgs.Empty);
+            tabs.SelectedIndexChanged += (s, e) => { if (!rebuilding) SelectedPageChanged?.Invoke(this, EventArgs.Empty); };
             tabs.Selecting += (s, e) =>
             {
                 if (rebuilding || SelectedPageChanging == null) return;
@@ -333,6 +333,9 @@ namespace DevExpress.XtraBars.Ribbon
             if (selected != null)
                 SelectedPage = selected;
             rebuilding = false;
+            // Laying the pages out again changes the selection only when the selected page went (or the first came).
+            if (SelectedPage != selected)
+                SelectedPageChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private bool rebuilding;
