@@ -947,6 +947,10 @@ namespace Alvilia.Win
                             SupervisorCore.ShowTime("form layout loaded");
 
                             AddAXComponents(Pane.Controls);
+                            // A pane with no stored layout (its form has no definition yet) shows its controls as they come.
+                            if (layout == null)
+                                foreach (var item in AXLayout.HiddenItems.OfType<AXLayoutItemControl>().ToList())
+                                    item.RestoreFromCustomization();
 
                             SupervisorCore.ShowTime("controls updated");
 

@@ -180,10 +180,13 @@ namespace DevExpress.XtraLayout
                 int textWidth = items.OfType<LayoutControlItem>().Select(i => i.LeftCaptionWidth(owner.Font)).DefaultIfEmpty(0).Max();
                 foreach (LayoutControlItem item in items.OfType<LayoutControlItem>())
                     item.AlignedTextWidth = textWidth;
+                // Height left over goes to the items whose control takes any size (grids, viewers; not editors), as DevExpress sizes them.
+                var growing = items.OfType<LayoutControlItem>().Where(i => i.Visible && i.Control != null && !(i.Control is XtraEditors.BaseEdit)).ToList();
+                int extra = Math.Max(0, area.Height - items.Sum(i => i.Visible ? i.PreferredHeight(area.Width) : 0));
                 int y = area.Y;
                 foreach (BaseLayoutItem item in items)
                 {
-                    int h = item.Visible ? item.PreferredHeight(area.Width) : 0;
+                    int h = item.Visible ? item.PreferredHeight(area.Width) + (growing.Contains(item) ? extra / growing.Count : 0) : 0;
                     item.Arrange(owner, new Rectangle(area.X, y, area.Width, h), shown);
                     y += h;
                 }

@@ -29,6 +29,8 @@ namespace DevExpress.XtraTreeList
             OptionsView = new TreeListOptionsView(this);
             Nodes = new TreeListNodes(this, null);
             HideSelection = false;
+            // DevExpress's tree list takes a transparent background (of the layout it sits in); a plain TreeView refuses one.
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
         }
 
         protected TreeList(object ignore) : this() { }
