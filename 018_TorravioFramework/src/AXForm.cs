@@ -2373,7 +2373,7 @@ namespace Torravio.Framework
         }
 
         /// <summary>
-        /// returns task name
+        /// returns task name (under its current name, as the proxy keys the task and as stored serializations read their class)
         /// </summary>
         public virtual string SerializationType
         {
@@ -2382,7 +2382,7 @@ namespace Torravio.Framework
                 if (Task == null)
                     return this.GetType().Name;
                 else
-                    return Task.Name;
+                    return Task.Name.GetNewName();
             }
         }
 

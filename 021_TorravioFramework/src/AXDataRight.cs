@@ -21,9 +21,9 @@ namespace Torravio.Framework
 		/// <returns></returns>
 		public virtual RightEnum DefaultRight
 		{
-			// Default grant for every object unless overridden. HasDataRight checks the requested
+			// Default grant for every object unless overridden: all the rights. HasDataRight checks the requested
 			// flags against it bitwise, so every requested bit must be present here.
-			get { return RightEnum.Delete; }
+			get { return RightEnum.All; }
 		}
 
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Alvilia.Aplikace.Forms
     /// Base for list forms over one persistent data type: a table of records that can also act as a
     /// picker returning the focused record, filtered by link, picker and temporary criteria.
     /// </summary>
-    public abstract class FormData : FormKlasik, IAXDataSelectionProvider, IAXFocusedDataProvider
+    public abstract class FormData : FormKlasik, IAXDataSelectionProvider, IAXFocusedDataProvider, IAXDataProvider
     {
         #region fields
         private bool _ZobrazovatToolbarEditace;
@@ -616,6 +616,14 @@ namespace Alvilia.Aplikace.Forms
             Tabulka.Caption = Task?.Caption ?? GetCaption() ?? Tabulka.Caption;
 
             this.Add(Tabulka);
+            // Without a definition of the form in this database, the default table shows the data type's columns.
+            if (Serialization == null && Tabulka.FocusedView != null)
+            {
+                Tabulka.FocusedView.RetrieveFields();
+                int poradi = 0;
+                foreach (var sloupec in Tabulka.FocusedView.Columns.ToList())
+                    sloupec.ColumnIndex = poradi++;
+            }
         }
 
         private void Tabulka_ObjectChanged(object sender, IAXObjectChangedEventArgs e)

@@ -45,9 +45,9 @@ namespace Alvilia.Aplikace.Properties
             get { return ResourceManager.GetString("gpsobce", resourceCulture); }
         }
 
-        public static string menu
+        public static string serializace
         {
-            get { return ResourceManager.GetString("menu", resourceCulture); }
+            get { return ResourceManager.GetString("serializace", resourceCulture); }
         }
 
         public static string obce

@@ -526,7 +526,7 @@ namespace Torravio.Framework.Application
 	/// Collection bound to a form: items are created with the form and components are registered
 	/// with it as they are inserted.
 	/// </summary>
-	public class AXSerializialbleCollection<T> : AXSerializableCollectionBase<T>, IAXSerializialbleCollection, IAXFormProvider where T : IAXSerializableComponent
+	public class AXSerializialbleCollection<T> : AXSerializableCollectionBase<T>, IAXSerializialbleCollection, IAXSerializable, IAXFormProvider where T : IAXSerializableComponent
 	{
 		public bool CanBePropertySerialized(string propertyName)
 		{

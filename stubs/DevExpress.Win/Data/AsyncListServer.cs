@@ -121,7 +121,35 @@ namespace DevExpress.Data.Async.Helpers
             var pd = new GetPropertyDescriptorsEventArgs(typeInfo);
             GetPropertyDescriptors?.Invoke(this, pd);
             descriptors = pd.PropertyDescriptors ?? System.Windows.Forms.ListBindingHelper.GetListItemProperties(source);
+            Apply();
         }
+
+        /// <summary>
+        /// A server-mode list loads its rows when the core applies the grid's state (no filter, sort or grouping here). As
+        /// DevExpress's core does, it is applied on a worker thread (a list may wait there for its load on the UI thread);
+        /// then the rows are read again on the UI thread.
+        /// </summary>
+        private void Apply()
+        {
+            if (!(source is DevExpress.Data.IListServer server))
+                return;
+            void apply() => server.Apply(null, new DevExpress.Data.ServerModeOrderDescriptor[0][], 0,
+                new DevExpress.Data.ServerModeSummaryDescriptor[0], new DevExpress.Data.ServerModeSummaryDescriptor[0]);
+            if (Context == null)
+            {
+                apply();
+                return;
+            }
+            OperationBegin?.Invoke(this, EventArgs.Empty);
+            System.Threading.Tasks.Task.Run(apply).ContinueWith(t => Context.Post(_ =>
+            {
+                Refreshed?.Invoke(this, EventArgs.Empty);
+                OperationEnd?.Invoke(this, EventArgs.Empty);
+            }, null));
+        }
+
+        /// <summary>Raised on the UI thread when an operation on the worker thread begins and when it has ended.</summary>
+        internal event EventHandler OperationBegin, OperationEnd;
 
         public int Count
         {
@@ -152,8 +180,13 @@ namespace DevExpress.Data.Async.Helpers
             return row.UIThreadRow ?? row.RowInfo;
         }
 
-        /// <summary>Reads the rows again.</summary>
-        public void Refresh() => Refreshed?.Invoke(this, EventArgs.Empty);
+        /// <summary>Reads the rows again: the server-mode list is applied again (it reloads if asked to), then its rows are read.</summary>
+        public void Refresh()
+        {
+            if (source != null)
+                Apply();
+            Refreshed?.Invoke(this, EventArgs.Empty);
+        }
 
         public void Dispose()
         {

@@ -242,6 +242,8 @@ namespace DevExpress.XtraEditors
         {
             base.OnLeave(e);
             Properties.RaiseLeave(this);
+            // An editor the focus leaves is validated (WinForms raises Validating and Validated then; Mono doesn't).
+            DoValidate();
         }
 
         public virtual bool ReadOnly

@@ -64,6 +64,26 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance => appearance ?? (appearance = AppearanceApply.Track(this));
         private AppearanceObject appearance;
 
+        /// <summary>
+        /// Validates the editor that has the focus (its Validating and Validated), as WinForms's ContainerControl.Validate
+        /// does for the control losing the focus; Mono's is not implemented.
+        /// </summary>
+        public new bool Validate()
+        {
+            for (Control c = Focused(this); c != null && c != this; c = c.Parent)
+                if (c is BaseEdit edit)
+                    return edit.DoValidate();
+            return true;
+        }
+
+        private static Control Focused(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+                if (c.Focused || c.ContainsFocus)
+                    return c.Focused ? c : Focused(c) ?? c;
+            return null;
+        }
+
         public UserLookAndFeel LookAndFeel => lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this));
         private UserLookAndFeel lookAndFeel;
 

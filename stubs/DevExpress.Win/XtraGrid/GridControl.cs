@@ -58,7 +58,38 @@ namespace DevExpress.XtraGrid
         public object DataSource
         {
             get => dataSource;
-            set { dataSource = value; RefreshDataSource(); }
+            set
+            {
+                if (boundList != null) boundList.ListChanged -= BoundList_ListChanged;
+                if (boundList is DevExpress.Data.Helpers.AsyncListWrapper oldAsync)
+                {
+                    oldAsync.Server.OperationBegin -= AsyncOperationBegin;
+                    oldAsync.Server.OperationEnd -= AsyncOperationEnd;
+                }
+                dataSource = value;
+                // As DevExpress's data controller does, the grid follows the changes its list announces (a list source's list),
+                // and an async list server's operations.
+                boundList = (dataSource is System.ComponentModel.IListSource ls ? ls.GetList() : dataSource) as System.ComponentModel.IBindingList;
+                if (boundList != null) boundList.ListChanged += BoundList_ListChanged;
+                if (boundList is DevExpress.Data.Helpers.AsyncListWrapper async)
+                {
+                    async.Server.OperationBegin += AsyncOperationBegin;
+                    async.Server.OperationEnd += AsyncOperationEnd;
+                }
+                RefreshDataSource();
+            }
+        }
+
+        private System.ComponentModel.IBindingList boundList;
+
+        private void AsyncOperationBegin(object sender, EventArgs e) => (mainView as Views.Grid.GridView)?.RaiseAsyncOperation(true);
+
+        private void AsyncOperationEnd(object sender, EventArgs e) => (mainView as Views.Grid.GridView)?.RaiseAsyncOperation(false);
+
+        private void BoundList_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
+        {
+            if (e.ListChangedType == System.ComponentModel.ListChangedType.Reset)
+                RefreshDataSource();
         }
 
         [DefaultValue("")]

@@ -367,6 +367,9 @@ namespace DevExpress.XtraLayout
             set
             {
                 control = value;
+                // The item shows its control when it is laid out shown (its VisibleChanged then tells the control's owner).
+                if (control != null)
+                    control.Visible = false;
                 if (control != null && Owner != null && control.Parent != Owner)
                     Owner.Controls.Add(control);
                 Invalidate();

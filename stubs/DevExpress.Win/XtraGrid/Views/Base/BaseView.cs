@@ -35,7 +35,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public bool IsLoading { get; private set; }
 
-        public virtual object DataSource => gridControl?.DataSource;
+        /// <summary>The list the view shows: the grid's data source, a list source resolved to its list.</summary>
+        public virtual object DataSource => gridControl?.DataSource is System.ComponentModel.IListSource ls ? ls.GetList() : gridControl?.DataSource;
 
         public string LevelName { get; set; } = "";
 

@@ -235,6 +235,13 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         protected virtual void OnAsyncOperationBegin() { }
 
+        /// <summary>An operation of the async list server the grid is bound to began (true) or ended (false).</summary>
+        internal void RaiseAsyncOperation(bool begin)
+        {
+            if (begin) OnAsyncOperationBegin();
+            else OnAsyncOperationEnd();
+        }
+
         protected virtual void OnAsyncOperationEnd() { }
 
         protected virtual void OnVisibleIndexesChanged() { }
