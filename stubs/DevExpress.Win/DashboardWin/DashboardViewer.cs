@@ -8,7 +8,7 @@ using DevExpress.DashboardCommon;
 
 namespace DevExpress.DashboardWin
 {
-    public class DashboardViewer : UserControl
+    public class DashboardViewer : UserControl, System.ComponentModel.ISupportInitialize
     {
         private readonly ListBox items = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
         private readonly Label title = new Label { Dock = DockStyle.Top, Height = 24 };
@@ -35,6 +35,10 @@ namespace DevExpress.DashboardWin
         }
 
         public bool AsyncMode { get; set; }
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
 
         public event DashboardPopupMenuShowingEventHandler PopupMenuShowing;
         public event DashboardItemControlEventHandler DashboardItemControlCreated;
