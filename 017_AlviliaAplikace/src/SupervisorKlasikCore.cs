@@ -502,6 +502,14 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Přihlášený uživatel v dané session (null, není-li nikdo přihlášen).
+        /// </summary>
+        protected override object GetUserInternal(Session session)
+        {
+            return session?.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+        }
+
+        /// <summary>
         /// Přihlásí uživatele podle jména a hesla: prostředí procesu dostane jeho a jeho roli
         /// a kritéria mohou číst jejich Oid funkcemi PrihlasenyUzivatelOid() a StrediskoRoleOid().
         /// </summary>

@@ -55,6 +55,8 @@ namespace Alvilia.Aplikace.Společné
         {
         }
 
+        public override AXSpace GetDefaultSpace() => new DatovyProstor();
+
         protected override void Init()
         {
             base.Init();
@@ -355,6 +357,7 @@ namespace Alvilia.Aplikace.Společné
                     
                 };
                 Add(gridUkoly);
+                gridUkoly.Views.Add(new AXGridViewControl(this) { Name = "Tabulka" });
                 gridUkoly.Grid.EnableNewData = false;
                 gridUkoly.ViewerMode = AXViewerControl.ViewerModeEnum.Viewer;
                 gridUkoly.Grid.ShowBorders = false;
@@ -798,6 +801,7 @@ namespace Alvilia.Aplikace.Společné
             {
                 GridMesicniDochazky = new AXViewerControl(this, "GridMesicniDochazky");
                 Add(GridMesicniDochazky);
+                GridMesicniDochazky.Views.Add(new AXGridViewControl(this) { Name = "Tabulka" });
                 GridMesicniDochazky.Grid.FocusedObjectChanged += GridMesicniDochazky_FocusedObjectChanged;
                 GridMesicniDochazky.Grid.EnableNewData = false;
                 GridMesicniDochazky.Grid.CustomContextMenu += GridMesicniDochazky_CustomContextMenu;
@@ -1135,6 +1139,7 @@ namespace Alvilia.Aplikace.Společné
             {
                 gridUzivatele = new AXViewerControl(this, $"{name}Grid");
                 Add(gridUzivatele);
+                gridUzivatele.Views.Add(new AXGridViewControl(this) { Name = "Tabulka" });
                 gridUzivatele.BeginUpdate();
 
 

@@ -25,8 +25,8 @@ namespace Torravio.Framework.Application
             base.OnAXObjectChanged(sender, e);
             if (e.IsResetOrPropertyName(new[] { "FieldName", "Mask" }))
             {
-                // When the view has no metadata, IsWithTime keeps its earlier value.
-                if (View.DataSourceMetadata != null)
+                // Without a view (a column not yet added to one) or its metadata, IsWithTime keeps its earlier value.
+                if (View?.DataSourceMetadata != null)
                 {
                     IsWithTime = View.DataSourceMetadata.GetMask(FieldName) != "d" && View.DataSourceMetadata.GetMask(FieldName) != "D";
                 }

@@ -46,6 +46,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy
         {
         }
 
+        public override AXSpace GetDefaultSpace() => new DatovyProstor();
+
         protected override void Init()
         {
             base.Init();
