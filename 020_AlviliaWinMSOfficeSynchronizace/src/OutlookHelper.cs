@@ -20,8 +20,14 @@ namespace Alvilia.Win.MSOfficeSynchronizace
         public static bool JeOutlookNainstalovan
         {
             // Passing throwOnError false makes a missing registration yield null instead of an
-            // exception, so callers can use this as a plain check.
-            get { return Type.GetTypeFromProgID("Outlook.Application", throwOnError: false) != null; }
+            // exception, so callers can use this as a plain check. A runtime with no COM registry to
+            // look in (Mono: "Unmanaged activation is not supported") answers by starting Outlook
+            // itself, which then reports whether its class is registered.
+            get
+            {
+                try { return Type.GetTypeFromProgID("Outlook.Application", throwOnError: false) != null; }
+                catch (NotImplementedException) { return true; }
+            }
         }
 
         /// <summary>
