@@ -21,11 +21,12 @@ namespace Alvilia.Win.MSOfficeSynchronizace
         {
             // Passing throwOnError false makes a missing registration yield null instead of an
             // exception, so callers can use this as a plain check. A runtime with no COM registry to
-            // look in (Mono: "Unmanaged activation is not supported") has no Outlook to start either.
+            // look in (Mono: "Unmanaged activation is not supported") answers by starting Outlook
+            // itself, which then reports whether its class is registered.
             get
             {
                 try { return Type.GetTypeFromProgID("Outlook.Application", throwOnError: false) != null; }
-                catch (NotImplementedException) { return false; }
+                catch (NotImplementedException) { return true; }
             }
         }
 

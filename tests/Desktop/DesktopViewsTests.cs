@@ -179,7 +179,7 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
-        public void AMeetingSavedOnItsCardStaysSavedWhereOutlookIsMissing()
+        public void AMeetingSavedOnItsCardEndsInOutlooksClassNotRegisteredErrorInTheEventLog()
         {
             using var desktop = new SpustenyDesktop();
             int schuzka;
@@ -206,7 +206,8 @@ namespace Torravio.Tests.Desktop
             using (var session = SupervisorCore.GetSession())
             {
                 Assert.Equal("Porada s dodavatelem", session.GetObjectByKey<Schuzka>(schuzka).Nazev);
-                Assert.DoesNotContain(session.Query<LogUdalosti>().ToList(), x => x.Nazev == "chyba");
+                Assert.Contains(session.Query<LogUdalosti>().ToList(), x => x.Nazev == "chyba"
+                    && x.Text.StartsWith("System.Runtime.InteropServices.COMException: Outlook.Application is not registered"));
             }
             Assert.Empty(desktop.Program.Hlaseni);
         }
