@@ -55,6 +55,9 @@ namespace Torravio.Win
             control.Name = dataField.Name;
             if (control is Interfaces.IAXControl axControl)
                 axControl.AXComponent = dataField;
+            // The lookup editor binds through its own typed AXComponent; its interface member only holds the component.
+            if (control is AXHledacekEdit hledacek)
+                hledacek.AXComponent = (AXLookUpControl)dataField;
             else if (control is AXCheckedComboBoxEdit checkedCombo)
                 checkedCombo.AXComponent = (AXCheckedLookUpControl)dataField;
             else if (control is AXTimeSpanEdit timeSpanEdit)

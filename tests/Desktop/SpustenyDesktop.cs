@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Win;
+using DevExpress.Xpo.DB;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>
+    /// The desktop as the try starts it, behind the licence check (no licence record is made): Program.Main's
+    /// supervisors and start, a new database with the user typed at the login, the user's login and the program's
+    /// steps after it, the main window. The database is created and given its first fill (AktualizujStruktury from data
+    /// version 0.0, as for a new database) once per test run; later starts log in to it.
+    /// </summary>
+    public sealed class SpustenyDesktop : IDisposable
+    {
+        private sealed class Spusteno : Exception
+        {
+        }
+
+        /// <summary>The desktop's platform supervisor; its message boxes are noted and answered OK instead of waiting for a click.</summary>
+        public sealed class Platforma : SupervisorKlasikWin
+        {
+            public readonly List<string> Hlaseni = new List<string>();
+            public AXFormHlavniRibbon HlavniOkno;
+            private static bool naplnena;
+
+            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
+                SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
+            {
+                Hlaseni.Add(message);
+                return SupervisorCore.AXDialogResultEnum.OK;
+            }
+
+            protected override void ShowExceptionInternal(Exception ex, LogSeverityEnum severity, object data) => Hlaseni.Add(ex.ToString());
+
+            public override IList<Assembly> GetAssemblies() => base.GetAssemblies().Select(x => x == GetType().Assembly ? typeof(SupervisorKlasikWin).Assembly : x).ToList();
+
+            protected override void ExitInternal()
+            {
+            }
+
+            /// <summary>What the login and SpustFrameworkUzivateleAsync do once the licence is there, in their order, then the main window.</summary>
+            public override void ShowLoginForm()
+            {
+                var pomocnik = new PomocnikSpousteniSystemu("MS SQL", "", "Desktop", null);
+                if (!naplnena)
+                    pomocnik.ZalozDatabazi("admin", "admin");
+                pomocnik.SpojSeSDatabaziVRezimu(AutoCreateOption.SchemaAlreadyExists, "admin", "admin");
+                Assert.True(SupervisorCore.ApplicationSupervisor.Login("admin", "admin"));
+                pomocnik.SpojSeSDatabaziVRezimu(AutoCreateOption.SchemaOnly, "admin", "admin");
+                if (!naplnena)
+                    PomocnikSpousteniSystemu.AktualizujStruktury(new Version(0, 0), SupervisorCore.ApplicationVersion);
+                naplnena = true;
+                pomocnik.SpojSeSDatabaziVRezimu(AutoCreateOption.SchemaAlreadyExists, "admin", "admin");
+                Serializace.InicializaceSerializaci();
+                SupervisorKlasikCore.NactiDataInfos(true);
+                VerzeDatovychStruktur.AktualizujSestaveni(new Version(0, 0));
+                Serializace.InicializaceSerializaci();
+                AplikaceHelper.NactiNastaveniProgramu(true);
+                typeof(SupervisorKlasikWin).GetMethod("PredSpustenim", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                HlavniOkno = (AXFormHlavniRibbon)GetIAXWinMainForm(true);
+                HlavniOkno.Show();
+                // The program's message loop would start here; the tests pump it themselves.
+                throw new Spusteno();
+            }
+        }
+
+        private const BindingFlags Staticke = BindingFlags.NonPublic | BindingFlags.Static;
+        private readonly FieldInfo started = typeof(SupervisorCore).GetField("started", Staticke);
+        private readonly FieldInfo proxy = typeof(SupervisorCore).GetField("proxy", Staticke);
+        private readonly FieldInfo typeRead = typeof(SupervisorCore).GetField("TypeReadByReflection", Staticke);
+        // The process's system session stays on the database it was first opened on.
+        private readonly FieldInfo systemova = typeof(SupervisorKlasikCore).GetField("_SystemovaSession", Staticke);
+        private readonly string server = SupervisorCore.ServerName, databaze = SupervisorCore.DatabaseName;
+        private readonly SupervisorCore.AXDatabaseTypeEnum typ = SupervisorCore.DatabaseType;
+        private readonly bool pooling = SupervisorCore.IsPoolingEnabled;
+        private readonly (object, object, object, List<Assembly>, SupervisorCore, SupervisorCore, IAplikaceHelper, object) puvodni;
+        public readonly Platforma Program = new Platforma();
+
+        public SpustenyDesktop()
+        {
+            puvodni = (started.GetValue(null), proxy.GetValue(null), typeRead.GetValue(null), SupervisorCore.LoadedAssemblies.ToList(),
+                SupervisorCore.ApplicationSupervisor, SupervisorCore.PlatformSuperVisor, AplikaceHelperCore.Implementace, systemova.GetValue(null));
+            systemova.SetValue(null, null);
+            started.SetValue(null, 0);
+            proxy.SetValue(null, null);
+            typeRead.SetValue(null, null);
+            SupervisorCore.UseInMemoryDataStore = true;
+            // Program.Main
+            SupervisorCore.ApplicationSupervisor = new SupervisorKlasikCore();
+            SupervisorCore.PlatformSuperVisor = Program;
+            AplikaceHelper.Start();
+            Assert.Throws<Spusteno>(() => SupervisorCore.Start());
+        }
+
+        /// <summary>Opens a task as the side menu does (AXFormHlavniRibbon.Naviguj) and returns the form it shows.</summary>
+        public AXForm Otevri(string uloha)
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            AXFormHlavniRibbon.Naviguj(new IAXNavigationEventArgs { SelectedTask = SupervisorCore.GetTaskByName(uloha) });
+            Pumpuj();
+            var nove = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).LastOrDefault();
+            return (nove ?? Program.HlavniOkno).ActivatedForm;
+        }
+
+        public static void Pumpuj(int ms = 1000)
+        {
+            var konec = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < konec)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        public static Control Najdi(Control c, Func<Control, bool> podminka) =>
+            podminka(c) ? c : c.Controls.Cast<Control>().Select(x => Najdi(x, podminka)).FirstOrDefault(x => x != null);
+
+        public void Dispose()
+        {
+            foreach (var okno in Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList())
+                okno.Dispose();
+            SupervisorKlasikCore.ResetProcessUserEnvironment();
+            Program.ConnectToDatabase(typ, server, databaze, null, null, AutoCreateOption.SchemaAlreadyExists, null);
+            systemova.SetValue(null, puvodni.Item8);
+            SupervisorCore.IsPoolingEnabled = pooling;
+            started.SetValue(null, puvodni.Item1);
+            proxy.SetValue(null, puvodni.Item2);
+            typeRead.SetValue(null, puvodni.Item3);
+            foreach (var sestava in SupervisorCore.LoadedAssemblies.Except(puvodni.Item4).ToList())
+                SupervisorCore.LoadedAssemblies.Remove(sestava);
+            SupervisorCore.ApplicationSupervisor = puvodni.Item5;
+            SupervisorCore.PlatformSuperVisor = puvodni.Item6;
+            AplikaceHelperCore.Implementace = puvodni.Item7;
+            // The data-model keys are cached for the process; they are read again from the restored database.
+            SupervisorKlasikCore.NactiDataInfos(true);
+        }
+    }
+}
