@@ -220,7 +220,8 @@ namespace Alvilia.Aplikace
 				object obrazek;
 				if (forobject)
 				{
-					obrazek = value.GetValue("ObrazekTypu");
+					// A data object has no ObrazekTypu member of its own: its GUID stores DejObrazekTypu.
+					obrazek = value is DatovyObjekt datovyObjekt ? datovyObjekt.DejObrazekTypu() : value.GetValue("ObrazekTypu");
 				}
 				else
 				{
