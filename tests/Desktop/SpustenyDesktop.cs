@@ -89,6 +89,8 @@ namespace Torravio.Tests.Desktop
             puvodni = (started.GetValue(null), proxy.GetValue(null), typeRead.GetValue(null), SupervisorCore.LoadedAssemblies.ToList(),
                 SupervisorCore.ApplicationSupervisor, SupervisorCore.PlatformSuperVisor, AplikaceHelperCore.Implementace, systemova.GetValue(null));
             systemova.SetValue(null, null);
+            // An earlier test's logged-in user and role are not in this database.
+            SupervisorKlasikCore.ResetProcessUserEnvironment();
             started.SetValue(null, 0);
             proxy.SetValue(null, null);
             typeRead.SetValue(null, null);

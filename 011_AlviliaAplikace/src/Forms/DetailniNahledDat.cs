@@ -131,7 +131,8 @@ namespace Alvilia.Aplikace.Forms
             using (Session s = SupervisorCore.GetSession ())
             {
                 // Selects a single column, so qw[0][0] is the description of the first match.
-                var qw = new XPView(s,  typDat, nameof(AXGUID.KratkyPopis),new BinaryOperator("Oid",oid)); 
+                // A data object's short description is the one its GUID holds.
+                var qw = new XPView(s,  typDat, typeof(DatovyObjekt).IsAssignableFrom(typDat) ? "GUID." + nameof(AXGUID.KratkyPopis) : nameof(AXGUID.KratkyPopis),new BinaryOperator("Oid",oid)); 
 	            if (qw.Count > 0)
 	            {
 	                // The row name comes from the language resources; it returns null if a row

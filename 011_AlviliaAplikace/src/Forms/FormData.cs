@@ -623,6 +623,7 @@ namespace Alvilia.Aplikace.Forms
                 int poradi = 0;
                 foreach (var sloupec in Tabulka.FocusedView.Columns.ToList())
                     sloupec.ColumnIndex = poradi++;
+                Tabulka.FocusedView.UpdateViewIfNeeded();
             }
         }
 
