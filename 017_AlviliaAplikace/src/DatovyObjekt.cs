@@ -271,7 +271,8 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// Klíčová slova objektu: popisy objektů klíčových slov (vnořené datové objekty krátkým popisem),
-        /// bez opakování, nejvýše 4000 znaků.
+        /// bez opakování, nejvýše 4000 znaků. Typ, který objekty klíčových slov neurčí (např. materiálová skupina),
+        /// se hledá podle svého krátkého popisu.
         /// </summary>
         public virtual string DejKlicovaSlova()
         {
@@ -296,7 +297,7 @@ namespace Alvilia.Aplikace
                 if (!string.IsNullOrWhiteSpace(s) && !slova.Contains(s.Trim()))
                     slova.Add(s.Trim());
             }
-            var vysledek = string.Join(" ", slova);
+            var vysledek = slova.Count == 0 ? DejKratkyPopis() ?? "" : string.Join(" ", slova);
             return vysledek.Length > 4000 ? vysledek.Substring(0, 4000) : vysledek;
         }
 

@@ -20,6 +20,14 @@ namespace Alvilia.Aplikace
         /// </summary>
         public static Metadata DejMetadata(Type typ) => GetMetadata(typ) as Metadata;
 
+        private static readonly ConcurrentDictionary<Type, Metadata> metadataTypu = new ConcurrentDictionary<Type, Metadata>();
+
+        /// <summary>
+        /// Datový objekt bez vlastní třídy metadat (např. materiálová skupina) má obecná <see cref="Metadata"/> svého typu.
+        /// </summary>
+        protected override AXMetadata GetMetadataInternal(Type type, AXSpace space) =>
+            typeof(DatovyObjekt).IsAssignableFrom(type) ? metadataTypu.GetOrAdd(type, x => new Metadata(x)) : null;
+
         #region Prostředí uživatele
 
         private static ProstrediUzivatele _ProstrediUzivateleProcesu;

@@ -209,6 +209,10 @@ namespace DevExpress.XtraGrid.Views.Base
                 CustomUnboundColumnData?.Invoke(this, e);
                 return e.Value;
             }
+            // As DevExpress's data controller does, a field the row doesn't hold is read through its list's properties
+            // (an XPView's record: "Oid", "DataInfo.Oid").
+            if (list is ITypedList typed && !string.IsNullOrEmpty(column.FieldName) && TypeDescriptor.GetProperties(row).Find(column.FieldName.Split('.')[0], false) == null)
+                return typed.GetItemProperties(null).Find(column.FieldName, false)?.GetValue(row);
             return GetPathValue(row, column.FieldName);
         }
 

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using Torravio.Framework;
+using Torravio.Win.Controls;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>A card's lookup editor as a user uses it: its drop-down lists the objects and a picked row is the field's value.</summary>
+    [Collection("SupervisorCore")]
+    public class DesktopKartyTests
+    {
+        [Fact]
+        public void AProductIsRefusedWithoutItsGroupAndSavedWithTheGroupPickedInTheLookup()
+        {
+            using var desktop = new SpustenyDesktop();
+            var okno = desktop.Program.HlavniOkno;
+            var menu = (TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
+            var produkty = Uzly(menu.Nodes).Single(x => x.Text == "Produkty");
+            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(produkty, MouseButtons.Left, 1, 0, 0) });
+            SpustenyDesktop.Pumpuj();
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            Klikni(okno, "Nový produkt");
+            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single();
+            Assert.IsAssignableFrom<FormData>(kartaOkno.ActivatedForm);
+
+            Napis(kartaOkno, "Kod", "P-300");
+            Napis(kartaOkno, "Nazev", "Podložka 8");
+            Klikni(kartaOkno, "Uložit");
+            Assert.Contains("Nezadána skupina produktu (MS)", desktop.Program.Hlaseni.Single());
+
+            // The drop-down button at the right of the field opens the groups the first fill made.
+            var skupina = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "MS");
+            var tlacitko = Prvky(skupina).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo);
+            tlacitko.PerformClick();
+            SpustenyDesktop.Pumpuj();
+            Assert.True(skupina.IsPopupOpen);
+            var radky = ((HledacekPopUpControl)skupina.Properties.PopupControl).Grid;
+            var texty = Enumerable.Range(0, radky.RowCount).Select(x => radky.GetRowCellDisplayText(x, "ThisString")).ToList();
+            Assert.Contains("1 Zboží", texty);
+
+            // A click on the row "2 Materiál": the mouse makes it the current row and clicks it.
+            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            int radek = texty.IndexOf("2 Materiál"), sloupec = mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "ThisString").Index;
+            mrizka.CurrentCell = mrizka.Rows[radek].Cells[sloupec];
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(mrizka, new object[] { new DataGridViewCellMouseEventArgs(sloupec, radek, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+            SpustenyDesktop.Pumpuj();
+            Assert.False(skupina.IsPopupOpen);
+            Assert.Equal("Materiál", (skupina.Value as MaterialovaSkupina)?.Nazev);
+
+            Klikni(kartaOkno, "Uložit a zavřít");
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal("Materiál", session.Query<Produkt>().Single(x => x.Kod == "P-300").MS.Nazev);
+            Assert.Single(desktop.Program.Hlaseni);
+        }
+
+        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
+            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
+
+        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
+
+        private static void Klikni(Form okno, string polozka)
+        {
+            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka && x.Visible).PerformClick();
+            SpustenyDesktop.Pumpuj();
+        }
+
+        private static void Napis(Form okno, string pole, string text)
+        {
+            var editor = Prvky(okno).OfType<BaseEdit>().Single(x => (x as AXTextEdit)?.AXComponent?.FieldName == pole);
+            editor.Focus();
+            editor.Text = text;
+            editor.DoValidate();
+            SpustenyDesktop.Pumpuj(300);
+        }
+    }
+}
