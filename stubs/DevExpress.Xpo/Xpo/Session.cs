@@ -459,6 +459,9 @@ namespace DevExpress.Xpo
             using (var stored = new Session(DataLayer) { dictionary = Dictionary, LockingOption = LockingOption.None })
             {
                 var objects = stored.GetObjects(stored.GetClassInfo(classInfo.ClassType), criteria, null, 0, 0, false, false);
+                // A plain member (no aggregate over the objects) is selected: its value on the first object that fits.
+                if (expression is OperandProperty)
+                    return objects.Cast<object>().Select(XpoEvaluation.CreateEvaluator(expression).Evaluate).FirstOrDefault();
                 return XpoEvaluation.CreateEvaluator(expression).EvaluateOnObjects(objects);
             }
         }
