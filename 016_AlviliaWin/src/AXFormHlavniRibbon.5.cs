@@ -348,7 +348,7 @@ namespace Alvilia.Win
 		static CriteriaOperator GetGetCriteriaWithFilter(string filter)
 		{
 			// A null filter adds no fulltext condition, and only rows with a DataInfo remain.
-			return ((filter != null) ? filter.GetFulltextCriteria("ObsahHledani") : null) & !new NullOperator("DataInfo");
+			return ((filter != null) ? filter.GetFulltextCriteria("KlicovaSlova") : null) & !new NullOperator("DataInfo");
 		}
 
 		Session FormSession

@@ -320,7 +320,7 @@ namespace DevExpress.XtraBars
 
         private object editValue;
         private RepositoryItem edit;
-        private readonly List<BaseEdit> editors = new List<BaseEdit>();
+        internal readonly List<BaseEdit> editors = new List<BaseEdit>();
 
         public BarEditItem() { }
 

@@ -72,7 +72,8 @@ namespace DevExpress.XtraBars
 
         public bool ShowScreenTipsInToolbars { get; set; } = true;
 
-        public BaseEdit ActiveEditor => null;
+        /// <summary>The editor of a bar edit item that has the focus or its popup open.</summary>
+        public BaseEdit ActiveEditor => Items.OfType<BarEditItem>().SelectMany(i => i.editors).FirstOrDefault(e => e.ContainsFocus || (e as PopupBaseEdit)?.IsPopupOpen == true);
 
         public event ItemClickEventHandler ItemClick;
 

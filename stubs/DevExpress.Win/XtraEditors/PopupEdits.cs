@@ -65,6 +65,7 @@ namespace DevExpress.XtraEditors
                 return;
             dropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             content.Width = Math.Max(content.Width, Width);
+            content.Location = Point.Empty;
             dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Size = content.Size, Margin = Padding.Empty });
             dropDown.Closing += (s, a) =>
             {

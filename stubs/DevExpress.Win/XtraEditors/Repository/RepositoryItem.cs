@@ -196,6 +196,7 @@ namespace DevExpress.XtraEditors.Repository
             CustomDisplayText += item.CustomDisplayText;
             FormatEditValue += item.FormatEditValue;
             ParseEditValue += item.ParseEditValue;
+            KeyDown += item.KeyDown;
             EndUpdate();
         }
 
