@@ -72,6 +72,7 @@ namespace Alvilia.Win
             barStaticItem6 = new DevExpress.XtraBars.BarStaticItem();
             aktualniRokMenu = new DevExpress.XtraBars.BarSubItem();
             barmenupohledy = new DevExpress.XtraBars.BarSubItem();
+            barButtonItemPohledyFullText = new DevExpress.XtraBars.BarButtonItem();
             ((System.ComponentModel.ISupportInitialize)ribbon).BeginInit();
             ((System.ComponentModel.ISupportInitialize)popupMenu1).BeginInit();
             ((System.ComponentModel.ISupportInitialize)barAndDockingController1).BeginInit();
@@ -125,6 +126,7 @@ namespace Alvilia.Win
             NastavPolozku(barStaticItem6, "", "barStaticItem6");
             NastavPolozku(aktualniRokMenu, "", "aktualniRokMenu");
             NastavPolozku(barmenupohledy, "Pohledy", "barmenupohledy");
+            NastavPolozku(barButtonItemPohledyFullText, "Fulltext", "barButtonItemPohledyFullText");
             NastavPolozku(skinRibbonGalleryBarItem1, "Vzhled", "skinRibbonGalleryBarItem1");
             barHledani.Name = "barHledani";
             barmenupohledy.GetItemData += barmenupohledy_GetItemData;

@@ -1065,7 +1065,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
             }
             else
             {
-                query = CacheSerializaci.AsQueryable();
+                query = CacheSerializaci.AsQueryable().Where(x => trida == null || x.Trida == trida);
             }
 
             return SupervisorCore.UserMode switch
