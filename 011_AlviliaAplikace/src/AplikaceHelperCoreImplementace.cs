@@ -38,12 +38,12 @@ namespace Alvilia.Aplikace
 
         public string AddTextToHTMLText(string telo, string text)
         {
-            return telo.AddTextToHTMLText(text);
+            return AXExtensions.AddTextToHTMLText(telo, text);
         }
 
         public string ConvertHTMLString2PlainString(string telo)
         {
-            return telo.ConvertHTMLString2PlainString();
+            return AXExtensions.ConvertHTMLString2PlainString(telo);
         }
 
         public string ConvertString2HTMLString(string telo)
