@@ -20,6 +20,9 @@ namespace Alvilia.Komunikace
   /// </summary>
   public static class ARES
   {
+    /// <summary>Adresa služby ARES (nastavení: proměnná prostředí ARES_ADRESA).</summary>
+    public static string AdresaSluzby { get; set; } = Environment.GetEnvironmentVariable("ARES_ADRESA") ?? "https://ares.gov.cz/ekonomicke-subjekty-v-be/rest";
+
     /// <summary>
     /// Free-text address to standardized addresses. Empty or blank input returns an empty list
     /// without calling the service. Any failure is logged and yields whatever was collected so far,
@@ -33,7 +36,7 @@ namespace Alvilia.Komunikace
       {
         try
         {
-          StandardizovaneAdresyApi loController = new StandardizovaneAdresyApi("https://ares.gov.cz/ekonomicke-subjekty-v-be/rest");
+          StandardizovaneAdresyApi loController = new StandardizovaneAdresyApi(AdresaSluzby);
           // The filter asks for full standardization of the text. A null response or a null list
           // both end with an empty result.
           var loAdresy = loController.VyhledejStandardizovaneAdresy(new StandardizovanaAdresaFiltr(0, 0, null, adresa_textem, "UPLNA_STANDARDIZACE"))?.StandardizovaneAdresy;
@@ -101,7 +104,7 @@ namespace Alvilia.Komunikace
           return await ARESSK.DejFirmyZAresuPodleIca(ico);
         }
 
-        var controller = new EkonomickeSubjektyApi("https://ares.gov.cz/ekonomicke-subjekty-v-be/rest");
+        var controller = new EkonomickeSubjektyApi(AdresaSluzby);
 
         EkonomickySubjekt? firma;
 
@@ -189,7 +192,7 @@ namespace Alvilia.Komunikace
 
       if (!string.IsNullOrWhiteSpace(nazev))
       {
-        var controller = new EkonomickeSubjektyApi("https://ares.gov.cz/ekonomicke-subjekty-v-be/rest");
+        var controller = new EkonomickeSubjektyApi(AdresaSluzby);
         // Asks for the first 100 matches only, starting at 0. Blank names return an empty list
         // without a request. Exceptions from the API are not caught here.
         var loFirmy = controller.VyhledejEkonomickeSubjekty(new EkonomickeSubjektyKomplexFiltr(0, 100, null, null, nazev, null, null, null, null))?.EkonomickeSubjekty;
@@ -235,7 +238,7 @@ namespace Alvilia.Komunikace
     {
       if (!string.IsNullOrWhiteSpace(nazev))
       {
-        var controller = new EkonomickeSubjektyApi("https://ares.gov.cz/ekonomicke-subjekty-v-be/rest");
+        var controller = new EkonomickeSubjektyApi(AdresaSluzby);
         // Page size 1, so only the service's top-ranked match for the name is returned.
         var firma = controller.VyhledejEkonomickeSubjekty(new EkonomickeSubjektyKomplexFiltr(0, 1, null, null, nazev, null, null, null, null))?.EkonomickeSubjekty?.FirstOrDefault();
 

@@ -14,6 +14,9 @@ namespace Alvilia.Komunikace.Core
 {
     public static class OvereniPlatceDPH
     {
+        /// <summary>Adresa registru plátců DPH (nastavení: proměnná prostředí OVERENI_DPH_ADRESA).</summary>
+        public static string AdresaSluzby { get; set; } = Environment.GetEnvironmentVariable("OVERENI_DPH_ADRESA") ?? "https://adisrws.mfcr.cz/dpr/axis2/services/rozhraniCRPDPH.rozhraniCRPDPHSOAP";
+
         /// <summary>
         /// Nespolehlivý plátce DPH
         /// </summary>
@@ -114,7 +117,7 @@ namespace Alvilia.Komunikace.Core
                 Encoding.UTF8,
                 "application/xml");
             using var response = await client.PostAsync(
-                "https://adisrws.mfcr.cz/dpr/axis2/services/rozhraniCRPDPH.rozhraniCRPDPHSOAP",
+                AdresaSluzby,
                 content);
             response.EnsureSuccessStatusCode();
 
