@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Komunikace;
+using Alvilia.Komunikace.Core;
+using Alvilia.Win;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Torravio.Tests.Komunikace;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>
+    /// The desktop's integrations as its screens start them: the task's form is made by the desktop's supervisor and
+    /// run, and its menu button clicked (or the card's field jump called), against a service on this machine.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class IntegraceTests : IDisposable
+    {
+        /// <summary>The desktop's platform supervisor; its messages are noted and answered OK.</summary>
+        private sealed class Platforma : SupervisorKlasikWin
+        {
+            public readonly List<string> Hlaseni = new List<string>();
+
+            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
+                SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
+            {
+                lock (Hlaseni) Hlaseni.Add(message);
+                return SupervisorCore.AXDialogResultEnum.OK;
+            }
+
+            protected override void ShowExceptionInternal(Exception ex, LogSeverityEnum severity, object data)
+            {
+                lock (Hlaseni) Hlaseni.Add(ex.ToString());
+            }
+        }
+
+        private readonly Platforma platforma = new Platforma();
+        private readonly (SupervisorCore, IAplikaceHelper) puvodni = (SupervisorCore.PlatformSuperVisor, AplikaceHelperCore.Implementace);
+        private readonly string eshop = "ESHOP" + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        public IntegraceTests()
+        {
+            // Program.Main's steps, then a user whose role may work with every document series.
+            SupervisorCore.UseInMemoryDataStore = true;
+            SupervisorCore.PlatformSuperVisor = platforma;
+            AplikaceHelper.Start();
+            using (var s = SupervisorCore.GetSession())
+            {
+                var typ = s.Query<DataInfo>().FirstOrDefault(x => x.XPObjectType.TypeName == typeof(ObjednavkaDosla).FullName)
+                    ?? new DataInfo(s) { XPObjectType = new XPObjectType(s, typeof(ObjednavkaDosla).Assembly.GetName().Name, typeof(ObjednavkaDosla).FullName) };
+                var rok = s.Query<UcetniRok>().FirstOrDefault(x => x.Rok == "2041") ?? new UcetniRok(s) { Rok = "2041", DatumOd = new DateTime(2041, 1, 1), DatumDo = new DateTime(2041, 12, 31) };
+                var role = new Role(s) { Nazev = "Integrace", JeAdministrator = true, VychoziPravoKRadam = RightEnum.All };
+                s.Save(new object[] { typ.XPObjectType, typ, rok, role, new Uzivatel(s) { Name = eshop, Password = "heslo", Role = role },
+                    new RadaDokladu(s) { Rada = eshop, CisloOd = 1, CisloDo = 999, TypDokladu = typ, UcetniRok = rok } });
+            }
+            Assert.True(new SupervisorKlasikCore().Login(eshop, "heslo"));
+            using (var s = SupervisorCore.GetSession())
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == "2041");
+        }
+
+        public void Dispose()
+        {
+            SupervisorCore.PlatformSuperVisor = puvodni.Item1;
+            AplikaceHelperCore.Implementace = puvodni.Item2;
+        }
+
+        /// <summary>The task's form as the desktop makes it, run and loaded with its menus.</summary>
+        private static T Formular<T>(Uloha uloha) where T : AXForm
+        {
+            var form = Assert.IsType<T>(uloha.GetForm());
+            form.Run();
+            form.Load();
+            return form;
+        }
+
+        private static void Klikni(FormData form, string menu, string tlacitko) =>
+            form.AkceGroup.Items.OfType<AXMenu>().Single(x => x.Caption == menu).Items.OfType<AXMenuButton>().Single(x => x.Caption == tlacitko).Click();
+
+        /// <summary>Waits, pumping the window messages, until the condition holds (at most 30 s).</summary>
+        private void Pockej(Func<bool> podminka, LocalHttpServer server = null)
+        {
+            for (var konec = DateTime.Now.AddSeconds(30); !podminka() && DateTime.Now < konec; Thread.Sleep(50))
+                Application.DoEvents();
+            Assert.True(podminka(), string.Join("\n", platforma.Hlaseni) + " REQ " + string.Join(",", server?.Requests.Select(x => x.PathAndQuery) ?? new string[0]));
+        }
+
+        private Eshop NovyEshop(Session s, string url) => new Eshop(s)
+        {
+            Kod = eshop, Nazev = "Kavárna", Typ = EshopyEnum.Fastcentrik, Importovat = true, Exportovat = true, KodRadyObjednavek = eshop,
+            APIUrlExport = url, FTPServerUserName = "rest-user", FTPServerPassword = "rest-heslo",
+        };
+
+        [Fact]
+        public void OrderBooksImportFromEshopSavesTheShopsOrderWithItsNote()
+        {
+            string cislo = eshop + "-7";
+            using var server = new LocalHttpServer(r =>
+                r.PathAndQuery == "/openapi/system/authorize" ? (200, "{\"Token\":\"tok-1\"}") :
+                r.PathAndQuery.StartsWith("/openapi/order/list") ? (200, "{\"Items\":[{\"OrderNumber\":\"" + cislo + "\"}]}") :
+                r.PathAndQuery == "/openapi/order/" + cislo ? (200, "{\"Item\":{\"OrderNumber\":\"" + cislo + "\",\"Note\":\"Zvonit dvakrát\"," +
+                    "\"Items\":[{\"Code\":\"KAVA-1\",\"Quantity\":2,\"Price\":{\"WithVat\":121.5}}]}}") : (404, "{}"));
+            using (var s = SupervisorCore.GetSession())
+            {
+                var shop = NovyEshop(s, server.BaseUrl);
+                s.Save(new object[] { shop, new KodProduktuEshop(s) { Eshop = shop, Produkt = new Produkt(s) { Kod = cislo, Nazev = "Káva" }, IDEshop = "KAVA-1" } });
+            }
+
+            // Objednávky došlé → Import → Import z eshopu
+            Klikni(Formular<FormKnihaObjednavekDoslych>(new KnihaObjednavkaDosla()), "Import", "Import z eshopu");
+
+            using var session = SupervisorCore.GetSession();
+            Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo));
+            var objednavka = session.Query<ObjednavkaDosla>().Single(x => x.HS_Obj == cislo);
+            Assert.Equal(eshop, objednavka.Rada.Rada);
+            Assert.Equal("Zvonit dvakrát", objednavka.Poznamka);
+            Assert.Equal(2, objednavka.PozadavkyNaProdukt.Single().Mnozstvi);
+        }
+
+        [Fact]
+        public void ProductCataloguesFastCentrikExportSendsTheShopsProducts()
+        {
+            using var server = new LocalHttpServer(r => r.PathAndQuery == "/openapi/system/authorize" ? (200, "{\"Token\":\"tok-1\"}") : (200, "{}"));
+            using (var s = SupervisorCore.GetSession())
+            {
+                var shop = NovyEshop(s, server.BaseUrl);
+                s.Save(new object[] { shop, new KodProduktuEshop(s) { Eshop = shop, Produkt = new Produkt(s) { Kod = eshop, Nazev = "Káva zrnková" }, IDEshop = eshop, Exportovat = true } });
+            }
+
+            // Produkty → Export → XML feed FASTCENTRIK
+            Klikni(Formular<FormKatalogProduktu>(new KatalogProduktu()), "Export", "XML feed FASTCENTRIK");
+
+            Pockej(() => server.Requests.Any(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity"));
+            var zbozi = server.Requests.Single(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity");
+            Assert.Contains("\"Code\":\"" + eshop + "\"", zbozi.Body);
+            Assert.Contains("\"Name\":\"Káva zrnková\"", zbozi.Body);
+        }
+
+        [Fact]
+        public void CompanyCardsIcoJumpFillsTheCompanyFromAres()
+        {
+            using var server = new LocalHttpServer(r => r.PathAndQuery == "/ekonomicke-subjekty/27074358" ? (200,
+                "{\"ico\":\"27074358\",\"obchodniJmeno\":\"Pekárna Novák s.r.o.\",\"dic\":\"27074358\"," +
+                "\"sidlo\":{\"nazevObce\":\"Brno\",\"nazevUlice\":\"Lipová\",\"cisloDomovni\":12,\"psc\":60200}}") : (404, "{}"));
+            ARES.AdresaSluzby = server.BaseUrl;
+            using var karta = new DatovyProstor<Firma>("karta");
+            var firma = new Firma(karta) { Ico = "27074358" };
+
+            // The company card's Ico field: its jump (the behaviour of companies, ChovaniFirem)
+            new ChovaniFirem().OdskocZDat(firma.Ico, nameof(Firma.Ico), firma, null);
+
+            Pockej(() => firma.Nazev != null, server);
+            Assert.Equal("Pekárna Novák s.r.o.", firma.Nazev);
+            Assert.Equal("CZ27074358", firma.Dic);
+            Assert.Equal("Brno", firma.Sidlo.Obec);
+            Assert.Equal("60200", firma.Sidlo.PSC);
+        }
+
+        [Fact]
+        public void CompanyCardsDicJumpTellsThePayersStatus()
+        {
+            using var server = new LocalHttpServer(r => (200,
+                "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\"><soapenv:Body>" +
+                "<StatusNespolehlivyPlatceResponse xmlns=\"http://adis.mfcr.cz/rozhraniCRPDPH/\"><status statusCode=\"0\" statusText=\"OK\"/>" +
+                "<statusPlatceDPH dic=\"27074358\" nespolehlivyPlatce=\"ANO\"/></StatusNespolehlivyPlatceResponse></soapenv:Body></soapenv:Envelope>"));
+            OvereniPlatceDPH.AdresaSluzby = server.BaseUrl + "/dph";
+            using var karta = new DatovyProstor<Firma>("karta");
+            var firma = new Firma(karta) { Nazev = "Pekárna Novák s.r.o.", Dic = "CZ27074358" };
+
+            // The company card's Dic field: its jump (ChovaniFirem)
+            new ChovaniFirem().OdskocZDat(firma.Dic, nameof(Firma.Dic), firma, null);
+
+            Pockej(() => platforma.Hlaseni.Count > 0);
+            Assert.Contains("<dic>27074358</dic>", server.Requests.Single().Body);
+            Assert.Equal("/dph", server.Requests.Single().PathAndQuery);
+            Assert.Equal("Plátce " + firma.ThisString + " NENÍ spolehlivý.", platforma.Hlaseni.Single());
+        }
+    }
+}
