@@ -32,7 +32,7 @@ namespace Torravio.Tests.Desktop
                 SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
             {
                 lock (Hlaseni) Hlaseni.Add(message);
-                return SupervisorCore.AXDialogResultEnum.OK;
+                return buttons == SupervisorCore.AXDialogButtons.YesNo ? SupervisorCore.AXDialogResultEnum.Yes : SupervisorCore.AXDialogResultEnum.OK;
             }
 
             protected override void ShowExceptionInternal(Exception ex, LogSeverityEnum severity, object data)
@@ -140,6 +140,25 @@ namespace Torravio.Tests.Desktop
             var zbozi = server.Requests.Single(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity");
             Assert.Contains("\"Code\":\"" + eshop + "\"", zbozi.Body);
             Assert.Contains("\"Name\":\"Káva zrnková\"", zbozi.Body);
+        }
+
+        [Fact]
+        public void DeliveryNoteBooksSendToCarrierOrdersThePickupAtThePickupPoint()
+        {
+            using var server = new LocalHttpServer(r => (200, "{\"handover_url\":null}"));
+            BalikoBot.BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
+            using (var s = SupervisorCore.GetSession())
+                new VydejniMisto(s) { Nazev = eshop, BalikobotAPIUserName = "sklad", BalikobotAPIPassword = "heslo" }.Save();
+            var kniha = Formular<FormKnihaDodacichListu>(new KnihaDodListu());
+
+            // DL/prodejky → (the behaviour of delivery notes) Balikobot - odeslat data přepravci → GLS → the pickup point → Yes
+            var menu = new ChovaniDodacichlistu().DejMenuAkci(kniha).OfType<AXMenu>().Single(x => x.Caption == "Balikobot - odeslat data přepravci");
+            menu.Items.OfType<AXMenu>().Single(x => x.Caption == "GLS").Items.OfType<AXMenuButton>().Single(x => x.Caption == eshop).Click();
+
+            Pockej(() => server.Requests.Count > 0, server);
+            var objednani = server.Requests.Single();
+            Assert.Equal("/gls/order", objednani.PathAndQuery);
+            Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("sklad:heslo")), objednani.Authorization);
         }
 
         [Fact]
