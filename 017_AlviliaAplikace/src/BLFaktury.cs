@@ -997,10 +997,11 @@ namespace Alvilia.Aplikace
                             try
                             {
                                 fv.PrepoctiDoklad();
+                                bool jeNova = fv.IsNew;
 
                                 if (dp.Ulozit())
                                 {
-                                    if (fv.IsNew)
+                                    if (jeNova)
                                     {
                                         okCount++;
                                         protokol += "OK (nová)\r\n";
@@ -1046,6 +1047,7 @@ namespace Alvilia.Aplikace
             }
 
             protokol += $"\nKonec importu v {DateTime.Now}";
+            SupervisorCore.HideWaitForm();
             return new ImportResult() { Result = ok, Protocol = protokol };
         }
 
