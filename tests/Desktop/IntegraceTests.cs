@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
@@ -159,6 +160,58 @@ namespace Torravio.Tests.Desktop
             var objednani = server.Requests.Single();
             Assert.Equal("/gls/order", objednani.PathAndQuery);
             Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("sklad:heslo")), objednani.Authorization);
+        }
+
+        [Fact]
+        public void InvoiceBooksImportXmlPohodaMakesTheIssuedInvoiceOfTheFile()
+        {
+            // The invoice's rules (its series template), as the desktop's start registers them.
+            foreach (var typ in new[] { typeof(FakturaVystavenaValidace), typeof(RadekFakturyVystaveneValidace) })
+                SupervisorCore.Proxy.AddType(typ);
+            using (var s = SupervisorCore.GetSession())
+            {
+                var typ = s.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
+                var rok = s.Query<UcetniRok>().FirstOrDefault(x => x.Rok == "2043") ?? new UcetniRok(s) { Rok = "2043", DatumOd = new DateTime(2043, 1, 1), DatumDo = new DateTime(2043, 12, 31) };
+                var czk = s.Query<Mena>().FirstOrDefault(x => x.Kod == "CZK") ?? new Mena(s) { Kod = "CZK" };
+                var sablona = new SablonaFakturaVystavena(s) { UcetHodnota = new Ucet(s) { Kod = "311" + eshop, Nazev = "Odběratelé" }, MenaVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, MenaHodnota = czk };
+                var dph = new SkupinaDPH(s) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, JePovinnost = true, PlatnaOd = new DateTime(2000, 1, 1), PlatnaDo = new DateTime(2099, 12, 31) };
+                s.Save(new object[] { rok, czk, sablona.UcetHodnota, sablona, dph, new Ucet(s) { Kod = "604" + eshop, Nazev = "Tržby" },
+                    new RadaDokladu(s) { Rada = eshop, CisloOd = 1, CisloDo = 99999999, TypDokladu = typ, UcetniRok = rok, SablonaDefault = sablona } });
+                if (!s.Query<ZpusobUhrady>().Any(x => x.Kod == "PRE")) new ZpusobUhrady(s) { Kod = "PRE", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem }.Save();
+                // The import's two settings, as its "Nastavení" editors save them.
+                foreach (var nastaveni in s.Query<ImportSettingsXML>().Where(x => x.Kod == "IMPORT_FAKTUR_POHODA").ToList()) nastaveni.Delete();
+                foreach (var nastaveni in s.Query<VatMappingSettings>().Where(x => x.Kod == "IMPORT_FAKTUR_POHODA_VAT").ToList()) nastaveni.Delete();
+                new ImportSettingsXML(s) { Kod = "IMPORT_FAKTUR_POHODA", ConfigXml = $"<FakturaImportConfig><DokladovaRada>{eshop}</DokladovaRada><UcetVynosu>604{eshop}</UcetVynosu></FakturaImportConfig>" }.Save();
+                new VatMappingSettings(s) { Kod = "IMPORT_FAKTUR_POHODA_VAT", MappingJson = "{\"Items\":[{\"PohodaVatCode\":\"UD\",\"PohodaSazbaTyp\":" + (int)DruhSazbyDPHEnum.Základní_sazba + ",\"InternalSkupinaDphOid\":" + dph.Oid + "}]}" }.Save();
+            }
+            int cislo = 7700000 + new Random().Next(99999);
+            string soubor = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(soubor, "<dat:dataPack id=\"Usr01\" ico=\"12345678\" version=\"2.0\" xmlns:dat=\"http://www.stormware.cz/schema/version_2/data.xsd\" " +
+                "xmlns:inv=\"http://www.stormware.cz/schema/version_2/invoice.xsd\" xmlns:typ=\"http://www.stormware.cz/schema/version_2/type.xsd\">" +
+                "<dat:dataPackItem id=\"FV001\" version=\"2.0\"><inv:invoice version=\"2.0\"><inv:invoiceHeader><inv:invoiceType>issuedInvoice</inv:invoiceType>" +
+                $"<inv:number><typ:numberRequested>{cislo}</typ:numberRequested></inv:number><inv:date>2043-11-30</inv:date><inv:dateTax>2043-11-29</inv:dateTax>" +
+                "<inv:classificationVAT><typ:ids>UD</typ:ids></inv:classificationVAT></inv:invoiceHeader><inv:invoiceDetail><inv:invoiceItem><inv:text>Šroub M8</inv:text>" +
+                "<inv:quantity>100</inv:quantity><inv:rateVAT>high</inv:rateVAT><inv:homeCurrency><typ:unitPrice>10</typ:unitPrice></inv:homeCurrency></inv:invoiceItem>" +
+                "</inv:invoiceDetail></inv:invoice></dat:dataPackItem></dat:dataPack>");
+
+            // Faktury vystavené → Import → Import XML pohoda: the file, then "Načti"
+            var dialog = new FormImportFakturXMLPohoda();
+            dialog.Run();
+            dialog.Load();
+            var pole = dialog.MainPane.Controls.OfType<AXControl>().ToList();
+            pole.Single(x => x.Name == "TxtBoxJmenoSouboru").Data = soubor;
+            typeof(FormImportFakturXMLPohoda).GetField("aCislaFaktur", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, new List<int> { cislo });
+            pole.Single(x => x.Caption == "Načti").Click();
+
+            Pockej(() => platforma.Hlaseni.Count > 0);
+            System.IO.File.Delete(soubor);
+            Assert.Equal("Dokončeno - OK", platforma.Hlaseni.Single());
+            Assert.True(((string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data).Contains($"Faktura {cislo}: OK (nová)"), (string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data);
+            using var session = SupervisorCore.GetSession();
+            var faktura = session.Query<FakturaVystavena>().Single(x => x.Cislo == cislo);
+            Assert.Equal(eshop, faktura.Rada.Rada);
+            Assert.Equal(new DateTime(2043, 11, 29), faktura.DUZP);
+            Assert.Equal(1210m, faktura.Castka);
         }
 
         [Fact]
