@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using DevExpress.Xpo.DB;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>The dashboard, the attendance terminal and board, and an activity's calendar card, each opened from the main window.</summary>
+    [Collection("SupervisorCore")]
+    public class DesktopViewsTests
+    {
+        [Fact]
+        public void TheDashboardOpensWithItsViewer()
+        {
+            using var desktop = new SpustenyDesktop();
+            var nastenka = Assert.IsType<FormNastenka>(desktop.Otevri("Nastenka"));
+            Assert.NotNull(SpustenyDesktop.Najdi(desktop.Program.HlavniOkno, c => c is AXNastenkaWinControl));
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+
+        [Fact]
+        public void AnArrivalOnTheAttendanceTerminalIsOnTheAttendanceBoard()
+        {
+            using var desktop = new SpustenyDesktop();
+            using (var session = SupervisorCore.GetSession())
+            {
+                // The logged-in user's employee, who takes part in attendance.
+                var osoba = new Osoba(session) { Jmeno = "Jan", Prijmeni = "Novák", PorizujeDochazku = true };
+                var uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+                uzivatel.Subjekt = osoba;
+                session.Save(new object[] { osoba, new Zamestnanec(session) { Osoba = osoba }, uzivatel });
+            }
+
+            var terminal = desktop.Otevri("DochazkovyTerminalTask");
+            var prichod = (Button)SpustenyDesktop.Najdi(DejOkno(terminal), c => c.Name == "prichodButton");
+            prichod.PerformClick();
+            SpustenyDesktop.Pumpuj();
+
+            var nastenka = desktop.Otevri("NastenkaDochazky");
+            // The board's rows are the program's anonymous records: read by their member names.
+            object Clen(object radek, string nazev) => radek.GetType().GetProperty(nazev).GetValue(radek);
+            var lide = ((System.Collections.IEnumerable)((AXViewerControl)nastenka.Components["UzivateleQueryGrid"]).Data).Cast<object>();
+            Assert.Equal(true, Clen(lide.Single(x => (string)Clen(x, "Jmeno") == "Jan Novák"), "JePritomen"));
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+
+        [Fact]
+        public void AMeetingSavedOnItsCardEndsInOutlooksClassNotRegisteredErrorInTheEventLog()
+        {
+            using var desktop = new SpustenyDesktop();
+            int schuzka;
+            using (var session = SupervisorCore.GetSession())
+            {
+                // The user synchronises the calendar with Outlook; the meeting is there already.
+                session.Save(new OutlookSchemaSynchronizace(session)
+                {
+                    Nazev = "Kalendář", TypOutlookSynchronizace = OutlookSchemaSynchronizace.TypOutlookPolozkyEnum.ProKalendar,
+                    SmerSynchronizace = SmerSynchronizaceEnum.both_ways, Uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele)
+                });
+                var novaSchuzka = new Schuzka(session) { Nazev = "Porada" };
+                session.Save(novaSchuzka);
+                schuzka = novaSchuzka.Oid;
+            }
+
+            var karta = Assert.IsAssignableFrom<FormEditovatelneData>(desktop.Otevri("kartaSchuzka"));
+            karta.Opravit(schuzka);
+            SpustenyDesktop.Pumpuj();
+            ((Aktivita)karta.FocusedDataObject).Nazev = "Porada s dodavatelem";
+            Assert.True(karta.Ulozit());
+            SpustenyDesktop.Pumpuj();
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                Assert.Equal("Porada s dodavatelem", session.GetObjectByKey<Schuzka>(schuzka).Nazev);
+                Assert.Contains(session.Query<LogUdalosti>().ToList(), x => x.Nazev == "chyba"
+                    && x.Text.StartsWith("System.Runtime.InteropServices.COMException: Outlook.Application is not registered"));
+            }
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+
+        private static Form DejOkno(AXForm form) =>
+            Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == form);
+    }
+}
