@@ -1543,7 +1543,8 @@ namespace Alvilia.Aplikace
                
             }
 
-            UlozDataPack(dataPack, path);
+            // The export's path is the folder chosen for it (ExportFV_POHODA): the data pack is a file in it.
+            UlozDataPack(dataPack, Directory.Exists(path) ? Path.Combine(path, $"FV_POHODA_{DateTime.Now:yyyyMMdd_HHmmss}.xml") : path);
         }
 
 

@@ -70,9 +70,10 @@ namespace DevExpress.XtraEditors
             }
         }
 
+        // A control's text is never null (Mono's window creation reads it).
         public override string Text
         {
-            get => Properties.Caption;
+            get => Properties.Caption ?? "";
             set => Properties.Caption = value;
         }
 

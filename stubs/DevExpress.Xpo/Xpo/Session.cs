@@ -962,7 +962,6 @@ namespace DevExpress.Xpo
             linkChanges.Add((LinkTable(member), first ? owner : other, first ? other : owner, add));
             if (!toSave.Contains(owner)) toSave.Add(owner);
             if (!toSave.Contains(other)) toSave.Add(other);
-            if (!TrackingChanges) FlushChanges();
         }
 
         #endregion
