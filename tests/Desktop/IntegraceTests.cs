@@ -18,14 +18,14 @@ using Xunit;
 namespace Torravio.Tests.Desktop
 {
     /// <summary>
-    /// The desktop's integrations as its screens start them: the task's form is made by the desktop's supervisor and
-    /// run, and its menu button clicked (or the card's field jump called), against a service on this machine.
+    /// The desktop's integrations as its screens start them: the desktop started (SpustenyDesktop), the task opened as
+    /// the side menu does and its menu button clicked (or the card's field jump called), against a service on this machine.
     /// </summary>
     [Collection("SupervisorCore")]
     public class IntegraceTests : IDisposable
     {
-        /// <summary>The desktop's platform supervisor; its messages are noted and answered OK.</summary>
-        private sealed class Platforma : SupervisorKlasikWin
+        /// <summary>The user's answer Yes to the program's question (the desktop's own supervisor answers OK).</summary>
+        private sealed class OdpovedAno : SupervisorKlasikWin
         {
             public readonly List<string> Hlaseni = new List<string>();
 
@@ -33,68 +33,91 @@ namespace Torravio.Tests.Desktop
                 SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
             {
                 lock (Hlaseni) Hlaseni.Add(message);
-                return buttons == SupervisorCore.AXDialogButtons.YesNo ? SupervisorCore.AXDialogResultEnum.Yes : SupervisorCore.AXDialogResultEnum.OK;
-            }
-
-            protected override void ShowExceptionInternal(Exception ex, LogSeverityEnum severity, object data)
-            {
-                lock (Hlaseni) Hlaseni.Add(ex.ToString());
+                return SupervisorCore.AXDialogResultEnum.Yes;
             }
         }
 
-        private readonly Platforma platforma = new Platforma();
-        private readonly (SupervisorCore, IAplikaceHelper) puvodni = (SupervisorCore.PlatformSuperVisor, AplikaceHelperCore.Implementace);
+        private readonly SpustenyDesktop desktop = new SpustenyDesktop();
+        private List<string> Hlaseni => desktop.Program.Hlaseni;
         private readonly string eshop = "ESHOP" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
         public IntegraceTests()
         {
-            // Program.Main's steps, then a user whose role may work with every document series.
-            SupervisorCore.UseInMemoryDataStore = true;
-            SupervisorCore.PlatformSuperVisor = platforma;
-            AplikaceHelper.Start();
+            // The pointer off the lists (resting on a row it opens the row's preview).
+            Cursor.Position = System.Drawing.Point.Empty;
+            // The user's accounting year (the year chooser) this year's, the e-shop's order series in it; the role's default
+            // right to document series (the role card's "Výchozí právo k řadám").
             using (var s = SupervisorCore.GetSession())
             {
-                var typ = s.Query<DataInfo>().FirstOrDefault(x => x.XPObjectType.TypeName == typeof(ObjednavkaDosla).FullName)
-                    ?? new DataInfo(s) { XPObjectType = new XPObjectType(s, typeof(ObjednavkaDosla).Assembly.GetName().Name, typeof(ObjednavkaDosla).FullName) };
-                var rok = s.Query<UcetniRok>().FirstOrDefault(x => x.Rok == "2041") ?? new UcetniRok(s) { Rok = "2041", DatumOd = new DateTime(2041, 1, 1), DatumDo = new DateTime(2041, 12, 31) };
-                var role = new Role(s) { Nazev = "Integrace", JeAdministrator = true, VychoziPravoKRadam = RightEnum.All };
-                s.Save(new object[] { typ.XPObjectType, typ, rok, role, new Uzivatel(s) { Name = eshop, Password = "heslo", Role = role },
-                    new RadaDokladu(s) { Rada = eshop, CisloOd = 1, CisloDo = 999, TypDokladu = typ, UcetniRok = rok } });
+                Role.RolePrihlasenehouzivatele.VychoziPravoKRadam = s.GetObjectByKey<Role>(Role.RolePrihlasenehouzivatele.Oid).VychoziPravoKRadam = RightEnum.All;
+                s.GetObjectByKey<Role>(Role.RolePrihlasenehouzivatele.Oid).Save();
+                var rok = s.Query<UcetniRok>().FirstOrDefault(x => x.DatumOd <= DateTime.Today && x.DatumDo >= DateTime.Today);
+                if (rok == null)
+                    (rok = new UcetniRok(s) { Rok = DateTime.Today.Year.ToString(), DatumOd = new DateTime(DateTime.Today.Year, 1, 1), DatumDo = new DateTime(DateTime.Today.Year, 12, 31) }).Save();
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = rok;
+                var typ = s.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(ObjednavkaDosla)));
+                if (!s.Query<RadaDokladu>().Any(x => x.Rada == "ESHOP"))
+                    new RadaDokladu(s) { Rada = "ESHOP", CisloOd = 1, CisloDo = 999, TypDokladu = typ, UcetniRok = rok }.Save();
             }
-            Assert.True(new SupervisorKlasikCore().Login(eshop, "heslo"));
-            using (var s = SupervisorCore.GetSession())
-                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == "2041");
         }
 
-        public void Dispose()
+        public void Dispose() => desktop.Dispose();
+
+        /// <summary>The task opened from the side menu; the form its window shows.</summary>
+        private T Otevri<T>(string uloha) where T : AXForm => Assert.IsAssignableFrom<T>(desktop.Otevri(uloha));
+
+        /// <summary>A click through the toolbar of the window that shows the form: a menu opened, then its item.</summary>
+        private static void Klikni(AXForm form, params string[] cesta)
         {
-            SupervisorCore.PlatformSuperVisor = puvodni.Item1;
-            AplikaceHelperCore.Implementace = puvodni.Item2;
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+            var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>());
+            foreach (var nazev in cesta)
+            {
+                var polozka = polozky.Where(x => x.Text == nazev).Last();
+                if (polozka is ToolStripDropDownItem menu && menu.HasDropDownItems && nazev != cesta.Last())
+                {
+                    menu.ShowDropDown();
+                    polozky = menu.DropDownItems.Cast<ToolStripItem>().ToList();
+                    menu.HideDropDown();
+                }
+                else
+                    polozka.PerformClick();
+            }
+            SpustenyDesktop.Pumpuj(300);
         }
 
-        /// <summary>The task's form as the desktop makes it, run and loaded with its menus.</summary>
-        private static T Formular<T>(Uloha uloha) where T : AXForm
+        /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
+        private static void KlikniVTabulce(FormData seznam, params string[] cesta)
         {
-            var form = Assert.IsType<T>(uloha.GetForm());
-            form.Run();
-            form.Load();
-            return form;
+            AXMenuItem polozka = ((AXColumnsView)seznam.Tabulka.FocusedView).GetContextMenu();
+            foreach (var nazev in cesta)
+                polozka = ((AXMenu)polozka).Items.Single(x => x.Caption == nazev);
+            ((AXMenuButton)polozka).Click();
+            SpustenyDesktop.Pumpuj(300);
         }
 
-        private static void Klikni(FormData form, string menu, string tlacitko) =>
-            form.AkceGroup.Items.OfType<AXMenu>().Single(x => x.Caption == menu).Items.OfType<AXMenuButton>().Single(x => x.Caption == tlacitko).Click();
+        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
+
+        /// <summary>Firmy → the list's "Nový firma": the card that opens in a window of its own, and its company.</summary>
+        private (FormData, Firma) NovaFirma()
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            Klikni(Otevri<FormData>("FirmaCollectionFormTask"), "Nový firma");
+            var karta = Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
+            return (karta, Assert.IsType<Firma>(karta.FocusedDataObject));
+        }
 
         /// <summary>Waits, pumping the window messages, until the condition holds (at most 30 s).</summary>
         private void Pockej(Func<bool> podminka, LocalHttpServer server = null)
         {
             for (var konec = DateTime.Now.AddSeconds(30); !podminka() && DateTime.Now < konec; Thread.Sleep(50))
                 Application.DoEvents();
-            Assert.True(podminka(), string.Join("\n", platforma.Hlaseni) + " REQ " + string.Join(",", server?.Requests.Select(x => x.PathAndQuery) ?? new string[0]));
+            Assert.True(podminka(), string.Join("\n", Hlaseni) + " REQ " + string.Join(",", server?.Requests.Select(x => x.PathAndQuery) ?? new string[0]));
         }
 
         private Eshop NovyEshop(Session s, string url) => new Eshop(s)
         {
-            Kod = eshop, Nazev = "Kavárna", Typ = EshopyEnum.Fastcentrik, Importovat = true, Exportovat = true, KodRadyObjednavek = eshop,
+            Kod = eshop, Nazev = "Kavárna", Typ = EshopyEnum.Fastcentrik, Importovat = true, Exportovat = true, KodRadyObjednavek = "ESHOP",
             APIUrlExport = url, FTPServerUserName = "rest-user", FTPServerPassword = "rest-heslo",
         };
 
@@ -114,12 +137,12 @@ namespace Torravio.Tests.Desktop
             }
 
             // Objednávky došlé → Import → Import z eshopu
-            Klikni(Formular<FormKnihaObjednavekDoslych>(new KnihaObjednavkaDosla()), "Import", "Import z eshopu");
+            Klikni(Otevri<FormKnihaObjednavekDoslych>("KnihaObjednavkaDosla"), "Import", "Import z eshopu");
 
             using var session = SupervisorCore.GetSession();
-            Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo));
+            Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo), server);
             var objednavka = session.Query<ObjednavkaDosla>().Single(x => x.HS_Obj == cislo);
-            Assert.Equal(eshop, objednavka.Rada.Rada);
+            Assert.Equal("ESHOP", objednavka.Rada.Rada);
             Assert.Equal("Zvonit dvakrát", objednavka.Poznamka);
             Assert.Equal(2, objednavka.PozadavkyNaProdukt.Single().Mnozstvi);
         }
@@ -135,7 +158,7 @@ namespace Torravio.Tests.Desktop
             }
 
             // Produkty → Export → XML feed FASTCENTRIK
-            Klikni(Formular<FormKatalogProduktu>(new KatalogProduktu()), "Export", "XML feed FASTCENTRIK");
+            Klikni(Otevri<FormKatalogProduktu>("KatalogProduktu"), "Export", "XML feed FASTCENTRIK");
 
             Pockej(() => server.Requests.Any(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity"));
             var zbozi = server.Requests.Single(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity");
@@ -150,67 +173,81 @@ namespace Torravio.Tests.Desktop
             BalikoBot.BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
             using (var s = SupervisorCore.GetSession())
                 new VydejniMisto(s) { Nazev = eshop, BalikobotAPIUserName = "sklad", BalikobotAPIPassword = "heslo" }.Save();
-            var kniha = Formular<FormKnihaDodacichListu>(new KnihaDodListu());
+            var kniha = Otevri<FormKnihaDodacichListu>("KnihaDodListu");
 
-            // DL/prodejky → (the behaviour of delivery notes) Balikobot - odeslat data přepravci → GLS → the pickup point → Yes
-            var menu = new ChovaniDodacichlistu().DejMenuAkci(kniha).OfType<AXMenu>().Single(x => x.Caption == "Balikobot - odeslat data přepravci");
-            menu.Items.OfType<AXMenu>().Single(x => x.Caption == "GLS").Items.OfType<AXMenuButton>().Single(x => x.Caption == eshop).Click();
-
+            // DL/prodejky → Balikobot - odeslat data přepravci → GLS → the pickup point → Yes
+            SupervisorCore.PlatformSuperVisor = new OdpovedAno();
+            KlikniVTabulce(kniha, "Balikobot - odeslat data přepravci", "GLS", eshop);
             Pockej(() => server.Requests.Count > 0, server);
+            SupervisorCore.PlatformSuperVisor = desktop.Program;
             var objednani = server.Requests.Single();
             Assert.Equal("/gls/order", objednani.PathAndQuery);
             Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("sklad:heslo")), objednani.Authorization);
         }
 
-        [Fact]
-        public void InvoiceBooksImportXmlPohodaMakesTheIssuedInvoiceOfTheFile()
+        /// <summary>
+        /// Faktury vystavené → Import → Import XML pohoda, with its two settings saved (as its "Nastavení" editors save
+        /// them): a Pohoda data pack file with the issued invoice numbered cislo, then "Načti". Returns the book and the
+        /// dialog's protocol.
+        /// </summary>
+        private (FormKnihaFakturVystavenych, string) ImportujZPohody(int cislo)
         {
-            // The invoice's rules (its series template), as the desktop's start registers them.
-            foreach (var typ in new[] { typeof(FakturaVystavenaValidace), typeof(RadekFakturyVystaveneValidace) })
-                SupervisorCore.Proxy.AddType(typ);
             using (var s = SupervisorCore.GetSession())
             {
                 var typ = s.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
-                var rok = s.Query<UcetniRok>().FirstOrDefault(x => x.Rok == "2043") ?? new UcetniRok(s) { Rok = "2043", DatumOd = new DateTime(2043, 1, 1), DatumDo = new DateTime(2043, 12, 31) };
-                var czk = s.Query<Mena>().FirstOrDefault(x => x.Kod == "CZK") ?? new Mena(s) { Kod = "CZK" };
-                var sablona = new SablonaFakturaVystavena(s) { UcetHodnota = new Ucet(s) { Kod = "311" + eshop, Nazev = "Odběratelé" }, MenaVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, MenaHodnota = czk };
+                // One series for the Pohoda imports of the run (a role's series, once it has some, are read from the process's list of series).
+                if (!s.Query<RadaDokladu>().Any(x => x.Rada == "POHODA"))
+                {
+                    var rok = new UcetniRok(s) { Rok = "2041", DatumOd = new DateTime(2041, 1, 1), DatumDo = new DateTime(2041, 12, 31) };
+                    var czk = s.Query<Mena>().FirstOrDefault(x => x.Kod == "CZK") ?? new Mena(s) { Kod = "CZK" };
+                    var sablona = new SablonaFakturaVystavena(s) { UcetHodnota = new Ucet(s) { Kod = "311900", Nazev = "Odběratelé" }, MenaVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, MenaHodnota = czk };
+                    s.Save(new object[] { rok, czk, sablona.UcetHodnota, sablona, new Ucet(s) { Kod = "604900", Nazev = "Tržby" },
+                        new RadaDokladu(s) { Rada = "POHODA", CisloOd = 1, CisloDo = 99999999, TypDokladu = typ, UcetniRok = rok, SablonaDefault = sablona } });
+                }
                 var dph = new SkupinaDPH(s) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, JePovinnost = true, PlatnaOd = new DateTime(2000, 1, 1), PlatnaDo = new DateTime(2099, 12, 31) };
-                s.Save(new object[] { rok, czk, sablona.UcetHodnota, sablona, dph, new Ucet(s) { Kod = "604" + eshop, Nazev = "Tržby" },
-                    new RadaDokladu(s) { Rada = eshop, CisloOd = 1, CisloDo = 99999999, TypDokladu = typ, UcetniRok = rok, SablonaDefault = sablona } });
+                dph.Save();
                 if (!s.Query<ZpusobUhrady>().Any(x => x.Kod == "PRE")) new ZpusobUhrady(s) { Kod = "PRE", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem }.Save();
-                // The import's two settings, as its "Nastavení" editors save them.
                 foreach (var nastaveni in s.Query<ImportSettingsXML>().Where(x => x.Kod == "IMPORT_FAKTUR_POHODA").ToList()) nastaveni.Delete();
                 foreach (var nastaveni in s.Query<VatMappingSettings>().Where(x => x.Kod == "IMPORT_FAKTUR_POHODA_VAT").ToList()) nastaveni.Delete();
-                new ImportSettingsXML(s) { Kod = "IMPORT_FAKTUR_POHODA", ConfigXml = $"<FakturaImportConfig><DokladovaRada>{eshop}</DokladovaRada><UcetVynosu>604{eshop}</UcetVynosu></FakturaImportConfig>" }.Save();
+                new ImportSettingsXML(s) { Kod = "IMPORT_FAKTUR_POHODA", ConfigXml = $"<FakturaImportConfig><DokladovaRada>POHODA</DokladovaRada><UcetVynosu>604900</UcetVynosu></FakturaImportConfig>" }.Save();
                 new VatMappingSettings(s) { Kod = "IMPORT_FAKTUR_POHODA_VAT", MappingJson = "{\"Items\":[{\"PohodaVatCode\":\"UD\",\"PohodaSazbaTyp\":" + (int)DruhSazbyDPHEnum.Základní_sazba + ",\"InternalSkupinaDphOid\":" + dph.Oid + "}]}" }.Save();
             }
-            int cislo = 7700000 + new Random().Next(99999);
             string soubor = System.IO.Path.GetTempFileName();
             System.IO.File.WriteAllText(soubor, "<dat:dataPack id=\"Usr01\" ico=\"12345678\" version=\"2.0\" xmlns:dat=\"http://www.stormware.cz/schema/version_2/data.xsd\" " +
                 "xmlns:inv=\"http://www.stormware.cz/schema/version_2/invoice.xsd\" xmlns:typ=\"http://www.stormware.cz/schema/version_2/type.xsd\">" +
                 "<dat:dataPackItem id=\"FV001\" version=\"2.0\"><inv:invoice version=\"2.0\"><inv:invoiceHeader><inv:invoiceType>issuedInvoice</inv:invoiceType>" +
-                $"<inv:number><typ:numberRequested>{cislo}</typ:numberRequested></inv:number><inv:date>2043-11-30</inv:date><inv:dateTax>2043-11-29</inv:dateTax>" +
+                $"<inv:number><typ:numberRequested>{cislo}</typ:numberRequested></inv:number><inv:date>2041-11-30</inv:date><inv:dateTax>2041-11-29</inv:dateTax>" +
                 "<inv:classificationVAT><typ:ids>UD</typ:ids></inv:classificationVAT></inv:invoiceHeader><inv:invoiceDetail><inv:invoiceItem><inv:text>Šroub M8</inv:text>" +
                 "<inv:quantity>100</inv:quantity><inv:rateVAT>high</inv:rateVAT><inv:homeCurrency><typ:unitPrice>10</typ:unitPrice></inv:homeCurrency></inv:invoiceItem>" +
                 "</inv:invoiceDetail></inv:invoice></dat:dataPackItem></dat:dataPack>");
 
-            // Faktury vystavené → Import → Import XML pohoda: the file, then "Načti"
-            var dialog = new FormImportFakturXMLPohoda();
-            dialog.Run();
-            dialog.Load();
+            // The user's accounting year is the series' year, 2041.
+            using (var s = SupervisorCore.GetSession())
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == "2041");
+            var kniha = Otevri<FormKnihaFakturVystavenych>("KnihaFakturVystavenych");
+            Klikni(kniha, "Import", "Import XML pohoda");
+            var dialog = Application.OpenForms.OfType<AXFormHlavniRibbon>().Select(x => x.ActivatedForm).OfType<FormImportFakturXMLPohoda>().Last();
             var pole = dialog.MainPane.Controls.OfType<AXControl>().ToList();
             pole.Single(x => x.Name == "TxtBoxJmenoSouboru").Data = soubor;
             typeof(FormImportFakturXMLPohoda).GetField("aCislaFaktur", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, new List<int> { cislo });
             pole.Single(x => x.Caption == "Načti").Click();
-
-            Pockej(() => platforma.Hlaseni.Count > 0);
+            Pockej(() => Hlaseni.Count > 0);
             System.IO.File.Delete(soubor);
-            Assert.Equal("Dokončeno - OK", platforma.Hlaseni.Single());
-            Assert.True(((string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data).Contains($"Faktura {cislo}: OK (nová)"), (string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data);
+            return (kniha, (string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data);
+        }
+
+        [Fact]
+        public void InvoiceBooksImportXmlPohodaMakesTheIssuedInvoiceOfTheFile()
+        {
+            int cislo = 7700000 + new Random().Next(99999);
+            var (_, protokol) = ImportujZPohody(cislo);
+
+            Assert.True(protokol.Contains($"Faktura {cislo}: OK (nová)"), protokol);
+            Assert.Equal("Dokončeno - OK", Hlaseni.Single());
             using var session = SupervisorCore.GetSession();
             var faktura = session.Query<FakturaVystavena>().Single(x => x.Cislo == cislo);
-            Assert.Equal(eshop, faktura.Rada.Rada);
-            Assert.Equal(new DateTime(2043, 11, 29), faktura.DUZP);
+            Assert.Equal("POHODA", faktura.Rada.Rada);
+            Assert.Equal(new DateTime(2041, 11, 29), faktura.DUZP);
             Assert.Equal(1210m, faktura.Castka);
         }
 
@@ -221,11 +258,10 @@ namespace Torravio.Tests.Desktop
                 "{\"ico\":\"27074358\",\"obchodniJmeno\":\"Pekárna Novák s.r.o.\",\"dic\":\"27074358\"," +
                 "\"sidlo\":{\"nazevObce\":\"Brno\",\"nazevUlice\":\"Lipová\",\"cisloDomovni\":12,\"psc\":60200}}") : (404, "{}"));
             ARES.AdresaSluzby = server.BaseUrl;
-            using var karta = new DatovyProstor<Firma>("karta");
-            var firma = new Firma(karta) { Ico = "27074358" };
-
-            // The company card's Ico field: its jump (the behaviour of companies, ChovaniFirem)
-            new ChovaniFirem().OdskocZDat(firma.Ico, nameof(Firma.Ico), firma, null);
+            // Firmy → Nový firma: the Ico typed, then its field's jump (the behaviour of companies, ChovaniFirem)
+            var (karta, firma) = NovaFirma();
+            firma.Ico = "27074358";
+            new ChovaniFirem().OdskocZDat(firma.Ico, nameof(Firma.Ico), firma, karta);
 
             Pockej(() => firma.Nazev != null, server);
             Assert.Equal("Pekárna Novák s.r.o.", firma.Nazev);
@@ -242,16 +278,16 @@ namespace Torravio.Tests.Desktop
                 "<StatusNespolehlivyPlatceResponse xmlns=\"http://adis.mfcr.cz/rozhraniCRPDPH/\"><status statusCode=\"0\" statusText=\"OK\"/>" +
                 "<statusPlatceDPH dic=\"27074358\" nespolehlivyPlatce=\"ANO\"/></StatusNespolehlivyPlatceResponse></soapenv:Body></soapenv:Envelope>"));
             OvereniPlatceDPH.AdresaSluzby = server.BaseUrl + "/dph";
-            using var karta = new DatovyProstor<Firma>("karta");
-            var firma = new Firma(karta) { Nazev = "Pekárna Novák s.r.o.", Dic = "CZ27074358" };
+            // Firmy → Nový firma: the name and Dic typed, then the Dic field's jump (ChovaniFirem)
+            var (karta, firma) = NovaFirma();
+            firma.Nazev = "Pekárna Novák s.r.o.";
+            firma.Dic = "CZ27074358";
+            new ChovaniFirem().OdskocZDat(firma.Dic, nameof(Firma.Dic), firma, karta);
 
-            // The company card's Dic field: its jump (ChovaniFirem)
-            new ChovaniFirem().OdskocZDat(firma.Dic, nameof(Firma.Dic), firma, null);
-
-            Pockej(() => platforma.Hlaseni.Count > 0);
+            Pockej(() => Hlaseni.Count > 0);
             Assert.Contains("<dic>27074358</dic>", server.Requests.Single().Body);
             Assert.Equal("/dph", server.Requests.Single().PathAndQuery);
-            Assert.Equal("Plátce " + firma.ThisString + " NENÍ spolehlivý.", platforma.Hlaseni.Single());
+            Assert.Equal("Plátce " + firma.ThisString + " NENÍ spolehlivý.", Hlaseni.Single());
         }
     }
 }
