@@ -997,10 +997,11 @@ namespace Alvilia.Aplikace
                             try
                             {
                                 fv.PrepoctiDoklad();
+                                bool jeNova = fv.IsNew;
 
                                 if (dp.Ulozit())
                                 {
-                                    if (fv.IsNew)
+                                    if (jeNova)
                                     {
                                         okCount++;
                                         protokol += "OK (nová)\r\n";
@@ -1046,6 +1047,7 @@ namespace Alvilia.Aplikace
             }
 
             protokol += $"\nKonec importu v {DateTime.Now}";
+            SupervisorCore.HideWaitForm();
             return new ImportResult() { Result = ok, Protocol = protokol };
         }
 
@@ -1541,7 +1543,8 @@ namespace Alvilia.Aplikace
                
             }
 
-            UlozDataPack(dataPack, path);
+            // The export's path is the folder chosen for it (ExportFV_POHODA): the data pack is a file in it.
+            UlozDataPack(dataPack, Directory.Exists(path) ? Path.Combine(path, $"FV_POHODA_{DateTime.Now:yyyyMMdd_HHmmss}.xml") : path);
         }
 
 
