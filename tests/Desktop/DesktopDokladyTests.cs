@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>Documents made on their cards from the main window: an issued invoice.</summary>
+    [Collection("SupervisorCore")]
+    public class DesktopDokladyTests
+    {
+        [Fact]
+        public void AnInvoiceForACompanyWithTwoVatRatesTakesItsNumberFromItsSeriesAndItsTotalsAndVatRecapAreComputed()
+        {
+            using var desktop = new SpustenyDesktop();
+            Priprav();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+            var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
+
+            var karta = Nova(okno, "Nový faktura vystavena");
+            // The customer is a lookup and the rows a grid, whose editors are being mended elsewhere: both go in through the card's data.
+            var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
+            faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Konzultace", Mnozstvi = 2, Cena = 1000, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21") });
+            faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Kniha", Mnozstvi = 1, Cena = 500, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT10") });
+            Klikni(karta, "Uložit a zavřít");
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ulozena = session.Query<FakturaVystavena>().Single(x => x.Subjekt != null && x.Castka == 2970m);
+                Assert.Equal("FV", ulozena.Rada.Rada);
+                Assert.True(ulozena.Cislo > 0);
+                Assert.Equal(2500m, ulozena.CastkaBezDPH);
+                Assert.Equal(470m, ulozena.CastkaDPH);
+                Assert.Equal(2, ulozena.RadkyDPH.Count);
+            }
+        }
+
+        /// <summary>What the user sets up first: the role's right to create in document series, this year chosen in the
+        /// status bar, the invoice series FV whose template gives the receivable account and payment method, a company.</summary>
+        private static void Priprav()
+        {
+            var role = Role.RolePrihlasenehouzivatele;
+            role.VychoziPravoKRadam = RightEnum.Zobrazit | RightEnum.Zalozit | RightEnum.Opravit;
+            role.Save();
+            int letos = DateTime.Today.Year;
+            using (var session = SupervisorCore.GetSession())
+                if (!session.Query<UcetniRok>().Any(x => x.Rok == letos.ToString()))
+                {
+                    var rok = new UcetniRok(session) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
+                    var sablona = new SablonaFakturaVystavena(session)
+                    {
+                        UcetHodnota = new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" },
+                        ZpusobUhradyVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota,
+                        ZpusobUhradyHodnota = session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE")
+                    };
+                    var typ = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
+                    session.Save(new object[] { rok, sablona, new RadaDokladu(session) { Rada = "FV", Nazev = "Faktury", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = typ, SablonaDefault = sablona },
+                        new Firma(session) { Nazev = "Alfa s.r.o.", Ico = "12345679" } });
+                }
+            var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
+            prostredi.AktualniRok = prostredi.ProstorNastaveni.Query<UcetniRok>().Single(x => x.Rok == letos.ToString());
+        }
+
+        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
+            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
+
+        /// <summary>A click on the side menu's item.</summary>
+        private static void Klikni(TreeView menu, string polozka)
+        {
+            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
+            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
+            SpustenyDesktop.Pumpuj();
+        }
+
+        /// <summary>A click on the toolbar item of the window that shows the form (a card's window opens small, so its items may be in the overflow).</summary>
+        private static void Klikni(AXForm form, string polozka)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka).PerformClick();
+            SpustenyDesktop.Pumpuj();
+        }
+
+        /// <summary>The list's "Nový" on its toolbar; the card opens in a window of its own.</summary>
+        private static FormData Nova(AXFormHlavniRibbon okno, string polozka)
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            Klikni(okno.ActivatedForm, polozka);
+            var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
+            return Assert.IsAssignableFrom<FormData>(karta);
+        }
+
+        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
+    }
+}
