@@ -66,6 +66,12 @@ namespace Alvilia.Aplikace
         public Guid? Guid => GUID?.GUID;
 
         /// <summary>
+        /// Krátký popis záznamu z globální identity (náhled detailu jej čte podle jména), null bez GUID.
+        /// </summary>
+        [PersistentAlias("GUID.KratkyPopis")]
+        public string KratkyPopis => GUID?.KratkyPopis;
+
+        /// <summary>
         /// Datum poslední změny záznamu z globální identity, null bez GUID.
         /// </summary>
         [PersistentAlias("GUID.DatumPoslZmeny")]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Torravio.Tests.Desktop
 {
-    /// <summary>Documents made on their cards from the main window: an issued invoice.</summary>
+    /// <summary>Documents made on their cards from the main window: an issued invoice; an order received made into a delivery note and that into an invoice.</summary>
     [Collection("SupervisorCore")]
     public class DesktopDokladyTests
     {
@@ -44,8 +44,46 @@ namespace Torravio.Tests.Desktop
             }
         }
 
+        [Fact]
+        public void AnOrderReceivedBecomesADeliveryNoteAndThatAnInvoiceThroughTheirToolbars()
+        {
+            using var desktop = new SpustenyDesktop();
+            Priprav();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Objednávky došlé");
+            var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
+            // The customer (a lookup), the payment method and the row (grid cells) go in through the card's data.
+            var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
+            od.Subjekt = od.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            od.ZpusobUhrady = od.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE");
+            od.PozadavkyNaProdukt.Add(new PozadavekNaProdukt(od.Session)
+            {
+                Produkt = od.Session.Query<Produkt>().Single(x => x.Kod == "S1"), Mnozstvi = 3, PotvrzeneMnozstvi = 3, Cena = 400, CenaVynos = 400,
+                SkupinaDPH = od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")
+            });
+            Klikni(objednavka, "Uložit");
+
+            var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));
+            var dl = Assert.IsType<DodaciList>(dodaciList.FocusedDataObject);
+            Assert.Equal(3, dl.PohybyProduktu.Single().Mnozstvi);
+            Klikni(dodaciList, "Uložit");
+
+            var faktura = NoveOkno(() => Klikni(dodaciList, "Vystavit fakturu"));
+            Klikni(faktura, "Uložit a zavřít");
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ulozeny = session.GetObjectByKey<DodaciList>(dl.Oid);
+                Assert.Equal(od.Oid, ulozeny.PohybyProduktu.Single().Pozadavek.Doklad.Oid);
+                Assert.Equal("FV", ulozeny.Faktura.Rada.Rada);
+                Assert.Equal(1452m, ulozeny.Faktura.Castka);
+                Assert.Equal("Alfa s.r.o.", ((Firma)ulozeny.Faktura.Subjekt).Nazev);
+            }
+        }
+
         /// <summary>What the user sets up first: the role's right to create in document series, this year chosen in the
-        /// status bar, the invoice series FV whose template gives the receivable account and payment method, a company.</summary>
+        /// status bar, the invoice series FV whose template gives the receivable account and payment method, the order series OD,
+        /// the delivery-note series DL whose template gives the issue movement and the invoice series, a company, a service at 21 %.</summary>
         private static void Priprav()
         {
             var role = Role.RolePrihlasenehouzivatele;
@@ -63,6 +101,13 @@ namespace Torravio.Tests.Desktop
                         ZpusobUhradyHodnota = session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE")
                     };
                     var typ = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
+                    rok.Save();
+                    var vydej = new DruhPohybuMaterialu(session) { Kod = "50", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej };
+                    var sablonaDL = new SablonaDodaciList(session) { DPVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, DPHodnota = vydej, KodRadyFakturHodnota = "FV" };
+                    session.Save(new object[] { vydej, sablonaDL,
+                        new RadaDokladu(session) { Rada = "OD", Nazev = "Objednávky", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(ObjednavkaDosla))) },
+                        new RadaDokladu(session) { Rada = "DL", Nazev = "Dodací listy", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(DodaciList))), SablonaDefault = sablonaDL },
+                        new Produkt(session) { Kod = "S1", Nazev = "Montáž", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "8"), Jednotka = session.Query<Jednotka>().Single(x => x.Kod == "hod"), DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba } });
                     session.Save(new object[] { rok, sablona, new RadaDokladu(session) { Rada = "FV", Nazev = "Faktury", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = typ, SablonaDefault = sablona },
                         new Firma(session) { Nazev = "Alfa s.r.o.", Ico = "12345679" } });
                 }
@@ -97,6 +142,14 @@ namespace Torravio.Tests.Desktop
             Klikni(okno.ActivatedForm, polozka);
             var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
             return Assert.IsAssignableFrom<FormData>(karta);
+        }
+
+        /// <summary>The form that a click opens in a window of its own.</summary>
+        private static FormData NoveOkno(Action klik)
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            klik();
+            return Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
         }
 
         private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
