@@ -45,6 +45,29 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
+        public void AnInvoiceRowWithoutItsVatGroupIsRefusedWithTheProgramsMessageAndSavedOnceTheGroupIsChosen()
+        {
+            using var desktop = new SpustenyDesktop();
+            Priprav();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+            var karta = Nova(okno, "Nový faktura vystavena");
+            var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
+            faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            var radek = new RadekFakturyVystavene(faktura.Session) { Text = "Oprava", Mnozstvi = 1, Cena = 300 };
+            faktura.Radky.Add(radek);
+            Klikni(karta, "Uložit");
+            Assert.Contains(desktop.Program.Hlaseni, x => x.Contains("Není vyplněná Skupina DPH na řádku"));
+            using (var session = SupervisorCore.GetSession())
+                Assert.DoesNotContain(session.Query<RadekFakturyVystavene>(), x => x.Text == "Oprava");
+
+            radek.SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21");
+            Klikni(karta, "Uložit a zavřít");
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(363m, session.Query<RadekFakturyVystavene>().Single(x => x.Text == "Oprava").Faktura.Castka);
+        }
+
+        [Fact]
         public void AnOrderReceivedBecomesADeliveryNoteAndThatAnInvoiceThroughTheirToolbars()
         {
             using var desktop = new SpustenyDesktop();
@@ -89,8 +112,9 @@ namespace Torravio.Tests.Desktop
             var role = Role.RolePrihlasenehouzivatele;
             role.VychoziPravoKRadam = RightEnum.Zobrazit | RightEnum.Zalozit | RightEnum.Opravit;
             role.Save();
-            int letos = DateTime.Today.Year;
+            int letos = DateTime.Today.Year, oidRoku;
             using (var session = SupervisorCore.GetSession())
+            {
                 if (!session.Query<UcetniRok>().Any(x => x.Rok == letos.ToString()))
                 {
                     var rok = new UcetniRok(session) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
@@ -111,8 +135,10 @@ namespace Torravio.Tests.Desktop
                     session.Save(new object[] { rok, sablona, new RadaDokladu(session) { Rada = "FV", Nazev = "Faktury", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = typ, SablonaDefault = sablona },
                         new Firma(session) { Nazev = "Alfa s.r.o.", Ico = "12345679" } });
                 }
+                oidRoku = session.Query<UcetniRok>().Single(x => x.Rok == letos.ToString()).Oid;
+            }
             var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
-            prostredi.AktualniRok = prostredi.ProstorNastaveni.Query<UcetniRok>().Single(x => x.Rok == letos.ToString());
+            prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>(oidRoku) ?? SupervisorCore.GetSession().GetObjectByKey<UcetniRok>(oidRoku);
         }
 
         private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
