@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using DevExpress.Xpo;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>Documents made on their cards from the main window: an issued invoice; an order received made into a delivery note and that into an invoice.</summary>
+    [Collection("SupervisorCore")]
+    public class DesktopDokladyTests
+    {
+        [Fact]
+        public void AnInvoiceForACompanyWithTwoVatRatesTakesItsNumberFromItsSeriesAndItsTotalsAndVatRecapAreComputed()
+        {
+            using var desktop = new SpustenyDesktop();
+            Priprav();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+            var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
+
+            var karta = Nova(okno, "Nový faktura vystavena");
+            // The customer is a lookup and the rows a grid, whose editors are being mended elsewhere: both go in through the card's data.
+            var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
+            faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Konzultace", Mnozstvi = 2, Cena = 1000, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21") });
+            faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Kniha", Mnozstvi = 1, Cena = 500, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT10") });
+            Klikni(karta, "Uložit a zavřít");
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ulozena = session.Query<FakturaVystavena>().Single(x => x.Subjekt != null && x.Castka == 2970m);
+                Assert.Equal("FV", ulozena.Rada.Rada);
+                Assert.True(ulozena.Cislo > 0);
+                Assert.Equal(2500m, ulozena.CastkaBezDPH);
+                Assert.Equal(470m, ulozena.CastkaDPH);
+                Assert.Equal(2, ulozena.RadkyDPH.Count);
+            }
+        }
+
+        [Fact]
+        public void AnInvoiceRowWithoutItsVatGroupIsRefusedWithTheProgramsMessageAndSavedOnceTheGroupIsChosen()
+        {
+            using var desktop = new SpustenyDesktop();
+            Priprav();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+            var karta = Nova(okno, "Nový faktura vystavena");
+            var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
+            faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            var radek = new RadekFakturyVystavene(faktura.Session) { Text = "Oprava", Mnozstvi = 1, Cena = 300 };
+            faktura.Radky.Add(radek);
+            Klikni(karta, "Uložit");
+            Assert.Contains(desktop.Program.Hlaseni, x => x.Contains("Není vyplněná Skupina DPH na řádku"));
+            using (var session = SupervisorCore.GetSession())
+                Assert.DoesNotContain(session.Query<RadekFakturyVystavene>(), x => x.Text == "Oprava");
+
+            radek.SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21");
+            Klikni(karta, "Uložit a zavřít");
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(363m, session.Query<RadekFakturyVystavene>().Single(x => x.Text == "Oprava").Faktura.Castka);
+        }
+
+        [Fact]
+        public void AnOrderReceivedBecomesADeliveryNoteAndThatAnInvoiceThroughTheirToolbars()
+        {
+            using var desktop = new SpustenyDesktop();
+            Priprav();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Objednávky došlé");
+            var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
+            // The customer (a lookup), the payment method and the row (grid cells) go in through the card's data.
+            var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
+            od.Subjekt = od.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            od.ZpusobUhrady = od.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE");
+            od.PozadavkyNaProdukt.Add(new PozadavekNaProdukt(od.Session)
+            {
+                Produkt = od.Session.Query<Produkt>().Single(x => x.Kod == "S1"), Mnozstvi = 3, PotvrzeneMnozstvi = 3, Cena = 400, CenaVynos = 400,
+                SkupinaDPH = od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")
+            });
+            Klikni(objednavka, "Uložit");
+
+            var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));
+            var dl = Assert.IsType<DodaciList>(dodaciList.FocusedDataObject);
+            Assert.Equal(3, dl.PohybyProduktu.Single().Mnozstvi);
+            Klikni(dodaciList, "Uložit");
+
+            var faktura = NoveOkno(() => Klikni(dodaciList, "Vystavit fakturu"));
+            Klikni(faktura, "Uložit a zavřít");
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ulozeny = session.GetObjectByKey<DodaciList>(dl.Oid);
+                Assert.Equal(od.Oid, ulozeny.PohybyProduktu.Single().Pozadavek.Doklad.Oid);
+                Assert.Equal("FV", ulozeny.Faktura.Rada.Rada);
+                Assert.Equal(1452m, ulozeny.Faktura.Castka);
+                Assert.Equal("Alfa s.r.o.", ((Firma)ulozeny.Faktura.Subjekt).Nazev);
+            }
+        }
+
+        /// <summary>What the user sets up first: the role's right to create in document series, this year chosen in the
+        /// status bar, the invoice series FV whose template gives the receivable account and payment method, the order series OD,
+        /// the delivery-note series DL whose template gives the issue movement and the invoice series, a company, a service at 21 %.</summary>
+        private static void Priprav()
+        {
+            var role = Role.RolePrihlasenehouzivatele;
+            role.VychoziPravoKRadam = RightEnum.Zobrazit | RightEnum.Zalozit | RightEnum.Opravit;
+            role.Save();
+            int letos = DateTime.Today.Year, oidRoku;
+            using (var session = SupervisorCore.GetSession())
+            {
+                if (!session.Query<UcetniRok>().Any(x => x.Rok == letos.ToString()))
+                {
+                    var rok = new UcetniRok(session) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
+                    var sablona = new SablonaFakturaVystavena(session)
+                    {
+                        UcetHodnota = new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" },
+                        ZpusobUhradyVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota,
+                        ZpusobUhradyHodnota = session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE")
+                    };
+                    var typ = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
+                    rok.Save();
+                    var vydej = new DruhPohybuMaterialu(session) { Kod = "50", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej };
+                    var sablonaDL = new SablonaDodaciList(session) { DPVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, DPHodnota = vydej, KodRadyFakturHodnota = "FV" };
+                    session.Save(new object[] { vydej, sablonaDL,
+                        new RadaDokladu(session) { Rada = "OD", Nazev = "Objednávky", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(ObjednavkaDosla))) },
+                        new RadaDokladu(session) { Rada = "DL", Nazev = "Dodací listy", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(DodaciList))), SablonaDefault = sablonaDL },
+                        new Produkt(session) { Kod = "S1", Nazev = "Montáž", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "8"), Jednotka = session.Query<Jednotka>().Single(x => x.Kod == "hod"), DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba } });
+                    session.Save(new object[] { rok, sablona, new RadaDokladu(session) { Rada = "FV", Nazev = "Faktury", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = typ, SablonaDefault = sablona },
+                        new Firma(session) { Nazev = "Alfa s.r.o.", Ico = "12345679" } });
+                }
+                oidRoku = session.Query<UcetniRok>().Single(x => x.Rok == letos.ToString()).Oid;
+            }
+            var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
+            prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>(oidRoku) ?? SupervisorCore.GetSession().GetObjectByKey<UcetniRok>(oidRoku);
+        }
+
+        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
+            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
+
+        /// <summary>A click on the side menu's item.</summary>
+        private static void Klikni(TreeView menu, string polozka)
+        {
+            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
+            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
+            SpustenyDesktop.Pumpuj();
+        }
+
+        /// <summary>A click on the toolbar item of the window that shows the form (a card's window opens small, so its items may be in the overflow).</summary>
+        private static void Klikni(AXForm form, string polozka)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka).PerformClick();
+            SpustenyDesktop.Pumpuj();
+        }
+
+        /// <summary>The list's "Nový" on its toolbar; the card opens in a window of its own.</summary>
+        private static FormData Nova(AXFormHlavniRibbon okno, string polozka)
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            Klikni(okno.ActivatedForm, polozka);
+            var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
+            return Assert.IsAssignableFrom<FormData>(karta);
+        }
+
+        /// <summary>The form that a click opens in a window of its own.</summary>
+        private static FormData NoveOkno(Action klik)
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            klik();
+            return Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
+        }
+
+        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
+    }
+}
