@@ -72,6 +72,12 @@ namespace Alvilia.Aplikace
         public DateTime? DatumPosledniZmeny => GUID?.DatumPoslZmeny;
 
         /// <summary>
+        /// Krátký popis záznamu z globální identity (náhled detailu řádku seznamu jej čte), null bez GUID.
+        /// </summary>
+        [PersistentAlias("GUID.KratkyPopis")]
+        public string KratkyPopis => GUID?.KratkyPopis;
+
+        /// <summary>
         /// Fotogalerie záznamu (podsložka jeho složky označená jako fotogalerie); chybějící se založí,
         /// pokud záznam složku má nebo ji lze vytvořit.
         /// </summary>

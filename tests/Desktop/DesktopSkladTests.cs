@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>Stock receipts and issues opened from the main window's side menu (Sklad), as a user clicks through them, and the stock cards they move.</summary>
+    [Collection("SupervisorCore")]
+    public class DesktopSkladTests
+    {
+        [Fact]
+        public void AReceiptRaisesTheStockOnTheStockCard()
+        {
+            using var desktop = new SpustenyDesktop();
+            var pred = Pripravit();
+            Uloz(desktop, "Příjemky", "Nový prijemka", 5);
+            Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Equal(pred + 5, Zustatek(desktop));
+        }
+
+        [Fact]
+        public void AnIssueLowersTheStockAndOnePastTheStockIsRefusedWhereTheSettingForbidsIt()
+        {
+            using var desktop = new SpustenyDesktop();
+            Pripravit();
+            Uloz(desktop, "Příjemky", "Nový prijemka", 5);
+            var pred = Zustatek(desktop);
+            Uloz(desktop, "Výdejky", "Nový vydejka", 2);
+            Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Equal(pred - 2, Zustatek(desktop));
+
+            // Nastavení → Data: "Výdej zásob do mínusu?" Nepovolit.
+            SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu = Alvilia.Aplikace.VydejZasobDoMinusuEnum.Nepovolit;
+            var karta = Uloz(desktop, "Výdejky", "Nový vydejka", pred);
+            Assert.Contains("Množství není k dispozici na skladě HL", Assert.Single(desktop.Program.Hlaseni));
+            Assert.Equal(pred - 2, Zustatek(desktop));
+            Assert.Contains(Application.OpenForms.OfType<AXFormHlavniRibbon>(), x => x.ActivatedForm == karta);
+        }
+
+        /// <summary>What the user enters before the jobs: this year with its receipt and issue series (the status bar's year), a
+        /// warehouse in a group, the movement kinds 10 Příjem and 60 Výdej allowed for the goods group, a product, and the role's
+        /// right to the series. Returns the product's stock.</summary>
+        private static double Pripravit()
+        {
+            int rok = DateTime.Today.Year;
+            var session = SupervisorCore.GetSession();
+            var ucetniRok = session.Query<UcetniRok>().SingleOrDefault(x => x.Rok == rok.ToString());
+            if (ucetniRok == null)
+            {
+                ucetniRok = new UcetniRok(session) { Rok = rok.ToString(), Nazev = rok.ToString(), DatumOd = new DateTime(rok, 1, 1), DatumDo = new DateTime(rok, 12, 31) };
+                var zbozi = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "1");
+                var prijem = new DruhPohybuMaterialu(session) { Kod = "10", Nazev = "Příjem", Strana = DruhPrijemVydejEnum.Příjem, JeNakup = true };
+                var vydej = new DruhPohybuMaterialu(session) { Kod = "60", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej };
+                session.Save(new object[]
+                {
+                    ucetniRok, prijem, vydej, new VazbaDPMS(session) { DP = prijem, MS = zbozi }, new VazbaDPMS(session) { DP = vydej, MS = zbozi },
+                    new Sklad(session) { Kod = "HL", Nazev = "Hlavní sklad", Skupina = new SkupinaSkladu(session) { Nazev = "Sklady" } },
+                    new Produkt(session) { Kod = "P-100", Nazev = "Šroub M6", MS = zbozi, Jednotka = session.Query<Jednotka>().First() },
+                });
+                foreach (var (rada, typ, sablona) in new (string, Type, SablonaDokladu)[] { ("PR", typeof(Prijemka), new SablonaPrijemka(session)), ("VY", typeof(Vydejka), new SablonaVydejka(session)) })
+                {
+                    sablona.DPVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota;
+                    sablona.DPHodnota = rada == "PR" ? prijem : vydej;
+                    new RadaDokladu(session)
+                    {
+                        Rada = rada, CisloOd = 1, CisloDo = 99999, UcetniRok = ucetniRok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typ)), SablonaDefault = sablona
+                    }.Save();
+                }
+                var role = session.GetObjectByKey<Role>(Role.RolePrihlasenehouzivatele.Oid);
+                role.VychoziPravoKRadam = RightEnum.All;
+                role.Save();
+                Role.RolePrihlasenehouzivatele.Reload();
+            }
+            SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = ucetniRok;
+            return session.Query<SkladovaKarta>().Where(x => x.Polozka.Kod == "P-100").Select(x => x.ZustatekMnozstvi).FirstOrDefault();
+        }
+
+        /// <summary>Side menu → the book → its "Nový …" → a row of the product in HL (set on the card's document: the row grid's
+        /// product lookup is mended elsewhere) → Uložit a zavřít. Returns the card.</summary>
+        private static FormData Uloz(SpustenyDesktop desktop, string kniha, string novy, double mnozstvi)
+        {
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), kniha);
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            Klikni(okno.ActivatedForm, novy);
+            var nove = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).ToList();
+            Assert.True(nove.Count == 1, "no card: " + string.Join("; ", desktop.Program.Hlaseni) + " active=" + okno.ActivatedForm + " forms=" + Application.OpenForms.Count);
+            var karta = Assert.IsAssignableFrom<FormData>(nove[0].ActivatedForm);
+            var doklad = (Doklad)karta.FocusedDataObject;
+            var radek = new PohybProduktu(doklad.Session);
+            doklad.PohybyProduktu.Add(radek);
+            radek.Produkt = doklad.Session.Query<Produkt>().Single(x => x.Kod == "P-100");
+            radek.Sklad = doklad.Session.Query<Sklad>().Single(x => x.Kod == "HL");
+            radek.Mnozstvi = mnozstvi;
+            radek.CenaVynos = 10;
+            Klikni(karta, "Uložit a zavřít");
+            return karta;
+        }
+
+        /// <summary>The product's stock card in HL (Skladové karty), its balance.</summary>
+        private static double Zustatek(SpustenyDesktop desktop)
+        {
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Skladové karty");
+            Assert.IsType<FormKnihaSkladovychPolozek>(okno.ActivatedForm);
+            using (var session = SupervisorCore.GetSession())
+                return session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi;
+        }
+
+        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) => uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
+
+        private static void Klikni(TreeView menu, string polozka)
+        {
+            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
+            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
+            SpustenyDesktop.Pumpuj();
+        }
+
+        private static void Klikni(AXForm form, string polozka)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+            // A card's window without a stored size opens small; the user enlarges it to reach the toolbar.
+            okno.Size = new System.Drawing.Size(1400, 900);
+            SpustenyDesktop.Pumpuj(300);
+            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka && x.Visible).PerformClick();
+            SpustenyDesktop.Pumpuj();
+        }
+
+        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
+    }
+}
