@@ -25,7 +25,7 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
-        public void AnIssueLowersTheStockAndOnePastTheStockIsRefusedWhereTheSettingForbidsIt()
+        public void AnIssueLowersTheStock()
         {
             using var desktop = new SpustenyDesktop();
             Pripravit();
@@ -34,12 +34,20 @@ namespace Torravio.Tests.Desktop
             Uloz(desktop, "Výdejky", "Nový vydejka", 2);
             Assert.Empty(desktop.Program.Hlaseni);
             Assert.Equal(pred - 2, Zustatek(desktop));
+        }
 
+        [Fact]
+        public void AnIssuePastTheStockIsRefusedWhereTheSettingForbidsIt()
+        {
+            using var desktop = new SpustenyDesktop();
+            Pripravit();
+            Uloz(desktop, "Příjemky", "Nový prijemka", 5);
+            var pred = Zustatek(desktop);
             // Nastavení → Data: "Výdej zásob do mínusu?" Nepovolit.
             SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu = Alvilia.Aplikace.VydejZasobDoMinusuEnum.Nepovolit;
-            var karta = Uloz(desktop, "Výdejky", "Nový vydejka", pred);
+            var karta = Uloz(desktop, "Výdejky", "Nový vydejka", pred + 1);
             Assert.Contains("Množství není k dispozici na skladě HL", Assert.Single(desktop.Program.Hlaseni));
-            Assert.Equal(pred - 2, Zustatek(desktop));
+            Assert.Equal(pred, Zustatek(desktop));
             Assert.Contains(Application.OpenForms.OfType<AXFormHlavniRibbon>(), x => x.ActivatedForm == karta);
         }
 
