@@ -85,7 +85,7 @@ namespace Alvilia.Aplikace
 				case "dokladPokladniDoklad": return new FormDokladPokladniDoklad(uloha);
 				case "dokladPrikazKUhrade": return new FormDokladPrikazKUhrade(uloha);
 				case "dokladVzajemnyZapocet": return new FormVzajemnyZapocet(uloha);
-				case "dokladObecnyDoklad": return new FormObecnyDoklad(uloha);
+				case "dokladObecnyUcetniDoklad": return new FormObecnyDoklad(uloha);
                 default: return null;
 			}
 		}

@@ -476,6 +476,16 @@ namespace Alvilia.Aplikace
             return name != null && UlohaFake.DejNovyNazevStareUlohy(name, out var novyNazev) ? novyNazev : name;
         }
 
+        private static readonly ConcurrentDictionary<Type, AXMetadata> obecnaMetadata = new ConcurrentDictionary<Type, AXMetadata>();
+
+        /// <summary>
+        /// Metadata datového objektu, který nemá vlastní třídu metadat: obecná <see cref="Metadata"/>, jedna na typ.
+        /// </summary>
+        protected override AXMetadata GetMetadataInternal(Type type, AXSpace space)
+        {
+            return typeof(DatovyObjekt).IsAssignableFrom(type) ? obecnaMetadata.GetOrAdd(type, x => new Metadata(x)) : null;
+        }
+
         /// <summary>
         /// Zaregistruje automatické úlohy datových typů, které hledají jejich metadata: číselník (s kartou,
         /// má-li ji), jinak knihu a doklad nebo kartu. Úlohy tvořené kódem pod stejným názvem zůstanou.

@@ -243,10 +243,10 @@ public static class AXExtensionsCore
         SupervisorCore.LogException(ex, severity);
     }
 
-    /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags); the default value for an empty text.</summary>
+    /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags; a shortcut "CTRL+E" is CtrlE); the default value for an empty text.</summary>
     public static T ToEnum<T>(this string text) where T : struct
     {
-        return string.IsNullOrWhiteSpace(text) ? default : (T)Enum.Parse(typeof(T), text.Trim(), true);
+        return string.IsNullOrWhiteSpace(text) ? default : (T)Enum.Parse(typeof(T), text.Trim().Replace("+", ""), true);
     }
 
     /// <summary>An identifier split into words: "NovyDoklad2" gives "Novy Doklad 2", "Datum_splatnosti" gives "Datum splatnosti".</summary>

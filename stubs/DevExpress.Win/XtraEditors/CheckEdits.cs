@@ -70,9 +70,10 @@ namespace DevExpress.XtraEditors
             }
         }
 
+        // A control's text is never null (WinForms makes it empty), so the window can be created.
         public override string Text
         {
-            get => Properties.Caption;
+            get => Properties.Caption ?? "";
             set => Properties.Caption = value;
         }
 
