@@ -413,7 +413,7 @@ namespace Alvilia.Aplikace
             string specifickySymbol = NormalizujSpecifickySymbolGpc(radek.Substring(81, 10), cisloRadku, vysledek.Chyby, ref datovaPlatnost);
 
             char kodUctovani = radek[60];
-            // Posting codes 2 and 4 mean an outgoing payment, and 1 and 5 an incoming one.
+            // Posting codes 1 (debit) and 5 (cancelled credit) mean an outgoing payment, 2 (credit) and 4 (cancelled debit) an incoming one.
             if (kodUctovani != '1' && kodUctovani != '2' && kodUctovani != '4' && kodUctovani != '5')
             {
                 vysledek.Chyby.Add(new ChybaVstupu($"Neplatný kód účtování '{kodUctovani}', očekáváno 1, 2, 4 nebo 5.", cisloRadku));
@@ -448,7 +448,7 @@ namespace Alvilia.Aplikace
             return new GpcTransakce
             {
                 Datum = datum,
-                Strana = (kodUctovani == '2' || kodUctovani == '4')
+                Strana = (kodUctovani == '1' || kodUctovani == '5')
                     ? StranaBankovniTransakceEnum.Výdej
                     : StranaBankovniTransakceEnum.Příjem,
                 Castka = castka,
