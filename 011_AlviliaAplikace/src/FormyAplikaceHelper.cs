@@ -86,6 +86,8 @@ namespace Alvilia.Aplikace
 				case "dokladPrikazKUhrade": return new FormDokladPrikazKUhrade(uloha);
 				case "dokladVzajemnyZapocet": return new FormVzajemnyZapocet(uloha);
 				case "dokladObecnyUcetniDoklad": return new FormObecnyDoklad(uloha);
+				case "kartaPriznaniKDPH": return new FormKartaPriznaniDPH();
+				case "kartaKontrolniHlaseniDPH": return new FormKartaKontrolniHlaseni();
                 default: return null;
 			}
 		}

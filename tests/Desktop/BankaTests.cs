@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Torravio.Framework;
 using Xunit;
@@ -12,23 +11,6 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class BankaTests
     {
-        /// <summary>The user picks the file in the open-file dialog the program shows (Mono's: file name box, Open).</summary>
-        private static Timer VyberSoubor(string soubor)
-        {
-            var casovac = new Timer { Interval = 100 };
-            casovac.Tick += (s, e) =>
-            {
-                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Open");
-                if (dialog == null) return;
-                casovac.Stop();
-                Control[] Vse(Control c) => c.Controls.Cast<Control>().SelectMany(x => Vse(x).Prepend(x)).ToArray();
-                Vse(dialog).OfType<ComboBox>().Where(x => x.GetType() == typeof(ComboBox)).ElementAt(1).Text = soubor;
-                Vse(dialog).OfType<Button>().Single(x => x.Text == "Open").PerformClick();
-            };
-            casovac.Start();
-            return casovac;
-        }
-
         /// <summary>
         /// Bankovní doklady → new document on the ČSOB account → "Načíst výpis" of its GPC file: the statement's lines
         /// come in and the payment of the issued invoice pairs with it by its variable symbol.
@@ -36,30 +18,28 @@ namespace Torravio.Tests.Desktop
         [Fact]
         public void AGpcStatementOnANewBankDocumentPairsThePaymentWithTheIssuedInvoiceByItsVariableSymbol()
         {
-            using var plocha = new PrihlasenaPlocha("Banka19");
-            Fakturace.Zaloz((typeof(FakturaVystavena), "FV"), (typeof(BankovniDoklad), "BV"));
+            using var desktop = new SpustenyDesktop();
+            Fakturace.Zaloz((typeof(FakturaVystavena), "FV", 1), (typeof(BankovniDoklad), "BV", 1));
             string vs;
             using (var prostor = new DatovyProstor<FakturaVystavena>())
             {
-                vs = Fakturace.Vystav(prostor, "FV", (1000m, "21")).VariabilniSymbol;
-                new BankovniUcet(prostor.Session) { Cislo = "117865432", KodBanky = "0300", TypABO = TypABOEnum.CSOB_KM, Mena = prostor.Session.Query<Mena>().Single(), KodRadyBankovnichDokladu = "BV" };
+                vs = Fakturace.Vystav(prostor, "FV", 11, (1000m, "21")).VariabilniSymbol;
+                new BankovniUcet(prostor.Session) { Cislo = "117865432", KodBanky = "0300", TypABO = TypABOEnum.CSOB_KM, Mena = prostor.Session.Query<Mena>().First(x => x.Kod == "Kč"), KodRadyBankovnichDokladu = "BV" };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
             string soubor = Path.Combine(Path.GetTempPath(), "vypis-" + Guid.NewGuid().ToString("N") + ".gpc");
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(BankaTests).Assembly.Location), "Desktop", "vypis.gpc"), soubor);
             try
             {
-                PrihlasenaPlocha.UlozDefinici("dokladBankovniDoklad");
-                var kniha = plocha.Otevri("KnihaBankovnichDokladu");
-                var form = Assert.IsType<FormDokladBankovniDoklad>(ChovaniAplikace.ZalozData(kniha, typeof(BankovniDoklad)));
+                var form = Obsluha.Novy<FormDokladBankovniDoklad>(desktop.Otevri("KnihaBankovnichDokladu"), typeof(BankovniDoklad));
                 var doklad = form.Doklad;
                 // The user picks the bank account and its ledger account on the document.
-                doklad.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.TypABO == TypABOEnum.CSOB_KM);
+                doklad.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.Cislo == "117865432");
                 doklad.Ucet = form.DataSpace.Query<Ucet>().Single(x => x.Kod == "221000");
-                using (VyberSoubor(soubor))
-                    PrihlasenaPlocha.Klikni(form, "Načíst výpis");
+                using (Obsluha.VyberSoubor(soubor, "Open"))
+                    Obsluha.Klikni(form, "Načíst výpis");
 
-                Assert.Empty(plocha.Hlaseni);
+                Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(7, doklad.VypisCislo);
                 Assert.Equal(51200m, doklad.Konecnyzustatek);
                 var platba = doklad.Radky.Single(x => x.Castka == 1210m);
@@ -67,8 +47,8 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(vs, platba.VariabilniSymbol);
                 Assert.Equal(vs, platba.PolozkaSalda?.VariabilniSymbol);
                 Assert.Equal(StranaBankovniTransakceEnum.Výdej, doklad.Radky.Single(x => x.Castka == 10m).Strana);
-                PrihlasenaPlocha.Klikni(form, "Uložit");
-                Assert.Empty(plocha.Hlaseni);
+                Obsluha.Klikni(form, "Uložit");
+                Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(TypPraceSDatyEnum.Zobrazeni, form.StavEditace);
             }
             finally
@@ -84,42 +64,36 @@ namespace Torravio.Tests.Desktop
         [Fact]
         public void APaymentOrderLoadsTheReceivedInvoiceDueAndExportsItInTheKmFormat()
         {
-            using var plocha = new PrihlasenaPlocha("PrikazKUhrade19");
-            Fakturace.Zaloz((typeof(FakturaDosla), "FD"), (typeof(PrikazKUhrade), "PU"));
+            using var desktop = new SpustenyDesktop();
+            Fakturace.Zaloz((typeof(FakturaDosla), "FD", 1), (typeof(PrikazKUhrade), "PU", 1));
             using (var prostor = new DatovyProstor<FakturaDosla>())
             {
                 Fakturace.Prijmi(prostor, "FD", "7001", 500m, new DateTime(Fakturace.Rok, 11, 20));
-                new BankovniUcet(prostor.Session) { Cislo = "19-2000145399", KodBanky = "0100", TypABO = TypABOEnum.KB_KM, Mena = prostor.Session.Query<Mena>().Single() };
+                new BankovniUcet(prostor.Session) { Cislo = "19-2000145399", KodBanky = "0100", TypABO = TypABOEnum.KB_KM, Mena = prostor.Session.Query<Mena>().First(x => x.Kod == "Kč") };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
             string slozka = Path.Combine(Path.GetTempPath(), "prikaz-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(slozka);
             try
             {
-                PrihlasenaPlocha.UlozDefinici("dokladPrikazKUhrade");
-                var kniha = plocha.Otevri("KnihaPrikazuKUhrade");
-                var form = Assert.IsType<FormDokladPrikazKUhrade>(ChovaniAplikace.ZalozData(kniha, typeof(PrikazKUhrade)));
+                var form = Obsluha.Novy<FormDokladPrikazKUhrade>(desktop.Otevri("KnihaPrikazuKUhrade"), typeof(PrikazKUhrade));
                 var prikaz = form.Doklad;
-                prikaz.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.TypABO == TypABOEnum.KB_KM);
+                prikaz.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.Cislo == "19-2000145399");
                 prikaz.Datum = new DateTime(Fakturace.Rok, 11, 20);
-                plocha.Dialog = dialog => PrihlasenaPlocha.Stiskni(dialog, "Načti");
-                PrihlasenaPlocha.Klikni(form, "Načíst");
+                using (Obsluha.Stiskni("Načti"))
+                    Obsluha.Klikni(form, "Načíst");
                 var radek = Assert.Single(prikaz.Radky);
                 Assert.Equal(605m, radek.Castka);
                 Assert.Equal("7001", radek.VariabilniSymbol);
                 Assert.Equal("1234567890", radek.CisloBU);
                 Assert.Equal("0100", radek.KodBanky);
-                PrihlasenaPlocha.Klikni(form, "Uložit");
+                Obsluha.Klikni(form, "Uložit");
 
-                plocha.Dialog = dialog =>
-                {
-                    ((DialogUlozeniSouboru)dialog).Cesta = slozka;
-                    return PrihlasenaPlocha.Stiskni(dialog, "Uložit");
-                };
-                PrihlasenaPlocha.Klikni(form, "Export příkazu");
+                using (Obsluha.Stiskni("Uložit", dialog => ((DialogUlozeniSouboru)dialog).Cesta = slozka))
+                    Obsluha.Klikni(form, "Export příkazu");
 
                 var soubor = Assert.Single(Directory.GetFiles(slozka, "*.kpc"));
-                Assert.Equal("Příkaz vyexportován do souboru:" + Environment.NewLine + soubor, plocha.Hlaseni.Last());
+                Assert.Equal("Příkaz vyexportován do souboru:" + Environment.NewLine + soubor, desktop.Program.Hlaseni.Last());
                 var radky = File.ReadAllLines(soubor);
                 Assert.StartsWith("UHL1", radky[0]);
                 Assert.Equal("2 19-2000145399 60500 201126", radky[2]);

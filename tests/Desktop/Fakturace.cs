@@ -1,62 +1,79 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
+using Alvilia.Win;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Desktop
 {
     /// <summary>
-    /// What issuing and receiving invoices needs in a new database, typed in as the code lists' screens would take it:
-    /// this year (its accounting and VAT months made by its own rule), the crown, bank transfer, the accounts, two VAT
-    /// rates, a customer, the document series; and invoices issued or received with the program's objects and rules.
+    /// What issuing and receiving invoices needs, typed in as the code lists' screens would take it, in the desktop's
+    /// shared database (each only once): this year (its accounting and VAT months made by its own rule), transfer payment,
+    /// the accounts, two VAT rates, a customer, a supplier, the document series, the administrators' right to the series;
+    /// and invoices issued or received with the program's objects and rules.
     /// </summary>
     internal static class Fakturace
     {
         public const int Rok = 2026;
 
-        public static void Zaloz(params (Type typ, string rada)[] rady)
+        private static T Dej<T>(Session s, Func<T, bool> kde, Func<T> novy) => s.Query<T>().Where(kde).FirstOrDefault() ?? novy();
+
+        /// <summary>The series (type, code, first number in the year) besides what the invoices need.</summary>
+        public static void Zaloz(params (Type typ, string rada, int od)[] rady)
         {
             using (var prostor = new DatovyProstor<UcetniRok>())
             {
                 var s = prostor.Session;
-                new UcetniRok(s) { Rok = Rok.ToString(), DatumOd = new DateTime(Rok, 1, 1), DatumDo = new DateTime(Rok, 12, 31) };
-                new Mena(s) { Kod = "Kč", ISOKod = "CZK", Nazev = "Koruna česká" };
-                new ZpusobUhrady(s) { Kod = "P", Nazev = "Převodem", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem };
+                Dej(s, x => x.Rok == Rok.ToString(), () => new UcetniRok(s) { Rok = Rok.ToString(), DatumOd = new DateTime(Rok, 1, 1), DatumDo = new DateTime(Rok, 12, 31) });
+                // The crown's ISO code, as the currencies' list takes it (bank statements name their currency by it).
+                s.Query<Mena>().First(x => x.Kod == "Kč").ISOKod = "CZK";
+                Dej(s, x => x.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem, () => new ZpusobUhrady(s) { Kod = "P", Nazev = "Převodem", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem });
                 foreach (var (kod, nazev) in new[] { ("311000", "Odběratelé"), ("321000", "Dodavatelé") })
-                    new Ucet(s) { Kod = kod, Nazev = nazev, JeSaldokontni = true };
+                    Dej(s, x => x.Kod == kod, () => new Ucet(s) { Kod = kod, Nazev = nazev, JeSaldokontni = true });
                 foreach (var (kod, nazev) in new[] { ("221000", "Bankovní účet"), ("343121", "DPH na výstupu 21 %"), ("343122", "DPH na výstupu 12 %"), ("604000", "Tržby za zboží"), ("504000", "Prodané zboží") })
-                    new Ucet(s) { Kod = kod, Nazev = nazev };
-                new SkupinaDPH(s) { Kod = "21", Text = "Tuzemsko 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1, JePovinnost = true };
-                new SkupinaDPH(s) { Kod = "12", Text = "Tuzemsko 12 %", Sazba = 12, DruhSazby = DruhSazbyDPHEnum.Snížená_sazba, RadekPovinost = 2, JePovinnost = true };
-                new SkupinaDPH(s) { Kod = "21P", Text = "Přijaté plnění 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekOdpocet = 40, JeOdpocet = true };
-                new Firma(s) { Nazev = "Odběratel s.r.o.", Ico = "12345678", Dic = "CZ12345678" };
-                var dodavatel = new Firma(s) { Nazev = "Dodavatel a.s.", Ico = "87654321", Dic = "CZ87654321" };
-                new BankovniUcet(s) { Subjekt = dodavatel, Cislo = "1234567890", KodBanky = "0100" };
+                    Dej(s, x => x.Kod == kod, () => new Ucet(s) { Kod = kod, Nazev = nazev });
+                Dej(s, x => x.Kod == "21", () => new SkupinaDPH(s) { Kod = "21", Text = "Tuzemsko 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1, JePovinnost = true });
+                Dej(s, x => x.Kod == "12", () => new SkupinaDPH(s) { Kod = "12", Text = "Tuzemsko 12 %", Sazba = 12, DruhSazby = DruhSazbyDPHEnum.Snížená_sazba, RadekPovinost = 2, JePovinnost = true });
+                Dej(s, x => x.Kod == "21P", () => new SkupinaDPH(s) { Kod = "21P", Text = "Přijaté plnění 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekOdpocet = 40, JeOdpocet = true });
+                Dej(s, x => x.Nazev == "Odběratel s.r.o.", () => new Firma(s) { Nazev = "Odběratel s.r.o.", Ico = "12345678", Dic = "CZ12345678" });
+                Dej(s, x => x.Nazev == "Dodavatel a.s.", () => new BankovniUcet(s) { Subjekt = new Firma(s) { Nazev = "Dodavatel a.s.", Ico = "87654321", Dic = "CZ87654321" }, Cislo = "1234567890", KodBanky = "0100" }.Subjekt as Firma);
+                // The administrators' role may work in every document series (its card's default right to series), also as the logged-in role the program holds.
+                foreach (var role in s.Query<Role>().ToList().Append(Role.RolePrihlasenehouzivatele))
+                    role.VychoziPravoKRadam = RightEnum.All;
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
-            // The program reads its working year again (it had none at the login).
+            // The program reads its working year again: this year, as the user picks it in the status bar.
             NastaveniInstalaceCache.Zneplatni(NastaveniInstalaceCache.KlicUcetniRok);
+            SupervisorKlasikCore.ProstrediUzivatele.ClearCache();
             using (var prostor = new DatovyProstor<RadaDokladu>())
             {
                 var s = prostor.Session;
                 var rok = s.Query<UcetniRok>().Single(x => x.Rok == Rok.ToString());
-                foreach (var (typ, rada) in rady)
-                    new RadaDokladu(s) { Rada = rada, Nazev = rada, CisloOd = Rok * 1000 + 1, CisloDo = Rok * 1000 + 999, UcetniRok = rok, TypDokladu = SupervisorKlasikCore.DejDataInfo(typ, s) };
+                foreach (var (typ, rada, od) in rady)
+                    Dej(s, x => x.Rada == rada, () => new RadaDokladu(s) { Rada = rada, Nazev = rada, CisloOd = Rok * 1000 + od, CisloDo = Rok * 1000 + od + 98, UcetniRok = rok, TypDokladu = SupervisorKlasikCore.DejDataInfo(typ, s) });
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
         }
 
-        /// <summary>An issued invoice of the series to the customer, one row per VAT rate (base, rate code); saved by its rules.</summary>
-        public static FakturaVystavena Vystav(DatovyProstor prostor, string rada, params (decimal zaklad, string dph)[] radky)
+        private static ZpusobUhrady Prevodem(Session s) => s.Query<ZpusobUhrady>().First(x => x.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem);
+
+        /// <summary>An issued invoice of the series to the customer on the 10th of the month, one row per VAT rate (base, rate code); saved by its rules.</summary>
+        public static FakturaVystavena Vystav(DatovyProstor prostor, string rada, int mesic, params (decimal zaklad, string dph)[] radky)
         {
             var s = prostor.Session;
             var faktura = Doklad.Poridit<FakturaVystavena>(s.Query<RadaDokladu>().Single(x => x.Rada == rada));
+            faktura.Datum = faktura.DUZP = new DateTime(Rok, mesic, 10);
             faktura.Subjekt = s.Query<Firma>().Single(x => x.Nazev == "Odběratel s.r.o.");
-            faktura.ZpusobUhrady = s.Query<ZpusobUhrady>().Single();
+            faktura.ZpusobUhrady = Prevodem(s);
             faktura.UcetPohledavky = s.Query<Ucet>().Single(x => x.Kod == "311000");
-            faktura.Mena = s.Query<Mena>().Single();
+            faktura.Mena = s.Query<Mena>().First(x => x.Kod == "Kč");
             faktura.KurzMeny = 1;
             foreach (var (zaklad, dph) in radky)
                 faktura.Radky.Add(new RadekFakturyVystavene(s) { Text = "Zboží " + dph, Mnozstvi = 1, Cena = zaklad, SkupinaDPH = s.Query<SkupinaDPH>().Single(x => x.Kod == dph), Ucet = s.Query<Ucet>().Single(x => x.Kod == "604000") });
@@ -73,9 +90,9 @@ namespace Torravio.Tests.Desktop
             faktura.Subjekt = s.Query<Firma>().Single(x => x.Nazev == "Dodavatel a.s.");
             faktura.VariabilniSymbol = vs;
             faktura.EvidencniCisloDD = vs;
-            faktura.ZpusobUhrady = s.Query<ZpusobUhrady>().Single();
+            faktura.ZpusobUhrady = Prevodem(s);
             faktura.UcetZavazku = s.Query<Ucet>().Single(x => x.Kod == "321000");
-            faktura.Mena = s.Query<Mena>().Single();
+            faktura.Mena = s.Query<Mena>().First(x => x.Kod == "Kč");
             faktura.KurzMeny = 1;
             faktura.DatumSplatnosti = splatnost;
             faktura.RadkyDPH.Add(new RadekDPH(s) { SkupinaDPH = s.Query<SkupinaDPH>().Single(x => x.Kod == "21P"), ZakladCM = zaklad, DanOdpocetCM = zaklad * 0.21m });
@@ -84,5 +101,72 @@ namespace Torravio.Tests.Desktop
             Assert.True(prostor.Save(), prostor.Exception?.Message);
             return faktura;
         }
+    }
+
+    /// <summary>The user's hand on the desktop's forms: what the shared fixture SpustenyDesktop doesn't offer.</summary>
+    internal static class Obsluha
+    {
+        /// <summary>A new record of the type from the list's "Nový" (the list's creation action); the card or document it opens.</summary>
+        public static T Novy<T>(AXForm kniha, Type typ) where T : AXForm
+        {
+            var form = Assert.IsType<T>(ChovaniAplikace.ZalozData(kniha, typ));
+            SpustenyDesktop.Pumpuj(300);
+            return form;
+        }
+
+        /// <summary>Clicks the form's action button of the caption, as the user does in its toolbar.</summary>
+        public static void Klikni(AXForm form, string popis)
+        {
+            ((Alvilia.Aplikace.Forms.FormKlasik)form).AktualizujMenu();
+            IEnumerable<AXMenuItem> Polozky(AXMenu menu) => menu.Items.SelectMany(x => (x is AXMenu podmenu ? Polozky(podmenu) : Enumerable.Empty<AXMenuItem>()).Prepend(x));
+            var tlacitko = Polozky(form.ToolBar).First(x => x.Caption == popis);
+            Assert.True(tlacitko.Enabled, popis);
+            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form));
+            tlacitko.Click();
+            SpustenyDesktop.Pumpuj(300);
+        }
+
+        [DllImport("libX11")]
+        private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+
+        /// <summary>
+        /// The user's click in the window makes it the active one (Form.ActiveForm), as a window manager does; the display
+        /// under test has none, and the program shows its dialog forms only over an active window.
+        /// </summary>
+        private static void Aktivuj(Form okno)
+        {
+            var x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            XSetInputFocus((IntPtr)x11.GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), okno.Handle, 2, IntPtr.Zero);
+        }
+
+        private static Timer Az<T>(Func<T> okno, Action<T> akce) where T : Form
+        {
+            var casovac = new Timer { Interval = 100 };
+            casovac.Tick += (s, e) =>
+            {
+                var o = okno();
+                if (o == null) return;
+                casovac.Stop();
+                akce(o);
+            };
+            casovac.Start();
+            return casovac;
+        }
+
+        private static IEnumerable<Control> Prvky(Control c) => c.Controls.Cast<Control>().SelectMany(x => Prvky(x).Prepend(x));
+
+        /// <summary>The user picks the file in the open or save dialog the program shows (Mono's: Open or Save As, its file name box, Open or Save).</summary>
+        public static Timer VyberSoubor(string soubor, string tlacitko) => Az(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text.StartsWith(tlacitko)), dialog =>
+        {
+            Prvky(dialog).OfType<ComboBox>().Where(x => x.GetType() == typeof(ComboBox)).ElementAt(1).Text = soubor;
+            Prvky(dialog).OfType<Button>().Single(x => x.Text == tlacitko).PerformClick();
+        });
+
+        /// <summary>The user at the dialog form the program opens: does what the test says, then presses the button of the caption.</summary>
+        public static Timer Stiskni(string popis, Action<AXForm> predtim = null) => Az(() => Application.OpenForms.OfType<AXFormHlavniRibbon>().FirstOrDefault(x => x.Modal && x.ActivatedForm != null), okno =>
+        {
+            predtim?.Invoke(okno.ActivatedForm);
+            okno.ActivatedForm.Components.OfType<AXButtonDataField>().Single(x => x.Caption == popis).Click();
+        });
     }
 }

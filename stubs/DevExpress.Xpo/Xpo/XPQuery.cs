@@ -51,7 +51,15 @@ namespace DevExpress.Xpo
             public TResult Execute<TResult>(Expression expression)
             {
                 var loaded = new SourceLoader().Visit(expression);
-                return ((IQueryProvider)new EnumerableQuery<TResult>(loaded)).Execute<TResult>(loaded);
+                try
+                {
+                    return ((IQueryProvider)new EnumerableQuery<TResult>(loaded)).Execute<TResult>(loaded);
+                }
+                catch (InvalidOperationException) when (expression is MethodCallExpression m && (m.Method.Name == "Max" || m.Method.Name == "Min" || m.Method.Name == "Average"))
+                {
+                    // As the store aggregates: Max, Min or Average of no objects is empty, read as the type's default.
+                    return default;
+                }
             }
 
             private static Type ElementOf(Type seqType)

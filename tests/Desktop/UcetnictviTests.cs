@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Alvilia.Aplikace;
+using Torravio.Framework;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>
+    /// The side menu's Účetnictví on two issued invoices of a month: 1 000 at 21 % with 500 at 12 % (1 770 with VAT),
+    /// and 20 000 at 21 % (24 200).
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class UcetnictviTests
+    {
+        private static void Fakturovano(int mesic)
+        {
+            Fakturace.Zaloz((typeof(FakturaVystavena), "FU", 501));
+            using (var prostor = new DatovyProstor<FakturaVystavena>())
+            {
+                Fakturace.Vystav(prostor, "FU", mesic, (1000m, "21"), (500m, "12"));
+                Fakturace.Vystav(prostor, "FU", mesic, (20000m, "21"));
+            }
+        }
+
+        /// <summary>Přiznání DPH → new return for October → "Sestavit": its lines from the invoices; saved, "Exportovat do XML" files it.</summary>
+        [Fact]
+        public void TheVatReturnOfTheMonthIsBuiltFromTheIssuedInvoicesAndExportedForTheTaxOffice()
+        {
+            using var desktop = new SpustenyDesktop();
+            Fakturovano(10);
+            var form = Obsluha.Novy<FormKartaPriznaniDPH>(desktop.Otevri("KnihaPriznaniDPH"), typeof(PriznaniKDPH));
+            var priznani = (PriznaniKDPH)form.Data;
+            priznani.Rok = Fakturace.Rok;
+            priznani.Obdobi = priznani.MesicOd = priznani.MesicDo = 10;
+
+            Obsluha.Klikni(form, "Sestavit");
+
+            Assert.Equal((21000m, 4410m, 500m, 60m), (priznani.r1z, priznani.r1d, priznani.r2z, priznani.r2d));
+            Obsluha.Klikni(form, "Uložit");
+            Assert.Empty(desktop.Program.Hlaseni);
+            string soubor = Path.Combine(Path.GetTempPath(), "dphdp3-" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                using (Obsluha.VyberSoubor(soubor, "Save"))
+                    Obsluha.Klikni(form, "Exportovat do XML");
+                var veta1 = XDocument.Load(soubor).Descendants("Veta1").Single();
+                Assert.Equal(("21000", "4410", "500", "60"), ((string)veta1.Attribute("obrat23"), (string)veta1.Attribute("dan23"), (string)veta1.Attribute("obrat5"), (string)veta1.Attribute("dan5")));
+            }
+            finally
+            {
+                File.Delete(soubor);
+            }
+        }
+
+        /// <summary>Kontrolní hlášení → new statement for September → "Sestavit": the large invoice is an A.4 line with the customer's VAT number, the small one goes to A.5.</summary>
+        [Fact]
+        public void TheControlStatementOfTheMonthListsTheLargeInvoiceInA4AndTheSmallOneInA5()
+        {
+            using var desktop = new SpustenyDesktop();
+            Fakturovano(9);
+            var form = Obsluha.Novy<FormKartaKontrolniHlaseni>(desktop.Otevri("KnihaKontrolnichHlaseniDPH"), typeof(KontrolniHlaseniDPH));
+            var hlaseni = (KontrolniHlaseniDPH)form.Data;
+            hlaseni.Rok = Fakturace.Rok;
+            hlaseni.Obdobi = hlaseni.MesicOd = hlaseni.MesicDo = 9;
+
+            Obsluha.Klikni(form, "Sestavit");
+
+            var a4 = Assert.Single(hlaseni.VetyA4, x => !x.JeA5);
+            Assert.Equal(("CZ", "12345678", 20000m, 4200m, 1), (a4.KodStatu, a4.VatID, a4.Zaklad1, a4.Dan1, a4.CisloRadku));
+            var a5 = Assert.Single(hlaseni.VetyA4, x => x.JeA5);
+            Assert.Equal((1000m, 210m, 500m, 60m), (a5.Zaklad1, a5.Dan1, a5.Zaklad2, a5.Dan2));
+            Obsluha.Klikni(form, "Uložit");
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+    }
+}
