@@ -19,11 +19,11 @@ namespace Torravio.Tests.Desktop
         public void AGpcStatementOnANewBankDocumentPairsThePaymentWithTheIssuedInvoiceByItsVariableSymbol()
         {
             using var desktop = new SpustenyDesktop();
-            Fakturace.Zaloz((typeof(FakturaVystavena), "FV", 1), (typeof(BankovniDoklad), "BV", 1));
+            Fakturace.Zaloz((typeof(FakturaVystavena), "FB", 1), (typeof(BankovniDoklad), "BV", 1));
             string vs;
             using (var prostor = new DatovyProstor<FakturaVystavena>())
             {
-                vs = Fakturace.Vystav(prostor, "FV", 11, (1000m, "21")).VariabilniSymbol;
+                vs = Fakturace.Vystav(prostor, "FB", 11, (1000m, "21")).VariabilniSymbol;
                 new BankovniUcet(prostor.Session) { Cislo = "117865432", KodBanky = "0300", TypABO = TypABOEnum.CSOB_KM, Mena = prostor.Session.Query<Mena>().First(x => x.Kod == "Kč"), KodRadyBankovnichDokladu = "BV" };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }

@@ -19,7 +19,7 @@ namespace Torravio.Tests.Desktop
         [Fact]
         public void AnInvoiceForACompanyWithTwoVatRatesTakesItsNumberFromItsSeriesAndItsTotalsAndVatRecapAreComputed()
         {
-            using var desktop = new SpustenyDesktop();
+            using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
             Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
@@ -47,7 +47,7 @@ namespace Torravio.Tests.Desktop
         [Fact]
         public void AnInvoiceRowWithoutItsVatGroupIsRefusedWithTheProgramsMessageAndSavedOnceTheGroupIsChosen()
         {
-            using var desktop = new SpustenyDesktop();
+            using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
             Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
@@ -70,7 +70,7 @@ namespace Torravio.Tests.Desktop
         [Fact]
         public void AnOrderReceivedBecomesADeliveryNoteAndThatAnInvoiceThroughTheirToolbars()
         {
-            using var desktop = new SpustenyDesktop();
+            using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
             Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Objednávky došlé");
@@ -115,12 +115,13 @@ namespace Torravio.Tests.Desktop
             int letos = DateTime.Today.Year, oidRoku;
             using (var session = SupervisorCore.GetSession())
             {
-                if (!session.Query<UcetniRok>().Any(x => x.Rok == letos.ToString()))
+                // Other tests of the shared database may have entered this year and the receivables account already.
+                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "OD"))
                 {
-                    var rok = new UcetniRok(session) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
+                    var rok = session.Query<UcetniRok>().SingleOrDefault(x => x.Rok == letos.ToString()) ?? new UcetniRok(session) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
                     var sablona = new SablonaFakturaVystavena(session)
                     {
-                        UcetHodnota = new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" },
+                        UcetHodnota = session.Query<Ucet>().FirstOrDefault(x => x.Kod == "311000") ?? new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" },
                         ZpusobUhradyVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota,
                         ZpusobUhradyHodnota = session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE")
                     };

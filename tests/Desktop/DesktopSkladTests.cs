@@ -59,9 +59,10 @@ namespace Torravio.Tests.Desktop
             int rok = DateTime.Today.Year;
             var session = SupervisorCore.GetSession();
             var ucetniRok = session.Query<UcetniRok>().SingleOrDefault(x => x.Rok == rok.ToString());
-            if (ucetniRok == null)
+            // Other tests of the shared database may have entered this year already.
+            if (!session.Query<RadaDokladu>().Any(x => x.Rada == "PR"))
             {
-                ucetniRok = new UcetniRok(session) { Rok = rok.ToString(), Nazev = rok.ToString(), DatumOd = new DateTime(rok, 1, 1), DatumDo = new DateTime(rok, 12, 31) };
+                ucetniRok ??= new UcetniRok(session) { Rok = rok.ToString(), Nazev = rok.ToString(), DatumOd = new DateTime(rok, 1, 1), DatumDo = new DateTime(rok, 12, 31) };
                 var zbozi = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "1");
                 var prijem = new DruhPohybuMaterialu(session) { Kod = "10", Nazev = "Příjem", Strana = DruhPrijemVydejEnum.Příjem, JeNakup = true };
                 var vydej = new DruhPohybuMaterialu(session) { Kod = "60", Nazev = "Výdej", Strana = DruhPrijemVydejEnum.Výdej };

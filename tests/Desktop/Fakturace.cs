@@ -57,7 +57,7 @@ namespace Torravio.Tests.Desktop
                 var s = prostor.Session;
                 var rok = s.Query<UcetniRok>().Single(x => x.Rok == Rok.ToString());
                 foreach (var (typ, rada, od) in rady)
-                    Dej(s, x => x.Rada == rada, () => new RadaDokladu(s) { Rada = rada, Nazev = rada, CisloOd = Rok * 1000 + od, CisloDo = Rok * 1000 + od + 98, UcetniRok = rok, TypDokladu = SupervisorKlasikCore.DejDataInfo(typ, s) });
+                    Dej(s, x => x.Rada == rada, () => new RadaDokladu(s) { Rada = rada, Nazev = rada, Poradi = 1, CisloOd = Rok * 1000 + od, CisloDo = Rok * 1000 + od + 98, UcetniRok = rok, TypDokladu = SupervisorKlasikCore.DejDataInfo(typ, s) });
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
         }

@@ -29,7 +29,8 @@ namespace Torravio.Tests.Desktop
         {
             public readonly List<string> Hlaseni = new List<string>();
             public AXFormHlavniRibbon HlavniOkno;
-            private static bool naplnena;
+            private static readonly HashSet<string> naplnene = new HashSet<string>();
+            public string Databaze;
 
             protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
                 SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
@@ -49,7 +50,8 @@ namespace Torravio.Tests.Desktop
             /// <summary>What the login and SpustFrameworkUzivateleAsync do once the licence is there, in their order, then the main window.</summary>
             public override void ShowLoginForm()
             {
-                var pomocnik = new PomocnikSpousteniSystemu("MS SQL", "", "Desktop", null);
+                var pomocnik = new PomocnikSpousteniSystemu("MS SQL", "", Databaze, null);
+                bool naplnena = naplnene.Contains(Databaze);
                 if (!naplnena)
                     pomocnik.ZalozDatabazi("admin", "admin");
                 pomocnik.SpojSeSDatabaziVRezimu(AutoCreateOption.SchemaAlreadyExists, "admin", "admin");
@@ -57,7 +59,7 @@ namespace Torravio.Tests.Desktop
                 pomocnik.SpojSeSDatabaziVRezimu(AutoCreateOption.SchemaOnly, "admin", "admin");
                 if (!naplnena)
                     PomocnikSpousteniSystemu.AktualizujStruktury(new Version(0, 0), SupervisorCore.ApplicationVersion);
-                naplnena = true;
+                naplnene.Add(Databaze);
                 pomocnik.SpojSeSDatabaziVRezimu(AutoCreateOption.SchemaAlreadyExists, "admin", "admin");
                 Serializace.InicializaceSerializaci();
                 SupervisorKlasikCore.NactiDataInfos(true);
@@ -84,8 +86,10 @@ namespace Torravio.Tests.Desktop
         private readonly (object, object, object, List<Assembly>, SupervisorCore, SupervisorCore, IAplikaceHelper, object) puvodni;
         public readonly Platforma Program = new Platforma();
 
-        public SpustenyDesktop()
+        /// <summary>The desktop on the database of that name (tests whose documents' series would be ambiguous beside others' use their own).</summary>
+        public SpustenyDesktop(string databaze = "Desktop")
         {
+            Program.Databaze = databaze;
             puvodni = (started.GetValue(null), proxy.GetValue(null), typeRead.GetValue(null), SupervisorCore.LoadedAssemblies.ToList(),
                 SupervisorCore.ApplicationSupervisor, SupervisorCore.PlatformSuperVisor, AplikaceHelperCore.Implementace, systemova.GetValue(null));
             systemova.SetValue(null, null);
