@@ -9,6 +9,7 @@ using Alvilia.Win;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -142,35 +143,6 @@ namespace Torravio.Tests.Desktop
             prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>(oidRoku) ?? SupervisorCore.GetSession().GetObjectByKey<UcetniRok>(oidRoku);
         }
 
-        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
-            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
-
-        /// <summary>A click on the side menu's item.</summary>
-        private static void Klikni(TreeView menu, string polozka)
-        {
-            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
-            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
-            SpustenyDesktop.Pumpuj();
-        }
-
-        /// <summary>A click on the toolbar item of the window that shows the form (a card's window opens small, so its items may be in the overflow).</summary>
-        private static void Klikni(AXForm form, string polozka)
-        {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
-            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka).PerformClick();
-            SpustenyDesktop.Pumpuj();
-        }
-
-        /// <summary>The list's "Nový" on its toolbar; the card opens in a window of its own.</summary>
-        private static FormData Nova(AXFormHlavniRibbon okno, string polozka)
-        {
-            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            Klikni(okno.ActivatedForm, polozka);
-            var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
-            return Assert.IsAssignableFrom<FormData>(karta);
-        }
-
         /// <summary>The form that a click opens in a window of its own.</summary>
         private static FormData NoveOkno(Action klik)
         {
@@ -178,7 +150,5 @@ namespace Torravio.Tests.Desktop
             klik();
             return Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
         }
-
-        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
     }
 }

@@ -10,6 +10,7 @@ using DevExpress.XtraEditors.Controls;
 using Torravio.Framework;
 using Torravio.Win.Controls;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -23,18 +24,15 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop();
             var okno = desktop.Program.HlavniOkno;
             var menu = (TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
-            var produkty = Uzly(menu.Nodes).Single(x => x.Text == "Produkty");
-            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(produkty, MouseButtons.Left, 1, 0, 0) });
-            SpustenyDesktop.Pumpuj();
+            Klikni(menu, "Produkty");
             var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            Klikni(okno, "Nový produkt");
+            Klikni(okno.ActivatedForm, "Nový produkt");
             var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single();
             Assert.IsAssignableFrom<FormData>(kartaOkno.ActivatedForm);
 
-            Napis(kartaOkno, "Kod", "P-300");
-            Napis(kartaOkno, "Nazev", "Podložka 8");
-            Klikni(kartaOkno, "Uložit");
+            Napis(kartaOkno.ActivatedForm, "Kod", "P-300");
+            Napis(kartaOkno.ActivatedForm, "Nazev", "Podložka 8");
+            Klikni(kartaOkno.ActivatedForm, "Uložit");
             Assert.Contains("Nezadána skupina produktu (MS)", desktop.Program.Hlaseni.Single());
 
             // The drop-down button at the right of the field opens the groups the first fill made.
@@ -57,30 +55,10 @@ namespace Torravio.Tests.Desktop
             Assert.False(skupina.IsPopupOpen);
             Assert.Equal("Materiál", (skupina.Value as MaterialovaSkupina)?.Nazev);
 
-            Klikni(kartaOkno, "Uložit a zavřít");
+            Klikni(kartaOkno.ActivatedForm, "Uložit a zavřít");
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal("Materiál", session.Query<Produkt>().Single(x => x.Kod == "P-300").MS.Nazev);
             Assert.Single(desktop.Program.Hlaseni);
-        }
-
-        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
-            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
-
-        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
-
-        private static void Klikni(Form okno, string polozka)
-        {
-            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka && x.Visible).PerformClick();
-            SpustenyDesktop.Pumpuj();
-        }
-
-        private static void Napis(Form okno, string pole, string text)
-        {
-            var editor = Prvky(okno).OfType<BaseEdit>().Single(x => (x as AXTextEdit)?.AXComponent?.FieldName == pole);
-            editor.Focus();
-            editor.Text = text;
-            editor.DoValidate();
-            SpustenyDesktop.Pumpuj(300);
         }
     }
 }

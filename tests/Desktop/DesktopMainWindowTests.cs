@@ -9,6 +9,7 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Win.Controls;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -39,49 +40,5 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal("25596641", session.Query<Firma>().Single(x => x.Nazev == "Beta a.s.").Ico);
             Assert.Empty(desktop.Program.Hlaseni);
         }
-
-        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
-            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
-
-        /// <summary>A click on the side menu's item.</summary>
-        private static void Klikni(TreeView menu, string polozka)
-        {
-            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
-            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
-            SpustenyDesktop.Pumpuj();
-        }
-
-        /// <summary>A click on the toolbar item of the window that shows the form.</summary>
-        private static void Klikni(AXForm form, string polozka)
-        {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
-            var tlacitko = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka && x.Visible);
-            tlacitko.PerformClick();
-            SpustenyDesktop.Pumpuj();
-        }
-
-        /// <summary>The list's "Nový" on its toolbar; the card opens in a window of its own.</summary>
-        private static FormData Nova(AXFormHlavniRibbon okno, string polozka)
-        {
-            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            Klikni(okno.ActivatedForm, polozka);
-            var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
-            return Assert.IsAssignableFrom<FormData>(karta);
-        }
-
-        /// <summary>Text typed into the card's field and the field left, as a user does.</summary>
-        private static void Napis(AXForm karta, string pole, string text)
-        {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            var editor = Prvky(okno).OfType<DevExpress.XtraEditors.BaseEdit>()
-                .Single(x => ((x as AXTextEdit)?.AXComponent ?? (x as AXHledacekEdit)?.AXComponent)?.FieldName == pole);
-            editor.Focus();
-            editor.Text = text;
-            editor.DoValidate();
-            SpustenyDesktop.Pumpuj(300);
-        }
-
-        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
     }
 }

@@ -7,6 +7,7 @@ using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
 using Torravio.Framework;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -121,27 +122,5 @@ namespace Torravio.Tests.Desktop
             using (var session = SupervisorCore.GetSession())
                 return session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi;
         }
-
-        private static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) => uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
-
-        private static void Klikni(TreeView menu, string polozka)
-        {
-            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
-            typeof(TreeView).GetMethod("OnNodeMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
-            SpustenyDesktop.Pumpuj();
-        }
-
-        private static void Klikni(AXForm form, string polozka)
-        {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
-            // A card's window without a stored size opens small; the user enlarges it to reach the toolbar.
-            okno.Size = new System.Drawing.Size(1400, 900);
-            SpustenyDesktop.Pumpuj(300);
-            Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == polozka && x.Visible).PerformClick();
-            SpustenyDesktop.Pumpuj();
-        }
-
-        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
     }
 }

@@ -10,6 +10,7 @@ using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -126,19 +127,6 @@ namespace Torravio.Tests.Desktop
             SpustenyDesktop.Pumpuj(300);
         }
 
-        [DllImport("libX11")]
-        private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
-
-        /// <summary>
-        /// The user's click in the window makes it the active one (Form.ActiveForm), as a window manager does; the display
-        /// under test has none, and the program shows its dialog forms only over an active window.
-        /// </summary>
-        private static void Aktivuj(Form okno)
-        {
-            var x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
-            XSetInputFocus((IntPtr)x11.GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), okno.Handle, 2, IntPtr.Zero);
-        }
-
         private static Timer Az<T>(Func<T> okno, Action<T> akce) where T : Form
         {
             var casovac = new Timer { Interval = 100 };
@@ -152,8 +140,6 @@ namespace Torravio.Tests.Desktop
             casovac.Start();
             return casovac;
         }
-
-        private static IEnumerable<Control> Prvky(Control c) => c.Controls.Cast<Control>().SelectMany(x => Prvky(x).Prepend(x));
 
         /// <summary>The user picks the file in the open or save dialog the program shows (Mono's: Open or Save As, its file name box, Open or Save).</summary>
         public static Timer VyberSoubor(string soubor, string tlacitko) => Az(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text.StartsWith(tlacitko)), dialog =>

@@ -14,6 +14,7 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Tests.Komunikace;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -66,26 +67,6 @@ namespace Torravio.Tests.Desktop
         /// <summary>The task opened from the side menu; the form its window shows.</summary>
         private T Otevri<T>(string uloha) where T : AXForm => Assert.IsAssignableFrom<T>(desktop.Otevri(uloha));
 
-        /// <summary>A click through the toolbar of the window that shows the form: a menu opened, then its item.</summary>
-        private static void Klikni(AXForm form, params string[] cesta)
-        {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
-            var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>());
-            foreach (var nazev in cesta)
-            {
-                var polozka = polozky.Where(x => x.Text == nazev).Last();
-                if (polozka is ToolStripDropDownItem menu && menu.HasDropDownItems && nazev != cesta.Last())
-                {
-                    menu.ShowDropDown();
-                    polozky = menu.DropDownItems.Cast<ToolStripItem>().ToList();
-                    menu.HideDropDown();
-                }
-                else
-                    polozka.PerformClick();
-            }
-            SpustenyDesktop.Pumpuj(300);
-        }
-
         /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
         private static void KlikniVTabulce(FormData seznam, params string[] cesta)
         {
@@ -95,8 +76,6 @@ namespace Torravio.Tests.Desktop
             ((AXMenuButton)polozka).Click();
             SpustenyDesktop.Pumpuj(300);
         }
-
-        private static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
 
         /// <summary>Firmy → the list's "Nový firma": the card that opens in a window of its own, and its company.</summary>
         private (FormData, Firma) NovaFirma()

@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
 using DevExpress.Xpo.DB;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Torravio.Win.Controls;
 using Xunit;
 
 namespace Torravio.Tests.Desktop
@@ -128,6 +131,78 @@ namespace Torravio.Tests.Desktop
 
         public static Control Najdi(Control c, Func<Control, bool> podminka) =>
             podminka(c) ? c : c.Controls.Cast<Control>().Select(x => Najdi(x, podminka)).FirstOrDefault(x => x != null);
+
+        public static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
+
+        public static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
+            uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
+
+        /// <summary>A click on the side menu's item.</summary>
+        public static void Klikni(TreeView menu, string polozka)
+        {
+            var uzel = Uzly(menu.Nodes).Single(x => x.Text == polozka);
+            typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(menu, new object[] { new TreeNodeMouseClickEventArgs(uzel, MouseButtons.Left, 1, 0, 0) });
+            Pumpuj();
+        }
+
+        /// <summary>
+        /// A click through the toolbar of the window that shows the form: a menu opened, then its item. A card's window opens
+        /// small, so its items may be in the toolbar's overflow.
+        /// </summary>
+        public static void Klikni(AXForm form, params string[] cesta)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+            var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).ToList();
+            foreach (var nazev in cesta)
+            {
+                var shodne = polozky.Where(x => x.Text == nazev).ToList();
+                var polozka = shodne.FirstOrDefault(x => x.Visible) ?? shodne.Last();
+                if (polozka is ToolStripDropDownItem menu && menu.HasDropDownItems && nazev != cesta.Last())
+                {
+                    menu.ShowDropDown();
+                    polozky = menu.DropDownItems.Cast<ToolStripItem>().ToList();
+                    menu.HideDropDown();
+                }
+                else
+                    polozka.PerformClick();
+            }
+            Pumpuj();
+        }
+
+        /// <summary>The list's "Nový" on its toolbar; the card opens in a window of its own.</summary>
+        public static FormData Nova(AXFormHlavniRibbon okno, string polozka)
+        {
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            Klikni(okno.ActivatedForm, polozka);
+            var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
+            return Assert.IsAssignableFrom<FormData>(karta);
+        }
+
+        /// <summary>Text typed into the card's field and the field left, as a user does.</summary>
+        public static void Napis(AXForm karta, string pole, string text)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var editor = Prvky(okno).OfType<DevExpress.XtraEditors.BaseEdit>()
+                .Single(x => ((x as AXTextEdit)?.AXComponent ?? (x as AXHledacekEdit)?.AXComponent)?.FieldName == pole);
+            editor.Focus();
+            editor.Text = text;
+            editor.DoValidate();
+            Pumpuj(300);
+        }
+
+        [DllImport("libX11")]
+        private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+
+        /// <summary>
+        /// The user's click in the window makes it the active one (Form.ActiveForm), as a window manager does; the display
+        /// under test has none, and the program shows its dialog forms only over an active window.
+        /// </summary>
+        public static void Aktivuj(Form okno)
+        {
+            var x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            XSetInputFocus((IntPtr)x11.GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), okno.Handle, 2, IntPtr.Zero);
+        }
 
         public void Dispose()
         {
