@@ -121,7 +121,7 @@ namespace Torravio.Tests.Desktop
             APIUrlExport = url, FTPServerUserName = "rest-user", FTPServerPassword = "rest-heslo",
         };
 
-        [Fact(Skip = "Passes alone and with the desktop tests; in the whole suite its client gets no answer after the earlier tests (state they leave in the process, not found yet)")]
+        [Fact]
         public void OrderBooksImportFromEshopSavesTheShopsOrderWithItsNote()
         {
             string cislo = eshop + "-7";
@@ -147,7 +147,7 @@ namespace Torravio.Tests.Desktop
             Assert.Equal(2, objednavka.PozadavkyNaProdukt.Single().Mnozstvi);
         }
 
-        [Fact(Skip = "Passes alone and with the desktop tests; in the whole suite its client gets no answer after the earlier tests (state they leave in the process, not found yet)")]
+        [Fact]
         public void ProductCataloguesFastCentrikExportSendsTheShopsProducts()
         {
             using var server = new LocalHttpServer(r => r.PathAndQuery == "/openapi/system/authorize" ? (200, "{\"Token\":\"tok-1\"}") : (200, "{}"));
@@ -270,7 +270,7 @@ namespace Torravio.Tests.Desktop
             Assert.Equal("60200", firma.Sidlo.PSC);
         }
 
-        [Fact(Skip = "Passes alone and with the desktop tests; in the whole suite its client gets no answer after the earlier tests (state they leave in the process, not found yet)")]
+        [Fact]
         public void CompanyCardsDicJumpTellsThePayersStatus()
         {
             using var server = new LocalHttpServer(r => (200,
