@@ -17,8 +17,8 @@ public partial class FormDokladInventuraZasob
     /// Napsané tak, aby se dala jednoduše přizpůsobit na opisování výdejky
     /// </summary>
     private void TlacitkoVytvorVydejku_Clicked(object sender, EventArgs e) {
-        // Issue slips can only be produced while the stock-taking is open for editing.
-        if (StavEditace == TypPraceSDatyEnum.Oprava) {
+        // Issue slips are produced from a saved stock-taking being viewed, where the action is enabled.
+        if (StavEditace == TypPraceSDatyEnum.Zobrazeni) {
             InventuraZasob doklad = this.Doklad;
             if (doklad != null) {
                 bool ok = false;
@@ -96,7 +96,7 @@ public partial class FormDokladInventuraZasob
     /// </summary>
     private void TlacitkoVytvorPrijemku_Clicked(object sender, EventArgs e) {
         // Mirrors the issue-slip handler with the receipt type "P" and the linked Prijemka.
-        if (StavEditace == TypPraceSDatyEnum.Oprava) {
+        if (StavEditace == TypPraceSDatyEnum.Zobrazeni) {
             InventuraZasob doklad = this.Doklad;
             if (doklad != null) {
                 bool ok = false;

@@ -52,6 +52,10 @@ namespace Alvilia.Aplikace
             CislovaniDokladuDiagnostika.BeforeSave(this, false);
             base.BeforeValidation();
             var blr = BLRezervace.DejBLRezervaci(this);
+            // Movements made with the running card updates off (NeaktualizujPrubezneNapoctoveKarty) have their cards recounted here.
+            if (NeaktualizujPrubezneNapoctoveKarty)
+                foreach (var pohyb in GetObjectsToSave<PohybProduktu>().Where(x => x.Produkt?.JeSkladovaPolozka == true && !x.NeskladovyPohyb))
+                    blr?.DejSkladovouKartu(pohyb.Produkt, pohyb.Sklad);
             blr?.PrepoctiSkladoveKarty();
         }
         private TypPraceSDatyEnum _StavEditace;

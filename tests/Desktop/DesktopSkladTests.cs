@@ -55,7 +55,7 @@ namespace Torravio.Tests.Desktop
         /// <summary>What the user enters before the jobs: this year with its receipt and issue series (the status bar's year), a
         /// warehouse in a group, the movement kinds 10 Příjem and 60 Výdej allowed for the goods group, a product, and the role's
         /// right to the series. Returns the product's stock.</summary>
-        private static double Pripravit()
+        internal static double Pripravit()
         {
             int rok = DateTime.Today.Year;
             var session = SupervisorCore.GetSession();
@@ -93,7 +93,7 @@ namespace Torravio.Tests.Desktop
 
         /// <summary>Side menu → the book → its "Nový …" → a row of the product in HL (set on the card's document: the row grid's
         /// product lookup is mended elsewhere) → Uložit a zavřít. Returns the card.</summary>
-        private static FormData Uloz(SpustenyDesktop desktop, string kniha, string novy, double mnozstvi)
+        internal static FormData Uloz(SpustenyDesktop desktop, string kniha, string novy, double mnozstvi)
         {
             var okno = desktop.Program.HlavniOkno;
             Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), kniha);

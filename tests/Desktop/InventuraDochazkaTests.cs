@@ -1,0 +1,120 @@
+using System;
+using System.Linq;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using System.Windows.Forms;
+using Torravio.Framework;
+using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>A stock inventory and the attendance board with the absences plan, each opened from the main window.</summary>
+    [Collection("SupervisorCore")]
+    public class InventuraDochazkaTests
+    {
+        [Fact]
+        public void AnInventoryLoadsTheStockListAndItsCountGivesTheShortage()
+        {
+            using var desktop = new SpustenyDesktop();
+            DesktopSkladTests.Pripravit();
+            DesktopSkladTests.Uloz(desktop, "Příjemky", "Nový prijemka", 5);
+            double zustatek;
+            using (var session = SupervisorCore.GetSession())
+            {
+                // The inventories' series of the year (Řady dokladů).
+                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
+                    session.Save(new RadaDokladu(session)
+                    {
+                        Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
+                        TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
+                    });
+                zustatek = session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi;
+            }
+
+            var karta = Obsluha.Novy<FormDokladInventuraZasob>(desktop.Otevri("KnihaInventuraZasob"), typeof(InventuraZasob));
+            // The criteria dialog (Načtení soupisu zásob): the user enlarges it and presses its OK.
+            var casovac = new Timer { Interval = 100 };
+            casovac.Tick += (s, e) =>
+            {
+                var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().FirstOrDefault(x => x.Modal && x.ActivatedForm is DialogNacteniInventuryZasob);
+                if (okno == null) return;
+                casovac.Stop();
+                okno.Size = new System.Drawing.Size(900, 700);
+                Prvky(okno).OfType<DevExpress.XtraEditors.SimpleButton>().Single(x => x.Text == "OK").PerformClick();
+            };
+            casovac.Start();
+            Obsluha.Klikni(karta, "Načíst soupis podle skladové evidence");
+            var inventura = (InventuraZasob)karta.FocusedDataObject;
+            var radek = inventura.Radky.Single(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL");
+            Assert.Equal(zustatek, radek.MnozstviEvidencni);
+            // The counted quantity in the row's "Zjištěno" (set on the row: the card's rows grid shows no rows yet): one piece less than the books.
+            radek.MnozstviSkutecne = zustatek - 1;
+            Obsluha.Klikni(karta, "Uložit");
+            Assert.Equal(-1, radek.Rozdil);
+            Assert.True(inventura.CelkemChybi > 0);
+
+            // Vytvořit výdejku na rozdíly: the movement kind 60 Výdej in its dialog, "Vytvořit doklad"; the issue opens with the shortage.
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            using (Obsluha.Stiskni("Vytvořit doklad", dialog =>
+                ((Torravio.Framework.Application.AXLookUpControl)dialog.Components["dpLookup"]).Data = dialog.DataSpace.Session.Query<DruhPohybuMaterialu>().Single(x => x.Kod == "60")))
+                Obsluha.Klikni(karta, "Vytvořit výdejku na rozdíly");
+            var vydejka = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Select(x => x.ActivatedForm).OfType<FormDokladVydejka>().Single();
+            Obsluha.Klikni(vydejka, "Uložit a zavřít");
+            using (var session = SupervisorCore.GetSession())
+            {
+                Assert.Equal(zustatek - 1, session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi);
+                var ulozena = session.GetObjectByKey<InventuraZasob>(inventura.Oid);
+                Assert.NotNull(ulozena.Vydejka);
+                Assert.Equal(SystemovyStavInventuryZasobEnum.Inventura_dokončena, ulozena.SystemovyStav);
+            }
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+
+        [Fact]
+        public void TheAttendanceBoardShowsTheLeavingAsEnteredAndTheAbsencesPlanShowsTheAbsence()
+        {
+            using var desktop = new SpustenyDesktop();
+            // The logged-in user's employee, taking part in attendance, and her absence planned for the next week.
+            var od = DateTime.Today.AddDays(8 - (int)DateTime.Today.DayOfWeek);
+            int osoba;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Malá", PorizujeDochazku = true };
+                var uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+                uzivatel.Subjekt = eva;
+                session.Save(new object[] { eva, uzivatel, new Zamestnanec(session) { Osoba = eva }, new SubjektDovolena(session) { Subjekt = eva, DatumOd = od, DatumDo = od.AddDays(1) } });
+                osoba = eva.Oid;
+            }
+
+            // Docházkový terminál (its user is the logged-in one): the time of the arrival entered, Příchod, then of the leaving, Odchod.
+            var terminal = desktop.Otevri("DochazkovyTerminalTask");
+            var ted = DateTime.Now;
+            var prichod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes / 3);
+            var odchod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes * 2 / 3);
+            foreach (var (cas, tlacitko) in new[] { (prichod, "prichodButton"), (odchod, "odchodButton") })
+            {
+                ((Torravio.Framework.Application.AXDateTimeDataField)terminal.Components["casTextBox"]).Data = cas;
+                ((Button)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == terminal), c => c.Name == tlacitko)).PerformClick();
+                Pumpuj();
+            }
+
+            // Docházka → Docházka: the board's people list Eva's arrival (present) and leaving at the times entered (no shift is
+            // planned for her day, so the two records aren't chained into one and both are the day's latest).
+            var nastenka = desktop.Otevri("NastenkaDochazky");
+            object Clen(object radek, string nazev) => radek?.GetType().GetProperty(nazev)?.GetValue(radek);
+            var zaznamy = ((System.Collections.IEnumerable)((Torravio.Framework.Application.AXViewerControl)nastenka.Components["UzivateleQueryGrid"]).Data).Cast<object>()
+                .Where(x => (string)Clen(x, "Jmeno") == "Eva Malá").Select(x => (Clen(x, "JePritomen"), Clen(x, "Cas"))).ToList();
+            Assert.Contains((true, prichod), zaznamy.Select(x => ((bool)x.Item1, (DateTime?)x.Item2)));
+            Assert.Contains((false, odchod), zaznamy.Select(x => ((bool)x.Item1, (DateTime?)x.Item2)));
+
+            // Docházka → Plán dovolených, the leave book (knihaSubjektDovolena) shown as its custom grid "dovolene": Eva's row counts her absence's days.
+            Klikni((TreeView)Najdi(desktop.Program.HlavniOkno, c => c is TreeView && c.Parent is HamburgerMenu), "Plán dovolených");
+            Pumpuj(2000);
+            var plan = (RozvrhDovoleneControl)Najdi(desktop.Program.HlavniOkno, c => c is RozvrhDovoleneControl);
+            Assert.True(plan.Resources.Values.Single(x => x.Oid == osoba).DovolenaDny > 0);
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+    }
+}
