@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>
+    /// The issued invoices' book (its report comes with the program's definitions): the report's print preview and its
+    /// PDF, opened with the served reader.
+    /// </summary>
+    [Collection("SupervisorCore")]
+    public class DesktopTiskTests
+    {
+        /// <summary>Faktury vystavené with an invoice of 1000 at 21 % and 500 at 12 %; the book's "Vytisknout" opens the report window.</summary>
+        private static FormSestava Sestava(SpustenyDesktop desktop)
+        {
+            Fakturace.Zaloz((typeof(FakturaVystavena), "FB", 1));
+            using (var prostor = new DatovyProstor<FakturaVystavena>())
+            {
+                // Paid by transfer to the company's account, which its payment QR code names by IBAN.
+                var faktura = Fakturace.Vystav(prostor, "FB", 11, (1000m, "21"), (500m, "12"));
+                faktura.BankovniUcet = prostor.Session.Query<BankovniUcet>().FirstOrDefault(x => x.Cislo == "192000145399")
+                    ?? new BankovniUcet(prostor.Session) { Cislo = "192000145399", KodBanky = "0800", IBAN = "CZ6508000000192000145399" };
+                Assert.True(prostor.Save(), prostor.Exception?.Message);
+            }
+            var kniha = desktop.Otevri("KnihaFakturVystavenych");
+            Obsluha.Klikni(kniha, "Vytisknout");
+            return Assert.IsAssignableFrom<FormSestava>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last().ActivatedForm);
+        }
+
+        /// <summary>The user at the print preview, once it is open.</summary>
+        private static Timer UNahledu(Action<AXReportViewerForm> akce)
+        {
+            var casovac = new Timer { Interval = 200 };
+            casovac.Tick += (s, e) =>
+            {
+                var okno = Application.OpenForms.OfType<AXReportViewerForm>().FirstOrDefault(x => x.Visible);
+                if (okno == null) return;
+                casovac.Stop();
+                akce(okno);
+                okno.Close();
+            };
+            casovac.Start();
+            return casovac;
+        }
+
+        /// <summary>Vytisknout → Náhled: the preview lists the invoice's lines; its "Uložit PDF" writes them as a PDF that opens.</summary>
+        [Fact]
+        public void TheInvoiceBooksReportOpensItsPrintPreviewWhichSavesItAsPdf()
+        {
+            using var desktop = new SpustenyDesktop();
+            var sestava = Sestava(desktop);
+            string pdf = Path.Combine(Path.GetTempPath(), "tisk-" + Guid.NewGuid().ToString("N") + ".pdf"), nahled = null;
+            var radky = new System.Collections.Generic.List<string>();
+            try
+            {
+                using (Obsluha.VyberSoubor(pdf, "Save"))
+                using (UNahledu(okno =>
+                {
+                    nahled = okno.Text;
+                    var tabulka = (DataGridView)SpustenyDesktop.Najdi(okno, c => c is DataGridView);
+                    radky.AddRange(tabulka.Rows.Cast<DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))));
+                    ((Button)SpustenyDesktop.Najdi(okno, c => c.Text == "Uložit PDF")).PerformClick();
+                }))
+                    sestava.Components.OfType<AXButtonDataField>().Single(x => x.Caption == "Náhled").Click();
+                Assert.Equal("Náhled - Faktura vystavená", nahled);
+                Assert.Contains(radky, x => x.Trim() == "Faktura vystavená");
+                using (var dokument = UglyToad.PdfPig.PdfDocument.Open(pdf))
+                {
+                    // The standard PDF font carries no Czech accents: the writer drops them.
+                    Assert.Contains("Faktura vystavena", string.Join(" ", dokument.GetPages().Select(x => x.Text)));
+                }
+            }
+            finally
+            {
+                File.Delete(pdf);
+            }
+        }
+    }
+}
