@@ -14,7 +14,7 @@ namespace Alvilia.Aplikace;
 public static class ChovaniProduktu
 {
     /// <summary>
-    /// XML feed pro Shoptet: zásoby produktů eshopu Shoptet s povoleným exportem, nahrané na jeho FTP; ukáže protokol.
+    /// XML feed pro Shoptet: zásoby produktů eshopu Shoptet s povoleným exportem, poslané na jeho exportní adresu; ukáže protokol.
     /// </summary>
     public static void ExportDoShoptetu()
     {

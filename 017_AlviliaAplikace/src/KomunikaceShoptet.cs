@@ -110,9 +110,9 @@ public partial class KomunikaceShoptet
 
 	/// <summary>
 	/// Zapíše zásoby produktů eshopu (množství k dispozici na skladu eshopu) do XML importu Shoptetu
-	/// a nahraje ho na FTP eshopu; vrací protokol nahrání.
+	/// a pošle ho na exportní adresu eshopu (APIUrlExport); vrací protokol odeslání.
 	/// </summary>
-	private static Task<string> AktualizaceSkladuNaShoptetInternal(Session session, Eshop eshop)
+	private static async Task<string> AktualizaceSkladuNaShoptetInternal(Session session, Eshop eshop)
 	{
 		var shop = new Shop { ShopItems = new List<ShopItem>() };
 		foreach (var produkt in Feeds.productFeed3Helper.DejProduktyEshopu(eshop, session).ToArray())
@@ -129,8 +129,7 @@ public partial class KomunikaceShoptet
 			});
 		}
 
-		using var data = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(CreateProductXml(shop)));
-		return Task.FromResult($"Zásoby {shop.ShopItems.Count} produktů: " + eshop.NahrejNaFTP(data, "stock.xml"));
+		return $"Zásoby {shop.ShopItems.Count} produktů: " + await PostProductXmlAsync(eshop.APIUrlExport, CreateProductXml(shop));
 	}
 
 	/// <summary>

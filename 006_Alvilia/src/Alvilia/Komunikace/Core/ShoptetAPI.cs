@@ -55,6 +55,17 @@ public static class ShoptetAPI
         }
     }
 
+    /// <summary>
+    /// Posts the product import (see <see cref="CreateProductXml"/>) to the shop's import address; returns the answer's status.
+    /// </summary>
+    public static async Task<string> PostProductXmlAsync(string url, string productXml)
+    {
+        using var client = new HttpClient();
+        var response = await client.PostAsync(url, new StringContent(productXml, System.Text.Encoding.UTF8, "application/xml"));
+        response.EnsureSuccessStatusCode();
+        return $"{(int)response.StatusCode} {response.ReasonPhrase}";
+    }
+
     #endregion
 
     #region GET
