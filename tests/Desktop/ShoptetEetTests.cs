@@ -24,7 +24,7 @@ namespace Torravio.Tests.Desktop
             Assert.True(podminka(), string.Join("\n", desktop.Program.Hlaseni));
         }
 
-        [Fact(Skip = "Passes alone (checked twice); in the whole suite the import's client gets no answer within 30 s, as IntegraceTests' FastCentrik import (cause not found yet)")]
+        [Fact]
         public void OrderBooksImportFromShoptetAndTheCataloguesShoptetFeedSendsTheShopsStock()
         {
             using var desktop = new SpustenyDesktop();
