@@ -133,7 +133,7 @@ namespace Torravio.Tests.Desktop
         /// The user's click in the window makes it the active one (Form.ActiveForm), as a window manager does; the display
         /// under test has none, and the program shows its dialog forms only over an active window.
         /// </summary>
-        private static void Aktivuj(Form okno)
+        internal static void Aktivuj(Form okno)
         {
             var x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
             XSetInputFocus((IntPtr)x11.GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), okno.Handle, 2, IntPtr.Zero);

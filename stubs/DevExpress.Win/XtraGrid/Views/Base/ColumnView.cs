@@ -410,9 +410,12 @@ namespace DevExpress.XtraGrid.Views.Base
             if (handle == focusedRowHandle) return;
             int prev = focusedRowHandle;
             focusedRowHandle = handle;
-            if (!MultiSelectEnabled) { selected.Clear(); if (handle >= 0) selected.Add(handle); }
+            // The focused row is the selected one, in multi-select mode too (the user extends the selection from it).
+            selected.Clear();
+            if (handle >= 0) selected.Add(handle);
             GridControl?.Host.ShowFocus(this);
             FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, handle));
+            if (MultiSelectEnabled) SelectionChanged?.Invoke(this, new Data.SelectionChangedEventArgs(System.ComponentModel.CollectionChangeAction.Refresh, GridControl.InvalidRowHandle));
         }
 
         public GridColumn FocusedColumn

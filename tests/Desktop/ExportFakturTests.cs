@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using Torravio.Framework;
+using Torravio.Framework.Application;
+using Xunit;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>Faktury vystavené → Export of the invoice chosen in the list, to Pohoda and to ISDOC; an ISDOC file read into a received invoice.</summary>
+    [Collection("SupervisorCore")]
+    public class ExportFakturTests
+    {
+        /// <summary>An issued invoice in March (the VAT tests' months stay as they are); the book's list positioned on it.</summary>
+        private static FormKnihaFakturVystavenych VybranaFaktura(SpustenyDesktop desktop, out FakturaVystavena faktura)
+        {
+            Fakturace.Zaloz((typeof(FakturaVystavena), "FU", 501));
+            using (var prostor = new DatovyProstor<FakturaVystavena>())
+            {
+                faktura = Fakturace.Vystav(prostor, "FU", 3, (1000m, "21"));
+                // Paid by transfer to the company's account the user picks on the invoice.
+                faktura.BankovniUcet = new BankovniUcet(prostor.Session) { Cislo = "2900123456", KodBanky = "2010" };
+                Assert.True(prostor.Save(), prostor.Exception?.Message);
+            }
+            // The user's working year (the status bar's year chooser) is the invoice's, whatever year an earlier test chose.
+            using (var s = SupervisorCore.GetSession())
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == Fakturace.Rok.ToString());
+            var kniha = Assert.IsType<FormKnihaFakturVystavenych>(desktop.Otevri("KnihaFakturVystavenych"));
+            var tabulka = (DataGridView)SpustenyDesktop.Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha), c => c is DataGridView);
+            long cislo = faktura.Cislo;
+            var radek = tabulka.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == cislo.ToString()));
+            // The list positioned on the invoice, as the arrow keys move it.
+            var gc = (DevExpress.XtraGrid.GridControl)tabulka.Parent;
+            ((DevExpress.XtraGrid.Views.Base.ColumnView)gc.MainView).FocusedRowHandle = radek.Index;
+            SpustenyDesktop.Pumpuj(300);
+            return kniha;
+        }
+
+        /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
+        private static void Klikni(FormData seznam, params string[] cesta)
+        {
+            Obsluha.Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == seznam));
+            AXMenuItem polozka = ((AXColumnsView)seznam.Tabulka.FocusedView).GetContextMenu();
+            foreach (var nazev in cesta)
+                polozka = ((AXMenu)polozka).Items.Single(x => x.Caption == nazev);
+            ((AXMenuButton)polozka).Click();
+            SpustenyDesktop.Pumpuj(300);
+        }
+
+        /// <summary>Export → "Export do POHODY" into the folder set for it (path code ExportFV_POHODA): the data pack holds the invoice.</summary>
+        [Fact]
+        public void TheInvoiceChosenInTheBookIsExportedToAPohodaDataPack()
+        {
+            using var desktop = new SpustenyDesktop();
+            string slozka = Path.Combine(Path.GetTempPath(), "pohoda-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(slozka);
+            using (var s = SupervisorCore.GetSession())
+            {
+                foreach (var cesta in s.Query<CestaKSouboru>().Where(x => x.Kod == "ExportFV_POHODA").ToList()) cesta.Delete();
+                new CestaKSouboru(s) { Kod = "ExportFV_POHODA", Cesta = slozka }.Save();
+            }
+            try
+            {
+                var kniha = VybranaFaktura(desktop, out var faktura);
+                Klikni(kniha, "Export", "Export do POHODY");
+
+                Assert.Equal("Export do XML Pohody byl dokončen.", desktop.Program.Hlaseni.Last());
+                XNamespace inv = "http://www.stormware.cz/schema/version_2/invoice.xsd", typ = "http://www.stormware.cz/schema/version_2/type.xsd";
+                var faktury = XDocument.Load(Directory.GetFiles(slozka).Single()).Descendants(inv + "invoice").ToList();
+                Assert.Equal(faktura.Cislo.ToString(), (string)Assert.Single(faktury).Descendants(typ + "numberRequested").Single());
+            }
+            finally
+            {
+                Directory.Delete(slozka, true);
+            }
+        }
+
+        /// <summary>
+        /// Export → "Export do ISDOC", Uložit in its dialog (the folder set for it, path code isdoc_export): the invoice's
+        /// ISDOC file; Faktury došlé → new received invoice → "Import ISDOC", the file picked: the invoice read from it.
+        /// </summary>
+        [Fact]
+        public void TheInvoiceChosenInTheBookIsExportedToIsdocAndTheFileReadIntoAReceivedInvoice()
+        {
+            using var desktop = new SpustenyDesktop();
+            Fakturace.Zaloz((typeof(FakturaDosla), "FD", 1));
+            string slozka = Path.Combine(Path.GetTempPath(), "isdoc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(slozka);
+            using (var s = SupervisorCore.GetSession())
+            {
+                foreach (var cesta in s.Query<CestaKSouboru>().Where(x => x.Kod == "isdoc_export").ToList()) cesta.Delete();
+                new CestaKSouboru(s) { Kod = "isdoc_export", Cesta = slozka }.Save();
+                // The seller is the program's own company (the licence owner's IČO), with its seat in the address book.
+                var majitel = s.Query<Firma>().First(x => x.Ico == SupervisorKlasikCore.IcoMajiteleLicence);
+                majitel.VychoziVazba.Sidlo ??= new PostovniAdresa(s) { Obec = "Brno", Ulice = "Masarykova", PSC = "60200" };
+                s.Save(new object[] { majitel.Sidlo, majitel.VychoziVazba, majitel });
+            }
+            try
+            {
+                var kniha = VybranaFaktura(desktop, out var faktura);
+                using (Obsluha.Stiskni("Uložit"))
+                    Klikni(kniha, "Export", "Export do ISDOC");
+                string soubor = Directory.GetFiles(slozka).Single();
+                Assert.Equal(faktura.ThisString + ".ISDOC", Path.GetFileName(soubor));
+
+                var form = Obsluha.Novy<FormDokladFakturaDosla>(desktop.Otevri("KnihaFakturDoslych"), typeof(FakturaDosla));
+                using (Obsluha.VyberSoubor(soubor, "Open"))
+                    Obsluha.Klikni(form, "Import ISDOC");
+                var dosla = form.Doklad;
+                Assert.Equal(faktura.EvidencniCisloDD, dosla.EvidencniCisloDD);
+                Assert.Equal(1210m, dosla.CastkaPredpis);
+                Assert.Equal("Odběratel s.r.o.", Assert.IsType<Firma>(dosla.Subjekt).Nazev);
+            }
+            finally
+            {
+                Directory.Delete(slozka, true);
+            }
+        }
+    }
+}
