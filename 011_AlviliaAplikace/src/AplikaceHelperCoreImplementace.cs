@@ -196,7 +196,7 @@ namespace Alvilia.Aplikace
             // The definitions a new database starts with (the ERP build's menu, the plainest cards) come with the program.
             Serializace.ZacniSledovatZmeny();
             foreach (var definice in System.Xml.Linq.XElement.Parse(Properties.Resources.serializace).Elements())
-                Serializace.DejNovouSerializaciObjektu(null, (string)definice.Attribute("trida")).XmlSerialization = definice.Elements().Single();
+                Serializace.DejNovouSerializaciObjektu(null, (string)definice.Attribute("trida"), (string)definice.Attribute("varianta")).XmlSerialization = definice.Elements().Single();
             Serializace.Ulozit(true);
             if (SupervisorCore.DatabaseType == SupervisorCore.AXDatabaseTypeEnum.MicrosoftSQLserver)
             {
