@@ -17,7 +17,7 @@ namespace Torravio.Tests.Desktop
         private const string Trasa = "{\"status\":\"OK\",\"routes\":[{\"waypoint_order\":[1,0],\"overview_polyline\":{\"points\":\"_p~iF~ps|U_ulLnnqC\"}," +
             "\"legs\":[{\"distance\":{\"value\":90000},\"duration\":{\"value\":3600}},{\"distance\":{\"value\":80000},\"duration\":{\"value\":3000}},{\"distance\":{\"value\":70000},\"duration\":{\"value\":2400}}]}]}";
 
-        [Fact(Skip = "Passes alone; in the whole suite the map's constructor finds the licence owner's company without its seat (NullReferenceException at FirmaMajiteleLicence.Sidlo) after the earlier tests (state they leave in the process, not found yet)")]
+        [Fact]
         public void TheMapListsTheOrdersToDeliverAndOptimisesTheRunsRoute()
         {
             using var server = new LocalHttpServer(r => (200, r.PathAndQuery.StartsWith("/directions") ? Trasa : "{\"status\":\"ZERO_RESULTS\",\"results\":[]}"));
@@ -62,8 +62,10 @@ namespace Torravio.Tests.Desktop
             var zeme = s.Query<Zeme>().FirstOrDefault(x => x.Kod == "CZ") ?? new Zeme(s) { Kod = "CZ", Nazev = "Česká republika" };
             PostovniAdresa Adresa(string obec, double lat, double lon) =>
                 new PostovniAdresa(s) { Obec = obec, Ulice = "Hlavní 1", Latitude = lat, Longitude = lon, Zeme = zeme };
-            if (!s.Query<Firma>().Any(x => x.Ico == SupervisorKlasikCore.IcoMajiteleLicence))
-                new Firma(s) { Nazev = "Rozvozce s.r.o.", Ico = SupervisorKlasikCore.IcoMajiteleLicence }.VychoziVazba.Sidlo = Adresa("Brno", 49.19, 16.61);
+            // Other tests may have entered the company without its seat, or its seat without its position.
+            var majitel = s.Query<Firma>().FirstOrDefault(x => x.Ico == SupervisorKlasikCore.IcoMajiteleLicence) ?? new Firma(s) { Nazev = "Rozvozce s.r.o.", Ico = SupervisorKlasikCore.IcoMajiteleLicence };
+            if (majitel.VychoziVazba.Sidlo == null || majitel.VychoziVazba.Sidlo.Latitude == 0)
+                majitel.VychoziVazba.Sidlo = Adresa("Brno", 49.19, 16.61);
             var odberatel = new Firma(s) { Nazev = "Odběratel rozvozu", Ico = "87654321" };
             var zbozi = new Produkt(s) { Kod = "PAL-R", Nazev = "Paleta", VahaKg = 20 };
             var beh = new Rozvoz(s) { Datum = DateTime.Today, Start = Adresa("Brno", 49.19, 16.61) };

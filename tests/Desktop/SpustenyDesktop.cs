@@ -98,6 +98,8 @@ namespace Torravio.Tests.Desktop
             systemova.SetValue(null, null);
             // An earlier test's logged-in user and role are not in this database.
             SupervisorKlasikCore.ResetProcessUserEnvironment();
+            // Nor are the installation settings the process cached from it (e.g. the licence owner's company's key).
+            Alvilia.Aplikace.NastaveniInstalaceCache.ZneplatniVse();
             started.SetValue(null, 0);
             proxy.SetValue(null, null);
             typeRead.SetValue(null, null);
