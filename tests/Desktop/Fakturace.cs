@@ -37,16 +37,19 @@ namespace Torravio.Tests.Desktop
                 Dej(s, x => x.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem, () => new ZpusobUhrady(s) { Kod = "P", Nazev = "Převodem", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem });
                 foreach (var (kod, nazev) in new[] { ("311000", "Odběratelé"), ("321000", "Dodavatelé") })
                     Dej(s, x => x.Kod == kod, () => new Ucet(s) { Kod = kod, Nazev = nazev, JeSaldokontni = true });
-                foreach (var (kod, nazev) in new[] { ("221000", "Bankovní účet"), ("343121", "DPH na výstupu 21 %"), ("343122", "DPH na výstupu 12 %"), ("604000", "Tržby za zboží"), ("504000", "Prodané zboží") })
-                    Dej(s, x => x.Kod == kod, () => new Ucet(s) { Kod = kod, Nazev = nazev });
-                Dej(s, x => x.Kod == "21", () => new SkupinaDPH(s) { Kod = "21", Text = "Tuzemsko 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1, JePovinnost = true });
-                Dej(s, x => x.Kod == "12", () => new SkupinaDPH(s) { Kod = "12", Text = "Tuzemsko 12 %", Sazba = 12, DruhSazby = DruhSazbyDPHEnum.Snížená_sazba, RadekPovinost = 2, JePovinnost = true });
+                var ucty = new[] { ("221000", "Bankovní účet"), ("343121", "DPH na výstupu 21 %"), ("343122", "DPH na výstupu 12 %"), ("604000", "Tržby za zboží"), ("504000", "Prodané zboží") }
+                    .ToDictionary(u => u.Item1, u => Dej(s, x => x.Kod == u.Item1, () => new Ucet(s) { Kod = u.Item1, Nazev = u.Item2 }));
+                Dej(s, x => x.Kod == "21", () => new SkupinaDPH(s) { Kod = "21", Text = "Tuzemsko 21 %", UcetPovinnost = ucty["343121"], Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1, JePovinnost = true });
+                Dej(s, x => x.Kod == "12", () => new SkupinaDPH(s) { Kod = "12", Text = "Tuzemsko 12 %", UcetPovinnost = ucty["343122"], Sazba = 12, DruhSazby = DruhSazbyDPHEnum.Snížená_sazba, RadekPovinost = 2, JePovinnost = true });
                 Dej(s, x => x.Kod == "21P", () => new SkupinaDPH(s) { Kod = "21P", Text = "Přijaté plnění 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekOdpocet = 40, JeOdpocet = true });
                 Dej(s, x => x.Nazev == "Odběratel s.r.o.", () => new Firma(s) { Nazev = "Odběratel s.r.o.", Ico = "12345678", Dic = "CZ12345678" });
                 Dej(s, x => x.Nazev == "Dodavatel a.s.", () => new BankovniUcet(s) { Subjekt = new Firma(s) { Nazev = "Dodavatel a.s.", Ico = "87654321", Dic = "CZ87654321" }, Cislo = "1234567890", KodBanky = "0100" }.Subjekt as Firma);
-                // The administrators' role may work in every document series (its card's default right to series), also as the logged-in role the program holds.
+                // The administrators' role may work in every document series (its card's default right to series) and post (Právo účtovat), also as the logged-in role the program holds.
                 foreach (var role in s.Query<Role>().ToList().Append(Role.RolePrihlasenehouzivatele))
+                {
                     role.VychoziPravoKRadam = RightEnum.All;
+                    role.PravoUctovat = true;
+                }
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
             // The program reads its working year again: this year, as the user picks it in the status bar.

@@ -41,6 +41,7 @@ namespace Torravio.Tests.Desktop
             Assert.Equal((21000m, 4410m, 500m, 60m), (priznani.r1z, priznani.r1d, priznani.r2z, priznani.r2d));
             Obsluha.Klikni(form, "Uložit");
             Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Equal(TypPraceSDatyEnum.Oprava, form.StavEditace);
             string soubor = Path.Combine(Path.GetTempPath(), "dphdp3-" + Guid.NewGuid().ToString("N") + ".xml");
             try
             {

@@ -69,14 +69,14 @@ namespace Alvilia.Aplikace.Forms
         }
 
         /// <summary>
-        /// A first save moves a newly created record from Zacatek to Editace. The caption and
+        /// A first save moves a newly created record from Zalozeni to Oprava. The caption and
         /// navigation then treat it as an existing record.
         /// </summary>
         protected override void PoUlozit()
         {
             base.PoUlozit();
 
-            if (StavEditace == TypPraceSDatyEnum.Zadny)
+            if (StavEditace == TypPraceSDatyEnum.Zalozeni)
                 StavEditace = TypPraceSDatyEnum.Oprava;
         }
 
