@@ -59,10 +59,11 @@ namespace Torravio.Tests.Desktop
             int oid;
             using (var prostor = new DatovyProstor<FakturaVystavena>())
                 oid = Fakturace.Vystav(prostor, "FU", 8, (1000m, "21")).Oid;
-            // Faktury vystavené → the invoice → Zaúčtovat.
-            var faktura = (AXForm)ChovaniAplikace.ZobrazData(typeof(FakturaVystavena), desktop.Otevri("KnihaFakturVystavenych"), oid);
-            SpustenyDesktop.Pumpuj(300);
+            // Faktury vystavené → the invoice opened to edit → Zaúčtovat → Uložit.
+            var faktura = (AXForm)ChovaniAplikace.OpravData(typeof(FakturaVystavena), desktop.Otevri("KnihaFakturVystavenych"), oid);
+            SpustenyDesktop.Pumpuj();
             Obsluha.Klikni(faktura, "Zaúčtovat");
+            Assert.Empty(desktop.Program.Hlaseni);
             Obsluha.Klikni(faktura, "Uložit");
             Zauctuj(desktop, 8, "221000", "604000", 500m);
             Assert.Empty(desktop.Program.Hlaseni);
