@@ -100,6 +100,15 @@ namespace Torravio.Tests.Desktop
             SupervisorKlasikCore.ResetProcessUserEnvironment();
             // Nor are the installation settings the process cached from it (e.g. the licence owner's company's key).
             Alvilia.Aplikace.NastaveniInstalaceCache.ZneplatniVse();
+            // Mono's WinForms synchronization context sends every continuation to one control, made on the first thread that
+            // used WinForms; an earlier test may have left the collection on another thread, so the control is made on this one.
+            var marshal = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", Staticke);
+            if (((Control)marshal.GetValue(null)).InvokeRequired)
+            {
+                var control = new Control();
+                control.CreateControl();
+                marshal.SetValue(null, control);
+            }
             started.SetValue(null, 0);
             proxy.SetValue(null, null);
             typeRead.SetValue(null, null);

@@ -88,6 +88,22 @@ namespace DevExpress.Xpo
                         Expression.Default(node.Type), node.Update(value)));
             }
 
+            /// <summary>As the store aggregates: a Max, Min or Average of no objects inside the query is empty, read as the type's default.</summary>
+            protected override Expression VisitMethodCall(MethodCallExpression node)
+            {
+                var call = (MethodCallExpression)base.VisitMethodCall(node);
+                if (call.Method.DeclaringType != typeof(Enumerable) || !(call.Method.Name == "Max" || call.Method.Name == "Min" || call.Method.Name == "Average")
+                    || !call.Type.IsValueType || Nullable.GetUnderlyingType(call.Type) != null || !UsesParameter(call))
+                    return call;
+                var source = call.Arguments[0];
+                var element = new[] { source.Type }.Concat(source.Type.GetInterfaces())
+                    .First(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>)).GetGenericArguments()[0];
+                var value = Expression.Variable(source.Type);
+                return Expression.Block(call.Type, new[] { value }, Expression.Assign(value, source),
+                    Expression.Condition(Expression.Call(typeof(Enumerable), nameof(Enumerable.Any), new[] { element }, value),
+                        call.Update(null, new[] { value }.Concat(call.Arguments.Skip(1))), Expression.Default(call.Type)));
+            }
+
             /// <summary>True for a part read from a lambda's parameter (not a value the query captures).</summary>
             private static bool UsesParameter(Expression e)
             {
