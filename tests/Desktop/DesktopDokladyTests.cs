@@ -6,8 +6,13 @@ using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -27,11 +32,26 @@ namespace Torravio.Tests.Desktop
             var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
 
             var karta = Nova(okno, "Nový faktura vystavena");
-            // The customer is a lookup and the rows a grid, whose editors are being mended elsewhere: both go in through the card's data.
+            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
-            faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            // The customer picked in its lookup's drop-down, as in DesktopKartyTests.
+            var subjekt = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "Subjekt");
+            Prvky(subjekt).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
+            Pumpuj();
+            var nabidka = ((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid;
+            var vyber = Prvky(nabidka.GridControl).OfType<DataGridView>().Single();
+            int firma = Enumerable.Range(0, nabidka.RowCount).First(x => nabidka.GetRowCellDisplayText(x, "ThisString").Contains("Alfa"));
+            vyber.CurrentCell = vyber.Rows[firma].Cells[vyber.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "ThisString").Index];
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(vyber, new object[] { new DataGridViewCellMouseEventArgs(vyber.CurrentCell.ColumnIndex, firma, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+            Pumpuj();
+            Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
+
+            // The rows grid lists the document's rows now, but its stored definition names no columns to type in yet: the rows go in through the card's data.
             faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Konzultace", Mnozstvi = 2, Cena = 1000, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21") });
             faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Kniha", Mnozstvi = 1, Cena = 500, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT10") });
+            Pumpuj(300);
+            Assert.Equal(2, ((GridView)Prvky(kartaOkno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView).RowCount);
             Klikni(karta, "Uložit a zavřít");
 
             using (var session = SupervisorCore.GetSession())

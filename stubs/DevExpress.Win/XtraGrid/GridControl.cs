@@ -67,7 +67,7 @@ namespace DevExpress.XtraGrid
                     oldAsync.Server.OperationEnd -= AsyncOperationEnd;
                 }
                 dataSource = value;
-                // As DevExpress's data controller does, the grid follows the changes its list announces (a list source's list),
+                // As DevExpress's data controller does, the grid follows the rows its list announces added, deleted or reset (a list source's list),
                 // and an async list server's operations.
                 boundList = (dataSource is System.ComponentModel.IListSource ls ? ls.GetList() : dataSource) as System.ComponentModel.IBindingList;
                 if (boundList != null) boundList.ListChanged += BoundList_ListChanged;
@@ -88,7 +88,7 @@ namespace DevExpress.XtraGrid
 
         private void BoundList_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
         {
-            if (e.ListChangedType == System.ComponentModel.ListChangedType.Reset)
+            if (e.ListChangedType != System.ComponentModel.ListChangedType.ItemChanged)
                 RefreshDataSource();
         }
 
