@@ -458,6 +458,14 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
+        /// Data sestavy: tištěné objekty (Data) s jejich popisem (Jine) v jedné struktuře.
+        /// </summary>
+        public override object GetReportDataStructure(object data, object description = null)
+        {
+            return new List<AXReportDataStructure> { new AXReportDataStructure(data as System.Collections.IList, description) };
+        }
+
+        /// <summary>
         /// Sestavy, jejichž typy framework čte: tato a sestava mimo jádro, je-li nastavena.
         /// </summary>
         public override IList<System.Reflection.Assembly> GetAssemblies()

@@ -19,7 +19,7 @@ namespace Torravio.Tests.Desktop
     public class DesktopTiskTests
     {
         /// <summary>Faktury vystavené with an invoice of 1000 at 21 % and 500 at 12 %; the book's "Vytisknout" opens the report window.</summary>
-        private static FormSestava Sestava(SpustenyDesktop desktop)
+        private static FormSestava Sestava(SpustenyDesktop desktop, out string vs)
         {
             Fakturace.Zaloz((typeof(FakturaVystavena), "FB", 1));
             using (var prostor = new DatovyProstor<FakturaVystavena>())
@@ -29,6 +29,7 @@ namespace Torravio.Tests.Desktop
                 faktura.BankovniUcet = prostor.Session.Query<BankovniUcet>().FirstOrDefault(x => x.Cislo == "192000145399")
                     ?? new BankovniUcet(prostor.Session) { Cislo = "192000145399", KodBanky = "0800", IBAN = "CZ6508000000192000145399" };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
+                vs = faktura.VariabilniSymbol;
             }
             var kniha = desktop.Otevri("KnihaFakturVystavenych");
             Obsluha.Klikni(kniha, "Vytisknout");
@@ -51,12 +52,12 @@ namespace Torravio.Tests.Desktop
             return casovac;
         }
 
-        /// <summary>Vytisknout → Náhled: the preview lists the invoice's lines; its "Uložit PDF" writes them as a PDF that opens.</summary>
+        /// <summary>Vytisknout → Náhled: the preview lists the invoice's lines; its "Uložit PDF" writes them (the invoice's VS and total) as a PDF that opens.</summary>
         [Fact]
         public void TheInvoiceBooksReportOpensItsPrintPreviewWhichSavesItAsPdf()
         {
             using var desktop = new SpustenyDesktop();
-            var sestava = Sestava(desktop);
+            var sestava = Sestava(desktop, out var vs);
             string pdf = Path.Combine(Path.GetTempPath(), "tisk-" + Guid.NewGuid().ToString("N") + ".pdf"), nahled = null;
             var radky = new System.Collections.Generic.List<string>();
             try
@@ -75,7 +76,12 @@ namespace Torravio.Tests.Desktop
                 using (var dokument = UglyToad.PdfPig.PdfDocument.Open(pdf))
                 {
                     // The standard PDF font carries no Czech accents: the writer drops them.
-                    Assert.Contains("Faktura vystavena", string.Join(" ", dokument.GetPages().Select(x => x.Text)));
+                    string text = string.Join(" ", dokument.GetPages().Select(x => x.Text));
+                    Assert.Contains("Faktura vystavena", text);
+                    // The invoice's detail line: its variable symbol and its total (1000 + 21 % and 500 + 12 %).
+                    Assert.False(string.IsNullOrEmpty(vs));
+                    Assert.Contains(vs, text);
+                    Assert.Contains("1770", text);
                 }
             }
             finally

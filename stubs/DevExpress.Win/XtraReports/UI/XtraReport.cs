@@ -192,7 +192,12 @@ namespace DevExpress.XtraReports.UI
         {
             if (source is IListSource ls) source = ls.GetList();
             if (!string.IsNullOrEmpty(member) && source != null)
-                source = TypeDescriptor.GetProperties(source).Find(member, true)?.GetValue(source);
+            {
+                // A list's member is read on its current (first) row, as a bound control reads it.
+                if (source is IList list && TypeDescriptor.GetProperties(source).Find(member, true) == null)
+                    source = list.Count > 0 ? list[0] : null;
+                source = source == null ? null : TypeDescriptor.GetProperties(source).Find(member, true)?.GetValue(source);
+            }
             return source as IList ?? (source as IEnumerable)?.Cast<object>().ToList();
         }
 
