@@ -18,9 +18,10 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class DesktopTiskTests
     {
-        /// <summary>Faktury vystavené with an invoice of 1000 at 21 % and 500 at 12 %; the book's "Vytisknout" opens the report window.</summary>
+        /// <summary>Faktury vystavené with an invoice of 1000 at 21 % and 500 at 12 %; the book positioned on it, its "Vytisknout" opens the report window.</summary>
         private static FormSestava Sestava(SpustenyDesktop desktop, out string vs)
         {
+            long cislo;
             Fakturace.Zaloz((typeof(FakturaVystavena), "FB", 1));
             using (var prostor = new DatovyProstor<FakturaVystavena>())
             {
@@ -30,8 +31,9 @@ namespace Torravio.Tests.Desktop
                     ?? new BankovniUcet(prostor.Session) { Cislo = "192000145399", KodBanky = "0800", IBAN = "CZ6508000000192000145399" };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
                 vs = faktura.VariabilniSymbol;
+                cislo = faktura.Cislo;
             }
-            var kniha = desktop.Otevri("KnihaFakturVystavenych");
+            var kniha = Fakturace.Kniha(desktop, cislo);
             Obsluha.Klikni(kniha, "Vytisknout");
             return Assert.IsAssignableFrom<FormSestava>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last().ActivatedForm);
         }

@@ -27,18 +27,7 @@ namespace Torravio.Tests.Desktop
                 faktura.BankovniUcet = new BankovniUcet(prostor.Session) { Cislo = "2900123456", KodBanky = "2010" };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
-            // The user's working year (the status bar's year chooser) is the invoice's, whatever year an earlier test chose.
-            using (var s = SupervisorCore.GetSession())
-                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == Fakturace.Rok.ToString());
-            var kniha = Assert.IsType<FormKnihaFakturVystavenych>(desktop.Otevri("KnihaFakturVystavenych"));
-            var tabulka = (DataGridView)SpustenyDesktop.Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha), c => c is DataGridView);
-            long cislo = faktura.Cislo;
-            var radek = tabulka.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == cislo.ToString()));
-            // The list positioned on the invoice, as the arrow keys move it.
-            var gc = (DevExpress.XtraGrid.GridControl)tabulka.Parent;
-            ((DevExpress.XtraGrid.Views.Base.ColumnView)gc.MainView).FocusedRowHandle = radek.Index;
-            SpustenyDesktop.Pumpuj(300);
-            return kniha;
+            return Fakturace.Kniha(desktop, faktura.Cislo);
         }
 
         /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>

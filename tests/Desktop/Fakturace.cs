@@ -85,6 +85,20 @@ namespace Torravio.Tests.Desktop
             return faktura;
         }
 
+        /// <summary>Faktury vystavené from the menu, its list positioned on the invoice of the number, as the arrow keys move it.</summary>
+        public static FormKnihaFakturVystavenych Kniha(SpustenyDesktop desktop, long cislo)
+        {
+            // The user's working year (the status bar's year chooser) is the invoice's, whatever year an earlier test chose.
+            using (var s = SupervisorCore.GetSession())
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == Rok.ToString());
+            var kniha = Assert.IsType<FormKnihaFakturVystavenych>(desktop.Otevri("KnihaFakturVystavenych"));
+            var tabulka = (DataGridView)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha), c => c is DataGridView);
+            var radek = tabulka.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == cislo.ToString()));
+            ((DevExpress.XtraGrid.Views.Base.ColumnView)((DevExpress.XtraGrid.GridControl)tabulka.Parent).MainView).FocusedRowHandle = radek.Index;
+            Pumpuj(300);
+            return kniha;
+        }
+
         /// <summary>A received invoice of the supplier entered by its VAT line (base at 21 %) and its amount to pay, due on the day, approved (so it owes); saved by its rules.</summary>
         public static FakturaDosla Prijmi(DatovyProstor prostor, string rada, string vs, decimal zaklad, DateTime splatnost)
         {
