@@ -37,7 +37,7 @@ namespace Torravio.Tests.Desktop
                 doklad.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.Cislo == "117865432");
                 doklad.Ucet = form.DataSpace.Query<Ucet>().Single(x => x.Kod == "221000");
                 using (Obsluha.VyberSoubor(soubor, "Open"))
-                    Obsluha.Klikni(form, "Načíst výpis");
+                    SpustenyDesktop.Klikni(form, "Načíst výpis");
 
                 Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(7, doklad.VypisCislo);
@@ -47,7 +47,7 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(vs, platba.VariabilniSymbol);
                 Assert.Equal(vs, platba.PolozkaSalda?.VariabilniSymbol);
                 Assert.Equal(StranaBankovniTransakceEnum.Výdej, doklad.Radky.Single(x => x.Castka == 10m).Strana);
-                Obsluha.Klikni(form, "Uložit");
+                SpustenyDesktop.Klikni(form, "Uložit");
                 Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(TypPraceSDatyEnum.Zobrazeni, form.StavEditace);
             }
@@ -81,16 +81,16 @@ namespace Torravio.Tests.Desktop
                 prikaz.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.Cislo == "19-2000145399");
                 prikaz.Datum = new DateTime(Fakturace.Rok, 11, 20);
                 using (Obsluha.Stiskni("Načti"))
-                    Obsluha.Klikni(form, "Načíst");
+                    SpustenyDesktop.Klikni(form, "Načíst");
                 var radek = Assert.Single(prikaz.Radky);
                 Assert.Equal(605m, radek.Castka);
                 Assert.Equal("7001", radek.VariabilniSymbol);
                 Assert.Equal("1234567890", radek.CisloBU);
                 Assert.Equal("0100", radek.KodBanky);
-                Obsluha.Klikni(form, "Uložit");
+                SpustenyDesktop.Klikni(form, "Uložit");
 
                 using (Obsluha.Stiskni("Uložit", dialog => ((DialogUlozeniSouboru)dialog).Cesta = slozka))
-                    Obsluha.Klikni(form, "Export příkazu");
+                    SpustenyDesktop.Klikni(form, "Export příkazu");
 
                 var soubor = Assert.Single(Directory.GetFiles(slozka, "*.kpc"));
                 Assert.Equal("Příkaz vyexportován do souboru:" + Environment.NewLine + soubor, desktop.Program.Hlaseni.Last());

@@ -47,11 +47,23 @@ namespace Torravio.Tests.Desktop
             Pumpuj();
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
 
-            // The rows grid lists the document's rows now, but its stored definition names no columns to type in yet: the rows go in through the card's data.
-            faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Konzultace", Mnozstvi = 2, Cena = 1000, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21") });
-            faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Kniha", Mnozstvi = 1, Cena = 500, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT10") });
-            Pumpuj(300);
-            Assert.Equal(2, ((GridView)Prvky(kartaOkno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView).RowCount);
+            // The rows typed in the rows grid: "Přidat záznam" on its toolbar, each cell of the new row typed in and left; the grid
+            // columns get no lookup editor, so the VAT group is posted to its cell as a lookup posts the chosen group.
+            var radky = (GridView)Prvky(kartaOkno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView;
+            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "PT21"), ("Kniha", "1", "500", "PT10") })
+            {
+                Klikni(karta, "Přidat záznam");
+                foreach (var (sloupec, hodnota) in new[] { ("Název", text), ("Množství", mnozstvi), ("Cena", cena) })
+                {
+                    mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
+                    mrizka.BeginEdit(true);
+                    mrizka.EditingControl.Text = hodnota;
+                    mrizka.EndEdit();
+                }
+                radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == "Skupina DPH"), faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == dph));
+            }
+            Assert.Equal(2, mrizka.RowCount);
             Klikni(karta, "Uložit a zavřít");
 
             using (var session = SupervisorCore.GetSession())

@@ -31,7 +31,7 @@ namespace Torravio.Tests.Desktop
             doklad.UcetniZapisy.Add(protizapis);
             protizapis.UcetDal = Ucet(dal);
             protizapis.Castka = castka;
-            Obsluha.Klikni(form, "Uložit");
+            SpustenyDesktop.Klikni(form, "Uložit");
             return form;
         }
 
@@ -62,9 +62,9 @@ namespace Torravio.Tests.Desktop
             // Faktury vystavené → the invoice opened to edit → Zaúčtovat → Uložit.
             var faktura = (AXForm)ChovaniAplikace.OpravData(typeof(FakturaVystavena), desktop.Otevri("KnihaFakturVystavenych"), oid);
             SpustenyDesktop.Pumpuj();
-            Obsluha.Klikni(faktura, "Zaúčtovat");
+            SpustenyDesktop.Klikni(faktura, "Zaúčtovat");
             Assert.Empty(desktop.Program.Hlaseni);
-            Obsluha.Klikni(faktura, "Uložit");
+            SpustenyDesktop.Klikni(faktura, "Uložit");
             Zauctuj(desktop, 8, "221000", "604000", 500m);
             Assert.Empty(desktop.Program.Hlaseni);
 

@@ -110,7 +110,7 @@ namespace Torravio.Tests.Desktop
 
                 var form = Obsluha.Novy<FormDokladFakturaDosla>(desktop.Otevri("KnihaFakturDoslych"), typeof(FakturaDosla));
                 using (Obsluha.VyberSoubor(soubor, "Open"))
-                    Obsluha.Klikni(form, "Import ISDOC");
+                    SpustenyDesktop.Klikni(form, "Import ISDOC");
                 var dosla = form.Doklad;
                 Assert.Equal(faktura.EvidencniCisloDD, dosla.EvidencniCisloDD);
                 Assert.Equal(1210m, dosla.CastkaPredpis);

@@ -118,7 +118,10 @@ namespace Torravio.Tests.Desktop
             return form;
         }
 
-        /// <summary>Clicks the form's action button of the caption, as the user does in its toolbar.</summary>
+        /// <summary>
+        /// Clicks the form's action of the caption in its menu, where the window doesn't show it: a book's "Vytisknout" (shown
+        /// on bars and forms, not on the main window's ribbon page). Elsewhere SpustenyDesktop.Klikni clicks the window's toolbar.
+        /// </summary>
         public static void Klikni(AXForm form, string popis)
         {
             ((Alvilia.Aplikace.Forms.FormKlasik)form).AktualizujMenu();

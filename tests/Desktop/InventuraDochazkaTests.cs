@@ -45,13 +45,13 @@ namespace Torravio.Tests.Desktop
                 Prvky(okno).OfType<DevExpress.XtraEditors.SimpleButton>().Single(x => x.Text == "OK").PerformClick();
             };
             casovac.Start();
-            Obsluha.Klikni(karta, "Načíst soupis podle skladové evidence");
+            Klikni(karta, "Načíst soupis podle skladové evidence");
             var inventura = (InventuraZasob)karta.FocusedDataObject;
             var radek = inventura.Radky.Single(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL");
             Assert.Equal(zustatek, radek.MnozstviEvidencni);
             // The counted quantity in the row's "Zjištěno" (set on the row: the card's rows grid shows no rows yet): one piece less than the books.
             radek.MnozstviSkutecne = zustatek - 1;
-            Obsluha.Klikni(karta, "Uložit");
+            Klikni(karta, "Uložit");
             Assert.Equal(-1, radek.Rozdil);
             Assert.True(inventura.CelkemChybi > 0);
 
@@ -59,9 +59,9 @@ namespace Torravio.Tests.Desktop
             var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
             using (Obsluha.Stiskni("Vytvořit doklad", dialog =>
                 ((Torravio.Framework.Application.AXLookUpControl)dialog.Components["dpLookup"]).Data = dialog.DataSpace.Session.Query<DruhPohybuMaterialu>().Single(x => x.Kod == "60")))
-                Obsluha.Klikni(karta, "Vytvořit výdejku na rozdíly");
+                Klikni(karta, "Vytvořit výdejku na rozdíly");
             var vydejka = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Select(x => x.ActivatedForm).OfType<FormDokladVydejka>().Single();
-            Obsluha.Klikni(vydejka, "Uložit a zavřít");
+            Klikni(vydejka, "Uložit a zavřít");
             using (var session = SupervisorCore.GetSession())
             {
                 Assert.Equal(zustatek - 1, session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi);

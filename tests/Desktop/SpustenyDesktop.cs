@@ -158,12 +158,15 @@ namespace Torravio.Tests.Desktop
         }
 
         /// <summary>
-        /// A click through the toolbar of the window that shows the form: a menu opened, then its item. A card's window opens
-        /// small, so its items may be in the toolbar's overflow.
+        /// A click through the toolbar of the window that shows the form (the click makes the window the active one, its menu
+        /// as the program updates it after the user's input): a menu opened, then its item. A card's window opens small, so
+        /// its items may be in the toolbar's overflow.
         /// </summary>
         public static void Klikni(AXForm form, params string[] cesta)
         {
+            (form as FormKlasik)?.AktualizujMenu();
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+            Aktivuj(okno);
             var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).ToList();
             foreach (var nazev in cesta)
             {

@@ -36,17 +36,17 @@ namespace Torravio.Tests.Desktop
             priznani.Rok = Fakturace.Rok;
             priznani.Obdobi = priznani.MesicOd = priznani.MesicDo = 10;
 
-            Obsluha.Klikni(form, "Sestavit");
+            SpustenyDesktop.Klikni(form, "Sestavit");
 
             Assert.Equal((21000m, 4410m, 500m, 60m), (priznani.r1z, priznani.r1d, priznani.r2z, priznani.r2d));
-            Obsluha.Klikni(form, "Uložit");
+            SpustenyDesktop.Klikni(form, "Uložit");
             Assert.Empty(desktop.Program.Hlaseni);
             Assert.Equal(TypPraceSDatyEnum.Oprava, form.StavEditace);
             string soubor = Path.Combine(Path.GetTempPath(), "dphdp3-" + Guid.NewGuid().ToString("N") + ".xml");
             try
             {
                 using (Obsluha.VyberSoubor(soubor, "Save"))
-                    Obsluha.Klikni(form, "Exportovat do XML");
+                    SpustenyDesktop.Klikni(form, "Exportovat do XML");
                 var veta1 = XDocument.Load(soubor).Descendants("Veta1").Single();
                 Assert.Equal(("21000", "4410", "500", "60"), ((string)veta1.Attribute("obrat23"), (string)veta1.Attribute("dan23"), (string)veta1.Attribute("obrat5"), (string)veta1.Attribute("dan5")));
             }
@@ -67,13 +67,13 @@ namespace Torravio.Tests.Desktop
             hlaseni.Rok = Fakturace.Rok;
             hlaseni.Obdobi = hlaseni.MesicOd = hlaseni.MesicDo = 9;
 
-            Obsluha.Klikni(form, "Sestavit");
+            SpustenyDesktop.Klikni(form, "Sestavit");
 
             var a4 = Assert.Single(hlaseni.VetyA4, x => !x.JeA5);
             Assert.Equal(("CZ", "12345678", 20000m, 4200m, 1), (a4.KodStatu, a4.VatID, a4.Zaklad1, a4.Dan1, a4.CisloRadku));
             var a5 = Assert.Single(hlaseni.VetyA4, x => x.JeA5);
             Assert.Equal((1000m, 210m, 500m, 60m), (a5.Zaklad1, a5.Dan1, a5.Zaklad2, a5.Dan2));
-            Obsluha.Klikni(form, "Uložit");
+            SpustenyDesktop.Klikni(form, "Uložit");
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }

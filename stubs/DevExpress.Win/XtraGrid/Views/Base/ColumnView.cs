@@ -210,8 +210,8 @@ namespace DevExpress.XtraGrid.Views.Base
                 return e.Value;
             }
             // As DevExpress's data controller does, a field the row doesn't hold is read through its list's properties
-            // (an XPView's record: "Oid", "DataInfo.Oid").
-            if (list is ITypedList typed && !string.IsNullOrEmpty(column.FieldName) && TypeDescriptor.GetProperties(row).Find(column.FieldName.Split('.')[0], false) == null)
+            // (an XPView's record: "Oid", "DataInfo.Oid"); XPO's "Member!" is the referenced object itself.
+            if (list is ITypedList typed && !string.IsNullOrEmpty(column.FieldName) && TypeDescriptor.GetProperties(row).Find(column.FieldName.Split('.')[0].TrimEnd('!'), false) == null)
                 return typed.GetItemProperties(null).Find(column.FieldName, false)?.GetValue(row);
             return GetPathValue(row, column.FieldName);
         }
@@ -224,7 +224,7 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 if (current == null) return null;
                 if (current is System.Data.DataRowView drv && drv.Row.Table.Columns.Contains(part)) { current = drv[part]; continue; }
-                var p = TypeDescriptor.GetProperties(current).Find(part, false);
+                var p = TypeDescriptor.GetProperties(current).Find(part.TrimEnd('!'), false);
                 if (p == null) return null;
                 current = p.GetValue(current);
             }
@@ -235,7 +235,7 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             int dot = path.LastIndexOf('.');
             object owner = dot < 0 ? row : GetPathValue(row, path.Substring(0, dot));
-            string name = dot < 0 ? path : path.Substring(dot + 1);
+            string name = (dot < 0 ? path : path.Substring(dot + 1)).TrimEnd('!');
             if (owner == null) return;
             var p = TypeDescriptor.GetProperties(owner).Find(name, false);
             if (p == null || p.IsReadOnly) return;
