@@ -17,7 +17,7 @@ namespace Torravio.Tests.Desktop
         private const string Trasa = "{\"status\":\"OK\",\"routes\":[{\"waypoint_order\":[1,0],\"overview_polyline\":{\"points\":\"_p~iF~ps|U_ulLnnqC\"}," +
             "\"legs\":[{\"distance\":{\"value\":90000},\"duration\":{\"value\":3600}},{\"distance\":{\"value\":80000},\"duration\":{\"value\":3000}},{\"distance\":{\"value\":70000},\"duration\":{\"value\":2400}}]}]}";
 
-        [Fact(Skip = "Passes alone; in the whole suite the Rozvoz menu item shows no map after the earlier tests (state they leave not found yet)")]
+        [Fact]
         public void TheMapListsTheOrdersToDeliverAndOptimisesTheRunsRoute()
         {
             using var server = new LocalHttpServer(r => (200, r.PathAndQuery.StartsWith("/directions") ? Trasa : "{\"status\":\"ZERO_RESULTS\",\"results\":[]}"));
@@ -77,6 +77,8 @@ namespace Torravio.Tests.Desktop
                     return od;
                 }).ToList();
             Assert.True(prostor.Save(), prostor.Exception?.ToString());
+            // The program's own session read the company before it got its seat here (the bank tests enter it without one): it reads it again.
+            SupervisorKlasikCore.FirmaMajiteleLicence?.VychoziVazba?.Reload();
             return objednavky.Select(x => x.Oid).ToArray();
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
@@ -86,14 +85,6 @@ namespace Torravio.Tests.Desktop
             return (karta, Assert.IsType<Firma>(karta.FocusedDataObject));
         }
 
-        /// <summary>Waits, pumping the window messages, until the condition holds (at most 30 s).</summary>
-        private void Pockej(Func<bool> podminka, LocalHttpServer server = null)
-        {
-            for (var konec = DateTime.Now.AddSeconds(30); !podminka() && DateTime.Now < konec; Thread.Sleep(50))
-                Application.DoEvents();
-            Assert.True(podminka(), string.Join("\n", Hlaseni) + " REQ " + string.Join(",", server?.Requests.Select(x => x.PathAndQuery) ?? new string[0]));
-        }
-
         private Eshop NovyEshop(Session s, string url) => new Eshop(s)
         {
             Kod = eshop, Nazev = "Kavárna", Typ = EshopyEnum.Fastcentrik, Importovat = true, Exportovat = true, KodRadyObjednavek = "ESHOP",
@@ -119,7 +110,7 @@ namespace Torravio.Tests.Desktop
             Klikni(Otevri<FormKnihaObjednavekDoslych>("KnihaObjednavkaDosla"), "Import", "Import z eshopu");
 
             using var session = SupervisorCore.GetSession();
-            Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo), server);
+            desktop.Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo), server);
             var objednavka = session.Query<ObjednavkaDosla>().Single(x => x.HS_Obj == cislo);
             Assert.Equal("ESHOP", objednavka.Rada.Rada);
             Assert.Equal("Zvonit dvakrát", objednavka.Poznamka);
@@ -139,7 +130,7 @@ namespace Torravio.Tests.Desktop
             // Produkty → Export → XML feed FASTCENTRIK
             Klikni(Otevri<FormKatalogProduktu>("KatalogProduktu"), "Export", "XML feed FASTCENTRIK");
 
-            Pockej(() => server.Requests.Any(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity"));
+            desktop.Pockej(() => server.Requests.Any(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity"));
             var zbozi = server.Requests.Single(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity");
             Assert.Contains("\"Code\":\"" + eshop + "\"", zbozi.Body);
             Assert.Contains("\"Name\":\"Káva zrnková\"", zbozi.Body);
@@ -157,7 +148,7 @@ namespace Torravio.Tests.Desktop
             // DL/prodejky → Balikobot - odeslat data přepravci → GLS → the pickup point → Yes
             SupervisorCore.PlatformSuperVisor = new OdpovedAno();
             KlikniVTabulce(kniha, "Balikobot - odeslat data přepravci", "GLS", eshop);
-            Pockej(() => server.Requests.Count > 0, server);
+            desktop.Pockej(() => server.Requests.Count > 0, server);
             SupervisorCore.PlatformSuperVisor = desktop.Program;
             var objednani = server.Requests.Single();
             Assert.Equal("/gls/order", objednani.PathAndQuery);
@@ -210,7 +201,7 @@ namespace Torravio.Tests.Desktop
             pole.Single(x => x.Name == "TxtBoxJmenoSouboru").Data = soubor;
             typeof(FormImportFakturXMLPohoda).GetField("aCislaFaktur", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, new List<int> { cislo });
             pole.Single(x => x.Caption == "Načti").Click();
-            Pockej(() => Hlaseni.Count > 0);
+            desktop.Pockej(() => Hlaseni.Count > 0);
             System.IO.File.Delete(soubor);
             return (kniha, (string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data);
         }
@@ -242,7 +233,7 @@ namespace Torravio.Tests.Desktop
             firma.Ico = "27074358";
             new ChovaniFirem().OdskocZDat(firma.Ico, nameof(Firma.Ico), firma, karta);
 
-            Pockej(() => firma.Nazev != null, server);
+            desktop.Pockej(() => firma.Nazev != null, server);
             Assert.Equal("Pekárna Novák s.r.o.", firma.Nazev);
             Assert.Equal("CZ27074358", firma.Dic);
             Assert.Equal("Brno", firma.Sidlo.Obec);
@@ -263,7 +254,7 @@ namespace Torravio.Tests.Desktop
             firma.Dic = "CZ27074358";
             new ChovaniFirem().OdskocZDat(firma.Dic, nameof(Firma.Dic), firma, karta);
 
-            Pockej(() => Hlaseni.Count > 0);
+            desktop.Pockej(() => Hlaseni.Count > 0);
             Assert.Contains("<dic>27074358</dic>", server.Requests.Single().Body);
             Assert.Equal("/dph", server.Requests.Single().PathAndQuery);
             Assert.Equal("Plátce " + firma.ThisString + " NENÍ spolehlivý.", Hlaseni.Single());

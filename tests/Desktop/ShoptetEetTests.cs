@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using System.Threading;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Win;
@@ -17,13 +16,6 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class ShoptetEetTests
     {
-        private static void Pockej(Func<bool> podminka, SpustenyDesktop desktop)
-        {
-            for (var konec = DateTime.Now.AddSeconds(30); !podminka() && DateTime.Now < konec; Thread.Sleep(50))
-                Application.DoEvents();
-            Assert.True(podminka(), string.Join("\n", desktop.Program.Hlaseni));
-        }
-
         [Fact]
         public void OrderBooksImportFromShoptetAndTheCataloguesShoptetFeedSendsTheShopsStock()
         {
@@ -55,7 +47,7 @@ namespace Torravio.Tests.Desktop
             Klikni(desktop.Otevri("KnihaObjednavkaDosla"), "Import", "Import z eshopu");
             using (var session = SupervisorCore.GetSession())
             {
-                Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo), desktop);
+                desktop.Pockej(() => session.Query<ObjednavkaDosla>().Any(x => x.HS_Obj == cislo));
                 var objednavka = session.Query<ObjednavkaDosla>().Single(x => x.HS_Obj == cislo);
                 Assert.Equal("ESHOP", objednavka.Rada.Rada);
                 Assert.Equal(kod, objednavka.PozadavkyNaProdukt.Single().Produkt.Kod);

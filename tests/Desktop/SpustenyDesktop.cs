@@ -140,6 +140,14 @@ namespace Torravio.Tests.Desktop
             }
         }
 
+        /// <summary>Messages pumped until the condition holds, at most 30 s; else the program's messages and the listener's requests.</summary>
+        internal void Pockej(Func<bool> podminka, Komunikace.LocalHttpServer server = null)
+        {
+            for (var konec = DateTime.Now.AddSeconds(30); !podminka() && DateTime.Now < konec; System.Threading.Thread.Sleep(50))
+                Application.DoEvents();
+            Assert.True(podminka(), string.Join("\n", Program.Hlaseni) + " REQ " + string.Join(",", server?.Requests.Select(x => x.PathAndQuery) ?? new string[0]));
+        }
+
         public static Control Najdi(Control c, Func<Control, bool> podminka) =>
             podminka(c) ? c : c.Controls.Cast<Control>().Select(x => Najdi(x, podminka)).FirstOrDefault(x => x != null);
 

@@ -12,18 +12,13 @@ namespace Torravio.Tests.Terminal
     [Collection("SupervisorCore")]
     public class TerminalUpdaterTests
     {
-        /// <summary>
-        /// The updater runs on a pool thread and the test waits for it, so that the collection's later tests stay on this
-        /// thread: awaited here, its socket I/O would resume them on another one, while WinForms' synchronization context
-        /// (on Mono one marshalling control for the process, made on the first thread that used WinForms) posts to this one.
-        /// </summary>
-        private static bool CheckAgainst(LocalHttpServer server)
+        private static async Task<bool> CheckAgainst(LocalHttpServer server)
         {
             Environment.SetEnvironmentVariable("TORRAVIO_API_URL", server.BaseUrl);
             Environment.SetEnvironmentVariable("TORRAVIO_INSTALL_URL", server.BaseUrl + "/install");
             try
             {
-                return Task.Run(TerminalUpdater.TryStartAsync).GetAwaiter().GetResult();
+                return await TerminalUpdater.TryStartAsync();
             }
             finally
             {
@@ -33,11 +28,11 @@ namespace Torravio.Tests.Terminal
         }
 
         [Fact]
-        public void WithoutAPublishedReleaseTheStartGoesOnAfterAskingForTheTerminalsLastVersion()
+        public async Task WithoutAPublishedReleaseTheStartGoesOnAfterAskingForTheTerminalsLastVersion()
         {
             using var server = new LocalHttpServer(r => (404, ""));
 
-            Assert.False(CheckAgainst(server));
+            Assert.False(await CheckAgainst(server));
 
             var request = server.Requests.Single();
             Assert.Equal("POST", request.Method);
@@ -46,7 +41,7 @@ namespace Torravio.Tests.Terminal
         }
 
         [Fact]
-        public void AnInstallerWhoseChecksumDiffersIsNotStarted()
+        public async Task AnInstallerWhoseChecksumDiffersIsNotStarted()
         {
             using var server = new LocalHttpServer(r =>
                 r.PathAndQuery == "/api/CheckVersion/LastVersion" ? (200, "{\"version\":\"26.12.13.1200\"}")
@@ -56,7 +51,7 @@ namespace Torravio.Tests.Terminal
             string logPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Torravio", "DotykovyTerminal", "Logs", "update.log");
             int logged = File.Exists(logPath) ? File.ReadAllText(logPath).Length : 0;
 
-            Assert.False(CheckAgainst(server));
+            Assert.False(await CheckAgainst(server));
 
             Assert.Equal(new[] { "/api/CheckVersion/LastVersion", "/install/DotykovyTerminal/26.12.13.1200/TorravioDotykovyTerminal.exe.sha256", "/install/DotykovyTerminal/26.12.13.1200/TorravioDotykovyTerminal.exe" },
                 server.Requests.Select(r => r.PathAndQuery).ToArray());
