@@ -283,6 +283,22 @@ namespace Alvilia.Win
             }
         }
 
+        /// <summary>
+        /// The machines: the rental products (of a material group whose products are the rental's), each with its stock
+        /// in the warehouses of the chosen rental group (all rental warehouses while none is chosen) as its capacity.
+        /// </summary>
+        private void NactiStroje()
+        {
+            using (var session = SupervisorCore.GetSession())
+            {
+                var skladem = session.Query<SkladovaKarta>().Where(x => x.Polozka != null && x.Sklad != null).Select(x => new { x.Polozka.Oid, Sklad = x.Sklad.Oid, x.Sklad.JeSkladPujcovny, x.ZustatekMnozstvi }).ToArray()
+                    .Where(x => SkladyOids?.Contains(x.Sklad) ?? x.JeSkladPujcovny).ToLookup(x => x.Oid, x => x.ZustatekMnozstvi);
+                Resources = session.Query<Produkt>().Where(x => x.MS != null && x.MS.JsouProduktyPujcovny).Select(x => new { x.GUID.GUID, x.Oid, x.Kod, x.Nazev }).ToArray()
+                    .ToDictionary(x => x.GUID, x => new StrojResource { Id = x.GUID, Oid = x.Oid, ProduktKod = x.Kod, ProduktNazev = x.Nazev, TypStroje = StrojResource.StrojResourceType.Produkt, Capacity = skladem[x.Oid].Sum() });
+            }
+            applyfilter(searchControl2.Text);
+        }
+
         public String SkupinaSkladu { get; set; }
 
         public ILookup<String, (Int32, String)> Sklady { get; set; } = null;
@@ -301,12 +317,15 @@ namespace Alvilia.Win
         }
 
         /// <summary>
-        /// Loads the interval: the machines' remaining capacities and the reservations under the view's filter (a filter
-        /// naming a member the rental rows lack is left out), then the activities and the tiles; the interval is then
-        /// the one last loaded.
+        /// Loads the interval: the warehouses of the chosen rental group, the machines the first time, their remaining
+        /// capacities and the reservations under the view's filter (a filter naming a member the rental rows lack is left
+        /// out), then the activities and the tiles; the interval is then the one last loaded.
         /// </summary>
         private void LoadData2(DateTime start, DateTime end)
         {
+            NastavSkupinuSkladu();
+            if (Resources.Count == 0)
+                NactiStroje();
             var criteria = ((AXDataComponent)view?.Viewer)?.DataSource?.Filters?.Filter;
             try
             {

@@ -126,6 +126,7 @@ namespace Alvilia.Win
             this.schedulerDataStorage1.Resources.Mappings.Id = "Id";
             this.schedulerDataStorage1.Resources.Mappings.Caption = "ThisString";
             this.schedulerDataStorage1.Resources.Mappings.ParentId = "ParentId";
+            this.schedulerControl1.ActiveViewType = DevExpress.XtraScheduler.SchedulerViewType.Timeline;
             this.schedulerControl1.DataStorage = this.schedulerDataStorage1;
             this.resourcesTree1.SchedulerControl = this.schedulerControl1;
             this.schedulerControl1.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -138,6 +139,7 @@ namespace Alvilia.Win
             this.splitContainerControl1.Panel1.Controls.Add(this.resourcesTree1);
             this.splitContainerControl1.Panel1.Controls.Add(this.layoutControl1);
             this.splitContainerControl1.Panel2.Controls.Add(this.schedulerControl1);
+            this.splitContainerControl1.Size = new System.Drawing.Size(1200, 420);
             this.splitContainerControl1.SplitterPosition = 300;
             //
             // the reservation tiles with their search
@@ -146,8 +148,12 @@ namespace Alvilia.Win
             this.tileViewColumn2.Name = "tileViewColumn2";
             this.tileViewColumn3.FieldName = "DocumentName";
             this.tileViewColumn3.Name = "tileViewColumn3";
+            this.tileViewColumn3.Visible = true;
+            this.tileViewColumn3.VisibleIndex = 0;
             this.tileViewColumn4.FieldName = "Subject";
             this.tileViewColumn4.Name = "tileViewColumn4";
+            this.tileViewColumn4.Visible = true;
+            this.tileViewColumn4.VisibleIndex = 4;
             this.tileViewColumn5.FieldName = "Description";
             this.tileViewColumn5.Name = "tileViewColumn5";
             this.tileViewColumn6.FieldName = "Start";
@@ -164,10 +170,16 @@ namespace Alvilia.Win
             this.tileViewColumn11.Name = "tileViewColumn11";
             this.colInterval.FieldName = "Interval";
             this.colInterval.Name = "colInterval";
+            this.colInterval.Visible = true;
+            this.colInterval.VisibleIndex = 1;
             this.colValueTransport.FieldName = "ValueTransport";
             this.colValueTransport.Name = "colValueTransport";
+            this.colValueTransport.Visible = true;
+            this.colValueTransport.VisibleIndex = 3;
             this.colSerialNumber.FieldName = "SerialNumber";
             this.colSerialNumber.Name = "colSerialNumber";
+            this.colSerialNumber.Visible = true;
+            this.colSerialNumber.VisibleIndex = 2;
             this.colTransport.FieldName = "Transport";
             this.colTransport.Name = "colTransport";
             this.htmlTemplate1.Name = "htmlTemplate1";
@@ -214,6 +226,7 @@ namespace Alvilia.Win
             this.splitContainerControl2.Name = "splitContainerControl2";
             this.splitContainerControl2.Panel1.Controls.Add(this.splitContainerControl1);
             this.splitContainerControl2.Panel2.Controls.Add(this.layoutControl2);
+            this.splitContainerControl2.Size = new System.Drawing.Size(1200, 664);
             this.splitContainerControl2.SplitterPosition = 420;
             //
             // RezervaceConrol

@@ -42,9 +42,22 @@ namespace DevExpress.XtraScheduler
             Views = new SchedulerViewRepository(this);
             list.SelectedIndexChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
             list.DoubleClick += (s, e) => OnDoubleClick(e);
+            list.ContextMenuStrip = new ContextMenuStrip();
+            list.ContextMenuStrip.Opening += (s, e) => e.Cancel = !FillMenu(list.ContextMenuStrip);
             AddService(typeof(DevExpress.Services.IMouseHandlerService), new SchedulerMouseHandlerService(this));
             list.MouseWheel += (s, e) => (GetService(typeof(DevExpress.Services.IMouseHandlerService)) as DevExpress.Services.IMouseHandlerService)
                 ?.OnMouseWheel(new DevExpress.Portable.Input.PortableMouseEventArgs(e.X, e.Y, e.Delta));
+        }
+
+        /// <summary>A right click: the menu the code builds in PopupMenuShowing (none while it leaves the menu empty).</summary>
+        private bool FillMenu(ContextMenuStrip strip)
+        {
+            var menu = new SchedulerPopupMenu { Id = SchedulerMenuItemId.DefaultMenu };
+            PopupMenuShowing?.Invoke(this, new PopupMenuShowingEventArgs(menu));
+            strip.Items.Clear();
+            foreach (Utils.Menu.DXMenuItem item in menu.Items)
+                Utils.Menu.DXSubMenuItem.AddTo(strip.Items, item);
+            return strip.Items.Count > 0;
         }
 
         /// <summary>The scheduler's own wheel handling: the visible interval moves a day back (wheel away) or on.</summary>
@@ -114,7 +127,7 @@ namespace DevExpress.XtraScheduler
 
         public TimeInterval LimitInterval { get; set; } = new TimeInterval(DateTime.MinValue, DateTime.MaxValue);
 
-        public TimeInterval SelectedInterval { get; private set; } = new TimeInterval(DateTime.Today, DateTime.Today.AddHours(1));
+        public TimeInterval SelectedInterval { get; internal set; } = new TimeInterval(DateTime.Today, DateTime.Today.AddHours(1));
 
         public Resource SelectedResource { get; set; } = Resource.Empty;
 

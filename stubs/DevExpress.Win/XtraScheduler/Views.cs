@@ -55,7 +55,12 @@ namespace DevExpress.XtraScheduler
         public int ResourcesPerPage { get; set; }
         public Resource SelectedResource => Control.SelectedResource;
         public TimeIntervalCollection GetVisibleIntervals() => new TimeIntervalCollection { Control.VisibleInterval };
-        public void SetSelection(TimeInterval interval, Resource resource) { }
+        /// <summary>Selects the interval of the resource's row.</summary>
+        public void SetSelection(TimeInterval interval, Resource resource)
+        {
+            Control.SelectedInterval = interval;
+            Control.SelectedResource = resource;
+        }
         public void LayoutChanged() => Control.RefreshData();
         public Drawing.SchedulerHitInfo CalcHitInfo(Point pt, bool layoutOnly) => new Drawing.SchedulerHitInfo();
     }

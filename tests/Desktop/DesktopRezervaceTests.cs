@@ -1,0 +1,89 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Win;
+using DevExpress.XtraScheduler;
+using Torravio.Framework;
+using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>The reservation scheduler (Obchod → Rezervace): the rental rows' list variant "rezervace", its custom view RezervaceConrol.</summary>
+    [Collection("SupervisorCore")]
+    public class DesktopRezervaceTests
+    {
+        [Fact]
+        public void AReservationEnteredOnTheSchedulerIsSavedAndShowsAgainWhenTheScreenReopens()
+        {
+            using var desktop = new SpustenyDesktop();
+            Pripravit();
+            var okno = desktop.Program.HlavniOkno;
+            var menu = (TreeView)Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
+            var rozvrh = Otevri(okno, menu);
+            var seznam = Seznam(rozvrh);
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            // A right click on the machine's row: the scheduler's menu offers "Nová rezervace" for the selected days.
+            seznam.ContextMenuStrip.Show(seznam, new Point(40, 40));
+            seznam.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(x => x.Text == "Nová rezervace").PerformClick();
+            seznam.ContextMenuStrip.Close();
+            Pumpuj(2000);
+            var karta = Assert.IsType<KartaZapujckaForm>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
+            var zapujcka = Assert.IsType<Zapujcka>(karta.FocusedDataObject);
+            Assert.Equal("BAG-R", zapujcka.Radky.Single().Produkt.Kod);
+            Klikni(karta, "Uložit a zavřít");
+            Assert.True(zapujcka.Oid > 0, string.Join("; ", desktop.Program.Hlaseni));
+
+            okno.ActivatedForm.Close();
+            Pumpuj();
+            rozvrh = Otevri(okno, menu);
+            var rezervace = Assert.Single(rozvrh.Reservations, x => x.DocumentId == zapujcka.Oid);
+            Assert.Equal((DateTime.Today, zapujcka.DatumRezervaceDo.Value.AddDays(1)), (rezervace.Start, rezervace.End));
+            Assert.Equal(1, Prvky(rozvrh).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView is DevExpress.XtraGrid.Views.Base.ColumnView dlazdice ? dlazdice.RowCount : 0);
+            // "Aktivity stroje" draws the machine's reservations on its timeline.
+            Prvky(rozvrh).OfType<DevExpress.XtraEditors.ToggleSwitch>().Single(x => x.Properties.OnText == "Aktivity stroje").IsOn = true;
+            Pumpuj();
+            Assert.StartsWith("BAG-R Bagr", Seznam(rozvrh).Items.Cast<ListViewItem>().Single().SubItems[3].Text);
+        }
+
+        private static ListView Seznam(RezervaceConrol rozvrh) => Prvky(rozvrh).OfType<SchedulerControl>().Single().Controls.OfType<ListView>().Single();
+
+        /// <summary>The Rezervace menu item, and the user's click on the machine in the tree beside the timeline.</summary>
+        private static RezervaceConrol Otevri(AXFormHlavniRibbon okno, TreeView menu)
+        {
+            Klikni(menu, "Rezervace");
+            Pumpuj(2000);
+            var rozvrh = Prvky(okno).OfType<RezervaceConrol>().Single();
+            TreeView stroje = Prvky(rozvrh).OfType<DevExpress.XtraScheduler.UI.ResourcesTree>().Single();
+            stroje.SelectedNode = stroje.Nodes.Cast<TreeNode>().Single(x => x.Text.StartsWith("BAG-R Bagr"));
+            Pumpuj();
+            return rozvrh;
+        }
+
+        /// <summary>
+        /// A machine (a product of a material group whose products are the rental's), this year chosen in the status bar
+        /// with the rental series ZA, whose template gives the rental centre, and the centre's rental warehouse.
+        /// </summary>
+        private static void Pripravit()
+        {
+            var role = Role.RolePrihlasenehouzivatele;
+            role.VychoziPravoKRadam = RightEnum.Zobrazit | RightEnum.Zalozit | RightEnum.Opravit;
+            role.Save();
+            int letos = DateTime.Today.Year;
+            using var prostor = new DatovyProstor();
+            var s = prostor.Session;
+            var rok = s.Query<UcetniRok>().SingleOrDefault(x => x.Rok == letos.ToString()) ?? new UcetniRok(s) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
+            var stredisko = new Stredisko(s) { Kod = "PUJ", Nazev = "Půjčovna" };
+            new Sklad(s) { Kod = "PUJ", Nazev = "Půjčovna", Stredisko = stredisko, JeSkladPujcovny = true, SkupinaPujcovny = "Brno" };
+            var stroje = new MaterialovaSkupina(s) { Kod = "PUJ", Nazev = "Stroje", SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka, JsouProduktyPujcovny = true };
+            new Produkt(s) { Kod = "BAG-R", Nazev = "Bagr", MS = stroje };
+            new RadaDokladu(s) { Rada = "ZA", Nazev = "Zápůjčky", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = SupervisorKlasikCore.DejDataInfo(typeof(Zapujcka), s),
+                SablonaDefault = new SablonaZapujcka(s) { StrediskoVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota, StrediskoHodnota = stredisko } };
+            Assert.True(prostor.Save(), prostor.Exception?.ToString());
+            var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
+            prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>(rok.Oid) ?? SupervisorCore.GetSession().GetObjectByKey<UcetniRok>(rok.Oid);
+        }
+    }
+}
