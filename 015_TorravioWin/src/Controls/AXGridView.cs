@@ -235,7 +235,10 @@ namespace Torravio.Win.Controls
                         foreach (AXGridColumn col in exportfields)
                         {
                             var prop = GetExportViewProperty(v, col.FieldName);
-                            if (prop != null)
+                            // As the view's own loading does, a simple member that is neither persistent
+                            // nor aliased is left out: the database cannot select it.
+                            var member = prop?.Property is OperandProperty operand && operand.PropertyName?.Contains(".") == false ? v.ObjectClassInfo.FindMember(operand.PropertyName) : null;
+                            if (prop != null && (member == null || member.IsPersistent || member.IsAliased))
                             {
                                 // The property is re-added with fetch set to true so it is loaded
                                 // even if the source view only used it for grouping or sorting.
