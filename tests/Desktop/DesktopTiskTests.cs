@@ -1,10 +1,12 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
+using ClosedXML.Excel;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Xunit;
@@ -13,7 +15,7 @@ namespace Torravio.Tests.Desktop
 {
     /// <summary>
     /// The issued invoices' book (its report comes with the program's definitions): the report's print preview and its
-    /// PDF, opened with the served reader.
+    /// PDF and XLSX, opened with the served readers.
     /// </summary>
     [Collection("SupervisorCore")]
     public class DesktopTiskTests
@@ -89,6 +91,29 @@ namespace Torravio.Tests.Desktop
             finally
             {
                 File.Delete(pdf);
+            }
+        }
+
+        /// <summary>
+        /// The report window's "Export" → "Excel s formátem": the report written as export.xlsx in the temp folder, with the
+        /// invoice's VS and total; the program then opens it in the spreadsheet program, of which there is none here (its error is shown).
+        /// </summary>
+        [Fact]
+        public void TheInvoiceBooksReportIsExportedToAnXlsxWorkbook()
+        {
+            using var desktop = new SpustenyDesktop();
+            var sestava = Sestava(desktop, out var vs);
+            string xlsx = Path.Combine(SupervisorCore.PlatformSuperVisor.GetTempFolder(), "export.xlsx");
+            File.Delete(xlsx);
+            var export = sestava.Components.OfType<AXButtonDataField>().Single(x => x.Caption == "Export");
+            export.DropDownMenu.Items.Single(x => x.Caption == "Excel s formátem").Click();
+            Assert.Contains(desktop.Program.Hlaseni, x => x.Contains("Win32Exception"));
+            using (var sesit = new XLWorkbook(xlsx))
+            {
+                var bunky = sesit.Worksheet(1).CellsUsed().Select(x => x.GetString()).ToArray();
+                Assert.Contains("Faktura vystavená", bunky);
+                Assert.Contains(vs, bunky);
+                Assert.Contains(bunky, x => x.StartsWith("1770"));
             }
         }
     }
