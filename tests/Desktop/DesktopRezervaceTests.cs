@@ -33,6 +33,9 @@ namespace Torravio.Tests.Desktop
             var karta = Assert.IsType<KartaZapujckaForm>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
             var zapujcka = Assert.IsType<Zapujcka>(karta.FocusedDataObject);
             Assert.Equal("BAG-R", zapujcka.Radky.Single().Produkt.Kod);
+            // The card shows the reserved dates in its fields.
+            var pole = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<Torravio.Win.Controls.AXDateTimeEdit>();
+            Assert.Equal((object)zapujcka.DatumRezervaceOd, pole.Single(x => x.AXComponent.FieldName == "DatumRezervaceOd").EditValue);
             Klikni(karta, "Uložit a zavřít");
             Assert.True(zapujcka.Oid > 0, string.Join("; ", desktop.Program.Hlaseni));
 

@@ -13,7 +13,7 @@ namespace Torravio.Framework
         Read = 1,
         View = Read,
         Edit = 2,
-        Write = Edit,
+        Write = Read | Edit, // a writable field is also shown
         Protected = Edit,
         Create = 4,
         New = Create,
