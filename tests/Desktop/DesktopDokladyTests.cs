@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
@@ -38,13 +37,7 @@ namespace Torravio.Tests.Desktop
             var subjekt = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "Subjekt");
             Prvky(subjekt).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
             Pumpuj();
-            var nabidka = ((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid;
-            var vyber = Prvky(nabidka.GridControl).OfType<DataGridView>().Single();
-            int firma = Enumerable.Range(0, nabidka.RowCount).First(x => nabidka.GetRowCellDisplayText(x, "ThisString").Contains("Alfa"));
-            vyber.CurrentCell = vyber.Rows[firma].Cells[vyber.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "ThisString").Index];
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(vyber, new object[] { new DataGridViewCellMouseEventArgs(vyber.CurrentCell.ColumnIndex, firma, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
-            Pumpuj();
+            Klikni(((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid, "Alfa");
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
 
             // The rows typed in the rows grid: "Přidat záznam" on its toolbar, each cell of the new row typed in and left; the grid
@@ -173,14 +166,6 @@ namespace Torravio.Tests.Desktop
             }
             var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
             prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>(oidRoku) ?? SupervisorCore.GetSession().GetObjectByKey<UcetniRok>(oidRoku);
-        }
-
-        /// <summary>The form that a click opens in a window of its own.</summary>
-        private static FormData NoveOkno(Action klik)
-        {
-            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            klik();
-            return Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Torravio.Tests.Desktop
             {
                 // The program then opens the file (the fixture answers its question OK); there is no spreadsheet program here.
                 using (Obsluha.VyberSoubor(xlsx, "Save"))
-                    Assert.Throws<Win32Exception>(() => Obsluha.Klikni(kniha, "Export do excelu"));
+                    Assert.Throws<Win32Exception>(() => SpustenyDesktop.Klikni(kniha, "Export do excelu"));
                 using (var sesit = new XLWorkbook(xlsx))
                 {
                     var bunky = sesit.Worksheet(1).CellsUsed().Select(x => x.GetString()).ToArray();

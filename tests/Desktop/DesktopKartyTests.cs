@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
@@ -25,18 +24,15 @@ namespace Torravio.Tests.Desktop
             var okno = desktop.Program.HlavniOkno;
             var menu = (TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
             Klikni(menu, "Produkty");
-            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            Klikni(okno.ActivatedForm, "Nový produkt");
-            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single();
-            Assert.IsAssignableFrom<FormData>(kartaOkno.ActivatedForm);
+            var karta = Nova(okno, "Nový produkt");
 
-            Napis(kartaOkno.ActivatedForm, "Kod", "P-300");
-            Napis(kartaOkno.ActivatedForm, "Nazev", "Podložka 8");
-            Klikni(kartaOkno.ActivatedForm, "Uložit");
+            Napis(karta, "Kod", "P-300");
+            Napis(karta, "Nazev", "Podložka 8");
+            Klikni(karta, "Uložit");
             Assert.Contains("Nezadána skupina produktu (MS)", desktop.Program.Hlaseni.Single());
 
             // The drop-down button at the right of the field opens the groups the first fill made.
-            var skupina = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "MS");
+            var skupina = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "MS");
             var tlacitko = Prvky(skupina).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo);
             tlacitko.PerformClick();
             SpustenyDesktop.Pumpuj();
@@ -45,17 +41,11 @@ namespace Torravio.Tests.Desktop
             var texty = Enumerable.Range(0, radky.RowCount).Select(x => radky.GetRowCellDisplayText(x, "ThisString")).ToList();
             Assert.Contains("1 Zboží", texty);
 
-            // A click on the row "2 Materiál": the mouse makes it the current row and clicks it.
-            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
-            int radek = texty.IndexOf("2 Materiál"), sloupec = mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "ThisString").Index;
-            mrizka.CurrentCell = mrizka.Rows[radek].Cells[sloupec];
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(mrizka, new object[] { new DataGridViewCellMouseEventArgs(sloupec, radek, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
-            SpustenyDesktop.Pumpuj();
+            Klikni(radky, "2 Materiál");
             Assert.False(skupina.IsPopupOpen);
             Assert.Equal("Materiál", (skupina.Value as MaterialovaSkupina)?.Nazev);
 
-            Klikni(kartaOkno.ActivatedForm, "Uložit a zavřít");
+            Klikni(karta, "Uložit a zavřít");
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal("Materiál", session.Query<Produkt>().Single(x => x.Kod == "P-300").MS.Nazev);
             Assert.Single(desktop.Program.Hlaseni);

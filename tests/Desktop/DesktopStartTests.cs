@@ -19,23 +19,9 @@ namespace Torravio.Tests.Desktop
         {
         }
 
-        /// <summary>The desktop's platform supervisor; its message boxes are noted and answered OK instead of waiting for a click.</summary>
-        private sealed class ZaznamHlaseniSupervisorKlasikWin : SupervisorKlasikWin
+        /// <summary>The desktop's platform supervisor (its messages noted, SpustenyDesktop.ZaznamHlaseni) with the program's own login.</summary>
+        private sealed class ZaznamHlaseniSupervisorKlasikWin : SpustenyDesktop.ZaznamHlaseni
         {
-            public readonly List<string> Hlaseni = new List<string>();
-
-            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
-                SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
-            {
-                Hlaseni.Add(message);
-                return SupervisorCore.AXDialogResultEnum.OK;
-            }
-
-            protected override void ShowExceptionInternal(Exception ex, LogSeverityEnum severity, object data) => Hlaseni.Add(ex.ToString());
-
-            /// <summary>The program's types are read from the desktop's assembly, as for the program's own supervisor.</summary>
-            public override IList<Assembly> GetAssemblies() => base.GetAssemblies().Select(x => x == GetType().Assembly ? typeof(SupervisorKlasikWin).Assembly : x).ToList();
-
             /// <summary>The program's end (SupervisorCore.Exit) is noted: under Mono, Application.Exit ends the message loop of the
             /// process's first WinForms thread, which in the test host is another test's.</summary>
             public bool Ukonceno;

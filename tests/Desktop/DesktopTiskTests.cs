@@ -36,7 +36,7 @@ namespace Torravio.Tests.Desktop
                 cislo = faktura.Cislo;
             }
             var kniha = Fakturace.Kniha(desktop, cislo);
-            Obsluha.Klikni(kniha, "Vytisknout");
+            SpustenyDesktop.Klikni(kniha, "Vytisknout");
             return Assert.IsAssignableFrom<FormSestava>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last().ActivatedForm);
         }
 

@@ -1,13 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using System.Xml.Linq;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win;
 using Torravio.Framework;
-using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Desktop
@@ -30,17 +27,6 @@ namespace Torravio.Tests.Desktop
             return Fakturace.Kniha(desktop, faktura.Cislo);
         }
 
-        /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
-        private static void Klikni(FormData seznam, params string[] cesta)
-        {
-            SpustenyDesktop.Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == seznam));
-            AXMenuItem polozka = ((AXColumnsView)seznam.Tabulka.FocusedView).GetContextMenu();
-            foreach (var nazev in cesta)
-                polozka = ((AXMenu)polozka).Items.Single(x => x.Caption == nazev);
-            ((AXMenuButton)polozka).Click();
-            SpustenyDesktop.Pumpuj(300);
-        }
-
         /// <summary>Export → "Export do POHODY" into the folder set for it (path code ExportFV_POHODA): the data pack holds the invoice.</summary>
         [Fact]
         public void TheInvoiceChosenInTheBookIsExportedToAPohodaDataPack()
@@ -56,7 +42,7 @@ namespace Torravio.Tests.Desktop
             try
             {
                 var kniha = VybranaFaktura(desktop, out var faktura);
-                Klikni(kniha, "Export", "Export do POHODY");
+                SpustenyDesktop.KlikniVTabulce(kniha, "Export", "Export do POHODY");
 
                 Assert.Equal("Export do XML Pohody byl dokončen.", desktop.Program.Hlaseni.Last());
                 XNamespace inv = "http://www.stormware.cz/schema/version_2/invoice.xsd", typ = "http://www.stormware.cz/schema/version_2/type.xsd";
@@ -93,7 +79,7 @@ namespace Torravio.Tests.Desktop
             {
                 var kniha = VybranaFaktura(desktop, out var faktura);
                 using (Obsluha.Stiskni("Uložit"))
-                    Klikni(kniha, "Export", "Export do ISDOC");
+                    SpustenyDesktop.KlikniVTabulce(kniha, "Export", "Export do ISDOC");
                 string soubor = Directory.GetFiles(slozka).Single();
                 Assert.Equal(faktura.ThisString + ".ISDOC", Path.GetFileName(soubor));
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -130,21 +129,6 @@ namespace Torravio.Tests.Desktop
             var form = Assert.IsType<T>(ChovaniAplikace.ZalozData(kniha, typ));
             SpustenyDesktop.Pumpuj(300);
             return form;
-        }
-
-        /// <summary>
-        /// Clicks the form's action of the caption in its menu, where the window doesn't show it: a book's "Vytisknout" (shown
-        /// on bars and forms, not on the main window's ribbon page). Elsewhere SpustenyDesktop.Klikni clicks the window's toolbar.
-        /// </summary>
-        public static void Klikni(AXForm form, string popis)
-        {
-            ((Alvilia.Aplikace.Forms.FormKlasik)form).AktualizujMenu();
-            IEnumerable<AXMenuItem> Polozky(AXMenu menu) => menu.Items.SelectMany(x => (x is AXMenu podmenu ? Polozky(podmenu) : Enumerable.Empty<AXMenuItem>()).Prepend(x));
-            var tlacitko = Polozky(form.ToolBar).First(x => x.Caption == popis);
-            Assert.True(tlacitko.Enabled, popis);
-            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form));
-            tlacitko.Click();
-            SpustenyDesktop.Pumpuj(300);
         }
 
         private static Timer Az<T>(Func<T> okno, Action<T> akce) where T : Form

@@ -66,22 +66,10 @@ namespace Torravio.Tests.Desktop
         /// <summary>The task opened from the side menu; the form its window shows.</summary>
         private T Otevri<T>(string uloha) where T : AXForm => Assert.IsAssignableFrom<T>(desktop.Otevri(uloha));
 
-        /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
-        private static void KlikniVTabulce(FormData seznam, params string[] cesta)
-        {
-            AXMenuItem polozka = ((AXColumnsView)seznam.Tabulka.FocusedView).GetContextMenu();
-            foreach (var nazev in cesta)
-                polozka = ((AXMenu)polozka).Items.Single(x => x.Caption == nazev);
-            ((AXMenuButton)polozka).Click();
-            SpustenyDesktop.Pumpuj(300);
-        }
-
         /// <summary>Firmy → the list's "Nový firma": the card that opens in a window of its own, and its company.</summary>
         private (FormData, Firma) NovaFirma()
         {
-            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            Klikni(Otevri<FormData>("FirmaCollectionFormTask"), "Nový firma");
-            var karta = Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
+            var karta = NoveOkno(() => Klikni(Otevri<FormData>("FirmaCollectionFormTask"), "Nový firma"));
             return (karta, Assert.IsType<Firma>(karta.FocusedDataObject));
         }
 

@@ -28,12 +28,9 @@ namespace Torravio.Tests.Desktop
         }
 
         /// <summary>The desktop's platform supervisor; its message boxes are noted and answered OK instead of waiting for a click.</summary>
-        public sealed class Platforma : SupervisorKlasikWin
+        public class ZaznamHlaseni : SupervisorKlasikWin
         {
             public readonly List<string> Hlaseni = new List<string>();
-            public AXFormHlavniRibbon HlavniOkno;
-            private static readonly HashSet<string> naplnene = new HashSet<string>();
-            public string Databaze;
 
             protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
                 SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
@@ -44,7 +41,16 @@ namespace Torravio.Tests.Desktop
 
             protected override void ShowExceptionInternal(Exception ex, LogSeverityEnum severity, object data) => Hlaseni.Add(ex.ToString());
 
+            /// <summary>The program's types are read from the desktop's assembly, as for the program's own supervisor.</summary>
             public override IList<Assembly> GetAssemblies() => base.GetAssemblies().Select(x => x == GetType().Assembly ? typeof(SupervisorKlasikWin).Assembly : x).ToList();
+        }
+
+        /// <summary>The platform supervisor of the tests' desktop: its login is the try's, behind the licence check.</summary>
+        public sealed class Platforma : ZaznamHlaseni
+        {
+            public AXFormHlavniRibbon HlavniOkno;
+            private static readonly HashSet<string> naplnene = new HashSet<string>();
+            public string Databaze;
 
             protected override void ExitInternal()
             {
@@ -165,20 +171,51 @@ namespace Torravio.Tests.Desktop
             Pumpuj();
         }
 
+        /// <summary>A click on the row of a lookup's drop-down that shows the text: the mouse makes it the current row and clicks it.</summary>
+        public static void Klikni(DevExpress.XtraGrid.Views.Grid.GridView nabidka, string text)
+        {
+            var mrizka = Prvky(nabidka.GridControl).OfType<DataGridView>().Single();
+            int radek = Enumerable.Range(0, nabidka.RowCount).First(x => nabidka.GetRowCellDisplayText(x, "ThisString").Contains(text));
+            mrizka.CurrentCell = mrizka.Rows[radek].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "ThisString").Index];
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(mrizka, new object[] { new DataGridViewCellMouseEventArgs(mrizka.CurrentCell.ColumnIndex, radek, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+            Pumpuj();
+        }
+
+        /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
+        public static void KlikniVTabulce(FormData seznam, params string[] cesta)
+        {
+            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == seznam));
+            AXMenuItem polozka = ((AXColumnsView)seznam.Tabulka.FocusedView).GetContextMenu();
+            foreach (var nazev in cesta)
+                polozka = ((AXMenu)polozka).Items.Single(x => x.Caption == nazev);
+            ((AXMenuButton)polozka).Click();
+            Pumpuj(300);
+        }
+
         /// <summary>
         /// A click through the toolbar of the window that shows the form (the click makes the window the active one, its menu
         /// as the program updates it after the user's input): a menu opened, then its item. A card's window opens small, so
-        /// its items may be in the toolbar's overflow.
+        /// its items may be in the toolbar's overflow. An action that the window doesn't show, only the form's bars (a book's
+        /// "Vytisknout", its grid's "Export do excelu"), is clicked in the form's menu.
         /// </summary>
         public static void Klikni(AXForm form, params string[] cesta)
         {
             (form as FormKlasik)?.AktualizujMenu();
+            IEnumerable<AXMenuItem> Akce(AXMenu menu) => menu.Items.SelectMany(x => (x is AXMenu podmenu ? Akce(podmenu) : Enumerable.Empty<AXMenuItem>()).Prepend(x));
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
             Aktivuj(okno);
             var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).ToList();
             foreach (var nazev in cesta)
             {
                 var shodne = polozky.Where(x => x.Text == nazev).ToList();
+                if (shodne.Count == 0)
+                {
+                    var akce = Akce(form.ToolBar).First(x => x.Caption == nazev);
+                    Assert.True(akce.Enabled, nazev);
+                    akce.Click();
+                    continue;
+                }
                 var polozka = shodne.FirstOrDefault(x => x.Visible) ?? shodne.Last();
                 if (polozka is ToolStripDropDownItem menu && menu.HasDropDownItems && nazev != cesta.Last())
                 {
@@ -195,10 +232,15 @@ namespace Torravio.Tests.Desktop
         /// <summary>The list's "Nový" on its toolbar; the card opens in a window of its own.</summary>
         public static FormData Nova(AXFormHlavniRibbon okno, string polozka)
         {
+            return NoveOkno(() => Klikni(okno.ActivatedForm, polozka));
+        }
+
+        /// <summary>The form that a click opens in a window of its own.</summary>
+        public static FormData NoveOkno(Action klik)
+        {
             var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
-            Klikni(okno.ActivatedForm, polozka);
-            var karta = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm;
-            return Assert.IsAssignableFrom<FormData>(karta);
+            klik();
+            return Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
         }
 
         /// <summary>Text typed into the card's field and the field left, as a user does.</summary>

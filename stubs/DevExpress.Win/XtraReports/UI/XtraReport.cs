@@ -193,10 +193,11 @@ namespace DevExpress.XtraReports.UI
             if (source is IListSource ls) source = ls.GetList();
             if (!string.IsNullOrEmpty(member) && source != null)
             {
+                var p = TypeDescriptor.GetProperties(source).Find(member, true);
                 // A list's member is read on its current (first) row, as a bound control reads it.
-                if (source is IList list && TypeDescriptor.GetProperties(source).Find(member, true) == null)
-                    source = list.Count > 0 ? list[0] : null;
-                source = source == null ? null : TypeDescriptor.GetProperties(source).Find(member, true)?.GetValue(source);
+                if (p == null && source is IList list && list.Count > 0)
+                    p = TypeDescriptor.GetProperties(source = list[0]).Find(member, true);
+                source = p?.GetValue(source);
             }
             return source as IList ?? (source as IEnumerable)?.Cast<object>().ToList();
         }
