@@ -291,8 +291,9 @@ namespace Alvilia.Win
         {
             using (var session = SupervisorCore.GetSession())
             {
-                var skladem = session.Query<SkladovaKarta>().Where(x => x.Polozka != null && x.Sklad != null).Select(x => new { x.Polozka.Oid, Sklad = x.Sklad.Oid, x.Sklad.JeSkladPujcovny, x.ZustatekMnozstvi }).ToArray()
-                    .Where(x => SkladyOids?.Contains(x.Sklad) ?? x.JeSkladPujcovny).ToLookup(x => x.Oid, x => x.ZustatekMnozstvi);
+                var karty = session.Query<SkladovaKarta>().Where(x => x.Polozka != null && x.Sklad != null);
+                var skladem = (SkladyOids != null ? karty.Where(x => SkladyOids.Contains(x.Sklad.Oid)) : karty.Where(x => x.Sklad.JeSkladPujcovny))
+                    .Select(x => new { x.Polozka.Oid, x.ZustatekMnozstvi }).ToLookup(x => x.Oid, x => x.ZustatekMnozstvi);
                 Resources = session.Query<Produkt>().Where(x => x.MS != null && x.MS.JsouProduktyPujcovny).Select(x => new { x.GUID.GUID, x.Oid, x.Kod, x.Nazev }).ToArray()
                     .ToDictionary(x => x.GUID, x => new StrojResource { Id = x.GUID, Oid = x.Oid, ProduktKod = x.Kod, ProduktNazev = x.Nazev, TypStroje = StrojResource.StrojResourceType.Produkt, Capacity = skladem[x.Oid].Sum() });
             }

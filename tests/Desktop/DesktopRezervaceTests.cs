@@ -33,9 +33,11 @@ namespace Torravio.Tests.Desktop
             var karta = Assert.IsType<KartaZapujckaForm>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
             var zapujcka = Assert.IsType<Zapujcka>(karta.FocusedDataObject);
             Assert.Equal("BAG-R", zapujcka.Radky.Single().Produkt.Kod);
-            // The card shows the reserved dates in its fields.
-            var pole = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<Torravio.Win.Controls.AXDateTimeEdit>();
-            Assert.Equal((object)zapujcka.DatumRezervaceOd, pole.Single(x => x.AXComponent.FieldName == "DatumRezervaceOd").EditValue);
+            // The card shows the reserved dates in its fields and the reserved row, its machine, in its rows grid.
+            var pole = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).ToList();
+            Assert.Equal((object)zapujcka.DatumRezervaceOd, pole.OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == "DatumRezervaceOd").EditValue);
+            var radky = (DevExpress.XtraGrid.Views.Base.ColumnView)pole.OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
+            Assert.Equal("BAG-R Bagr", radky.GetRowCellDisplayText(0, radky.Columns.Single(x => x.Caption == "Produkt")));
             Klikni(karta, "Uložit a zavřít");
             Assert.True(zapujcka.Oid > 0, string.Join("; ", desktop.Program.Hlaseni));
 
