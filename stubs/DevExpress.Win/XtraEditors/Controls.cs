@@ -456,6 +456,7 @@ namespace DevExpress.XtraEditors
             split.Panel1.Controls.Add(Panel1);
             split.Panel2.Controls.Add(Panel2);
             Controls.Add(split);
+            split.SizeChanged += (s, e) => Apply();
             split.SplitterMoved += (s, e) => { SplitterPositionChanged?.Invoke(this, EventArgs.Empty); SplitterMoved?.Invoke(this, EventArgs.Empty); };
             split.SplitterMoving += (s, e) =>
             {
@@ -475,10 +476,22 @@ namespace DevExpress.XtraEditors
             set => split.Orientation = value ? Orientation.Vertical : Orientation.Horizontal;
         }
 
+        // The size of the fixed panel (Panel2 when it is the fixed one); a position set before the control has its size is
+        // kept until the split is large enough for it.
+        private int wanted;
+
+        private int Length => Horizontal ? split.Width : split.Height;
+
         public int SplitterPosition
         {
-            get => split.SplitterDistance;
-            set { if (value > 0) try { split.SplitterDistance = value; } catch (InvalidOperationException) { } }
+            get => FixedPanel == SplitFixedPanel.Panel2 ? Length - split.SplitterDistance - split.SplitterWidth : split.SplitterDistance;
+            set { wanted = value; Apply(); }
+        }
+
+        private void Apply()
+        {
+            if (wanted > 0 && Length > wanted + split.Panel1MinSize + split.Panel2MinSize + split.SplitterWidth)
+                try { split.SplitterDistance = FixedPanel == SplitFixedPanel.Panel2 ? Length - wanted - split.SplitterWidth : wanted; wanted = 0; } catch (InvalidOperationException) { }
         }
 
         public SplitFixedPanel FixedPanel

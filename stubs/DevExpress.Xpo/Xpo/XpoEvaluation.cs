@@ -30,7 +30,8 @@ namespace DevExpress.Xpo
             if (memberName == "This") { value = source; return true; }
             var member = memberName.IndexOf('.') < 0 ? pb.ClassInfo.FindMember(memberName) : null;
             if (member == null) return false;
-            value = member.GetValue(source);
+            // An aliased member is read by its expression, as the database computes it.
+            value = member.IsAliased ? pb.EvaluateAlias(member.Name) : member.GetValue(source);
             return true;
         }
 

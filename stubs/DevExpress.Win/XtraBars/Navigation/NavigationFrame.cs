@@ -126,7 +126,11 @@ namespace DevExpress.XtraBars.Navigation
 
         public AccordionControlElement(ElementStyle style) : this() => Style = style;
 
-        public string Text { get; set; }
+        private string text;
+
+        // An element's text is often set after it was added (and shown): its node follows.
+        public string Text { get => text; set { text = value; if (Node != null) Node.Text = value; } }
+        internal TreeNode Node { get; set; }
         public string Name { get; set; }
         public object Tag { get; set; }
         public ElementStyle Style { get; set; }
@@ -237,7 +241,7 @@ namespace DevExpress.XtraBars.Navigation
         {
             element.Elements.Changed -= ElementsChanged;
             element.Elements.Changed += ElementsChanged;
-            var node = new TreeNode(element.Text) { Tag = element };
+            var node = element.Node = new TreeNode(element.Text) { Tag = element };
             foreach (AccordionControlElement child in element.Elements.Where(e => e.Visible))
                 node.Nodes.Add(Node(child));
             if (element.Expanded) node.Expand();

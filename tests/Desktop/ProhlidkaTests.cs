@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Windows.Forms;
+using Alvilia.Aplikace;
+using Alvilia.Win;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraTreeList;
+using Torravio.Framework;
+using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
+
+namespace Torravio.Tests.Desktop
+{
+    /// <summary>What a user's walk through the main window showed wrong: the side menu's last caption, the product list, the general document's fields, the settings' categories.</summary>
+    [Collection("SupervisorCore")]
+    public class ProhlidkaTests
+    {
+        [Fact]
+        public void EverySideMenuItemShowsItsCaption()
+        {
+            using var desktop = new SpustenyDesktop();
+            var menu = (TreeView)Najdi(desktop.Program.HlavniOkno, c => c is TreeView && c.Parent is HamburgerMenu);
+            Assert.Contains("Střediska", Uzly(menu.Nodes).Select(x => x.Text));
+            Assert.DoesNotContain(Uzly(menu.Nodes), x => string.IsNullOrEmpty(x.Text));
+        }
+
+        [Fact]
+        public void TheProductListListsAProductWithoutSupplierCodes()
+        {
+            using var desktop = new SpustenyDesktop();
+            using (var session = SupervisorCore.GetSession())
+                if (!session.Query<Produkt>().Any(x => x.Kod == "P-400"))
+                    new Produkt(session) { Kod = "P-400", Nazev = "Matice", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "1"), Jednotka = session.Query<Jednotka>().First() }.Save();
+            var okno = desktop.Program.HlavniOkno;
+            Klikni((TreeView)Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Produkty");
+            Pumpuj(2000);
+            var radky = (GridView)Prvky(okno).OfType<DevExpress.XtraGrid.GridControl>().Single(x => x.Visible).MainView;
+            Assert.Contains("P-400", Enumerable.Range(0, radky.RowCount).Select(x => radky.GetRowCellValue(x, "Kod")));
+        }
+
+        [Fact]
+        public void AGeneralAccountingDocumentsCardWritesItsDescription()
+        {
+            using var desktop = new SpustenyDesktop();
+            Fakturace.Zaloz((typeof(ObecnyUcetniDoklad), "UD", 1));
+            var form = Obsluha.Novy<FormObecnyDoklad>(desktop.Otevri("KnihaObecnychDokladu"), typeof(ObecnyUcetniDoklad));
+            Napis(form, "Popis", "Oprava");
+            Assert.Equal("Oprava", form.Doklad.Popis);
+        }
+
+        [Fact]
+        public void TheCompanySettingsShowTheirCategories()
+        {
+            using var desktop = new SpustenyDesktop();
+            int sirka = 0;
+            var casovac = new Timer { Interval = 100 };
+            casovac.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Podnikové nastavení" && x.Visible);
+                if (dialog == null) return;
+                casovac.Stop();
+                sirka = Prvky(dialog).OfType<TreeList>().Single().Width;
+                dialog.Close();
+            };
+            casovac.Start();
+            Prvky(desktop.Program.HlavniOkno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == "Nastavení").PerformClick();
+            Assert.True(sirka > 200, "categories " + sirka);
+        }
+    }
+}
