@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
 
 
         /// <summary>
-        /// Returns the restriction on a property; None means no restriction, ReadAndRemove means
+        /// Returns the rights on a property; All means no restriction, ReadAndRemove means
         /// the property is read-only. The first matching branch wins, so the order of checks
         /// matters.
         /// </summary>
@@ -47,7 +47,7 @@ namespace Alvilia.Aplikace
                 if (data_.Doklad is Prevodka && (data_.Doklad as Prevodka).DruhPrevodky == DruhPrevodkyEnum.Montáž)
                 {
                     if (propertyName == nameof(PohybProduktu.Sklad) || (propertyName == nameof(PohybProduktu.PevnaCenaNaklad) && data_.Strana == DruhPrijemVydejEnum.Výdej) || (propertyName == nameof(PohybProduktu.CenaNaklad) && data_.PevnaCenaNaklad && data_.Strana == DruhPrijemVydejEnum.Výdej))
-                        return RightEnum.None;
+                        return RightEnum.All;
                     else
                         return RightEnum.ReadAndRemove;
                 }
@@ -60,7 +60,7 @@ namespace Alvilia.Aplikace
                         if (data_.Produkt != null && data_.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné)
                             return RightEnum.ReadAndRemove;
                         else
-                            return RightEnum.None;
+                            return RightEnum.All;
                     }
                 }
 
@@ -75,9 +75,9 @@ namespace Alvilia.Aplikace
                 {
                     if (propertyName == nameof(PohybProduktu.DP) || propertyName == nameof(PohybProduktu.Sklad)
                         || propertyName == nameof(PohybProduktu.Stredisko) || propertyName == nameof(PohybProduktu.Cinnost))
-                        return RightEnum.None;
+                        return RightEnum.All;
                     else if (propertyName == null && data_.RadekSady.RadekSady == null)
-                        return RightEnum.None;
+                        return RightEnum.All;
                     else
                         return RightEnum.ReadAndRemove;
                 }
@@ -86,7 +86,7 @@ namespace Alvilia.Aplikace
                     if (data_.Produkt != null && data_.Produkt.DalsiCleneni == DalsiCleneniProduktu.Žádné)
                         return RightEnum.ReadAndRemove;
                     else
-                        return RightEnum.None;
+                        return RightEnum.All;
 
                 }
                 else if (propertyName == nameof(PohybProduktu.CenaNaklad))
@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
                     if (!data_.PevnaCenaNaklad && data_.JeSkladovaPolozka)
                         return RightEnum.ReadAndRemove;
                     else
-                        return RightEnum.None;
+                        return RightEnum.All;
                 }
                 else if (propertyName == nameof(PohybProduktu.Vybavit))
                 {
@@ -103,7 +103,7 @@ namespace Alvilia.Aplikace
                     if (!data_.IsNew)
                         return RightEnum.ReadAndRemove;
                     else
-                        return RightEnum.None;
+                        return RightEnum.All;
                 }
                 else if (propertyName == nameof(PohybProduktu.SerioveCislo))
                 {
@@ -115,7 +115,7 @@ namespace Alvilia.Aplikace
                     {
                         if (data_.Serie == null || data_.Serie.IsNew)
                         {
-                            return RightEnum.None;
+                            return RightEnum.All;
                         }
                     }
                     return RightEnum.ReadAndRemove;
@@ -137,7 +137,7 @@ namespace Alvilia.Aplikace
                                 return RightEnum.ReadAndRemove;
                             }
                             else
-                                return RightEnum.None;
+                                return RightEnum.All;
                         }
                     }
 
@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace
                         if (SupervisorKlasikCore.Nastaveni?.DetailniParovani == true)
                             return RightEnum.ReadAndRemove;
                         else
-                            return RightEnum.None;
+                            return RightEnum.All;
                     }
 
                     // Even an unposted paired invoice freezes quantity and amounts on saved lines
@@ -163,7 +163,7 @@ namespace Alvilia.Aplikace
                                 return RightEnum.ReadAndRemove;
                             }
                             else
-                                return RightEnum.None;
+                                return RightEnum.All;
                         }
                     }
 
@@ -175,7 +175,7 @@ namespace Alvilia.Aplikace
             }
 
 
-            return RightEnum.None;
+            return RightEnum.All;
         }
 
     }

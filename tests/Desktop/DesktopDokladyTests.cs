@@ -47,22 +47,10 @@ namespace Torravio.Tests.Desktop
             Pumpuj();
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
 
-            // The rows typed in the rows grid: "Přidat záznam" on its toolbar, each cell of the new row typed in and left; the grid
-            // columns get no lookup editor, so the VAT group is posted to its cell as a lookup posts the chosen group.
-            var radky = (GridView)Prvky(kartaOkno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView;
-            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group posted to its cell).
+            DataGridView mrizka = null;
             foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "PT21"), ("Kniha", "1", "500", "PT10") })
-            {
-                Klikni(karta, "Přidat záznam");
-                foreach (var (sloupec, hodnota) in new[] { ("Název", text), ("Množství", mnozstvi), ("Cena", cena) })
-                {
-                    mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
-                    mrizka.BeginEdit(true);
-                    mrizka.EditingControl.Text = hodnota;
-                    mrizka.EndEdit();
-                }
-                radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == "Skupina DPH"), faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == dph));
-            }
+                mrizka = Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == dph)));
             Assert.Equal(2, mrizka.RowCount);
             Klikni(karta, "Uložit a zavřít");
 

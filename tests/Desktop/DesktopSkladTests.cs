@@ -91,8 +91,8 @@ namespace Torravio.Tests.Desktop
             return session.Query<SkladovaKarta>().Where(x => x.Polozka.Kod == "P-100").Select(x => x.ZustatekMnozstvi).FirstOrDefault();
         }
 
-        /// <summary>Side menu → the book → its "Nový …" → a row of the product in HL (set on the card's document: the row grid's
-        /// product lookup is mended elsewhere) → Uložit a zavřít. Returns the card.</summary>
+        /// <summary>Side menu → the book → its "Nový …" → a row of the product in HL in the rows grid (a receipt's at price 10)
+        /// → Uložit a zavřít. Returns the card.</summary>
         internal static FormData Uloz(SpustenyDesktop desktop, string kniha, string novy, double mnozstvi)
         {
             var okno = desktop.Program.HlavniOkno;
@@ -102,13 +102,9 @@ namespace Torravio.Tests.Desktop
             var nove = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).ToList();
             Assert.True(nove.Count == 1, "no card: " + string.Join("; ", desktop.Program.Hlaseni) + " active=" + okno.ActivatedForm + " forms=" + Application.OpenForms.Count);
             var karta = Assert.IsAssignableFrom<FormData>(nove[0].ActivatedForm);
-            var doklad = (Doklad)karta.FocusedDataObject;
-            var radek = new PohybProduktu(doklad.Session);
-            doklad.PohybyProduktu.Add(radek);
-            radek.Produkt = doklad.Session.Query<Produkt>().Single(x => x.Kod == "P-100");
-            radek.Sklad = doklad.Session.Query<Sklad>().Single(x => x.Kod == "HL");
-            radek.Mnozstvi = mnozstvi;
-            radek.CenaVynos = 10;
+            var session = ((Doklad)karta.FocusedDataObject).Session;
+            var bunky = new (string, object)[] { ("Množství", mnozstvi.ToString()), ("Produkt", session.Query<Produkt>().Single(x => x.Kod == "P-100")), ("Sklad", session.Query<Sklad>().Single(x => x.Kod == "HL")) };
+            Radek(karta, karta is FormDokladPrijemka ? bunky.Prepend(("Cena", "10")).ToArray() : bunky);
             Klikni(karta, "Uložit a zavřít");
             return karta;
         }

@@ -213,6 +213,30 @@ namespace Torravio.Tests.Desktop
             Pumpuj(300);
         }
 
+        /// <summary>
+        /// A row added in the card's rows grid: "Přidat záznam" on its toolbar, then the new row's cells by their columns'
+        /// captions, a text typed in and the cell left; the grid's columns get no lookup editor, so a reference is posted to
+        /// its cell through the grid view as a lookup posts the chosen one. Returns the grid.
+        /// </summary>
+        public static DataGridView Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
+        {
+            Klikni(karta, "Přidat záznam");
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var radky = (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(okno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
+            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            foreach (var (sloupec, hodnota) in bunky)
+                if (hodnota is string text)
+                {
+                    mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
+                    mrizka.BeginEdit(true);
+                    mrizka.EditingControl.Text = text;
+                    mrizka.EndEdit();
+                }
+                else
+                    radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == sloupec), hodnota);
+            return mrizka;
+        }
+
         [DllImport("libX11")]
         private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
 
