@@ -64,11 +64,11 @@ namespace DevExpress.Utils
 
         public void ShowBeakForm() => ShowPopup();
 
-        /// <summary>Shows the panel at a point of its parent (no beak is drawn).</summary>
+        /// <summary>Shows the panel at a screen point (no beak is drawn), not at the anchor.</summary>
         public void ShowBeakForm(System.Drawing.Point point)
         {
-            if (Parent != null) Location = Parent.PointToClient(point);
             ShowPopup();
+            if (Parent != null) Location = Parent.PointToClient(point);
         }
 
         public void HideBeakForm() => HidePopup();
