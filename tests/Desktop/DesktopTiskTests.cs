@@ -20,7 +20,7 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class DesktopTiskTests
     {
-        /// <summary>Faktury vystavené with an invoice of 1000 at 21 % and 500 at 12 %; the book positioned on it, its "Vytisknout" opens the report window.</summary>
+        /// <summary>Faktury vystavené with an invoice of 1000 at 21 % and 500 at 12 %; the book positioned on it, the list's bar's "Tisknout faktura vystavena" opens the report window.</summary>
         private static FormSestava Sestava(SpustenyDesktop desktop, out string vs)
         {
             long cislo;
@@ -36,7 +36,7 @@ namespace Torravio.Tests.Desktop
                 cislo = faktura.Cislo;
             }
             var kniha = Fakturace.Kniha(desktop, cislo);
-            SpustenyDesktop.Klikni(kniha, "Vytisknout");
+            SpustenyDesktop.Klikni(kniha, "Tisknout faktura vystavena");
             return Assert.IsAssignableFrom<FormSestava>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last().ActivatedForm);
         }
 
@@ -56,7 +56,7 @@ namespace Torravio.Tests.Desktop
             return casovac;
         }
 
-        /// <summary>Vytisknout → Náhled: the preview lists the invoice's lines; its "Uložit PDF" writes them (the invoice's VS and total) as a PDF that opens.</summary>
+        /// <summary>"Tisknout faktura vystavena" → Náhled: the preview lists the invoice's lines; its "Uložit PDF" writes them (the invoice's VS and total) as a PDF that opens.</summary>
         [Fact]
         public void TheInvoiceBooksReportOpensItsPrintPreviewWhichSavesItAsPdf()
         {

@@ -196,26 +196,17 @@ namespace Torravio.Tests.Desktop
         /// <summary>
         /// A click through the toolbar of the window that shows the form (the click makes the window the active one, its menu
         /// as the program updates it after the user's input): a menu opened, then its item. A card's window opens small, so
-        /// its items may be in the toolbar's overflow. An action that the window doesn't show, only the form's bars (a book's
-        /// "Vytisknout", its grid's "Export do excelu"), is clicked in the form's menu.
+        /// its items may be in the toolbar's overflow.
         /// </summary>
         public static void Klikni(AXForm form, params string[] cesta)
         {
             (form as FormKlasik)?.AktualizujMenu();
-            IEnumerable<AXMenuItem> Akce(AXMenu menu) => menu.Items.SelectMany(x => (x is AXMenu podmenu ? Akce(podmenu) : Enumerable.Empty<AXMenuItem>()).Prepend(x));
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
             Aktivuj(okno);
             var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).ToList();
             foreach (var nazev in cesta)
             {
                 var shodne = polozky.Where(x => x.Text == nazev).ToList();
-                if (shodne.Count == 0)
-                {
-                    var akce = Akce(form.ToolBar).First(x => x.Caption == nazev);
-                    Assert.True(akce.Enabled, nazev);
-                    akce.Click();
-                    continue;
-                }
                 var polozka = shodne.FirstOrDefault(x => x.Visible) ?? shodne.Last();
                 if (polozka is ToolStripDropDownItem menu && menu.HasDropDownItems && nazev != cesta.Last())
                 {
