@@ -6,8 +6,8 @@ namespace Alvilia.Win
 {
     /// <summary>
     /// The company settings of the program (main window, "Podnikové nastavení"): the settings editor over
-    /// <see cref="SupervisorKlasikWin.NastaveniProgramu"/> and a button that applies the edits and saves them as
-    /// the company settings.
+    /// <see cref="SupervisorKlasikWin.NastaveniProgramu"/> and a button that applies the edits, saves them as
+    /// the company settings, loads the settings again and ends the dialog.
     /// </summary>
     public class NastaveniProgramuControl : XtraUserControl
     {
@@ -37,6 +37,9 @@ namespace Alvilia.Win
             }
 
             UlozNastaveni();
+            // The program works with the settings loaded from the saved records (as after its other settings changes).
+            SupervisorKlasikWin.NactiNastaveniProgramu();
+            if (ParentForm != null) ParentForm.DialogResult = DialogResult.OK;
         }
 
         protected virtual void UlozNastaveni()

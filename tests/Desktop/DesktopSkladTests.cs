@@ -44,12 +44,36 @@ namespace Torravio.Tests.Desktop
             Pripravit();
             Uloz(desktop, "Příjemky", "Nový prijemka", 5);
             var pred = Zustatek(desktop);
-            // Nastavení → Data: "Výdej zásob do mínusu?" Nepovolit.
-            SupervisorKlasikCore.Nastaveni.VydejZasobyDoMinusu = Alvilia.Aplikace.VydejZasobDoMinusuEnum.Nepovolit;
-            var karta = Uloz(desktop, "Výdejky", "Nový vydejka", pred + 1);
-            Assert.Contains("Množství není k dispozici na skladě HL", Assert.Single(desktop.Program.Hlaseni));
-            Assert.Equal(pred, Zustatek(desktop));
-            Assert.Contains(Application.OpenForms.OfType<AXFormHlavniRibbon>(), x => x.ActivatedForm == karta);
+            // Nastavení (header) → Data → Zásoby: "Výdej zásob do mínusu?" Nepovolit, Uložit (the dialog closes).
+            var casovac = new System.Windows.Forms.Timer { Interval = 200 };
+            casovac.Tick += (s, e) =>
+            {
+                casovac.Stop();
+                var dialog = Application.OpenForms.Cast<Form>().Single(x => x.Text == "Podnikové nastavení");
+                var strom = Prvky(dialog).OfType<TreeView>().Single();
+                strom.SelectedNode = Uzly(strom.Nodes).Single(x => x.Text == "Zásoby" && x.Parent.Text == "Data");
+                var popisek = Prvky(dialog).Single(x => x is DevExpress.XtraEditors.LabelControl && x.Text == "Výdej zásob do mínusu?");
+                var tabulka = (TableLayoutPanel)popisek.Parent;
+                ((DevExpress.XtraEditors.ComboBoxEdit)tabulka.GetControlFromPosition(1, tabulka.GetRow(popisek))).EditValue = Alvilia.Aplikace.VydejZasobDoMinusuEnum.Nepovolit;
+                Prvky(dialog).OfType<Button>().Single(x => x.Text == "Uložit").PerformClick();
+            };
+            casovac.Start();
+            Prvky(desktop.Program.HlavniOkno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Nastavení").PerformClick();
+            try
+            {
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), x => x.Text == "Podnikové nastavení");
+                var karta = Uloz(desktop, "Výdejky", "Nový vydejka", pred + 1);
+                Assert.Contains("Množství není k dispozici na skladě HL", Assert.Single(desktop.Program.Hlaseni));
+                Assert.Equal(pred, Zustatek(desktop));
+                Assert.Contains(Application.OpenForms.OfType<AXFormHlavniRibbon>(), x => x.ActivatedForm == karta);
+            }
+            finally
+            {
+                // The shared database's other tests issue without the setting.
+                SupervisorKlasikWin.NastaveniProgramu.Data.VydejZasobyDoMinusu = Alvilia.Aplikace.VydejZasobDoMinusuEnum.Povolit_vždy;
+                SupervisorKlasikWin.UlozitPodnikoveNastaveniProgramu();
+                SupervisorKlasikWin.NactiNastaveniProgramu();
+            }
         }
 
         /// <summary>What the user enters before the jobs: this year with its receipt and issue series (the status bar's year), a

@@ -34,11 +34,18 @@ namespace Torravio.Win.Ribbon
             get { return Ribbon.Pages.Where(p => p.Visible).Select(GetPageHeaderBounds).Sum(r => r.Width); }
         }
 
-        /// <summary>What is at the point, with whether it is the page header's own button (the stand-in headers show none).</summary>
+        /// <summary>The page header's own button (the main window closes the page's task by it): a square at the header's right end.</summary>
+        public override Rectangle GetPageButtonBounds(RibbonPage page)
+        {
+            Rectangle header = GetPageHeaderBounds(page);
+            return header.IsEmpty || !((AXRibbonControl)Ribbon).IsMainForm ? Rectangle.Empty : new Rectangle(header.Right - 16, header.Top, 16, header.Height);
+        }
+
+        /// <summary>What is at the point, with whether it is the page header's own button.</summary>
         public override RibbonHitInfo CalcHitInfo(Point point)
         {
             RibbonHitInfo hit = base.CalcHitInfo(point);
-            return new AXRibbonHitInfo { HitTest = hit.HitTest, Page = hit.Page, InPageButton = false };
+            return new AXRibbonHitInfo { HitTest = hit.HitTest, Page = hit.Page, InPageButton = hit.Page != null && GetPageButtonBounds(hit.Page).Contains(point) };
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for DevExpress.XtraBars.Ribbon (DevExpress isn't served): the ribbon shows as a WinForms
 // TabControl with a page per ribbon page, each holding a ToolStrip of its groups' items (a separator between
-// groups); the status bar is a StatusStrip. Clicks raise the items' ItemClick.
+// groups); the status bar is a StatusStrip. Clicks raise the items' ItemClick. A page header shows the button its view
+// info places there (GetPageButtonBounds).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -86,10 +87,22 @@ namespace DevExpress.XtraBars.Ribbon
                 SelectedPageChanging(this, args);
                 e.Cancel = args.Cancel;
             };
-            // The page headers are the tab control's: their mouse input is the ribbon's.
-            tabs.MouseDown += (s, e) => OnMouseDown(e);
-            tabs.MouseMove += (s, e) => OnMouseMove(e);
-            tabs.MouseUp += (s, e) => OnMouseUp(e);
+            // The page headers are the tab control's: their mouse input is the ribbon's, in the ribbon's coordinates.
+            tabs.MouseDown += (s, e) => OnMouseDown(VRibbonu(e));
+            tabs.MouseMove += (s, e) => OnMouseMove(VRibbonu(e));
+            tabs.MouseUp += (s, e) => OnMouseUp(VRibbonu(e));
+            // A page header shows its text and, where the view info places one, its button (×).
+            tabs.DrawMode = TabDrawMode.OwnerDrawFixed;
+            tabs.Padding = new Point(14, 3);
+            tabs.DrawItem += (s, e) =>
+            {
+                var page = (RibbonPage)tabs.TabPages[e.Index].Tag;
+                Rectangle button = ViewInfo.GetPageButtonBounds(page);
+                button.Offset(-tabs.Left, -tabs.Top);
+                TextRenderer.DrawText(e.Graphics, page.Text, tabs.Font, new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width - button.Width, e.Bounds.Height), tabs.ForeColor);
+                if (!button.IsEmpty)
+                    TextRenderer.DrawText(e.Graphics, "×", tabs.Font, button, tabs.ForeColor);
+            };
             ExpandCollapseItem = new BarButtonItem();
         }
 
@@ -121,6 +134,8 @@ namespace DevExpress.XtraBars.Ribbon
                 }
             return Rectangle.Empty;
         }
+
+        private MouseEventArgs VRibbonu(MouseEventArgs e) => new MouseEventArgs(e.Button, e.Clicks, e.X + tabs.Left, e.Y + tabs.Top, e.Delta);
 
         /// <summary>The page whose header is at the point, or null.</summary>
         internal RibbonPage PageAt(Point point) => Pages.FirstOrDefault(p => PageHeaderBounds(p).Contains(point));
@@ -544,6 +559,9 @@ namespace DevExpress.XtraBars.Ribbon.ViewInfo
 
         /// <summary>The header (tab) of a page, in the ribbon's coordinates; empty for a page not shown.</summary>
         public System.Drawing.Rectangle GetPageHeaderBounds(RibbonPage page) => Ribbon.PageHeaderBounds(page);
+
+        /// <summary>The button on a page's header, in the ribbon's coordinates; the plain ribbon's headers have none.</summary>
+        public virtual System.Drawing.Rectangle GetPageButtonBounds(RibbonPage page) => System.Drawing.Rectangle.Empty;
 
         /// <summary>What is at the point: the page whose header is there.</summary>
         public virtual RibbonHitInfo CalcHitInfo(System.Drawing.Point point)
