@@ -7,6 +7,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraLayout.Utils;
@@ -586,35 +587,25 @@ namespace DevExpress.XtraLayout
 
         public void HideCustomizationForm() { }
 
-        /// <summary>Saves which items are hidden, by name, one per line.</summary>
+        /// <summary>Saves which items are hidden, by name, as the layout's XML (one property element per item).</summary>
         public void SaveLayoutToStream(Stream stream)
         {
-            var writer = new StreamWriter(stream);
-            writer.WriteLine("#version\t" + LayoutVersion);
-            foreach (BaseLayoutItem item in Items.Where(i => !string.IsNullOrEmpty(i.Name)))
-                writer.WriteLine(item.Name + "\t" + item.Visibility);
-            writer.Flush();
+            new XElement("XtraSerializer", new XAttribute("version", LayoutVersion ?? ""),
+                Items.Where(i => !string.IsNullOrEmpty(i.Name)).Select(i => new XElement("property", new XAttribute("name", i.Name), i.Visibility))).Save(stream);
         }
 
         /// <summary>Restores the hidden state of items saved by SaveLayoutToStream.</summary>
         public void RestoreLayoutFromStream(Stream stream)
         {
             var byName = Items.Where(i => !string.IsNullOrEmpty(i.Name)).GroupBy(i => i.Name).ToDictionary(g => g.Key, g => g.First());
-            var reader = new StreamReader(stream);
-            string line = reader.ReadLine();
-            string version = line != null && line.StartsWith("#version\t") ? line.Substring(9) : "";
-            var allow = new LayoutAllowEventArgs(version);
+            var layout = XElement.Load(stream);
+            var allow = new LayoutAllowEventArgs((string)layout.Attribute("version") ?? "");
             BeforeLoadLayout?.Invoke(this, allow);
             if (!allow.Allow)
                 return;
-            if (line != null && line.StartsWith("#version\t"))
-                line = reader.ReadLine();
-            for (; line != null; line = reader.ReadLine())
-            {
-                string[] parts = line.Split('\t');
-                if (parts.Length == 2 && byName.TryGetValue(parts[0], out BaseLayoutItem item) && Enum.TryParse(parts[1], out LayoutVisibility v))
+            foreach (var property in layout.Elements("property"))
+                if (byName.TryGetValue((string)property.Attribute("name") ?? "", out BaseLayoutItem item) && Enum.TryParse(property.Value, out LayoutVisibility v))
                     item.Visibility = v;
-            }
         }
 
         protected override void OnLayout(LayoutEventArgs levent)
