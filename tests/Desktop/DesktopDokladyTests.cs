@@ -101,15 +101,13 @@ namespace Torravio.Tests.Desktop
             var okno = desktop.Program.HlavniOkno;
             Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Objednávky došlé");
             var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
-            // The customer (a lookup), the payment method and the row (grid cells) go in through the card's data.
+            // The customer (a lookup) and the payment method go in through the card's data.
             var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
             od.Subjekt = od.Session.Query<Firma>().Single(x => x.Ico == "12345679");
             od.ZpusobUhrady = od.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE");
-            od.PozadavkyNaProdukt.Add(new PozadavekNaProdukt(od.Session)
-            {
-                Produkt = od.Session.Query<Produkt>().Single(x => x.Kod == "S1"), Mnozstvi = 3, PotvrzeneMnozstvi = 3, Cena = 400, CenaVynos = 400,
-                SkupinaDPH = od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")
-            });
+            // The row typed in the rows grid; its product and VAT group are posted to their cells as a lookup posts them.
+            Radek(objednavka, ("Produkt", od.Session.Query<Produkt>().Single(x => x.Kod == "S1")), ("Potvrzené množství", "3"), ("Cena výnos", "400"),
+                ("Skupina DPH", od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")));
             Klikni(objednavka, "Uložit");
 
             var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));
@@ -128,6 +126,27 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(1452m, ulozeny.Faktura.Castka);
                 Assert.Equal("Alfa s.r.o.", ((Firma)ulozeny.Faktura.Subjekt).Nazev);
             }
+        }
+
+        /// <summary>A row added to the card's rows grid by its toolbar's "Přidat záznam": a text is typed into its cell, any
+        /// other value (a lookup's choice) posted to the cell of that caption.</summary>
+        private static DataGridView Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
+        {
+            Klikni(karta, "Přidat záznam");
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var radky = (GridView)Prvky(okno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView;
+            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            foreach (var (sloupec, hodnota) in bunky)
+                if (hodnota is string text)
+                {
+                    mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
+                    mrizka.BeginEdit(true);
+                    mrizka.EditingControl.Text = text;
+                    mrizka.EndEdit();
+                }
+                else
+                    radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == sloupec), hodnota);
+            return mrizka;
         }
 
         /// <summary>What the user sets up first: the role's right to create in document series, this year chosen in the

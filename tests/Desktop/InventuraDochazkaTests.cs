@@ -3,6 +3,9 @@ using System.Linq;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
+using Torravio.Win.Controls;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Xunit;
@@ -49,8 +52,15 @@ namespace Torravio.Tests.Desktop
             var inventura = (InventuraZasob)karta.FocusedDataObject;
             var radek = inventura.Radky.Single(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL");
             Assert.Equal(zustatek, radek.MnozstviEvidencni);
-            // The counted quantity in the row's "Zjištěno" (set on the row: the card's rows grid shows no rows yet): one piece less than the books.
-            radek.MnozstviSkutecne = zustatek - 1;
+            // The counted quantity typed in the row's "Zjíštěno" cell of the card's rows grid: one piece less than the books.
+            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var radky = (GridView)Prvky(kartaOkno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView;
+            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            radky.FocusedRowHandle = Enumerable.Range(0, radky.RowCount).Single(x => radky.GetRow(x) == radek);
+            mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Zjíštěno").Index];
+            mrizka.BeginEdit(true);
+            mrizka.EditingControl.Text = (zustatek - 1).ToString();
+            mrizka.EndEdit();
             Klikni(karta, "Uložit");
             Assert.Equal(-1, radek.Rozdil);
             Assert.True(inventura.CelkemChybi > 0);
