@@ -89,15 +89,13 @@ namespace Torravio.Tests.Desktop
             var okno = desktop.Program.HlavniOkno;
             Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Objednávky došlé");
             var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
-            // The customer (a lookup), the payment method and the row (grid cells) go in through the card's data.
+            // The customer (a lookup) and the payment method go in through the card's data.
             var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
             od.Subjekt = od.Session.Query<Firma>().Single(x => x.Ico == "12345679");
             od.ZpusobUhrady = od.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE");
-            od.PozadavkyNaProdukt.Add(new PozadavekNaProdukt(od.Session)
-            {
-                Produkt = od.Session.Query<Produkt>().Single(x => x.Kod == "S1"), Mnozstvi = 3, PotvrzeneMnozstvi = 3, Cena = 400, CenaVynos = 400,
-                SkupinaDPH = od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")
-            });
+            // The row typed in the rows grid; its product and VAT group are posted to their cells as a lookup posts them.
+            Radek(objednavka, ("Produkt", od.Session.Query<Produkt>().Single(x => x.Kod == "S1")), ("Potvrzené množství", "3"), ("Cena výnos", "400"),
+                ("Skupina DPH", od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")));
             Klikni(objednavka, "Uložit");
 
             var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));
