@@ -7,8 +7,6 @@ using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Win.Controls;
@@ -27,7 +25,7 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
-            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+            Klikni(desktop.BocniMenu, "Faktury vystavené");
             var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
 
             var karta = Nova(okno, "Nový faktura vystavena");
@@ -41,10 +39,9 @@ namespace Torravio.Tests.Desktop
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
 
             // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group posted to its cell).
-            DataGridView mrizka = null;
             foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "PT21"), ("Kniha", "1", "500", "PT10") })
-                mrizka = Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == dph)));
-            Assert.Equal(2, mrizka.RowCount);
+                Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == dph)));
+            Assert.Equal(2, RadkyKarty(karta).RowCount);
             Klikni(karta, "Uložit a zavřít");
 
             using (var session = SupervisorCore.GetSession())
@@ -64,7 +61,7 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
-            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+            Klikni(desktop.BocniMenu, "Faktury vystavené");
             var karta = Nova(okno, "Nový faktura vystavena");
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
             faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
@@ -87,7 +84,7 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
-            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Objednávky došlé");
+            Klikni(desktop.BocniMenu, "Objednávky došlé");
             var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
             // The customer (a lookup) and the payment method go in through the card's data.
             var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);

@@ -22,8 +22,7 @@ namespace Torravio.Tests.Desktop
         {
             using var desktop = new SpustenyDesktop();
             var okno = desktop.Program.HlavniOkno;
-            var menu = (TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
-            Klikni(menu, "Produkty");
+            Klikni(desktop.BocniMenu, "Produkty");
             var karta = Nova(okno, "Nový produkt");
 
             Napis(karta, "Kod", "P-300");

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Win.Controls;
@@ -22,7 +20,7 @@ namespace Torravio.Tests.Desktop
         {
             using var desktop = new SpustenyDesktop();
             var okno = desktop.Program.HlavniOkno;
-            var menu = (TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
+            var menu = desktop.BocniMenu;
             var polozky = Uzly(menu.Nodes).Select(x => x.Text).ToList();
             Assert.Contains("Produkty", polozky);
             Assert.Contains("Bankovní doklady", polozky);

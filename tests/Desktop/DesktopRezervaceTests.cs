@@ -21,7 +21,7 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop();
             Pripravit();
             var okno = desktop.Program.HlavniOkno;
-            var menu = (TreeView)Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu);
+            var menu = desktop.BocniMenu;
             var rozvrh = Otevri(okno, menu);
             var seznam = Seznam(rozvrh);
             var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();

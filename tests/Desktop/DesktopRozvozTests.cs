@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Win;
 using Torravio.Framework;
@@ -30,7 +29,7 @@ namespace Torravio.Tests.Desktop
             {
                 var oid = Pripravit();
                 var okno = desktop.Program.HlavniOkno;
-                Klikni((TreeView)Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Rozvoz");
+                Klikni(desktop.BocniMenu, "Rozvoz");
                 Pumpuj(2000);
                 var mapa = Prvky(okno).OfType<ObjednavkyOnMap>().Single();
                 Assert.Equal(new[] { oid[0] }, mapa.ObjednavkyKPreprave.Select(x => x.Oid));

@@ -45,20 +45,15 @@ namespace Torravio.Tests.Desktop
             Uloz(desktop, "Příjemky", "Nový prijemka", 5);
             var pred = Zustatek(desktop);
             // Nastavení (header) → Data → Zásoby: "Výdej zásob do mínusu?" Nepovolit, Uložit (the dialog closes).
-            var casovac = new System.Windows.Forms.Timer { Interval = 200 };
-            casovac.Tick += (s, e) =>
+            desktop.PodnikoveNastaveni(dialog =>
             {
-                casovac.Stop();
-                var dialog = Application.OpenForms.Cast<Form>().Single(x => x.Text == "Podnikové nastavení");
                 var strom = Prvky(dialog).OfType<TreeView>().Single();
                 strom.SelectedNode = Uzly(strom.Nodes).Single(x => x.Text == "Zásoby" && x.Parent.Text == "Data");
                 var popisek = Prvky(dialog).Single(x => x is DevExpress.XtraEditors.LabelControl && x.Text == "Výdej zásob do mínusu?");
                 var tabulka = (TableLayoutPanel)popisek.Parent;
                 ((DevExpress.XtraEditors.ComboBoxEdit)tabulka.GetControlFromPosition(1, tabulka.GetRow(popisek))).EditValue = Alvilia.Aplikace.VydejZasobDoMinusuEnum.Nepovolit;
                 Prvky(dialog).OfType<Button>().Single(x => x.Text == "Uložit").PerformClick();
-            };
-            casovac.Start();
-            Prvky(desktop.Program.HlavniOkno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Nastavení").PerformClick();
+            });
             try
             {
                 Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), x => x.Text == "Podnikové nastavení");
@@ -120,7 +115,7 @@ namespace Torravio.Tests.Desktop
         internal static FormData Uloz(SpustenyDesktop desktop, string kniha, string novy, double mnozstvi)
         {
             var okno = desktop.Program.HlavniOkno;
-            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), kniha);
+            Klikni(desktop.BocniMenu, kniha);
             var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
             Klikni(okno.ActivatedForm, novy);
             var nove = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).ToList();
@@ -137,7 +132,7 @@ namespace Torravio.Tests.Desktop
         private static double Zustatek(SpustenyDesktop desktop)
         {
             var okno = desktop.Program.HlavniOkno;
-            Klikni((TreeView)SpustenyDesktop.Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Skladové karty");
+            Klikni(desktop.BocniMenu, "Skladové karty");
             Assert.IsType<FormKnihaSkladovychPolozek>(okno.ActivatedForm);
             using (var session = SupervisorCore.GetSession())
                 return session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi;

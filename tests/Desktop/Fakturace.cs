@@ -131,7 +131,8 @@ namespace Torravio.Tests.Desktop
             return form;
         }
 
-        private static Timer Az<T>(Func<T> okno, Action<T> akce) where T : Form
+        /// <summary>The action done on the form once it shows (checked every 100 ms); disposing the timer stops the wait.</summary>
+        internal static Timer Az<T>(Func<T> okno, Action<T> akce) where T : Form
         {
             var casovac = new Timer { Interval = 100 };
             casovac.Tick += (s, e) =>

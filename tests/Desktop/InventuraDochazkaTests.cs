@@ -3,9 +3,6 @@ using System.Linq;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Grid;
-using Torravio.Win.Controls;
 using System.Windows.Forms;
 using Torravio.Framework;
 using Xunit;
@@ -53,14 +50,9 @@ namespace Torravio.Tests.Desktop
             var radek = inventura.Radky.Single(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL");
             Assert.Equal(zustatek, radek.MnozstviEvidencni);
             // The counted quantity typed in the row's "Zjíštěno" cell of the card's rows grid: one piece less than the books.
-            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            var radky = (GridView)Prvky(kartaOkno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<GridControl>().Single().MainView;
-            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            var radky = RadkyKarty(karta);
             radky.FocusedRowHandle = Enumerable.Range(0, radky.RowCount).Single(x => radky.GetRow(x) == radek);
-            mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Zjíštěno").Index];
-            mrizka.BeginEdit(true);
-            mrizka.EditingControl.Text = (zustatek - 1).ToString();
-            mrizka.EndEdit();
+            NapisDoBunky(karta, "Zjíštěno", (zustatek - 1).ToString());
             Klikni(karta, "Uložit");
             Assert.Equal(-1, radek.Rozdil);
             Assert.True(inventura.CelkemChybi > 0);
@@ -120,7 +112,7 @@ namespace Torravio.Tests.Desktop
             Assert.Contains((false, odchod), zaznamy.Select(x => ((bool)x.Item1, (DateTime?)x.Item2)));
 
             // Docházka → Plán dovolených, the leave book (knihaSubjektDovolena) shown as its custom grid "dovolene": Eva's row counts her absence's days.
-            Klikni((TreeView)Najdi(desktop.Program.HlavniOkno, c => c is TreeView && c.Parent is HamburgerMenu), "Plán dovolených");
+            Klikni(desktop.BocniMenu, "Plán dovolených");
             Pumpuj(2000);
             var plan = (RozvrhDovoleneControl)Najdi(desktop.Program.HlavniOkno, c => c is RozvrhDovoleneControl);
             Assert.True(plan.Resources.Values.Single(x => x.Oid == osoba).DovolenaDny > 0);

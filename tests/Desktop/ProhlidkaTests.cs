@@ -1,7 +1,5 @@
 using System.Linq;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
-using Alvilia.Win;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList;
 using Torravio.Framework;
@@ -18,7 +16,7 @@ namespace Torravio.Tests.Desktop
         public void EverySideMenuItemShowsItsCaption()
         {
             using var desktop = new SpustenyDesktop();
-            var menu = (TreeView)Najdi(desktop.Program.HlavniOkno, c => c is TreeView && c.Parent is HamburgerMenu);
+            var menu = desktop.BocniMenu;
             Assert.Contains("Střediska", Uzly(menu.Nodes).Select(x => x.Text));
             Assert.DoesNotContain(Uzly(menu.Nodes), x => string.IsNullOrEmpty(x.Text));
         }
@@ -31,7 +29,7 @@ namespace Torravio.Tests.Desktop
                 if (!session.Query<Produkt>().Any(x => x.Kod == "P-400"))
                     new Produkt(session) { Kod = "P-400", Nazev = "Matice", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "1"), Jednotka = session.Query<Jednotka>().First() }.Save();
             var okno = desktop.Program.HlavniOkno;
-            Klikni((TreeView)Najdi(okno, c => c is TreeView && c.Parent is HamburgerMenu), "Produkty");
+            Klikni(desktop.BocniMenu, "Produkty");
             Pumpuj(2000);
             var radky = (GridView)Prvky(okno).OfType<DevExpress.XtraGrid.GridControl>().Single(x => x.Visible).MainView;
             Assert.Contains("P-400", Enumerable.Range(0, radky.RowCount).Select(x => radky.GetRowCellValue(x, "Kod")));
@@ -52,17 +50,11 @@ namespace Torravio.Tests.Desktop
         {
             using var desktop = new SpustenyDesktop();
             int sirka = 0;
-            var casovac = new Timer { Interval = 100 };
-            casovac.Tick += (s, e) =>
+            desktop.PodnikoveNastaveni(dialog =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Podnikové nastavení" && x.Visible);
-                if (dialog == null) return;
-                casovac.Stop();
                 sirka = Prvky(dialog).OfType<TreeList>().Single().Width;
                 dialog.Close();
-            };
-            casovac.Start();
-            Prvky(desktop.Program.HlavniOkno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == "Nastavení").PerformClick();
+            });
             Assert.True(sirka > 200, "categories " + sirka);
         }
     }

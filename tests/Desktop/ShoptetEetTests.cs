@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
-using Alvilia.Win;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Tests.Komunikace;
@@ -102,7 +100,7 @@ namespace Torravio.Tests.Desktop
 
                 // Faktury vystavené → Nový faktura vystavena: the customer, the cash payment, a row at 21 % (through the card's data, as the
                 // document tests enter them: the card's lookups get no data here); Uložit a zavřít
-                Klikni((TreeView)Najdi(desktop.Program.HlavniOkno, c => c is TreeView && c.Parent is HamburgerMenu), "Faktury vystavené");
+                Klikni(desktop.BocniMenu, "Faktury vystavené");
                 var karta = Nova(desktop.Program.HlavniOkno, "Nový faktura vystavena");
                 var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
                 faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "27074358");

@@ -136,6 +136,9 @@ namespace Torravio.Tests.Desktop
             return (nove ?? Program.HlavniOkno).ActivatedForm;
         }
 
+        /// <summary>The main window's side menu.</summary>
+        public TreeView BocniMenu => (TreeView)Najdi(Program.HlavniOkno, c => c is TreeView && c.Parent is HamburgerMenu);
+
         public static void Pumpuj(int ms = 1000)
         {
             var konec = DateTime.Now.AddMilliseconds(ms);
@@ -246,6 +249,24 @@ namespace Torravio.Tests.Desktop
             Pumpuj(300);
         }
 
+        /// <summary>The view of the card's rows grid.</summary>
+        public static DevExpress.XtraGrid.Views.Grid.GridView RadkyKarty(AXForm karta)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            return (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(okno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
+        }
+
+        /// <summary>Text typed into the cell of the column of that caption in the focused row of the card's rows grid, and the cell left.</summary>
+        public static void NapisDoBunky(AXForm karta, string sloupec, string text)
+        {
+            var radky = RadkyKarty(karta);
+            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
+            mrizka.BeginEdit(true);
+            mrizka.EditingControl.Text = text;
+            mrizka.EndEdit();
+        }
+
         /// <summary>
         /// A row added in the card's rows grid: "Přidat záznam" on its toolbar, then the new row's cells by their columns'
         /// captions, a text typed in and the cell left; the grid's columns get no lookup editor, so a reference is posted to
@@ -254,20 +275,20 @@ namespace Torravio.Tests.Desktop
         public static DataGridView Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
         {
             Klikni(karta, "Přidat záznam");
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            var radky = (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(okno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
-            var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
+            var radky = RadkyKarty(karta);
             foreach (var (sloupec, hodnota) in bunky)
                 if (hodnota is string text)
-                {
-                    mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
-                    mrizka.BeginEdit(true);
-                    mrizka.EditingControl.Text = text;
-                    mrizka.EndEdit();
-                }
+                    NapisDoBunky(karta, sloupec, text);
                 else
                     radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == sloupec), hodnota);
-            return mrizka;
+            return Prvky(radky.GridControl).OfType<DataGridView>().Single();
+        }
+
+        /// <summary>The header's "Nastavení": the action is done on the "Podnikové nastavení" dialog it opens, once it shows (the action closes it).</summary>
+        public void PodnikoveNastaveni(Action<Form> akce)
+        {
+            using (Obsluha.Az(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Podnikové nastavení" && x.Visible), akce))
+                Prvky(Program.HlavniOkno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Nastavení").PerformClick();
         }
 
         [DllImport("libX11")]
