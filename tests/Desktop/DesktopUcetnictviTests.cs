@@ -22,15 +22,10 @@ namespace Torravio.Tests.Desktop
             var form = Obsluha.Novy<FormObecnyDoklad>(desktop.Otevri("KnihaObecnychDokladu"), typeof(ObecnyUcetniDoklad));
             var doklad = form.Doklad;
             doklad.Datum = new DateTime(Fakturace.Rok, mesic, 5);
-            // The entries go in through the card's data, numbered as its grid numbers a new line under the focused one (FormDoklad.FocusedView_BeforeDataInserted).
+            // The entries typed in the card's grid: a line with the debit account, then under it its counter-line with the credit account and the amount.
             Ucet Ucet(string kod) => form.DataSpace.Query<Ucet>().Single(x => x.Kod == kod);
-            var zapis = new UcetniZapis(doklad.Session);
-            doklad.UcetniZapisy.Add(zapis);
-            zapis.UcetMD = Ucet(md);
-            var protizapis = new UcetniZapis(doklad.Session) { Zapis = zapis.Zapis, Radek = 1 };
-            doklad.UcetniZapisy.Add(protizapis);
-            protizapis.UcetDal = Ucet(dal);
-            protizapis.Castka = castka;
+            SpustenyDesktop.Radek(form, ("Účet MD", Ucet(md)));
+            SpustenyDesktop.Radek(form, ("Účet Dal", Ucet(dal)), ("Částka CM", castka.ToString()));
             SpustenyDesktop.Klikni(form, "Uložit");
             return form;
         }

@@ -426,6 +426,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (focusedColumn == value) return;
                 var prev = focusedColumn;
                 focusedColumn = value;
+                GridControl?.Host.ShowFocus(this);
                 FocusedColumnChanged?.Invoke(this, new FocusedColumnChangedEventArgs(prev, value));
             }
         }
