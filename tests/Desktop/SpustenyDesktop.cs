@@ -270,9 +270,9 @@ namespace Torravio.Tests.Desktop
         /// <summary>
         /// A row added in the card's rows grid: "Přidat záznam" on its toolbar, then the new row's cells by their columns'
         /// captions, a text typed in and the cell left; the grid's columns get no lookup editor, so a reference is posted to
-        /// its cell through the grid view as a lookup posts the chosen one. Returns the grid.
+        /// its cell through the grid view as a lookup posts the chosen one.
         /// </summary>
-        public static DataGridView Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
+        public static void Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
         {
             Klikni(karta, "Přidat záznam");
             var radky = RadkyKarty(karta);
@@ -281,7 +281,6 @@ namespace Torravio.Tests.Desktop
                     NapisDoBunky(karta, sloupec, text);
                 else
                     radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == sloupec), hodnota);
-            return Prvky(radky.GridControl).OfType<DataGridView>().Single();
         }
 
         /// <summary>The header's "Nastavení": the action is done on the "Podnikové nastavení" dialog it opens, once it shows (the action closes it).</summary>
