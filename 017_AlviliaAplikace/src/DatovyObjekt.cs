@@ -308,10 +308,12 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Zapíše klíčová slova do vlastního členu objektu (typy, které je nesou u sebe).
+        /// Zapíše klíčová slova do vlastního členu objektu (typy, které je nesou u sebe, <see cref="KeywordsAttribute"/>).
         /// </summary>
         protected virtual void PriZapisuKlicovychSlov(string klicovaslova)
         {
+            if (Metadata?.KeywordsProperty is string clen && !clen.Contains('.'))
+                ClassInfo.GetMember(clen).SetValue(this, klicovaslova);
         }
 
         #endregion

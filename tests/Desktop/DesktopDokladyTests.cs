@@ -38,9 +38,9 @@ namespace Torravio.Tests.Desktop
             Klikni(((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid, "Alfa");
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
 
-            // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group posted to its cell).
-            foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "PT21"), ("Kniha", "1", "500", "PT10") })
-                Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == dph)));
+            // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group picked in its cell's lookup).
+            foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "TUZ 21"), ("Kniha", "1", "500", "TUZ 10") })
+                Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", dph));
             Assert.Equal(2, RadkyKarty(karta).RowCount);
             Klikni(karta, "Uložit a zavřít");
 
@@ -90,9 +90,8 @@ namespace Torravio.Tests.Desktop
             var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
             od.Subjekt = od.Session.Query<Firma>().Single(x => x.Ico == "12345679");
             od.ZpusobUhrady = od.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE");
-            // The row typed in the rows grid; its product and VAT group are posted to their cells as a lookup posts them.
-            Radek(objednavka, ("Produkt", od.Session.Query<Produkt>().Single(x => x.Kod == "S1")), ("Potvrzené množství", "3"), ("Cena výnos", "400"),
-                ("Skupina DPH", od.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21")));
+            // The row typed in the rows grid; its product and VAT group picked in their cells' lookups.
+            Radek(objednavka, ("Produkt", "S1"), ("Potvrzené množství", "3"), ("Cena výnos", "400"), ("Skupina DPH", "TUZ 21"));
             Klikni(objednavka, "Uložit");
 
             var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));

@@ -37,7 +37,7 @@ namespace Torravio.Tests.Desktop
             var pole = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).ToList();
             Assert.Equal((object)zapujcka.DatumRezervaceOd, pole.OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == "DatumRezervaceOd").EditValue);
             var radky = (DevExpress.XtraGrid.Views.Base.ColumnView)pole.OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
-            Assert.Equal("BAG-R Bagr", radky.GetRowCellDisplayText(0, radky.Columns.Single(x => x.Caption == "Produkt")));
+            Assert.Equal("BAG-R Bagr", radky.GetRowCellDisplayText(0, radky.Columns.Single(x => x.Caption == "Produkt" && x.Visible)));
             Klikni(karta, "Uložit a zavřít");
             Assert.True(zapujcka.Oid > 0, string.Join("; ", desktop.Program.Hlaseni));
 

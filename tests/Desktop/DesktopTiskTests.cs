@@ -41,20 +41,11 @@ namespace Torravio.Tests.Desktop
         }
 
         /// <summary>The user at the print preview, once it is open.</summary>
-        private static Timer UNahledu(Action<AXReportViewerForm> akce)
+        private static Timer UNahledu(Action<AXReportViewerForm> akce) => Obsluha.Az(() => Application.OpenForms.OfType<AXReportViewerForm>().FirstOrDefault(x => x.Visible), okno =>
         {
-            var casovac = new Timer { Interval = 200 };
-            casovac.Tick += (s, e) =>
-            {
-                var okno = Application.OpenForms.OfType<AXReportViewerForm>().FirstOrDefault(x => x.Visible);
-                if (okno == null) return;
-                casovac.Stop();
-                akce(okno);
-                okno.Close();
-            };
-            casovac.Start();
-            return casovac;
-        }
+            akce(okno);
+            okno.Close();
+        });
 
         /// <summary>"Tisknout faktura vystavena" → Náhled: the preview lists the invoice's lines; its "Uložit PDF" writes them (the invoice's VS and total) as a PDF that opens.</summary>
         [Fact]

@@ -23,9 +23,8 @@ namespace Torravio.Tests.Desktop
             var doklad = form.Doklad;
             doklad.Datum = new DateTime(Fakturace.Rok, mesic, 5);
             // The entries typed in the card's grid: a line with the debit account, then under it its counter-line with the credit account and the amount.
-            Ucet Ucet(string kod) => form.DataSpace.Query<Ucet>().Single(x => x.Kod == kod);
-            SpustenyDesktop.Radek(form, ("Účet MD", Ucet(md)));
-            SpustenyDesktop.Radek(form, ("Účet Dal", Ucet(dal)), ("Částka CM", castka.ToString()));
+            SpustenyDesktop.Radek(form, ("Účet MD", md));
+            SpustenyDesktop.Radek(form, ("Účet Dal", dal), ("Částka CM", castka.ToString()));
             SpustenyDesktop.Klikni(form, "Uložit");
             return form;
         }

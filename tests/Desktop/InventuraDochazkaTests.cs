@@ -35,17 +35,12 @@ namespace Torravio.Tests.Desktop
 
             var karta = Obsluha.Novy<FormDokladInventuraZasob>(desktop.Otevri("KnihaInventuraZasob"), typeof(InventuraZasob));
             // The criteria dialog (Načtení soupisu zásob): the user enlarges it and presses its OK.
-            var casovac = new Timer { Interval = 100 };
-            casovac.Tick += (s, e) =>
+            using (Obsluha.Az(() => Application.OpenForms.OfType<AXFormHlavniRibbon>().FirstOrDefault(x => x.Modal && x.ActivatedForm is DialogNacteniInventuryZasob), okno =>
             {
-                var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().FirstOrDefault(x => x.Modal && x.ActivatedForm is DialogNacteniInventuryZasob);
-                if (okno == null) return;
-                casovac.Stop();
                 okno.Size = new System.Drawing.Size(900, 700);
                 Prvky(okno).OfType<DevExpress.XtraEditors.SimpleButton>().Single(x => x.Text == "OK").PerformClick();
-            };
-            casovac.Start();
-            Klikni(karta, "Načíst soupis podle skladové evidence");
+            }))
+                Klikni(karta, "Načíst soupis podle skladové evidence");
             var inventura = (InventuraZasob)karta.FocusedDataObject;
             var radek = inventura.Radky.Single(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL");
             Assert.Equal(zustatek, radek.MnozstviEvidencni);

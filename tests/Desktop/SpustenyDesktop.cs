@@ -89,6 +89,8 @@ namespace Torravio.Tests.Desktop
         private readonly FieldInfo typeRead = typeof(SupervisorCore).GetField("TypeReadByReflection", Staticke);
         // The process's system session stays on the database it was first opened on.
         private readonly FieldInfo systemova = typeof(SupervisorKlasikCore).GetField("_SystemovaSession", Staticke);
+        // So does the lookups' read session (HledacekInfo.HledacekSession).
+        private readonly FieldInfo hledacekSession = typeof(HledacekInfo).GetField("hledacekSession", Staticke);
         private readonly string server = SupervisorCore.ServerName, databaze = SupervisorCore.DatabaseName;
         private readonly SupervisorCore.AXDatabaseTypeEnum typ = SupervisorCore.DatabaseType;
         private readonly bool pooling = SupervisorCore.IsPoolingEnabled;
@@ -102,6 +104,7 @@ namespace Torravio.Tests.Desktop
             puvodni = (started.GetValue(null), proxy.GetValue(null), typeRead.GetValue(null), SupervisorCore.LoadedAssemblies.ToList(),
                 SupervisorCore.ApplicationSupervisor, SupervisorCore.PlatformSuperVisor, AplikaceHelperCore.Implementace, systemova.GetValue(null));
             systemova.SetValue(null, null);
+            hledacekSession.SetValue(null, null);
             // An earlier test's logged-in user and role are not in this database.
             SupervisorKlasikCore.ResetProcessUserEnvironment();
             // Nor are the installation settings the process cached from it (e.g. the licence owner's company's key).
@@ -256,31 +259,50 @@ namespace Torravio.Tests.Desktop
             return (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(okno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
         }
 
-        /// <summary>Text typed into the cell of the column of that caption in the focused row of the card's rows grid, and the cell left.</summary>
-        public static void NapisDoBunky(AXForm karta, string sloupec, string text)
+        /// <summary>The cell of the column of that caption in the focused row of the card's rows grid made current and its editor opened.</summary>
+        private static DataGridView Edituj(AXForm karta, string sloupec)
         {
             var radky = RadkyKarty(karta);
             var mrizka = Prvky(radky.GridControl).OfType<DataGridView>().Single();
             mrizka.CurrentCell = mrizka.Rows[radky.FocusedRowHandle].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index];
             mrizka.BeginEdit(true);
+            return mrizka;
+        }
+
+        /// <summary>Text typed into the cell of the column of that caption in the focused row of the card's rows grid, and the cell left.</summary>
+        public static void NapisDoBunky(AXForm karta, string sloupec, string text)
+        {
+            var mrizka = Edituj(karta, sloupec);
             mrizka.EditingControl.Text = text;
             mrizka.EndEdit();
         }
 
         /// <summary>
         /// A row added in the card's rows grid: "Přidat záznam" on its toolbar, then the new row's cells by their columns'
-        /// captions, a text typed in and the cell left; the grid's columns get no lookup editor, so a reference is posted to
-        /// its cell through the grid view as a lookup posts the chosen one.
+        /// captions, a text typed in and the cell left; in a cell with a lookup the text is typed into its editor and the row
+        /// of the drop-down that shows it is picked.
         /// </summary>
         public static void Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
         {
             Klikni(karta, "Přidat záznam");
             var radky = RadkyKarty(karta);
             foreach (var (sloupec, hodnota) in bunky)
-                if (hodnota is string text)
-                    NapisDoBunky(karta, sloupec, text);
+                if (radky.Columns.Any(x => x.Caption == sloupec && x.ColumnEdit is AXRepositoryItemHledacek))
+                {
+                    Edituj(karta, sloupec);
+                    Pumpuj(300); // the editor shown before the user types
+                    var hledacek = (AXHledacekEdit)radky.ActiveEditor;
+                    hledacek.Pressed = true; // as a key typed sets it
+                    hledacek.Text = (string)hodnota;
+                    for (var konec = DateTime.Now.AddSeconds(20); !hledacek.IsPopupOpen && DateTime.Now < konec;)
+                        Pumpuj(100);
+                    var nabidka = ((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid;
+                    for (var konec = DateTime.Now.AddSeconds(20); nabidka.RowCount == 0 && DateTime.Now < konec;)
+                        Pumpuj(100);
+                    Klikni(nabidka, (string)hodnota);
+                }
                 else
-                    radky.SetRowCellValue(radky.FocusedRowHandle, radky.Columns.Single(x => x.Caption == sloupec), hodnota);
+                    NapisDoBunky(karta, sloupec, (string)hodnota);
         }
 
         /// <summary>The header's "Nastavení": the action is done on the "Podnikové nastavení" dialog it opens, once it shows (the action closes it).</summary>
@@ -310,6 +332,7 @@ namespace Torravio.Tests.Desktop
             SupervisorKlasikCore.ResetProcessUserEnvironment();
             Program.ConnectToDatabase(typ, server, databaze, null, null, AutoCreateOption.SchemaAlreadyExists, null);
             systemova.SetValue(null, puvodni.Item8);
+            hledacekSession.SetValue(null, null);
             SupervisorCore.IsPoolingEnabled = pooling;
             started.SetValue(null, puvodni.Item1);
             proxy.SetValue(null, puvodni.Item2);

@@ -8,7 +8,8 @@ namespace Torravio.Win.Controls
     {
         /// <summary>
         /// Shows the view's columns (AXColumnBase items of the list) in the grid, each as an AXGridColumn; a
-        /// column already shown is not added twice, and with refresh it takes its column's settings again.
+        /// column already shown is not added twice, and with refresh it takes its column's settings again; a
+        /// lookup column gets its lookup editor.
         /// Written from its callers (the view's column list changing, and UpdateColumnsFromDataField).
         /// </summary>
         public void AddColumns(IList columns, bool refresh = false)
@@ -30,6 +31,9 @@ namespace Torravio.Win.Controls
                         continue;
                     }
                     var gridColumn = new AXGridColumn();
+                    // A reference column picks its value in the lookup, as AXTreeList gives its columns their editors.
+                    if (column is AXLookupColumn lookup)
+                        gridColumn.ColumnEdit = new AXRepositoryItemHledacek() { LookupInfoProvider = lookup, EditorProvider = this };
                     Columns.Add(gridColumn);
                     gridColumn.AXColumn = column;
                 }

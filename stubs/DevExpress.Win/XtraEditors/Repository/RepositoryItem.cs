@@ -174,7 +174,7 @@ namespace DevExpress.XtraEditors.Repository
             return editor;
         }
 
-        /// <summary>Copies the settings of another item of the same kind or a base kind.</summary>
+        /// <summary>Copies the settings of another item of the same kind or a base kind; its handlers take the place of this item's own.</summary>
         public virtual void Assign(RepositoryItem item)
         {
             if (item == null)
@@ -191,12 +191,14 @@ namespace DevExpress.XtraEditors.Repository
             AllowFocused = item.AllowFocused;
             BorderStyle = item.BorderStyle;
             Tag = item.Tag;
-            EditValueChanged += item.EditValueChanged;
-            EditValueChanging += item.EditValueChanging;
-            CustomDisplayText += item.CustomDisplayText;
-            FormatEditValue += item.FormatEditValue;
-            ParseEditValue += item.ParseEditValue;
-            KeyDown += item.KeyDown;
+            EditValueChanged = item.EditValueChanged;
+            EditValueChanging = item.EditValueChanging;
+            CustomDisplayText = item.CustomDisplayText;
+            FormatEditValue = item.FormatEditValue;
+            ParseEditValue = item.ParseEditValue;
+            KeyDown = item.KeyDown;
+            (KeyUp, Click, Enter, Leave) = (item.KeyUp, item.Click, item.Enter, item.Leave);
+            (MouseDown, MouseMove, BeforeShowMenu, QueryProcessKey) = (item.MouseDown, item.MouseMove, item.BeforeShowMenu, item.QueryProcessKey);
             EndUpdate();
         }
 

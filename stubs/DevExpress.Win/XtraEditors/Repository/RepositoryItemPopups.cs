@@ -68,6 +68,13 @@ namespace DevExpress.XtraEditors.Repository
         internal void RaisePopup(BaseEdit editor) => Popup?.Invoke(editor, EventArgs.Empty);
         internal void RaiseCloseUp(BaseEdit editor, CloseUpEventArgs e) => CloseUp?.Invoke(editor, e);
         internal void RaiseClosed(BaseEdit editor, ClosedEventArgs e) => Closed?.Invoke(editor, e);
+
+        public override void Assign(RepositoryItem item)
+        {
+            base.Assign(item);
+            if (item is RepositoryItemPopupBase source)
+                (BeforePopup, QueryPopUp, QueryCloseUp, Popup, CloseUp, Closed) = (source.BeforePopup, source.QueryPopUp, source.QueryCloseUp, source.Popup, source.CloseUp, source.Closed);
+        }
     }
 
     public enum ShowDropDown { SingleClick, DoubleClick, Never }

@@ -121,8 +121,8 @@ namespace DevExpress.XtraEditors.Repository
                 Buttons.Clear();
                 foreach (EditorButton b in source.Buttons)
                     Buttons.Add(b);
-                ButtonClick += source.ButtonClick;
-                ButtonPressed += source.ButtonPressed;
+                ButtonClick = source.ButtonClick;
+                ButtonPressed = source.ButtonPressed;
             }
         }
     }

@@ -50,6 +50,14 @@ namespace DevExpress.XtraGrid.Views.Grid
             grid.CellBorderStyle = OptionsView.ShowHorizontalLines != DefaultBoolean.False || OptionsView.ShowVerticalLines != DefaultBoolean.False ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.None;
         }
 
+        /// <summary>The repository item that edits the cell, as the handlers choose it.</summary>
+        internal XtraEditors.Repository.RepositoryItem RaiseCustomRowCellEdit(int rowHandle, GridColumn column, XtraEditors.Repository.RepositoryItem item)
+        {
+            var e = new CustomRowCellEditEventArgs(rowHandle, column, item);
+            CustomRowCellEdit?.Invoke(this, e);
+            return e.RepositoryItem;
+        }
+
         internal bool RaiseBeforeLeaveRow(int rowHandle)
         {
             if (BeforeLeaveRow == null) return true;
