@@ -121,7 +121,7 @@ namespace Torravio.Tests.Desktop
             var nove = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).ToList();
             Assert.True(nove.Count == 1, "no card: " + string.Join("; ", desktop.Program.Hlaseni) + " active=" + okno.ActivatedForm + " forms=" + Application.OpenForms.Count);
             var karta = Assert.IsAssignableFrom<FormData>(nove[0].ActivatedForm);
-            var bunky = new (string, object)[] { ("Množství", mnozstvi.ToString()), ("Produkt", "P-100"), ("Sklad", "HL") };
+            var bunky = new (string, string)[] { ("Množství", mnozstvi.ToString()), ("Produkt", "P-100"), ("Sklad", "HL") };
             Radek(karta, karta is FormDokladPrijemka ? bunky.Prepend(("Cena", "10")).ToArray() : bunky);
             Klikni(karta, "Uložit a zavřít");
             return karta;

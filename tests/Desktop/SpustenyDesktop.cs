@@ -282,7 +282,7 @@ namespace Torravio.Tests.Desktop
         /// captions, a text typed in and the cell left; in a cell with a lookup the text is typed into its editor and the row
         /// of the drop-down that shows it is picked.
         /// </summary>
-        public static void Radek(AXForm karta, params (string Sloupec, object Hodnota)[] bunky)
+        public static void Radek(AXForm karta, params (string Sloupec, string Hodnota)[] bunky)
         {
             Klikni(karta, "Přidat záznam");
             var radky = RadkyKarty(karta);
@@ -293,16 +293,16 @@ namespace Torravio.Tests.Desktop
                     Pumpuj(300); // the editor shown before the user types
                     var hledacek = (AXHledacekEdit)radky.ActiveEditor;
                     hledacek.Pressed = true; // as a key typed sets it
-                    hledacek.Text = (string)hodnota;
+                    hledacek.Text = hodnota;
                     for (var konec = DateTime.Now.AddSeconds(20); !hledacek.IsPopupOpen && DateTime.Now < konec;)
                         Pumpuj(100);
                     var nabidka = ((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid;
                     for (var konec = DateTime.Now.AddSeconds(20); nabidka.RowCount == 0 && DateTime.Now < konec;)
                         Pumpuj(100);
-                    Klikni(nabidka, (string)hodnota);
+                    Klikni(nabidka, hodnota);
                 }
                 else
-                    NapisDoBunky(karta, sloupec, (string)hodnota);
+                    NapisDoBunky(karta, sloupec, hodnota);
         }
 
         /// <summary>The header's "Nastavení": the action is done on the "Podnikové nastavení" dialog it opens, once it shows (the action closes it).</summary>
