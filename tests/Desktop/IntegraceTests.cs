@@ -122,6 +122,7 @@ namespace Torravio.Tests.Desktop
             var zbozi = server.Requests.Single(x => x.Method == "POST" && x.PathAndQuery == "/openapi/commodity");
             Assert.Contains("\"Code\":\"" + eshop + "\"", zbozi.Body);
             Assert.Contains("\"Name\":\"Káva zrnková\"", zbozi.Body);
+            Assert.Equal("Bearer tok-1", zbozi.Authorization);
         }
 
         [Fact]

@@ -75,7 +75,13 @@ namespace Alvilia.Komunikace.Core.Client
 
         public virtual string Username { get; set; }
         public virtual string Password { get; set; }
-        public virtual string AccessToken { get; set; }
+        /// <summary>
+        /// The bearer token; a merged configuration reads it from the caller's configuration it was made from, where a
+        /// client sets it after signing in.
+        /// </summary>
+        public virtual string AccessToken { get => _tokenSource?.AccessToken ?? _accessToken; set => _accessToken = value; }
+        private string _accessToken;
+        private IReadableConfiguration _tokenSource;
         public virtual string DateTimeFormat { get; set; }
         public virtual string UserAgent { get; set; }
         public virtual int Timeout { get; set; }
@@ -95,12 +101,12 @@ namespace Alvilia.Komunikace.Core.Client
 
         /// <summary>
         /// The API key under the identifier, preceded by its prefix and a space when one is set;
-        /// null when no key is set.
+        /// with no key set, the bearer token for "Authorization", else null.
         /// </summary>
         public string GetApiKeyWithPrefix(string apiKeyIdentifier)
         {
             if (!ApiKey.TryGetValue(apiKeyIdentifier, out var apiKeyValue))
-                return null;
+                return apiKeyIdentifier == "Authorization" && !string.IsNullOrEmpty(AccessToken) ? "Bearer " + AccessToken : null;
             return ApiKeyPrefix.TryGetValue(apiKeyIdentifier, out var prefix) && !string.IsNullOrEmpty(prefix)
                 ? prefix + " " + apiKeyValue
                 : apiKeyValue;
@@ -129,7 +135,8 @@ namespace Alvilia.Komunikace.Core.Client
                 BasePath = second.BasePath ?? first.BasePath,
                 Username = second.Username ?? first.Username,
                 Password = second.Password ?? first.Password,
-                AccessToken = second.AccessToken ?? first.AccessToken,
+                AccessToken = first.AccessToken,
+                _tokenSource = second,
                 DateTimeFormat = second.DateTimeFormat ?? first.DateTimeFormat,
                 UserAgent = second.UserAgent ?? first.UserAgent,
                 Timeout = second.Timeout,
