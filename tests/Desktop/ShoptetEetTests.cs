@@ -116,6 +116,12 @@ namespace Torravio.Tests.Desktop
                 var eet = session.Query<FakturaVystavena>().Single(x => x.Castka == 1210m).TrzbaEET;
                 Assert.Equal("b3a09b52-7c87-4014-a496-4c7a53cf9125-ff", eet.FIK);
                 Assert.Equal(StavTrzbyEET.Odeslano, eet.Stav);
+
+                // Kniha EET in the side menu lists the sale with its FIK.
+                Klikni(desktop.BocniMenu, "Kniha EET");
+                Assert.IsType<FormKnihaTrzbyEET>(desktop.Program.HlavniOkno.ActivatedForm);
+                var radky = (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(desktop.Program.HlavniOkno).OfType<DevExpress.XtraGrid.GridControl>().Single(x => x.Visible).MainView;
+                Assert.Contains(eet.FIK, Enumerable.Range(0, radky.RowCount).Select(x => radky.GetRowCellValue(x, "FIK")));
             }
             finally
             {
