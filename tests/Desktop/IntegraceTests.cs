@@ -19,7 +19,7 @@ namespace Torravio.Tests.Desktop
 {
     /// <summary>
     /// The desktop's integrations as its screens start them: the desktop started (SpustenyDesktop), the task opened as
-    /// the side menu does and its menu button clicked (or the card's field jump called), against a service on this machine.
+    /// the side menu does and its menu button clicked (or the card's field Ctrl+clicked), against a service on this machine.
     /// </summary>
     [Collection("SupervisorCore")]
     public class IntegraceTests : IDisposable
@@ -217,10 +217,10 @@ namespace Torravio.Tests.Desktop
                 "{\"ico\":\"27074358\",\"obchodniJmeno\":\"Pekárna Novák s.r.o.\",\"dic\":\"27074358\"," +
                 "\"sidlo\":{\"nazevObce\":\"Brno\",\"nazevUlice\":\"Lipová\",\"cisloDomovni\":12,\"psc\":60200}}") : (404, "{}"));
             ARES.AdresaSluzby = server.BaseUrl;
-            // Firmy → Nový firma: the Ico typed, then its field's jump (the behaviour of companies, ChovaniFirem)
+            // Firmy → Nový firma: the Ico typed, then Ctrl+click on it (its field's jump)
             var (karta, firma) = NovaFirma();
-            firma.Ico = "27074358";
-            new ChovaniFirem().OdskocZDat(firma.Ico, nameof(Firma.Ico), firma, karta);
+            Napis(karta, "Ico", "27074358");
+            KlikniSCtrl(karta, "Ico");
 
             desktop.Pockej(() => firma.Nazev != null, server);
             Assert.Equal("Pekárna Novák s.r.o.", firma.Nazev);
@@ -237,11 +237,11 @@ namespace Torravio.Tests.Desktop
                 "<StatusNespolehlivyPlatceResponse xmlns=\"http://adis.mfcr.cz/rozhraniCRPDPH/\"><status statusCode=\"0\" statusText=\"OK\"/>" +
                 "<statusPlatceDPH dic=\"27074358\" nespolehlivyPlatce=\"ANO\"/></StatusNespolehlivyPlatceResponse></soapenv:Body></soapenv:Envelope>"));
             OvereniPlatceDPH.AdresaSluzby = server.BaseUrl + "/dph";
-            // Firmy → Nový firma: the name and Dic typed, then the Dic field's jump (ChovaniFirem)
+            // Firmy → Nový firma: the name and Dic typed, then Ctrl+click on the Dic (its field's jump)
             var (karta, firma) = NovaFirma();
-            firma.Nazev = "Pekárna Novák s.r.o.";
-            firma.Dic = "CZ27074358";
-            new ChovaniFirem().OdskocZDat(firma.Dic, nameof(Firma.Dic), firma, karta);
+            Napis(karta, "Nazev", "Pekárna Novák s.r.o.");
+            Napis(karta, "Dic", "CZ27074358");
+            KlikniSCtrl(karta, "Dic");
 
             desktop.Pockej(() => Hlaseni.Count > 0);
             Assert.Contains("<dic>27074358</dic>", server.Requests.Single().Body);

@@ -252,6 +252,23 @@ namespace Torravio.Tests.Desktop
             Pumpuj(300);
         }
 
+        /// <summary>
+        /// The user's Ctrl+click on the text of the card's field (its jump): the pointer on the text, then the messages the
+        /// display sends, the left Control key down, the left button down in the field's box, the key up.
+        /// </summary>
+        public static void KlikniSCtrl(AXForm karta, string pole)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var box = Prvky(okno).OfType<AXTextEdit>().Single(x => x.AXComponent?.FieldName == pole).MaskBox;
+            Cursor.Position = box.PointToScreen(new System.Drawing.Point(2, box.Height / 2));
+            var msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            var posli = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", Staticke, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            // Mono's X11 driver: the left Control key's X key code (37) as the scan code, flagged extended while it is down.
+            foreach (var (zprava, w, l) in new[] { (0x0100, 0x11, 0x01250001), (0x0201, 0x09, box.Height / 2 << 16 | 2), (0x0101, 0x11, unchecked((int)0xC0250001)) })
+                posli.Invoke(null, new object[] { box.Handle, Enum.ToObject(msg, zprava), (IntPtr)w, (IntPtr)l });
+            Pumpuj(300);
+        }
+
         /// <summary>The view of the card's rows grid.</summary>
         public static DevExpress.XtraGrid.Views.Grid.GridView RadkyKarty(AXForm karta)
         {

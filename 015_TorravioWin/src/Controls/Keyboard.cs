@@ -51,7 +51,9 @@ namespace Torravio.Win.Controls
             bool extended = (lParam & 0x01000000) != 0;
             switch (key)
             {
-                case Keys.ControlKey: return extended ? Keys.RControlKey : Keys.LControlKey;
+                // Windows marks the right Control key extended (scan code 0x1D); Mono's X11 driver puts the X key code
+                // there and sets the flag while any Control key is down, so there Control counts as the left one.
+                case Keys.ControlKey: return extended && ((lParam >> 16) & 0xFF) == 0x1D ? Keys.RControlKey : Keys.LControlKey;
                 case Keys.Menu: return extended ? Keys.RMenu : Keys.LMenu;
                 case Keys.ShiftKey: return ((lParam >> 16) & 0xFF) == 0x36 ? Keys.RShiftKey : Keys.LShiftKey;
                 default: return key;
