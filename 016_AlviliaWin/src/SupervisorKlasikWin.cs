@@ -2817,6 +2817,7 @@ namespace Alvilia.Win
         "PocetPracovnichDnuVmesiciPred", typeof(int));
       DevExpress.XtraEditors.Filtering.FilterControlViewInfo.AddKnownFunction("PocetPracovnichDnuVmesici",
         "PocetPracovnichDnuVmesici", typeof(int));
+      Alvilia.Aplikace.StringAggAgregace.Register();
 
       Alvilia.Aplikace.OutlookSchemaSynchronizace.OutlooklHelper = new Alvilia.Win.MSOfficeSynchronizace.OutlookHelperInstance();
 

@@ -16,7 +16,7 @@ namespace Torravio.Tests.Desktop
     public class DesktopMainWindowTests
     {
         [Fact]
-        public void TheNavigationListsTheTasksAndACompanyTypedOnANewCardIsSaved()
+        public void TheNavigationListsTheTasksAndACompanyTypedOnANewCardIsSavedAndListed()
         {
             using var desktop = new SpustenyDesktop();
             var okno = desktop.Program.HlavniOkno;
@@ -36,6 +36,10 @@ namespace Torravio.Tests.Desktop
 
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal("25596641", session.Query<Firma>().Single(x => x.Nazev == "Beta a.s.").Ico);
+            // The list shows it with its name and IČO.
+            var tabulka = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
+            Assert.Contains(tabulka.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Beta a.s.", "25596641" }
+                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }

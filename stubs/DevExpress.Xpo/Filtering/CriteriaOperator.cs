@@ -142,6 +142,22 @@ namespace DevExpress.Data.Filtering
                 return commonCustomFunctionCollection.Remove(customFunction);
         }
 
+        public static void RegisterCustomAggregate(ICustomAggregate customAggregate)
+        {
+            if (customAggregate == null) throw new ArgumentNullException(nameof(customAggregate));
+            lock (registryLock)
+            {
+                commonAggregateCollection.RemoveAll(a => string.Equals(a.Name, customAggregate.Name, StringComparison.OrdinalIgnoreCase));
+                commonAggregateCollection.Add(customAggregate);
+            }
+        }
+
+        public static ICustomAggregate GetCustomAggregate(string aggregateName)
+        {
+            lock (registryLock)
+                return commonAggregateCollection.FirstOrDefault(a => string.Equals(a.Name, aggregateName, StringComparison.OrdinalIgnoreCase));
+        }
+
         public static bool UnregisterCustomAggregate(ICustomAggregate customAggregate)
         {
             lock (registryLock)

@@ -47,8 +47,15 @@ namespace DevExpress.Data.Filtering
         CriteriaOperator GetCriteria(params CriteriaOperator[] operands);
     }
 
+    /// <summary>An aggregate called by name on a collection in criteria text (Coll.Name(expr, ...)), evaluated on the collection's values.</summary>
     public interface ICustomAggregate
     {
+        string Name { get; }
+        Type ResultType(params Type[] operands);
+        object CreateEvaluationContext();
+        /// <summary>Takes one element's operand values; true ends the aggregation.</summary>
+        bool Process(object context, object[] operands);
+        object GetResult(object context);
     }
 
     public static class CustomCriteriaManager

@@ -210,7 +210,7 @@ namespace DevExpress.Data.Filtering.Helpers
                             source = ReadPath(a.CollectionProperty.PropertyName, frame) as IEnumerable;
                         }
                         if (a.AggregateType == Aggregate.Custom)
-                            throw new NotSupportedException("Custom aggregate '" + a.CustomAggregateName + "' is not registered.");
+                            return EvaluateCustomAggregate(source, a, frame);
                         return EvaluateAggregate(source, a.Condition, a.AggregateType, a.AggregatedExpression, frame);
                     }
                 case JoinOperand j:
@@ -620,6 +620,21 @@ namespace DevExpress.Data.Filtering.Helpers
                     return values.Aggregate((x, y) => Compare(y, x) > 0 ? y : x);
             }
             throw new NotSupportedException("Aggregate " + aggregate + " cannot be evaluated on objects.");
+        }
+
+        /// <summary>A registered custom aggregate fed with its operands' values on each element that meets the condition.</summary>
+        object EvaluateCustomAggregate(IEnumerable source, AggregateOperand a, Frame frame)
+        {
+            var aggregate = CriteriaOperator.GetCustomAggregate(a.CustomAggregateName)
+                ?? throw new NotSupportedException("Custom aggregate '" + a.CustomAggregateName + "' is not registered.");
+            object context = aggregate.CreateEvaluationContext();
+            foreach (var item in source ?? new object[0])
+            {
+                var itemFrame = new Frame(item, frame);
+                if (!ReferenceEquals(a.Condition, null) && ToBool(Evaluate(a.Condition, itemFrame)) != true) continue;
+                if (aggregate.Process(context, a.CustomAggregateOperands.Select(x => Evaluate(x, itemFrame)).ToArray())) break;
+            }
+            return aggregate.GetResult(context);
         }
 
         // ---- functions ----
