@@ -243,10 +243,22 @@ public static class AXExtensionsCore
         SupervisorCore.LogException(ex, severity);
     }
 
-    /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags; a shortcut "CTRL+E" is CtrlE); the default value for an empty text.</summary>
+    /// <summary>
+    /// The enum value named by the text (case ignored; "Control, S" combines flags; a shortcut "CTRL+E" is CtrlE); the
+    /// default value for an empty text. A shortcut text names keys ("CTRL+E", "CtrlE", "Delete"): as Keys or as a Shortcut
+    /// (whose values are the Keys') it gives their Keys value, Control | E, Delete.
+    /// </summary>
     public static T ToEnum<T>(this string text) where T : struct
     {
-        return string.IsNullOrWhiteSpace(text) ? default : (T)Enum.Parse(typeof(T), text.Trim().Replace("+", ""), true);
+        if (string.IsNullOrWhiteSpace(text))
+            return default;
+        string nazev = text.Trim().Replace("+", "");
+        if ((typeof(T) != typeof(System.Windows.Forms.Keys) && typeof(T) != typeof(System.Windows.Forms.Shortcut)) || Enum.TryParse(nazev, true, out T _))
+            return (T)Enum.Parse(typeof(T), nazev, true);
+        var klavesy = System.Text.RegularExpressions.Regex.Match(text.Trim(), @"^(?:(ctrl|shift|alt)\+?)*(.+)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        var nazvy = klavesy.Groups[1].Captures.Cast<System.Text.RegularExpressions.Capture>()
+            .Select(c => c.Value.Equals("ctrl", StringComparison.OrdinalIgnoreCase) ? "Control" : c.Value).Concat(new[] { klavesy.Groups[2].Value });
+        return (T)Enum.ToObject(typeof(T), Enum.Parse(typeof(System.Windows.Forms.Keys), string.Join(", ", nazvy), true));
     }
 
     /// <summary>An identifier split into words: "NovyDoklad2" gives "Novy Doklad 2", "Datum_splatnosti" gives "Datum splatnosti".</summary>

@@ -27,7 +27,10 @@ namespace Torravio.Tests.Desktop
             return Fakturace.Kniha(desktop, faktura.Cislo);
         }
 
-        /// <summary>Export → "Export do POHODY" into the folder set for it (path code ExportFV_POHODA): the data pack holds the invoice.</summary>
+        /// <summary>
+        /// The list's context menu (a right click on the invoice's row) Export → "Export do POHODY" into the folder set for it
+        /// (path code ExportFV_POHODA): the data pack holds the invoice, its number, date, customer, row and amounts.
+        /// </summary>
         [Fact]
         public void TheInvoiceChosenInTheBookIsExportedToAPohodaDataPack()
         {
@@ -46,8 +49,14 @@ namespace Torravio.Tests.Desktop
 
                 Assert.Equal("Export do XML Pohody byl dokončen.", desktop.Program.Hlaseni.Last());
                 XNamespace inv = "http://www.stormware.cz/schema/version_2/invoice.xsd", typ = "http://www.stormware.cz/schema/version_2/type.xsd";
-                var faktury = XDocument.Load(Directory.GetFiles(slozka).Single()).Descendants(inv + "invoice").ToList();
-                Assert.Equal(faktura.Cislo.ToString(), (string)Assert.Single(faktury).Descendants(typ + "numberRequested").Single());
+                var doklad = Assert.Single(XDocument.Load(Directory.GetFiles(slozka).Single()).Descendants(inv + "invoice"));
+                string Hodnota(XNamespace ns, string prvek) => (string)doklad.Descendants(ns + prvek).Single();
+                // Its number, date, customer, row and the row's amounts.
+                Assert.Equal(faktura.Cislo.ToString(), Hodnota(typ, "numberRequested"));
+                Assert.Equal(faktura.DUZP.ToString("yyyy-MM-dd"), Hodnota(inv, "dateTax").Substring(0, 10));
+                Assert.Equal(("Odběratel s.r.o.", "12345678"), (Hodnota(typ, "company"), Hodnota(typ, "ico")));
+                Assert.Equal("Zboží 21", Hodnota(inv, "text"));
+                Assert.Equal((1000m, 210m), ((decimal)doklad.Descendants(typ + "price").Single(), (decimal)doklad.Descendants(typ + "priceVAT").Single()));
             }
             finally
             {

@@ -130,10 +130,13 @@ namespace Torravio.Tests.Desktop
             using var server = new LocalHttpServer(r => (200, "{\"handover_url\":null}"));
             BalikoBot.BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
             using (var s = SupervisorCore.GetSession())
-                new VydejniMisto(s) { Nazev = eshop, BalikobotAPIUserName = "sklad", BalikobotAPIPassword = "heslo" }.Save();
+            {
+                var misto = new VydejniMisto(s) { Nazev = eshop, BalikobotAPIUserName = "sklad", BalikobotAPIPassword = "heslo" };
+                s.Save(new object[] { misto, new DodaciList(s) { VydejniMisto = misto } });
+            }
             var kniha = Otevri<FormKnihaDodacichListu>("KnihaDodListu");
 
-            // DL/prodejky → Balikobot - odeslat data přepravci → GLS → the pickup point → Yes
+            // DL/prodejky → a right click on the delivery note → Balikobot - odeslat data přepravci → GLS → the pickup point → Yes
             SupervisorCore.PlatformSuperVisor = new OdpovedAno();
             KlikniVTabulce(kniha, "Balikobot - odeslat data přepravci", "GLS", eshop);
             desktop.Pockej(() => server.Requests.Count > 0, server);

@@ -188,14 +188,33 @@ namespace Torravio.Tests.Desktop
             Pumpuj();
         }
 
-        /// <summary>A click through the context menu of the list's table (its data's actions are there).</summary>
+        /// <summary>
+        /// A click through the context menu of the list's table (its data's actions are there): a right click on the focused
+        /// row opens it, then its items are clicked (a sub-menu opened, then its item).
+        /// </summary>
         public static void KlikniVTabulce(FormData seznam, params string[] cesta)
         {
-            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == seznam));
-            AXMenuItem polozka = ((AXColumnsView)seznam.Tabulka.FocusedView).GetContextMenu();
-            foreach (var nazev in cesta)
-                polozka = ((AXMenu)polozka).Items.Single(x => x.Caption == nazev);
-            ((AXMenuButton)polozka).Click();
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == seznam);
+            Aktivuj(okno);
+            var tabulka = Prvky(okno).OfType<AXViewerControlWin>().First(x => x.ViewerControl == seznam.Tabulka);
+            var mrizka = Prvky(tabulka).OfType<DataGridView>().First();
+            var bunka = mrizka.GetCellDisplayRectangle(mrizka.Columns.Cast<DataGridViewColumn>().First(x => x.Visible).Index,
+                ((DevExpress.XtraGrid.Views.Base.ColumnView)((DevExpress.XtraGrid.GridControl)mrizka.Parent).MainView).FocusedRowHandle, false);
+            var klik = new MouseEventArgs(MouseButtons.Right, 1, bunka.X + bunka.Width / 2, bunka.Y + bunka.Height / 2, 0);
+            foreach (var udalost in new[] { "OnMouseDown", "OnMouseUp" })
+                mrizka.GetType().GetMethod(udalost, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mrizka, new object[] { klik });
+            // The shown menu, among the process's tool strips.
+            var menu = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", Staticke).GetValue(null))
+                .Select(x => x.Target).OfType<ContextMenuStrip>().Last(x => x.Visible);
+            var polozky = menu.Items.Cast<ToolStripItem>();
+            foreach (var nazev in cesta.Take(cesta.Length - 1))
+            {
+                var podmenu = polozky.OfType<ToolStripMenuItem>().First(x => x.Text == nazev && x.HasDropDownItems);
+                podmenu.ShowDropDown();
+                polozky = podmenu.DropDownItems.Cast<ToolStripItem>();
+            }
+            polozky.First(x => x.Text == cesta.Last()).PerformClick();
+            menu.Close();
             Pumpuj(300);
         }
 

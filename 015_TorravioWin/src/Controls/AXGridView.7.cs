@@ -827,10 +827,10 @@ namespace Torravio.Win.Controls
                 DXSubMenuItem item = (DXSubMenuItem)sender;
                 if (item.Tag is AXMenu)
                 {
+                    // The children are built anew on every open.
+                    item.Items.Clear();
                     foreach (var xitem in ((AXMenu)item.Tag).GetItems())
                     {
-                        // Items are added on every open without clearing, so a submenu opened
-                        // again gets its children added again.
                         item.Items.AddRange(GetMenuItem(xitem));
                     }
                 }

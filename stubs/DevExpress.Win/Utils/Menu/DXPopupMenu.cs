@@ -93,12 +93,21 @@ namespace DevExpress.Utils.Menu
         /// <summary>Raised when the sub-menu is about to open.</summary>
         public event EventHandler BeforePopup;
 
+        /// <summary>The sub-menu's items as they are when it opens (BeforePopup may fill them); until then an empty sub-menu shows as one that opens.</summary>
         internal override ToolStripItem ToToolStrip()
         {
             var item = (ToolStripMenuItem)base.ToToolStrip();
-            item.DropDownOpening += (s, e) => BeforePopup?.Invoke(this, EventArgs.Empty);
+            item.DropDownOpening += (s, e) =>
+            {
+                BeforePopup?.Invoke(this, EventArgs.Empty);
+                item.DropDownItems.Clear();
+                foreach (DXMenuItem child in Items)
+                    AddTo(item.DropDownItems, child);
+            };
             foreach (DXMenuItem child in Items)
                 AddTo(item.DropDownItems, child);
+            if (item.DropDownItems.Count == 0)
+                item.DropDownItems.Add(new ToolStripMenuItem());
             return item;
         }
 

@@ -87,6 +87,20 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event Utils.FilterPopupExcelParseFilterCriteriaEventHandler FilterPopupExcelParseFilterCriteria;
         public event Utils.FilterPopupExcelDataEventHandler FilterPopupExcelData;
 
+        /// <summary>
+        /// A right click at the point of the grid control: PopupMenuShowing with the menu of what was clicked (a row's
+        /// menu is the handlers' own, a column header's starts empty), then the menu shown there.
+        /// </summary>
+        internal void ShowGridMenu(Point point)
+        {
+            var hit = CalcHitInfo(point);
+            var type = hit.InRow ? GridMenuType.Row : hit.HitTest == DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitTest.Column ? GridMenuType.Column : GridMenuType.User;
+            var e = new PopupMenuShowingEventArgs(type, type == GridMenuType.Column ? new Menu.GridViewMenu(this) : null, hit, point);
+            PopupMenuShowing?.Invoke(this, e);
+            if (e.Allow && e.Menu != null && e.Menu.Items.Count > 0)
+                e.Menu.ShowPopup(GridControl, point);
+        }
+
         internal void RaiseRowClick(RowClickEventArgs e) => RowClick?.Invoke(this, e);
         internal void RaiseRowCellClick(RowCellClickEventArgs e) => RowCellClick?.Invoke(this, e);
         internal void RaiseKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
