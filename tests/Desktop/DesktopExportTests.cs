@@ -13,8 +13,8 @@ namespace Torravio.Tests.Desktop
     public class DesktopExportTests
     {
         /// <summary>
-        /// "Export do excelu" on the book's toolbar: the grid's rows saved where the user picks, the invoice's number and
-        /// total among them, also where the invoice has no bank account for its QR-code column.
+        /// "Export do excelu" on the book's toolbar: the grid's rows saved where the user picks under their columns' headers,
+        /// the invoice's number and total among them, also where the invoice has no bank account for its QR-code column.
         /// </summary>
         [Fact]
         public void TheInvoiceBooksGridIsExportedToAnXlsxWorkbookWhereTheUserPicks()
@@ -34,10 +34,12 @@ namespace Torravio.Tests.Desktop
                     Assert.Throws<Win32Exception>(() => SpustenyDesktop.Klikni(kniha, "Export do excelu"));
                 using (var sesit = new XLWorkbook(xlsx))
                 {
-                    var bunky = sesit.Worksheet(1).CellsUsed().Select(x => x.GetString()).ToArray();
-                    Assert.Contains("Částka celkem", bunky);
-                    Assert.Contains(faktura.Cislo.ToString(), bunky);
-                    Assert.Contains("1210", bunky);
+                    // Each header stands over its column's values: the invoice's row has its total under "Částka celkem".
+                    var list = sesit.Worksheet(1);
+                    int celkem = list.Row(1).CellsUsed().Single(x => x.GetString() == "Částka celkem").Address.ColumnNumber;
+                    var radek = list.RowsUsed().Single(x => x.CellsUsed().Any(c => c.GetString() == faktura.Cislo.ToString()));
+                    Assert.Equal("1210", radek.Cell(celkem).GetString());
+                    Assert.Equal(list.Row(1).LastCellUsed().Address.ColumnNumber, list.LastColumnUsed().ColumnNumber());
                 }
             }
             finally

@@ -243,6 +243,10 @@ namespace Torravio.Win.Controls
                                 // The property is re-added with fetch set to true so it is loaded
                                 // even if the source view only used it for grouping or sorting.
                                 view.Properties.Add(new ViewProperty(prop.Name, prop.Sorting, prop.Property, prop.Group, true));
+                                // Its sheet column takes the grid column's caption and format, also
+                                // where the property's name differs from the column's field name.
+                                if (!axColumnsByFieldName.ContainsKey(prop.Name))
+                                    axColumnsByFieldName.Add(prop.Name, col);
                             }
                         }
                         // Sort properties are added in the grid's SortIndex order so the first
@@ -302,11 +306,9 @@ namespace Torravio.Win.Controls
                                                     foreach (var onecol in sheetexportfields)
                                                     {
                                                         AXGridColumn axcol;
-                                                        // Columns are matched by field name, so a property
-                                                        // with no matching grid column gets no width or
-                                                        // format and no header cell; its data cells are
-                                                        // still written, which can shift values under the
-                                                        // wrong headers.
+                                                        // Each property is matched to the grid column it
+                                                        // was added for, so every data column has its
+                                                        // width, format and header cell.
                                                         if (axColumnsByFieldName.TryGetValue(onecol.Name, out axcol))
                                                         {
                                                             using (var xlColumn = xlSheet.CreateColumn())
