@@ -29,7 +29,7 @@ namespace Torravio.Tests.Desktop
 
         /// <summary>
         /// The list's context menu (a right click on the invoice's row) Export → "Export do POHODY" into the folder set for it
-        /// (path code ExportFV_POHODA): the data pack holds the invoice, its number, date, customer, row and amounts.
+        /// (path code ExportFV_POHODA): the data pack holds the invoice, its number, date, customer, row and totals.
         /// </summary>
         [Fact]
         public void TheInvoiceChosenInTheBookIsExportedToAPohodaDataPack()
@@ -57,6 +57,7 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(("Odběratel s.r.o.", "12345678"), (Hodnota(typ, "company"), Hodnota(typ, "ico")));
                 Assert.Equal("Zboží 21", Hodnota(inv, "text"));
                 Assert.Equal((1000m, 210m), ((decimal)doklad.Descendants(typ + "price").Single(), (decimal)doklad.Descendants(typ + "priceVAT").Single()));
+                Assert.Equal(1210m, (decimal)doklad.Descendants(typ + "priceHighSum").Single());
             }
             finally
             {

@@ -179,10 +179,20 @@ public class Pohoda
         //HomeCurrency
         if (fv.Mena.JeNarodniMena)
         {
-            s.HomeCurrency = new HomeCurrencySummary()
+            // The invoice's VAT rows summed by the VAT band their rate kind gives, as its rows are.
+            var souhrn = new HomeCurrencySummary();
+            foreach (var rdph in fv.RadkyDPH.Where(x => x.SkupinaDPH != null))
             {
-                        
-            };
+                switch (ResolveDanovaSkupina(rdph.SkupinaDPH.DruhSazby))
+                {
+                    case TypeRateVat.none: souhrn.PriceNone += rdph.ZakladKC; break;
+                    case TypeRateVat.low: souhrn.PriceLow += rdph.ZakladKC; souhrn.PriceLowVAT += rdph.DanPovinnostKC; break;
+                    case TypeRateVat.high: souhrn.PriceHigh += rdph.ZakladKC; souhrn.PriceHighVAT += rdph.DanPovinnostKC; break;
+                }
+            }
+            souhrn.PriceLowSum = souhrn.PriceLow + souhrn.PriceLowVAT;
+            souhrn.PriceHighSum = souhrn.PriceHigh + souhrn.PriceHighVAT;
+            s.HomeCurrency = souhrn;
         }
         //ForeignCurrency
         else
