@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
@@ -12,7 +11,7 @@ namespace Alvilia.Win
     /// <summary>
     /// The choice of a document's number series (and optionally its number) a document form asks for when it
     /// cannot take the series by itself (ZadostOAkci): for a new document (Zalozeni) <see cref="Porid"/> creates
-    /// it in the chosen series; otherwise it focuses the document of that series and number.
+    /// it in the chosen series; otherwise it loads the document of that series and number to edit or view.
     /// </summary>
     public class AXVyberCislaDokladuWinForm : AXDialogoveOkno
     {
@@ -73,7 +72,8 @@ namespace Alvilia.Win
 
         /// <summary>
         /// A new document in the chosen series (with the given number, 0 for the next one); for other work the
-        /// document of that series and number is focused.
+        /// document of that series and number (none typed: the number of the document the form shows) is loaded
+        /// to edit or to view, as the form's Opravit/Zobrazit of a series and number do.
         /// </summary>
         public void Porid()
         {
@@ -84,10 +84,11 @@ namespace Alvilia.Win
                 FormDoklad.Poridit(VybranaRada, Cislo);
                 return;
             }
-            var doklad = FormDoklad.DatovyProstor.Session.FindObject(FormDoklad.DataType,
-                new BinaryOperator(nameof(IBlokovaneCislo.Rada), VybranaRada) & new BinaryOperator(nameof(IBlokovaneCislo.Cislo), Cislo));
-            if (doklad != null)
-                FormDoklad.Collection.FocusedObject = doklad;
+            long cislo = Cislo != 0 ? Cislo : FormDoklad.DataSRadou?.Cislo ?? 0;
+            if (ProStav == TypPraceSDatyEnum.Oprava)
+                ((Alvilia.Aplikace.Forms.FormDoklad)FormDoklad).Opravit(cislo, VybranaRada);
+            else
+                ((Alvilia.Aplikace.Forms.FormDoklad)FormDoklad).Zobrazit((int)cislo, VybranaRada);
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Katalog.Ulohy;
+using Alvilia.Win;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Xunit;
@@ -43,6 +45,17 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(new[] { ("504000", StranaObratuUctuEnum.MD, 300m, 7), ("221000", StranaObratuUctuEnum.Dal, 300m, 7) },
                     doklad.UcetniZapisy.OrderBy(x => x.Radek).Select(x => (x.Ucet.Kod, x.Strana, x.Castka, x.UcetniMesic.Cislo)));
             }
+
+            // "Opravit" on the saved document opens the series picker; its OK takes the chosen series: the document (no number typed) opens to edit.
+            Assert.Equal(TypPraceSDatyEnum.Zobrazeni, form.StavEditace);
+            int ulozeny = form.Doklad.Oid;
+            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible),
+                vyber => SpustenyDesktop.Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+            {
+                SpustenyDesktop.Klikni(form, "Opravit");
+                desktop.Pockej(() => form.StavEditace == TypPraceSDatyEnum.Oprava);
+            }
+            Assert.Equal((ulozeny, "UD"), (form.Doklad.Oid, form.Doklad.Rada.Rada));
         }
 
         [Fact]
