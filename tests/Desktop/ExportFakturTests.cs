@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using DevExpress.XtraEditors;
 using Torravio.Framework;
+using Torravio.Win.Controls;
 using Xunit;
 
 namespace Torravio.Tests.Desktop
@@ -86,10 +91,11 @@ namespace Torravio.Tests.Desktop
                 var form = Obsluha.Novy<FormDokladFakturaDosla>(desktop.Otevri("KnihaFakturDoslych"), typeof(FakturaDosla));
                 using (Obsluha.VyberSoubor(soubor, "Open"))
                     SpustenyDesktop.Klikni(form, "Import ISDOC");
-                var dosla = form.Doklad;
-                Assert.Equal(faktura.EvidencniCisloDD, dosla.EvidencniCisloDD);
-                Assert.Equal(1210m, dosla.CastkaPredpis);
-                Assert.Equal("Odběratel s.r.o.", Assert.IsType<Firma>(dosla.Subjekt).Nazev);
+                // The card shows what was read, each field under its caption.
+                var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
+                string Pole(string nazev) => SpustenyDesktop.Prvky(okno).OfType<BaseEdit>().Single(x => ((x as AXTextEdit)?.AXComponent ?? (x as AXHledacekEdit)?.AXComponent)?.FieldName == nazev).Text;
+                Assert.Equal(new[] { "Odběratel s.r.o.", faktura.EvidencniCisloDD, "1210.00" }, new[] { "Subjekt", "EvidencniCisloDD", "CastkaPredpis" }.Select(Pole));
+                Assert.Subset(SpustenyDesktop.Prvky(okno).OfType<Label>().Where(x => x.Visible).Select(x => x.Text).ToHashSet(), new HashSet<string> { "Subjekt", "Ev.číslo DD", "Částka předpis" });
             }
             finally
             {
