@@ -1,15 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win;
-using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -29,20 +23,21 @@ namespace Torravio.Tests.Desktop
             var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
 
             var karta = Nova(okno, "Nový faktura vystavena");
-            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
-            // The customer picked in its lookup's drop-down, as in DesktopKartyTests.
-            var subjekt = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "Subjekt");
-            Prvky(subjekt).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
-            Pumpuj();
-            Klikni(((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid, "Alfa");
+            // The customer and the payment method picked in their lookups' drop-downs, as in DesktopKartyTests.
+            Vyber(karta, "Subjekt", "Alfa");
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
+            Vyber(karta, "ZpusobUhrady", "Převodem");
 
             // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group picked in its cell's lookup).
             foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "TUZ 21"), ("Kniha", "1", "500", "TUZ 10") })
                 Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", dph));
             Assert.Equal(2, RadkyKarty(karta).RowCount);
-            Klikni(karta, "Uložit a zavřít");
+            Klikni(karta, "Uložit");
+            // The saved invoice's VAT recap on its card: base and tax per rate.
+            var rekapitulace = RadkyKarty(karta, "RadkyDPH");
+            Assert.Equal(new[] { (2000m, 420m), (500m, 50m) }, Enumerable.Range(0, rekapitulace.RowCount)
+                .Select(x => ((decimal)rekapitulace.GetRowCellValue(x, "ZakladCM"), (decimal)rekapitulace.GetRowCellValue(x, "DanPovinnostCM"))).OrderByDescending(x => x.Item1));
 
             using (var session = SupervisorCore.GetSession())
             {
@@ -65,6 +60,7 @@ namespace Torravio.Tests.Desktop
             var karta = Nova(okno, "Nový faktura vystavena");
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
             faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "12345679");
+            Vyber(karta, "ZpusobUhrady", "Převodem");
             var radek = new RadekFakturyVystavene(faktura.Session) { Text = "Oprava", Mnozstvi = 1, Cena = 300 };
             faktura.Radky.Add(radek);
             Klikni(karta, "Uložit");
@@ -86,17 +82,19 @@ namespace Torravio.Tests.Desktop
             var okno = desktop.Program.HlavniOkno;
             Klikni(desktop.BocniMenu, "Objednávky došlé");
             var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
-            // The customer (a lookup) and the payment method go in through the card's data.
             var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
-            od.Subjekt = od.Session.Query<Firma>().Single(x => x.Ico == "12345679");
-            od.ZpusobUhrady = od.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE");
+            // The customer and the payment method picked in their lookups (the invoice series' template gives no payment method).
+            Vyber(objednavka, "Subjekt", "Alfa");
+            Vyber(objednavka, "ZpusobUhrady", "Převodem");
             // The row typed in the rows grid; its product and VAT group picked in their cells' lookups.
-            Radek(objednavka, ("Produkt", "S1"), ("Potvrzené množství", "3"), ("Cena výnos", "400"), ("Skupina DPH", "TUZ 21"));
+            Radek(objednavka, ("Produkt", "S1"), ("Potvrzené množství", "4"), ("Cena výnos", "650"), ("Skupina DPH", "TUZ 21"));
             Klikni(objednavka, "Uložit");
 
             var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));
             var dl = Assert.IsType<DodaciList>(dodaciList.FocusedDataObject);
-            Assert.Equal(3, dl.PohybyProduktu.Single().Mnozstvi);
+            // The note's rows grid shows the order's row.
+            var radky = RadkyKarty(dodaciList);
+            Assert.Equal((1, "S1", 4m, 650m), (radky.RowCount, (radky.GetRowCellValue(0, "Produkt") as Produkt)?.Kod, Convert.ToDecimal(radky.GetRowCellValue(0, "Mnozstvi")), Convert.ToDecimal(radky.GetRowCellValue(0, "CenaVynos"))));
             Klikni(dodaciList, "Uložit");
 
             var faktura = NoveOkno(() => Klikni(dodaciList, "Vystavit fakturu"));
@@ -107,13 +105,13 @@ namespace Torravio.Tests.Desktop
                 var ulozeny = session.GetObjectByKey<DodaciList>(dl.Oid);
                 Assert.Equal(od.Oid, ulozeny.PohybyProduktu.Single().Pozadavek.Doklad.Oid);
                 Assert.Equal("FV", ulozeny.Faktura.Rada.Rada);
-                Assert.Equal(1452m, ulozeny.Faktura.Castka);
+                Assert.Equal((2600m, 546m, 3146m, "PRE"), (ulozeny.Faktura.CastkaBezDPH, ulozeny.Faktura.CastkaDPH, ulozeny.Faktura.Castka, ulozeny.Faktura.ZpusobUhrady.Kod));
                 Assert.Equal("Alfa s.r.o.", ((Firma)ulozeny.Faktura.Subjekt).Nazev);
             }
         }
 
         /// <summary>What the user sets up first: the role's right to create in document series, this year chosen in the
-        /// status bar, the invoice series FV whose template gives the receivable account and payment method, the order series OD,
+        /// status bar, the invoice series FV whose template gives the receivable account, the order series OD,
         /// the delivery-note series DL whose template gives the issue movement and the invoice series, a company, a service at 21 %.</summary>
         private static void Priprav()
         {
@@ -129,9 +127,7 @@ namespace Torravio.Tests.Desktop
                     var rok = session.Query<UcetniRok>().SingleOrDefault(x => x.Rok == letos.ToString()) ?? new UcetniRok(session) { Rok = letos.ToString(), DatumOd = new DateTime(letos, 1, 1), DatumDo = new DateTime(letos, 12, 31) };
                     var sablona = new SablonaFakturaVystavena(session)
                     {
-                        UcetHodnota = session.Query<Ucet>().FirstOrDefault(x => x.Kod == "311000") ?? new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" },
-                        ZpusobUhradyVarianta = VariantaDoplneniZSablonyEnum.Zadaná_hodnota,
-                        ZpusobUhradyHodnota = session.Query<ZpusobUhrady>().Single(x => x.Kod == "PRE")
+                        UcetHodnota = session.Query<Ucet>().FirstOrDefault(x => x.Kod == "311000") ?? new Ucet(session) { Kod = "311000", Nazev = "Odběratelé" }
                     };
                     var typ = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
                     rok.Save();

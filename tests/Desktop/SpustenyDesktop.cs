@@ -252,11 +252,22 @@ namespace Torravio.Tests.Desktop
             Pumpuj(300);
         }
 
-        /// <summary>The view of the card's rows grid.</summary>
-        public static DevExpress.XtraGrid.Views.Grid.GridView RadkyKarty(AXForm karta)
+        /// <summary>The row showing the text picked in the drop-down of the card's lookup field (its drop-down button, then the row).</summary>
+        public static void Vyber(AXForm karta, string pole, string text)
         {
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            return (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(okno).OfType<AXViewerControlWin>().SelectMany(Prvky).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
+            var hledacek = Prvky(okno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == pole);
+            Prvky(hledacek).OfType<Button>().Single(x => ((DevExpress.XtraEditors.Controls.EditorButton)x.Tag).Kind == DevExpress.XtraEditors.Controls.ButtonPredefines.Combo).PerformClick();
+            Pumpuj();
+            Klikni(((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid, text);
+        }
+
+        /// <summary>The view of the card's grid of that field, else of its first grid (the rows).</summary>
+        public static DevExpress.XtraGrid.Views.Grid.GridView RadkyKarty(AXForm karta, string pole = null)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var tabulka = Prvky(okno).OfType<AXViewerControlWin>().First(x => pole == null || x.AXComponent?.FieldName == pole);
+            return (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(tabulka).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
         }
 
         /// <summary>The cell of the column of that caption in the focused row of the card's rows grid made current and its editor opened.</summary>

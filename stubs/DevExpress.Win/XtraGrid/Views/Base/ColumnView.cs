@@ -257,7 +257,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public bool IsGroupRow(int rowHandle) => false;
 
-        public new object GetRow(int rowHandle) => IsValidRowHandle(rowHandle) ? list[rows[rowHandle]] : null;
+        /// <summary>The row's data object; none where the list has lost it since the rows were built (a row removed before the refresh).</summary>
+        public new object GetRow(int rowHandle) => IsValidRowHandle(rowHandle) && rows[rowHandle] < list.Count ? list[rows[rowHandle]] : null;
 
         public object GetFocusedRow() => GetRow(focusedRowHandle);
 
