@@ -43,12 +43,25 @@ namespace Torravio.Tests.Desktop
             var prichod = (Button)SpustenyDesktop.Najdi(DejOkno(terminal), c => c.Name == "prichodButton");
             prichod.PerformClick();
             SpustenyDesktop.Pumpuj();
+            DateTime cas;
+            using (var session = SupervisorCore.GetSession())
+                cas = session.Query<ZaznamDochazky>().Where(x => x.JePrichod).Max(x => x.Cas);
 
+            // Docházka → Docházka in its window, enlarged (without a stored layout its lists and fields stand one under
+            // another): the people list shows Jan at the arrival's time, present; the month's totals are as of today.
             var nastenka = desktop.Otevri("NastenkaDochazky");
-            // The board's rows are the program's anonymous records: read by their member names.
+            var okno = DejOkno(nastenka);
+            okno.Size = new System.Drawing.Size(1400, 950);
+            SpustenyDesktop.Pumpuj();
+            var polozky = SpustenyDesktop.Prvky(okno).OfType<DevExpress.XtraLayout.LayoutControl>().First().Items.OfType<DevExpress.XtraLayout.LayoutControlItem>();
+            var seznam = SpustenyDesktop.Prvky(polozky.Single(x => x.Name == "AXItemForUzivateleQueryGrid").Control).OfType<DataGridView>().Single();
+            string Bunka(DataGridViewRow radek, string sloupec) => (string)radek.Cells[seznam.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index].FormattedValue;
+            Assert.Contains(seznam.Rows.Cast<DataGridViewRow>(), x => x.Displayed && Bunka(x, "Jméno") == "Jan Novák" && DateTime.TryParse(Bunka(x, "Čas"), out var t) && t == cas);
+            Assert.Contains(SpustenyDesktop.Prvky(okno).OfType<Label>(), x => x.Visible && x.Text.StartsWith("Ke dni " + DateTime.Today.ToString("dddd d.M.yyyy")));
+            // Present is the row's colour; the board's rows are the program's anonymous records, read by their member names.
             object Clen(object radek, string nazev) => radek.GetType().GetProperty(nazev).GetValue(radek);
             var lide = ((System.Collections.IEnumerable)((AXViewerControl)nastenka.Components["UzivateleQueryGrid"]).Data).Cast<object>();
-            Assert.Equal(true, Clen(lide.Single(x => (string)Clen(x, "Jmeno") == "Jan Novák"), "JePritomen"));
+            Assert.Contains(lide, x => (string)Clen(x, "Jmeno") == "Jan Novák" && (DateTime?)Clen(x, "Cas") == cas && (bool)Clen(x, "JePritomen"));
             Assert.Empty(desktop.Program.Hlaseni);
         }
 

@@ -588,7 +588,7 @@ namespace Alvilia.Aplikace.Společné
                     if (sm.ZakladniDobaOd.Date <= DateTime.Today)
                     {
                         // Tracks the latest counted shift start. The "Ke dni" captions show this
-                        // date. If no shift is counted it stays DateTime.MinValue.
+                        // date. If no shift is counted they show today (set below).
                         if (sm.ZakladniDobaOd > zbyvalododata)
                             zbyvalododata = sm.ZakladniDobaOd;
                         napocet.PlacenaAbsence += sm.PlacenaAbsence;
@@ -615,6 +615,8 @@ namespace Alvilia.Aplikace.Společné
                 }
 
             }
+            if (zbyvalododata == DateTime.MinValue)
+                zbyvalododata = DateTime.Today;
 
             if (textFond == null)
             {

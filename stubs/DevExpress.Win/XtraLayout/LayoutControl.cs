@@ -136,7 +136,18 @@ namespace DevExpress.XtraLayout
                 return visible.Max(i => i.Location.Y + Math.Max(i.Size.Height, 0)) + HeaderHeight;
             if (LayoutMode == LayoutMode.Table)
                 return TableRows(width).Sum() + HeaderHeight;
+            ShowItems(visible);
             return visible.Sum(i => i.PreferredHeight(width)) + HeaderHeight + (groupBordersVisible && Parent != null ? 6 : 0);
+        }
+
+        /// <summary>
+        /// Items about to be shown make their controls as they show (Showing): made before the items are measured, a
+        /// control's own height counts, and a grid made so takes the height left over.
+        /// </summary>
+        private static void ShowItems(IEnumerable<BaseLayoutItem> items)
+        {
+            foreach (BaseLayoutItem item in items.Where(i => i.Visible).ToList())
+                item.RaiseShowing(true);
         }
 
         internal override void Arrange(LayoutControl owner, Rectangle bounds, bool shown)
@@ -178,6 +189,8 @@ namespace DevExpress.XtraLayout
             else
             {
                 // Items added by code: one under another, each the full width, their captions equally wide.
+                if (shown)
+                    ShowItems(items);
                 int textWidth = items.OfType<LayoutControlItem>().Select(i => i.LeftCaptionWidth(owner.Font)).DefaultIfEmpty(0).Max();
                 foreach (LayoutControlItem item in items.OfType<LayoutControlItem>())
                     item.AlignedTextWidth = textWidth;

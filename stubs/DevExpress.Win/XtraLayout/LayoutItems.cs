@@ -148,18 +148,23 @@ namespace DevExpress.XtraLayout
         /// <summary>Raised after the item has been shown.</summary>
         public event EventHandler Shown;
 
-        private bool wasShown;
+        private bool wasShown, showing;
 
+        /// <summary>Raised once per showing, whether its layout measures the item first or arranges it at once.</summary>
         internal void RaiseShowing(bool shown)
         {
-            if (shown && !wasShown)
+            if (shown && !wasShown && !showing)
+            {
+                showing = true;
                 Showing?.Invoke(this, EventArgs.Empty);
+            }
         }
 
         internal void RaiseShown(bool shown)
         {
             bool raise = shown && !wasShown;
             wasShown = shown;
+            showing = false;
             if (raise)
                 Shown?.Invoke(this, EventArgs.Empty);
         }
