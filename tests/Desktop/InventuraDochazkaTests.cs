@@ -70,18 +70,17 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
-        public void TheAttendanceBoardShowsTheLeavingAsEnteredAndTheAbsencesPlanShowsTheAbsence()
+        public void TheAttendanceBoardShowsTheLeavingAsEnteredAndTheAbsencesPlanShowsTheAbsenceEnteredOnItsCard()
         {
             using var desktop = new SpustenyDesktop();
-            // The logged-in user's employee, taking part in attendance, and her absence planned for the next week.
-            var od = DateTime.Today.AddDays(8 - (int)DateTime.Today.DayOfWeek);
+            // The logged-in user's employee, taking part in attendance.
             int osoba;
             using (var session = SupervisorCore.GetSession())
             {
                 var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Malá", PorizujeDochazku = true };
                 var uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
                 uzivatel.Subjekt = eva;
-                session.Save(new object[] { eva, uzivatel, new Zamestnanec(session) { Osoba = eva }, new SubjektDovolena(session) { Subjekt = eva, DatumOd = od, DatumDo = od.AddDays(1) } });
+                session.Save(new object[] { eva, uzivatel, new Zamestnanec(session) { Osoba = eva } });
                 osoba = eva.Oid;
             }
 
@@ -106,10 +105,21 @@ namespace Torravio.Tests.Desktop
             Assert.Contains((true, prichod), zaznamy.Select(x => ((bool)x.Item1, (DateTime?)x.Item2)));
             Assert.Contains((false, odchod), zaznamy.Select(x => ((bool)x.Item1, (DateTime?)x.Item2)));
 
-            // Docházka → Plán dovolených, the leave book (knihaSubjektDovolena) shown as its custom grid "dovolene": Eva's row counts her absence's days.
+            // Docházka → Plán dovolených, the leave book (knihaSubjektDovolena) shown as its custom grid "dovolene": Eva's row
+            // clicked, "Nová dovolená" opens the absence's card for her; the days 21.-23.12. picked in its date fields' calendars,
+            // "Uložit a zavřít": the plan counts her absence's days.
             Klikni(desktop.BocniMenu, "Plán dovolených");
             Pumpuj(2000);
             var plan = (RozvrhDovoleneControl)Najdi(desktop.Program.HlavniOkno, c => c is RozvrhDovoleneControl);
+            var lide = Prvky(plan).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+            lide.SelectedNode = Uzly(((TreeView)lide).Nodes).Single(x => x.Text.StartsWith("Eva Malá"));
+            var karta = Nova(desktop.Program.HlavniOkno, "Nová dovolená");
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            foreach (var (pole, den) in new[] { ("DatumOd", 21), ("DatumDo", 23) })
+                Prvky(Prvky(okno).OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, 12, den);
+            Klikni(karta, "Uložit a zavřít");
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(new DateTime(DateTime.Today.Year, 12, 23), session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd == new DateTime(DateTime.Today.Year, 12, 21)).DatumDo);
             Assert.True(plan.Resources.Values.Single(x => x.Oid == osoba).DovolenaDny > 0);
             Assert.Empty(desktop.Program.Hlaseni);
         }
