@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Torravio.Tests.Desktop
 {
-    /// <summary>The dashboard, the attendance terminal and board, and an activity's calendar card, each opened from the main window.</summary>
+    /// <summary>The dashboard, the attendance terminal and board, and a meeting's card, each opened from the main window.</summary>
     [Collection("SupervisorCore")]
     public class DesktopViewsTests
     {
@@ -66,37 +66,34 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
-        public void AMeetingSavedOnItsCardEndsInOutlooksClassNotRegisteredErrorInTheEventLog()
+        public void AMeetingIsRefusedWithoutItsNameAndSavedOnItsCardEndsInOutlooksClassNotRegisteredErrorInTheEventLog()
         {
             using var desktop = new SpustenyDesktop();
-            int schuzka;
             using (var session = SupervisorCore.GetSession())
             {
-                // The user synchronises the calendar with Outlook; the meeting is there already.
+                // The user synchronises the calendar with Outlook.
                 session.Save(new OutlookSchemaSynchronizace(session)
                 {
                     Nazev = "Kalendář", TypOutlookSynchronizace = OutlookSchemaSynchronizace.TypOutlookPolozkyEnum.ProKalendar,
                     SmerSynchronizace = SmerSynchronizaceEnum.both_ways, Uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele)
                 });
-                var novaSchuzka = new Schuzka(session) { Nazev = "Porada" };
-                session.Save(novaSchuzka);
-                schuzka = novaSchuzka.Oid;
             }
 
-            var karta = Assert.IsAssignableFrom<FormEditovatelneData>(desktop.Otevri("kartaSchuzka"));
-            karta.Opravit(schuzka);
-            SpustenyDesktop.Pumpuj();
-            ((Aktivita)karta.FocusedDataObject).Nazev = "Porada s dodavatelem";
-            Assert.True(karta.Ulozit());
-            SpustenyDesktop.Pumpuj();
+            // Aktivity → Schůzky, "Nový schuzka": its card refuses the meeting without a name, then saves it with the name typed.
+            SpustenyDesktop.Klikni(desktop.BocniMenu, "Schůzky");
+            var karta = SpustenyDesktop.Nova(desktop.Program.HlavniOkno, "Nový schuzka");
+            SpustenyDesktop.Klikni(karta, "Uložit");
+            Assert.Contains("Název aktivity nesmí být prázný.", desktop.Program.Hlaseni.Single());
+            SpustenyDesktop.Napis(karta, "Nazev", "Porada s dodavatelem");
+            SpustenyDesktop.Klikni(karta, "Uložit");
 
             using (var session = SupervisorCore.GetSession())
             {
-                Assert.Equal("Porada s dodavatelem", session.GetObjectByKey<Schuzka>(schuzka).Nazev);
+                Assert.Equal(DateTime.Today, session.Query<Schuzka>().Single(x => x.Nazev == "Porada s dodavatelem").DatumOd.Date);
                 Assert.Contains(session.Query<LogUdalosti>().ToList(), x => x.Nazev == "chyba"
                     && x.Text.StartsWith("System.Runtime.InteropServices.COMException: Outlook.Application is not registered"));
             }
-            Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Single(desktop.Program.Hlaseni);
         }
 
         private static Form DejOkno(AXForm form) =>

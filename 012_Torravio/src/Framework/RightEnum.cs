@@ -89,7 +89,7 @@ namespace Torravio.Framework
         ZM = Delete,
         ReadWrite = Read | Edit,
         ReadAndRemove = Read | Delete,
-        WritePlusRemove = Edit | Delete,
+        WritePlusRemove = All, // full rights: the rules give it to an owner and to an unsaved record, whose fields ask Create
         RWD = Read | Edit | Delete,
         ReadWriteDelete = Read | Edit | Delete,
         UpdateCreateDelete = Edit | Create | Delete,
