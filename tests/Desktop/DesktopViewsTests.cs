@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Torravio.Tests.Desktop
 {
-    /// <summary>The dashboard, the attendance terminal and board, and an activity's calendar card, each opened from the main window.</summary>
+    /// <summary>The dashboard, the attendance terminal and board, and a meeting's card, each opened from the main window.</summary>
     [Collection("SupervisorCore")]
     public class DesktopViewsTests
     {
@@ -43,47 +43,57 @@ namespace Torravio.Tests.Desktop
             var prichod = (Button)SpustenyDesktop.Najdi(DejOkno(terminal), c => c.Name == "prichodButton");
             prichod.PerformClick();
             SpustenyDesktop.Pumpuj();
+            DateTime cas;
+            using (var session = SupervisorCore.GetSession())
+                cas = session.Query<ZaznamDochazky>().Where(x => x.JePrichod).Max(x => x.Cas);
 
+            // Docházka → Docházka in its window, enlarged (without a stored layout its lists and fields stand one under
+            // another): the people list shows Jan at the arrival's time, present; the month's totals are as of today.
             var nastenka = desktop.Otevri("NastenkaDochazky");
-            // The board's rows are the program's anonymous records: read by their member names.
+            var okno = DejOkno(nastenka);
+            okno.Size = new System.Drawing.Size(1400, 950);
+            SpustenyDesktop.Pumpuj();
+            var polozky = SpustenyDesktop.Prvky(okno).OfType<DevExpress.XtraLayout.LayoutControl>().First().Items.OfType<DevExpress.XtraLayout.LayoutControlItem>();
+            var seznam = SpustenyDesktop.Prvky(polozky.Single(x => x.Name == "AXItemForUzivateleQueryGrid").Control).OfType<DataGridView>().Single();
+            string Bunka(DataGridViewRow radek, string sloupec) => (string)radek.Cells[seznam.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == sloupec).Index].FormattedValue;
+            Assert.Contains(seznam.Rows.Cast<DataGridViewRow>(), x => x.Displayed && Bunka(x, "Jméno") == "Jan Novák" && DateTime.TryParse(Bunka(x, "Čas"), out var t) && t == cas);
+            Assert.Contains(SpustenyDesktop.Prvky(okno).OfType<Label>(), x => x.Visible && x.Text.StartsWith("Ke dni " + DateTime.Today.ToString("dddd d.M.yyyy")));
+            // Present is the row's colour; the board's rows are the program's anonymous records, read by their member names.
             object Clen(object radek, string nazev) => radek.GetType().GetProperty(nazev).GetValue(radek);
             var lide = ((System.Collections.IEnumerable)((AXViewerControl)nastenka.Components["UzivateleQueryGrid"]).Data).Cast<object>();
-            Assert.Equal(true, Clen(lide.Single(x => (string)Clen(x, "Jmeno") == "Jan Novák"), "JePritomen"));
+            Assert.Contains(lide, x => (string)Clen(x, "Jmeno") == "Jan Novák" && (DateTime?)Clen(x, "Cas") == cas && (bool)Clen(x, "JePritomen"));
             Assert.Empty(desktop.Program.Hlaseni);
         }
 
         [Fact]
-        public void AMeetingSavedOnItsCardEndsInOutlooksClassNotRegisteredErrorInTheEventLog()
+        public void AMeetingIsRefusedWithoutItsNameAndSavedOnItsCardEndsInOutlooksClassNotRegisteredErrorInTheEventLog()
         {
             using var desktop = new SpustenyDesktop();
-            int schuzka;
             using (var session = SupervisorCore.GetSession())
             {
-                // The user synchronises the calendar with Outlook; the meeting is there already.
+                // The user synchronises the calendar with Outlook.
                 session.Save(new OutlookSchemaSynchronizace(session)
                 {
                     Nazev = "Kalendář", TypOutlookSynchronizace = OutlookSchemaSynchronizace.TypOutlookPolozkyEnum.ProKalendar,
                     SmerSynchronizace = SmerSynchronizaceEnum.both_ways, Uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele)
                 });
-                var novaSchuzka = new Schuzka(session) { Nazev = "Porada" };
-                session.Save(novaSchuzka);
-                schuzka = novaSchuzka.Oid;
             }
 
-            var karta = Assert.IsAssignableFrom<FormEditovatelneData>(desktop.Otevri("kartaSchuzka"));
-            karta.Opravit(schuzka);
-            SpustenyDesktop.Pumpuj();
-            ((Aktivita)karta.FocusedDataObject).Nazev = "Porada s dodavatelem";
-            Assert.True(karta.Ulozit());
-            SpustenyDesktop.Pumpuj();
+            // Aktivity → Schůzky, "Nový schuzka": its card refuses the meeting without a name, then saves it with the name typed.
+            SpustenyDesktop.Klikni(desktop.BocniMenu, "Schůzky");
+            var karta = SpustenyDesktop.Nova(desktop.Program.HlavniOkno, "Nový schuzka");
+            SpustenyDesktop.Klikni(karta, "Uložit");
+            Assert.Contains("Název aktivity nesmí být prázný.", desktop.Program.Hlaseni.Single());
+            SpustenyDesktop.Napis(karta, "Nazev", "Porada s dodavatelem");
+            SpustenyDesktop.Klikni(karta, "Uložit");
 
             using (var session = SupervisorCore.GetSession())
             {
-                Assert.Equal("Porada s dodavatelem", session.GetObjectByKey<Schuzka>(schuzka).Nazev);
+                Assert.Equal(DateTime.Today, session.Query<Schuzka>().Single(x => x.Nazev == "Porada s dodavatelem").DatumOd.Date);
                 Assert.Contains(session.Query<LogUdalosti>().ToList(), x => x.Nazev == "chyba"
                     && x.Text.StartsWith("System.Runtime.InteropServices.COMException: Outlook.Application is not registered"));
             }
-            Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Single(desktop.Program.Hlaseni);
         }
 
         private static Form DejOkno(AXForm form) =>
