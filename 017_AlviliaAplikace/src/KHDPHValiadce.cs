@@ -105,7 +105,7 @@ namespace Alvilia.Aplikace {
 			}
 
 
-			if (e.Reason == IAXObjectChangedReasonEnum.Validate && !data.IsDeleted) {
+			if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged && !data.IsDeleted) {
 				if (data.IsNew) {
 					if (e.PropertyName == "Obdobi" || e.PropertyName == "TypObdobi") {
 						if (data.TypObdobi == TypObdobíDHEnum.Měsíční) {

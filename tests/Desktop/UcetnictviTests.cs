@@ -56,23 +56,22 @@ namespace Torravio.Tests.Desktop
             }
         }
 
-        /// <summary>Kontrolní hlášení → new statement for September → "Sestavit": the large invoice is an A.4 line with the customer's VAT number, the small one goes to A.5.</summary>
+        /// <summary>Kontrolní hlášení → new statement, Rok and Období (September) typed in → "Sestavit": the card's lines hold the large invoice as an A.4 line with the customer's VAT number, the small one in A.5.</summary>
         [Fact]
         public void TheControlStatementOfTheMonthListsTheLargeInvoiceInA4AndTheSmallOneInA5()
         {
             using var desktop = new SpustenyDesktop();
             Fakturovano(9);
             var form = Obsluha.Novy<FormKartaKontrolniHlaseni>(desktop.Otevri("KnihaKontrolnichHlaseniDPH"), typeof(KontrolniHlaseniDPH));
-            var hlaseni = (KontrolniHlaseniDPH)form.Data;
-            hlaseni.Rok = Fakturace.Rok;
-            hlaseni.Obdobi = hlaseni.MesicOd = hlaseni.MesicDo = 9;
+            SpustenyDesktop.Napis(form, "Rok", Fakturace.Rok.ToString());
+            SpustenyDesktop.Napis(form, "Obdobi", "9");
 
             SpustenyDesktop.Klikni(form, "Sestavit");
 
-            var a4 = Assert.Single(hlaseni.VetyA4, x => !x.JeA5);
-            Assert.Equal(("CZ", "12345678", 20000m, 4200m, 1), (a4.KodStatu, a4.VatID, a4.Zaklad1, a4.Dan1, a4.CisloRadku));
-            var a5 = Assert.Single(hlaseni.VetyA4, x => x.JeA5);
-            Assert.Equal((1000m, 210m, 500m, 60m), (a5.Zaklad1, a5.Dan1, a5.Zaklad2, a5.Dan2));
+            var vety = SpustenyDesktop.RadkyKarty(form);
+            object Bunka(int radek, string pole) => vety.GetRowCellValue(radek, pole);
+            Assert.Equal(new[] { (false, "12345678", 20000m, 4200m, 0m, 0m), (true, "12345678", 1000m, 210m, 500m, 60m) },
+                Enumerable.Range(0, vety.RowCount).Select(x => ((bool)Bunka(x, "JeA5"), (string)Bunka(x, "VatID"), (decimal)Bunka(x, "Zaklad1"), (decimal)Bunka(x, "Dan1"), (decimal)Bunka(x, "Zaklad2"), (decimal)Bunka(x, "Dan2"))).OrderBy(x => x.Item1));
             SpustenyDesktop.Klikni(form, "Uložit");
             Assert.Empty(desktop.Program.Hlaseni);
         }
