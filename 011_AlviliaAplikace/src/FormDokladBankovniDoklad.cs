@@ -133,6 +133,19 @@ namespace Alvilia.Aplikace
             }
         }
 
+        /// <summary>
+        /// "Načíst výpis" depends on the document's bank account, so the menu follows the account
+        /// the user picks on the card.
+        /// </summary>
+        protected override void PriZmeneDat(object sender, DevExpress.Xpo.ObjectChangeEventArgs e)
+        {
+            base.PriZmeneDat(sender, e);
+            if (e.Object == this.Doklad && e.PropertyName == nameof(BankovniDoklad.BankovniUcet))
+            {
+                AktualizujMenu();
+            }
+        }
+
         public override void PriAktualizaciMenu()
         {
             base.PriAktualizaciMenu();

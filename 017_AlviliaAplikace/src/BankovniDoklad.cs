@@ -120,8 +120,8 @@ namespace Alvilia.Aplikace
       set { SetMemberValue(nameof(DebetRadky), value, ref _DebetRadky); }
     }
     [AXBindable("Obrat +/-", "n2")]
-    [PersistentAlias("Kredit-Debet")]
-    [AXCalculated("Kredit", "Debet")]
+    [PersistentAlias("KreditRadky-DebetRadky")]
+    [AXCalculated(nameof(KreditRadky), nameof(DebetRadky))]
     public decimal Obrat
     {
       get { return AXEvaluateAlias<decimal>("Obrat"); }

@@ -1,9 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
+using DevExpress.XtraEditors.Controls;
 using Torravio.Framework;
+using Torravio.Win.Controls;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -11,9 +17,20 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class BankaTests
     {
+        /// <summary>The card's field picked in its lookup's drop-down (the field's button), the row that shows the text clicked.</summary>
+        private static void Vyber(AXForm karta, string pole, string text)
+        {
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            var hledacek = Prvky(okno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == pole);
+            Prvky(hledacek).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
+            Pumpuj();
+            Klikni(((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid, text);
+        }
+
         /// <summary>
-        /// Bankovní doklady → new document on the ČSOB account → "Načíst výpis" of its GPC file: the statement's lines
-        /// come in and the payment of the issued invoice pairs with it by its variable symbol.
+        /// Bankovní doklady → "Nový bankovni doklad", its bank account (ČSOB) and ledger account picked on the card →
+        /// "Načíst výpis" of its GPC file: the card's lines show the statement's payment paired with the issued invoice by
+        /// its variable symbol, and the fee; saved, the document is listed.
         /// </summary>
         [Fact]
         public void AGpcStatementOnANewBankDocumentPairsThePaymentWithTheIssuedInvoiceByItsVariableSymbol()
@@ -31,25 +48,26 @@ namespace Torravio.Tests.Desktop
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(BankaTests).Assembly.Location), "Desktop", "vypis.gpc"), soubor);
             try
             {
-                var form = Obsluha.Novy<FormDokladBankovniDoklad>(desktop.Otevri("KnihaBankovnichDokladu"), typeof(BankovniDoklad));
-                var doklad = form.Doklad;
-                // The user picks the bank account and its ledger account on the document.
-                doklad.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.Cislo == "117865432");
-                doklad.Ucet = form.DataSpace.Query<Ucet>().Single(x => x.Kod == "221000");
+                var kniha = desktop.Otevri("KnihaBankovnichDokladu");
+                var form = Assert.IsType<FormDokladBankovniDoklad>(Nova(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha), "Nový bankovni doklad"));
+                Vyber(form, "BankovniUcet", "117865432");
+                Vyber(form, "Ucet", "221000");
                 using (Obsluha.VyberSoubor(soubor, "Open"))
-                    SpustenyDesktop.Klikni(form, "Načíst výpis");
+                    Klikni(form, "Načíst výpis");
 
                 Assert.Empty(desktop.Program.Hlaseni);
-                Assert.Equal(7, doklad.VypisCislo);
-                Assert.Equal(51200m, doklad.Konecnyzustatek);
-                var platba = doklad.Radky.Single(x => x.Castka == 1210m);
-                Assert.Equal(StranaBankovniTransakceEnum.Příjem, platba.Strana);
-                Assert.Equal(vs, platba.VariabilniSymbol);
-                Assert.Equal(vs, platba.PolozkaSalda?.VariabilniSymbol);
-                Assert.Equal(StranaBankovniTransakceEnum.Výdej, doklad.Radky.Single(x => x.Castka == 10m).Strana);
-                SpustenyDesktop.Klikni(form, "Uložit");
+                var radky = RadkyKarty(form);
+                string Bunka(int radek, string sloupec) => radky.GetRowCellDisplayText(radek, radky.Columns.Single(x => x.Caption == sloupec && x.Visible));
+                Assert.Equal(new[] { ("Příjem", "1,210.00", vs, true), ("Výdej", "10.00", "0", false) },
+                    Enumerable.Range(0, radky.RowCount).Select(x => (Bunka(x, "Strana"), Bunka(x, "Částka"), Bunka(x, "VS"), Bunka(x, "Položka saldokonta").Contains("VS" + vs))));
+                Klikni(form, "Uložit");
                 Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(TypPraceSDatyEnum.Zobrazeni, form.StavEditace);
+                Assert.Equal((7, 51200m), (form.Doklad.VypisCislo, form.Doklad.Konecnyzustatek));
+                // Bankovní doklady lists the saved document.
+                Klikni(kniha, "Obnovit");
+                var seznam = (DataGridView)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha), c => c is DataGridView);
+                Assert.Equal(1, seznam.Rows.Count);
             }
             finally
             {
