@@ -193,10 +193,10 @@ namespace Alvilia.Aplikace
         {
             SupervisorCore.ShowWaitWindow("Počáteční nastavení", "základní číselníky...");
             BLReinstalace.PrvotniNaplneniCiselnikuKompletni();
-            // The definitions a new database starts with (the ERP build's menu, the plainest cards, the invoice book's report) come with the program.
+            // The definitions a new database starts with (the ERP build's menu, the plainest cards, the invoice book's report, the turnovers' report of a variant under its name) come with the program.
             Serializace.ZacniSledovatZmeny();
             foreach (var definice in System.Xml.Linq.XElement.Parse(Properties.Resources.serializace).Elements())
-                Serializace.DejNovouSerializaciObjektu(null, (string)definice.Attribute("trida"), (string)definice.Attribute("varianta")).XmlSerialization = definice.Elements().Single();
+                Serializace.DejNovouSerializaciObjektu((string)definice.Attribute("nazev"), (string)definice.Attribute("trida"), (string)definice.Attribute("varianta")).XmlSerialization = definice.Elements().Single();
             Serializace.Ulozit(true);
             if (SupervisorCore.DatabaseType == SupervisorCore.AXDatabaseTypeEnum.MicrosoftSQLserver)
             {

@@ -1,10 +1,15 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Katalog.Ulohy;
+using Alvilia.Win;
+using DevExpress.XtraEditors.Controls;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Torravio.Win.Controls;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -62,17 +67,29 @@ namespace Torravio.Tests.Desktop
             Zauctuj(desktop, 8, "221000", "604000", 500m);
             Assert.Empty(desktop.Program.Hlaseni);
 
+            // Účetní obraty (a window of its own, enlarged): Varianta and the months picked, Vybrat counts the sums, Náhled shows them.
             var obraty = Assert.IsType<FormSestavaObratyUctu>(desktop.Otevri("SestavaObratyUctu"));
-            obraty.ZvolenaVarianta = "Součty za účet, protiúčet";
-            var mesic = obraty.DataSpace.Query<UcetniMesic>().Single(x => x.UcetniRok.Rok == Fakturace.Rok.ToString() && x.Cislo == 8);
-            obraty.Components.OfType<AXLookUpControl>().Single(x => x.Name == "hledacekMesicOd").Data = mesic;
-            obraty.Components.OfType<AXLookUpControl>().Single(x => x.Name == "hledacekMesicDo").Data = mesic;
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == obraty);
+            okno.Size = new System.Drawing.Size(1400, 1100);
+            ((AXComboBoxEdit)Najdi(okno, c => c.Name == "ComboVarianty")).EditValue = "Součty za účet, protiúčet";
+            foreach (var mesic in new[] { "hledacekMesicOd", "hledacekMesicDo" })
+            {
+                var hledacek = (AXHledacekEdit)Najdi(okno, c => c.Name == mesic);
+                Prvky(hledacek).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
+                Pumpuj();
+                Klikni(((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid, Fakturace.Rok + " August");
+            }
             obraty.Components.OfType<AXButtonDataField>().Last(x => x.Caption == "Vybrat").Click();
+            Pumpuj(300);
+            Assert.Equal("6 vět", Najdi(okno, c => c.Name == "PopisPoctu").Text);
 
-            object Hodnota(object radek, string nazev) => radek.GetType().GetProperty(nazev).GetValue(radek);
-            var radky = obraty.Data.Cast<object>().Select(x => ((string)Hodnota(x, "ucet"), (string)Hodnota(x, "protiucet"), (decimal)Hodnota(x, "md"), (decimal)Hodnota(x, "dal")));
-            Assert.Equal(new[] { ("221000", "604000", 500m, 0m), ("311000", "343121", 210m, 0m), ("311000", "604000", 1000m, 0m), ("343121", "311000", 0m, 210m), ("604000", "221000", 0m, 500m), ("604000", "311000", 0m, 1000m) },
-                radky.OrderBy(x => x.Item1).ThenBy(x => x.Item2));
+            obraty.Components.OfType<AXButtonDataField>().Single(x => x.Caption == "Náhled").Click();
+            desktop.Pockej(() => Application.OpenForms.OfType<AXReportViewerForm>().Any(x => x.Visible));
+            var nahled = Application.OpenForms.OfType<AXReportViewerForm>().Single(x => x.Visible);
+            var radky = ((DataGridView)Najdi(nahled, c => c is DataGridView)).Rows.Cast<DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value)).Trim()).ToList();
+            nahled.Close();
+            Assert.Equal(new[] { "Součty za účet, protiúčet", "221000 604000 500 0", "311000 343121 210.00 0", "311000 604000 1000 0", "343121 311000 0 210.00", "604000 221000 0 500", "604000 311000 0 1000" },
+                radky.Take(1).Concat(radky.Skip(1).OrderBy(x => x)));
         }
     }
 }

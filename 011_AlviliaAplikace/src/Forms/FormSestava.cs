@@ -227,6 +227,8 @@ namespace Alvilia.Aplikace.Forms
             PopisPoctu = new AXLabelControl(this, "PopisPoctu");
             PopisPoctu.Visible = true;
             PopisPoctu.Caption = " ";
+            // The count of the selected records is written to its Data ("N vět").
+            PopisPoctu.LabelType = AXLabelControl.LabelTypeEnum.DataToString;
 
 
             TlacitkoExport = new AXButtonDataField(this, "TlacitkoExport");
