@@ -191,6 +191,8 @@ namespace Alvilia.Aplikace
             // Re-reads the date so odeDne matches the field even if no change event fired; an
             // empty field gives null.
             odeDne = (DateTime?)dateEditOdeDne.Data;
+            // The caller loads the list on OK, as after the dialog's OK button.
+            this.AXDialogResult = SupervisorCore.AXDialogResultEnum.OK;
             this.Close(true);
         }
 

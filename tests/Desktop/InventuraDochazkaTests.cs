@@ -4,7 +4,9 @@ using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
 using Torravio.Framework;
+using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -34,28 +36,29 @@ namespace Torravio.Tests.Desktop
             }
 
             var karta = Obsluha.Novy<FormDokladInventuraZasob>(desktop.Otevri("KnihaInventuraZasob"), typeof(InventuraZasob));
-            // The criteria dialog (Načtení soupisu zásob): the user enlarges it and presses its OK.
-            using (Obsluha.Az(() => Application.OpenForms.OfType<AXFormHlavniRibbon>().FirstOrDefault(x => x.Modal && x.ActivatedForm is DialogNacteniInventuryZasob), okno =>
-            {
-                okno.Size = new System.Drawing.Size(900, 700);
-                Prvky(okno).OfType<DevExpress.XtraEditors.SimpleButton>().Single(x => x.Text == "OK").PerformClick();
-            }))
+            // The criteria dialog (Načtení soupisu zásob): its "Načti" loads the list.
+            using (Obsluha.Stiskni("Načti"))
                 Klikni(karta, "Načíst soupis podle skladové evidence");
             var inventura = (InventuraZasob)karta.FocusedDataObject;
-            var radek = inventura.Radky.Single(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL");
-            Assert.Equal(zustatek, radek.MnozstviEvidencni);
-            // The counted quantity typed in the row's "Zjíštěno" cell of the card's rows grid: one piece less than the books.
+            // The card's row of P-100 in HL shows the books' quantity; the counted one, a piece less, typed in its "Zjíštěno" cell.
             var radky = RadkyKarty(karta);
-            radky.FocusedRowHandle = Enumerable.Range(0, radky.RowCount).Single(x => radky.GetRow(x) == radek);
+            string Bunka(int radek, string sloupec) => radky.GetRowCellDisplayText(radek, radky.Columns.Single(x => x.Caption == sloupec && x.Visible));
+            radky.FocusedRowHandle = Enumerable.Range(0, radky.RowCount).Single(x => Bunka(x, "Produkt").StartsWith("P-100") && Bunka(x, "Sklad").StartsWith("HL"));
+            Assert.Equal(zustatek, double.Parse(Bunka(radky.FocusedRowHandle, "V evidenci"), System.Globalization.CultureInfo.CurrentCulture));
             NapisDoBunky(karta, "Zjíštěno", (zustatek - 1).ToString());
             Klikni(karta, "Uložit");
-            Assert.Equal(-1, radek.Rozdil);
+            Assert.Equal(-1, double.Parse(Bunka(radky.FocusedRowHandle, "Rozdíl"), System.Globalization.CultureInfo.CurrentCulture));
             Assert.True(inventura.CelkemChybi > 0);
 
-            // Vytvořit výdejku na rozdíly: the movement kind 60 Výdej in its dialog, "Vytvořit doklad"; the issue opens with the shortage.
+            // Vytvořit výdejku na rozdíly: the movement kind 60 Výdej picked in its dialog's lookup, "Vytvořit doklad"; the issue opens with the shortage.
             var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
             using (Obsluha.Stiskni("Vytvořit doklad", dialog =>
-                ((Torravio.Framework.Application.AXLookUpControl)dialog.Components["dpLookup"]).Data = dialog.DataSpace.Session.Query<DruhPohybuMaterialu>().Single(x => x.Kod == "60")))
+            {
+                var dp = (AXHledacekEdit)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == dialog), c => c.Name == "dpLookup");
+                Prvky(dp).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
+                Pumpuj();
+                Klikni(((HledacekPopUpControl)dp.Properties.PopupControl).Grid, "60 Výdej");
+            }))
                 Klikni(karta, "Vytvořit výdejku na rozdíly");
             var vydejka = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Select(x => x.ActivatedForm).OfType<FormDokladVydejka>().Single();
             Klikni(vydejka, "Uložit a zavřít");
