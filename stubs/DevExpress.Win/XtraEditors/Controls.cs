@@ -369,8 +369,13 @@ namespace DevExpress.XtraEditors
         private UserLookAndFeel lookAndFeel;
     }
 
-    public class GroupControl : GroupBox
+    public class GroupControl : GroupBox, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public GroupControl()
         {
             Appearance = AppearanceApply.Track(this);

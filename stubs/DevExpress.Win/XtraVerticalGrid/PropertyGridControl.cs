@@ -9,8 +9,13 @@ using DevExpress.XtraVerticalGrid.Rows;
 
 namespace DevExpress.XtraVerticalGrid
 {
-    public class PropertyGridControl : PropertyGrid
+    public class PropertyGridControl : PropertyGrid, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
+        public void BeginInit() { }
+
+        public void EndInit() { }
+
         public PropertyGridControl()
         {
             ToolbarVisible = false;

@@ -184,6 +184,7 @@ namespace DevExpress.XtraEditors.Repository
             if (item is RepositoryItemLookUpEditBase source)
             {
                 dataSource = source.dataSource; displayMember = source.displayMember; valueMember = source.valueMember;
+                Changed();
             }
         }
     }

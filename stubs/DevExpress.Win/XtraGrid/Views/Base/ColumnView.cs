@@ -299,6 +299,13 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             if (column == null) return Convert.ToString(value);
             string text = column.FormatValue(value);
+            // A cell with a lookup editor shows the row's display member, as its editor's CustomDisplayText gives it.
+            if (column.ColumnEdit is XtraEditors.Repository.RepositoryItemLookUpEditBase lookUp)
+            {
+                var shown = new XtraEditors.Controls.CustomDisplayTextEventArgs(value, lookUp.GetDisplayText(value));
+                lookUp.RaiseCustomDisplayText(null, shown);
+                text = shown.DisplayText;
+            }
             if (CustomColumnDisplayText != null)
             {
                 var e = new CustomColumnDisplayTextEventArgs(column, rowHandle, GetDataSourceRowIndex(rowHandle), value, text);
