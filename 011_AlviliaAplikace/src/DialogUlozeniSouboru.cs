@@ -110,12 +110,13 @@ namespace Alvilia.Aplikace
 		}
 
 		/// <summary>
-		/// Sets OK first, then optionally saves the chosen folder under KodCesty. It creates the
-		/// record when none with that code exists.
+		/// Sets OK and takes the folder typed or picked in the field, then optionally saves it
+		/// under KodCesty. It creates the record when none with that code exists.
 		/// </summary>
 		private void ButtonUlozit_Clicked(object sender, EventArgs e)
 		{
 			OK = true;
+			Cesta = TxtBoxSlozka.Data as string;
 
 			if (!string.IsNullOrWhiteSpace(KodCesty) && CheckUlozit.Checked)
 			{
@@ -127,8 +128,6 @@ namespace Alvilia.Aplikace
 					{
 						cestaKSouboru = new CestaKSouboru(session) { Kod = KodCesty};
 					}
-					// Cesta is updated by the folder browser only. The text box value is not read
-					// back here.
 					cestaKSouboru.Cesta = Cesta;
 					cestaKSouboru.Save();
 				}
@@ -160,6 +159,11 @@ namespace Alvilia.Aplikace
 		public override string GetCaption()
 		{
 			return "Uložení souboru";
+		}
+
+		public override bool? GuessReadOnly()
+		{
+			return false;
 		}
 	}
 }

@@ -210,6 +210,11 @@ namespace Alvilia.Aplikace
             return "Import faktur XML POHODA";
         }
 
+        public override bool? GuessReadOnly()
+        {
+            return false;
+        }
+
         /// <summary>
         /// The parameter is a file path or URI, not XML text, because XmlDocument.Load reads from a
         /// location.

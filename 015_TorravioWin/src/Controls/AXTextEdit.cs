@@ -556,14 +556,12 @@ namespace Torravio.Win.Controls
 
             if (TextControl != null)
             {
-                // The Ellipsis type runs the "Nested detail" action, but only when the data source
-                // holds an AXDataObject. Every other type opens the link.
-                if (TextControl.HyperlinkType == AXTextDataField.HyperlinkButtonTypeEnum.Dots)
+                // The Ellipsis type runs the "Nested detail" action when the data source holds an
+                // AXDataObject. Otherwise the button opens the link (a dialog's field its LinkOpened).
+                if (TextControl.HyperlinkType == AXTextDataField.HyperlinkButtonTypeEnum.Dots
+                    && AXComponent.DataSource != null && AXComponent.DataSource.Data is AXDataObject)
                 {
-                    if (AXComponent.DataSource != null && AXComponent.DataSource.Data is AXDataObject)
-                    {
-                        var res = await ApplicationSupervisor.RunAction("Nested detail", TextControl);
-                    }
+                    var res = await ApplicationSupervisor.RunAction("Nested detail", TextControl);
                 }
                 else
                 {
