@@ -1,9 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
+using Alvilia.Win;
+using DevExpress.XtraEditors.Controls;
 using Torravio.Framework;
+using Torravio.Win.Controls;
 using Xunit;
+using static Torravio.Tests.Desktop.SpustenyDesktop;
 
 namespace Torravio.Tests.Desktop
 {
@@ -58,8 +63,9 @@ namespace Torravio.Tests.Desktop
         }
 
         /// <summary>
-        /// Příkazy k úhradě → new order on the KB account → "Načíst" takes the received invoice due to the supplier's
-        /// account → saved → "Export příkazu" writes it in the KM format of the account into the folder chosen.
+        /// Příkazy k úhradě → new order, its KB account picked in the card's lookup → "Načíst" → "Načti": the card's lines
+        /// show the received invoice due to the supplier's account → saved → "Export příkazu" into the folder typed in the
+        /// dialog writes it in the KM format of the account.
         /// </summary>
         [Fact]
         public void APaymentOrderLoadsTheReceivedInvoiceDueAndExportsItInTheKmFormat()
@@ -68,8 +74,11 @@ namespace Torravio.Tests.Desktop
             Fakturace.Zaloz((typeof(FakturaDosla), "FD", 1), (typeof(PrikazKUhrade), "PU", 1));
             using (var prostor = new DatovyProstor<FakturaDosla>())
             {
+                var s = prostor.Session;
                 Fakturace.Prijmi(prostor, "FD", "7001", 500m, new DateTime(Fakturace.Rok, 11, 20));
-                new BankovniUcet(prostor.Session) { Cislo = "19-2000145399", KodBanky = "0100", TypABO = TypABOEnum.KB_KM, Mena = prostor.Session.Query<Mena>().First(x => x.Kod == "Kč") };
+                // The order's lookup offers the accounts of the program's own company (the licence owner's IČO).
+                var majitel = s.Query<Firma>().FirstOrDefault(x => x.Ico == SupervisorKlasikCore.IcoMajiteleLicence) ?? new Firma(s) { Nazev = "Plátce s.r.o.", Ico = SupervisorKlasikCore.IcoMajiteleLicence };
+                new BankovniUcet(s) { Subjekt = majitel, Cislo = "19-2000145399", KodBanky = "0100", TypABO = TypABOEnum.KB_KM, Mena = s.Query<Mena>().First(x => x.Kod == "Kč") };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
             string slozka = Path.Combine(Path.GetTempPath(), "prikaz-" + Guid.NewGuid().ToString("N"));
@@ -77,28 +86,32 @@ namespace Torravio.Tests.Desktop
             try
             {
                 var form = Obsluha.Novy<FormDokladPrikazKUhrade>(desktop.Otevri("KnihaPrikazuKUhrade"), typeof(PrikazKUhrade));
-                var prikaz = form.Doklad;
-                prikaz.BankovniUcet = form.DataSpace.Query<BankovniUcet>().Single(x => x.Cislo == "19-2000145399");
-                prikaz.Datum = new DateTime(Fakturace.Rok, 11, 20);
+                // The order's bank account picked in its lookup's drop-down, as in DesktopDokladyTests.
+                var ucet = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form)).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "BankovniUcet");
+                Prvky(ucet).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
+                var ucty = ((HledacekPopUpControl)ucet.Properties.PopupControl).Grid;
+                desktop.Pockej(() => ucty.RowCount > 0);
+                Klikni(ucty, "19-2000145399");
                 using (Obsluha.Stiskni("Načti"))
-                    SpustenyDesktop.Klikni(form, "Načíst");
-                var radek = Assert.Single(prikaz.Radky);
-                Assert.Equal(605m, radek.Castka);
-                Assert.Equal("7001", radek.VariabilniSymbol);
-                Assert.Equal("1234567890", radek.CisloBU);
-                Assert.Equal("0100", radek.KodBanky);
-                SpustenyDesktop.Klikni(form, "Uložit");
+                    Klikni(form, "Načíst");
+                var radky = RadkyKarty(form);
+                Assert.Equal(1, radky.RowCount);
+                string Bunka(string sloupec) => radky.GetRowCellDisplayText(0, radky.VisibleColumns.Single(x => x.Caption == sloupec));
+                Assert.Contains("VS7001 Dodavatel a.s.", Bunka("Saldo"));
+                Assert.Equal("7001", Bunka("VS"));
+                Assert.Equal(605m, radky.GetRowCellValue(0, radky.VisibleColumns.Single(x => x.Caption == "Částka")));
+                Klikni(form, "Uložit");
 
-                using (Obsluha.Stiskni("Uložit", dialog => ((DialogUlozeniSouboru)dialog).Cesta = slozka))
-                    SpustenyDesktop.Klikni(form, "Export příkazu");
+                using (Obsluha.Stiskni("Uložit", dialog => Napis(dialog, "TxtBoxSlozka", slozka)))
+                    Klikni(form, "Export příkazu");
 
                 var soubor = Assert.Single(Directory.GetFiles(slozka, "*.kpc"));
                 Assert.Equal("Příkaz vyexportován do souboru:" + Environment.NewLine + soubor, desktop.Program.Hlaseni.Last());
-                var radky = File.ReadAllLines(soubor);
-                Assert.StartsWith("UHL1", radky[0]);
-                Assert.Equal("2 19-2000145399 60500 201126", radky[2]);
-                Assert.StartsWith("1234567890 60500 7001 0100", radky[3]);
-                Assert.Equal("5 +", radky.Last());
+                var radkySouboru = File.ReadAllLines(soubor);
+                Assert.StartsWith("UHL1", radkySouboru[0]);
+                Assert.Equal("2 19-2000145399 60500 " + DateTime.Today.ToString("ddMMyy"), radkySouboru[2]);
+                Assert.StartsWith("1234567890 60500 7001 0100", radkySouboru[3]);
+                Assert.Equal("5 +", radkySouboru.Last());
             }
             finally
             {

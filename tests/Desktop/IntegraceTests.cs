@@ -143,13 +143,27 @@ namespace Torravio.Tests.Desktop
             Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("sklad:heslo")), objednani.Authorization);
         }
 
-        /// <summary>
-        /// Faktury vystavené → Import → Import XML pohoda, with its two settings saved (as its "Nastavení" editors save
-        /// them): a Pohoda data pack file with the issued invoice numbered cislo, then "Načti". Returns the book and the
-        /// dialog's protocol.
-        /// </summary>
-        private (FormKnihaFakturVystavenych, string) ImportujZPohody(int cislo)
+        /// <summary>A value typed into the property grid's row of the name, and Enter.</summary>
+        private static void Vlastnost(PropertyGrid mrizka, string nazev, string hodnota)
         {
+            var koren = mrizka.SelectedGridItem;
+            while (koren.Parent != null) koren = koren.Parent;
+            mrizka.SelectedGridItem = koren.GridItems.Cast<GridItem>().SelectMany(x => x.GridItems.Cast<GridItem>().Prepend(x)).Single(x => x.Label == nazev);
+            var pole = Prvky(mrizka).OfType<TextBox>().Single(x => x.Visible);
+            pole.Text = hodnota;
+            typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pole, new object[] { Keys.Enter });
+        }
+
+        /// <summary>
+        /// Faktury vystavené → Import → Import XML pohoda, the first time: its two "Nastavení" asked for (the series and
+        /// revenue account typed in the first; in the second, Pohoda's VAT classifications loaded from the user's list file
+        /// and the internal VAT group picked for UD at the standard rate), then the Pohoda data pack's file name typed and
+        /// "Načti": the file's two invoices are made in the series and the protocol tells of them.
+        /// </summary>
+        [Fact]
+        public void InvoiceBooksImportXmlPohodaMakesTheIssuedInvoicesOfTheFile()
+        {
+            int cislo = 7700000 + new Random().Next(99999);
             using (var s = SupervisorCore.GetSession())
             {
                 var typ = s.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(FakturaVystavena)));
@@ -162,51 +176,66 @@ namespace Torravio.Tests.Desktop
                     s.Save(new object[] { rok, czk, sablona.UcetHodnota, sablona, new Ucet(s) { Kod = "604900", Nazev = "Tržby" },
                         new RadaDokladu(s) { Rada = "POHODA", CisloOd = 1, CisloDo = 99999999, TypDokladu = typ, UcetniRok = rok, SablonaDefault = sablona } });
                 }
-                var dph = new SkupinaDPH(s) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, JePovinnost = true, PlatnaOd = new DateTime(2000, 1, 1), PlatnaDo = new DateTime(2099, 12, 31) };
-                dph.Save();
                 if (!s.Query<ZpusobUhrady>().Any(x => x.Kod == "PRE")) new ZpusobUhrady(s) { Kod = "PRE", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem }.Save();
                 foreach (var nastaveni in s.Query<ImportSettingsXML>().Where(x => x.Kod == "IMPORT_FAKTUR_POHODA").ToList()) nastaveni.Delete();
                 foreach (var nastaveni in s.Query<VatMappingSettings>().Where(x => x.Kod == "IMPORT_FAKTUR_POHODA_VAT").ToList()) nastaveni.Delete();
-                new ImportSettingsXML(s) { Kod = "IMPORT_FAKTUR_POHODA", ConfigXml = $"<FakturaImportConfig><DokladovaRada>POHODA</DokladovaRada><UcetVynosu>604900</UcetVynosu></FakturaImportConfig>" }.Save();
-                new VatMappingSettings(s) { Kod = "IMPORT_FAKTUR_POHODA_VAT", MappingJson = "{\"Items\":[{\"PohodaVatCode\":\"UD\",\"PohodaSazbaTyp\":" + (int)DruhSazbyDPHEnum.Základní_sazba + ",\"InternalSkupinaDphOid\":" + dph.Oid + "}]}" }.Save();
+                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == "2041");
             }
-            string soubor = System.IO.Path.GetTempFileName();
+            // Pohoda's list of its VAT classifications, and its data pack of two invoices, as the user exported them.
+            string seznam = System.IO.Path.GetTempFileName(), soubor = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(seznam, "<rsp:responsePack version=\"2.0\" xmlns:rsp=\"http://www.stormware.cz/schema/version_2/response.xsd\" " +
+                "xmlns:lst=\"http://www.stormware.cz/schema/version_2/list.xsd\" xmlns:cv=\"http://www.stormware.cz/schema/version_2/classificationVAT.xsd\">" +
+                "<rsp:responsePackItem><lst:listClassificationVAT><lst:classificationVAT><cv:classificationVATHeader><cv:id>1</cv:id><cv:code>UD</cv:code>" +
+                "<cv:name>Plnění s odpočtem</cv:name></cv:classificationVATHeader></lst:classificationVAT></lst:listClassificationVAT></rsp:responsePackItem></rsp:responsePack>");
             System.IO.File.WriteAllText(soubor, "<dat:dataPack id=\"Usr01\" ico=\"12345678\" version=\"2.0\" xmlns:dat=\"http://www.stormware.cz/schema/version_2/data.xsd\" " +
                 "xmlns:inv=\"http://www.stormware.cz/schema/version_2/invoice.xsd\" xmlns:typ=\"http://www.stormware.cz/schema/version_2/type.xsd\">" +
-                "<dat:dataPackItem id=\"FV001\" version=\"2.0\"><inv:invoice version=\"2.0\"><inv:invoiceHeader><inv:invoiceType>issuedInvoice</inv:invoiceType>" +
-                $"<inv:number><typ:numberRequested>{cislo}</typ:numberRequested></inv:number><inv:date>2041-11-30</inv:date><inv:dateTax>2041-11-29</inv:dateTax>" +
+                string.Concat(new[] { (cislo, 100), (cislo + 1, 20) }.Select(f => $"<dat:dataPackItem id=\"FV{f.Item1}\" version=\"2.0\"><inv:invoice version=\"2.0\"><inv:invoiceHeader><inv:invoiceType>issuedInvoice</inv:invoiceType>" +
+                $"<inv:number><typ:numberRequested>{f.Item1}</typ:numberRequested></inv:number><inv:date>2041-11-30</inv:date><inv:dateTax>2041-11-29</inv:dateTax>" +
                 "<inv:classificationVAT><typ:ids>UD</typ:ids></inv:classificationVAT></inv:invoiceHeader><inv:invoiceDetail><inv:invoiceItem><inv:text>Šroub M8</inv:text>" +
-                "<inv:quantity>100</inv:quantity><inv:rateVAT>high</inv:rateVAT><inv:homeCurrency><typ:unitPrice>10</typ:unitPrice></inv:homeCurrency></inv:invoiceItem>" +
-                "</inv:invoiceDetail></inv:invoice></dat:dataPackItem></dat:dataPack>");
+                $"<inv:quantity>{f.Item2}</inv:quantity><inv:rateVAT>high</inv:rateVAT><inv:homeCurrency><typ:unitPrice>10</typ:unitPrice></inv:homeCurrency></inv:invoiceItem>" +
+                "</inv:invoiceDetail></inv:invoice></dat:dataPackItem>")) + "</dat:dataPack>");
 
-            // The user's accounting year is the series' year, 2041.
-            using (var s = SupervisorCore.GetSession())
-                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == "2041");
             var kniha = Otevri<FormKnihaFakturVystavenych>("KnihaFakturVystavenych");
-            Klikni(kniha, "Import", "Import XML pohoda");
+            using (Obsluha.Az(() => Application.OpenForms.OfType<Alvilia.Aplikace.Doklady.Ulohy.FormXmlConfigEditor>().FirstOrDefault(x => x.Visible), editor =>
+            {
+                var mrizka = Prvky(editor).OfType<PropertyGrid>().Single();
+                Vlastnost(mrizka, "DokladovaRada", "POHODA");
+                Vlastnost(mrizka, "UcetVynosu", "604900");
+                Prvky(editor).OfType<Button>().Single(x => x.Text == "Uložit konfiguraci").PerformClick();
+            }))
+            using (Obsluha.Az(() => Application.OpenForms.OfType<Alvilia.Aplikace.Doklady.Ulohy.FormJsonVatMappingEditor>().FirstOrDefault(x => x.Visible), editor =>
+            {
+                using (Obsluha.VyberSoubor(seznam, "Open"))
+                    Prvky(editor).OfType<DevExpress.XtraEditors.SimpleButton>().Single(x => x.Text == "Načíst XML soubor…").PerformClick();
+                var mapovani = (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(editor).OfType<DevExpress.XtraGrid.GridControl>().Single(x => x.Name == "gridMapping").MainView;
+                var mrizka = Prvky(mapovani.GridControl).OfType<DataGridView>().Single();
+                int radek = Enumerable.Range(0, mapovani.RowCount).Single(x => mapovani.GetRowCellValue(x, "PohodaSazbaTyp") is DruhSazbyDPHEnum.Základní_sazba);
+                mrizka.CurrentCell = mrizka.Rows[radek].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Interní skupina").Index];
+                mrizka.BeginEdit(true);
+                var skupina = (DevExpress.XtraEditors.LookUpEdit)mapovani.ActiveEditor;
+                var nabidka = Prvky(skupina).OfType<ComboBox>().Single();
+                nabidka.SelectedIndex = Enumerable.Range(0, nabidka.Items.Count).First(x => nabidka.GetItemText(nabidka.Items[x]) == "TUZ 21%");
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(nabidka, new object[] { EventArgs.Empty });
+                skupina.DoValidate();
+                Prvky(editor).OfType<DevExpress.XtraEditors.SimpleButton>().Single(x => x.Text == "OK").PerformClick();
+            }))
+                Klikni(kniha, "Import", "Import XML pohoda");
             var dialog = Application.OpenForms.OfType<AXFormHlavniRibbon>().Select(x => x.ActivatedForm).OfType<FormImportFakturXMLPohoda>().Last();
-            var pole = dialog.MainPane.Controls.OfType<AXControl>().ToList();
-            pole.Single(x => x.Name == "TxtBoxJmenoSouboru").Data = soubor;
-            typeof(FormImportFakturXMLPohoda).GetField("aCislaFaktur", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, new List<int> { cislo });
-            pole.Single(x => x.Caption == "Načti").Click();
-            desktop.Pockej(() => Hlaseni.Count > 0);
+            Napis(dialog, "TxtBoxJmenoSouboru", soubor);
+            dialog.Components.OfType<AXButtonDataField>().Single(x => x.Caption == "Načti").Click();
+            desktop.Pockej(() => Hlaseni.Last().StartsWith("Dokončeno"));
+            System.IO.File.Delete(seznam);
             System.IO.File.Delete(soubor);
-            return (kniha, (string)pole.Single(x => x.Name == "MemoDataFieldProtokol").Data);
-        }
 
-        [Fact]
-        public void InvoiceBooksImportXmlPohodaMakesTheIssuedInvoiceOfTheFile()
-        {
-            int cislo = 7700000 + new Random().Next(99999);
-            var (_, protokol) = ImportujZPohody(cislo);
-
-            Assert.True(protokol.Contains($"Faktura {cislo}: OK (nová)"), protokol);
-            Assert.Equal("Dokončeno - OK", Hlaseni.Single());
+            var protokol = (string)dialog.Components.OfType<AXMemoDataField>().Single().Data;
+            Assert.True(protokol.Contains($"Faktura {cislo}: OK (nová)") && protokol.Contains($"Faktura {cislo + 1}: OK (nová)"), protokol);
+            Assert.Equal(new[] { "Nastavení importu nenalezeno. Chcete jej nyní vytvořit?", "Nastavení mapování DPH nebylo nalezeno. Chcete jej nyní vytvořit?", "Dokončeno - OK" }, Hlaseni);
             using var session = SupervisorCore.GetSession();
             var faktura = session.Query<FakturaVystavena>().Single(x => x.Cislo == cislo);
             Assert.Equal("POHODA", faktura.Rada.Rada);
             Assert.Equal(new DateTime(2041, 11, 29), faktura.DUZP);
             Assert.Equal(1210m, faktura.Castka);
+            Assert.Equal(242m, session.Query<FakturaVystavena>().Single(x => x.Cislo == cislo + 1).Castka);
         }
 
         [Fact]
@@ -242,7 +271,7 @@ namespace Torravio.Tests.Desktop
             firma.Dic = "CZ27074358";
             new ChovaniFirem().OdskocZDat(firma.Dic, nameof(Firma.Dic), firma, karta);
 
-            desktop.Pockej(() => Hlaseni.Count > 0);
+            desktop.Pockej(() => Hlaseni.Last().StartsWith("Dokončeno"));
             Assert.Contains("<dic>27074358</dic>", server.Requests.Single().Body);
             Assert.Equal("/dph", server.Requests.Single().PathAndQuery);
             Assert.Equal("Plátce " + firma.ThisString + " NENÍ spolehlivý.", Hlaseni.Single());

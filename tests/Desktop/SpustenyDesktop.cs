@@ -240,14 +240,17 @@ namespace Torravio.Tests.Desktop
             return Assert.IsAssignableFrom<FormData>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
         }
 
-        /// <summary>Text typed into the card's field and the field left, as a user does.</summary>
+        /// <summary>Text typed into the card's field (a dialog's by its name) and the field left, as a user does; a read-only field takes none.</summary>
         public static void Napis(AXForm karta, string pole, string text)
         {
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            var editor = Prvky(okno).OfType<DevExpress.XtraEditors.BaseEdit>()
-                .Single(x => ((x as AXTextEdit)?.AXComponent ?? (x as AXHledacekEdit)?.AXComponent)?.FieldName == pole);
+            var editor = Prvky(okno).OfType<DevExpress.XtraEditors.BaseEdit>().Select(x => (x, pole: (x as AXTextEdit)?.AXComponent ?? (x as AXHledacekEdit)?.AXComponent))
+                .Single(x => (x.pole?.FieldName ?? x.pole?.Name) == pole).x;
+            Assert.False(editor.Properties.ReadOnly, pole + " is read-only");
             editor.Focus();
             editor.Text = text;
+            // The field left: its Leave (the editor validates itself) and the window's validation of the control the focus leaves.
+            typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { EventArgs.Empty });
             editor.DoValidate();
             Pumpuj(300);
         }
