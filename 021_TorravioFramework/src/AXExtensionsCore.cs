@@ -243,10 +243,19 @@ public static class AXExtensionsCore
         SupervisorCore.LogException(ex, severity);
     }
 
-    /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags; a shortcut "CTRL+E" is CtrlE); the default value for an empty text.</summary>
+    /// <summary>The enum value named by the text (case ignored; "Control, S" combines flags; a shortcut "CTRL+E" is CtrlE,
+    /// in Keys Control | E); the default value for an empty text.</summary>
     public static T ToEnum<T>(this string text) where T : struct
     {
-        return string.IsNullOrWhiteSpace(text) ? default : (T)Enum.Parse(typeof(T), text.Trim().Replace("+", ""), true);
+        if (string.IsNullOrWhiteSpace(text))
+            return default;
+        if (Enum.TryParse(text.Trim().Replace("+", ""), true, out T value))
+            return value;
+        var shortcut = System.Text.RegularExpressions.Regex.Match(text.Trim(), @"^(?:(ctrl|shift|alt)\+?)*(.+)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        var names = shortcut.Groups[1].Captures.Cast<System.Text.RegularExpressions.Capture>()
+            .Select(c => c.Value.Equals("ctrl", StringComparison.OrdinalIgnoreCase) ? "Control" : c.Value)
+            .Concat(new[] { shortcut.Groups[2].Value });
+        return (T)Enum.Parse(typeof(T), string.Join(", ", names), true);
     }
 
     /// <summary>An identifier split into words: "NovyDoklad2" gives "Novy Doklad 2", "Datum_splatnosti" gives "Datum splatnosti".</summary>

@@ -6,7 +6,6 @@ using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Win.Controls;
@@ -31,11 +30,15 @@ namespace Torravio.Tests.Desktop
             var karta = Nova(okno, "Nový faktura vystavena");
             var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
-            // The customer picked in its lookup's drop-down, as in DesktopKartyTests.
+            // The customer's name typed on the keyboard into its lookup, and the company it finds picked in the drop-down.
             var subjekt = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "Subjekt");
-            Prvky(subjekt).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
-            Pumpuj();
-            Klikni(((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid, "Alfa");
+            Aktivuj(kartaOkno);
+            subjekt.Focus();
+            Stiskni("alfa");
+            var nabidka = ((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid;
+            desktop.Pockej(() => subjekt.IsPopupOpen && nabidka.RowCount > 0);
+            Assert.Equal("alfa", subjekt.Text);
+            Klikni(nabidka, "Alfa");
             Assert.Equal("Alfa s.r.o.", (faktura.Subjekt as Firma)?.Nazev);
 
             // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group picked in its cell's lookup).

@@ -315,14 +315,43 @@ namespace Torravio.Tests.Desktop
         [DllImport("libX11")]
         private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
 
+        [DllImport("libX11")]
+        private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+
+        [DllImport("libX11")]
+        private static extern IntPtr XStringToKeysym(string name);
+
+        [DllImport("libX11")]
+        private static extern int XFlush(IntPtr display);
+
+        [DllImport("libXtst.so.6")]
+        private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, UIntPtr delay);
+
+        private static IntPtr Displej => (IntPtr)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
         /// <summary>
         /// The user's click in the window makes it the active one (Form.ActiveForm), as a window manager does; the display
         /// under test has none, and the program shows its dialog forms only over an active window.
         /// </summary>
         public static void Aktivuj(Form okno)
         {
-            var x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
-            XSetInputFocus((IntPtr)x11.GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), okno.Handle, 2, IntPtr.Zero);
+            XSetInputFocus(Displej, okno.Handle, 2, IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// Keys pressed on the keyboard one by one, into the field that has the focus in the active window: lower-case letters
+        /// and digits, and keys by their names in braces, as "{Right}".
+        /// </summary>
+        public static void Stiskni(string klavesy)
+        {
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(klavesy, @"\{(\w+)\}|."))
+            {
+                uint klavesa = XKeysymToKeycode(Displej, XStringToKeysym(m.Groups[1].Success ? m.Groups[1].Value : m.Value));
+                XTestFakeKeyEvent(Displej, klavesa, true, UIntPtr.Zero);
+                XTestFakeKeyEvent(Displej, klavesa, false, UIntPtr.Zero);
+                XFlush(Displej);
+                Pumpuj(300);
+            }
         }
 
         public void Dispose()

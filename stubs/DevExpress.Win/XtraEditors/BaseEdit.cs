@@ -336,6 +336,15 @@ namespace DevExpress.XtraEditors
 
         public virtual void SendKey(Message msg, KeyEventArgs e) => OnKeyDown(e);
 
+        /// <summary>A key message that another control got goes to the editor's input control, as if typed there.</summary>
+        internal void TypeKey(Message m)
+        {
+            Control input = inner ?? this;
+            m.HWnd = input.Handle;
+            if (input.PreProcessControlMessage(ref m) != PreProcessControlState.MessageProcessed)
+                input.WindowTarget.OnMessage(ref m);
+        }
+
         public Utils.Menu.IDXMenuManager MenuManager { get; set; }
 
         public string ErrorText

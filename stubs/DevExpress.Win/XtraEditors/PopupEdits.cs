@@ -63,7 +63,7 @@ namespace DevExpress.XtraEditors
             Control content = GetPopupContent();
             if (content == null)
                 return;
-            dropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
+            dropDown = new PopupDropDown { AutoClose = true, Padding = Padding.Empty };
             content.Width = Math.Max(content.Width, Width);
             content.Location = Point.Empty;
             dropDown.Items.Add(new ToolStripControlHost(content) { AutoSize = false, Size = content.Size, Margin = Padding.Empty });
@@ -83,8 +83,31 @@ namespace DevExpress.XtraEditors
                 OnPopupClosed(a.CloseReason == ToolStripDropDownCloseReason.ItemClicked ? PopupCloseMode.Normal : PopupCloseMode.Cancel);
             };
             dropDown.Show(this, new Point(0, Height));
+            if (InnerControl != null && InnerControl.Focused)
+                ((PopupDropDown)dropDown).LeaveKeyboard();
             Popup?.Invoke(this, EventArgs.Empty);
             Properties.RaisePopup(this);
+        }
+
+        /// <summary>
+        /// The popup's drop-down. Mono gives an open drop-down the keyboard (for its menu keys), so that no control outside it
+        /// takes a key; an editor the user types in keeps it: a click on an item gives it back (ToolStrip.OnItemClicked does).
+        /// Such a drop-down then sees no click outside it, so it closes when the editor loses the focus to anything but it.
+        /// </summary>
+        private sealed class PopupDropDown : ToolStripDropDown
+        {
+            public void LeaveKeyboard() => OnItemClicked(new ToolStripItemClickedEventArgs(null));
+        }
+
+        protected override void OnLostFocus(EventArgs e)
+        {
+            base.OnLostFocus(e);
+            if (dropDown is PopupDropDown d)
+                BeginInvoke(new Action(() =>
+                {
+                    if (dropDown == d && !ContainsFocus && !d.ContainsFocus)
+                        d.Close(ToolStripDropDownCloseReason.AppFocusChange);
+                }));
         }
 
         public virtual void ClosePopup() => ClosePopup(PopupCloseMode.Normal);
@@ -115,6 +138,17 @@ namespace DevExpress.XtraEditors
 
         /// <summary>The value the popup holds when it closes.</summary>
         protected virtual object GetPopupValue() => null;
+
+        /// <summary>Escape closes an open popup without taking its value.</summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!e.Handled && e.KeyCode == Keys.Escape && IsPopupOpen)
+            {
+                CancelPopup();
+                e.Handled = true;
+            }
+        }
 
         protected override void OnClickButton(ButtonPressedEventArgs e)
         {
