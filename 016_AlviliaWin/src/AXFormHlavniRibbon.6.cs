@@ -129,6 +129,27 @@ namespace Alvilia.Win
             return res;
         }
 
+        /// <summary>The status bar's year chooser lists the accounting years, the current one checked.</summary>
+        void aktualniRokMenu_GetItemData(object sender, EventArgs e)
+        {
+            aktualniRokMenu.ClearLinks();
+            var roky = SupervisorKlasikCore.ProstrediUzivatele.ProstorNastaveni.Query<UcetniRok>().OrderBy(x => x.DatumOd).Select(x => new { x.Oid, x.Nazev }).ToList();
+            foreach (var rok in roky)
+            {
+                var polozka = NajdiIndex((rok.Oid, rok.Nazev));
+                polozka.ItemClick += rok_ItemClick;
+                aktualniRokMenu.AddItem(polozka);
+            }
+        }
+
+        /// <summary>The year clicked becomes the user's current accounting year.</summary>
+        void rok_ItemClick(object sender, ItemClickEventArgs e)
+        {
+            var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
+            prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>((int)e.Item.Tag);
+            aktualniRokMenu.Caption = UcetniRok.AktualniRok?.Nazev;
+        }
+
         #endregion
 
         #endregion

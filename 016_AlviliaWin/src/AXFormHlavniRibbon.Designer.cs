@@ -130,6 +130,7 @@ namespace Alvilia.Win
             NastavPolozku(skinRibbonGalleryBarItem1, "Vzhled", "skinRibbonGalleryBarItem1");
             barHledani.Name = "barHledani";
             barmenupohledy.GetItemData += barmenupohledy_GetItemData;
+            aktualniRokMenu.GetItemData += aktualniRokMenu_GetItemData;
             AXDesigner.AddItems(new DevExpress.XtraBars.BarItem[] { barButtonSave, barButtonItemSaveAs, barButtonItemUUlozitJako, barButtonItemCustvyber, barButtonItemVymazat, barButtonItemCustpanely, barButtonItemCustmain, barCheckModNavrhu, barSubItemNavrh });
             barSubItemNavrh.AddItems(new DevExpress.XtraBars.BarItem[] { barButtonItem3, barButtonItem4, barButtonItem14 });
             barMenuMoznosti.AddItems(new DevExpress.XtraBars.BarItem[] { barButtonItem6, barButtonItem7, barButtonItem8, barButtonItem9, barButtonItem15, barButtonItem16, barButtonItem22, barButtonItem2 });

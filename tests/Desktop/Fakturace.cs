@@ -31,7 +31,7 @@ namespace Torravio.Tests.Desktop
             using (var prostor = new DatovyProstor<UcetniRok>())
             {
                 var s = prostor.Session;
-                Dej(s, x => x.Rok == Rok.ToString(), () => new UcetniRok(s) { Rok = Rok.ToString(), DatumOd = new DateTime(Rok, 1, 1), DatumDo = new DateTime(Rok, 12, 31) });
+                Dej(s, x => x.Rok == Rok.ToString(), () => new UcetniRok(s) { Rok = Rok.ToString(), DatumOd = new DateTime(Rok, 1, 1), DatumDo = new DateTime(Rok, 12, 31) }).Nazev = Rok.ToString();
                 // The crown's ISO code, as the currencies' list takes it (bank statements name their currency by it).
                 s.Query<Mena>().First(x => x.Kod == "Kč").ISOKod = "CZK";
                 Dej(s, x => x.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem, () => new ZpusobUhrady(s) { Kod = "P", Nazev = "Převodem", Typ = ZpusobUhrady.TypZpusobuUhradyEnum.Převodem });
@@ -87,9 +87,11 @@ namespace Torravio.Tests.Desktop
         /// <summary>Faktury vystavené from the menu, its list positioned on the invoice of the number, as the arrow keys move it.</summary>
         public static FormKnihaFakturVystavenych Kniha(SpustenyDesktop desktop, long cislo)
         {
-            // The user's working year (the status bar's year chooser) is the invoice's, whatever year an earlier test chose.
-            using (var s = SupervisorCore.GetSession())
-                SupervisorKlasikCore.ProstrediUzivatele.AktualniRok = s.Query<UcetniRok>().Single(x => x.Rok == Rok.ToString());
+            // The user's working year, clicked in the status bar's year chooser, is the invoice's, whatever year an earlier test chose.
+            var roky = ((StatusStrip)Najdi(desktop.Program.HlavniOkno, c => c is StatusStrip)).Items.OfType<ToolStripDropDownItem>().Single(x => x.Text != "Pohledy");
+            roky.ShowDropDown();
+            roky.DropDownItems.OfType<ToolStripMenuItem>().Single(x => x.Text == Rok.ToString()).PerformClick();
+            Assert.Equal(Rok.ToString(), roky.Text);
             var kniha = Assert.IsType<FormKnihaFakturVystavenych>(desktop.Otevri("KnihaFakturVystavenych"));
             var tabulka = (DataGridView)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha), c => c is DataGridView);
             var radek = tabulka.Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == cislo.ToString()));
