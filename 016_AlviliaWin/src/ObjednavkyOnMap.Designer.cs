@@ -228,7 +228,7 @@ namespace Alvilia.Win
             googleButton.Text = "Google mapy";
             googleButton.Click += googleButton_Click;
             lookUpEdit1.Name = "lookUpEdit1";
-            lookUpEdit1.Properties.DisplayMember = "ThisString";
+            lookUpEdit1.Properties.DisplayMember = "Text";
             lookUpEdit1.Properties.ValueMember = "Oid";
             lookUpEdit2.Name = "lookUpEdit2";
             labelControl1.Name = "labelControl1";

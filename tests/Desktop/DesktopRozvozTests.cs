@@ -32,6 +32,8 @@ namespace Torravio.Tests.Desktop
                 Klikni(desktop.BocniMenu, "Rozvoz");
                 Pumpuj(2000);
                 var mapa = Prvky(okno).OfType<ObjednavkyOnMap>().Single();
+                // The run picker shows today's run (its date, vehicle and driver).
+                Assert.StartsWith(DateTime.Today.ToString("ddd dd.MM.yyyy"), Prvky(mapa).OfType<DevExpress.XtraEditors.LookUpEdit>().Single(x => x.Name == "lookUpEdit1").Text);
                 Assert.Equal(new[] { oid[0] }, mapa.ObjednavkyKPreprave.Select(x => x.Oid));
                 Assert.Equal(new[] { oid[1], oid[2] }, mapa.ObjednavkyNalozene.Select(x => x.Oid));
 
