@@ -1,10 +1,14 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Tests.Komunikace;
+using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -98,15 +102,22 @@ namespace Torravio.Tests.Desktop
                 var prostredi = SupervisorKlasikCore.ProstrediUzivatele;
                 prostredi.AktualniRok = prostredi.ProstorNastaveni.GetObjectByKey<UcetniRok>(oidRoku);
 
-                // Faktury vystavené → Nový faktura vystavena: the customer, the cash payment, a row at 21 % (through the card's data, as the
-                // document tests enter them: the card's lookups get no data here); Uložit a zavřít
+                // Faktury vystavené → Nový faktura vystavena: the customer picked in its lookup, the cash payment of EET typed by its
+                // code into its lookup (the first fill has a "Hotově" too) and picked, a row at 21 % typed in the rows grid; Uložit a zavřít
                 Klikni(desktop.BocniMenu, "Faktury vystavené");
                 var karta = Nova(desktop.Program.HlavniOkno, "Nový faktura vystavena");
                 var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
-                faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Ico == "27074358");
-                faktura.ZpusobUhrady = faktura.Session.Query<ZpusobUhrady>().Single(x => x.Kod == "HOTEET");
+                Vyber(karta, "Subjekt", "Zákazník");
+                var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+                var uhrada = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "ZpusobUhrady");
+                Aktivuj(kartaOkno);
+                uhrada.Focus();
+                Stiskni("hoteet");
+                var nabidka = ((HledacekPopUpControl)uhrada.Properties.PopupControl).Grid;
+                desktop.Pockej(() => uhrada.IsPopupOpen && nabidka.RowCount == 1);
+                Klikni(nabidka, "Hotově");
                 Assert.True(faktura.JeTrzbaEET);
-                faktura.Radky.Add(new RadekFakturyVystavene(faktura.Session) { Text = "Káva", Mnozstvi = 2, Cena = 500, SkupinaDPH = faktura.Session.Query<SkupinaDPH>().Single(x => x.Kod == "PT21") });
+                Radek(karta, ("Název", "Káva"), ("Množství", "2"), ("Cena", "500"), ("Skupina DPH", "TUZ 21"));
                 Klikni(karta, "Uložit a zavřít");
 
                 var trzba = Assert.Single(server.Requests).Body;
