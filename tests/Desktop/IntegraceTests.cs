@@ -275,7 +275,7 @@ namespace Torravio.Tests.Desktop
             Napis(karta, "Dic", "CZ27074358");
             KlikniSCtrl(karta, "Dic");
 
-            desktop.Pockej(() => Hlaseni.Last().StartsWith("Dokončeno"));
+            desktop.Pockej(() => Hlaseni.Count > 0);
             Assert.Contains("<dic>27074358</dic>", server.Requests.Single().Body);
             Assert.Equal("/dph", server.Requests.Single().PathAndQuery);
             Assert.Equal("Plátce " + firma.ThisString + " NENÍ spolehlivý.", Hlaseni.Single());
