@@ -45,7 +45,7 @@ public enum IAXObjectChangedReasonEnum
     AfterLoaded = Loaded,
     ObjectAdded = Created,
     CopyComplete = Created,
-    Reset = Saved,
+    Reset = Updated, // a reset reason (IsReset): what is shown is read again
     ModificationReset = Saved,
     Visible = PropertyChanged,
     ImageChanged = PropertyChanged,

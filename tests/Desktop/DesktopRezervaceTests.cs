@@ -36,6 +36,12 @@ namespace Torravio.Tests.Desktop
             // The card shows the reserved dates in its fields and the reserved row, its machine, in its rows grid.
             var pole = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).ToList();
             Assert.Equal((object)zapujcka.DatumRezervaceOd, pole.OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == "DatumRezervaceOd").EditValue);
+            // The reservation ends a day earlier, by the keyboard in its field: its day (the date's second part, MM/dd/yyyy) chosen, then the day before.
+            var konec = zapujcka.DatumRezervaceDo;
+            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta));
+            pole.OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == "DatumRezervaceDo").Focus();
+            Stiskni("{Right}{Right}{Down}");
+            Assert.Equal(konec.Value.AddDays(-1), zapujcka.DatumRezervaceDo);
             var radky = (DevExpress.XtraGrid.Views.Base.ColumnView)pole.OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
             Assert.Equal("BAG-R Bagr", radky.GetRowCellDisplayText(0, radky.Columns.Single(x => x.Caption == "Produkt" && x.Visible)));
             Klikni(karta, "Uložit a zavřít");

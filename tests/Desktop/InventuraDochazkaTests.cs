@@ -87,15 +87,19 @@ namespace Torravio.Tests.Desktop
                 osoba = eva.Oid;
             }
 
-            // Docházkový terminál (its user is the logged-in one): the time of the arrival entered, Příchod, then of the leaving, Odchod.
+            // Docházkový terminál (its user is the logged-in one): "Použít čas" ticked, the time of the arrival typed into its hour and
+            // minute (the date with the time, "dddd, dd MMMM yyyy HH:mm"), Příchod, then the time of the leaving, Odchod.
             var terminal = desktop.Otevri("DochazkovyTerminalTask");
             var ted = DateTime.Now;
             var prichod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes / 3);
             var odchod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes * 2 / 3);
-            foreach (var (cas, tlacitko) in new[] { (prichod, "prichodButton"), (odchod, "odchodButton") })
+            var oknoTerminalu = Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == terminal);
+            Aktivuj(oknoTerminalu);
+            Prvky(oknoTerminalu).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.Name == "casTextBox").Focus();
+            foreach (var (cas, tlacitko, klavesy) in new[] { (prichod, "prichodButton", "{space}{Right}{Right}{Right}{Right}{Right}"), (odchod, "odchodButton", "{Left}") })
             {
-                ((Torravio.Framework.Application.AXDateTimeDataField)terminal.Components["casTextBox"]).Data = cas;
-                ((Button)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == terminal), c => c.Name == tlacitko)).PerformClick();
+                Stiskni(klavesy + cas.ToString("HH") + "{Right}" + cas.ToString("mm"));
+                ((Button)Najdi(oknoTerminalu, c => c.Name == tlacitko)).PerformClick();
                 Pumpuj();
             }
 
@@ -119,7 +123,7 @@ namespace Torravio.Tests.Desktop
             var karta = Nova(desktop.Program.HlavniOkno, "Nová dovolená");
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             foreach (var (pole, den) in new[] { ("DatumOd", 21), ("DatumDo", 23) })
-                Prvky(Prvky(okno).OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, 12, den);
+                Prvky(Prvky(okno).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, 12, den);
             Klikni(karta, "Uložit a zavřít");
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal(new DateTime(DateTime.Today.Year, 12, 23), session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd == new DateTime(DateTime.Today.Year, 12, 21)).DatumDo);

@@ -13,7 +13,9 @@ namespace Torravio.Framework
         Read = 1,
         View = Read,
         Edit = 2,
-        Write = Read | Edit, // a writable field is also shown
+        // A writable field is also shown, and filled in on a new record (the rules return Write for a field the user may
+        // write, a new record's too, whose fields are asked for New).
+        Write = Read | Edit | Create,
         Protected = Edit,
         Create = 4,
         New = Create,
@@ -87,10 +89,10 @@ namespace Torravio.Framework
         Vymazání = Delete,
         SmazaniobjektuNapi = Delete,
         ZM = Delete,
-        ReadWrite = Read | Edit,
+        ReadWrite = Write,
         ReadAndRemove = Read | Delete,
         WritePlusRemove = All, // full rights: the rules give it to an owner and to an unsaved record, whose fields ask Create
-        RWD = Read | Edit | Delete,
+        RWD = Write | Delete, // the folders' rule gives it to a new folder too
         ReadWriteDelete = Read | Edit | Delete,
         UpdateCreateDelete = Edit | Create | Delete,
         Full = All,

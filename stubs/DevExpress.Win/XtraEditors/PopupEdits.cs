@@ -422,6 +422,7 @@ namespace DevExpress.XtraEditors
             showing = true;
             try
             {
+                ShowFormat();
                 if (value is DateTime d && d >= Picker.MinDate && d <= Picker.MaxDate)
                 {
                     Picker.Value = d;
@@ -436,11 +437,23 @@ namespace DevExpress.XtraEditors
         protected internal override void ApplyProperties()
         {
             base.ApplyProperties();
-            string format = Properties.DisplayFormat.FormatString;
-            if (!string.IsNullOrEmpty(format) && format.Length > 1)
+            ShowFormat();
+        }
+
+        protected override void OnLoaded()
+        {
+            base.OnLoaded();
+            ShowFormat();
+        }
+
+        /// <summary>The picker shows the value in the display format: the mask when it is the display format too; a standard format ("d", "f", "g") is the culture's pattern.</summary>
+        private void ShowFormat()
+        {
+            string format = Properties.Mask.UseMaskAsDisplayFormat && !string.IsNullOrEmpty(Properties.Mask.EditMask) ? Properties.Mask.EditMask : Properties.DisplayFormat.FormatString;
+            if (!string.IsNullOrEmpty(format))
             {
                 Picker.Format = DateTimePickerFormat.Custom;
-                Picker.CustomFormat = format;
+                Picker.CustomFormat = format.Length == 1 ? System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetAllDateTimePatterns(format[0])[0] : format;
             }
             else if (Properties.CalendarTimeEditing == Utils.DefaultBoolean.True || Properties.VistaEditTime == Utils.DefaultBoolean.True)
             {
