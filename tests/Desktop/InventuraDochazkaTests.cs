@@ -95,11 +95,15 @@ namespace Torravio.Tests.Desktop
             var odchod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes * 2 / 3);
             var oknoTerminalu = Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == terminal);
             Aktivuj(oknoTerminalu);
-            Prvky(oknoTerminalu).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.Name == "casTextBox").Focus();
-            foreach (var (cas, tlacitko, klavesy) in new[] { (prichod, "prichodButton", "{space}{Right}{Right}{Right}{Right}{Right}"), (odchod, "odchodButton", "{Left}") })
+            var casPole = Prvky(oknoTerminalu).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.Name == "casTextBox");
+            foreach (var (cas, tlacitko, zaskrtni) in new[] { (prichod, "prichodButton", "{space}"), (odchod, "odchodButton", "") })
             {
-                Stiskni(klavesy + cas.ToString("HH") + "{Right}" + cas.ToString("mm"));
-                ((Button)Najdi(oknoTerminalu, c => c.Name == tlacitko)).PerformClick();
+                casPole.Focus();
+                Stiskni(zaskrtni + "{Right}{Right}{Right}{Right}{Right}" + cas.ToString("HH") + "{Right}" + cas.ToString("mm"));
+                // The button clicked: it takes the focus (the field gives its value), then its click.
+                var tl = (Button)Najdi(oknoTerminalu, c => c.Name == tlacitko);
+                tl.Focus();
+                tl.PerformClick();
                 Pumpuj();
             }
 
