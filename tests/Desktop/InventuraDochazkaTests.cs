@@ -87,15 +87,23 @@ namespace Torravio.Tests.Desktop
                 osoba = eva.Oid;
             }
 
-            // Docházkový terminál (its user is the logged-in one): the time of the arrival entered, Příchod, then of the leaving, Odchod.
+            // Docházkový terminál (its user is the logged-in one): "Použít čas" ticked, the time of the arrival typed into its hour and
+            // minute (the date with the time, "dddd, dd MMMM yyyy HH:mm"), Příchod, then the time of the leaving, Odchod.
             var terminal = desktop.Otevri("DochazkovyTerminalTask");
             var ted = DateTime.Now;
             var prichod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes / 3);
             var odchod = ted.Date.AddMinutes((int)(ted - ted.Date).TotalMinutes * 2 / 3);
-            foreach (var (cas, tlacitko) in new[] { (prichod, "prichodButton"), (odchod, "odchodButton") })
+            var oknoTerminalu = Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == terminal);
+            Aktivuj(oknoTerminalu);
+            var casPole = Prvky(oknoTerminalu).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.Name == "casTextBox");
+            foreach (var (cas, tlacitko, zaskrtni) in new[] { (prichod, "prichodButton", "{space}"), (odchod, "odchodButton", "") })
             {
-                ((Torravio.Framework.Application.AXDateTimeDataField)terminal.Components["casTextBox"]).Data = cas;
-                ((Button)Najdi(Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == terminal), c => c.Name == tlacitko)).PerformClick();
+                casPole.Focus();
+                Stiskni(zaskrtni + "{Right}{Right}{Right}{Right}{Right}" + cas.ToString("HH") + "{Right}" + cas.ToString("mm"));
+                // The button clicked: it takes the focus (the field gives its value), then its click.
+                var tl = (Button)Najdi(oknoTerminalu, c => c.Name == tlacitko);
+                tl.Focus();
+                tl.PerformClick();
                 Pumpuj();
             }
 
@@ -119,7 +127,7 @@ namespace Torravio.Tests.Desktop
             var karta = Nova(desktop.Program.HlavniOkno, "Nová dovolená");
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             foreach (var (pole, den) in new[] { ("DatumOd", 21), ("DatumDo", 23) })
-                Prvky(Prvky(okno).OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, 12, den);
+                Prvky(Prvky(okno).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, 12, den);
             Klikni(karta, "Uložit a zavřít");
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal(new DateTime(DateTime.Today.Year, 12, 23), session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd == new DateTime(DateTime.Today.Year, 12, 21)).DatumDo);
