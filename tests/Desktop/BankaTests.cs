@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using Alvilia.Win;
-using DevExpress.XtraEditors.Controls;
 using Torravio.Framework;
-using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -17,16 +15,6 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class BankaTests
     {
-        /// <summary>The card's field picked in its lookup's drop-down (the field's button), the row that shows the text clicked.</summary>
-        private static void Vyber(AXForm karta, string pole, string text)
-        {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            var hledacek = Prvky(okno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == pole);
-            Prvky(hledacek).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
-            Pumpuj();
-            Klikni(((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid, text);
-        }
-
         /// <summary>
         /// Bankovní doklady → "Nový bankovni doklad", its bank account (ČSOB) and ledger account picked on the card →
         /// "Načíst výpis" of its GPC file: the card's lines show the statement's payment paired with the issued invoice by
@@ -99,12 +87,8 @@ namespace Torravio.Tests.Desktop
             try
             {
                 var form = Obsluha.Novy<FormDokladPrikazKUhrade>(desktop.Otevri("KnihaPrikazuKUhrade"), typeof(PrikazKUhrade));
-                // The order's bank account picked in its lookup's drop-down, as in DesktopDokladyTests.
-                var ucet = Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form)).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "BankovniUcet");
-                Prvky(ucet).OfType<Button>().Single(x => ((EditorButton)x.Tag).Kind == ButtonPredefines.Combo).PerformClick();
-                var ucty = ((HledacekPopUpControl)ucet.Properties.PopupControl).Grid;
-                desktop.Pockej(() => ucty.RowCount > 0);
-                Klikni(ucty, "19-2000145399");
+                // The order's bank account picked in its lookup's drop-down.
+                Vyber(form, "BankovniUcet", "19-2000145399");
                 using (Obsluha.Stiskni("Načti"))
                     Klikni(form, "Načíst");
                 var radky = RadkyKarty(form);

@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
-using Alvilia.Win;
-using DevExpress.XtraEditors;
 using DevExpress.Xpo;
 using Torravio.Framework;
-using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -27,14 +23,9 @@ namespace Torravio.Tests.Desktop
             var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
 
             var karta = Nova(okno, "Nový faktura vystavena");
-            var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
             // The customer's name typed on the keyboard into its lookup, and the company it finds picked in the drop-down.
-            var subjekt = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "Subjekt");
-            Aktivuj(kartaOkno);
-            subjekt.Focus();
-            Stiskni("alfa");
-            var nabidka = ((HledacekPopUpControl)subjekt.Properties.PopupControl).Grid;
+            var (subjekt, nabidka) = NapisDoHledacku(karta, "Subjekt", "alfa");
             desktop.Pockej(() => subjekt.IsPopupOpen && nabidka.RowCount > 0);
             Assert.Equal("alfa", subjekt.Text);
             Klikni(nabidka, "Alfa");

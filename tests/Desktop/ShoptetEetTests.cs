@@ -1,14 +1,10 @@
 using System;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Forms;
 using Alvilia.Aplikace;
-using Alvilia.Aplikace.Forms;
-using Alvilia.Win;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Tests.Komunikace;
-using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -108,12 +104,7 @@ namespace Torravio.Tests.Desktop
                 var karta = Nova(desktop.Program.HlavniOkno, "Nový faktura vystavena");
                 var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);
                 Vyber(karta, "Subjekt", "Zákazník");
-                var kartaOkno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-                var uhrada = Prvky(kartaOkno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == "ZpusobUhrady");
-                Aktivuj(kartaOkno);
-                uhrada.Focus();
-                Stiskni("hoteet");
-                var nabidka = ((HledacekPopUpControl)uhrada.Properties.PopupControl).Grid;
+                var (uhrada, nabidka) = NapisDoHledacku(karta, "ZpusobUhrady", "hoteet");
                 desktop.Pockej(() => uhrada.IsPopupOpen && nabidka.RowCount == 1);
                 Klikni(nabidka, "Hotově");
                 Assert.True(faktura.JeTrzbaEET);

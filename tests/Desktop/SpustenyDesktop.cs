@@ -291,15 +291,31 @@ namespace Torravio.Tests.Desktop
             Pumpuj(300);
         }
 
-        /// <summary>The row showing the text picked in the drop-down of the card's lookup field (its drop-down button, then the row).</summary>
+        /// <summary>The row showing the text picked in the drop-down of the card's lookup field (its drop-down button, then the row, once it lists rows).</summary>
         public static void Vyber(AXForm karta, string pole, string text)
         {
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            var hledacek = Prvky(okno).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == pole);
+            var hledacek = Hledacek(karta, pole);
             Prvky(hledacek).OfType<Button>().Single(x => ((DevExpress.XtraEditors.Controls.EditorButton)x.Tag).Kind == DevExpress.XtraEditors.Controls.ButtonPredefines.Combo).PerformClick();
             Pumpuj();
-            Klikni(((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid, text);
+            var nabidka = ((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid;
+            for (var konec = DateTime.Now.AddSeconds(30); nabidka.RowCount == 0 && DateTime.Now < konec;)
+                Pumpuj(50);
+            Klikni(nabidka, text);
         }
+
+        /// <summary>Text typed key by key into the card's lookup field, as a user does; the field and its drop-down's list, which lists what the text finds.</summary>
+        public static (AXHledacekEdit Pole, DevExpress.XtraGrid.Views.Grid.GridView Nabidka) NapisDoHledacku(AXForm karta, string pole, string text)
+        {
+            var hledacek = Hledacek(karta, pole);
+            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta));
+            hledacek.Focus();
+            Stiskni(text);
+            return (hledacek, ((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid);
+        }
+
+        /// <summary>The card's lookup field.</summary>
+        private static AXHledacekEdit Hledacek(AXForm karta, string pole) =>
+            Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == pole);
 
         /// <summary>The view of the card's grid of that field, else of its first grid (the rows).</summary>
         public static DevExpress.XtraGrid.Views.Grid.GridView RadkyKarty(AXForm karta, string pole = null)
