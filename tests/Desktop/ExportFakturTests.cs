@@ -97,6 +97,11 @@ namespace Torravio.Tests.Desktop
                     SpustenyDesktop.KlikniVTabulce(kniha, "Export", "Export do ISDOC");
                 string soubor = Directory.GetFiles(slozka).Single();
                 Assert.Equal(faktura.ThisString + ".ISDOC", Path.GetFileName(soubor));
+                // The file's total VAT is the sum of its VAT rows.
+                XNamespace isdoc = ISDOCNet.Invoice.IsdocNamespace;
+                var dan = XDocument.Load(soubor).Root.Element(isdoc + "TaxTotal");
+                Assert.Equal(210m, (decimal)dan.Element(isdoc + "TaxAmount"));
+                Assert.Equal((decimal)dan.Element(isdoc + "TaxAmount"), dan.Elements(isdoc + "TaxSubTotal").Sum(x => (decimal)x.Element(isdoc + "TaxAmount")));
 
                 var form = Obsluha.Novy<FormDokladFakturaDosla>(desktop.Otevri("KnihaFakturDoslych"), typeof(FakturaDosla));
                 using (Obsluha.VyberSoubor(soubor, "Open"))

@@ -1610,7 +1610,6 @@ namespace Alvilia.Komunikace.Core
                 }
 
                 invoice.TaxTotal = new ISDOCNet.TaxTotal();
-                invoice.TaxTotal.TaxAmount = new decimal?(0M);
                 invoice.TaxTotal.TaxSubTotal = new System.Collections.Generic.List<ISDOCNet.TaxSubTotal>();
 
                 foreach (RadekDPH radekDPH in fv.RadkyDPH)
@@ -1638,6 +1637,7 @@ namespace Alvilia.Komunikace.Core
                     item3.DifferenceTaxInclusiveAmount = (item3.TaxInclusiveAmount.HasValue & item3.AlreadyClaimedTaxInclusiveAmount.HasValue) ? new decimal?(item3.TaxInclusiveAmount.GetValueOrDefault() - item3.AlreadyClaimedTaxInclusiveAmount.GetValueOrDefault()) : new decimal?();
                     invoice.TaxTotal.TaxSubTotal.Add(item3);
                 }
+                invoice.TaxTotal.TaxAmount = invoice.TaxTotal.TaxSubTotal.Sum(x => x.TaxAmount ?? 0m);
 
                 invoice.LegalMonetaryTotal = new ISDOCNet.LegalMonetaryTotal();
                 invoice.LegalMonetaryTotal.TaxExclusiveAmount = new decimal?(fv.CastkaBezDPH);
