@@ -42,6 +42,14 @@ namespace Torravio.Tests.Desktop
             pole.OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == "DatumRezervaceDo").Focus();
             Stiskni("{Right}{Right}{Down}");
             Assert.Equal(konec.Value.AddDays(-1), zapujcka.DatumRezervaceDo);
+            // "Rezervace od" unticked by the keyboard (the focus on the field is on its check box, Space unticks it) empties the
+            // date; ticked again, it is the date shown.
+            var od = zapujcka.DatumRezervaceOd;
+            pole.OfType<Torravio.Win.Controls.AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == "DatumRezervaceOd").Focus();
+            Stiskni("{space}");
+            Assert.Null(zapujcka.DatumRezervaceOd);
+            Stiskni("{space}");
+            Assert.Equal(od, zapujcka.DatumRezervaceOd);
             var radky = (DevExpress.XtraGrid.Views.Base.ColumnView)pole.OfType<DevExpress.XtraGrid.GridControl>().Single().MainView;
             Assert.Equal("BAG-R Bagr", radky.GetRowCellDisplayText(0, radky.Columns.Single(x => x.Caption == "Produkt" && x.Visible)));
             Klikni(karta, "Uložit a zavřít");

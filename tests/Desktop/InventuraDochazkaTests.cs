@@ -132,6 +132,22 @@ namespace Torravio.Tests.Desktop
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal(new DateTime(DateTime.Today.Year, 12, 23), session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd == new DateTime(DateTime.Today.Year, 12, 21)).DatumDo);
             Assert.True(plan.Resources.Values.Single(x => x.Oid == osoba).DovolenaDny > 0);
+
+            // "Nový subjekt dovolena" opens an empty card: Eva picked as its Subjekt, both date fields ticked by the keyboard (the
+            // focus on a field is on its check box, Space ticks it), each then showing today; "Uložit a zavřít" saves her absence
+            // with that day.
+            karta = Nova(desktop.Program.HlavniOkno, "Nový subjekt dovolena");
+            okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            Vyber(karta, "Subjekt", "Malá");
+            Aktivuj(okno);
+            foreach (var pole in new[] { "DatumOd", "DatumDo" })
+            {
+                Prvky(okno).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole).Focus();
+                Stiskni("{space}");
+            }
+            Klikni(karta, "Uložit a zavřít");
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(DateTime.Today, session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd.Date == DateTime.Today).DatumDo.Date);
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }

@@ -387,7 +387,11 @@ namespace DevExpress.XtraEditors
 
         public DateEdit()
         {
-            Picker.ValueChanged += (s, e) => { if (!showing) SetValueFromInput(Picker.Checked ? (object)Picker.Value : null); };
+            EventHandler input = (s, e) => { if (!showing) SetValueFromInput(Picker.Checked ? (object)Picker.Value : null); };
+            Picker.ValueChanged += input;
+            // Mono's picker raises nothing when its check box is ticked or unticked (a click on it, Space on it): a tick the value doesn't show gives the shown date, an untick none.
+            Picker.MouseDown += (s, e) => { if (Picker.Checked != Shows(EditValue)) input(s, e); };
+            Picker.KeyPress += (s, e) => { if (Picker.Checked != Shows(EditValue)) input(s, e); };
             Picker.DropDown += (s, e) =>
             {
                 // The picker opens its own calendar; the popup form is made (and set up) for the editor's code.
@@ -423,9 +427,9 @@ namespace DevExpress.XtraEditors
             try
             {
                 ShowFormat();
-                if (value is DateTime d && d >= Picker.MinDate && d <= Picker.MaxDate)
+                if (Shows(value))
                 {
-                    Picker.Value = d;
+                    Picker.Value = (DateTime)value;
                     Picker.Checked = true;
                 }
                 else
@@ -433,6 +437,9 @@ namespace DevExpress.XtraEditors
             }
             finally { showing = false; }
         }
+
+        /// <summary>Whether the picker shows the value (ticked): a date within its range.</summary>
+        private bool Shows(object value) => value is DateTime d && d >= Picker.MinDate && d <= Picker.MaxDate;
 
         protected internal override void ApplyProperties()
         {
