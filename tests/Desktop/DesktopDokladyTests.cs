@@ -1,9 +1,13 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Xpo;
+using Alvilia.Win;
 using Torravio.Framework;
+using Torravio.Win.Controls;
 using Xunit;
 using static Torravio.Tests.Desktop.SpustenyDesktop;
 
@@ -83,21 +87,35 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
+            // A second service given the reduced rate on its card: a click on the rate in its field's list (the list's row made
+            // the selected one and committed, as the list's click does).
+            Klikni(desktop.BocniMenu, "Produkty");
+            var produkt = Nova(okno, "Nový produkt");
+            Napis(produkt, "Kod", "S2");
+            Napis(produkt, "Nazev", "Kniha");
+            Vyber(produkt, "MS", "Služby");
+            var sazba = Prvky(Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == produkt))
+                .OfType<AXComboBoxEdit>().Single(x => x.AXComponent?.FieldName == "DruhSazbyDPH")).OfType<ComboBox>().Single();
+            sazba.SelectedIndex = sazba.FindStringExact("Snížená sazba");
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sazba, new object[] { EventArgs.Empty });
+            Klikni(produkt, "Uložit a zavřít");
+            Assert.Empty(desktop.Program.Hlaseni);
             Klikni(desktop.BocniMenu, "Objednávky došlé");
             var objednavka = (FormEditovatelneData)Nova(okno, "Nový objednavka dosla");
             var od = Assert.IsType<ObjednavkaDosla>(objednavka.FocusedDataObject);
             // The customer and the payment method picked in their lookups (the invoice series' template gives no payment method).
             Vyber(objednavka, "Subjekt", "Alfa");
             Vyber(objednavka, "ZpusobUhrady", "Převodem");
-            // The row typed in the rows grid; its product and VAT group picked in their cells' lookups.
+            // The rows typed in the rows grid; their products and VAT groups picked in their cells' lookups.
             Radek(objednavka, ("Produkt", "S1"), ("Potvrzené množství", "4"), ("Cena výnos", "650"), ("Skupina DPH", "TUZ 21"));
+            Radek(objednavka, ("Produkt", "S2"), ("Potvrzené množství", "1"), ("Cena výnos", "700"), ("Skupina DPH", "TUZ 15"));
             Klikni(objednavka, "Uložit");
 
             var dodaciList = (FormEditovatelneData)NoveOkno(() => Klikni(objednavka, "Vystavit dodací list"));
             var dl = Assert.IsType<DodaciList>(dodaciList.FocusedDataObject);
-            // The note's rows grid shows the order's row.
+            // The note's rows grid shows the order's rows.
             var radky = RadkyKarty(dodaciList);
-            Assert.Equal((1, "S1", 4m, 650m), (radky.RowCount, (radky.GetRowCellValue(0, "Produkt") as Produkt)?.Kod, Convert.ToDecimal(radky.GetRowCellValue(0, "Mnozstvi")), Convert.ToDecimal(radky.GetRowCellValue(0, "CenaVynos"))));
+            Assert.Equal((2, "S1", 4m, 650m), (radky.RowCount, (radky.GetRowCellValue(0, "Produkt") as Produkt)?.Kod, Convert.ToDecimal(radky.GetRowCellValue(0, "Mnozstvi")), Convert.ToDecimal(radky.GetRowCellValue(0, "CenaVynos"))));
             Klikni(dodaciList, "Uložit");
 
             var faktura = NoveOkno(() => Klikni(dodaciList, "Vystavit fakturu"));
@@ -106,9 +124,11 @@ namespace Torravio.Tests.Desktop
             using (var session = SupervisorCore.GetSession())
             {
                 var ulozeny = session.GetObjectByKey<DodaciList>(dl.Oid);
-                Assert.Equal(od.Oid, ulozeny.PohybyProduktu.Single().Pozadavek.Doklad.Oid);
+                Assert.All(ulozeny.PohybyProduktu, x => Assert.Equal(od.Oid, x.Pozadavek.Doklad.Oid));
                 Assert.Equal("FV", ulozeny.Faktura.Rada.Rada);
-                Assert.Equal((2600m, 546m, 3146m, "PRE"), (ulozeny.Faktura.CastkaBezDPH, ulozeny.Faktura.CastkaDPH, ulozeny.Faktura.Castka, ulozeny.Faktura.ZpusobUhrady.Kod));
+                // The rows at their products' rates (the note takes a row's VAT group from its product): 2600 at 21 %, 700 at the
+                // reduced rate, 15 % in the first fill's VAT groups.
+                Assert.Equal((3300m, 651m, 3951m, "PRE"), (ulozeny.Faktura.CastkaBezDPH, ulozeny.Faktura.CastkaDPH, ulozeny.Faktura.Castka, ulozeny.Faktura.ZpusobUhrady.Kod));
                 Assert.Equal("Alfa s.r.o.", ((Firma)ulozeny.Faktura.Subjekt).Nazev);
             }
         }

@@ -197,7 +197,7 @@ namespace DevExpress.XtraEditors
     {
         public ComboBoxEdit()
         {
-            Combo.SelectionChangeCommitted += (s, e) => SetValueFromInput(Combo.SelectedItem ?? Combo.Text);
+            Combo.SelectionChangeCommitted += (s, e) => SetValueFromInput(ValueOf(Combo.SelectedItem ?? Combo.Text));
             Combo.SelectedIndexChanged += (s, e) => OnSelectedIndexChanged(EventArgs.Empty);
             Properties.Items.CollectionChanged += (s, e) => FillItems();
         }
@@ -205,6 +205,9 @@ namespace DevExpress.XtraEditors
         protected override Control CreateInner() => new ComboBox { DropDownStyle = ComboBoxStyle.DropDown, FlatStyle = FlatStyle.Flat };
 
         protected ComboBox Combo => (ComboBox)InnerControl;
+
+        /// <summary>The value that an item of the list gives the editor.</summary>
+        protected virtual object ValueOf(object item) => item;
 
         public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
 
@@ -224,7 +227,7 @@ namespace DevExpress.XtraEditors
         public int SelectedIndex
         {
             get => Combo.SelectedIndex;
-            set => EditValue = value >= 0 && value < Combo.Items.Count ? Combo.Items[value] : null;
+            set => EditValue = value >= 0 && value < Combo.Items.Count ? ValueOf(Combo.Items[value]) : null;
         }
 
         public object SelectedItem
@@ -300,10 +303,7 @@ namespace DevExpress.XtraEditors
 
         protected override void OnInnerTextChanged() => OnTextChanged(EventArgs.Empty);
 
-        public ImageComboBoxEdit()
-        {
-            Combo.SelectionChangeCommitted += (s, e) => SetValueFromInput((Combo.SelectedItem as ImageComboBoxItem)?.Value);
-        }
+        protected override object ValueOf(object item) => (item as ImageComboBoxItem)?.Value;
 
         protected override void ShowValue(object value)
         {
