@@ -33,8 +33,16 @@ namespace Torravio.Tests.Desktop
             Vyber(karta, "ZpusobUhrady", "Převodem");
 
             // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group picked in its cell's lookup).
-            foreach (var (text, mnozstvi, cena, dph) in new[] { ("Konzultace", "2", "1000", "TUZ 21"), ("Kniha", "1", "500", "TUZ 10") })
-                Radek(karta, ("Název", text), ("Množství", mnozstvi), ("Cena", cena), ("Skupina DPH", dph));
+            Radek(karta, ("Název", "Konzultace"), ("Množství", "2"), ("Cena", "1000"), ("Skupina DPH", "TUZ 21"));
+            Radek(karta, ("Název", "Kniha"), ("Množství", "1"), ("Cena", "500"));
+            // The second row's VAT group typed key by key into its cell, and the row its lookup's drop-down lists picked with Enter.
+            var mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<System.Windows.Forms.DataGridView>().Single();
+            mrizka.CurrentCell = mrizka.Rows[1].Cells[mrizka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Single(x => x.HeaderText == "Skupina DPH").Index];
+            mrizka.Focus();
+            Stiskni("tuz{space}10");
+            desktop.Pockej(() => ((DevExpress.XtraEditors.PopupBaseEdit)RadkyKarty(karta).ActiveEditor).IsPopupOpen);
+            Stiskni("{Return}");
+            Assert.Equal(10, faktura.Radky.Single(x => x.Text == "Kniha").SkupinaDPH?.Sazba);
             Assert.Equal(2, RadkyKarty(karta).RowCount);
             Klikni(karta, "Uložit");
             // The saved invoice's VAT recap on its card: base and tax per rate.
