@@ -20,13 +20,14 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class DesktopUcetnictviTests
     {
-        /// <summary>Obecné účetní doklady → new document dated in the month → its entries: a debit line and its credit line with the amount → Uložit.</summary>
+        /// <summary>Obecné účetní doklady → new document dated in the month → Popis typed → its entries: a debit line and its credit line with the amount → Uložit.</summary>
         private static FormObecnyDoklad Zauctuj(SpustenyDesktop desktop, int mesic, string md, string dal, decimal castka)
         {
             Fakturace.Zaloz((typeof(ObecnyUcetniDoklad), "UD", 1));
             var form = Obsluha.Novy<FormObecnyDoklad>(desktop.Otevri("KnihaObecnychDokladu"), typeof(ObecnyUcetniDoklad));
             var doklad = form.Doklad;
             doklad.Datum = new DateTime(Fakturace.Rok, mesic, 5);
+            SpustenyDesktop.Napis(form, "Popis", "Pokladna do banky");
             // The entries typed in the card's grid: a line with the debit account, then under it its counter-line with the credit account and the amount.
             SpustenyDesktop.Radek(form, ("Účet MD", md));
             SpustenyDesktop.Radek(form, ("Účet Dal", dal), ("Částka CM", castka.ToString()));
@@ -59,6 +60,11 @@ namespace Torravio.Tests.Desktop
                 desktop.Pockej(() => form.StavEditace == TypPraceSDatyEnum.Oprava);
             }
             Assert.Equal((ulozeny, "UD"), (form.Doklad.Oid, form.Doklad.Rada.Rada));
+
+            // The document reopened from the list shows the typed Popis.
+            var znovu = (AXForm)ChovaniAplikace.OpravData(typeof(ObecnyUcetniDoklad), desktop.Otevri("KnihaObecnychDokladu"), ulozeny);
+            SpustenyDesktop.Pumpuj();
+            Assert.Equal("Pokladna do banky", Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == znovu)).OfType<AXTextEdit>().Single(x => x.AXComponent?.FieldName == "Popis").Text);
         }
 
         [Fact]

@@ -94,7 +94,7 @@ namespace Torravio.Framework
         WritePlusRemove = All, // full rights: the rules give it to an owner and to an unsaved record, whose fields ask Create
         RWD = Write | Delete, // the folders' rule gives it to a new folder too
         ReadWriteDelete = Read | Edit | Delete,
-        UpdateCreateDelete = Edit | Create | Delete,
+        UpdateCreateDelete = All, // a field the rules leave editable (a document's Popis) is shown too
         Full = All,
         FullRights = All,
         FullControl = All,
