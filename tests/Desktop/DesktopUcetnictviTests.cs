@@ -64,7 +64,7 @@ namespace Torravio.Tests.Desktop
             // The document reopened from the list shows the typed Popis.
             var znovu = (AXForm)ChovaniAplikace.OpravData(typeof(ObecnyUcetniDoklad), desktop.Otevri("KnihaObecnychDokladu"), ulozeny);
             SpustenyDesktop.Pumpuj();
-            Assert.Equal("Pokladna do banky", Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == znovu)).OfType<AXTextEdit>().Single(x => x.AXComponent?.FieldName == "Popis").Text);
+            Assert.Equal("Pokladna do banky", Precti(znovu, "Popis"));
         }
 
         [Fact]

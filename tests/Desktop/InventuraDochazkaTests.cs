@@ -40,6 +40,8 @@ namespace Torravio.Tests.Desktop
             using (Obsluha.Stiskni("Načti"))
                 Klikni(karta, "Načíst soupis podle skladové evidence");
             var inventura = (InventuraZasob)karta.FocusedDataObject;
+            // Popis typed once the list is loaded (loading it writes the criteria's description there).
+            Napis(karta, "Popis", "Inventura skladu");
             // The card's row of P-100 in HL shows the books' quantity; the counted one, a piece less, typed in its "Zjíštěno" cell.
             var radky = RadkyKarty(karta);
             string Bunka(int radek, string sloupec) => radky.GetRowCellDisplayText(radek, radky.Columns.Single(x => x.Caption == sloupec && x.Visible));
@@ -69,6 +71,10 @@ namespace Torravio.Tests.Desktop
                 Assert.NotNull(ulozena.Vydejka);
                 Assert.Equal(SystemovyStavInventuryZasobEnum.Inventura_dokončena, ulozena.SystemovyStav);
             }
+            // The inventory reopened from the list shows its typed Popis.
+            var znovu = (AXForm)ChovaniAplikace.OpravData(typeof(InventuraZasob), desktop.Otevri("KnihaInventuraZasob"), inventura.Oid);
+            Pumpuj();
+            Assert.Equal("Inventura skladu", Precti(znovu, "Popis"));
             Assert.Empty(desktop.Program.Hlaseni);
         }
 

@@ -274,6 +274,10 @@ namespace Torravio.Tests.Desktop
             Pumpuj(300);
         }
 
+        /// <summary>The text the card's text field shows.</summary>
+        public static string Precti(AXForm karta, string pole) =>
+            Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<AXTextEdit>().Single(x => x.AXComponent?.FieldName == pole).Text;
+
         /// <summary>
         /// The user's Ctrl+click on the text of the card's field (its jump): the pointer on the text, then the messages the
         /// display sends, the left Control key down, the left button down in the field's box, the key up.
