@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
@@ -95,8 +94,8 @@ namespace Torravio.Tests.Desktop
             using var desktop = new SpustenyDesktop("Doklady");
             Priprav();
             var okno = desktop.Program.HlavniOkno;
-            // A second service given the reduced rate on its card: a click on the rate in its field's list (the list's row made
-            // the selected one and committed, as the list's click does).
+            // A second service given the reduced rate on its card: the list's field, at the base rate, moved up to the reduced
+            // rate by the keyboard.
             Klikni(desktop.BocniMenu, "Produkty");
             var produkt = Nova(okno, "Nový produkt");
             Napis(produkt, "Kod", "S2");
@@ -104,8 +103,9 @@ namespace Torravio.Tests.Desktop
             Vyber(produkt, "MS", "Služby");
             var sazba = Prvky(Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == produkt))
                 .OfType<AXComboBoxEdit>().Single(x => x.AXComponent?.FieldName == "DruhSazbyDPH")).OfType<ComboBox>().Single();
-            sazba.SelectedIndex = sazba.FindStringExact("Snížená sazba");
-            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(sazba, new object[] { EventArgs.Empty });
+            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == produkt));
+            sazba.Focus();
+            Stiskni("{Up}");
             Klikni(produkt, "Uložit a zavřít");
             Assert.Empty(desktop.Program.Hlaseni);
             Klikni(desktop.BocniMenu, "Objednávky došlé");

@@ -199,6 +199,8 @@ namespace DevExpress.XtraEditors
         {
             Combo.SelectionChangeCommitted += (s, e) => SetValueFromInput(ValueOf(Combo.SelectedItem ?? Combo.Text));
             Combo.SelectedIndexChanged += (s, e) => OnSelectedIndexChanged(EventArgs.Empty);
+            // Mono commits no item chosen by the keyboard (Up, Down): the chosen item the value doesn't hold gives it.
+            Combo.KeyUp += (s, e) => { if (Combo.SelectedIndex >= 0 && !Equals(ValueOf(Combo.SelectedItem), EditValue)) SetValueFromInput(ValueOf(Combo.SelectedItem)); };
             Properties.Items.CollectionChanged += (s, e) => FillItems();
         }
 
