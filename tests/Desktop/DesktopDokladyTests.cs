@@ -101,9 +101,9 @@ namespace Torravio.Tests.Desktop
             Napis(produkt, "Kod", "S2");
             Napis(produkt, "Nazev", "Kniha");
             Vyber(produkt, "MS", "Služby");
-            var sazba = Prvky(Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == produkt))
-                .OfType<AXComboBoxEdit>().Single(x => x.AXComponent?.FieldName == "DruhSazbyDPH")).OfType<ComboBox>().Single();
-            Aktivuj(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == produkt));
+            var oknoProduktu = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == produkt);
+            var sazba = Prvky(Prvky(oknoProduktu).OfType<AXComboBoxEdit>().Single(x => x.AXComponent?.FieldName == "DruhSazbyDPH")).OfType<ComboBox>().Single();
+            Aktivuj(oknoProduktu);
             sazba.Focus();
             Stiskni("{Up}");
             Klikni(produkt, "Uložit a zavřít");
