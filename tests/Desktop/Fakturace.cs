@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -148,12 +148,20 @@ namespace Torravio.Tests.Desktop
             return casovac;
         }
 
-        /// <summary>The user picks the file in the open or save dialog the program shows (Mono's: Open or Save As, its file name box, Open or Save).</summary>
-        public static Timer VyberSoubor(string soubor, string tlacitko) => Az(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text.StartsWith(tlacitko)), dialog =>
+        /// <summary>
+        /// The user picks the file in the open or save dialog the program shows (Mono's: Open or Save As, its file name box, Open or Save).
+        /// The dialog opens in the folder it last used, or else in the user's desktop folder, which a user's machine has; without
+        /// it the dialog stops on its own message box.
+        /// </summary>
+        public static Timer VyberSoubor(string soubor, string tlacitko)
         {
-            Prvky(dialog).OfType<ComboBox>().Where(x => x.GetType() == typeof(ComboBox)).ElementAt(1).Text = soubor;
-            Prvky(dialog).OfType<Button>().Single(x => x.Text == tlacitko).PerformClick();
-        });
+            System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.DoNotVerify));
+            return Az(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text.StartsWith(tlacitko)), dialog =>
+            {
+                Prvky(dialog).OfType<ComboBox>().Where(x => x.GetType() == typeof(ComboBox)).ElementAt(1).Text = soubor;
+                Prvky(dialog).OfType<Button>().Single(x => x.Text == tlacitko).PerformClick();
+            });
+        }
 
         /// <summary>The user at the dialog form the program opens: does what the test says, then presses the button of the caption.</summary>
         public static Timer Stiskni(string popis, Action<AXForm> predtim = null) => Az(() => Application.OpenForms.OfType<AXFormHlavniRibbon>().FirstOrDefault(x => x.Modal && x.ActivatedForm != null), okno =>
