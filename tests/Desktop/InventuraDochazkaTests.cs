@@ -124,7 +124,8 @@ namespace Torravio.Tests.Desktop
 
             // Docházka → Plán dovolených, the leave book (knihaSubjektDovolena) shown as its custom grid "dovolene": Eva's row
             // clicked, "Nová dovolená" opens the absence's card for her; the days 21.-23.12. picked in its date fields' calendars,
-            // "Uložit a zavřít": the plan counts her absence's days.
+            // "Uložit a zavřít": the plan counts her absence's days. (On those days of the year, the days 21.-23.11.: her absence below
+            // is for today.)
             Klikni(desktop.BocniMenu, "Plán dovolených");
             Pumpuj(2000);
             var plan = (RozvrhDovoleneControl)Najdi(desktop.Program.HlavniOkno, c => c is RozvrhDovoleneControl);
@@ -132,11 +133,12 @@ namespace Torravio.Tests.Desktop
             lide.SelectedNode = Uzly(((TreeView)lide).Nodes).Single(x => x.Text.StartsWith("Eva Malá"));
             var karta = Nova(desktop.Program.HlavniOkno, "Nová dovolená");
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            int mesic = DateTime.Today.Month == 12 && DateTime.Today.Day >= 21 && DateTime.Today.Day <= 23 ? 11 : 12;
             foreach (var (pole, den) in new[] { ("DatumOd", 21), ("DatumDo", 23) })
-                Prvky(Prvky(okno).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, 12, den);
+                Prvky(Prvky(okno).OfType<AXDateTimeEdit>().Single(x => x.AXComponent.FieldName == pole)).OfType<DateTimePicker>().Single().Value = new DateTime(DateTime.Today.Year, mesic, den);
             Klikni(karta, "Uložit a zavřít");
             using (var session = SupervisorCore.GetSession())
-                Assert.Equal(new DateTime(DateTime.Today.Year, 12, 23), session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd == new DateTime(DateTime.Today.Year, 12, 21)).DatumDo);
+                Assert.Equal(new DateTime(DateTime.Today.Year, mesic, 23), session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd == new DateTime(DateTime.Today.Year, mesic, 21)).DatumDo);
             Assert.True(plan.Resources.Values.Single(x => x.Oid == osoba).DovolenaDny > 0);
 
             // "Nový subjekt dovolena" opens an empty card: Eva picked as its Subjekt, both date fields ticked by the keyboard (the
