@@ -39,8 +39,8 @@ namespace Torravio.Tests.Desktop
             Radek(karta, ("Název", "Konzultace"), ("Množství", "2"), ("Cena", "1000"), ("Skupina DPH", "TUZ 21"));
             Radek(karta, ("Název", "Kniha"), ("Množství", "1"), ("Cena", "500"));
             // The second row's VAT group typed key by key into its cell, and the row its lookup's drop-down lists picked with Enter.
-            var mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<System.Windows.Forms.DataGridView>().Single();
-            mrizka.CurrentCell = mrizka.Rows[1].Cells[mrizka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Single(x => x.HeaderText == "Skupina DPH").Index];
+            var mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<DataGridView>().Single();
+            mrizka.CurrentCell = mrizka.Rows[1].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Skupina DPH").Index];
             mrizka.Focus();
             Stiskni("tuz{space}10");
             desktop.Pockej(() => ((DevExpress.XtraEditors.PopupBaseEdit)RadkyKarty(karta).ActiveEditor).IsPopupOpen);

@@ -124,8 +124,8 @@ namespace Torravio.Tests.Desktop
 
             // Docházka → Plán dovolených, the leave book (knihaSubjektDovolena) shown as its custom grid "dovolene": Eva's row
             // clicked, "Nová dovolená" opens the absence's card for her; the days 21.-23.12. picked in its date fields' calendars,
-            // "Uložit a zavřít": the plan counts her absence's days. (On those days of the year, the days 21.-23.11.: her absence below
-            // is for today.)
+            // "Uložit a zavřít": the plan counts her absence's days. (When today is one of those days, 21.-23.11. instead: her absence
+            // below is for today.)
             Klikni(desktop.BocniMenu, "Plán dovolených");
             Pumpuj(2000);
             var plan = (RozvrhDovoleneControl)Najdi(desktop.Program.HlavniOkno, c => c is RozvrhDovoleneControl);
