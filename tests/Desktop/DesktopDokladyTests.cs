@@ -36,16 +36,20 @@ namespace Torravio.Tests.Desktop
             Vyber(karta, "ZpusobUhrady", "Převodem");
 
             // The rows typed in the rows grid (Radek: "Přidat záznam", the cells typed; the VAT group picked in its cell's lookup).
-            Radek(karta, ("Název", "Konzultace"), ("Množství", "2"), ("Cena", "1000"), ("Skupina DPH", "TUZ 21"));
             Radek(karta, ("Název", "Kniha"), ("Množství", "1"), ("Cena", "500"));
-            // The second row's VAT group typed key by key into its cell, and the row its lookup's drop-down lists picked with Enter.
+            Radek(karta, ("Název", "Konzultace"), ("Množství", "2"), ("Cena", "1000"), ("Skupina DPH", "TUZ 21"));
+            // The first row's VAT group typed key by key into its cell's editor, opened and focused as a click in the cell does,
+            // and the row its lookup's drop-down lists picked with Enter; the grid stays on that row.
             var mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<DataGridView>().Single();
-            mrizka.CurrentCell = mrizka.Rows[1].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Skupina DPH").Index];
-            mrizka.Focus();
+            mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Skupina DPH").Index];
+            mrizka.BeginEdit(true);
+            Pumpuj(300);
+            Assert.True(RadkyKarty(karta).ActiveEditor.ContainsFocus);
             Stiskni("tuz{space}10");
             desktop.Pockej(() => ((DevExpress.XtraEditors.PopupBaseEdit)RadkyKarty(karta).ActiveEditor).IsPopupOpen);
             Stiskni("{Return}");
             Assert.Equal(10, faktura.Radky.Single(x => x.Text == "Kniha").SkupinaDPH?.Sazba);
+            Assert.Equal(0, RadkyKarty(karta).FocusedRowHandle);
             Assert.Equal(2, RadkyKarty(karta).RowCount);
             Klikni(karta, "Uložit");
             // The saved invoice's VAT recap on its card: base and tax per rate.

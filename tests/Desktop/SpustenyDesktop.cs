@@ -414,6 +414,8 @@ namespace Torravio.Tests.Desktop
         /// </summary>
         public static void Stiskni(string klavesy)
         {
+            if (smycka == null)
+                Application.AddMessageFilter(smycka = new PredzpracovaniKlaves());
             foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(klavesy, @"\{(\w+)\}|."))
             {
                 uint klavesa = XKeysymToKeycode(Displej, XStringToKeysym(m.Groups[1].Success ? m.Groups[1].Value : m.Value));
@@ -422,6 +424,19 @@ namespace Torravio.Tests.Desktop
                 XFlush(Displej);
                 Pumpuj(300);
             }
+        }
+
+        private static PredzpracovaniKlaves smycka;
+
+        /// <summary>
+        /// The program's message loop (Application.Run) gives a key first to the focused control's PreProcessControlMessage,
+        /// which hands a dialog key (Enter, Tab, Escape) up its parents, and dispatches it only when none took it; Mono's
+        /// Application.DoEvents, which pumps the tests, dispatches it at once. The pressed keys take the loop's way.
+        /// </summary>
+        private sealed class PredzpracovaniKlaves : IMessageFilter
+        {
+            public bool PreFilterMessage(ref Message m) => m.Msg >= 0x100 && m.Msg <= 0x106 // WM_KEYDOWN ... WM_SYSDEADCHAR
+                && Control.FromHandle(m.HWnd) is Control c && c.PreProcessControlMessage(ref m) == PreProcessControlState.MessageProcessed;
         }
 
         public void Dispose()
