@@ -47,19 +47,25 @@ namespace Torravio.Tests.Desktop
             Stiskni("{Return}");
             Assert.Equal(10, faktura.Radky.Single(x => x.Text == "Kniha").SkupinaDPH?.Sazba);
             Assert.Equal(2, RadkyKarty(karta).RowCount);
+            // A third row at 21 %, typed on the card enlarged with its VAT recap in view; the recap's cells record the texts they are
+            // painted with (a value read from the grid would be asked of the data afresh).
+            var rekapitulace = Prvky(RadkyKarty(karta, "RadkyDPH").GridControl).OfType<DataGridView>().Single();
+            var namalovano = new System.Collections.Generic.Dictionary<(int, string), string>();
+            rekapitulace.CellPainting += (s, e) => { if (e.RowIndex >= 0 && e.ColumnIndex >= 0) namalovano[(e.RowIndex, ((DevExpress.XtraGrid.Columns.GridColumn)rekapitulace.Columns[e.ColumnIndex].Tag).FieldName)] = Convert.ToString(e.FormattedValue); };
+            Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta).Bounds = new System.Drawing.Rectangle(0, 0, 1400, 1100);
+            Radek(karta, ("Název", "Montaz"), ("Množství", "1"), ("Cena", "300"), ("Skupina DPH", "TUZ 21"));
             Klikni(karta, "Uložit");
-            // The saved invoice's VAT recap on its card: base and tax per rate.
-            var rekapitulace = RadkyKarty(karta, "RadkyDPH");
-            Assert.Equal(new[] { (2000m, 420m), (500m, 50m) }, Enumerable.Range(0, rekapitulace.RowCount)
-                .Select(x => ((decimal)rekapitulace.GetRowCellValue(x, "ZakladCM"), (decimal)rekapitulace.GetRowCellValue(x, "DanPovinnostCM"))).OrderByDescending(x => x.Item1));
+            // The saved invoice's VAT recap on its card, as painted without a repaint by hand: base and tax per rate, the 21 % row's with the third row.
+            Assert.Equal(new[] { ($"{2300m:n2}", $"{483m:n2}"), ($"{500m:n2}", $"{50m:n2}") }, Enumerable.Range(0, rekapitulace.RowCount)
+                .Select(x => (namalovano[(x, "ZakladCM")], namalovano[(x, "DanPovinnostCM")])).OrderByDescending(x => decimal.Parse(x.Item1)));
 
             using (var session = SupervisorCore.GetSession())
             {
-                var ulozena = session.Query<FakturaVystavena>().Single(x => x.Subjekt != null && x.Castka == 2970m);
+                var ulozena = session.Query<FakturaVystavena>().Single(x => x.Subjekt != null && x.Castka == 3333m);
                 Assert.Equal("FV", ulozena.Rada.Rada);
                 Assert.True(ulozena.Cislo > 0);
-                Assert.Equal(2500m, ulozena.CastkaBezDPH);
-                Assert.Equal(470m, ulozena.CastkaDPH);
+                Assert.Equal(2800m, ulozena.CastkaBezDPH);
+                Assert.Equal(533m, ulozena.CastkaDPH);
                 Assert.Equal(2, ulozena.RadkyDPH.Count);
             }
         }

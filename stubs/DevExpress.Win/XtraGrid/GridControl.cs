@@ -88,8 +88,9 @@ namespace DevExpress.XtraGrid
 
         private void BoundList_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
         {
-            if (e.ListChangedType != System.ComponentModel.ListChangedType.ItemChanged)
-                RefreshDataSource();
+            // A changed item's shown cells are painted again (they ask the view afresh); an open editor and the current cell stay.
+            if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged) Host.Invalidate();
+            else RefreshDataSource();
         }
 
         [DefaultValue("")]

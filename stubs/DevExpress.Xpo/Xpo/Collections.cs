@@ -149,7 +149,20 @@ namespace DevExpress.Xpo
 
         public event XPCollectionChangedEventHandler CollectionChanged;
 
-        public event ListChangedEventHandler ListChanged;
+        private ListChangedEventHandler listChanged;
+
+        /// <summary>Also tells (ItemChanged) of a held object's change, as XPO's collection does; the session's changes are followed while someone listens.</summary>
+        public event ListChangedEventHandler ListChanged
+        {
+            add { if (listChanged == null) Session.ObjectChanged += Session_ObjectChanged; listChanged += value; }
+            remove { listChanged -= value; if (listChanged == null) Session.ObjectChanged -= Session_ObjectChanged; }
+        }
+
+        private void Session_ObjectChanged(object sender, ObjectChangeEventArgs e)
+        {
+            int index = items == null ? -1 : BaseIndexOf(e.Object);
+            if (index >= 0) RaiseListChanged(ListChangedType.ItemChanged, index);
+        }
 
         private void Reset()
         {
@@ -176,7 +189,7 @@ namespace DevExpress.Xpo
         private void RaiseListChanged(ListChangedType type, int index)
         {
             if (suspended > 0) changedWhileSuspended = true;
-            else ListChanged?.Invoke(this, new ListChangedEventArgs(type, index));
+            else listChanged?.Invoke(this, new ListChangedEventArgs(type, index));
         }
 
         private void RaiseReset() => RaiseListChanged(ListChangedType.Reset, -1);
