@@ -30,6 +30,14 @@ namespace Torravio.Tests.Desktop
             SpustenyDesktop.Napis(form, "Popis", "Pokladna do banky");
             // The entries typed in the card's grid: a line with the debit account, then under it its counter-line with the credit account and the amount.
             SpustenyDesktop.Radek(form, ("Účet MD", md));
+            // A click in the line's Účet Dal cell (no editor opens there), then Return: the focus goes on to the next column the user may edit.
+            var mrizka = Prvky(RadkyKarty(form).GridControl).OfType<DataGridView>().Single();
+            mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Účet Dal").Index];
+            mrizka.BeginEdit(true);
+            mrizka.Focus();
+            Stiskni("{Return}");
+            Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Equal("Částka CM", RadkyKarty(form).FocusedColumn.Caption);
             SpustenyDesktop.Radek(form, ("Účet Dal", dal), ("Částka CM", castka.ToString()));
             SpustenyDesktop.Klikni(form, "Uložit");
             return form;

@@ -68,8 +68,13 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>The detail's place in its master view (the stand-in grid has no details).</summary>
         public ViewInfo.MasterRowInfo ParentInfo => null;
 
-        /// <summary>The next column the focus can go to, delta columns on, within the row.</summary>
-        protected GridColumn GetNearestCanFocusedColumn(GridColumn col, int delta) => GetNearestCanFocusedColumn(col, delta, false, null);
+        /// <summary>The neighbouring column, delta columns on within the row (the column itself at the row's end); the grid's plain step, which an override of the four-argument form may call.</summary>
+        protected GridColumn GetNearestCanFocusedColumn(GridColumn col, int delta)
+        {
+            var visible = VisibleColumns;
+            int i = visible.IndexOf(col) + delta;
+            return i >= 0 && i < visible.Count ? visible[i] : col;
+        }
     }
 }
 

@@ -208,12 +208,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         protected virtual Controls.FindControl CreateFindPanel(object findPanelProperties) => new Controls.FindControl(this, findPanelProperties);
 
-        protected virtual GridColumn GetNearestCanFocusedColumn(GridColumn col, int delta, bool allowChangeFocusedRow, KeyEventArgs e)
-        {
-            var visible = VisibleColumns;
-            int i = visible.IndexOf(col) + delta;
-            return i >= 0 && i < visible.Count ? visible[i] : col;
-        }
+        protected virtual GridColumn GetNearestCanFocusedColumn(GridColumn col, int delta, bool allowChangeFocusedRow, KeyEventArgs e) => GetNearestCanFocusedColumn(col, delta);
 
         protected virtual void DoAfterMoveFocusedRowColumn(Keys byKey, int prevFocusedHandle, GridColumn prevFocusedColumn) { }
 
