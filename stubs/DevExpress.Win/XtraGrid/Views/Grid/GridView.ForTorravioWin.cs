@@ -68,12 +68,14 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>The detail's place in its master view (the stand-in grid has no details).</summary>
         public ViewInfo.MasterRowInfo ParentInfo => null;
 
-        /// <summary>The neighbouring column, delta columns on within the row (the column itself at the row's end); the grid's plain step, which an override of the four-argument form may call.</summary>
+        /// <summary>
+        /// The grid's plain step to the neighbouring column, delta columns on within the row and round from its end to its
+        /// start, as an override of the four-argument form walks it until it meets a column it has seen.
+        /// </summary>
         protected GridColumn GetNearestCanFocusedColumn(GridColumn col, int delta)
         {
             var visible = VisibleColumns;
-            int i = visible.IndexOf(col) + delta;
-            return i >= 0 && i < visible.Count ? visible[i] : col;
+            return visible.Count == 0 ? col : visible[((visible.IndexOf(col) + delta) % visible.Count + visible.Count) % visible.Count];
         }
     }
 }
