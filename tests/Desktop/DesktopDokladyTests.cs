@@ -72,6 +72,24 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(533m, ulozena.CastkaDPH);
                 Assert.Equal(2, ulozena.RadkyDPH.Count);
             }
+            // Opravit on the saved invoice, the series picker's OK: the rows bar's "Přidat záznam" is enabled at once, and Kniha's
+            // quantity typed into its cell (the key opens the cell's editor), 1 → 3, is saved with the totals and the 10 % recap row.
+            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible),
+                vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+                Klikni(karta, "Opravit");
+            var oknoKarty = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            Assert.True(Prvky(oknoKarty).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Přidat záznam").Enabled);
+            int sloupec(string nazev) => mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == nazev).Index;
+            mrizka.CurrentCell = mrizka.Rows.Cast<DataGridViewRow>().Single(x => Equals(x.Cells[sloupec("Název")].Value, "Kniha")).Cells[sloupec("Množství")];
+            Aktivuj(oknoKarty);
+            mrizka.Focus();
+            Stiskni("3{Return}");
+            Klikni(karta, "Uložit");
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ulozena = session.GetObjectByKey<FakturaVystavena>(faktura.Oid);
+                Assert.Equal((3800m, 633m, 150m), (ulozena.CastkaBezDPH, ulozena.CastkaDPH, ulozena.RadkyDPH.Single(x => x.ZakladCM == 1500m).DanPovinnostCM));
+            }
         }
 
         [Fact]

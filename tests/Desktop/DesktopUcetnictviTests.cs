@@ -68,6 +68,8 @@ namespace Torravio.Tests.Desktop
                 desktop.Pockej(() => form.StavEditace == TypPraceSDatyEnum.Oprava);
             }
             Assert.Equal((ulozeny, "UD"), (form.Doklad.Oid, form.Doklad.Rada.Rada));
+            // The entries' bar offers "Přidat záznam" at once.
+            Assert.True(Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form)).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Přidat záznam").Enabled);
 
             // The document reopened from the list shows the typed Popis.
             var znovu = (AXForm)ChovaniAplikace.OpravData(typeof(ObecnyUcetniDoklad), desktop.Otevri("KnihaObecnychDokladu"), ulozeny);

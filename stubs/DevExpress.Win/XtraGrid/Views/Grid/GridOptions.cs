@@ -1,5 +1,5 @@
 // Stand-in for the option sets of DevExpress.XtraGrid.Views.Grid.GridView (DevExpress isn't served):
-// they keep what the code sets; MultiSelect, Editable/ReadOnly and AllowSort act on the shown grid.
+// they keep what the code sets; MultiSelect, Editable/ReadOnly, AllowSort and NewItemRowPosition act on the shown grid.
 using DevExpress.Utils;
 
 namespace DevExpress.XtraGrid.Views.Grid
@@ -19,7 +19,20 @@ namespace DevExpress.XtraGrid.Views.Grid
         public DefaultBoolean ShowHorizontalLines { get; set; }
         public DefaultBoolean ShowVerticalLines { get; set; }
         public bool ShowViewCaption { get; set; }
-        public NewItemRowPosition NewItemRowPosition { get; set; }
+        /// <summary>The new item row shown or hidden (the view made editable or read-only) changes the view's rows: the shown grid
+        /// takes the view's edit options at once, and the row count is told when the view is laid out next (after the caller's work).</summary>
+        public NewItemRowPosition NewItemRowPosition
+        {
+            get => newItemRowPosition;
+            set
+            {
+                if (newItemRowPosition == value) return;
+                newItemRowPosition = value;
+                if (View?.GridControl?.Host is GridHost host) { host.Reload(View); if (host.IsHandleCreated) host.BeginInvoke((System.Action)View.RaiseRowCountChanged); }
+            }
+        }
+        private NewItemRowPosition newItemRowPosition;
+        internal GridView View;
         public bool AutoCalcPreviewLineCount { get; set; }
         public int BestFitMaxRowCount { get; set; } = -1;
         public GroupFooterShowMode GroupFooterShowMode { get; set; }

@@ -8,7 +8,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 {
     public partial class GridView : ColumnView
     {
-        public GridView() { optionsBehavior = new GridOptionsBehavior(); }
+        public GridView() { optionsBehavior = new GridOptionsBehavior(); OptionsView.View = this; }
 
         public GridView(GridControl grid) : this() { GridControl = grid; }
 
