@@ -72,6 +72,14 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(533m, ulozena.CastkaDPH);
                 Assert.Equal(2, ulozena.RadkyDPH.Count);
             }
+
+            // "Opravit" (the series picker's OK), a click in the first row, the rows bar's "Opravit radek faktury vystavene": the row's own card opens to edit it.
+            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible), vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+                Klikni(karta, "Opravit");
+            mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<DataGridView>().Single();
+            mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Název").Index];
+            var radek = (FormEditovatelneData)NoveOkno(() => Klikni(karta, "Opravit radek faktury vystavene"));
+            Assert.Equal((TypPraceSDatyEnum.Oprava, "Kniha"), (radek.StavEditace, Precti(radek, "Text")));
         }
 
         [Fact]
