@@ -72,6 +72,26 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(533m, ulozena.CastkaDPH);
                 Assert.Equal(2, ulozena.RadkyDPH.Count);
             }
+
+            // Opravit (the series picker's OK); a right click on a row's cell, "Vymazat záznam": that row goes and the recap follows at once.
+            // Uložit saves the invoice without the Montaz row; Přerušit after the Konzultace row deleted brings it back (on the card shown anew).
+            var oknoKarty = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            foreach (var (radek, tlacitko, zbyva, dph) in new[] { ("Montaz", "Uložit", "Kniha Konzultace", $"{2000m:n2}/{420m:n2} {500m:n2}/{50m:n2}"), ("Konzultace", "Přerušit", "Kniha", $"{500m:n2}/{50m:n2}") })
+            {
+                using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible), vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+                {
+                    Klikni(karta, "Opravit");
+                    desktop.Pockej(() => ((FormEditovatelneData)karta).StavEditace == TypPraceSDatyEnum.Oprava);
+                }
+                KlikniVTabulce(mrizka, Enumerable.Range(0, RadkyKarty(karta).RowCount).Single(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text") == radek), "Vymazat záznam");
+                Assert.Empty(desktop.Program.Hlaseni);
+                Assert.Equal(zbyva, string.Join(" ", Enumerable.Range(0, RadkyKarty(karta).RowCount).Select(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text")).OrderBy(x => x)));
+                Assert.Equal(dph, string.Join(" ", Enumerable.Range(0, rekapitulace.RowCount).Select(x => namalovano[(x, "ZakladCM")] + "/" + namalovano[(x, "DanPovinnostCM")]).OrderBy(x => x)));
+                Klikni(karta, tlacitko);
+            }
+            desktop.Pockej(() => RadkyKarty(oknoKarty.ActivatedForm).RowCount == 2);
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal((2970m, 2), (session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Castka, session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Radky.Count));
         }
 
         [Fact]

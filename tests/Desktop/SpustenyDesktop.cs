@@ -198,10 +198,15 @@ namespace Torravio.Tests.Desktop
             Aktivuj(okno);
             var tabulka = Prvky(okno).OfType<AXViewerControlWin>().First(x => x.ViewerControl == seznam.Tabulka);
             var mrizka = Prvky(tabulka).OfType<DataGridView>().First();
-            var bunka = mrizka.GetCellDisplayRectangle(mrizka.Columns.Cast<DataGridViewColumn>().First(x => x.Visible).Index,
-                ((DevExpress.XtraGrid.Views.Base.ColumnView)((DevExpress.XtraGrid.GridControl)mrizka.Parent).MainView).FocusedRowHandle, false);
+            KlikniVTabulce(mrizka, ((DevExpress.XtraGrid.Views.Base.ColumnView)((DevExpress.XtraGrid.GridControl)mrizka.Parent).MainView).FocusedRowHandle, cesta);
+        }
+
+        /// <summary>A click through the grid's context menu opened by a right click on the row's first cell (down, click, up, as Mono's window sends them).</summary>
+        public static void KlikniVTabulce(DataGridView mrizka, int radek, params string[] cesta)
+        {
+            var bunka = mrizka.GetCellDisplayRectangle(mrizka.Columns.Cast<DataGridViewColumn>().First(x => x.Visible).Index, radek, false);
             var klik = new MouseEventArgs(MouseButtons.Right, 1, bunka.X + bunka.Width / 2, bunka.Y + bunka.Height / 2, 0);
-            foreach (var udalost in new[] { "OnMouseDown", "OnMouseUp" })
+            foreach (var udalost in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                 mrizka.GetType().GetMethod(udalost, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mrizka, new object[] { klik });
             // The shown menu, among the process's tool strips.
             var menu = ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", Staticke).GetValue(null))

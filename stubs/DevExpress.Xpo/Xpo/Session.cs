@@ -610,6 +610,8 @@ namespace DevExpress.Xpo
         /// <summary>Forgets the collected changes without writing them.</summary>
         public void DropChanges()
         {
+            // a dropped delete leaves the object as stored
+            foreach (var o in toDelete) { o.deleted = false; Reload(o); }
             toSave.Clear();
             toDelete.Clear();
             linkChanges.Clear();
@@ -634,8 +636,11 @@ namespace DevExpress.Xpo
         public void Delete(object theObject)
         {
             if (!(theObject is PersistentBase obj) || obj.IsDeleted) return;
-            DeleteCore(obj);
-            if (!TrackingChanges) FlushChanges();
+            if (TrackingChanges) { DeleteCore(obj); return; }
+            // outside a transaction the delete is one of its own, rolled back when its flush fails
+            BeginTransaction();
+            try { DeleteCore(obj); CommitTransaction(); }
+            catch { RollbackTransaction(); throw; }
         }
 
         public void Delete(ICollection objects)
@@ -666,11 +671,8 @@ namespace DevExpress.Xpo
                     var target = m.GetValue(obj) as PersistentBase;
                     if (target == null) continue;
                     if (m.IsAggregated && !target.IsDeleted) DeleteCore(target);
-                    else if (m.IsAssociation)
-                    {
-                        var back = m.GetAssociatedMember();
-                        if (back != null) target.FindLoadedCollection(back.Name)?.BaseRemoveSilently(obj);
-                    }
+                    // its reference in an association is cleared, which takes it out of the owner's collection and tells of the change
+                    else if (m.IsAssociation) m.SetValue(obj, null);
                 }
             }
             obj.deleted = true;
@@ -769,10 +771,10 @@ namespace DevExpress.Xpo
         protected void FlushChanges()
         {
             if (toSave.Count == 0 && toDelete.Count == 0 && linkChanges.Count == 0) return;
-            OnBeforeFlushChanges();
             var saved = new List<PersistentBase>();
             try
             {
+                OnBeforeFlushChanges();
                 IsObjectsSaving = true;
                 for (int i = 0; i < toSave.Count; i++)
                 {
