@@ -91,13 +91,31 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal((3800m, 633m, 150m), (ulozena.CastkaBezDPH, ulozena.CastkaDPH, ulozena.RadkyDPH.Single(x => x.ZakladCM == 1500m).DanPovinnostCM));
             }
 
-            // "Opravit" (the series picker's OK), a click in the first row, the rows bar's "Opravit radek faktury vystavene": the row's own card opens to edit it.
+            // Opravit (the series picker's OK); a right click on a row's cell, "Vymazat záznam": that row goes and the recap follows at once.
+            // Uložit saves the invoice without the Montaz row; Přerušit after the Konzultace row deleted brings it back (on the card shown anew).
+            foreach (var (radek, tlacitko, zbyva, dph) in new[] { ("Montaz", "Uložit", "Kniha Konzultace", $"{1500m:n2}/{150m:n2} {2000m:n2}/{420m:n2}"), ("Konzultace", "Přerušit", "Kniha", $"{1500m:n2}/{150m:n2}") })
+            {
+                using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible), vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+                {
+                    Klikni(karta, "Opravit");
+                    desktop.Pockej(() => ((FormEditovatelneData)karta).StavEditace == TypPraceSDatyEnum.Oprava);
+                }
+                KlikniVTabulce(mrizka, Enumerable.Range(0, RadkyKarty(karta).RowCount).Single(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text") == radek), "Vymazat záznam");
+                Assert.Empty(desktop.Program.Hlaseni);
+                Assert.Equal(zbyva, string.Join(" ", Enumerable.Range(0, RadkyKarty(karta).RowCount).Select(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text")).OrderBy(x => x)));
+                Assert.Equal(dph, string.Join(" ", Enumerable.Range(0, rekapitulace.RowCount).Select(x => namalovano[(x, "ZakladCM")] + "/" + namalovano[(x, "DanPovinnostCM")]).OrderBy(x => x)));
+                Klikni(karta, tlacitko);
+            }
+            desktop.Pockej(() => RadkyKarty(oknoKarty.ActivatedForm).RowCount == 2);
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal((4070m, 2), (session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Castka, session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Radky.Count));
+            // On the card shown anew, "Opravit" (the series picker's OK), a click in the first row, the rows bar's "Opravit radek faktury vystavene": the row's own card opens to edit it.
             using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible), vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
-                Klikni(karta, "Opravit");
-            mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<DataGridView>().Single();
+                Klikni(oknoKarty.ActivatedForm, "Opravit");
+            mrizka = Prvky(RadkyKarty(oknoKarty.ActivatedForm).GridControl).OfType<DataGridView>().Single();
             mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Název").Index];
-            var radek = (FormEditovatelneData)NoveOkno(() => Klikni(karta, "Opravit radek faktury vystavene"));
-            Assert.Equal((TypPraceSDatyEnum.Oprava, "Kniha"), (radek.StavEditace, Precti(radek, "Text")));
+            var kartaRadku = (FormEditovatelneData)NoveOkno(() => Klikni(oknoKarty.ActivatedForm, "Opravit radek faktury vystavene"));
+            Assert.Equal((TypPraceSDatyEnum.Oprava, "Kniha"), (kartaRadku.StavEditace, Precti(kartaRadku, "Text")));
         }
 
         [Fact]
