@@ -30,8 +30,16 @@ namespace Torravio.Tests.Desktop
             SpustenyDesktop.Napis(form, "Popis", "Pokladna do banky");
             // The entries typed in the card's grid: a line with the debit account, then under it its counter-line with the credit account and the amount.
             SpustenyDesktop.Radek(form, ("Účet MD", md));
-            // A click in the line's Účet Dal cell (no editor opens there), then Return: the focus goes on to the next column the user may edit.
             var mrizka = Prvky(RadkyKarty(form).GridControl).OfType<DataGridView>().Single();
+            // A click in the filled Účet MD cell opens its editor; Escape closes it and the cell keeps its account.
+            mrizka.Focus();
+            mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Účet MD").Index];
+            mrizka.BeginEdit(true);
+            Pumpuj(300);
+            Stiskni("{Escape}");
+            Assert.Null(RadkyKarty(form).ActiveEditor);
+            Assert.StartsWith(md, Convert.ToString(mrizka.CurrentCell.FormattedValue));
+            // A click in the line's Účet Dal cell (no editor opens there), then Return: the focus goes on to the next column the user may edit.
             mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Účet Dal").Index];
             mrizka.BeginEdit(true);
             mrizka.Focus();
