@@ -80,8 +80,24 @@ namespace Torravio.Tests.Desktop
                 // The order's lookup offers the accounts of the program's own company (the licence owner's IČO).
                 var majitel = s.Query<Firma>().FirstOrDefault(x => x.Ico == SupervisorKlasikCore.IcoMajiteleLicence) ?? new Firma(s) { Nazev = "Plátce s.r.o.", Ico = SupervisorKlasikCore.IcoMajiteleLicence };
                 new BankovniUcet(s) { Subjekt = majitel, Cislo = "19-2000145399", KodBanky = "0100", TypABO = TypABOEnum.KB_KM, Mena = s.Query<Mena>().First(x => x.Kod == "Kč") };
+                // The supplier pays by transfer and the series' template approves its invoices (the card shows neither).
+                s.Query<Firma>().Single(x => x.Nazev == "Dodavatel a.s.").ZpusobUhrady = s.Query<ZpusobUhrady>().First(x => x.Typ == ZpusobUhrady.TypZpusobuUhradyEnum.Převodem);
+                s.Query<RadaDokladu>().Single(x => x.Rada == "FD").SablonaDefault = new SablonaFakturaDosla(s) { SchvalenoHodnota = true, UcetHodnota = s.Query<Ucet>().Single(x => x.Kod == "321000") };
                 Assert.True(prostor.Save(), prostor.Exception?.Message);
             }
+            // Two invoices of the supplier typed on the received invoice's card, Ev.číslo DD key by key: the VS is the whole number.
+            foreach (var cislo in new[] { "5501", "7702" })
+            {
+                var karta = Obsluha.Novy<FormDokladFakturaDosla>(desktop.Otevri("KnihaFakturDoslych"), typeof(FakturaDosla));
+                // The supplier set on the record: this card's Subjekt lookup lists no subject here.
+                var faktura = (FakturaDosla)karta.FocusedDataObject;
+                faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Nazev == "Dodavatel a.s.");
+                Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<Torravio.Win.Controls.AXTextEdit>().Single(x => x.AXComponent?.FieldName == "EvidencniCisloDD").Focus();
+                Stiskni(cislo);
+                Napis(karta, "CastkaPredpis", "1210");
+                Klikni(karta, "Uložit");
+            }
+            Assert.Empty(desktop.Program.Hlaseni);
             string slozka = Path.Combine(Path.GetTempPath(), "prikaz-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(slozka);
             try
@@ -92,11 +108,11 @@ namespace Torravio.Tests.Desktop
                 using (Obsluha.Stiskni("Načti"))
                     Klikni(form, "Načíst");
                 var radky = RadkyKarty(form);
-                Assert.Equal(1, radky.RowCount);
-                string Bunka(string sloupec) => radky.GetRowCellDisplayText(0, radky.VisibleColumns.Single(x => x.Caption == sloupec));
-                Assert.Contains("VS7001 Dodavatel a.s.", Bunka("Saldo"));
-                Assert.Equal("7001", Bunka("VS"));
-                Assert.Equal(605m, radky.GetRowCellValue(0, radky.VisibleColumns.Single(x => x.Caption == "Částka")));
+                string Bunka(string sloupec, int radek) => radky.GetRowCellDisplayText(radek, radky.VisibleColumns.Single(x => x.Caption == sloupec));
+                Assert.Equal(new[] { "5501", "7001", "7702" }, Enumerable.Range(0, radky.RowCount).Select(x => Bunka("VS", x)).OrderBy(x => x));
+                int r = Enumerable.Range(0, radky.RowCount).Single(x => Bunka("VS", x) == "7001");
+                Assert.Contains("VS7001 Dodavatel a.s.", Bunka("Saldo", r));
+                Assert.Equal(605m, radky.GetRowCellValue(r, radky.VisibleColumns.Single(x => x.Caption == "Částka")));
                 Klikni(form, "Uložit");
 
                 using (Obsluha.Stiskni("Uložit", dialog => Napis(dialog, "TxtBoxSlozka", slozka)))
