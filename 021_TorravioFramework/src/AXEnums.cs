@@ -37,7 +37,7 @@ public enum IAXObjectChangedReasonEnum
     // Names the framework's forms and components use for the same reasons.
     Changed = PropertyChanged,
     State = PropertyChanged,
-    Assigned = PropertyChanged,
+    Assigned = Updated, // a full reassign (a view given to its grid): a reset, every setting applied
     Other = Updated,
     LayoutChanged = Updated,
     SetPropertySuccesfull = PropertyChanged,

@@ -28,6 +28,10 @@ namespace Torravio.Tests.Desktop
             Klikni(menu, "Firmy");
             var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
             Assert.Equal(typeof(Firma), kniha.DataType);
+            // Its columns as wide as the program sets them (AXGridColumn.UpdateWidth), more than the window holds: a scroll bar.
+            var mrizka = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
+            Assert.All(mrizka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>(), x => Assert.Equal(((AXGridColumn)x.Tag).AXColumn.Width * ((AXGridColumn)x.Tag).View.GridControl.DeviceDpi / 96, x.Width));
+            Assert.True(Prvky(mrizka).OfType<System.Windows.Forms.HScrollBar>().Single().Visible);
 
             var karta = Nova(okno, "Nový firma");
             Napis(karta, "Nazev", "Beta a.s.");
