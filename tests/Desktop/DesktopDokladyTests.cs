@@ -41,6 +41,7 @@ namespace Torravio.Tests.Desktop
             // The first row's VAT group typed key by key into its cell's editor, opened and focused as a click in the cell does,
             // and the row its lookup's drop-down lists picked with Enter; the grid stays on that row.
             var mrizka = Prvky(RadkyKarty(karta).GridControl).OfType<DataGridView>().Single();
+            Assert.True(mrizka.ColumnHeadersVisible && mrizka.RowHeadersVisible, "the rows grid shows its column headers and row indicator");
             mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Skupina DPH").Index];
             mrizka.BeginEdit(true);
             Pumpuj(300);
