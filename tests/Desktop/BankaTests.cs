@@ -89,9 +89,11 @@ namespace Torravio.Tests.Desktop
             foreach (var cislo in new[] { "5501", "7702" })
             {
                 var karta = Obsluha.Novy<FormDokladFakturaDosla>(desktop.Otevri("KnihaFakturDoslych"), typeof(FakturaDosla));
-                // The supplier set on the record: this card's Subjekt lookup lists no subject here.
-                var faktura = (FakturaDosla)karta.FocusedDataObject;
-                faktura.Subjekt = faktura.Session.Query<Firma>().Single(x => x.Nazev == "Dodavatel a.s.");
+                // The supplier's name typed key by key into the card's Subjekt lookup and picked in its drop-down.
+                var (subjekt, nabidka) = NapisDoHledacku(karta, "Subjekt", "dodav");
+                desktop.Pockej(() => subjekt.IsPopupOpen && nabidka.RowCount > 0);
+                Klikni(nabidka, "Dodavatel");
+                Assert.Equal("Dodavatel a.s.", (((FakturaDosla)karta.FocusedDataObject).Subjekt as Firma)?.Nazev);
                 Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<Torravio.Win.Controls.AXTextEdit>().Single(x => x.AXComponent?.FieldName == "EvidencniCisloDD").Focus();
                 Stiskni(cislo);
                 Napis(karta, "CastkaPredpis", "1210");

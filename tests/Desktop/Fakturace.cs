@@ -43,7 +43,7 @@ namespace Torravio.Tests.Desktop
                 Dej(s, x => x.Kod == "12", () => new SkupinaDPH(s) { Kod = "12", Text = "Tuzemsko 12 %", UcetPovinnost = ucty["343122"], Sazba = 12, DruhSazby = DruhSazbyDPHEnum.Snížená_sazba, RadekPovinost = 2, JePovinnost = true });
                 Dej(s, x => x.Kod == "21P", () => new SkupinaDPH(s) { Kod = "21P", Text = "Přijaté plnění 21 %", Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekOdpocet = 40, JeOdpocet = true });
                 Dej(s, x => x.Nazev == "Odběratel s.r.o.", () => new Firma(s) { Nazev = "Odběratel s.r.o.", Ico = "12345678", Dic = "CZ12345678" });
-                Dej(s, x => x.Nazev == "Dodavatel a.s.", () => new BankovniUcet(s) { Subjekt = new Firma(s) { Nazev = "Dodavatel a.s.", Ico = "87654321", Dic = "CZ87654321" }, Cislo = "1234567890", KodBanky = "0100" }.Subjekt as Firma);
+                Dej(s, x => x.Nazev == "Dodavatel a.s.", () => new BankovniUcet(s) { Subjekt = new Firma(s) { Nazev = "Dodavatel a.s.", Ico = "87654321", Dic = "CZ87654321", JeDodavatel = true }, Cislo = "1234567890", KodBanky = "0100" }.Subjekt as Firma);
                 // The administrators' role may work in every document series (its card's default right to series) and post (Právo účtovat), also as the logged-in role the program holds.
                 foreach (var role in s.Query<Role>().ToList().Append(Role.RolePrihlasenehouzivatele))
                 {
