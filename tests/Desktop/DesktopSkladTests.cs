@@ -110,8 +110,8 @@ namespace Torravio.Tests.Desktop
             return session.Query<SkladovaKarta>().Where(x => x.Polozka.Kod == "P-100").Select(x => x.ZustatekMnozstvi).FirstOrDefault();
         }
 
-        /// <summary>Side menu → the book → its "Nový …" → a row of the product in HL in the rows grid (a receipt's at price 10)
-        /// → Uložit a zavřít. Returns the card.</summary>
+        /// <summary>Side menu → the book → its "Nový …" → a row of the product in HL in the rows grid (a receipt's at price 10;
+        /// HL typed on the Sklad cell, picked in its drop-down) → Uložit a zavřít. Returns the card.</summary>
         internal static FormData Uloz(SpustenyDesktop desktop, string kniha, string novy, double mnozstvi)
         {
             var okno = desktop.Program.HlavniOkno;
@@ -121,8 +121,13 @@ namespace Torravio.Tests.Desktop
             var nove = Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).ToList();
             Assert.True(nove.Count == 1, "no card: " + string.Join("; ", desktop.Program.Hlaseni) + " active=" + okno.ActivatedForm + " forms=" + Application.OpenForms.Count);
             var karta = Assert.IsAssignableFrom<FormData>(nove[0].ActivatedForm);
-            var bunky = new (string, string)[] { ("Množství", mnozstvi.ToString()), ("Produkt", "P-100"), ("Sklad", "HL") };
+            var bunky = new (string, string)[] { ("Množství", mnozstvi.ToString()), ("Produkt", "P-100") };
             Radek(karta, karta is FormDokladPrijemka ? bunky.Prepend(("Cena", "10")).ToArray() : bunky);
+            // Tab on to Sklad and a key typed on its cell (no editor open): the editor opens with it, and its drop-down lists what it finds.
+            Stiskni("{Tab}h");
+            var sklad = (Torravio.Win.Controls.AXHledacekEdit)RadkyKarty(karta).ActiveEditor;
+            desktop.Pockej(() => sklad.IsPopupOpen && ((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid.RowCount > 0);
+            Klikni(((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid, "HL");
             Klikni(karta, "Uložit a zavřít");
             return karta;
         }
