@@ -116,6 +116,11 @@ namespace Torravio.Tests.Desktop
             mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Název").Index];
             var kartaRadku = (FormEditovatelneData)NoveOkno(() => Klikni(oknoKarty.ActivatedForm, "Opravit radek faktury vystavene"));
             Assert.Equal((TypPraceSDatyEnum.Oprava, "Kniha"), (kartaRadku.StavEditace, Precti(kartaRadku, "Text")));
+            // Its "Storno" shows the row read-only in that window, and the window's close button (× at its header's right end) closes it.
+            var oknoRadku = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kartaRadku);
+            Klikni(kartaRadku, "Storno");
+            Klikni(oknoRadku.ActivatedForm, "×");
+            Assert.DoesNotContain(oknoRadku, Application.OpenForms.OfType<AXFormHlavniRibbon>());
         }
 
         [Fact]

@@ -297,7 +297,7 @@ namespace DevExpress.XtraBars.Ribbon
 
         /// <summary>
         /// The strip above the pages: the application button (its drop-down menu, or ApplicationButtonClick without one),
-        /// the quick access toolbar's items, and the page header items on the right.
+        /// the quick access toolbar's items, and the page header items and the form's close button on the right.
         /// </summary>
         private readonly ToolStrip header = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
 
@@ -317,6 +317,9 @@ namespace DevExpress.XtraBars.Ribbon
             header.Items.Add(button);
             BarManager.AddLinks(header.Items, Toolbar.ItemLinks, false);
             int first = header.Items.Count;
+            // The form's own close button (its control box), which a ribbon form shows at the right end of its caption.
+            if (FindForm() is RibbonForm form && form.Ribbon == this && form.ControlBox)
+                header.Items.Add("×", null, (s, e) => form.Close());
             BarManager.AddLinks(header.Items, PageHeaderItemLinks.Reverse(), false);
             for (int i = first; i < header.Items.Count; i++)
                 header.Items[i].Alignment = ToolStripItemAlignment.Right;
