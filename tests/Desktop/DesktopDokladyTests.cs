@@ -75,9 +75,7 @@ namespace Torravio.Tests.Desktop
             }
             // Opravit on the saved invoice, the series picker's OK: the rows bar's "Přidat záznam" is enabled at once, and Kniha's
             // quantity typed into its cell (the key opens the cell's editor), 1 → 3, is saved with the totals and the 10 % recap row.
-            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible),
-                vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
-                Klikni(karta, "Opravit");
+            desktop.Oprav((FormEditovatelneData)karta);
             var oknoKarty = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             Assert.True(Prvky(oknoKarty).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Přidat záznam").Enabled);
             int sloupec(string nazev) => mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == nazev).Index;
@@ -96,11 +94,7 @@ namespace Torravio.Tests.Desktop
             // Uložit saves the invoice without the Montaz row; Přerušit after the Konzultace row deleted brings it back (on the card shown anew).
             foreach (var (radek, tlacitko, zbyva, dph) in new[] { ("Montaz", "Uložit", "Kniha Konzultace", $"{1500m:n2}/{150m:n2} {2000m:n2}/{420m:n2}"), ("Konzultace", "Přerušit", "Kniha", $"{1500m:n2}/{150m:n2}") })
             {
-                using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible), vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
-                {
-                    Klikni(karta, "Opravit");
-                    desktop.Pockej(() => ((FormEditovatelneData)karta).StavEditace == TypPraceSDatyEnum.Oprava);
-                }
+                desktop.Oprav((FormEditovatelneData)karta);
                 KlikniVTabulce(mrizka, Enumerable.Range(0, RadkyKarty(karta).RowCount).Single(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text") == radek), "Vymazat záznam");
                 Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(zbyva, string.Join(" ", Enumerable.Range(0, RadkyKarty(karta).RowCount).Select(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text")).OrderBy(x => x)));
@@ -111,8 +105,7 @@ namespace Torravio.Tests.Desktop
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal((4070m, 2), (session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Castka, session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Radky.Count));
             // On the card shown anew, "Opravit" (the series picker's OK), a click in the first row, the rows bar's "Opravit radek faktury vystavene": the row's own card opens to edit it.
-            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible), vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
-                Klikni(oknoKarty.ActivatedForm, "Opravit");
+            desktop.Oprav((FormEditovatelneData)oknoKarty.ActivatedForm);
             mrizka = Prvky(RadkyKarty(oknoKarty.ActivatedForm).GridControl).OfType<DataGridView>().Single();
             mrizka.CurrentCell = mrizka.Rows[0].Cells[mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == "Název").Index];
             var kartaRadku = (FormEditovatelneData)NoveOkno(() => Klikni(oknoKarty.ActivatedForm, "Opravit radek faktury vystavene"));

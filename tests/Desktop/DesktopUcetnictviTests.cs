@@ -69,12 +69,7 @@ namespace Torravio.Tests.Desktop
             // "Opravit" on the saved document opens the series picker; its OK takes the chosen series: the document (no number typed) opens to edit.
             Assert.Equal(TypPraceSDatyEnum.Zobrazeni, form.StavEditace);
             int ulozeny = form.Doklad.Oid;
-            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible),
-                vyber => SpustenyDesktop.Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
-            {
-                SpustenyDesktop.Klikni(form, "Opravit");
-                desktop.Pockej(() => form.StavEditace == TypPraceSDatyEnum.Oprava);
-            }
+            desktop.Oprav(form);
             Assert.Equal((ulozeny, "UD"), (form.Doklad.Oid, form.Doklad.Rada.Rada));
             // The entries' bar offers "Přidat záznam" at once.
             Assert.True(Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form)).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Přidat záznam").Enabled);

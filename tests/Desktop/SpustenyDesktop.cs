@@ -152,6 +152,17 @@ namespace Torravio.Tests.Desktop
             }
         }
 
+        /// <summary>A saved document's "Opravit": the series picker it opens answered with OK, and the card in edit mode.</summary>
+        internal void Oprav(FormEditovatelneData karta)
+        {
+            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible),
+                vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+            {
+                Klikni(karta, "Opravit");
+                Pockej(() => karta.StavEditace == TypPraceSDatyEnum.Oprava);
+            }
+        }
+
         /// <summary>Messages pumped until the condition holds, at most 30 s; else the program's messages and the listener's requests.</summary>
         internal void Pockej(Func<bool> podminka, Komunikace.LocalHttpServer server = null)
         {
