@@ -296,7 +296,7 @@ namespace DevExpress.XtraBars.Ribbon
         }
 
         /// <summary>
-        /// The strip above the pages: the application button (its drop-down menu, or ApplicationButtonClick without one),
+        /// The strip above the pages: the application button unless hidden (its drop-down menu, or ApplicationButtonClick without one),
         /// the quick access toolbar's items, and the page header items and the form's close button on the right.
         /// </summary>
         private readonly ToolStrip header = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
@@ -314,7 +314,8 @@ namespace DevExpress.XtraBars.Ribbon
                 else
                     ApplicationButtonClick?.Invoke(this, EventArgs.Empty);
             };
-            header.Items.Add(button);
+            if (ShowApplicationButton != Utils.DefaultBoolean.False)
+                header.Items.Add(button);
             BarManager.AddLinks(header.Items, Toolbar.ItemLinks, false);
             int first = header.Items.Count;
             // The form's own close button (its control box), which a ribbon form shows at the right end of its caption.
