@@ -23,6 +23,12 @@ namespace Torravio.Tests.Desktop
             Uloz(desktop, "Příjemky", "Nový prijemka", 5);
             Assert.Empty(desktop.Program.Hlaseni);
             Assert.Equal(pred + 5, Zustatek(desktop));
+            // The pointer resting on a row of the stock cards' list shows the row's preview flyout; a click on the side menu hides it.
+            var mrizka = Prvky(desktop.Program.HlavniOkno).OfType<DataGridView>().First(x => x.Visible && x.RowCount > 0);
+            Cursor.Position = mrizka.PointToScreen(new System.Drawing.Point(60, mrizka.ColumnHeadersHeight + 5));
+            desktop.Pockej(() => Prvky(desktop.Program.HlavniOkno).OfType<DevExpress.Utils.FlyoutPanel>().Any(x => x.Visible));
+            KlikniMysi(desktop.BocniMenu, new System.Drawing.Point(20, desktop.BocniMenu.Height - 20));
+            Assert.DoesNotContain(Prvky(desktop.Program.HlavniOkno).OfType<DevExpress.Utils.FlyoutPanel>(), x => x.Visible);
         }
 
         [Fact]
@@ -127,6 +133,8 @@ namespace Torravio.Tests.Desktop
             Stiskni("{Tab}h");
             var sklad = (Torravio.Win.Controls.AXHledacekEdit)RadkyKarty(karta).ActiveEditor;
             desktop.Pockej(() => sklad.IsPopupOpen && ((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid.RowCount > 0);
+            // It shows the lookup's type icon and name, not the list's keys and ordering.
+            Assert.Equal(new[] { "DataInfo.Oid", "ThisString" }, Prvky(((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid.GridControl).OfType<DataGridView>().Single().Columns.Cast<DataGridViewColumn>().Select(x => x.HeaderText));
             Klikni(((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid, "HL");
             Klikni(karta, "Uložit a zavřít");
             return karta;

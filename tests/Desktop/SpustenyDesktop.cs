@@ -413,6 +413,19 @@ namespace Torravio.Tests.Desktop
         [DllImport("libXtst.so.6")]
         private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, UIntPtr delay);
 
+        [DllImport("libXtst.so.6")]
+        private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, UIntPtr delay);
+
+        /// <summary>The pointer moved to the point of the control and the left mouse button pressed and released there.</summary>
+        public static void KlikniMysi(Control c, System.Drawing.Point bod)
+        {
+            Cursor.Position = c.PointToScreen(bod);
+            XTestFakeButtonEvent(Displej, 1, true, UIntPtr.Zero);
+            XTestFakeButtonEvent(Displej, 1, false, UIntPtr.Zero);
+            XFlush(Displej);
+            Pumpuj(500);
+        }
+
         private static IntPtr Displej => (IntPtr)typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("DisplayHandle", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         /// <summary>

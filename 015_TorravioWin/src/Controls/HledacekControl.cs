@@ -119,6 +119,12 @@ namespace Torravio.Win.Controls
                 {
                     foreach (AXLookupInfoBase.LookupColumn column in info.Columns.OrderBy(c => c.VisibleIndex))
                         gridView1.Columns.AddVisible(column.FieldName);
+                    // A lookup that names its list's properties itself (Hledacek.GetDataList clears Columns) shows, in its order, the
+                    // type's icon, the picture, the name, the number with its postfix and the further info; not its keys or ordering.
+                    if (info.Columns.Count == 0 && list is System.ComponentModel.ITypedList typed)
+                        foreach (string field in new[] { "DataInfo.Oid", "GUID.ObrazekTypu", "ThisString", "Number", "NumberPostfix", "Info" })
+                            if (typed.GetItemProperties(null).Find(field, false) != null)
+                                gridView1.Columns.AddVisible(field);
                 }
                 gridControl1.DataSource = list;
             }

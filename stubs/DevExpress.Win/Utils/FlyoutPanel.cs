@@ -20,8 +20,10 @@ namespace DevExpress.Utils
         public int ButtonPanelHeight { get; set; }
     }
 
-    public class FlyoutPanel : Panel, System.ComponentModel.ISupportInitialize
+    public class FlyoutPanel : Panel, System.ComponentModel.ISupportInitialize, IMessageFilter
     {
+        private bool beak;
+
         /// <summary>Designer code brackets its settings with these; the stand-in needs no deferral.</summary>
         public void BeginInit() { }
 
@@ -54,11 +56,28 @@ namespace DevExpress.Utils
             }
             Visible = true;
             BringToFront();
+            beak = false;
+            Application.RemoveMessageFilter(this);
+            Application.AddMessageFilter(this);
         }
 
-        public void HidePopup() => Visible = false;
+        /// <summary>A mouse button pressed outside the shown panel hides it once the click is handled, as the library hides its beak
+        /// form (OptionsBeakPanel.CloseOnOuterClick, on by default) and a panel with Options.CloseOnOuterClick.</summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            if ((m.Msg == 0x201 || m.Msg == 0x204) && Visible && IsHandleCreated && (beak || Options.CloseOnOuterClick)
+                && !(FromHandle(m.HWnd) is Control c && (c == this || Contains(c))))
+                BeginInvoke((MethodInvoker)HidePopup);
+            return false;
+        }
 
-        public void HidePopup(bool immediate) => Visible = false;
+        public void HidePopup()
+        {
+            Visible = false;
+            Application.RemoveMessageFilter(this);
+        }
+
+        public void HidePopup(bool immediate) => HidePopup();
 
         public void ShowPopup(bool immediate) => ShowPopup();
 
@@ -68,6 +87,7 @@ namespace DevExpress.Utils
         public void ShowBeakForm(System.Drawing.Point point)
         {
             ShowPopup();
+            beak = true;
             if (Parent != null) Location = Parent.PointToClient(point);
         }
 
