@@ -32,6 +32,7 @@ namespace Torravio.Tests.Desktop
             var mrizka = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
             Assert.All(mrizka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>(), x => Assert.Equal(((AXGridColumn)x.Tag).AXColumn.Width * ((AXGridColumn)x.Tag).View.GridControl.DeviceDpi / 96, x.Width));
             Assert.True(Prvky(mrizka).OfType<System.Windows.Forms.HScrollBar>().Single().Visible);
+            Assert.True(mrizka.ColumnHeadersVisible && mrizka.RowHeadersVisible, "the list shows its column headers and row indicator");
 
             var karta = Nova(okno, "Nový firma");
             Napis(karta, "Nazev", "Beta a.s.");
@@ -44,6 +45,12 @@ namespace Torravio.Tests.Desktop
             var tabulka = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
             Assert.Contains(tabulka.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Beta a.s.", "25596641" }
                 .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+            // A right click on a column header opens the program's column menu (its item hides the row indicator) and doesn't sort.
+            var sloupec = (AXGridColumn)tabulka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().First(x => x.Visible).Tag;
+            var razeni = sloupec.SortOrder;
+            KlikniVTabulce(tabulka, -1, "Možnosti", "Tabulka", "Zobrazovat navigační sloupec");
+            Assert.Equal(razeni, sloupec.SortOrder);
+            Assert.False(tabulka.RowHeadersVisible);
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }

@@ -616,9 +616,11 @@ namespace Alvilia.Aplikace.Forms
             Tabulka.Caption = Task?.Caption ?? GetCaption() ?? Tabulka.Caption;
 
             this.Add(Tabulka);
-            // Without a definition of the form in this database, the default table shows the data type's columns.
+            // Without a definition of the form in this database, the default table shows the data type's columns, with
+            // their headers and the row indicator, as a list's definition sets them (the view's own defaults leave both off).
             if (Serialization == null && Tabulka.FocusedView != null)
             {
+                Tabulka.FocusedView.ShowHeaders = Tabulka.FocusedView.ShowIndentColumn = true;
                 Tabulka.FocusedView.RetrieveFields();
                 int poradi = 0;
                 foreach (var sloupec in Tabulka.FocusedView.Columns.ToList())
