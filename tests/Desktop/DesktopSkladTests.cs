@@ -123,10 +123,20 @@ namespace Torravio.Tests.Desktop
             var karta = Assert.IsAssignableFrom<FormData>(nove[0].ActivatedForm);
             var bunky = new (string, string)[] { ("Množství", mnozstvi.ToString()), ("Produkt", "P-100") };
             Radek(karta, karta is FormDokladPrijemka ? bunky.Prepend(("Cena", "10")).ToArray() : bunky);
-            // Tab on to Sklad and a key typed on its cell (no editor open): the editor opens with it, and its drop-down lists what it finds.
-            Stiskni("{Tab}h");
+            // The card's window enlarged and the pointer left on its rows bar's "Přidat záznam", as the user's click leaves it; Tab on
+            // to Sklad and "hl" typed on its cell (no editor open) while the program opens the editor: the editor takes both keys, and
+            // its drop-down lists what they find.
+            var oknoKarty = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
+            oknoKarty.Bounds = new System.Drawing.Rectangle(0, 0, 1200, 900);
+            Pumpuj(300);
+            var pridat = Prvky(oknoKarty).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == "Přidat záznam" && x.Visible);
+            Cursor.Position = pridat.Owner.PointToScreen(new System.Drawing.Point(pridat.Bounds.X + 5, pridat.Bounds.Y + 5));
+            Stiskni("{Tab}");
+            Stiskni("hl", 0);
+            Pumpuj(300);
             var sklad = (Torravio.Win.Controls.AXHledacekEdit)RadkyKarty(karta).ActiveEditor;
             desktop.Pockej(() => sklad.IsPopupOpen && ((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid.RowCount > 0);
+            Assert.Equal("hl", sklad.Text);
             Klikni(((Torravio.Win.Controls.HledacekPopUpControl)sklad.Properties.PopupControl).Grid, "HL");
             Klikni(karta, "Uložit a zavřít");
             return karta;

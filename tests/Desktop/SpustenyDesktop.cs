@@ -426,9 +426,9 @@ namespace Torravio.Tests.Desktop
 
         /// <summary>
         /// Keys pressed on the keyboard one by one, into the field that has the focus in the active window: lower-case letters
-        /// and digits, and keys by their names in braces, as "{Right}".
+        /// and digits, and keys by their names in braces, as "{Right}"; the program's loop runs that many ms after each key.
         /// </summary>
-        public static void Stiskni(string klavesy)
+        public static void Stiskni(string klavesy, int pauza = 300)
         {
             if (smycka == null)
                 Application.AddMessageFilter(smycka = new PredzpracovaniKlaves());
@@ -438,7 +438,7 @@ namespace Torravio.Tests.Desktop
                 XTestFakeKeyEvent(Displej, klavesa, true, UIntPtr.Zero);
                 XTestFakeKeyEvent(Displej, klavesa, false, UIntPtr.Zero);
                 XFlush(Displej);
-                Pumpuj(300);
+                Pumpuj(pauza);
             }
         }
 

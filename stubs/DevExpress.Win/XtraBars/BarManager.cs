@@ -118,11 +118,10 @@ namespace DevExpress.XtraBars
             foreach (BarDockControl dock in DockControls)
                 dock.Clear();
             foreach (Bar bar in Bars)
-            {
-                BarDockControl dock = bar.StandaloneBarDockControl ?? DockControls.FirstOrDefault(d => d.DockStyle == bar.DockStyle);
-                dock?.Show(bar);
-            }
+                DockOf(bar)?.Show(bar);
         }
+
+        internal BarDockControl DockOf(Bar bar) => bar.StandaloneBarDockControl ?? DockControls.FirstOrDefault(d => d.DockStyle == bar.DockStyle);
 
         /// <summary>Adds WinForms items for the links, with a separator before each group.</summary>
         internal static void AddLinks(ToolStripItemCollection target, IEnumerable<BarItemLink> links, bool inMenu)
@@ -321,15 +320,21 @@ namespace DevExpress.XtraBars
 
         internal void Clear()
         {
+            // A bar shown here again keeps its strip, emptied: a key typed while the pointer rests on the strip is reported
+            // on its window, and Mono drops the key when that window is gone.
             foreach (Control c in Controls.Cast<Control>().ToArray())
-                c.Dispose();
+                if (c is Controls.CustomBarControl s && s.Bar.Visible && manager.Bars.Contains(s.Bar) && manager.DockOf(s.Bar) == this)
+                    foreach (ToolStripItem item in s.Items.Cast<ToolStripItem>().ToArray()) item.Dispose();
+                else
+                    c.Dispose();
         }
 
         internal void Show(Bar bar)
         {
             if (!bar.Visible)
                 return;
-            ToolStrip strip = bar.IsMainMenu ? new MenuStrip() : bar.Manager?.StatusBar == bar ? new StatusStrip() : new Controls.CustomBarControl(bar);
+            ToolStrip strip = bar.IsMainMenu ? new MenuStrip() : bar.Manager?.StatusBar == bar ? new StatusStrip()
+                : Controls.OfType<Controls.CustomBarControl>().FirstOrDefault(s => s.Bar == bar) ?? new Controls.CustomBarControl(bar);
             strip.Dock = DockStyle == BarDockStyle.Left || DockStyle == BarDockStyle.Right ? System.Windows.Forms.DockStyle.Fill : System.Windows.Forms.DockStyle.Top;
             strip.GripStyle = ToolStripGripStyle.Hidden;
             strip.Text = bar.Text;
