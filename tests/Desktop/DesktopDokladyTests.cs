@@ -24,6 +24,9 @@ namespace Torravio.Tests.Desktop
             var okno = desktop.Program.HlavniOkno;
             Klikni(desktop.BocniMenu, "Faktury vystavené");
             var kniha = Assert.IsAssignableFrom<FormData>(okno.ActivatedForm);
+            // The list's columns, named by its definition, as wide as the program sets them (AXGridColumn.UpdateWidth).
+            var seznam = (DataGridView)Najdi(okno, c => c is DataGridView);
+            Assert.All(seznam.Columns.Cast<DataGridViewColumn>(), x => Assert.Equal(((AXGridColumn)x.Tag).AXColumn.Width * ((AXGridColumn)x.Tag).View.GridControl.DeviceDpi / 96, x.Width));
 
             var karta = Nova(okno, "Nový faktura vystavena");
             var faktura = Assert.IsType<FakturaVystavena>(karta.FocusedDataObject);

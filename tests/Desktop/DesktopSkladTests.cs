@@ -20,6 +20,10 @@ namespace Torravio.Tests.Desktop
         {
             using var desktop = new SpustenyDesktop();
             var pred = Pripravit();
+            // Sklad → Sklady, a code list without a definition: its type's columns with their headers, the warehouse in a row.
+            Klikni(desktop.BocniMenu, "Sklady");
+            var sklady = (DataGridView)Najdi(desktop.Program.HlavniOkno, c => c is DataGridView);
+            desktop.Pockej(() => sklady.ColumnHeadersVisible && sklady.Rows.Cast<DataGridViewRow>().Any(r => r.Cells.Cast<DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == "HL")));
             Uloz(desktop, "Příjemky", "Nový prijemka", 5);
             Assert.Empty(desktop.Program.Hlaseni);
             Assert.Equal(pred + 5, Zustatek(desktop));

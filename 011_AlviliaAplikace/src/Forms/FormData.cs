@@ -616,9 +616,14 @@ namespace Alvilia.Aplikace.Forms
             Tabulka.Caption = Task?.Caption ?? GetCaption() ?? Tabulka.Caption;
 
             this.Add(Tabulka);
-            // Without a definition of the form in this database, the default table shows the data type's columns, with
+        }
+
+        public override void AfterRun()
+        {
+            // Once the definition is looked up (OnRunning) and the view made (a code list builds its table in Init, before both):
+            // without a definition of the form in this database, the default table shows the data type's columns, with
             // their headers and the row indicator, as a list's definition sets them (the view's own defaults leave both off).
-            if (Serialization == null && Tabulka.FocusedView != null)
+            if (Serialization == null && Tabulka?.FocusedView != null)
             {
                 Tabulka.FocusedView.ShowHeaders = Tabulka.FocusedView.ShowIndentColumn = true;
                 Tabulka.FocusedView.RetrieveFields();
@@ -627,6 +632,7 @@ namespace Alvilia.Aplikace.Forms
                     sloupec.ColumnIndex = poradi++;
                 Tabulka.FocusedView.UpdateViewIfNeeded();
             }
+            base.AfterRun();
         }
 
         private void Tabulka_ObjectChanged(object sender, IAXObjectChangedEventArgs e)

@@ -35,7 +35,9 @@ namespace DevExpress.XtraGrid.Columns
 
         public object Tag { get; set; }
 
-        public virtual int Width { get; set; } = 75;
+        /// <summary>A width set by the program (AXGridColumn.UpdateWidth once the grid is shown) is shown at once, not only when the columns are built.</summary>
+        public virtual int Width { get => width; set { width = value; View?.GridControl?.Host.ShowWidth(this); } }
+        private int width = 75;
 
         public int MinWidth { get; set; }
 
