@@ -121,9 +121,10 @@ namespace Torravio.Win.Controls
                         gridView1.Columns.AddVisible(column.FieldName);
                     // A lookup that names its list's properties itself (Hledacek.GetDataList clears Columns) shows, in its order, the
                     // type's icon, the picture, the name, the number with its postfix and the further info; not its keys or ordering.
-                    if (info.Columns.Count == 0 && list is System.ComponentModel.ITypedList typed)
+                    var properties = info.Columns.Count == 0 ? (list as System.ComponentModel.ITypedList)?.GetItemProperties(null) : null;
+                    if (properties != null)
                         foreach (string field in new[] { "DataInfo.Oid", "GUID.ObrazekTypu", "ThisString", "Number", "NumberPostfix", "Info" })
-                            if (typed.GetItemProperties(null).Find(field, false) != null)
+                            if (properties.Find(field, false) != null)
                                 gridView1.Columns.AddVisible(field);
                 }
                 gridControl1.DataSource = list;
