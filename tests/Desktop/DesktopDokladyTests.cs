@@ -80,9 +80,9 @@ namespace Torravio.Tests.Desktop
             // quantity typed into its cell (the key opens the cell's editor), 1 → 3, is saved with the totals and the 10 % recap row.
             desktop.Oprav((FormEditovatelneData)karta);
             var oknoKarty = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
-            Assert.True(Prvky(oknoKarty).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Přidat záznam").Enabled);
+            Assert.True(Polozky(oknoKarty).Single(x => x.Text == "Přidat záznam").Enabled);
             // The main window offers its application button (☰, its menu's Konec), the card's window none (the program hides it there).
-            Assert.Equal(new[] { 1, 0 }, new Form[] { okno, oknoKarty }.Select(o => Prvky(o).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Count(x => x.Text == "\u2630" && x.Visible)));
+            Assert.Equal(new[] { 1, 0 }, new Form[] { okno, oknoKarty }.Select(o => Polozky(o).Count(x => x.Text == "\u2630" && x.Visible)));
             int sloupec(string nazev) => mrizka.Columns.Cast<DataGridViewColumn>().Single(x => x.HeaderText == nazev).Index;
             mrizka.CurrentCell = mrizka.Rows.Cast<DataGridViewRow>().Single(x => Equals(x.Cells[sloupec("Název")].Value, "Kniha")).Cells[sloupec("Množství")];
             Aktivuj(oknoKarty);

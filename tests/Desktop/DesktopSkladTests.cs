@@ -139,7 +139,7 @@ namespace Torravio.Tests.Desktop
             var oknoKarty = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta);
             oknoKarty.Bounds = new System.Drawing.Rectangle(0, 0, 1200, 900);
             Pumpuj(300);
-            var pridat = Prvky(oknoKarty).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).First(x => x.Text == "Přidat záznam" && x.Visible);
+            var pridat = Polozky(oknoKarty).First(x => x.Text == "Přidat záznam" && x.Visible);
             Cursor.Position = pridat.Owner.PointToScreen(new System.Drawing.Point(pridat.Bounds.X + 5, pridat.Bounds.Y + 5));
             Stiskni("{Tab}");
             Stiskni("hl", 0);

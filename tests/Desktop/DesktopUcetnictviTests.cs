@@ -72,7 +72,7 @@ namespace Torravio.Tests.Desktop
             desktop.Oprav(form);
             Assert.Equal((ulozeny, "UD"), (form.Doklad.Oid, form.Doklad.Rada.Rada));
             // The entries' bar offers "Přidat záznam" at once.
-            Assert.True(Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form)).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Přidat záznam").Enabled);
+            Assert.True(Polozky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form)).Single(x => x.Text == "Přidat záznam").Enabled);
 
             // The document reopened from the list shows the typed Popis.
             var znovu = (AXForm)ChovaniAplikace.OpravData(typeof(ObecnyUcetniDoklad), desktop.Otevri("KnihaObecnychDokladu"), ulozeny);

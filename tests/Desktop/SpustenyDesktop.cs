@@ -176,6 +176,9 @@ namespace Torravio.Tests.Desktop
 
         public static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
 
+        /// <summary>The items of the window's bars, ribbon and menus.</summary>
+        public static IEnumerable<ToolStripItem> Polozky(Control okno) => Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>());
+
         public static IEnumerable<TreeNode> Uzly(TreeNodeCollection uzly) =>
             uzly.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Uzly(x.Nodes)));
 
@@ -244,7 +247,7 @@ namespace Torravio.Tests.Desktop
             (form as FormKlasik)?.AktualizujMenu();
             var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == form);
             Aktivuj(okno);
-            var polozky = Prvky(okno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).ToList();
+            var polozky = Polozky(okno).ToList();
             foreach (var nazev in cesta)
             {
                 var shodne = polozky.Where(x => x.Text == nazev).ToList();
@@ -395,7 +398,7 @@ namespace Torravio.Tests.Desktop
         public void PodnikoveNastaveni(Action<Form> akce)
         {
             using (Obsluha.Az(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Podnikové nastavení" && x.Visible), akce))
-                Prvky(Program.HlavniOkno).OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Text == "Nastavení").PerformClick();
+                Polozky(Program.HlavniOkno).Single(x => x.Text == "Nastavení").PerformClick();
         }
 
         [DllImport("libX11")]
