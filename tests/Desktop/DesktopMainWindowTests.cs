@@ -45,12 +45,16 @@ namespace Torravio.Tests.Desktop
             var tabulka = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
             Assert.Contains(tabulka.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Beta a.s.", "25596641" }
                 .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
-            // A right click on a column header opens the program's column menu (its item hides the row indicator) and doesn't sort.
+            // A right click on a column header opens the program's column menu (its items hide the row indicator and the column headers, and leave server mode) and doesn't sort.
             var sloupec = (AXGridColumn)tabulka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().First(x => x.Visible).Tag;
             var razeni = sloupec.SortOrder;
             KlikniVTabulce(tabulka, -1, "Možnosti", "Tabulka", "Zobrazovat navigační sloupec");
             Assert.Equal(razeni, sloupec.SortOrder);
             Assert.False(tabulka.RowHeadersVisible);
+            KlikniVTabulce(tabulka, -1, "Možnosti", "Tabulka", "Serverový mód");
+            Assert.False(((AXListDataSource)kniha.Tabulka.DataSource).EnableServerMode, "the list leaves server mode");
+            KlikniVTabulce(tabulka, -1, "Možnosti", "Tabulka", "Zobrazovat hlavičku sloupců");
+            Assert.False(tabulka.ColumnHeadersVisible, "the column headers go");
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }

@@ -180,7 +180,7 @@ namespace Torravio.Win.Controls
                     // AXListDataSource.
                     if ((AXView.Viewer.DataSource is AXListDataSource))
                     {
-                        vzhled.Items.Add(new DXMenuCheckItem(" Serverový mód",
+                        vzhled.Items.Add(new DXMenuCheckItem("Serverový mód",
                             ((AXListDataSource)AXView.Viewer.DataSource).EnableServerMode, null,
                             NastaveniClick));
                     }

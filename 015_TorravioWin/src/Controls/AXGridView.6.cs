@@ -78,7 +78,7 @@ namespace Torravio.Win.Controls
 				{
 					AXView.AutoColumnsWidth = !AXView.AutoColumnsWidth;
 				}
-				if (dXMenuItem.Caption == "Zaobrazovat hlavičku sloupců")
+				if (dXMenuItem.Caption == "Zobrazovat hlavičku sloupců")
 				{
 					AXView.ShowHeaders = !AXView.ShowHeaders;
 				}
