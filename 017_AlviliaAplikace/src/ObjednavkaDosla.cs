@@ -326,7 +326,7 @@ namespace Alvilia.Aplikace
         public double Komprese => this.AXEvaluateAlias<double>(nameof(Komprese));
 
         [AXBindable(nameof(KolikJeNapodlaze))]
-        [PersistentAlias("Round(PozadavkyNaProdukt[Produkt.JeSkladovaPolozka].Sum(Min(PotvrzeneMnozstvi,MnozstviKNabaleni)),3)")]
+        [PersistentAlias("Round(PozadavkyNaProdukt[Produkt.JeSkladovaPolozka].Sum(Min(PotvrzeneMnozstvi,NabaleneMnozstvi)),3)")]
         public double KolikJeNapodlaze => this.AXEvaluateAlias<double>(nameof(KolikJeNapodlaze));
 
         [AXBindable(nameof(KolikJeCelkem))]

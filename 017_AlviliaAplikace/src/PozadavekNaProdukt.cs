@@ -483,6 +483,14 @@ namespace Alvilia.Aplikace
         [AXBindable("K dispozici ve firmě", "n3"), PersistentAlias("[<SkladovaKarta>][Polozka.Oid = ^.Produkt.Oid].Sum(ZustatekMnozstvi-RezervaceMnozstvi)")]
         public double KDispoziciFirma2 => AXEvaluateAlias<double>();
 
+        /// <summary>Množství produktu k dispozici na skladu řádku po odečtení rezervací.</summary>
+        [AXBindable("K dispozici rez.", "n3"), PersistentAlias("[<SkladovaKarta>][Sklad.Oid = ^.Sklad.Oid and Polozka.Oid = ^.Produkt.Oid].Sum(MnozstviKDispozici2)")]
+        public double KDispozici2 => AXEvaluateAlias<double>();
+
+        /// <summary>Potvrzené a dosud nerezervované množství produktu na všech skladech firmy.</summary>
+        [AXBindable("K rezervaci celkem", "n3"), PersistentAlias("[<SkladovaKarta>][Polozka.Oid = ^.Produkt.Oid].Sum(ObjednaneMnozstvi-RezervaceMnozstvi)")]
+        public double KRezervaciCelkem => AXEvaluateAlias<double>();
+
         [AXBindable("Částka před slevou", "n2"), PersistentAlias("Round(CenaVynos*ToDecimal(Mnozstvi),2)")]
         public decimal CastkaPredSlevou => AXEvaluateAlias<decimal>();
 

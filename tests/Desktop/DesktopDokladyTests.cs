@@ -197,11 +197,24 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal((3300m, 651m, 3951m, "PRE"), (ulozeny.Faktura.CastkaBezDPH, ulozeny.Faktura.CastkaDPH, ulozeny.Faktura.Castka, ulozeny.Faktura.ZpusobUhrady.Kod));
                 Assert.Equal("Alfa s.r.o.", ((Firma)ulozeny.Faktura.Subjekt).Nazev);
             }
+
+            // A second order, with a row of goods and an empty row: the received orders' list shows both orders, the goods'
+            // confirmed quantity in its column.
+            Klikni(desktop.BocniMenu, "Objednávky došlé");
+            var druha = Nova(okno, "Nový objednavka dosla");
+            Vyber(druha, "Subjekt", "Alfa");
+            Vyber(druha, "ZpusobUhrady", "Převodem");
+            Radek(druha, ("Produkt", "KL-01"), ("Potvrzené množství", "4"), ("Cena výnos", "650"), ("Skupina DPH", "TUZ 21"));
+            Klikni(druha, "Přidat záznam");
+            Klikni(druha, "Uložit a zavřít");
+            var seznam = (DevExpress.XtraGrid.Views.Grid.GridView)Prvky(okno).OfType<DevExpress.XtraGrid.GridControl>().Single(x => x.Visible).MainView;
+            desktop.Pockej(() => seznam.RowCount == 2);
+            Assert.Contains(4d, Enumerable.Range(0, 2).Select(x => seznam.GetRowCellValue(x, "KolikJeCelkem")));
         }
 
         /// <summary>What the user sets up first: the role's right to create in document series, this year chosen in the
         /// status bar, the invoice series FV whose template gives the receivable account, the order series OD,
-        /// the delivery-note series DL whose template gives the issue movement and the invoice series, a company, a service at 21 %.</summary>
+        /// the delivery-note series DL whose template gives the issue movement and the invoice series, a company, a service and goods at 21 %.</summary>
         private static void Priprav()
         {
             var role = Role.RolePrihlasenehouzivatele;
@@ -225,7 +238,8 @@ namespace Torravio.Tests.Desktop
                     session.Save(new object[] { vydej, sablonaDL,
                         new RadaDokladu(session) { Rada = "OD", Nazev = "Objednávky", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(ObjednavkaDosla))) },
                         new RadaDokladu(session) { Rada = "DL", Nazev = "Dodací listy", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(DodaciList))), SablonaDefault = sablonaDL },
-                        new Produkt(session) { Kod = "S1", Nazev = "Montáž", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "8"), Jednotka = session.Query<Jednotka>().Single(x => x.Kod == "hod"), DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba } });
+                        new Produkt(session) { Kod = "S1", Nazev = "Montáž", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "8"), Jednotka = session.Query<Jednotka>().Single(x => x.Kod == "hod"), DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba },
+                        new Produkt(session) { Kod = "KL-01", Nazev = "Klíč", MS = session.Query<MaterialovaSkupina>().Single(x => x.Kod == "1"), Jednotka = session.Query<Jednotka>().First(), DruhSazbyDPH = DruhSazbyDPHEnum.Základní_sazba } });
                     session.Save(new object[] { rok, sablona, new RadaDokladu(session) { Rada = "FV", Nazev = "Faktury", CisloOd = 1, CisloDo = 99999, UcetniRok = rok, TypDokladu = typ, SablonaDefault = sablona },
                         new Firma(session) { Nazev = "Alfa s.r.o.", Ico = "12345679" } });
                 }
