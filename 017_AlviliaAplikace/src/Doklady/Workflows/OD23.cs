@@ -45,7 +45,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
                     if (data.PozadavkyNaProdukt
                         .All(x => x.Produkt?.JeSkladovaPolozka != true
                         || x.DodanoRadek != null || x.Uzavreno
-                        || x.PotvrzeneMnozstvi <= x.KDispozici))
+                        || x.PotvrzeneMnozstvi <= x.KDispozici2))
                         return true;
                     return false;
                 case SystemoveStavyObjednavkyEnum.Vyskladnění:
