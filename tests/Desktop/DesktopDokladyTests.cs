@@ -95,12 +95,14 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal((3800m, 633m, 150m), (ulozena.CastkaBezDPH, ulozena.CastkaDPH, ulozena.RadkyDPH.Single(x => x.ZakladCM == 1500m).DanPovinnostCM));
             }
 
-            // Opravit (the series picker's OK); a right click on a row's cell, "Vymazat záznam": that row goes and the recap follows at once.
-            // Uložit saves the invoice without the Montaz row; Přerušit after the Konzultace row deleted brings it back (on the card shown anew).
-            foreach (var (radek, tlacitko, zbyva, dph) in new[] { ("Montaz", "Uložit", "Kniha Konzultace", $"{1500m:n2}/{150m:n2} {2000m:n2}/{420m:n2}"), ("Konzultace", "Přerušit", "Kniha", $"{1500m:n2}/{150m:n2}") })
+            // Opravit (the series picker's OK); a right click on a row's Množství cell (it opens the cell's editor), "Vymazat záznam": that row goes
+            // with its editor, and the recap follows at once. Uložit saves the invoice without the Konzultace row; Přerušit after the Montaz row
+            // deleted brings it back (on the card shown anew).
+            foreach (var (radek, tlacitko, zbyva, dph) in new[] { ("Konzultace", "Uložit", "Kniha Montaz", $"{1500m:n2}/{150m:n2} {300m:n2}/{63m:n2}"), ("Montaz", "Přerušit", "Kniha", $"{1500m:n2}/{150m:n2}") })
             {
                 desktop.Oprav((FormEditovatelneData)karta);
-                KlikniVTabulce(mrizka, Enumerable.Range(0, RadkyKarty(karta).RowCount).Single(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text") == radek), "Vymazat záznam");
+                KlikniVTabulce(mrizka, (Enumerable.Range(0, RadkyKarty(karta).RowCount).Single(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text") == radek), "Množství"), "Vymazat záznam");
+                Assert.False(mrizka.IsCurrentCellInEditMode, "the deleted row's cell editor is still open");
                 Assert.Empty(desktop.Program.Hlaseni);
                 Assert.Equal(zbyva, string.Join(" ", Enumerable.Range(0, RadkyKarty(karta).RowCount).Select(x => RadkyKarty(karta).GetRowCellDisplayText(x, "Text")).OrderBy(x => x)));
                 Assert.Equal(dph, string.Join(" ", Enumerable.Range(0, rekapitulace.RowCount).Select(x => namalovano[(x, "ZakladCM")] + "/" + namalovano[(x, "DanPovinnostCM")]).OrderBy(x => x)));
@@ -108,7 +110,7 @@ namespace Torravio.Tests.Desktop
             }
             desktop.Pockej(() => RadkyKarty(oknoKarty.ActivatedForm).RowCount == 2);
             using (var session = SupervisorCore.GetSession())
-                Assert.Equal((4070m, 2), (session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Castka, session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Radky.Count));
+                Assert.Equal((2013m, 2), (session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Castka, session.GetObjectByKey<FakturaVystavena>(faktura.Oid).Radky.Count));
             // On the card shown anew, "Opravit" (the series picker's OK), a click in the first row, the rows bar's "Opravit radek faktury vystavene": the row's own card opens to edit it.
             desktop.Oprav((FormEditovatelneData)oknoKarty.ActivatedForm);
             mrizka = Prvky(RadkyKarty(oknoKarty.ActivatedForm).GridControl).OfType<DataGridView>().Single();

@@ -215,10 +215,12 @@ namespace Torravio.Tests.Desktop
             KlikniVTabulce(mrizka, ((DevExpress.XtraGrid.Views.Base.ColumnView)((DevExpress.XtraGrid.GridControl)mrizka.Parent).MainView).FocusedRowHandle, cesta);
         }
 
-        /// <summary>A click through the grid's context menu opened by a right click on the row's first cell (down, click, up, as Mono's window sends them).</summary>
-        public static void KlikniVTabulce(DataGridView mrizka, int radek, params string[] cesta)
+        public static void KlikniVTabulce(DataGridView mrizka, int radek, params string[] cesta) => KlikniVTabulce(mrizka, (radek, null), cesta);
+
+        /// <summary>A click through the grid's context menu opened by a right click on the row's cell of the column of that caption, else its first cell (down, click, up, as Mono's window sends them).</summary>
+        public static void KlikniVTabulce(DataGridView mrizka, (int Radek, string Sloupec) kde, params string[] cesta)
         {
-            var bunka = mrizka.GetCellDisplayRectangle(mrizka.Columns.Cast<DataGridViewColumn>().First(x => x.Visible).Index, radek, false);
+            var bunka = mrizka.GetCellDisplayRectangle(mrizka.Columns.Cast<DataGridViewColumn>().First(x => x.Visible && (kde.Sloupec == null || x.HeaderText == kde.Sloupec)).Index, kde.Radek, false);
             var klik = new MouseEventArgs(MouseButtons.Right, 1, bunka.X + bunka.Width / 2, bunka.Y + bunka.Height / 2, 0);
             foreach (var udalost in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
                 mrizka.GetType().GetMethod(udalost, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mrizka, new object[] { klik });

@@ -90,7 +90,11 @@ namespace DevExpress.XtraGrid
         {
             // A changed item's shown cells are painted again (they ask the view afresh); an open editor and the current cell stay.
             if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemChanged) Host.Invalidate();
-            else RefreshDataSource();
+            else
+            {
+                if (e.ListChangedType == System.ComponentModel.ListChangedType.ItemDeleted) Host.HideEditorOfDeletedRow(e.NewIndex);
+                RefreshDataSource();
+            }
         }
 
         [DefaultValue("")]
