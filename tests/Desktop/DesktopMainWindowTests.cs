@@ -16,7 +16,7 @@ namespace Torravio.Tests.Desktop
     public class DesktopMainWindowTests
     {
         [Fact]
-        public void TheNavigationListsTheTasksAndACompanyTypedOnANewCardIsSavedAndListed()
+        public void TheNavigationListsTheTasksAndACompanyAndAPersonTypedOnNewCardsAreSavedAndListed()
         {
             using var desktop = new SpustenyDesktop();
             var okno = desktop.Program.HlavniOkno;
@@ -55,6 +55,16 @@ namespace Torravio.Tests.Desktop
             Assert.False(((AXListDataSource)kniha.Tabulka.DataSource).EnableServerMode, "the list leaves server mode");
             KlikniVTabulce(tabulka, -1, "Možnosti", "Tabulka", "Zobrazovat hlavičku sloupců");
             Assert.False(tabulka.ColumnHeadersVisible, "the column headers go");
+
+            // Osoby → "Nový osoba": the person typed on its card is saved and listed.
+            Klikni(menu, "Osoby");
+            var osoba = Nova(okno, "Nový osoba");
+            Napis(osoba, "Jmeno", "Jan");
+            Napis(osoba, "Prijmeni", "Novak");
+            Klikni(osoba, "Uložit a zavřít");
+            var osoby = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
+            Assert.Contains(osoby.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Jan", "Novak" }
+                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }
