@@ -65,6 +65,17 @@ namespace Torravio.Tests.Desktop
             var osoby = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
             Assert.Contains(osoby.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Jan", "Novak" }
                 .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+
+            // Nastavení → Účetní roky → "Nový ucetni rok": the year typed on its card is saved and listed.
+            Klikni(menu, "Účetní roky");
+            var rok = Nova(okno, "Nový ucetni rok");
+            // The card offers the year after the last one (the new database has 2020), its dates filled; the user types its name and code.
+            Napis(rok, "Rok", "21");
+            Napis(rok, "Nazev", "2021");
+            Klikni(rok, "Uložit a zavřít");
+            var roky = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
+            Assert.Contains(roky.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "21", "2021" }
+                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }
