@@ -73,6 +73,16 @@ namespace Torravio.Tests.Desktop
             Assert.Equal(new[] { (false, "12345678", 20000m, 4200m, 0m, 0m), (true, "12345678", 1000m, 210m, 500m, 60m) },
                 Enumerable.Range(0, vety.RowCount).Select(x => ((bool)Bunka(x, "JeA5"), (string)Bunka(x, "VatID"), (decimal)Bunka(x, "Zaklad1"), (decimal)Bunka(x, "Dan1"), (decimal)Bunka(x, "Zaklad2"), (decimal)Bunka(x, "Dan2"))).OrderBy(x => x.Item1));
             SpustenyDesktop.Klikni(form, "Uložit");
+
+            // Účtová osnova → "Nový ucet": the account typed on its card is saved and listed.
+            SpustenyDesktop.Klikni(desktop.BocniMenu, "Účtová osnova");
+            var ucet = SpustenyDesktop.Nova(desktop.Program.HlavniOkno, "Nový ucet");
+            SpustenyDesktop.Napis(ucet, "Kod", "399123");
+            SpustenyDesktop.Napis(ucet, "Nazev", "Odberatele");
+            SpustenyDesktop.Klikni(ucet, "Uložit a zavřít");
+            var ucty = (System.Windows.Forms.DataGridView)SpustenyDesktop.Najdi(desktop.Program.HlavniOkno, c => c is System.Windows.Forms.DataGridView && c.Visible);
+            Assert.Contains(ucty.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "399123", "Odberatele" }
+                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }
