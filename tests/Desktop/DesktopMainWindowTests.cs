@@ -43,8 +43,7 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal("25596641", session.Query<Firma>().Single(x => x.Nazev == "Beta a.s.").Ico);
             // The list shows it with its name and IČO.
             var tabulka = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
-            Assert.Contains(tabulka.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Beta a.s.", "25596641" }
-                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+            Assert.True(ZobrazujeRadek(tabulka, "Beta a.s.", "25596641"));
             // A right click on a column header opens the program's column menu (its items hide the row indicator and the column headers, and leave server mode) and doesn't sort.
             var sloupec = (AXGridColumn)tabulka.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().First(x => x.Visible).Tag;
             var razeni = sloupec.SortOrder;
@@ -63,8 +62,7 @@ namespace Torravio.Tests.Desktop
             Napis(osoba, "Prijmeni", "Novak");
             Klikni(osoba, "Uložit a zavřít");
             var osoby = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
-            Assert.Contains(osoby.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "Jan", "Novak" }
-                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+            Assert.True(ZobrazujeRadek(osoby, "Jan", "Novak"));
 
             // Nastavení → Účetní roky → "Nový ucetni rok": the year typed on its card is saved and listed.
             Klikni(menu, "Účetní roky");
@@ -74,8 +72,7 @@ namespace Torravio.Tests.Desktop
             Napis(rok, "Nazev", "2021");
             Klikni(rok, "Uložit a zavřít");
             var roky = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
-            Assert.Contains(roky.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "21", "2021" }
-                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+            Assert.True(ZobrazujeRadek(roky, "21", "2021"));
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }

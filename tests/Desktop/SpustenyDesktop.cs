@@ -174,6 +174,10 @@ namespace Torravio.Tests.Desktop
         public static Control Najdi(Control c, Func<Control, bool> podminka) =>
             podminka(c) ? c : c.Controls.Cast<Control>().Select(x => Najdi(x, podminka)).FirstOrDefault(x => x != null);
 
+        /// <summary>Whether a row of the list shows each of the values in one of its cells.</summary>
+        public static bool ZobrazujeRadek(DataGridView tabulka, params string[] hodnoty) =>
+            tabulka.Rows.Cast<DataGridViewRow>().Any(r => hodnoty.All(x => r.Cells.Cast<DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+
         public static IEnumerable<Control> Prvky(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Prvky));
 
         /// <summary>The items of the window's bars, ribbon and menus.</summary>

@@ -81,8 +81,7 @@ namespace Torravio.Tests.Desktop
             SpustenyDesktop.Napis(ucet, "Nazev", "Odberatele");
             SpustenyDesktop.Klikni(ucet, "Uložit a zavřít");
             var ucty = (System.Windows.Forms.DataGridView)SpustenyDesktop.Najdi(desktop.Program.HlavniOkno, c => c is System.Windows.Forms.DataGridView && c.Visible);
-            Assert.Contains(ucty.Rows.Cast<System.Windows.Forms.DataGridViewRow>(), r => new[] { "399123", "Odberatele" }
-                .All(x => r.Cells.Cast<System.Windows.Forms.DataGridViewCell>().Any(c => c.FormattedValue?.ToString() == x)));
+            Assert.True(SpustenyDesktop.ZobrazujeRadek(ucty, "399123", "Odberatele"));
             Assert.Empty(desktop.Program.Hlaseni);
         }
     }
