@@ -88,6 +88,7 @@ namespace Torravio.Mobile.Components
                 model.PropertyChanged += Model_PropertyChanged;
 
             base.OnBindingContextChanged();
+            updatebinding();
         }
 
         private void updatebinding()
