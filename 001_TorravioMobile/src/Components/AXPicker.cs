@@ -68,9 +68,14 @@ namespace Torravio.Mobile.Components
                 if (binding != null)
                 {
                     Xamarin.Forms.DependencyService.Get<Torravio.Mobile.Services.TorravioService>();
-                    // Set once a Data binding exists, so later context changes never reload the
-                    // list.
-                    bindingset = true;
+                    // Set once a Data binding exists and the model has an Item, so later context
+                    // changes never reload the list; without an Item the list is built once it is set.
+                    bindingset = dbviewmodel.Item != null;
+                    if (!bindingset)
+                    {
+                        dbviewmodel.PropertyChanged -= Dbviewmodel_PropertyChanged;
+                        dbviewmodel.PropertyChanged += Dbviewmodel_PropertyChanged;
+                    }
                     if (dbviewmodel.Item != null && binding != null)
                     {
                         MemberInfo = Framework.AXExtensionsCore.GetMemberInfo(dbviewmodel.Item.ClassInfo, binding.Path.Replace("Item.", ""));
@@ -110,6 +115,16 @@ namespace Torravio.Mobile.Components
                 }
             }
             base.OnBindingContextChanged();
+        }
+
+        private void Dbviewmodel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "Item" && sender is Torravio.Mobile.ViewModels.DetailDataBaseViewModel model)
+            {
+                model.PropertyChanged -= Dbviewmodel_PropertyChanged;
+                if (!bindingset && BindingContext == model)
+                    OnBindingContextChanged();
+            }
         }
         /// <summary>
         /// Does nothing until ItemsSource holds the built list; null Data or other types leave the

@@ -82,7 +82,13 @@ namespace Torravio.Mobile.Components
                 if (binding != null)
                 {
                     Xamarin.Forms.DependencyService.Get<Torravio.Mobile.Services.TorravioService>();
-                    bindingset = true;
+                    // Without an Item the list is built once the model's Item is set.
+                    bindingset = dbviewmodel.Item != null;
+                    if (!bindingset)
+                    {
+                        dbviewmodel.PropertyChanged -= Dbviewmodel_PropertyChanged;
+                        dbviewmodel.PropertyChanged += Dbviewmodel_PropertyChanged;
+                    }
                     if (dbviewmodel.Item != null && binding != null)
                     {
                         // Strips the view model prefix, e.g. "Item.Owner" becomes "Owner", the
@@ -124,6 +130,16 @@ namespace Torravio.Mobile.Components
                 }
             }
             base.OnBindingContextChanged();
+        }
+
+        private void Dbviewmodel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "Item" && sender is Torravio.Mobile.ViewModels.DetailDataBaseViewModel model)
+            {
+                model.PropertyChanged -= Dbviewmodel_PropertyChanged;
+                if (!bindingset && BindingContext == model)
+                    OnBindingContextChanged();
+            }
         }
         /// <summary>
         /// Matches records by Oid and ints or enums by numeric value; null or other values, or no

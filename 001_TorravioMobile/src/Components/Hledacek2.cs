@@ -121,8 +121,8 @@ namespace Torravio.Mobile.Components
                         var appService = DependencyService.Get<TorravioService>();
                         Entry.SetBinding(TextEdit.TextProperty, binding.Path, BindingMode.Default);
                         bindingset = true;
-                        // MemberInfo and the Item.Changed handler are set up only if Item is
-                        // already non-null at this point.
+                        // MemberInfo and the Item.Changed handler are set up here if Item is
+                        // already non-null, else by Model_PropertyChanged once Item is set.
                         if (viewModel.Item != null && binding != null)
                         {
                             // The binding path is split on dots and only its second segment is
@@ -147,6 +147,17 @@ namespace Torravio.Mobile.Components
 
         private void Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (MemberInfo == null && bindingset && BindingContext is DetailDataBaseViewModel viewModel && viewModel.Item != null)
+            {
+                var binding = this.GetBinding(TextProperty);
+                if (binding != null)
+                {
+                    var propertyname = binding.Path.Split('.').Skip(1).FirstOrDefault();
+                    MemberInfo = viewModel.Item.ClassInfo.FindMember(propertyname);
+                    if (MemberInfo != null)
+                        viewModel.Item.Changed += Item_Changed;
+                }
+            }
             updateAccessability();
         }
 

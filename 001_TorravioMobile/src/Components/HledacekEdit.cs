@@ -53,7 +53,8 @@ namespace Torravio.Mobile.Components
                 bC.PropertyChanged += Model_PropertyChanged;
                 // bindingset limits the subscriber registration and the member lookup to the first
                 // binding context that has a Text binding. Later contexts only add a
-                // PropertyChanged handler.
+                // PropertyChanged handler; without an Item yet, Model_PropertyChanged looks the
+                // member up once Item is set.
                 if (!bindingset && this.GetBinding(TextProperty) is Binding binding)
                 {
                     DependencyService.Get<TorravioService>()?.AddSubscriber(this);
@@ -81,6 +82,12 @@ namespace Torravio.Mobile.Components
 
         private void Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (MemberInfo == null && bindingset && this.BindingContext is DetailDataBaseViewModel bC && bC.Item is PersistentBase o && this.GetBinding(TextProperty) is Binding binding)
+            {
+                MemberInfo = o.ClassInfo.FindMember(binding.Path.Split('.').Skip(1).FirstOrDefault());
+                if (MemberInfo != null)
+                    o.Changed += Item_Changed;
+            }
             updateAccessability();
         }
 
