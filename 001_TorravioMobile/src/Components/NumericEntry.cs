@@ -48,7 +48,7 @@ namespace Torravio.Mobile.Components
                         {
                             // Conversion or assignment failures are swallowed, so text that does
                             // not parse leaves the record value unchanged.
-                            member.SetValue(dbModel.Item, Convert.ChangeType(Text, member.MemberType));
+                            member.SetValue(dbModel.Item, Convert.ChangeType(Text, Nullable.GetUnderlyingType(member.MemberType) ?? member.MemberType));
                         }
                         catch
                         {
