@@ -73,9 +73,8 @@ public class Items<W> : ObservableCollection<W>, IItems
 
 		public object GetItemByKey(object key)
 		{
-			// Keys are compared with ==, by reference on object, so a boxed value key matches only
-			// the same instance.
-			return this.Items.FirstOrDefault(x => GetKey(x) == key);
+			// Keys are compared with object.Equals, so a boxed value key matches by value.
+			return this.Items.FirstOrDefault(x => object.Equals(GetKey(x), key));
 		}
 
 		public Func<W, object> KeyGetter { get; private set; }
