@@ -265,7 +265,7 @@ namespace Torravio.Mobile.ViewModels
         {
             var page = Application.Current.MainPage as PrijemkaPageShell;
             if (page != null)
-                await page.GoBack(save: false);
+                await page.GoBack(save: true);
         }
 
         public Command SaveCommand
