@@ -114,6 +114,8 @@ namespace Torravio.Mobile.ViewModels
                 if (!oid.HasValue) return;
                 {
                     IsBusy = true;
+                    try
+                    {
 
                     var query = Item.Session.Query<PohybProduktu>().Where(x => x.Doklad.Subjekt.Firma.Oid == oid);
                     // Keeps only movements whose DP code starts with "5".
@@ -146,6 +148,10 @@ namespace Torravio.Mobile.ViewModels
                       ).Take(100).ToArrayAsync();
 
                     OnPropertyChanged(nameof(Pohyby));
+                    }
+                    catch (Exception)
+                    {
+                    }
                     IsBusy = false;
                 }
             }
@@ -174,7 +180,7 @@ namespace Torravio.Mobile.ViewModels
                     // Turns the grouped rows into per-type columns in memory. Rok values -1, -2
                     // and -3 are picked out as the three year columns. A type with no rows for a
                     // year gets 0, because Sum over an empty sequence returns 0.
-                    ProdejeZaTypy = query.Select(x => new
+                    ProdejeZaTypy = query.GroupBy(x => x.Typ).Select(g => g.First()).Select(x => new
                     {
                         x.Typ,
                         Rok1 = query.Where(y => y.Typ == x.Typ && y.Rok == -1).Sum(y => y.Castka),
@@ -251,9 +257,11 @@ namespace Torravio.Mobile.ViewModels
                 if (!oid.HasValue) return;
                 {
                     IsBusy = true;
-                    // Only entries with a non-zero remaining amount are selected, newest document
-                    // first.
-                    var query = Item.Session.Query<PolozkaSaldokonta>().Where(x=>x.Subjekt.Firma.Oid == oid&&x.CastkaZbyvaUhradit != 0).OrderByDescending(x => x.Doklad.Datum).AsQueryable();
+                    try
+                    {
+                    // Entries of this company are selected, newest document first; PouzeNeuhrazene
+                    // limits them to a non-zero remaining amount.
+                    var query = Item.Session.Query<PolozkaSaldokonta>().Where(x=>x.Subjekt.Firma.Oid == oid).OrderByDescending(x => x.Doklad.Datum).AsQueryable();
                     if (PouzeNeuhrazene)
                     {
                         query = query.Where(x => x.CastkaZbyvaUhradit != 0);
@@ -282,6 +290,10 @@ namespace Torravio.Mobile.ViewModels
                       ).ToArrayAsync();
 
                     OnPropertyChanged(nameof(Saldo));
+                    }
+                    catch (Exception)
+                    {
+                    }
                     IsBusy = false;
                 }
             }
