@@ -212,6 +212,8 @@ namespace Torravio.Mobile.ViewModels
 					{
 						Device.BeginInvokeOnMainThread(async () =>
 						{
+							try
+							{
 							SupervisorMobile.ShowLoading($"přebírám produkt ...");
 							if (p == null)
 								p = (await doklad.Session.GetObjectByKeyAPIAsync<Produkt>(oid));
@@ -241,6 +243,13 @@ namespace Torravio.Mobile.ViewModels
 							if (this.Torravio.Nastaveni.UkladatPrubezneSkladoveDoklady && Item?.Space?.NumberOfObjectsToCommit > 20)
 							{
 								await Save(true);
+							}
+							}
+							catch (Exception e)
+							{
+								SupervisorMobile.HideLoading();
+								await SupervisorMobile.AlertAsync(e.Message);
+								Xamarin.Forms.DependencyService.Get<IBeeping>()?.Beep(1, true);
 							}
 
 						});
