@@ -314,33 +314,34 @@ namespace Torravio.Mobile.ViewModels
                                 if (detail != null && Shell.Current.Navigation.NavigationStack.Count > 2 && detail.Item != null)
                                 {
                                     // pouze otevre tuto polozku, udela refresh
-                                    if (key == null) key = this.Items?.GetKey(item);
-                                    if (key != null)
+                                    var pickKey = key ?? this.Items?.GetKey(item);
+                                    if (pickKey != null)
                                     {
                                         var member = detail.MemberBeingSearched;
+                                        var pop = first;
+                                        first = false;
                                         // Short delay before leaving the page, then the pop and
                                         // hand-over run on the UI thread.
                                         await Task.Delay(250);
                                         Device.BeginInvokeOnMainThread(async () =>
                                         {
-                                            if (first)
+                                            if (pop)
                                             {
                                                 await Shell.Current.Navigation.PopAsync(false);
                                             }
                                             detail.IsBusy = false;
-                                            await detail.TakeData(this.DataType, key, member);
+                                            await detail.TakeData(this.DataType, pickKey, member);
                                         });
                                     }
                                     continue;
                                 }
                             }
-                            // Key is resolved from the first item only and then reused for every
-                            // later item.
-                            if (key == null) key = this.Items?.GetKey(item);
-                            if (key != null)
+                            // Key is resolved from each item unless a key was given.
+                            var itemKey = key ?? this.Items?.GetKey(item);
+                            if (itemKey != null)
                             {
                                 this.LoadAfterAppeared = true;
-                                await torravio.GoToData(this.DataType, key, null, pars ?? GoToDataPars);
+                                await torravio.GoToData(this.DataType, itemKey, null, pars ?? GoToDataPars);
                             }
                         }
                     }
