@@ -22,7 +22,7 @@ namespace Torravio.Mobile.ViewModels
             API = Preferences.Get("API", "");
             Firma = Preferences.Get("Firma", "");
 
-            AktualizovatCommand = new Command(async () => await Launcher.OpenAsync(new Uri("http://storage.example/install/com.Vendor.ERP.apk")));
+            AktualizovatCommand = new Command(async () => await Launcher.OpenAsync(new Uri("https://storage.example/install/com.Vendor.ERP.apk")));
 
             UlozitCommand = new Command(() => Ulozit());
         }
