@@ -274,6 +274,7 @@ namespace Torravio.Mobile.ViewModels
             catch (Exception e)
             {
                 SupervisorCore.LogException(e);
+                nacitam = false;
             }            
         }
 
