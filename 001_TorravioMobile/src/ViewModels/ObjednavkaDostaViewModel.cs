@@ -222,17 +222,21 @@ namespace Torravio.Mobile.ViewModels
                     {
                         if (rr.Data?.Produkt?.Oid > 0)
                         {
-                            // The indexer throws if a row's product is not in the cache; the catch
-                            // below then clears the flag.
-                            var kk = Cache[rr.Data.Produkt.Oid];
-
-                            rr.Image = kk.Item2.Picture;
-                            rr.Skladem = kk.Item1;
+                            // Rows whose product is not in the cache yet are skipped.
+                            if (Cache.TryGetValue(rr.Data.Produkt.Oid, out var kk))
+                            {
+                                rr.Image = kk.Item2.Picture;
+                                rr.Skladem = kk.Item1;
+                            }
 
                         }
                     }
                     nacitam =false;
                     });
+                }
+                else
+                {
+                    nacitam = false;
                 }
                 
             }catch
