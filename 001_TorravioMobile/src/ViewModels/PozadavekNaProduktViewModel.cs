@@ -65,12 +65,12 @@ namespace Torravio.Mobile.ViewModels
         {
             get
             {
-                if(Data.Doklad.JsouCenySDPH)
+                if(Data.Doklad?.JsouCenySDPH == true)
                 {
                     return string.Format("Cena bez DPH {0} {1}", Data.CastkaBezDph, Data.Doklad.Mena.Kod);
                 }else
                 {
-                    return string.Format("Cena s DPH {0} {1}", Data.CastkaSDph, Data.Doklad.Mena.Kod);
+                    return string.Format("Cena s DPH {0} {1}", Data.CastkaSDph, Data.Doklad?.Mena.Kod);
                 }
             }
 
@@ -83,13 +83,13 @@ namespace Torravio.Mobile.ViewModels
         {
             get
             {
-                if (Data.Doklad.JsouCenySDPH)
+                if (Data.Doklad?.JsouCenySDPH == true)
                 {
                     return string.Format("Cena bez DPH {0} {1}", Data.CenaBezDph, Data.Doklad.Mena.Kod);
                 }
                 else
                 {
-                    return string.Format("Cena s DPH {0} {1}", Data.CenaSDph, Data.Doklad.Mena.Kod);
+                    return string.Format("Cena s DPH {0} {1}", Data.CenaSDph, Data.Doklad?.Mena.Kod);
                 }
             }
         }
