@@ -435,6 +435,9 @@ namespace Torravio.Mobile.ViewModels
                         // from the result whether the line was really added.
                         Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                         {
+                            bool pozastaveno = false;
+                            try
+                            {
                             SupervisorMobile.ShowLoading($"přebírám produkt ...");
                             if (p == null)
                             {
@@ -451,8 +454,9 @@ namespace Torravio.Mobile.ViewModels
                                 }
                                 // Changed events of the collection stay suspended until the
                                 // product is set, so listeners only see the line complete. Any
-                                // exception between suspend and resume leaves them suspended.
+                                // exception between suspend and resume resumes them in the handler below.
                                 doklad.PozadavkyNaProdukt.SuspendChangedEvents();
+                                pozastaveno = true;
                                 Alvilia.Aplikace.PozadavekNaProdukt npp = new Alvilia.Aplikace.PozadavekNaProdukt(doklad.Session);
                                 doklad.PozadavkyNaProdukt.Add(npp);
                                 // The quantity is added before the product is set, so an override
@@ -469,6 +473,7 @@ namespace Torravio.Mobile.ViewModels
                                     cis.Revertovano = true;
                                 }
                                 doklad.PozadavkyNaProdukt.ResumeChangedEvents();
+                                pozastaveno = false;
                                 SupervisorMobile.HideLoading();
                                 // The wrapper is looked up only after events resume, because the
                                 // rows are expected to be rebuilt from the collection's change
@@ -488,6 +493,16 @@ namespace Torravio.Mobile.ViewModels
                             if (Torravio.Nastaveni.UkladatPrubezneSkladoveDoklady && Item?.Space?.NumberOfObjectsToCommit > 20)
                             {
                                 await Save(true);
+                            }
+                            }
+                            catch (Exception ex)
+                            {
+                                if (pozastaveno)
+                                {
+                                    doklad.PozadavkyNaProdukt.ResumeChangedEvents();
+                                }
+                                SupervisorMobile.HideLoading();
+                                SupervisorMobile.BeepException(ex);
                             }
                         });
                     }
