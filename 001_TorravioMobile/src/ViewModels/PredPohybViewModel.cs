@@ -158,10 +158,9 @@ namespace Torravio.Mobile.ViewModels
             get { return Data.Mnozstvi; }
             set
             {
-                // Compares against the local field, not Data.Mnozstvi, so a value changed on the
-                // XPO object from elsewhere can be skipped here if it equals the last value set
-                // through this property.
-                if (mnozstvi == value) return;
+                // Compares against Data.Mnozstvi, not the local field, so a value changed on the
+                // XPO object from elsewhere is still written back here.
+                if (Data.Mnozstvi == value) return;
                 mnozstvi = value;
                 Data.Mnozstvi = value;
                 OnPropertyChanged(nameof(Mnozstvi));
