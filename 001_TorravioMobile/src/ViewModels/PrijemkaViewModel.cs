@@ -71,15 +71,25 @@ namespace Torravio.Mobile.ViewModels
                 // indicator shown meanwhile.
                 SupervisorMobile.ShowLoading("načítám výdejku do příjemky ...");
 
-                doklad.PohybyProduktu.SuspendChangedEvents();
+                try
+                {
+                    doklad.PohybyProduktu.SuspendChangedEvents();
 
-                doklad.NactiPohybyZDL(v);
+                    try
+                    {
+                        doklad.NactiPohybyZDL(v);
+                    }
+                    finally
+                    {
+                        doklad.PohybyProduktu.ResumeChangedEvents();
+                    }
 
-                doklad.PohybyProduktu.ResumeChangedEvents();
-
-                OnPropertyChanged(nameof(Radky));
-
-                SupervisorMobile.HideLoading();
+                    OnPropertyChanged(nameof(Radky));
+                }
+                finally
+                {
+                    SupervisorMobile.HideLoading();
+                }
             }
         }
     }
