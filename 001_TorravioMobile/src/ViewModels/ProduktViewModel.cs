@@ -31,6 +31,8 @@ namespace Torravio.Mobile.ViewModels
             if (Pohyby == null && Item?.Oid is int oid)
             {
                 IsBusy = true;
+                try
+                {
                 // The projection is translated into one query, so only the listed columns are
                 // fetched. The newest document comes first.
                 var data = await Item.Session.Query<PohybProduktu>()
@@ -68,7 +70,11 @@ namespace Torravio.Mobile.ViewModels
                 // The property has a private setter with no notification of its own, so the view
                 // learns of the new value only through this call.
                 OnPropertyChanged(nameof(Pohyby));
-                IsBusy = false;
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
         }
 
@@ -104,6 +110,8 @@ namespace Torravio.Mobile.ViewModels
             if (Zustatky == null && Item?.Oid is int oid)
             {
                 IsBusy = true;
+                try
+                {
                 var data = await Item.Session.Query<SkladovaKarta>()
                                               .Where(x => x.Polozka.Oid == oid)
                                               .Select(x => new
@@ -140,7 +148,11 @@ namespace Torravio.Mobile.ViewModels
                     Lokace = string.Join(Environment.NewLine, lokace.Where(y => y.Sklad == x.Sklad).Select(y => $"{y.Lokce} - {y.Zustatek} {x.MJ}")),
                 }).ToArray();
                 OnPropertyChanged(nameof(Zustatky));
-                IsBusy = false;
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
         }
 
@@ -151,6 +163,8 @@ namespace Torravio.Mobile.ViewModels
             if (Serie == null && Item?.Oid is int oid)
             {
                 IsBusy = true;
+                try
+                {
                 var data = await Item.Session.Query<Serie>()
                                               .Where(x => x.Produkt.Oid == oid)
                                               .Select(x => new
@@ -185,7 +199,11 @@ namespace Torravio.Mobile.ViewModels
                     Lokace = $"{x.Sklad}{(lokace.Any(y => y.Serie == x.Cislo) ? $" ({string.Join(", ", lokace.Where(y => y.Serie == x.Cislo).Select(y => $"{y.Zustatek} {y.Jednotka} | {y.Lokace}"))})" : null)}"
                 }).ToArray();
                 OnPropertyChanged(nameof(Serie));
-                IsBusy = false;
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
         }
 

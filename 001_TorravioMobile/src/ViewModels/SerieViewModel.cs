@@ -23,6 +23,8 @@ namespace Torravio.Mobile.ViewModels
             if (this.Pohyby == null && this.Item?.Oid is int oid)
             {
                 this.IsBusy = true;
+                try
+                {
 
                 // Only scalar fields are projected, so the query yields plain values instead of
                 // whole persistent objects with their related objects.
@@ -61,7 +63,11 @@ namespace Torravio.Mobile.ViewModels
                     .ToArray();
 
                 this.OnPropertyChanged(nameof(this.Pohyby));
-                this.IsBusy = false;
+                }
+                finally
+                {
+                    this.IsBusy = false;
+                }
             }
         }
 
