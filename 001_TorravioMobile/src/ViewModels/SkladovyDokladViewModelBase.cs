@@ -416,6 +416,8 @@ namespace Torravio.Mobile.ViewModels
                             // learn here whether adding succeeded.
                             Device.BeginInvokeOnMainThread(async () =>
                             {
+                                try
+                                {
                                 SupervisorMobile.ShowLoading("přebírám produkt ...");
                                 if (p == null)
                                 {
@@ -490,6 +492,12 @@ namespace Torravio.Mobile.ViewModels
                                 if (Torravio.Nastaveni.UkladatPrubezneSkladoveDoklady && Item?.Space?.NumberOfObjectsToCommit > 20)
                                 {
                                     await this.Save(true);
+                                }
+                                }
+                                catch (Exception e)
+                                {
+                                    SupervisorMobile.HideLoading();
+                                    SupervisorMobile.BeepException(e);
                                 }
                             });
 
