@@ -38,7 +38,7 @@ namespace Torravio.Mobile.ViewModels
 
         public async Task LoadDocuments()
         {
-			Items.Clear();
+			Clear();
 			var GUID = forModel.Item?.GUID?.GUID;
 			if (GUID != null) { var data = GUID.GetValueOrDefault();
 				// Matches files stored in the record's folder or in any direct subfolder of it;
@@ -54,7 +54,7 @@ namespace Torravio.Mobile.ViewModels
 					Oid = x.Oid,
 					Url = x.Url
 				}).ToArrayAsync())
-				{ Items.Add(item); }
+				{ Add(item); }
 			}
         }
 
