@@ -58,7 +58,7 @@ namespace Torravio.Mobile.Views
 
         private void Button_Clicked(object sender, EventArgs e)
         {
-            Shell.Current.Navigation.PopModalAsync();
+            Shell.Current.Navigation.PopAsync();
         }
 
         private async void Button_Clicked_1(object sender, EventArgs e)
