@@ -98,7 +98,10 @@ namespace Torravio.Mobile.Views
 			{
 				if (model != null && service != null)
 					model.SearchVisible = !model.SearchVisible;
-				var page = await Navigation.PopModalAsync();
+				if (Navigation.ModalStack.LastOrDefault() == this)
+				{
+					var page = await Navigation.PopModalAsync();
+				}
 			}
 		}
 
@@ -233,7 +236,7 @@ namespace Torravio.Mobile.Views
 						// A detail model that is searching for an item takes the tapped key: this
 						// page is popped and the key goes back to the member being searched,
 						// instead of the record being opened.
-						if (detail!=null && detail.Item != null)
+						if (detail!=null && detail.Item != null && detail.MemberBeingSearched != null)
 						{
 							var key = qm.Items?.GetKey(item);
 							if(key!=null)
@@ -409,13 +412,14 @@ namespace Torravio.Mobile.Views
 
         /// <summary>
         /// Adds one right-side swipe item for each listener action. Text falls back to the action
-        /// Id, and the Text is then passed back as the action name.
+        /// Id, and the action Id, kept in AutomationId, is passed back as the action name.
         /// </summary>
         protected override void OnBindingContextChanged()
 		{
 			base.OnBindingContextChanged();
 			if(BindingContext is ISwipeActionListener s)
 			{
+                RightItems.Clear();
                 foreach (var sa in s.Actions)
                 {
                     var src = sa.Image != null ? ImageSource.FromFile(sa.Image) : null;
@@ -424,7 +428,8 @@ namespace Torravio.Mobile.Views
                     {
                         BackgroundColor = sa.BackgroundColor,
                         Text = sa.Caption ?? sa.Id,
-                        IconImageSource = src
+                        IconImageSource = src,
+                        AutomationId = sa.Id
                     };
                     sw.Invoked += Sw_Invoked;
                     RightItems.Add(sw);
@@ -436,7 +441,7 @@ namespace Torravio.Mobile.Views
         {
             if(sender is SwipeItem si)
 				if(BindingContext is ISwipeActionListener s)
-                    s.DoSwipeAction(si.Text, si.BindingContext);
+                    s.DoSwipeAction(si.AutomationId, si.BindingContext);
         }
     }
     public class ListPageGridView : DevExpress.XamarinForms.DataGrid.DataGridView
