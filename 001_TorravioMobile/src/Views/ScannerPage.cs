@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using ZXing;
@@ -15,6 +16,7 @@ namespace Torravio.Mobile.Views
     {
         ZXingScannerView zxing;
         ZXingDefaultOverlay overlay;
+        int scanTaken;
         /// <summary>
         /// When a callback is given, the scanned text goes only to it; otherwise the barcode is
         /// handed to TorravioService by format.
@@ -31,7 +33,10 @@ namespace Torravio.Mobile.Views
                 IsAnalyzing = false
             };
             zxing.Options = new ZXing.Mobile.MobileBarcodeScanningOptions { AutoRotate = false };
-            zxing.OnScanResult += (result) =>  Device.BeginInvokeOnMainThread(async () => {                                               
+            zxing.OnScanResult += (result) => {
+                if (Interlocked.Exchange(ref scanTaken, 1) == 1)
+                    return;
+                Device.BeginInvokeOnMainThread(async () => {                                               
                     // Stops analysis at once, so one press gives one result even while the frame
                     // is still being decoded.
                     zxing.IsAnalyzing = false;
@@ -76,7 +81,8 @@ namespace Torravio.Mobile.Views
                     {
                         ex.ShowException();
                     }
-            });
+                });
+            };
 
 
             overlay = new ZXing.Net.Mobile.Forms.ZXingDefaultOverlay
@@ -115,6 +121,7 @@ namespace Torravio.Mobile.Views
         private void Button_Clicked(object sender, EventArgs e)
         {
             // Each press allows one read; the result handler switches analysis off again.
+            Interlocked.Exchange(ref scanTaken, 0);
             zxing.IsAnalyzing = true;   
         }
 
