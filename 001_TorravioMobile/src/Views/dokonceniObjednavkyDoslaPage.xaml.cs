@@ -134,6 +134,7 @@ namespace Torravio.Mobile.Views
             }
             catch (Exception ex)
             {
+                SupervisorMobile.HideLoading();
                 SupervisorMobile.Alert(ex.Message);
             }
         }
