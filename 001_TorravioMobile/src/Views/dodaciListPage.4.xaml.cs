@@ -167,7 +167,6 @@ namespace Torravio.Mobile.Views
 
                 var location = new Label
                 {
-                    HeightRequest = 0d,
                     FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand

@@ -79,7 +79,7 @@ namespace Torravio.Mobile.Views
 
                 Label location2Label = new Label() { Style = (Style)Application.Current.Resources["gridtiny"] };
                 location2Label.SetBinding(Label.TextProperty, new Binding("Item.Lokace"));
-                location2Label.SetValue(VisualElement.HeightRequestProperty, 0.0);
+                location2Label.SetValue(VisualElement.HeightRequestProperty, -1.0);
                 location2Label.SetValue(Grid.RowProperty, 1);
                 location2Label.SetValue(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand);
                 location2Label.SetValue(View.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand);

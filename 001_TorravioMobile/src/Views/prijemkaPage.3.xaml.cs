@@ -197,11 +197,8 @@ namespace Torravio.Mobile.Views
 			warehouseLabel.FontSize = Device.GetNamedSize(NamedSize.Micro, warehouseLabel);
 			warehouseStack.Children.Add(warehouseLabel);
 
-			// HeightRequest 0 keeps the location line from reserving height when it has no code;
-			// "anytext" also hides it then.
 			var locationLabel = new Label
 			{
-				HeightRequest = 0,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 				HorizontalOptions = LayoutOptions.CenterAndExpand
 			};

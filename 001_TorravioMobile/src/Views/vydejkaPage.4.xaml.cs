@@ -136,7 +136,6 @@ namespace Torravio.Mobile.Views
             skladStack.Children.Add(skladLabel);
             var lokaceLabel = new Label
             {
-                HeightRequest = 0,
                 FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand
