@@ -64,7 +64,7 @@ namespace Torravio.Mobile.Views
                 FirmaListViewItem item = e.Item as FirmaListViewItem;
                 if (item != null)
                 {
-                    if (swipe == null && item != null && !String.IsNullOrEmpty(item.Obec))
+                    if (swipe.Caption == "Mapa" && item != null && !String.IsNullOrEmpty(item.Obec))
                     {
                         await Map.OpenAsync(new Placemark
                         {
