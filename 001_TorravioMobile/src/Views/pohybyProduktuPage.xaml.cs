@@ -180,6 +180,8 @@ namespace Torravio.Mobile.Views
             if (pp == null)
             {
                 SupervisorMobile.ShowLoading("načítám sérii...");
+                try
+                {
                 var serie = await doklad.Session.GetObjectByKeyAsync<Serie>(oid);
                 if(serie != null)
                 {
@@ -188,8 +190,12 @@ namespace Torravio.Mobile.Views
                     np.Mnozstvi = 1;
                     np.Serie = serie;
                 }
+                }
+                finally
+                {
                 // Loading is hidden whether or not the batch was found.
                 SupervisorMobile.HideLoading();
+                }
             }
         }
 
