@@ -118,7 +118,7 @@ namespace Torravio.Mobile.Views
                     VerticalOptions = LayoutOptions.StartAndExpand, HorizontalOptions = LayoutOptions.StartAndExpand,
                     Padding = 4
                 };
-                naCesteLabel.SetBinding(Label.TextProperty, new Binding("Item.Naceste", BindingMode.Default, null, null, "Na cestě: {0}"));
+                naCesteLabel.SetBinding(Label.TextProperty, new Binding("Item.NaCeste", BindingMode.Default, null, null, "Na cestě: {0}"));
                 naCesteLabel.SetBinding(VisualElement.BackgroundColorProperty, new Binding("Item.NaCeste", converter: Application.Current.Resources["number2green"] as IValueConverter));
                 grid.Children.Add(naCesteLabel, 2, 1);
 
