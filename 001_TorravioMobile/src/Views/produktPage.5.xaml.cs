@@ -42,10 +42,10 @@ namespace Torravio.Mobile.Views
         {
             get
             {
-                // Movements of type ProvedeniNaVazby read the first row of ChosenPrijemPolozky by
-                // index. An empty selection throws instead of giving null.
+                // Movements of type ProvedeniNaVazby read the first row of ChosenPrijemPolozky.
+                // An empty selection gives null.
                 if (ViewModel._Doklad.DruhPohybuEnum == DruhPohybuEnum.ProvedeniNaVazby)
-                    return (DNPolozka)ViewModel.ChosenPrijemPolozky[0];
+                    return (DNPolozka)ViewModel.ChosenPrijemPolozky.FirstOrDefault();
                 return ViewModel.ChosenDNPolozky.FirstOrDefault() as DNPolozka;
             }
         }
