@@ -24,7 +24,7 @@ namespace Torravio.Mobile.Views
 
         protected override void CreateViewmodel(string filtertext)
         {
-            var data = CreateViewmodel<Sklad>();
+            var data = CreateViewmodel<Sklad>(filtertext);
             // The anonymous property names ThisString, Subjekt and Stredisko must match the Item.*
             // bindings in skladyPage.xaml, or those labels show nothing. Subjekt and Stredisko are
             // flattened to text here, and Oid is the item key.
