@@ -38,19 +38,29 @@ namespace Torravio.Mobile.Views
 
         /// <summary>
         /// Builds the transfer document from the signed-in user's picks, then reloads the list so
-        /// the picks it used show their new state. The loading indicator is hidden only after both
-        /// awaits finish.
+        /// the picks it used show their new state. The loading indicator is hidden after both
+        /// awaits finish or one of them fails.
         /// </summary>
         async void dokoncit()
         {
             SupervisorMobile.ShowLoading("vytvářím převodku");
-            await PredPohybProduktu.VytvorPrevodkuPodlePredpohybu(Uzivatel.PrihlasenehyUzivatel.Oid);
-            var r = BindingContext as PredPohybProduktuViewModel;
-            if (r != null)
+            try
             {
-                await r.LoadData();
-            } 
-            SupervisorMobile.HideLoading();
+                await PredPohybProduktu.VytvorPrevodkuPodlePredpohybu(Uzivatel.PrihlasenehyUzivatel.Oid);
+                var r = BindingContext as PredPohybProduktuViewModel;
+                if (r != null)
+                {
+                    await r.LoadData();
+                } 
+            }
+            catch (Exception ex)
+            {
+                SupervisorCore.ShowException(ex);
+            }
+            finally
+            {
+                SupervisorMobile.HideLoading();
+            }
         }
 
         private void SkocNaradek(PredPohybProduktuWrapper r)
