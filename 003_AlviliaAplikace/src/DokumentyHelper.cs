@@ -496,7 +496,7 @@ namespace Alvilia.Aplikace
             var cesta = dataorpath as string;
             if (dataorpath is byte[] bytes)
             {
-                cesta = SupervisorCore.PlatformSuperVisor.GetDocumentsToUploadPath("obr_temp.jpg");
+                cesta = SupervisorCore.PlatformSuperVisor.GetDocumentsToUploadPath($"obr_{Guid.NewGuid():N}.jpg");
                 File.WriteAllBytes(cesta, bytes);
             }
 
