@@ -136,7 +136,7 @@ namespace Alvilia.Aplikace
 
                 foreach (var item in NahravaneSoubory.ToList().OrderBy(x => x.Value.Aktivni))
                 {
-                    if (Prace.Contains(item.Key))
+                    if (Prace.Contains(item.Key) || !NahravaneSoubory.TryGetValue(item.Key, out var aktualni) || aktualni != item.Value)
                     {
                         continue;
                     }
@@ -382,6 +382,13 @@ namespace Alvilia.Aplikace
 
 
                                     }
+                                }
+                                else
+                                {
+                                    // nahrani se nepovedlo, soubor zustava ve fronte pro dalsi pokus
+                                    verze.MacUzivateleNahravani = null;
+                                    verze.Save();
+                                    return;
                                 }
 
                             }
