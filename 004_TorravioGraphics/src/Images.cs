@@ -124,7 +124,7 @@ public abstract class Images : ImageCollection
         // Alpha overrides the colour's own alpha, so the key is the colour as it is drawn.
         color = Color.FromArgb(alpha, color);
         int ci = color.ToArgb();
-        if (ColorImages.TryGetValue(ci, out Image value)) return value;
+        if (ColorImages.TryGetValue(ci, out Image value) && value.Size == MyImageSize) return value;
 
         int h = MyImageSize.Height;
         int w = MyImageSize.Width;
@@ -135,7 +135,7 @@ public abstract class Images : ImageCollection
             // The ellipse is 2 px smaller than the image, e.g. 14x14 inside a 16x16 swatch.
             g.FillEllipse(new SolidBrush(color), new RectangleF(0, 0, w - 2, h - 2));
         }
-        ColorImages.Add(ci, bmp);
+        ColorImages[ci] = bmp;
         return bmp;
     }
 }
