@@ -53,9 +53,12 @@ namespace Alvilia.Aplikace
                             {
                                 FakturaVystavena fakturaVystavena = Doklad.Poridit<FakturaVystavena>(rada);
                                 string chybovaHlaska = null;
-                                // The error message is collected but not checked; the invoice is
-                                // still saved afterwards.
-                                fakturaVystavena.NactiPohybyZDodacichListu(dodaciListy, ref chybovaHlaska);
+                                // A failure while loading movements stops the invoicing
+                                // without saving.
+                                if (!fakturaVystavena.NactiPohybyZDodacichListu(dodaciListy, ref chybovaHlaska))
+                                {
+                                    return null;
+                                }
                                 if (!string.IsNullOrEmpty(kodUhrady))
                                 {
                                     // An unknown payment code leaves the default payment method
