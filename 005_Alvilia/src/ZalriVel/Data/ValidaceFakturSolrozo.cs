@@ -69,6 +69,13 @@ namespace Alvilia.ZalriVel.Data
                         continue;
                     }
 
+                    if (dodaciList.SkupinaFaktury != null && dodaciList.SkupinaFaktury.Faktura.Oid != faktura.Oid)
+                    {
+                        chyba += string.Format("Dodací list {0} nepřevzán, již vyfakturován dokladem {1}\n", dodaciList.ThisString, dodaciList.SkupinaFaktury.Faktura.ThisString);
+                        res = false;
+                        continue;
+                    }
+
                     // Customer and address fields are overwritten by every accepted note, so the
                     // last one processed wins.
                     faktura.Subjekt = dodaciList.Subjekt;
@@ -134,8 +141,8 @@ namespace Alvilia.ZalriVel.Data
                         faktura.Mena = dodaciList.Mena;
                         faktura.ObchodniZastupce = dodaciList.ObchodniZastupce;
                     }
-                    // Cleared before the already-invoiced check, so a note rejected there still
-                    // counts as the first one.
+                    // Cleared after the first accepted note not invoiced elsewhere has been
+                    // taken over.
                     prvni = false;
 
                     SkupinaFakturyVystavene skupina = null;
@@ -242,7 +249,7 @@ namespace Alvilia.ZalriVel.Data
 
                                 radekFaktury.Castka += radek.CastkaVynos;
                                 var cena = radekFaktury.Castka;
-                                if (radek.Sleva > 0)
+                                if (radek.Sleva > 0 && radek.Sleva != 100)
                                 {
                                     // Cena is grossed up from the discounted total; e.g. Castka
                                     // 900 with Sleva 10 gives 900 / 90 * 100 = 1000.
@@ -322,7 +329,7 @@ namespace Alvilia.ZalriVel.Data
                         }
 
                     }
-                    else
+                    else if (!radky.Any(x => x.PohybyProduktu.Count > 0))
                     {
                         //vynulovat/vyčistit předchozí odpočty * na výstupu nejsou -> exceptiony
                         faktura.Session.Delete(faktura.OdpoctyZaloh);
