@@ -259,7 +259,7 @@ namespace Alvilia.Komunikace
               Okres = firma.Sidlo?.NazevOkresu,
               Psc = firma.Sidlo?.Psc.ToString(),
               Ulice = firma.Sidlo?.NazevUlice,
-              Zeme = firma.Sidlo?.NazevStatu
+              Zeme = firma.Sidlo?.KodStatu
             },
             AdresaTextem = firma.Sidlo?.TextovaAdresa,
             Dic = firmaDic,
