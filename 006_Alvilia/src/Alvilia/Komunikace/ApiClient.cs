@@ -49,8 +49,9 @@ public static class APIClient
 			try
 			{
 				var response = await client.GetAsync(path);
-				// The response status is not checked, so an error page body is returned as the
+				// A non-success status throws here, so an error page body is not returned as the
 				// stream content.
+				response.EnsureSuccessStatusCode();
 				var stream = await response.Content.ReadAsStreamAsync();
 				using (stream)
 				{
