@@ -122,7 +122,7 @@ namespace Alvilia.Komunikace.Core
                 xmlRootAttribute.ElementName = "Orders";
                 xmlRootAttribute.IsNullable = true;
 
-                return new XmlSerializer(typeof(Orders), xmlRootAttribute);
+                return new XmlSerializer(typeof(OrionMessage), xmlRootAttribute);
             }
 
             /// <summary>
@@ -135,9 +135,9 @@ namespace Alvilia.Komunikace.Core
                 if (serializer.CanDeserialize(reader))
                 {
                     var result = serializer.Deserialize(reader);
-                    // The serializer is built for Orders, yet the result is cast to OrionMessage;
-                    // the cast only succeeds when the object is an OrionMessage.
-                    if (result is Orders)
+                    // The serializer is built for OrionMessage under an "Orders" root, and the
+                    // result is cast to OrionMessage.
+                    if (result is OrionMessage)
                     {
                         return (OrionMessage)result;
                     }
@@ -1250,10 +1250,10 @@ namespace Alvilia.Komunikace.Core
                 {
                     get
                     {
-                        // Commas are not removed here, so totals of 1000 or more are written as,
-                        // for example, "1,234.50".
-                        return AllowanceTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture) == "0" ? "" :
-                            AllowanceTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                        // Commas are removed here, so totals of 1000 or more are written as,
+                        // for example, "1234.50".
+                        return AllowanceTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture).Replace(",", "") == "0" ? "" :
+                            AllowanceTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture).Replace(",", "");
                     }
                     set
                     {
@@ -1332,10 +1332,10 @@ namespace Alvilia.Komunikace.Core
                 {
                     get
                     {
-                        // Commas are not removed here, so a VAT total of 1000 or more keeps its
-                        // thousands separator.
-                        return VatTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture) == "0" ? "" :
-                            VatTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                        // Commas are removed here, so a VAT total of 1000 or more is written
+                        // without a thousands separator.
+                        return VatTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture).Replace(",", "") == "0" ? "" :
+                            VatTotal?.ToString("N" + 2.ToString(), System.Globalization.CultureInfo.InvariantCulture).Replace(",", "");
                     }
                     set
                     {
