@@ -45,6 +45,7 @@ public static class ShoptetAPI
         var serializer = new XmlSerializer(typeof(ShoptetAPI.Shop));
         var ws = new System.Xml.XmlWriterSettings();
         ws.Indent = true;
+        ws.Encoding = new System.Text.UTF8Encoding(false);
         using (var ms = new MemoryStream())
         using (var writer = System.Xml.XmlWriter.Create(ms, ws))
         {
