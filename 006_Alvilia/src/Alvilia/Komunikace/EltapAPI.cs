@@ -75,8 +75,8 @@ public class EltapAPI
         // One request for page 1 with up to 10000 items; nothing here reads any later page.
         using (HttpResponseMessage response = await httpClient.GetAsync($"v1/Inventory/availableproducts?pageIndex=1&itemsPerPage=10000"))
         {
-            // The status code is not checked, so an error body is handed to the deserializer as if
-            // it were data.
+            // A non-success status code throws before the body is read.
+            response.EnsureSuccessStatusCode();
             var json = await response.Content.ReadAsStringAsync();
             var data = JsonConvert.DeserializeObject<AvailableProducts>(json);
             return data;

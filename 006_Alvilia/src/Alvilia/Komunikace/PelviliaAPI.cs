@@ -22,9 +22,9 @@ public class PelviliaAPI
 
     public async Task<AvailablePackages?> GetAvailableProductsAsync()
     {
-        // The status code is not checked, so an error response body is handed to the deserializer
-        // as well.
+        // A non-success status code throws before the body is read.
         using var response = await httpClient.GetAsync($"packages-availability.json");        
+        response.EnsureSuccessStatusCode();
         // Returns null when the body is empty or the literal null; malformed JSON throws
         // JsonException.
         var res = JsonConvert.DeserializeObject<AvailablePackages>(await response.Content.ReadAsStringAsync());
