@@ -516,8 +516,8 @@ namespace Alvilia.Komunikace
             while (true)
             {
                 // The retry loop is per page, so a token that expires midway costs only that page
-                // one extra request. If both passes get 401, the for loop exits without break,
-                // page still advances, and that page's invoices are silently skipped.
+                // one extra request. If both passes get 401, the for loop exits without break
+                // and the listing stops with an exception.
                 for (int i = 0; i < 2; i++)
                 {
                     if (String.IsNullOrEmpty(_accessToken))
@@ -550,6 +550,9 @@ namespace Alvilia.Komunikace
                     // Leaves the retry loop so the outer loop moves to the next page.
                     break; // úspěch → další stránka
                 }
+
+                if (String.IsNullOrEmpty(_accessToken))
+                    throw new HttpRequestException("Unauthorized");
                 
                 page++;
             }
