@@ -6,7 +6,7 @@ public class GpeHeader
     public string ProtocolType { get; set; } = GpeProtocol.ProtocolType;
     public string VersionOfProtocol { get; set; } = GpeProtocol.VersionOfProtocol;
     public string TerminalId { get; set; } = "        ";
-    public string DateTime { get; set; } = "00000000";
+    public string DateTime { get; set; } = "000000000000";
     public string Tags { get; set; } = "0000";
     public string LengthOfData { get; set; } = "0000";
     public string CRC16 { get; set; } = "A5A5";
