@@ -283,11 +283,9 @@ namespace Alvilia.Komunikace
             ecrIdentifier, authorizationCode), cancellationToken) as GpeReversalResponse;
         }
 
-        public async Task<GpeCloseTotalsRequest> SendCloseTotalsRequest(string ecrIdentifier, CancellationToken cancellationToken = default)
+        public async Task<GpeCloseTotalsResponse> SendCloseTotalsRequest(string ecrIdentifier, CancellationToken cancellationToken = default)
         {
-            // The cast to the request type yields null for any reply, so callers see a null
-            // response.
-            return await SendRequest(new GpeCloseTotalsRequest(ecrIdentifier), cancellationToken) as GpeCloseTotalsRequest;
+            return await SendRequest(new GpeCloseTotalsRequest(ecrIdentifier), cancellationToken) as GpeCloseTotalsResponse;
         }
 
         public async Task<GpeMessage> SendAbortRequest(string ecrIdentifier, CancellationToken cancellationToken = default)
