@@ -41,7 +41,7 @@ public class InstallerBlobManager
         {
             Name = Path.GetFileName(b.Name),
             RelativePath = b.Name,
-            Hash = BitConverter.ToString(b.Properties.ContentHash),
+            Hash = BitConverter.ToString(b.Properties.ContentHash ?? Array.Empty<byte>()),
             FileSize = b.Properties.ContentLength.GetValueOrDefault(),
             Url = $@"{ContainerClient.Uri}/{b.Name}"
         }).ToList();
