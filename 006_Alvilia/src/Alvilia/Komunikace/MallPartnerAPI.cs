@@ -64,7 +64,7 @@ namespace Alvilia.Komunikace
                 {
                     Data = new Alvilia.Komunikace.MallPartnerAPI.Data
                     {
-                        Ids = new long[] { }
+                        Ids = orders2.Data ?? new long[] { }
                     },
                     Paging = orders2.Paging,
                     Result = orders2.Result
