@@ -67,6 +67,7 @@ namespace Alvilia.Komunikace
                     if (connection.State == HubConnectionState.Disconnected)
                     {
                         await connection.StartAsync();
+                        await connection.InvokeAsync("Join", SupervisorCore.DatabaseName);
                         // A restarted connection has lost its server-side printer registrations,
                         // so they are sent again here.
                         if (printerNames?.Length > 0)
@@ -82,8 +83,8 @@ namespace Alvilia.Komunikace
                     connection = new HubConnectionBuilder().WithUrl((BaseUrl ?? API.APIUrl) + "/cml").WithAutomaticReconnect().Build();
                     connection.Reconnected += Connection_Reconnected;
                     await connection.StartAsync();
-                    // Join is sent only on a fresh connection. A restart of an existing connection
-                    // skips it.
+                    // Join is sent on a fresh connection and again when an existing connection
+                    // is restarted.
                     if (connection.State == HubConnectionState.Connected)
                     {
                         await connection.InvokeAsync("Join", SupervisorCore.DatabaseName);
@@ -138,18 +139,19 @@ namespace Alvilia.Komunikace
             return connection;
         }
         /// <summary>
-        /// After an automatic reconnect the printer registrations are sent again; the Join call is
-        /// not repeated here.
+        /// After an automatic reconnect the company group is joined again and the printer
+        /// registrations are sent again.
         /// </summary>
-        private static Task Connection_Reconnected(string arg)
+        private static async Task Connection_Reconnected(string arg)
         {
+            await connection.InvokeAsync("Join", SupervisorCore.DatabaseName);
             if (printerNames?.Length > 0)
             {
-                return TiskovyServer(SupervisorCore.DatabaseName, printerNames);
+                await TiskovyServer(SupervisorCore.DatabaseName, printerNames);
             }
             else
             {
-                return Task.Delay(0);
+                await Task.Delay(0);
             }
         }
         /// <summary>
