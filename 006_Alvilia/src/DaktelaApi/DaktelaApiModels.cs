@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Collections;
+using System.Globalization;
 using System.Text.Json.Serialization;
 
 namespace DaktelaApi;
@@ -192,11 +194,19 @@ public class DaktelaFilter
         {
             string s => $"'{s}'",
             IEnumerable<string> arr => "[" + string.Join(",", arr.Select(v => $"'{v}'")) + "]",
-            _ => Value?.ToString() ?? "null"
+            IEnumerable items => "[" + string.Join(",", items.Cast<object?>().Select(v => FormatValue(v))) + "]",
+            _ => FormatValue(Value)
         };
         
         return $"{Field}[{Operator}]={valueStr}";
     }
+
+    private static string FormatValue(object? v) => v switch
+    {
+        string s => $"'{s}'",
+        decimal or double or float => Convert.ToString(v, CultureInfo.InvariantCulture) ?? "null",
+        _ => v?.ToString() ?? "null"
+    };
 }
 
 /// <summary>
