@@ -265,15 +265,20 @@ public class DaktelaHelper
         
         // Načte všechny kontakty ve stránkách po 100
         var allContacts = new List<ContactInfo>();
-        int loaded = 0;
+        int loaded = skip ?? 0;
         
         do
         {
-            // Skip follows the running count of loaded rows, and each page asks for 100. With
-            // Total 250, the pages are 100, 100 and 50, and the loop stops once loaded reaches
-            // 250.
+            if (take.HasValue && allContacts.Count >= take.Value)
+            {
+                break;
+            }
+            
+            // Skip follows the running count of loaded rows from the given offset, and each page
+            // asks for 100, or fewer when take limits the rest. With Total 250, the pages are 100,
+            // 100 and 50, and the loop stops once loaded reaches 250.
             queryParams.Skip = loaded;
-            queryParams.Take = 100;
+            queryParams.Take = take.HasValue ? Math.Min(100, take.Value - allContacts.Count) : 100;
             
             var response = await _client.GetAsync<ResponseData<List<ContactInfo>>>("contacts.json", queryParams, true, cancellationToken);
             
