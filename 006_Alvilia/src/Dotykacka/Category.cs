@@ -40,7 +40,7 @@ public class Category : CloudEntity
     [JsonPropertyName("margin")]
     public string? Margin { get; set; }
 
-    [JsonPropertyName("double")]
+    [JsonPropertyName("maxDiscount")]
     public double? MaxDiscount { get; set; }
 
     [JsonPropertyName("sortOrder")]
