@@ -45,7 +45,7 @@ public abstract class DotykackaServiceBase
         if (result is null) throw new DotykackaException(0, null, $"Null response from GET {url}");
 
         // ETag je volitelný (null bez hlavičky)
-        var etag = response.Headers.ETag?.Tag?.Trim('"');
+        var etag = response.Headers.ETag?.Tag;
         return (result, etag);
     }
 
