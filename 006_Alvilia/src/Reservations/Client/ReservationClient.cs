@@ -48,12 +48,20 @@ namespace Reservations.Client
                     .Build();
                 _hub.On<ReservationChangedEventDto>("ReservationChanged", evt =>
                     ReservationChanged?.Invoke(this, evt));
+                _hub.Reconnected += async _ =>
+                {
+                    try { await _hub!.InvokeAsync("Subscribe", _subscribedSkupina).ConfigureAwait(false); }
+                    catch { /* best-effort */ }
+                };
             }
 
             // Only a Disconnected hub is started; Connecting or Reconnecting states are left to
             // the client's own reconnect.
             if (_hub.State == HubConnectionState.Disconnected)
+            {
                 await _hub.StartAsync(ct).ConfigureAwait(false);
+                _subscribedSkupina = null;
+            }
 
             // Skupina names compare case-insensitively, so "A" after "a" does not resubscribe. The
             // first Unsubscribe sends null and may fail harmlessly.
@@ -61,8 +69,9 @@ namespace Reservations.Client
             {
                 try { await _hub.InvokeAsync("Unsubscribe", _subscribedSkupina, ct).ConfigureAwait(false); }
                 catch { /* best-effort */ }
-                _subscribedSkupina = skupinaSkladu;
+                _subscribedSkupina = null;
                 await _hub.InvokeAsync("Subscribe", skupinaSkladu, ct).ConfigureAwait(false);
+                _subscribedSkupina = skupinaSkladu;
             }
             else if (_subscribedSkupina is null && skupinaSkladu is null)
             {
