@@ -84,8 +84,8 @@ namespace Alvilia.Aplikace
                 if (LookupInfoSortingType != LookupInfoSortingTypeEnum.None)
                     xPView.AddProperty("Poradi", text, false, true,
                         LookupInfoSortingType == LookupInfoSortingTypeEnum.Ascending
-                            ? SortDirection.Descending
-                            : SortDirection.Ascending);
+                            ? SortDirection.Ascending
+                            : SortDirection.Descending);
                 xPView.Criteria = criteria;
                 return xPView;
             }
