@@ -250,8 +250,8 @@ namespace Alvilia.Aplikace
                 }
             }
 
-            // Ends with the base AddIntoCategory call rather than a remove call.
-            base.AddIntoCategory(category, data);
+            // Ends with the base RemoveFromCategory call.
+            base.RemoveFromCategory(category, data);
         }
     }
 }
