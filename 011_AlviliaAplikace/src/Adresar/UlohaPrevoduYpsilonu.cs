@@ -46,7 +46,7 @@ public static class UlohaPrevoduYpsilonu
             var lastPozn = firma.Poznamky.FirstOrDefault(x => x.GUID.Synchronizace.Count == 0);
             if (lastPozn is not null)
             {
-                SqlConnection con = new();
+                using SqlConnection con = new();
                 var connectionString = DejYpsilonConnectionString();
                 con.ConnectionString = connectionString;
                 con.Open();
@@ -59,7 +59,7 @@ public static class UlohaPrevoduYpsilonu
                 da.Fill(dt);
                 // The real date is applied only when exactly one source row has this Ico and its
                 // first column is a DateTime. Zero rows, duplicate rows or a NULL date leave the
-                // note at 2010-01-01. CommitChanges is also reached only inside this branch.
+                // note at 2010-01-01. The per-company CommitChanges is also reached only inside this branch.
                 if (dt.Rows.Count == 1 && dt.Rows[0][0] is DateTime)
                 {
                     // The user column must be a non-NULL int. Otherwise the note author and the
@@ -135,6 +135,7 @@ public static class UlohaPrevoduYpsilonu
                 }
             }
         }
+        space.CommitChanges();
 
 
     }
@@ -184,7 +185,7 @@ public static class UlohaPrevoduYpsilonu
         // saved.
         foreach (DataRow row in dt.Rows)
         {
-            String? oid = (String)row["ico"];
+            String? oid = row["ico"] as String;
             if (oid is not null)
             {
                 // A company with the same Ico is reused rather than duplicated, so a re-import
