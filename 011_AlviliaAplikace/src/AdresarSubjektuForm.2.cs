@@ -210,8 +210,9 @@ namespace Alvilia.Aplikace
                     using (var image = SkiaSharp.SKImage.FromBitmap(bitmap))
                     using (var data = image.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
                     using (var outputStream = new MemoryStream(data.ToArray()))
+                    using (var loaded = System.Drawing.Image.FromStream(outputStream))
                     {
-                        return System.Drawing.Image.FromStream(outputStream);
+                        return new System.Drawing.Bitmap(loaded);
                     }
                 }
             }

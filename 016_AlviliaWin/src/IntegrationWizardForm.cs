@@ -211,7 +211,8 @@ public class IntegrationWizardForm : WinFormKlasik
                 Invoke(new Action(() =>
                 {
                     using var iconStream = new MemoryStream(iconData);
-                    var image = System.Drawing.Image.FromStream(iconStream);
+                    using var loaded = System.Drawing.Image.FromStream(iconStream);
+                    var image = new System.Drawing.Bitmap(loaded);
                     // Each icon is appended, so its index is the last one in the list. The
                     // ImageList scales each image to 32x32.
                     imageList.Images.Add(image);
