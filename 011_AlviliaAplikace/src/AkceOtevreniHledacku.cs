@@ -29,12 +29,12 @@ namespace Alvilia.Aplikace
             }
 
             // The filter is taken in order: the subclass default, then the caller's lookup
-            // criteria, then the last CriteriaOperator among the parameters, each overriding the
+            // criteria when it has one, then the last CriteriaOperator among the parameters, each overriding the
             // one before.
             CriteriaOperator? filtr = DejFiltrHledacku();
             if (infoSelectu != null)
             {
-                filtr = infoSelectu.GetCriteria();
+                filtr = infoSelectu.GetCriteria() ?? filtr;
             }
 
             var filtrHledackuNazev = DejNazevFiltrHledacku() ?? (infoSelectu as HledacekInfo)?.NazevFiltruHledacku;
@@ -42,7 +42,7 @@ namespace Alvilia.Aplikace
 
             if (infoSelectu is HledacekInfo)
             {
-                filtr = infoSelectu.GetCriteria();
+                filtr = infoSelectu.GetCriteria() ?? filtr;
             }
 
             foreach (object o in sParametry)
