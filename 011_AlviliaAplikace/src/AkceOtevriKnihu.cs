@@ -784,11 +784,14 @@ namespace Alvilia.Aplikace
                                 foreach (AXNamedFilter f in filtr.Filters)
                                 {
                                     // Each active subfilter tagged with an int user key adds that
-                                    // user. A key with no matching user adds null, which the loop
-                                    // below then dereferences.
+                                    // user. A key with no matching user is skipped.
                                     if (f.Active && f.Tag is int)
                                     {
-                                        poz.Add(zPrvku.Form.DataSpace.Session.Query<Uzivatel>().FirstOrDefault(x => x.Oid == (int)f.Tag));
+                                        Uzivatel uzivatel = zPrvku.Form.DataSpace.Session.Query<Uzivatel>().FirstOrDefault(x => x.Oid == (int)f.Tag);
+                                        if (uzivatel != null)
+                                        {
+                                            poz.Add(uzivatel);
+                                        }
                                     }
                                 }
 
