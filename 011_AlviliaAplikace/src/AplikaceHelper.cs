@@ -621,8 +621,10 @@ public static class AplikaceHelper
 
 			using (DatovyProstor space = new DatovyProstor())
 			{
-				foreach (Serializace item in list)
+				foreach (Serializace os in list)
 				{
+					Serializace item = space.Query<Serializace>().FirstOrDefault(x => x.Oid == os.Oid);
+
 					// Both the class name and the variant are mapped to their new names in a
 					// single commit.
 					item.Trida = SupervisorCore.GetNewName(item.Trida);
