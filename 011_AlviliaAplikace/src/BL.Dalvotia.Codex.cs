@@ -200,10 +200,10 @@ public static class BLDalvotia
             
             Produkt p = idPolozekEshop.Find(externalRecordIdProdD);
             KategorieProduktu kat  = kategorieprodukru.Find(externalRecordIdKateg);
-            if (p is not null)
+            if (p is not null && kat is not null)
             {
                 // Skips adding when the product already has this category or a subcategory of it.
-                // An unknown category makes kat null and throws on kat.Oid.
+                // Rows whose category is unknown are ignored.
                 if (p.Kategorie.Any(x =>
                         x.Kategorie?.Oid  == kat.Oid || (x.Kategorie?.MaNadkategorii(kat) == true)) == false)
                 {
