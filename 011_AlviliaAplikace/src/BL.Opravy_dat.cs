@@ -300,9 +300,9 @@ namespace Alvilia.Aplikace
             {
                 int i = 0;
                 PolozkaSaldokonta bcOZ = null;
-                // All items of the document are loaded regardless of Druh. The first one returned
+                // All items of Druh 3 of the document are loaded. The first one returned
                 // is kept, and the rest are merged into it.
-                var polozky = new XPQuery<PolozkaSaldokonta>(uow).Where(polozka => polozka.Doklad.Oid == item.dokladOID).ToList();
+                var polozky = new XPQuery<PolozkaSaldokonta>(uow).Where(polozka => polozka.Doklad.Oid == item.dokladOID && (int)polozka.Druh == 3).ToList();
                 foreach ( var polozka in polozky)
                 {
                     if (i == 0)
