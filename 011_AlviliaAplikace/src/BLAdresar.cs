@@ -114,6 +114,7 @@ namespace Alvilia.Aplikace
                 firma.VychoziVazba.CreateIfNull("Sidlo");
             }
 
+            bool uliceZGeokodovani = false;
             if (geo2?.AddressComponents != null)
             {
                 foreach (AddressComponent component in geo2.AddressComponents)
@@ -126,6 +127,7 @@ namespace Alvilia.Aplikace
                     if (component.Types.Contains("route"))
                     {
                         firma.Sidlo.Ulice = component.LongName;
+                        uliceZGeokodovani = true;
                     }
 
                     if (component.Types.Contains("locality"))
@@ -147,8 +149,8 @@ namespace Alvilia.Aplikace
                 }
             }
 
-            // The house number is appended to the street, e.g. "Main" and "12" give "Main 12".
-            if (!string.IsNullOrWhiteSpace(firma.Sidlo.CisloPopisne))
+            // The house number is appended to a street read from geocoding, e.g. "Main" and "12" give "Main 12".
+            if (uliceZGeokodovani && !string.IsNullOrWhiteSpace(firma.Sidlo.CisloPopisne))
             {
                 firma.Sidlo.Ulice = firma.Sidlo.Ulice + " " + firma.Sidlo.CisloPopisne;
             }
