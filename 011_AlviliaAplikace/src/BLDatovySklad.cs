@@ -1319,7 +1319,7 @@ namespace Alvilia.Aplikace
 			else
 			{
 				// The SQL Server variant returns no cinnost or dan_skup columns. The loop below
-				// therefore reads cinnost only for VFP, and reads dan_skup for every row.
+				// therefore reads cinnost and dan_skup only for VFP.
 				strSql = @"Select YEAR(K0M2.datum) as rok, MONTH(K0M2.datum) as mesic ,K0M2.polozka,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.ico WHEN K0M2.dok2_typ='PR' THEN K0M2P.ico ELSE '' END as ico,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.misto WHEN K0M2.dok2_typ='PR' THEN K0M2P.misto ELSE '' END as misto,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.zeme  WHEN K0M2.dok2_typ='PR' THEN K0M2P.zeme ELSE '' END as zeme,K0M2.dp,K0M2.sklad,K0M2.stredisko,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.ob_zastup ELSE '' END as oz,SUM(K0M2.mn_skut) as mnozstvi,SUM(K0M2.castka_sku*CASE WHEN K0M2.dok2_typ='DL' and t0m1a.mena_mnoz<>0 THEN T0M1A.mena_kurs/t0m1a.mena_mnoz WHEN K0M2.dok2_typ='PR' and K0M2P.mena_mnoz<>0 THEN K0M2P.mena_kurs/K0M2P.mena_mnoz ELSE 1 END) as castka_pro,SUM(k0m2.castka_skl) as castka_skl,MAX(T0M1A.odberatel) as firma,MAX(T0M1A.ulice) as ulice,MAX(T0M1A.obec) as obec,MAX(T0M1A.psc) as psc,MAX(K0M2.text1) as text1 from K0M2 LEFT OUTER JOIN T0M1a on T0M1A.cislo=K0M2.dok2_cislo and K0M2.dok2_typ='DL' LEFT OUTER JOIN K0M2P on K0M2P.cislo=K0M2.dok2_cislo and K0M2.dok2_typ='PR' WHERE K0M2.dok2_typ in ('PR','DL') AND  K0M2.dp in ('10','11','41','42','43','44','50','51','70','81','82','83','84','90') and K0M2.datum between ? and ? GROUP BY YEAR(K0M2.datum), MONTH(K0M2.datum),K0M2.polozka,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.ico WHEN K0M2.dok2_typ='PR' THEN K0M2P.ico ELSE '' END,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.misto WHEN K0M2.dok2_typ='PR' THEN K0M2P.misto ELSE '' END,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.zeme  WHEN K0M2.dok2_typ='PR' THEN K0M2P.zeme ELSE '' END,CASE WHEN K0M2.dok2_typ='DL' THEN T0M1A.ob_zastup ELSE '' END, K0M2.dp,K0M2.sklad,K0M2.stredisko,K0M2.dan_skup ORDER BY 1,2,3,4,5,6,7,8";
 			}
 			System.Data.OleDb.OleDbCommand rfc = new System.Data.OleDb.OleDbCommand(strSql, conn);
@@ -1506,7 +1506,7 @@ namespace Alvilia.Aplikace
 				castkapro = (decimal)r["castka_pro"];
 				// In the VFP query dan_skup is non-zero only for delivery notes priced with VAT.
 				// Every other row gets 0 and skips the net conversion.
-				vl5 = Convert.ToInt16((decimal)r["dan_skup"]);
+				vl5 = typDatabase == TypDatabaseProImportEnum.VFP ? Convert.ToInt16((decimal)r["dan_skup"]) : 0;
 				if (vl5 > 0)
 				{
 					// The date passed is the last day of the movement's month, so a month
@@ -1892,7 +1892,7 @@ namespace Alvilia.Aplikace
 				{
 					polozka = new DS_Polozka(session);
 					polozka.Polozka = lastpoz;
-					polozka.Nazev = r["text1"] as string;
+					polozka.Nazev = r.Table.Columns.Contains("text1") ? r["text1"] as string : null;
 					pol.Add(lastpoz, polozka);
 
 				}
