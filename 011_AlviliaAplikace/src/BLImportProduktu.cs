@@ -371,7 +371,7 @@ namespace Alvilia.Aplikace
                                 // A new link is kept only when shop, product and shop ID are all
                                 // set. Otherwise it is deleted from the session and logged, so the
                                 // save does not insert it.
-                                if (kpe.Eshop != null && kpe.Produkt != null && kpe.IDEshop != null)
+                                if (kpe.Eshop != null && kpe.Produkt != null && !string.IsNullOrEmpty(kpe.IDEshop))
                                 {
                                     dicKodProuktueshop.Add(kpe);
                                 }
@@ -510,11 +510,10 @@ namespace Alvilia.Aplikace
                                             {
                                                 p.Typ = dicTypProduktu.TryGetValue(typ, out var tp) ? tp : null;
                                             }
-                                        if (typ != null)
+                                        if (!string.IsNullOrEmpty(typ))
                                         {
-                                            // Because dejHodnotuStringZBunky returns "" rather
-                                            // than null, this runs for every matched row. A blank
-                                            // or unknown type code therefore sets Typ to null.
+                                            // This runs only when a type code is given, so a blank
+                                            // cell keeps Typ. An unknown type code sets Typ to null.
                                             p.Typ = dicTypProduktu.TryGetValue(typ, out var tp) ? tp : null;
                                         }
                                     }
@@ -640,10 +639,11 @@ namespace Alvilia.Aplikace
                                             {
                                                 p.VychoziLokace = dicUlozneMisto.TryGetValue(typ, out var tp) ? tp : null;
                                             }
-                                        if (typ != null)
+                                        if (!string.IsNullOrEmpty(typ))
                                         {
-                                            // This runs for every matched row, so a blank or
-                                            // unknown location code sets VychoziLokace to null.
+                                            // This runs only when a location code is given, so a
+                                            // blank cell keeps VychoziLokace. An unknown location
+                                            // code sets VychoziLokace to null.
                                             p.VychoziLokace = dicUlozneMisto.TryGetValue(typ, out var tp) ? tp : null;
                                         }
                                     }
