@@ -202,7 +202,7 @@ namespace Alvilia.Aplikace
                                 continue;
                             }
 
-                            string klicCeny = produkt.Kod.Trim() + cenikNaObdobi.Oid.ToString();
+                            string klicCeny = produkt.Kod.Trim() + "|" + cenikNaObdobi.Oid.ToString();
 
                             CenaProduktu cenaProduktu = context.Ceny.Find(klicCeny);
 
@@ -543,7 +543,7 @@ namespace Alvilia.Aplikace
 
                 Dictionary<string, CenaProduktu> ceny = datovyProstor.Query<CenaProduktu>()
                     .Where(x => listObdobi.Contains(x.CenikNaObdobi.Oid))
-                    .ToDictionary(x => x.Produkt.Kod.Trim() + x.CenikNaObdobi.Oid.ToString(), x => x);
+                    .ToDictionary(x => x.Produkt.Kod.Trim() + "|" + x.CenikNaObdobi.Oid.ToString(), x => x);
 
                 ImportSloupcePocatecnichStavu sloupce = NactiSloupcePocatecnichStavu(xls, posledniObdobiPodleKoduCeniku, obdobi);
 
