@@ -15,8 +15,8 @@ namespace Alvilia.Aplikace
 	{
 		/// <summary>
 		/// Builds one opening-balance change document for a single asset. Returns false and appends
-		/// to protokol when no document series or document can be created; nothing is added in that
-		/// case.
+		/// to protokol when no document series or document can be created, or a needed change kind
+		/// is missing; nothing is added in that case.
 		/// </summary>
 		private static bool ZalozZmenyPorizeniMajetku(DatovyProstor dp, Majetek novyMajetek, ImportovanyMajetek majetek, DateTime StavKeDni, string kodradyMajetku, DruhyZmenMajetkuCache druhyZmen, ref string protokol)
 		{
@@ -25,6 +25,17 @@ namespace Alvilia.Aplikace
 			{
 				protokol += string.Format("Nenalezena řada dokladů Změna majetku pro kód řady {0}{1}", kodradyMajetku, Environment.NewLine);
 				SupervisorCore.LogEvent("Zařazení do majetku - chyba", protokol);
+				return false;
+			}
+
+			if (majetek.PorizovaciCenaDanova > 0 && majetek.PorizovaciCenaDanova != majetek.PorizovaciCenaUcetni && druhyZmen.PorizeniKorekceDan == null)
+			{
+				protokol += "Chybí druh změny majetku 02 pro " + novyMajetek.EvidencniCislo + "\n";
+				return false;
+			}
+			if (majetek.DatumZhodnoceni != null && druhyZmen.Zhodnoceni == null)
+			{
+				protokol += "Chybí druh změny majetku 31 pro " + novyMajetek.EvidencniCislo + "\n";
 				return false;
 			}
 
