@@ -752,13 +752,13 @@ public partial class BLImporty
                                 zapis.VlastniPohybSalda = true;
                                 zapis.PolozkaSalda = polozkaSalda;
 
-                                // On a receivable the MD amount is the prescription and sets the
+                                // On a receivable the MD amount is the prescription and adds to the
                                 // item's prescribed amount. On a payable the MD amount is recorded
                                 // as a payment.
                                 if (lcSaldo == "P")
                                 {
 
-                                    polozkaSalda.CastkaPredpis = lnSaldoMDCM;
+                                    polozkaSalda.CastkaPredpis += lnSaldoMDCM;
                                     pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
                                     pohybSaldokonta.Strana = StranaPohybuSaldokonta.My;
                                 }
@@ -808,7 +808,7 @@ public partial class BLImporty
                             zapis.Ucet = g_ucet_Object;
                             zapis.Mena = g_Mena;
                             zapis.KurzMeny = Convert.ToSingle(lnKurz);
-                            if (g_ucet_Object.JeSaldokontni)
+                            if (g_ucet_Object.JeSaldokontni && polozkaSalda != null)
                             {
                                 PohybSaldokonta pohybSaldokonta = new PohybSaldokonta(datovyProstor);
                                 pohybSaldokonta.PolozkaSalda = polozkaSalda;
@@ -820,7 +820,7 @@ public partial class BLImporty
                                 zapis.PolozkaSalda = polozkaSalda;
 
                                 // On a receivable the DAL amount is recorded as a payment. On a
-                                // payable it is the prescription and sets the prescribed amount.
+                                // payable it is the prescription and adds to the prescribed amount.
                                 if (lcSaldo == "P")
                                 {
                                     pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Uhrazeno;
@@ -832,7 +832,7 @@ public partial class BLImporty
                                     pohybSaldokonta.Druh = DruhPohybuSaldaOperativniEnum.Dodáno;
                                     pohybSaldokonta.Strana = StranaPohybuSaldokonta.Oni;
 
-                                    polozkaSalda.CastkaPredpis = lnSaldoDALCM;
+                                    polozkaSalda.CastkaPredpis += lnSaldoDALCM;
                                 }
                             }
                             zapis.Castka = lnSaldoDALCM;
