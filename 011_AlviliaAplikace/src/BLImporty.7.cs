@@ -666,6 +666,13 @@ namespace Alvilia.Aplikace
                 }
                 //-----------
 
+                if (kodSloupec < 0)
+                {
+                    protokol += String.Format($"Nenalezen sloupec Kod");
+
+                    return;
+                }
+
                 if (nazevSloupec < 0)
                 {
                     protokol += String.Format($"Nenalezen sloupec Nazev");
