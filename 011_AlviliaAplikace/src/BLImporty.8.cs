@@ -539,6 +539,10 @@ namespace Alvilia.Aplikace
                                     {
                                         lcEan = cell.TextValue;
                                     }
+                                    else if (cell.IsNumeric)
+                                    {
+                                        lcEan = cell.NumericValue.ToString("0");
+                                    }
                                 }
                                 if (sloupecTyp >= 0)
                                 {
