@@ -1,6 +1,7 @@
 using Torravio.Framework;
 using DevExpress.Spreadsheet;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -80,6 +81,7 @@ namespace Alvilia.Aplikace
                     {
                         String kod = "", line, jednmikrec = "",
                             datumplatnosti = "", datumplatnostido = "", popis = "";
+                        var zpracovane = new Dictionary<string, KombinovanaNomenklatura>();
                         while ((line = sr.ReadLine()) != null)
                         {
                             // The file is pipe-separated in code page 1250, and each line needs at
@@ -99,12 +101,17 @@ namespace Alvilia.Aplikace
                             // entirely, not even created.
                             if (DatumPlatnostiDo.Year >= 2016)
                             {
-                                // This looks the code up in the database. Nothing is saved until
-                                // after the loop, so a code that repeats in the file is not found
-                                // here and a second record is created for it.
-                                var kk = dseed.Session.Query<KombinovanaNomenklatura>().FirstOrDefault(x => x.Kod == kod);
-                                if (kk == null)
-                                    kk = new KombinovanaNomenklatura(dseed) { Kod = kod };
+                                // Nothing is saved until after the loop, so records already handled
+                                // in this run are kept aside and a code that repeats in the file
+                                // reuses its record. Other codes are looked up in the database.
+                                KombinovanaNomenklatura kk;
+                                if (!zpracovane.TryGetValue(kod, out kk))
+                                {
+                                    kk = dseed.Session.Query<KombinovanaNomenklatura>().FirstOrDefault(x => x.Kod == kod);
+                                    if (kk == null)
+                                        kk = new KombinovanaNomenklatura(dseed) { Kod = kod };
+                                    zpracovane[kod] = kk;
+                                }
                                 kk.Popis = jednmikrec;
                                 kk.PlatnyOd = DatumPlatnostiOd;
                                 kk.PlatnyDo = DatumPlatnostiDo;
