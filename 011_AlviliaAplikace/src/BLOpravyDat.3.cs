@@ -73,11 +73,11 @@ namespace Alvilia.Aplikace
                                 // hledám práva
                                 foreach(var starePravo in session.Query<UzivatelskePravoKDatum>().Where(y => y.Rada.Oid == staraRada.Oid))
                                 {
-                                    // Rights are copied per role: if the role already has any
-                                    // right on the 2018 series, every right of that role is
-                                    // skipped, so a rerun adds no duplicates.
+                                    // Rights are copied per role, data and data member: if the role
+                                    // already has a right for the same data and member on the 2018
+                                    // series, that right is skipped, so a rerun adds no duplicates.
                                     if(!session.Query<UzivatelskePravoKDatum>()
-                                                                .Where(y => y.Rada.Oid == novarada.Oid && y.Role.Oid == starePravo.Role.Oid)
+                                                                .Where(y => y.Rada.Oid == novarada.Oid && y.Role.Oid == starePravo.Role.Oid && y.Data == starePravo.Data && y.ClenDat == starePravo.ClenDat)
                                                                 .Any())
                                     {
                                         UzivatelskePravoKDatum pravonove = new UzivatelskePravoKDatum(session)
