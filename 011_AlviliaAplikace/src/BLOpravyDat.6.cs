@@ -47,16 +47,15 @@ public partial class BLOpravyDat
                     decimal cena = 0;
 
                     // FirstOrDefault yields null when no stock group matches this product and
-                    // batch, so the access to poh.Mnozstvi below throws and the catch discards
-                    // every change made so far.
+                    // batch; that case is treated like zero net quantity.
                     var poh = produkts.Where(x => x.ProduktOid == pp.Produkt.Oid && x.SerieOid == (pp.Serie?.Oid ?? 0)).FirstOrDefault();
                     
                     // With zero net quantity no price can be derived, so the price stays 0 and the
                     // issue is costed at 0. Only leftovers of at least 10 in amount are reported,
                     // as they point to broken history.
-                    if (poh.Mnozstvi == 0)
+                    if (poh == null || poh.Mnozstvi == 0)
                     {
-                        if (pp.Mnozstvi != 0 && Math.Abs(poh.Castka) >= 10)
+                        if (poh != null && pp.Mnozstvi != 0 && Math.Abs(poh.Castka) >= 10)
                         {
                             zpravaText = zpravaText + $"Produkt {pp.Produkt?.ThisString} serie {pp.Serie?.Cislo} sklad {pp.Sklad.Kod} zust {pp.Mnozstvi} (Celkem firma mn 0 částka {poh.Castka}{Environment.NewLine}";
                         }
@@ -326,9 +325,9 @@ public partial class BLOpravyDat
                 hlaska = hlaska + ex.Message;
             }
             SupervisorCore.HideWaitForm();
-            // The message is reset here, so an exception text gathered above is never shown. The
-            // count may include records from a batch that was never committed.
-            hlaska = $"Doplněn datum výroby u {pocitadlo} vět";
+            // The count is shown only when no exception text was gathered above.
+            if (string.IsNullOrEmpty(hlaska))
+                hlaska = $"Doplněn datum výroby u {pocitadlo} vět";
             SupervisorCore.ShowDialogMessage(hlaska);
         }
     }
