@@ -425,12 +425,15 @@ public partial class BLOpravyDat
                 return;
             }
             // One business order is created for each distinct customer with a receivable entry
-            // dated 2020 or later. jeZakazka is computed but does not keep customers that already
-            // have an order from getting another one.
+            // dated 2020 or later. Customers that already have an order are skipped.
             foreach (var od in DP.Query<UcetniZapis>().Where(x => x.Datum.Year >= 2020 && x.Subjekt != null && x.Ucet.TypSaldokonta == TypSaldokontnihoUctuEnum.Pohledávka).GroupBy(x => x.Subjekt).Select(x => x.Key).ToList())
             {
                 bool jeZakazka = DP.Query<ObchodniZakazka>().Where(x => x.Odberatel != null
                  && x.Odberatel.Oid == od.Oid).Any();
+                if (jeZakazka)
+                {
+                    continue;
+                }
                 var z = BlokovaneCisloDokladu.Poridit(DP, typeof(ObchodniZakazka), null, 0) as ObchodniZakazka;
                 z.Odberatel = od;
                 z.NazevOdberatele = od.ThisString;
