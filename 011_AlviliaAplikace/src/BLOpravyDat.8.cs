@@ -410,7 +410,7 @@ Parallel.ForEach(results.ResultSet.FirstOrDefault().Rows, parallelOptions, row =
                     prvek.Tucne = TucnePismo == "Y" ? true : false;
                     prvek.PodtrzeneS = PodtrzenyText == "Y" ? true : false;
                     prvek.Presunuti = PrechazejiciText == "Y" ? true : false;
-                    prvek.Ramecek = SesikmePismo == "Y" ? true : false;
+                    prvek.Ramecek = Ramecek == "Y" ? true : false;
 
                     prostor.Save();
 
