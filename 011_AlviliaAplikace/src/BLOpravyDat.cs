@@ -77,6 +77,7 @@ namespace Alvilia.Aplikace
                                     {
                                         SupervisorCore.LogException(ds.Exception);
                                     }
+                                    ds.Prerusit(false);
                                 }
                             }
                             else
@@ -91,6 +92,7 @@ namespace Alvilia.Aplikace
                     catch (Exception ex)
                     {
                         SupervisorCore.LogException(ex);
+                        ds.Prerusit(false);
                     }
                 }
             }
@@ -201,6 +203,7 @@ namespace Alvilia.Aplikace
                             SupervisorCore.LogException(ds.Exception);
                         }
                         chyby += ds.GetValidationErrors();
+                        ds.Prerusit(false);
                     }
                 }
                 // Received advances are mirrored with an "O" prefix. Here the MaDati side gives
@@ -255,6 +258,7 @@ namespace Alvilia.Aplikace
                             SupervisorCore.LogException(ds.Exception);
                         }
                         chyby += ds.GetValidationErrors();
+                        ds.Prerusit(false);
                     }
                 }
             }
