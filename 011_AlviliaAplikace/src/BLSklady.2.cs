@@ -63,6 +63,7 @@ namespace Alvilia.Aplikace
                     // A component that has its own bill is replaced by that nested bill.
                     p.KomponentaProduktOid = 0;
                     p.VnorenyKusovnikOid = vnorKusovnik;
+                    continue;
                 }
                 // odkaz na cizí sourozenecký kusovník ("X+") → materiál nadřazeného kusovníku
                 if (produktyPodleKodu.TryGetValue(kodSourozenceKusovnik, out int sourozenecKusovnik) && kusovnikProduktu.TryGetValue(sourozenecKusovnik, out int skPro))
