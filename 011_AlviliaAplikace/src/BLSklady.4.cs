@@ -60,7 +60,10 @@ namespace Alvilia.Aplikace
 							{
 								break;
 							}
-							jePridano = false;
+							if (i < 4)
+							{
+								jePridano = false;
+							}
 						} // multikrok
 						// Still true after the loop only when every one of the five rounds added a
 						// key.

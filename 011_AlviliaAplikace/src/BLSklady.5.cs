@@ -85,15 +85,18 @@ namespace Alvilia.Aplikace
                             {
                                 break;
                             }
-                            nejakyNovyProdukt = false;
+                            if (i < 4)
+                            {
+                                nejakyNovyProdukt = false;
+                            }
                         }
 
-                        // The flag is reset at the end of every pass that found something. It is
+                        // The flag is reset at the end of every earlier pass that found something. It is
                         // still set here only when the fifth pass found new products.
                         if (nejakyNovyProdukt)
                         {
                             hlaseni = "Nelze přepočíst, velký počet položkových převodů";
-                            return false;
+                            return new ActionResult(false, hlaseni);
                         }
 
 

@@ -99,7 +99,8 @@ public partial class BLSklady
 
                     if (!pocitadloOprav)
                         break;
-                    pocitadloOprav = false;
+                    if (oprava < 4)
+                        pocitadloOprav = false;
                 }
 
                 // The flag is still set only when the fifth pass added new items, so the closure

@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace
 
                             if (!jeStavProtoze) break;
 
-                            jeStavProtoze = false;
+                            if (i < 4) jeStavProtoze = false;
                         }
                         // If the fifth round still found new items, the chain is treated as too
                         // long and the whole recalculation stops before anything is touched.

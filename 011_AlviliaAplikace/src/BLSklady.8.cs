@@ -71,7 +71,10 @@ namespace Alvilia.Aplikace
                             {
                                 break;
                             }
-                            novyprvek = false;
+                            if (i < 4)
+                            {
+                                novyprvek = false;
+                            }
                         }
                         // The flag survives only when the fifth pass still found new products.
                         if (novyprvek)
