@@ -261,12 +261,10 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            // With a product filter, rank 0 is decided by the document type being
-                            // a receipt, not by the movement side. The other ranks are the same as
-                            // in the unfiltered order.
+                            // With a product filter the order is the same as the unfiltered one.
                             dotaz = dotaz.Where(x => x.Sklad != null && KliceProduktuKPrepoctu.Contains(x.Produkt.Oid)).OrderBy(x => x.Doklad.Datum.Date)
                                 .ThenBy(x => x.PoradiPrepocetCen)
-                            .ThenBy(x => (x.Doklad.DataInfo.Oid == typPrijemka.Oid && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
+                            .ThenBy(x => (x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
                             .ThenBy(x => x.Produkt);
                         }
 

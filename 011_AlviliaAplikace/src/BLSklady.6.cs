@@ -237,8 +237,7 @@ public partial class BLSklady
                 // Within a day the order is PoradiPrepocetCen, then non-transfer receipts, then
                 // transfer issues, then transfer receipts, then everything else. Issues are priced
                 // from the balance built so far, and a transfer receipt copies the amount of its
-                // already-priced issue. With keys, the first bucket tests for the receipt document
-                // type instead of the receipt side.
+                // already-priced issue. With keys the order is the same.
                 if (KliceProduktuKPrepoctu == null)
                     dotaz = dotaz.Where(x => x.Sklad != null)
                     .OrderBy(x => x.Doklad.Datum.Date)
@@ -252,7 +251,7 @@ public partial class BLSklady
                     dotaz = dotaz.Where(x => x.Sklad != null && KliceProduktuKPrepoctu.Contains(x.Produkt.Oid))
                         .OrderBy(x => x.Doklad.Datum.Date)
                         .ThenBy(x => x.PoradiPrepocetCen)
-                        .ThenBy(x => x.Doklad.DataInfo.Oid == typPrijemka.Oid && !x.DP.JePrevod ? 0 :
+                        .ThenBy(x => x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod ? 0 :
                                      x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
                                      x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                          .ThenBy(x => x.Produkt);

@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace
                         if (jeStavProtoze)
                         {
                             poznamkaChyby = "Nelze přepočíst, velký počet položkových převodů";
-                            return false;
+                            return new ActionResult(false, poznamkaChyby);
                         }
                     }
 
@@ -294,7 +294,7 @@ namespace Alvilia.Aplikace
                                     .OrderBy(f => f.Doklad.Datum.Year)
                                     .ThenBy(f => f.Doklad.Datum.Month)
                                     .ThenBy(f => f.PoradiPrepocetCen)
-                                    .ThenBy(f => f.Doklad.DataInfo.Oid == typPrijemka.Oid && f.DP.JePrevod == false ? 0 :
+                                    .ThenBy(f => f.Strana == DruhPrijemVydejEnum.Příjem && !f.DP.JePrevod ? 0 :
                                     f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
                                     f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                                     .ThenBy(f => f.Produkt);
