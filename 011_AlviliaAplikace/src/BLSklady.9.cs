@@ -222,7 +222,7 @@ namespace Alvilia.Aplikace
                             // linked to this product and warehouse group.
                             if (karta.KartaSkupiny?.Polozka?.Oid != pohyb.Produkt?.Oid || karta.KartaSkupiny?.SkupinaSkladu?.Oid != pohyb.Sklad?.Skupina?.Oid)
                             {
-                                var kartaSkupiny = skartyskupiny.First(x => x.Polozka == pohyb.Produkt && x.SkupinaSkladu == pohyb.Sklad.Skupina);
+                                var kartaSkupiny = skartyskupiny.FirstOrDefault(x => x.Polozka == pohyb.Produkt && x.SkupinaSkladu == pohyb.Sklad.Skupina);
                                 if (kartaSkupiny == null)
                                 {
                                     kartaSkupiny = new SkladovaKartaSkupiny(session);
@@ -397,14 +397,15 @@ namespace Alvilia.Aplikace
                                                     }
                                                     if (kartaPPRP.KartaSkupiny == null)
                                                     {
-                                                        var kartaSkupinyPPRP = skartyskupiny.First(x => x.Polozka == zdrojovyPrijem.Produkt
+                                                        var kartaSkupinyPPRP = skartyskupiny.FirstOrDefault(x => x.Polozka == zdrojovyPrijem.Produkt
                                                         && x.SkupinaSkladu == zdrojovyPrijem.Sklad.Skupina);
                                                         if (kartaSkupinyPPRP == null)
                                                         {
                                                             kartaSkupinyPPRP = new SkladovaKartaSkupiny(session);
-                                                            kartaSkupinyPPRP.SkupinaSkladu = pohyb.Sklad.Skupina;
-                                                            kartaSkupinyPPRP.Polozka = pohyb.Produkt;
+                                                            kartaSkupinyPPRP.SkupinaSkladu = zdrojovyPrijem.Sklad.Skupina;
+                                                            kartaSkupinyPPRP.Polozka = zdrojovyPrijem.Produkt;
                                                             kartaSkupinyPPRP.ZustatekCastka = 0;
+                                                            skartyskupiny.Add(kartaSkupinyPPRP);
                                                         }
                                                         kartaPPRP.KartaSkupiny = kartaSkupinyPPRP;
                                                     }
@@ -494,14 +495,15 @@ namespace Alvilia.Aplikace
                                                         }
                                                         if (kartaPPPP.KartaSkupiny == null)
                                                         {
-                                                            var kartaSkupinyPPPP = skartyskupiny.First(x => x.Polozka == prijem.Produkt
+                                                            var kartaSkupinyPPPP = skartyskupiny.FirstOrDefault(x => x.Polozka == prijem.Produkt
                                                             && x.SkupinaSkladu == prijem.Sklad.Skupina);
                                                             if (kartaSkupinyPPPP == null)
                                                             {
                                                                 kartaSkupinyPPPP = new SkladovaKartaSkupiny(session);
-                                                                kartaSkupinyPPPP.SkupinaSkladu = pohyb.Sklad.Skupina;
-                                                                kartaSkupinyPPPP.Polozka = pohyb.Produkt;
+                                                                kartaSkupinyPPPP.SkupinaSkladu = prijem.Sklad.Skupina;
+                                                                kartaSkupinyPPPP.Polozka = prijem.Produkt;
                                                                 kartaSkupinyPPPP.ZustatekCastka = 0;
+                                                                skartyskupiny.Add(kartaSkupinyPPPP);
                                                             }
                                                             kartaPPPP.KartaSkupiny = kartaSkupinyPPPP; 
                                                         }
