@@ -415,7 +415,7 @@ namespace Alvilia.Aplikace
                     {
                         var dosr = System.Math.Floor(p.PotrebneMnozstvi * pocet);
                         if (zasoba.TryGetValue(p.KomponentaProduktOid, out var z))
-                            zasoba[p.KomponentaProduktOid].Korekce += dosr;
+                            zasoba[p.KomponentaProduktOid].Zustatek += dosr;
                         else
                             zasoba.Add(p.KomponentaProduktOid, new ZasobaDTO() { Produkt = p.KomponentaProduktOid, Zustatek = dosr });
                     }
@@ -445,7 +445,7 @@ namespace Alvilia.Aplikace
                             if (!JeMnozstviKDispozici(null, p.VnorenyKusovnikOid, potrebneMnozstvi - dispozVnorenehoKusovniku, zasobaProduktu, polozkyKusovniku, produktPodleKusovniku, ref omezujiciProduktOid))
                                 return false;
                         if (zasobaProduktu.TryGetValue(vnorenyProdukt, out var z3))
-                            z3.Korekce += potrebneMnozstvi;
+                            z3.Korekce += dispozVnorenehoKusovniku;
                     }
 
                     if (p.KomponentaProduktOid > 0)
