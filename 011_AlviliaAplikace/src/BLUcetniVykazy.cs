@@ -187,7 +187,13 @@ namespace Alvilia.Aplikace
                     wsRozvaha = wbert.Worksheets[0];
                     using (HttpClient client = new HttpClient()) {
                         var url = "https://storage.example/ucetnivykazy/" + souborname;
-                        byte[] wbbytes = await client.GetByteArrayAsync(url);
+                        byte[] wbbytes;
+                        try {
+                            wbbytes = await client.GetByteArrayAsync(url);
+                        } catch (Exception ex) {
+                            SupervisorCore.LogException(ex);
+                            wbbytes = new byte[0];
+                        }
                         // An empty or one-byte response counts as a failed download.
                         if (wbbytes.Length > 1) {
                             var wb = new Workbook();
@@ -229,7 +235,7 @@ namespace Alvilia.Aplikace
                                                 txt = hodnota.TextValue;
                                             else if (hodnota.IsNumeric)
                                                 txt = hodnota.NumericValue.ToString();
-                                            definovanaOblastNova[r, ((int)SloupecAktivRozvahyEnum.NettoLetos)].Value = txt;
+                                            definovanaOblastNova[r, ((int)SloupecAktivRozvahyEnum.NettoLetos)].Value = hodnota.IsNumeric ? hodnota : txt;
 
                                         }
                                     }
@@ -299,7 +305,13 @@ namespace Alvilia.Aplikace
                     wsVysledovka = wbert.Worksheets[0];
                     using (HttpClient client = new HttpClient()) {
                         var url = "https://storage.example/ucetnivykazy/" + souborname;
-                        byte[] wbbytes = await client.GetByteArrayAsync(url);
+                        byte[] wbbytes;
+                        try {
+                            wbbytes = await client.GetByteArrayAsync(url);
+                        } catch (Exception ex) {
+                            SupervisorCore.LogException(ex);
+                            wbbytes = new byte[0];
+                        }
                         if (wbbytes.Length > 1) {
                             var wb = new Workbook();
                             using (var mem = new MemoryStream(wbbytes)) {
