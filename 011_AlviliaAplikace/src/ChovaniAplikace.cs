@@ -496,7 +496,7 @@ namespace Alvilia.Aplikace
                     x.DataType != null).GroupBy(x => x.DataType).Select(x => x.Key).FirstOrDefault();
             session = data.Where(
                 x =>
-                    x.DataType != null).GroupBy(x => x is AXDataObject).Select(x => ((AXDataObject)x.FirstOrDefault()).Session).FirstOrDefault();
+                    x.DataType != null).GroupBy(x => x is AXDataObject).Select(x => (x.FirstOrDefault() as AXDataObject)?.Session).FirstOrDefault(s => s != null);
             if (session == null)
             {
                 session = new DatovyProstor();
@@ -656,7 +656,8 @@ namespace Alvilia.Aplikace
             get
             {
                 // The registry is built lazily on first access by scanning loaded
-                // ChovaniDatVAplikaci types, and it is not locked.
+                // ChovaniDatVAplikaci types, under a lock shared with the default registrations.
+                lock (_zamekTypyChovaniDat)
                 if (_TypyChovaniDat == null)
                 {
                     _TypyChovaniDat = new Dictionary<string, ChovaniDatVAplikaci>();
@@ -686,6 +687,7 @@ namespace Alvilia.Aplikace
             }
         }
         private static Dictionary<string, ChovaniDatVAplikaci> _TypyChovaniDat;
+        private static readonly object _zamekTypyChovaniDat = new object();
 
         public static ChovaniDatVAplikaci DejChovaniDatVAplikaci(Type proTypDat)
         {
@@ -715,23 +717,26 @@ namespace Alvilia.Aplikace
             if (proTypDat == null) return null;
             ChovaniDatVAplikaci chova;
 
-            // Registered behaviours win. Any other type gets a default behaviour, ChovaniDokladu
-            // for Doklad types and ChovaniDatVAplikaci otherwise. That default is cached under the
-            // type Name, so later calls return the same instance.
-            if (TypyChovaniDat.TryGetValue(proTypDat.Name, out chova)) return chova;
-            if (typeof(Doklad).IsAssignableFrom(proTypDat))
+            lock (_zamekTypyChovaniDat)
             {
-                chova = new ChovaniDokladu { DataType = proTypDat };
-            }
-            else
-            {
-                chova = new ChovaniDatVAplikaci { DataType = proTypDat };
-            }
+                // Registered behaviours win. Any other type gets a default behaviour, ChovaniDokladu
+                // for Doklad types and ChovaniDatVAplikaci otherwise. That default is cached under the
+                // type Name, so later calls return the same instance.
+                if (TypyChovaniDat.TryGetValue(proTypDat.Name, out chova)) return chova;
+                if (typeof(Doklad).IsAssignableFrom(proTypDat))
+                {
+                    chova = new ChovaniDokladu { DataType = proTypDat };
+                }
+                else
+                {
+                    chova = new ChovaniDatVAplikaci { DataType = proTypDat };
+                }
 
-            // Add cannot collide here because TryGetValue just failed for the same key on this
-            // thread.
-            TypyChovaniDat.Add(proTypDat.Name, chova);
-            return chova;
+                // Add cannot collide here because TryGetValue just failed for the same key on this
+                // thread.
+                TypyChovaniDat.Add(proTypDat.Name, chova);
+                return chova;
+            }
         }
 
         public static ChovaniAplikace Chovani
@@ -1006,13 +1011,13 @@ namespace Alvilia.Aplikace
                         // rows point at identita, so children are deleted before parents. Running
                         // tasks are kept only one day, while events and identities are kept
                         // kolitmazat days.
-                        s.ExecuteNonQuery($"delete from beziciuloha where exists(select logudalosti.Oid from logudalosti, identita where logudalosti.identita = identita.oid and logudalosti.oid = beziciuloha.log and identita.datum < '{x.Year}-{x.Month}-{x.Day}')");
+                        s.ExecuteNonQuery($"delete from beziciuloha where exists(select logudalosti.Oid from logudalosti, identita where logudalosti.identita = identita.oid and logudalosti.oid = beziciuloha.log and identita.datum < '{x.Year:D4}-{x.Month:D2}-{x.Day:D2}')");
                         x = DateTime.Today.AddDays(-kolitmazat);
                         // Events whose identita is null are removed regardless of age.
-                        s.ExecuteNonQuery($"delete from logudalosti where exists(select oid from identita where logudalosti.identita = identita.oid and identita.datum < '{x.Year}-{x.Month}-{x.Day}') or identita is null");
-                        // Dates are written as year-month-day without zero padding and compared as
+                        s.ExecuteNonQuery($"delete from logudalosti where exists(select oid from identita where logudalosti.identita = identita.oid and identita.datum < '{x.Year:D4}-{x.Month:D2}-{x.Day:D2}') or identita is null");
+                        // Dates are written as year-month-day with zero padding and compared as
                         // text by the database.
-                        s.ExecuteNonQuery($"delete from identita where datum < '{x.Year}-{x.Month}-{x.Day}'");
+                        s.ExecuteNonQuery($"delete from identita where datum < '{x.Year:D4}-{x.Month:D2}-{x.Day:D2}'");
                         // All three deletes commit together, so a failure in any of them leaves
                         // every table untouched.
                         s.CommitTransaction();
