@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace
 					}
 					else
 					{
-						sbELDPpro.AppendLine(eldp.Zamestnanec.Osoba.Jmeno + ' ' + eldp.Zamestnanec.Osoba.Prijmeni);
+						sbELDPpro.AppendLine(Convert.ToString(d.Key));
 					}
 				}
 				if (sbELDPpro.Length > 0)
