@@ -55,9 +55,11 @@ namespace Alvilia.Aplikace
                                 {
                                     if (!fk.DataSpace.Save(true))
                                     {
-                                        // A failed save is only logged; the feed is still
-                                        // generated from the stored data.
+                                        // A failed save is logged and shown; the feed is not
+                                        // generated from the stale stored data.
                                         SupervisorCore.LogException(fk.DataSpace.Exception, LogSeverityEnum.Event);
+                                        SupervisorCore.ShowException(fk.DataSpace.Exception);
+                                        return;
                                     }
                                 }
                             }
