@@ -133,7 +133,6 @@ namespace Alvilia.Aplikace
                     {
                         DP.SuspendAfterSaved = true;
                         polozkaSPotizemi = false;
-                        ok = true;
                         try
                         {
                             if ((from a in DP.Query<FakturaVystavena>() where a.Cislo == icislo select a).Any())
@@ -684,6 +683,8 @@ namespace Alvilia.Aplikace
 
                                                         //Zpracování řádků
                                                         DevExpress.Spreadsheet.Workbook wb2 = new DevExpress.Spreadsheet.Workbook();
+                                                        wb2.Options.Import.Csv.AutoDetectEncoding = false;
+                                                        wb2.Options.Import.Csv.Encoding = Encoding.GetEncoding(1250);
                                                         wb2.LoadDocument(jmenoSouborRadky, DevExpress.Spreadsheet.DocumentFormat.Csv);
                                                         DevExpress.Spreadsheet.Worksheet ws2 = wb2.Worksheets[0];
 
@@ -825,9 +826,11 @@ namespace Alvilia.Aplikace
             }
             catch (Exception e)
             {
-                // Unexpected exceptions outside the per-invoice block are only logged and do not
-                // set ok to false.
+                // Unexpected exceptions outside the per-invoice block are logged, written to
+                // protokol and set ok to false.
                 SupervisorCore.LogException(e);
+                protokol = protokol + string.Format("Neočekávaná chyba v úloze:{1}{0}{1}{1}", e.ToStringAdv(), Environment.NewLine);
+                ok = false;
             }
             protokol = protokol + zprava;
             return ok;
@@ -1212,6 +1215,8 @@ namespace Alvilia.Aplikace
             catch (Exception e)
             {
                 SupervisorCore.LogException(e);
+                protokol = protokol + string.Format("Neočekávaná chyba v úloze:{1}{0}{1}{1}", e.ToStringAdv(), Environment.NewLine);
+                ok = false;
             }
             protokol = protokol + zprava;
             SupervisorCore.HideWaitForm();
@@ -1285,9 +1290,9 @@ namespace Alvilia.Aplikace
                     SupervisorCore.ShowWaitWindow($"Probíhá import faktur z Fakturoidu {i + 1}/{faktury.Count()}", null);
                     var vysledek = await ZpracujFakturu(faktura, datainfoFV, fakturoidApi);
                     protokol.AppendLine(vysledek.Protokol);
-                    // Only the last invoice's result counts here. The import date advances unless
-                    // that last invoice failed, and also when there are no invoices at all.
-                    chybaPriImportu = vysledek.ChybaImportu;
+                    // Any failed invoice stops the import date from advancing. It also advances
+                    // when there are no invoices at all.
+                    chybaPriImportu = chybaPriImportu || vysledek.ChybaImportu;
                     if (!vysledek.ChybaImportu)
                     {
                         pocetZpracovanych++;
@@ -1859,7 +1864,6 @@ namespace Alvilia.Aplikace
                         {
                             DP.SuspendAfterSaved = true;
                             polozkaSPotizemi = false;
-                            ok = true;
                             try
                             {
                                 if ((from a in DP.Query<FakturaVystavena>() where a.Cislo == cisloFaktury select a).Any())
