@@ -54,9 +54,10 @@ namespace Alvilia.Aplikace
                             if (poOddeleni != null)
                             {
                                 // Both documents must be locked before any row is moved. If the
-                                // first lock succeeds and the second fails, only the message is
-                                // shown.
-                                if (poOddeleni.ZablokujKOprave() && radek.ZablokujKOprave())
+                                // first lock succeeds and the second fails, the first is released
+                                // and the message is shown.
+                                var zablokovanoPoOddeleni = poOddeleni.ZablokujKOprave();
+                                if (zablokovanoPoOddeleni && radek.ZablokujKOprave())
                                 {
                                     SupervisorCore.ShowWaitWindow("ruším oddělení z inventury ...");
                                     space.SuspendTrackingChanges();
@@ -83,6 +84,8 @@ namespace Alvilia.Aplikace
                                 }
                                 else
                                 {
+                                    if (zablokovanoPoOddeleni)
+                                        poOddeleni.OdblokujCislo(false);
                                     SupervisorCore.ShowDialogMessage("Nezdařilo se zablokovat Inventurni doklad ke změně");
                                 }
                             }
@@ -144,13 +147,18 @@ namespace Alvilia.Aplikace
                                     SupervisorCore.ShowDialogMessage($"Inventura {fi.Cislo} nejde zablokovat k opravě.");
                                     return;
                                 }
+                                var zablokovane = new List<InventuraZasob>();
                                 foreach (var item in space.Query<InventuraZasob>().Where(x => x.SloucenoDoInventury.Oid == fi.Oid))
                                 {
                                     if (!item.ZablokujKOprave())
                                     {
+                                        fi.OdblokujCislo(false);
+                                        foreach (var zablokovana in zablokovane)
+                                            zablokovana.OdblokujCislo(false);
                                         SupervisorCore.ShowDialogMessage($"Inventura {item.Cislo} nejde zablokovat k opravě.");
                                         return;
                                     }
+                                    zablokovane.Add(item);
                                     // Frees the source and puts it back to the counted state.
                                     item.SloucenoDoInventury = null;
                                     item.SystemovyStav = SystemovyStavInventuryZasobEnum.Probíha_fyzická_inventura;
@@ -162,6 +170,8 @@ namespace Alvilia.Aplikace
                                 space.ResumeTrackingChanges(false);
                                 // The number is released before the count is deleted.
                                 fi.OdblokujCislo(false);
+                                foreach (var zablokovana in zablokovane)
+                                    zablokovana.OdblokujCislo(false);
                                 fi.Delete();
                                 if (!space.Save(true))
                                     throw space.Exception;
