@@ -576,7 +576,10 @@ namespace Alvilia.Aplikace
 				return cesta;
 
 			// Download to temp happens only when the local upload copy is missing.
-			cesta = await soubor?.AktualniVerze?.Stahnout(PlatformSuperVisor.GetTempFolder());
+			if (soubor?.AktualniVerze == null)
+				return null;
+
+			cesta = await soubor.AktualniVerze.Stahnout(PlatformSuperVisor.GetTempFolder());
 			if (!string.IsNullOrWhiteSpace(cesta) && File.Exists(cesta))
 				return cesta;
 
