@@ -164,9 +164,8 @@ namespace Alvilia.Aplikace
             string soubor = "";
             string log = ""; 
             bool nastavenoObdobi = false;
-            // A non-numeric answer makes Convert.ToInt32 throw; a cancelled box gives null, which
-            // converts to 0 and is refused below.
-            int poRok = Convert.ToInt32(XtraInputBox.Show("Zadejte rok", "Historie po rok:", "2025"));
+            // A non-numeric answer or a cancelled box gives 0, which is refused below.
+            int.TryParse(XtraInputBox.Show("Zadejte rok", "Historie po rok:", "2025"), out int poRok);
             // Years before 2020 stop the import.
             if (poRok >= 2020)
             {                
@@ -175,7 +174,7 @@ namespace Alvilia.Aplikace
                 // but still lets the import go on.
                 var odp = DevExpress.XtraEditors.XtraInputBox.Show("Nastavit aktuální období na měsíc 1/" + (poRok + 1).ToString(), "Období majetku", "Ano");
                 bool ok = false;
-                if (odp.ToUpper() == "ANO")
+                if (odp?.ToUpper() == "ANO")
                 {
                     nastavenoObdobi = true;
                     using (DatovyProstor dp = new DatovyProstor())
