@@ -221,6 +221,8 @@ namespace Alvilia.Aplikace
                 int indexPartnerMd = -1;
 
                 SupervisorCore.ShowWaitWindow(string.Format("Načítají se doklady ze souboru {0}", Jmenosouboru));
+                try
+                {
 
                 // Only the first 50 header cells of the first sheet are scanned. Headers are
                 // matched case-insensitively through ToUpper. If a name repeats, the rightmost
@@ -529,16 +531,17 @@ namespace Alvilia.Aplikace
                             }
                         }
 
+                        var lrCsvZapis2 = new CursorSpojovaciSouborUcto();
                         if (indexPartnerDal > 0)
                         {
                             cellvalue = sht.Cells[i, indexPartnerDal].Value;
                             if (cellvalue.IsText == true)
                             {
-                                lrCsvZapis.Subjekt = cellvalue.TextValue;
+                                lrCsvZapis2.Subjekt = cellvalue.TextValue;
                             }
                             else if (cellvalue.IsNumeric == true)
                             {
-                                lrCsvZapis.Subjekt = cellvalue.NumericValue.ToString();
+                                lrCsvZapis2.Subjekt = cellvalue.NumericValue.ToString();
                             }
                         }
                         // The MD row is added before the DAL row. Each spreadsheet row always
@@ -546,7 +549,6 @@ namespace Alvilia.Aplikace
                         docts.Add(lrCsvZapis);
 
                         //druhy batch na radek s strana dal                   Konkrétní naplnění pro jednotlivé globální multi sloupce
-                        var lrCsvZapis2 = new CursorSpojovaciSouborUcto();
                         lrCsvZapis2.DokladCislo = dokladCislo;
                         // The DAL side of the pair is always radek 1.
                         radek = 1;
@@ -622,6 +624,11 @@ namespace Alvilia.Aplikace
                 // Its own log text is appended after this method's messages.
                 BLUcetnictvi.ImportujObecnéDoklady(docts, ref los);
                 protokol += los;
+                }
+                finally
+                {
+                    SupervisorCore.HideWaitForm();
+                }
             }
             else
             {
