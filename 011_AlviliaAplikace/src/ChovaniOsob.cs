@@ -491,6 +491,7 @@ public class ChovaniOsob : ChovaniSubjektu
                 bool ano = item.Aktivita.Objekty.Where(x=> x.Subjekt != null).Any(x => vazby.Contains(x.Subjekt.Oid));
                 if (!ano)
                 {
+                    doOsoby.CreateIfNull(nameof(doOsoby.SoukromaVazba));
                     item.Subjekt = doOsoby.SoukromaVazba;
                 }
                 else
