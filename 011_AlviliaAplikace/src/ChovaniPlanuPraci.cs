@@ -35,7 +35,7 @@ namespace Alvilia.Aplikace
                 // před načtením nového plánu práce, kde nebylo definováno číslo zakázky, je potřeba nastavit zakázku z formuláře, ze kterého se plán spouští
                 if (veFormu as FormData is FormData fd && fd.FocusedDataObject is Zakazka zak)
                 {
-                    if (zak.IsNew)
+                    if (!zak.IsNew)
                     {
                         // The order is fetched by key into the plan's own session instead of
                         // assigning the form's object, which may belong to another session.
