@@ -194,7 +194,7 @@ namespace Alvilia.Aplikace
                 case TypPrace.TimeRoundingTypeEnum.UpToQuarter:
                     return Math.Ceiling(hodiny * 4) / 4;
                 case TypPrace.TimeRoundingTypeEnum.UpToTenth:
-                    return Math.Ceiling(hodiny * 10) / 10;
+                    return (double)(Math.Ceiling((decimal)hodiny * 10) / 10);
                 case TypPrace.TimeRoundingTypeEnum.MathToHour:
                     return Math.Round(hodiny, 0, MidpointRounding.AwayFromZero);
                 case TypPrace.TimeRoundingTypeEnum.MathToHalfHour:
