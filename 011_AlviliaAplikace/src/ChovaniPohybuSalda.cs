@@ -36,7 +36,7 @@ namespace Alvilia.Aplikace
                                         ChovaniAplikace.ZobrazData(zPrvku, type, pOidejjj);
                                         return;
                                     }
-                                } else if (fDoklad != null) {
+                                } else if (fDoklad != null && vy[0]["Doklad.Oid"] != null) {
                                     int pOidDokl = (int)vy[0]["Doklad.Oid"];
                                     ChovaniAplikace.ZobrazData(zPrvku, fDoklad.MemberType, pOidDokl);
                                     return;
