@@ -73,12 +73,13 @@ public class ChovaniPostovnichAdres : ChovaniKontaktu
             {
                 SupervisorCore.ShowWaitWindow("Načítám standartizovanou adresu z portálu ARES.");
                 postovniAdresa.NactiStandartizovanouAdresu();
-                // Hidden only on success; on an exception the handler shows the error without
-                // calling HideWaitForm.
+                // Hidden here on success; on an exception the handler hides it before showing
+                // the error.
                 SupervisorCore.HideWaitForm();
             }
             catch (Exception exc)
             {
+                SupervisorCore.HideWaitForm();
                 SupervisorCore.ShowException(exc);
             }
             return;
