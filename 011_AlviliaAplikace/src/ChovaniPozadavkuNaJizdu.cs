@@ -73,7 +73,8 @@ namespace Alvilia.Aplikace
 					// later days have none yet.
 					if (datum>DateTime.Today) datum = DateTime.Today;
 
-					var q = zPrvku.Form.DataSpace.Query<VykazPrace>().Where(x => x.Zakazka.Oid == jizda.Zakazka.Oid && x.Datum==datum);
+					int zakazkaOid = jizda.Zakazka?.Oid ?? 0;
+					var q = zPrvku.Form.DataSpace.Query<VykazPrace>().Where(x => x.Zakazka.Oid == zakazkaOid && x.Datum==datum);
 					var ay = q.Select(x => new { z=x.Zamestnanec.Osoba.Oid, s=x.Subdodavatel.Subjekt.Oid }).ToArray();
 					List <int> oids = new List<int>();
 					foreach (var item in ay)
