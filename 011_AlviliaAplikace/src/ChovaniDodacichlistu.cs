@@ -531,8 +531,9 @@ namespace Alvilia.Aplikace
                 FormData form = (FormData)((AXMenuItem)sender).Form;
                 if (form is FormEditovatelneData && ((FormEditovatelneData)((AXMenuItem)sender).Form).StavEditace != TypPraceSDatyEnum.Zobrazeni)
                     return;
-                // A return is created for the first selected note only.
-                int klic = form.SelectedDataObjects.Select(x => (int)x.Key).First();
+                // A return is created for the first selected note only; an empty selection does nothing.
+                int klic = form.SelectedDataObjects.Select(x => (int)x.Key).FirstOrDefault();
+                if (klic == 0) return;
 
                 DodaciList dodlist = form.DataSpace.Query<DodaciList>().Where(x => x.Oid == klic).FirstOrDefault();
                 if (dodlist != null)

@@ -333,8 +333,9 @@ namespace Alvilia.Aplikace
 					return;
 				}
 
-				// Only the first selected receipt is used; an empty selection throws here.
-				var prijemkaOid = fd.SelectedDataObjects.Select(x => (int)x.Key).First();
+				// Only the first selected receipt is used; an empty selection does nothing.
+				var prijemkaOid = fd.SelectedDataObjects.Select(x => (int)x.Key).FirstOrDefault();
+				if (prijemkaOid == 0) return;
 				int pujcovnaOid = 0;
 
 				// Looks for an existing rental acquisition that already refers to this receipt.
