@@ -22,8 +22,9 @@ namespace Alvilia.Aplikace
         if (data is RadekPrikazuKUhrade radek)
         {
           // Limits the bank-account lookup to accounts whose Subjekt matches this row's partner;
-          // assumes the row's Subjekt is set when the lookup opens.
-          info.Criteria = new BinaryOperator("Subjekt.Oid", radek.Subjekt.Oid);
+          // when the row has no Subjekt yet, the base settings are kept.
+          if (radek.Subjekt != null)
+            info.Criteria = new BinaryOperator("Subjekt.Oid", radek.Subjekt.Oid);
         }
       }
     }
