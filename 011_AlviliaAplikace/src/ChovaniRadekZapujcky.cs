@@ -168,8 +168,8 @@ namespace Alvilia.Aplikace
                     if (oid == null) oid = new List<int>();
                     oid.Add(rd.Sklad.Oid);
                 }
-                // When oid is still null, the list passed to the InOperator is null.
-                info.Criteria = new InOperator("Oid", oid);
+                // When oid is still null, no warehouse criteria is set.
+                if (oid != null) info.Criteria = new InOperator("Oid", oid);
             }
             if (jakoClen == "Serie")
             {
@@ -235,7 +235,7 @@ namespace Alvilia.Aplikace
                                 // string.Format uses only arguments {2} and {3}, so the extra info
                                 // shows the price and the currency code; arguments {0} and {1} are
                                 // ignored.
-                                info.SloupecDalsiInfo = string.Format("ToStr({2}) + ' {3}'", "DlouhyPopis", "Round(SkladoveZustatky[Sklad.Oid=" + rd.Sklad.Oid + " and ZustatekMnozstvi is not null].Max(ZustatekMnozstvi),3)", "Round(IsNull(Ceny[CenikNaObdobi.Cenik.Oid =" + cenik.Oid + " and CenikNaObdobi.JePlatny].Max(Cena),0),2)", rd.Zapujcka.Cenik.Mena?.Kod);
+                                info.SloupecDalsiInfo = string.Format("ToStr({2}) + ' {3}'", "DlouhyPopis", "Round(SkladoveZustatky[Sklad.Oid=" + rd.Sklad.Oid + " and ZustatekMnozstvi is not null].Max(ZustatekMnozstvi),3)", "Round(IsNull(Ceny[CenikNaObdobi.Cenik.Oid =" + cenik.Oid + " and CenikNaObdobi.JePlatny].Max(Cena),0),2)", cenik.Mena?.Kod);
                             }
                         }
                         else
