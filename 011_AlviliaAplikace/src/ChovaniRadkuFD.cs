@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace
                                             // The supplier code is overwritten only when the
                                             // product's supplier is this invoice's supplier, so
                                             // codes of another supplier are kept.
-                                            if (produkt.Dodavatel != null && produkt.Dodavatel.Oid == doklad.Subjekt.Oid)
+                                            if (produkt.Dodavatel != null && produkt.Dodavatel.Oid == doklad.Subjekt.Oid && !string.IsNullOrWhiteSpace(radekFD.ISDOC_KodDodavatele))
                                             {
                                                 produkt.KodDodavatele = radekFD.ISDOC_KodDodavatele;                                                
                                                 doplneno = true;
