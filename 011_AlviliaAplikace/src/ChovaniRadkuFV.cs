@@ -38,8 +38,8 @@ namespace Alvilia.Aplikace
 
                 if (jakoClen == "SkupinaDPH")
                 {
-                    // Faktura is used here before the null check below.
-                    DateTime tdatum = rfv.Faktura.DUZP;
+                    // Without an invoice the date falls back to today.
+                    DateTime tdatum = rfv.Faktura?.DUZP ?? DateTime.Today;
                     if (tdatum.Year < 2000)
                     {
                         tdatum = DateTime.Today;
