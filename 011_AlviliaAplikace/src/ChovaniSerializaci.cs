@@ -91,7 +91,16 @@ namespace Alvilia.Aplikace
                     foreach (var soubor in openFileDialog.FileNames)
                     {
                         poc++;
-                        var xDel = System.Xml.Linq.XElement.Load(soubor);
+                        System.Xml.Linq.XElement xDel;
+                        try
+                        {
+                            xDel = System.Xml.Linq.XElement.Load(soubor);
+                        }
+                        catch (System.Xml.XmlException ex)
+                        {
+                            SupervisorCore.ShowException(ex);
+                            continue;
+                        }
 
                         var serXml = xDel.Descendants("me").FirstOrDefault();
                         var parentXml = xDel.Descendants("parent").FirstOrDefault();
