@@ -501,7 +501,14 @@ namespace Alvilia.Aplikace
             }
             if (zaznamy.Any())
             {
-                await this.SynchronizaceSEshopem(zaznamy.ToArray());
+                try
+                {
+                    await this.SynchronizaceSEshopem(zaznamy.ToArray());
+                }
+                catch (Exception ex)
+                {
+                    SupervisorCore.ShowException(ex);
+                }
             }
         }
 
