@@ -67,12 +67,12 @@ namespace Alvilia.Aplikace
                             axc.Form.ReloadData();
                         }
                     }
-                    // After a failed save the flag is written straight to the database as true,
+                    // After a failed save the requested flag is written straight to the database,
                     // bypassing the object, and the view is reloaded.
                     if (!ulozeno)
                     {
                         using var session = SupervisorCore.GetSession();
-                        session.FastUpdate<Ukol>(x => x.Oid == oid, ("Splneno", (object)true));
+                        session.FastUpdate<Ukol>(x => x.Oid == oid, ("Splneno", (object)(axc.Tag == null)));
                         axc.Form.ReloadData();
                     }
                     return;
