@@ -109,7 +109,7 @@ namespace Alvilia.Aplikace
 					// Deep copy into the temporary data space so the preview never edits the real
 					// configurator; only the copy is attached to the temporary configuration.
 					var kopieKonfig = DejKoppiKonfiguratoru(konfig, ds);
-					var konfigTemp = new Konfigurace(ds) { Konfigurator = kopieKonfig, Produkt = (sender as AXMenuItem)?.Tag as Produkt };
+					var konfigTemp = new Konfigurace(ds) { Konfigurator = kopieKonfig, Produkt = ds.GetObjectByKey<Produkt>(x.Oid) };
 					frm.OpravitNested(konfigTemp);
 					frm.ShowDialog();
 					// The temporary configuration is deleted after the dialog closes; the data
