@@ -274,15 +274,15 @@ namespace Alvilia.Aplikace
                     // because queryAdresa is dereferenced without a check.
                     var queryAdresa = (from VazbaOsoby r in session.Query<VazbaOsoby>() 
                                        where r.Oid == feoid    
-                                       select new { oid = r.Oid, jmeno = r.Podsubjekt.ThisString, typSubjektu = r.Podsubjekt.DataInfo.Oid }).FirstOrDefault();
+                                       select new { oid = r.Oid, oidSubjektu = r.Podsubjekt.Oid, jmeno = r.Podsubjekt.ThisString, typSubjektu = r.Podsubjekt.DataInfo.Oid }).FirstOrDefault();
 
                     System.Type typSubjektuVazby = SupervisorKlasikCore.DejTypDat(queryAdresa.typSubjektu);
                     if(typSubjektuVazby == typeof(Firma))
                     {
                         var polozkaFirma = vysledek.PridejPolozku("Firma");
-                        // The subject entry is keyed by the link's Oid, not the subject's. The
+                        // The subject entry is keyed by the subject's Oid. The
                         // jump handler passes this key on when opening the subject.
-                        polozkaFirma.Hodnoty.Add(new UrceniDataSHodnotou(typeof(Firma), queryAdresa.oid)
+                        polozkaFirma.Hodnoty.Add(new UrceniDataSHodnotou(typeof(Firma), queryAdresa.oidSubjektu)
                         {
                             PolozkaDetailu = polozkaFirma,
                             Hodnota = queryAdresa.jmeno,
@@ -292,7 +292,7 @@ namespace Alvilia.Aplikace
                     if (typSubjektuVazby == typeof(Osoba))
                     {
                         var polozkaFirma = vysledek.PridejPolozku("Osoba");
-                        polozkaFirma.Hodnoty.Add(new UrceniDataSHodnotou(typeof(Osoba), queryAdresa.oid)
+                        polozkaFirma.Hodnoty.Add(new UrceniDataSHodnotou(typeof(Osoba), queryAdresa.oidSubjektu)
                         {
                             PolozkaDetailu = polozkaFirma,
                             Hodnota = queryAdresa.jmeno,
@@ -302,7 +302,7 @@ namespace Alvilia.Aplikace
                     if (typSubjektuVazby == typeof(Pobocka))
                     {
                         var polozkaFirma = vysledek.PridejPolozku("Pobočka");
-                        polozkaFirma.Hodnoty.Add(new UrceniDataSHodnotou(typeof(Pobocka), queryAdresa.oid)
+                        polozkaFirma.Hodnoty.Add(new UrceniDataSHodnotou(typeof(Pobocka), queryAdresa.oidSubjektu)
                         {
                             PolozkaDetailu = polozkaFirma,
                             Hodnota = queryAdresa.jmeno,
