@@ -603,7 +603,7 @@ namespace Alvilia.Aplikace
                         var klice = DejKliceZakazekKFakturaci(form?.FocusedDataObject, form.DataSpace.Session);
                         var daciListy = form.DataSpace.Query<DodaciList>().Where(x => x.SkupinaFaktury == null
                             && x.PohybyProduktu.Any(y => klice.Contains(y.Zakazka.Oid))).Select(x => x.Oid);
-                        var pozice = form.DataSpace.Query<PohybPrace>().Where(x => klice.Contains(x.Zakazka.Oid)).Select(x => x.Oid);
+                        var pozice = form.DataSpace.Query<PohybPrace>().Where(x => klice.Contains(x.Zakazka.Oid) && x.RadekFaktury == null).Select(x => x.Oid);
                         if (ChovaniAplikace.DejFormDetailuAUkaz(form, typeof(Alvilia.Aplikace.FakturaVystavena)) is Alvilia.Aplikace.FormDokladFakturaVystavena formDokladFaktury)
                         {
                             formDokladFaktury.KliceDodacichListuKNacteni = daciListy;
