@@ -530,10 +530,12 @@ namespace Alvilia.Aplikace
                 if (!File.Exists(jmenoSouborHlavicky))
                 {
                     zprava = string.Format("Nenalezen soubor s řádky {0}", jmenoSouborHlavicky);
+                    ok = false;
                 }
                 else if (!File.Exists(jmenoSouborRadky))
                 {
                     zprava = string.Format("Nenalezen soubor s řádky {0}", jmenoSouborRadky);
+                    ok = false;
                 }
                 else
                 {
@@ -2403,6 +2405,7 @@ namespace Alvilia.Aplikace
                 if (!File.Exists(jmenoSouborHlavicky))
                 {
                     s_csvrade = string.Format("Nenalezen soubor s fakturami {0}", jmenoSouborHlavicky);
+                    ok = false;
                 }
                 else
                 {

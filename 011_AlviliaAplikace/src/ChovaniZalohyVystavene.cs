@@ -145,6 +145,7 @@ namespace Alvilia.Aplikace
                 if (!File.Exists(jmenoSouborHlavicky))
                 {
                     chybyText = string.Format("Nenalezen soubor se zálohama {0}", jmenoSouborHlavicky);
+                    ok = false;
                 }
                 else
                 {
