@@ -57,7 +57,24 @@ namespace Alvilia.Aplikace
                             }
                         }
 
-                        MS.WriteByte(dataFile[i]);
+                        if (i < dataFile.Length)
+                        {
+                            MS.WriteByte(dataFile[i]);
+                        }
+                    }
+
+                    // The bytes after the last header form the final archive.
+                    MS.Close();
+                    dataZIP = MS.ToArray();
+                    if (dataZIP.Length != 0)
+                    {
+                        foreach (MujZamestnanec z in KlientOdeslaniObjektu.VratDataZIP<List<MujZamestnanec>>(dataZIP))
+                        {
+                            if (!zamestnanci.Exists(x => x.Identifikator == z.Identifikator))
+                            {
+                                zamestnanci.Add(z);
+                            }
+                        }
                     }
                 }
                 if (zamestnanci.Count > 0)
