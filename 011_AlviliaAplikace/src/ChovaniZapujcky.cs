@@ -1816,6 +1816,9 @@ namespace Alvilia.Aplikace
                 // The signature image goes to a fixed temporary file. The form is checked after
                 // the await because the user may close it while signing.
                 bool podpisOk = await Supervisor.GetSignotecSign(file, jmenoPodepisujiciho, popisPredmetu);
+                if (!podpisOk)
+                    return;
+
                 if (form.IsDisposed)
                 {
                     SupervisorCore.ShowDialogMessage(
