@@ -86,7 +86,7 @@ namespace Alvilia.Aplikace
                     object cSaldo = row["JeSaldo"];
 
 
-                    if (cCis != null)
+                    if (cCis != null && cCis != DBNull.Value)
                     {
                         // Codes are padded to six characters so they compare with stored codes,
                         // e.g. "311" becomes "311   ".
