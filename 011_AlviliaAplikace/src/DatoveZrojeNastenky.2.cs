@@ -166,14 +166,13 @@ namespace Alvilia.Aplikace
 
                     Zdroje.Add("Prodeje", Prodeje);
                 }
-                // Sales over the two-year window are split in two. Rows dated strictly after
-                // predrokem count as this year, and a row dated exactly on predrokem counts as the
-                // previous year.
+                // Sales over the two-year window are split in two. Rows dated on or after
+                // predrokem count as this year, and earlier rows count as the previous year.
                 if (jmena == "Prodeje porovnání 2 roků")
                 {
                     var Prodeje = DataSpace.Query<DS_PohybProduktu>()
                                   .Where(x => (x.DruhPohybu.Kod == "50" || x.DruhPohybu.Kod == "51") && x.Datum.Datum >= preddvemiroky && x.Datum.Datum < prvnihotentomesic)
-                                  .GroupBy(x => new { tentorok = predrokem < x.Datum.Datum ? true : false })
+                                  .GroupBy(x => new { tentorok = predrokem <= x.Datum.Datum ? true : false })
                                   .Select(g => new { tentorok = g.Key.tentorok, castka = g.Sum(y => y.Castka), marze = g.Sum(y => y.MarzeCastka) })
                                   .ToList().Aggregate(new { CastkaTentoRok = 0m, MarzeTentoRok = 0m, CastkaMinRok = 0m, MarzeMinRok = 0m }, (x, y) =>
                                                                                                                                            new
@@ -352,9 +351,10 @@ namespace Alvilia.Aplikace
                     // ignored.
                     var dnesden = dnes.DayOfYear;
                     var zatydenden = zatydenrok.DayOfYear;
+                    var prelomRoku = zatydenden < dnesden;
 
                     // This query is also cached unmaterialized and runs on each enumeration.
-                    Zdroje.Add("Narozeniny", DataSpace.Query<Osoba>().Where(x => x.DatumNarozeni != null && x.DatumNarozeni.Value.DayOfYear >= dnesden && x.DatumNarozeni.Value.DayOfYear <= zatydenden).Select(x => new { Datum = x.DatumNarozeni, Osoba = x.ThisString, Firma = x.Firma.ThisString }));
+                    Zdroje.Add("Narozeniny", DataSpace.Query<Osoba>().Where(x => x.DatumNarozeni != null && ((x.DatumNarozeni.Value.DayOfYear >= dnesden && x.DatumNarozeni.Value.DayOfYear <= zatydenden) || (prelomRoku && (x.DatumNarozeni.Value.DayOfYear >= dnesden || x.DatumNarozeni.Value.DayOfYear <= zatydenden)))).Select(x => new { Datum = x.DatumNarozeni, Osoba = x.ThisString, Firma = x.Firma.ThisString }));
                 }
                 if (jmena == "Firmy2")
                 {
@@ -389,7 +389,10 @@ namespace Alvilia.Aplikace
                                    .Select(x => new { DataInfoOid = x.Aktivita.DataInfo.Oid, x.Aktivita.Oid, Uzivatel = x.Uzivatel.ThisString, Datum = x.Aktivita.DatumOd, Nazev = x.Aktivita.Nazev, Kategorie = x.Aktivita.Kategorie.Nazev, Priorita = x.Aktivita.Priorita })
                                    .OrderBy(x => x.Datum).Take(10).ToList();
 
-                    var narozeninyOsoba = DataSpace.Query<Osoba>().Where(x => x.DatumNarozeni != null && x.DatumNarozeni.Value.DayOfYear >= DateTime.Today.DayOfYear && x.DatumNarozeni.Value.DayOfYear < datumDo.DayOfYear)
+                    var dnesDen = DateTime.Today.DayOfYear;
+                    var doDen = datumDo.DayOfYear;
+                    var prelomRokuDo = datumDo.Year != DateTime.Today.Year;
+                    var narozeninyOsoba = DataSpace.Query<Osoba>().Where(x => x.DatumNarozeni != null && ((x.DatumNarozeni.Value.DayOfYear >= dnesDen && x.DatumNarozeni.Value.DayOfYear < doDen) || (prelomRokuDo && (x.DatumNarozeni.Value.DayOfYear >= dnesDen || x.DatumNarozeni.Value.DayOfYear < doDen))))
                                                                   .Select(x => new { DataInfoOid = x.DataInfo.Oid, x.Oid, Uzivatel = "", Datum = x.DatumNarozeni.Value, Nazev = x.ThisString, Kategorie = "", Priorita = Aktivita.PrioritaEnum.Normální }).OrderBy(x => x.Datum.DayOfYear).Take(10).ToList();
                     // The birthday is moved into the current year. The day is clamped to the
                     // month's length, so 29 February becomes the 28th in a non-leap year. Age is
