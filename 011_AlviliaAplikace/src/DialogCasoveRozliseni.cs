@@ -271,6 +271,15 @@ namespace Alvilia.Aplikace
         {
             var innerSession = this.DataSpace.Session;
 
+            if (endDate <= startDate)
+            {
+                protokol += "Datum do musí být pozdější než datum od.";
+                return;
+            }
+            // The count of years follows the dates: the last slice is the year holding the last
+            // day of the period.
+            years = endDate.AddDays(-1).Year - startDate.Year;
+
             // Index 0 is the start year. Index years is the year the period ends in.
             int[] rozdilRoky = new int[years+1];
             int[] roky = new int[years + 1];
@@ -301,9 +310,10 @@ namespace Alvilia.Aplikace
                 DateTime poleRokNew = poleRokStar.AddYears(1);
                 if (i == 0)
                 {
-                    // First slice runs from startDate to 1 January of the next year. For
-                    // 2024-07-01 that gives 184 days.
-                    rozdilRoky[i] = (poleRokNew - startDate).Days;
+                    // First slice runs from startDate to 1 January of the next year, or to
+                    // endDate when the period ends in the start year. For 2024-07-01 that gives
+                    // 184 days.
+                    rozdilRoky[i] = ((i == years ? endDate : poleRokNew) - startDate).Days;
                     roky[i] = poleRokStar.Year;
                 }
                 else if (i == years)
