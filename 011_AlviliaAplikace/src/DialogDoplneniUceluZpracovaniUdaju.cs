@@ -47,7 +47,7 @@ namespace Alvilia.Aplikace
                 {
                     return;
                 }
-                if (txtPocetSubjektu.Data != null)
+                if (txtPocetSubjektu?.Data != null)
                 {
                     txtPocetSubjektu.Data = value.ToString();
                 }
