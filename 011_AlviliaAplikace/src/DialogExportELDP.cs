@@ -175,10 +175,10 @@ namespace Alvilia.Aplikace
             using (var datovyProstor = new DatovyProstor<HlavickaHlaseniMzdy>(null, true))
             {
 
-                // The list is sorted newest first, so LastOrDefault returns the oldest header by
+                // The list is sorted newest first, so FirstOrDefault returns the newest header by
                 // year and month. It is null when no header exists, and then the office and payer
                 // fields in Hlavicka stay unset.
-                var hlavicka = datovyProstor.Session.Query<HlavickaHlaseniMzdy>().Select(p => p).ToList().OrderByDescending(x => x.Rok).ThenByDescending(x => x.Mesic).ToList().LastOrDefault();
+                var hlavicka = datovyProstor.Session.Query<HlavickaHlaseniMzdy>().Select(p => p).ToList().OrderByDescending(x => x.Rok).ThenByDescending(x => x.Mesic).ToList().FirstOrDefault();
 
                 if (hlavicka == null)
                 {
@@ -339,7 +339,7 @@ namespace Alvilia.Aplikace
                         new XAttribute("yer", zaznam.Rok),
                         new XAttribute("typ", (int)zaznam.Typ < 10 ? "0" + ((int)zaznam.Typ).ToString() : ((int)zaznam.Typ).ToString()),
                          new XAttribute("dre", (int)zaznam.Typ > 10 ? UpravDatumProXML(zaznam.DatumVyhotoveniPuvodnihoELDP) : ""),
-                        new XAttribute("dep", Hlavicka.KodOSSZ)
+                        new XAttribute("dep", Hlavicka.KodOSSZ ?? string.Empty)
                         ));
 
                     // The record just added is the last eldp09 in document order, so LastOrDefault
@@ -362,14 +362,14 @@ namespace Alvilia.Aplikace
                     // The post office name falls back to the municipality and is then cut to its
                     // first 5 characters. For example, "Brno-střed" becomes "Brno-".
                     string post = adresa?.Posta?.Posta ?? string.Empty;
-                    if (string.IsNullOrEmpty(post)) post = zaznam.Zamestnanec.Osoba.SoukromaVazba.Sidlo.Obec;
+                    if (string.IsNullOrEmpty(post)) post = adresa?.Obec ?? string.Empty;
                     if (post.Length > 5) post = post.Substring(0, 5);
-                    string psc = adresa.PSC;
+                    string psc = adresa?.PSC ?? string.Empty;
                     string cnt = adresa?.Zeme == null ? "CZ" : adresa.Zeme.Kod;
                     DejUliciACislo(adresa, ref street, ref street_number);
 
                     client.Add(new XElement(ns + "adr",
-                        new XAttribute("cit", zaznam.Zamestnanec.Osoba.SoukromaVazba.Sidlo.Obec),
+                        new XAttribute("cit", adresa?.Obec ?? string.Empty),
                         new XAttribute("str", street),
                         new XAttribute("num", street_number),
                        new XAttribute("pos", post),
@@ -440,7 +440,7 @@ namespace Alvilia.Aplikace
                     eldp09.Add(new XElement(ns + "comp",
                         new XAttribute("nam", Company_Name),
                         new XAttribute("id", Hlavicka.ICO),
-                        new XAttribute("vs", Hlavicka.VariabilniSymbol),
+                        new XAttribute("vs", Hlavicka.VariabilniSymbol ?? string.Empty),
                         new XAttribute("cre", UpravDatumProXML(zaznam.DatumVyhotoveni)),
                         new XAttribute("fro", "")));
                 }
@@ -681,7 +681,7 @@ namespace Alvilia.Aplikace
                 }
                 else
                 {
-                    Cislo = cp ?? co ?? string.Empty;
+                    Cislo = !string.IsNullOrWhiteSpace(cp) ? cp : co ?? string.Empty;
                 }
                 return;
             }
