@@ -340,6 +340,8 @@ namespace Alvilia.Aplikace
         /// </summary>
         private async void ZpracujTransakceBankovnihoUctu(BankovniUcet BU, DateTime odDne, DateTime poDen)
         {
+            try
+            {
             using (DatovyProstor DatovyProstor = new DatovyProstor())
             {
                 int cisloVypisu = 0;
@@ -353,9 +355,8 @@ namespace Alvilia.Aplikace
                     // The statement number is the day of the year, so the 1st of February gives 32
                     // and the 31st of December gives 365, or 366 in a leap year.
                     cisloVypisu = datum.DayOfYear;
-                    // The year used to match existing documents is taken from the start of the
-                    // range, not from the current day.
-                    var rok = odDne.Year;
+                    // The year used to match existing documents is taken from the current day.
+                    var rok = datum.Year;
                     if (cisloVypisu > 0)
                     {
                         //Zjistim jestli se jedna o duplicitu
@@ -484,6 +485,12 @@ namespace Alvilia.Aplikace
 
                 }
 
+                SupervisorCore.HideWaitForm();
+            }
+            }
+            catch (Exception ex)
+            {
+                Torravio.Framework.SupervisorCore.ShowException(ex);
                 SupervisorCore.HideWaitForm();
             }
 
