@@ -35,10 +35,10 @@ namespace Alvilia.Aplikace
 
             cisloDLTextCOntrol = new AXTextDataField(this, "cisloPrijemkyTextCOntrol");
             // Prefills the number from HS_Obj of the receipt; this requires doklad to be set
-            // before Init runs, and HS_Obj must parse as an integer or Convert throws.
-            if (doklad != null && !string.IsNullOrWhiteSpace(doklad.HS_Obj))
+            // before Init runs, and HS_Obj is used only when it parses as an integer.
+            if (doklad != null && !string.IsNullOrWhiteSpace(doklad.HS_Obj) && int.TryParse(doklad.HS_Obj, out var cisloHsObj))
             {
-                cisloDLTextCOntrol.Data = Convert.ToInt32(doklad.HS_Obj);
+                cisloDLTextCOntrol.Data = cisloHsObj;
             }
             cisloDLTextCOntrol.Caption = "DL číslo";
             cisloDLTextCOntrol.AlwaysEditable = true;
