@@ -83,8 +83,10 @@ namespace Alvilia.Aplikace
 			var datumDo = DateTime.Today;
 			var protokol = "";
             
-			// Both casts throw if a date field is empty, because a null Data cannot be unboxed to
-			// DateTime.
+			// An empty date field holds a null Data, which cannot be unboxed to DateTime, so the
+			// import does not run until both dates are filled in.
+			if (dateEditOdeDne.Data == null || dateEditPoDen.Data == null)
+				return;
 			datumOd = (DateTime)dateEditOdeDne.Data;
 			datumDo = (DateTime)dateEditPoDen.Data;
 
