@@ -97,15 +97,6 @@ public class DialogPrijetiZalohy : FormKlasik
 		this.Add(checkboxCelaCastka);
 		checkboxCelaCastka.DataChanged += this.CheckboxCelaCastka_DataChanged;
 
-		checkboxEmail = new AXCheckBoxControl(this, "checkboxDPH");
-		checkboxEmail.Caption = "Daňový doklad DPH";
-		checkboxEmail.AlwaysEditable = true;
-
-		checkboxDPH.Data = false;
-
-		this.Add(checkboxDPH);
-		checkboxDPH.DataChanged += this.CheckboxDPH_DataChanged;
-
 		checkboxEmail = new AXCheckBoxControl(this, "checkboxEmail");
 		checkboxEmail.Caption = "Odeslat emailem";
 		checkboxEmail.AlwaysEditable = true;
@@ -215,7 +206,7 @@ public class DialogPrijetiZalohy : FormKlasik
 
             if (objednavkaOid > 0)
 			{
-				var oidSablonyOD = this.DataSpace.Query<ObjednavkaDosla>().FirstOrDefault(x => x.Oid == objednavkaOid).Sablona.Oid;
+				var oidSablonyOD = this.DataSpace.Query<ObjednavkaDosla>().FirstOrDefault(x => x.Oid == objednavkaOid)?.Sablona?.Oid ?? 0;
 				if (oidSablonyOD > 0)
 				{
 					kodradyZV = this.DataSpace.Query<SablonaObjednavkaDosla>().FirstOrDefault(x => x.Oid == oidSablonyOD).KodRadyZVHodnota;
