@@ -264,6 +264,18 @@ namespace Alvilia.Aplikace
 
             }
 
+            using (Session SX = SupervisorCore.GetSession())
+            {
+                var najiSifrovaciCertifikat = SX.Query<CestaKSouboru>().Where(x => x.Kod == koduloziste2).FirstOrDefault();
+                if (najiSifrovaciCertifikat == null)
+                {
+                    najiSifrovaciCertifikat = new CestaKSouboru(SX);
+                    najiSifrovaciCertifikat.Kod = koduloziste2;
+                }
+                najiSifrovaciCertifikat.Cesta = this.SifrovaciCertifikat.Data?.ToString();
+                najiSifrovaciCertifikat.Save();
+            }
+
             this.Close(true);
         }
 
