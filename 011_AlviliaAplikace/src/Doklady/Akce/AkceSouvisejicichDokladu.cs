@@ -73,15 +73,15 @@ namespace Alvilia.Aplikace.Doklady.Akce
                 {
                     // This searches among the oids found through the balance, not among the
                     // selected invoices themselves.
-                    var dloids = session.Query<SkupinaFakturyVystavene>().Where(x => oids.Contains(x.Faktura.Oid)).Select(x => x.DL.Oid).ToArray();
+                    var dloids = session.Query<SkupinaFakturyVystavene>().Where(x => oids.Contains(x.Faktura.Oid) && x.DL != null).Select(x => x.DL.Oid).ToArray();
                     if (dloids.Any())
                     {
                         oids.AddRange(dloids);
-                        var odoids = session.Query<PohybProduktu>().Where(x => dloids.Contains(x.Doklad.Oid)).Select(x => x.Pozadavek.Doklad.Oid).ToArray();
+                        var odoids = session.Query<PohybProduktu>().Where(x => dloids.Contains(x.Doklad.Oid) && x.Pozadavek != null).Select(x => x.Pozadavek.Doklad.Oid).ToArray();
                         if (odoids.Any())
                         {
                             oids.AddRange(odoids);
-                            var vysledky = session.Query<PozadavekNaProdukt>().Where(x => odoids.Contains(x.Doklad.Oid)).Select(x => x.RadekNabidky.Nabidka.Oid).ToArray();
+                            var vysledky = session.Query<PozadavekNaProdukt>().Where(x => odoids.Contains(x.Doklad.Oid) && x.RadekNabidky != null).Select(x => x.RadekNabidky.Nabidka.Oid).ToArray();
                             if (vysledky.Any())
                             {
                                 oids.AddRange(vysledky);
