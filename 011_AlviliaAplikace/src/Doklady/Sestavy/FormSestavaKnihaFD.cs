@@ -128,7 +128,7 @@ namespace Alvilia.Aplikace.Doklady.Sestavy
                     KurzMeny = p.KurzMeny,
                     CastkaBezDPHKc = p.CastkaBezDPH * Convert.ToDecimal(p.KurzMeny),
                     ZpusoUhradyKod = p.ZpusobUhrady.Kod,
-                    Dorucena = p.DatumVystaveni,
+                    Dorucena = p.DatumPorizeni,
                     Vystavena = p.DatumVystaveni,
                     Splatna = p.Splatna,
                     CastkaKc = p.PolozkaSalda.CastkaPredpisNarMena
