@@ -121,6 +121,11 @@ namespace Alvilia.Aplikace.Sestavy
                 if (subjekt != null)
                 {
                     e.Criteria = new BinaryOperator("Subjekt", subjekt) | new BinaryOperator("Subjekt.PravniSubjekt", subjekt); 
+                    // With the not-equal operator the whole match is negated.
+                    if (sender is IPodminkaSestavy podminka && podminka.TypOperatoru == OperatorPodminkyEnum.NeRovnaSe)
+                    {
+                        e.Criteria = e.Criteria.Not();
+                    }
                     
                 }
             }

@@ -86,6 +86,11 @@ namespace Alvilia.Aplikace.Doklady.Sestavy
                     // Matches invoices whose supplier is the chosen subject itself or whose
                     // supplier's legal entity is that subject.
                     e.Criteria = new BinaryOperator("Subjekt", podminkaSubjekt) | new BinaryOperator("Subjekt.PravniSubjekt", podminkaSubjekt);
+                    // With the not-equal operator the whole match is negated.
+                    if (sender is IPodminkaSestavy podminka && podminka.TypOperatoru == OperatorPodminkyEnum.NeRovnaSe)
+                    {
+                        e.Criteria = e.Criteria.Not();
+                    }
                 }
             }
         }
