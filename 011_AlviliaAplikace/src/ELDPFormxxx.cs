@@ -448,11 +448,10 @@ namespace Alvilia.Aplikace
 
         private void ButtonUloz_Clicked(object sender, EventArgs e)
         {
-            // The save key is the system date, not AktualniRok/AktualniMesic, which are used for
-            // loading. If the payroll period and today's month differ, the header is saved under a
-            // different month than the one it was loaded for.
-            var rok = DateTime.Today.Year;
-            var mesic = DateTime.Today.Month;
+            // The save key is AktualniRok/AktualniMesic, the same payroll period used for
+            // loading.
+            var rok = AktualniRok;
+            var mesic = AktualniMesic;
             using (DatovyProstor datovyProstor = new DatovyProstor<HlavickaHlaseniMzdy>())
             {
                 // Only the first header for that year and month is updated. Any further rows with
@@ -493,7 +492,7 @@ namespace Alvilia.Aplikace
                     hlavicka.ZpracovalPrijmeni = Hlavicka.ZpracovalPrijmeni;
                     hlavicka.ZpracovalJmeno = Hlavicka.ZpracovalJmeno;
                     hlavicka.KontaktniTelefon = Hlavicka.ZpracovalTelefon;
-                    // A new header is keyed by the current calendar year and month, the same key
+                    // A new header is keyed by the payroll period year and month, the same key
                     // the update branch searches for.
                     hlavicka.Rok = rok;
                     hlavicka.Mesic = mesic;
@@ -747,13 +746,12 @@ namespace Alvilia.Aplikace
                 {
                     if (CisloUlice != string.Empty)
                     {
-                        // Replace removes every occurrence of the number, not only the trailing
-                        // one. For "Hlavní 12" the result is "Hlavní".
-                        return Adresa?.Ulice?.Replace(CisloUlice, "").TrimEnd(' ');
+                        // Only the trailing number is removed. For "Hlavní 12" the result is
+                        // "Hlavní".
+                        return Adresa.Ulice.Substring(0, Adresa.Ulice.LastIndexOf(CisloUlice, StringComparison.Ordinal)).TrimEnd(' ');
                     }
-                    // When Adresa is present but its Ulice is null, TrimEnd is called on null,
-                    // because the ?. chain stops at Adresa.
-                    return Adresa?.Ulice.TrimEnd(' ');
+                    // When Adresa or its Ulice is missing, the result is null.
+                    return Adresa?.Ulice?.TrimEnd(' ');
                 }
             }
             public List<PrubehPojisteni> PrubehPojisteniVDanemRoce { get; set; }

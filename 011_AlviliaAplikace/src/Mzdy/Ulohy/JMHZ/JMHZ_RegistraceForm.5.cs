@@ -129,10 +129,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     // Recomputes CisloUlice, so the street is split again on every read.
                     if (CisloUlice != string.Empty)
                     {
-                        // Replace removes every occurrence of the number, not only the trailing
-                        // one, so a number that also appears earlier in the street name is cut
-                        // there too.
-                        return Adresa?.Ulice?.Replace(CisloUlice, "").TrimEnd(' ');
+                        // Only the trailing number is removed.
+                        return Adresa.Ulice.Substring(0, Adresa.Ulice.LastIndexOf(CisloUlice, StringComparison.Ordinal)).TrimEnd(' ');
                     }
                     else
                     {
