@@ -424,7 +424,7 @@ public class ExportImportKatalogu
                         if (par.Kategorie != default && katalog.kategorie.FirstOrDefault(x => x.Oid == par.Kategorie) is var kat0)
                         {
 
-                            if (kategorie.TryGetValue(kat0.Kod, out var kat))
+                            if (kat0.Kod != null && kategorie.TryGetValue(kat0.Kod, out var kat))
                             {
                                 // Existing links to the same category are reused and only their
                                 // order is updated. Links absent from the file are left in place.
