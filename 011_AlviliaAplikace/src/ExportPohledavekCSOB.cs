@@ -111,18 +111,26 @@ namespace Alvilia.Aplikace
         public override void Exportovat()
         {
             SupervisorCore.ShowWaitWindow("Sestavuje se hlášení", null);
+            try
+            {
             // Interpolation turns a null field into an empty string, so the check below also
             // catches a file that was never chosen.
             var nazevSouboru = $"{TxtBoxJmenoSouboru.Data}";
             if(string.IsNullOrWhiteSpace(nazevSouboru))
             {
+                SupervisorCore.HideWaitForm();
                 SupervisorCore.ShowDialogMessage("Nezadán výstupní soubor", "Export", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Warning);
                 return;
             }
 
             // The chosen month sets both the upper bound of the query and the date written with
             // every group.
-            var mesicDo = (UcetniMesic)lookUpUcetniMesic.Data;
+            if (lookUpUcetniMesic.Data is not UcetniMesic mesicDo)
+            {
+                SupervisorCore.HideWaitForm();
+                SupervisorCore.ShowDialogMessage("Nezadán účetní měsíc", "Export", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Warning);
+                return;
+            }
             var keDni = mesicDo.DatumDo;
             // Rows are kept only for receivable items on saldo accounts, booked in the chosen year
             // up to the chosen month's number or in any month that ends before that year starts.
@@ -327,6 +335,12 @@ namespace Alvilia.Aplikace
             workbook.SaveDocument(nazevSouboru, DevExpress.Spreadsheet.DocumentFormat.Xlsx);
             SupervisorCore.HideWaitForm();
             SupervisorCore.ShowDialogMessage($"{i - 1} pohledávek vyexportováno do souboru {nazevSouboru}", "");
+            }
+            catch
+            {
+                SupervisorCore.HideWaitForm();
+                throw;
+            }
         }
 
         /// <summary>
@@ -336,7 +350,7 @@ namespace Alvilia.Aplikace
         public override object DejObjektPopisu()
         {
             var mesicDo = (UcetniMesic)lookUpUcetniMesic.Data;
-            return new { Popis = DejPopisCriteria(), DoMesice = mesicDo.ToString(), KeDni = mesicDo.DatumDo};
+            return new { Popis = DejPopisCriteria(), DoMesice = mesicDo?.ToString(), KeDni = mesicDo?.DatumDo};
         }
     }
 }
