@@ -277,6 +277,10 @@ namespace Alvilia.Aplikace
                 dd = dd.Replace("-", "");
                 dd = dd.Replace(",", "");
                 dd = dd.Replace(".", "");
+                if (dd.Length > 20)
+                {
+                    dd = dd.Substring(0, 20);
+                }
                 dd = dd.PadRight(20, ' ');
                 // The name on the item is preferred, with the directory name as the fallback. An
                 // empty name still becomes 50 spaces.
@@ -291,6 +295,10 @@ namespace Alvilia.Aplikace
                 }
 
                 jmenoodbrate = jmenoodbrate.RemoveDiacritics();
+                if (jmenoodbrate.Length > 50)
+                {
+                    jmenoodbrate = jmenoodbrate.Substring(0, 50);
+                }
                 jmenoodbrate = jmenoodbrate.PadRight(50, ' ');
 
                 string vs = (pp.VariabilniSymbol ?? "").PadRight(10, ' ');
