@@ -152,16 +152,16 @@ namespace Alvilia.Aplikace
 
             // The counts and totals are taken before the delete below, because the deleted lines
             // are no longer there to be counted afterwards.
-            var kPocetOdpisu = kZmenaMajetku.Radky.Where(x => x.DruhZmeny.Oid == dzOdpis.Oid).Count();
-            var kCastkaOdpisu = kZmenaMajetku.Radky.Where(x => x.DruhZmeny.Oid == dzOdpis.Oid).Sum(x => x.Castka);
-            var kPocetCV = kZmenaMajetku.Radky.Where(x => x.DruhZmeny.Oid == dzCenaVyrazeni.Oid).Count();
-            var kCastkaCV = kZmenaMajetku.Radky.Where(x => x.DruhZmeny.Oid == dzCenaVyrazeni.Oid).Sum(x => x.Castka);
+            var kPocetOdpisu = kZmenaMajetku.Radky.Where(x => x.DruhZmeny != null && x.DruhZmeny.Oid == dzOdpis?.Oid).Count();
+            var kCastkaOdpisu = kZmenaMajetku.Radky.Where(x => x.DruhZmeny != null && x.DruhZmeny.Oid == dzOdpis?.Oid).Sum(x => x.Castka);
+            var kPocetCV = kZmenaMajetku.Radky.Where(x => x.DruhZmeny != null && x.DruhZmeny.Oid == dzCenaVyrazeni?.Oid).Count();
+            var kCastkaCV = kZmenaMajetku.Radky.Where(x => x.DruhZmeny != null && x.DruhZmeny.Oid == dzCenaVyrazeni?.Oid).Sum(x => x.Castka);
 
             // Only lines of kind 89 (depreciation) and 70 (residual value at retirement) are
             // removed. Any other lines on the document stay. Lines with no change kind are skipped
             // by the null check.
             DatovyProstor.Session.Delete(kZmenaMajetku.Radky.Where(
-              x => x.DruhZmeny != null && ((x.DruhZmeny.Oid == dzOdpis.Oid) || (x.DruhZmeny.Oid == dzCenaVyrazeni.Oid))).ToList());
+              x => x.DruhZmeny != null && ((x.DruhZmeny.Oid == dzOdpis?.Oid) || (x.DruhZmeny.Oid == dzCenaVyrazeni?.Oid))).ToList());
             if (!DatovyProstor.Ulozit())
             {
               SupervisorCore.ShowDialogMessage("Chyba při uložení storna daňových odpisů");
