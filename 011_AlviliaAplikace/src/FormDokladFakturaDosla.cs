@@ -166,6 +166,7 @@ namespace Alvilia.Aplikace
             if (kodRadyPR == null || kodRadyPR.TypDokladu?.ObjectDataType != typeof(Prijemka))
             {
                 SupervisorCore.ShowDialogMessage(String.Format("Nenalezena řada dokladů PR pro kód řady {0}{1}", kodRadyPR, Environment.NewLine), "Informace", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Information);
+                return;
             }
 
             var PRvytvorena = Alvilia.Aplikace.Doklad.Poridit(kodRadyPR, null);
