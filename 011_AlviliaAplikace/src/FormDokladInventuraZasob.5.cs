@@ -17,6 +17,7 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
 {
     private void znovunactipolozky2(InventuraZasob doklad, bool doplnitEvidencniMnozstvi, bool doplnitSkutecneMnozstvi, bool vcetnulovych, RazeniInventuryEnum razeni = RazeniInventuryEnum.Kod, bool doplnitChybejiciPolozky = true)
     {
+        bool udalostiPozastaveny = false;
         try
         {
 
@@ -132,6 +133,7 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
                 zaklad0 = true;
             }
             doklad.Radky.SuspendChangedEvents();
+            udalostiPozastaveny = true;
             foreach (RadekInventuryZasob rad in doklad.Radky)
             {
                 // Validation is turned off while the quantities are rewritten, so the half-updated
@@ -257,12 +259,17 @@ public partial class FormDokladInventuraZasob : FormDoklad<InventuraZasob>
             doklad.TriggerPropertyChanged(nameof(doklad.CelkemNadbyva));
             doklad.TriggerPropertyChanged(nameof(doklad.Rozdil));
             doklad.Radky.ResumeChangedEvents();
+            udalostiPozastaveny = false;
             doklad.ForceObjectValidation();
         }
         finally
         {
             // Hides the wait window on every path, including the exception raised for duplicate
             // rows.
+            if (udalostiPozastaveny)
+            {
+                doklad.Radky.ResumeChangedEvents();
+            }
             SupervisorCore.HideWaitForm();
         }
     }
