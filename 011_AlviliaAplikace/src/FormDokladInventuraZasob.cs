@@ -141,7 +141,7 @@ namespace Alvilia.Aplikace
 
                             // The product is read from the key here and then dereferenced when the
                             // warehouse has locations.
-                            Produkt p = ik.Session.GetObjectByKey<Produkt>(ru.produkt);
+                            Produkt? p = ru.produkt > 0 ? ik.Session.GetObjectByKey<Produkt>(ru.produkt) : null;
                             
                             // Zero means no location. When the warehouse has locations, a missing
                             // scanned location falls back in turn to the producer's default
@@ -152,7 +152,7 @@ namespace Alvilia.Aplikace
                             if (skladInventury.MaLokace == true)
                             {
                                 lokaceOid = ru.lokace ?? 0;
-                                if ((lokaceOid == 0) && (p.Vyrobce != null))
+                                if ((lokaceOid == 0) && (p?.Vyrobce != null))
                                 {
                                     UlozneMisto? ml = p.Vyrobce.VychoziLokace;
                                     if ((ml != null) && (ml.Sklad == skladInventury))
@@ -161,7 +161,7 @@ namespace Alvilia.Aplikace
 
                                 if (lokaceOid == 0)
                                 {
-                                    UlozneMisto? mlp = p.VychoziLokace;
+                                    UlozneMisto? mlp = p?.VychoziLokace;
                                     if ((mlp != null) && (mlp.Sklad == skladInventury))
                                         lokaceOid = mlp.Oid;
                                 }
@@ -178,8 +178,8 @@ namespace Alvilia.Aplikace
                             // location, product or series still match and are not duplicated.
                             RadekInventuryZasob? rz = ik.Radky.FirstOrDefault(x =>
                             (((x.Lokace == null && lokaceOid == 0) || (x.Lokace != null && x.Lokace.Oid == lokaceOid)) &&
-                            ((x.Produkt == null && ru.produkt == 0) || (x.Produkt != null && x.Produkt.Oid == ru.produkt)) &&
-                            ((x.Serie == null && ru.serie == 0) || (x.Serie != null && x.Serie.Oid == ru.serie))));
+                            ((x.Produkt == null && (ru.produkt ?? 0) == 0) || (x.Produkt != null && x.Produkt.Oid == ru.produkt)) &&
+                            ((x.Serie == null && (ru.serie ?? 0) == 0) || (x.Serie != null && x.Serie.Oid == ru.serie))));
 
                             if (rz == null)
                             {
@@ -269,10 +269,11 @@ namespace Alvilia.Aplikace
                                     // double only when the counted quantities are adjusted.
                                     decimal rozdilPlus = Convert.ToDecimal(rp.Rozdil);
 
-                                    // Surpluses are moved only to shortage rows in the same
-                                    // warehouse on a different location. The rows are read again
-                                    // for each surplus row, so shortages filled earlier drop out.
-                                    var v2 = ik.Radky.Where(x => x.Rozdil < 0 && (x.Sklad.Oid == rp.Sklad.Oid && x.Lokace.Oid != rp.Lokace.Oid)).ToList();
+                                    // Surpluses are moved only to shortage rows of the same
+                                    // product in the same warehouse on a different location. The
+                                    // rows are read again for each surplus row, so shortages
+                                    // filled earlier drop out.
+                                    var v2 = ik.Radky.Where(x => x.Rozdil < 0 && (x.Sklad.Oid == rp.Sklad.Oid && x.Lokace.Oid != rp.Lokace.Oid) && x.Produkt?.Oid == rp.Produkt?.Oid).ToList();
                                     foreach (var rm in v2)
                                     {
                                         if (rozdilPlus > decimal.Zero)
