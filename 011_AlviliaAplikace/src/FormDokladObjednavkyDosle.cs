@@ -723,7 +723,7 @@ namespace Alvilia.Aplikace
 			/// <summary>
 			/// With line-state loading turned on, no delivery note is made while availability is
 			/// still loading, and the user is warned about stock lines whose available quantity is
-			/// below the confirmed quantity. Only "No" stops; "Cancel" goes on like "Yes".
+			/// below the confirmed quantity. Only "Yes" goes on; "No" and "Cancel" stop.
 			/// </summary>
 			private void tlacitkoDodaciList_Clicked(object sender, EventArgs e)
 			{
@@ -742,7 +742,7 @@ namespace Alvilia.Aplikace
 							else if (j.PozadavkyNaProdukt.Any(x => (x.Produkt?.JeSkladovaPolozka ?? false) && x.KdispoziciNapoctene < x.PotvrzeneMnozstvi))
 							{
 								if (SupervisorCore.ShowDialogMessage("Existují řádky, které nelze kompletně dodat, nebo je zboží rezervováno jinde.\r\nPřejete si přesto vystavit dodací list?",
-									"", SupervisorCore.AXDialogButtons.YesNoCancel, SupervisorCore.AXDialogIcons.Exclamation) == SupervisorCore.AXDialogResultEnum.No)
+									"", SupervisorCore.AXDialogButtons.YesNoCancel, SupervisorCore.AXDialogIcons.Exclamation) != SupervisorCore.AXDialogResultEnum.Yes)
 								{
 									return;
 								}
