@@ -98,7 +98,7 @@ namespace Alvilia.Aplikace
                             var kand = OV.Session.Query<SkladovaKarta>()
                                 .Where(x => x.Polozka.JeSkladovaPolozka &&
                                     x.Polozka.Dodavatel.Oid == OV.Subjekt.Oid &&
-                                    x.RobotMinimalniMnozstvi * dny / x.PocetDnuZasobyMin + x.ObjednaneMnozstvi - (x.ZustatekMnozstvi + x.AvizoMnozstvi + x.NaCeste) > 0)
+                                    (x.PocetDnuZasobyMin > 0 ? x.RobotMinimalniMnozstvi * dny / x.PocetDnuZasobyMin.Value : 0) + x.ObjednaneMnozstvi - (x.ZustatekMnozstvi + x.AvizoMnozstvi + x.NaCeste) > 0)
                                 .Select(x => new
                                 {
                                     produktoid = x.Polozka.Oid,
