@@ -154,10 +154,16 @@ namespace Alvilia.Aplikace
 				TypABOEnum typAboProExport = DejTypAboProExportPrikazu(Doklad.BankovniUcet?.TypABO ?? TypABOEnum.KonvertibilniMarka);
 				Mena mena = Doklad.BankovniUcet?.Mena;
 				string kodbanky = Doklad.BankovniUcet?.KodBanky ?? "";
+				// Only the SEPA branch does not read the currency.
+				if (mena == null && typAboProExport != TypABOEnum.EPOSUniverzalni)
+				{
+					SupervisorCore.ShowDialogMessage("Příkaz nemá nastaven bankovní účet s měnou", "ABO", AXDialogButtons.OK, AXDialogIcons.Error);
+					return;
+				}
 
 				// Zadny in national currency is forced to the KM format. Only a foreign-currency
-				// Zadny reaches the XML export. A null account gives a null mena, which fails
-				// here.
+				// Zadny reaches the XML export. An order with no account or currency has already
+				// returned above.
 				if ((typAboProExport == TypABOEnum.Zadny) && mena.JeNarodniMena)
 				{
 					//default pokud je mena narodnni a neni nastaven export
