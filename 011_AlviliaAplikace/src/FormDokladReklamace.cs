@@ -57,9 +57,8 @@ namespace Alvilia.Aplikace
 			var doklad = Doklad;
 			if (doklad != null)
 			{
-				// This checks the supplier's e-mail, but the mail goes to
-				// ProvozovnaKontaktniEmail.
-				if (doklad.Dodavatel?.VychoziEmail?.Email != null)
+				// The mail goes to ProvozovnaKontaktniEmail.
+				if (!string.IsNullOrWhiteSpace(doklad.ProvozovnaKontaktniEmail))
 				{
 					string reportName = Doklad.Sablona.ReportDokladu2?.Name;
 					string teloEmailu = $"Dobrý den,\r\n\r\nv příloze Vám zasíláme reklamační protokol.";
@@ -68,9 +67,13 @@ namespace Alvilia.Aplikace
 						teloEmailu = AplikaceHelperCore.Implementace.VyexportujTeloEmailuDoHtml(Doklad, Doklad.Sablona.ReportTeloEmailu2?.Name);
 					}
 					await EmailHelper.SendEmail(new List<IBlokovaneCislo> { Doklad }, new List<AXReport> { AplikaceHelper.DejReport(Doklad, reportName) }, new List<string> { doklad.ProvozovnaKontaktniEmail }, teloEmailu, "pdf", (uint)AplikaceHelper.NastaveniProgramuObsolote.Vzhled.EmailovyKlient != 0);
-					SupervisorCore.HideWaitForm();// zabrání ve Web Serveru, že zobrazí "walička", která zde už nemá smysl 
+				}
+				else
+				{
+					SupervisorCore.ShowDialogMessage("Není vyplněn email příjemce");
 				}
 			}
+			SupervisorCore.HideWaitForm();// zabrání ve Web Serveru, že zobrazí "walička", která zde už nemá smysl 
 		}
 
 		private void OdeslatPresSmtpOdberatel_Clicked(object sender, EventArgs e)
