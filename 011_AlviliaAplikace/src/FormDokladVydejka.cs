@@ -300,10 +300,11 @@ namespace Alvilia.Aplikace
                     var prevody = new Dictionary<int, Tuple<double, double>>();
 
                     ObjednavkaDosla.DejObjednavkyKVybaveni(doklad.ZeSkladu.Oid, prevody, doklad.NaSklad.Oid, true, false, false, doklad.VariantaPrevoduMeziSklady);
-                    // With nothing to move the wait window is closed and events are left
-                    // suspended, as Resume is never reached on this path.
+                    // With nothing to move the wait window is closed and events are resumed
+                    // before returning.
                     if (prevody.Any() == false)
                     {
+                        doklad.PohybyProduktu.ResumeChangedEvents();
                         SupervisorCore.HideWaitForm();
                         return;
                     }
