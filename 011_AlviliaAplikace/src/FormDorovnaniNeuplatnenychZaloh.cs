@@ -237,8 +237,8 @@ namespace Alvilia.Aplikace
                     {
                         if (mena.Oid == Mena.OidNarodniMeny)
                         {
-                            // Stored as a float; posting reads the rate back only when the field
-                            // holds a float, and otherwise uses 1.
+                            // Stored as a float; posting reads the rate back as a float, or
+                            // parses a typed-in value, and otherwise uses 1.
                             txtBoxKurz.Data = 1.0f;
                             txtBoxKurz.Enabled = false;
                         }
@@ -472,6 +472,8 @@ namespace Alvilia.Aplikace
                         float kurzVybraneMeny = 1;
                         if (txtBoxKurz?.Data is float kurzVybMeny)
                             kurzVybraneMeny = kurzVybMeny;
+                        else if (txtBoxKurz?.Data != null && float.TryParse(Convert.ToString(txtBoxKurz.Data), out float kurzZadany))
+                            kurzVybraneMeny = kurzZadany;
 
                         int zapis = 1;
                         int radek = 0;

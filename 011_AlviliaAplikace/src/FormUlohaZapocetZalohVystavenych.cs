@@ -480,6 +480,8 @@ namespace Alvilia.Aplikace
 						float kurz = 1f;
 						if ((txtBoxKurz.Data is float) && ((float) txtBoxKurz.Data > 1))
 							kurz = (float)txtBoxKurz.Data;
+						else if (txtBoxKurz.Data != null && float.TryParse(Convert.ToString(txtBoxKurz.Data), out float kurzZadany) && kurzZadany > 1)
+							kurz = kurzZadany;
 						nov2.KurzMeny = kurz;
 
 						foreach (var cur in VybraneZV.Where(x => x.Zapocist))
