@@ -250,10 +250,9 @@ namespace Alvilia.Aplikace
                                     // Looks for any posting on the opposite side of zapis other
                                     // than the current MD row. When one exists, the amount in R02
                                     // becomes the sum of both postings and a second R02 line with
-                                    // type X is added. The first such posting found is taken,
-                                    // whatever its account code length, so a code shorter than six
-                                    // characters fails at Substring.
-                                    holyzapis = BD.UcetniZapisy.FirstOrDefault(x => x.Strana != zapis.Strana && x.Radek != modryZapis.Radek);
+                                    // type X is added. The first such posting whose account code
+                                    // has at least six characters is taken.
+                                    holyzapis = BD.UcetniZapisy.FirstOrDefault(x => x.Strana != zapis.Strana && x.Radek != modryZapis.Radek && x.Ucet?.Kod != null && x.Ucet.Kod.Length >= 6);
                                     if (holyzapis != null)
                                     {
                                         holy = true;
