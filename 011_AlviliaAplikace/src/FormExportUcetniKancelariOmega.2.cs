@@ -152,8 +152,7 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                     string str4 = "";
                     // Prefers the first VAT row that is neither zero-rate nor an advance deduction
                     // and falls back to the first row of any kind. With no VAT rows this is null,
-                    // so the invoice gets its R01 line but no R02 lines, no export stamp and no
-                    // count in vyexportovano.
+                    // so the invoice gets its R01 line but no R02 lines.
                     SkupinaDPH? skupinaDph = (fakturaVystavena.RadkyDPH.FirstOrDefault(x => x.SkupinaDPH.DruhSazby != DruhSazbyDPHEnum.Osvobozeno && x.DokladZaloha == null) ?? fakturaVystavena.RadkyDPH.FirstOrDefault())?.SkupinaDPH;
                     if (skupinaDph != null)
                     {
@@ -255,9 +254,9 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                             }
                             else
                             {
-                                // Reaching this branch needs zapisUcet set and a code of at least
-                                // six characters. Otherwise Substring(0, 6) throws.
-                                if (zapisUcet.Kod.Substring(0, 6) == "648000")
+                                // Postings without an account or with a code shorter than six
+                                // characters take the str2 branch.
+                                if (zapisUcet != null && zapisUcet.Kod.Length >= 6 && zapisUcet.Kod.Substring(0, 6) == "648000")
                                 {
                                     strArray2[9] = "V";
                                     strArray2[25] = "";
@@ -437,12 +436,11 @@ public partial class FormExportUcetniKancelariOmega : FormKlasik
                                 }
                             }
                         }
-                        // The stamp and the counter sit inside the skupinaDph check, so only
-                        // invoices that had a VAT group are marked as exported.
-                        fakturaVystavena.DatumExportu = datumCasExportu;
-                        fakturaVystavena.Save();
-                        ++vyexportovano;
                     }
+                    // Every invoice whose R01 line was written is marked as exported and counted.
+                    fakturaVystavena.DatumExportu = datumCasExportu;
+                    fakturaVystavena.Save();
+                    ++vyexportovano;
                 }
             }
             session.CommitTransaction();
