@@ -83,6 +83,7 @@ namespace Alvilia.Aplikace
                         // confirmed.
                         if (doklad.DatumExportu == null || !cislovatDokladyOdZacatku)
                         {
+                            int delkaRadku = radek.Length;
                             try
                             {
                                 doklad.PotlacitNacteniGUID = true;
@@ -95,6 +96,7 @@ namespace Alvilia.Aplikace
                                 {
                                     radek = "R00\tT00";
                                 }
+                                delkaRadku = radek.Length;
  
                                 // Refreshes the wait window only every 10th invoice.
                                 if (vyslanoDokladu % 10 == 0)
@@ -588,6 +590,7 @@ namespace Alvilia.Aplikace
                             catch (Exception e)
                             {
                                 SupervisorCore.LogException(e, LogSeverityEnum.Error);
+                                radek = radek.Substring(0, delkaRadku);
                             }
                         }
                     }
