@@ -90,6 +90,8 @@ namespace Alvilia.Aplikace
                     session.BeginTransaction();
                     foreach (FakturaDosla doklad in dok)
                     {
+                        int delkaPredDokladem = radky.Length;
+                        int cntPredDokladem = cnt;
                         try
                         {
                             // An invoice is written only if it is new, or if the user confirmed
@@ -383,10 +385,9 @@ namespace Alvilia.Aplikace
                                             else if (DPHnaSklade.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                             {
                                                 // This checks the sign of rp, the first deducting
-                                                // line, not of rad. When there are no deductions rp
-                                                // is null, and a reduced-rate line then throws, so
-                                                // the whole invoice is skipped.
-                                                if (rp.ZakladCM < 0)
+                                                // line, as the other exports do; with no deductions
+                                                // rp is null and the current line rad decides.
+                                                if ((rp ?? rad).ZakladCM < 0)
                                                 {
                                                     stranaZap_HD = "Ao";
                                                     TagStranaZap_DAN = "C2";
@@ -670,7 +671,7 @@ namespace Alvilia.Aplikace
 
                                 // The stamp is set only after every line of this invoice has been
                                 // appended. If an exception occurs earlier, the invoice stays
-                                // unstamped, but any lines it already appended remain in radky.
+                                // unstamped, and the lines it already appended are removed from radky.
                                 doklad.DatumExportu = this.datumCasExportu;
                                 ((XPBaseObject)doklad).Save();
 
@@ -682,6 +683,8 @@ namespace Alvilia.Aplikace
                             // Errors are logged and the loop moves on, so one bad invoice does not
                             // stop the batch. It is not counted in vyexportovano.
                             SupervisorCore.LogException(e);
+                            radky = radky.Substring(0, delkaPredDokladem);
+                            cnt = cntPredDokladem;
                         }
                     }
 

@@ -90,8 +90,10 @@ namespace Alvilia.Aplikace
                 if (!deleteItems || f.DatumExportu == null)
                 {
                     // Any exception for one invoice is logged and the loop moves on. Text already
-                    // appended to ret for that invoice stays in the output, but the invoice is not
-                    // stamped and not counted in exP.
+                    // appended to ret for that invoice is removed, and the invoice is not stamped
+                    // and not counted in exP.
+                    int delkaPredFakturou = ret.Length;
+                    int exPredFakturou = ex;
                     try
                     {
                         f.PotlacitNacteniGUID = true;
@@ -434,7 +436,7 @@ namespace Alvilia.Aplikace
                                     }
                                     else if (sk2.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                     {
-                                        if (radek.ZakladCM < 0)
+                                        if ((radek ?? r).ZakladCM < 0)
                                         {
                                             string_typdokladu = "bAo";                                           
                                             string_forma = "C2";
@@ -789,6 +791,8 @@ namespace Alvilia.Aplikace
                     catch (Exception ex2)
                     {
                         SupervisorCore.LogException(ex2, LogSeverityEnum.Error);
+                        ret = ret.Substring(0, delkaPredFakturou);
+                        ex = exPredFakturou;
                     }
                 }
             }

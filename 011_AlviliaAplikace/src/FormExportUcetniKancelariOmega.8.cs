@@ -74,6 +74,8 @@ namespace Alvilia.Aplikace
                     // so invoices that already have DatumExportu are skipped.
                     if (doklad.DatumExportu == null || !opakovat)
                     {
+                        int delkaPredDokladem = vystup.Length;
+                        int pocetPredDokladem = pocetDokladu;
                         try
                         {
                             doklad.PotlacitNacteniGUID = true;
@@ -388,7 +390,7 @@ namespace Alvilia.Aplikace
                                             sdx = "V";
                                             sds = "";
                                         }
-                                        else if (skupinaDPHPozitivni.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
+                                        else if (skupinaDPHPozitivni?.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                         {
                                             if (marker.ZakladCM < 0)
                                             {
@@ -681,8 +683,9 @@ namespace Alvilia.Aplikace
 
                             // The stamp is set only after all rows of the invoice have been
                             // appended. An exception before this point leaves the invoice
-                            // unstamped and uncounted, but any rows it already appended stay in
-                            // the output. Every invoice in one run gets the same datumCasExportu.
+                            // unstamped and uncounted, and any rows it already appended are
+                            // removed from the output. Every invoice in one run gets the same
+                            // datumCasExportu.
                             doklad.DatumExportu = datumCasExportu;
                             doklad.Save();
 
@@ -691,6 +694,8 @@ namespace Alvilia.Aplikace
                         catch (Exception neo)
                         {
                             SupervisorCore.LogException(neo);
+                            vystup = vystup.Substring(0, delkaPredDokladem);
+                            pocetDokladu = pocetPredDokladem;
                         }
                     }
                 }
