@@ -530,9 +530,6 @@ namespace Alvilia.Aplikace
                                                 d1[36] = oidObcan;
                                             }
 
-                                            text += Environment.NewLine;
-                                            text += string.Join("\t", d1);
-
                                             string[] d2 = new string[10];
                                             d2[0] = "R02";
                                             d2[1] = "0";
@@ -556,6 +553,8 @@ namespace Alvilia.Aplikace
                                                 d2[5] = d.Ucet.Kod.Substring(3, 3);
                                                 d1[34] = "+";
                                             }
+                                            text += Environment.NewLine;
+                                            text += string.Join("\t", d1);
                                             d2[6] = (AXMath.Round(d.CastkaKC, 2)).ToString();
                                             d2[7] = (AXMath.Round(d.Castka, 2)).ToString();
                                             d2[8] = d.Poznamka;
@@ -592,7 +591,7 @@ namespace Alvilia.Aplikace
                 var qDoklady = session.Query<BankovniDoklad>().Where(x => x.Datum.Date >= Od1.Date && x.Datum.Date <= Do1.Date && x.JeZuctovan == true);
                 foreach (BankovniDoklad doklad in qDoklady)
                 {
-                    foreach (UcetniZapis modryZapis in doklad.UcetniZapisy.Where(x => x.Radek == 0))
+                    foreach (UcetniZapis modryZapis in doklad.UcetniZapisy.Where(x => x.Radek == 0 && x.KurzovyRozdilK == null))
                     {
                         // The counter restarts for each head entry, so identifiers are numbered 1,
                         // 2, 3… within each Zapis and are independent of Radek.
@@ -731,7 +730,7 @@ namespace Alvilia.Aplikace
                                                 }
                                                 else
                                                 {
-                                                    var uc = modryZapis.Ucet;
+                                                    var uc = zapis.Ucet;
                                                     d1[34] = "+";
                                                     K1[2] = "";
                                                     K1[3] = "";
