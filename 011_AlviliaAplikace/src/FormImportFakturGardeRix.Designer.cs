@@ -445,7 +445,16 @@ this.Add(checkboxPrepsatDoklad);
 								{
 							
 									var kod = hlavicka.cislo;
-									var existujeFV = ds.Query<FakturaVystavena>()
+									var duzp = hlavicka.DUZP;
+									radFV = ds.Query<RadaDokladu>().FirstOrDefault(x => x.TypDokladu != null && x.TypDokladu == datainfoFV &&
+										x.Rada == config.DokladovaRada &&
+										x.UcetniRok.DatumOd <= duzp && x.UcetniRok.DatumDo >= duzp);
+									if (radFV == null)
+									{
+										chyby = String.Format("Nenalezena řada {0} pro datum {1}", config.DokladovaRada, duzp);
+										chybaprivytvoreniFV = true;
+									}
+									var existujeFV = radFV != null && ds.Query<FakturaVystavena>()
 										.Any(x => x.Rada.Oid == radFV.Oid &&
 										x.EvidencniCisloDD == kod);
 								
