@@ -22,9 +22,8 @@ namespace Alvilia.Aplikace
         string jmenoSouboruHlavicky;
 
        /// <summary>
-       /// Keyed by invoice number after its first three characters are cut off. Picking another
-       /// file adds to it and never clears it, so rows already loaded stay in the dictionary and
-       /// are imported again.
+       /// Keyed by invoice number after its first three characters are cut off. It is cleared
+       /// each time a file is read, so it holds only the rows of the file read last.
        /// </summary>
        Dictionary<string, hlavickaImport> dicHlavicky = new Dictionary<string, hlavickaImport>();
 
@@ -93,6 +92,7 @@ namespace Alvilia.Aplikace
             else
             {
                 jmenoSouboruHlavicky = jmenoSouboruHlavicky.ToUpper();
+                dicHlavicky.Clear();
                 DevExpress.Spreadsheet.Workbook workbook = new DevExpress.Spreadsheet.Workbook();
 
                 // The file is read as code page 1250 with no encoding detection. Detection could
@@ -252,6 +252,7 @@ namespace Alvilia.Aplikace
                 string protokol = "";
 
                 bool stav_ok = true;
+                bool vse_ok = true;
                 string hlaska = "";
 
                 int pocetFaktur = 0;
@@ -269,9 +270,8 @@ namespace Alvilia.Aplikace
 
                         FakturaVystavena fakturaVystavena = null;
 
-                        // The document series is chosen by the DUZP of the first header only.
-                        // Every invoice goes into that accounting year's series, whatever its own
-                        // date.
+                        // The DUZP of the first header is used to check that a series exists.
+                        // Each invoice then goes into the series of its own DUZP's accounting year.
                         DateTime dt = dicHlavicky.Values.FirstOrDefault()?.DUZP ?? DateTime.Today;
 
                      RadaDokladu radFV = sp.Query<RadaDokladu>().Where(x => x.TypDokladu != null && x.TypDokladu == datainfoFV  && x.UcetniRok.DatumOd <= dt && x.UcetniRok.DatumDo >= dt && x.Rada == "O1")
@@ -293,14 +293,22 @@ namespace Alvilia.Aplikace
                                 SupervisorCore.ShowWaitWindow(string.Format("Probíhá import faktur {0}/{1}", pocetFaktnrOriginal, pocetFakturVsouboru));
                                 pocetFaktnrOriginal++;
                                 string kod = hlavicka.cislo;
-                                // stav_ok is reset for every invoice. After the loop it reflects
-                                // only the last one, so the final dialog can report OK even when
-                                // earlier invoices failed.
+                                // stav_ok is reset for every invoice. vse_ok collects the failures
+                                // of all invoices for the final dialog.
                                 stav_ok = true;
+
+                                dt = hlavicka.DUZP;
+                                radFV = sp.Query<RadaDokladu>().Where(x => x.TypDokladu != null && x.TypDokladu == datainfoFV && x.UcetniRok.DatumOd <= dt && x.UcetniRok.DatumDo >= dt && x.Rada == "O1")
+                                    .FirstOrDefault();
+                                if (radFV == null)
+                                {
+                                    hlaska += string.Format("Nenalezena řada faktur O2 pro datum {0}{1}", dt, Environment.NewLine);
+                                    stav_ok = false;
+                                }
 
                                 // An invoice is a duplicate when the same variable symbol already
                                 // exists in the chosen series.
-                                if (sp.Query<FakturaVystavena>().Any(x => x.Rada.Oid == radFV.Oid && x.VariabilniSymbol == kod))
+                                if (stav_ok && sp.Query<FakturaVystavena>().Any(x => x.Rada.Oid == radFV.Oid && x.VariabilniSymbol == kod))
                                 {
                                     hlaska += string.Format("Faktura {0} v ERP již existuje{1}", kod, Environment.NewLine);
                                     stav_ok = false;
@@ -468,6 +476,7 @@ namespace Alvilia.Aplikace
                                     stav_ok = false;
 
                                 }
+                                if (!stav_ok) vse_ok = false;
                             }
                         }
                     }
@@ -475,7 +484,7 @@ namespace Alvilia.Aplikace
                     protokol += string.Format("{0}Konec importu v {1} - načteno {2} faktur", Environment.NewLine, DateTime.Now, pocetFaktur);
                     MemoDataFieldProtokol.Data = protokol;
 
-                    if (!stav_ok) SupervisorCore.ShowDialogMessage("Dokončeno - vykytly se chyby");
+                    if (!stav_ok || !vse_ok) SupervisorCore.ShowDialogMessage("Dokončeno - vykytly se chyby");
                     else SupervisorCore.ShowDialogMessage("Dokončeno - OK");
                 }
 
