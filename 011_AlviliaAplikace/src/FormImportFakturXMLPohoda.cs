@@ -147,6 +147,17 @@ namespace Alvilia.Aplikace
             if (string.IsNullOrWhiteSpace(importniSoubor))
                 return;
 
+            // The numbers are read again from the file named now. If they cannot be read, the
+            // import still runs and reports the file itself.
+            try
+            {
+                aCislaFaktur = GetInvoiceCountAndNumbers(importniSoubor).cisla;
+            }
+            catch (Exception)
+            {
+                aCislaFaktur = new List<int>();
+            }
+
             // Each check returns early with a message, so the import never starts with settings
             // that are missing, unreadable or incomplete.
             if (nastaveniDto == null)
@@ -184,8 +195,7 @@ namespace Alvilia.Aplikace
                 return;
             }
 
-            // Receives the numbers gathered when the file was chosen; if the file name was typed
-            // rather than picked, the list may belong to another file or be empty.
+            // Receives the numbers read from the file named in the field when the import starts.
             BLFaktury.ImportResult contr = await ChovaniFakturyVystavene.ImportFakturXMLPohoda(
                 aCislaFaktur,
                 importniSoubor,
