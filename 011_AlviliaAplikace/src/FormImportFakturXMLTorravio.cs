@@ -75,26 +75,36 @@ namespace Alvilia.Aplikace
 
             string jmenoSouboruXML = null;
             if (TxtBoxJmenoSouboru.Data is string) jmenoSouboruXML = (string)TxtBoxJmenoSouboru.Data;
-            // A cancelled first dialog leaves no path, and this throws rather than showing a
-            // message as the other forms do.
+            // A cancelled first dialog leaves no path, and a message is shown as the other forms do.
             if (jmenoSouboruXML == null)
             {
-                throw new Exception("Nazadán importní soubor");
+                SupervisorCore.ShowDialogMessage("Nazadán importní soubor");
+                return;
             }
 
             // Cleared before reading so a second selection does not add to the numbers of the
             // first file.
             aCislaFaktur.Clear();
            
-            XElement obsah = XElement.Load(jmenoSouboruXML);
-            // Matches by local name only, so Faktura elements are found at any depth and under any
-            // namespace.
-            foreach (var vyfakturovano in obsah.Descendants().Where(x => x.Name.LocalName == "Faktura"))
+            try
             {
-                // Cislo is looked up without a namespace; a missing Cislo element or a non-integer
-                // value throws and leaves the list partly filled.
-                var cisloFaktury = Convert.ToInt32(vyfakturovano.Element("Cislo").Value);
-                aCislaFaktur.Add(cisloFaktury);
+                XElement obsah = XElement.Load(jmenoSouboruXML);
+                // Matches by local name only, so Faktura elements are found at any depth and under any
+                // namespace.
+                foreach (var vyfakturovano in obsah.Descendants().Where(x => x.Name.LocalName == "Faktura"))
+                {
+                    // Cislo is looked up without a namespace, as the import reads it; a missing Cislo
+                    // element or a non-integer value throws and the selection is discarded.
+                    var cisloFaktury = Convert.ToInt32(vyfakturovano.Element("Cislo").Value);
+                    aCislaFaktur.Add(cisloFaktury);
+                }
+            }
+            catch
+            {
+                TxtBoxJmenoSouboru.Data = null;
+                aCislaFaktur.Clear();
+                txtPocetFakturVsouboru.Data = aCislaFaktur.Count;
+                throw;
             }
 
             txtPocetFakturVsouboru.Data = aCislaFaktur.Count;
