@@ -228,14 +228,22 @@ namespace Alvilia.Aplikace
                     if (ucetLookUp.Data is Ucet)
                         ucetUcil = (Ucet)ucetLookUp.Data;
 
+                    if (ucetUcil == null)
+                    {
+                        SupervisorCore.ShowDialogMessage(
+                            "Není vybrán analytický účet.",
+                            "",
+                            SupervisorCore.AXDialogButtons.OK
+                        );
+                        return;
+                    }
+
                     UcetniRok rok = null;
                     if (ucetniRokLookup.Data is UcetniRok)
                         rok = (UcetniRok)ucetniRokLookup.Data;
 
                     string protokol = "";
-                    // The account lookup is used without a null check. With no account chosen,
-                    // ucetUcil.Kod throws here, the outer catch swallows the error, and the log is
-                    // never shown.
+                    // The account was checked above, so ucetUcil.Kod is set here.
                     BLUcetnictvi.ImportujObecnéDokladyLeasing
                     (
                         BLUcetnictvi.PrevedNaZapisyLeasing(NactiLeasingCSOB(jmenoImportuSouboru, rok, ref protokol), ucetUcil.Kod, "562000", "568000"),
@@ -249,6 +257,11 @@ namespace Alvilia.Aplikace
             }
             catch (Exception vyjimka)
             {
+                SupervisorCore.ShowDialogMessage(
+                    $"Chyba při importu: {vyjimka.Message}",
+                    "",
+                    SupervisorCore.AXDialogButtons.OK
+                );
                 return;
             }
         }
