@@ -209,5 +209,25 @@ namespace Torravio.Tests.Mobile
                 }
             });
         }
+
+        [Fact]
+        public async Task AUnitPickedAgainAfterItWasReturnedIsOnThePickingLine()
+        {
+            await VAplikaci("MobilVychystani", session => { }, service =>
+            {
+                // The picking screen adds a picked unit to the user's line through its wrapper and, when
+                // the unit is returned, takes it off the line's record; picking it again adds it back.
+                using (var session = SupervisorCore.GetSession())
+                {
+                    var radek = new PredPohybProduktu(session);
+                    var wrapper = new PredPohybProduktuWrapper(radek);
+                    wrapper.Mnozstvi += 1;
+                    radek.Mnozstvi -= 1;
+                    wrapper.Mnozstvi += 1;
+                    Assert.Equal(1, radek.Mnozstvi);
+                }
+                return Task.CompletedTask;
+            });
+        }
     }
 }
