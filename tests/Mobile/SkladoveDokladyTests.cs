@@ -23,6 +23,12 @@ namespace Torravio.Tests.Mobile
     [Collection("SupervisorCore")]
     public class SkladoveDokladyTests
     {
+        class Online : IConnectivityService
+        {
+            public bool HasInternet => true;
+            public event EventHandler ConnectivityChanged { add { } remove { } }
+        }
+
         static async Task Until(Func<bool> condition)
         {
             for (int i = 0; i < 200 && !condition(); i++)
@@ -164,6 +170,35 @@ namespace Torravio.Tests.Mobile
                 {
                     ListPage.isloggedin = false;
                 }
+            });
+        }
+
+        [Fact]
+        public async Task ACodeTheCameraDecodesTwiceIsTakenOnceAndClosesOnlyTheScanner()
+        {
+            await VAplikaci("MobilSkener", session => { }, async service =>
+            {
+                // A document screen opens the scanner over itself; a press on the scanner's button lets one code in.
+                DependencyService.RegisterSingleton<IConnectivityService>(new Online());
+                Application.Current.MainPage = new AppShell();
+                var doklad = new ContentPage();
+                await Shell.Current.Navigation.PushAsync(doklad);
+                var kody = new List<string>();
+                var skener = new ScannerPage(kod => { lock (kody) kody.Add(kod); });
+                await Shell.Current.Navigation.PushAsync(skener);
+                ((IButtonController)skener.Descendants().OfType<Button>().Single()).SendClicked();
+
+                // The camera decodes the code in two frames before the first result has switched the analysis off.
+                var zxing = skener.Descendants().OfType<ZXing.Net.Mobile.Forms.ZXingScannerView>().Single();
+                var onScanResult = (ZXing.Net.Mobile.Forms.ScanResultDelegate)typeof(ZXing.Net.Mobile.Forms.ZXingScannerView)
+                    .GetField("OnScanResult", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(zxing);
+                var vysledek = new ZXing.Result("8594000000019", null, null, ZXing.BarcodeFormat.EAN_13);
+                await Task.Run(() => { onScanResult(vysledek); onScanResult(vysledek); });
+                await Until(() => kody.Count > 0 && Shell.Current.Navigation.NavigationStack.Last() != skener);
+                await Task.Delay(500);
+
+                Assert.Equal(new[] { "8594000000019" }, kody);
+                Assert.Same(doklad, Shell.Current.Navigation.NavigationStack.Last());
             });
         }
 
