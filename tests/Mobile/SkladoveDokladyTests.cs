@@ -203,6 +203,50 @@ namespace Torravio.Tests.Mobile
         }
 
         [Fact]
+        public async Task AnIssueEditedFromTheListWhileAnotherIsOpenOpensOnItsScreen()
+        {
+            int otevrena = 0, upravit = 0;
+            await VAplikaci("MobilVydejkyUprava", session =>
+            {
+                var p1 = new Vydejka(session) { Popis = "otevřená" };
+                var p2 = new Vydejka(session) { Popis = "upravit" };
+                session.Save(new object[] { p1, p2 });
+                otevrena = p1.Oid;
+                upravit = p2.Oid;
+            }, async service =>
+            {
+                ListPage.isloggedin = true;
+                try
+                {
+                    // One issue stays open on its model while the user goes to the issues list; no member
+                    // of it is being searched.
+                    DependencyService.RegisterSingleton<IConnectivityService>(new Online());
+                    Application.Current.MainPage = new AppShell();
+                    var model = service.AddModel(typeof(Vydejka), null);
+                    model.Key = otevrena;
+                    await model.Open(null);
+                    var seznam = new vydejkyPage();
+                    await Shell.Current.Navigation.PushAsync(seznam);
+                    var polozky = ((IQuerableModel)seznam.ViewModel).Items;
+                    await polozky.Load();
+                    await Until(() => polozky.Count == 2);
+                    var radek = polozky.Cast<object>().Single(x => Equals(polozky.GetKey(x), upravit));
+
+                    // The edit swipe on the other issue's row opens that issue on its screen.
+                    seznam.SwipeItem_Tap(new DevExpress.XamarinForms.DataGrid.SwipeItem { Caption = "Upravit" }, new DevExpress.XamarinForms.DataGrid.SwipeItemTapEventArgs(radek, 0));
+                    await Until(() => Shell.Current.CurrentPage is vydejkaPage);
+
+                    Assert.IsType<vydejkaPage>(Shell.Current.CurrentPage);
+                    Assert.Equal(upravit, service.CurrentModel.Key);
+                }
+                finally
+                {
+                    ListPage.isloggedin = false;
+                }
+            });
+        }
+
+        [Fact]
         public async Task AnInventoryLineCountedOnItsScreenIsSavedWithTheInventory()
         {
             int inventura = 0, produkt = 0;
