@@ -12,14 +12,14 @@ namespace Torravio.Tests.Komunikace
     {
         private const char STX = '\u0002', ETX = '\u0003', FS = '\u001C';
 
-        private static string Frame(string data) =>
-            STX + "B101" + "87654321" + "261213120000" + "0000" + data.Length.ToString("X4") + "A5A5" + data + ETX;
+        private static string Frame(string data, string tags = "0000") =>
+            STX + "B101" + "87654321" + "261213120000" + tags + data.Length.ToString("X4") + "A5A5" + data + ETX;
 
         /// <summary>
         /// A local TCP listener in the terminal's place: takes one request frame, confirms it, sends the given result
         /// and reads the register's acknowledgement; gives back the request and the acknowledgement.
         /// </summary>
-        private static (int Port, Task<string[]> Frames) Terminal(string result)
+        private static (int Port, Task<string[]> Frames) Terminal(string result, string tags = "0000")
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -28,7 +28,7 @@ namespace Torravio.Tests.Komunikace
                 using TcpClient client = listener.AcceptTcpClient();
                 using NetworkStream stream = client.GetStream();
                 string request = ReadFrame(stream);
-                byte[] answer = Encoding.GetEncoding(1250).GetBytes(Frame("") + Frame(result));
+                byte[] answer = Encoding.GetEncoding(1250).GetBytes(Frame("") + Frame(result, tags));
                 stream.Write(answer, 0, answer.Length);
                 string ack = ReadFrame(stream);
                 listener.Stop();
@@ -77,6 +77,19 @@ namespace Torravio.Tests.Komunikace
             Assert.Equal(56, error.ErrorCode);
             Assert.Equal("Odmítnuto autorizačním systémem (online transakce).", error.Message);
             Assert.Equal(STX + "B10187654321", (await frames)[1].Substring(0, 13));
+        }
+
+        [Fact]
+        public async Task CloseTotalsGivesTheSignatureFlagOfTheAnswer()
+        {
+            var (port, frames) = Terminal($"{FS}T60{FS}R000{FS}XD-9", "0001");
+
+            PlatebniOdpoved odpoved;
+            using (IPlatebniTerminal terminal = new GpeTerminal("127.0.0.1", port.ToString()))
+                odpoved = await terminal.Uzaverka("D-9");
+
+            Assert.Contains($"{FS}T60", (await frames)[0]);
+            Assert.True(odpoved.VerifySignature);
         }
     }
 }
