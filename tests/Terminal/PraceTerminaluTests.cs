@@ -175,6 +175,44 @@ namespace Torravio.Tests.Terminal
         }
 
         /// <summary>
+        /// The finished order's work row at a 100 % discount: the order is still invoiced, with the row's discount.
+        /// </summary>
+        [Fact]
+        public async Task AnOrderWithItsWorkAtAFullDiscountIsStillInvoiced()
+        {
+            var settings = Alvilia.ZalriVel.DotykovyTerminal.Properties.Settings.Default;
+            int kopie = settings.PocetVytiskuDodakuPriPrevodem;
+            using var terminal = new PrihlasenyTerminal("ZakazkaSleva");
+            using var form = new Form1();
+            try
+            {
+                settings.PocetVytiskuDodakuPriPrevodem = 0;
+                Assert.True(form.NactiZakazku(0, "Osobní"));
+                Assert.True(form.NactiDodak());
+                Assert.Single(form.Prace).NastavCenik(0);
+                await form.DokoncitZL();
+            }
+            finally
+            {
+                settings.PocetVytiskuDodakuPriPrevodem = kopie;
+            }
+            using (var session = SupervisorCore.GetSession())
+            {
+                var pohyb = Assert.Single(session.Query<DodaciList>().Single().PohybyProduktu);
+                pohyb.Sleva = 100;
+                pohyb.Save();
+            }
+
+            using (var session = SupervisorCore.GetSession())
+                Assert.NotNull(ServisniZakazkaSolrozoValidace.Fakturovat(session.Query<ServisniZakazka>().Single(), null, "KAR"));
+            using (var session = SupervisorCore.GetSession())
+            {
+                var radek = Assert.Single(Assert.Single(session.Query<FakturaVystavena>().ToList()).Radky);
+                Assert.Equal(100, radek.Sleva);
+            }
+        }
+
+        /// <summary>
         /// "Dokončit a zaplatit KARTOU": the finished order is invoiced, paid by card, and the invoice goes to this
         /// workstation's payment terminal (the GPE stand-in). Declined: the terminal says so and the order stays for
         /// another try; approved on that try: the payment is recorded on the invoice and the order is done.
