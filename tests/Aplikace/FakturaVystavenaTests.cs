@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;
@@ -52,6 +54,33 @@ namespace Torravio.Tests.Aplikace
 
                 Assert.False(prostor.Save());
                 Assert.Contains("způsob úhrady", prostor.Exception?.Message);
+            }
+        }
+
+        [Fact]
+        public void DmsImportReportsErrorsWhenAnInvoiceOfTheFileIsAlreadyInTheErp()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var s = SupervisorCore.GetSession())
+            {
+                var importovana = new FakturaVystavena(s) { Cislo = 9100 };
+                s.Save(importovana);
+            }
+            var soubor = Path.GetTempFileName();
+            File.WriteAllText(soubor, "<DATA />");
+            try
+            {
+                // Invoice 9100 was imported before and is refused; the next one, 9200, goes through.
+                string protokol = "";
+                bool vseProbehlo = ChovaniFakturyVystavene.ImportFakturzDMS(new List<int> { 9100, 9200 }, soubor, ref protokol);
+
+                Assert.Contains("FV9100 - chyba:faktura v ERP již existuje", protokol);
+                Assert.Contains("FV9200 - OK", protokol);
+                Assert.False(vseProbehlo);
+            }
+            finally
+            {
+                File.Delete(soubor);
             }
         }
     }
