@@ -83,5 +83,23 @@ namespace Torravio.Tests.Aplikace
                 File.Delete(soubor);
             }
         }
+
+        [Fact]
+        public void AYearlyAccrualOfAPeriodWithinOneYearKeepsTheWholeAmountOnTheLineWithNoZeroPricedLine()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using var prostor = new DatovyProstor<FakturaVystavena>("test");
+            var faktura = new FakturaVystavena(prostor.Session);
+            var radek = new RadekFakturyVystavene(prostor.Session) { Text = "Nájem", Mnozstvi = 1, Cena = 1200m };
+            faktura.Radky.Add(radek);
+
+            // "Počet let" 1 from 1 January sets "Datum do" to 1 January of the next year: the period is the one year 2026.
+            using var dialog = new DialogCasoveRozliseni { fv = faktura, rfv = radek, typdokladu = faktura, DataSpace = prostor };
+            string protokol = "";
+            dialog.ProvedRozpisRoky(1, 1200m, new DateTime(2026, 1, 1), new DateTime(2027, 1, 1), faktura, ref protokol);
+
+            var zapsany = Assert.Single(faktura.Radky);
+            Assert.Equal(1200m, zapsany.Cena);
+        }
     }
 }
