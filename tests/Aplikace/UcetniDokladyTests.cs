@@ -162,5 +162,33 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(1m, dny.SumaDnu(seSmenami.Oid, new DateTime(2027, 1, 4), new DateTime(2027, 1, 8), false));
             }
         }
+
+        [Fact]
+        public void OmegaExportMarksAnIssuedInvoiceWithoutVatLinesAsExported()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var polozka = new PolozkaSaldokonta(session) { DatumSplatnosti = new DateTime(2043, 3, 3) };
+                var faktura = new FakturaVystavena(session)
+                {
+                    Rada = new RadaDokladu(session) { Rada = "FVO" }, Cislo = 7, Mena = new Mena(session) { Kod = "CZK" }, KurzMeny = 1,
+                    Datum = new DateTime(2043, 2, 17), JeZuctovan = true, CastkaBezDPH = 1000m, MistoPlneni = MistoPlneniDPHEnum.Tuzemsko,
+                    PohybSaldokonta = new PohybSaldokonta(session) { PolozkaSalda = polozka },
+                };
+                session.Save(new object[] { polozka, faktura.Rada, faktura.Mena, faktura.PohybSaldokonta, faktura });
+                oid = faktura.Oid;
+            }
+
+            string protokol = "";
+            var export = new FormExportUcetniKancelariOmega { dleVyberuzKnihy = true, listOid = new System.Collections.Generic.List<int> { oid } }
+                .ExportFV(DateTime.MinValue, DateTime.MaxValue, ref protokol);
+
+            // Its R01 line is sent, so it is stamped and not sent again by the next export.
+            Assert.Contains("R01\t100\tOF\tFVO\t7", export);
+            using (var session = SupervisorCore.GetSession())
+                Assert.NotNull(session.GetObjectByKey<FakturaVystavena>(oid).DatumExportu);
+        }
     }
 }
