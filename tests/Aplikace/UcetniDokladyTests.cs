@@ -190,5 +190,39 @@ namespace Torravio.Tests.Aplikace
             using (var session = SupervisorCore.GetSession())
                 Assert.NotNull(session.GetObjectByKey<FakturaVystavena>(oid).DatumExportu);
         }
+
+        [Fact]
+        public void OmegaExportWritesAReceivedInvoiceWithTwoRatesAndNoDeductionOnce()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var polozka = new PolozkaSaldokonta(session) { DatumSplatnosti = new DateTime(2043, 3, 3) };
+                var faktura = new FakturaDosla(session)
+                {
+                    Rada = new RadaDokladu(session) { Rada = "FDO" }, Cislo = 8, Mena = new Mena(session) { Kod = "CZK" }, KurzMeny = 1,
+                    Datum = new DateTime(2043, 2, 17), JeZuctovan = true, MistoPlneni = MistoPlneniDPHEnum.Tuzemsko,
+                    PohybSaldokonta = new PohybSaldokonta(session) { PolozkaSalda = polozka },
+                };
+                var zakladni = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba };
+                var snizena = new SkupinaDPH(session) { Sazba = 12, DruhSazby = DruhSazbyDPHEnum.Snížená_sazba };
+                faktura.RadkyDPH.Add(new RadekDPH(session) { SkupinaDPH = zakladni, ZakladCM = 1000m, ZakladKC = 1000m });
+                faktura.RadkyDPH.Add(new RadekDPH(session) { SkupinaDPH = snizena, ZakladCM = 500m, ZakladKC = 500m });
+                session.Save(new object[] { polozka, faktura.Rada, faktura.Mena, faktura.PohybSaldokonta, zakladni, snizena, faktura });
+                session.Save(faktura.RadkyDPH.ToList());
+                oid = faktura.Oid;
+            }
+
+            string protokol = "";
+            var export = new FormExportUcetniKancelariOmega { dleVyberuzKnihy = true, listOid = new System.Collections.Generic.List<int> { oid } }
+                .ExportFD(DateTime.MinValue, DateTime.MaxValue, ref protokol);
+
+            // With no deducting VAT line the reduced-rate base takes its own sign: 500 typed bA, then its -500.
+            Assert.Single(export.Split('\n'), x => x.StartsWith("R02\t0\t\t\t\t\t500\t500\t") && x.Contains("\tbA\t"));
+            Assert.Single(export.Split('\n'), x => x.StartsWith("R01\t"));
+            using (var session = SupervisorCore.GetSession())
+                Assert.NotNull(session.GetObjectByKey<FakturaDosla>(oid).DatumExportu);
+        }
     }
 }
