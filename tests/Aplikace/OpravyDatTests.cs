@@ -1,4 +1,5 @@
 using Alvilia.Aplikace;
+using System.Linq;
 using DevExpress.Xpo;
 using Torravio.Framework;
 using Xunit;
@@ -40,6 +41,30 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(1210m, polozka.CastkaUhrazeno);
                 Assert.Equal(0m, polozka.CastkaZbyvaUhradit);
                 Assert.True(polozka.JeDodana);
+            }
+        }
+
+        [Fact]
+        public void MergingDuplicateSalesReceivablesKeepsTheDocumentsOtherItems()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int dokladOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var faktura = new FakturaVystavena(session) { KurzMeny = 1 };
+                var prodejka = new PolozkaSaldokonta(session) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_prodejek, Doklad = faktura, Polozka = "BC-1", CastkaPredpis = 100m, KurzMeny = 1 };
+                var faktury = new PolozkaSaldokonta(session) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_fakturace, Doklad = faktura, Polozka = "FV-1", CastkaPredpis = 1210m, KurzMeny = 1 };
+                var duplicita = new PolozkaSaldokonta(session) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_prodejek, Doklad = faktura, Polozka = "BC-2", CastkaPredpis = 100m, KurzMeny = 1 };
+                session.Save(new object[] { faktura, prodejka, faktury, duplicita });
+                dokladOid = faktura.Oid;
+            }
+
+            BLOpravyDat.OpravaDuplicitSaldoKartyBC();
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var polozky = new XPQuery<PolozkaSaldokonta>(session).Where(x => x.Doklad.Oid == dokladOid).ToList();
+                Assert.Equal(new[] { "BC-1", "FV-1" }, polozky.Select(x => x.Polozka).OrderBy(x => x));
             }
         }
     }
