@@ -224,5 +224,77 @@ namespace Torravio.Tests.Aplikace
             using (var session = SupervisorCore.GetSession())
                 Assert.NotNull(session.GetObjectByKey<FakturaDosla>(oid).DatumExportu);
         }
+
+        [Fact]
+        public void OpeningBalanceImportSumsThePrescriptionOfAnItemOverItsRows()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            // The import reads every ledger item of its database, so it gets a database of its own.
+            var server = SupervisorCore.ServerName;
+            var database = SupervisorCore.DatabaseName;
+            var systemova = typeof(SupervisorKlasikCore).GetField("_SystemovaSession", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            var systemSession = systemova.GetValue(null);
+            var soubor = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            try
+            {
+                new SupervisorKlasikCore().ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, "localhost", "PocatecniStavyUcto", null, null,
+                    DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
+                systemova.SetValue(null, null);
+                AplikaceHelperCore.Implementace ??= new ImplementaceHelper();
+                int oidRady;
+                using (var s = SupervisorCore.GetSession())
+                {
+                    var typDokladu = new DataInfo(s) { XPObjectType = new XPObjectType(s, typeof(ObecnyUcetniDoklad).Assembly.GetName().Name, typeof(ObecnyUcetniDoklad).FullName) };
+                    var rok = new UcetniRok(s) { Rok = "2031", DatumOd = new DateTime(2031, 1, 1), DatumDo = new DateTime(2031, 12, 31) };
+                    var rada = new RadaDokladu(s) { Rada = "PSU", CisloOd = 1, CisloDo = 999, TypDokladu = typDokladu, UcetniRok = rok };
+                    var role = new Role(s) { Nazev = "Účtárna", JeAdministrator = true };
+                    var uzivatel = new Uzivatel(s) { Name = "ucetni", Password = "heslo", Role = role };
+                    var mena = new Mena(s) { Kod = "CZK" };
+                    s.Save(new object[] { typDokladu.XPObjectType, typDokladu, rok, rada, role, uzivatel, mena });
+                    oidRady = rada.Oid;
+                }
+                Assert.True(new SupervisorKlasikCore().Login("ucetni", "heslo"));
+
+                // Two rows of one receivable (1000 and 210) and two of one payable (500 and 105) are each
+                // item's prescription together.
+                using (var sesit = new DevExpress.Spreadsheet.Workbook())
+                {
+                    var list = sesit.Worksheets[0];
+                    var radky = new[]
+                    {
+                        new DevExpress.Spreadsheet.CellValue[] { "UCET", "NAZEV", "MENA", "MD", "DAL", "SALDO", "POLOZKA" },
+                        new DevExpress.Spreadsheet.CellValue[] { "311000", "Odběratelé", "CZK", 1000, 0, "P", "FV31" },
+                        new DevExpress.Spreadsheet.CellValue[] { "311000", "Odběratelé", "CZK", 210, 0, "P", "FV31" },
+                        new DevExpress.Spreadsheet.CellValue[] { "321000", "Dodavatelé", "CZK", 0, 500, "Z", "FD31" },
+                        new DevExpress.Spreadsheet.CellValue[] { "321000", "Dodavatelé", "CZK", 0, 105, "Z", "FD31" },
+                    };
+                    for (int r = 0; r < radky.Length; r++)
+                        for (int c = 0; c < radky[r].Length; c++)
+                            list.Cells[r, c].Value = radky[r][c];
+                    sesit.SaveDocument(soubor);
+                }
+
+                string protokol = "";
+                using (var prostor = new DatovyProstor())
+                {
+                    BLImporty.NactiPocatecniStavyUctoXLS(prostor, soubor, prostor.Session.GetObjectByKey<RadaDokladu>(oidRady), ref protokol);
+                }
+                Assert.EndsWith("OK", protokol);
+
+                using (var s = SupervisorCore.GetSession())
+                {
+                    Assert.Equal(1210m, s.Query<PolozkaSaldokonta>().Single(x => x.Polozka == "PFV31").CastkaPredpis);
+                    Assert.Equal(605m, s.Query<PolozkaSaldokonta>().Single(x => x.Polozka == "ZFD31").CastkaPredpis);
+                }
+            }
+            finally
+            {
+                System.IO.File.Delete(soubor);
+                systemova.SetValue(null, systemSession);
+                SupervisorCore.DisconnectFromDatabase();
+                new SupervisorKlasikCore().ConnectToDatabase(SupervisorCore.AXDatabaseTypeEnum.MSSQL, server, database, null, null,
+                    DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
+            }
+        }
     }
 }
