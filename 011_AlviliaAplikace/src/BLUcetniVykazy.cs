@@ -136,6 +136,19 @@ namespace Alvilia.Aplikace
 
         }
 
+        /// <summary>
+        /// The statement's bytes from the storage; a failed download is logged and gives no bytes.
+        /// </summary>
+        private static async Task<byte[]> StahniVykaz(HttpClient client, string url)
+        {
+            try {
+                return await client.GetByteArrayAsync(url);
+            } catch (Exception ex) {
+                SupervisorCore.LogException(ex);
+                return new byte[0];
+            }
+        }
+
         [GodFunction]
         public static async Task AktualizujUcetniVykazy()
         {
@@ -187,13 +200,7 @@ namespace Alvilia.Aplikace
                     wsRozvaha = wbert.Worksheets[0];
                     using (HttpClient client = new HttpClient()) {
                         var url = "https://storage.example/ucetnivykazy/" + souborname;
-                        byte[] wbbytes;
-                        try {
-                            wbbytes = await client.GetByteArrayAsync(url);
-                        } catch (Exception ex) {
-                            SupervisorCore.LogException(ex);
-                            wbbytes = new byte[0];
-                        }
+                        byte[] wbbytes = await StahniVykaz(client, url);
                         // An empty or one-byte response counts as a failed download.
                         if (wbbytes.Length > 1) {
                             var wb = new Workbook();
@@ -305,13 +312,7 @@ namespace Alvilia.Aplikace
                     wsVysledovka = wbert.Worksheets[0];
                     using (HttpClient client = new HttpClient()) {
                         var url = "https://storage.example/ucetnivykazy/" + souborname;
-                        byte[] wbbytes;
-                        try {
-                            wbbytes = await client.GetByteArrayAsync(url);
-                        } catch (Exception ex) {
-                            SupervisorCore.LogException(ex);
-                            wbbytes = new byte[0];
-                        }
+                        byte[] wbbytes = await StahniVykaz(client, url);
                         if (wbbytes.Length > 1) {
                             var wb = new Workbook();
                             using (var mem = new MemoryStream(wbbytes)) {
