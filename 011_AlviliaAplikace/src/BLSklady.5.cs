@@ -24,7 +24,6 @@ namespace Alvilia.Aplikace
                 string hlaseni = null;
 
                 DataInfo typPrevodka = SupervisorKlasikCore.DejDataInfo(typeof(Prevodka));
-                DataInfo typPrijemka = SupervisorKlasikCore.DejDataInfo(typeof(Prijemka));
                 DataInfo typDodaciList = SupervisorKlasikCore.DejDataInfo(typeof(DodaciList));
 
 
@@ -248,25 +247,19 @@ namespace Alvilia.Aplikace
                             dotaz = dotaz.Where(x => x.Doklad.Datum.Year == DateTime.Today.Year -intRok);
                         }
 
-                        if (KliceProduktuKPrepoctu == null)
+                        // With a product filter the order is the same as the unfiltered one.
+                        if (KliceProduktuKPrepoctu != null)
                         {
-                            // Order within a day: ordinary receipts first, then transfer issues,
-                            // then transfer receipts, then everything else. This means stock is
-                            // costed before it is issued, and a transfer receipt takes the cost
-                            // its matching issue has just been given.
-                            dotaz = dotaz.Where(x => x.Sklad != null).OrderBy(x => x.Doklad.Datum.Date)
-                                .ThenBy(x => x.PoradiPrepocetCen)
-                            .ThenBy(x => (x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
-                            .ThenBy(x => x.Produkt);
+                            dotaz = dotaz.Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid));
                         }
-                        else
-                        {
-                            // With a product filter the order is the same as the unfiltered one.
-                            dotaz = dotaz.Where(x => x.Sklad != null && KliceProduktuKPrepoctu.Contains(x.Produkt.Oid)).OrderBy(x => x.Doklad.Datum.Date)
-                                .ThenBy(x => x.PoradiPrepocetCen)
-                            .ThenBy(x => (x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
-                            .ThenBy(x => x.Produkt);
-                        }
+                        // Order within a day: ordinary receipts first, then transfer issues,
+                        // then transfer receipts, then everything else. This means stock is
+                        // costed before it is issued, and a transfer receipt takes the cost
+                        // its matching issue has just been given.
+                        dotaz = dotaz.Where(x => x.Sklad != null).OrderBy(x => x.Doklad.Datum.Date)
+                            .ThenBy(x => x.PoradiPrepocetCen)
+                        .ThenBy(x => (x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod) ? 0 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej) ? 1 : (x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem) ? 2 : 3)
+                        .ThenBy(x => x.Produkt);
 
 
 

@@ -26,7 +26,6 @@ public partial class BLSklady
         string poznamkaPrepoctu = null!;
 
         DataInfo typPrevodka = SupervisorKlasikCore.DejDataInfo(typeof(Prevodka));
-        DataInfo typPrijemka = SupervisorKlasikCore.DejDataInfo(typeof(Prijemka));
         DataInfo typDodaciList = SupervisorKlasikCore.DejDataInfo(typeof(DodaciList));
 
         bool bolo10008 = SupervisorKlasikCore.Nastaveni.SkladoveCenyZaSerie;
@@ -238,24 +237,15 @@ public partial class BLSklady
                 // transfer issues, then transfer receipts, then everything else. Issues are priced
                 // from the balance built so far, and a transfer receipt copies the amount of its
                 // already-priced issue. With keys the order is the same.
-                if (KliceProduktuKPrepoctu == null)
-                    dotaz = dotaz.Where(x => x.Sklad != null)
+                if (KliceProduktuKPrepoctu != null)
+                    dotaz = dotaz.Where(x => KliceProduktuKPrepoctu.Contains(x.Produkt.Oid));
+                dotaz = dotaz.Where(x => x.Sklad != null)
                     .OrderBy(x => x.Doklad.Datum.Date)
                     .ThenBy(x => x.PoradiPrepocetCen)
                     .ThenBy(x => x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod ? 0 :
                                  x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
                                  x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
                      .ThenBy(x => x.Produkt);
-                else
-                {
-                    dotaz = dotaz.Where(x => x.Sklad != null && KliceProduktuKPrepoctu.Contains(x.Produkt.Oid))
-                        .OrderBy(x => x.Doklad.Datum.Date)
-                        .ThenBy(x => x.PoradiPrepocetCen)
-                        .ThenBy(x => x.Strana == DruhPrijemVydejEnum.Příjem && !x.DP.JePrevod ? 0 :
-                                     x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
-                                     x.DP.JePrevod && x.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
-                         .ThenBy(x => x.Produkt);
-                }
 
                 SupervisorCore.ShowWaitWindow("Přepočet skladových cen", string.Format("Načtení pohybů rok {0}", DateTime.Today.Year - intRok));
                 contextLastOid = $"Načtení pohybů rok {DateTime.Today.Year - intRok}";

@@ -31,7 +31,6 @@ namespace Alvilia.Aplikace
                 string poznamkaChyby = null;
 
                 DataInfo typPrevodka = SupervisorKlasikCore.DejDataInfo(typeof(Prevodka));
-                DataInfo typPrijemka = SupervisorKlasikCore.DejDataInfo(typeof(Prijemka));
                 DataInfo typDodaciList = SupervisorKlasikCore.DejDataInfo(typeof(DodaciList));
 
                 bool jeNastaveneZasobyPrepocetCenySerii = SupervisorKlasikCore.Nastaveni.SkladoveCenyZaSerie;
@@ -275,31 +274,19 @@ namespace Alvilia.Aplikace
                             {
                                 pohybyRok = pohybyRok.Where(d => d.Doklad.Datum.Year == (DateTime.Today.Year - intRok));
                             }
-                            if (KliceProduktuKPrepoctu == null)
+                            if (KliceProduktuKPrepoctu != null)
                             {
-                                pohybyRok = pohybyRok
-                                    .Where(f => f.Sklad != null)
-                                    .OrderBy(f => f.Doklad.Datum.Year)
-                                    .ThenBy(f => f.Doklad.Datum.Month)
-                                    .ThenBy(f => f.PoradiPrepocetCen)
-                                    .ThenBy(f => f.Strana == DruhPrijemVydejEnum.Příjem && !f.DP.JePrevod ? 0 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
-                                    .ThenBy(f => f.Produkt);
+                                pohybyRok = pohybyRok.Where(f => KliceProduktuKPrepoctu.Contains(f.Produkt.Oid));
                             }
-                            else
-                            {
-                                pohybyRok = pohybyRok
-                                    .Where(f => f.Sklad != null && KliceProduktuKPrepoctu.Contains(f.Produkt.Oid))
-                                    .OrderBy(f => f.Doklad.Datum.Year)
-                                    .ThenBy(f => f.Doklad.Datum.Month)
-                                    .ThenBy(f => f.PoradiPrepocetCen)
-                                    .ThenBy(f => f.Strana == DruhPrijemVydejEnum.Příjem && !f.DP.JePrevod ? 0 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
-                                    f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
-                                    .ThenBy(f => f.Produkt);
-
-                            }
+                            pohybyRok = pohybyRok
+                                .Where(f => f.Sklad != null)
+                                .OrderBy(f => f.Doklad.Datum.Year)
+                                .ThenBy(f => f.Doklad.Datum.Month)
+                                .ThenBy(f => f.PoradiPrepocetCen)
+                                .ThenBy(f => f.Strana == DruhPrijemVydejEnum.Příjem && !f.DP.JePrevod ? 0 :
+                                f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Výdej ? 1 :
+                                f.DP.JePrevod && f.Strana == DruhPrijemVydejEnum.Příjem ? 2 : 3)
+                                .ThenBy(f => f.Produkt);
 
                             SupervisorCore.ShowWaitWindow("Přepočet skladových cen", prubeznyNacitaniDat);
 
