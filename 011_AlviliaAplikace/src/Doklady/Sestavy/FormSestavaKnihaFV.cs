@@ -89,14 +89,12 @@ namespace Alvilia.Aplikace.Doklady.Sestavy
                 {
                     // Replaces the criterion so that invoices also match when the chosen customer
                     // is the legal entity of the invoice's customer, not only the customer itself.
+                    e.Criteria = new BinaryOperator("Subjekt", subjekt) | new BinaryOperator("Subjekt.PravniSubjekt", subjekt);
                     // With the not-equal operator the whole match is negated.
-                    var puvodni = e.Criteria as BinaryOperator;
-                    CriteriaOperator shoda = new BinaryOperator("Subjekt", subjekt) | new BinaryOperator("Subjekt.PravniSubjekt", subjekt);
-                    if (!ReferenceEquals(puvodni, null) && puvodni.OperatorType == BinaryOperatorType.NotEqual)
+                    if (sender is IPodminkaSestavy podminka && podminka.TypOperatoru == OperatorPodminkyEnum.NeRovnaSe)
                     {
-                        shoda = new NotOperator(shoda);
+                        e.Criteria = e.Criteria.Not();
                     }
-                    e.Criteria = shoda;
                 }
             }
         }
