@@ -149,10 +149,6 @@ namespace Alvilia.Komunikace
             {
                 await TiskovyServer(SupervisorCore.DatabaseName, printerNames);
             }
-            else
-            {
-                await Task.Delay(0);
-            }
         }
         /// <summary>
         /// A null array leaves the remembered printers unchanged and sends nothing. A non-null
