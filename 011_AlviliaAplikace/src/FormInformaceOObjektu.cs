@@ -28,7 +28,7 @@ namespace Alvilia.Aplikace
 		{
 			base.Init();
 
-			// Both buttons call UlozJakoSablonu with true, so at present they do the same thing.
+			// The plain button calls UlozJakoSablonu with false, the company button with true.
 			AXButtonDataField tlsablona = new AXButtonDataField(this, "tlsablona");
 			tlsablona.Caption = "Ulož jako šablonu";
 			tlsablona.Clicked += this.HandleButton1Clicked;
@@ -54,7 +54,7 @@ namespace Alvilia.Aplikace
 		{
 			if (this.FocusedDataObject != null)
 			{
-				this.FocusedDataObject?.Objekt.UlozJakoSablonu(true);
+				this.FocusedDataObject?.Objekt.UlozJakoSablonu(false);
 			}
 		}
 	}
