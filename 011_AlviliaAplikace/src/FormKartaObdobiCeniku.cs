@@ -697,6 +697,10 @@ namespace Alvilia.Aplikace
                         if (dataObject is CenaProduktu)
                         {
                             CenaProduktu cpu = (CenaProduktu)dataObject;
+                            if (cpu.Produkt == null)
+                            {
+                                continue;
+                            }
 
                             worksheet[row, 0].SetValue(cpu.Produkt.Kod);
                             worksheet[row, 1].SetValue(cpu.Produkt.Nazev);
