@@ -154,11 +154,22 @@ namespace Alvilia.Aplikace
             {
                 DatovyProstor.ReadOnly = false;
 
-                // The recalculation takes a list of item ids; here it is the single focused
-                // product, and its returned text is shown to the user as is.
-                var chyby = BLSkladyCore.PrepoctiSkladoveCenyVybranychPolozek(new List<int>() { produkt.Oid });
+                try
+                {
+                    // The recalculation takes a list of item ids; here it is the single focused
+                    // product, and its returned text is shown to the user as is.
+                    var chyby = BLSkladyCore.PrepoctiSkladoveCenyVybranychPolozek(new List<int>() { produkt.Oid });
 
-                SupervisorCore.ShowDialogMessage(chyby, "");
+                    SupervisorCore.ShowDialogMessage(chyby, "");
+                }
+                catch (Exception ex)
+                {
+                    SupervisorCore.ShowException(ex);
+                }
+                finally
+                {
+                    DatovyProstor.ReadOnly = true;
+                }
             }
         }
 
