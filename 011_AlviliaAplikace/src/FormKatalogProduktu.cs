@@ -612,6 +612,7 @@ namespace Alvilia.Aplikace
                 // flagged for export. A new marker is only persisted once a send succeeds.
                 if (hy is null) { hy = new ExportProduktuEshop(ses) { Odeslano = DateTime.MinValue }; }
                 DateTime naposled = hy.Odeslano;
+                DateTime zacatekDotazu = DateTime.Now;
                 // A product is included if it is flagged for export and either its own data or any
                 // of its stock balances was recalculated after the marker. Available quantity is
                 // summed per product for the warehouses coded "1" and "2". A product with no
@@ -634,9 +635,8 @@ namespace Alvilia.Aplikace
                 // again.
                 if (seznamProduktu.Any() && Alvilia.Komunikace.EshopNordadex.Post(exportRoot))
                 {
-                    // The marker takes the time after the query and post, not the time the query
-                    // ran.
-                    hy.Odeslano = DateTime.Now;
+                    // The marker takes the time just before the query ran.
+                    hy.Odeslano = zacatekDotazu;
                     hy.Save();
                 }
             }
