@@ -815,6 +815,7 @@ namespace Alvilia.Aplikace
                     // Any failure reports 0 exported, and the flags set on the notes are rolled
                     // back.
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1091,6 +1092,7 @@ namespace Alvilia.Aplikace
                 catch (Exception ex)
                 {
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1236,6 +1238,7 @@ namespace Alvilia.Aplikace
                 catch (Exception ex)
                 {
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1387,6 +1390,7 @@ namespace Alvilia.Aplikace
                 {
                     SupervisorCore.LogException(ex);
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1524,6 +1528,7 @@ namespace Alvilia.Aplikace
                 {
                     SupervisorCore.LogException(ex);
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1621,6 +1626,7 @@ namespace Alvilia.Aplikace
                 catch (Exception ex)
                 {
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1721,9 +1727,10 @@ namespace Alvilia.Aplikace
                     }
                     s.CommitTransaction();
                 }
-                catch
+                catch (Exception ex)
                 {
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }
@@ -1952,6 +1959,7 @@ namespace Alvilia.Aplikace
                 catch (Exception ex)
                 {
                     pocet = 0;
+                    Protokol = ex.Message;
                     s.RollbackTransaction();
                 }
             }

@@ -305,9 +305,12 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
 
         string error = "";
         // Only the selected rows are exported, matched by Oid through an InOperator built from
-        // their keys. The error text filled in by the call is not shown here.
+        // their keys. The error text filled in by the call is shown instead of the count.
         var pocet = ChovaniDodacichlistu.ExportDLdoPosta(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-        SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
+            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -336,7 +339,10 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         if (Tabulka.SelectedDataObjects.Any())
         {
             var pocet = ChovaniDodacichlistu.ExportDLdoPPL(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+            if (!string.IsNullOrEmpty(error))
+                SupervisorCore.ShowDialogMessage(error);
+            else
+                SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
             if (sender is AXMenuItem item && item.Form is FormKniha form)
                 form.ReloadData(false);
@@ -353,7 +359,9 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         var pocet = ChovaniDodacichlistu.ExportDLdoDPD(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
 
         // A negative count skips the success message, but the grid is reloaded anyway.
-        if (pocet >= 0)
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
             SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
@@ -372,7 +380,10 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         if (Tabulka.SelectedDataObjects.Any())
         {
             var pocet = ChovaniDodacichlistu.ExportDLdoFOFR(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+            if (!string.IsNullOrEmpty(error))
+                SupervisorCore.ShowDialogMessage(error);
+            else
+                SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
             if (sender is AXMenuItem item && item.Form is FormKniha form)
                 form.ReloadData(false);
@@ -388,7 +399,9 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoGLS(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
 
-        if (pocet >= 0)
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
             SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
@@ -403,7 +416,10 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
 
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoQDL(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-        SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
+            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -418,7 +434,10 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoWEDO(path, ref error, new InOperator("Oid",
             Tabulka.SelectedDataObjects.Select(x => x.Key)));
-        SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
+            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -433,7 +452,9 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoToptrans(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
 
-        if (pocet >= 0)
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
             SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
