@@ -78,12 +78,13 @@ namespace Alvilia.Aplikace
                         // Chyba is an appended log, so each attempt adds a timestamped line.
                         trzba.Chyba += $"{trzba.DatumRegistrace:d.MM.yyyy H:mm:ss} Úspěšně odesláno{Environment.NewLine}";
                         pocetOk++;
-                        // A failure to save the form's data space throws and ends the loop before
-                        // the sale itself is saved.
+                        // A failure to save the form's data space saves the sale, then throws and
+                        // ends the loop.
                         if (!this.DatovyProstor.Save())
                         {
 
                             SupervisorCore.LogException(DatovyProstor.Exception);
+                            ds.Save();
                             throw (DatovyProstor.Exception);
                         }
 
