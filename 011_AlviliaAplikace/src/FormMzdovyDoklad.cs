@@ -107,6 +107,10 @@ namespace Alvilia.Aplikace
                     string chyby = "";
                     doklad.NactiRZD(ref chyby);
                     doklad.AktualizujSumarDM();
+                    if (!string.IsNullOrWhiteSpace(chyby))
+                    {
+                        SupervisorCore.ShowDialogMessage(chyby);
+                    }
                     SupervisorCore.HideWaitForm();
                 }
                 SupervisorCore.HideWaitForm();
