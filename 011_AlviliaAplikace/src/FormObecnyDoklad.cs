@@ -407,7 +407,8 @@ namespace Alvilia.Aplikace
                     }
                     catch (Exception ex)
                     {
-                        // The wait window is hidden only on the success path.
+                        // The wait window is hidden here as well as on the success path.
+                        SupervisorCore.HideWaitForm();
                         SupervisorCore.ShowDialogMessage("Neočekávaná chyba při zúčtování DPH:" + Environment.NewLine + ex.Message, "", AXDialogButtons.OK);
                     }
                 }
