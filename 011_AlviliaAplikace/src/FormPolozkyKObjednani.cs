@@ -98,22 +98,22 @@ namespace Alvilia.Aplikace
 
                 foreach (var o in c)
                 {
-                    // This only raises the card's own in-memory NaCeste; it is added on every
-                    // load.
+                    // This raises only the pool of this load, not the card's own NaCeste.
+                    var naCesteKarty = o.NaCeste;
                     if (naCestePodleSkladu.TryGetValue((o.Polozka.Oid, o.Sklad.Oid), out var vyskladneno))
                     {
-                        o.NaCeste += vyskladneno;
+                        naCesteKarty += vyskladneno;
                     }
 
                     if (!naCeste.ContainsKey(o.Polozka.Oid))
                     {
                         // The pool holds stock plus in-transit per product summed over all listed
                         // cards, e.g. 5 + 2 in one warehouse and 3 + 0 in another gives 10.
-                        naCeste.Add(o.Polozka.Oid, o.ZustatekMnozstvi + o.NaCeste);
+                        naCeste.Add(o.Polozka.Oid, o.ZustatekMnozstvi + naCesteKarty);
                     }
                     else
                     {
-                        naCeste[o.Polozka.Oid] += (o.ZustatekMnozstvi + o.NaCeste);
+                        naCeste[o.Polozka.Oid] += (o.ZustatekMnozstvi + naCesteKarty);
                     }
                 }
 
@@ -133,10 +133,10 @@ namespace Alvilia.Aplikace
                         if (pp.Strana == DruhPrijemVydejEnum.Výdej)
                         {
                             // dalsso mnozstvo objednej
-                            var oberac = Math.Min(pp.PotvrzeneMnozstvi, naCeste[pp.Produkt]);
+                            var oberac = Math.Min(pp.PotvrzeneMnozstvi, Math.Max(0, naCeste[pp.Produkt]));
                             // Guards against a pool already driven to zero or below by earlier
-                            // demands; with a negative pool the Min is negative and the full
-                            // demand plus that amount is ordered.
+                            // demands; with a negative pool nothing is taken and the full
+                            // demand is ordered.
                             if (oberac > 0)
                             {
                                 naCeste[pp.Produkt] -= oberac;
