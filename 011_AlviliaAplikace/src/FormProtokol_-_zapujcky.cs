@@ -97,15 +97,17 @@ namespace Alvilia.Aplikace
                         }
                         else if (protokol.Odberatel != null)
                         {
-                            // Without a loan, every item of any of the customer's loans with no
-                            // handover row is taken. Here there is no issued-state filter and no
-                            // duplicate check against rows already on the protocol.
+                            // Without a loan, every issued item of any of the customer's loans with
+                            // no handover row is taken. Items that already have an unsaved row on
+                            // this protocol are skipped.
                             var zapujckaRadky = protokol?.Session.Query<RadekZapujcky>()
-                            .Where(x => x.RadekProtokoluPredani == null && x.Zapujcka.Odberatel == protokol.Odberatel);
+                            .Where(x => x.Stav == StavZapujckyStrojeEnum.Zapůjčeno && x.RadekProtokoluPredani == null && x.Zapujcka.Odberatel == protokol.Odberatel);
 
 
                             foreach (var zapujckaRadek in zapujckaRadky)
                             {
+                                if (protokol.Radky.Any(x => x.RadekZapujcky == zapujckaRadek))
+                                    continue;
                                 var newRadek = new RadekProtokoluPredani(protokol.Session);
                                 protokol.Radky.Add(newRadek);
                                 newRadek.RadekZapujcky = zapujckaRadek;
