@@ -192,6 +192,16 @@ namespace Alvilia.Aplikace
         /// </summary>
         public void NastavData()
         {
+            // Unsaved series made by a previous Create are removed from the session before the
+            // rows are rebuilt.
+            var predchozi = Tabulka?.Data as Alvilia.Aplikace.UpdatabelCollection<Alvilia.Aplikace.DataRadaProNovyRok>;
+            if (predchozi is not null)
+            {
+                foreach (var x in predchozi.Where(x => x.Existuje == false && x.NovaRada is not null))
+                {
+                    x.NovaRada.Delete();
+                }
+            }
             // Non-short-circuit & is harmless here because both operands are plain null checks.
             if (proRok is not null
                 & podleRoku is not null)
