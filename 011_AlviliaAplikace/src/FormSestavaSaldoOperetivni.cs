@@ -334,8 +334,8 @@ namespace Alvilia.Aplikace
                                        SubjektObec = g.Max(x => x.SubjektObec),
                                        CastkaKUhradeKcP = g.Sum(x => x.JePohledavka ? x.castkaKUhradeKc : 0),
                                        CastkaKUhradeKcZ = g.Sum(x => x.JeZavazek ? x.castkaKUhradeKc : 0),
-                                       CastkaKUhrazenoKcP = g.Sum(x => x.JePohledavka ? AXMath.Round(x.CastkaUhrazeno * Convert.ToDecimal(x.KurzMeny),2) : 0),
-                                       CastkaKUhrazenoKcZ = g.Sum(x => x.JeZavazek ? AXMath.Round(x.CastkaUhrazeno * Convert.ToDecimal(x.KurzMeny), 2) : 0)
+                                       CastkaKUhrazenoKcP = g.Sum(x => x.JePohledavka ? (Nastaveni.NeprimaKotace ? AXMath.Round(x.CastkaUhrazeno / Convert.ToDecimal(x.KurzMeny), 2) : AXMath.Round(x.CastkaUhrazeno * Convert.ToDecimal(x.KurzMeny),2)) : 0),
+                                       CastkaKUhrazenoKcZ = g.Sum(x => x.JeZavazek ? (Nastaveni.NeprimaKotace ? AXMath.Round(x.CastkaUhrazeno / Convert.ToDecimal(x.KurzMeny), 2) : AXMath.Round(x.CastkaUhrazeno * Convert.ToDecimal(x.KurzMeny), 2)) : 0)
                                    };
 
 
@@ -368,7 +368,7 @@ namespace Alvilia.Aplikace
                                        SubjektIco = g.Max(x => x.SubjektIco),
                                        SubjektObec = g.Max(x => x.SubjektObec),
                                        CastkaKUhradeKc = g.Sum(x => x.castkaKUhradeKc),
-                                       CastkaKUhrazenoKc = g.Sum(x => AXMath.Round(x.CastkaUhrazeno * Convert.ToDecimal(x.KurzMeny), 2))
+                                       CastkaKUhrazenoKc = g.Sum(x => Nastaveni.NeprimaKotace ? AXMath.Round(x.CastkaUhrazeno / Convert.ToDecimal(x.KurzMeny), 2) : AXMath.Round(x.CastkaUhrazeno * Convert.ToDecimal(x.KurzMeny), 2))
                                    };
 
 

@@ -237,9 +237,9 @@ public class FormSestavaKontrolaZuctovani : FormSestavaTyp2<PolozkaSaldokonta>
                                 ,
                                 castkaKUhradeKc = p.castkaKUhradeKc
                                 ,
-                                CastkaUhrazenoKc = AXMath.Round(p.CastkaUhrazeno * Convert.ToDecimal(p.KurzMeny), 2)
+                                CastkaUhrazenoKc = (SupervisorKlasikCore.Nastaveni.NeprimaKotace ? AXMath.Round(p.CastkaUhrazeno / Convert.ToDecimal(p.KurzMeny), 2) : AXMath.Round(p.CastkaUhrazeno * Convert.ToDecimal(p.KurzMeny), 2))
                                 ,
-                                CastkaDodanoKc = AXMath.Round(p.CastkaDodano * Convert.ToDecimal(p.KurzMeny), 2)
+                                CastkaDodanoKc = (SupervisorKlasikCore.Nastaveni.NeprimaKotace ? AXMath.Round(p.CastkaDodano / Convert.ToDecimal(p.KurzMeny), 2) : AXMath.Round(p.CastkaDodano * Convert.ToDecimal(p.KurzMeny), 2))
                             })
                             .ToList();
 

@@ -183,8 +183,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     p.PolozkaKod,
                     p.SubjektNazev,
                     castkaKUhradeKc = p.castkaKUhradeKc,
-                    CastkaUhrazenoKc = AXMath.Round(p.CastkaUhrazeno * Convert.ToDecimal(p.KurzMeny), 2),
-                    CastkaDodanoKc = AXMath.Round(p.CastkaDodano * Convert.ToDecimal(p.KurzMeny), 2)
+                    CastkaUhrazenoKc = (SupervisorKlasikCore.Nastaveni.NeprimaKotace ? AXMath.Round(p.CastkaUhrazeno / Convert.ToDecimal(p.KurzMeny), 2) : AXMath.Round(p.CastkaUhrazeno * Convert.ToDecimal(p.KurzMeny), 2)),
+                    CastkaDodanoKc = (SupervisorKlasikCore.Nastaveni.NeprimaKotace ? AXMath.Round(p.CastkaDodano / Convert.ToDecimal(p.KurzMeny), 2) : AXMath.Round(p.CastkaDodano * Convert.ToDecimal(p.KurzMeny), 2))
                 }).ToList();
 
                 // The full outer join keeps items present on only one side; the two default
