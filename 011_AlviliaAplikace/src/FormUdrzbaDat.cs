@@ -286,9 +286,9 @@ namespace Alvilia.Aplikace
 					    // This table is emptied completely, regardless of the chosen year.
 					    string s1 = $"delete from SkladovaKartaSerieLokace";
 					    session.ExecuteNonQuery(s1);
-					    // Barcodes are removed for every series that no movement still references,
+					    // Barcodes are removed for every series that the next delete removes,
 					    // across all years.
-					    s1 = $"delete carovykodobjektu where not exists (SELECT* from pohybproduktu where serie= carovykodobjektu.Serie)";
+					    s1 = $"delete carovykodobjektu where Serie is not null and not exists (SELECT* from pohybproduktu where serie= carovykodobjektu.Serie or NaSerii = carovykodobjektu.Serie) and not exists(SELECT * from RadekInventuryZasob where serie = carovykodobjektu.Serie) and not exists(SELECT * from PozadavekNaProdukt where serie = carovykodobjektu.Serie) and not exists(SELECT * from RadekFakturyVystavene where serie = carovykodobjektu.Serie)";
 					    session.ExecuteNonQuery(s1);
 
 					    // A series survives if any remaining movement (as Serie or NaSerii),
