@@ -156,10 +156,9 @@ public class FormUlohaHlaseniORO : Forms.FormKlasik
                 ButtonVybrat.Enabled = false;
                 ButtonExportovat.Enabled = true;
                 Tabulka.Enabled = true;
-                // The date stays editable after a build, but the exports take the date from this
-                // field, so changing it puts a different day into the file headers than the rows
-                // actually cover.
-                dateEditKeDni.Enabled = true;
+                // The date is locked after a build because the exports take the date from this
+                // field, so it always matches the day the rows cover.
+                dateEditKeDni.Enabled = false;
             }
         }
         catch (Exception ex)
