@@ -545,6 +545,7 @@ namespace Alvilia.Aplikace
             }
             finally
             {
+                ButtonVybrat.Enabled = !ButtonVystavit.Enabled;
                 SupervisorCore.HideWaitForm();
             }
 
