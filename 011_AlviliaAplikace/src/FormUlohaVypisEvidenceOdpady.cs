@@ -410,10 +410,10 @@ namespace Alvilia.Aplikace
                     PostovniAdresa pa = osoba.Sidlo;
                     XElement adSKont = new XElement("AdresaSidlo");
                     adS.Add(adSKont);
-                    adSKont.Add(new XElement("Obec", pa.Obec));
-                    adSKont.Add(new XElement("Ulice", pa.Ulice));
-                    adSKont.Add(new XElement("Psc", pa.PSC));
-                    adSKont.Add(new XElement("ZUJ", pa.ZUJ));
+                    adSKont.Add(new XElement("Obec", pa?.Obec));
+                    adSKont.Add(new XElement("Ulice", pa?.Ulice));
+                    adSKont.Add(new XElement("Psc", pa?.PSC));
+                    adSKont.Add(new XElement("ZUJ", pa?.ZUJ));
 
                 }
                 else if (con is Firma)
@@ -444,11 +444,11 @@ namespace Alvilia.Aplikace
                         PostovniAdresa pa = osoba.Sidlo;
                         XElement adSKont = new XElement("AdresaSidlo");
                         adS.Add(adSKont);
-                        adSKont.Add(new XElement("Ulice", pa.Ulice));
-                        adSKont.Add(new XElement("Obec", pa.Obec));
-                        adSKont.Add(new XElement("PSC", pa.PSC));
+                        adSKont.Add(new XElement("Ulice", pa?.Ulice));
+                        adSKont.Add(new XElement("Obec", pa?.Obec));
+                        adSKont.Add(new XElement("PSC", pa?.PSC));
                         adSKont.Add(new XElement("Stat", "CZ"));
-                        adSKont.Add(new XElement("ZUJ", pa.ZUJ));
+                        adSKont.Add(new XElement("ZUJ", pa?.ZUJ));
                     }
                     else
                     {
@@ -505,17 +505,17 @@ namespace Alvilia.Aplikace
                         PostovniAdresa pa = osoba.Sidlo;
                         XElement adSKont = new XElement("AdresaSidlo");
                         adS.Add(adSKont);
-                        adSKont.Add(new XElement("Ulice", pa.Ulice));
-                        adSKont.Add(new XElement("Obec", pa.Obec));
-                        adSKont.Add(new XElement("PSC", pa.PSC));
-                        adSKont.Add(new XElement("ZUJ", pa.ZUJ));
+                        adSKont.Add(new XElement("Ulice", pa?.Ulice));
+                        adSKont.Add(new XElement("Obec", pa?.Obec));
+                        adSKont.Add(new XElement("PSC", pa?.PSC));
+                        adSKont.Add(new XElement("ZUJ", pa?.ZUJ));
 
                         adSKont = new XElement("AdresaProvoz");
                         adS.Add(adSKont);
-                        adSKont.Add(new XElement("Ulice", pa.Ulice));
-                        adSKont.Add(new XElement("Obec", pa.Obec));
-                        adSKont.Add(new XElement("PSC", pa.PSC));
-                        adSKont.Add(new XElement("ZUJ", pa.ZUJ));
+                        adSKont.Add(new XElement("Ulice", pa?.Ulice));
+                        adSKont.Add(new XElement("Obec", pa?.Obec));
+                        adSKont.Add(new XElement("PSC", pa?.PSC));
+                        adSKont.Add(new XElement("ZUJ", pa?.ZUJ));
                     }
 
                 }
@@ -569,10 +569,10 @@ namespace Alvilia.Aplikace
                     PostovniAdresa pa = firm.Sidlo;
                     XElement adSKont = new XElement("AdresaSidlo");
                     adS.Add(adSKont);
-                    adSKont.Add(new XElement("Ulice", pa.Ulice));
-                    adSKont.Add(new XElement("Obec", pa.Obec));
-                    adSKont.Add(new XElement("PSC", pa.PSC));
-                    adSKont.Add(new XElement("ZUJ", pa.ZUJ));
+                    adSKont.Add(new XElement("Ulice", pa?.Ulice));
+                    adSKont.Add(new XElement("Obec", pa?.Obec));
+                    adSKont.Add(new XElement("PSC", pa?.PSC));
+                    adSKont.Add(new XElement("ZUJ", pa?.ZUJ));
 
                     // The provoz address is the branch's own Sidlo when it has one. Otherwise it
                     // falls back to the parent firm's seat, which is already written as
@@ -583,10 +583,10 @@ namespace Alvilia.Aplikace
                     }
                     adSKont = new XElement("AdresaProvoz");
                     adS.Add(adSKont);                    
-                    adSKont.Add(new XElement("Ulice", pa.Ulice));
-                    adSKont.Add(new XElement("Obec", pa.Obec));
-                    adSKont.Add(new XElement("PSC", pa.PSC));
-                    adSKont.Add(new XElement("ZUJ", pa.ZUJ));
+                    adSKont.Add(new XElement("Ulice", pa?.Ulice));
+                    adSKont.Add(new XElement("Obec", pa?.Obec));
+                    adSKont.Add(new XElement("PSC", pa?.PSC));
+                    adSKont.Add(new XElement("ZUJ", pa?.ZUJ));
                 }
             }
 
