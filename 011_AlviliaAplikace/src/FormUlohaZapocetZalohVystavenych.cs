@@ -131,6 +131,9 @@ namespace Alvilia.Aplikace
 			this.Add(ButtonOznacitNic);
 			this.ButtonOznacitNic.Clicked += ButtonOznacitNic_Clicked;
 
+			labelPodleKnihy = new AXLabelControl(this, "labelPodleKnihy");
+			this.Add(labelPodleKnihy);
+
 			checkboxOdeslatEmail = new AXCheckBoxControl(this, "checkboxOdeslatEmail");
 			checkboxOdeslatEmail.Caption = "Odeslat DDPP emailem";
 			this.checkboxOdeslatEmail.AlwaysEditable = true;
@@ -478,10 +481,8 @@ namespace Alvilia.Aplikace
 						nov2.Mena = menaAr;
 
 						float kurz = 1f;
-						if ((txtBoxKurz.Data is float) && ((float) txtBoxKurz.Data > 1))
-							kurz = (float)txtBoxKurz.Data;
-						else if (txtBoxKurz.Data != null && float.TryParse(Convert.ToString(txtBoxKurz.Data), out float kurzZadany) && kurzZadany > 1)
-							kurz = kurzZadany;
+						if (float.TryParse(Convert.ToString(txtBoxKurz.Data), out float zadanyKurz) && zadanyKurz > 0)
+							kurz = zadanyKurz;
 						nov2.KurzMeny = kurz;
 
 						foreach (var cur in VybraneZV.Where(x => x.Zapocist))
