@@ -545,9 +545,6 @@ namespace Alvilia.Aplikace
                                 zapis503.PolozkaSalda = space2.Query<PolozkaSaldokonta>().FirstOrDefault(x => x.Oid == item.PolozkaOid);
                                 zapis503.Ucet = zapis503.PolozkaSalda.Ucet;
                                 zapis503.CastkaKC = item.DouctovatDal;
-                                // The same record was already added to UcetniZapisy above; this
-                                // adds it a second time.
-                                doklad.UcetniZapisy.Add(zapis503);
                                 pocetDal++;
                                 SupervisorCore.ShowWaitWindow($"Vytváří se dorovnání DAL kurzových rozdílů záloh {pocetDal}/{pocetAll}");
                             }
