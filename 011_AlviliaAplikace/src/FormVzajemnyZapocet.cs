@@ -121,11 +121,10 @@ namespace Alvilia.Aplikace
                     radek.Castka = 0;
                 }
 
-                // Totals are taken over every line before any amounts are allocated. This line
-                // assumes every row has a balance item, because a null PolozkaSalda would throw
-                // here.
-                decimal zapocetMD = zapocet.Radky.Sum(x => x.PolozkaSalda.MameZaplatit);
-                decimal zapocetDal = zapocet.Radky.Sum(x => x.PolozkaSalda.MajiZaplatit);
+                // Totals are taken over every line before any amounts are allocated. Lines
+                // without a balance item are left out of the totals.
+                decimal zapocetMD = zapocet.Radky.Where(x => x.PolozkaSalda != null).Sum(x => x.PolozkaSalda.MameZaplatit);
+                decimal zapocetDal = zapocet.Radky.Where(x => x.PolozkaSalda != null).Sum(x => x.PolozkaSalda.MajiZaplatit);
 
 
                 // Both sides are capped at the smaller total. For example, receivables of 1000 and
