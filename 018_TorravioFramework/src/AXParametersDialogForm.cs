@@ -22,7 +22,7 @@ namespace Torravio.Framework
         {
             if (type.IsNumericNotDecimal())
             {
-                AddNumber(name, caption, data, type == typeof(int) ? "n0" : "n2");
+                AddNumber(name, caption, data, type == typeof(int) ? "n0" : "n2", type);
                 return;
             }
             if (type == typeof(decimal))
@@ -32,7 +32,7 @@ namespace Torravio.Framework
             }
             if (type == typeof(string))
             {
-                AddText(name, caption, data, "c0");
+                AddText(name, caption, data, null);
                 return;
             }
             if (type == typeof(DateTime))
@@ -47,14 +47,14 @@ namespace Torravio.Framework
             }
         }
 
-        public void AddNumber(string name, string caption = null, object data = null, string mask = null)
+        public void AddNumber(string name, string caption = null, object data = null, string mask = null, Type type = null)
         {
             var number = new AXTextDataField(Form)
             {
                 Name = name,
                 Caption = caption,
                 Mask = mask,
-                DataMemberInfo = typeof(int),
+                DataMemberInfo = type ?? typeof(int),
             };
             number.Data = data;
             Add(number);

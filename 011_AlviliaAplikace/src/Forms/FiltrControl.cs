@@ -376,11 +376,15 @@ namespace Alvilia.Aplikace.Forms
         {
 	        // Types that match no branch add no field; int gets mask "n0", other numbers "n2".
 	        if (type.IsNumericNotDecimal())
-                AddNumber(name,caption,data,type == typeof(int)?"n0":"n2");
+            {
+                var n = AddNumber(name,caption,data,type == typeof(int)?"n0":"n2");
+                n.DataMemberInfo = type;
+                n.Data = data;
+            }
 	        else if (type == typeof(decimal))
                 AddCurrency(name, caption, data, "c0");
 	        else if (type == typeof(string))
-                AddText(name, caption, data, "c0");
+                AddText(name, caption, data, null);
 	        else if (type == typeof(DateTime))
                 AddDateTime(name, caption, data, "d");
 	        else if (type == typeof(bool))
