@@ -41,9 +41,8 @@ namespace Alvilia.Aplikace.Forms
 				case "Vyrobce" : return "Polozka_Vyrobce_Nazev";
 				case "PobockaKraj" : return "Pobocka_Okres_Kraj_Nazev";
 				case "PobockaObec" : return "Pobocka_Obec";
-				// PobockaOkres and Okres resolve to the same path, so both group and filter
-				// identically.
-				case "PobockaOkres" : return "Pobocka_Firma_Okres_Nazev";
+				// PobockaOkres resolves to the branch's own district, matching PobockaKraj.
+				case "PobockaOkres" : return "Pobocka_Okres_Nazev";
 				case "PobockaPSC" : return "Pobocka_psc";
 				case "Okres" : return "Pobocka_Firma_Okres_Nazev";
 				case "Kraj" : return "Pobocka_Firma_Okres_Kraj_Nazev";
