@@ -484,14 +484,14 @@ namespace Alvilia.Aplikace.Forms
         }
 
         /// <summary>
-        /// Clears the request first. Reloads only when unsaved changes exist; otherwise it only
+        /// Clears the request first. Reloads only when no unsaved changes exist; otherwise it only
         /// shows a message that changes appear after saving.
         /// </summary>
         public void ReloadAfterRequested()
         {
             ReloadRequested = false;
 
-            if (DataSpace?.ChangedObjectsExist == true)
+            if (DataSpace?.ChangedObjectsExist != true)
             {
                 this.ReloadData(false);
             }
@@ -581,11 +581,11 @@ namespace Alvilia.Aplikace.Forms
                 {
                     // A newly assigned collection receives all three filters at once, so filters
                     // set before the collection existed still take effect. The temporary filter
-                    // goes to the system filters here but to the user filters in the DocasnyFiltr
+                    // goes to the user filters here, as in the DocasnyFiltr
                     // setter.
                     _Collection.Filters.SystemFilters.SetFilter(FiltrVazeb, "filtrVazeb");
                     _Collection.Filters.SystemFilters.SetFilter(FiltrHledacku, "filtrHledacku");
-                    Collection.Filters.SystemFilters.SetFilter(DocasnyFiltr, "axUserCriteria");
+                    Collection.Filters.UserFilters.SetFilter(DocasnyFiltr, "axUserCriteria");
                 }
             }
         }
