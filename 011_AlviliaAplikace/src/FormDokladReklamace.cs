@@ -60,9 +60,9 @@ namespace Alvilia.Aplikace
 				// The mail goes to ProvozovnaKontaktniEmail.
 				if (!string.IsNullOrWhiteSpace(doklad.ProvozovnaKontaktniEmail))
 				{
-					string reportName = Doklad.Sablona.ReportDokladu2?.Name;
+					string reportName = Doklad.Sablona?.ReportDokladu2?.Name;
 					string teloEmailu = $"Dobrý den,\r\n\r\nv příloze Vám zasíláme reklamační protokol.";
-					if (Doklad.Sablona.ReportTeloEmailu2 != null)
+					if (Doklad.Sablona?.ReportTeloEmailu2 != null)
 					{
 						teloEmailu = AplikaceHelperCore.Implementace.VyexportujTeloEmailuDoHtml(Doklad, Doklad.Sablona.ReportTeloEmailu2?.Name);
 					}

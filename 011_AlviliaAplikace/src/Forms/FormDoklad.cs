@@ -479,7 +479,7 @@ namespace Alvilia.Aplikace.Forms
 
             AXSaveAndNewMenuButton = new AXMenuButton(this, null);
             AXSaveAndNewMenuButton.Caption = "Uložit a pořídit";
-            if (DataType == typeof(DodaciList) || Sestaveni.PrihlaseneSestaveni.Nazev == "KASA" || SupervisorKlasikCore.Nastaveni.F12UloziAPoridiNovyDoklad)
+            if ((DataType == typeof(DodaciList) && Sestaveni.PrihlaseneSestaveni.Nazev == "KASA") || SupervisorKlasikCore.Nastaveni.F12UloziAPoridiNovyDoklad)
                 AXSaveAndNewMenuButton.ShortCut = "F12";
             AXSaveAndNewMenuButton.ImageName = "SaveAndNew";
             AXSaveAndNewMenuButton.ImageVisibility = AXControl.AXImageVisibilityEnum.Menu;
@@ -783,7 +783,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 // Claims are e-mailed to the supplier address using the report of the document's
                 // template. All other documents go through the "odeslidoc" platform action.
-                var rep = Doklad.Sablona.ReportDokladu?.Name;
+                var rep = Doklad.Sablona?.ReportDokladu?.Name;
 
 
                 await EmailHelper.SendEmail(
@@ -1140,11 +1140,17 @@ namespace Alvilia.Aplikace.Forms
         {
             
 
-            // This starts a document in the current series when one is loaded, and then still runs
-            // the single-series path below. The collection is replaced again in that case.
+            // This starts a document in the current series when one is loaded and copies into it.
+            // When that document is created, the single-series path below does not run.
             if (this.Doklad != null)
             {
-                this.Poridit(this.Doklad.Rada);
+                var novyDoklad = this.Poridit(this.Doklad.Rada) as DatovyObjekt;
+                if (novyDoklad != null)
+                {
+                    if (kzkopirovani != null)
+                        kzkopirovani.ZkopirujSe(novyDoklad);
+                    return;
+                }
             } 
 
             ZmenStavEditace(TypPraceSDatyEnum.Zalozeni);
@@ -1430,9 +1436,9 @@ namespace Alvilia.Aplikace.Forms
                     // The deletion happens in the session and is written by the following save,
                     // after which the form closes.
                     DataSpace.Session.Delete(Collection.Collection);
-                }
 
-                UlozitAsync((s, e) => Close());
+                    UlozitAsync((s, e) => Close());
+                }
             }
         }
 
