@@ -455,16 +455,16 @@ namespace Alvilia.Aplikace
                     }
 
 
-                    // Datum z ceho se doúčtovat bude
-                    nDoklad.Datum = datum;
-                    nDoklad.Popis = "Dorovnání odpočtu přijatých záloh";
-                    
                     if (nDoklad == null)
                     {
                         protokol += $"Chyba při vytvoření účetního dokladu";
                     }
                     else
                     {
+                        // Datum z ceho se doúčtovat bude
+                        nDoklad.Datum = datum;
+                        nDoklad.Popis = "Dorovnání odpočtu přijatých záloh";
+
                         // The entries use the currency chosen when items were selected, not
                         // whatever the lookup shows now.
                         var menaUcetni = mydp.Query<Mena>().Where(x => x.Oid == this.oidVybraneMeny).FirstOrDefault();

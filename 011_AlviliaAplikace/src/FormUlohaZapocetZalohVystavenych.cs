@@ -453,11 +453,6 @@ namespace Alvilia.Aplikace
 					int cisloZapisuObecArr = 1, cisloRadkuObecArr = 1;
 
 					poridMe = (ObecnyUcetniDoklad)Doklad.Poridit(radaDokladu);
-					// Datum and Popis are set before the null check below, so a null from
-					// Doklad.Poridit would throw here and end in the exception handler rather than
-					// in the protocol message.
-					poridMe.Datum = datumProclackeni;
-					poridMe.Popis = "Zápočet přijatých a vrácených záloh";
 
 					if (poridMe == null)
 					{
@@ -465,6 +460,8 @@ namespace Alvilia.Aplikace
 					}
 					else
 					{
+						poridMe.Datum = datumProclackeni;
+						poridMe.Popis = "Zápočet přijatých a vrácených záloh";
 						UcetniZapis nov1 = null, nov2 = null;
 						Ucet ucetPouz = dp.Query<Ucet>().FirstOrDefault(x => x.Kod == "395999");
 						Mena menaAr = dp.Query<Mena>().FirstOrDefault(x => x.Oid == oidVybraneMeny);

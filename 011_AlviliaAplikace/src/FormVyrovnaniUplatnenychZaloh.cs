@@ -428,14 +428,13 @@ namespace Alvilia.Aplikace
                     }
                     doklad = (ObecnyUcetniDoklad)Doklad.Poridit(poslrada);
 
-                    doklad.Datum = datum;
-                    doklad.Popis = "Doúčtování kurzových rozdílů vyrovnaných záloh";
-
                     if (doklad == null)
                     {
                         zprava += $"Chyba při vytvoření účetního dokladu";
                         return;
                     }
+                    doklad.Datum = datum;
+                    doklad.Popis = "Doúčtování kurzových rozdílů vyrovnaných záloh";
 
 
                     Mena meVyberu = cs;

@@ -295,7 +295,7 @@ namespace Alvilia.Aplikace.Forms
                         newDataObject = dok;
 
 
-                        if (dok.Rada?.Serializace != null)
+                        if (dok?.Rada?.Serializace != null)
                         {
                             // The series can carry a form layout; it is applied only while the
                             // form is not yet shown.
