@@ -289,7 +289,7 @@ namespace Alvilia.Aplikace.Forms
                 }
                 catch (Exception ex)
                 {
-                    SupervisorCore.LogException(ex);
+                    SupervisorCore.ShowException(ex);
                 }
                 finally
                 {
