@@ -498,7 +498,7 @@ namespace Alvilia.Aplikace.Forms
 
             if (Data != null && !PotlacitTisk)
             {
-                DejReport().PrintReport(this, sDotazem, pocetKopii);
+                DejReport()?.PrintReport(this, sDotazem, pocetKopii);
             }
             // The form closes itself only when it runs without a task and is visible. This happens
             // even when printing was skipped for missing data.
@@ -624,9 +624,9 @@ namespace Alvilia.Aplikace.Forms
             if (Data != null && !PotlacitTisk)
             {
                 if (this.AsDialog)
-                    DejReport().PrintPreviewDialog(this);
+                    DejReport()?.PrintPreviewDialog(this);
                 else
-                    DejReport().PrintPreview(this);
+                    DejReport()?.PrintPreview(this);
             }
 
             // A task-less form closes after preview unless StayOpenAfterPreview is set.
@@ -717,7 +717,7 @@ namespace Alvilia.Aplikace.Forms
             var dataProSestavu = data ?? Data;
             AXSourceGuard.Require(dataProSestavu, "data sestavy");
             // A single data object that refuses printing makes the method return null instead of a
-            // report. Callers that chain a call on the result will then throw.
+            // report. Print and preview then show nothing; the exports call on the result unchecked.
             foreach (var item in dataProSestavu.OfType<DatovyObjekt>())
             {
                 if (!item.CanBePrinted())
