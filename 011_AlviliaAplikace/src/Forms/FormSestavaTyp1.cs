@@ -130,9 +130,13 @@ namespace Alvilia.Aplikace.Forms
             }
 
             var baseData = (XPCollection)VytvorDatovyZdroj();
-            // Unlike the generic variant, this one does not check the criteria for null before
+            var criteria = DejCriteria();
+            // Like the generic variant, this one checks the criteria for null before
             // calling ConverSyntax on them.
-            baseData.Criteria = DejCriteria().ConverSyntax((Session)DataSpace);
+            if (!object.Equals(criteria, null))
+            {
+                baseData.Criteria = criteria.ConverSyntax((Session)DataSpace);
+            }
             baseData.Load();
 
             PoNacteniDat(baseData);
