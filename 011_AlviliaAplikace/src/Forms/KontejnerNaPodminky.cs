@@ -110,11 +110,11 @@ namespace Alvilia.Aplikace.Forms
         {
             // The width comes from the caption with the most characters, which is not always the
             // widest one when drawn, plus a 20-pixel margin, converted to DPI-independent units.
-            // With no conditions an empty string is measured. A null caption would throw when its
-            // Length is read.
+            // With no conditions an empty string is measured. A null caption counts as having no
+            // characters.
             VelikostPopisku = (Supervisor.MeasureString(Podminky.Values
                 .Select(x => ((AXControl)x).Caption)
-                .OrderByDescending(x => x.Length)
+                .OrderByDescending(x => x?.Length ?? 0)
                 .FirstOrDefault() ?? "", null)
                 .Width + 20)
                     .ToDpiIndependent(dpi);
