@@ -645,7 +645,7 @@ namespace Alvilia.Aplikace.Forms
         {
             // pokud je zadaný výraz, ale zeptáme se na vlastnost, tak výraz musíme správně zstavit pro vlastnost
             // například výraz = Zakazka a my si chceme zpytat vlastnost Partner, tak musíme vytvořit správný výraz
-            if (!string.IsNullOrWhiteSpace(Vyraz) && JeDataObjekt && mask != null && Varianta == VariantaPodminkySestavyEnum.Where)
+            if (!string.IsNullOrWhiteSpace(Vyraz) && JeDataObjekt && mask != null)
             {
                 return CriteriaOperator.Parse(Vyraz + "." + mask);
             }
