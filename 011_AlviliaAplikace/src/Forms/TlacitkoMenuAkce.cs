@@ -46,6 +46,7 @@ namespace Alvilia.Aplikace.Forms
         }
 
         Akce _Akce;
+        Akce _VytvorenaAkce;
 
         public Akce Akce
         {
@@ -72,23 +73,22 @@ namespace Alvilia.Aplikace.Forms
         public IAXInteractive SpustAkci()
         {
              // An explicitly assigned action takes priority over TypAkce.
-             if (Akce != null)
+             if (Akce != null && Akce != _VytvorenaAkce)
             {
                 return Akce.SpustAkci(this);
             }
             // The Nestandardní type with no assigned action runs nothing and returns null.
             if (TypAkce != AkceSpusteniAkce.TypAkceEnum.Nestandardní)
             {
+                // Each run stores a new instance in Akce, so later clicks again pass the current
+                // TypAkce and Parametry, and Akce keeps the form of the last run.
+                Akce = _VytvorenaAkce = new AkceSpusteniAkce();
                 if (Parametry == null)
                 {
-                    // Each run replaces Akce, so the next click takes the branch above and reuses
-                    // this instance with no arguments.
-                    Akce = new AkceSpusteniAkce();
                     return Akce.SpustAkci(this, new object[] { TypAkce });
                 }
                 else
                 {
-                    Akce = new AkceSpusteniAkce();
                     // Parametry is passed as a named parameter "parameters" after the action type.
                     return Akce.SpustAkci(this, new object[] { TypAkce, new NamedParameter { Name = "parameters", Value = Parametry } });
                 }
