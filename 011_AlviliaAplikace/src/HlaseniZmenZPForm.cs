@@ -336,7 +336,7 @@ namespace Alvilia.Aplikace
 
         private void PodminkaZamestnanec_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
-            e.Criteria = podminkaZP.DejCriteria("Zamestnanec", x => (x as Zamestnanec) ?? x);
+            e.Criteria = podminkaZamestnanec.DejCriteria("Zamestnanec", x => (x as Zamestnanec) ?? x);
         }
 
         private void NazevSouboru_LinkOpened(object sender, EventArgs e)
@@ -504,8 +504,8 @@ namespace Alvilia.Aplikace
                 {
                     var zmr = DatovyProstor.Session.Query<ZamestnanecMesic>().Where(x => x.Zamestnanec.OsobniCislo == zam.OsobniCislo);
                     var zmrPoslStay = zmr.Select(p => new { Rok = p.Rok, Mesic = p.Mesic, KodZP = p.ZdravotniPojistovna.Kod, Prihlasen = p.ZdravotniPojisteni }).AddWherePart(podminkaZP.Criteria).OrderBy(x => x.Rok).ThenBy(x => x.Mesic).ToList().LastOrDefault();
-                    zam.KodPojistovny = zmrPoslStay.KodZP;
-                    zam.PrihlasenKZP = zmrPoslStay.Prihlasen;
+                    zam.KodPojistovny = zmrPoslStay?.KodZP;
+                    zam.PrihlasenKZP = zmrPoslStay?.Prihlasen ?? false;
                 }
 
                 if (criteria == null)
@@ -779,6 +779,8 @@ namespace Alvilia.Aplikace
 
         private async void ButtonExport_Clicked(object sender, EventArgs e)
         {
+            try
+            {
             string zakladCestyKPDF = "\\HOZ_";
             string TempPath = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             TempPath += @"\TorravioERP";
@@ -868,6 +870,8 @@ namespace Alvilia.Aplikace
                         xElementPomocny = xDoc.CreateElement("pdf", null);
                         nmspcd1.AppendChild(xElementPomocny);
                         DateTime dd = (DateTime)this.VyplnenoDne.Data;
+                        xElementZamZme.AppendChild(xDoc.CreateElement("DatVyp"));
+                        xElementZamZme.LastChild.InnerXml = UpravDatumProXDP(dd);
                         string period= dd.Year.ToString() + (dd.Month >= 10 ? dd.Month.ToString() : "0" + dd.Month.ToString());
 
                         string pdfNazev = "HOZ_2011_" + KodZP + ".pdf";
@@ -1020,6 +1024,11 @@ namespace Alvilia.Aplikace
                 {
                     File.Delete(el);
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                SupervisorCore.ShowException(ex);
             }
         }
         private void UlozZpHlaseniZamestnancu(IEnumerable<MujZamestnanec> zamestnanci, string zpusobOdeslani, string stav)
