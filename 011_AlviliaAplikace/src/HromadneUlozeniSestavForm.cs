@@ -530,10 +530,10 @@ namespace Alvilia.Aplikace
 				{
 					SupervisorCore.ShowWaitWindow("Ukládám sestavu Přehled kooperativa");
 					SestavaZakonnePojisteni sestavaReport = new SestavaZakonnePojisteni();
-					int mesic = DateTime.Today.Month;
-					// Quarter of today's date, rounded up: month 1..3 gives 1, 4..6 gives 2,
+					int mesic = (int)ControlMesic.Data;
+					// Quarter of the selected month, rounded up: month 1..3 gives 1, 4..6 gives 2,
 					// 10..12 gives 4. For example month 5 is 5/3 = 1 with remainder 2, so 2. It is
-					// taken from the system clock, not from ControlMesic, while the year comes
+					// taken from ControlMesic, while the year comes
 					// from ControlRok.
 					int kvartal = mesic / 3;
 					if (mesic % 3 > 0)
