@@ -258,9 +258,9 @@ namespace Alvilia.Aplikace.Import
                         Aktivita act = synch.Objekt.DejDatovyObjekt() as Aktivita;
                         if (act != null)
                         {
-                            // If the activity has no main user, act.Uzivatel is null and this
-                            // lookup throws.
-                            UzivatelAktivity ua = act.Uzivatele.FirstOrDefault(x => x.Uzivatel != null && x.Uzivatel.Oid == act.Uzivatel.Oid);
+                            // The flag goes to the activity user of the sync record's user; a
+                            // record without a user matches none.
+                            UzivatelAktivity ua = synch.Uzivatel == null ? null : act.Uzivatele.FirstOrDefault(x => x.Uzivatel != null && x.Uzivatel.Oid == synch.Uzivatel.Oid);
                             if (ua != null)
                             {
                                 ua.SynchronizovatOutlook = true;
