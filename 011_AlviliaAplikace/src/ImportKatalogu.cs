@@ -111,14 +111,14 @@ public static class ImportKatalogu
                     if (!ok)
                     {
                         SupervisorCore.ShowDialogMessage(errMsg, "Chyba", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Information);
-                        return;
+                        goto importBaleni;
                     }
 
                     // The used range starts at the first row, so for example 52 used rows give 50
                     // products after the ID row and the header row.
                     int pocetRadku = sheetSource.GetUsedRange().RowCount; 
                     if (SupervisorCore.ShowDialogMessage(string.Format("Naimportovat do katalogu {1} produktů{2}?", Environment.NewLine, pocetRadku - 2, firmaZDodavatele == null ? null: Environment.NewLine + "dodavatele " + firmaZDodavatele.Nazev), "Potvrzení", SupervisorCore.AXDialogButtons.YesNo, SupervisorCore.AXDialogIcons.Question) == SupervisorCore.AXDialogResultEnum.no)
-                        return;
+                        goto importBaleni;
 
                     SupervisorCore.ShowWaitWindow("Importuje se katalog ...");
 
@@ -388,6 +388,7 @@ public static class ImportKatalogu
             }
         }
 
+        importBaleni:
         if (!string.IsNullOrWhiteSpace(sourceFolderBaleni))
         {
             string vysledekImportu = "";
@@ -475,10 +476,10 @@ public static class ImportKatalogu
                                 if (!tempTyp.Contains('/'))             // tohle je Freeport --> první řádek
                                            // prvni Balik
                                 {
-                                    p.Session.Delete(tempProduct.Baleni);
-                                    tempProduct.ViceBaliku = true;
                                     if (int.TryParse(tempTyp, out var pocetBaleni))
                                     {
+                                        p.Session.Delete(tempProduct.Baleni);
+                                        tempProduct.ViceBaliku = true;
                                         for (int i = 1; i <= pocetBaleni; i++)
                                         {
                                             var novy = new BaleniProduktu(p);
@@ -489,7 +490,6 @@ public static class ImportKatalogu
                                             novy.Delka = tempRozmerHloubka;
                                             novy.Vyska = tempRozmerVyska;
                                             novy.Popis = tempText1;
-                                            novy.Kod = act;
                                             tempProduct.Baleni.Add(novy);
                                         }
                                     }
@@ -524,7 +524,6 @@ public static class ImportKatalogu
                                     BaleProd.Delka = tempRozmerHloubka;
                                     BaleProd.Vyska = tempRozmerVyska;
                                     BaleProd.Popis = tempText1;
-                                    BaleProd.Kod = act;
                                     tempProduct.Baleni.Add(BaleProd);
                                 }
                             }
