@@ -267,9 +267,12 @@ namespace Alvilia.Aplikace
             // nothing without a file.
             if (!string.IsNullOrWhiteSpace(jmenoSouboru))
             {
-                // Direct cast: an empty date field would throw here instead of reporting a
-                // message.
-                DateTime datumParu = (DateTime)dateEditDatumPrijemky.Data;
+                // An empty date field is reported in the log and the import is not started.
+                if (!(dateEditDatumPrijemky.Data is DateTime datumParu))
+                {
+                    MemoDataFieldProtokol.Data = "CHYBA - Není vyplněno datum příjmu.";
+                    return;
+                }
 
                 BLImporty.NactiPocatecniStavyZasobXLS(this.DatovyProstor, jmenoSouboru, rd, ref protokol, datumParu);
                 MemoDataFieldProtokol.Data = protokol;
