@@ -234,10 +234,10 @@ public class FormPotvrzeniOCistychPrijmech : FormSestavaTyp2<ZamestnanecMzdovyLi
         return new
         {
             Popis = DejPopisCriteria(),
-            RokOd = (int)ControlRokOd.Data,
-            RokDo = (int)ControlRokDo.Data,
-            MesicOd = (int)ControlMesicOd.Data,
-            MesicDo = (int)ControlMesicDo.Data,
+            RokOd = (int)(ControlRokOd.Data ?? AktualniRok),
+            RokDo = (int)(ControlRokDo.Data ?? AktualniRok),
+            MesicOd = (int)(ControlMesicOd.Data ?? AktualniMesic),
+            MesicDo = (int)(ControlMesicDo.Data ?? AktualniMesic),
             ZpracovalJmeno,
             ZpracovalTelefon
         };
