@@ -348,7 +348,21 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
      public override IList DejData()
      {
+       var exekutorskyUrad = ExekutorskyUrad.Data;
+       var exekutor = Exekutor.Data;
+       var exekutorUlice = ExekutorUlice.Data;
+       var exekutorCisloPopisne = ExekutorCisloPopisne.Data;
+       var exekutorMesto = ExekutorMesto.Data;
+       var exekutorPSC = ExekutorPSC.Data;
+
        ClearGUI();
+
+       ExekutorskyUrad.Data = exekutorskyUrad;
+       Exekutor.Data = exekutor;
+       ExekutorUlice.Data = exekutorUlice;
+       ExekutorCisloPopisne.Data = exekutorCisloPopisne;
+       ExekutorMesto.Data = exekutorMesto;
+       ExekutorPSC.Data = exekutorPSC;
 
        NactenaCislaJednaci.Clear();
        NacteneExekuce.Clear();
