@@ -139,9 +139,12 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             // The preparer fields are filled before the employee check, so they are set even when
             // the report then returns no data.
-            VyhotovilJmeno = hl.ZpracovalJmeno + " " + hl.ZpracovalPrijmeni;
-            VyhotovilTelefon = hl.KontaktniTelefon;
-            VyhotovilEmail = hl.KontaktniEmail;
+            if (hl != null)
+            {
+                VyhotovilJmeno = hl.ZpracovalJmeno + " " + hl.ZpracovalPrijmeni;
+                VyhotovilTelefon = hl.KontaktniTelefon;
+                VyhotovilEmail = hl.KontaktniEmail;
+            }
 
             // Without a picked employee the user gets a message and null is returned instead of a
             // data list.
@@ -176,6 +179,11 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
                     MujPrumernyPrijem.Ulice = PostovniAdresa.UrciUliciACislo(zamestnanec?.Osoba?.SoukromaVazba?.Sidlo);
 
+                    if (!(KeDni.Data is DateTime keDniDatum))
+                    {
+                        SupervisorCore.ShowDialogMessage("Není zadáno datum Ke dni");
+                        return dataSestavy;
+                    }
                     // The employee's real end date is saved here so the temporary change below can
                     // be undone.
                     DateTime? datumZakonceniZam = new DateTime?(DateTime.MinValue);
@@ -183,10 +191,10 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     // The averages are computed as if employment ended on the "Ke dni" date, so
                     // the termination date is briefly replaced by it. Restoring it depends on the
                     // call returning normally; if it throws, the object keeps the report date.
-                    zamestnanec.DatumUkonceni = (DateTime)KeDni.Data;
+                    zamestnanec.DatumUkonceni = keDniDatum;
                     // The certificate shows the chosen date as the end of employment, not the
                     // stored termination date.
-                    MujPrumernyPrijem.ZamestnanDo = (DateTime)KeDni.Data;
+                    MujPrumernyPrijem.ZamestnanDo = keDniDatum;
                     BLMzdyZalnovio.DejPrumeryProPracovniUrad(zamestnanec, MujPrumernyPrijem.ZamestnanDo.Value, ref PrumernyHrubyZaMesic, ref PrumernyCistyZaMesic, null);
                     zamestnanec.DatumUkonceni = datumZakonceniZam;
 
