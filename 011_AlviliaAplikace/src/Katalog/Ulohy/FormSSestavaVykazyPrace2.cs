@@ -79,7 +79,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                     Zakazka = g.Max(x => x.Zakazka),
                                     Dny = g.Sum(x => x.Dny),
                                     Hodiny = g.Sum(x => x.Hodin),
-                                    DobaSec = g.Sum(x => x.Doba.Seconds),
+                                    DobaSec = g.Sum(x => x.Doba.TotalSeconds),
                                     Mnozstvi = g.Sum(x => x.Mnozstvi),
                                     CastkaNaklad = g.Sum(x => x.CastkaNaklad),
                                     CastkaVynos = g.Sum(x => x.CastkaVynos),
