@@ -135,8 +135,9 @@ public class FormSestavaBankovniKniha : FormSestavaTyp2<BankovniDoklad>
         // Both date fields are cast directly, so an empty date throws here before any query runs.
         var datumOd = (System.DateTime)datetimeEditControlOd.Data;
         var datumDo = (System.DateTime)datetimeEditControlDo.Data;
-        // Only the first variant builds data; for any other variant the result stays null.
-        if (ZvolenaVarianta == "Kniha bankovních dokladů")
+        // Only the first variant with a series chosen builds data; otherwise the result stays null.
+        var rada = LookupControlRada.Data as RadaDokladu;
+        if (ZvolenaVarianta == "Kniha bankovních dokladů" && rada != null)
         {
 
             // The series balance is computed over every top-level line dated up to the end date,
@@ -145,7 +146,7 @@ public class FormSestavaBankovniKniha : FormSestavaTyp2<BankovniDoklad>
             // end). Split child lines are excluded so their amounts are not counted twice with the
             // parent.
             var pcd = DataSpace.Session.Query<RadekBankovnihoDokladu>().Where(p => p.Datum.Date <= datumDo.Date
-                && p.Doklad.Rada.Oid == ((RadaDokladu)LookupControlRada.Data).Oid
+                && p.Doklad.Rada.Oid == rada.Oid
             && p.RozpisParent == null).GroupBy(p => p.Doklad.Rada.Oid)
                 .Select(g => new
                 {
@@ -156,7 +157,7 @@ public class FormSestavaBankovniKniha : FormSestavaTyp2<BankovniDoklad>
 
             // Document dates are compared by calendar day, so the whole start and end day are
             // included.
-            var data = (from d in DejQuery().Where(d => d.Rada.Oid == ((RadaDokladu)LookupControlRada.Data).Oid && d.Datum.Date >= datumOd && d.Datum.Date <= datumDo)
+            var data = (from d in DejQuery().Where(d => d.Rada.Oid == rada.Oid && d.Datum.Date >= datumOd && d.Datum.Date <= datumDo)
                         select new
                         {
                             RadaOid = d.Rada.Oid,
@@ -197,14 +198,13 @@ public class FormSestavaBankovniKniha : FormSestavaTyp2<BankovniDoklad>
 
     public override object DejObjektPopisu()
     {
-        // The series caption is read without a null check, so a description with no series
-        // selected throws.
+        // The series caption is empty when no series is selected.
         return new
         {
             Filtr = this.DejPopisCriteria(),
             datumOd = (System.DateTime)datetimeEditControlOd.Data,
             datumDo = (System.DateTime)datetimeEditControlDo.Data,
-            rada = ((RadaDokladu)LookupControlRada.Data).ThisString,
+            rada = (LookupControlRada.Data as RadaDokladu)?.ThisString,
         };
     }
     #endregion
