@@ -211,9 +211,9 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
                     if (JenAktivni.Checked)
                     {
                         // An employee whose end date falls in the chosen year counts as active
-                        // only if it is in MesicOd or later; an end date in any other year
-                        // excludes them.
-                        data = data.Where(x => x.DatumUkonceni == null || x.DatumUkonceni.Value.Year == rok && x.DatumUkonceni.Value.Month >= mesicOd);
+                        // only if it is in MesicOd or later; an end date in a later year keeps
+                        // them and one in an earlier year excludes them.
+                        data = data.Where(x => x.DatumUkonceni == null || x.DatumUkonceni.Value.Year > rok || x.DatumUkonceni.Value.Year == rok && x.DatumUkonceni.Value.Month >= mesicOd);
                     }
 
                     if (JenPRP.Checked)
@@ -354,7 +354,7 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
                         // Unlike the drawing variant, any end date within the chosen year keeps
                         // the employee, regardless of month; the range start is disabled in this
                         // variant.
-                        query = zamestnanci.Where(x => x.DatumUkonceni == null || x.DatumUkonceni.Value.Year == rok);
+                        query = zamestnanci.Where(x => x.DatumUkonceni == null || x.DatumUkonceni.Value.Year >= rok);
                     }
 
                     if (JenPRP.Checked)
