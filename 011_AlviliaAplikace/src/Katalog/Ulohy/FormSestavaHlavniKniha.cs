@@ -91,12 +91,14 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 			}
 			else
 			{
-				// Casts without a check, so switching to "Měsíční obraty" while no year is
-				// selected throws here.
-				var rok = ((UcetniRok)hledacekRok.Data).Oid;
-				// The monthly variant always starts at month 1 of the selected year, and the
-				// "from" picker is locked so it cannot be moved.
-				hledacekMesicOd.Data = DataSpace.Query<UcetniMesic>().FirstOrDefault(x => x.Cislo == 1 && x.UcetniRok.Oid == rok);
+				// With no year selected, the "from" month keeps its current value.
+				if (hledacekRok.Data is UcetniRok)
+				{
+					var rok = ((UcetniRok)hledacekRok.Data).Oid;
+					// The monthly variant always starts at month 1 of the selected year, and the
+					// "from" picker is locked so it cannot be moved.
+					hledacekMesicOd.Data = DataSpace.Query<UcetniMesic>().FirstOrDefault(x => x.Cislo == 1 && x.UcetniRok.Oid == rok);
+				}
 				hledacekMesicOd.Enabled = false;
 			}
 			
