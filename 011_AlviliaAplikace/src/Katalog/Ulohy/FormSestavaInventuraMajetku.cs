@@ -120,7 +120,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
                 // These are placement changes up to the date, one record per change, used to look
                 // up the fields that each asset last had assigned.
-                var query0 = query.Where(z => z.DruhZmeny.JeZmenaUmisteni && z.DatumZmeny <= datumDo)
+                var query0 = query.Where(z => z.DruhZmeny.JeZmenaUmisteni && z.DatumZmeny.Value.Date <= datumDo)
                        .Select(z => new
                        {
                            MajetekOid = z.Majetek.Oid,

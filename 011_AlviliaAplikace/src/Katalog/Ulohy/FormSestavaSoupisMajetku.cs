@@ -94,7 +94,7 @@ public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetk
 					// Location rows come from the already filtered query, so the small or
 					// long-term choice also limits which rows the location lookup holds.
 					IQueryable<RadekZmenaMajetku> iq = from z in query
-													   where z.DruhZmeny.JeZmenaUmisteni && z.DatumZmeny <= datumDo
+													   where z.DruhZmeny.JeZmenaUmisteni && z.DatumZmeny.Value.Date <= datumDo
 													   select z;
 					var query3 = from z in iq
 								 select new
@@ -198,7 +198,7 @@ public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetk
 					// Location changes are selected by their own change date and do not require a
 					// document.
 					IQueryable<RadekZmenaMajetku> iq3 = from z in this.DejQuery()
-														where z.DruhZmeny.JeZmenaUmisteni && !z.Majetek.JeDrobny && z.DatumZmeny <= datumDo
+														where z.DruhZmeny.JeZmenaUmisteni && !z.Majetek.JeDrobny && z.DatumZmeny.Value.Date <= datumDo
 														select z;
 					var iq4 = from z in iq3
 							  select new
