@@ -74,7 +74,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             var datumOd = (DateTime)datetimeEditControlOd.Data;
             var datumDo = (DateTime)datetimeEditControlDo.Data;
 
-            bool opravneniCena = DataSpace.GetIAXObjectRights(typeof(PohybProduktu))?.HasDataRight(RightEnum.Full, nameof(PohybProduktu.CenaNaklad)) ?? true;
+            bool opravneniCena = DataSpace.GetIAXObjectRights(typeof(PohybProduktu))?.HasDataRight(RightEnum.Read, nameof(PohybProduktu.CenaNaklad)) ?? true;
 
             IList vysledek = null;
 
@@ -106,7 +106,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                             SerioveCislo = p.Serie.Cislo,
                             Mnozstvi = p.Mnozstvi,
                             CastkaSklad = p.CastkaNaklad
-                        }).ToList();
+                        }).AsEnumerable().Select(x => opravneniCena ? x : x with { CastkaSklad = default }).ToList();
                     }
                     break;
 
@@ -139,7 +139,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
                         .Where(x => !x.ExistujePrijem || Math.Abs(x.CastkaPrijem - x.CastkaVydej) >= 1m);
 
-                        vysledek = mezivypocet.ToList();
+                        vysledek = mezivypocet.AsEnumerable().Select(x => opravneniCena ? x : x with { CastkaVydej = default, CenaSklad = default, CastkaPrijem = default }).ToList();
                     }
                     break;
 
@@ -218,6 +218,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         vysledek = spolecna.
                             Where(x => Math.Abs(x.CastkaPrijem - x.CastkaVydej) >= 1m ||
                                 Math.Abs(x.MnozstviPrijem - x.MnozstviVydej) >= 1)
+                            .Select(x => opravneniCena ? x : x with { CastkaVydej = default, CastkaPrijem = default })
                             .ToList();
 
                     }
