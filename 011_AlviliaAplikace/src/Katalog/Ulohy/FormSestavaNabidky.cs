@@ -141,9 +141,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             // When no start date is entered, the range starts at 1 January 1900, so every
             // quotation up to the end date is included.
             var datumOd = datetimeEditControlOd.Data is DateTime d1 ? (DateTime)datetimeEditControlOd.Data : new DateTime(1900, 1, 1);
-            // The end date has no fallback; it is set to today in Init, and the cast assumes it
-            // still holds a DateTime.
-            var datumDo = (DateTime)datetimeEditControlDo.Data;
+            // When no end date is entered, the range ends today, the same value Init sets.
+            var datumDo = datetimeEditControlDo.Data is DateTime d2 ? d2 : DateTime.Now.Date;
             // A null rights object for RadekNabidky counts as having the read right on CenaNaklad.
             bool cenu = DataSpace.GetIAXObjectRights(typeof(RadekNabidky))?.HasDataRight(RightEnum.Read, "CenaNaklad") ?? true;
             switch (ZvolenaVarianta)
@@ -290,9 +289,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         // Je třeba vygenerovat popis vybraných kritérií a vrátit je jako objekt
         public override object DejObjektPopisu()
         {
-            // DatumOd is passed as nullable because the start date may be empty; DatumDo is always
-            // expected to be set.
-            return new { PopisCriteria = DejPopisCriteria(), DatumOd = (DateTime?)datetimeEditControlOd.Data, DatumDo = (DateTime)datetimeEditControlDo.Data };
+            // Both dates are passed as nullable because either field may be empty.
+            return new { PopisCriteria = DejPopisCriteria(), DatumOd = (DateTime?)datetimeEditControlOd.Data, DatumDo = (DateTime?)datetimeEditControlDo.Data };
         }
     }
 }
