@@ -136,7 +136,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
     {
       var data = new {
         datumOd             = this.datetimeEditControlOd.Data as DateTime? ?? new DateTime(1900, 1, 1),
-        datumDo             = (DateTime)this.datetimeEditControlDo.Data
+        datumDo             = this.datetimeEditControlDo.Data as DateTime? ?? DateTime.MaxValue
       };
 
       switch (this.ZvolenaVarianta)
@@ -266,7 +266,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         {
         Podm      = this.DejPopisCriteria(),
         datumOd   = (DateTime?)this.datetimeEditControlOd.Data,
-        datumDo   = (DateTime)this.datetimeEditControlDo.Data
+        datumDo   = (DateTime?)this.datetimeEditControlDo.Data
         };
     }
   }
