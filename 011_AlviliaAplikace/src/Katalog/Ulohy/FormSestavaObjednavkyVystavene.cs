@@ -155,9 +155,9 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             // A cleared start date falls back to 1900-01-01, so the range is then open at the
             // bottom and only the end date limits it.
             DateTime datumOd = datetimeEditControlOd.Data is DateTime ? (DateTime)datetimeEditControlOd.Data : new DateTime(1900, 1, 1);
-            // The end date is cast directly and has no fallback, so it must hold a DateTime; Init
-            // sets it to today for that reason.
-            DateTime datumDo = (DateTime)datetimeEditControlDo.Data;
+            // A cleared end date falls back to the largest date, so the range is then open at the
+            // top; Init sets it to today.
+            DateTime datumDo = datetimeEditControlDo.Data is DateTime ? (DateTime)datetimeEditControlDo.Data : DateTime.MaxValue;
 
             string variantaHledania = ZvolenaVarianta;
 
@@ -318,7 +318,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         {
             // The start date is cast to nullable, so a cleared field is reported as empty rather
             // than as the 1900 fallback used in the query.
-            return new { Podminky = DejPopisCriteria(), DatumOd = (DateTime?)datetimeEditControlOd.Data, DatumDo = (DateTime)datetimeEditControlDo.Data };
+            return new { Podminky = DejPopisCriteria(), DatumOd = (DateTime?)datetimeEditControlOd.Data, DatumDo = (DateTime?)datetimeEditControlDo.Data };
         }
     }
 }
