@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         { 
             // Year and month are both taken from the same date shifted back one month, so in
             // January the filter yields December of the previous year.
-            return CriteriaOperator.Parse("KalendarniRok=? AND KalendarniMesic=? AND Zakazka=?", DateTime.Today.AddMonths(-1).Year, DateTime.Today.AddMonths(-1).Month);
+            return CriteriaOperator.Parse("KalendarniRok=? AND KalendarniMesic=?", DateTime.Today.AddMonths(-1).Year, DateTime.Today.AddMonths(-1).Month);
         }
 
     }
