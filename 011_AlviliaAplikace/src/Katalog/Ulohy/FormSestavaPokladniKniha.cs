@@ -133,7 +133,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
         /// <summary>
         /// The series lookup always shows only series for cash documents. Year and read-permission
-        /// filters are added only while a year is selected.
+        /// filters are added while a year is selected; otherwise the read permission of each year applies.
         /// </summary>
         private void LookupControlRada_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
@@ -144,6 +144,15 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             {
                 e.Criteria &= new DevExpress.Data.Filtering.BinaryOperator("UcetniRok.Oid", rok.Oid);
                 e.Criteria &= Role.RolePrihlasenehouzivatele.DejCriteriaProCteniRad(typeof(PokladniDoklad), rok.Oid);
+            }
+            else
+            {
+                CriteriaOperator povoleno = null;
+                foreach (UcetniRok r in DatovyProstor.Query<UcetniRok>().ToList())
+                {
+                    povoleno |= new BinaryOperator("UcetniRok.Oid", r.Oid) & Role.RolePrihlasenehouzivatele.DejCriteriaProCteniRad(typeof(PokladniDoklad), r.Oid);
+                }
+                e.Criteria &= povoleno;
             }
            
         }
@@ -210,14 +219,13 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         {
             IList dataProTiskoveSestavy = null;
 
-            // Both date fields are unboxed without a check. An empty date field throws here,
-            // before the try block, so the exception is not shown through
-            // Supervisor.ShowException.
-            DateTime datumOd = (DateTime)datetimeEditControlOd.Data;
-            DateTime datumDo = (DateTime)datetimeEditControlDo.Data;
-
             try
             {
+                // Both date fields are unboxed without a check. An empty date field throws here,
+                // inside the try block, so the exception is shown through
+                // Supervisor.ShowException.
+                DateTime datumOd = (DateTime)datetimeEditControlOd.Data;
+                DateTime datumDo = (DateTime)datetimeEditControlDo.Data;
                 // The variant string must match the texts returned by DejVarianty exactly. Any
                 // other value leaves the result null.
                 switch (ZvolenaVarianta)
