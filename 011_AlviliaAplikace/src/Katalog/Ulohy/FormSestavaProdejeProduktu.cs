@@ -310,8 +310,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         break;
                     }
 
-                // One row per movement line with no grouping. The cost amount here ignores the
-                // stock-price right, while CenaNaklad is output as it is.
+                // One row per movement line with no grouping. Cost price and cost amount are zero
+                // without the stock-price right.
                 case "Za řádek dokladu":
                     {
                         dataVysledna = (from p in DejQuery()
@@ -337,8 +337,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                             Text1 = p.Text1,
                                             Text2 = p.Text2,
                                             Mnozstvi = p.Mnozstvi,
-                                            CenaNaklad = p.CenaNaklad,
-                                            CastkaNaklad = datalookup.vuciNakupniCene
+                                            CenaNaklad = datalookup.pravoNaSkladovouCenu ? p.CenaNaklad : 0M,
+                                            CastkaNaklad = !datalookup.pravoNaSkladovouCenu ? 0M : datalookup.vuciNakupniCene
                                                             ? p.Produkt.PosledniNakupCena * Convert.ToDecimal(p.Mnozstvi)
                                                             : p.CastkaNaklad,
                                             CenaVynos = p.CenaVynos,
