@@ -145,8 +145,9 @@ namespace Alvilia.Aplikace.Katalog.Ulohy {
 
 
         public override IList DejData() {
-            // The month lookup must hold a month here; DatumDo is read without a null check.
+            // With no month chosen there is no data to return.
             var mesicDo = (UcetniMesic)lookUpUcetniMesic.Data;
+            if (mesicDo == null) return null;
             var keDni = mesicDo.DatumDo;
 
             IList seznamPrekopirovan = null;
