@@ -136,24 +136,24 @@ public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetk
 								q.CenaVyrazeni,
 								q.DatumZarazeni,
 								q.DatumVyrazeni,
-								Stredisko = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska).Select(p => new
+								Stredisko = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska && p.strediskoOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									StrediskoOid = p.strediskoOid,
 									StrediskoNazev = p.strediskoNazev,
 									StrediskoKod = p.strediskoKod
 								}).FirstOrDefault(),
-								Cinnost = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyCinnosti && p.datumZmeny <= q.DatumZmenyCinnosti).Select(p => new
+								Cinnost = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyCinnosti && p.cinnostOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									CinnostOid = p.cinnostOid,
 									CinnostNazev = p.cinnostNazev
 								}).FirstOrDefault(),
-								Umisteni = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska).Select(p => new
+								Umisteni = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyUmisteni && p.mistoOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									MistoOid = p.mistoOid,
 									MistoNazev = p.mistoNazev,
 									MistoKod = p.mistoKod
 								}).FirstOrDefault(),
-								Osoba = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyOsoby).Select(p => new
+								Osoba = query4[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyOsoby && p.osobaOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									OsobaOid = p.osobaOid,
 									OsobaNazev = p.osobaNazev
@@ -239,24 +239,24 @@ public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetk
 								CenaVyrazeni = q.CenaVyrazeni,
 								DatumZarazeni = q.DatumZarazeni,
 								DatumVyrazeni = q.DatumVyrazeni,
-								Stredisko = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska).Select(p => new
+								Stredisko = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska && p.strediskoOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									StrediskoOid = p.strediskoOid,
 									StrediskoNazev = p.strediskoNazev,
 									StrediskoKod = p.strediskoKod
 								}).FirstOrDefault(),
-								Cinnost = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyCinnosti).Select(p => new
+								Cinnost = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyCinnosti && p.cinnostOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									CinnostOid = p.cinnostOid,
 									CinnostNazev = p.cinnostNazev
 								}).FirstOrDefault(),
-								Umisteni = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska).Select(p => new
+								Umisteni = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyUmisteni && p.mistoOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									MistoOid = p.mistoOid,
 									MistoNazev = p.mistoNazev,
 									MistoKod = p.mistoKod
 								}).FirstOrDefault(),
-								Osoba = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyOsoby).Select(p => new
+								Osoba = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyOsoby && p.osobaOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									OsobaOid = p.osobaOid,
 									OsobaNazev = p.osobaNazev
@@ -336,24 +336,24 @@ public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetk
 								ZustatekCenyZaloniObvykle = (q.VstupniCena - q.Odpisy),
 								CenaVyrazeni = q.CenaVyrazeni,
 								DatumZarazeni = q.DatumZarazeni,
-								Stredisko = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska).Select(p => new
+								Stredisko = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska && p.strediskoOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									StrediskoOid = p.strediskoOid,
 									StrediskoNazev = p.strediskoNazev,
 									StrediskoKod = p.strediskoKod
 								}).FirstOrDefault(),
-								Cinnost = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyCinnosti).Select(p => new
+								Cinnost = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyCinnosti && p.cinnostOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									CinnostOid = p.cinnostOid,
 									CinnostNazev = p.cinnostNazev
 								}).FirstOrDefault(),
-								Umisteni = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyStrediska).Select(p => new
+								Umisteni = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyUmisteni && p.mistoOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									MistoOid = p.mistoOid,
 									MistoNazev = p.mistoNazev,
 									MistoKod = p.mistoKod
 								}).FirstOrDefault(),
-								Osoba = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyOsoby).Select(p => new
+								Osoba = query2[q.MajetekOid].Where(p => p.datumZmeny <= q.DatumZmenyOsoby && p.osobaOid != 0).OrderByDescending(p => p.datumZmeny).Select(p => new
 								{
 									OsobaOid = p.osobaOid,
 									OsobaNazev = p.osobaNazev
