@@ -195,7 +195,7 @@ public class FormSestavaKontrolaZuctovani : FormSestavaTyp2<PolozkaSaldokonta>
                              ,
                              SubjektDic = p.Max(x => x.PolozkaSalda.Subjekt.Firma.Dic)
                              ,
-                             SubjektUlice = p.Max(x => x.PolozkaSalda.Subjekt.Firma.Sidlo.Ulice)
+                             SubjektUlice = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Ulice)
                              ,
                              SubjektPSC = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.PSC)
                              ,

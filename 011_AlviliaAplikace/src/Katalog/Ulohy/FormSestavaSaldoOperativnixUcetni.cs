@@ -158,7 +158,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                     SubjektOid = sd.Max(i => i.PolozkaSalda.Subjekt.Oid),
                                     SubjektIco = sd.Max(i => i.PolozkaSalda.Subjekt.Firma.Ico),
                                     SubjektDic = sd.Max(i => i.PolozkaSalda.Subjekt.Firma.Dic),
-                                    SubjektUlice = sd.Max(i => i.PolozkaSalda.Subjekt.Firma.Sidlo.Ulice),
+                                    SubjektUlice = sd.Max(i => i.PolozkaSalda.Subjekt.Sidlo.Ulice),
                                     SubjektPSC = sd.Max(i => i.PolozkaSalda.Subjekt.Sidlo.PSC),
                                     SubjektObec = sd.Max(i => i.PolozkaSalda.Subjekt.Sidlo.Obec),
                                     SubjektZeme = sd.Max(i => i.PolozkaSalda.Subjekt.Sidlo.Zeme.Kod),

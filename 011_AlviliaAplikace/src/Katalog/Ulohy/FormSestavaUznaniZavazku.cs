@@ -92,7 +92,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                             PravniSubjektNazev = p.Max(x => x.PolozkaSalda.Subjekt.PravniSubjekt.ThisString),
                             SubjektIco = p.Max(x => x.PolozkaSalda.Subjekt.Firma.Ico),
                             SubjektDic = p.Max(x => x.PolozkaSalda.Subjekt.Firma.Dic),
-                            SubjektUlice = p.Max(x => x.PolozkaSalda.Subjekt.Firma.Sidlo.Ulice),
+                            SubjektUlice = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Ulice),
                             SubjektPSC = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.PSC),
                             SubjektObec = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Obec),
                             SubjektZeme = p.Max(x => x.PolozkaSalda.Subjekt.Sidlo.Zeme.Kod),
@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                        p.Splatna,
                        p.DatumUhrady,
                        p.Doklad,
-                       DokladCislo = p.Doklad
+                       DokladCislo = p.DokladCislo
                    }).ToList();
 
             return data;
