@@ -205,7 +205,7 @@ public class FormSestavaVykazDochazkySmen : FormSestavaTyp2<PracovniSmena>
 					{
 						var zmz = DataSpace.Session.Query<ZamestnanecMesic>().Where(p => p.Mesic == mesic && p.Rok == rok && p.Zamestnanec.Oid == zamoid).FirstOrDefault();
 						var zm = DataSpace.Session.Query<ZamestnanecMesic>().Where(p => p.Mesic == prvniho.AddMonths(-1).Month && p.Rok == prvniho.AddMonths(-1).Year && p.Zamestnanec.Oid == zamoid).FirstOrDefault();
-						var aktualni = DatovyProstor.Query<ZamestnanecMesic>().Where(p => p.Rok == datum.Year && p.Mesic == datum.Month).ToList().Where(p => p.Rok == datum.Year && p.Mesic == datum.Month).GroupBy(p => new
+						var aktualni = DatovyProstor.Query<ZamestnanecMesic>().Where(p => p.Rok == datum.Year && p.Mesic == datum.Month && p.Zamestnanec.Oid == zamoid).ToList().Where(p => p.Rok == datum.Year && p.Mesic == datum.Month).GroupBy(p => new
 						{
 							ZamestnanecOid = p.Zamestnanec.Oid
 						}).Select(g => new
@@ -227,7 +227,7 @@ public class FormSestavaVykazDochazkySmen : FormSestavaTyp2<PracovniSmena>
 							mesMin = datum.Month - 1;
 						}
 
-						var minuly = DatovyProstor.Query<ZamestnanecMesic>().Where(p => p.Rok == rokMin && p.Mesic == mesMin).ToList().Where(p => p.Rok == rokMin && p.Mesic == mesMin).GroupBy(p => new
+						var minuly = DatovyProstor.Query<ZamestnanecMesic>().Where(p => p.Rok == rokMin && p.Mesic == mesMin && p.Zamestnanec.Oid == zamoid).ToList().Where(p => p.Rok == rokMin && p.Mesic == mesMin).GroupBy(p => new
 						{
 							ZamestnanecOid = p.Zamestnanec.Oid
 						}).Select(g => new
@@ -410,7 +410,7 @@ public class FormSestavaVykazDochazkySmen : FormSestavaTyp2<PracovniSmena>
 							DenniDochazkaCelkem = (p.DenniFond == 0 ? TimeSpan.Zero : p.DenniDochazkaCelkem),
 							DenniDochazkaPrace = (p.DenniFond == 0 ? TimeSpan.Zero : p.DenniDochazkaPrace),
 							DenniDochazkaPrestavka = (p.DenniFond == 0 ? TimeSpan.Zero : p.DenniDochazkaPrestavka),
-							DenniVykazanaPrace = (p.DenniFond == 0 ? TimeSpan.Zero : p.DenniDochazkaPrace),
+							DenniVykazanaPrace = (p.DenniFond == 0 ? TimeSpan.Zero : p.DenniVykazanaPrace),
 							DenniVykazanaAbsence = (p.DenniFond == 0 ? TimeSpan.Zero : p.DenniVykazanaAbsence),
 							VykaznoBezNV = (p.DenniFond == 0 ? TimeSpan.Zero : p.VykaznoBezNV),
 							HodinyDovolene = p.PohybyPrace.Where(x => x.Prace?.Kod == "DOV").Sum(x => x.Hodin),
