@@ -134,9 +134,9 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// </summary>
         private void SestavaOdberatelSubjekt_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
-            if (Podminky.JePodminkaVybrana("PohybOdberatel"))
+            if (Podminky.JePodminkaVybrana("Odberatel"))
             {
-                var pomOdb = Podminky.DejHotnotuPodminy<Subjekt>("PohybOdberatel");
+                var pomOdb = Podminky.DejHotnotuPodminy<Subjekt>("Odberatel");
                 if (pomOdb != null)
                 {
                     if (e.Criteria is BinaryOperator criteria)
