@@ -128,19 +128,19 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         }
         private void SestavaOdberatelSubjekt_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
-            if (Podminky.JePodminkaVybrana("PohybOdberatel"))
+            if (Podminky.JePodminkaVybrana("Odberatel"))
             {
-                var hodnota = Podminky.DejHotnotuPodminy<Subjekt>("PohybOdberatel");
+                var hodnota = Podminky.DejHotnotuPodminy<Subjekt>("Odberatel");
                 if (hodnota is not null)
                 {
                     // Only a binary condition is rewritten. Any other criteria are left as the
                     // user set them.
                     if ((object)e.Criteria is BinaryOperator bin)
                     {
-                        if (bin.OperatorType == BinaryOperatorType.Equal)
+                        if (bin.OperatorType == BinaryOperatorType.NotEqual)
                         {
-                            // An equality test must hold on both the document's subject and its
-                            // legal subject. Other operators need only one of the two.
+                            // An inequality test must hold on both the document's subject and its
+                            // legal subject. Other operators, equality too, need only one of the two.
                             e.Criteria = new BinaryOperator("Doklad.Subjekt", hodnota, bin.OperatorType)
                                 & new BinaryOperator("Doklad.Subjekt.PravniSubjekt", hodnota, bin.OperatorType);
                         }
