@@ -540,10 +540,11 @@ namespace Alvilia.Aplikace
 					{
 						kvartal++;
 					}
-					FormSestavaZakonnePojisteni zakonnePojisteni = await sestavaReport.RunEx() as FormSestavaZakonnePojisteni;
-					zakonnePojisteni.VybratData(false);
+					FormSestavaZakonnePojisteni zakonnePojisteni = await sestavaReport.RunInternal(true) as FormSestavaZakonnePojisteni;
 					zakonnePojisteni.ZaKvartal = kvartal;
 					zakonnePojisteni.ZaRok = (int)ControlRok.Data;
+					zakonnePojisteni.Run();
+					zakonnePojisteni.VybratData(false);
 					IList dataKoop = zakonnePojisteni.DejData();
 					((XtraReport)zakonnePojisteni.DejReport(dataKoop)).ExportToPdf(NazevSouboru.Data.ToString() + "\\Přehled koop_" + ControlMesic.Data.ToString() + "_" + ControlRok.Data.ToString() + ".pdf");
 					SupervisorCore.HideWaitForm();

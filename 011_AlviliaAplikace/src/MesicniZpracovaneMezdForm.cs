@@ -390,7 +390,7 @@ namespace Alvilia.Aplikace
 
                             // Quarter number from the month: (3-1)/3+1 = 1, (6-1)/3+1 = 2,
                             // (9-1)/3+1 = 3, (12-1)/3+1 = 4.
-                            okzp = FormSestavaZakonnePojisteni.DejVysiPojistneho((uzaverka.Mesic - 1) / 3 + 1, uzaverka.Mesic, out castka, out zdrojovydokument);
+                            okzp = FormSestavaZakonnePojisteni.DejVysiPojistneho((uzaverka.Mesic - 1) / 3 + 1, uzaverka.Rok, out castka, out zdrojovydokument);
 
                             if (okzp)
                             {

@@ -67,7 +67,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             if (ZaKvartal > 0)
             {
-                AktualniKvartal = ZaKvartal;
+                // A caller-set ZaKvartal is the "for" quarter; the "on" quarter is the one after it.
+                AktualniKvartal = ZaKvartal % 4 + 1;
             }
             else
             {
@@ -80,7 +81,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             if (ZaRok > 0)
             {
-                AktualniRok = ZaRok;
+                AktualniRok = ZaKvartal == 4 ? ZaRok + 1 : ZaRok;
             }
             else
             {
@@ -308,10 +309,10 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             try
             {
 
-                using (var fTmp = new SestavaZakonnePojisteni().RunEx().GetAwaiter().GetResult() as FormSestavaZakonnePojisteni)
+                using (var fTmp = new SestavaZakonnePojisteni().RunInternal(true).GetAwaiter().GetResult() as FormSestavaZakonnePojisteni)
                 {
-                    // The period must be set before Run so that DejData falls back to these values
-                    // if the controls are not yet built.
+                    // The form is created without running it, so the period set here reaches Init,
+                    // which builds the controls for it.
                     fTmp.ZaKvartal = zaKvartal;
                     fTmp.ZaRok = Rok;
                     fTmp.Run();
