@@ -156,7 +156,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 var queryPreFinal1 = queryPreDny
                     .Where(x => x.Stroj != null
                         && (((x.DatumZapujcky != null && x.DatumZapujcky <= obdobi.datumDo)
-                        || x.Zapujcka.DatumZahajeni <= obdobi.datumDo))
+                        || (x.DatumZapujcky == null && x.Zapujcka.DatumZahajeni <= obdobi.datumDo)))
                      && (((x.DatumVratky >= obdobi.datumOd) || x.Zapujcka.DatumUkonceni == null)))
                     .Select(x => new
                     {
@@ -213,7 +213,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         DataSpace.Query<Stroj>()
                             .Where(s => s.Produkt != null
                                         && s.Produkt.JePolozkaPujcovny
-                                        && (s.DatumVyrazeni == null || s.DatumVyrazeni < obdobi.datumOd)
+                                        && (s.DatumVyrazeni == null || s.DatumVyrazeni >= obdobi.datumOd)
                                         )
                             .ToList()
                             .GroupJoin(querystrstrojPreDny,
