@@ -200,7 +200,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             IList seznam = null;
             
 
-            var ucetniRok = (UcetniRok)hledacekRok.Data;
+            var ucetniRok = (UcetniRok)hledacekRok.Data ?? ((UcetniMesic)hledacekMesicDo.Data)?.UcetniRok;
             var ucetniMesicOd = (UcetniMesic)hledacekMesicOd.Data;
             var ucetniMesicDo = (UcetniMesic)hledacekMesicDo.Data;
 
