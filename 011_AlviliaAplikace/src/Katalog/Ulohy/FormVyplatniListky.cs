@@ -119,6 +119,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 // and the deduction date come from these controls.
                 ControlRok.Data = AktualniRok;
                 ControlRok.Enabled = true;
+                ControlRok.DataChanged += ControlMesic_DataChanged;
 
                 Container.Add(ControlRok);
             }
