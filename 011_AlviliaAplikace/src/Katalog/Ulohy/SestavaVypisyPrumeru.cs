@@ -91,14 +91,15 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             {
                 ControlRok.Caption = "Za rok";
                 ControlKvartalMesic.Caption = "Kvartál";
+                ControlKvartalMesic.MaxValue = 4;
                 ControlKvartalMesic.Data = AktualniKvartal;
             }
             else
             {
                 ControlRok.Caption = "Po rok";
                 ControlKvartalMesic.Caption = "Měsíc";
-                // The 1–4 range set in Init still applies here, so a month beyond 4 may not be
-                // accepted by the control.
+                // The range is widened to 1–12 here so that every month can be chosen.
+                ControlKvartalMesic.MaxValue = 12;
                 ControlKvartalMesic.Data = AktualniMesic;
             }
         }
