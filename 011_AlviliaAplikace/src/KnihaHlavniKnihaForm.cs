@@ -32,9 +32,9 @@ namespace Alvilia.Aplikace
     private async void TlacitkoSestavaHK_Clicked(object sender, System.EventArgs e)
     {
       // The account and month keys are read before awaiting, while the focused row is still the
-      // one the user clicked.
-      int ucetOid = FocusedDataObject.GetValue<int>($"{nameof(MesicniObratUctu.Ucet)}.Oid");
-      int ucetniMesicOid = FocusedDataObject.GetValue<int>($"{nameof(MesicniObratUctu.UcetniMesic)}.Oid");
+      // one the user clicked. With no focused row both are 0 and the report opens unfiltered.
+      int ucetOid = FocusedDataObject?.GetValue<int>($"{nameof(MesicniObratUctu.Ucet)}.Oid") ?? 0;
+      int ucetniMesicOid = FocusedDataObject?.GetValue<int>($"{nameof(MesicniObratUctu.UcetniMesic)}.Oid") ?? 0;
 
       AXForm? taskObj = await new SestavaObratyUctu().RunEx();
       // The filter is applied only when the task returns the expected form; otherwise nothing is
