@@ -233,10 +233,18 @@ namespace Alvilia.Aplikace
             }
             return filtry;
         }
+        private static object criteriadictRok;
+
         private (int oid, string rada, string nazev)[] dejrady(Type type)
         {
             // Series are cached per document type in a static dictionary shared by all instances.
-            // After the first load they are never read again for that type.
+            // The cache is emptied when the user's current year changes.
+            var rokOid = SupervisorKlasikCore.ProstrediUzivatele.AktualniRok?.Oid;
+            if (!Equals(criteriadictRok, rokOid))
+            {
+                criteriadict.Clear();
+                criteriadictRok = rokOid;
+            }
             if (criteriadict.TryGetValue(type, out var ret))
             {
                 return ret;

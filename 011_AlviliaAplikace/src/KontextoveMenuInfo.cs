@@ -145,12 +145,20 @@ namespace Alvilia.Aplikace
 			return export;
 		}
 
+		private static object criteriadictRok;
+
 		private (int Oid, string Rada, string Nazev)[] dejrady(Type type)
 		{
 			(int Oid, string Rada, string Nazev)[] r;
 			// Number series are cached per data type for the lifetime of the process, in a static
-			// dictionary shared by all menus. The cache is not keyed by year, so a later change of
-			// the user's current year still returns the series loaded first.
+			// dictionary shared by all menus. The cache is emptied when the user's current year
+			// changes, so series of another year are not returned.
+			var rokOid = SupervisorKlasikCore.ProstrediUzivatele.AktualniRok?.Oid;
+			if (!Equals(criteriadictRok, rokOid))
+			{
+				criteriadict.Clear();
+				criteriadictRok = rokOid;
+			}
 			if (criteriadict.TryGetValue(type, out r))
 				return r;
 			using (var ses = SupervisorCore.GetSession())
