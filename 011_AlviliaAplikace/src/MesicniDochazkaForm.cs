@@ -64,8 +64,8 @@ public class MesicniDochazkaForm : FormCiselnik<PracovniSmena>
         mesicrokControl.Caption = "Měsíc";
         mesicrokControl.Data = DateTime.Today;
         mesicrokControl.Mask = "MMMM yyyy";
-        // The combined month-year field reuses the year handler, which simply reloads the data
-        // like the other handlers.
+        // The combined month-year field reuses the year handler, which reloads the data when the
+        // combined field itself changes.
         mesicrokControl.DataChanged += this.rokMonthControl_DataChanged;
         this.Add(mesicrokControl);
     }
@@ -85,12 +85,28 @@ public class MesicniDochazkaForm : FormCiselnik<PracovniSmena>
 
     private void mesicMonthControl_DataChanged(object sender, EventArgs e)
     {
-        UpdateData();
+        NastavMesicRok();
     }
 
     private void rokMonthControl_DataChanged(object sender, EventArgs e)
     {
-        UpdateData();
+        if (sender == rokMonthControl)
+        {
+            NastavMesicRok();
+        }
+        else
+        {
+            UpdateData();
+        }
+    }
+
+    private void NastavMesicRok()
+    {
+        // Setting the combined field reloads the data through its DataChanged.
+        if (mesicMonthControl.Data != null && rokMonthControl.Data != null)
+        {
+            mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
+        }
     }
 
     private void UpdateData()
