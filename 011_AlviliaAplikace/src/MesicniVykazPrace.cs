@@ -87,11 +87,14 @@ namespace Alvilia.Aplikace
 
         private void mesicMonthControl_DataChanged(object sender, EventArgs e)
         {
+                mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
                 UpdateData();
         }
 
         private void rokMonthControl_DataChanged(object sender, EventArgs e)
         {
+               if (sender == rokMonthControl)
+                   mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
                UpdateData();
         }
 
