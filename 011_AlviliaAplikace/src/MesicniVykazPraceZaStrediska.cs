@@ -56,7 +56,7 @@ namespace Alvilia.Aplikace
 
             mesicrokControl.DataMemberInfo = typeof(DateTime);
             mesicrokControl.Caption = "Měsíc";
-            mesicrokControl.Data = DateTime.Today;
+            mesicrokControl.Data = DateTime.Today.AddMonths(-1);
             mesicrokControl.Mask = "MMMM yyyy";
             this.Add(mesicrokControl);
             // Assigning this fires the lookup handler and applies the filter for the logged-in
@@ -81,11 +81,14 @@ namespace Alvilia.Aplikace
 
         private void mesicMonthControl_DataChanged(object sender, EventArgs e)
         {
+            mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
             UpdateData();
         }
 
         private void rokMonthControl_DataChanged(object sender, EventArgs e)
         {
+            if (sender == rokMonthControl)
+                mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
             UpdateData();
         }
 
