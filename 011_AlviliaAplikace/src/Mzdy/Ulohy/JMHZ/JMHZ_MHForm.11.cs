@@ -240,6 +240,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
 
         async void OdeslatPresVREP_Clicked(object sender, EventArgs e)
         {
+            try
+            {
             XDocument document = await PripravJmhzDokumentProOdeslani();
             if (document == null)
             {
@@ -269,6 +271,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     null,
                     odeslanaVrepZprava.Oid,
                     odeslanaVrepZprava.CorrelationID);
+            }
+            }
+            catch (Exception ex)
+            {
+                SupervisorCore.ShowException(ex);
             }
         }
 
