@@ -154,7 +154,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             }
             
             // Úhrada
-            int finalniUhrada = (int)Soucty.VysePojistnehoZaZamestnavatele + pojistneZamestnance + ((int)Soucty.CelkemSleva);
+            int finalniUhrada = pojistneZamestnavateleCelkem + pojistneZamestnance + ((int)Soucty.CelkemSleva);
 
             root.Element(ns + "prehled").Add(
                 new XElement(ns + "pojistneUhrada", finalniUhrada)
@@ -495,7 +495,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                         new XElement(ns + "jmeno", zam.Jmeno),
                         new XElement(ns + "prijmeni", zam.Prijmeni),
                        
-                        new XElement(ns + "rodneCislo", zam.RC),
+                        new XElement(ns + "rodneCislo", zam.RC.Replace("/", "")),
 
                         new XElement(ns + "datumNarozeni", this.VytvorDatum(zam.DatumNarozeni)),
                         new XElement(ns + "vymerovaciZaklad", (int)zam.ZakladSP),
