@@ -111,7 +111,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 return lokalniSoubor;
             }
 
-            var docasnySoubor = await soubor?.AktualniVerze?.Stahnout(PlatformSuperVisor.GetTempFolder());
+            var docasnySoubor = soubor?.AktualniVerze != null ? await soubor.AktualniVerze.Stahnout(PlatformSuperVisor.GetTempFolder()) : null;
             if (!string.IsNullOrWhiteSpace(docasnySoubor) && File.Exists(docasnySoubor))
             {
                 return docasnySoubor;
