@@ -111,9 +111,9 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 return mesice;
             }
 
-            // The third birthday itself is exclusive: a month counts only if the child is still
-            // under three on its first day. Born 15.3.2021 gives 15.3.2024, so for year 2024
-            // months January to March count (three months).
+            // The third birthday itself is exclusive: a month counts only if the child is born
+            // and still under three on its first day. Born 15.3.2021 gives 15.3.2024, so for
+            // year 2024 months January to March count (three months).
             DateTime datumTretihoRoku = datumNarozeni.Value.Date.AddYears(3);
             // The credit is settled for the year before the report year, so a report for 2025
             // checks months of 2024.
@@ -122,7 +122,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             for (int mesic = 1; mesic <= 12; mesic++)
             {
                 DateTime prvniDenMesice = new DateTime(rokVyuctu, mesic, 1);
-                mesice[mesic - 1] = datumTretihoRoku > prvniDenMesice;
+                mesice[mesic - 1] = datumTretihoRoku > prvniDenMesice && datumNarozeni.Value.Date <= prvniDenMesice;
             }
 
             return mesice;
