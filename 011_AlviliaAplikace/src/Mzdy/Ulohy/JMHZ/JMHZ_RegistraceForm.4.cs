@@ -688,7 +688,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     AXDialogButtons.OK,
                     AXDialogIcons.Information);
             }
-            catch (InvalidOperationException ex)
+            catch (Exception ex) when (ex is InvalidOperationException || ex is IOException || ex is UnauthorizedAccessException)
             {
                 SupervisorCore.HideWaitForm();
                 SupervisorCore.ShowDialogMessage(ex.Message, "", AXDialogButtons.OK, AXDialogIcons.Exclamation);
