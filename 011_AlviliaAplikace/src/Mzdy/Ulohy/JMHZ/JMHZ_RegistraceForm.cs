@@ -739,9 +739,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                         // Najdi nově vytvořený záznam a link ho na REGZEC
                         VrepZpravaReference? nova_zprava = NajdiNovouVrepZpravu(posledni_oid, poznamka);
                         // The REGZEC entry is saved in the sent state right after the awaited call
-                        // returns, whether or not a matching VREP record was found. Only an
-                        // InvalidOperationException stops this save, and that exception leaves the
-                        // method through the catch below.
+                        // returns, whether or not a matching VREP record was found. An exception
+                        // from the send stops this save and is shown by the catches below.
                         UlozRegzecHlaseni(doc!, REGZECZpusobOdeslaniEnum.VREP, REGZECStavHlaseniEnum.ODESLANA_DATOVA_ZPRAVA, DejNazevRegzecSouboru(), null, nova_zprava?.Oid, nova_zprava?.CorrelationID);
                     }
                 }
@@ -749,10 +748,15 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 {
                     // The wait form is hidden here because errors from generating or sending the
                     // report arrive as InvalidOperationException and are shown as a warning. Other
-                    // exception types are not caught in this handler.
+                    // exception types are shown by the general catch below.
                     SupervisorCore.HideWaitForm();
                     SupervisorCore.ShowDialogMessage(ex.Message, string.Empty,
                         AXDialogButtons.OK, AXDialogIcons.Warning);
+                }
+                catch (Exception ex)
+                {
+                    SupervisorCore.HideWaitForm();
+                    SupervisorCore.ShowException(ex);
                 }
             }
         }
