@@ -132,7 +132,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             VCP.AlwaysEditable = true;
             VCP.DataSource = datasource;
             this.Add(VCP);
-            IdDatoveSchranky = new AXTextDataField(this, "IdDatoveSchranky");
+            IdDatoveSchranky = new AXTextDataField(this, "DatovaSchranka");
             IdDatoveSchranky.Caption = "ID datové schránky";
             IdDatoveSchranky.AlwaysEditable = true;
             IdDatoveSchranky.DataSource = datasource;
