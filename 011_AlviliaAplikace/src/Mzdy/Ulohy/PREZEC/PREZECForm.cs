@@ -357,7 +357,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             try
             {
                 SupervisorCore.ShowWaitWindow("Načítám zaměstnance pro PREZEC.");
-                NactiHlavickoveUdaje();
+                ZmenaDatHlavicka();
                 zamestnanci.AddRange(NactiZamestnance());
                 // -1 means "nothing shown". NastavZobrazenyZamestnanec and the navigation buttons
                 // rely on that value.
@@ -521,6 +521,8 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
 
         private async void OdeslatPresVrep_Clicked(object sender, EventArgs e)
         {
+            try
+            {
             XDocument document = PripravDokument();
             if (document == null) return;
 
@@ -540,6 +542,11 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.PREZEC
             if (novaZprava != null)
             {
                 UlozPrezecHlaseni(document, PREZECZpusobOdeslaniEnum.VREP, PREZECStavHlaseniEnum.Odeslano, DejNazevSouboru(), null, novaZprava.Oid, novaZprava.CorrelationID);
+            }
+            }
+            catch (Exception ex)
+            {
+                SupervisorCore.ShowException(ex);
             }
         }
 
