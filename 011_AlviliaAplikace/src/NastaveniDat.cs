@@ -17,6 +17,7 @@ namespace Alvilia.Aplikace {
         // NASTAVENI FIREMNI
         bool nezahrnovatDLDoLimituPohledavek;
         string _KodSpojovacihoUctuZapocty;
+        string _KodSpojovacihoUctuPlatbyProdejek;
         string _KodUctuKurzoveZisky;
         string _KodUctuKurzoveZtraty;
         string _KodUctuZaokrouhelni;
@@ -254,8 +255,8 @@ namespace Alvilia.Aplikace {
         [Category("Zásoby")]
         [DisplayName("Spojovací účet platby prodejek")]
         public string KodSpojovacihoUctuPlatbyProdejek {
-            get { return _KodSpojovacihoUctuZapocty; }
-            set { _KodSpojovacihoUctuZapocty = value; }
+            get { return _KodSpojovacihoUctuPlatbyProdejek; }
+            set { _KodSpojovacihoUctuPlatbyProdejek = value; }
         }
         #endregion
 

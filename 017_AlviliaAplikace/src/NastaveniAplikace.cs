@@ -179,7 +179,7 @@ namespace Alvilia.Aplikace
 
         [Category("Účetnictví")]
         [DisplayName("Spojovací účet zápočtu")]
-        public string KodSpojovacihoUctuZapocty { get { return KodSpojovacihoUctuPlatbyProdejek; } set { KodSpojovacihoUctuPlatbyProdejek = value; } }
+        public string KodSpojovacihoUctuZapocty { get; set; }
 
         [Category("Účetnictví")]
         [DisplayName("Spojovací účet DPH u FD")]
