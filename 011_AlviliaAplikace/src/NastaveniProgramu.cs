@@ -235,7 +235,6 @@ namespace Alvilia.Aplikace
             {
                 if (PovolitMenitVizualniPodobuProgramu)
                 {
-                    value = false;
                     DevExpress.XtraEditors.WindowsFormsSettings.AnimationMode = value ? DevExpress.XtraEditors.AnimationMode.EnableAll : DevExpress.XtraEditors.AnimationMode.DemosOnly;
                     if (value)
                     {
