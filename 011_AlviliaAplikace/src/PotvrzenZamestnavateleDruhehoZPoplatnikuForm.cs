@@ -210,9 +210,14 @@ namespace Alvilia.Aplikace
                                           NazevPlatceDane = Company_Name,
                                           AdresaPlatceDane = Company_Street + ", " + Company_Street_Number + ", " + Company_City + " " + Company_Postal_Code,
                                       };
-                    // LastOrDefault returns null when the employee has no monthly records, and the
-                    // next query then throws on VybranyZamestnanec.Cislo.
+                    // LastOrDefault returns null when the employee has no monthly records; nothing
+                    // is loaded then and an empty employee object is kept.
                     VybranyZamestnanec = zamestnanci.ToList().LastOrDefault();
+                    if (VybranyZamestnanec == null)
+                    {
+                        VybranyZamestnanec = new MujZamestnanec();
+                        return data;
+                    }
                     // Only tax relief records for the chosen year are taken; the children are
                     // selected from them below.
                     var slevyNaDetiSablony = (from ss in DatovyProstor.Session.Query<ZamestnanecSlevaNaDani>()
