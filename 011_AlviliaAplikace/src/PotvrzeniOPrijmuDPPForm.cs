@@ -348,9 +348,12 @@ namespace Alvilia.Aplikace
                                RC = g.Max(z => z.RC)
                                ,
                                Rok = g.Max(z => z.Rok)
+                               ,
+                               DanovyRezidentCR = this.DanovyRezidentCR.Checked
+                               ,
+                               DanovyRezidentEU = this.DanovyRezidentEU.Checked
                            }).ToList();
-                // If no rows match, MujZamestnanec becomes null. listData and the data source keep
-                // whatever they held before.
+                // If no rows match, MujZamestnanec becomes null and the previous result is dropped.
                 this.MujZamestnanec = data.ToList().FirstOrDefault();
                 if (MujZamestnanec != null)
                 {
@@ -359,6 +362,11 @@ namespace Alvilia.Aplikace
                     // pointed at it again to show the totals.
                     datasource.Data = this.MujZamestnanec;
                     ZpristupniPole(true);
+                }
+                else
+                {
+                    datasource.Data = null;
+                    listData = null;
                 }
             }
 
@@ -374,9 +382,8 @@ namespace Alvilia.Aplikace
         public override object DejObjektPopisu()
         {
             // An empty replacement date is passed as DateTime.MinValue for the report to test
-            // against. VyplnenoDne is cast directly, so it must hold a date when the report is
-            // built.
-            return new { PodminkaReportu = DejPopisCriteria(), CompanyName = this.Company_Name, CompanyID = this.Company_ID, CompanyDIC = this.Company_DIC, CompanyStreet = this.Company_Street, CompanyStreetNumber = this.Company_Street_Number, CompanyCity = this.Company_City, CompanyPostalCode = this.Company_Postal_Code, Vyhotovil = Vyhotovil.Data, Telefon = Telefon.Data, VyplnenoDne = (DateTime)VyplnenoDne.Data, NahrazujePotvrzeniZeDne = NahrazujePotvrzeniZeDne.Data == null ? DateTime.MinValue : (DateTime)NahrazujePotvrzeniZeDne.Data };
+            // against. An empty completion date is passed as today's date.
+            return new { PodminkaReportu = DejPopisCriteria(), CompanyName = this.Company_Name, CompanyID = this.Company_ID, CompanyDIC = this.Company_DIC, CompanyStreet = this.Company_Street, CompanyStreetNumber = this.Company_Street_Number, CompanyCity = this.Company_City, CompanyPostalCode = this.Company_Postal_Code, Vyhotovil = Vyhotovil.Data, Telefon = Telefon.Data, VyplnenoDne = VyplnenoDne.Data == null ? DateTime.Today.Date : (DateTime)VyplnenoDne.Data, NahrazujePotvrzeniZeDne = NahrazujePotvrzeniZeDne.Data == null ? DateTime.MinValue : (DateTime)NahrazujePotvrzeniZeDne.Data };
         }
         /// <summary>
         /// These company values are read from the licence owner once, when the form is constructed.
