@@ -160,7 +160,7 @@ namespace Alvilia.Aplikace
 
 			PrijmyVyplaceneDoKonceLedna = new AXTextDataField(this, "PrijmyVyplaceneDoKonceLedna");
 			PrijmyVyplaceneDoKonceLedna.DataSource = datasource;
-			PrijmyVyplaceneDoKonceLedna.FieldName = "Prijem";
+			PrijmyVyplaceneDoKonceLedna.FieldName = "PrijmyVyplaceneDoKonceLedna";
 			PrijmyVyplaceneDoKonceLedna.Caption = "Příjmy vyplacené do 31.ledna";
 			PrijmyVyplaceneDoKonceLedna.AlwaysEditable = true;
 			PrijmyVyplaceneDoKonceLedna.SetDataType(typeof(decimal));
@@ -619,10 +619,15 @@ namespace Alvilia.Aplikace
 					// before are left unchanged.
 					if (seznamZaznamu.Count != 0)
 						{
-							// MujZamestnanec is replaced by a new Pracovnik, so values typed into
-							// the previous instance through the bound fields are lost. The
-							// datasource is rebound below.
+							// MujZamestnanec is replaced by a new Pracovnik. The settlement choice
+							// and the preparer details are carried over. The datasource is
+							// rebound below.
+							Pracovnik predchozi = MujZamestnanec;
 							MujZamestnanec = seznamZaznamu.FirstOrDefault();
+							MujZamestnanec.RocniZuctovaniByloNebylo = radioRocniZuctovani.SelectedIndex == 0;
+							MujZamestnanec.Vyhotovil = predchozi.Vyhotovil;
+							MujZamestnanec.Telefon = predchozi.Telefon;
+							MujZamestnanec.VyplnenoDne = predchozi.VyplnenoDne;
 							MujZamestnanec.OdDo = 
 								MujZamestnanec.MesicOd.ToString()
 								+ " - "
@@ -929,6 +934,7 @@ namespace Alvilia.Aplikace
 				{
 					SetValue(value, ref _PrijmyVyplaceneDoKonceLedna);
 					TriggerPropertyChanged("Zaklad_dane");
+					TriggerPropertyChanged("UhrnPrijmu");
 				}
 			}
 
