@@ -150,7 +150,7 @@ namespace Alvilia.Aplikace
                 Company_Postal_Code,
                 Company_Phone,
                 MesicOd = mesicOd.ToString(),
-                mesicOd = mesicOd.ToString(),
+                MesicDo = mesicDo.ToString(),
                 rok = rok.ToString()
             };
         }
