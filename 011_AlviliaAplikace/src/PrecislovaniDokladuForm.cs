@@ -218,6 +218,7 @@ public class PrecislovaniDokladuForm : FormKlasik
         }
         finally
         {
+            ButtonVybrat.Enabled = !ButtonPrecislovat.Enabled;
             SupervisorCore.HideWaitForm();
         }
     }
@@ -293,6 +294,11 @@ public class PrecislovaniDokladuForm : FormKlasik
             // Disabled after every attempt, successful or not, so the same preview cannot be
             // applied twice.
             ButtonPrecislovat.Enabled = false;
+            typDokladuLookUp.Enabled = true;
+            rokLookUp.Enabled = true;
+            radaLookUp.Enabled = true;
+            spinOdCisla.Enabled = true;
+            ButtonVybrat.Enabled = true;
         }
         catch (Exception ex)
         {
