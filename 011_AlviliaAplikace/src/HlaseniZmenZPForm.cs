@@ -867,7 +867,7 @@ namespace Alvilia.Aplikace
                     }
                     else
                     {
-                        xElementPomocny = xDoc.CreateElement("pdf", null);
+                        xElementPomocny = xDoc.CreateElement("pdf", "http://ns.adobe.com/xdp/pdf/");
                         nmspcd1.AppendChild(xElementPomocny);
                         DateTime dd = (DateTime)this.VyplnenoDne.Data;
                         xElementZamZme.AppendChild(xDoc.CreateElement("DatVyp"));
@@ -980,7 +980,7 @@ namespace Alvilia.Aplikace
                     DateTime dd = (DateTime)this.VyplnenoDne.Data;
                     xElementZamZme.LastChild.InnerXml = UpravDatumProXDP(dd);
 
-                    xElementPomocny = xDoc.CreateElement("pdf", null);
+                    xElementPomocny = xDoc.CreateElement("pdf", "http://ns.adobe.com/xdp/pdf/");
                     nmspcd1.AppendChild(xElementPomocny);
                     string period = dd.Year.ToString() + (dd.Month >= 10 ? dd.Month.ToString() : "0" + dd.Month.ToString());
                     string pdfName = "HOZ_2011_" + KodZP + ".pdf";

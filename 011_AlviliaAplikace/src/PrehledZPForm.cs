@@ -507,7 +507,7 @@ public class PrehledZPForm : FormSestavaTyp2<ZamestnanecMesic>
 				formular.LastChild.InnerXml = ((int)pojistovna.VysePojistneho).ToString();
 				formular.AppendChild(xmlDocument.CreateElement("DatVyp"));
 				formular.LastChild.InnerXml = ((DateTime)((AXDataComponent)datumOdeslani).Data).ToShortDateString();
-				XmlElement pdfElement = xmlDocument.CreateElement("pdf", null);
+				XmlElement pdfElement = xmlDocument.CreateElement("pdf", "http://ns.adobe.com/xdp/pdf/");
 				xdpElement.AppendChild(pdfElement);
 				string obdobi = rok + ((mesic >= 10) ? mesic.ToString() : ("0" + mesic));
 				string nazevSablony = "PPZ_2011_" + pojistovna.Kod + ".pdf";
@@ -520,9 +520,17 @@ public class PrehledZPForm : FormSestavaTyp2<ZamestnanecMesic>
 				SouboryKOtevreni.Add(cestaKXDP);
 				if (!File.Exists(nazevPripojenehoPDF))
 				{
-					using HttpClient httpClient = new HttpClient();
-					byte[] value = await httpClient.GetByteArrayAsync("http://sablony.example/zdrpoj/" + nazevSablony);
-					File.WriteAllBytes(nazevPripojenehoPDF, value);
+					try
+					{
+						using HttpClient httpClient = new HttpClient();
+						byte[] value = await httpClient.GetByteArrayAsync("http://sablony.example/zdrpoj/" + nazevSablony);
+						File.WriteAllBytes(nazevPripojenehoPDF, value);
+					}
+					catch (Exception ex)
+					{
+						SupervisorCore.ShowException(ex);
+						return;
+					}
 				}
 			}
 			if (SupervisorCore.ShowDialogMessage("Přejete si otevřít PDF?", "", SupervisorCore.AXDialogButtons.YesNo, SupervisorCore.AXDialogIcons.Information) == SupervisorCore.AXDialogResultEnum.Yes)
