@@ -27,22 +27,25 @@ namespace Alvilia.Aplikace
                 int nemocenskaOid;
 
                 // The newest header by year and then month supplies the preparer, contact and
-                // social security office details. With no header at all aktualni is null and the
-                // next line throws.
+                // social security office details. With no header at all aktualni is null and these
+                // fields are left as they are.
                 HlavickaHlaseniMzdy aktualni = ((from x in ((AXSpace)DatovyProstor).Session.Query<HlavickaHlaseniMzdy>()
                                                  orderby x.Rok descending, x.Mesic descending
                                                  select x).ToList().Select(p => p)).FirstOrDefault();
 
-                JmenoPracovnika.Data = aktualni.ZpracovalJmeno + " " + aktualni.ZpracovalPrijmeni;
                 VyplnenoKde.Data = MojeFirma.Company_City;
                 VyplnenoDne.Data = DateTime.Today;
-                Telefon.Data = aktualni.KontaktniTelefon;
-                // These values are written into the shared company object, not just into form
-                // fields, so anything else reading MojeFirma later sees them.
-                MojeFirma.NazevCSSZ = aktualni.NazevOSSZ;
-                MojeFirma.CisloCSSZ = aktualni.KodOSSZ;
-                MojeFirma.Company_VS = aktualni.VariabilniSymbolSP;
-                Email.Data = aktualni.KontaktniEmail;
+                if (aktualni != null)
+                {
+                    JmenoPracovnika.Data = aktualni.ZpracovalJmeno + " " + aktualni.ZpracovalPrijmeni;
+                    Telefon.Data = aktualni.KontaktniTelefon;
+                    // These values are written into the shared company object, not just into form
+                    // fields, so anything else reading MojeFirma later sees them.
+                    MojeFirma.NazevCSSZ = aktualni.NazevOSSZ;
+                    MojeFirma.CisloCSSZ = aktualni.KodOSSZ;
+                    MojeFirma.Company_VS = aktualni.VariabilniSymbolSP;
+                    Email.Data = aktualni.KontaktniEmail;
+                }
 
                 // Without a valid employee number only the header fields are filled and listData
                 // is returned unchanged.
@@ -226,6 +229,12 @@ namespace Alvilia.Aplikace
                                              CisloOrientacni = p.p.Osoba.SoukromaVazba.Sidlo.CisloOrientacni
                                          }).ToList().FirstOrDefault();
 
+                    if (iZamestnanec == null)
+                    {
+                        SupervisorCore.ShowDialogMessage("Zaměstnanec nemá záznam za aktuální měsíc.");
+                        return listData;
+                    }
+
                     MujZamestnanec.DruhCinnosti = UrciDruhPracovniCinnosti(iZamestnanec.DruhCinnosti, iZamestnanec.PoradiCinnosti);
                     MujZamestnanec.ZamestnanOD = iZamestnanec.ZamestnanOd;
                     MujZamestnanec.ZamestnanDO = iZamestnanec.ZamestnanDo;
@@ -237,8 +246,8 @@ namespace Alvilia.Aplikace
                     MujZamestnanec.RC = iZamestnanec.RodneCislo;
                     MujZamestnanec.EvCisloSpCizince = iZamestnanec.EvCisloSpCizince;
                     MujZamestnanec.DatumNarozeni = iZamestnanec.DatumNarozeni;
-                    // Value throws if the birth date is null.
-                    MujZamestnanec.DatumNarozeniProReport = MujZamestnanec.DatumNarozeni.Value.ToShortDateString();
+                    // An empty birth date leaves the report date empty.
+                    MujZamestnanec.DatumNarozeniProReport = MujZamestnanec.DatumNarozeni?.ToShortDateString();
                     MujZamestnanec.DatumNastupu = iZamestnanec.DatumNastupu;
                     MujZamestnanec.DatumUkonceni = iZamestnanec.DatumUkonceni;
 
