@@ -156,10 +156,9 @@ namespace Alvilia.Aplikace
                     ));
                 }
 
-                // The total is cast to int after summing, not summed from the truncated items.
-                // Months of 100.6 and 100.6 give items 100 and 100 but a total of 201, so the
-                // total can exceed the sum of the items.
-                rozhodneObdobi.Add(new XElement(xmlNamespace + "zapocitatelnyPrijemCelkem", (int)Prijmy.Sum(x => x.Prijem)));
+                // Each amount is truncated before summing, so months of 100.6 and 100.6 give items
+                // 100 and 100 and a total of 200.
+                rozhodneObdobi.Add(new XElement(xmlNamespace + "zapocitatelnyPrijemCelkem", Prijmy.Sum(x => (int)x.Prijem)));
                 rozhodneObdobi.Add(new XElement(xmlNamespace + "vylouceneDnyCelkem", Prijmy.Sum(x => x.VylucneDny)));
 
             }
@@ -330,7 +329,7 @@ namespace Alvilia.Aplikace
 
 
             // The attachment list is always sent empty, with a count of zero.
-            parentPrilohaStrana2.Add(new XElement(xmlNamespace + "prilohy", new XAttribute("coun", "0")));
+            parentPrilohaStrana2.Add(new XElement(xmlNamespace + "prilohy", new XAttribute("count", "0")));
 
 
 
