@@ -101,16 +101,23 @@ namespace Alvilia.Aplikace
                 // returns nothing identifying the new message, so afterwards it is looked up as
                 // one newer than this oid with the same note. Reading this oid after the send
                 // could match the new message as "old".
-                int posledniOid = DejPosledniOidVrepZpravy();
-                await BLKomunikaceMzdy.OdesliVREPZpravu(TypVREPZpravy.PrilohaKDavceNem, null, docXML, null, poznamka);
-                // The note built above is part of the lookup key, so it must be the exact string
-                // passed to OdesliVREPZpravu.
-                var reference = NajdiNovouVrepZpravu(posledniOid, poznamka);
-                // The submission is recorded only when the sent message was found. It then carries
-                // that message's oid and correlation ID for later pairing with replies.
-                if (reference != null)
+                try
                 {
-                    UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.VREP, NemocenskeHlaseniStavEnum.Odeslano, nazevSouboru, nemocenskaOid, null, prilohaOid, reference.Oid, reference.CorrelationID);
+                    int posledniOid = DejPosledniOidVrepZpravy();
+                    await BLKomunikaceMzdy.OdesliVREPZpravu(TypVREPZpravy.PrilohaKDavceNem, null, docXML, null, poznamka);
+                    // The note built above is part of the lookup key, so it must be the exact string
+                    // passed to OdesliVREPZpravu.
+                    var reference = NajdiNovouVrepZpravu(posledniOid, poznamka);
+                    // The submission is recorded only when the sent message was found. It then carries
+                    // that message's oid and correlation ID for later pairing with replies.
+                    if (reference != null)
+                    {
+                        UlozNemocenskeHlaseni(doc, NemocenskeHlaseniZpusobOdeslaniEnum.VREP, NemocenskeHlaseniStavEnum.Odeslano, nazevSouboru, nemocenskaOid, null, prilohaOid, reference.Oid, reference.CorrelationID);
+                    }
+                }
+                catch (Exception exc)
+                {
+                    SupervisorCore.ShowException(exc);
                 }
             }
             else
