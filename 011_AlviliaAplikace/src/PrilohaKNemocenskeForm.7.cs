@@ -87,7 +87,7 @@ namespace Alvilia.Aplikace
                     DataZDavky.DiteRodneCisloOPP = nemocenska.DiteRodneCisloOPP;
                     DataZDavky.DiteDatumNarozeniOPP = nemocenska.DiteDatumNarozeniOPP;
                     DataZDavky.HospitalizaceOdOPP = nemocenska.DiteHospitalizaceOdOPP;
-                    DataZDavky.HospitalizaceDoOPP = nemocenska.HospitalizaceDatumDoDLO;
+                    DataZDavky.HospitalizaceDoOPP = nemocenska.DiteHospitalizaceDoOPP;
 
                     DataZDavky.DatumPoroduPPM = nemocenska.DatumPoroduPPM;
                     DataZDavky.DatumOcekavanehoPoroduPPM = nemocenska.DatumOcekavanehoPoroduPPM;
