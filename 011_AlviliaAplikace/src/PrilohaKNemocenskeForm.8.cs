@@ -232,7 +232,8 @@ namespace Alvilia.Aplikace
                     ZamestnanecHledacek.Data = DataSpace.Session.Query<Zamestnanec>().Where(x => x.OsobniCislo == cislo).FirstOrDefault();
             }
 
-            new Pracovnik();
+            MujZamestnanec = new Pracovnik();
+            datasource.Data = MujZamestnanec;
             // Clears the previous employee's list and table so their earnings never show under the
             // new number.
             listData = null;
