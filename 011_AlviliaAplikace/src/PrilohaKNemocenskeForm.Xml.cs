@@ -136,9 +136,9 @@ namespace Alvilia.Aplikace
 							new XElement(ns + "vylouceneDny", zapocitatelnyPrijem.VylucneDny)
 						}));
 					}
-					// The total is summed as a decimal and only then truncated. With two months of
-					// 100.6 each the total is 201, while the rows show 100 and 100.
-					rozhodneObdobi.Add(new XElement(ns + "zapocitatelnyPrijemCelkem", (int)this.Prijmy.Sum((PrilohaKNemocenskeForm.ZapocitatelnyPrijem x) => x.Prijem)));
+					// Each amount is truncated before summing, so with two months of 100.6 each the
+					// total is 200, matching the rows 100 and 100.
+					rozhodneObdobi.Add(new XElement(ns + "zapocitatelnyPrijemCelkem", this.Prijmy.Sum((PrilohaKNemocenskeForm.ZapocitatelnyPrijem x) => (int)x.Prijem)));
 					rozhodneObdobi.Add(new XElement(ns + "vylouceneDnyCelkem", this.Prijmy.Sum((PrilohaKNemocenskeForm.ZapocitatelnyPrijem x) => x.VylucneDny)));
 				}
 				else
@@ -624,10 +624,10 @@ namespace Alvilia.Aplikace
 						podklady.Add(new XElement(ns + "pracovalPoslDenPD", this.OSEData.OSE_E_PosledniDenTrvaniPotrebyPracoval ? "1" : "0"));
 						if (this.OSEData.OSE_E_PosledniDenTrvaniPotrebyPracoval)
 						{
-							// These OSE hours are formatted without replacing the comma, unlike
-							// the NEM and OPP values.
-							podklady.Add(new XElement(ns + "pracovniDobaPoslDenPD", this.OSEData.OSE_E_DelkaSmenyPosledniDen.ToString("F2")));
-							podklady.Add(new XElement(ns + "pocetOdpracHodinPoslDenPD", this.OSEData.OSE_E_PosledniDenOdpracoval.ToString("F2")));
+							// These OSE hours replace the comma with a dot, like the NEM and OPP
+							// values.
+							podklady.Add(new XElement(ns + "pracovniDobaPoslDenPD", this.OSEData.OSE_E_DelkaSmenyPosledniDen.ToString("F2").Replace(",", ".")));
+							podklady.Add(new XElement(ns + "pocetOdpracHodinPoslDenPD", this.OSEData.OSE_E_PosledniDenOdpracoval.ToString("F2").Replace(",", ".")));
 						}
 					}
 					podklady.Add(new XElement(ns + "planovaneSmeny", this.OSEData.OSE_E_ZamestnanecMelVykonavatSmeny ? "1" : "0"));
@@ -890,8 +890,8 @@ namespace Alvilia.Aplikace
 				}
 				if (ukonceni && this.DLOData.DLO_E_ZamestnanecZahajilPraciDne > DateTime.MinValue)
 				{
-					podklady.Add(new XElement(ns + "pracovniDobaPoslDenPD", this.DLOData.DLO_E_DelkaSmenyPosledniDen.ToString("F2")));
-					podklady.Add(new XElement(ns + "pocetOdpracHodinPoslDenPD", this.DLOData.DLO_E_PosledniDenOdpracoval.ToString("F2")));
+					podklady.Add(new XElement(ns + "pracovniDobaPoslDenPD", this.DLOData.DLO_E_DelkaSmenyPosledniDen.ToString("F2").Replace(",", ".")));
+					podklady.Add(new XElement(ns + "pocetOdpracHodinPoslDenPD", this.DLOData.DLO_E_PosledniDenOdpracoval.ToString("F2").Replace(",", ".")));
 					podklady.Add(new XElement(ns + "datumNavratDoPrace", PrilohaKNemocenskeForm.UpravDatumProXML(this.DLOData.DLO_E_ZamestnanecZahajilPraciDne)));
 				}
 				if (trvaniNeboUkonceni)
