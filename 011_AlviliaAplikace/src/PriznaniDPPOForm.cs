@@ -114,10 +114,10 @@ namespace Alvilia.Aplikace
             // exported year stay matched.
             if(this.SpinZaRok.Data is int rok) zaRok = rok;
 
+            this.buttonExportovat.Enabled = false;
             var vysledekNacitani = await NactiVykazy();
-            // On a load failure the protocol shows the loader's messages. On a check failure only
-            // a dialog appears and the memo is reset to an empty string, so the check's own
-            // message is not shown.
+            // On a load failure the protocol shows the loader's messages. On a check failure a
+            // dialog shows the check's message, and the memo shows the check's protocol.
             if (!vysledekNacitani.Ok)
             {
                 string chyby = vysledekNacitani.Protokol;
@@ -127,9 +127,10 @@ namespace Alvilia.Aplikace
             {
                 // Kontrola výkazů
                 vysledekNacitani = ZkontrolujVykazy();
+                protokol = vysledekNacitani.Protokol;
                 if (!vysledekNacitani.Ok)
                 {
-                    SupervisorCore.ShowDialogMessage("Chyby při načtení", "", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Error);
+                    SupervisorCore.ShowDialogMessage("Chyby při načtení", protokol, SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Error);
                 }
                 else
                 {
@@ -532,10 +533,9 @@ namespace Alvilia.Aplikace
                         {
                             var stream = await soubor?.AktualniVerze.Stahnout();
                             stream.Position = 0;
-                            // Unlike the balance sheet, this LoadDocument result is not checked,
-                            // so a file that fails to load still counts as success and its first
-                            // sheet is used.
-                            workbook.LoadDocument(stream, DocumentFormat.OpenXml);
+                            // As for the balance sheet, a file that fails to load marks the load
+                            // as failed.
+                            ok = workbook.LoadDocument(stream, DocumentFormat.OpenXml);
                         }
                         else
                         {
@@ -569,7 +569,7 @@ namespace Alvilia.Aplikace
                             }
                             else
                             {
-                                workbook.LoadDocument(fileLocation, DocumentFormat.OpenXml);
+                                ok = workbook.LoadDocument(fileLocation, DocumentFormat.OpenXml);
                             }
 
                         }
@@ -749,6 +749,7 @@ namespace Alvilia.Aplikace
                             }
                             catch
                             {
+                                ok = false;
                                 chyby = $"Nenalezena oblast Obdobi v Rozvaze";
                             }
                         }
@@ -757,9 +758,8 @@ namespace Alvilia.Aplikace
                             ok = true;
                         }
 
-                        // From here on the protocol text becomes the success summary. It is still
-                        // returned in Protokol, but the click handler then shows only its own
-                        // empty protocol.
+                        // From here on the protocol text becomes the success summary. It is
+                        // returned in Protokol, and the click handler shows it in the memo.
                         if (ok)
                         {
                             ok = true;
