@@ -27,7 +27,7 @@ namespace Alvilia.Aplikace
                 // The list is copied before deleting, so the collection is not enumerated while it
                 // changes; unchecked users lose their rows.
                 IEnumerable<ResitelUkolu> reslet = ukol.Resitele.Where(x => !selectedLookupRowObjectsKeys.Contains(x.Resitel.Oid)).ToList();
-                ukol.Session.Delete(reslet);
+                ukol.Session.Delete((ICollection)reslet);
             }
         }
         public override object GetKeyOfCheckedObject(object item)
