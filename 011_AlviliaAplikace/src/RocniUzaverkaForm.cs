@@ -162,7 +162,7 @@ namespace Alvilia.Aplikace
                 {
                     try
                     {
-                        UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPreceneniSalda);
+                        UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPreceneniSalda && x.Rada.Oid == radaDokladuUzavreni.Oid);
                         if (doklad == null)
                         {
                             SupervisorCore.ShowDialogMessage(String.Format("Uzávěrkový doklad č.{0} nenalezen", cisloDokladuPreceneniSalda));
@@ -260,7 +260,7 @@ namespace Alvilia.Aplikace
 
                         // inicializace dokladu
 
-                        UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPreceneniSalda);
+                        UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPreceneniSalda && x.Rada.Oid == radaDokladuUzavreni.Oid);
 
                         if (doklad == null)
                         {
@@ -431,7 +431,7 @@ namespace Alvilia.Aplikace
             {
                 try
                 {
-                    UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuUzavreniUcto);
+                    UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuUzavreniUcto && x.Rada.Oid == radaDokladuUzavreni.Oid);
                     if (doklad == null)
                     {
                         SupervisorCore.ShowDialogMessage(String.Format("Uzávěrkový doklad č.{0} nenalezen", cisloDokladuUzavreniUcto));
@@ -442,7 +442,7 @@ namespace Alvilia.Aplikace
                     // together. The documents themselves are kept for reuse by number.
                     ds.Session.Delete(doklad.UcetniZapisy);
 
-                    doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuOtevreniUctu);
+                    doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuOtevreniUctu && x.Rada.Oid == radaDokladuOtevreni.Oid);
                     if (doklad == null)
                     {
                         SupervisorCore.ShowDialogMessage(String.Format("Uzávěrkový doklad č.{0} nenalezen", cisloDokladuOtevreniUctu));
@@ -533,7 +533,7 @@ namespace Alvilia.Aplikace
                         }
 
                         UzaverkovyUcetniDoklad doklad = null;
-                        doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuUzavreniUcto);
+                        doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuUzavreniUcto && x.Rada.Oid == radaDokladuUzavreni.Oid);
 
 
                         if (doklad == null)
@@ -727,7 +727,7 @@ namespace Alvilia.Aplikace
 
                         SupervisorCore.ShowWaitWindow("Účetní uzávěrka", "Probíhá otevření účtů");
                         doklad = null;
-                        doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuOtevreniUctu);
+                        doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuOtevreniUctu && x.Rada.Oid == radaDokladuOtevreni.Oid);
 
                         if (doklad == null)
                         {
@@ -922,7 +922,7 @@ namespace Alvilia.Aplikace
             {
                 try
                 {
-                    UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPrevodNV);
+                    UzaverkovyUcetniDoklad doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPrevodNV && x.Rada.Oid == radaDokladuUzavreni.Oid);
                     if (doklad == null)
                     {
                         SupervisorCore.ShowDialogMessage(String.Format("Uzávěrkový doklad č.{0} nenalezen", cisloDokladuPrevodNV));
@@ -985,7 +985,7 @@ namespace Alvilia.Aplikace
 
                     UzaverkovyUcetniDoklad doklad = null;
 
-                    doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPrevodNV);
+                    doklad = ds.Query<UzaverkovyUcetniDoklad>().FirstOrDefault(x => x.Cislo == cisloDokladuPrevodNV && x.Rada.Oid == radaDokladuUzavreni.Oid);
                     
                     if (doklad == null)
                     {
@@ -997,12 +997,11 @@ namespace Alvilia.Aplikace
 
                     doklad.Druh = DruhyUzaverkovychDokladuEnum.PrevodUctuVysledkovych;
 
-                    // Only result accounts with entries in the year's approval month count, and
+                    // Result accounts with entries in any month of the year count, and
                     // zero balances are skipped.
                     var summary = (from d in ds.Query<UcetniZapis>()
                                    where d.Ucet.JeVysledkovy == true &&
-                                   d.UcetniMesic.UcetniRok.Oid == ucetniRokUzavreni.Oid &&
-                                   d.UcetniMesic.Typ == TypUcetnihoMesiceEnum.Schvalovaci
+                                   d.UcetniMesic.UcetniRok.Oid == ucetniRokUzavreni.Oid
                                    group d by d.Ucet into g
                                    select new
                                    {
@@ -1202,6 +1201,22 @@ namespace Alvilia.Aplikace
                 }
             }
 
+            // The numbers are set whenever both document series exist, even if a month is
+            // missing. The numbers are fixed offsets from the start of each series. With a closing
+            // series starting at 1000: write-off 1100, revaluation 1101, result transfer 1200,
+            // balance closing 1201. The opening document takes the first number of the next year's
+            // series.
+            if (radaDokladuUzavreni != null && ucetniRokOtevreni != null && radaDokladuOtevreni != null)
+            {
+                cisloDokladuOtevreniUctu = radaDokladuOtevreni.CisloOd;
+                // Every step finds its document again by these numbers, so changing an offset hides
+                // documents created earlier under the old number.
+                cisloDokladuOdpisPohledavek = radaDokladuUzavreni.CisloOd + 100;
+                cisloDokladuPreceneniSalda = radaDokladuUzavreni.CisloOd + 101;
+                cisloDokladuPrevodNV = radaDokladuUzavreni.CisloOd + 200;
+                cisloDokladuUzavreniUcto = radaDokladuUzavreni.CisloOd + 201;
+            }
+
             if (!String.IsNullOrWhiteSpace(msg))
             {
                 if (!tichy)
@@ -1211,19 +1226,6 @@ namespace Alvilia.Aplikace
                 }
                 return false;
             }
-
-            // This point is reached only when no message was set, so both document series exist
-            // here. The numbers are fixed offsets from the start of each series. With a closing
-            // series starting at 1000: write-off 1100, revaluation 1101, result transfer 1200,
-            // balance closing 1201. The opening document takes the first number of the next year's
-            // series.
-            cisloDokladuOtevreniUctu = radaDokladuOtevreni.CisloOd;
-            // Every step finds its document again by these numbers, so changing an offset hides
-            // documents created earlier under the old number.
-            cisloDokladuOdpisPohledavek = radaDokladuUzavreni.CisloOd + 100;
-            cisloDokladuPreceneniSalda = radaDokladuUzavreni.CisloOd + 101;
-            cisloDokladuPrevodNV = radaDokladuUzavreni.CisloOd + 200;
-            cisloDokladuUzavreniUcto = radaDokladuUzavreni.CisloOd + 201;
 
             return true;
         }
@@ -1246,10 +1248,14 @@ namespace Alvilia.Aplikace
                 // zakázání tlačítek, když nejsou splněny předpoklady, končím
 
                 if (ucetniRokUzavreni == null || radaDokladuUzavreni == null ||
-                    ucetniRokOtevreni == null || radaDokladuOtevreni == null)
+                    ucetniRokOtevreni == null || radaDokladuOtevreni == null ||
+                    mesicUzavreni == null || mesicOtevreni == null)
                 {
                     buttonPrevodVysledkoveUcty.Enabled = false;
                     buttonPrevodVysledkoveUctyStorno.Enabled = false;
+
+                    buttonPreceneniSalda.Enabled = false;
+                    buttonPreceneniSaldaStorno.Enabled = false;
 
                     buttonPrevodRozvahoveUcty.Enabled = false;
                     buttonPrevodRozvahoveUctyStorno.Enabled = false;
