@@ -125,13 +125,14 @@ namespace Alvilia.Aplikace
         {
             base.OnRunning(args);
 
-            ((Torravio.Framework.Application.AXDataSource)this.Collection).Filters.AddSystemFilter("filtrkvybaveni", DevExpress.Data.Filtering.CriteriaOperator.Parse("Rok==2022"));
+            ((Torravio.Framework.Application.AXDataSource)this.Collection).Filters.AddSystemFilter("filtrkvybaveni", DevExpress.Data.Filtering.CriteriaOperator.Parse("Rok==?", Convert.ToInt32(this.SpinRok.Data)));
         }
         private void ButtonVybrat_Clicked(object sender, EventArgs e)
         {
             // Builds a new collection over the whole data space and only stores it in colZamRok;
-            // the grid source is not replaced.
+            // the grid source is not replaced, its year filter is set to the chosen year.
             this.colZamRok = new XPCollection<ZamestnanecRok>(this.DatovyProstor);
+            ((Torravio.Framework.Application.AXDataSource)this.Collection).Filters.AddSystemFilter("filtrkvybaveni", DevExpress.Data.Filtering.CriteriaOperator.Parse("Rok==?", Convert.ToInt32(this.SpinRok.Data)));
         }
 
         public override string GetCaption()
