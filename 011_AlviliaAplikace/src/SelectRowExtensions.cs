@@ -219,6 +219,12 @@ namespace Alvilia.Aplikace
                         else
                         {
                             log += $" CHYBA ZÚČTOVÁNÍ{Environment.NewLine}  {chybaUctovani}";
+                            // The original amount is restored and the invoice posted again, so a
+                            // later save does not store it unposted with the changed amount.
+                            odpocet.Castka = -odpocet.PolozkaSaldaZalohy.CastkaPredpis;
+                            string chybaObnovy = "";
+                            if (!faktura.ZuctujDoklad(ref chybaObnovy))
+                                log += $"{Environment.NewLine}  {chybaObnovy}";
                             chybaUlozeni = false;
                             chyba++;
                         }
