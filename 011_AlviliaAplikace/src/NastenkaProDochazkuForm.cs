@@ -489,7 +489,7 @@ namespace Alvilia.Aplikace
             // The employee's month record for the shown month. If it does not exist, an unsaved
             // one is created in the data space so bindings and the carry-over calculation always
             // have an object.
-            var zmtentomesic = DataSpace.Session.Query<ZamestnanecMesic>().Where(z => z.Zamestnanec.Oid == Zamestnanec.Oid && z.Rok == Mesic.Year && z.Mesic == Mesic.Month).FirstOrDefault();
+            var zmtentomesic = DataSpace.Session.Query<ZamestnanecMesic>().Where(z => z.Zamestnanec.Oid == Zamestnanec.Oid && z.Rok == Mesic.Year && z.Mesic == Mesic.Month).FirstOrDefault() ?? NeulozenyMesic(Mesic.Year, Mesic.Month);
             if (zmtentomesic == null)
             {
                 zmtentomesic = new ZamestnanecMesic(DataSpace) { Zamestnanec = Zamestnanec, Mesic = Mesic.Month, Rok = Mesic.Year };
@@ -521,7 +521,7 @@ namespace Alvilia.Aplikace
             // The previous month's record holds the hours carried into the shown month. AddMonths
             // handles January by rolling back to December of the previous year.
             var predmesicem = Mesic.AddMonths(-1);
-            var zmpredmesic = DataSpace.Session.Query<ZamestnanecMesic>().Where(z => z.Zamestnanec.Oid == Zamestnanec.Oid && z.Rok == predmesicem.Year && z.Mesic == predmesicem.Month).FirstOrDefault();
+            var zmpredmesic = DataSpace.Session.Query<ZamestnanecMesic>().Where(z => z.Zamestnanec.Oid == Zamestnanec.Oid && z.Rok == predmesicem.Year && z.Mesic == predmesicem.Month).FirstOrDefault() ?? NeulozenyMesic(predmesicem.Year, predmesicem.Month);
             if (zmpredmesic == null)
             {
                 zmpredmesic = new ZamestnanecMesic(this.DataSpace) { Zamestnanec = Zamestnanec, Mesic = predmesicem.Month, Rok = predmesicem.Year };
@@ -854,6 +854,12 @@ namespace Alvilia.Aplikace
             return null;
         }
 
+        private ZamestnanecMesic NeulozenyMesic(int rok, int mesic)
+        {
+            return DataSpace.GetObjectsToSave<ZamestnanecMesic>()
+                .FirstOrDefault(z => z.Zamestnanec != null && z.Zamestnanec.Oid == Zamestnanec.Oid && z.Rok == rok && z.Mesic == mesic);
+        }
+
         int pridavamPich = 0;
 
         private void PridejAktualniPich(bool reloadUzivatele=false)
@@ -876,12 +882,12 @@ namespace Alvilia.Aplikace
                         smena.PrepocistVykazanouPraci = true;
                         smena.ForceObjectValidation();
 
-                        // A failed save is logged and rethrown. In that case the counter is not
-                        // decremented, so further automatic punches stay blocked for the life of
-                        // the form.
+                        // A failed save is logged and rethrown; the counter is decremented
+                        // first, so later automatic punches still run.
                         if (!DataSpace.Save(true))
                         {
                             SupervisorCore.LogException(DataSpace.Exception, LogSeverityEnum.Error);
+                            pridavamPich--;
                             throw DataSpace.Exception;
                         }
                         smena.GenerovatPichPodleAktualnihoCasu = false;
@@ -1005,9 +1011,18 @@ namespace Alvilia.Aplikace
                     SupervisorCore.ShowDialogMessage("Den kryje schválená dovolená. Nejdřív ji v kalendáři dovolených přepněte do stavu Plán, pak ji lze zrušit.", "", SupervisorCore.AXDialogButtons.OK, null);
                     return;
                 }
-                // Only the focused shift is cleared, even when the menu offered removal for
-                // several selected rows.
-                new BLDochazka().GenerujVykazAbsence(pres, pres.CelodenniAbsence, vymazat: true, pulden: false);
+                // Every selected shift is cleared, or the focused one when only one row is
+                // selected.
+                if (GridMesicniDochazky.Grid.SelectedObjects.Count > 1)
+                {
+                    foreach (var selo in GridMesicniDochazky.Grid.SelectedObjects)
+                    {
+                        if (selo is PracovniSmena smena && smena.CelodenniAbsence != null && !BLDochazka.JeCelodenniAbsenceSchvalenaDovolena(smena))
+                            new BLDochazka().GenerujVykazAbsence(smena, smena.CelodenniAbsence, vymazat: true, pulden: false);
+                    }
+                }
+                else
+                    new BLDochazka().GenerujVykazAbsence(pres, pres.CelodenniAbsence, vymazat: true, pulden: false);
                 if (!DataSpace.Save(true))
                 {
                     SupervisorCore.LogException(DataSpace.Exception, LogSeverityEnum.Error);

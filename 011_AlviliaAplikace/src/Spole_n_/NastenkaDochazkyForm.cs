@@ -500,7 +500,7 @@ namespace Alvilia.Aplikace.Společné
             var tentomesic = DataSpace.Session.Query<ZamestnanecMesic>()
                             .Where(z=>z.Zamestnanec.Oid == this.Zamestnanec.Oid
                             && z.Rok == Mesic.Year
-                            && z.Mesic == Mesic.Month).FirstOrDefault();
+                            && z.Mesic == Mesic.Month).FirstOrDefault() ?? NeulozenyMesic(Mesic.Year, Mesic.Month);
             if (tentomesic == null)
             {
                 tentomesic = new ZamestnanecMesic(DataSpace)
@@ -539,7 +539,7 @@ namespace Alvilia.Aplikace.Společné
             var predmesymesic = DataSpace.Session.Query<ZamestnanecMesic>()
                             .Where(z => z.Zamestnanec.Oid == this.Zamestnanec.Oid
                             && z.Rok == predmesicem.Year
-                            && z.Mesic == predmesicem.Month).FirstOrDefault();
+                            && z.Mesic == predmesicem.Month).FirstOrDefault() ?? NeulozenyMesic(predmesicem.Year, predmesicem.Month);
             if (predmesymesic == null)
             {
                 predmesymesic = new ZamestnanecMesic(DataSpace)
@@ -878,6 +878,12 @@ namespace Alvilia.Aplikace.Společné
 
 
 
+        private ZamestnanecMesic NeulozenyMesic(int rok, int mesic)
+        {
+            return DataSpace.GetObjectsToSave<ZamestnanecMesic>()
+                .FirstOrDefault(z => z.Zamestnanec != null && z.Zamestnanec.Oid == this.Zamestnanec.Oid && z.Rok == rok && z.Mesic == mesic);
+        }
+
         private void SmenyDS_DataChanged(object sender, EventArgs e)
         {
 
@@ -939,10 +945,11 @@ namespace Alvilia.Aplikace.Společné
                         dnesnismena.PrepocistVykazanouPraci = true;
                         dnesnismena.ForceObjectValidation();
                         // A failed save is logged and then rethrown. The code after it does not
-                        // run, and pridavamPich is not decremented.
+                        // run; pridavamPich is decremented before rethrowing.
                         if (base.DataSpace.Save(true) == false)
                         {
                             SupervisorCore.LogException(base.DataSpace.Exception, LogSeverityEnum.Error);
+                            pridavamPich--;
                             throw base.DataSpace.Exception;
                         }
                         // The flag is cleared after saving, so later saves of this shift do not
@@ -1076,9 +1083,18 @@ namespace Alvilia.Aplikace.Společné
                     return;
                 }
 
-                // Removes only the focused shift's whole-day absence, even when several rows are
-                // selected.
-                new BLDochazka().GenerujVykazAbsence(sm, sm.CelodenniAbsence, true, false);
+                // Removes the whole-day absence of every selected shift, or of the focused one
+                // when only one row is selected.
+                if (GridMesicniDochazky.Grid.SelectedDataObjects.Count > 1)
+                {
+                    foreach (var o in GridMesicniDochazky.Grid.SelectedDataObjects)
+                    {
+                        if (o is PracovniSmena && ((PracovniSmena)o).CelodenniAbsence != null && !BLDochazka.JeCelodenniAbsenceSchvalenaDovolena((PracovniSmena)o))
+                            new BLDochazka().GenerujVykazAbsence((PracovniSmena)o, ((PracovniSmena)o).CelodenniAbsence, true, false);
+                    }
+                }
+                else
+                    new BLDochazka().GenerujVykazAbsence(sm, sm.CelodenniAbsence, true, false);
 
                 if (base.DataSpace.Save(true) == false)
                 {
