@@ -180,10 +180,9 @@ namespace Alvilia.Aplikace
                         SmerSynchronizaceEnum smer = RozhodniSmerSynchronizace(klasikObjekt, syncObjekt);
                         if (SmerSynchronizaceEnum.from_torravio == smer)
                         {
-                            // Only objects whose Oid is still 0 are collected here, so the list
-                            // can hold only zeros; it is passed to the send phase as the set of
-                            // Oids to leave out.
-                            if ((klasikObjekt != null) && (klasikObjekt.Oid == 0)) oidsToSearch.Add(klasikObjekt.Oid);
+                            // Only objects that already have an Oid are collected here; the list
+                            // is passed to the send phase as the set of Oids to leave out.
+                            if ((klasikObjekt != null) && (klasikObjekt.Oid != 0)) oidsToSearch.Add(klasikObjekt.Oid);
                             SyncObjektu(klasikObjekt, syncObjekt, SmerSynchronizaceEnum.from_torravio);
                         }
 
@@ -568,23 +567,28 @@ namespace Alvilia.Aplikace
 
         protected IEnumerable<DataRow> DejWinklasikTabulku(string whereCast = null)
         {
-            OleDbConnection connectionWK = new OleDbConnection();
-            string connectionTokenWK = string.Format("Provider=VFPOLEDB.1;Data Source={0}", SupervisorKlasikCore.Nastaveni.WinklasikDataPath.Trim());
-            connectionWK.ConnectionString = connectionTokenWK;
-            connectionWK.Open();
-            var doplnek = DejWhereCast();
-            if (doplnek != null)
+            using (OleDbConnection connectionWK = new OleDbConnection())
             {
-                // An extra condition from DejWhereCast is joined to the given one with AND, e.g.
-                // "NOT DELETED()" AND the subclass condition.
-                whereCast = (whereCast == null) ? doplnek : whereCast + " AND " + doplnek;
+                string connectionTokenWK = string.Format("Provider=VFPOLEDB.1;Data Source={0}", SupervisorKlasikCore.Nastaveni.WinklasikDataPath.Trim());
+                connectionWK.ConnectionString = connectionTokenWK;
+                connectionWK.Open();
+                var doplnek = DejWhereCast();
+                if (doplnek != null)
+                {
+                    // An extra condition from DejWhereCast is joined to the given one with AND, e.g.
+                    // "NOT DELETED()" AND the subclass condition.
+                    whereCast = (whereCast == null) ? doplnek : whereCast + " AND " + doplnek;
+                }
+                // The table name and condition are put straight into the SQL text, so they must be
+                // valid FoxPro syntax.
+                using (OleDbCommand commandWK = new OleDbCommand($"SELECT * FROM {TabulkaWinKlasik} {(whereCast == null ? null : "WHERE " + whereCast)}", connectionWK))
+                using (OleDbDataAdapter strBldAdapter = new OleDbDataAdapter(commandWK))
+                {
+                    DataTable tabulka = new DataTable();
+                    strBldAdapter.Fill(tabulka);
+                    return tabulka.Rows.Cast<DataRow>();
+                }
             }
-            // The table name and condition are put straight into the SQL text, so they must be
-            // valid FoxPro syntax.
-            OleDbDataAdapter strBldAdapter = new OleDbDataAdapter(new OleDbCommand($"SELECT * FROM {TabulkaWinKlasik} {(whereCast == null ? null : "WHERE " + whereCast)}", connectionWK));
-            DataTable tabulka = new DataTable();
-            strBldAdapter.Fill(tabulka);
-            return tabulka.Rows.Cast<DataRow>();
         }
 
         public string TrimIfNotNull(string text)
