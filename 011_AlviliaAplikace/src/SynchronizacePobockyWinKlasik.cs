@@ -78,7 +78,7 @@ namespace Alvilia.Aplikace
 						klasikObjekt.VychoziVazba.Sidlo.Obec = TrimIfNotNull(syncObjekt["obec"] as string);
 						klasikObjekt.VychoziVazba.Sidlo.PSC = TrimIfNotNull(syncObjekt["psc"] as string);
 
-						string zeme = syncObjekt["zeme"] as string;
+						string zeme = TrimIfNotNull(syncObjekt["zeme"] as string);
 						if (!String.IsNullOrWhiteSpace(zeme))
 						{
 							if (klasikObjekt.VychoziVazba.Sidlo.Zeme == null
