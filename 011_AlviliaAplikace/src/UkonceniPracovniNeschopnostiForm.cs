@@ -593,6 +593,11 @@ namespace Alvilia.Aplikace
 
         if (VybranyZamestnanec.VykonavalZamestnani == "ano")
         {
+          if (!VybranyZamestnanec.VykonavalZamestnaniDne.HasValue)
+          {
+            SupervisorCore.ShowDialogMessage("Není zadáno datum, kdy zaměstnanec vykonával zaměstnání. XML nevygenerován", "", SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons.Information);
+            return null;
+          }
           xmldocpotvrzeniZamestnavatele.Add(new XElement(ns + "datumNavratDoPrace", UpravDatumProXML(VybranyZamestnanec.VykonavalZamestnaniDne.Value)));
         }
         else
@@ -753,9 +758,10 @@ namespace Alvilia.Aplikace
           VybranyZamestnanec.CisloRozhodnuti = VybranyZamestnanec.Neschopnosti[(int)Nemocenska.SelectedIndex].CisloRozhodnuti;
           CisloRozhodnuti.Update();
 
-          VykonavalZamestnaniDne.Data = VybranyZamestnanec.Neschopnosti[(int)Nemocenska.SelectedIndex].Do.AddDays(1);
+          DateTime? navrat = VybranyZamestnanec.Neschopnosti[(int)Nemocenska.SelectedIndex].Do == DateTime.MinValue ? (DateTime?)null : VybranyZamestnanec.Neschopnosti[(int)Nemocenska.SelectedIndex].Do.AddDays(1);
+          VykonavalZamestnaniDne.Data = navrat;
           VybranyZamestnanec.VykonavalZamestnani = "ano";
-          VybranyZamestnanec.VykonavalZamestnaniDne = VybranyZamestnanec.Neschopnosti[(int)Nemocenska.SelectedIndex].Do.AddDays(1);
+          VybranyZamestnanec.VykonavalZamestnaniDne = navrat;
           VykonavalZamestnaniDne.Update();
         }
       }
@@ -813,6 +819,8 @@ namespace Alvilia.Aplikace
       if (zam != null)
       {
         ZamestnanecCislo = zam.OsobniCislo;
+        VybranyZamestnanec = new MujZamestnanec();
+        datasource.Data = VybranyZamestnanec;
         ClearGUI();
         SwitchOnOffGUI("off");
         DnyPraceZamestnance.Clear();
@@ -956,13 +964,14 @@ namespace Alvilia.Aplikace
                               };
           VybranyZamestnanec = mzds.ToList().FirstOrDefault();
           if (VybranyZamestnanec == null) return pomocny;
+          datasource.Data = VybranyZamestnanec;
           UpdateGUI(VybranyZamestnanec);
 
           var list = (from p in this.DatovyProstor.Session.Query<ZamestnanecNemocenska>().Where(zn => zn.Zamestnanec.Oid == VybranyZamestnanec.Oid)
                       select new PracovniNeschopnost()
                       {
                         Od = p.Datum,
-                        Do = p.DatumDo.Value,
+                        Do = p.DatumDo ?? DateTime.MinValue,
                         CisloRozhodnuti = System.Text.RegularExpressions.Regex.Replace(p.Listek, "\\s", "")
                       }).ToList().OrderByDescending(x => x.Od).ToList();
           VybranyZamestnanec.Neschopnosti.AddRange(list);
@@ -972,7 +981,7 @@ namespace Alvilia.Aplikace
           Nemocenska.Update();
           foreach (PracovniNeschopnost neschop in VybranyZamestnanec.Neschopnosti)
           {
-            Nemocenska.Items.Add(neschop.Od.ToShortDateString() + "-" + neschop.Do.ToShortDateString() + " " + neschop.CisloRozhodnuti);
+            Nemocenska.Items.Add(neschop.Od.ToShortDateString() + "-" + (neschop.Do == DateTime.MinValue ? "" : neschop.Do.ToShortDateString()) + " " + neschop.CisloRozhodnuti);
           }
           if (Nemocenska.Items.Count > 0)
           {
