@@ -309,10 +309,6 @@ namespace Alvilia.Aplikace
 					.GroupBy(p => new { p.jmeno, p.objednavka })
 					.Where(skup => (skup.Sum(x => x.zvyvaDodat) == 0 && skup.Count() == 2));
 
-				// The select button stays disabled even when nothing was found, because jizVybrano
-				// is set only for a non-empty result.
-				ButtonVybrat.Enabled = false;
-
 
 				VybraneZV.Clear();
 				foreach (var gr in kvery.ToList())

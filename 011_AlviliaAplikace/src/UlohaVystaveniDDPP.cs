@@ -283,9 +283,14 @@ namespace Alvilia.Aplikace
                     this.ButtonVystavit.Enabled = true;
                     this.Tabulka.Enabled = true;
                 }
+                else
+                {
+                    this.ButtonVybrat.Enabled = true;
+                }
             }
             catch (Exception ex)
             {
+                this.ButtonVybrat.Enabled = true;
                 ex.ShowException();
             }
             finally
@@ -403,6 +408,9 @@ namespace Alvilia.Aplikace
                         }
                     }
                 }
+
+                this.ButtonVystavit.Enabled = false;
+                this.ButtonVybrat.Enabled = true;
 
                 this.Tabulka.Grid?.RefreshData();
 
