@@ -138,8 +138,10 @@ namespace Alvilia.Aplikace
         private async void Button_odeslat_Clicked(object sender, EventArgs e)
         {
             
-            // Throws if nothing has been loaded yet, since listUpominky is null until
+            // Sends nothing if nothing has been loaded yet, since listUpominky is null until
             // Nacist_Clicked runs.
+            if (listUpominky == null)
+                return;
             foreach (var grupa in listUpominky.Where(x => x.Upomenout && x.PolozkaSalda?.Subjekt?.Oid > 0).GroupBy(x => x.PolozkaSalda.Subjekt.Oid))
             {
                 var xx = grupa.FirstOrDefault();
@@ -149,6 +151,8 @@ namespace Alvilia.Aplikace
 
                 // The report includes all of the debtor's rows, not only those marked Upomenout.
                 var report = DejReport(listUpominky.Where(x => x.PolozkaSalda?.Subjekt?.Oid == grupa.Key).ToList());
+                if (report == null)
+                    continue;
                 report.ExportOptions.Email.RecipientAddress = grupa.First().PolozkaSalda.Subjekt.VychoziEmail?.Email;
                 report.ExportOptions.Email.Body = $"Dobrý den,\n\nV příloze Vám zasíláme upomínku číslo {verze}.";
                 
@@ -357,7 +361,7 @@ namespace Alvilia.Aplikace
                          & (new NullOperator("ZpusobUhrady") | new BinaryOperator("ZpusobUhrady.JeUhradaHotoveKartou", false))
                          & new InOperator("Druh", druhy)
                          & new BinaryOperator("CastkaZbyvaUhradit", 0, BinaryOperatorType.Greater)
-                         & new BinaryOperator(new FunctionOperator(FunctionOperatorType.GetDate, CriteriaOperator.Parse("DatumSplatnosti")), new OperandValue((DateTime)datetimeSplatnoKeDni.Data), BinaryOperatorType.LessOrEqual);
+                         & new BinaryOperator(new FunctionOperator(FunctionOperatorType.GetDate, CriteriaOperator.Parse("DatumSplatnosti")), new OperandValue((datetimeSplatnoKeDni.Data as DateTime?) ?? DateTime.Today), BinaryOperatorType.LessOrEqual);
 
             // Each level picks items whose last reminder is the previous level, so level 2 needs a
             // saved level 1 first.
@@ -398,11 +402,11 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Throws if the due date field is empty, unlike the load, which falls back to today.
+        /// An empty due date field falls back to today, as in the load.
         /// </summary>
         public override object DejObjektPopisu()
         {
-            DateTime datSplatnost = (DateTime)datetimeSplatnoKeDni.Data;
+            DateTime datSplatnost = (datetimeSplatnoKeDni.Data as DateTime?) ?? DateTime.Today;
             return new { Subjekty = DejPopisCriteria(), DatumSplatnosti = datSplatnost , Boticka = memoBoticka.Data.ToString()};
         }
 
