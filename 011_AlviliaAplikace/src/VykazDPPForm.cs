@@ -886,6 +886,7 @@ namespace Alvilia.Aplikace
                         if (podminkaZamc.DejCriteria() == null)
                         {
                             SupervisorCore.ShowDialogMessage("Pro variantu Oprava výkazu DPP a Storno výkazu DPP je potřeba vybrat konkrétního zaměstnance.", buttons: AXDialogButtons.OK, icon: AXDialogIcons.Information);
+                            MojiZamestnanci = new List<MujZamestnanec>();
 
                             break;
                         }
@@ -1030,7 +1031,7 @@ namespace Alvilia.Aplikace
             }
 
             // The buttons are enabled again on every path, including the early breaks, so they can
-            // act on an empty or stale MojiZamestnanci. The send handlers check for an empty list
+            // act on an empty MojiZamestnanci. The send handlers check for an empty list
             // first.
             buttonExportToXML.Enabled = true;
             odeslatPresDS.Enabled = true;
