@@ -265,6 +265,7 @@ namespace Alvilia.Aplikace
                     {
 
                         mujZam.PrevodHodin = item.dovolenaPrevodHodin;
+                        mujZam.RocniUdaje = item;
 
                     }
                     var neschopnosti = (from item in this.DataSpace.Session.Query<ZamestnanecDovolena>()
@@ -450,7 +451,8 @@ namespace Alvilia.Aplikace
 
         private void ButtonNacist_Clicked(object sender, EventArgs e)
         {
-            NarokNaDovolenou.Data = MojiZamestnanci[0].RocniUdaje.dovolenaNarok;
+            if (MojiZamestnanci.Count > 0)
+                NarokNaDovolenou.Data = MojiZamestnanci[0].RocniUdaje.dovolenaNarok;
         }
 
         private void ButtonZapsat_Clicked(object sender, EventArgs e)
