@@ -152,8 +152,8 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
                                          // Obdobi here is restricted to rokOid, so it matches the
                                          // single-year variant, and the Drive columns carry the
                                          // earlier years. ObratMDMesic and the other month sums
-                                         // test only the month number, so in this variant they
-                                         // also add in that month from earlier years.
+                                         // are also restricted to rokOid, so they hold only the
+                                         // chosen month of this year.
                                          ZakazkaOid = g.Key.ZakazkaOid,
                                          ZakazkaKod = g.Max(x => x.Zakazka.Kod),
                                          ZakazkaNazev = g.Max(x => x.Zakazka.Nazev),
@@ -165,9 +165,9 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
                                          SkupinaNazev = g.Max(x => x.Ucet.Skupina.Nazev),
                                          UcetTyp = g.Max(x => x.Ucet.Typ),
                                          UcetTypVysledku = g.Max(x => x.Ucet.typVysledkovehoUctu),
-                                         ObratMDMesic = g.Sum(x => x.UcetniMesic.Cislo == mesicDo ? x.CastkaMD : 0),
-                                         ObratDalMesic = g.Sum(x => x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL : 0),
-                                         DalMinuMDMesic = g.Sum(x => x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL - x.CastkaMD : 0),
+                                         ObratMDMesic = g.Sum(x => x.UcetniMesic.UcetniRok.Oid == rokOid && x.UcetniMesic.Cislo == mesicDo ? x.CastkaMD : 0),
+                                         ObratDalMesic = g.Sum(x => x.UcetniMesic.UcetniRok.Oid == rokOid && x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL : 0),
+                                         DalMinuMDMesic = g.Sum(x => x.UcetniMesic.UcetniRok.Oid == rokOid && x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL - x.CastkaMD : 0),
                                          ObratMDDrive = g.Sum(x => x.UcetniMesic.UcetniRok.DatumOd < kalendarniRokOd ? (x.CastkaMD) : 0),
                                          ObratDalDrive = g.Sum(x => x.UcetniMesic.UcetniRok.DatumOd < kalendarniRokOd ? (x.CastkaDAL) : 0),
                                          DalMinuMDDrive = g.Sum(x => x.UcetniMesic.UcetniRok.DatumOd < kalendarniRokOd ? (x.CastkaDAL - x.CastkaMD) : 0),
@@ -250,8 +250,8 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
                                          // rokOid, so they are totals over all included years.
                                          // ObratMDPocatek and the related columns below are
                                          // therefore everything before the chosen month across all
-                                         // years. The month sums test only the month number, so
-                                         // that month from earlier years is included in them.
+                                         // years. The month sums are restricted to rokOid, so
+                                         // they hold only the chosen month of this year.
                                          ZakazkaOid = g.Key.ZakazkaOid,
                                          ZakazkaKod = g.Max(x => x.Zakazka.Kod),
                                          ZakazkaNazev = g.Max(x => x.Zakazka.Nazev),
@@ -263,9 +263,9 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
                                          SkupinaNazev = g.Max(x => x.Ucet.Skupina.Nazev),
                                          UcetTyp = g.Max(x => x.Ucet.Typ),
                                          UcetTypVysledku = g.Max(x => x.Ucet.typVysledkovehoUctu),
-                                         ObratMDMesic = g.Sum(x => x.UcetniMesic.Cislo == mesicDo ? x.CastkaMD : 0),
-                                         ObratDalMesic = g.Sum(x => x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL : 0),
-                                         DalMinuMDMesic = g.Sum(x => x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL - x.CastkaMD : 0),
+                                         ObratMDMesic = g.Sum(x => x.UcetniMesic.UcetniRok.Oid == rokOid && x.UcetniMesic.Cislo == mesicDo ? x.CastkaMD : 0),
+                                         ObratDalMesic = g.Sum(x => x.UcetniMesic.UcetniRok.Oid == rokOid && x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL : 0),
+                                         DalMinuMDMesic = g.Sum(x => x.UcetniMesic.UcetniRok.Oid == rokOid && x.UcetniMesic.Cislo == mesicDo ? x.CastkaDAL - x.CastkaMD : 0),
                                          ObratMDObdobi = g.Sum(x => x.CastkaMD),
                                          ObratDalObdobi = g.Sum(x => x.CastkaDAL),
                                          DalMinusMDObdobi = g.Sum(x => x.CastkaDAL - x.CastkaMD),
