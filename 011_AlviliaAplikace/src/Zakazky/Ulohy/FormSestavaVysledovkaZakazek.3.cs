@@ -23,6 +23,8 @@ public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
         {
 
             SupervisorCore.ShowWaitWindow("Exportují se zakázky");
+            try
+            {
 
             // The file name is fixed, so each export overwrites the previous one in the same
             // folder.
@@ -224,6 +226,12 @@ public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
             wb.SaveDocument(fn);
             SupervisorCore.HideWaitForm();
             SupervisorCore.ShowDialogMessage(string.Format("Vyexportováno {0} zakázek do souboru {1}{2}", lastRow, Environment.NewLine, fn), "Export do XLS", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Information);
+            }
+            catch
+            {
+                SupervisorCore.HideWaitForm();
+                throw;
+            }
 
         }
         else
