@@ -29,7 +29,7 @@ namespace Alvilia.Aplikace.Zakazky.Ulohy
                 {
                     string nazevUcetnihoRoku = rok?.Rok ?? UcetniRok.AktualniRok?.Rok ?? "";
                     int cisloMesice = mesic?.Cislo ?? DateTime.Now.Month;
-                    DateTime konecRoku = rok.DatumOd.AddDays(-1);
+                    DateTime konecRoku = rok.DatumDo;
                     ucetniObdobi = $" 1-{cisloMesice}/{nazevUcetnihoRoku}";
                     ucetniObdobiVCelemRoce = $"Celkem 1-{cisloMesice}/{nazevUcetnihoRoku}";
                     bezNazvu1 = $"Měsíc {cisloMesice}/{nazevUcetnihoRoku}";
