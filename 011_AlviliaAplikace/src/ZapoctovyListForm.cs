@@ -441,10 +441,11 @@ namespace Alvilia.Aplikace
             this.ZapList.Caption = "Zápočtový list";
             this.ZapList.Enabled = true;
             this.ZapList.AlwaysEditable = true;
-            // The default is to generate the leaving certificate. The flag itself starts false and
-            // changes only when this checkbox raises DataChanged.
+            // The default is to generate the leaving certificate. The flag is taken from the checkbox
+            // here and then follows it whenever this checkbox raises DataChanged.
             this.ZapList.Checked = true;
             this.ZapList.DataChanged += ZapList_DataChanged;
+            this.GenerujZapoctovyList = this.ZapList.Checked;
             this.Add(this.ZapList);
 
             this.ZpracovanoDne = new AXDateTimeDataField(this, "ZpracovanoDne");
@@ -492,14 +493,16 @@ namespace Alvilia.Aplikace
 
         private void DruhaKategorie_DataChanged(object sender, EventArgs e)
         {
-            if (DruhaKategorie.Data != null)
-                (this.datasource.Data as MujZamestnanec).Kategorie_2 = decimal.Parse(DruhaKategorie.Data.ToString());
+            decimal kategorie2;
+            if (DruhaKategorie.Data != null && decimal.TryParse(DruhaKategorie.Data.ToString(), out kategorie2))
+                (this.datasource.Data as MujZamestnanec).Kategorie_2 = kategorie2;
         }
 
         private void PrvniKategorie_DataChanged(object sender, EventArgs e)
         {
-            if (PrvniKategorie.Data != null)
-                (this.datasource.Data as MujZamestnanec).Kategorie_1 = decimal.Parse(PrvniKategorie.Data.ToString());
+            decimal kategorie1;
+            if (PrvniKategorie.Data != null && decimal.TryParse(PrvniKategorie.Data.ToString(), out kategorie1))
+                (this.datasource.Data as MujZamestnanec).Kategorie_1 = kategorie1;
         }
 
         private void Funkce_DataChanged(object sender, EventArgs e)
