@@ -434,9 +434,9 @@ namespace Alvilia.Aplikace
         {
             try
             {
-                // This handler always loads 2023 and only employees without an end date, unlike
-                // the year chosen through the menu.
-                var rok = 2023;
+                // This handler loads the year set in the Rok control and only employees without an
+                // end date, unlike the year chosen through the menu.
+                var rok = Convert.ToInt32(spinRok.Data);
                 SupervisorCore.ShowWaitWindow("Načítají se roční karty zaměstnance");
                 CriteriaOperator criteria = new BinaryOperator("Rok", rok, BinaryOperatorType.Equal);
                 criteria &= new NullOperator("Zamestnanec.DatumUkonceni");
