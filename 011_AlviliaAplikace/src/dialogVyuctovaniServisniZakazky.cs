@@ -137,9 +137,8 @@ namespace Alvilia.Aplikace
 
         private void ButtonVyuctovat_Clicked(object sender, System.EventArgs e)
         {
-            // This local variable hides the public field chyba, so the error texts set below never
-            // reach the caller through that field.
-            string chyba = "";
+            // The error texts set below reach the caller through the public field chyba.
+            chyba = "";
             if (radaDL == null || zakazka == null)
             {
                 chyba = "Neočekávaná chyba";
@@ -199,7 +198,7 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-
+                            platbaHotove.Castka = decimal.Zero;
                             platbaKarta.Castka = dl.Castka;
                         }
                     }
