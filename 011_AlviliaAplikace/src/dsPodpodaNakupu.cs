@@ -22,8 +22,8 @@ namespace Alvilia.Aplikace
         protected override IQueryable GetQuerySelectPart(IQueryable<PozadavekNaProdukt> query)
         {
             var rights = DataSpace.GetIAXObjectRights(typeof(PozadavekNaProdukt));
-            // Both rights are read before the query is built, but neither flag is used in the
-            // projection, so Castka is returned regardless of them.
+            // Both rights are read before the query is built; Castka is returned only when
+            // the amount is visible to the user.
             bool castkaVisible = (bool)rights.HasDataRight(RightEnum.Visible, "CastkaSklad", null);
             bool marzeVisible = (bool)rights.HasDataRight(RightEnum.Visible, "MarzeCastka", null);
             return query.Where(x => x.Uzavreno == false && x.Produkt.JeSkladovaPolozka).Select(x => new
@@ -34,7 +34,7 @@ namespace Alvilia.Aplikace
                 Dodavatel = x.Produkt.Dodavatel.ThisString,
                 Produkt = x.Produkt.Nazev,
                 Sklad = x.Sklad.Nazev,
-                Castka = x.CastkaSDph,
+                Castka = castkaVisible ? x.CastkaSDph : 0,
                 Mnozstvi = (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi,
                 Datum = x.Doklad.DatumDo,
                 DatumDodaniProduktu = DateTime.Today.AddDays(x.Produkt.Dostupnost.DostupnostVDnech)
