@@ -21,13 +21,7 @@ namespace Torravio.Shared.Model
             foreach (var types in data.GroupBy(x => x.GetType()))
             {
                 var baseType = GetObjectType(types.Key);
-                if (!_objects.TryGetValue(baseType, out var values))
-                {
-                    values = new ConcurrentDictionary<int, object>();
-                    // If another thread added the bucket first, this TryAdd fails and the values
-                    // go into a dictionary no one keeps.
-                    _objects.TryAdd(baseType, values);
-                }
+                var values = _objects.GetOrAdd(baseType, _ => new ConcurrentDictionary<int, object>());
                 foreach (var x in types)
                 {
                     // An existing oid keeps its first instance; later duplicates are ignored.
