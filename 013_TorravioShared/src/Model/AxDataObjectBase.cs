@@ -94,10 +94,10 @@ namespace Torravio.Shared.Model
                 return default;
 
             var returnValue = getter(_data);
-            // The lookup uses this object's own oid, not the oid of the returned object.
-            if (returnValue is IAxDataObject && ObjectSpace != null)
+            // The lookup uses the oid of the returned object.
+            if (returnValue is IAxDataObject related && ObjectSpace != null)
             {
-                return ObjectSpace.Get<T>(_data.Oid);
+                return ObjectSpace.Get<T>(related.Oid);
             }
 
             return returnValue;
