@@ -139,6 +139,7 @@ namespace Alvilia.Aplikace
                             tempos.Flush();
                         }
                     }
+                    int zacatek = tempfiles.Count;
                     tempfiles.Add(tempfile);
                     // Adds a separate ISDOC file unless the customer has opted out. An invoice
                     // with no subject gets none.
@@ -158,9 +159,9 @@ namespace Alvilia.Aplikace
                     {
                         if (doklad is FakturaDosla fd)
                         {
-                            // Empties every attachment collected so far, including files from
-                            // documents earlier in the loop.
-                            tempfiles.Clear();
+                            // Removes the attachments collected for this document only, keeping
+                            // files from documents earlier in the loop.
+                            tempfiles.RemoveRange(zacatek, tempfiles.Count - zacatek);
                         }
                         if ((doklad is ObjednavkaDosla od || doklad is ObjednavkaVystavena ov || doklad is FakturaDosla fdb) && ((DatovyObjekt)doklad).GUID?.Slozka != null)
                         {
@@ -175,7 +176,7 @@ namespace Alvilia.Aplikace
                         if (doklad is FakturaVystavena fv3)
                         {
                             // Only the collected PDF paths are stored with the invoice.
-                            await fv3.PrilozSouborAUloz(tempfiles.Where(x => x.EndsWith("pdf")).ToArray());
+                            await fv3.PrilozSouborAUloz(tempfiles.Skip(zacatek).Where(x => x.EndsWith("pdf")).ToArray());
                         }
                     }
                 }
