@@ -273,11 +273,11 @@ namespace Torravio.Framework
         }
 
         /// <summary>
-        /// The document server created here is never disposed.
+        /// The document server created here is disposed when the method returns.
         /// </summary>
         public string FormatHTML(string html, XRRichText rt)
         {
-            DevExpress.XtraRichEdit.RichEditDocumentServer richEditDocumentServer = new DevExpress.XtraRichEdit.RichEditDocumentServer();
+            using DevExpress.XtraRichEdit.RichEditDocumentServer richEditDocumentServer = new DevExpress.XtraRichEdit.RichEditDocumentServer();
             richEditDocumentServer.HtmlText = (html);
             foreach (var item in richEditDocumentServer.Document.Paragraphs)
             {
