@@ -88,6 +88,7 @@ namespace Torravio.Framework
 					}
 
 				}
+				visitor.Complete();
 				local.Append(visitor.Buffer.ToString());
 				// Removes empty paragraphs produced by the visitor.
 				html.Append(local.ToString().Replace("<p></p>", ""));
