@@ -2,6 +2,7 @@ using Torravio.Framework;
 using Torravio.Framework.Application;
 using DevExpress.XtraEditors;
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -102,6 +103,8 @@ namespace Torravio.Win
 
         private void control_EditValueChanged(object? sender, EventArgs e)
         {
+            if (!settingEditValueFromComponentData)
+                _first = false;
             if (((AXControl)AXComponent).ValidateAfterVauleChanged)
                setaxvalue();
         }
@@ -156,7 +159,7 @@ namespace Torravio.Win
                     {
                         // A comma decimal separator becomes a dot, e.g. "3,5" becomes "3.5" before
                         // conversion.
-                        AXComponent.Data = System.Convert.ChangeType(editText.Replace(',', '.'), AXComponent.DataType);
+                        AXComponent.Data = System.Convert.ChangeType(editText.Replace(',', '.'), AXComponent.DataType.ToBaseTypeIfNullable(), CultureInfo.InvariantCulture);
 
                     }
                     else if (BaseEdit.EditValue is null)
@@ -212,7 +215,8 @@ namespace Torravio.Win
         }
         private void control_Validated(object? sender, EventArgs e)
         {
-            // The first Validated event is skipped, so it does not write editor state back.
+            // The first Validated event is skipped unless the user has edited the value, so it does
+            // not write unedited editor state back.
             if (_first)
             {
                 _first = false;
