@@ -75,10 +75,9 @@ namespace Torravio.Win.Containers
             get { return _form; }
             set
             {
-                // Handlers are detached and the old form is disposed before the new one is
-                // compared, so assigning the same form again still disposes it and leaves it
-                // attached with no handlers.
-                if (_form != null)
+                // Handlers are detached and the old form is disposed only when a different form
+                // is assigned.
+                if (_form != null && _form != value)
                 {
                     _form.Closed -= AXSite_Closed;
                     _form.BeforeSerialization -= _AXSite_BeforeSerialization;
@@ -236,7 +235,7 @@ namespace Torravio.Win.Containers
         {
             // Only Reset is handled; adds or removes of single panes do not change the containers.
             if (e.Action == NotifyCollectionChangedAction.Reset)
-                AddPanes(e.NewItems);
+                AddPanes(_form?.Panes);
         }
 
         public List<Controls.IAXPaneContainer> Panes = new List<Controls.IAXPaneContainer>();
@@ -816,8 +815,8 @@ namespace Torravio.Win.Containers
         }
 
         /// <summary>
-        /// Activate goes through Panes, but this goes through direct child controls, so panes
-        /// placed inside the split panels are not reached.
+        /// Like Activate, this goes through Panes, so panes placed inside the split panels are
+        /// reached too.
         /// </summary>
         public void Deactivate()
         {
@@ -826,7 +825,7 @@ namespace Torravio.Win.Containers
                 Form.Active = false;
             }
 
-            foreach (var item in Controls)
+            foreach (var item in Panes)
             {
                 if (item is IAXActivable)
                     ((IAXActivable)item).Deactivate();
