@@ -28,7 +28,7 @@ public class AXCheckButton : CheckButton, IAXReadOnly, IAXControl
 	}
 	void AXCheckButton_VisibleChanged(object sender, System.EventArgs e)
 	{
-		if (Visible)
+		if (Visible && _XComponent != null)
 		{
 			// The state is read again each time the button becomes visible, so it shows data that
 			// changed while hidden.
