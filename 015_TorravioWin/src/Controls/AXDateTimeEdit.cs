@@ -61,13 +61,16 @@ namespace Torravio.Win.Controls
 
         /// <summary>
         /// The flag is cleared before the assignment. Otherwise the setter would hold the value
-        /// again instead of applying it. If nothing was written during the update, the value held
-        /// from before is applied.
+        /// again instead of applying it. If nothing was written during the update, nothing is applied.
         /// </summary>
         public void EndDataUpdate()
         {
             isupdating = false;
-            this.EditValue = this.ValueToBeSetAfterUpdated;
+            if (haspendingvalue)
+            {
+                haspendingvalue = false;
+                this.EditValue = this.ValueToBeSetAfterUpdated;
+            }
         }
 
         public override object EditValue
@@ -90,7 +93,7 @@ namespace Torravio.Win.Controls
         private void seteditvalue(object value)
         {
             if (isupdating)
-            { ValueToBeSetAfterUpdated = value; return; }
+            { ValueToBeSetAfterUpdated = value; haspendingvalue = true; return; }
             base.EditValue = value;
         }
         public AXLayoutItemControl LayoutItem { get; set; }
@@ -99,6 +102,7 @@ namespace Torravio.Win.Controls
         private AXDataComponent _AXComponent;
         private AXBinder _Binder;
         private bool isupdating;
+        private bool haspendingvalue;
 
         public AXBinder Binder
         {
@@ -129,6 +133,11 @@ namespace Torravio.Win.Controls
                 if (_AXComponent == value)
                     return;
                 _AXComponent = value;
+                if (value == null)
+                {
+                    Binder = null;
+                    return;
+                }
 
                 Binder = new AXBaseEditBinder(this, value);
 

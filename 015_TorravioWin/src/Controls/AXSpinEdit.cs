@@ -99,6 +99,11 @@ public class AXSpinEdit : SpinEdit, IAXReadOnly, IAXControl
 				return;
 			}
 			_XComponent = value;
+			if (value == null)
+			{
+				Binder = null;
+				return;
+			}
 			Binder = new AXBaseEditBinder(this, value);
 			if(value.IsLoaded)
 			{

@@ -173,6 +173,11 @@ namespace Torravio.Win.Controls
                     return;
                 }
                 _XComponent = value;
+                if (value == null)
+                {
+                    Binder = null;
+                    return;
+                }
                 Binder = new AXBaseEditBinder(this, value);
                 // An already loaded component raises no Loaded event, so its initial state is
                 // applied here with a synthetic Loaded change.

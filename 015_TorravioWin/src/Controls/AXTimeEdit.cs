@@ -52,6 +52,11 @@ public class AXTimeEdit : TimeEdit, IAXReadOnly, IAXControl
 				return;
 			}
 			_XComponent = value;
+			if (value == null)
+			{
+				Binder = null;
+				return;
+			}
 			Binder = new AXBaseEditBinder(this, value);
 			if (value.IsLoaded)
 			{

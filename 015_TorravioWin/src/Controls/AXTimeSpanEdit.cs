@@ -72,7 +72,11 @@ namespace Torravio.Win.Controls
           return;
 
         _AXComponent = value;
-        // The setter dereferences value, so assigning null throws.
+        if (value == null)
+        {
+          Binder = null;
+          return;
+        }
         Binder = new AXBaseEditBinder(this, value);
         // An already-loaded component raises no load event, so the mask is applied here by calling
         // the handler with an AfterLoad reason.
