@@ -39,8 +39,8 @@ namespace Torravio.Win.Controls
                     };
                     using (ConditionExpressionEditorForm f = new ConditionExpressionEditorForm(data, null))
                     {
-                        f.ShowDialog();
-                        ((AXGridView)(object)Provider).SetFocusedValue(f.Expression);
+                        if (f.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                            ((AXGridView)(object)Provider).SetFocusedValue(f.Expression);
                     }
                 }
             }
