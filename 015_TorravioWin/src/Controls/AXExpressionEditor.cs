@@ -38,8 +38,8 @@ namespace Torravio.Win.Controls
                     var wrapper = new XPClassInfoIDataPropertyInfoWrapper(session, session.GetClassInfo(this.DataType), this.Text);
                     using (UnboundColumnExpressionEditorForm f = new UnboundColumnExpressionEditorForm(wrapper, null))
                     {
-                        f.ShowDialog();
-                        this.EditValue = wrapper.Expression;
+                        if (f.ShowDialog() == DialogResult.OK)
+                            this.EditValue = f.Expression;
                     }
                 }
             }
