@@ -578,6 +578,11 @@ namespace Torravio.Win.Controls
 
                 var fullProperty = $"{AXColumn.FieldName}.{mask}";
 
+                if (SortGroupColumn != null)
+                {
+                    SortGroupColumn.View?.Columns.Remove(SortGroupColumn);
+                    SortGroupColumn.Dispose();
+                }
                 SortGroupColumn = new GridColumn()
                 {
                     Visible = false,
