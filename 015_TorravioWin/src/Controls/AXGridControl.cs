@@ -54,6 +54,7 @@ namespace Torravio.Win.Controls
             Keyboard.KeyDown += Keyboard_KeyDown;
             Keyboard.KeyUp += Keyboard_KeyUp;
 
+            this.datafield = datafield;
             if (datafield != null && datafield.IsGallery)
             {
                 CreateImagesView();
@@ -512,7 +513,8 @@ namespace Torravio.Win.Controls
 
         public void CreateImagesView()
         {
-            if (DataField.IsGallery)
+            var field = DataField ?? datafield;
+            if (field.IsGallery)
             {
                 WinExplorerView gridView = new WinExplorerView(this);
 
@@ -521,8 +523,8 @@ namespace Torravio.Win.Controls
                 gridView.OptionsImageLoad.CacheThumbnails = true;
                 gridView.OptionsImageLoad.LoadThumbnailImagesFromDataSource = true;
                 gridView.GetThumbnailImage += View_GetThumbnailImage;
-                gridView.AssignDescriptionField(DataField.PreviewFieldName);
-                gridView.AssignTextField(DataField.CaptionFieldName);
+                gridView.AssignDescriptionField(field.PreviewFieldName);
+                gridView.AssignTextField(field.CaptionFieldName);
                 gridView.BorderStyle = BorderStyles.NoBorder;
                 gridView.OptionsView.Style = WinExplorerViewStyle.ExtraLarge;
             }
