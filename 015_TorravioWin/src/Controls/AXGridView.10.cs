@@ -229,7 +229,7 @@ namespace Torravio.Win.Controls
                 {
                     return;
                 }
-                if (value == null)
+                if (value != null)
                 {
                     base.GridControl.BeginUpdate();
                 }
