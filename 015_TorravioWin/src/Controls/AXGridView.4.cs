@@ -325,9 +325,10 @@ namespace Torravio.Win.Controls
             
             foreach (GridSummaryItem gridSummaryItem in column.Summary)
             {
-                // If several grid summaries share a FieldName, they all resolve to the same
-                // setting object, which is then added more than once.
+                // A matched setting is taken out of the list, so grid summaries sharing a
+                // FieldName each get their own setting object.
                 var summarySetting = summarySettings.FirstOrDefault(s => s.FieldName == gridSummaryItem.FieldName);
+                summarySettings.Remove(summarySetting);
                 if (summarySetting == null)
                 {
                     summarySetting = new AXColumnSummary(AXView.Form);
@@ -347,6 +348,7 @@ namespace Torravio.Win.Controls
                          s.ShowInColumn == column.FieldName && !s.ContainsSummary(column.FieldName)))
             {
                 var summarySetting = summarySettings.FirstOrDefault(s => s.FieldName == gridSummaryItem.FieldName);
+                summarySettings.Remove(summarySetting);
                 if (summarySetting == null)
                 {
                     summarySetting = new AXColumnSummary(AXView.Form);
