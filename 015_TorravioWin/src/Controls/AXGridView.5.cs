@@ -110,8 +110,8 @@ namespace Torravio.Win.Controls
                             }
 
                             object val = e.CellValue;
-                            if (rule.ApplyToRow)
-                                val = GetRowCellValue(e.RowHandle, e.Column);
+                            if (rule.ApplyToRow || rule.ColumnApplyTo != null)
+                                val = GetRowCellValue(e.RowHandle, rule.Column);
                             // IsFit evaluates the rule against the data set here, using the data
                             // source index rather than the visible row handle.
                             provider.SetData(val, GetDataSourceRowIndex(e.RowHandle));
