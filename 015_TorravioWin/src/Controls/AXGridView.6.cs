@@ -41,6 +41,8 @@ namespace Torravio.Win.Controls
 		private void NastaveniClick(object sender, EventArgs e)
 		{
 			BeginUpdate();
+			try
+			{
 			if (sender is DXMenuItem)
 			{
 				DXMenuItem dXMenuItem = (DXMenuItem)sender;
@@ -245,7 +247,11 @@ namespace Torravio.Win.Controls
 					}
 				}
 			}
-			EndUpdate();
+			}
+			finally
+			{
+				EndUpdate();
+			}
 		}
 
 		private void OnFocusedChanged()
@@ -520,7 +526,7 @@ namespace Torravio.Win.Controls
 		{
 			// Shows the hypertext hint only when the hand cursor is not shown and no other tooltip
 			// info is set.
-			if (GridControl.Cursor != Cursors.Hand && e.Info == null)
+			if (GridControl.Cursor != Cursors.Hand && e.Info == null && movedOverHypertext.HasValue && movedOverColumn != null)
 			{
 				e.Info = new ToolTipControlInfo();
 				e.Info.Object = movedOverColumn;
