@@ -389,7 +389,7 @@ namespace Torravio.Win.Controls
             // clone whose LevelName matches the relation. Options and columns are read from that
             // clone and not from the pattern.
             var stableview = (GridView)this;
-            if (!string.IsNullOrWhiteSpace(AXView.FieldName) && GetLevelNode() != null)
+            if (!string.IsNullOrWhiteSpace(AXView?.FieldName) && GetLevelNode() != null)
             {
                 foreach (BaseView item in GridControl.Views)
                 {
@@ -478,7 +478,6 @@ namespace Torravio.Win.Controls
                 // The AX column list is reordered after ColumnIndex has changed, so its order
                 // follows the new visible order.
                 AXView.Columns.Sort();
-            }
 
             // Formats are rebuilt from scratch on each save. Rules removed from the grid therefore
             // disappear from the stored set.
@@ -509,7 +508,8 @@ namespace Torravio.Win.Controls
                 }
                 AXView.Formats.Add(format);
             }
-            IsInMinView = IsInMinView;
+                IsInMinView = wasminview;
+            }
         }
 
         /// <summary>
@@ -852,7 +852,7 @@ namespace Torravio.Win.Controls
         public void UpdateColumnsFromDataField()
         {
             this.InvalidateAXColumnCache();
-            AXView.Columns.Sort();
+            AXView?.Columns.Sort();
             if (AXView != null)
             {
                 this.AddColumns(AXView.Columns, true);
