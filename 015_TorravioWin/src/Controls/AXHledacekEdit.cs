@@ -36,6 +36,7 @@ namespace Torravio.Win.Controls
         /// </summary>
         internal bool donotclosepopup=false;
         bool isupdating = false;
+        bool haspendingvalue = false;
         internal string MaskText = null;
         internal string lastSetValueString;
         AXDataObject lastChangedDataObject;
@@ -93,13 +94,16 @@ namespace Torravio.Win.Controls
             isupdating = true;
         }
         /// <summary>
-        /// Always writes the held value back, so if nothing was assigned during the update,
-        /// EditValue becomes whatever was held before, which may be null.
+        /// Writes the held value back only when something was assigned during the update.
         /// </summary>
         public void EndDataUpdate()
         {
             isupdating = false;
-            EditValue = ValueToBeSetAfterUpdated;
+            if (haspendingvalue)
+            {
+                haspendingvalue = false;
+                EditValue = ValueToBeSetAfterUpdated;
+            }
         }
         public override object EditValue
         {
@@ -122,6 +126,7 @@ namespace Torravio.Win.Controls
             if (isupdating)
             {
                 ValueToBeSetAfterUpdated = value;
+                haspendingvalue = true;
                 return;
             }
             base.EditValue = value;
@@ -239,7 +244,10 @@ namespace Torravio.Win.Controls
                                             // false rather than throwing. Signs and decimal points
                                             // also count as non-digits.
                                             if (this.Text.All(x => char.IsNumber(x)))
-                                                value = Convert.ChangeType(value, prop.MemberType);
+                                            {
+                                                try { value = Convert.ChangeType(value, prop.MemberType); }
+                                                catch (OverflowException) { return false; }
+                                            }
                                             else
                                             {
                                                 return false;
@@ -571,7 +579,7 @@ namespace Torravio.Win.Controls
                 settingvalue = true;                
                 if(value is AXDataObject)
                 {
-                    var lui = PropertiesHledacek?.LookupInfoProvider.GetLookupInfo(true);
+                    var lui = PropertiesHledacek?.LookupInfoProvider?.GetLookupInfo(true);
                     // The display text used for matching follows the lookup mask: the named
                     // member's value, or ToString() when no mask is set.
                     lastSetValueString = string.IsNullOrWhiteSpace(lui?.Mask) ? ((AXDataObject)value)?.ToString() : ((AXDataObject)value)?.GetValue(lui.Mask)?.ToString();
