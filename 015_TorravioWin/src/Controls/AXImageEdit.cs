@@ -172,6 +172,9 @@ namespace Torravio.Win.Controls {
 
 
             }
+            else {
+                e.Image = ImageIndex > 0 ? Data?.GetImage(ImageIndex)?.GetThumbnail() : GetImageFromData(false, true, false);
+            }
         }
         private void AXImageEdit_CanGetNextPrevImage(object sender, DevExpress.XtraEditors.Controls.CanGetNextPrevImageEventArgs e) {
             // Navigation is allowed only after AfterShown. The check uses onlycheck=true so
