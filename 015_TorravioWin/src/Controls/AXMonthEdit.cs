@@ -84,6 +84,10 @@ public class AXMonthEdit : ComboBoxEdit, IAXReadOnly, IAXControl
 			// The current value is shown before DataChanged is subscribed, so this first sync
 			// raises no extra update.
 			SetValue();
+			if (value == null)
+			{
+				return;
+			}
 			_XComponent.DataChanged += _XComponent_DataChanged;
 			if (value.IsLoaded)
 			{
@@ -121,7 +125,7 @@ public class AXMonthEdit : ComboBoxEdit, IAXReadOnly, IAXControl
 		}
 		set
 		{
-			if (ReadOnly == value)
+			if (Properties.ReadOnly == value)
 			{
 				return;
 			}
