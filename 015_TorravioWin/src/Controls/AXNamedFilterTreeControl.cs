@@ -171,7 +171,7 @@ namespace Torravio.Win.Controls
                 CustomDrawNodeCell += AXNamedFilterTreeWinControl_CustomDrawNodeCell;
                 GetStateImage += AXNamedFilterTreeWinControl_GetStateImage;
                 // State icons stay hidden until AreStatesVisible is set to true.
-                this.StateImageList = null;
+                this.StateImageList = areStatesVisible ? svgImageCollection1 : null;
                 CalcNodeDragImageIndex += AXNamedFilterTreeWinControl_CalcNodeDragImageIndex;
                 DragOver += AXNamedFilterTreeWinControl_DragOver;
                 this.OptionsDragAndDrop.DropNodesMode = DropNodesMode.Advanced;
