@@ -714,8 +714,9 @@ namespace Torravio.Win.Controls
 				{
 					using (Stream stream = new MemoryStream())
 					{
-						// Async mode is turned off while the layout is restored; it is not turned
-						// back on here, so later operations run synchronously.
+						// Async mode is turned off while the layout is restored and set back to its
+						// previous value afterwards.
+						bool previousAsyncMode = this.OptionsBehavior.UseAsyncMode;
 						this.OptionsBehavior.UseAsyncMode = false;
 						this.BeginUpdate();
 						IsDeserializing = true;
@@ -742,7 +743,7 @@ namespace Torravio.Win.Controls
 						finally
 						{
 							IsDeserializing = false;
-							this.OptionsBehavior.UseAsyncMode = false; 
+							this.OptionsBehavior.UseAsyncMode = previousAsyncMode; 
 							this.EndUpdate();
 						}
 
