@@ -275,7 +275,14 @@ namespace Torravio.Win.Controls {
 	}
 
     public class MyFilterValues : PivotGridFieldFilterValues {
+        private readonly PivotGridFieldBase ownerField;
+
         public MyFilterValues(PivotGridFieldBase field) : base(field) {
+            ownerField = field;
+        }
+
+        private IList<object> Invert(IList<object> values) {
+            return ownerField.GetUniqueValues().Except(values).ToList();
         }
 
         /// <summary>
@@ -286,8 +293,8 @@ namespace Torravio.Win.Controls {
             if (values == null)
                 return base.OnChanging(filterType, showBlanks, values);
             if (values.Count < 20)
-                return base.OnChanging(PivotFilterType.Included, showBlanks, values);
-            return base.OnChanging(PivotFilterType.Excluded, showBlanks, values);
+                return base.OnChanging(PivotFilterType.Included, showBlanks, filterType == PivotFilterType.Included ? values : Invert(values));
+            return base.OnChanging(PivotFilterType.Excluded, showBlanks, filterType == PivotFilterType.Excluded ? values : Invert(values));
         }
     }
 }

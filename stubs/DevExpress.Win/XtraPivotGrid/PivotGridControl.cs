@@ -148,7 +148,7 @@ namespace DevExpress.XtraPivotGrid
             BeginRefresh?.Invoke(this, EventArgs.Empty);
             grid.Columns.Clear();
             grid.Rows.Clear();
-            var rows = (dataSource is IListSource ls ? ls.GetList() : dataSource as IEnumerable)?.Cast<object>().ToList();
+            var rows = GetRows();
             if (rows == null) return;
             var fields = Fields.Where(f => f.Visible && !string.IsNullOrEmpty(f.FieldName)).OrderBy(f => f.Area).ThenBy(f => f.AreaIndex).ToList();
             foreach (var f in fields) grid.Columns.Add(f.FieldName, string.IsNullOrEmpty(f.Caption) ? f.FieldName : f.Caption);
@@ -158,6 +158,9 @@ namespace DevExpress.XtraPivotGrid
                 grid.Rows.Add(fields.Select(f => props.Find(f.FieldName, true)?.GetValue(row)).ToArray());
             }
         }
+
+        /// <summary>The rows of the data source, or null without one.</summary>
+        internal List<object> GetRows() => (dataSource is IListSource ls ? ls.GetList() : dataSource as IEnumerable)?.Cast<object>().ToList();
     }
 
     public class PivotGridFieldCollection : List<PivotGridField>

@@ -4,6 +4,7 @@ using DevExpress.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using DevExpress.XtraPivotGrid.Data;
 
 namespace DevExpress.XtraPivotGrid
@@ -76,6 +77,15 @@ namespace DevExpress.XtraPivotGrid
         public Utils.FormatInfo CellFormat { get; } = new Utils.FormatInfo();
         public Utils.FormatInfo ValueFormat { get; } = new Utils.FormatInfo();
         public Utils.FormatInfo GrandTotalCellFormat { get; } = new Utils.FormatInfo();
+
+        /// <summary>The distinct non-blank values of the field in the pivot grid's data source.</summary>
+        public object[] GetUniqueValues()
+        {
+            var rows = (this as PivotGridField)?.PivotGrid?.GetRows();
+            if (rows == null || string.IsNullOrEmpty(FieldName)) return new object[0];
+            return rows.Select(r => TypeDescriptor.GetProperties(r).Find(FieldName, true)?.GetValue(r))
+                .Where(v => v != null && !(v is DBNull)).Distinct().ToArray();
+        }
     }
 
     public class PivotGridField : PivotGridFieldBase
