@@ -21,10 +21,12 @@ namespace Torravio.Win.Controls
     {
         private IContainer components;
         private ProgressPanel progressPanel1;
+        private int baseClientHeight;
 
         public AXProgressForm()
         {
             InitializeComponent();
+            baseClientHeight = ClientSize.Height;
 
             this.StartPosition = FormStartPosition.CenterParent;
 
@@ -59,9 +61,9 @@ namespace Torravio.Win.Controls
                 // One pixel is added because MeasureString returns fractional widths that
                 // truncation would cut off.
                 var maxw = (int)Math.Max(sizeTitle.Width, sizeMsg.Width) + 1;
-                // Touch mode adds 40 px of side space instead of 20 and grows the height by 50 on
-                // every call, so repeated updates keep making the window taller.
-                ClientSize = new System.Drawing.Size(10 + 40 + progressPanel1.ImageSize.Width + maxw, ClientSize.Height + 50);
+                // Touch mode adds 40 px of side space instead of 20 and makes the window 50 px
+                // taller than its initial height.
+                ClientSize = new System.Drawing.Size(10 + 40 + progressPanel1.ImageSize.Width + maxw, baseClientHeight + 50);
             }
             else
             {
