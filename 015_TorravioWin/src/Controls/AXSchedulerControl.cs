@@ -152,6 +152,7 @@ namespace Torravio.Win.Controls
             // The data space's ReadOnly state is saved here and restored after the save, whether
             // the save succeeds or fails.
             bool ro = this.CalendarControl.Form.DataSpace.ReadOnly;
+            bool pv = this.CalendarControl.Form.DataSpace.PerformValidations;
             this.CalendarControl.Form.DataSpace.ReadOnly = false;
             // Validations are turned off before the new objects are filled, so objects holding
             // only start, end and subject reach Save.
@@ -188,6 +189,7 @@ namespace Torravio.Win.Controls
                 CalendarControl.Form.DataSpace.Cancel(false);
             }
             this.CalendarControl.Form.DataSpace.ReadOnly = ro;
+            this.CalendarControl.Form.DataSpace.PerformValidations = pv;
             this.CalendarControl.Form.ReloadData(false);
             this.Scheduler.RefreshData();
         }
@@ -514,6 +516,7 @@ AppointmentFormEventArgs e)
         void Storage_AppointmentsChanged(object sender, PersistentObjectsEventArgs e)
         {
             bool ro = CalendarControl.Form.DataSpace.ReadOnly;
+            bool pv = CalendarControl.Form.DataSpace.PerformValidations;
             CalendarControl.Form.DataSpace.ReadOnly = false;
             this.CalendarControl.Form.DataSpace.PerformValidations = false;
             foreach (var item in e.Objects)
@@ -546,6 +549,7 @@ AppointmentFormEventArgs e)
                 CalendarControl.Form.ReloadData(false);
             }
             CalendarControl.Form.DataSpace.ReadOnly = ro;
+            CalendarControl.Form.DataSpace.PerformValidations = pv;
         }
 
 
@@ -647,6 +651,7 @@ AppointmentFormEventArgs e)
             if (style != null)
             {
                 style.ColorConverter = new BlackAndWhitePrintColorConverter();
+                Scheduler.ActivePrintStyle = style;
                 Scheduler.ShowPrintPreview();
             }
             isprinting = false;
@@ -681,10 +686,10 @@ AppointmentFormEventArgs e)
                 _ReadOnly = value;
                 Scheduler.OptionsCustomization.AllowAppointmentCopy = UsedAppointmentType.All;
                 Scheduler.OptionsCustomization.AllowDisplayAppointmentForm = AllowDisplayAppointmentForm.Never;
-                Scheduler.OptionsCustomization.AllowAppointmentCreate = UsedAppointmentType.All;
-                Scheduler.OptionsCustomization.AllowAppointmentDelete = UsedAppointmentType.All;
-                Scheduler.OptionsCustomization.AllowAppointmentDrag = UsedAppointmentType.All;
-                Scheduler.OptionsCustomization.AllowAppointmentEdit = UsedAppointmentType.All;
+                Scheduler.OptionsCustomization.AllowAppointmentCreate = value ? UsedAppointmentType.None : UsedAppointmentType.All;
+                Scheduler.OptionsCustomization.AllowAppointmentDelete = value ? UsedAppointmentType.None : UsedAppointmentType.All;
+                Scheduler.OptionsCustomization.AllowAppointmentDrag = value ? UsedAppointmentType.None : UsedAppointmentType.All;
+                Scheduler.OptionsCustomization.AllowAppointmentEdit = value ? UsedAppointmentType.None : UsedAppointmentType.All;
             }
         }
         AXCalendarControl _CalandarControl;
@@ -902,7 +907,7 @@ AppointmentFormEventArgs e)
             // widened by one month on each side of the visible interval.
             if (this.CalendarControl != null && this.CalendarControl.Viewer.DataSource != null)
                 this.CalendarControl.Viewer.DataSource.Filters.SystemFilters.SetFilter(
-                    new BinaryOperator(CalendarControl.Start, start.AddMonths(-1), BinaryOperatorType.GreaterOrEqual) |
+                    new BinaryOperator(CalendarControl.Start, start.AddMonths(-1), BinaryOperatorType.GreaterOrEqual) &
                     new BinaryOperator(CalendarControl.End, end.AddMonths(1), BinaryOperatorType.LessOrEqual)
                 , "axCalendar");
         }

@@ -256,6 +256,9 @@ namespace DevExpress.XtraScheduler
             base.Refresh();
         }
 
+        /// <summary>The print style the print preview uses.</summary>
+        public Printing.SchedulerPrintStyle ActivePrintStyle { get; set; }
+
         public void ShowPrintPreview() { }
 
         public void AddService(Type serviceType, object serviceInstance) => services.AddService(serviceType, serviceInstance);
