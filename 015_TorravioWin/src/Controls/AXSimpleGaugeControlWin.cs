@@ -37,7 +37,7 @@ namespace Torravio.Win.Controls
                 var stylebutton = new DevExpress.XtraBars.BarButtonItem();
                 stylebutton.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(stylebutton_ItemClick);
                 popup.AddItem(stylebutton);
-                popup.ShowPopup(e.Location);
+                popup.ShowPopup(gaugeControl1.PointToScreen(e.Location));
 
             }
         }
