@@ -85,7 +85,7 @@ namespace Torravio.Win.Controls
                 // The collection's own items become the children directly.
                 e.Children = (IList)node;
             }
-            else
+            else if (node != null)
             {
                 // Every public property typed as IAXSerializable becomes a child, including those
                 // whose value is null. AXForm-typed properties are excluded, so nested forms are
