@@ -309,9 +309,12 @@ namespace Torravio.Win.Controls
         public void EndDataUpdate()
         {
             isupdating = false;
-            // Applies the held value even if nothing was set during the update, in which case
-            // EditValue becomes null or the value held from an earlier update.
-            EditValue = ValueToBeSetAfterUpdated;
+            // Applies the held value only if something was set during the update.
+            if (haspendingvalue)
+            {
+                haspendingvalue = false;
+                EditValue = ValueToBeSetAfterUpdated;
+            }
         }
 
         public override object EditValue
@@ -333,6 +336,7 @@ namespace Torravio.Win.Controls
             if (isupdating)
             {
                 ValueToBeSetAfterUpdated = value;
+                haspendingvalue = true;
                 return;
             }
             base.EditValue = value;
@@ -353,6 +357,7 @@ namespace Torravio.Win.Controls
         private AXDataComponent _AXComponent;
         private bool _ReadOnly;
         private bool isupdating;
+        private bool haspendingvalue;
 
         public AXDataComponent AXComponent
         {

@@ -23,6 +23,7 @@ namespace Torravio.Win.Controls
         private Torravio.Framework.Application.AXDataComponent _XComponent;
         private AXBinder _Binder;
         private bool isupdating;
+        private bool haspendingvalue;
         public void UpdateAppearance()
         {
             if (AXComponent is AXControl axr)
@@ -71,10 +72,13 @@ namespace Torravio.Win.Controls
         public void EndDataUpdate()
         {
             // The flag is cleared before the assignment, otherwise the setter would capture the
-            // value again. If nothing was set during the update, the assignment writes null, which
-            // clears the editor.
+            // value again. If nothing was set during the update, nothing is applied.
             isupdating = false;
-            EditValue = ValueToBeSetAfterUpdated;
+            if (haspendingvalue)
+            {
+                haspendingvalue = false;
+                EditValue = ValueToBeSetAfterUpdated;
+            }
         }
         public override object EditValue
         {
@@ -88,6 +92,7 @@ namespace Torravio.Win.Controls
             if (isupdating)
             {
                 ValueToBeSetAfterUpdated = value;
+                haspendingvalue = true;
                 return;
             }
             base.EditValue = value;
@@ -279,9 +284,12 @@ namespace Torravio.Win.Controls
                             x.ImageOptions.SvgImageSize = new Size(16, 16);
                             x.ImageOptions.ImageUri = ax.ImageName == null ? null : SvgImagesHelper.ToSvgUri(ax.ImageName);
                         }
-                        // The button was already added right after it was created. Adding it again
-                        // here is the existing behaviour.
-                        Properties.Buttons.Add(x);
+                        // The button was already added right after it was created, so it is only
+                        // added here when missing.
+                        if (Properties.Buttons.IndexOf(x) < 0)
+                        {
+                            Properties.Buttons.Add(x);
+                        }
                     }
 
 
@@ -717,8 +725,7 @@ namespace Torravio.Win.Controls
             }
             set
             {
-                // This compares the base ReadOnly state but writes Properties.ReadOnly.
-                if (ReadOnly == value)
+                if (Properties.ReadOnly == value)
                 {
                     return;
                 }
