@@ -182,7 +182,7 @@ namespace Torravio.Win.Controls
             }
             set
             {
-                if (ReadOnly == value)
+                if (this.Properties.ReadOnly == value)
                     return;
                 this.Properties.ReadOnly = value;
             }

@@ -137,7 +137,7 @@ public class AXSpinEdit : SpinEdit, IAXReadOnly, IAXControl
 		}
 		set
 		{
-			if (ReadOnly == value)
+			if (Properties.ReadOnly == value)
 			{
 				return;
 			}

@@ -84,7 +84,7 @@ public class AXTimeEdit : TimeEdit, IAXReadOnly, IAXControl
 		}
 		set
 		{
-			if (ReadOnly == value)
+			if (Properties.ReadOnly == value)
 			{
 				return;
 			}
