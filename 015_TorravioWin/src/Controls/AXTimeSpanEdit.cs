@@ -102,8 +102,8 @@ namespace Torravio.Win.Controls
       }
       set
       {
-        // Compares against ReadOnly, then writes Properties.ReadOnly.
-        if (ReadOnly == value)
+        // Compares against Properties.ReadOnly, then writes Properties.ReadOnly.
+        if (Properties.ReadOnly == value)
           return;
         Properties.ReadOnly = value;
       }
