@@ -72,7 +72,10 @@ public class AXTrackBarControlWin : TrackBarControl, IAXReadOnly, IAXControl
 			// against the component's range rather than the default one.
 			UpdateControl();
 			Binder = new AXBaseEditBinder(this, value);
-			value.ObjectChanged += value_PropertyChanged;
+			if (value != null)
+			{
+				value.ObjectChanged += value_PropertyChanged;
+			}
 		}
 	}
 	void value_PropertyChanged(object sender, IAXObjectChangedEventArgs e)
@@ -90,7 +93,7 @@ public class AXTrackBarControlWin : TrackBarControl, IAXReadOnly, IAXControl
 		}
 		set
 		{
-			if (ReadOnly == value)
+			if (Properties.ReadOnly == value)
 			{
 				return;
 			}
