@@ -537,6 +537,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
                     // the data space stays writable.
                     if (AXView.ReadOnly)
                     {
+                        bool wasReadOnly = AXView.DataSpace.ReadOnly;
                         AXView.DataSpace.ReadOnly = false;
                         if (!AXView.DataSpace.Save(true))
                         {
@@ -544,7 +545,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
                             throw AXView.DataSpace.Exception;
 
                         }
-                        AXView.DataSpace.ReadOnly = true;
+                        AXView.DataSpace.ReadOnly = wasReadOnly;
 
 
                     }
@@ -553,9 +554,9 @@ else if (p?.ToLower().StartsWith("dwg") == true)
             // A drop beside a node moves the source under the target's parent and gives it the
             // target's node index plus the drag image index as its ordering value. For example,
             // target index 3 with image index 1 gives order 4.
-            if (lastindex > 0 && AXView.Ordering != null)
+            if (lastindex > 0 && AXView.Ordering != null && sourceDataDescription != null)
             {
-                // sourceDataDescription is not checked for null on this path.
+                // Drops whose source has no data description are skipped on this path.
                 var ax1 = sourceDataDescription.GetDataObject(AXView.DataSpace) as AXDataObject;
                 if (ax1 != null)
                 {
@@ -568,6 +569,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
                         }
                     }
                     ax1.SetMemberValue(AXView.Ordering, GetNodeIndex(targetNode) + lastindex);
+                    bool wasReadOnly = AXView.DataSpace.ReadOnly;
                     AXView.DataSpace.ReadOnly = false;
                     if (!AXView.DataSpace.Save(true))
                     {
@@ -575,7 +577,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
                         throw AXView.DataSpace.Exception;
 
                     }
-                    AXView.DataSpace.ReadOnly = true;
+                    AXView.DataSpace.ReadOnly = wasReadOnly;
 
                 }
             }
@@ -1504,7 +1506,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
                     }
                 }
                 AXView.SelectedObjects = selected;
-                if (Parent is AXGridControl)
+                if (Parent is AXViewerControlWin)
                 {
                     ((AXViewerControlWin)Parent).OnFocusedRowChanged(this, new EventArgs());
                 }
@@ -1553,7 +1555,9 @@ else if (p?.ToLower().StartsWith("dwg") == true)
 
         private void value_ObjectChanged(object sender, IAXObjectChangedEventArgs e)
         {
-            UpdateControl();
+            ParentFieldName = AXView.GetParent();
+            KeyFieldName = AXView.GetKey();
+            UpdateControl(e);
         }
 
         /// <summary>
