@@ -881,8 +881,8 @@ namespace Torravio.Win.Controls
                             CustomGrid.Control.BringToFront();
                         }
                     }
-                    // If GetCustomGrid returns null, CustomGrid stays null and this line throws.
-                    CustomGrid.View = ViewerControl.FocusedView;
+                    // If GetCustomGrid returns null, CustomGrid stays null and no custom view is shown.
+                    if (CustomGrid != null) CustomGrid.View = ViewerControl.FocusedView;
                     if (Calendar != null) Calendar.Visible = false;
                     if (Grid != null) Grid.Visible = false;
                     if (Pivot != null) Pivot.Visible = false;
@@ -890,7 +890,7 @@ namespace Torravio.Win.Controls
 
                     if (Grid != null) Grid.Visible = false;
 
-                    CustomGrid.Control.Visible = true;
+                    if (CustomGrid != null) CustomGrid.Control.Visible = true;
                 }
 
                 if (ViewerControl.CategoryVisible)
@@ -1847,7 +1847,7 @@ namespace Torravio.Win.Controls
                 // The height is capped at the room between the popup's top edge and the bottom of
                 // the working area. Example: a working area at Y 0 with Height 1040 and the popup
                 // at screen Y 300 allows at most 740, even if the content needs 900.
-                var popupheight = Math.Min(rect.Height - points.Y - rect.Y, size.Height + 10);
+                var popupheight = Math.Min(rect.Y + rect.Height - points.Y, size.Height + 10);
                 // The width never drops below the layout root's minimum, so the two buttons at the
                 // bottom stay fully visible.
                 var popupwidth = Math.Max(size.Width + 10, layoutControl1.Root.MinSize.Width);
