@@ -117,7 +117,7 @@ namespace Torravio.Win.Controls
         {
             // MinimumSize is refreshed on every result, but SizeUpdated is raised only when a
             // search id comes with it.
-            MinimumSize = UpdateSize(null);
+            MinimumSize = UpdateSize(OwnerEdit);
             if (!guid.HasValue) return;
             SizeUpdated?.Invoke(guid);
         }
