@@ -65,6 +65,7 @@ namespace Torravio.Win.Controls
             OptionsFocus.AllowFocusTabbedGroups = false;
             OptionsFocus.AllowFocusControlOnActivatedTabPage = true;
             OptionsView.HighlightDisabledItem = false;
+            this.PopupMenuShowing -= LayoutKlasik_PopupMenuShowing;
             this.PopupMenuShowing += LayoutKlasik_PopupMenuShowing;
             // Items present in the control but absent from a loaded layout are dropped instead of
             // kept, so the saved XML decides which items survive a load.
@@ -75,7 +76,9 @@ namespace Torravio.Win.Controls
             OptionsItemText.TextToControlDistance = 10;
             OptionsItemText.TextAlignMode = DevExpress.XtraLayout.TextAlignMode.AlignInGroups;
 
+            Keyboard.KeyDown -= Keyboard_KeyDown;
             Keyboard.KeyDown += Keyboard_KeyDown;
+            BeforeLoadLayout -= LayoutKlasik_BeforeLoadLayout;
             BeforeLoadLayout += LayoutKlasik_BeforeLoadLayout;
         }
 
@@ -625,7 +628,7 @@ namespace Torravio.Win.Controls
             {
                 g =(AXTabbedControlGroup)Root.AddTabbedGroup();
             }
-            foreach (BaseLayoutItem item in HiddenItems)
+            foreach (BaseLayoutItem item in HiddenItems.Cast<BaseLayoutItem>().ToList())
             {
                 if (item is AXLayoutItemControl)
                 {
