@@ -40,6 +40,7 @@ namespace Torravio.Win.Controls {
             return;
           }
         } else {
+          node.CheckState = System.Windows.Forms.CheckState.Indeterminate;
           foreach (var f in filter.Filters) {
             System.Windows.Forms.CheckState state;
             if (f.Active) {
