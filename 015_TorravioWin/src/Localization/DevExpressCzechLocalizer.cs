@@ -539,29 +539,29 @@ public static class DevExpressCzechLocalizer
             }
         }
 
-        // These suffix rules do not check the remainder. When TranslateWords returns empty, the
-        // result is only the Czech noun plus the suffix. Example: "Xyz Color" becomes "Barva", and
-        // "Background Color" is already matched whole in the dictionary before this point.
-        if (value.EndsWith(" Color", StringComparison.Ordinal))
+        // These suffix rules apply only when the remainder translates. Example: "Xyz Color" is left
+        // to the rules below, and "Background Color" is already matched whole in the dictionary
+        // before this point.
+        if (value.EndsWith(" Color", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^6])))
         {
             // value[..^6] cuts the six characters of " Color" including the leading space.
             // Example: "Line Color" becomes "Barva čára".
             return "Barva " + LowerFirst(TranslateWords(value[..^6])) + suffix;
         }
 
-        if (value.EndsWith(" Size", StringComparison.Ordinal))
+        if (value.EndsWith(" Size", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^5])))
         {
             // Cuts the five characters of " Size". Example: "Font Size" becomes "Velikost písmo".
             return "Velikost " + LowerFirst(TranslateWords(value[..^5])) + suffix;
         }
 
-        if (value.EndsWith(" Width", StringComparison.Ordinal))
+        if (value.EndsWith(" Width", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^6])))
         {
             // Cuts the six characters of " Width". Example: "Line Width" becomes "Šířka čára".
             return "Šířka " + LowerFirst(TranslateWords(value[..^6])) + suffix;
         }
 
-        if (value.EndsWith(" Height", StringComparison.Ordinal))
+        if (value.EndsWith(" Height", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^7])))
         {
             // Cuts the seven characters of " Height". Example: "Row Height" becomes "Výška řádek".
             return "Výška " + LowerFirst(TranslateWords(value[..^7])) + suffix;
