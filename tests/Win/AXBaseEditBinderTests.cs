@@ -97,5 +97,26 @@ namespace Torravio.Tests.Win
                 Assert.Equal("Jan", kontakt.Jmeno);
             }
         }
+
+        [Fact]
+        public void AnUpdateThatWritesNothingKeepsTheTextTypedSinceTheLastUpdate()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var kontakt = new TestKontakt(session) { Jmeno = "Jan" };
+                var edit = BoundEditor(new AXBusinessObject(session), kontakt);
+                edit.BeginDataUpdate();
+                edit.EditValue = "Petr";
+                edit.EndDataUpdate();
+
+                edit.MaskBox.MaskBoxText = "Jana Nováková";
+                edit.BeginDataUpdate();
+                edit.EndDataUpdate();
+
+                Assert.Equal("Jana Nováková", edit.EditValue);
+                Assert.Equal("Jana Nováková", kontakt.Jmeno);
+            }
+        }
     }
 }
