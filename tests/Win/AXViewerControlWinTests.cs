@@ -59,5 +59,38 @@ namespace Torravio.Tests.Win
                 }
             }
         }
+
+        [Fact]
+        public void TheViewerOfAGalleryViewShowsTheRowsAsTilesCaptionedByTheirField()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zapocet = new VzajemnyZapocet(session);
+                zapocet.Radky.Add(new RadekZapoctu(session) { Castka = 450m, Poznamka = "Faktura 2026001" });
+                zapocet.Radky.Add(new RadekZapoctu(session) { Castka = 800m, Poznamka = "Dobropis 2026003" });
+                var form = new AXForm { DataSpace = new AXBusinessObject(session) };
+                var source = new AXDataObjectDataSource(form) { Data = zapocet };
+                var radky = new AXViewerControl(form) { Name = "Radky", FieldName = "Radky", DataSource = source };
+                radky.Views.Add(new AXGridViewControl(form, "Galerie") { IsGallery = true, CaptionFieldName = "Poznamka" });
+                form.Run();
+                var layout = new LayoutKlasik { AXSite = form, Dock = DockStyle.Fill };
+                var item = new AXLayoutItemControl { Name = AXLayoutItemControl.GetLayoutItemName(radky) };
+                layout.Root.AddItem(item);
+                item.DataField = radky;
+                var viewer = Assert.IsType<AXViewerControlWin>(item.Control);
+
+                using (var window = new XtraForm())
+                {
+                    window.Controls.Add(layout);
+                    window.Show();
+                    viewer.AfterShown();
+
+                    var view = Assert.IsType<DevExpress.XtraGrid.Views.WinExplorer.WinExplorerView>(viewer.Grid.MainView);
+                    Assert.Equal(2, view.DataRowCount);
+                    Assert.Equal("Faktura 2026001", view.GetRowCellDisplayText(0, view.ColumnSet.TextColumn));
+                }
+            }
+        }
     }
 }
