@@ -147,6 +147,24 @@ namespace Torravio.Tests.Desktop
             Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("sklad:heslo")), objednani.Authorization);
         }
 
+        [Fact]
+        public void DeliveryNoteBooksPostExportThatFailsSaysWhy()
+        {
+            // The export folder stored for the post office's file is one that no longer exists.
+            string adresar = System.IO.Path.Combine(System.IO.Path.GetTempPath(), eshop, "chybi");
+            using (var s = SupervisorCore.GetSession())
+            {
+                foreach (var cesta in s.Query<CestaKSouboru>().Where(x => x.Kod == "ExportDatPosta").ToList()) cesta.Delete();
+                s.Save(new object[] { new CestaKSouboru(s) { Kod = "ExportDatPosta", Cesta = adresar }, new DodaciList(s) { PocetBaliku = 1 } });
+            }
+            var kniha = Otevri<FormKnihaDodacichListu>("KnihaDodListu");
+
+            // DL/prodejky → Export zásilek → Export dat Pošta
+            Klikni(kniha, "Export zásilek", "Export dat Pošta");
+            Assert.Contains("BalikyPostaFeed.csv", Hlaseni.Last());
+            Assert.DoesNotContain("vyexportováno", Hlaseni.Last());
+        }
+
         /// <summary>A value typed into the property grid's row of the name, and Enter.</summary>
         private static void Vlastnost(PropertyGrid mrizka, string nazev, string hodnota)
         {
