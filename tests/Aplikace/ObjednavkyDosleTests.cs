@@ -1,16 +1,69 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Katalog.Ulohy;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
 {
     /// <summary>
     /// Received orders in a session of the in-memory store: the quick e-mail of the order book fills the
-    /// message the e-mail form has already created instead of adding a second one.
+    /// message the e-mail form has already created instead of adding a second one; the received orders'
+    /// report with its end date cleared.
     /// </summary>
     [Collection("SupervisorCore")]
     public class ObjednavkyDosleTests
     {
+        /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
+        private sealed class Platforma : Supervisor
+        {
+            protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+        }
+
+        [Fact]
+        public async Task TheReportWithTheEndDateClearedListsTheOrdersUpToTheLatest()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int roleOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Obchod" };
+                var produkt = new Produkt(session) { Kod = "OD-REG", Nazev = "Regál" };
+                var objednavka = new ObjednavkaDosla(session) { Datum = DateTime.Today.AddDays(5) };
+                var radek = new PozadavekNaProdukt(session) { Produkt = produkt, Mnozstvi = 3 };
+                objednavka.PozadavkyNaProdukt.Add(radek);
+                session.Save(new object[] { role, produkt, objednavka, radek });
+                roleOid = role.Oid;
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            var chovani = ChovaniAplikace.Chovani;
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                using var form = (FormSestavaObjednavkyDosle)await new SestavaObjednavkyDosle().RunEx();
+
+                // The user clears "Po den" and presses "Vybrat": the range is open at the top.
+                form.Components.OfType<AXDateTimeDataField>().Single(c => c.Name == "datetimeEditControlPoDen").Data = null;
+                form.VybratData();
+
+                var radek = Assert.Single(form.Data.Cast<object>(), r => (string)r.GetType().GetProperty("ProduktKod").GetValue(r) == "OD-REG");
+                Assert.Equal(3d, (double)radek.GetType().GetProperty("Mnozstvi").GetValue(radek));
+                Assert.NotNull(form.DejObjektPopisu());
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                ChovaniAplikace.Chovani = chovani;
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
+        }
+
         [Fact]
         public void TheQuickEmailFillsTheMessageTheFormCreated()
         {
