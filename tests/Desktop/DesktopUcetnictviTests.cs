@@ -121,5 +121,42 @@ namespace Torravio.Tests.Desktop
             Assert.Equal(new[] { "Součty za účet, protiúčet", "221000 604000 500 0", "311000 343121 210.00 0", "311000 604000 1000 0", "343121 311000 0 210.00", "604000 221000 0 500", "604000 311000 0 1000" },
                 radky.Take(1).Concat(radky.Skip(1).OrderBy(x => x)));
         }
+
+        [Fact]
+        public void AfterARenumberingTheFormPreparesAgain()
+        {
+            using var desktop = new SpustenyDesktop("Precislovani");
+            Fakturace.Zaloz((typeof(ObecnyUcetniDoklad), "UP", 1));
+            int prvni, druhy;
+            using (var prostor = new DatovyProstor<ObecnyUcetniDoklad>())
+            {
+                var rada = prostor.Session.Query<RadaDokladu>().Single(x => x.Rada == "UP");
+                var a = Doklad.Poridit<ObecnyUcetniDoklad>(rada);
+                a.Datum = new DateTime(Fakturace.Rok, 8, 20);
+                var b = Doklad.Poridit<ObecnyUcetniDoklad>(rada);
+                b.Datum = new DateTime(Fakturace.Rok, 8, 10);
+                Assert.True(prostor.Save(), prostor.Exception?.Message);
+                (prvni, druhy) = (a.Oid, b.Oid);
+            }
+            // Přečíslování dokladů: the type and year picked (the series follows), Připravit, Přečíslovat.
+            var form = Assert.IsType<PrecislovaniDokladuForm>(desktop.Otevri("PrecislovaniDokladuTask"));
+            var pole = form.Components.OfType<AXLookUpControl>().ToList();
+            pole.Single(x => x.Caption == "Typ dokladu").Data = SupervisorKlasikCore.DejDataInfo(typeof(ObecnyUcetniDoklad), form.DataSpace.Session);
+            pole.Single(x => x.Caption == "Rok").Data = form.DataSpace.Session.Query<UcetniRok>().Single(x => x.Rok == Fakturace.Rok.ToString());
+            var pripravit = form.Components.OfType<AXButtonDataField>().Single(x => x.Caption == "Připravit");
+            pripravit.Click();
+            Pumpuj(300);
+            form.Components.OfType<AXButtonDataField>().Single(x => x.Caption == "Přečíslovat").Click();
+            Pumpuj(300);
+            Assert.Equal(new[] { "OK" }, desktop.Program.Hlaseni);
+            using (var session = SupervisorCore.GetSession())
+            {
+                Assert.Equal(Fakturace.Rok * 1000 + 2, session.GetObjectByKey<Doklad>(prvni).Cislo);
+                Assert.Equal(Fakturace.Rok * 1000 + 1, session.GetObjectByKey<Doklad>(druhy).Cislo);
+            }
+            // The form is open for the next renumbering: its inputs and Připravit again.
+            Assert.True(pripravit.Enabled);
+            Assert.True(pole.Single(x => x.Caption == "Řada dokladů").Enabled);
+        }
     }
 }
