@@ -98,6 +98,66 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
+        private sealed class Platforma : Supervisor
+        {
+            protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+        }
+
+        [Fact]
+        public void StatutoryInsuranceOfAQuarterIsTakenFromThatQuartersWages()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int roleOid, uzivatelOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Mzdová účetní", PravoMzdy = true };
+                var uzivatel = new Uzivatel(session) { Role = role };
+                var osoba = new Osoba(session);
+                var stredisko = new Stredisko(session) { Kod = "ZP" };
+                var cinnost = new DruhVydelecneCinnosti(session) { Kod = "HPP" };
+                var zamestnanec = new Zamestnanec(session) { Osoba = osoba, Stredisko = stredisko, VydelecnaCinnost = cinnost };
+                var mzda = new DruhMzdy(session) { Kod = "701" };
+                // The payroll closing of March 2019, which asks for the premium of its quarter.
+                var uzaverka = new UzaverkaMezd(session) { Rok = 2019, Mesic = 3 };
+                var objekty = new System.Collections.Generic.List<object> { role, uzivatel, osoba, stredisko, cinnost, zamestnanec, mzda, uzaverka };
+                // Wages of February (quarter 1) and of May (quarter 2) 2019.
+                foreach (var (mesic, castka) in new[] { (2, 200000m), (5, 50000m) })
+                {
+                    var doklad = new MzdovyDoklad(session) { Rok = 2019, Mesic = mesic };
+                    var skupina = new SkupinaMzdovehoDokladu(session) { Zamestnanec = zamestnanec };
+                    var slozka = new MzdovaSlozka(session) { DruhMzdy = mzda, Castka = castka };
+                    doklad.Skupiny.Add(skupina);
+                    skupina.Radky.Add(slozka);
+                    objekty.AddRange(new object[] { doklad, skupina, slozka });
+                }
+                session.Save(objekty);
+                roleOid = role.Oid;
+                uzivatelOid = uzivatel.Oid;
+            }
+            NastaveniInstalaceCache.Zneplatni("UzaverkaMezd");
+            SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezdReset();
+            var promile = SupervisorKlasikCore.Nastaveni.PromileZakonnePojisteni > 0 ? SupervisorKlasikCore.Nastaveni.PromileZakonnePojisteni : 1m;
+            var (platforma, aplikace, chovani) = (SupervisorCore.PlatformSuperVisor, SupervisorCore.ApplicationSupervisor, ChovaniAplikace.Chovani);
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            SupervisorCore.ApplicationSupervisor = new SupervisorKlasikCore();
+            // The program's start sets the application's behaviour (AplikaceHelper.Start).
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlasenehoUzivatele = uzivatelOid;
+            try
+            {
+                Assert.True(Alvilia.Aplikace.Katalog.Ulohy.FormSestavaZakonnePojisteni.DejVysiPojistneho(1, 2019, out var pojistne, out _));
+                Assert.Equal(Math.Ceiling(200000m * promile / 1000m), pojistne);
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlasenehoUzivatele = -1;
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                (SupervisorCore.PlatformSuperVisor, SupervisorCore.ApplicationSupervisor, ChovaniAplikace.Chovani) = (platforma, aplikace, chovani);
+            }
+        }
+
         [Fact]
         public void ControlStatementPutsDocumentsUpTo10000WithVatIntoA5()
         {
