@@ -55,11 +55,11 @@ namespace Torravio.Tests.Win
 
         public void Dispose() { SupervisorCore.PlatformSuperVisor = null; }
 
-        private static AXTextEdit BoundEditor(AXSpace space, AXDataObject data)
+        private static AXTextEdit BoundEditor(AXSpace space, AXDataObject data, bool validateAfterValueChanged = true)
         {
             var form = new AXForm { DataSpace = space };
             var source = new AXDataObjectDataSource(form) { Data = data };
-            var field = new AXTextDataField(form) { Name = "Jmeno", FieldName = "Jmeno", DataSource = source, ValidateAfterVauleChanged = true };
+            var field = new AXTextDataField(form) { Name = "Jmeno", FieldName = "Jmeno", DataSource = source, ValidateAfterVauleChanged = validateAfterValueChanged };
             var layout = new LayoutKlasik { AXSite = form };
             var item = new AXLayoutItemControl { Name = AXLayoutItemControl.GetLayoutItemName(field) };
             layout.Root.AddItem(item);
@@ -77,6 +77,22 @@ namespace Torravio.Tests.Win
                 var edit = BoundEditor(new AXBusinessObject(session), kontakt);
 
                 edit.MaskBox.MaskBoxText = "Jana Nováková";
+
+                Assert.Equal("Jana Nováková", kontakt.Jmeno);
+            }
+        }
+
+        [Fact]
+        public void TextTypedIntoTheEditorReachesTheDataObjectWhenTheFocusLeaves()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var kontakt = new TestKontakt(session) { Jmeno = "Jan" };
+                var edit = BoundEditor(new AXBusinessObject(session), kontakt, validateAfterValueChanged: false);
+
+                edit.MaskBox.MaskBoxText = "Jana Nováková";
+                edit.DoValidate();
 
                 Assert.Equal("Jana Nováková", kontakt.Jmeno);
             }
