@@ -158,5 +158,34 @@ namespace Torravio.Tests.Desktop
                 Assert.Equal(DateTime.Today, session.Query<SubjektDovolena>().Single(x => x.Subjekt.Oid == osoba && x.DatumOd.Date == DateTime.Today).DatumDo.Date);
             Assert.Empty(desktop.Program.Hlaseni);
         }
+
+        [Fact]
+        public void TheAttendanceBoardSavesOneRecordOfTheMonthShownTwice()
+        {
+            using var desktop = new SpustenyDesktop();
+            // The logged-in user's employee, with no month record stored.
+            int osoba;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Malá", PorizujeDochazku = true };
+                var uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
+                uzivatel.Subjekt = eva;
+                session.Save(new object[] { eva, uzivatel, new Zamestnanec(session) { Osoba = eva } });
+                osoba = eva.Oid;
+            }
+
+            // Docházka → Docházka, "Editovat", another month's button, this month's again, "Uložit".
+            var nastenka = desktop.Otevri("NastenkaDochazky");
+            Klikni(nastenka, "Editovat");
+            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == nastenka);
+            foreach (var mesic in new[] { DateTime.Today.Month % 12 + 1, DateTime.Today.Month })
+            {
+                ((Button)Najdi(okno, c => c.Name == "TlacitkoMesic" + mesic)).PerformClick();
+                Pumpuj();
+            }
+            Klikni(nastenka, "Uložit");
+            using (var session = SupervisorCore.GetSession())
+                Assert.Single(session.Query<ZamestnanecMesic>().Where(x => x.Zamestnanec.Osoba.Oid == osoba && x.Rok == DateTime.Today.Year && x.Mesic == DateTime.Today.Month));
+        }
     }
 }
