@@ -96,6 +96,27 @@ namespace Torravio.Tests.Desktop
             Assert.Single(desktop.Program.Hlaseni);
         }
 
+        [Fact]
+        public void TheAnnualTaxSettlementListsTheRecordsOfTheYearItShows()
+        {
+            using var desktop = new SpustenyDesktop();
+            // The role's payroll right; an employee's records of last year and of 2022 (the settlement's year defaults to last year).
+            int loni = DateTime.Today.Year - 1;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = session.GetObjectByKey<Role>(Role.RolePrihlasenehouzivatele.Oid);
+                role.PravoMzdy = Role.RolePrihlasenehouzivatele.PravoMzdy = true;
+                var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Malá" };
+                var zamestnanec = new Zamestnanec(session) { Osoba = eva };
+                session.Save(new object[] { role, eva, zamestnanec, new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = loni },
+                    new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = 2022 } });
+            }
+
+            var zuctovani = Assert.IsType<RocniZuctovaniDaneZestnanceFormold>(desktop.Otevri("RocniZuctovaniDaneZestnanceold"));
+            Assert.Equal(new[] { loni }, zuctovani.Select(x => x.Rok));
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+
         private static Form DejOkno(AXForm form) =>
             Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == form);
     }
