@@ -106,9 +106,9 @@ namespace Torravio.Tests.Desktop
             {
                 var role = session.GetObjectByKey<Role>(Role.RolePrihlasenehouzivatele.Oid);
                 role.PravoMzdy = Role.RolePrihlasenehouzivatele.PravoMzdy = true;
-                var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Malá" };
-                var zamestnanec = new Zamestnanec(session) { Osoba = eva };
-                session.Save(new object[] { role, eva, zamestnanec, new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = loni },
+                var iva = new Osoba(session) { Jmeno = "Iva", Prijmeni = "Zelená" };
+                var zamestnanec = new Zamestnanec(session) { Osoba = iva };
+                session.Save(new object[] { role, iva, zamestnanec, new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = loni },
                     new ZamestnanecRok(session) { Zamestnanec = zamestnanec, Rok = 2022 } });
             }
 

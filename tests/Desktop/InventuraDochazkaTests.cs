@@ -167,11 +167,11 @@ namespace Torravio.Tests.Desktop
             int osoba;
             using (var session = SupervisorCore.GetSession())
             {
-                var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Malá", PorizujeDochazku = true };
+                var ema = new Osoba(session) { Jmeno = "Ema", Prijmeni = "Veselá", PorizujeDochazku = true };
                 var uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele);
-                uzivatel.Subjekt = eva;
-                session.Save(new object[] { eva, uzivatel, new Zamestnanec(session) { Osoba = eva } });
-                osoba = eva.Oid;
+                uzivatel.Subjekt = ema;
+                session.Save(new object[] { ema, uzivatel, new Zamestnanec(session) { Osoba = ema } });
+                osoba = ema.Oid;
             }
 
             // Docházka → Docházka, "Editovat", another month's button, this month's again, "Uložit".
