@@ -158,5 +158,26 @@ namespace Torravio.Tests.Desktop
             Assert.True(pripravit.Enabled);
             Assert.True(pole.Single(x => x.Caption == "Řada dokladů").Enabled);
         }
+
+        [Fact]
+        public void AnOffsetWithALineAddedByHandIsSpreadWithoutAnError()
+        {
+            using var desktop = new SpustenyDesktop();
+            Fakturace.Zaloz((typeof(VzajemnyZapocet), "VZ", 1));
+            // A new offset document, its series picked with OK → a line added by hand, with no balance item → Započíst.
+            FormVzajemnyZapocet form;
+            using (Obsluha.Az(() => Application.OpenForms.OfType<AXVyberCislaDokladuWinForm>().FirstOrDefault(x => x.Visible),
+                vyber => Prvky(vyber).OfType<Button>().Single(x => x.Text == "OK").PerformClick()))
+            {
+                form = Assert.IsType<FormVzajemnyZapocet>(desktop.Otevri("DokladVzajemnyZapocet"));
+                desktop.Pockej(() => form.Doklad != null);
+            }
+            var zapocet = (VzajemnyZapocet)form.Doklad;
+            zapocet.Radky.Add(new RadekZapoctu(zapocet.Session));
+            SpustenyDesktop.Klikni(form, "Započíst");
+
+            Assert.Empty(desktop.Program.Hlaseni);
+            Assert.Null(Assert.Single(zapocet.Radky).PolozkaSalda);
+        }
     }
 }
