@@ -542,29 +542,45 @@ public static class DevExpressCzechLocalizer
         // These suffix rules apply only when the remainder translates. Example: "Xyz Color" is left
         // to the rules below, and "Background Color" is already matched whole in the dictionary
         // before this point.
-        if (value.EndsWith(" Color", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^6])))
+        if (value.EndsWith(" Color", StringComparison.Ordinal))
         {
             // value[..^6] cuts the six characters of " Color" including the leading space.
             // Example: "Line Color" becomes "Barva čára".
-            return "Barva " + LowerFirst(TranslateWords(value[..^6])) + suffix;
+            string rest = TranslateWords(value[..^6]);
+            if (!string.IsNullOrEmpty(rest))
+            {
+                return "Barva " + LowerFirst(rest) + suffix;
+            }
         }
 
-        if (value.EndsWith(" Size", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^5])))
+        if (value.EndsWith(" Size", StringComparison.Ordinal))
         {
             // Cuts the five characters of " Size". Example: "Font Size" becomes "Velikost písmo".
-            return "Velikost " + LowerFirst(TranslateWords(value[..^5])) + suffix;
+            string rest = TranslateWords(value[..^5]);
+            if (!string.IsNullOrEmpty(rest))
+            {
+                return "Velikost " + LowerFirst(rest) + suffix;
+            }
         }
 
-        if (value.EndsWith(" Width", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^6])))
+        if (value.EndsWith(" Width", StringComparison.Ordinal))
         {
             // Cuts the six characters of " Width". Example: "Line Width" becomes "Šířka čára".
-            return "Šířka " + LowerFirst(TranslateWords(value[..^6])) + suffix;
+            string rest = TranslateWords(value[..^6]);
+            if (!string.IsNullOrEmpty(rest))
+            {
+                return "Šířka " + LowerFirst(rest) + suffix;
+            }
         }
 
-        if (value.EndsWith(" Height", StringComparison.Ordinal) && !string.IsNullOrEmpty(TranslateWords(value[..^7])))
+        if (value.EndsWith(" Height", StringComparison.Ordinal))
         {
             // Cuts the seven characters of " Height". Example: "Row Height" becomes "Výška řádek".
-            return "Výška " + LowerFirst(TranslateWords(value[..^7])) + suffix;
+            string rest = TranslateWords(value[..^7]);
+            if (!string.IsNullOrEmpty(rest))
+            {
+                return "Výška " + LowerFirst(rest) + suffix;
+            }
         }
 
         // Last pattern: a word-by-word translation of the whole phrase. When any word is unknown
