@@ -54,6 +54,8 @@ namespace Torravio.Win.Controls
             Keyboard.KeyDown += Keyboard_KeyDown;
             Keyboard.KeyUp += Keyboard_KeyUp;
 
+            // The data field is bound only in Load. Until then it is kept only in this private
+            // field.
             this.datafield = datafield;
             if (datafield != null && datafield.IsGallery)
             {
@@ -66,9 +68,6 @@ namespace Torravio.Win.Controls
             }
 
             Load += AXGridControl_Load;
-            // The data field is bound only in Load. Until then it is kept only in this private
-            // field.
-            this.datafield = datafield;
         }
 
         private void AXGridControl_Load(object sender, EventArgs e)
