@@ -297,6 +297,17 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         zaznam.Cesta = adresar;
         zaznam.Save();
     }
+    /// <summary>
+    /// Shows the error text that an export filled in, or else the count of exported parcels. A
+    /// negative count (the user declined the export) shows nothing.
+    /// </summary>
+    private static void UkazVysledekExportu(int pocet, string error, string path)
+    {
+        if (!string.IsNullOrEmpty(error))
+            SupervisorCore.ShowDialogMessage(error);
+        else if (pocet >= 0)
+            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+    }
     private void ExportPOSTA_Clicked(object sender, EventArgs e)
     {
         string path = DejSouborProExport("ExportDatPosta", "BalikyPostaFeed.csv");
@@ -307,10 +318,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         // Only the selected rows are exported, matched by Oid through an InOperator built from
         // their keys. The error text filled in by the call is shown instead of the count.
         var pocet = ChovaniDodacichlistu.ExportDLdoPosta(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-        if (!string.IsNullOrEmpty(error))
-            SupervisorCore.ShowDialogMessage(error);
-        else if (pocet >= 0)
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        UkazVysledekExportu(pocet, error, path);
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -339,10 +347,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         if (Tabulka.SelectedDataObjects.Any())
         {
             var pocet = ChovaniDodacichlistu.ExportDLdoPPL(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-            if (!string.IsNullOrEmpty(error))
-                SupervisorCore.ShowDialogMessage(error);
-            else
-                SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+            UkazVysledekExportu(pocet, error, path);
 
             if (sender is AXMenuItem item && item.Form is FormKniha form)
                 form.ReloadData(false);
@@ -359,10 +364,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         var pocet = ChovaniDodacichlistu.ExportDLdoDPD(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
 
         // A negative count skips the success message, but the grid is reloaded anyway.
-        if (!string.IsNullOrEmpty(error))
-            SupervisorCore.ShowDialogMessage(error);
-        else if (pocet >= 0)
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        UkazVysledekExportu(pocet, error, path);
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -380,10 +382,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         if (Tabulka.SelectedDataObjects.Any())
         {
             var pocet = ChovaniDodacichlistu.ExportDLdoFOFR(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-            if (!string.IsNullOrEmpty(error))
-                SupervisorCore.ShowDialogMessage(error);
-            else
-                SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+            UkazVysledekExportu(pocet, error, path);
 
             if (sender is AXMenuItem item && item.Form is FormKniha form)
                 form.ReloadData(false);
@@ -399,10 +398,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoGLS(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
 
-        if (!string.IsNullOrEmpty(error))
-            SupervisorCore.ShowDialogMessage(error);
-        else if (pocet >= 0)
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        UkazVysledekExportu(pocet, error, path);
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -416,10 +412,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
 
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoQDL(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
-        if (!string.IsNullOrEmpty(error))
-            SupervisorCore.ShowDialogMessage(error);
-        else if (pocet >= 0)
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        UkazVysledekExportu(pocet, error, path);
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -434,10 +427,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoWEDO(path, ref error, new InOperator("Oid",
             Tabulka.SelectedDataObjects.Select(x => x.Key)));
-        if (!string.IsNullOrEmpty(error))
-            SupervisorCore.ShowDialogMessage(error);
-        else if (pocet >= 0)
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        UkazVysledekExportu(pocet, error, path);
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
@@ -452,10 +442,7 @@ public class FormKnihaDodacichListu : FormKniha<DodaciList>
         string error = "";
         var pocet = ChovaniDodacichlistu.ExportDLdoToptrans(path, ref error, new InOperator("Oid", Tabulka.SelectedDataObjects.Select(x => x.Key)));
 
-        if (!string.IsNullOrEmpty(error))
-            SupervisorCore.ShowDialogMessage(error);
-        else if (pocet >= 0)
-            SupervisorCore.ShowDialogMessage($"{pocet.ToString()} zásilek vyexportováno do souboru:{Environment.NewLine}{path}");
+        UkazVysledekExportu(pocet, error, path);
 
         if (sender is AXMenuItem item && item.Form is FormKniha form)
             form.ReloadData(false);
