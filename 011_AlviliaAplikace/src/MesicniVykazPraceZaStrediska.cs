@@ -81,15 +81,16 @@ namespace Alvilia.Aplikace
 
         private void mesicMonthControl_DataChanged(object sender, EventArgs e)
         {
+            // Setting the combined field reloads the data through its DataChanged.
             mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
-            UpdateData();
         }
 
         private void rokMonthControl_DataChanged(object sender, EventArgs e)
         {
             if (sender == rokMonthControl)
                 mesicrokControl.Data = new DateTime(Convert.ToInt32(rokMonthControl.Data), Convert.ToInt32(mesicMonthControl.Data), 1);
-            UpdateData();
+            else
+                UpdateData();
         }
 
         private void UpdateData()
