@@ -264,6 +264,7 @@ namespace Alvilia.Win
                                 // This runs after the DI setter, so the full path replaces the
                                 // folder-name caption the setter assigned.
                                 node.Caption = combinedPath;
+                                breadCrumbEdit1.Properties.Nodes.Clear();
                                 breadCrumbEdit1.Properties.Nodes.Add(node);
                                 breadCrumbEdit1.SelectedNode = node;
                                 webBrowser1.Url = new Uri(combinedPath);
