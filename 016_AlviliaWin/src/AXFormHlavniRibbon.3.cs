@@ -176,7 +176,7 @@ namespace Alvilia.Win
         {
             if (e.Page is AXRibbonToolbarPage)
             {
-                AXRibbonToolbarPage page = (AXRibbonToolbarPage)Ribbon.SelectedPage;
+                AXRibbonToolbarPage page = (AXRibbonToolbarPage)e.Page;
                 var cont = FormContainers.FirstOrDefault(x => x == page.FormContainer);
                 if (cont != null)
                 {
@@ -370,9 +370,10 @@ namespace Alvilia.Win
 
                             AXRibbonToolbarPage page = new AXRibbonToolbarPage() { Text = SupervisorCore.Translate(pageText)?.ToUpper(), Uloha = task, Args = taskArgs, PreserveSavedCaption = preserveSavedCaption };
                             // Záložka se zakládá programem, nikoli interakcí uživatele.
+                            bool wasShown = _IsShown;
                             _IsShown = false;
                             Ribbon.Pages.Add(page);
-                            _IsShown = true;
+                            _IsShown = wasShown;
                             if (defaultTaskIndex != null
                                 ? index == defaultTaskIndex.Value
                                 : (!selectionAssigned && string.Equals(task.Name, selectedTask, StringComparison.Ordinal)))
@@ -522,7 +523,6 @@ namespace Alvilia.Win
                                 {
                                     Ribbon.Pages.Remove(selectedPage);
                                     selectedPage.Dispose();
-                                    break;
                                 }
                             }
                         }
@@ -586,6 +586,8 @@ namespace Alvilia.Win
                 return;
             }
             ischangingpage = true;
+            try
+            {
             if (ribbonpage == null)
             {
                 ribbonpage = Ribbon.SelectedPage;
@@ -670,7 +672,11 @@ namespace Alvilia.Win
             }
             if (ribbonpage != null)
                 ribbonpage.Ribbon?.Refresh();
-            ischangingpage = false;
+            }
+            finally
+            {
+                ischangingpage = false;
+            }
         }
 
         private void Changingtabstimer_Tick(object sender, EventArgs e)
@@ -703,7 +709,11 @@ namespace Alvilia.Win
                 if (bbi.Tag is Serializace ser)
                 {
                     
-                    await ActivatedContainer?.ZmenSerializaci(ser);
+                    var activeContainer = ActivatedContainer;
+                    if (activeContainer != null)
+                    {
+                        await activeContainer.ZmenSerializaci(ser);
+                    }
                     barStaticItem6.Caption = bbi.Caption;
                 }
             }
