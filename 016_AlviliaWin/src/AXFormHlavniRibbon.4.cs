@@ -722,7 +722,7 @@ namespace Alvilia.Win
             if (ActivatedForm != null)
             {
                 // For a task named "Faktury", the first filter lists "*Faktury*.xml".
-                using (OpenFileDialog fd = new OpenFileDialog() { Filter = $"Soubor nastavení úlohy systému NetKlasik ({ActivatedForm.Task.Name}.xml)|*{ActivatedForm.Task.Name}*.xml|All xml (*.xml)|*.xml|All Files (*.*)|*.*" })
+                using (OpenFileDialog fd = new OpenFileDialog() { Filter = $"Soubor nastavení úlohy systému NetKlasik ({ActivatedForm.Task?.Name}.xml)|*{ActivatedForm.Task?.Name}*.xml|All xml (*.xml)|*.xml|All Files (*.*)|*.*" })
                 {
                     var x = fd.ShowDialog();
                     if (x == System.Windows.Forms.DialogResult.OK)
@@ -843,8 +843,8 @@ namespace Alvilia.Win
         {
             if (ActivatedForm != null)
             {
-                var nazevSerializace = ActivatedForm.Serialization.Name;
-                var nazevUlohy = ActivatedForm.Task.Name;
+                var nazevSerializace = ActivatedForm.Serialization?.Name;
+                var nazevUlohy = ActivatedForm.Task?.Name;
 
                 Alvilia.Aplikace.Akce a = new Alvilia.Aplikace.AkceSpusteniAkce();
 
