@@ -193,7 +193,7 @@ namespace Alvilia.Win
                 }
 				else
 				{
-					placedRectangle = new Rectangle(rectangle.X, rectangle.Y, Size.Width, Size.Height)
+					placedRectangle = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height)
 						.ToDpiIndependent(DeviceDpi)
 						.PlaceIntoRectangle(screenRectangle);
 				}
@@ -308,9 +308,9 @@ namespace Alvilia.Win
 
 
 
-		private async void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+		private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
 		{
-			e.Result = await new KontrolaPripominekIDokumentu().SpustitProvador((bool)e.Argument);
+			e.Result = new KontrolaPripominekIDokumentu().SpustitProvador((bool)e.Argument).GetAwaiter().GetResult();
 		}
 
 		void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
