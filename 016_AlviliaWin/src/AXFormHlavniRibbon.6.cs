@@ -182,7 +182,7 @@ namespace Alvilia.Win
                     using (var session = SupervisorCore.GetSession())
                     {
                         var crit = GetGetCriteriaWithFilter(filter);
-                        XPView vw = new XPView(this.FormSession, typeof (AXGUID));
+                        XPView vw = new XPView(session, typeof (AXGUID));
                         // Groups the rows by data type; the third argument marks this as the
                         // grouping column.
                         vw.AddProperty("DataInfo.Oid", "DataInfo.Oid", true);
