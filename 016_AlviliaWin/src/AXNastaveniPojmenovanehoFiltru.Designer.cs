@@ -34,6 +34,8 @@ namespace Alvilia.Win
 			set
 			{
 				_Filter = value;
+				if (value != null)
+					textEdit1.Text = value.Caption;
 			}
 		}
 
