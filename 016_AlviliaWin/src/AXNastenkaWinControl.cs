@@ -454,6 +454,8 @@ namespace Alvilia.Win
                                 // and at most one Oid is selected. The record opens only when
                                 // exactly one row matches.
                                 var type = SupervisorKlasikCore.DejTypDat(sess.Query<AXGUID>().Where(x => x.GUID == guid).Select(x => x.DataInfo.Oid).FirstOrDefault());
+                                if (type == null)
+                                    return;
                                 var classinfo = sess.GetClassInfo(type);
                                 var props = sess.SelectData(classinfo, new DevExpress.Data.Filtering.CriteriaOperatorCollection { DevExpress.Data.Filtering.CriteriaOperator.Parse("Oid") }, new DevExpress.Data.Filtering.BinaryOperator("GUID.GUID", guid), true, 1, null);
                                 if (type != null && props.Count == 1)
