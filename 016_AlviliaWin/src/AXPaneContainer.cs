@@ -182,6 +182,7 @@ namespace Alvilia.Win
                         // focused is treated as read-only, so focus is not moved into an editor
                         // for it.
                         if (focusedDataObject != null
+                            && form.ObjectToBeFocused != null
                             && focusedDataObject.PohybSaldokonta?.Oid == (int)form?.ObjectToBeFocused.Key)
                         {
                             readonlyRadek = true;
@@ -922,7 +923,8 @@ namespace Alvilia.Win
                         if (!initialized)
                         {
                             AXLayout.BeginUpdate();
-
+                            try
+                            {
                             initialized = true;
 
                             var name = UserLookAndFeel.Default.ActiveSkinName;
@@ -960,7 +962,7 @@ namespace Alvilia.Win
                             // discarded: visible ones are removed from their group and disposed,
                             // and hidden ones are taken out of HiddenItems.
                             var n = this.AXLayout.Items.Count;
-                            foreach (BaseLayoutItem item in AXLayout.Items)
+                            foreach (BaseLayoutItem item in AXLayout.Items.ToList())
                             {
                                 var axlChild = item as AXLayoutItemControl;
                                 if (axlChild != null)
@@ -984,11 +986,16 @@ namespace Alvilia.Win
                                 }
                             }
 
-                            AXLayout.EndUpdate();
+                            }
+                            finally
+                            {
+                                AXLayout.EndUpdate();
+                            }
                         }
                     }
                     catch (Exception e)
                     {
+                        initialized = false;
                         SupervisorCore.ShowException(e);
                     }
                 }
@@ -1369,11 +1376,12 @@ namespace Alvilia.Win
 
         protected override void Dispose(bool disposing)
         {
-            // The pane is detached only when components is non-null.
-            if (disposing && components != null)
+            // The pane and form are detached whenever disposing.
+            if (disposing)
             {
                 Pane = null;
-                components.Dispose();
+                Form = null;
+                components?.Dispose();
             }
 
             base.Dispose(disposing);
