@@ -590,6 +590,7 @@ namespace Alvilia.Win
                 return;
             }
 
+            CancellationToken processingToken = CancellationToken.None;
             try
             {
                 // In diagnostics mode the setup editors hold the user's choices. Otherwise the
@@ -616,6 +617,7 @@ namespace Alvilia.Win
                 // The linked source lets both the caller's token and closing the form cancel the
                 // request. OnFormClosing cancels it and OnFormClosed disposes it.
                 _processingCancellation = CancellationTokenSource.CreateLinkedTokenSource(_externalCancellationToken);
+                processingToken = _processingCancellation.Token;
                 if (ShowAiDiagnostics)
                 {
                     BuildLoadingForm();
@@ -633,17 +635,17 @@ namespace Alvilia.Win
                     _promptValue);
                 AiInvoiceExtractionResult extraction = await _processor!(
                     request,
-                    _processingCancellation.Token);
+                    processingToken);
                 // A request that finished after cancellation is discarded, so no review form is
                 // built for a dialog that is closing.
-                _processingCancellation.Token.ThrowIfCancellationRequested();
+                processingToken.ThrowIfCancellationRequested();
                 Extraction = extraction ?? throw new InvalidOperationException("AI zpracování nevrátilo výsledek.");
                 InitializeDocument(Extraction.Document);
                 // The loading controls are disposed and replaced by the review layout within the
                 // same form instance.
                 BuildReviewForm();
             }
-            catch (OperationCanceledException) when (_processingCancellation?.IsCancellationRequested == true)
+            catch (OperationCanceledException) when (processingToken.IsCancellationRequested)
             {
                 // The form may already be disposed when the await resumes after closing, so it is
                 // checked before Close or any UI call.
@@ -1173,6 +1175,10 @@ namespace Alvilia.Win
 
         private async void Import_Click(object? sender, EventArgs e)
         {
+            // The processing token is linked to the external token, so the import stops if
+            // either is cancelled. In the first constructor both are absent and the
+            // default token is used.
+            CancellationToken token = _processingCancellation?.Token ?? _externalCancellationToken;
             try
             {
                 _importButton.Enabled = false;
@@ -1190,10 +1196,6 @@ namespace Alvilia.Win
                 ReviewedDocument = _document;
                 if (_importer is not null)
                 {
-                    // The processing token is linked to the external token, so the import stops if
-                    // either is cancelled. In the first constructor both are absent and the
-                    // default token is used.
-                    CancellationToken token = _processingCancellation?.Token ?? _externalCancellationToken;
                     // Extraction is set only by Process_Click. The importer exists only when the
                     // form was built with the processing constructor, and that constructor always
                     // runs processing before the review form appears.
@@ -1209,7 +1211,7 @@ namespace Alvilia.Win
                 Close();
             }
             catch (OperationCanceledException) when (
-                _processingCancellation?.IsCancellationRequested == true ||
+                token.IsCancellationRequested ||
                 _externalCancellationToken.IsCancellationRequested)
             {
             }
