@@ -143,6 +143,7 @@ namespace Alvilia.Win
                     }
                     chyba += vp.GetValidationErrors();
                     vp.Prerusit(false);
+                    SupervisorCore.ShowDialogMessage("Převodka nebyla uložena" + Environment.NewLine + chyba, "", SupervisorCore.AXDialogButtons.OK);
                 }
 
             }
