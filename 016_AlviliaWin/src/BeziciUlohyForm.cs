@@ -93,9 +93,10 @@ namespace Alvilia.Win
                         }
                         catch (Exception ex)
                         {
-                            // Other failures are logged and the loop goes on, without the
-                            // one-second wait for that round.
+                            // Other failures are logged and the loop goes on after the
+                            // one-second wait.
                             Torravio.Framework.SupervisorCore.LogException(ex, LogSeverityEnum.Notice);
+                            try { await Task.Delay(waitingInterval, cancellationToken); } catch (TaskCanceledException) { }
                         }
                     }
                 }
