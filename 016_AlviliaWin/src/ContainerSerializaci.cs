@@ -111,9 +111,10 @@ namespace Alvilia.Win
             CriteriaOperator filtr = null;
             if (Nebe)
             {
-                if (barListItem1.Caption != BezVerzeText)
+                int index = barListItem1.ItemIndex;
+                if (index >= 0 && barListItem1.Strings[index] != BezVerzeText)
                 {
-                    filtr = new BinaryOperator("Verze", barListItem1.Caption, BinaryOperatorType.LessOrEqual);
+                    filtr = new BinaryOperator("Verze", barListItem1.Strings[index], BinaryOperatorType.LessOrEqual);
                 }
             }
 
