@@ -733,11 +733,11 @@ namespace Alvilia.Win
             Dodak.KontrolaUzivatel = Uzivatel.DejPrihlasenehoUzivatele(Dodak.Session);
             posledniRadek = radek;
 
-            // Setting the focused row from the list index assumes row handles follow the order of
-            // radky. That holds while the view is neither sorted nor filtered.
+            // The list index is a data source index, so it is mapped to the view's row handle,
+            // which follows the current sorting.
             var index = radky.IndexOf(radek);
             if (index >= 0)
-                gridView.FocusedRowHandle = index;
+                gridView.FocusedRowHandle = gridView.GetRowHandle(index);
 
             VyplnInfoProduktu(radek?.Pohyb?.Produkt, radek);
             // Three outcomes, checked in this order. Going over the line quantity gives an error
@@ -961,7 +961,8 @@ namespace Alvilia.Win
             if (produkt?.Image?.Length > 0)
             {
                 using var ms = new MemoryStream(produkt.Image);
-                image = new Bitmap(ms);
+                using var nacteny = new Bitmap(ms);
+                image = new Bitmap(nacteny);
             }
 
             // The context is cleared first so the template rebinds even when the new anonymous
