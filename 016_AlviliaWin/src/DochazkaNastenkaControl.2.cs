@@ -127,6 +127,7 @@ namespace Alvilia.Win
                 IsLoading(gridView2, false);
                 IsLoading(gridView3, false);
                 IsLoading(gridView4, false);
+                isloading = false;
                 nulluzivatele();
                 SupervisorCore.ShowException(ex);
             }
@@ -232,8 +233,8 @@ namespace Alvilia.Win
                 // Convert.ToInt32 rounds half to even, so 2.5h shows as 2.
                 textEditPrevest.EditValue = Convert.ToInt32(prevodakt.TotalHours);
                 var dov = data.dovolena;
-                var jecerpanadoved = data.jizcerpanadovolena;
-                var plan = data.cerpanadovolena;
+                var jecerpanadoved = data.cerpanadovolena;
+                var plan = data.jizcerpanadovolena;
                 textEditDovolenaCelkem.EditValue = dov;
                 textEditDovPlan.EditValue = plan;
                 textEditDovolenaCerpana.EditValue = jecerpanadoved;
