@@ -259,27 +259,42 @@ namespace Alvilia.Win
         /// </summary>
         private async void zrusitabsenci(object sender, EventArgs e)
         {
-            var selected = gridView2.GetFocusedRow() as PracovniSmenaNast;
-            if (selected != null)
+            var radky = gridView2.SelectedRowsCount > 1
+                ? gridView2.GetSelectedRows().Select(h => gridView2.GetRow(h) as PracovniSmenaNast).Where(x => x != null).ToArray()
+                : new[] { gridView2.GetFocusedRow() as PracovniSmenaNast }.Where(x => x != null).ToArray();
+            if (radky.Any())
             {
                 using (var bd = new DatovyProstor<PracovniSmena>())
                 {
-                    var v = await bd.Session.GetObjectByKeyAsync<PracovniSmena>(selected.SmenaOid);
-                    if (v.CelodenniAbsence != null)
+                    var zmeneno = false;
+                    var blokovano = false;
+                    foreach (var selected in radky)
                     {
-                        // The shift is read again from the database and checked here, not only in
-                        // the menu. This means approved leave blocks removal however this handler
-                        // is reached, even when it was approved after the menu opened.
-                        if (BLDochazka.JeCelodenniAbsenceSchvalenaDovolena(v))
+                        var v = await bd.Session.GetObjectByKeyAsync<PracovniSmena>(selected.SmenaOid);
+                        if (v.CelodenniAbsence != null)
                         {
-                            SupervisorCore.ShowDialogMessage(
-                                "Den kryje schválená dovolená. Nejdřív ji v kalendáři dovolených přepněte do stavu Plán, pak ji lze zrušit.",
-                                "");
-                            return;
+                            // The shift is read again from the database and checked here, not only in
+                            // the menu. This means approved leave blocks removal however this handler
+                            // is reached, even when it was approved after the menu opened.
+                            if (BLDochazka.JeCelodenniAbsenceSchvalenaDovolena(v))
+                            {
+                                blokovano = true;
+                                continue;
+                            }
+                            new BLDochazka().GenerujVykazAbsence(v, v.CelodenniAbsence, true);
+                            zmeneno = true;
                         }
+                    }
+                    if (blokovano)
+                    {
+                        SupervisorCore.ShowDialogMessage(
+                            "Den kryje schválená dovolená. Nejdřív ji v kalendáři dovolených přepněte do stavu Plán, pak ji lze zrušit.",
+                            "");
+                    }
+                    if (zmeneno)
+                    {
                         // Save runs only after the report has been generated. When Save fails the
                         // error is logged and nothing is reloaded.
-                        new BLDochazka().GenerujVykazAbsence(v, v.CelodenniAbsence, true);
                         if (!bd.Save(true))
                         {
                             SupervisorCore.LogException(bd.Exception);
