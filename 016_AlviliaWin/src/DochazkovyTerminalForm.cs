@@ -790,11 +790,12 @@ namespace Alvilia.Win
                 this.typPrichodOdchod = (TypPrichodOdchod)((Control)sender).Tag;
             }
 
-            // This local shadows the field of the same name. Only the enabled state of the
-            // start-time editor changes here, and its visibility stays as PoNacti set it.
-            bool doplnitZacateksmeny = this.JePrvniPichDne && this.JePrichod && (this.typPrichodOdchod == this.typDochazkyPochuzka || this.typPrichodOdchod == this.typDochazkyLekar || this.typPrichodOdchod == this.typDochazkySluzebka);
+            // This sets the field that PoNacti reads. The start-time editor is enabled and shown
+            // for the same first arrivals that get a shift start record on save.
+            this.doplnitZacateksmeny = this.JePrvniPichDne && this.JePrichod && this.typPrichodOdchod != null && this.typPrichodOdchod.Kod != "SM" && this.typPrichodOdchod.DruhDoby != Alvilia.Aplikace.DruhPracovniDobyEnum.PolitickyOdpor && this.typPrichodOdchod.DruhDoby != Alvilia.Aplikace.DruhPracovniDobyEnum.Nemoc;
 
             this.timeEditZahajeni.Enabled = doplnitZacateksmeny;
+            this.timeEditZahajeni.Visible = doplnitZacateksmeny;
             if (doplnitZacateksmeny == true)
             {
                 if (this.typPrichodOdchod == this.typDochazkyPochuzka)
