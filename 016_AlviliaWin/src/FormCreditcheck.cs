@@ -230,7 +230,7 @@ namespace Alvilia.Win
 				// opened.
 				if (SupervisorKlasikCore.Nastaveni.CreditcheckCode != null)
 				{
-					SupervisorCore.OpenUrl("http://www.creditcheck.cz/CCLfull.aspx?cid=YOUR_CREDITCHECK_CID&ic=" + f.Ico + "&code=" + SupervisorKlasikCore.Nastaveni.CreditcheckCode);
+					SupervisorCore.OpenUrl("https://www.creditcheck.cz/CCLfull.aspx?cid=YOUR_CREDITCHECK_CID&ic=" + f.Ico + "&code=" + SupervisorKlasikCore.Nastaveni.CreditcheckCode);
 				}
 				else
 				{
