@@ -117,8 +117,8 @@ namespace Alvilia.Win
                 {
                     Torravio.Framework.Application.IAXSerializable item = (Torravio.Framework.Application.IAXSerializable)this.SelectedObjects[0];
                     VGridHitInfo info = propertyGridControl1.CalcHitInfo(e.Location);
-                    // A click in the value cell flips that property's saved flag.
-                    if (info.HitInfoType == HitInfoTypeEnum.RowValue)
+                    // A click on the header check image flips that property's saved flag.
+                    if (info.HitInfoType == HitInfoTypeEnum.HeaderCellImage)
                     {
                         // The flag is keyed by the row's FieldName.
                         item.SerializationInfo[info.Row.Properties.FieldName] = !item.SerializationInfo[info.Row.Properties.FieldName];

@@ -45,7 +45,7 @@ namespace DevExpress.XtraVerticalGrid
         public bool ShowEmptyRowImage { get; set; }
     }
 
-    public enum HitInfoTypeEnum { None, HeaderCell, ValueCell, RowValue, RowHeader, Empty }
+    public enum HitInfoTypeEnum { None, HeaderCell, HeaderCellImage, ValueCell, RowValue, RowHeader, Empty }
 
     public class VGridHitInfo
     {
