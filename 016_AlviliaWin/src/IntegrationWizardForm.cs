@@ -30,6 +30,7 @@ public class IntegrationWizardForm : WinFormKlasik
     private string? _vysledekText;
     private byte[]? _certificateBytes;
     private string? _tempConnectHtmlPath;
+    private bool _ukladaniBezi;
 
     /// <summary>
     /// Nastavte před ShowDialog() pokud chcete přidat nové připojení ke stávajícímu existujícímu.
@@ -290,6 +291,10 @@ public class IntegrationWizardForm : WinFormKlasik
             if (authType != "oauth2")
             {
                 e.Handled = true;
+                if (_ukladaniBezi)
+                {
+                    return;
+                }
                 // This is async void and not awaited. Failures are caught inside and reported on
                 // the result page, so none reach this handler.
                 SaveConnectionAsync();
@@ -321,8 +326,14 @@ public class IntegrationWizardForm : WinFormKlasik
         }
         else if (e.Page == pagePrihlaseni)
         {
-            // Arriving on pagePrihlaseni starts the browser sign-in. That page has both AllowBack
+            // Arriving on pagePrihlaseni going forward starts the browser sign-in. Going back from
+            // the result page returns to the credentials step instead. That page has both AllowBack
             // and AllowNext off, so the result page is reached only through ZobrazVysledek.
+            if (e.Direction == Direction.Backward)
+            {
+                BeginInvoke(new Action(() => wizardControl.SelectedPage = pageCredentials));
+                return;
+            }
             SpustPrihlaseniAsync();
         }
     }
@@ -480,6 +491,7 @@ public class IntegrationWizardForm : WinFormKlasik
 
     private async void SaveConnectionAsync()
     {
+        _ukladaniBezi = true;
         try
         {
             using var http = MakeHttpClient();
@@ -515,6 +527,10 @@ public class IntegrationWizardForm : WinFormKlasik
         catch (Exception ex)
         {
             ZobrazVysledek("Chyba při ukládání propojení:\n" + ex.Message, false);
+        }
+        finally
+        {
+            _ukladaniBezi = false;
         }
     }
 
