@@ -120,9 +120,8 @@ namespace Alvilia.Win.Nastenka
             {
                 // Create a folder for storing an extract file in Documents and All Users.
                 var extractFileFolder = SupervisorCore.PlatformSuperVisor.GetCommonDataFolder("DashboardsDesign"); 
-                var dashboardExtractDataSource = dashboardDesigner1.Dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault();                
-                // Only the first extract data source of the dashboard names the file. With several
-                // extract sources, all of them get that same file name here, unlike in Nacti,
+                var dashboardExtractDataSource = dashboardDesigner1.Dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault(d => d.ComponentName == e.DataSourceName || d.Name == e.DataSourceName);
+                // The extract data source this connection belongs to names the file, as in Nacti,
                 // which uses each source's own name.
                 var extractFileName = $"{SupervisorCore.DatabaseName}_{dashboardDesigner1.Dashboard?.Title.Text}_{dashboardExtractDataSource?.Name}.dat";
                 extractDataSourceParameters.FileName = Path.Combine(extractFileFolder.FullName, extractFileName);
@@ -135,7 +134,7 @@ namespace Alvilia.Win.Nastenka
             {
                 // Create a folder for storing an extract file in Documents and All Users.
                 var extractFileFolder = SupervisorCore.PlatformSuperVisor.GetCommonDataFolder("DashboardsDesign");
-                var dashboardExtractDataSource = dashboardDesigner1.Dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault();
+                var dashboardExtractDataSource = dashboardDesigner1.Dashboard?.DataSources.OfType<DashboardExtractDataSource>().FirstOrDefault(d => d.ComponentName == e.DataSourceName || d.Name == e.DataSourceName);
                 var extractFileName = $"{SupervisorCore.DatabaseName}_{dashboardDesigner1.Dashboard?.Title.Text}_{dashboardExtractDataSource?.Name}.dat";
                 updateExtractParameters.FileName = Path.Combine(extractFileFolder.FullName, extractFileName);
             }
@@ -226,6 +225,7 @@ namespace Alvilia.Win.Nastenka
         /// </summary>
         private void barButtonItem2_ItemClick(object sender, ItemClickEventArgs e)
         {
+            if (Serialization == null) return;
             String nazev = XtraInputBox.Show("Zadejte název nové nástěnky", "Název nástěnky", dashboardDesigner1.Dashboard?.Title.Text);
             if (string.IsNullOrWhiteSpace(nazev)) return;
             if (SupervisorCore.ShowDialogMessage("Opravdu si přejete založit nástěnku jako " + nazev + "?", "", SupervisorCore.AXDialogButtons.YesNo) == SupervisorCore.AXDialogResultEnum.Yes)
