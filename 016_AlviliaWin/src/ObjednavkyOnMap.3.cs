@@ -36,6 +36,7 @@ namespace Alvilia.Win
 				// Every run is given the same 2000 capacity.
 				var roz = View.DataSpace.Query<Rozvoz>()
 				.Where(x => x.Datum >= DateTime.Today)
+				.OrderBy(x => x.Datum)
 				.Select(x => new Rozpis
 				{
 					Oid = x.Oid,
