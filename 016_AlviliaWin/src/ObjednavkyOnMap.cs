@@ -276,10 +276,10 @@ namespace Alvilia.Win
             if (_algorithm != null)
             {
                 // Radius doubles with each zoom step, so a point covers about the same ground
-                // area. Zoom 10 gives 200, 8 gives 50 and 12 gives 800. The last zoom stored in
+                // area. Zoom 10 gives 200, 8 gives 50 and 12 is capped at 400. The last zoom stored in
                 // ZoomLevel is used. Nothing happens before CreateHeatMap has created the
                 // algorithm.
-                _algorithm.PointRadius = (int)(200.0 / Math.Pow(2, 10 - ZoomLevel));
+                _algorithm.PointRadius = (int)Math.Min(200.0 / Math.Pow(2, 10 - ZoomLevel), 400);
             }
         }
 
