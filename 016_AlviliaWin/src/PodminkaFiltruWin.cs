@@ -163,11 +163,11 @@ namespace Alvilia.Win
                ((DateEdit)c).ParseEditValue += PodminkaFiltruWin_ParseEditValue;
             }
             // These type checks run in sequence and each one can overwrite c. Any numeric type
-            // gets an integer-only SpinEdit, and Textedit_EditValueChanged later converts its
-            // value with Convert.ToInt32.
+            // gets a SpinEdit that accepts fractions for floating types, and
+            // Textedit_EditValueChanged later converts its value to the condition's type.
             if (type.IsNumeric())
             {
-               c = new SpinEdit() { Properties = { IsFloatValue = false } };
+               c = new SpinEdit() { Properties = { IsFloatValue = type == typeof(decimal) || type == typeof(double) || type == typeof(float) } };
             }
             if (typeof(AXDataObject).IsAssignableFrom(type))
             {
@@ -257,11 +257,11 @@ namespace Alvilia.Win
             checkEdit1.Text = SupervisorCore.Translate(control.Caption);
             UpdateComboOperator();
             UpdateEditors();
-            // The shared caption width is recalculated at 96 DPI before this row applies it to its
-            // own checkbox column.
+            // The shared caption width is recalculated at the device DPI before this row applies it
+            // to its own checkbox column.
             if (((AXControl)_Podminka).Form is FormSestava)
             {
-               ((FormSestava)((AXControl)_Podminka).Form).Podminky?.UpdateVilikostPopisku(96);
+               ((FormSestava)((AXControl)_Podminka).Form).Podminky?.UpdateVilikostPopisku(DeviceDpi);
             }
             UpdateCaptionSize();
             layoutControl1.EndUpdate();
@@ -414,17 +414,20 @@ namespace Alvilia.Win
             object value = editor.EditValue;
             if (editor is SpinEdit)
             {
-               // SpinEdit values are stored as int, so a decimal condition receives a whole
-               // number. An empty spin value becomes 0.
-               value = Convert.ToInt32(value);
+               // SpinEdit values are converted to the condition's own numeric type. An empty
+               // spin value becomes 0.
+               value = Convert.ChangeType(value ?? 0, Podminka.Typ.ToBaseTypeIfNullable());
             }
+            object predchozi = Podminka.DejHodnotu((int)editor.Tag);
             Podminka.NastavHodnotu((int)editor.Tag, value);
-            // For JeMezi with two editors, any edit also copies the value into the last editor.
+            // For JeMezi with two editors, an edit also copies the value into the last editor
+            // while it is empty or still holds the previous value of the edited bound.
             // Writing the upper bound therefore triggers this handler again for that editor, and
             // it stores the same value at index 1.
             if (Podminka.TypOperatoru == OperatorPodminkyEnum.JeMezi)
             {
-               if (Editors.Count > 1)
+               var horni = Editors.Values.Last();
+               if (Editors.Count > 1 && (horni.EditValue == null || Equals(Podminka.DejHodnotu((int)horni.Tag), predchozi)))
                {
                   Editors.Values.Last().EditValue = editor.EditValue;
 
