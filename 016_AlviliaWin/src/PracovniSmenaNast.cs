@@ -75,7 +75,7 @@ public class PracovniSmenaNast
     public TimeSpan Absence { get; internal set; }
     public TimeSpan Saldo { get; internal set; }
     public int? SaldoSalda { get; internal set; }
-    public double SaldoHours => Saldo.TotalMinutes;
+    public double SaldoHours => Saldo.TotalHours;
 
     /// <summary>
     /// 1 when reported time exceeds recorded time, -1 when it is less, 0 when equal.
