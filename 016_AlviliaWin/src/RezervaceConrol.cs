@@ -482,6 +482,7 @@ namespace Alvilia.Win
             // The default cell is drawn first so the capacity fill and number are painted on top
             // of it.
             e.DrawDefault();
+            e.Handled = true;
             if (IsLoading)
                 return;
             if (e.ObjectInfo is DevExpress.XtraScheduler.Drawing.SelectableIntervalViewInfo cell && Zustatek.Any())

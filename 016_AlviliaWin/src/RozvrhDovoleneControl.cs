@@ -617,6 +617,7 @@ namespace Alvilia.Win
         private void SchedulerControl1_CustomDrawTimeCell(object sender, DevExpress.XtraScheduler.CustomDrawObjectEventArgs e)
         {
             e.DrawDefault();
+            e.Handled = true;
 
             if (isLoading || e.ObjectInfo is not SelectableIntervalViewInfo timeCellInfo)
                 return;
