@@ -567,6 +567,8 @@ namespace Alvilia.Win.Sklady
             uzaverka.Stav = StavUzaverkyZasobEnum.Stornováno;
             UlozitOperaci("Storno uzávěrky a přechod na uzávěrku", "");
             uzaverka = uzaverka.PredchoziUzaverka;
+            uzaverka.UzaverkaDokoncena = false;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Probíhá;
             UlozitOperaci("Opětovné otevření uzávěrky", "");
 
             NastavPoctyZuctovanychDokladu();
