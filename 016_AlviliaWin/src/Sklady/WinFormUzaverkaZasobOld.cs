@@ -530,6 +530,8 @@ namespace Alvilia.Win.Sklady
             uzaverka.Stav = StavUzaverkyZasobEnum.Stornováno;
             UlozitOperaci("Storno uzávěrky a přechod na uzávěrku", "");
             uzaverka = uzaverka.PredchoziUzaverka;
+            uzaverka.Stav = StavUzaverkyZasobEnum.Probíhá;
+            uzaverka.UzaverkaDokoncena = false;
             UlozitOperaci("Opětovné otevření uzávěrky", "");
             NastavPoctyZuctovanychDokladu();
             nastavControls();
