@@ -107,7 +107,7 @@ namespace Alvilia.Win
                 TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor,
             };
 
-            this.tlc = this.Columns.Add();
+            this.tlc = this.tlc ?? this.Columns.Add();
             // tlc
             this.tlc.Caption = @"Name";
             this.tlc.FieldName = @"Caption";
