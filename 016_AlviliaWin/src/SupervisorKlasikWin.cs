@@ -799,13 +799,16 @@ namespace Alvilia.Win
           int i = 0;
           foreach (var report in reports)
           {
-            // Reports and documents are paired by index, so reports[i] belongs to cisla[i]. More
-            // reports than documents would overrun the array.
-            numberknowledge = cisla[i++];
+            // Reports and documents are paired by index, so reports[i] belongs to cisla[i]. Extra
+            // reports reuse the last document and get the report index appended to the file name.
+            var indexDokladu = Math.Min(i, cisla.Length - 1);
+            numberknowledge = cisla[indexDokladu];
+            var priponaReportu = i > indexDokladu ? $"_{i}" : "";
+            i++;
             // "/" in the document number becomes "_" so the number can be a file name: "FV2024/15"
             // gives "FV2024_15.pdf" in the temp folder.
             var path = Path.Combine(Torravio.Framework.SupervisorCore.PlatformSuperVisor.GetTempFolder(),
-              $"{numberknowledge.ThisString.Replace("/", "_")}.{fileformat}");
+              $"{numberknowledge.ThisString.Replace("/", "_")}{priponaReportu}.{fileformat}");
             if (fileformat == "pdf")
             {
               // The signer's certificate name is written into the first data row before export, so
@@ -1011,8 +1014,8 @@ namespace Alvilia.Win
           string path;
           {
             // The literal "task" is never blank, so the file name is always
-            // "task_<yyyMMdd>_<HHmm>.pdf". "yyy" formats the year with at least three digits.
-            var filename = $"{(string.IsNullOrWhiteSpace("task") ? "sestava" : "task".Trim()).ToLower()}_{DateTime.Now.ToString("yyyMMdd")}_{DateTime.Now.ToString("HHmm")}.pdf";
+            // "task_<yyyMMdd>_<HHmm>.pdf" or ".docx". "yyy" formats the year with at least three digits.
+            var filename = $"{(string.IsNullOrWhiteSpace("task") ? "sestava" : "task".Trim()).ToLower()}_{DateTime.Now.ToString("yyyMMdd")}_{DateTime.Now.ToString("HHmm")}.{(fileformat == null || fileformat == "pdf" ? "pdf" : "docx")}";
             filename = filename.Replace(" ", "_");
             path = Path.Combine(Torravio.Framework.SupervisorCore.PlatformSuperVisor.GetTempFolder(), filename);
 
@@ -1784,16 +1787,18 @@ namespace Alvilia.Win
      var aktivniform = System.Windows.Forms.Form.ActiveForm;
      var tf = GetIAXWinMainForm();
      tf.DocumentManager.AddForm(form);
-     // Without an active form, the container is centered but never shown, and the current result
-     // is returned.
+     // Without an active form, the container is centered on the owner screen and shown without
+     // an owner.
      if (aktivniform == null)
      {
        CenterOnOwnerScreen(tf.ThisForm, null);
-       return form.AXDialogResult;
+       tf.ThisForm.ShowDialog();
      }
-
-     tf.ThisForm.StartPosition = FormStartPosition.CenterParent;
-     tf.ThisForm.ShowDialog(aktivniform);
+     else
+     {
+       tf.ThisForm.StartPosition = FormStartPosition.CenterParent;
+       tf.ThisForm.ShowDialog(aktivniform);
+     }
      // A modal container is disposed once its dialog closes. Modeless ones are not disposed here.
      if (tf is IDisposable)
      {
@@ -2276,7 +2281,7 @@ namespace Alvilia.Win
               }
               catch (Exception e)
               {
-                Torravio.Framework.SupervisorCore.ShowException(e);
+                Torravio.Framework.SupervisorCore.LogException(e, Torravio.Framework.LogSeverityEnum.Error);
               }
             }
 
