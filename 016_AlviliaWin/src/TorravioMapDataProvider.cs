@@ -12,7 +12,7 @@ namespace Alvilia.Win
     public class TorravioMapDataProvider : OpenStreetMapDataProvider
     {
         // URL prohlížeče map
-        public const string TileServerUrl = "http://localhost:8080/styles/basic-preview/{1}/{2}/{3}.png";
+        public const string TileServerUrl = "http://localhost:8080/styles/basic-preview/{3}/{1}/{2}.png";
 
         // Cesta k cache mapy
         public static readonly string CacheFolder = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), @"Torravio", @"MapTileCache", "Torravio");
