@@ -157,7 +157,6 @@ namespace Alvilia.Win
             {
                 new ParameterInfo(ParameterType.Value,ParameterAttributes.Required),
                 new ParameterInfo(ParameterType.Value,ParameterAttributes.Required),
-                new ParameterInfo(ParameterType.Value,ParameterAttributes.Required),
                 
                 new ParameterInfo(ParameterType.Value,ParameterAttributes.Optional),
                 new ParameterInfo(ParameterType.Value,ParameterAttributes.Optional),
