@@ -124,8 +124,11 @@ namespace Alvilia.Win
                                 cislo2 = (Convert.ToInt32(rozsyrka[1]) + 1).ToString();
 
 
+                            // An all-nines end gains a digit and would sort below the start, so
+                            // such an end gets no upper bound.
+                            CriteriaOperator mez = cislo2.Length > (rozsyrka.Length > 1 ? rozsyrka[1].Trim() : cislo1).Length ? null : new BinaryOperator(propertyName, cislo2, BinaryOperatorType.Less);
                             // The first item is OR-ed onto null, which yields just that item.
-                            And |= new BinaryOperator(propertyName, cislo1, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator(propertyName, cislo2, BinaryOperatorType.Less);
+                            And |= new BinaryOperator(propertyName, cislo1, BinaryOperatorType.GreaterOrEqual) & mez;
                         }
                     }
                 }

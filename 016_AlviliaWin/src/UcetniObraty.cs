@@ -55,6 +55,10 @@ namespace Alvilia.Win
                 {
                     ucetOdKod = CovertToWhereClauseoperator("Ucet",parameters[0].TextValue);
                 }
+                else if (parameters[0].IsNumeric)
+                {
+                    ucetOdKod = CovertToWhereClauseoperator("Ucet", parameters[0].NumericValue.ToString());
+                }
 
                 CriteriaOperator whereClause = !(new BinaryOperator(nameof(UcetniMesic) + "." + nameof(UcetniMesic.Typ), TypUcetnihoMesiceEnum.UzavřeníÚčtů));
 
@@ -175,8 +179,11 @@ namespace Alvilia.Win
                                 // ordering.
                                 string @do = StringPlus1(od);
                                 if (rada.Length > 1) @do = StringPlus1(rada[1]);
+                                // An all-nines end gains a digit and would sort below the start, so
+                                // such an end gets no upper bound.
+                                CriteriaOperator mez = @do.Length > (rada.Length > 1 ? rada[1].Trim() : od).Length ? null : new BinaryOperator(propertyName, @do, BinaryOperatorType.Less);
 
-                                cedcriterium |= new BinaryOperator(propertyName, od, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator(propertyName, @do, BinaryOperatorType.Less);
+                                cedcriterium |= new BinaryOperator(propertyName, od, BinaryOperatorType.GreaterOrEqual) & mez;
 
                             }
                         }

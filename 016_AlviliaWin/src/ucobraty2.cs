@@ -50,6 +50,10 @@ namespace Alvilia.Win
                 {
                     ucetOdKod = CovertToWhereClauseoperator("Ucet", parameters[0].TextValue);
                 }
+                else if (parameters[0].IsNumeric)
+                {
+                    ucetOdKod = CovertToWhereClauseoperator("Ucet", parameters[0].NumericValue.ToString());
+                }
 
                 // Leaves out closing periods so that closing postings do not distort the turnover.
                 CriteriaOperator whereClause = !(new BinaryOperator("Obdobi" + "." + nameof(DS_UcetniDatum.TypObdobi), DS_TypUcetnihoObdobiEnum.UzavřeníÚčtů));

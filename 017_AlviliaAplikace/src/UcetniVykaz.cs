@@ -946,7 +946,10 @@ namespace Alvilia.Aplikace
                                 }
                                 // The ranges are ORed together. When condition is still null, the
                                 // null operand drops out, so the first range stands alone.
-                                condition = condition | new BinaryOperator(propertyName, val1, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator(propertyName, val2, BinaryOperatorType.Less);
+                                // An all-nines end gains a digit and would sort below the start, so
+                                // such an end gets no upper bound.
+                                CriteriaOperator mez = val2.Length > (range.Length > 1 ? range[1].Trim() : val1).Length ? null : new BinaryOperator(propertyName, val2, BinaryOperatorType.Less);
+                                condition = condition | new BinaryOperator(propertyName, val1, BinaryOperatorType.GreaterOrEqual) & mez;
                             }
                         }
                     }
