@@ -66,7 +66,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 		// This call is required by the Windows.Forms Designer.
 		InitializeComponent();
 		var pcontainer = ParentAXForm as AXFormsContainer;
-		var pform = pcontainer.ParentWinForm as AXFormHlavniRibbon;
+		var pform = pcontainer?.ParentWinForm as AXFormHlavniRibbon;
 		// Add any initialization after the InitializeComponent() call
 		init(Form, pcontainer, pform, oldformcontainer);
 
@@ -109,7 +109,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 		if (!aftershown)
 			(ParentAXForm as AXFormsContainer)?.AddContainer(this);
 
-		var parentform = ParentAXForm.ThisForm as AXFormHlavniRibbon;
+		var parentform = ParentAXForm?.ThisForm as AXFormHlavniRibbon;
 		if (parentform != null) {
 			UpdateToolBar();
 			parentform.UpdateRibbon(this, oldformcontainer);
@@ -122,8 +122,10 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 	/// </summary>
 	public void UpdateSize(AXPaneContainer pane = null) {
 		var form = Form;
+		if (form == null)
+			return;
 		var container = ParentAXForm as AXFormsContainer;
-		var parentform = container.ParentWinForm as AXFormHlavniRibbon;
+		var parentform = container?.ParentWinForm as AXFormHlavniRibbon;
 
 		var margins = 0;
 		if (form.AutoSize)
@@ -180,7 +182,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 		}
 
 		// The main window is never resized from here.
-		if (!parentform.IsMainForm)
+		if (container != null && !parentform.IsMainForm)
 			if (form.Maximizied)
 				parentform.ThisForm.WindowState = FormWindowState.Maximized;
 			else
@@ -276,7 +278,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 
 	public override void UpdateToolBar() {
 		// Runs once per page: assigning FormContainer below marks the toolbar as built.
-		if (ToolbarPage != null && ToolbarPage.FormContainer == null) {
+		if (ToolbarPage != null && ToolbarPage.FormContainer == null && Form != null) {
 			// The form is loaded before the toolbar is built from it.
 			if (Form != null) Form.LoadIfNeeded();
 			ToolbarPage.FormContainer = ParentAXForm as AXFormsContainer;
