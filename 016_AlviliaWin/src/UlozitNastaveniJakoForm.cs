@@ -129,9 +129,8 @@ namespace Alvilia.Win
 			{
 				comboBoxEditRole.Properties.Items.Add(role);
 
-				// This compares the loaded view's role, not the loop item, so when it matches,
-				// every role is selected in turn and the last one queried stays selected.
-				if (Serialization?.Role != null && Serialization.Role.Oid == Role.OidRolePrihlasenehoUzivatele)
+				// Selects the role that is assigned to the loaded view.
+				if (Serialization?.Role != null && Serialization.Role.Oid == role.Oid)
 				{
 					comboBoxEditRole.EditValue = role;
 				}
