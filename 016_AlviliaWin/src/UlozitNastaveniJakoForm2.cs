@@ -403,6 +403,8 @@ namespace Alvilia.Win
             switch (SelectedAction)
             {
                 case SaveActionType.CreateNew:
+                    textEditNazev.Enabled = true;
+
                     if (Serialization == null)
                     {
                         // A new setting with nothing loaded starts with the base name. Non-system
@@ -502,7 +504,7 @@ namespace Alvilia.Win
 
                 var savedSerialization = ExecuteSaveAction();
 
-                if (savedSerialization != null)
+                if (savedSerialization != null && WinContainer != null)
                 {
                     // The saved setting becomes the form's current setting, so that the next save
                     // overwrites it rather than creating a new one.
@@ -626,9 +628,8 @@ namespace Alvilia.Win
         private Serializace SaveSerializationWithChildren()
         {
             // A non-system save through a container stores the main form first, so its record can
-            // be passed as the parent of the child forms. When there are no child forms, this
-            // branch returns null even though the main setting was saved, and the form keeps its
-            // previous Serialization.
+            // be passed as the parent of the child forms. The saved main setting is returned
+            // whether or not there are child forms.
             if (WinContainer != null && !IsSystemSerialization)
             {
                 // Hlavní nastavení je uloženo (přepsáno nebo založeno)
@@ -641,8 +642,9 @@ namespace Alvilia.Win
                 if (childForms.Any())
                 {
                     SaveMultipleElements(childForms, savedParentSerialization);
-                    return savedParentSerialization;
                 }
+
+                return savedParentSerialization;
             }
             else
             {
@@ -698,8 +700,7 @@ namespace Alvilia.Win
 
                     serialization.Parent = existingSerialization;
                     // Before the new record replaces the old one, user settings that hung under
-                    // the old record are moved to the new record's Rodic. Their link therefore
-                    // skips the new record and points to its parent.
+                    // the old record are moved to the new record.
                     UpdateChildSerializationsParent(existingSerialization, serialization);
                 }
             }
@@ -753,7 +754,7 @@ namespace Alvilia.Win
 
             foreach (var serialization in Serializace.Query().Where(x => x.Rodic == originalParent && x.Uzivatel != null))
             {
-                serialization.Rodic = newSerialization.Rodic;
+                serialization.Rodic = newSerialization;
             }
         }
 
