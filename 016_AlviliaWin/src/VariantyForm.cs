@@ -550,6 +550,10 @@ namespace Alvilia.Win
                     foreach (var group in groups)
                     {
                         addpar(group.Where(x => x.Zatrzeno).Select(x => x.HodnotaParametr), all);
+                        if (all.Any() == false)
+                        {
+                            break;
+                        }
                     }
 
                     foreach (var hodnoty in all)
