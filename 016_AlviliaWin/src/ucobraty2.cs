@@ -166,8 +166,12 @@ namespace Alvilia.Win
                                 // from "31" to "32", exclusive.
                                 string @do = StringPlus1(od);
                                 if (rada.Length > 1) @do = StringPlus1(rada[1]);
+                                string horni = (rada.Length > 1 ? rada[1] : od).Trim();
+                                CriteriaOperator horniMez = new BinaryOperator(propertyName, @do, BinaryOperatorType.Less);
+                                // A bound made only of nines gains a digit when incremented, so it is matched as a prefix instead.
+                                if (@do.Length > horni.Length) horniMez = new BinaryOperator(propertyName, horni, BinaryOperatorType.Less) | new FunctionOperator(FunctionOperatorType.StartsWith, new OperandProperty(propertyName), new OperandValue(horni));
 
-                                cedcriterium |= new BinaryOperator(propertyName, od, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator(propertyName, @do, BinaryOperatorType.Less);
+                                cedcriterium |= new BinaryOperator(propertyName, od, BinaryOperatorType.GreaterOrEqual) & horniMez;
 
                             }
                         }
