@@ -573,14 +573,10 @@ namespace Alvilia.Aplikace
                 }
                 try
                 {
-                    method.Invoke(null, new object[] { input });
+                    object res = method.Invoke(null, null);
                     if (method.ReturnType == typeof(Task))
                     {
-                        await (method.Invoke(null, null) as Task);
-                    }
-                    else
-                    {
-                        method.Invoke(null, null);
+                        await (res as Task);
                     }
                     return true;
                 }
