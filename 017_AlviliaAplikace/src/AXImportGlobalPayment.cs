@@ -67,9 +67,11 @@ namespace Alvilia.Aplikace
                                 Transakce = new List<BLBankovniTransakce>()
                             };
 
-                            // The query time is fixed at midnight with a +02:00 offset, so the
-                            // window start does not follow the local offset in winter.
-                            string url = "https://gpnmerchant.com:4120/oms-api-provider/api/v2/transactions?messageId=Vypistransakci&time=" + datumOd.ToString("yyyy-MM-dd") + "T00%3A00%3A00.000%2B0200&merchantIds=" + merchantId.ToString();
+                            // The query time is local midnight with the local UTC offset valid on
+                            // that day.
+                            TimeSpan offset = TimeZoneInfo.Local.GetUtcOffset(DateTime.SpecifyKind(datumOd.Date, DateTimeKind.Unspecified));
+                            string offsetText = (offset < TimeSpan.Zero ? "-" : "%2B") + offset.ToString("hhmm");
+                            string url = "https://gpnmerchant.com:4120/oms-api-provider/api/v2/transactions?messageId=Vypistransakci&time=" + datumOd.ToString("yyyy-MM-dd") + "T00%3A00%3A00.000" + offsetText + "&merchantIds=" + merchantId.ToString();
                             TransactionStatement result = null;
                             do
                             {
