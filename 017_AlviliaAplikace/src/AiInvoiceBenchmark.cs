@@ -101,7 +101,7 @@ public static class AiInvoiceBenchmarkRunner
         AiInvoiceComparisonResult comparison = AiInvoiceComparer.Compare(input.Reference, extraction.Document);
         invoiceResult.Comparisons = comparison.Fields.ToList();
       }
-      catch (OperationCanceledException)
+      catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
       {
         throw;
       }
