@@ -95,7 +95,7 @@ public static class AiInvoiceInputExtractor
 
             // Text-only callers accept low-confidence OCR as long as it produced any text. Only an
             // empty result is refused.
-            if (!allowVisionFallback && !string.IsNullOrWhiteSpace(ocrResult.StructuredText))
+            if (!allowVisionFallback && !string.IsNullOrWhiteSpace(ocrResult.PlainText))
             {
                 diagnostics.Add(
                     $"OCR má nízkou jistotu {ocrResult.ConfidencePercent:0.0} %, ale uživatel zvolil odeslání textu.");
