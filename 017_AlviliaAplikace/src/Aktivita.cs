@@ -517,11 +517,11 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// The alias takes the maximum company name across links in queries, while the in-memory
-        /// getter uses the first link and throws when that link has no subject.
+        /// getter uses the first link and returns null when that link has no subject.
         /// </summary>
         [AXBindable("Firma")]
         [PersistentAlias("Objekty[Subjekt is not null].Max(Subjekt.Firma.Nazev)")]
-        public string FirmaNazev => Objekty.FirstOrDefault()?.Subjekt.Firma.Nazev;
+        public string FirmaNazev => Objekty.FirstOrDefault()?.Subjekt?.Firma.Nazev;
 
         [AXBindable("Subjekt2")]
         [PersistentAlias("[<VazbaOsoby>][Oid=[<VazbaAktivityNaGUID>][Subjekt is not null and Aktivita.Oid=^.^.Oid].max(Subjekt.Oid)].Single()")]
