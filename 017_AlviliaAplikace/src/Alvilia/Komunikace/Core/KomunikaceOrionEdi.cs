@@ -346,6 +346,7 @@ using System.Xml.Linq;
             log += $"Dokončen import objednávek z ORION EDI {DateTime.Now}{Environment.NewLine}";
 
             SupervisorCore.LogEvent($"Import objednávek z ORION EDI {DateTime.Now}", log, LogSeverityEnum.Information);
+            SupervisorCore.HideWaitForm();
         }
 
         private static Jednotka ResolveJednotka(string unit, Session session) =>
@@ -425,7 +426,7 @@ using System.Xml.Linq;
                 );
                 if (!fv.DodaciAdresaShodna)
                 {
-                    var odberatel = new ISDOCNet.PostalAddress(ISDOCNet.Country.CzechRepulic(), cityName: fv.ProvozovnaAdresa.Obec, streetName: fv.ProvozovnaAdresa.Ulice, buildingNumber: (fv.ProvozovnaAdresa.CisloPopisne + "/" + fv.ProvozovnaAdresa.CisloOrientacni).Trim('/'), postalZone: fv.ProvozovnaAdresa.PSC);
+                    var odberatel = new ISDOCNet.PostalAddress(ISDOCNet.Country.CzechRepulic(), cityName: fv.ProvozovnaAdresa?.Obec, streetName: fv.ProvozovnaAdresa?.Ulice, buildingNumber: (fv.ProvozovnaAdresa?.CisloPopisne + "/" + fv.ProvozovnaAdresa?.CisloOrientacni).Trim('/'), postalZone: fv.ProvozovnaAdresa?.PSC);
                 }
 
                 var firmaNazev = SupervisorKlasikCore.FirmaMajiteleLicence.Nazev;
@@ -582,7 +583,7 @@ using System.Xml.Linq;
                     item.ExciseDutyGroup = "220720";
                     // The excise base is the product's pure ethanol content times the quantity,
                     // rounded to two places, e.g. 0.2 per unit times 12 units gives 2.4.
-                    double spotrebniDan = AXMath.Round(Convert.ToDouble(pohyb.Produkt.CistyEtanol) * pohyb.Mnozstvi, 2);
+                    double spotrebniDan = AXMath.Round(Convert.ToDouble(pohyb.Produkt?.CistyEtanol) * pohyb.Mnozstvi, 2);
 
                     item.ExciseDutyBasis = spotrebniDan;
                     // The duty is the excise base times the invoice's spirits rate, rounded to two
@@ -753,10 +754,10 @@ using System.Xml.Linq;
 
                 PartyQualifier = KvalifikatorPartnera.místoDodani,
                 PartyId = ediReceiver,
-                PartyName =  fv.ProvozovnaJmeno ?? fv.ProvozovnaAdresa.Adresat1,
-                Street = fv.ProvozovnaAdresa.Ulice + " " + (fv.ProvozovnaAdresa.CisloPopisne + "/" + fv.ProvozovnaAdresa.CisloOrientacni).Trim('/'),
-                Place = fv.ProvozovnaAdresa.Obec,
-                Postcode = fv.ProvozovnaAdresa.PSC,
+                PartyName =  fv.ProvozovnaJmeno ?? fv.ProvozovnaAdresa?.Adresat1,
+                Street = fv.ProvozovnaAdresa?.Ulice + " " + (fv.ProvozovnaAdresa?.CisloPopisne + "/" + fv.ProvozovnaAdresa?.CisloOrientacni).Trim('/'),
+                Place = fv.ProvozovnaAdresa?.Obec,
+                Postcode = fv.ProvozovnaAdresa?.PSC,
                 CountryCode = fv.ProvozovnaAdresa?.Zeme?.Kod,
                 CompanyId = fv.Ico,
                 TaxId = fv.DIC,
@@ -776,11 +777,11 @@ using System.Xml.Linq;
             {
                 PartyQualifier = KvalifikatorPartnera.objednatel,
                 PartyId = ediReceiver,
-                PartyName = fv.ProvozovnaJmeno ?? fv.ProvozovnaAdresa.Adresat1,
-                Street = fv.ProvozovnaAdresa.Ulice + " " + (fv.ProvozovnaAdresa.CisloPopisne + "/" + fv.ProvozovnaAdresa.CisloOrientacni).Trim('/'),
-                Place = fv.ProvozovnaAdresa.Obec,
-                Postcode = fv.ProvozovnaAdresa.PSC,
-                CountryCode = fv.ProvozovnaAdresa.Zeme?.Kod ?? string.Empty,
+                PartyName = fv.ProvozovnaJmeno ?? fv.ProvozovnaAdresa?.Adresat1,
+                Street = fv.ProvozovnaAdresa?.Ulice + " " + (fv.ProvozovnaAdresa?.CisloPopisne + "/" + fv.ProvozovnaAdresa?.CisloOrientacni).Trim('/'),
+                Place = fv.ProvozovnaAdresa?.Obec,
+                Postcode = fv.ProvozovnaAdresa?.PSC,
+                CountryCode = fv.ProvozovnaAdresa?.Zeme?.Kod ?? string.Empty,
                 CompanyId = fv.Ico,
                 TaxId = fv.DIC,
                 VatId = fv.DodavatelskeDIC,
@@ -812,11 +813,11 @@ using System.Xml.Linq;
                 ContactTel = SupervisorKlasikCore.FirmaMajiteleLicence.VychoziTelefon.Cislo,
                 ContactEmail = SupervisorKlasikCore.FirmaMajiteleLicence.VychoziEmail.Email,
                 ContactName = fv.ProvozovnaKontaktniJmeno,
-                AccountNumber = fv.BankovniUcet.Cislo,
-                BankCode = fv.BankovniUcet.KodBanky,
+                AccountNumber = fv.BankovniUcet?.Cislo,
+                BankCode = fv.BankovniUcet?.KodBanky,
                 BankName = fv.BankovniUcet?.Banka?.Nazev,
-                IBAN = fv.BankovniUcet.IBAN,
-                SWIFT = fv.BankovniUcet.BIC,
+                IBAN = fv.BankovniUcet?.IBAN,
+                SWIFT = fv.BankovniUcet?.BIC,
                 VariableSymbol = fv.VariabilniSymbol,
                 CountryName = fv.SubjektSidlo?.Zeme?.Kod
             };
