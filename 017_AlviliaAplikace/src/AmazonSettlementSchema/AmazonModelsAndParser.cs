@@ -304,7 +304,7 @@ namespace Alvilia.Aplikace.AmazonSettlementSchema
 				XmlSerializer serializer = new XmlSerializer(typeof(AmazonEnvelope));
 				// FileMode.Open throws if the file does not exist, and that is caught below like a
 				// parse error.
-				using (FileStream stream = new FileStream(filePath, FileMode.Open))
+				using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
 					stream.Position = 0;
 					return (AmazonEnvelope)serializer.Deserialize(stream);
