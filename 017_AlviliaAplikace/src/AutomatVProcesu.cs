@@ -286,7 +286,9 @@ public static class AutomatVProcesu
 			}
 			catch (OperationCanceledException)
 			{
-				return;
+				Ukonci(proces, input.Database);
+
+				throw;
 			}
 		}
 	}
