@@ -274,10 +274,10 @@ public class AutomatickyEmail(Session session) : DatovyObjekt(session)
                 {
                     try
                     {
-                        // The text-only summary runs only for SMS rules without a body report.
-                        // Every other unified rule falls through to the GUID selection and the
-                        // report-based summary.
-                        if (automatickyEmail.SjednotitDataDoJedneDavky && automatickyEmail.SestavaTelo == null && sms) // pro texty aktivity se zatím nepřipravuje souhrnný email podle sestavy
+                        // The text-only summary runs only for email rules without a body report.
+                        // Every other unified email rule falls through to the GUID selection and the
+                        // report-based summary. SMS rules are always handled per document.
+                        if (automatickyEmail.SjednotitDataDoJedneDavky && automatickyEmail.SestavaTelo == null && !sms) // pro texty aktivity se zatím nepřipravuje souhrnný email podle sestavy
                         {
                             string[] texty = DejTextyDokladu(session, typ, automatickyEmail.Criteria);
                             if (texty.Any() && await LzeVytvoritSouhrnnouZpravu(session, automatickyEmail))
@@ -291,7 +291,7 @@ public class AutomatickyEmail(Session session) : DatovyObjekt(session)
                         if (!guidy.Any())
                             continue;
 
-                        if (automatickyEmail.SjednotitDataDoJedneDavky)
+                        if (automatickyEmail.SjednotitDataDoJedneDavky && !sms)
                         {
                             if (await LzeVytvoritSouhrnnouZpravu(session, automatickyEmail))
                                 DejVytvoreniSouhrnneZpravySReportem(typ)(guidy, automatickyEmail);
@@ -439,7 +439,7 @@ public class AutomatickyEmail(Session session) : DatovyObjekt(session)
         // The properties are read straight from the store, and loaded objects are not consulted.
         // An empty or null criteria string parses to no filter, so every record of the type is
         // selected.
-        return session.SelectData(session.GetClassInfo(typDat), vlastnosti, CriteriaOperator.Parse(criteria), true,
+        return session.SelectData(session.GetClassInfo(typDat), vlastnosti, CriteriaOperator.Parse(criteria), false,
             0, null).Select(x => (THodnota)x[0]).ToArray();
     }
 
