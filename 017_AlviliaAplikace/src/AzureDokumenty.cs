@@ -124,7 +124,7 @@ namespace Alvilia.Aplikace
                 var container = blobClient.GetContainerReference(Container);
                 var blockBlob = container.GetBlockBlobReference(url);
                 // Deleting a blob that is not there is not an error.
-                await blockBlob.DeleteIfExistsAsync();
+                await blockBlob.DeleteIfExistsAsync().ConfigureAwait(false);
             }
         }
     }
