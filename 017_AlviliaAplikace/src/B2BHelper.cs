@@ -151,6 +151,8 @@ namespace Alvilia.Aplikace
         public static async Task<Axb2bStoreBase> GenerojFeed(Eshop eshop)
         {
             var store =  GetStoreInternal(eshop);
+            if (store == null)
+                return null;
             UpdateStoreAvaivabilities( store);
 
             using var stream = new MemoryStream();
