@@ -38,11 +38,11 @@ public static class BLAdresarCore
     {
         try
         {
+            firma.NenactenaZAresu = true;
             await firma.NactiZAresuPodleIca(sk);
-            // Set again here although NactiZAresuPodleIca already sets it on success, because that
-            // method leaves the flag unchanged when the register returns no company.
-            firma.NenactenaZAresu = false;
-            return true;
+            // NactiZAresuPodleIca clears the flag only when the register returns a company, so
+            // the flag tells whether anything was loaded.
+            return !firma.NenactenaZAresu;
         }
         catch (Exception ex)
         {
