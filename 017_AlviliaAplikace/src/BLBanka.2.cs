@@ -508,7 +508,8 @@ namespace Alvilia.Aplikace
                        && x.Castka == castka
                        && x.RozpisParent == null)
                    ?? operativniRadky.FirstOrDefault(x =>
-                       x.VariabilniSymbol == transakce.VariabilniSymbol && x.Castka == castka);
+                       string.IsNullOrEmpty(x.IDBankovniTransakce)
+                       && x.VariabilniSymbol == transakce.VariabilniSymbol && x.Castka == castka);
         }
 
         private static void AktualizujRadekFio(BankovniDoklad cilovyDoklad, RadekBankovnihoDokladu radek, TransakceVypisuFio transakce, StatistikaImportuFio statistika)
