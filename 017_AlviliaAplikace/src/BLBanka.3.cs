@@ -465,9 +465,9 @@ namespace Alvilia.Aplikace {
                     vysledek.Chyby.Add(new ChybaVstupu("Řádek musí obsahovat alespoň 21 sloupců.", radek.CisloRadku));
                     continue;
                 }
-                // The date column is parsed with the current culture, so the result depends on the
-                // machine settings.
-                if (!ParseDecimalSmartCore(radek.Hodnoty[5], out decimal castka) || !System.DateTime.TryParse(radek.Hodnoty[11], System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out System.DateTime datum)) {
+                // The date column is parsed with the Czech culture, so the result does not depend on
+                // the machine settings.
+                if (!ParseDecimalSmartCore(radek.Hodnoty[5], out decimal castka) || !System.DateTime.TryParse(radek.Hodnoty[11], System.Globalization.CultureInfo.GetCultureInfo("cs-CZ"), System.Globalization.DateTimeStyles.None, out System.DateTime datum)) {
                     vysledek.Chyby.Add(new ChybaVstupu("Neplatné datum nebo částka.", radek.CisloRadku));
                     continue;
                 }
