@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
                         out DateTime datumPoplatku)
                             ? datumPoplatku
                             : DateTime.MinValue,
-                    Strana = StranaBankovniTransakceEnum.Výdej,
+                    Strana = poplatek.Value < 0 ? StranaBankovniTransakceEnum.Příjem : StranaBankovniTransakceEnum.Výdej,
                     Castka = Math.Abs(poplatek.Value),
                     Poznamka = poplatek.Key
                 });
@@ -234,7 +234,7 @@ namespace Alvilia.Aplikace
             }
 
             DatovyProstor ax = rodic.DatovyProstor;
-            DateTime nejstarsiDatum = radky.Min(x => x.Datum);
+            DateTime nejstarsiDatum = radky.Min(x => x.Datum).Date;
             // Rate lists are loaded once for the whole import, starting from the oldest row date,
             // instead of one query per row.
             KurzovniListek[] kurzy = zachovatDatum && !rodic.Doklad.Mena.JeNarodniMena
