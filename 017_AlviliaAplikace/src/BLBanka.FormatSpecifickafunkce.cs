@@ -176,7 +176,7 @@ namespace Alvilia.Aplikace
                 // splitting on double quotes) is zero stops the scan and is reported at the end as
                 // a zero-amount breakdown; any other "83" record leaves ok false until a match is
                 // found later.
-                if (item.Substring(0, 2) == "83")
+                if (item.StartsWith("83"))
                 {
                     if (item.Split('"')[2].GetValue<decimal>() == 0)
                     {
@@ -204,7 +204,7 @@ namespace Alvilia.Aplikace
                 // "83" line itself.
                 foreach (var item in vstupni)
                 {
-                    if (item.Substring(0, 2) == "61")
+                    if (item.StartsWith("61"))
                     {
                         // The currency code sits at characters 3 to 5 of a "61" record; "CZK" is
                         // mapped to "Kč" because that is the code compared with
@@ -215,7 +215,7 @@ namespace Alvilia.Aplikace
                             txt_Mena = "Kč";
                         }
                     }
-                    if (item.Substring(0, 2) == "83")
+                    if (item.StartsWith("83"))
                     {
                         if (vstup_ok == true)
                         {
@@ -466,7 +466,7 @@ namespace Alvilia.Aplikace
 
             for (int col = colStart; col <= colEnd; col++)
             {
-                var header = ws.Cells[headerRow, col].Value.TextValue.Trim();
+                var header = ws.Cells[headerRow, col].Value?.TextValue?.Trim();
                 switch (header)
                 {
                     case "Document code": indexy["DocumentCode"] = col; break;
@@ -678,7 +678,7 @@ namespace Alvilia.Aplikace
 
             for (int col = colStart; col <= colEnd; col++)
             {
-                var header = ws.Cells[headerRow, col].Value.TextValue.Trim();
+                var header = ws.Cells[headerRow, col].Value?.TextValue?.Trim();
                 switch (header)
                 {
                     case "Unique Identification Code": indexy["UniqueIdentificationCode"] = col; break;
@@ -713,7 +713,7 @@ namespace Alvilia.Aplikace
 
             for (int col = colStart; col <= colEnd; col++)
             {
-                var header = ws.Cells[headerRow, col].Value.TextValue.Trim();
+                var header = ws.Cells[headerRow, col].Value?.TextValue?.Trim();
                 switch (header)
                 {
                     case "Document type": indexy["DocumentType"] = col; break;
