@@ -440,8 +440,8 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
 
     /// <summary>
     /// Reads an MT940 statement line by line and fills in the header, balances and rows of the bank
-    /// document. The method returns true whenever no exception occurs, so SpustImport never logs a
-    /// failure from this import.
+    /// document. The method returns false when the statement belongs to another account or the
+    /// user declines a duplicate statement, and true otherwise when no exception occurs.
     /// </summary>
     private static bool NactiVypisPKOCore(BankovniDoklad bankovniDoklad, string jmenoSouborMT940, ref string Protokol)
     {              
@@ -508,11 +508,10 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
                         if (line.Substring(4, 1) == "/")
                         {
                             mujUcet = line.Substring(5, line.Length - 5);
-                            // When the IBAN does not match, continue moves on to the next line
-                            // only. Lines that follow are still processed.
+                            // When the IBAN does not match, the import stops and returns false.
                             if (mujUcet != null && bankovniDoklad.BankovniUcet.IBAN != mujUcet)
                             {                 //Jestliže ne, tak dobrý večer
-                                continue;
+                                return false;
                             }
                         }
                     }
@@ -529,14 +528,13 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
                             if (!string.IsNullOrWhiteSpace(cislo))
                             {
 
-                                // Answering No skips the rest of this line, and reading goes on
-                                // with the next line.
+                                // Answering No stops the import and returns false.
                                 if (Torravio.Framework.SupervisorCore.ShowDialogMessage(
                                         $"DUPLICITA!{Environment.NewLine}Bankovní výpis číslo {VypisCislo}{Environment.NewLine}již existuje na dokladu {cislo}{Environment.NewLine}Přesto načíst?",
                                         "Upozornění",
                                         Torravio.Framework.SupervisorCore.AXDialogButtons.YesNo, Torravio.Framework.SupervisorCore.AXDialogIcons.Warning
                                     ) == Torravio.Framework.SupervisorCore.AXDialogResultEnum.No)
-                                    continue;
+                                    return false;
                             }
                         }
                     }
@@ -566,9 +564,9 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
                             kurzovniListky = XPSpace.Query<KurzovniListek>().Where(x =>  x.DatumDo >= bankovniDoklad.Datum).ToList();
                         }
                         Zustatek = Convert.ToDecimal(line.SubstringEx(15));
-                        // A "D" at position 6 marks a debit balance, which is stored as negative,
+                        // A "D" at position 5 marks a debit balance, which is stored as negative,
                         // for example 1500.00 becomes -1500.00.
-                        if (line.Substring(6, 1) == "D") Zustatek = -Zustatek;
+                        if (line.Substring(5, 1) == "D") Zustatek = -Zustatek;
                         bankovniDoklad.PocatecniZustatek = Zustatek;
                     }
 
@@ -597,7 +595,7 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
 
 
                         zustatekKonec = Convert.ToDecimal(line.SubstringEx(15));
-                        if (line.Substring(6, 1) == "D") zustatekKonec = -zustatekKonec;
+                        if (line.Substring(5, 1) == "D") zustatekKonec = -zustatekKonec;
                         bankovniDoklad.Konecnyzustatek = zustatekKonec;
                     }
 
@@ -638,9 +636,8 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
                         // current culture using a comma as the decimal separator.
                         iRef = line.IndexOf("N");
                         cast = Convert.ToDecimal(line.Substring(15, iRef - 15).Replace(".", ","));
-                        // Zero amounts produce no row. Any "~" lines that follow then update the
-                        // previous row.
-                        if (cast == 0) continue;
+                        // Zero amounts produce no row. Any "~" lines that follow are then ignored.
+                        if (cast == 0) { radek = null; continue; }
 
                         iDelka = line.LastIndexOf("NONREF//");
                         radek = new RadekBankovnihoDokladu((AXSpace)XPSpace);
@@ -663,6 +660,9 @@ public static void NactiPohybyFioXML(BankovniDoklad bankovniDoklad, string jmeno
                         // The bank transaction ID is the text after the last "NONREF//".
                         radek.IDBankovniTransakce = line.SubstringEx(iDelka + 8);
                     }
+
+                    // "~" lines with no current row are skipped.
+                    if (radek == null) continue;
 
                     // Fields ~20 through ~27 build the row text. ~20 starts a new text, and each
                     // of the others appends to it.
