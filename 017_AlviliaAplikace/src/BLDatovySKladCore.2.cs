@@ -343,6 +343,7 @@ namespace Alvilia.Aplikace
 
                     DS_ObratUctu pohyb = new DS_ObratUctu(session);
                     cislomesice = row.UcetniMesic.Cislo;
+                    if (row.UcetniMesic.Typ == TypUcetnihoMesiceEnum.UzavřeníÚčtů) { cislomesice = 99; }
                     item = string.Format("{0}/{1}", kod, cislomesice);
                     // If the period key is not found, Obdobi stays unset on the turnover row.
                     if (dicUcetniObdobi.TryGetValue(item, out DS_UcetniDatum do1)) { pohyb.Obdobi = do1; }
@@ -879,12 +880,15 @@ namespace Alvilia.Aplikace
                                             pol0 = new DS_KategoriepPolozky0(session);
                                             pol0.Nazev = "Ostatní";
                                             pol0.Kod = kategoriePolozkyZ;
+                                            dicKategorieP0.Add(kategoriePolozkyZ, pol0);
                                         }
                                         pol1.Kategorie0 = pol0;
                                         pol1.Kod = kategoriePolozkyL;
+                                        dicKategorieP1.Add(kategoriePolozkyL, pol1);
                                     }
                                     pol2.Kategorie1 = pol1;
                                     pol2.Kod = kategoriePolozkyB;
+                                    dicKategorieP2.Add(kategoriePolozkyB, pol2);
                                 }
                                 prod.Kategorie = pol2;
                             }
