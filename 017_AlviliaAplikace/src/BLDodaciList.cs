@@ -59,10 +59,11 @@ namespace Alvilia.Aplikace
             if (dodak is null)
                 return;
 
-            // Change events stay suspended for the whole load and are resumed only at the end. An
-            // exception thrown inside (a lock failure or a different customer) leaves them
-            // suspended.
+            // Change events stay suspended for the whole load and are resumed at the end, also
+            // when an exception is thrown inside (a lock failure or a different customer).
             dodak.PohybyProduktu.SuspendChangedEvents();
+            try
+            {
 
             // ToDictionary throws if two allocation rows share a product Oid. A null Radky means
             // no allocation limit, so every order line takes its confirmed quantity.
@@ -283,7 +284,11 @@ namespace Alvilia.Aplikace
 
             }
 
-            dodak.PohybyProduktu.ResumeChangedEvents();
+            }
+            finally
+            {
+                dodak.PohybyProduktu.ResumeChangedEvents();
+            }
 
         }
     }
