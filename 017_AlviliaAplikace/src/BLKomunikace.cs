@@ -383,13 +383,11 @@ namespace Alvilia.Aplikace
             eAdresa = String.Empty;
 
             int zacatek = vstupni_text.IndexOf('"');
-            // This throws ArgumentOutOfRangeException when the text has no '"' or when the quote
-            // is not the first character, because start plus count then runs past the end. So it
-            // only works for input that starts with a quoted name.
-            int konec = vstupni_text.IndexOf('"', zacatek + 1, vstupni_text.Length - 1);
+            // The closing quote is searched in the rest of the text after the opening one.
+            int konec = vstupni_text.IndexOf('"', zacatek + 1, vstupni_text.Length - zacatek - 1);
             if (zacatek >= 0 && konec > 0 && konec > zacatek)
             {
-                Nazev = vstupni_text.Substring(zacatek + 1, konec - 1);
+                Nazev = vstupni_text.Substring(zacatek + 1, konec - zacatek - 1);
             }
             int zacatekEMail = vstupni_text.IndexOf('<');
             int konecEMail = vstupni_text.IndexOf('>');
@@ -422,22 +420,23 @@ namespace Alvilia.Aplikace
 
                 var val = obj.GetValue(properties[0]);
                 var test = val as DatovyObjekt;
+                var nalezene = new List<DatovyObjekt>();
                 if (test != null)
                 {
-                    output.Add(test);
+                    nalezene.Add(test);
                 }
                 else if (val is XPBaseCollection col)
                 {
                     // Collection items are de-duplicated before the next step of the path.
-                    output.AddRange(col.OfType<DatovyObjekt>().Distinct());
+                    nalezene.AddRange(col.OfType<DatovyObjekt>().Distinct());
                 }
                 if (properties.Length > 1)
                 {
-                    // The recursion rebuilds output from everything collected so far, including
-                    // the results of earlier input objects. The final Distinct removes repeats
-                    // that come from this.
-                    output = DejObjektyDleVyrazu(String.Join(".", properties.Skip(1)), output.ToArray()).ToList();
+                    // The recursion resolves only the values of this input object. The final
+                    // Distinct removes repeats across input objects.
+                    nalezene = DejObjektyDleVyrazu(String.Join(".", properties.Skip(1)), nalezene.ToArray()).ToList();
                 }
+                output.AddRange(nalezene);
             }
             return output.Distinct().ToArray();
         }
