@@ -60,17 +60,17 @@ namespace Alvilia.Aplikace
                     select p.LetOdpisovani
                     ).Sum();
             }
-            // Acquisition and improvement prices include only movements dated strictly before the
+            // Acquisition and improvement prices include only movements dated on or before the
             // year-end date, compared by date alone.
             decimal cenaPorizeni = (
                 from p in karta.Pohyby
-                where (((p.DruhZmeny == null) ? null : p.DruhZmeny.DruhZmenyDanovy) == CastkaZmenyMajetkuEnum.Pořízení & p.DatumZmeny?.Date < ucetniRok.DatumDo.Date)
+                where (((p.DruhZmeny == null) ? null : p.DruhZmeny.DruhZmenyDanovy) == CastkaZmenyMajetkuEnum.Pořízení & p.DatumZmeny?.Date <= ucetniRok.DatumDo.Date)
                 select p.Castka
             ).DefaultIfEmpty().Sum();
 
             decimal cenaZhodnoceni = (
                from p in karta.Pohyby
-               where (((p.DruhZmeny == null) ? null : p.DruhZmeny.DruhZmenyDanovy) == CastkaZmenyMajetkuEnum.Technické_zhodnocení & p.DatumZmeny?.Date < ucetniRok.DatumDo.Date)
+               where (((p.DruhZmeny == null) ? null : p.DruhZmeny.DruhZmenyDanovy) == CastkaZmenyMajetkuEnum.Technické_zhodnocení & p.DatumZmeny?.Date <= ucetniRok.DatumDo.Date)
                select p.Castka
            ).DefaultIfEmpty().Sum();
 
@@ -835,7 +835,7 @@ namespace Alvilia.Aplikace
                     {
                         cenaPorizeniNovaja += pohyb.Castka;
                     }
-                    else if (pohyb.DruhZmeny.DruhZmenyDanovy == CastkaZmenyMajetkuEnum.Technické_zhodnocení)
+                    else if (pohyb.DruhZmeny.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.Technické_zhodnocení)
                     {
                         cenaPorizeniNovaja += pohyb.Castka;
                     }
