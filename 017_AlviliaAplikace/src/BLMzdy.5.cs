@@ -170,22 +170,22 @@ namespace Alvilia.Aplikace
                 novyZR.DovolenaPrevodHodin = podleRoku.DovolenaNarokHodin + podleRoku.DovolenaPrevodHodin- podleRoku.DovolenaCerpaniHodin;
                 if (slevyNaDani )
                 {
-                    // Reliefs of every year other than the target year are deleted from the
+                    // Reliefs already in the target year are deleted from the
                     // employee.
-                    var slevyBefore = podleRoku.Zamestnanec.SlevyNaDani.Where(x => x.Rok != rok).ToList();
+                    var slevyBefore = podleRoku.Zamestnanec.SlevyNaDani.Where(x => x.Rok == rok).ToList();
                     foreach (ZamestnanecSlevaNaDani sleva in slevyBefore)
                     {
                         sleva.Delete();
                     }
 
-                    var slevyActual =  podleRoku.Zamestnanec.SlevyNaDani.Where(x => x.Rok == rok).ToList();
+                    var slevyActual =  podleRoku.Zamestnanec.SlevyNaDani.Where(x => x.Rok == podleRoku.Rok).ToList();
                
                     foreach (ZamestnanecSlevaNaDani slevaakt in slevyActual)
                     {
-                        // Each relief already in the target year is matched to the relief type
-                        // with the same code and year; reliefs with no match are not copied.
+                        // Each relief of the source year is matched to the relief type
+                        // with the same code in the target year; reliefs with no match are not copied.
                         SlevaNaDani ssa = podleRoku.DatovyProstor.Query<SlevaNaDani>().FirstOrDefault(x => x.Kod == slevaakt.DruhSlevy.Kod && 
-                                                                                                           x.Rok == slevaakt.Rok);
+                                                                                                           x.Rok == rok);
 
                         if (ssa != null)
                         {
@@ -219,8 +219,10 @@ namespace Alvilia.Aplikace
 
             foreach (MesicniUdaj y in Zamc.MesicniUdaje)
             {
-                // Entries with month 0 are skipped.
+                // Entries with month 0, slots before the month of Od and months after Do are
+                // skipped.
                 if (y.mesic == 0) continue;
+                if (Zamc.MesicniUdaje.IndexOf(y) < Od.Month - 1 || new DateTime(Od.Year, y.mesic, 1) > Do) continue;
                 if (y.tydenniUvazek != tu)
                 {
                     // The first non-zero weekly hours value opens the first span at Od without
