@@ -251,7 +251,7 @@ namespace Alvilia.Aplikace {
                              select ms;
 
 
-            // The cast throws if no yearly record exists and dovolenaNarokTydny stays null.
+            // With no yearly record dovolenaNarokTydny stays 0, so the weeks of leave are 0.
             MujZamc.PocetTydnuDovolene = (int)RocniUdajKzobrazovani.dovolenaNarokTydny;
             var Nalezeno = DenyList.Where(x => x.Count() > 0).FirstOrDefault();
             if (Nalezeno != null) {
@@ -297,7 +297,7 @@ namespace Alvilia.Aplikace {
                     DateTime datDo;
                     hlp = new DateTime(Rok, MesNar, DateTime.DaysInMonth(Rok, MesNar));
                     hlp2 = new DateTime(Rok, DovNaRok, DateTime.DaysInMonth(Rok, DovNaRok));
-                    if (MesNar == Mesic) {
+                    if (Zamc.DatumNastupu.Year == Rok && Zamc.DatumNastupu.Month == MesNar) {
                         datDo = Zamc.DatumNastupu;
                     } else
                         datDo = new DateTime(Rok, MesNar, 1);
@@ -317,12 +317,12 @@ namespace Alvilia.Aplikace {
                 // The weekly workload is copied only into slots from the start month on. A record
                 // before the start month instead reseeds the start month from the start date, with
                 // both days and hours based on the daily workload.
-                var ListDejCiSi = MesicniUdajeRPLM.Where(mu => mu.FirstOrDefault().mesic <= Mesic);
+                var ListDejCiSi = MesicniUdajeRPLM.SelectMany(mu => mu).Where(mu => mu.mesic <= Mesic);
 
                 IOrderedEnumerable<MesicniUdaj> DoplnujChybejiciTydenniUvazky = null;
                 if (ListDejCiSi != null) {
                     DoplnujChybejiciTydenniUvazky =
-                        ListDejCiSi.Select(mu => mu.FirstOrDefault()).Where(mu => mu.mesic > 0).OrderBy(x => x.mesic);
+                        ListDejCiSi.Where(mu => mu.mesic > 0).OrderBy(x => x.mesic);
                 }
 
                 if (DoplnujChybejiciTydenniUvazky != null) {
