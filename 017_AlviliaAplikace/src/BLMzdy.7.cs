@@ -159,13 +159,11 @@ namespace Alvilia.Aplikace
                 DatOd = nem.Datum;
                 DatDo = nem.DatumDo ?? KE;
             }
-            // Sickness begun in an earlier year starts on 1 January; its end is re-taken from
-            // DatumDo, so a later-year end is not cut here and is clamped only by the month count
-            // below.
+            // Sickness begun in an earlier year starts on 1 January; its end keeps the year-end
+            // and closure limits set above.
             if (nem.Datum.Year < zaRok)
             {
                 DatOd = DateTime.Parse("1.1." + zaRok.ToString());
-                DatDo = nem.DatumDo ?? KE;
             }
 
             // Days past the last loaded month are cut off, so the month index below stays within
