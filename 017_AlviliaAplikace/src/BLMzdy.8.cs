@@ -196,9 +196,9 @@ namespace Alvilia.Aplikace
                 svatkyList = DevExpress.Xpo.XPQueryExtensions.Query<StatniSvatek>(sess).Select(x => x.Datum).ToList();
             }
 
-            // The holidays are visited in query order, not sorted. The splitting below assumes
-            // ascending dates, so the query must return them in date order.
-            List<DateTime> svatkyV = svatkyList.Where(x => x.Date >= odeDne && x.Date <= poDen).Select(x => x).ToList();
+            // The holidays are sorted by date, because the splitting below assumes ascending
+            // dates.
+            List<DateTime> svatkyV = svatkyList.Where(x => x.Date >= odeDne && x.Date <= poDen).OrderBy(x => x).ToList();
 
             DateTime odeDneChanged = odeDne;
             DateTime poDenChanged = poDen;
@@ -301,10 +301,10 @@ namespace Alvilia.Aplikace
 
             // The year and month condition does not depend on the employee, so it keeps either
             // every employee or none. It is true when that month is not later than the current
-            // one.
+            // one. Employees who left before that year are left out.
             var ID_Zamestnancu_ktery_rok_zamestnani = prostor.Query<Zamestnanec>()
                 .Select(x => new { oid = x.Oid, DatumUkonceni = x.DatumUkonceni, jmeno = x.ThisString }).ToList()
-                .Where(x => (rok > DateTime.Now.Year || rok == DateTime.Now.Year && DateTime.Now.Month >= mesic)).ToList();
+                .Where(x => (x.DatumUkonceni == null || x.DatumUkonceni.Value.Year >= rok) && (rok < DateTime.Now.Year || rok == DateTime.Now.Year && DateTime.Now.Month >= mesic)).ToList();
 
             int pocet = 0;
 
