@@ -312,7 +312,7 @@ namespace Alvilia.Aplikace
                                 // added to the input.
                                 if (zam.Key.SoubehZamestnani == null && soubehy != null)
                                 {
-                                    foreach (SkupinaMzdovehoDokladu skupina in md.Skupiny.Where(sk => sk.Zamestnanec.SoubehZamestnani == zam.Key.SoubehZamestnani))
+                                    foreach (SkupinaMzdovehoDokladu skupina in md.Skupiny.Where(sk => sk.Zamestnanec == zam.Key))
                                     {
                                         foreach (MzdovaSlozka slozka in skupina.Radky.Where(radek => radek.DruhMzdy.TypPlatby == TypPlatby.LiceniNa && radek.DruhMzdy.Predlozit == Predlozit.ANe))
                                         {
