@@ -1083,8 +1083,8 @@ namespace Alvilia.Aplikace
                 var seznamSmen = smenyVeZvolenemObdobi.Where(x => x.ZakladniDobaOd.Date == den).FirstOrDefault();
 
                 // The non-short-circuit OR evaluates both sides. An existing shift is rewritten
-                // only when overwriting is allowed.
-                if (seznamSmen == null | prepsat)
+                // only when overwriting is allowed. A day without a shift kind is not written.
+                if (denSmena != null && (seznamSmen == null | prepsat))
                 {
 
                     if (seznamSmen == null)
@@ -1101,7 +1101,7 @@ namespace Alvilia.Aplikace
                     if (denSmena.Delka > 0)
                         seznamSmen.DenniFond = Convert.ToSingle(denSmena.Delka);
                     else
-                        seznamSmen.DenniFond = Convert.ToSingle((denSmena.Konec2 - denSmena.Zacatek2).TotalHours);
+                        seznamSmen.DenniFond = Convert.ToSingle(((denSmena.Konec2 - denSmena.Zacatek2).TotalHours + 24) % 24);
                     seznamSmen.DruhSmeny = denSmena;
 
                     var cas1 = seznamSmen.DruhSmeny.Zacatek2;
@@ -1111,9 +1111,10 @@ namespace Alvilia.Aplikace
 
                     // The daily fund and the times set just above are overwritten from the shift
                     // kind. The earlier values only matter if the kind has no length.
-                    seznamSmen.DenniFond = Convert.ToSingle(seznamSmen.DruhSmeny.Delka);
+                    if (seznamSmen.DruhSmeny.Delka > 0)
+                        seznamSmen.DenniFond = Convert.ToSingle(seznamSmen.DruhSmeny.Delka);
                     seznamSmen.ZakladniDobaOd = seznamSmen.ZakladniDobaOd.Date + seznamSmen.DruhSmeny.Zacatek2;
-                    seznamSmen.ZakladniDobaDo = seznamSmen.ZakladniDobaOd.Date + seznamSmen.DruhSmeny.Konec2;
+                    seznamSmen.ZakladniDobaDo = seznamSmen.ZakladniDobaOd.Date + cas2;
 
 
                     seznamSmen.Pracoviste = pracoviste;

@@ -68,10 +68,11 @@ namespace Alvilia.Aplikace
             if ((e.Reason == IAXObjectChangedReasonEnum.PropertyChanged) && (!data.IsDeleted) && e.PropertyName == "DruhSmeny" && data.DruhSmeny != null)
             {
                 data.DenniFond = Convert.ToSingle(data.DruhSmeny.Delka);
-                // Both ends take the date of the current start, so the end lands on the same day
-                // even when Konec2 is earlier than Zacatek2.
+                // Both ends take the date of the current start; an end earlier than the start
+                // falls on the next day.
                 data.ZakladniDobaOd = data.ZakladniDobaOd.Date + data.DruhSmeny.Zacatek2;
                 data.ZakladniDobaDo = data.ZakladniDobaOd.Date + data.DruhSmeny.Konec2;
+                if (data.ZakladniDobaDo < data.ZakladniDobaOd) data.ZakladniDobaDo = data.ZakladniDobaDo.AddDays(1);
             }
 
 
