@@ -36,16 +36,24 @@ public static partial class BLRizenySklad
 			produkty = produkty.Skip(velikostBloku);
 			if (oids.Any())
 			{
-				zustatky = s.Query<SkladovaKarta>().Where(x => oids.Contains(x.Polozka.Oid) && dostupneSklady.Contains(x.Sklad.Oid)).Select(x => new SkladovaKartaStav
+				zustatky = new Dictionary<(int, int), SkladovaKartaStav>();
+				zustatkyNaLokacich = new Dictionary<(int, int), SkladovaKartaLokace[]>();
+			}
+			while (oids.Any())
+			{
+				foreach (var karta in s.Query<SkladovaKarta>().Where(x => oids.Contains(x.Polozka.Oid) && dostupneSklady.Contains(x.Sklad.Oid)).Select(x => new SkladovaKartaStav
 				{
 					produktOid = x.Polozka.Oid,
 					skladOid = x.Sklad.Oid,
 					zustatek = x.ZustatekMnozstvi,
-				}).ToDictionary(x => (x.produktOid, x.skladOid));
+				}).ToArray())
+				{
+					zustatky[(karta.produktOid, karta.skladOid)] = karta;
+				}
 
 				// Temporary locations are loaded for any product, so their reservations can also
 				// block warehouses.
-				zustatkyNaLokacich = s.Query<SkladovaKartaSerieLokace>().Where(x => (oids.Contains(x.Produkt.Oid) || x.Lokace.JeDocasne) && dostupneSklady.Contains(x.Sklad.Oid))
+				var lokaceBloku = s.Query<SkladovaKartaSerieLokace>().Where(x => (oids.Contains(x.Produkt.Oid) || x.Lokace.JeDocasne) && dostupneSklady.Contains(x.Sklad.Oid))
 					.Select(x => new
 					{
 						produktOid = x.Produkt.Oid,
@@ -62,6 +70,13 @@ public static partial class BLRizenySklad
 							zustatek = x.ZustatekMnozstvi,
 						},
 					}).ToLookup(x => (x.produktOid, x.skladoid), x => x.karta).ToDictionary(x => x.Key, x => x.OrderBy(y => y.poradi).ToArray());
+				foreach (var item in lokaceBloku)
+				{
+					if (oids.Contains(item.Key.Item1) || !zustatkyNaLokacich.ContainsKey(item.Key))
+					{
+						zustatkyNaLokacich[item.Key] = item.Value;
+					}
+				}
 				foreach (var item in zustatkyNaLokacich)
 				{
 					// Location balances are attached only where a stock card for the same product
@@ -71,6 +86,8 @@ public static partial class BLRizenySklad
 						zustatekProduktu.zustatkyNaLokacich = item.Value;
 					}
 				}
+				oids = produkty.Take(velikostBloku);
+				produkty = produkty.Skip(velikostBloku);
 			}
 		}
 		public double disp(int produktOid, int objOid)
