@@ -317,6 +317,8 @@ namespace Alvilia.Aplikace
                         {
                             lastCislo = cur.DokladCislo;
                             pocDokladu++;
+                            lastDoklad = null;
+                            lastZapis = null;
 
                             // The progress counts distinct document numbers, and Max guards
                             // against dividing by zero. Example: the 3rd of 12 documents shows 25
@@ -334,6 +336,10 @@ namespace Alvilia.Aplikace
 
                             protokol += $"Zakládám doklad {pocDokladu} | Datum: {cur.Datum:d} | {lastDoklad.Popis}{Environment.NewLine}";
                         }
+
+                        // Rows of a document that could not be created are skipped.
+                        if (lastDoklad == null)
+                            continue;
 
                         // Radek 0 rows start a new entry. They look up the accounting month of
                         // type MěsíčníObrat covering the date, plus every code that is given.
