@@ -157,9 +157,9 @@ public static partial class BLYpsilon
     }
     public static void ImportZEshopTordevelAdresar(params string[] args)
     {
-        // The ids are joined with " & ". For example, ("a", "b") gives "shop_ids[]=a &
-        // shop_ids[]=b", and a single id gives "shop_ids[]=a".
-        var filtr = args.Aggregate<string, string?>(null, (x, y) => (x == null ? null : $"{x} & ") + $"shop_ids[]={y}");
+        // The ids are joined with "&". For example, ("a", "b") gives "shop_ids[]=a&shop_ids[]=b",
+        // and a single id gives "shop_ids[]=a".
+        var filtr = args.Aggregate<string, string?>(null, (x, y) => (x == null ? null : $"{x}&") + $"shop_ids[]={y}");
         ImportZEshopTordevelAdresar(XElement.Load($"{TordevelAPIURL}/xml/?agenda=address&{filtr}&hash={TordevelHash}"));
     }
     public static void ImportZEshopTordevelAdresar(XElement root)
@@ -200,7 +200,9 @@ public static partial class BLYpsilon
             // An existing subject of the other kind is not reused. A new lookup, or a new record,
             // replaces it.
             if (subjekt is not Firma)
-                subjekt = session.Query<Firma>().FirstOrDefault(x => x.Ico.Trim() == ico || x.Dic.Trim() == dic);
+                subjekt = string.IsNullOrWhiteSpace(ico) ? session.Query<Firma>().FirstOrDefault(x => x.Dic.Trim() == dic)
+                    : string.IsNullOrWhiteSpace(dic) ? session.Query<Firma>().FirstOrDefault(x => x.Ico.Trim() == ico)
+                    : session.Query<Firma>().FirstOrDefault(x => x.Ico.Trim() == ico || x.Dic.Trim() == dic);
             var firma = subjekt as Firma;
             if (firma == null)
                 firma = new Firma(session);
@@ -211,7 +213,7 @@ public static partial class BLYpsilon
         }
         else
         {
-            if (subjekt is not Osoba)
+            if (subjekt is not Osoba && !string.IsNullOrWhiteSpace(email))
                 subjekt = session.Query<Osoba>().FirstOrDefault(x => x.VychoziEmail.Email.Trim() == email);
             var osoba = subjekt as Osoba;
             if (osoba == null)
@@ -266,9 +268,9 @@ public static partial class BLYpsilon
         // the prefix for kodzeme, using at most its last 9 characters. For example, "0602123456"
         // with no country gives "+420602123456". Here the value is only trimmed, so inner spaces
         // count towards the 9 characters.
-        if (phone.StartsWith("00") && phone.Length > 2)
+        if (phone?.StartsWith("00") == true && phone.Length > 2)
             phone = "+" + phone.Substring(2);
-        if (!phone.StartsWith("+"))
+        if (phone != null && !phone.StartsWith("+"))
         {
             if (kodzeme == "PL")
                 phone = "+48" + (phone.Length <= 9 ? phone : phone.Substring(phone.Length - 9));
@@ -279,7 +281,7 @@ public static partial class BLYpsilon
         }
         // This drops a trunk zero written after the Slovak prefix. For example, "+4210905123456"
         // (14 characters) becomes "+421905123456".
-        if (phone.StartsWith("+4210") && phone.Length == 14)
+        if (phone?.StartsWith("+4210") == true && phone.Length == 14)
             phone = "+421" + phone.Substring(phone.Length - 9);
 
         var email = s.Descendants().FirstOrDefault(x => x.Name?.LocalName == "email")?.Value?.Trim();
@@ -317,12 +319,12 @@ public static partial class BLYpsilon
         }
         if (vazba.Sidlo == null)
             vazba.CreateIfNull(nameof(Subjekt.VychoziVazba.Sidlo));
-        BLYpsilon.NastavAdresuSubjektuReleigisV2(address, vazba.Sidlo);
+        BLYpsilon.NastavAdresuSubjektuReleigisV2(address, vazba.Sidlo, kodzeme: kodzeme);
         if (s.Descendants().FirstOrDefault(x => x.Name.LocalName == "shipToAddress") is XElement shipToAddress)
         {
             if (vazba.DodaciAdresa == null)
                 vazba.CreateIfNull(nameof(Subjekt.VychoziVazba.DodaciAdresa));
-            BLYpsilon.NastavAdresuSubjektuReleigisV2(shipToAddress, vazba.DodaciAdresa);
+            BLYpsilon.NastavAdresuSubjektuReleigisV2(shipToAddress, vazba.DodaciAdresa, kodzeme: kodzeme);
         }
 
         vazba.CreateIfNull(nameof(Subjekt.VychoziVazba.Email));
@@ -347,9 +349,9 @@ public static partial class BLYpsilon
             // Unlike the subject methods, spaces are removed from the number before normalisation,
             // so the 9-character tail is taken from digits only.
             var telefon = a.Elements().FirstOrDefault(x => x.Name.LocalName == "phone")?.Value?.Replace(" ", "");
-            if (telefon.StartsWith("00") && telefon.Length > 2)
+            if (telefon?.StartsWith("00") == true && telefon.Length > 2)
                 telefon = "+" + telefon.Substring(2);
-            if (!telefon.StartsWith("+"))
+            if (telefon != null && !telefon.StartsWith("+"))
             {
                 if (kodzeme == "PL")
                     telefon = "+48" + (telefon.Length <= 9 ? telefon : telefon.Substring(telefon.Length - 9));
@@ -358,7 +360,7 @@ public static partial class BLYpsilon
                 else
                     telefon = "+420" + (telefon.Length <= 9 ? telefon : telefon.Substring(telefon.Length - 9));
             }
-            if (telefon.StartsWith("+4210") && telefon.Length == 14)
+            if (telefon?.StartsWith("+4210") == true && telefon.Length == 14)
                 telefon = "+421" + telefon.Substring(telefon.Length - 9);
 
             var email = a.Elements().FirstOrDefault(x => x.Name.LocalName == "email")?.Value?.Trim();

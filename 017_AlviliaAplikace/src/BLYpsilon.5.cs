@@ -246,7 +246,7 @@ namespace Alvilia.Aplikace
 
 
                             // subjekt
-                            nova.Subjekt = await NastavSubjektNew(partnerIdentity, ds, icod, "Import z eshopu");
+                            nova.Subjekt = await NastavSubjektNew(partnerIdentity, ds, icod, "Import z eshopu", ico);
 
                             // The registered address is created only when setting the customer
                             // left it empty. It is then filled from the feed address.

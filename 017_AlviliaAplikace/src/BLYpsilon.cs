@@ -137,7 +137,7 @@ public static partial class BLYpsilon
     email = email?.Trim();
 
     return DejData<Osoba>(
-        x => x.SoukromaVazba.Email.Email.Trim() == email,
+        x => !string.IsNullOrEmpty(email) && x.SoukromaVazba.Email.Email.Trim() == email,
         x =>
         {
           var sesn = x.Session;
