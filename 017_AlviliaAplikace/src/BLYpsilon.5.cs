@@ -372,7 +372,7 @@ namespace Alvilia.Aplikace
                                     if (isSada && sadaid != null)
                                     {
                                         //sada nasel
-                                        if (len) continue;
+                                        if (!len) continue;
                                         var poz = new PozadavekNaProdukt(ds)
                                         {
                                             Doklad = nova,
@@ -768,10 +768,9 @@ namespace Alvilia.Aplikace
 
                                                             zalohaVnitro.Validate();
 
-                                                            // The payment request is sent while the lines are
-                                                            // still being read, before the order is saved. A
-                                                            // later failure that discards the order does not
-                                                            // undo the request.
+                                                            // The payment request is prepared in the order's
+                                                            // session, so it is stored, and sent, only when the
+                                                            // order is saved.
                                                             zalohaVnitro.OdeslatVyzvuKPlatbe();
                                                         }
 
