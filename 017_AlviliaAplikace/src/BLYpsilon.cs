@@ -109,8 +109,9 @@ public static partial class BLYpsilon
           }
         }
       }
-      catch
+      catch (Exception ex)
       {
+        SupervisorCore.LogException(ex, LogSeverityEnum.Critical);
       }
     }
     return default(T)!;
@@ -119,8 +120,10 @@ public static partial class BLYpsilon
   {
     ico = ico?.Trim();
     dic = dic?.Trim();
+    var maIco = !string.IsNullOrEmpty(ico);
+    var maDic = !string.IsNullOrEmpty(dic);
     return DejData<Firma>(
-        x => x.Ico.Trim() == ico || x.Dic.Trim() == dic,
+        x => (maIco && x.Ico.Trim() == ico) || (maDic && x.Dic.Trim() == dic),
         x =>
         {
           var sesn = x.Session;
