@@ -286,6 +286,7 @@ namespace Alvilia.Aplikace
 											{
 												protokol.AppendLine("Zápůjčka {0} - DL nejde uložit", z.ThisString);
 												protokol.AppendLine("{0}", Prostor.Exception?.Message);
+												Prostor.Cancel();
 											}
 										}
 										else
@@ -331,6 +332,7 @@ namespace Alvilia.Aplikace
 									{
 										protokol.AppendLine("Zápůjčka {0} - DL nejde uložit", z.ThisString);
 										protokol.AppendLine("{0}", Prostor.Exception?.Message);
+										Prostor.Cancel();
 									}
 								}
 								else
@@ -360,6 +362,7 @@ namespace Alvilia.Aplikace
 									{
 										protokol.AppendLine("Zápůjčka {0} - DL nejde uložit", z.ThisString);
 										protokol.AppendLine("{0}", Prostor.Exception?.Message);
+										Prostor.Cancel();
 									}
 								}
 								else
@@ -604,9 +607,9 @@ namespace Alvilia.Aplikace
 							switch (Zapujcka.VariantaHromadneFakturace)
 							{
 								case VariantaHromadneFakturace.Za_právní_subjekt:
-									// This reads Odberatel.PravniSubjekt without a null check on
-									// Odberatel, unlike the Odberatel variant.
-									if (Zapujcka.Odberatel.PravniSubjekt != null)
+									// This reads Odberatel.PravniSubjekt only when Odberatel is
+									// set, like the Odberatel variant.
+									if (Zapujcka.Odberatel?.PravniSubjekt != null)
 										klicFaktury = string.Format("S{0}", Zapujcka.Odberatel.PravniSubjekt.Oid.ToString().Trim());
 									break;
 
@@ -616,7 +619,7 @@ namespace Alvilia.Aplikace
 									break;
 
 								case VariantaHromadneFakturace.Za_právní_subjekt_a_číslo_objednávky:
-									if (Zapujcka.Odberatel.PravniSubjekt != null)
+									if (Zapujcka.Odberatel?.PravniSubjekt != null)
 										klicFaktury = string.Format("S{0}HSOBJ{1}", Zapujcka.Odberatel.PravniSubjekt.Oid.ToString().Trim(), Zapujcka.HS_Obj?.ToLower().Trim());
 									break;
 
@@ -664,7 +667,7 @@ namespace Alvilia.Aplikace
 									break;
 
 								case VariantaHromadneFakturace.Za_právní_subjekt_a_zakázku_odběratele:
-									if (Zapujcka.Odberatel.PravniSubjekt != null)
+									if (Zapujcka.Odberatel?.PravniSubjekt != null)
 										klicFaktury = string.Format("S{0}ZAKODB{1}", Zapujcka.Odberatel.PravniSubjekt.Oid.ToString().Trim(), Zapujcka.CiziZakazka != null ? Zapujcka.CiziZakazka.Oid.ToString().Trim() : "");
 									break;
 							}
