@@ -543,7 +543,7 @@ namespace Alvilia.Aplikace
                     if (!resultGetVypis.IsSuccess)
                     {
                         SupervisorCore.LogEvent("Import BV Denni " + ucet.KodRadyBankovnichDokladu, resultGetVypis.Protocol);
-                        return;
+                        continue;
                     }
 
                     var resultImport = importBB.ImportujBankovniTransakce(dp, ucet, resultGetVypis.Value, 0);
@@ -566,7 +566,7 @@ namespace Alvilia.Aplikace
                     if (!resultGetVypis.IsSuccess)
                     {
                         SupervisorCore.LogEvent("Import BV Denni " + ucet.KodRadyBankovnichDokladu, resultGetVypis.Protocol);
-                        return;
+                        continue;
                     }
 
                     var resultImport = importBB.ImportujBankovniTransakce(dp, ucet, resultGetVypis.Value, 0);
