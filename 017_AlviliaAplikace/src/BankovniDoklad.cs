@@ -231,9 +231,9 @@ namespace Alvilia.Aplikace
 
     public void PrepoctiDPH()
     {
-      // All VAT summary rows are zeroed before rebuilding, so amounts are not added twice; rows
-      // tied to an advance document are kept and never merged into.
-      foreach (RadekDPH rdph in this.RadkyDPH)
+      // VAT summary rows not tied to an advance document are zeroed before rebuilding, so amounts
+      // are not added twice; rows tied to an advance document are kept and never merged into.
+      foreach (RadekDPH rdph in this.RadkyDPH.ToList().Where(x => x.DokladZaloha == null))
       {
         rdph.ZakladCM = 0;
         rdph.DanPovinnostCM = 0;
@@ -701,6 +701,11 @@ namespace Alvilia.Aplikace
       // against the linking account on Dal, even for liabilities on MD.
       zapis++;
       int k = 0;
+
+      if (uo.DatumOd.Date > this.Datum.Date || uo.DatumDo.Date < this.Datum.Date)
+      {
+        uo = this.Session.QueryBy<UcetniMesic>(x => x.DatumOd.Date <= this.Datum.Date && x.DatumDo.Date >= this.Datum.Date && x.Typ==TypUcetnihoMesiceEnum.MěsíčníObrat).FirstOrDefault();
+      }
 
       foreach (RadekDPH rdph in this.RadkyDPH.Where(x=>x.DanPovinnostKC!=0 || x.DanOdpocetKC!=0))
       {

@@ -206,10 +206,10 @@ namespace Alvilia.Aplikace
 
         public void PrepoctiDPH()
         {
-            // All summary rows are zeroed first so the method can be run repeatedly without adding
-            // the lines twice. Rows linked to an advance are zeroed as well, but they are never
-            // deleted below.
-            foreach (RadekDPH radek in RadkyDPH)
+            // Summary rows not linked to an advance are zeroed first so the method can be run
+            // repeatedly without adding the lines twice. Rows linked to an advance are kept and
+            // never deleted below.
+            foreach (RadekDPH radek in RadkyDPH.Where(x => x.DokladZaloha == null))
             {
                 radek.ZakladCM = 0;
                 radek.DanPovinnostCM = 0;

@@ -35,11 +35,12 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Rows are zeroed first and then refilled, so repeated runs do not add the amounts twice.
+        /// Rows not tied to an advance document are zeroed first and then refilled, so repeated runs
+        /// do not add the amounts twice.
         /// </summary>
         public void PrepoctiDPH()
         {
-            foreach (var radek in RadkyDPH)
+            foreach (var radek in RadkyDPH.Where(x => x.DokladZaloha == null))
             {
                 radek.ZakladCM = 0;
                 radek.DanPovinnostCM = 0;
