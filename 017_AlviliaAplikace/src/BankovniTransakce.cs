@@ -201,6 +201,10 @@ namespace Alvilia.Aplikace
                         data.Strana = data.DP.Strana;
                         data.Text = data.DP.Nazev;
                         var detailBankovniTransakce = data.Radky.FirstOrDefault();
+                        if (detailBankovniTransakce is null)
+                        {
+                            return;
+                        }
                         detailBankovniTransakce.JeUhradaSalda = data.DP.JeUhradaSalda;
                         if(data.DP.Ucet is not null)
                         {
@@ -212,11 +216,19 @@ namespace Alvilia.Aplikace
                 {
                     // The first detail row mirrors the transaction amount, and any further rows
                     // keep their own amounts.
-                    data.Radky.FirstOrDefault().Castka = data.Castka;
+                    var prvniRadek = data.Radky.FirstOrDefault();
+                    if (prvniRadek is not null)
+                    {
+                        prvniRadek.Castka = data.Castka;
+                    }
                 }
                 if (e.PropertyName == nameof(BankovniTransakce.VS) && !data.IsDeleted && data.VS is not null && !string.IsNullOrWhiteSpace(data.VS))
                 {
                     var radek = data.Radky.FirstOrDefault();
+                    if (radek is null)
+                    {
+                        return;
+                    }
                     // Any non-blank variable symbol marks the first row as a balance settlement,
                     // even if no open item is found.
                     radek.JeUhradaSalda = true;
