@@ -372,6 +372,10 @@ namespace Alvilia.Aplikace
 
                 return tcislo.Substring(0, tcislo.Length - 10) == predcisli && tcislo.Substring(tcislo.Length - 10) == cislo;
             }
+            else if (tcislo.Length <= 10 && predcisli.Length == 0)
+            {
+                return tcislo.PadLeft(10, '0') == cislo.PadLeft(10, '0');
+            }
             return false;
         }
 
