@@ -18,9 +18,9 @@ namespace Alvilia.Aplikace
         #region ICustomFunctionOperator Members
         public static bool BeforeToday(DateTime? date)
         {
-            // Compares with the current local time including the clock, not midnight; a null date
+            // Compares with midnight at the start of the current local day; a null date
             // yields false.
-            return date < DateTime.Now;
+            return date < DateTime.Today;
         }
         object ICustomFunctionOperator.Evaluate(params object[] operands)
         {
