@@ -432,6 +432,8 @@ namespace Alvilia.Aplikace
         {
             if (String.IsNullOrWhiteSpace(kodUctu))
                 return null;
+            if (session == null)
+                session = SupervisorCore.GetSession();
             return session.Query<Ucet>().Where(x => x.Kod == kodUctu).FirstOrDefault();
         }
 
