@@ -111,8 +111,8 @@ namespace Alvilia.Aplikace
                     // Only a price list period covering the current moment is taken, with both
                     // bounds inclusive; if several overlap, whichever the query returns first
                     // wins.
-                    cenikNaObdobiEOid = prostor.Query<CenikNaObdobi>().Where(x => x.PlatnyOd <= nyni && nyni <= x.PlatnyDo && x.Cenik.Kod == "E").Select(x => (int?)x.Oid).FirstOrDefault();
-                    cenikNaObdobiFOid = prostor.Query<CenikNaObdobi>().Where(x => x.PlatnyOd <= nyni && nyni <= x.PlatnyDo && x.Cenik.Kod == "F").Select(x => (int?)x.Oid).FirstOrDefault();
+                    cenikNaObdobiEOid = prostor.Query<CenikNaObdobi>().Where(x => x.PlatnyOd <= nyni && nyni.Date <= x.PlatnyDo && x.Cenik.Kod == "E").Select(x => (int?)x.Oid).FirstOrDefault();
+                    cenikNaObdobiFOid = prostor.Query<CenikNaObdobi>().Where(x => x.PlatnyOd <= nyni && nyni.Date <= x.PlatnyDo && x.Cenik.Kod == "F").Select(x => (int?)x.Oid).FirstOrDefault();
                 }
 
                 // The Value calls run on every batch, so a missing current E or F price list or

@@ -95,7 +95,8 @@ namespace Alvilia.Aplikace
 			{
 				// Takes the first price row whose period contains the date; if periods overlap or
 				// several quantity tiers exist, which row wins is not defined here.
-				CenaProduktu cp = session.Query<CenaProduktu>().Where(x => x.Produkt.Oid == produkt.Oid && x.CenikNaObdobi.Cenik.Oid == cenik.Oid && x.CenikNaObdobi.PlatnyOd <= datum && x.CenikNaObdobi.PlatnyDo >= datum).FirstOrDefault();
+				DateTime den = datum.Date;
+				CenaProduktu cp = session.Query<CenaProduktu>().Where(x => x.Produkt.Oid == produkt.Oid && x.CenikNaObdobi.Cenik.Oid == cenik.Oid && x.CenikNaObdobi.PlatnyOd <= datum && x.CenikNaObdobi.PlatnyDo >= den).FirstOrDefault();
 
 				if (znovuNacistCenu)
 				{
@@ -143,11 +144,11 @@ namespace Alvilia.Aplikace
 				// null quantity still runs the query.
 				if (mnozstvi != 0)
 				{
-					var cenyproduktu = session.Query<CenaProduktu>().Where(x => x.Produkt.Oid == produkt.Oid && x.CenikNaObdobi.Cenik.Oid == cenik.Oid && x.CenikNaObdobi.PlatnyOd <= datum && x.CenikNaObdobi.PlatnyDo >= datum).ToList();
+					var cenyproduktu = session.Query<CenaProduktu>().Where(x => x.Produkt.Oid == produkt.Oid && x.CenikNaObdobi.Cenik.Oid == cenik.Oid && x.CenikNaObdobi.PlatnyOd <= datum && x.CenikNaObdobi.PlatnyDo >= datum.Date).ToList();
 					// Lists every distinct tier start in the period in ascending order, even when
 					// no tier applies to the quantity.
 					vsechnyHladiny = cenyproduktu.Select(x => x.MnozstviOd).Distinct().OrderBy(x => x).ToList();
-					CenaProduktu cp = session.Query<CenaProduktu>().Where(x => x.Produkt.Oid == produkt.Oid && x.CenikNaObdobi.Cenik.Oid == cenik.Oid && x.CenikNaObdobi.PlatnyOd <= datum && x.CenikNaObdobi.PlatnyDo >= datum && x.MnozstviOd <= mnozstvi).OrderByDescending(x=>x.MnozstviOd).FirstOrDefault();
+					CenaProduktu cp = session.Query<CenaProduktu>().Where(x => x.Produkt.Oid == produkt.Oid && x.CenikNaObdobi.Cenik.Oid == cenik.Oid && x.CenikNaObdobi.PlatnyOd <= datum && x.CenikNaObdobi.PlatnyDo >= datum.Date && x.MnozstviOd <= mnozstvi).OrderByDescending(x=>x.MnozstviOd).FirstOrDefault();
 					if (cp != null)
 					{
 						if (datCenuSDPH == false)

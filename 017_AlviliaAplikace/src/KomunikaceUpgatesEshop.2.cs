@@ -197,7 +197,7 @@ namespace Alvilia.Aplikace
                 {
                     // The fallback is the price period of list "A" that is valid right now, with
                     // both bounds inclusive.
-                    cenikEshop = session.Query<CenikNaObdobi>().Where(x => DateTime.Now >= x.PlatnyOd && DateTime.Now <= x.PlatnyDo && x.Cenik.Kod == "A").FirstOrDefault();
+                    cenikEshop = session.Query<CenikNaObdobi>().Where(x => DateTime.Now >= x.PlatnyOd && DateTime.Today <= x.PlatnyDo && x.Cenik.Kod == "A").FirstOrDefault();
                 }
                 if (cenikEshop == null)
                 {

@@ -247,7 +247,7 @@ namespace Alvilia.Aplikace
                 SupervisorCore.Mute();
                 // Dotaz na všechny platné ceníky najednou
                 var platneCeniky = session.Query<CenikNaObdobi>()
-                    .Where(x => x.PlatnyOd <= DateTime.Now && DateTime.Now <= x.PlatnyDo)
+                    .Where(x => x.PlatnyOd <= DateTime.Now && DateTime.Today <= x.PlatnyDo)
                     .ToList()
                     .ToDictionary(x => x.Cenik.Nazev, x => x);
                 
@@ -410,7 +410,7 @@ namespace Alvilia.Aplikace
             foreach (var pr in priceData)
             {
                 // Najdu ceník podle názvu z Upgates
-                var cenik = session.Query<CenikNaObdobi>().FirstOrDefault(x => x.PlatnyOd <= DateTime.Now && DateTime.Now <= x.PlatnyDo && x.Cenik.Nazev == pr.Name);
+                var cenik = session.Query<CenikNaObdobi>().FirstOrDefault(x => x.PlatnyOd <= DateTime.Now && DateTime.Today <= x.PlatnyDo && x.Cenik.Nazev == pr.Name);
                 // The throw is caught per product in UpdateProductDetailsAsync. That product's
                 // remaining price lists and its image are skipped, while other products carry on.
                 if (cenik == null) throw new Exception("Nenalezen platný ceník :" + pr.Name);

@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
                 CenikNaObdobi platneObdobi = session.Query<CenikNaObdobi>()
                     .Where(x => x.Cenik.Oid == eshop.Cenik.Oid
                              && x.PlatnyOd <= DateTime.Now
-                             && DateTime.Now <= x.PlatnyDo)
+                             && DateTime.Today <= x.PlatnyDo)
                     .FirstOrDefault();
 
                 if (platneObdobi != null)

@@ -204,7 +204,7 @@ namespace Alvilia.Aplikace.Sestavy
                 {
                     item.Cena= DevExpress.Xpo.XPQueryExtensions.Query<CenaProduktu>(this.Session)
                         .Where(cp=>cp.Produkt.Kod==item.Kod && cp.CenikNaObdobi.Cenik.Oid==cenik
-                            && cp.CenikNaObdobi.PlatnyOd<=DateTime.Now && DateTime.Now <= cp.CenikNaObdobi.PlatnyDo).
+                            && cp.CenikNaObdobi.PlatnyOd<=DateTime.Now && DateTime.Today <= cp.CenikNaObdobi.PlatnyDo).
                         Select(cp=>cp.CenaSDph).FirstOrDefault();
                 }
             }

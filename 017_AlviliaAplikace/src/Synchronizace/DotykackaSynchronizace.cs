@@ -69,7 +69,7 @@ public static class DotykackaSynchronizace
             IQueryable<CenaProduktu> dotazCenProduktu = prostor.Query<CenaProduktu>()
                 .Where(x => x.CenikNaObdobi.Cenik.Oid == cenikDotykacka.Oid &&
                     x.CenikNaObdobi.PlatnyOd <= datumCeny &&
-                    x.CenikNaObdobi.PlatnyDo >= datumCeny);
+                    x.CenikNaObdobi.PlatnyDo >= datumCeny.Date);
 
             if (!posilatVse)
             {
@@ -1796,7 +1796,7 @@ public static class DotykackaSynchronizace
                 x.Produkt.Oid == produkt.Oid &&
                 x.CenikNaObdobi.Cenik.Oid == cenik.Oid &&
                 x.CenikNaObdobi.PlatnyOd <= datum &&
-                x.CenikNaObdobi.PlatnyDo >= datum);
+                x.CenikNaObdobi.PlatnyDo >= datum.Date);
 
         if (cenaProduktu == null)
             return (0m, 0m);
