@@ -590,7 +590,8 @@ namespace Alvilia.Aplikace
                 if (t.IsPersistent)
                 {
                     var nazev = t.ClassType.GetLocalName();
-                    PridejPodstatneJmeno(nazev);
+                    if (nazev != null && !SklonovaniPodstatnychJmen.ContainsKey(nazev.ToLower()))
+                        PridejPodstatneJmeno(nazev);
                 }
             }
 
