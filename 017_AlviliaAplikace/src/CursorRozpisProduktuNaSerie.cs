@@ -35,8 +35,9 @@ public class CursorRozpisProduktuNaSerie : INotifyPropertyChanged
                 return;
 
             _serie = value;
-            // The notification names MnozstviSkladem, which itself raises no notification when
+            // Notifies Serie, and also MnozstviSkladem, which itself raises no notification when
             // set.
+            PropertyChanged?.Invoke(this, new(nameof(Serie)));
             PropertyChanged?.Invoke(this, new(nameof(MnozstviSkladem)));
         }
     }
