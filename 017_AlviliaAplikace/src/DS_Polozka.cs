@@ -72,11 +72,11 @@ namespace Alvilia.Aplikace
                 }
 
                 // Items whose code has no matching product keep their current supplier. An item
-                // with a null Polozka makes TryGetValue throw.
+                // with a null Polozka is skipped.
                 foreach (var polozka in prostor.Query<DS_Polozka>().ToList())
                 {
 
-                    if (slovnikKontaktuProduktuANazvuDodavatele.TryGetValue(polozka.Polozka, out DS_Firma dodavatel))
+                    if (polozka.Polozka != null && slovnikKontaktuProduktuANazvuDodavatele.TryGetValue(polozka.Polozka, out DS_Firma dodavatel))
                     {
                         polozka.Dodavatel = dodavatel;
                     }
