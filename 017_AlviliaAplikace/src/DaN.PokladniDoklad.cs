@@ -444,17 +444,17 @@ namespace Alvilia.Aplikace
                                             if (item.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba)
                                             {
                                                 zaklad1 += item.ZakladCM;
-                                                dph1 = item.DanPovinnostCM;
+                                                dph1 += item.DanPovinnostCM;
                                             }
                                             else if (item.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba)
                                             {
                                                 zaklad_snizena1 += item.ZakladCM;
-                                                dph_snizena1 = item.DanPovinnostCM;
+                                                dph_snizena1 += item.DanPovinnostCM;
                                             }
                                             else if (item.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba)
                                             {
                                                 zaklad_snizena21 += item.ZakladCM;
-                                                dph_snizena21 = item.DanPovinnostCM;
+                                                dph_snizena21 += item.DanPovinnostCM;
                                             }
                                             else
                                             {
@@ -477,7 +477,8 @@ namespace Alvilia.Aplikace
                                             pom = Torravio.Framework.AXMath.Round(castka_radek / celkem, 6);
                                             zaklad1 = Torravio.Framework.AXMath.Round(zaklad1 * pom, 2);
                                             dph1 = Torravio.Framework.AXMath.Round(dph1 * pom, 2);
-                                            zaklad_snizena1 = Torravio.Framework.AXMath.Round(dph_snizena1 * pom, 2);
+                                            zaklad_snizena1 = Torravio.Framework.AXMath.Round(zaklad_snizena1 * pom, 2);
+                                            dph_snizena1 = Torravio.Framework.AXMath.Round(dph_snizena1 * pom, 2);
                                             zaklad_snizena21 = Torravio.Framework.AXMath.Round(zaklad_snizena21 * pom, 2);
                                             dph_snizena21 = Torravio.Framework.AXMath.Round(dph_snizena21 * pom, 2);
                                             bezdph1 = castka_radek - zaklad1 - dph1 - zaklad_snizena1
@@ -1036,14 +1037,15 @@ namespace Alvilia.Aplikace
                 else
                 {
                     // Najdu i odpovídající ucetní zápis.
+                    UcetniZapis zapisHlavicky = ZapisObratuPokladny ?? samostatnejDPennyZap327;
                     UcetniZapis uzapisBily = UcetniZapisy
-                        .Where(x => x.Zapis == ZapisObratuPokladny.Zapis && x.Ucet == ucetBily && x.Strana == StranaBila)
+                        .Where(x => x.Zapis == zapisHlavicky.Zapis && x.Ucet == ucetBily && x.Strana == StranaBila)
                         .FirstOrDefault();
                     if (uzapisBily == null)
                     {
                         uzapisBily = new UcetniZapis(this.Session);
-                        uzapisBily.Zapis = ZapisObratuPokladny.Zapis;
-                        uzapisBily.Radek = UcetniZapisy.Where(x => x.Zapis == ZapisObratuPokladny.Zapis).Max(x => x.Radek) + 1;
+                        uzapisBily.Zapis = zapisHlavicky.Zapis;
+                        uzapisBily.Radek = UcetniZapisy.Where(x => x.Zapis == zapisHlavicky.Zapis).Max(x => x.Radek) + 1;
                         uzapisBily.Datum = this.Datum;
                         uzapisBily.UcetniMesic = rc;
                         uzapisBily.Ucet = ucetBily;
