@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Always returns true. Failures show up only as a log entry truncated to 100 characters.
+        /// Returns false on failure, which is also logged as an entry truncated to 100 characters.
         /// </summary>
         protected async override Task<bool> Run(DaktelaSynchronizaceParams input)
         {
@@ -170,6 +170,7 @@ namespace Alvilia.Aplikace
                 var msg = (e.InnerException != null) ? e.InnerException.ToString() : e.ToString();
                 // Keeps the log entry short, using the inner exception when there is one.
                 input.Log(msg.Length > 100 ? msg.Substring(0, 100) : msg);
+                return false;
             }
 
 
