@@ -184,8 +184,8 @@ namespace Alvilia.Aplikace
         {
             // Null is treated as the whole-record key.
             if (propertyName == null) propertyName = "";
-            // Throws if the role has no ACL for this type, since the lookup is then null.
-            if (PravaPrihlaseneRoleKDatum.Contains(propertyName))
+            // When the role has no ACL for this type the lookup is null and no right is found.
+            if (PravaPrihlaseneRoleKDatum?.Contains(propertyName) == true)
             {
                 foreach (var item in PravaPrihlaseneRoleKDatum[propertyName])
                 {
@@ -221,8 +221,9 @@ namespace Alvilia.Aplikace
         public CriteriaOperator DejFiltrDatPrihlaseneRole()
         {
             var acl = SupervisorKlasikCore.ProstrediUzivatele.DejAclTypu(Oid);
-            // Reading Count touches the lookup and throws when acl is null, before the filter is
-            // parsed.
+            if (acl == null)
+                return null;
+            // Reading Count touches the lookup before the filter is parsed.
             _ = acl.Lookup.Count;
             return CriteriaOperator.Parse(acl.FiltrDat);
         }
