@@ -29,8 +29,8 @@ namespace Alvilia.Aplikace
         public override object GetOldValue(object theObject) => null;
         public override object GetValue(object theObject)
         {
-            // Unlike the alias, this also matches subclasses of T.
-            if (theObject is T)
+            // Like the alias, this matches only the exact type T.
+            if (theObject != null && theObject.GetType() == typeof(T))
                 return (T)theObject;
             return null;
         }
