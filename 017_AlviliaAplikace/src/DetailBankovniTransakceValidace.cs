@@ -175,8 +175,9 @@ namespace Alvilia.Aplikace
                             //odstraníme vše 
                             if (data.PohybSaldokonta != null)
                             {
-                                // The movement is deleted but its reference is kept on the line.
+                                // The movement is deleted and its reference is cleared on the line.
                                 data.PohybSaldokonta.Delete();
+                                data.PohybSaldokonta = null;
                             }
                         }
                         else //je PolozkaSalda
@@ -213,7 +214,7 @@ namespace Alvilia.Aplikace
                                     data.PohybSaldokonta.Objekt = data.Transakce?.Doklad?.GUID;
                                     data.PohybSaldokonta.Strana = StranaPohybuSaldokonta.Oni;
                                     //kurz, castka
-                                    if (data.Transakce?.Doklad.Mena == data.PolozkaSalda.Mena)
+                                    if (data.Transakce?.Doklad?.Mena == data.PolozkaSalda.Mena)
                                     {
                                        // The amount is taken from the open balance only when the
                                        // document currency equals the item currency. Otherwise the
@@ -243,7 +244,7 @@ namespace Alvilia.Aplikace
                                     data.PohybSaldokonta.Datum = data.Transakce.Datum;
                                     data.PohybSaldokonta.Objekt = data.Transakce?.Doklad?.GUID;
                                     data.PohybSaldokonta.Strana = StranaPohybuSaldokonta.My;
-                                    if (data.Transakce?.Doklad.Mena == data.PolozkaSalda.Mena)
+                                    if (data.Transakce?.Doklad?.Mena == data.PolozkaSalda.Mena)
                                     {
                                         data.Castka = data.PolozkaSalda.MameZaplatit;
                                     }
