@@ -275,10 +275,13 @@ namespace Alvilia.Aplikace
                                             if (mju?.VratitEuropalety == true)
                                             {
                                                 // The EUR service counts all stored packages whose
-                                                // unit returns Euro pallets, not only this parcel;
-                                                // e.g. 3 such pallets give "EUR:3" on every parcel
-                                                // that has one.
+                                                // unit returns Euro pallets, plus parcels without a
+                                                // stored package when the default unit returns them,
+                                                // not only this parcel; e.g. 3 such pallets give
+                                                // "EUR:3" on every parcel that has one.
                                                 var ic = doklad.Balikobot.Where(x => x.MJ?.VratitEuropalety ?? false).Count();
+                                                if (zd.VychoziManimulacniJednotka?.VratitEuropalety == true)
+                                                    ic += Math.Max(0, pocetbaliku - dodaci.Balikobot.Count);
                                                 data.Add("services", "EUR:" + ic.ToString());
                                             }
                                         }
