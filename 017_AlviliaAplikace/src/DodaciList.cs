@@ -469,22 +469,24 @@ namespace Alvilia.Aplikace
 
                                         bool vseok = true;
                                         // Every package that still has a carrier ID is withdrawn
-                                        // in one request; only the status of the first result is
-                                        // read, so one status decides the outcome for the whole
-                                        // note.
+                                        // in one request; each result is matched to its package by
+                                        // position, and the first non-200 status decides the
+                                        // outcome for the whole note.
                                         var packages = dodak.Balikobot.OrderByDescending(x => x.Oid).Where(x => x.PackageID > 0);
+                                        var poradi = packages.ToArray();
+                                        var vysledky = (await bbc.Drop(poradi.Select(x => x.PackageID).ToArray())).Select(x => x?.Status ?? 0).ToArray();
                                         // A missing or empty response gives status 0, which falls
                                         // into the generic error branch.
-                                        var status = (await bbc.Drop(packages.Select(x => x.PackageID).ToArray())).FirstOrDefault()?.Status ?? 0;
+                                        var status = vysledky.Where(x => x != 200).DefaultIfEmpty(vysledky.Length > 0 ? 200 : 0).First();
 
-                                        // On 200 each withdrawn package has its carrier ID, label,
+                                        // Each package whose result is 200 has its carrier ID, label,
                                         // tracking link, carrier and status cleared and its change
                                         // time set to one shared timestamp, so it can be submitted
                                         // again later.
-                                        if (status == 200)
+                                        if (vysledky.Contains(200))
                                         {
                                             var now = DateTime.Now;
-                                            foreach (var bb in packages)
+                                            foreach (var bb in poradi.Where((x, i) => i < vysledky.Length && vysledky[i] == 200))
                                             {
                                                 //                                                200  OK
                                                 //260  partial_content Částečně úspěšný požadavek v rámci vícekusové zásilky
@@ -502,7 +504,7 @@ namespace Alvilia.Aplikace
                                                 bb.DatumZmenyStavu = now;
                                             }
                                         }
-                                        else
+                                        if (status != 200)
                                         {
                                             string ress = "Chyba balíkobot";
                                             if (status == 404)
