@@ -328,7 +328,7 @@ namespace Alvilia.Aplikace
                         }
                         foreach (PohybProduktu pp in data.PohybyProduktu)
                         {
-                            if (pp.Produkt != null && pp.Doklad != null && (pp.RadekSady == null || pp.RadekSady != pp)) // sady - u subproduktu v sadě se počítá cena sady, ne produktu
+                            if (pp.Produkt != null && pp.Doklad != null && (pp.RadekSady == null || pp.RadekSady == pp)) // sady - u subproduktu v sadě se počítá cena sady, ne produktu
                             {
                                 if (prevestNaCenuSDph)
                                 {
@@ -1183,7 +1183,7 @@ namespace Alvilia.Aplikace
                     // When dispatch quantities are in use, the line total of a single product is
                     // recomputed to 2 decimals as unit price times dispatched quantity, for
                     // example 12.345 × 3 = 37.04. Sets keep the total from the order row.
-                    if (nastaveno && !pohyb.JeSada) // cenu jen u jednotlivých produktů
+                    if (nastaveno && !pohyb.JeSada && radek.VyskladnitMnozstvi != null) // cenu jen u jednotlivých produktů
                         pohyb.CastkaVynos = AXMath.Round((radek.CenaVynos * (decimal)radek.VyskladnitMnozstvi.Value), 2);
                     else
                         pohyb.CastkaVynos = radek.CastkaVynos;
@@ -1356,6 +1356,7 @@ namespace Alvilia.Aplikace
                                 {
                                     protokol += $"FV nelze vytvořit{Environment.NewLine} {vysledekFV}{Environment.NewLine}";
                                     textChyby = $"Chyba při vytvoření fakt. pro skupinu: {Fakturace.Skupina}";
+                                    space.Prerusit(false);
                                 }
                                 else
                                 {
@@ -1371,6 +1372,7 @@ namespace Alvilia.Aplikace
                                     {
                                         protokol += $"FV nelze uložit{Environment.NewLine} {space.Exception?.Message}{Environment.NewLine}";
                                         textChyby = $"Chyba při vytvoření FV: {space.Exception?.Message}";
+                                        space.Prerusit(false);
                                     }
                                 }
                             }
@@ -1488,7 +1490,13 @@ namespace Alvilia.Aplikace
 
                                     textChyby = "";
                                     List<int> lsoids = new() { dodak.id };
-                                    faktura.NactiPohybyZDodacichListu(lsoids, ref textChyby);
+                                    if (!faktura.NactiPohybyZDodacichListu(lsoids, ref textChyby))
+                                    {
+                                        chyby += $"DL {dodak.doklad} (OID {dodak.id}) - FV nejde vytvořit{Environment.NewLine} {textChyby}{Environment.NewLine}";
+                                        OKVse = false;
+                                        dodaciKFaktuvaciSpace.Prerusit(false);
+                                        continue;
+                                    }
                                     int zaokrouhloval = dodak.zaokrouhleni;
                                     // DUZP and the issue date are the delivery date, or today when
                                     // there is none. Rounding places are copied from the note.

@@ -445,9 +445,13 @@ namespace Alvilia.Aplikace
                                 invoiceNumber = "";
                                 var oidsDL = new List<int>();
                                 oidsDL.Add(dl.Oid);
-                                fv2.NactiPohybyZDodacichListu(dl, ref invoiceNumber);
-
-                                if (session.Save(true))
+                                if (!fv2.NactiPohybyZDodacichListu(dl, ref invoiceNumber))
+                                {
+                                    ok = false;
+                                    chyby += $" FV nejde vytvořit{Environment.NewLine} {invoiceNumber}";
+                                    session.Prerusit(false);
+                                }
+                                else if (session.Save(true))
                                 {
                                     fvs.Add(fv2);
                                     chyby += $" FV {fv2.ThisString}";
@@ -457,6 +461,7 @@ namespace Alvilia.Aplikace
                                 {
                                     ok = false;
                                     chyby += $"FV nejde uložit{Environment.NewLine} {session.Exception?.Message}";
+                                    session.Prerusit(false);
                                 }
                                 
 
@@ -966,9 +971,14 @@ namespace Alvilia.Aplikace
                                     invoiceNumber = "";
                                     var oidsDL = new List<int>();
                                     oidsDL.Add(dl.Oid);
-                                    fv2.NactiPohybyZDodacichListu(dl, ref invoiceNumber);
-
-                                    if (session.Save(true))
+                                    if (!fv2.NactiPohybyZDodacichListu(dl, ref invoiceNumber))
+                                    {
+                                        ok = false;
+                                        chyby += $" FV nejde vytvořit - {invoiceNumber}{Environment.NewLine}";
+                                        zpracovano = "";
+                                        session.Prerusit(false);
+                                    }
+                                    else if (session.Save(true))
                                     {
                                         fvs.Add(fv2);
                                         chyby += $" FV {fv2.ThisString}";
@@ -980,6 +990,7 @@ namespace Alvilia.Aplikace
                                         ok = false;
                                         chyby += $" FV nejde uložit - {session.Exception?.Message}{Environment.NewLine}";
                                         zpracovano = "";
+                                        session.Prerusit(false);
                                     }
                                 }
                             }
