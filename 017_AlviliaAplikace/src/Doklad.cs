@@ -2801,6 +2801,7 @@ namespace Alvilia.Aplikace
             catch (Exception ex)
             {
                 chyby = chyby + string.Format("Neočekávaná chyba - {0}{1}", ex.Message, Environment.NewLine);
+                vysledek = false;
             }
 
 
@@ -2950,9 +2951,10 @@ namespace Alvilia.Aplikace
                     }
 
                     // Document rows (group 0) add their national-currency amounts. Advance rows
-                    // hold already negated values, so subtracting them adds them back. For
-                    // example, a 1000 base with a 400 advance base gives group 0 with 1000 and
-                    // group 1 with -400, so group 2 gets 1000 - (-400) = 1400.
+                    // hold the deducted amounts as positive values (their VAT rows are negative
+                    // and are negated above), so subtracting them deducts them. For example, a
+                    // 1000 base with a 400 advance base gives group 0 with 1000 and group 1 with
+                    // 400, so group 2 gets 1000 - 400 = 600.
                     if (sDph.SkupinaCislo == 0)
                     {
                         newSDPH.Zaklad += sDph.ZakladKc;
