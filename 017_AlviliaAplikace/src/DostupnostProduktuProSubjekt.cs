@@ -54,7 +54,7 @@ public class DostupnostProduktuProSubjekt : DatovyObjekt
         // out-of-stock branch. Zero and negative quantities do too.
         if (dostupnostMnozstvi > 0.0)
         {
-            // A mapped state is kept only when stock is positive. Otherwise the subject's in-stock
+            // A mapped state is kept. Otherwise the subject's in-stock
             // default is used.
             dostupnost = dostupnost ?? subjekt.DostupnostSkladem;
             skladem = true;
@@ -62,9 +62,9 @@ public class DostupnostProduktuProSubjekt : DatovyObjekt
         }
         else
         {
-            // Overwrites any mapped state, so a mapping never selects the state of an out-of-stock
-            // item.
-            dostupnost = subjekt.DostupnostNeSkladem;
+            // A mapped state is kept. Otherwise the subject's out-of-stock
+            // default is used.
+            dostupnost = dostupnost ?? subjekt.DostupnostNeSkladem;
             skladem = false;
             mnozstvi = 0.0;
         }
