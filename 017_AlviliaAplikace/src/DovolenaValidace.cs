@@ -395,7 +395,7 @@ namespace Alvilia.Aplikace
             return false;
 
          DateTime? posledniUzavrenyDen = ValidaceZamestnanecDovolena.DejPosledniUzavrenyDenMezd();
-         return posledniUzavrenyDen.HasValue && data.DatumOd.Date <= posledniUzavrenyDen.Value.Date;
+         return posledniUzavrenyDen.HasValue && (data.DatumOd.Date <= posledniUzavrenyDen.Value.Date || ValidaceZamestnanecDovolena.BylZacatekUzavren(data, posledniUzavrenyDen.Value));
       }
 
 
@@ -463,7 +463,16 @@ namespace Alvilia.Aplikace
             return false;
 
          DateTime? posledniUzavrenyDen = DejPosledniUzavrenyDenMezd();
-         return posledniUzavrenyDen.HasValue && data.DatumOd.Date <= posledniUzavrenyDen.Value.Date;
+         return posledniUzavrenyDen.HasValue && (data.DatumOd.Date <= posledniUzavrenyDen.Value.Date || BylZacatekUzavren(data, posledniUzavrenyDen.Value));
+      }
+
+
+      // A saved record whose original start lies in a closed period stays closed, whatever the new start.
+      internal static bool BylZacatekUzavren(DatovyObjekt data, DateTime posledniUzavrenyDen)
+      {
+         var clenDatumOd = data.ClassInfo.GetMember(nameof(ZamestnanecDovolena.DatumOd));
+         return !data.IsNew && clenDatumOd.GetModified(data) && clenDatumOd.GetOldValue(data) is DateTime puvodniOd &&
+                puvodniOd != DateTime.MinValue && puvodniOd.Date <= posledniUzavrenyDen.Date;
       }
 
 
