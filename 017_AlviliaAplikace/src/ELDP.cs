@@ -32,9 +32,9 @@ namespace Alvilia.Aplikace
                     string co = adresa.CisloOrientacni?.Trim();
                     if (!string.IsNullOrWhiteSpace(cp) && !string.IsNullOrWhiteSpace(co))
                         return $"{cp}/{co}";
-                    // If only one number is filled, it returns that one. A whitespace-only cp is
-                    // returned as is, because only the joined form checks both values for blank.
-                    return cp ?? co ?? string.Empty;
+                    // If only one number is filled, it returns that one. A blank cp is skipped in
+                    // favour of co.
+                    return !string.IsNullOrWhiteSpace(cp) ? cp : co ?? string.Empty;
                 }
 
                 // Fallback na legacy include-in-string
@@ -351,6 +351,7 @@ namespace Alvilia.Aplikace
             int dobyOdectu = 0;
             int vylouceneDny = 0, vylouceneDnyAll = 0;
             int b2RealnyPocetVylouceny = 0;
+            int mesicDoExport = 0;
 
             for (int i = 1; i <= pocetRadku; i++)
             {
@@ -358,7 +359,6 @@ namespace Alvilia.Aplikace
                 this.Prubeh.Add(r);
                 int mesicOd = datumOd.Month;
                 int mesicDo = datumDo.Month;
-                int mesicDoExport = mesicDo;
 
                 if (i == 1)
                 {
