@@ -284,10 +284,10 @@ public static partial class ExportProduktu
                 return;
             }
 
-            // Unlike the Velnolio export, validity is not checked here; the period with the latest
-            // PlatnyOd wins even if it is no longer valid. The error text still names price list C
+            // As in the Velnolio export, only valid periods are considered; the valid period with
+            // the latest PlatnyOd wins. The error text still names price list C
             // whatever kodCeniku holds.
-            var ceniky = session.Query<CenikNaObdobi>().Where(x => x.Cenik != null && x.Cenik.Kod == kodCeniku).OrderByDescending(x => x.PlatnyOd).FirstOrDefault();
+            var ceniky = session.Query<CenikNaObdobi>().Where(x => x.Cenik != null && x.Cenik.Kod == kodCeniku && x.JePlatny).OrderByDescending(x => x.PlatnyOd).FirstOrDefault();
             if (ceniky == null)
             {
                 protokol = "Chyba, nenalezen platný ceník C";
@@ -562,6 +562,7 @@ public static partial class ExportProduktu
                 if (eshopMall == null)
                 {
                     uzivatelskeHlaseni = $"MALL - nenalezen v číselníku Eshopů";
+                    SupervisorCore.HideWaitForm();
                     return null;
                 }
                 if (eshopMall.Sklad != null)
@@ -633,8 +634,8 @@ public static partial class ExportProduktu
             // gets the elements built so far.
             SupervisorCore.LogException(ex);
         }
-        // The early return inside try skips this line, so when no Mall record exists the wait
-        // window is never hidden.
+        // The early return inside try skips this line, so it hides the wait window itself when
+        // no Mall record exists.
         SupervisorCore.HideWaitForm();
         return vratit;
     }
@@ -748,12 +749,13 @@ public static partial class ExportProduktu
                 if (eshop == null)
                 {
                     uzivatelskeHlaseni = $"GALMERIA - nenalezen v číselníku Eshopů";
+                    SupervisorCore.HideWaitForm();
                     return null;
                 }
                 int? oidSklad = eshop.Sklad?.Oid;
-                // The period query reads eshop.Cenik.Oid without a null check, unlike the Mall
+                // The period query is skipped when eshop.Cenik is null, as in the Mall
                 // export; a null oidCenikNaObdobi switches the price to Produkt.Cena.
-                int? oidCenikNaObdobi = session.Query<CenikNaObdobi>()
+                int? oidCenikNaObdobi = eshop.Cenik == null ? null : session.Query<CenikNaObdobi>()
                                                    .Where(x => x.Cenik.Oid == eshop.Cenik.Oid)
                                                    .OrderByDescending(x => x.PlatnyOd).FirstOrDefault()?.Oid;
                 var produkty = session.Query<Produkt>().Where(x => x.KodyEshop.Any(y => y.Eshop.Oid == eshop.Oid && y.Exportovat));
