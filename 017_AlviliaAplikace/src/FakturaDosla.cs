@@ -125,7 +125,7 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                return SpolecneFunkce.DejSpdQrKodPlatby(BankovniUcet, Castka, Mena, PolozkaSalda.VariabilniSymbol, PolozkaSalda.KonstantniSymbol, PolozkaSalda.SpecifickySymbol);
+                return SpolecneFunkce.DejSpdQrKodPlatby(BankovniUcet, Castka, Mena, PolozkaSalda?.VariabilniSymbol, PolozkaSalda?.KonstantniSymbol, PolozkaSalda?.SpecifickySymbol);
             }
         }
 
@@ -264,7 +264,7 @@ namespace Alvilia.Aplikace
         [PersistentAlias("PolozkaSalda.DatumSplatnosti")]
         public DateTime Splatna
         {
-            get { return AXEvaluateAlias<DateTime>("DatumSplatnost", true, false); }
+            get { return AXEvaluateAlias<DateTime>("Splatna", true, false); }
         }
 
         [AXBindable("Uhrazeno dne"), 
@@ -857,7 +857,7 @@ namespace Alvilia.Aplikace
             }
             Session.GetObjectByKey<Mena>(Mena.OidNarodniMeny);
             UcetniZapis ZapisZavazku = new UcetniZapis(DatovyProstor);
-            var PolozkaSaldaZavazek = PohybSaldokonta.PolozkaSalda;
+            var PolozkaSaldaZavazek = PohybSaldokonta?.PolozkaSalda;
             var UcetZavazku = PolozkaSaldaZavazek?.Ucet;
             if (PolozkaSaldaZavazek == null)
             {
@@ -895,7 +895,9 @@ namespace Alvilia.Aplikace
                 decimal kurzNaNarCastka = 0;
 
 
-                kurzNaNarCastka = AXMath.Round(bila.CastkaBezDph * Convert.ToDecimal(KurzMeny), 2);
+                kurzNaNarCastka = SupervisorKlasikCore.Nastaveni.NeprimaKotace
+                    ? AXMath.Round(bila.CastkaBezDph / Convert.ToDecimal(KurzMeny), 2)
+                    : AXMath.Round(bila.CastkaBezDph * Convert.ToDecimal(KurzMeny), 2);
 
                 Ucet ucetBily = bila.Ucet;
                 if (ucetBily == null)
