@@ -868,8 +868,20 @@ namespace Alvilia.Aplikace
                 {
                     jeJichVice = false;
                 }
+                List<RadekFakturyDosle> noveRadky = new List<RadekFakturyDosle>();
+                List<Prijemka> nactene = new List<Prijemka>();
                 foreach (Prijemka prijemka in prijemky)
                 {
+                    if (prijemka.FakturaDosla != null)
+                    {
+                        if (prijemka.FakturaDosla.Oid != faktura.Oid)
+                        {
+                            chyba = string.Format("Příjemka {0} nepřevzata, již přiřazena k faktuře {1}", prijemka.ThisString, prijemka.FakturaDosla.ThisString);
+                            bezChyb = false;
+                            continue;
+                        }
+                    }
+
                     // Prepise dodavatele na jeho PS
                     var prip = prijemka.Subjekt;
                   
@@ -956,25 +968,15 @@ namespace Alvilia.Aplikace
                         }
                     }
                     prazdna = false;
-
-                    if (prijemka.FakturaDosla != null)
-                    {
-                        if (prijemka.FakturaDosla.Oid != faktura.Oid)
-                        {
-                            chyba = string.Format("Příjemka {0} nepřevzata, již přiřazena k faktuře {1}", prijemka.ThisString, prijemka.FakturaDosla.ThisString);
-                            bezChyb = false;
-                            continue;
-                        }
-                    }
                     
                     //vytvoření jednoho kumulovaného řádku
                     RadekFakturyDosle rf = new RadekFakturyDosle(faktura.Session);
 
-                    // A receipt already linked to this invoice replaces all existing rows, so
-                    // loading it again does not add a second row.
+                    // A receipt already linked to this invoice replaces the rows that existed
+                    // before this load, so loading it again does not add a second row.
                     if (prijemka.FakturaDosla != null)
                     {
-                        foreach (RadekFakturyDosle item in faktura.Radky.ToList())
+                        foreach (RadekFakturyDosle item in faktura.Radky.Except(noveRadky).ToList())
                         {
                             item.Delete();
                         }
@@ -983,6 +985,8 @@ namespace Alvilia.Aplikace
                     faktura.Radky.Add(rf);
                     rf.Castka = prijemka.CastkaBezDPH;
                     rf.Prijemka = prijemka;
+                    noveRadky.Add(rf);
+                    nactene.Add(prijemka);
 
                     Ucet analytickyUcet = null;
                     // The account comes from the link between the first stock item's DP and its
@@ -1017,9 +1021,9 @@ namespace Alvilia.Aplikace
                         }
                     }
                 }
-                // Only the first receipt is linked to the invoice with its unbilled product
+                // Only the first loaded receipt is linked to the invoice with its unbilled product
                 // movements.
-                doplnFakturuZPrijemek(faktura, prijemky);
+                doplnFakturuZPrijemek(faktura, nactene);
             }
 
             SupervisorCore.HideWaitForm();
