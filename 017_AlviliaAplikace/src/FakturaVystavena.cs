@@ -1551,10 +1551,11 @@ namespace Alvilia.Aplikace
                         currSpotrebniDanKC = Torravio.Framework.AXMath.Round(radek.SpotrebniDan * Convert.ToDecimal(KurzMeny), 2);
                     }
 
-                    // The national-currency revenue is reduced by the tax in document currency,
-                    // and the document-currency revenue by the tax in national currency. The tax
-                    // entry below swaps the two the same way, so each side is reduced by the same
-                    // amount it later receives.
+                    // The row's duty is already in national currency (PohybProduktu computes it from
+                    // the national rates), so it reduces the national-currency revenue as it is, and
+                    // the rate-applied value reduces the document-currency revenue. The tax entry
+                    // below receives the same amounts, so each side is reduced by the same amount it
+                    // later receives.
                     currCastkaKC = currCastkaKC - currSpotrebniDanCM;
                     currCastkaKCEET = currCastkaKCEET - currSpotrebniDanKC;
 
@@ -2704,13 +2705,15 @@ namespace Alvilia.Aplikace
                 faktStorno.ZkopirujSidloZ(faktData);
             }
 
-            if (faktStorno.DodaciAdresaShodna)
+            if (faktData.DodaciAdresaShodna)
             {
                 faktStorno.DodaciAdresaShodna = true;
             }
-            else
+            else if (faktData.ProvozovnaAdresa != null)
             {
                 faktStorno.DodaciAdresaShodna = false;
+                if (faktStorno.ProvozovnaAdresa == null)
+                    faktStorno.ProvozovnaAdresa = new PostovniAdresa(faktStorno.Session);
                 faktStorno.ProvozovnaAdresa.Adresat1 = faktData.ProvozovnaAdresa.Adresat1;
                 faktStorno.ProvozovnaAdresa.Adresat2 = faktData.ProvozovnaAdresa.Adresat2;
                 faktStorno.ProvozovnaAdresa.Ulice = faktData.ProvozovnaAdresa.Ulice;
