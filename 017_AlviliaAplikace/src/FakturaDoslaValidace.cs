@@ -823,12 +823,13 @@ namespace Alvilia.Aplikace
         /// </summary>
         public virtual bool NactiPohybyZPrijemek(FakturaDosla faktura, IEnumerable<Prijemka> prijemky, ref string chyba)
         {
-            // Row events are suspended for the whole load; the early return below leaves them
-            // suspended.
+            // Row events are suspended for the whole load; the early return below resumes them.
             faktura.Radky.SuspendChangedEvents();
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
+                faktura.Radky.ResumeChangedEvents();
                 return false;
             }
 
@@ -1039,6 +1040,7 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
                 return false;
             }
 
@@ -1084,6 +1086,8 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
+                faktura.Radky.ResumeChangedEvents();
                 return false;
             }
             bool OK = true;
@@ -1291,6 +1295,7 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
                 return false;
             }
 

@@ -121,6 +121,7 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
                 return false;
             }
             List<DodaciList> dodaky = new List<DodaciList>();
@@ -152,6 +153,8 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
+                faktura.Radky.ResumeChangedEvents();
                 return false;
             }
             bool lzeZamykat = true;
@@ -165,6 +168,8 @@ namespace Alvilia.Aplikace
             catch
             {
                 ProtokolDotazuDokladu.Zobrazit(DataSpace, "Nekompletní číselník vazeb DP-MS.");
+                SupervisorCore.HideWaitForm();
+                faktura.Radky.ResumeChangedEvents();
                 return false;
             }
 
@@ -718,6 +723,7 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
                 return false;
             }
             List<Vydejka> vydejky = new List<Vydejka>();
@@ -747,6 +753,8 @@ namespace Alvilia.Aplikace
             if (faktura.DatovyProstor.ReadOnly)
             {
                 chyba = "Faktura není ve stavu editace";
+                SupervisorCore.HideWaitForm();
+                faktura.Radky.ResumeChangedEvents();
                 return false;
             }
             bool lzeZamykat = true;
@@ -760,6 +768,8 @@ namespace Alvilia.Aplikace
             catch
             {
                 ProtokolDotazuDokladu.Zobrazit(DataSpace, "Nekompletní číselník vazeb DP-MS.");
+                SupervisorCore.HideWaitForm();
+                faktura.Radky.ResumeChangedEvents();
                 return false;
             }
 
@@ -798,9 +808,9 @@ namespace Alvilia.Aplikace
                     Subjekt subjektFaktury = vydejka.Subjekt;
                     if (povolitRuzneOdberatele && faktura.Subjekt != null && faktura.Subjekt != subjektFaktury)
                     {
-                        if (faktura.Subjekt.PravniSubjekt == subjektFaktury.PravniSubjekt)
+                        if (faktura.Subjekt?.PravniSubjekt == subjektFaktury?.PravniSubjekt)
                         {
-                            subjektFaktury = subjektFaktury.PravniSubjekt;
+                            subjektFaktury = subjektFaktury?.PravniSubjekt;
                         }
                         else
                         {
@@ -871,7 +881,19 @@ namespace Alvilia.Aplikace
                     {
                         faktura.Zapati = vydejka.Zapati;
                     }
-                    faktura.Mena = vydejka.Mena;
+                    if (faktura.Mena != vydejka.Mena)
+                    {
+                        if (prvni)
+                        {
+                            faktura.Mena = vydejka.Mena;
+                        }
+                        else
+                        {
+                            chyba = string.Format("Výdejka {0} nepřevzata, rozdílná měna", vydejka.ThisString);
+                            vseOk = false;
+                            continue;
+                        }
+                    }
                     faktura.Popis = vydejka.Popis;
                     if (vydejka.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU)
                     {
