@@ -752,18 +752,19 @@ namespace Alvilia.Aplikace
 
                 // Categories are sent before products, so category codes referenced by products
                 // are already present on the shop.
-                await ExportKategorieAsync();
-                await ExportCenikyAsync();
-                await ExportProduktyAsync(produkty, exportovatObrazky);
-                await ExportSkladoveZasobyAsync(produkty);
+                var vysledek = await ExportKategorieAsync();
+                vysledek &= await ExportCenikyAsync();
+                vysledek &= await ExportProduktyAsync(produkty, exportovatObrazky);
+                vysledek &= await ExportSkladoveZasobyAsync(produkty);
 
                 SupervisorCore.HideWaitForm();
 
                 // Each sub-export logs its own errors and returns false rather than throwing. The
-                // export is therefore recorded and true is returned even if part of it failed.
-                _eshop.ZalogujExport("Full export přes REST API", DateTime.Now);
+                // export is recorded and true is returned only when every part succeeded.
+                if (vysledek)
+                    _eshop.ZalogujExport("Full export přes REST API", DateTime.Now);
 
-                return true;
+                return vysledek;
             }
             catch (Exception ex)
             {
