@@ -97,12 +97,11 @@ namespace Alvilia.Aplikace.FioSchema
 		[JsonProperty("column1")]
 		public Column? Column1 { get; set; }  // Částka v měně účtu
 		/// <summary>
-		/// Newtonsoft reads JSON floats into object as double, so the value must be unboxed as
-		/// double before the decimal cast; a missing column gives 0. An integer in the JSON is
-		/// boxed as long and this cast then throws.
+		/// Newtonsoft reads JSON floats into object as double and integers as long, so the value
+		/// is converted rather than unboxed; a missing column gives 0.
 		/// </summary>
 		[JsonIgnore]
-		public decimal Objem => (decimal)(double)(Column1?.Value ?? 0d);
+		public decimal Objem => Convert.ToDecimal(Column1?.Value ?? 0d);
 
 		[JsonProperty("column14")]
 		public Column? Column14 { get; set; } // Měna účtu
