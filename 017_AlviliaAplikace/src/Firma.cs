@@ -222,11 +222,10 @@ namespace Alvilia.Aplikace
                                     // update; prvniho is reset before the loop because later steps
                                     // in this block reassign it to the start of the yearly range.
                                     DateTime datum = prvniho.AddMonths(i + 1).AddDays(-1).Date;
-                                    // Here the match is on the exact date, not on a month key, so
-                                    // a movement only counts for a month when its Datum.Datum
-                                    // equals that month's last day.
-                                    var polozka = mesicni.FirstOrDefault(n => n.Datum == datum);
-                                    szResult += ((polozka == null) ? "0" : Convert.ToInt32(polozka.Prodej).ToString()) + ";";
+                                    // Here the match is on the month of that date, so every day
+                                    // with sales in that month adds to the month's sum.
+                                    var polozky = mesicni.Where(n => n.Datum?.Year == datum.Year && n.Datum?.Month == datum.Month).ToList();
+                                    szResult += ((polozky.Count == 0) ? "0" : Convert.ToInt32(polozky.Sum(n => n.Prodej)).ToString()) + ";";
                                 }
                                 if (szResult != null && !String.IsNullOrWhiteSpace(szResult.Replace("0;", "")))
                                     firma.ProdejeNahled = szResult;
