@@ -389,7 +389,7 @@ namespace Alvilia.Aplikace
 
             env.Add(new XElement("envelopeId", idHlaseni));
             XElement date = new XElement("Datetime",
-                new XElement("date", $"{DateTime.Today:yyyy-M-d}"),
+                new XElement("date", $"{DateTime.Today:yyyy-MM-dd}"),
                 new XElement("time", $"{DateTime.Now.ToString("T")}"));
             env.Add(date);
             XElement sender = new XElement("Party",
