@@ -18,14 +18,17 @@ namespace Alvilia.Aplikace
         {
             base.OnChanged(data, e);
 
-            if (e.Reason == IAXObjectChangedReasonEnum.DocumentSaved)
+            if (e.Reason == IAXObjectChangedReasonEnum.DocumentValidating)
             {
                 if (data.IsNew)
                 {
                     // aktualni mesic je defaultni kalendarni mesic pro hlaseni, protoze se podava za minuly mesic atd.
                     // pokud je napr. unor (2021 02 14) podava se leden (2021 01)
-                    data.KalendarniRok = DateTime.Today.AddMonths(-1).Year;
-                    data.KalendarniMesic = DateTime.Today.AddMonths(-1).Month;
+                    if (data.KalendarniRok == 0 && data.KalendarniMesic == 0)
+                    {
+                        data.KalendarniRok = DateTime.Today.AddMonths(-1).Year;
+                        data.KalendarniMesic = DateTime.Today.AddMonths(-1).Month;
+                    }
 
                     // najit verzi, pokud existuje
 
