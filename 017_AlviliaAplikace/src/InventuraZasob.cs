@@ -169,9 +169,9 @@ namespace Alvilia.Aplikace {
             if (criteria is null) { return true; }
 
 
-            // The predicate is built for this class's metadata but is evaluated on the line's
+            // The predicate is built for the product's metadata and is evaluated on the line's
             // product.
-            return criteria.CreatePredicate(Session, ClassInfo, false)(radek.Produkt);
+            return criteria.CreatePredicate(Session, Session.GetClassInfo(typeof(Produkt)), false)(radek.Produkt);
         }
 
         [AXBindable("Načteno zjíštěno z mobilu?")]
