@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// Accepts "production" or "sandbox" in any case, with surrounding spaces. Any other value
-        /// is replaced by a guess from the URLs on the next Normalize.
+        /// is replaced by a guess from the URLs on the next Normalize or read of Active.
         /// </summary>
         public string Environment { get; set; }
         public KBEnvironmentConfig Production { get; set; } = new KBEnvironmentConfig();
@@ -75,7 +75,16 @@ namespace Alvilia.Aplikace
         /// re-resolved on each access, so changing Environment switches them all at once.
         /// </summary>
         [JsonIgnore]
-        public KBEnvironmentConfig Active => GetEnvironment(Environment);
+        public KBEnvironmentConfig Active
+        {
+            get
+            {
+                EnsureEnvironments();
+                if (!IsProduction(Environment) && !IsSandbox(Environment))
+                    Environment = InferEnvironment();
+                return GetEnvironment(Environment);
+            }
+        }
 
         public KBEnvironmentConfig GetEnvironment(string environment)
         {
@@ -155,17 +164,21 @@ namespace Alvilia.Aplikace
 
         public static KBJsonConfig Deserialize(string json)
         {
+            return Deserialize(json, true, null);
+        }
+
+        private static KBJsonConfig Deserialize(string json, bool applyDefaults, string environment)
+        {
             if (string.IsNullOrWhiteSpace(json))
-                return new KBJsonConfig().Normalize();
+                return applyDefaults ? new KBJsonConfig().Normalize() : new KBJsonConfig();
 
             // The same JSON is read twice, once in the sectioned form and once as the flat legacy
             // form. Older files keep their fields at the top level.
             var result = JsonSerializer.Deserialize<KBJsonConfig>(json, SerializerOptions) ?? new KBJsonConfig();
             var legacy = JsonSerializer.Deserialize<LegacyKBJsonConfig>(json, SerializerOptions);
-            // Must run before Active is read. It creates missing sections and settles Environment,
-            // which decides the section that receives the legacy values.
-            result.Normalize();
-
+            result.Environment = FirstNonEmpty(environment, result.Environment);
+            // Reading Active creates missing sections and settles Environment, which decides the
+            // section that receives the legacy values.
             var active = result.Active;
             // Values already in the section win. Legacy fields only fill blanks, and only in the
             // active section.
@@ -182,9 +195,10 @@ namespace Alvilia.Aplikace
             active.SoftwareId = FirstNonEmpty(active.SoftwareId, legacy?.SoftwareId);
             active.SoftwareStatement = FirstNonEmpty(active.SoftwareStatement, legacy?.SoftwareStatement);
             active.RegistrationUrl = FirstNonEmpty(active.RegistrationUrl, legacy?.RegistrationUrl);
-            // Run again so a RegistrationApiKey still blank after the merge can take a legacy
-            // OAuthApiKey.
-            active.Normalize();
+            // Defaults are applied after the merge, so a RegistrationApiKey still blank can take a
+            // legacy OAuthApiKey.
+            if (applyDefaults)
+                result.Normalize();
 
             return result;
         }
@@ -194,7 +208,7 @@ namespace Alvilia.Aplikace
             if (provider == null)
                 throw new ArgumentNullException(nameof(provider));
 
-            var result = Deserialize(provider.JsonConfig);
+            var result = Deserialize(provider.JsonConfig, false, null);
             var active = result.Active;
             active.OAuthApiKey = FirstNonEmpty(active.OAuthApiKey, provider.OAuthApiKey);
             active.DataApiKey = FirstNonEmpty(active.DataApiKey, provider.DataApiKey);
@@ -211,7 +225,7 @@ namespace Alvilia.Aplikace
             // fields. ResponseType ends at "code" when every source is blank.
             active.ResponseType = FirstNonEmpty(active.ResponseType, provider.ResponseType, "code");
             active.SoftwareStatement = FirstNonEmpty(active.SoftwareStatement, provider.SoftwareStatement);
-            active.Normalize();
+            result.Normalize();
 
             return result;
         }
@@ -221,7 +235,7 @@ namespace Alvilia.Aplikace
             if (connection == null)
                 throw new ArgumentNullException(nameof(connection));
 
-            var result = Deserialize(connection.JsonConfig);
+            var result = Deserialize(connection.JsonConfig, true, connection.Environment);
             // A non-blank environment on the connection overrides the one stored in its JSON.
             result.Environment = FirstNonEmpty(connection.Environment, result.Environment);
             // Needed because the connection may hold an unrecognised name, which is replaced here
