@@ -57,7 +57,7 @@ public partial class KontrolniHlaseniDPH : DatovyObjekt
         switch (RychlaOdpoved)
         {
             case RychlaOdpovedKHDPHENum.Není_rychlá_odpověď: vyzvaodp = ""; break;
-            case RychlaOdpovedKHDPHENum.Nemám_povinnost_podat_KH: vyzvaodp = "B"; break;
+            case RychlaOdpovedKHDPHENum.Nemám_povinnost_podat_KH: vyzvaodp = "N"; break;
             case RychlaOdpovedKHDPHENum.Potvrzuji_správnost_KH: vyzvaodp = "P"; break;
         }
         // vyzva_odp is omitted entirely when there is no quick reply, rather than written empty.
