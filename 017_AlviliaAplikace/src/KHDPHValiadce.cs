@@ -117,9 +117,9 @@ namespace Alvilia.Aplikace {
 							data.MesicDo = data.Obdobi * 3;
 							data.MesicOd = data.MesicDo - 2;
 						}
-						// Version is counted from VAT returns of the same year and period, not
-						// from earlier control statements.
-						var max = new XPQuery<PriznaniKDPH>(data.Session).Where(x => x.Rok == data.Rok && x.Obdobi == data.Obdobi).Max(x => x.Verze);
+						// Version is counted from earlier control statements of the same year
+						// and period.
+						var max = new XPQuery<KontrolniHlaseniDPH>(data.Session).Where(x => x.Rok == data.Rok && x.Obdobi == data.Obdobi).Max(x => (int?)x.Verze) ?? 0;
 						data.Verze = max + 1;
 					}
 				}
