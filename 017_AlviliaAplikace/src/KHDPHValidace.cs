@@ -102,9 +102,9 @@ namespace Alvilia.Aplikace
                   data.MesicOd = data.MesicDo - 2;
                }
 
-               // The version follows the highest VAT return version for the same year and period;
-               // Max over an empty sequence of int throws in LINQ.
-               int maxverze = data.Session.Query<PriznaniKDPH>().Where(x=> x.Rok == data.Rok && x.Obdobi == data.Obdobi).Max(x => x.Verze);
+               // The version follows the highest control statement version for the same year and
+               // period; Max over an empty sequence of int throws in LINQ.
+               int maxverze = data.Session.Query<KontrolniHlaseniDPH>().Where(x=> x.Rok == data.Rok && x.Obdobi == data.Obdobi).Max(x => (int?)x.Verze) ?? 0;
                data.Verze = maxverze + 1;
             }
          }
