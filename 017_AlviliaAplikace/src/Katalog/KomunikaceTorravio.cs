@@ -49,16 +49,13 @@ namespace Alvilia.Aplikace.Katalog
 
                         if (oidDodavatele > 0)
                         {
-                            // Every existing record of this supplier is deleted and saved before
-                            // the feed is read, so the records set below replace the old set
-                            // rather than adding to it.
+                            // Every existing record of this supplier is deleted and saved with
+                            // the records set below, so they replace the old set rather than
+                            // adding to it.
                             var kodyProduktuProDodavatele = uow.Query<KodProduktuProSubjekt>().Where(x => x.Subjekt.Oid == oidDodavatele);
 
                             foreach (var item in kodyProduktuProDodavatele)
                                 item.Delete();
-
-                            if (!prostor.Save(true))
-                                throw prostor.Exception;
 
                             var dostupnosti = uow.Query<DostupnostProduktuProSubjekt>().Where(x => x.Subjekt.Oid == oidDodavatele).ToDictionary(x => x.Kod);
                             var dodavatel = uow.GetObjectByKey<Firma>(oidDodavatele);
