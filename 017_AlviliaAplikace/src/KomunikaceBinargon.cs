@@ -150,9 +150,9 @@ namespace Alvilia.Aplikace
                                                 objednavka.CiziID = fid;
                                                 objednavka.Poznamka = hlavicka.Attributes().FirstOrDefault(x => x.Name.LocalName == "ObjPozn")?.Value;
                                                 // Orders paid by Essox instalments are never allowed
-                                                // automatic approval. zpusobUhrady must be present
-                                                // here, since Contains is called on it directly.
-                                                objednavka.Schvaleno = ObjednavkaDoslaValidace.MuzeAutomatickySchvalitSPoznamkou(objednavka, !zpusobUhrady.Contains("Essox"));
+                                                // automatic approval. A missing zpusobUhrady counts
+                                                // as not Essox.
+                                                objednavka.Schvaleno = ObjednavkaDoslaValidace.MuzeAutomatickySchvalitSPoznamkou(objednavka, !(zpusobUhrady?.Contains("Essox") ?? false));
                                                 objednavka.Popis += hlavicka.Attributes().FirstOrDefault(x => x.Name.LocalName == "objPoznAdmin")?.Value;
 
                                                 XElement subject = order.Descendants().FirstOrDefault(x => x.Name.LocalName == "subject");
