@@ -78,6 +78,12 @@ namespace Alvilia.Aplikace
                     }
                 }
 
+                if (eshop == null)
+                {
+                    log += $"Eshop {eshopKod} nenalezen.{Environment.NewLine}";
+                    return log;
+                }
+
                 if (id.HasValue)
                 {
                     FakturaVystavena? faktura = session.Query<FakturaVystavena>()
