@@ -48,10 +48,10 @@ namespace Alvilia.Aplikace
 
                     }
 
-                    // An oid of 0 is replaced by 1, so that receipt is exported instead.
+                    // An oid of 0 refers to no receipt and is rejected.
                     if (oid == 0)
                     {
-                        oid = 1;
+                        return ShowAndReturn($"Nenalezena příjemka pro oid = {oid}");
                     }
 
                     using (var prostor = new DatovyProstor<Prijemka>())
@@ -261,7 +261,7 @@ namespace Alvilia.Aplikace
                         }
                         // A dispatch note must go to the warehouse set on the Fulfillment e-shop;
                         // its recipient is that warehouse's subject, not the document's.
-                        if (doklad is Vydejka vydejkaNaSklad  && vydejkaNaSklad.NaSklad != eshop.Sklad)
+                        if (doklad is Vydejka vydejkaNaSklad  && vydejkaNaSklad.NaSklad?.Oid != eshop.Sklad?.Oid)
                         {
                             
                             return ShowAndReturn("Lze exportovat jen výdejky kde pole NaSklad = sklad určený pro Fulfillmnet");
