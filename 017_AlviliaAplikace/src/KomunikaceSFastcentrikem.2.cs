@@ -291,7 +291,7 @@ namespace Alvilia.Aplikace
                         XElement element = new XElement(cns + nazev,
                             new XAttribute("sExternalRecordId", produktvariantazbozi.Oid),
                             new XAttribute("sExternalCommodityMasterId", produktvariantazbozi.Rodic),
-                            new XAttribute("nOrderSlave", produktvariantazbozi.Poradi ?? 0)
+                            new XAttribute("nOrderSlave", produktvariantazbozi.Poradi ?? poradi)
                             );
 
                         root.Add(element);
@@ -345,17 +345,17 @@ namespace Alvilia.Aplikace
 
                 // U některých integrací FastCentrik na poslední stránku stále opakuje tutéž poslední objednávku.
                 // Identifikátor objednávky proto porovnáváme mezi stránkami a při shodě import zastavíme.
-                string souhrn = string.Join("\n", objednavky
+                var klice = objednavky
                     .Select(x => (string)x.Attribute("nOrderId") ?? (string)x.Attribute("sOrderNumber") ?? x.ToString())
-                    .OrderBy(x => x, StringComparer.Ordinal));
-                // The page summary is sorted before joining, so two pages with the same orders in
-                // a different order still count as a repeat. Each order is keyed by nOrderId, then
-                // sOrderNumber, then the whole element's XML. HashSet.Add returns false when the
-                // same summary was already stored.
-                if (!predchoziSouhrny.Add(souhrn))
+                    .ToList();
+                // Each order is keyed by nOrderId, then sOrderNumber, then the whole element's XML.
+                // A page counts as a repeat when every one of its keys was already stored from an
+                // earlier page, regardless of their order on the page.
+                if (klice.All(k => predchoziSouhrny.Contains(k)))
                 {
                     throw new InvalidOperationException($"FastCentrik: stránka {cisloStranky} opakuje již načtené objednávky. Import byl zastaven.");
                 }
+                predchoziSouhrny.UnionWith(klice);
 
                 // Only pages that passed both checks are returned, in page order. The empty page
                 // that ends the loop is not included.
