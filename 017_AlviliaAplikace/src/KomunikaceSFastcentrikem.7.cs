@@ -117,7 +117,7 @@ namespace Alvilia.Aplikace
                         "Commodity_WarehouseStockAvailability");
                     XNamespace sql = "urn: schemas - microsoft - com:xml - sql";
 
-                    XElement xml = new XElement(o + "CommodityWarehouseStockAvailability ",
+                    XElement xml = new XElement(o + "CommodityWarehouseStockAvailability",
                         new XAttribute(XNamespace.Xmlns + "o",
                             o.NamespaceName.ToString()),
                         new XAttribute(XNamespace.Xmlns + "sql",
@@ -125,9 +125,9 @@ namespace Alvilia.Aplikace
 
                     foreach (var line in lines)
                     {
-                        // If SklademExt is null the lifted sum is null and the quantity becomes 0.
+                        // If SklademExt is null only the local quantity is used.
                         // Example: 5 + 3 = 8; with MaximalniZustatek 6 the exported value is 6.
-                        double mnozstvi = (line.Skladem + line.SklademExt).GetValueOrDefault();
+                        double mnozstvi = line.Skladem + line.SklademExt.GetValueOrDefault();
 
                         if (eshop.MaximalniZustatek != null && mnozstvi > eshop.MaximalniZustatek)
                         {
