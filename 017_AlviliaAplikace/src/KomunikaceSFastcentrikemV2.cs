@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Torravio.Framework;
@@ -28,8 +29,9 @@ namespace Alvilia.Aplikace
         /// </summary>
         public static async Task ExportDoFastCentrinkuPouzeZmenenychAsync()
         {
-            // One failing eshop ends the loop for all the remaining ones; the error is only
-            // logged, never rethrown.
+            // A failing eshop does not stop the remaining ones; errors are logged and rethrown
+            // after all eshops have been processed.
+            var chyby = new List<Exception>();
             try
             {
                 using (var s = SupervisorCore.GetSession())
@@ -39,15 +41,28 @@ namespace Alvilia.Aplikace
                         .ToList();
                     foreach (var eshop in eshops)
                     {
-                        // All clients in the loop share the one session opened above.
-                        var client = new FastCentrikApiClient(eshop, s);
-                        await client.ExportZmenenychAsync();
+                        try
+                        {
+                            // All clients in the loop share the one session opened above.
+                            var client = new FastCentrikApiClient(eshop, s);
+                            await client.ExportZmenenychAsync();
+                        }
+                        catch (Exception ex)
+                        {
+                            SupervisorCore.LogException(ex);
+                            chyby.Add(ex);
+                        }
                     }
                 }
             }
             catch (Exception e)
             {
                 SupervisorCore.LogException(e);
+                throw;
+            }
+            if (chyby.Count > 0)
+            {
+                throw new AggregateException(chyby);
             }
         }
 
@@ -70,8 +85,15 @@ namespace Alvilia.Aplikace
                         .ToList();
                     foreach (var eshop in eshops)
                     {
-                        var client = new FastCentrikApiClient(eshop, s);
-                        await client.ExportFullAsync(produkty);
+                        try
+                        {
+                            var client = new FastCentrikApiClient(eshop, s);
+                            await client.ExportFullAsync(produkty);
+                        }
+                        catch (Exception ex)
+                        {
+                            SupervisorCore.LogException(ex);
+                        }
                     }
                 }
             }
