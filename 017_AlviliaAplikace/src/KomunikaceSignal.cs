@@ -97,9 +97,8 @@ namespace Alvilia.Aplikace
                                              .Where(x => x.Subjekt.Oid == oidDodavatele))
                         item.Delete();
 
-                    // The removal is saved before the lookups below are built, so those queries
-                    // read the state after the supplier's links are gone.
-                    if (!dp.Save()) throw dp.Exception;
+                    // The removal is committed only with the final save. The link lookup below
+                    // reads in transaction, so it sees the state after the supplier's links are gone.
 
                     // ⬇ Lookup dictionaries
                     var produktyBydodavateli = new XPQuery<Produkt>(session)
@@ -110,7 +109,7 @@ namespace Alvilia.Aplikace
 
                     // ToDictionary throws on a duplicate product Oid. The run then stops in the
                     // catch below without saving the updates.
-                    var kodyProduktuBySubjekt = new XPQuery<KodProduktuProSubjekt>(session)
+                    var kodyProduktuBySubjekt = new XPQuery<KodProduktuProSubjekt>(session, true)
                                                     .Where(x => x.Subjekt.Oid == oidDodavatele
                                                              && x.Produkt.KodDodavatele != null)
                                                     .ToDictionary(x => x.Produkt.Oid);

@@ -17,7 +17,15 @@ namespace DevExpress.Xpo
             Session = session;
         }
 
+        /// <summary>With inTransaction, the session's new objects that are not written yet count too.</summary>
+        public XPQuery(Session session, bool inTransaction) : this(session)
+        {
+            InTransaction = inTransaction;
+        }
+
         public Session Session { get; }
+
+        private bool InTransaction { get; }
 
         public Type ElementType => typeof(T);
 
@@ -27,7 +35,9 @@ namespace DevExpress.Xpo
 
         /// <summary>The stored objects of T in the session.</summary>
         public IEnumerator<T> GetEnumerator() =>
-            Session.LoadAll(Session.GetClassInfo(typeof(T)), false).OfType<T>().ToList().GetEnumerator();
+            Session.LoadAll(Session.GetClassInfo(typeof(T)), false)
+                .Concat(InTransaction ? Session.NewObjectsOf(Session.GetClassInfo(typeof(T))) : Enumerable.Empty<PersistentBase>())
+                .OfType<T>().ToList().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

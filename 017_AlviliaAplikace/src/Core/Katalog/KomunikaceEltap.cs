@@ -47,9 +47,8 @@ namespace Alvilia.Aplikace.Core.Katalog
                         {
                             kod.Delete();
                         }
-                        // The deletion is saved before the API is called, so if the call or a
-                        // later step fails, the supplier's codes stay deleted.
-                        if (!ps.Save()) throw ps.Exception;
+                        // The deletion is committed only with the final save, so if the API call
+                        // or a later step fails, the supplier's codes stay as they were.
 
                         // ToDictionary throws on a duplicate Kod, which aborts the whole update
                         // into the catch below.
@@ -64,7 +63,7 @@ namespace Alvilia.Aplikace.Core.Katalog
                         // Products without an EAN are left out so that empty keys don't group
                         // unrelated products together.
                         var produkty = ss.Query<Produkt>().Where(x => !string.IsNullOrEmpty(x.EAN) && x.Dodavatel.Oid == oidDodavatele).Select(x => new { x.EAN, x.Oid }).ToLookup(x => x.EAN, x => x.Oid);
-                        var kodprosubjekt = ss.Query<KodProduktuProSubjekt>().Where(x => x.Subjekt.Oid == oidDodavatele && x.Produkt.EAN != null).ToDictionary(x => x.Produkt.Oid);
+                        var kodprosubjekt = new XPQuery<KodProduktuProSubjekt>(ss, true).Where(x => x.Subjekt.Oid == oidDodavatele && x.Produkt.EAN != null).ToDictionary(x => x.Produkt.Oid);
                         List<int> lstoidyprosubjekt = new List<int>();
                         foreach (DataList d in avap.Data)
                         {

@@ -46,12 +46,10 @@ namespace Alvilia.Aplikace.Core.Katalog
                     {
                         var xpq = s.Query<KodProduktuProSubjekt>();
                         var produktProDodavateleKKvalitniSpravouGrafickychDat = xpq.Where(x => x.Subjekt.Oid == oidDodavatele);
-                        // All of this supplier's product-code records are deleted and saved before
-                        // the feed is read. A catalogue product absent from the feed therefore
-                        // keeps no stock entry from an earlier run.
+                        // All of this supplier's product-code records are deleted before the feed
+                        // is read and committed only with the final save. A catalogue product absent
+                        // from the feed therefore keeps no stock entry from an earlier run.
                         foreach (var produktpm in produktProDodavateleKKvalitniSpravouGrafickychDat) produktpm.Delete();
-                        if (!datovyProstor.Save(true))
-                            throw datovyProstor.Exception;
 
                         var xpqDostupnost = s.Query<DostupnostProduktuProSubjekt>();
                         var dostupnosti = xpqDostupnost.Where(x => x.Subjekt.Oid == oidDodavatele);
@@ -70,10 +68,9 @@ namespace Alvilia.Aplikace.Core.Katalog
                         // may share one supplier code.
                         var produktProDodavateleKKvalitniSpravouGrafickychDat2 = xpqProdukt.Select(x => new { x.KodDodavatele, x.Oid }).ToLookup(x => x.KodDodavatele, x => x.Oid);
 
-                        // Runs after the deletion has been saved, so this lookup holds only
-                        // records still present at that point. Products missing from it get a new
-                        // record below.
-                        var vsechnyKodyProduktuProSubjektPelvilia = s.Query<KodProduktuProSubjekt>().Where(x => x.Subjekt.Oid == oidDodavatele && x.Produkt.KodDodavatele != null).ToDictionary(x => x.Produkt.Oid);
+                        // Reads in transaction, so this lookup holds only records not deleted
+                        // above. Products missing from it get a new record below.
+                        var vsechnyKodyProduktuProSubjektPelvilia = new XPQuery<KodProduktuProSubjekt>(s, true).Where(x => x.Subjekt.Oid == oidDodavatele && x.Produkt.KodDodavatele != null).ToDictionary(x => x.Produkt.Oid);
 
                         foreach (var product in vysledekGet.Packages)
                         {

@@ -48,12 +48,11 @@ namespace Alvilia.Aplikace.Core.Katalog
                     var oidDodavatele = dodavatel?.Oid ?? 0;
                     if (oidDodavatele > 0)
                     {
-                        // All existing codes for this supplier are deleted and saved before the
-                        // feed is fetched, so a feed failure leaves the supplier with no codes at
-                        // all.
+                        // All existing codes for this supplier are deleted before the feed is
+                        // fetched and committed only with the final save, so a feed failure
+                        // leaves the supplier's codes as they were.
                         foreach (var k in xs.Query<KodProduktuProSubjekt>().Where(x => x.Subjekt.Oid == oidDodavatele))
                             k.Delete();
-                        if (!dps.Save()) throw dps.Exception;
 
                         var dostupnostiprosubjekt = xs.Query<DostupnostProduktuProSubjekt>().Where(x => x.Subjekt.Oid == oidDodavatele)
                             .ToDictionary(x => x.Kod);
@@ -61,9 +60,9 @@ namespace Alvilia.Aplikace.Core.Katalog
                         var dostupnosti = xs.Query<DostupnostProduktu>().ToDictionary(x => x.Kod);
                         var produkty = xs.Query<Produkt>().Where(x => !String.IsNullOrEmpty(x.EAN) && x.Dodavatel.Oid == oidDodavatele)
                             .Select(x => new { EAN = x.EAN, Oid = x.Oid }).ToLookup(x => x.EAN, x => x.Oid);
-                        // Built after the delete-and-save above, so this is expected to be empty
+                        // Read in transaction after the delete above, so this is expected to be empty
                         // and nearly every matched product gets a new code.
-                        var kodyproduktu = xs.Query<KodProduktuProSubjekt>()
+                        var kodyproduktu = new XPQuery<KodProduktuProSubjekt>(xs, true)
                             .Where(x => x.Subjekt.Oid == oidDodavatele && x.Produkt.EAN != null)
                             .ToDictionary(x => x.Produkt.Oid);
                         var vyskytzbozi = new List<int>();
