@@ -24,10 +24,10 @@ namespace Alvilia.Aplikace
                 {
                     #region Připojení k eshopu
 
-                    // The gate above checks Exportovat, but the connection data is read from a
-                    // shop flagged Importovat. When no such shop exists, eshop is null and all
+                    // The gate above checks Exportovat, and the connection data is read from the
+                    // shop flagged Exportovat. When no such shop exists, eshop is null and all
                     // three fields stay null, so the checks below return early.
-                    var eshop = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Upgates && x.Importovat).FirstOrDefault();
+                    var eshop = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Upgates && x.Exportovat).FirstOrDefault();
                     apiName = eshop?.ApiUserName;
                     apiToken = eshop?.Token;
                     // The export URL wins. The import URL is used only when the export URL is
@@ -60,11 +60,16 @@ namespace Alvilia.Aplikace
                         // period starting in the future wins over the current one.
                         cenikEshop = session.Query<CenikNaObdobi>().Where(x => x.Cenik.Oid == eshop.Cenik.Oid)
                             .OrderByDescending(x => x.PlatnyOd).FirstOrDefault();
+                        if (cenikEshop == null)
+                        {
+                            SupervisorCore.LogEvent("Export cen produktů na Upgates API se nezdařil", "Nenalezeno období ceníku eshopu");
+                            return;
+                        }
 
                         List<string> priceList = new List<string>();
                         // Only products with a price in this period row whose last recalculation
                         // is strictly newer than the last export are sent. If the shop has no
-                        // price rows at all, cenikEshop is null and cenikEshop.Oid throws here.
+                        // price rows at all, the method returns above.
                         foreach (var produkt in produkty.Where(x => x.Ceny.Any(y => y.CenikNaObdobi.Oid == cenikEshop.Oid && y.PosledniZmenaNapoctu > datumPoslednihoExportu)))
                         {
                             // Each entry is a complete JSON object string, so the whole list can
@@ -205,13 +210,16 @@ namespace Alvilia.Aplikace
                 }
                 else
                 {
-                    // This takes the highest gross price of the product in the chosen period. Max
-                    // throws when the product has no price in that period, and null prices are
-                    // ignored by Max.
-                    var cena = produkt.Ceny.Where(x => x.CenikNaObdobi?.Oid == cenikEshop.Oid).Max(y => y.CenaSDph);
+                    // This takes the highest gross price of the product in the chosen period. No
+                    // price list entry is added when the product has no price in that period, and
+                    // null prices are ignored by Max.
+                    var cena = produkt.Ceny.Where(x => x.CenikNaObdobi?.Oid == cenikEshop.Oid).Select(y => (decimal?)y.CenaSDph).Max();
                     // The decimal-to-float cast may lose precision on large or long-fraction
                     // prices.
-                    ceny.Add(new UpgatesEshopAPI.Pricelist { Name = "Výchozí", PriceOriginal = (float)cena });
+                    if (cena != null)
+                    {
+                        ceny.Add(new UpgatesEshopAPI.Pricelist { Name = "Výchozí", PriceOriginal = (float)cena.Value });
+                    }
                 }
 
                 response.Add(new UpgatesEshopAPI.Price { Language = "cs", PriceCommon = null, PricePurchase = null, Pricelists = ceny });
@@ -260,7 +268,7 @@ namespace Alvilia.Aplikace
                 {
                     #region Připojení k eshopu
 
-                    var eshop = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Upgates && x.Importovat).FirstOrDefault();
+                    var eshop = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Upgates && x.Exportovat).FirstOrDefault();
                     apiName = eshop?.ApiUserName;
                     apiToken = eshop?.Token;
                     apiUrlUpgates = eshop?.APIUrlExport ?? eshop?.APIUrlImport;
@@ -346,9 +354,14 @@ namespace Alvilia.Aplikace
                     var objednavkaDosla = datovyProstor.Query<ObjednavkaDosla>().FirstOrDefault(q => q.HS_Obj == cisloObjednavky);
                     if (objednavkaDosla == null) { return false; }
                     string error = null;
-                    // The error text from Stornovat is ignored, and saving still decides the
-                    // result.
+                    // When Stornovat returns an error text, it is logged, nothing is saved and
+                    // the result is false.
                     objednavkaDosla.Stornovat(ref error);
+                    if (!string.IsNullOrEmpty(error))
+                    {
+                        SupervisorCore.LogEvent("Storno objednávky se nezdařilo", error);
+                        return false;
+                    }
 
                     // When saving fails, the exception is logged only if the session recorded one,
                     // and the cancellation counts as failed.
