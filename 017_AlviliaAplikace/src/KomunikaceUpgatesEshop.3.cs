@@ -311,6 +311,12 @@ namespace Alvilia.Aplikace
                                 }
                             }
 
+                            if (!string.IsNullOrEmpty(chyba))
+                            {
+                                log += "Nepodařil se import objednávky " + ciziId + ": " + chyba + System.Environment.NewLine;
+                                ulozit = false;
+                            }
+
 
 
 
