@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
             {
                 if (obrat.Query<Eshop>().Any(x => x.Typ == EshopyEnum.Upgates && x.Exportovat))
                 {
-                    var configuration = obrat.Query<Eshop>().FirstOrDefault(x => x.Typ == EshopyEnum.Upgates && x.Importovat);
+                    var configuration = obrat.Query<Eshop>().FirstOrDefault(x => x.Typ == EshopyEnum.Upgates && x.Exportovat);
 
                     stringApiUserName = configuration?.ApiUserName;
                     stringApiToken = configuration?.Token;
