@@ -170,10 +170,9 @@ public static partial class KomunikaceUpgatesEshop
                 catch (Exception)
                 {
                     log += "Nepodařil se import zboží " + product.Code + Environment.NewLine;
-                    // The failing product code is appended to the log, but the rethrow ends the
-                    // whole import, so that log is never passed to LogEvent and the current page
-                    // is not saved.
-                    throw;
+                    // The failing product code is appended to the log and the import carries on
+                    // with the next product; the log is passed to LogEvent at the end.
+                    continue;
                 }
                 finally
                 {
