@@ -249,7 +249,8 @@ namespace Alvilia.Aplikace
                 var platneCeniky = session.Query<CenikNaObdobi>()
                     .Where(x => x.PlatnyOd <= DateTime.Now && DateTime.Today <= x.PlatnyDo)
                     .ToList()
-                    .ToDictionary(x => x.Cenik.Nazev, x => x);
+                    .GroupBy(x => x.Cenik.Nazev)
+                    .ToDictionary(g => g.Key, g => g.First());
                 
                 // Načtu všechny existující kategorie najednou a uložím do Dictionary pro rychlé porovnání
                 Dictionary<string, KategorieProduktu> existujiciKategorie = session.Query<KategorieProduktu>()
@@ -283,6 +284,7 @@ namespace Alvilia.Aplikace
                 }
             } catch (Exception ex)
             {
+                SupervisorCore.LogException(ex);
                 log = log + "Nepodařil se import zboží saveTime: " + ex.Message + Environment.NewLine;
             }
         }
@@ -371,6 +373,7 @@ namespace Alvilia.Aplikace
                 }
                 catch (Exception ex)
                 {
+                    SupervisorCore.LogException(ex);
                     log = log + "Nepodařil se import zboží " + product.Code + ": " + ex.Message + Environment.NewLine;
                 }
                 finally
@@ -392,7 +395,7 @@ namespace Alvilia.Aplikace
             // Torravio. Unknown codes are ignored.
             if (string.IsNullOrEmpty(kategorieCode)) return;
 
-            if (kategorie.TryGetValue(kategorieCode, out var katProduktu))
+            if (kategorie.TryGetValue(kategorieCode, out var katProduktu) && !produkt.Kategorie.Any(x => x.Kategorie == katProduktu))
             {
                 produkt.Kategorie.Add(new VazbaProduktKategorie(produkt.Session) { Kategorie = katProduktu });
             }
