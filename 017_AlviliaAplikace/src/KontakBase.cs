@@ -78,8 +78,9 @@ namespace Alvilia.Aplikace
         {
             get {
                 XPCollection<KategorieKontaktu> kat = GetCollection<KategorieKontaktu>(nameof(Kategorie));
-                // A handler is attached on every read of the collection; this keeps owner fields
+                // The handler is attached once to the collection; this keeps owner fields
                 // in sync when categories are added or removed.
+                kat.CollectionChanged -= KontakBase_CollectionChanged;
                 kat.CollectionChanged += KontakBase_CollectionChanged;
                 return kat;
             }
