@@ -252,7 +252,7 @@ namespace Alvilia.Aplikace
                         // An aggregate over no rows gives NULL in SQL but the default in memory,
                         // e.g. SQL NULL against 0.0 for double?, so such a pair is counted
                         // separately instead of reported as a mismatch.
-                        if (sql == null && Equals(pamet, default(THodnota)))
+                        if (sql == null && Equals(pamet, Nullable.GetUnderlyingType(typeof(THodnota)) is Type zaklad ? Activator.CreateInstance(zaklad) : default(THodnota)))
                         {
                             prazdnych++;
                             continue;
