@@ -199,7 +199,7 @@ namespace Alvilia.Aplikace
                     // A document missing from the totals counts as 0 and so also goes to A5. Using
                     // the absolute value makes credit notes compare by size: a total of -8000 goes
                     // to A5, and 12000 stays in A4.
-                    if (Math.Abs(tuzemskoDictEvc.TryGetValue(r.Doklad.Oid, out decimal d1) ? d1 : 0) <= 10000)
+                    if (Math.Abs(r.Doklad != null && tuzemskoDictEvc.TryGetValue(r.Doklad.Oid, out decimal d1) ? d1 : 0) <= 10000)
                     {
                         jeBezDicDoPuL = true;
                     }
