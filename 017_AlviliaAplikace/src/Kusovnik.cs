@@ -22,11 +22,11 @@ namespace Alvilia.Aplikace
 		string _Kod;
 
 		/// <summary>
-		/// The code is unique on its own, and the Verze index below is also unique on (Verze, Kod).
-		/// In practice the single-column index limits each code to one row whatever its version.
+		/// The code is indexed on its own, and the Verze index below is unique on (Verze, Kod).
+		/// In practice each code may have one row per version.
 		/// </summary>
 		[Torravio.Framework.AXBindable("Kód")]
-		[Indexed(Unique = true)]
+		[Indexed]
         [Kopirovat(true, true)]
         [MainDisplay]
 		public string Kod
