@@ -153,7 +153,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         [AXBindable("Množství")]
         [PersistentAlias("Max(IsNull([<RadekZmenaMajetku>][Majetek.Oid = ^.Oid and DruhZmeny.DruhZmenyUcetni in (1,2)].sum(Mnozstvi),0),1)")]
-        public decimal Mnozstvi => Pohyby.Where(x => x.DruhZmeny.DruhZmenyDanovy == CastkaZmenyMajetkuEnum.Pořízení|| x.DruhZmeny.DruhZmenyDanovy == CastkaZmenyMajetkuEnum.Technické_zhodnocení).Select(x => x.Mnozstvi).DefaultIfEmpty(0).Sum();
+        public decimal Mnozstvi => Math.Max(Pohyby.Where(x => x.DruhZmeny?.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.Pořízení|| x.DruhZmeny?.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.Technické_zhodnocení).Select(x => x.Mnozstvi).DefaultIfEmpty(0).Sum(), 1m);
        
 
         /// <summary>
@@ -492,7 +492,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         [AXBindable("Vstupní cena", FormatString = "n2")]
         [PersistentAlias("IsNull([<RadekZmenaMajetku>][Majetek.Oid = ^.Oid and DruhZmeny.DruhZmenyUcetni in (1,2)].sum(Castka),0)")]
-        public decimal VstupniCena => Pohyby.Where(x => x.DruhZmeny?.DruhZmenyDanovy == CastkaZmenyMajetkuEnum.Pořízení || x.DruhZmeny?.DruhZmenyDanovy == CastkaZmenyMajetkuEnum.Technické_zhodnocení).Select(x => x.Castka).DefaultIfEmpty(0).Sum();
+        public decimal VstupniCena => Pohyby.Where(x => x.DruhZmeny?.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.Pořízení || x.DruhZmeny?.DruhZmenyUcetni == CastkaZmenyMajetkuEnum.Technické_zhodnocení).Select(x => x.Castka).DefaultIfEmpty(0).Sum();
 
 
 
@@ -552,12 +552,11 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Zůstatková cena and Zůstatek účetní use the same rule: accounting kinds 1 and 2 add, 3
         /// and 7 subtract. Example: 100 000 acquisition, 20 000 improvement, 30 000 depreciation
-        /// and 0 disposal give 90 000. Here DruhZmeny is dereferenced without ?., so a movement
-        /// with no change kind throws instead of being skipped.
+        /// and 0 disposal give 90 000. A movement with no change kind is skipped.
         /// </summary>
         [AXBindable("Zůstatková cena", FormatString = "n2")]
         [PersistentAlias("IsNull([<RadekZmenaMajetku>][Majetek.Oid = ^.Oid and DruhZmeny.DruhZmenyUcetni in (1,2,3,7)].sum(iif(DruhZmeny.DruhZmenyUcetni in (1,2),1,-1)*Castka),0)")]
-        public decimal ZustatkovaCena => Pohyby.Where(x => new[] { 1, 2, 3, 7 }.Contains((int)x.DruhZmeny.DruhZmenyUcetni)).Select(x => (new[] { 1, 2 }.Contains((int)x.DruhZmeny?.DruhZmenyUcetni) ? 1 : -1) * x.Castka).DefaultIfEmpty(0).Sum();
+        public decimal ZustatkovaCena => Pohyby.Where(x => x.DruhZmeny != null && new[] { 1, 2, 3, 7 }.Contains((int)x.DruhZmeny.DruhZmenyUcetni)).Select(x => (new[] { 1, 2 }.Contains((int)x.DruhZmeny?.DruhZmenyUcetni) ? 1 : -1) * x.Castka).DefaultIfEmpty(0).Sum();
 
         [AXBindable("Zůstatek množ.", FormatString = "n2")]
         [PersistentAlias("IsNull([<RadekZmenaMajetku>][Majetek.Oid = ^.Oid and (DruhZmeny.JeZarazeni or DruhZmeny.JeVyrazeni)].sum(iif(DruhZmeny.JeZarazeni,1,-1)*Mnozstvi),0)")]
@@ -565,7 +564,7 @@ namespace Alvilia.Aplikace
 
         [AXBindable("Zůstatek účetní", FormatString = "n2")]
         [PersistentAlias("IsNull([<RadekZmenaMajetku>][Majetek.Oid = ^.Oid and DruhZmeny.DruhZmenyUcetni in (1,2,3,7)].sum(iif(DruhZmeny.DruhZmenyUcetni in (1,2),1,-1)*Castka),0)")]
-        public decimal ZustatekUcetni => Pohyby.Where(x => new[] {1,2,3,7 }.Contains((int)x.DruhZmeny?.DruhZmenyUcetni)).Select(x => (new[] {1,2 }.Contains((int)x.DruhZmeny?.DruhZmenyUcetni)? 1 : -1)*x.Castka).DefaultIfEmpty(0).Sum();
+        public decimal ZustatekUcetni => Pohyby.Where(x => x.DruhZmeny != null && new[] {1,2,3,7 }.Contains((int)x.DruhZmeny?.DruhZmenyUcetni)).Select(x => (new[] {1,2 }.Contains((int)x.DruhZmeny?.DruhZmenyUcetni)? 1 : -1)*x.Castka).DefaultIfEmpty(0).Sum();
 
         /// <summary>
         /// In memory the tax balance sums tax kinds 1 and 2 minus 3 and 7 for every asset. The
@@ -574,7 +573,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         [AXBindable("Zůstatek daňový", FormatString = "n2")]
         [PersistentAlias("Iif(JeDrobny,0,IsNull([<RadekZmenaMajetku>][Majetek.Oid = ^.Oid and DruhZmeny.DruhZmenyDanovy in (1,2,3,7)].sum(iif(DruhZmeny.DruhZmenyDanovy in (1,2),1,-1)*Castka),0))")]
-        public decimal ZustatekDanovy => Pohyby.Where(x => new[] { 1, 2, 3, 7 }.Contains((int)x.DruhZmeny?.DruhZmenyDanovy)).Select(x => (new[] { 1, 2 }.Contains((int)x.DruhZmeny?.DruhZmenyDanovy) ? 1 : -1) * x.Castka).DefaultIfEmpty(0).Sum();
+        public decimal ZustatekDanovy => Pohyby.Where(x => x.DruhZmeny != null && new[] { 1, 2, 3, 7 }.Contains((int)x.DruhZmeny?.DruhZmenyDanovy)).Select(x => (new[] { 1, 2 }.Contains((int)x.DruhZmeny?.DruhZmenyDanovy) ? 1 : -1) * x.Castka).DefaultIfEmpty(0).Sum();
 
 
 
