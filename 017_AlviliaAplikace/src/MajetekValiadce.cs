@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
 
 		/// <summary>
 		/// Holds the location-change document made on the last Apply, so one save creates at most
-		/// one; reset when a new asset becomes editable.
+		/// one; reset when an asset becomes editable.
 		/// </summary>
 		private ZmenaMajetku dokladZmeny;
 		public override void OnChanged(Majetek data, IAXObjectChangedEventArgs e)
@@ -30,9 +30,10 @@ namespace Alvilia.Aplikace
 
 			// New assets start as low-value; setting JeDrobny here goes through the JeDrobny rule
 			// below only if a Validate event follows.
-			if (e.BecomeEditable && data.IsNew)
+			if (e.BecomeEditable)
 			{
-				data.JeDrobny = true;
+				if (data.IsNew)
+					data.JeDrobny = true;
 				dokladZmeny = null;
 			}
 
@@ -42,7 +43,7 @@ namespace Alvilia.Aplikace
 				{
 					// Trimmed before the lookup so "  123 " and "123" count as the same inventory
 					// number.
-					data.Cislo = data.Cislo.Trim();
+					data.Cislo = data.Cislo?.Trim();
 					// A duplicate only raises a warning dialog; the value is kept and Apply does
 					// not reject it.
 					if (new XPQuery<Majetek>(data.Session).Any(x => x.Cislo == data.Cislo))
