@@ -48,9 +48,9 @@ namespace Alvilia.Aplikace
 				{
 					// Trim before the duplicate check so padded input matches stored numbers. The
 					// check only warns; saving is not blocked.
-					data.Cislo = data.Cislo.Trim();
+					data.Cislo = data.Cislo?.Trim();
 					// Kontrola majetku s rovnakym cislem
-					if (data.Session.Query<Majetek>().Any(x => x.Cislo == data.Cislo))
+					if (data.Cislo != null && data.Session.Query<Majetek>().Any(x => x.Cislo == data.Cislo))
 					{
 						SupervisorCore.ShowDialogMessage(string.Format("Majetek s inv.číslem {0} již v systému existuje!", data.Cislo), "Upozornění", SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons.Error);
 					}
