@@ -244,7 +244,7 @@ namespace Alvilia.Aplikace
 				var sestaveni1 = av.Session.Query<Sestaveni>().FirstOrDefault();
 				var nebe = SupervisorKlasikCore.SystemovaSession.Query<Menu>().ToList();
 				Menu vzor = nebe.FirstOrDefault(x => x.Rodic == null);
-				var cil = av.Query<Menu>().Where(x => x.Sestaveni.Oid == sestaveni1.Oid).ToList();
+				var cil = av.Query<Menu>().Where(x => x.Sestaveni == sestaveni1).ToList();
 				if (vzor != null)
 				{
 					try
@@ -295,6 +295,8 @@ namespace Alvilia.Aplikace
 			if (obraz == null)
 			{
 				obraz = new Menu(s);
+				if (SupervisorKlasikCore.JeSessionNebe(vzor.Session))
+					obraz.OidVNebi = vzor.Oid;
 			}
             // Only non-root items get a parent assigned, so an existing root copy keeps whatever
             // Rodic it already has.
