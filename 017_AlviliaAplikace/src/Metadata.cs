@@ -392,7 +392,7 @@ namespace Alvilia.Aplikace
 		{
 			get
 			{
-				var ret = base.ListTask;
+				var ret = base.DetailTask;
 				if (ret == null)
 				{
 					var uloha = DataType.GetCustomAttribute<UlohaDetailuAttribute>();
@@ -429,9 +429,12 @@ namespace Alvilia.Aplikace
 
 		public virtual string DejKratkyPopisObjektu(object data, DefinicePopisuObjektu vzorec = null)
 		{
+			if (vzorec != null)
+				return vzorec.DejPopisObjektu(data);
+
 			string ret = null;
-			// Only DatovyObjekt instances have a short description, and the vzorec argument is not
-			// consulted. Any other data yields null.
+			// Without a template, only DatovyObjekt instances have a short description. Any other
+			// data yields null.
 			if (ret == null && data is DatovyObjekt)
 				return (data as DatovyObjekt).DejKratkyPopis();
 			return ret;
