@@ -155,5 +155,32 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(3, doklad.Radky.Count);
             }
         }
+
+        [Fact]
+        public void MonetaMt940StatementStoresDebitOpeningAndClosingBalancesAsNegative()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            AplikaceHelperCore.Implementace ??= new ImplementaceHelper();
+            string soubor = Path.Combine(Path.GetTempPath(), "mt940-" + Guid.NewGuid().ToString("N") + ".sta");
+            File.WriteAllLines(soubor, new[] { ":60F:D261201CZK1500", ":62F:D261202CZK1200", "-" });
+            try
+            {
+                using (var prostor = new DatovyProstor<BankovniDoklad>((string)null))
+                {
+                    var s = prostor.Session;
+                    var doklad = new BankovniDoklad(s) { Mena = new Mena(s) { Kod = "CZK", ISOKod = "CZK" } };
+                    string protokol = null;
+
+                    Assert.True(BLBanka.NactiVypisPKO(doklad, soubor, ref protokol), protokol);
+
+                    Assert.Equal(-1500m, doklad.PocatecniZustatek);
+                    Assert.Equal(-1200m, doklad.Konecnyzustatek);
+                }
+            }
+            finally
+            {
+                File.Delete(soubor);
+            }
+        }
     }
 }
