@@ -43,5 +43,27 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal("", prehled[kolega.Oid]);
             }
         }
+
+        [Fact]
+        public void AShiftPatternWithANightShiftAndADayOffIsWrittenOut()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var nocni = new DruhSmeny(session) { Kod = "NOC-RZP", Zacatek2 = TimeSpan.FromHours(22), Konec2 = TimeSpan.FromHours(6) };
+                var sablona = new SablonaRozvrhuSmen(session) { Kod = "RZP", PocetDnu = 2, DatumZacatku = new DateTime(2026, 5, 4), Den1 = nocni };
+                var zam = new Zamestnanec(session) { Osoba = new Osoba(session) };
+                int novych = 0, opravenych = 0;
+
+                // Day 2 of the pattern is a day off.
+                BLMzdyZalnovio.RozepisSmeny(zam, new DateTime(2026, 5, 4), new DateTime(2026, 5, 5), sablona, null, ref novych, ref opravenych);
+
+                var smena = Assert.Single(zam.Osoba.Smeny);
+                Assert.Equal(1, novych);
+                Assert.Equal(new DateTime(2026, 5, 4, 22, 0, 0), smena.ZakladniDobaOd);
+                Assert.Equal(new DateTime(2026, 5, 5, 6, 0, 0), smena.ZakladniDobaDo);
+                Assert.Equal(8f, smena.DenniFond);
+            }
+        }
     }
 }
