@@ -47,5 +47,25 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(0, kdisp[-bezne.GetHashCode()]);
             }
         }
+
+        [Fact]
+        public void TheStockOfAProductPastTheFirstBlockOfProductsIsLoaded()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var produkt = new Produkt(session) { Kod = "RIZ2", Nazev = "Šroub" };
+                var sklad = new Sklad(session) { Kod = "RIZB" };
+                var karta = new SkladovaKarta(session) { Polozka = produkt, Sklad = sklad, ZustatekMnozstvi = 7 };
+                session.Save(new object[] { produkt, sklad, karta });
+
+                // The product comes after 2000 others, one whole block of the load.
+                var produkty = Enumerable.Range(1, 2000).Select(x => -x).Append(produkt.Oid).ToArray();
+                var stav = new BLRizenySklad.RizenySkladState { dostupneSklady = new[] { sklad.Oid } };
+                stav.Load(session, produkty);
+
+                Assert.Equal(7, stav.disp(produkt.Oid, 0));
+            }
+        }
     }
 }
