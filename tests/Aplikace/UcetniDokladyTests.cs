@@ -201,6 +201,31 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void ControlStatementTakesAVatLineWithoutADocument()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var mesic = new MesicDPH(session) { Rok = 2032, Mesic = 3 };
+                var skupina = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba, RadekPovinost = 1 };
+                // A VAT line entered on its own, with the customer's tax ID but no document.
+                var radek = new RadekDPH(session)
+                {
+                    MesicDPH = mesic, SkupinaDPH = skupina, DIC = "CZ87654321", EvidencniCisloDD = "ZD1",
+                    Datum = new DateTime(2032, 3, 10), ZakladKC = 5000m, DanPovinnostKC = 1050m,
+                };
+                var hlaseni = new KontrolniHlaseniDPH(session) { Rok = 2032, MesicOd = 3, MesicDo = 3 };
+                session.Save(new object[] { mesic, skupina, radek, hlaseni });
+
+                hlaseni.sestavitVykaz();
+
+                var veta = hlaseni.VetyA4.Single(x => x.EvidencniCisloDD == "ZD1");
+                Assert.True(veta.JeA5);
+                Assert.Equal(5000m, veta.Zaklad1);
+            }
+        }
+
+        [Fact]
         public void LeaveTakesWeekdaysWithoutHolidaysOrOnlyThePlannedShifts()
         {
             SupervisorCore.UseInMemoryDataStore = true;
