@@ -182,5 +182,22 @@ namespace Torravio.Tests.Aplikace
                 File.Delete(soubor);
             }
         }
+
+        /// <summary>A Fio statement downloaded as JSON, whose whole-crown amount comes as an integer: each payment keeps its amount.</summary>
+        [Fact]
+        public void FioStatementWithAWholeCrownAmountIsReadWithEveryAmount()
+        {
+            const string json = "{\"accountStatement\":{\"info\":{\"accountId\":\"2000000001\",\"bankId\":\"2010\",\"currency\":\"CZK\"," +
+                "\"openingBalance\":1000.00,\"closingBalance\":1750.50,\"dateStart\":\"2026-12-01\",\"dateEnd\":\"2026-12-01\",\"idList\":7,\"yearList\":2026}," +
+                "\"transactionList\":{\"transaction\":[" +
+                "{\"column22\":{\"value\":101,\"name\":\"ID pohybu\",\"id\":22},\"column0\":{\"value\":\"2026-12-01\",\"name\":\"Datum\",\"id\":0},\"column1\":{\"value\":500,\"name\":\"Objem\",\"id\":1}}," +
+                "{\"column22\":{\"value\":102,\"name\":\"ID pohybu\",\"id\":22},\"column0\":{\"value\":\"2026-12-01\",\"name\":\"Datum\",\"id\":0},\"column1\":{\"value\":250.5,\"name\":\"Objem\",\"id\":1}}]}}}";
+            using var server = new Torravio.Tests.Komunikace.LocalHttpServer(r => (200, json));
+
+            var vysledek = new AXImportBankyFio().DownloadVypisFio(server.BaseUrl + "/v1/rest/periods/token/2026-12-01/2026-12-01/transactions.json").GetAwaiter().GetResult();
+
+            Assert.True(vysledek.IsSuccess, vysledek.Protocol);
+            Assert.Equal(new[] { 500m, 250.5m }, vysledek.Value.Transakce.Select(x => x.Castka));
+        }
     }
 }
