@@ -72,5 +72,33 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal("Doručeno", odeslany.StavPrepravy);
             }
         }
+
+        [Fact]
+        public async Task AWithdrawalRefusedForOneParcelKeepsThatParcelAndTheNoteHandedOver()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            // One answer per parcel, in the order sent: the first is withdrawn, the second is refused.
+            using var server = new LocalHttpServer(r => (200, "[{\"status\":200},{\"status\":404}]"));
+            BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
+            var dl = NovyDodaciList();
+            using (var session = SupervisorCore.GetSession())
+            {
+                var odeslany = session.GetObjectByKey<DodaciList>(dl.Oid);
+                odeslany.VyexportovanoPreprSpol = true;
+                var prvni = new BalikobotPackage(session) { Doklad = odeslany, CarrierBalikobot = Carriers.GLS, CarrierID = "GLS-81", PackageID = 81 };
+                var druhy = new BalikobotPackage(session) { Doklad = odeslany, CarrierBalikobot = Carriers.GLS, CarrierID = "GLS-82", PackageID = 82 };
+                session.Save(new object[] { odeslany, prvni, druhy });
+            }
+
+            await DodaciList.PredejDopravciDrop(dl);
+
+            Assert.Equal("/gls/drop", server.Requests.Single().PathAndQuery);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var odeslany = session.GetObjectByKey<DodaciList>(dl.Oid);
+                Assert.Single(odeslany.Balikobot, x => x.PackageID > 0);
+                Assert.True(odeslany.VyexportovanoPreprSpol);
+            }
+        }
     }
 }
