@@ -249,6 +249,39 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void AReceiptOfAnotherReceivedInvoiceIsRefusedAndStaysWithThatInvoice()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oidPrvni, oidDruhe, oidDruha;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var rada = new RadaDokladu(session) { Rada = "PRFD" };
+                var dodavatel = new Firma(session) { Nazev = "Dodavatel příjemek" };
+                var prvni = new FakturaDosla(session) { Cislo = 3101 };
+                var druha = new Prijemka(session) { Rada = rada, Cislo = 1, Subjekt = dodavatel, FakturaDosla = prvni, CastkaBezDPH = 100m };
+                var volna = new Prijemka(session) { Rada = rada, Cislo = 2, Subjekt = dodavatel, CastkaBezDPH = 200m };
+                session.Save(new object[] { rada, dodavatel, prvni, druha, volna });
+                oidPrvni = prvni.Oid;
+                oidDruhe = druha.Oid;
+                oidDruha = volna.Oid;
+            }
+
+            using (var prostor = new DatovyProstor<FakturaDosla>((string)null))
+            {
+                var faktura = new FakturaDosla(prostor.Session);
+                var prijemky = new[] { prostor.Session.GetObjectByKey<Prijemka>(oidDruhe), prostor.Session.GetObjectByKey<Prijemka>(oidDruha) };
+                string chyba = null;
+
+                // The receipt invoiced before is refused and keeps its invoice; the free one is loaded and linked.
+                Assert.False(new FakturaDoslaValidace(prostor).NactiPohybyZPrijemek(faktura, prijemky, ref chyba));
+                Assert.Contains("již přiřazena", chyba);
+                Assert.Equal(oidPrvni, prijemky[0].FakturaDosla.Oid);
+                Assert.Same(faktura, prijemky[1].FakturaDosla);
+                Assert.Equal(200m, faktura.Radky.Single().Castka);
+            }
+        }
+
+        [Fact]
         public void OmegaExportMarksAnIssuedInvoiceWithoutVatLinesAsExported()
         {
             SupervisorCore.UseInMemoryDataStore = true;
