@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Forms;
+using Alvilia.Win;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Win.Controls;
@@ -74,6 +76,35 @@ namespace Torravio.Tests.Desktop
             var roky = (System.Windows.Forms.DataGridView)Najdi(okno, c => c is System.Windows.Forms.DataGridView);
             Assert.True(ZobrazujeRadek(roky, "21", "2021"));
             Assert.Empty(desktop.Program.Hlaseni);
+        }
+
+        [Fact]
+        public void TheMainWindowsReminderCheckShowsTheUsersDueReminder()
+        {
+            using var desktop = new SpustenyDesktop();
+            var okno = desktop.Program.HlavniOkno;
+            int oid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var pripominka = new Pripominka(session) { Uzivatel = session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele), Cas = DateTime.Now.AddMinutes(-5), Aktivni = true, Text = "Zavolat dodavateli" };
+                pripominka.Save();
+                oid = pripominka.Oid;
+            }
+
+            // The main window's reminder check (its timer, here after 0.1 s) shows the user's due reminders and notes when it showed them.
+            okno.ZacniSledovatPripominky(100);
+            try
+            {
+                desktop.Pockej(() => System.Windows.Forms.Application.OpenForms.OfType<PripominkaForm>().Any());
+            }
+            finally
+            {
+                okno.ZastavSledovaniPripominek();
+                foreach (var formular in System.Windows.Forms.Application.OpenForms.OfType<PripominkaForm>().ToList())
+                    formular.Close();
+            }
+            using (var session = SupervisorCore.GetSession())
+                Assert.NotEqual(DateTime.MinValue, session.GetObjectByKey<Pripominka>(oid).CasPoslednihoPripomenuti);
         }
     }
 }
