@@ -90,5 +90,27 @@ namespace Torravio.Tests.Aplikace
                 Assert.Same(ridic, jizda.Ridic);
             }
         }
+
+        [Fact]
+        public void ARentalWithoutACustomerBilledPerLegalEntityIsBilledOnItsOwn()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zapujcka = new Zapujcka(session)
+                {
+                    DatumZahajeni = new DateTime(2026, 7, 1),
+                    StavZapujcky = Alvilia.Aplikace.StavZapujckyEnum.Vráceno,
+                    VariantaHromadneFakturace = Alvilia.Aplikace.VariantaHromadneFakturace.Za_právní_subjekt,
+                };
+                session.Save(zapujcka);
+                var protokol = new StringBuilderWithTranslation();
+
+                BLZakazky.FakturujZapujcky(new DateTime(2026, 7, 31), protokol, new[] { new BLZakazky.VyberZapujckyPrubeznaFakturace { Zapujcka = zapujcka, DruhDL = BLZakazky.DruhFakturaceZapujckyEnum.Konečná, KeDni = new DateTime(2026, 7, 31) } }, false, null, null).GetAwaiter().GetResult();
+
+                // Billed by sales receipt, the rental reaches the run under its own key and gets its protocol line.
+                Assert.Contains("vyúčtování prodejkou", protokol.ToString());
+            }
+        }
     }
 }
