@@ -181,10 +181,10 @@ namespace Alvilia.Aplikace
 				return base.GetDataRightEnum(propertyName, data);
 			}
 
-			// A request for the whole object grants full control; limits apply only per property.
+			// A request for the whole object follows the base rules; limits apply only per property.
 			if (propertyName == null)
 			{
-				return RightEnum.FullControl;
+				return base.GetDataRightEnum(propertyName, data);
 			}
 
 			// Each amount is read-only unless the form row makes it accessible; editable amounts
