@@ -555,7 +555,7 @@ namespace Alvilia.Aplikace {
                                                                 // The daily hours come from the shift's basic time
                                                                 // span when a shift exists. With a zero daily figure
                                                                 // the row keeps its previous amount.
-                                                                castka = AXMath.Round(((rdk.Hodiny / uvazekDen) * rdk.Sazba - 0.01m), 0);
+                                                                castka = AXMath.Round(((rdk.Hodiny / uvazekDen) * rdk.Sazba * (rdk.Mnozstvi / 100) - 0.01m), 0);
                                                             }
                                                         }
                                                         else {
