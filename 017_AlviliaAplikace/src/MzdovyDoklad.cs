@@ -323,7 +323,7 @@ namespace Alvilia.Aplikace
                 SupervisorCore.ShowDialogMessage(chyba, "", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Exclamation);
                 return;
             }
-            else if (DnyKalendarni != ZamestnanecMesic.KalendarniDny || DnyPracovni != ZamestnanecMesic.PracovniDny)
+            else if (ZamestnanecMesic != null && (DnyKalendarni != ZamestnanecMesic.KalendarniDny || DnyPracovni != ZamestnanecMesic.PracovniDny))
             {
                 this.DejValidace<MzdovyDokladValidace>()?.DoplnMzdovyDoklad(this, Zamestnanec, ref chyba);
 
@@ -480,6 +480,8 @@ namespace Alvilia.Aplikace
                             uct = ms.DruhMzdy.MDSpolecnik;
                             ucp = ms.DruhMzdy.DalSpolecnik;
                         }
+                        if (uct == null || ucp == null)
+                            continue;
 
                         // druh mzdy 760 v prosinci se účtuje na účet zák. pojištění příštích období
                         var koducetnpo = SupervisorKlasikCore.Nastaveni.UcetZakPojPristichObdobi;

@@ -242,7 +242,7 @@ namespace Alvilia.Aplikace
                 return;
             }
             // Calendar and working days already match the employee's month, so nothing is missing.
-            if (doklad.DnyKalendarni == doklad.ZamestnanecMesic.KalendarniDny && doklad.DnyPracovni == doklad.ZamestnanecMesic.PracovniDny)
+            if (doklad.ZamestnanecMesic != null && doklad.DnyKalendarni == doklad.ZamestnanecMesic.KalendarniDny && doklad.DnyPracovni == doklad.ZamestnanecMesic.PracovniDny)
             {
                 chyba = "Doklad je již doplněn.";
                 return;
