@@ -47,8 +47,10 @@ namespace Alvilia.Aplikace
             // This also takes sick-leave records from the previous month, so a sickness that began
             // last month can still be linked. The date order makes each link go to the earliest
             // record that covers the shift.
+            var predRok = doklad.Mesic == 1 ? doklad.Rok - 1 : doklad.Rok;
+            var predMesic = doklad.Mesic == 1 ? 12 : doklad.Mesic - 1;
             var NemZaMesic = new XPQuery<ZamestnanecNemocenska>(doklad.Session)
-                .Where(x => x.Datum.Year == doklad.Rok && (x.Datum.Month == doklad.Mesic || x.Datum.Month == doklad.Mesic-1) && x.Zamestnanec.Oid == zamestnanecOid).OrderBy(x => x.Datum);
+                .Where(x => ((x.Datum.Year == doklad.Rok && x.Datum.Month == doklad.Mesic) || (x.Datum.Year == predRok && x.Datum.Month == predMesic)) && x.Zamestnanec.Oid == zamestnanecOid).OrderBy(x => x.Datum);
 
 
             // A shift extends the current period when there is an open period with a job, and the
@@ -272,7 +274,7 @@ namespace Alvilia.Aplikace
 
                 skupina.Dovolena = dovolena;
 
-                if (dovolena.PulDen)
+                if (dovolena.PulDen && svatek != null)
                 {
                     // A half-day vacation takes half a day and half the daily hours off the
                     // holiday row.
@@ -396,7 +398,8 @@ namespace Alvilia.Aplikace
                             skupina.DatumOD = skupina.DatumOD.Value.AddDays(-1);
                         }
 
-                        radek.Dny = radek.Dny - 0.5M;
+                        if (radek != null)
+                            radek.Dny = radek.Dny - 0.5M;
 
                     }
 
@@ -406,7 +409,7 @@ namespace Alvilia.Aplikace
             // A half-day period that ends on the last day of its month gets one more one-day
             // period on that date, holding 0.5 day. Its form is copied from the first M or H
             // period on the document.
-            if (skupina.DatumDO == new DateTime(skupina.DatumDO.Value.Year, skupina.DatumDO.Value.Month, DateTime.DaysInMonth(skupina.DatumDO.Value.Year, skupina.DatumDO.Value.Month)) && f.GUID.ToString().Contains("Dovolená") && PulDen)
+            if (skupina.DatumDO == new DateTime(skupina.DatumDO.Value.Year, skupina.DatumDO.Value.Month, DateTime.DaysInMonth(skupina.DatumDO.Value.Year, skupina.DatumDO.Value.Month)) && f != null && f.GUID.ToString().Contains("Dovolená") && PulDen)
             {
 
                 var skupina2 = new SkupinaMzdovehoDokladu(((PersistentBase)doklad).Session);
@@ -415,7 +418,7 @@ namespace Alvilia.Aplikace
 
                 var novyForm = (
                 from x in doklad.Skupiny
-                where x.Formular.Kod == "M" || x.Formular.Kod == "H" 
+                where x.Formular != null && (x.Formular.Kod == "M" || x.Formular.Kod == "H")
                 select x.Formular
 
                 ).FirstOrDefault();
@@ -436,7 +439,8 @@ namespace Alvilia.Aplikace
 
                 ).FirstOrDefault();
 
-                radek2.Dny = 0.5M;
+                if (radek2 != null)
+                    radek2.Dny = 0.5M;
 
 
             }
