@@ -151,11 +151,10 @@ namespace Alvilia.Aplikace
                     ZamestnanecNemocenska n1 = o as ZamestnanecNemocenska;
                     if (n1 != null)
                     {
-                        // Sick leave starting before the range keeps the previous start, not the
-                        // range start, because prvni is not reset per item.
-                        prvni = n1.Datum < prvni ? prvni : n1.Datum;
+                        // Sick leave starting before the range starts at the range start.
+                        prvni = n1.Datum < axOd ? axOd : n1.Datum;
                         // Sick leave with no end date runs to the end of the employed range.
-                        posledni = n1.DatumDo ?? datumDo;
+                        posledni = n1.DatumDo == null || n1.DatumDo.Value > axDo ? axDo : n1.DatumDo.Value;
                         // The sick-leave form is picked by the benefit type, and the first match
                         // is used. If no form matches, formular is null.
                         formular = formulare.Select(x => x.Value).Where(x => x.DruhNemocenske == n1.DruhDavky).FirstOrDefault();
