@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace {
             }
 
             // projedu smeny a dám je pro výpočet do pole
-            foreach (var smena in zam.Osoba.Smeny.Where(x => x.ZakladniDobaOd >= datumOd && x.ZakladniDobaOd <= datumDo).OrderBy(x => x.ZakladniDobaOd)) {
+            foreach (var smena in zam.Osoba.Smeny.Where(x => x.ZakladniDobaOd >= datumOd && x.ZakladniDobaOd < datumDo.AddDays(1)).OrderBy(x => x.ZakladniDobaOd)) {
                 var datum = smena.ZakladniDobaOd.Date;
                 // Only the start date counts; a shift crossing midnight belongs wholly to the day
                 // it starts.
