@@ -436,10 +436,10 @@ namespace Alvilia.Aplikace
                         // nic uhraditelného 
                         else
                         {
-                            // NEM or OCR without a sickness record for that day is reported. The
+                            // NEM, OCR or OSE without a sickness record for that day is reported. The
                             // detail is left without a form. The message is appended, so earlier
                             // messages are kept.
-                            if (pohyb.Prace?.Kod == "NEM" || pohyb.Prace?.Kod == "OCR")
+                            if (pohyb.Prace?.Kod == "NEM" || pohyb.Prace?.Kod == "OCR" || pohyb.Prace?.Kod == "OSE")
                             {
                                 if (pohyb.Prace != null)
                                 {
