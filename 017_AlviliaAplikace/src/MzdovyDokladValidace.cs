@@ -429,14 +429,14 @@ namespace Alvilia.Aplikace
                     }
                 }
 
-                decimal cerpaniDovoleneVMesici = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy.CerpaniDovolene != 0 ? x.Hodiny : 0);
+                decimal cerpaniDovoleneVMesici = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy != null && x.DruhMzdy.CerpaniDovolene != 0 ? x.Hodiny : 0);
 
                 // Načtení aktuálních statistik z uloženého dokladu
                 BLMzdy.MesicniUdaj mesicniUdaj = new BLMzdy.MesicniUdaj
                 {
-                    odpracovaneHodiny = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy.Kod == "122" || x.DruhMzdy.Kod == "120" || x.DruhMzdy.Skupina == SkupinaDruhuMezdEnum.NáhradyMzdy ? x.Hodiny : 0),
-                    neomluveneHodiny = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy.Kod == "901" ? x.Hodiny : 0),
-                    dnyNeschopnosti = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy.Kod == "195" ? x.Dny : 0)
+                    odpracovaneHodiny = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy?.Kod == "122" || x.DruhMzdy?.Kod == "120" || x.DruhMzdy?.Skupina == SkupinaDruhuMezdEnum.NáhradyMzdy ? x.Hodiny : 0),
+                    neomluveneHodiny = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy?.Kod == "901" ? x.Hodiny : 0),
+                    dnyNeschopnosti = mzdoveSlozkyVMesici.Sum(x => x.DruhMzdy?.Kod == "195" ? x.Dny : 0)
                 };
 
 
