@@ -77,10 +77,9 @@ namespace Alvilia.Aplikace
             if (novaSablona == null)
                 return;
 
-            // The back-reference is set only when the template already points to another order. A
-            // template whose back-reference is null stays unlinked.
+            // The back-reference is set whenever the template does not already point to this order.
             var sablonaPuvodniObjektu = novaSablona.ObchodniZakazka;
-            if (sablonaPuvodniObjektu != null && sablonaPuvodniObjektu != data)
+            if (sablonaPuvodniObjektu != data)
                 novaSablona.ObchodniZakazka = data;  // dáme šabloně odkaz na objekt
         }
     }
