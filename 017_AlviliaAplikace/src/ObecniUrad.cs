@@ -149,12 +149,13 @@ namespace Alvilia.Aplikace
                 if (!(string.IsNullOrWhiteSpace(psc) && string.IsNullOrWhiteSpace(obec)))
                 {                
                     // Candidates match the postcode exactly or the town regardless of case; a null
-                    // town with a missing postcode throws on ToUpper. The session must not be
+                    // town matches by postcode only. The session must not be
                     // null.
+                    var obecVelka = obec?.ToUpper();
                     var obceProPSC = session.Query<ObecniUrad>().Where(x => x.PostovniAdresa != null
                         && x.PostovniAdresa.Ulice != null
                         && ( x.PostovniAdresa.PSC == psc
-                        || x.PostovniAdresa.Obec != null && x.PostovniAdresa.Obec.ToUpper() == obec.ToUpper()));
+                        || x.PostovniAdresa.Obec != null && x.PostovniAdresa.Obec.ToUpper() == obecVelka));
 
                     foreach (var item in obceProPSC)
                     {
