@@ -254,7 +254,7 @@ namespace Alvilia.Aplikace
                                 foreach (var pp in PozadavkyNaProdukt.Where(x => x.JeSada))
                                 {
                                     var polepotomku = PozadavkyNaProdukt.Where(x => x.RadekSady == pp && pp != x);
-                                    if (polepotomku.All(x => x.KdispoziciNapoctene != null && x.PotvrzeneMnozstvi != 0))
+                                    if (polepotomku.Any() && polepotomku.All(x => x.KdispoziciNapoctene != null && x.PotvrzeneMnozstvi != 0))
                                     {
                                         var minimum = polepotomku.Min(x => x.KdispoziciNapoctene.Value / (x.PotvrzeneMnozstvi));
                                         pp.KdispoziciNapoctene = Math.Floor(Math.Min(minimum, 1) * pp.PotvrzeneMnozstvi);
@@ -632,7 +632,7 @@ namespace Alvilia.Aplikace
                     }
                     _mnozstvi = value;
                     
-                    if (_mnozstvi is double i)
+                    if (_mnozstvi is double || _mnozstvi == null)
                     {
                         synchronizujPozadavekPodleSablony(this);
                     }
@@ -660,7 +660,7 @@ namespace Alvilia.Aplikace
                     var pp = data.Pozadavek;
                     if (pp == null || pp.IsDeleted)
                     {
-                        pp = Objednavka.PozadavkyNaProdukt.FirstOrDefault(x => x.Produkt.Oid == data.Produkt.Oid && x.Jednotka2.Oid == data.Jednotka2.Oid);
+                        pp = Objednavka.PozadavkyNaProdukt.FirstOrDefault(x => x.Produkt != null && x.Jednotka2 != null && x.Produkt.Oid == data.Produkt.Oid && x.Jednotka2.Oid == data.Jednotka2.Oid);
                     }
                     if (pp == null)
                     {
