@@ -828,7 +828,7 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// All orders are locked before any document is made; if one lock fails, none are
-        /// processed. Orders locked before the failure stay locked.
+        /// processed. Orders locked by this run are unlocked at the end.
         /// </summary>
         public static VysledekVychystaniObjednavek HromadneVybaveniObjednavekZALBENO(int[] klice, int? zeskladu = null)
         {
@@ -891,6 +891,7 @@ namespace Alvilia.Aplikace
                 objs.AddRange(session.Session.Query<ObjednavkaDosla>().Where(x => kliceObj.Contains(x.Oid)).ToList());
 
                 bool vse = true;
+                var zablokovane = new List<ObjednavkaDosla>();
                 foreach (var ob in objs)
                 {
                     if (!ob.ZablokujKOprave())
@@ -898,6 +899,7 @@ namespace Alvilia.Aplikace
                         chyby = "Nejde zablokovat Obj " + ob.ThisString; vse = false;
                         break;
                     }
+                    zablokovane.Add(ob);
                 }
 
                 if (!vse)
@@ -1009,6 +1011,8 @@ namespace Alvilia.Aplikace
                         #endregion FV
                     }
                 }
+
+                foreach (var ob in zablokovane) ob.OdblokujCislo(false);
 
                 if (!session.Save(true))
                 {
