@@ -65,6 +65,8 @@ public class ObjednavkaVystavena : Doklad
     [Api]
     public static async void AktualizujStavyObjenavekVystavenych()
     {
+        try
+        {
         if (IsConnected)
         {
             // When connected, the refresh runs on the server and nothing is done locally; the
@@ -98,12 +100,17 @@ public class ObjednavkaVystavena : Doklad
             // record, FirstOrDefault gives null and this line throws before anything is saved.
             synchronizace.DatumPoslSync = DateTime.Now;
             // The time stamp and the revalidated orders are saved together; on failure the
-            // exception is logged and rethrown, so the caller sees the error.
+            // exception is logged and rethrown to the handler at the end of this method.
             if (!datovyProstor.Save(true))
             {
                 SupervisorCore.LogException(datovyProstor.Exception);
                 throw datovyProstor.Exception;
             }
+        }
+        }
+        catch (Exception ex)
+        {
+            SupervisorCore.LogException(ex);
         }
     }
 
@@ -231,7 +238,7 @@ public class ObjednavkaVystavena : Doklad
                 {
                     if (ppo.Produkt?.Dodavatel != null)
                     {
-                        var objednavkaDosla = (ObjednavkaDosla)rpObjednavky.Doklad;
+                        var objednavkaDosla = rpObjednavky.Doklad as ObjednavkaDosla;
                         Subjekt = ppo.Produkt.Dodavatel;
                     }
                 }
@@ -330,7 +337,7 @@ public class ObjednavkaVystavenaValidace : DokladValidace<ObjednavkaVystavena>
         objednavka.DUZP = DateTime.MinValue;
         var rps = objednavka.Session
             .Query<PozadavekNaProdukt>()
-            .Where(x => kliceObjenavekKNacteni.Contains(x.Doklad.Oid) && !x.Vybaveno && (x.Produkt == null || !x.Produkt.JeSkladovaPolozka || x.PotvrzeneMnozstvi > 0))
+            .Where(x => kliceObjenavekKNacteni.Contains(x.Doklad.Oid) && x.ObjednanoRadek == null && !x.Vybaveno && (x.Produkt == null || !x.Produkt.JeSkladovaPolozka || x.PotvrzeneMnozstvi > 0))
             .OrderBy(x => x.CisloRadku);
         
         var zakazky = rps.Select(r => r.Zakazka).Distinct().ToList();
