@@ -449,10 +449,10 @@ namespace Alvilia.Aplikace
                                 if (data.PolozkaSaldaZalohy.CastkaPredpis >= 0)
                                 {
                                     CastkaKOdpoctu = Math.Max(CastkaUhrady - data.PolozkaSaldaZalohy.CastkaDodano, 0);
-                                    // Here the room is CastkaPoOdpoctuZalohy minus this
+                                    // Here the room is CastkaPoOdpoctuZalohy plus this
                                     // deduction's current Castka, unlike the received-advance
                                     // branch, which sums the other deductions.
-                                    CastkaFaktury = data.Doklad.CastkaPoOdpoctuZalohy - data.Castka;
+                                    CastkaFaktury = Math.Max(data.Doklad.CastkaPoOdpoctuZalohy + data.Castka, 0);
 
                                     if (CastkaKOdpoctu > CastkaFaktury)
                                     {
