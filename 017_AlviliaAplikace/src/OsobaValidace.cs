@@ -46,10 +46,10 @@ namespace Alvilia.Aplikace
 					data.VychoziVazba = data.SoukromaVazba;
 				}
 			}
-			if (e.Reason == IAXObjectChangedReasonEnum.CollectionChanged)
+			if (e.Reason == IAXObjectChangedReasonEnum.Deleted)
 			{
-				// On a collection change, every Firma whose contact person is this Osoba loses
-				// that contact.
+				// When an Osoba is deleted, every Firma whose contact person it is loses that
+				// contact.
 				foreach (Firma nalezenaFirma in DataSpace.Query<Firma>().Where(x => x.KontaktniOsoba.Oid == data.Oid).ToList())
 				{
 					nalezenaFirma.KontaktniOsoba = null;
