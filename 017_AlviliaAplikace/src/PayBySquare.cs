@@ -14,8 +14,8 @@ public static partial class PayBySquare
 
     /// <summary>
     /// Builds the PAY by square text: tab-joined fields in fixed order, a CRC32 prefix, LZMA
-    /// compression, a two-byte header, then Base32hex. Throws ArgumentException when IBAN is null,
-    /// empty or whitespace.
+    /// compression, a two-byte header and the two-byte payload length, then Base32hex. Throws
+    /// ArgumentException when IBAN is null, empty or whitespace.
     /// </summary>
     public static string Generate(PayBySquarePayment p)
     {
@@ -63,10 +63,12 @@ public static partial class PayBySquare
         byte[] compressed = LzmaCompressRaw(payload, 3, 0, 2, 131072);
 
         // Hlavička: dva nulové bajty před komprimovanými daty
-        byte[] final = new byte[compressed.Length + 2];
-        // Offset 2 leaves the first two bytes zero, forming the header in front of the compressed
-        // data.
-        Buffer.BlockCopy(compressed, 0, final, 2, compressed.Length);
+        byte[] final = new byte[compressed.Length + 4];
+        // The first two bytes stay zero as the header, followed by the little-endian length of the
+        // uncompressed data and then the compressed data.
+        final[2] = (byte)(payload.Length & 0xFF);
+        final[3] = (byte)((payload.Length >> 8) & 0xFF);
+        Buffer.BlockCopy(compressed, 0, final, 4, compressed.Length);
 
         // Each 5 bits become one character, so the output is ceil(8·n/5) characters long; 10 bytes
         // give 16 characters.

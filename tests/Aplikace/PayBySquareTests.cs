@@ -8,8 +8,9 @@ using Xunit;
 namespace Torravio.Tests.Aplikace
 {
     /// <summary>
-    /// The PAY by square text of a payment read back: Base32hex, the two-byte header, raw LZMA
-    /// (lc=3, lp=0, pb=2, 128 KiB dictionary), then the CRC32 and the tab-separated fields.
+    /// The PAY by square text of a payment read back: Base32hex, the two-byte header, the
+    /// two-byte little-endian length of the uncompressed data, raw LZMA (lc=3, lp=0, pb=2,
+    /// 128 KiB dictionary), then the CRC32 and the tab-separated fields.
     /// </summary>
     public class PayBySquareTests
     {
@@ -62,7 +63,7 @@ namespace Torravio.Tests.Aplikace
 
             byte[] vlastnosti = { (2 * 5 + 0) * 9 + 3, 0x00, 0x00, 0x02, 0x00 };
             byte[] obsah;
-            using (var vstup = new MemoryStream(data, 2, data.Length - 2))
+            using (var vstup = new MemoryStream(data, 4, data.Length - 4))
             using (var lzma = new SharpCompress.Compressors.LZMA.LzmaStream(vlastnosti, vstup))
             using (var vystup = new MemoryStream())
             {
@@ -70,6 +71,7 @@ namespace Torravio.Tests.Aplikace
                 obsah = vystup.ToArray();
             }
 
+            Assert.Equal(obsah.Length, data[2] | data[3] << 8);
             byte[] utf8 = obsah.Skip(4).ToArray();
             Assert.Equal(Crc32(utf8), BitConverter.ToUInt32(obsah, 0));
             string[] pole = Encoding.UTF8.GetString(utf8).Split('\t');
