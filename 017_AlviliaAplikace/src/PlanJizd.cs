@@ -465,7 +465,7 @@ public class PlanPraceValidace : DokladValidace<PlanPrace>
         {
             foreach (var pozadavekNaPraci in data.PozadavkyNaPraci)
             {
-                pozadavekNaPraci.Subjekt = data.Subjekt;
+                pozadavekNaPraci.Subjekt = data.Zamestnanec;
             }
         }
 
