@@ -71,12 +71,13 @@ public class PlatbaProdejkyValidace : AXDataRule<PlatbaProdejky>
 				}
 			}
 
-      if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged && (e.PropertyName == nameof(data.Druh)) && data.Druh != null && data.Doklad != null)
+      if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged && (e.PropertyName == nameof(data.Druh) || (e.PropertyName == nameof(data.Castka) && data.PohybSalda == null)) && data.Druh != null && data.Doklad != null)
       {
         var druhPlatby = data.Druh;
         var doklad = data.Doklad;
 
-        data.MenaKurz = druhPlatby.KurzMeny;
+        if (e.PropertyName == nameof(data.Druh))
+          data.MenaKurz = druhPlatby.KurzMeny;
 
         var salda = data.PohybSalda;
 
