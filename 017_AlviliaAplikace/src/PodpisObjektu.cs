@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
             {
                 // The first read of any of the three images loads all three together.
                 if (!subjektNacten)
-                    nactiSubjekt().GetAwaiter().GetResult();
+                    Task.Run(() => nactiSubjekt()).GetAwaiter().GetResult();
                 return _ObrazekPodpisSubjektu;
             }
         }
@@ -140,7 +140,7 @@ namespace Alvilia.Aplikace
             get
             {
                 if (!subjektNacten)
-                    nactiSubjekt().GetAwaiter().GetResult();
+                    Task.Run(() => nactiSubjekt()).GetAwaiter().GetResult();
                 return _ObrazekRazitkoSubjektu1;
             }
         }
@@ -153,7 +153,7 @@ namespace Alvilia.Aplikace
             get
             {
                 if (!subjektNacten)
-                    nactiSubjekt().GetAwaiter().GetResult();
+                    Task.Run(() => nactiSubjekt()).GetAwaiter().GetResult();
                 return _ObrazekRazitkoSubjektu2;
             }
         }
