@@ -288,7 +288,10 @@ namespace Alvilia.Aplikace.PohodaXMLSchema
             var settings = new XmlReaderSettings
             {
                 Schemas = schemaSet,
-                ValidationType = ValidationType.Schema
+                ValidationType = ValidationType.Schema,
+                ValidationFlags = XmlSchemaValidationFlags.ProcessIdentityConstraints
+                    | XmlSchemaValidationFlags.AllowXmlAttributes
+                    | XmlSchemaValidationFlags.ReportValidationWarnings
             };
             settings.XmlResolver = new XmlUrlResolver();
             settings.ValidationEventHandler += (s, e) =>
