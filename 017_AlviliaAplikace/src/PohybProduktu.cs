@@ -163,9 +163,9 @@ namespace Alvilia.Aplikace
             get
             {
                 // A kit line prints its own price × quantity after both discounts, applied one
-                // after the other: 10 × 50 less 10% and then 5% gives 427.50. Produkt and its MS
-                // must be set.
-                if (Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Sada)
+                // after the other: 10 × 50 less 10% and then 5% gives 427.50. A line without
+                // Produkt or its MS prints CastkaVynos.
+                if (Produkt?.MS?.SystemovyDruhProduktu == DruhProduktuEnum.Sada)
                 {
                     return Torravio.Framework.AXMath.Round((decimal)(Mnozstvi * (double)CenaVynos * (100 - Sleva) / 100 * (100 - Sleva2)/100), 2);
                 }
@@ -249,7 +249,7 @@ namespace Alvilia.Aplikace
             get { return AXEvaluateAlias<decimal>(); }
         }
 
-        [AXBindable("Částka Kč s DPH", "n2"), PersistentAlias("Iif(Doklad is null or Doklad.KurzMeny=0,1,Round(CastkaSDph*ToDecimal(Doklad.KurzMeny),2))")]
+        [AXBindable("Částka Kč s DPH", "n2"), PersistentAlias("Iif(Doklad is null or Doklad.KurzMeny=0,CastkaSDph,Round(CastkaSDph*ToDecimal(Doklad.KurzMeny),2))")]
         [AXCalculated("CastkaVynos", "SkupinaDPH")]
         public decimal CastkaSDphKc
         {
@@ -301,7 +301,7 @@ namespace Alvilia.Aplikace
             get { return AXEvaluateAlias<decimal>(); }
         }
 
-        [AXBindable("Částka Kč bez DPH a SD", "n2"), PersistentAlias("Iif(Doklad is null or Doklad.KurzMeny=0,1,Round(CastkaBezDph*ToDecimal(Doklad.KurzMeny)-SpotrebniDan,2))")]
+        [AXBindable("Částka Kč bez DPH a SD", "n2"), PersistentAlias("Iif(Doklad is null or Doklad.KurzMeny=0,Round(CastkaBezDph-SpotrebniDan,2),Round(CastkaBezDph*ToDecimal(Doklad.KurzMeny)-SpotrebniDan,2))")]
         [AXCalculated("CastkaVynos", "SkupinaDPH")]
         public decimal VynosKc
         {
@@ -1333,9 +1333,8 @@ namespace Alvilia.Aplikace
             {
                 nastavujiNovouMarzi = true;
                 decimal cislo = CenaNaklad * (novaMarze + 100) / 100;
-                // This assumes CenaKAktualizaci and its CenikNaObdobi.Cenik are not null; the
-                // NovaProdejniMarze getter checks that chain, but this method does not.
-                if (CenaKAktualizaci.CenikNaObdobi.Cenik.CenySDani)
+                // When CenaKAktualizaci or its CenikNaObdobi.Cenik is null, no VAT is added.
+                if (CenaKAktualizaci?.CenikNaObdobi?.Cenik?.CenySDani == true)
                     cislo += (Convert.ToDecimal(Produkt.SazbaDPH) / 100 * cislo);
                 // The rounded-up value is overwritten on the next line, so the price finally
                 // stored is the one rounded to pocetDesMist places.
