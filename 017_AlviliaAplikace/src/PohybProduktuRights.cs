@@ -145,7 +145,7 @@ namespace Alvilia.Aplikace
                     {
                         // The pairing key is editable only with detailed pairing switched on; a
                         // missing setting counts as off.
-                        if (SupervisorKlasikCore.Nastaveni?.DetailniParovani == true)
+                        if (SupervisorKlasikCore.Nastaveni?.DetailniParovani != true)
                             return RightEnum.ReadAndRemove;
                         else
                             return RightEnum.All;
