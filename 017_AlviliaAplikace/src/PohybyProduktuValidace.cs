@@ -401,7 +401,7 @@ namespace Alvilia.Aplikace {
                                 if (sablona.NaSkladVarianta == VariantaDoplneniZSablonyEnum.Zadaná_hodnota || sablona.NaSkladVarianta == VariantaDoplneniZSablonyEnum.Opakovat) {
                                     data.Sklad = sablona.NaSkladHodnota;
                                 }
-                                if (sablona.DPPrijemVarianta == VariantaDoplneniZSablonyEnum.Zadaná_hodnota || sablona.DPVarianta == VariantaDoplneniZSablonyEnum.Opakovat) {
+                                if (sablona.DPPrijemVarianta == VariantaDoplneniZSablonyEnum.Zadaná_hodnota || sablona.DPPrijemVarianta == VariantaDoplneniZSablonyEnum.Opakovat) {
                                     data.DP = sablona.DPPrijemHodnota;
                                 }
                             }
@@ -430,7 +430,7 @@ namespace Alvilia.Aplikace {
                                 if (sablona.NaSkladVarianta == VariantaDoplneniZSablonyEnum.Zadaná_hodnota || sablona.NaSkladVarianta == VariantaDoplneniZSablonyEnum.Opakovat) {
                                     data.Sklad = sablona.NaSkladHodnota;
                                 }
-                                if (sablona.DPPrijemVarianta == VariantaDoplneniZSablonyEnum.Zadaná_hodnota || sablona.DPVarianta == VariantaDoplneniZSablonyEnum.Opakovat) {
+                                if (sablona.DPPrijemVarianta == VariantaDoplneniZSablonyEnum.Zadaná_hodnota || sablona.DPPrijemVarianta == VariantaDoplneniZSablonyEnum.Opakovat) {
                                     data.DP = sablona.DPPrijemHodnota;
                                 }
                             }
@@ -481,7 +481,7 @@ namespace Alvilia.Aplikace {
 
                 if (e.PropertyName == "CastkaVynos" || e.PropertyName == "SkupinaDPH") {
                     if (!data.IsDeleted) {
-                        data.Doklad.PrepoctiDoklad();
+                        data.Doklad?.PrepoctiDoklad();
                     }
                 }
 
@@ -742,7 +742,7 @@ namespace Alvilia.Aplikace {
                             // On receipts and issued orders, a price already used for the same
                             // product on the document takes precedence over the price list and
                             // product cost.
-                            decimal cenaNaklad = data.Doklad.PohybyProduktu.FirstOrDefault(x => x.Produkt != null && data.Produkt != null && x.Produkt.Oid == data.Produkt.Oid)?.CenaVynos ?? 0;
+                            decimal cenaNaklad = data.Doklad.PohybyProduktu.FirstOrDefault(x => x != data && x.Produkt != null && data.Produkt != null && x.Produkt.Oid == data.Produkt.Oid)?.CenaVynos ?? 0;
                             if (cenaNaklad > 0) {
                                 data.CenaVynos = cenaNaklad;
                             } else if (data.Doklad.Cenik != null) {
@@ -2080,7 +2080,7 @@ namespace Alvilia.Aplikace {
                             cenaNaklad = cena;
                         }
                     } else {
-                        cenaNaklad = data.Session.Query<SkladovaKartaSkupiny>().Where(x => x.Polozka.Oid == data.Produkt.Oid && x.SkupinaSkladu.Oid == data.Sklad.Skupina.Oid).Max(x => x.ZustatekCena);
+                        cenaNaklad = data.Session.Query<SkladovaKartaSkupiny>().Where(x => x.Polozka.Oid == data.Produkt.Oid && x.SkupinaSkladu.Oid == data.Sklad.Skupina.Oid).Max(x => (decimal?)x.ZustatekCena);
                     }
                     
                     // A missing or zero card price falls back to the product's last purchase
