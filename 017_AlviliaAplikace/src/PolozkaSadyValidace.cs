@@ -49,7 +49,7 @@ namespace Alvilia.Aplikace
 			get
 			{
 				var fields = PolozkaSady.Fields;
-				return new Collection<string>() { "Cenik", "RezimVypoctuCen" };
+				return new Collection<string>() { nameof(PolozkaSady.Sada), nameof(PolozkaSady.Polozka) };
 			}
 		}
 	}
