@@ -207,12 +207,16 @@ namespace Alvilia.Aplikace
                         {
                             e.Error = $"Nenalezen centrální sklad zboží";
                         }
+                        if (radek.DatumPrijmuPujcovna == null)
+                        {
+                            e.Error = $"Nezadán datum příjmu na půjčovnu";
+                        }
                         if (e.Error != null)
                         {
                             return;
                         }
-                        // Rows of these kinds are expected to have a rental receipt date; the
-                        // null-forgiving access throws if it is missing.
+                        // Rows of these kinds are expected to have a rental receipt date; a
+                        // missing one is reported above.
                         DateTime datum = radek.DatumPrijmuPujcovna!.Value;
                         // A consumption movement belongs to the issue dated on the rental receipt
                         // date; if that date changed, the old movement is zeroed and dropped so a
@@ -303,6 +307,10 @@ namespace Alvilia.Aplikace
                         if (skladPujcovna == null)
                         {
                             e.Error = $"Nenalezen centrální sklad půjčovny";
+                        }
+                        if (radek.DatumPrijmuPujcovna == null)
+                        {
+                            e.Error = $"Nezadán datum příjmu na půjčovnu";
                         }
                         if (e.Error != null)
                         {
