@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
                 // A change of the Aktualni flag, or moving a current unused setting to another
                 // product, clears the flag on the other current settings of that product, telling
                 // the user about each one.
-                if(e.PropertyName=="Aktualni" || (e.PropertyName=="Produkt" && data.Aktualni && data.cislo == 0))
+                if((e.PropertyName=="Aktualni" && data.Aktualni) || (e.PropertyName=="Produkt" && data.Aktualni && data.cislo == 0))
                 {
                     if (data.Session.Query<PosledniEAN>().Where(x => x.Produkt == data.Produkt && x.Aktualni == true).Count() >= 1)
                     {
@@ -41,7 +41,7 @@ namespace Alvilia.Aplikace
                 {
                     // When the prefix is already in use, the user is told and the prefix is reset
                     // to an empty string.
-                    PosledniEAN ean = data.Session.Query<PosledniEAN>().FirstOrDefault(x => x.Prefix == data.Prefix);
+                    PosledniEAN ean = data.Session.Query<PosledniEAN>().FirstOrDefault(x => x.Prefix == data.Prefix && x != data);
                     if (ean != null)
                     {
                         SupervisorCore.ShowDialogMessage($"Pole prefix musí být unikátní. Prefix {ean.Prefix} již existuje.");
