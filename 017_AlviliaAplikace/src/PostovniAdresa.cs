@@ -262,8 +262,8 @@ namespace Alvilia.Aplikace
 				return adresa.Ulice?.Trim() ?? string.Empty;
 			
 			var parsed = ParseAddress(adresa.Ulice);
-			if (parsed != null && !string.IsNullOrWhiteSpace(parsed[0]))
-				return parsed[0];
+			if (parsed != null)
+				return parsed[0] ?? string.Empty;
 
 			return adresa.Ulice?.Trim() ?? string.Empty;
 		}
