@@ -147,7 +147,7 @@ public class PozadavekNaAutomat : DatovyObjekt
 	}
 
 	/// <summary>
-	/// Only Input is unlimited-length. Output and Log keep the default string size.
+	/// Input and Log are unlimited-length. Output keeps the default string size.
 	/// </summary>
 	[AXBindable("Input")]
 	[Size(-1)]
@@ -191,6 +191,7 @@ public class PozadavekNaAutomat : DatovyObjekt
 	}
 
 	[AXBindable("Log")]
+	[Size(-1)]
 	public string Log
 	{
 		get { return GetMemberValue<string>(nameof(Log),ref _Log); }
