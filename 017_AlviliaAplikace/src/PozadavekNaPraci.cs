@@ -412,7 +412,7 @@ namespace Alvilia.Aplikace {
 		/// This flag is raised only when planned hours are set above zero. With Hodin = 8 and 9.5
 		/// delivered, it is true. With Hodin = 0, it is never true.
 		/// </summary>
-		[PersistentAlias("Iif(hodin>0 and OdvedenoHodin>hodin,true,false)")]
+		[PersistentAlias("Iif(Hodin>0 and OdvedenoHodin>Hodin,true,false)")]
 		[AXBindable("Překročeny hodiny")]
 		public bool PrekrocenOdvodhodin => AXEvaluateAlias<bool>(nameof(PrekrocenOdvodhodin), revaluatePersistentAliases: true);
 
@@ -544,7 +544,8 @@ namespace Alvilia.Aplikace {
 				return RightEnum.UpdateGranted;
 			}
             // This is compared by Oid against the responsible person, the request's subject and
-            // the centre head. A null Oid matches any of those that are also null.
+            // the centre head. A null Oid never matches the responsible person, but matches the
+            // others when they are also null.
             int? uziovs = Uzivatel.PrihlasenehyUzivatel?.Subjekt?.Oid;
             switch (data) {
 				case PozadavekNaPraci p:
@@ -552,7 +553,7 @@ namespace Alvilia.Aplikace {
 						return RightEnum.UpdateGranted;
 					}
                     var zin = p.Zakazka;
-                    if (zin?.ZodpovednaOsoba?.Oid == uziovs) {
+                    if (uziovs != null && zin?.ZodpovednaOsoba?.Oid == uziovs) {
 						return RightEnum.UpdateGranted;
 					}
 
