@@ -61,7 +61,7 @@ namespace Alvilia.Aplikace
                             return RightEnum.UplnePrava;
                         if (propertyName == nameof(PozadavekNaProdukt.RezervaceMnozstvi))
                             return RightEnum.UplnePrava;
-                        return RightEnum.UplnePrava;
+                        return RightEnum.Cteni;
                     }
                 }
                 else if (pozadavek.Doklad is ObjednavkaVystavena)
