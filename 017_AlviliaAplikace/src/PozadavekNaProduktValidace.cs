@@ -375,7 +375,7 @@ namespace Alvilia.Aplikace
                                         // with a zero quantity to fulfil would also divide by
                                         // zero. Components with Mnozstvi 0 are skipped by the
                                         // surrounding if.
-                                        if (koeficientCenySady != 0)
+                                        if (koeficientCenySady != 0 && doPlnitMnozstviPolozky != 0)
                                             polozkaPoh.CenaVynos = AXMath.Round(polozkaPoh.KoeficientPolozkySady * castkaVynosNew / koeficientCenySady / (decimal)doPlnitMnozstviPolozky, 4);
                                         else
                                             polozkaPoh.CenaVynos = 0;
@@ -936,6 +936,7 @@ namespace Alvilia.Aplikace
                                         // Cost price lookup order is group stock card value, then
                                         // last purchase price, then the supplier's valid price
                                         // list converted by the rate for the document date.
+                                        data.CenaNaklad = 0;
                                         var zustatek = data.Produkt.SkladoveZustatky.Where(x => x.Polozka == data.Produkt).FirstOrDefault();
                                         if (zustatek != null && zustatek.KartaSkupiny != null)
                                         {
@@ -1413,7 +1414,7 @@ namespace Alvilia.Aplikace
             {
                 System.Collections.ObjectModel.Collection<string> toValidate = new System.Collections.ObjectModel.Collection<string>()
                 {
-                    "Produkt", "Mnozstvi", "PotvrzeneMnozstvi", "Sleva", "Sleva2",
+                    "Produkt", "Mnozstvi", "Pozadovano", "PotvrzeneMnozstvi", "Sleva", "Sleva2",
                     "DodanoRadek", "Stredisko", "Cinnost", "Zakazka", "CenaNaklad", "CenaVynos", "CastkaNaklad", "CastkaVynos", "SkupinaDPH", "Doklad", "Sklad",
                     "RezervaceMnozstvi", "Uzavreno", "RadekNabidky", "Serie", "VyskladnitMnozstvi", "MobilniSkladnik", "ZpracovanoMnozstvi"
                 };
