@@ -207,7 +207,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Účtení datum jako komputovaná hodnota.
         /// </summary>
-        [PersistentAlias("AddMonths(AddYears(#1/1/2000#, KalendarniRok - 2000), KalendarniMesic)")]
+        [PersistentAlias("AddMonths(AddYears(#1/1/2000#, KalendarniRok - 2000), KalendarniMesic - 1)")]
         public DateTime Datum
         {
             get
