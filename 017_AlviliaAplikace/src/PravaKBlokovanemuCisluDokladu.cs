@@ -43,7 +43,7 @@ namespace Alvilia.Aplikace
                     if (blokovaneRady.Any())
                         criteria |= new InOperator("Rada.Oid", blokovaneRady) & GetBaseTypeCriteria();
                     else
-                        criteria &= typesToFilter.Count > 1 ? new BinaryOperator("GUID.DataInfo.Oid", datatypeoid).Not() : CriteriaOperator.Parse("0=1");
+                        criteria |= CriteriaOperator.Parse("0=1");
                 }
                 else
                 {
@@ -53,7 +53,7 @@ namespace Alvilia.Aplikace
                     if (blokovaneRady.Any())
                         criteria &= new InOperator("Rada.Oid", blokovaneRady).Not() & GetBaseTypeCriteria();
                     else
-                        criteria |= GetBaseTypeCriteria();
+                        criteria &= GetBaseTypeCriteria();
                 }
             }
             
