@@ -12,7 +12,7 @@ namespace Alvilia.Aplikace
         }
 
         // Public folders and unsaved new ones get full rights. A private folder gets full rights
-        // only when its Role Oid equals the signed-in user's Oid or the user is among its users;
+        // only when its Role Oid equals the signed-in user's role Oid or the user is among its users;
         // otherwise there is no access.
         protected override Torravio.Framework.RightEnum GetDataRightEnum(string propertyName = null, object data = null)
         {
@@ -23,7 +23,7 @@ namespace Alvilia.Aplikace
                 {
                     return Torravio.Framework.RightEnum.RWD;
                 }
-                if (s.Role != null && s.Role.Oid == Uzivatel.OidPrihlasenehoUzivatele)
+                if (s.Role != null && s.Role.Oid == Role.OidRolePrihlasenehoUzivatele)
                 {
                     return Torravio.Framework.RightEnum.RWD;
                 }
