@@ -42,7 +42,7 @@ public class PravaUzivateluAktivit : PravaKDatum
                     return RightEnum.Read;
 
 
-                if (user.Aktivita.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele)
+                if (user.Aktivita == null || user.Aktivita.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele)
                     return RightEnum.WritePlusRemove;
 
                 return RightEnum.Read;
