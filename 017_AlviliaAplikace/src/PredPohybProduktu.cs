@@ -413,9 +413,13 @@ namespace Alvilia.Aplikace
 
                     Prevodka prevodka = Doklad.Poridit<Prevodka>(rada);
                     // The first packing place whose Objednavka is 0, taken as a free one. Which
-                    // place is chosen when several qualify depends on the query order. The result
-                    // may be null.
+                    // place is chosen when several qualify depends on the query order. With none,
+                    // no transfer is made and nothing is changed.
                     UlozneMisto lokaceKBaleni = await session.Query<UlozneMisto>().FirstOrDefaultAsync(x => x.MistoKBaleni == true && x.Objednavka == 0);
+                    if (lokaceKBaleni == null)
+                    {
+                        return;
+                    }
                     DruhPohybuMaterialu dp = await session.Query<DruhPohybuMaterialu>().FirstOrDefaultAsync(x => x.Kod == "80");
                     foreach (PredPohybProduktu predPohyb in predPohyby)
                     {
