@@ -406,6 +406,7 @@ namespace Alvilia.Aplikace
                     nesparovanyradek.Sleva2 = radekPRneskladovy.Sleva2;
                     nesparovanyradek.FakturaDosla = null;
                     radekPRneskladovy.Mnozstvi = mnozstvi;
+                    radekPPR.Delete();
                 }
                 else
                    if (radekPRneskladovy.Mnozstvi < mnozstvi)
@@ -610,11 +611,11 @@ namespace Alvilia.Aplikace
                         radekPR.FakturaDosla = faktura;
                     }
                 }
-                // The wait form is hidden and events are resumed only inside the branch. With no
-                // header invoice the wait window stays open.
-                SupervisorCore.HideWaitForm();
+                // Events are resumed inside the branch, where they were suspended. The wait form
+                // is hidden in both cases.
                 PohybyProduktu.ResumeChangedEvents();
             }
+            SupervisorCore.HideWaitForm();
         }
         public void NactiPohybyZVyrobnichPrikazu(IEnumerable<int> KliceVPKNacteni)
         {
@@ -915,7 +916,7 @@ namespace Alvilia.Aplikace
                     if (pomoc.Any())
                     {
                         var pomoc2 = new XPQuery<RadekFakturyDosle>(Session).Where(y => y.Faktura.Subjekt.Oid == this.Subjekt.Oid && y.Produkt != null && y.Prijemka == null && y.Faktura.DatumPorizeni >= DateTime.Today.AddDays(-60)).OrderByDescending(y => y.Faktura.DatumPorizeni).ThenByDescending(y=>y.Faktura.Oid).Select(y => y.Faktura.Oid).ToArray();
-                        if (pomoc2.FirstOrDefault()!=null)
+                        if (pomoc2.Any())
                         {
                             NactiNesparovaneRadkyFakturDoslych(this.Subjekt.Oid);
                         }
@@ -1036,8 +1037,8 @@ namespace Alvilia.Aplikace
                     nResult.Produkt = OFD.Produkt;
                     nResult.Text1 = OFD.Text;
                     nResult.Mnozstvi = OFD.Mnozstvi;
-                    // CenaVynos takes the invoice line amount (Castka), not the unit price.
-                    nResult.CenaVynos = OFD.Castka;
+                    // CenaVynos takes the invoice line unit price (Cena).
+                    nResult.CenaVynos = OFD.Cena;
                     nResult.FakturaDosla = faktura;
                 }
             }
