@@ -130,11 +130,11 @@ namespace Alvilia.Aplikace
                     benefName = Regex.Replace(benefName.RemoveDiacritics(), @"[^a-zA-Z0-9,./\-\s]", "");
                 }
                 // The comment is limited to 139 characters and then filtered with the same
-                // character set as the name. Poznamka must not be null here.
-                if (radek.Poznamka.Length > 139)
+                // character set as the name. A missing Poznamka gives an empty comment.
+                if ((radek.Poznamka?.Length ?? 0) > 139)
                     comment = radek.Poznamka.SubstringEx(139);
                 else
-                    comment = radek.Poznamka;
+                    comment = radek.Poznamka ?? "";
                 comment = Regex.Replace(comment.RemoveDiacritics(), @"[^a-zA-Z0-9,./\-\s]", "");
 
                 XElement order = new XElement("T2Transaction",
@@ -183,7 +183,7 @@ namespace Alvilia.Aplikace
         public string DejPrikazKM()
         {
             var prikaz = this;
-            var celkemCastka = Radky.Sum(x => x.Castka);
+            var celkemCastka = Radky.Where(x => x.Zahrnout).Sum(x => x.Castka);
             var vraceny = "";
 
             var datumSplatnosti = DatumPorizeni.ToString("ddMMyy");
@@ -204,7 +204,7 @@ namespace Alvilia.Aplikace
             vraceny += vystup1;
 
             // The total is in hundredths and rounded down. For example, 1234.567 becomes 123456.
-            // The sum covers all rows, included or not.
+            // The sum covers only the included rows.
             var celkovaCastka = Convert.ToInt64(Math.Floor(celkemCastka * 100));
             var datumUhrady = Datum.ToString("ddMMyy");
             vystup1 = string.Format("2 {0} {1} {2}{3}", cisloUctu, celkovaCastka, datumUhrady, Environment.NewLine);
@@ -392,7 +392,7 @@ namespace Alvilia.Aplikace
                 var orderID = radek.Oid.ToString();
                 // The BIC is padded to 11 characters and stored on the row. A wrong length stops
                 // the whole export with an error message.
-                if (KontrolaRadekBic(radek, ref bicFormat11))
+                if (radek.BIC != null && KontrolaRadekBic(radek, ref bicFormat11))
                     radek.BIC = bicFormat11;
                 else
                 {
@@ -447,10 +447,10 @@ namespace Alvilia.Aplikace
                 vytah += vystup1;
                 var sablona4 = ":59:/{0}{1}{2}{1}{3}{1}{4}{1}";
                 vystup1 = string.Format(sablona4, radek.IBAN.Trim() ?? radek.CisloBU ?? "" , Environment.NewLine,
-                   radek.PolozkaSalda?.NazevSubjektu.ToUpper() ?? radek.Poznamka.ToUpper() ?? "",
+                   radek.PolozkaSalda?.NazevSubjektu?.ToUpper() ?? radek.Poznamka?.ToUpper() ?? "",
                     idPrijemceUlice, idPrijemceText);
                 vytah += vystup1;
-                vystup1 = string.Format(":70:{0}{1}", radek.Poznamka.ToUpper() ?? "", Environment.NewLine);
+                vystup1 = string.Format(":70:{0}{1}", radek.Poznamka?.ToUpper() ?? "", Environment.NewLine);
                 vytah += vystup1;
                 // Bank code "0800" gets charge code BN1. Every other bank gets SHA.
                 if (bank_kod == "0800")
@@ -647,7 +647,7 @@ namespace Alvilia.Aplikace
                 vytah += vystup1;
                 vystup1 = string.Format("AK:{0}{1}", symbolKO, Environment.NewLine);
                 vytah += vystup1;
-                vystup1 = string.Format("KI:{0}{1}", radek.Poznamka.Substring(0, Math.Min(radek.Poznamka.Length, 32)),
+                vystup1 = string.Format("KI:{0}{1}", radek.Poznamka?.Substring(0, Math.Min(radek.Poznamka.Length, 32)),
                     Environment.NewLine);
                 vytah += vystup1;
                 vystup1 = string.Format("EC:{0}{1}", identifikaceEC.Substring(0, Math.Min(identifikaceEC.Length, 4)),
@@ -974,7 +974,7 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            if (!char.IsDigit(znak))
+                            if (!(char.IsDigit(znak) || i > 3 && char.IsLetter(znak) && char.IsUpper(znak)))
                             {
                                 format_ok = false;
                                 break;
