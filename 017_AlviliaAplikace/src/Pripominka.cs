@@ -47,8 +47,8 @@ namespace Alvilia.Aplikace
         protected override void OnChanged(string propertyName, object oldValue, object newValue)
         {
             // Choosing a user overwrites the address and phone with that user's reminder contacts;
-            // a null user would throw here.
-            if (propertyName == nameof(Uzivatel))
+            // a null user leaves them as they are.
+            if (propertyName == nameof(Uzivatel) && Uzivatel != null)
             {
                 EmailovaAdresa = Uzivatel.EmailUpominek;
                 TelefonniCislo = Uzivatel.TelefonniCisloUpominek;
