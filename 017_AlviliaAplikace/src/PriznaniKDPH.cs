@@ -710,13 +710,12 @@ namespace Alvilia.Aplikace {
             r44z -= Puv.r44z;
             r44dp -= Puv.r44dp;
             r44dk -= Puv.r44dk;
-            // Unlike the lines above, lines 45 and 47 are copied from the earlier version rather
-            // than subtracted.
-            r45dp = Puv.r45dp;
-            r45dk = Puv.r45dk;
-            r47z = Puv.r47z;
-            r47dp = Puv.r47dp;
-            r47dk = Puv.r47dk;
+            // Lines 45 and 47 are subtracted in the same way as the lines above.
+            r45dp -= Puv.r45dp;
+            r45dk -= Puv.r45dk;
+            r47z -= Puv.r47z;
+            r47dp -= Puv.r47dp;
+            r47dk -= Puv.r47dk;
             r50 -= Puv.r50;
 
         }
@@ -740,9 +739,9 @@ namespace Alvilia.Aplikace {
             r62 = r1d + r2d + r3d + r4d + r5d + r6d + r7d + r8d + r9d + r10d + r11d + r12d + r13d - r61;
             r63 = r46dp + r52o + r53z + r60;
             // Supplementary returns fill only r66, and the early return leaves r64 and r65 as they
-            // were. A negative difference is cut to 0 here, so it does not show.
+            // were. A negative difference is kept with its sign.
             if (TypPriznani == TypPriznaniDPHEnum.Dodatečné || TypPriznani == TypPriznaniDPHEnum.DodatečnéOpravné) {
-                r66 = Math.Max(r62 - r63, 0);
+                r66 = r62 - r63;
                 return;
             }
             // For other types exactly one of r64 and r65 can be positive. Example: r62 1200 and
@@ -937,9 +936,9 @@ namespace Alvilia.Aplikace {
             if(MesicDo==12) {                                       //v Lednovém posudku chybi položka, v Aviso Obecná správa XSD je povinná
                 veta5.Add(new XAttribute("koef_p20_vypor", r53k));
             }
-            // The adjustment is written only when positive, and line 60 only when it is non-zero.
+            // The adjustment and line 60 are written only when they are non-zero.
             // Otherwise the attributes are left out.
-            if(r53z>0) {
+            if(r53z!=0) {
                 veta5.Add(new XAttribute("vypor_odp", r53z));
             }
             //Veta6
