@@ -364,18 +364,18 @@ namespace Alvilia.Aplikace
                     // SQL positions start at 1, so the suffix begins at prefix length plus one.
                     // Single quotes in the prefix are doubled so it stays a valid string literal.
                     // Only codes whose suffix is numeric take part.
-                    sql = $"SELECT max(convert(real,substring(kod,{delkaPrefixu + 1},999))) as cislo FROM [Produkt] where len(kod)>={delkaPrefixu + 1} and left(kod,{delkaPrefixu})='{prefix.Replace("'", "''")}' and isnumeric(substring(kod,{delkaPrefixu + 1},999))=1";
+                    sql = $"SELECT max(convert(float,substring(kod,{delkaPrefixu + 1},999))) as cislo FROM [Produkt] where len(kod)>={delkaPrefixu + 1} and left(kod,{delkaPrefixu})='{prefix.Replace("'", "''")}' and isnumeric(substring(kod,{delkaPrefixu + 1},999))=1";
                 }
                 else
                 {
-                    sql = $"SELECT max(convert(real,kod)) as cislo FROM [Produkt] where isnumeric(kod)=1";
+                    sql = $"SELECT max(convert(float,kod)) as cislo FROM [Produkt] where isnumeric(kod)=1";
                 }
 
                 // The next number is the highest numeric suffix plus one, padded to at least five
                 // digits. With prefix "AB" and a highest code "AB00041", this gives "AB00042".
                 // With no prefix and a highest code 123456, it gives "123457". Padding never
                 // shortens longer numbers.
-                kodProduktu = (Convert.ToInt32(session.ExecuteScalar(sql)) + 1).ToString().PadLeft(5, '0');
+                kodProduktu = (Convert.ToInt64(session.ExecuteScalar(sql)) + 1).ToString().PadLeft(5, '0');
                 kodProduktu = prefix + kodProduktu;
             }
             catch (Exception)
