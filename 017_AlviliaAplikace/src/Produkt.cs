@@ -60,11 +60,11 @@ namespace Alvilia.Aplikace
 
         [AXBindable("Množství u dodavatele", shortDisplayName: "Množství dod.")]
         [PersistentAlias("Kody[Subjekt.Oid=Produkt.Dodavatel.Oid].Max(Mnozstvi)")]
-        public double? MnozstviUDodavatele => Kody.Where(x => x.Subjekt.Oid == x.Produkt.Dodavatel.Oid).Max(x => x.Mnozstvi);
+        public double? MnozstviUDodavatele => Kody.Where(x => x.Produkt.Dodavatel != null && x.Subjekt.Oid == x.Produkt.Dodavatel.Oid).Max(x => x.Mnozstvi);
 
         [AXBindable("Množství u dodavatele", shortDisplayName: "Množství dod.")]
         [PersistentAlias("Kody[Subjekt.Oid=Produkt.Dodavatel.Oid and Skladem].exists()")]
-        public bool SklademUDodavatele => Kody.Any(x => x.Subjekt.Oid == x.Produkt.Dodavatel.Oid && x.Skladem);
+        public bool SklademUDodavatele => Kody.Any(x => x.Produkt.Dodavatel != null && x.Subjekt.Oid == x.Produkt.Dodavatel.Oid && x.Skladem);
 
         int? _PocetDnuZasobyMin;
         /// <summary>
@@ -1915,7 +1915,7 @@ namespace Alvilia.Aplikace
         /// </summary>
         [AXBindable("Skladem na produktech", mask: "n3")]
         [PersistentAlias("[<PolozkaKonfigurace>][Polozka.Produkt.Oid = ^.Konfigurator.Oid].Sum(Mnozstvi)")]
-        public double ZustatekNaKonfiguracich => AXEvaluateAlias<double>(nameof(ZustatekNaSkladech));
+        public double ZustatekNaKonfiguracich => AXEvaluateAlias<double>(nameof(ZustatekNaKonfiguracich));
         /// <summary>
         /// Časové rozlišení - zvýrazní produkt v programu
         /// </summary>
