@@ -335,7 +335,7 @@ namespace Alvilia.Aplikace
                         // API as is.
                         await commodityApi.OpenApiCommodityUpdateAsync(
                             new Commodity(code: item.Code, isDisabled: true),
-                            unset: "isdisabled"
+                            unset: null
                         );
                         deaktivovano++;
                     }
