@@ -72,11 +72,12 @@ namespace Alvilia.Aplikace
             {
                 using (var s = SupervisorCore.GetSession())
                 {
-                    sklady = new();
+                    var nacteneSklady = new List<Tuple<int, string, string>>();
                     foreach(var item in new XPQuery<Sklad>(s).Select(x=>new { x.Oid, x.Kod,x.Nazev }).ToList())
                     {
-                        sklady.Add(new Tuple<int, string, string>(item.Oid, item.Kod, item.Nazev));
+                        nacteneSklady.Add(new Tuple<int, string, string>(item.Oid, item.Kod, item.Nazev));
                     }
+                    sklady = nacteneSklady;
                 }
             }
 
@@ -148,11 +149,12 @@ namespace Alvilia.Aplikace
             {
                 using (var s = SupervisorCore.GetSession())
                 {
-                    ceniky = new();
+                    var nacteneCeniky = new List<Tuple<int, string, string>>();
                     foreach (var item in new XPQuery<Cenik>(s).Select(x => new { x.Oid, x.Kod, x.Nazev }).ToList())
                     {
-                        ceniky.Add(new Tuple<int, string, string>(item.Oid, item.Kod, item.Nazev));
+                        nacteneCeniky.Add(new Tuple<int, string, string>(item.Oid, item.Kod, item.Nazev));
                     }
+                    ceniky = nacteneCeniky;
                 }
             }
 
@@ -175,11 +177,12 @@ namespace Alvilia.Aplikace
             {
                 using (var s = SupervisorCore.GetSession())
                 {
-                    parametry = new();
+                    var nacteneParametry = new List<Tuple<int, string, string>>();
                     foreach (var item in new XPQuery<ParametrProduktu>(s).Select(x => new { x.Oid, x.Kod, x.Nazev }).ToList())
                     {
-                        parametry.Add(new Tuple<int, string, string>(item.Oid, item.Kod, item.Nazev));
+                        nacteneParametry.Add(new Tuple<int, string, string>(item.Oid, item.Kod, item.Nazev));
                     }
+                    parametry = nacteneParametry;
                 }
             }
 
