@@ -86,7 +86,7 @@ namespace Alvilia.Aplikace
                     // out a code that is exactly the prefix. Only the prefix goes in as a
                     // parameter; the two numbers are integers formatted into the text.
                     sql = string.Format(
-                        "SELECT max(convert(real,substring(kod,{0},999))) as cislo " +
+                        "SELECT max(convert(float,substring(kod,{0},999))) as cislo " +
                         "FROM [Produkt] where len(kod)>={0} and left(kod,{1})=@prefix and isnumeric(substring(kod,{0},999))=1",
                         (prefixLen + 1),
                         prefixLen);
@@ -97,7 +97,7 @@ namespace Alvilia.Aplikace
                 {
                     // With no prefix, only codes that are wholly numeric count. Prefixed codes
                     // drop out through isnumeric, so they never raise the maximum.
-                    sql = "SELECT max(convert(real,kod)) as cislo " +
+                    sql = "SELECT max(convert(float,kod)) as cislo " +
                           "FROM [Produkt] where isnumeric(kod)=1";
                 }
                 object maxCislo = session.ExecuteScalar(sql, parameterNames, parameterValues);
