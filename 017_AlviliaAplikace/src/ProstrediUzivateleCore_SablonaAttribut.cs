@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
                                     }
                                     else
                                     {
-                                        vkladanaHodnota = Convert.ChangeType(hodnotaMemberu, member.MemberType);
+                                        vkladanaHodnota = Convert.ChangeType(hodnotaMemberu, Nullable.GetUnderlyingType(member.MemberType) ?? member.MemberType, System.Globalization.CultureInfo.InvariantCulture);
                                     }
 
                                     if (vkladanaHodnota != null)
