@@ -45,9 +45,9 @@ namespace Alvilia.Aplikace
                     }
                     else
                     {
-                        // For a check task, clearing the fail turns it into a pass; this handler
-                        // does not look at Proveden.
-                        if (data.ServisniUkon != null && data.ServisniUkon.Kontrola)
+                        // For a check task that was done, clearing the fail turns it into a pass,
+                        // so a done check always has one of the two outcomes.
+                        if (data.ServisniUkon != null && data.ServisniUkon.Kontrola && data.Proveden)
                             data.Vyhovuje = true;
                     }
                 }
