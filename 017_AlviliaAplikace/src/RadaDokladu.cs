@@ -72,7 +72,7 @@ namespace Alvilia.Aplikace
             }
             else
             {
-                var stareletadluhe = kRade.UcetniRok.Rok;
+                var stareletadluhe = kRade.UcetniRok.Rok.Trim();
                 var ochren = novyrok.Rok.Trim();
                 var stareYear = kRade.UcetniRok?.DatumOd.Year.ToString();
                 var noveYear = novyrok.DatumOd.Year.ToString();
@@ -119,7 +119,7 @@ namespace Alvilia.Aplikace
                         // For this series the last two digits of the old maximum are kept behind
                         // the new year text.
                         long x = kRade.CisloMax % 100;
-                        novaRada.CisloMax = Convert.ToInt64(ochren + x.ToString());
+                        novaRada.CisloMax = Convert.ToInt64(ochren + x.ToString("D2"));
                     }
                 }
                 catch (Exception e)
@@ -151,14 +151,17 @@ namespace Alvilia.Aplikace
                 {
                     var rok = "";
                     bool odectenDodoleva = false;
-                    // Walks the prefix from the right and adds one to the last nonzero digit only;
-                    // e.g. prefix 24 becomes 25. A digit 9 becomes 10, so the prefix grows by one
-                    // digit.
+                    bool prenos = false;
+                    // Walks the prefix from the right and adds one to the last nonzero digit;
+                    // e.g. prefix 24 becomes 25. A digit 9 carries to the left, so 19 becomes 20
+                    // and 9 becomes 10.
                     for (int i = them.Length - 1; i >= 0; i--)
                     {
-                        if (!odectenDodoleva && them[i] != '0')
+                        if (prenos || (!odectenDodoleva && them[i] != '0'))
                         {
-                            rok += (Convert.ToInt32(them[i].ToString()) + 1).ToString();
+                            var cislice = Convert.ToInt32(them[i].ToString()) + 1;
+                            rok += (cislice % 10).ToString();
+                            prenos = cislice == 10;
                             odectenDodoleva = true;
                         }
                         else
@@ -166,6 +169,8 @@ namespace Alvilia.Aplikace
                             rok += them[i];
                         }
                     }
+                    if (prenos)
+                        rok += "1";
                     rok = rok.Reverse().Aggregate("", (x, y) => x + y);
                     // Convert.ToInt32 overflows for results above Int32.MaxValue even though the
                     // limits are Int64.
