@@ -151,7 +151,7 @@ namespace Alvilia.Aplikace
 					}
 				}
 
-				if ((e.PropertyName == "Mnozstvi" || e.PropertyName == "Cena" || e.PropertyName == "Sleva") && !data.IsDeleted)
+				if ((e.PropertyName == "Mnozstvi" || e.PropertyName == "Cena" || e.PropertyName == "Sleva" || e.PropertyName == "Sleva2") && !data.IsDeleted)
 				{
 					if ((data.Mnozstvi != 0) && (data.Cena != 0))
 					{
