@@ -25,7 +25,7 @@ public class RadekFakturyVystaveneRights : PravaKDatum
             {
                 return RightEnum.Zobrazit;
             }
-            return RightEnum.Upravit;
+            return base.GetDataRightEnum(propertyName, data);
         }
         return base.GetDataRightEnum(propertyName, data);
     }
