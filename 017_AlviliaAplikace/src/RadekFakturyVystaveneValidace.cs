@@ -374,7 +374,7 @@ namespace Alvilia.Aplikace
                 }
                 // Amount = quantity × price × (100 − Sleva)/100 × (100 − Sleva2)/100, rounded to 2
                 // places; for example 3 × 200 with 10 and 5 gives 513.00.
-                if (e.PropertyName == nameof(data.Mnozstvi) || e.PropertyName == nameof(data.Cena) || e.PropertyName == nameof(data.Sleva))
+                if (e.PropertyName == nameof(data.Mnozstvi) || e.PropertyName == nameof(data.Cena) || e.PropertyName == nameof(data.Sleva) || e.PropertyName == nameof(data.Sleva2))
                 {
                     if (!data.IsDeleted)
                     {
