@@ -335,7 +335,7 @@ namespace Alvilia.Aplikace
         /// (Strana = 1) or when the divisor is 0. Example: revenue 125 with cost 100 gives a markup
         /// of 25 and a margin of 20.
         /// </summary>
-        [AXBindable("Přirážka %", Mask = "P0"), PersistentAlias("iif(CastkaNaklad=0 or Strana = 1, 0, Round(MarzeCastka/CastkaNaklad*100,2))")]
+        [AXBindable("Přirážka %", Mask = "n2"), PersistentAlias("iif(CastkaNaklad=0 or Strana = 1, 0, Round(MarzeCastka/CastkaNaklad*100,2))")]
         [AXCalculated("CastkaVynos", "SkupinaDPH", "CastkaNaklad")]
         public double PrirazkaProcenta
         {
@@ -343,7 +343,7 @@ namespace Alvilia.Aplikace
         }
 
 
-        [AXBindable("Marže %", Mask = "P0", ShortDisplayName = "Marže"), PersistentAlias("iif(MarzeCastka + CastkaNaklad = 0 or Strana = 1, 0, Round(MarzeCastka/(MarzeCastka + CastkaNaklad)*100,2))")]
+        [AXBindable("Marže %", Mask = "n2", ShortDisplayName = "Marže"), PersistentAlias("iif(MarzeCastka + CastkaNaklad = 0 or Strana = 1, 0, Round(MarzeCastka/(MarzeCastka + CastkaNaklad)*100,2))")]
         [AXCalculated("CastkaVynos", "SkupinaDPH", "CastkaNaklad")]
         public double MarzeProcenta
         {

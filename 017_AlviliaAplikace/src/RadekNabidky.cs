@@ -171,7 +171,7 @@ namespace Alvilia.Aplikace
         /// Example above: 200 / 800 = 25.00.
         /// </summary>
         [PersistentAlias("iif(ToDecimal(Mnozstvi)*Produkt_PNC=0, 0, Round(MarzeCastka/(ToDecimal(Mnozstvi)*Produkt_PNC) * 100,2))")]
-        [AXBindable("Přirážka %", Mask = "P0")]
+        [AXBindable("Přirážka %", Mask = "n2")]
         [AXCalculated(nameof(Castka), nameof(SkupinaDPH), nameof(Mnozstvi), nameof(Produkt))]
         public double PrirazkaProcenta
         {
@@ -183,7 +183,7 @@ namespace Alvilia.Aplikace
         /// 200 / 1,000 = 20.00.
         /// </summary>
         [PersistentAlias("iif(CastkaBezDphKc=0, 0, Round(MarzeCastka/CastkaBezDphKc * 100,2))")]
-        [AXBindable("Marže procenta", ShortDisplayName = "Marže", Mask = "P0")]
+        [AXBindable("Marže procenta", ShortDisplayName = "Marže", Mask = "n2")]
         [AXCalculated(nameof(Castka), nameof(SkupinaDPH), nameof(Mnozstvi), nameof(Produkt))]
         public double MarzeProcenta
         {
