@@ -573,7 +573,7 @@ namespace Alvilia.Aplikace
 						// The difference may be up to 1 before a warning appears. That allows for
 						// rounding the tax to two decimals. Answering No turns the warning into a
 						// blocking error.
-						if (Math.Abs(data.Castka - data.Zaklad - data.DPHPovinnost) > 1)
+						if (Math.Abs(data.Castka - data.Zaklad - data.DPHPovinnost + data.DPHOdpocet) > 1)
 						{
 							upozorneni = $@"Nesouhlasí částka na rozpis DPH!
 ř.{data.CisloRadku} {data.Text}
