@@ -33,6 +33,7 @@ namespace Alvilia.Aplikace
                         if (data.PohybSaldokonta != null)
                         {
                             data.PohybSaldokonta.Delete();
+                            data.PohybSaldokonta = null;
                         }
                     }
                     else
