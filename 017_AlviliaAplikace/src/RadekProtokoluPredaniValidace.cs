@@ -19,7 +19,7 @@ namespace Alvilia.Aplikace
         {
             base.OnChanged(data, e);
 
-            if (e.Reason == IAXObjectChangedReasonEnum.CollectionChanged)
+            if (e.Reason == IAXObjectChangedReasonEnum.LocalChanged)
             {
                 // Any change to a line makes the parent protocol save and revalidate.
                 if (data.ProtokolPredani != null)
