@@ -158,7 +158,7 @@ namespace Alvilia.Aplikace
                     }
                 }
 
-                if (e.PropertyName == "Mnozstvi" || e.PropertyName == "Cena" || e.PropertyName == "Sleva")
+                if (e.PropertyName == "Mnozstvi" || e.PropertyName == "Cena" || e.PropertyName == "Sleva" || e.PropertyName == "Sleva2")
                 {
                     // A zero quantity leaves Castka untouched, so a line can hold a manually
                     // entered amount.
