@@ -46,13 +46,14 @@ namespace Alvilia.Aplikace
 
                 if (e.PropertyName == "PolozkaSalda")
                 {
-                    // Clearing the ledger item deletes the movement. The reference in
-                    // PohybSaldokonta itself is not cleared here.
+                    // Clearing the ledger item deletes the movement and clears the reference in
+                    // PohybSaldokonta.
                     if (data.PolozkaSalda == null)
                     {
                         if (data.PohybSaldokonta != null)
                         {
                             data.PohybSaldokonta.Delete();
+                            data.PohybSaldokonta = null;
                         }
                     }
                     else
