@@ -58,8 +58,7 @@ namespace Alvilia.Aplikace
                 {
                     return RightEnum.Pouhé_čtení;
                 }
-                if (propertyName == nameof(RadekZapujcky.Stav) ||
-                    propertyName == nameof(RadekZapujcky.MJ))
+                if (propertyName == nameof(RadekZapujcky.Stav))
                 {
                     dataRight = RightEnum.Pouhé_čtení;
                 }
