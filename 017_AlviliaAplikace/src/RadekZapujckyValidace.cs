@@ -439,9 +439,9 @@ namespace Alvilia.Aplikace
                             {
                                 if (data.Zapujcka?.VariantaVypockuCastky == VariantaVypoctuCastkyZapujckyEnum.Akce)
                                 {
-                                    if (!data.DatumVratky.HasValue || data.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Služba)
+                                    if (!data.DatumVratky.HasValue || data.Produkt?.MS?.SystemovyDruhProduktu == DruhProduktuEnum.Služba)
                                     {
-                                        if (data.Produkt.MS.SystemovyDruhProduktu == DruhProduktuEnum.Služba)
+                                        if (data.Produkt?.MS?.SystemovyDruhProduktu == DruhProduktuEnum.Služba)
                                         {
                                             pocetFakDnu = Convert.ToDecimal(data.Mnozstvi);
                                         }
@@ -1754,10 +1754,9 @@ namespace Alvilia.Aplikace
                                     }
                                     else if (pomDatum.DayOfWeek == DayOfWeek.Saturday)
                                     {
-                                        // In this mode a free Saturday is always subtracted; the
-                                        // product flag for charging Saturdays is not consulted
-                                        // here, unlike the standard count and unlike Sundays.
-                                        if (sobotyZdarma)
+                                        // A free Saturday is subtracted unless the product is
+                                        // flagged to charge Saturdays, as in the standard count.
+                                        if (sobotyZdarma && !p.PujcovnaSobotyUctovat)
                                         {
                                             pocetHoliday++;
                                         }
@@ -1783,7 +1782,7 @@ namespace Alvilia.Aplikace
 
                     if (data.Zapujcka?.Odberatel?.PravniSubjekt != null && data.Zapujcka.Odberatel.PravniSubjekt.PujcovnaMinimalneDen)
                     {
-                        if (dny > 1 && dny < 1)
+                        if (dny < 1)
                         {
                             dny = 1;
                         }
