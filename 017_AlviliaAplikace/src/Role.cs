@@ -311,9 +311,10 @@ namespace Alvilia.Aplikace
                     //pokud tu roli taky mam, tak
                     int datainfo = SupervisorKlasikCore.DejKlicDataInfa(proTypDokladu);
 
-                    // Series of that year outside the permitted list, across all document types;
+                    // Series of that year with no explicit entry of this role, across all document types;
                     // the type filter is applied later in the returned predicate.
-                    var kliceradBEZprav = RolePrihlasenehouzivatele.Session.Query<RadaDokladu>().Where(x => x.UcetniRok.Oid == vRoce && !query.Contains(x.Oid))
+                    var radySeZaznamem = PravaKDatum.Where(x => x.Rada != null && x.Data.Oid == datainfo && x.Rada.UcetniRok.Oid == vRoce).Select(x => x.Rada.Oid).ToArray();
+                    var kliceradBEZprav = RolePrihlasenehouzivatele.Session.Query<RadaDokladu>().Where(x => x.UcetniRok.Oid == vRoce && !query.Contains(x.Oid) && !radySeZaznamem.Contains(x.Oid))
                         .Select(x => x.Oid).ToList();
 
                     if (kliceradBEZprav.Any())
