@@ -117,9 +117,8 @@ namespace Alvilia.Aplikace
                         data.MesicDo = data.Obdobi * 3;
                         data.MesicOd = data.MesicDo - 2;
                     }
-                    // The version is taken from VAT returns with the same year and period, not
-                    // from sales lists.
-                    var verze = data.Session.Query<PriznaniKDPH>().Where(x => x.Rok == data.Rok && x.Obdobi == data.Obdobi).Max(x => x.Verze);
+                    // The version is taken from sales lists with the same year and period.
+                    var verze = data.Session.Query<SouhrnneHlaseniDPH>().Where(x => x.Rok == data.Rok && x.Obdobi == data.Obdobi).Max(x => x.Verze);
                     data.Verze = verze + 1;
                 }
             }
