@@ -40,6 +40,7 @@ namespace Alvilia.Aplikace
                 var pr = data.Session.Query<SouhrnneHlaseniDPH>().OrderByDescending(x => x.Rok).ThenByDescending(x => x.MesicOd).ThenByDescending(x => x.Verze).FirstOrDefault();
                 if (pr != null)
                 {
+                    data.TypObdobi = pr.TypObdobi;
                     // A December end rolls over to period 1 of the next year.
                     if (pr.MesicDo == 12)
                     {

@@ -46,6 +46,7 @@ namespace Alvilia.Aplikace
 				{
 					// Vytvoříme nové souhrnné hlášení DPČ - používáme posledně podané hlášení jako
 					// vzor a inkrementujeme rok a období
+					data.TypObdobi = posledni.TypObdobi;
 					if (posledni.MesicDo == 12)
 					{
 						data.Rok = posledni.Rok + 1;
