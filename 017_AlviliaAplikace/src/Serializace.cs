@@ -37,7 +37,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
     #region Rozliseni
 
-    [DevExpress.Xpo.PersistentAlias("iif(typ='sestava', 'sestava', typ = 'AXNamedFiltr', 'filtr', typ is null, 'nastaveni', 'formular')")]
+    [DevExpress.Xpo.PersistentAlias("iif(typ='sestava', 'sestava', typ = 'AXNamedFilter', 'filtr', typ is null, 'nastaveni', 'formular')")]
     [AXBindable("Rozliseni")]
     public string Rozliseni
     {
@@ -325,10 +325,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
     protected override void OnChanged(string propertyName, object oldValue, object newValue)
     {
-        if (PouzitXmlCache)
-        {
-            base.OnChanged(propertyName, oldValue, newValue);
-        }
+        base.OnChanged(propertyName, oldValue, newValue);
 
         if (propertyName == nameof(Vychozi) && Vychozi)
         {
@@ -922,10 +919,6 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         {
             _ProstorNastaveni = new DatovyProstor<Serializace>();
 
-            XPTypeInfo info = (XPTypeInfo)_ProstorNastaveni.Session.GetClassInfo<Serializace>().GetMember("GUID");
-            info.RemoveAttribute(typeof(DelayedAttribute));
-            info.AddAttribute(new ExplicitLoadingAttribute(1));
-
 #if !DataPouze
             if (_ProstorNastaveni.Session == null)
             {
@@ -933,6 +926,10 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
                 return;
             }
 #endif
+            XPTypeInfo info = (XPTypeInfo)_ProstorNastaveni.Session.GetClassInfo<Serializace>().GetMember("GUID");
+            info.RemoveAttribute(typeof(DelayedAttribute));
+            info.AddAttribute(new ExplicitLoadingAttribute(1));
+
             _ProstorNastaveni.SuspendTrackingChanges();
         }
 
