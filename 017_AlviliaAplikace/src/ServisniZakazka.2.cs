@@ -80,9 +80,8 @@ namespace Alvilia.Aplikace
                 foreach (var pohyb in Vydejka.PohybyProduktu.Where(x => !x.AnoNe2))
                 {
                     // Issued material is billed only when the product's service product revenue
-                    // account matches ucet. A product without MS or ProduktServis throws here,
-                    // because only Produkt is null-checked.
-                    if (pohyb.Produkt?.MS.ProduktServis.UcetTrzby.Oid == ucet.Oid)
+                    // account matches ucet. A product without MS or ProduktServis is skipped.
+                    if (pohyb.Produkt?.MS?.ProduktServis?.UcetTrzby?.Oid == ucet.Oid)
                     {
                         vyuctovani.Add(new PraceNeboProdukt
                         {
@@ -391,10 +390,10 @@ namespace Alvilia.Aplikace
             }
             set
             {
-                // The order's Stav is looked up again only when the new value equals the current
+                // The order's Stav is looked up again only when the new value differs from the current
                 // Stav's system state. The first StavZakazky with a matching SystemovyStavServisu
                 // is taken, or null if there is none.
-                if (value == this.Stav?.SystemovyStavServisu)
+                if (value != this.Stav?.SystemovyStavServisu)
                 {
                     this.Stav = Session.Query<StavZakazky>().FirstOrDefault(x => (int?)x.SystemovyStavServisu == (int?)value);
                 }
