@@ -34,19 +34,19 @@ namespace Alvilia.Aplikace
         {
             base.OnChanged(data, e);
 
-            // Branch and price list are filled from the logged-in role and the settings on every
-            // property change while the job is new, so they can overwrite values entered by hand
-            // before the first save.
+            // Branch and price list are filled from the logged-in role and the settings on a
+            // property change while the job is new, only while they are still empty, so values
+            // entered by hand before the first save are kept.
             if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged && data.IsNew)
             {
                 var poradiCislo = Role.RolePrihlasenehouzivatele?.Stredisko;
-                if (poradiCislo != null)
+                if (poradiCislo != null && data.Stredisko == null)
                 {
                     data.Stredisko = data.Session.GetObjectByKey<Stredisko>(poradiCislo.Oid);
                 }
 
                 var kodCenik = SupervisorKlasikCore.Nastaveni?.KodCenikServis;
-                if (!string.IsNullOrWhiteSpace(kodCenik))
+                if (!string.IsNullOrWhiteSpace(kodCenik) && data.Cenik == null)
                 {
                     data.Cenik = data.Session.Query<Cenik>().FirstOrDefault(x => x.Kod == kodCenik);
                 }
@@ -503,15 +503,15 @@ namespace Alvilia.Aplikace
                 druhPohybu = DL.Session.Query<DruhPohybuMaterialu>().FirstOrDefault(x => x.Kod == kodDP);
             }
 
+            // Lines this job added to the note earlier are deleted first, so calling this
+            // again rebuilds the lines instead of doubling them.
+            foreach (var x in DL.PohybyProduktu.Where(x => x.Zakazka != null && x.Zakazka.Oid == zakazka.Oid).ToList())
+            {
+                x.Delete();
+            }
+
             if (vydejka != null)
             {
-                // Lines this job added to the note earlier are deleted first, so calling this
-                // again rebuilds the lines instead of doubling them.
-                foreach (var x in DL.PohybyProduktu.Where(x => x.Zakazka != null && x.Zakazka.Oid == zakazka.Oid).ToList())
-                {
-                    x.Delete();
-                }
-
                 var kodMaterial = SupervisorKlasikCore.Nastaveni?.KodProduktuServisMaterial;
                 if (string.IsNullOrWhiteSpace(kodMaterial))
                 {
@@ -581,9 +581,8 @@ namespace Alvilia.Aplikace
                 polOut.CastkaVynos += item.castka;            //mohlo by se stat, ze jeden produkt (prace) je zaroven i v jinem zpusobu DPH
             }
 
-            // The travel line is grouped by the VAT rate kind of the work product, not the travel
-            // product.
-            foreach (var item in zakazka.SkutecnostPrace.Where(x => x.Prace?.ProduktCestovne != null && x.AnoNe1 == false && x.AnoNe2 == false).GroupBy(x => new { produkt = x.Prace.ProduktCestovne, druhSazbyDPH = x.Prace.Produkt.DruhSazbyDPH }).Select(x => new { produkt = x.Key.produkt, druhSazbyDPH = x.Key.druhSazbyDPH, castka = x.Sum(y => y.CastkaVynos) }))
+            // The travel line is grouped by the VAT rate kind of the travel product.
+            foreach (var item in zakazka.SkutecnostPrace.Where(x => x.Prace?.ProduktCestovne != null && x.AnoNe1 == false && x.AnoNe2 == false).GroupBy(x => new { produkt = x.Prace.ProduktCestovne, druhSazbyDPH = x.Prace.ProduktCestovne.DruhSazbyDPH }).Select(x => new { produkt = x.Key.produkt, druhSazbyDPH = x.Key.druhSazbyDPH, castka = x.Sum(y => y.CestovneCastkaKc) }))
             {
                 var polOut = DL.PohybyProduktu.FirstOrDefault(x => x.Produkt.Oid == item.produkt.Oid);
                 if (polOut == null)
@@ -657,7 +656,8 @@ namespace Alvilia.Aplikace
                         {
                             var faktitem = new RadekFakturyVystavene(faktura.Session)
                             {
-                                Faktura = faktura
+                                Faktura = faktura,
+                                Zakazka = zakazka
                             };
                             faktitem.Produkt = item.Prace.Produkt;
                             // Work not billed by the hour becomes one unit priced at the work
