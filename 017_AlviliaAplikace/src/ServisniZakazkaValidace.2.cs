@@ -560,7 +560,7 @@ namespace Alvilia.Aplikace
             {
                 // The note is searched for a line with this work product, so work with the same
                 // product under two VAT rate kinds adds into one line.
-                var polOut = DL.PohybyProduktu.FirstOrDefault(x => x.Produkt.Oid == item.produkt.Oid);
+                var polOut = DL.PohybyProduktu.FirstOrDefault(x => x.Zakazka != null && x.Zakazka.Oid == zakazka.Oid && x.Produkt.Oid == item.produkt.Oid);
                 if (polOut == null)
                 {
                     polOut = new PohybProduktu(zakazka.Session);
@@ -584,7 +584,7 @@ namespace Alvilia.Aplikace
             // The travel line is grouped by the VAT rate kind of the travel product.
             foreach (var item in zakazka.SkutecnostPrace.Where(x => x.Prace?.ProduktCestovne != null && x.AnoNe1 == false && x.AnoNe2 == false).GroupBy(x => new { produkt = x.Prace.ProduktCestovne, druhSazbyDPH = x.Prace.ProduktCestovne.DruhSazbyDPH }).Select(x => new { produkt = x.Key.produkt, druhSazbyDPH = x.Key.druhSazbyDPH, castka = x.Sum(y => y.CestovneCastkaKc) }))
             {
-                var polOut = DL.PohybyProduktu.FirstOrDefault(x => x.Produkt.Oid == item.produkt.Oid);
+                var polOut = DL.PohybyProduktu.FirstOrDefault(x => x.Zakazka != null && x.Zakazka.Oid == zakazka.Oid && x.Produkt.Oid == item.produkt.Oid);
                 if (polOut == null)
                 {
                     polOut = new PohybProduktu(zakazka.Session);

@@ -677,12 +677,12 @@ namespace Alvilia.Aplikace
                 polozka.CastkaVynos = item.castka;
             }
             var session = DL.Session;
-            // Work amounts are grouped by the work's product. An existing line for the same
-            // product gets the amount added with +=, which also merges into a material line that
-            // has the same product.
+            // Work amounts are grouped by the work's product. An existing line of this order for
+            // the same product gets the amount added with +=, which also merges into a material
+            // line that has the same product.
             foreach (var item in (from x in zakazka.SkutecnostPrace where x.Prace?.Produkt != null && !x.AnoNe1 && !x.AnoNe2 select x).GroupBy(x => new { produkt = x.Prace.Produkt, druhSazbyDPH = x.Prace.Produkt.DruhSazbyDPH }).Select(x => new { x.Key.produkt, druhSazby = x.Key.druhSazbyDPH, castka = x.Sum(y => y.CastkaVynos) }).OrderBy(x => x.produkt.MS.SystemovyDruhProduktu))
             {
-                var polozka = DL.PohybyProduktu.FirstOrDefault(x => x.Produkt.Oid == item.produkt.Oid);
+                var polozka = DL.PohybyProduktu.FirstOrDefault(x => x.Zakazka != null && x.Zakazka.Oid == zakazka.Oid && x.Produkt.Oid == item.produkt.Oid);
                 if (polozka == null)
                 {
                     polozka = new PohybProduktu(zakazka.Session);
@@ -704,9 +704,9 @@ namespace Alvilia.Aplikace
 
             // Travel costs are added to the line of the travel product. The rate kind still comes
             // from the work's main product, so Prace.Produkt must not be null here.
-            foreach (var item in (from x in zakazka.SkutecnostPrace where x.Prace?.ProduktCestovne != null && !x.AnoNe1 && !x.AnoNe2 select x).GroupBy(x => new { produkt = x.Prace.ProduktCestovne, druhSazbyDPH = x.Prace.Produkt.DruhSazbyDPH }).Select(x => new { x.Key.produkt, druhSazby = x.Key.druhSazbyDPH, castka = x.Sum(y => y.CastkaVynos) }))
+            foreach (var item in (from x in zakazka.SkutecnostPrace where x.Prace?.ProduktCestovne != null && !x.AnoNe1 && !x.AnoNe2 select x).GroupBy(x => new { produkt = x.Prace.ProduktCestovne, druhSazbyDPH = x.Prace.Produkt.DruhSazbyDPH }).Select(x => new { x.Key.produkt, druhSazby = x.Key.druhSazbyDPH, castka = x.Sum(y => y.CestovneCastkaKc) }))
             {
-                var polozka = DL.PohybyProduktu.FirstOrDefault(x => x.Produkt.Oid == item.produkt.Oid);
+                var polozka = DL.PohybyProduktu.FirstOrDefault(x => x.Zakazka != null && x.Zakazka.Oid == zakazka.Oid && x.Produkt.Oid == item.produkt.Oid);
                 if (polozka == null)
                 {
                     polozka = new PohybProduktu(zakazka.Session);
@@ -769,6 +769,7 @@ namespace Alvilia.Aplikace
                     var radek = new RadekFakturyVystavene(faktura.Session);
                     radek.Faktura = faktura;
                     radek.Produkt = polozka.Prace.Produkt;
+                    radek.Zakazka = zakazka;
                     // Work that is not billed by the hour becomes a single unit priced at revenue
                     // plus travel costs. Hourly work uses hours multiplied by the unit price.
                     if (polozka.Prace.NeuctovatHodinove)
@@ -838,6 +839,7 @@ namespace Alvilia.Aplikace
                     var radek = new RadekFakturyVystavene(faktura.Session);
                     radek.Faktura = faktura;
                     radek.Produkt = polozka.Prace.Produkt;
+                    radek.Zakazka = zakazka;
                     if (polozka.Prace.NeuctovatHodinove)
                     {
                         radek.Mnozstvi = 1;
