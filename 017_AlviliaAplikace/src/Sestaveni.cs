@@ -221,13 +221,13 @@ namespace Alvilia.Aplikace
 		{
 			get
 			{
-				if (_MenuNazvy == null)
+				if (_MenuNazvy == null && MenuTree != null)
 				{
 					// Keeps only nodes with a caption and a non-blank task; for duplicate
 					// captions, the first one in tree order wins.
 					_MenuNazvy = MenuTree.Tree.Where(x => x.Caption != null && !string.IsNullOrWhiteSpace(x.TaskName)).GroupBy(x => x.Caption).Select(x=>x.First()).ToArray();
 				}
-				return _MenuNazvy;
+				return _MenuNazvy ?? Enumerable.Empty<AXMenuTree>();
 			}
 		}
 
