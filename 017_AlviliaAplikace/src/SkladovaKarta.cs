@@ -105,10 +105,10 @@ namespace Alvilia.Aplikace
 
                 this.AvizoMnozstvi = DevExpress.Xpo.XPQueryExtensions.Query<PozadavekNaProdukt>(this.Session).Where(p => p.Produkt == Polozka && p.Sklad == this.Sklad && p.Strana == DruhPrijemVydejEnum.Příjem && p.Uzavreno == false && p.DodanoDoklad == null).Sum(r => r.PotvrzeneMnozstvi).Round(3);
                 // GroupBy on a constant makes one row with both sums in a single query. With no
-                // open issue requests FirstOrDefault returns null and the next line throws.
+                // open issue requests FirstOrDefault returns null and both sums count as 0.
                 var q = DevExpress.Xpo.XPQueryExtensions.Query<PozadavekNaProdukt>(this.Session).Where(p => p.Produkt == Polozka && p.Sklad == this.Sklad && p.Strana == DruhPrijemVydejEnum.Výdej && p.Uzavreno == false && p.DodanoDoklad == null).GroupBy(x => true).Select(x => new { potv = x.Sum(y => y.PotvrzeneMnozstvi), rez = x.Sum(y => y.RezervaceMnozstvi) }).FirstOrDefault();
-                this.ObjednaneMnozstvi = q.potv.Round(3);
-                this.RezervaceMnozstvi = q.rez.Round(3);
+                this.ObjednaneMnozstvi = (q?.potv ?? 0).Round(3);
+                this.RezervaceMnozstvi = (q?.rez ?? 0).Round(3);
             }
             else
             {
