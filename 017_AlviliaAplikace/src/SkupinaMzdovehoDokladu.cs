@@ -81,9 +81,9 @@ namespace Alvilia.Aplikace
                         if (_ZamestnanecMesic == null || _ZamestnanecMesic.Zamestnanec != Zamestnanec)
                         {
                             // Takes the newest month record at or before the document's month: any
-                            // earlier year, or the same year and same month. A later month of the
-                            // same year is never matched.
-                            _ZamestnanecMesic = new XPQuery<ZamestnanecMesic>(Session).Where(x => x.Zamestnanec == Zamestnanec && ((x.Rok < Doklad.Rok) || (x.Rok == Doklad.Rok && x.Mesic == Doklad.Mesic))).OrderByDescending(x => x.Rok).ThenByDescending(x => x.Mesic).FirstOrDefault();
+                            // earlier year, or the same year up to and including that month. A later
+                            // month of the same year is never matched.
+                            _ZamestnanecMesic = new XPQuery<ZamestnanecMesic>(Session).Where(x => x.Zamestnanec == Zamestnanec && ((x.Rok < Doklad.Rok) || (x.Rok == Doklad.Rok && x.Mesic <= Doklad.Mesic))).OrderByDescending(x => x.Rok).ThenByDescending(x => x.Mesic).FirstOrDefault();
                             decimal dnyHodiny = 0;
                             decimal denni = 0;
                             decimal nemocenska = 0;
@@ -209,10 +209,10 @@ namespace Alvilia.Aplikace
         }
         [AXBindable("Mzda", "n2")]
         [PersistentAlias("[<MzdovaSlozka>][SkupinaDokladu.Oid = ^.Oid].sum(Castka)")]
-        public decimal Mzda => Radky.Where(x => Convert.ToInt32(x.DruhMzdy.Skupina) <= 3).Sum(x => x.Castka);
+        public decimal Mzda => Radky.Where(x => x.DruhMzdy != null && Convert.ToInt32(x.DruhMzdy.Skupina) <= 3).Sum(x => x.Castka);
         [AXBindable("Hrubá mzda", "n2")]
         [PersistentAlias("[<MzdovaSlozka>][SkupinaDokladu.Oid = ^.Oid and DruhMzdy.Skupina<=3].sum(Castka)")]
-        public decimal HrubaMzda => Radky.Where(x => Convert.ToInt32(x.DruhMzdy.Skupina) <= 3).Sum(x => x.Castka);
+        public decimal HrubaMzda => Radky.Where(x => x.DruhMzdy != null && Convert.ToInt32(x.DruhMzdy.Skupina) <= 3).Sum(x => x.Castka);
         [AXBindable("PD", "n1")]
         [PersistentAlias("[<MzdovaSlozka>][SkupinaDokladu.Oid = ^.Oid and DruhMzdy.PracovniDny].sum(Dny)")]
         public decimal DnyPracovni => Radky.Where(x => x.DruhMzdy != null && x.DruhMzdy.PracovniDny).Sum(x => x.Dny);
