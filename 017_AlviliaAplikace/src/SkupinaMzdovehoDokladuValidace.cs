@@ -331,7 +331,7 @@ namespace Alvilia.Aplikace
                         var poDovolene = BLMzdy.StavDovolene(data.Doklad) + staryPocetHodinDovolene;
                         if (data.Formular.ThisString.Contains("Dovolená"))
                         {
-                            if (data.Dovolena == null && data.DatumOD != null && data.DatumDO != null && data.Formular.Kod == "D")
+                            if (data.Dovolena == null && data.DatumOD != null && data.DatumDO != null && data.Formular.Kod == "D" && data.Zamestnanec != null)
                             {
                                 // Requested vacation hours are the working days in the range times
                                 // the daily workload. This value is kept in the field and used by
@@ -549,7 +549,7 @@ namespace Alvilia.Aplikace
                         // row order: if that row comes later in the loop, it is copied before
                         // being recalculated in this call. If there is no such row, the value is
                         // 0.
-                        mzdovaDavka.Dny = skupina.Radky.FirstOrDefault(x => x.RadekFormulare.Radek == 1)?.Dny ?? 0;
+                        mzdovaDavka.Dny = skupina.Radky.FirstOrDefault(x => x.RadekFormulare?.Radek == 1)?.Dny ?? 0;
                     }
                     else if (mzdovyRadek.DoplnitDny == VariantaDoplneniDnuEnum.Pracovní_dny)
                     {
@@ -678,7 +678,7 @@ namespace Alvilia.Aplikace
                     #region Hodiny
                     if (mzdovyRadek.DoplnitHodiny == VariantaDoplneniHodinEnum.Hodiny_z_1_řádku)
                     {
-                        mzdovaDavka.Hodiny = skupina.Radky.FirstOrDefault(x => x.RadekFormulare.Radek == 1)?.Hodiny ?? 0;
+                        mzdovaDavka.Hodiny = skupina.Radky.FirstOrDefault(x => x.RadekFormulare?.Radek == 1)?.Hodiny ?? 0;
                     }
                     else if (mzdovyRadek.DoplnitHodiny == VariantaDoplneniHodinEnum.Dny_x_Uvazek)
                     {
