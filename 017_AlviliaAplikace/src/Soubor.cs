@@ -338,7 +338,6 @@ namespace Alvilia.Aplikace
 							{
 								var slozka = soubor.GetDataObject(p) as Slozka;
 
-								foreach (var s in slozka.Soubory.Where(x => x.Soubor != null))
 								{
 									Nahrat(kSlozce, slozka.Podslozky.ToArray());
 									Nahrat(kSlozce, slozka.Soubory.Where(x => x.Soubor != null).Select(x=>x.Soubor).ToArray());
