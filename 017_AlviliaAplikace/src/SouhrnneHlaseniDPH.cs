@@ -381,9 +381,9 @@ namespace Alvilia.Aplikace
                 else
                 {
                     // The previous version is taken as every stored row whose report has the same
-                    // year, period type and version NasledneKVerzi. Period number and month range
-                    // are not part of the filter.
-                    var radkiPuv = cns.Where(radek => radek.Hlaseni.Rok == this.Rok && radek.Hlaseni.TypObdobi == this.TypObdobi && radek.Hlaseni.Verze == this.NasledneKVerzi).ToList()
+                    // year, period type, period number and version NasledneKVerzi. The month range
+                    // is not part of the filter.
+                    var radkiPuv = cns.Where(radek => radek.Hlaseni.Rok == this.Rok && radek.Hlaseni.TypObdobi == this.TypObdobi && radek.Hlaseni.Obdobi == this.Obdobi && radek.Hlaseni.Verze == this.NasledneKVerzi).ToList()
                         .GroupBy(radek => new
                         {
                             kodStatu = radek.KodStatu,
