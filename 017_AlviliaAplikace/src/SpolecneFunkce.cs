@@ -101,13 +101,13 @@ namespace Alvilia.Aplikace
             sb.Append("SCT").Append("\n");             // Identification
             sb.Append(ucet.BIC ?? "").Append("\n");    // BIC
             sb.Append(jmeno).Append("\n");             // Beneficiary name
-            sb.Append(ucet.IBAN).Append("\n");         // IBAN
+            sb.Append(ucet.IBAN.Replace(" ", "")).Append("\n"); // IBAN
             sb.Append("EUR").Append(castka.ToString("F02", CultureInfo.InvariantCulture)).Append("\n"); // Amount in EUR
             sb.Append("").Append("\n");                // Purpose code (volitelné)
             sb.Append(reference ?? "");                 // Reference
             sb.Append("").Append("\n");
-            sb.Append("").Append("\n");
             sb.Append(zprava ?? "");                    // Zpráva pro příjemce
+            sb.Append("").Append("\n");
 
             // Trim removes trailing empty lines when the message is empty.
             return sb.ToString().Trim();
@@ -150,7 +150,7 @@ namespace Alvilia.Aplikace
                 SpecificSymbol = "",
                 ConstantSymbol = "",
                 OriginatorsReferenceInformation = "",
-                PaymentNote = "",
+                PaymentNote = zprava ?? "",
                 IBAN = ucet.IBAN,
                 BIC = ucet.BIC,
                 BeneficiaryName = jmeno,
