@@ -264,12 +264,11 @@ namespace Alvilia.Aplikace
                         {
                             if(data.VydelecnaCinnost.Kod == "DPP" || data.VydelecnaCinnost.Kod == "DPČ")
                             {
-                                // Max over an empty sequence of ints throws, so this depends on at
-                                // least one employee in the group already existing.
-                                CisloZamestnance = query.Where(zam => zam.VydelecnaCinnost.Kod == "DPP" || zam.VydelecnaCinnost.Kod == "DPČ").Max(zam => zam.OsobniCislo);
+                                // An empty group gives 0, which the fallback below handles.
+                                CisloZamestnance = query.Where(zam => zam.VydelecnaCinnost.Kod == "DPP" || zam.VydelecnaCinnost.Kod == "DPČ").Max(zam => (int?)zam.OsobniCislo) ?? 0;
                             }
                             else
-                             CisloZamestnance = query.Where(zam => zam.VydelecnaCinnost.Kod == "PRP" || zam.VydelecnaCinnost.Kod == "JED" || zam.VydelecnaCinnost.Kod == "ČD" || zam.VydelecnaCinnost.Kod == "SPO").Max(zam => zam.OsobniCislo);
+                             CisloZamestnance = query.Where(zam => zam.VydelecnaCinnost.Kod == "PRP" || zam.VydelecnaCinnost.Kod == "JED" || zam.VydelecnaCinnost.Kod == "ČD" || zam.VydelecnaCinnost.Kod == "SPO").Max(zam => (int?)zam.OsobniCislo) ?? 0;
                             
 
                             // test jestli existuje - a pokud ano tak najdi volné nejvyšší
@@ -297,7 +296,7 @@ namespace Alvilia.Aplikace
                 }
                 // Any change to an end-related date recomputes the leave entitlement for the year
                 // of that date. A cleared date falls back to the year of the current closing,
-                // which fails when no closing exists.
+                // which is 0 when no closing exists, so no annual card matches.
                 if(e.PropertyName == nameof(Zamestnanec.VypovedKeDni) || e.PropertyName == nameof(Zamestnanec.DatumUkonceni) || e.PropertyName == nameof(Zamestnanec.DobaUrcitaDo) 
                     || e.PropertyName == nameof(Zamestnanec.NaDobuUrcitou))
                 {
@@ -315,8 +314,8 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            RokVystupu = UzaverkaMezd.AktualniUzaverka.Rok;
-                            datumProNarokNaDovolenou = new DateTime(RokVystupu, 12, 31);
+                            RokVystupu = UzaverkaMezd.AktualniUzaverka?.Rok ?? 0;
+                            datumProNarokNaDovolenou = RokVystupu > 0 ? new DateTime(RokVystupu, 12, 31) : new DateTime();
                         }
                     }
                     else if (e.PropertyName == nameof(Zamestnanec.DatumUkonceni))
@@ -328,8 +327,8 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            RokVystupu = UzaverkaMezd.AktualniUzaverka.Rok;
-                            datumProNarokNaDovolenou = new DateTime(RokVystupu, 12, 31);
+                            RokVystupu = UzaverkaMezd.AktualniUzaverka?.Rok ?? 0;
+                            datumProNarokNaDovolenou = RokVystupu > 0 ? new DateTime(RokVystupu, 12, 31) : new DateTime();
                         }
                     }
                     else if (e.PropertyName == nameof(Zamestnanec.DobaUrcitaDo))
@@ -344,8 +343,8 @@ namespace Alvilia.Aplikace
                         }
                         else
                         {
-                            RokVystupu = UzaverkaMezd.AktualniUzaverka.Rok;
-                            datumProNarokNaDovolenou = new DateTime(RokVystupu, 12, 31);
+                            RokVystupu = UzaverkaMezd.AktualniUzaverka?.Rok ?? 0;
+                            datumProNarokNaDovolenou = RokVystupu > 0 ? new DateTime(RokVystupu, 12, 31) : new DateTime();
                             data.NaDobuUrcitou = false;
                         }
                     }
