@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace
 					// without a product counts as a mismatch whenever Produkt is set.
 					if (data.Serie != null && data.Produkt != null && data.Serie.Produkt != data.Produkt)
 					{
-						e.Error = "Nesoulad mezi produktem serie " + data.Serie.Produkt.ThisString + " a produktem " + data.Produkt.ThisString;
+						e.Error = "Nesoulad mezi produktem serie " + data.Serie.Produkt?.ThisString + " a produktem " + data.Produkt.ThisString;
 					}
 				}
 			}
