@@ -1036,7 +1036,7 @@ namespace Alvilia.Aplikace
             get
             {
                 if (!subjektNacten)
-                    nactiSubjekt().GetAwaiter().GetResult();
+                    Task.Run(() => nactiSubjekt()).GetAwaiter().GetResult();
 
                 return _ObrazekPodpisSubjektu;
             }
@@ -1053,7 +1053,7 @@ namespace Alvilia.Aplikace
             get
             {
                 if (!subjektNacten)
-                    nactiSubjekt().GetAwaiter().GetResult();
+                    Task.Run(() => nactiSubjekt()).GetAwaiter().GetResult();
                 return _ObrazekRazitkoSubjektu1;
             }
         }
@@ -1066,7 +1066,7 @@ namespace Alvilia.Aplikace
             get
             {
                 if (!subjektNacten)
-                    nactiSubjekt().GetAwaiter().GetResult();
+                    Task.Run(() => nactiSubjekt()).GetAwaiter().GetResult();
 
                 return _ObrazekRazitkoSubjektu2;
             }
