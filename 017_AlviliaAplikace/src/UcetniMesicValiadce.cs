@@ -5,6 +5,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.DB.Helpers;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace Alvilia.Aplikace
 {
@@ -32,8 +33,12 @@ namespace Alvilia.Aplikace
 #line 26 "UcetniMesicValiadce.adc1"
                     // One MesicniObratUctu per account in the session links that account to this
                     // month; it runs only while the month is new.
+                    var existujici = data.Session.GetObjectsToSave().OfType<MesicniObratUctu>()
+                        .Where(m => m.UcetniMesic == data).Select(m => m.Ucet).ToList();
                     foreach (var ucet in data.Session.Query<Ucet>())
                     {
+                        if (existujici.Contains(ucet))
+                            continue;
                         var mou = new MesicniObratUctu(data.Session);
                         mou.Ucet = ucet;
                         mou.UcetniMesic = data;
