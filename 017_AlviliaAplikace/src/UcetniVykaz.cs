@@ -182,9 +182,10 @@ namespace Alvilia.Aplikace
                 CriteriaOperator filter2 = null;
                 filter2 = new NotOperator(new BinaryOperator("UcetniMesic.Typ", TypUcetnihoMesiceEnum.UzavřeníÚčtů));
                 // The previous year is the one ending the day before this year starts. If there is
-                // none, uchr is null and the next line throws, which is reported through chyba.
+                // none, uchr is null and the previous period has no data.
                 var uchr = Session.Query<UcetniRok>().Where(e=> e.DatumDo.Date == UcetniRok.DatumOd.Date.AddDays(-1)).FirstOrDefault();
-                filter2 &= new BinaryOperator("UcetniMesic.UcetniRok.Oid", uchr.Oid);
+                if (uchr != null)
+                    filter2 &= new BinaryOperator("UcetniMesic.UcetniRok.Oid", uchr.Oid);
                 if (Definice.Druh == DruhUcetnihoVykazuEnum.Rozvaha)
                 {
                     filter2 &= new BinaryOperator("UcetniMesic.Cislo", m1, BinaryOperatorType.LessOrEqual);
@@ -203,7 +204,7 @@ namespace Alvilia.Aplikace
                     ObratMD = x.obratMD,
                     ObratDAL = x.obratDal
                 })?.ToList();
-                data2 = Session.Query<UcetniZapis>().AddWherePart(filter2).GroupBy(x => x.Ucet.Kod).Select(x => new { ucet = x.Key, obratMD = x.Sum(y => y.CastkaMD), obratDal = x.Sum(y => y.CastkaDAL) })?.ToList().Select(x => new NapocetUctu()
+                data2 = uchr == null ? new List<NapocetUctu>() : Session.Query<UcetniZapis>().AddWherePart(filter2).GroupBy(x => x.Ucet.Kod).Select(x => new { ucet = x.Key, obratMD = x.Sum(y => y.CastkaMD), obratDal = x.Sum(y => y.CastkaDAL) })?.ToList().Select(x => new NapocetUctu()
                 {
                     Ucet = x.ucet,
                     ObratMD = x.obratMD,
