@@ -661,7 +661,7 @@ namespace Alvilia.Aplikace
                                         {
                                             data.Castka = castka;
                                         }
-                                        else if (data.Mena.JeNarodniMena)
+                                        else if (data.Mena != data.PolozkaSalda.Mena && data.Mena.JeNarodniMena)
                                         {
                                             data.Castka = ((castka * Convert.ToDecimal(data.PolozkaSalda.KurzMeny)).Round(2));
                                             data.PohybSalda_castka = castka;
