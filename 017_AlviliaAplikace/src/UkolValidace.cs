@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
                     Uzivatel? oldResitel = value as Uzivatel;
                     if (oldResitel != null)
                     {
-                        ResitelUkolu? r = data.Resitele.FirstOrDefault(x => x.Resitel.Oid == oldResitel.Oid);
+                        ResitelUkolu? r = data.Resitele.FirstOrDefault(x => x.Resitel != null && x.Resitel.Oid == oldResitel.Oid);
                         if (r != null)
                             r.Delete();
                     }
@@ -201,7 +201,7 @@ namespace Alvilia.Aplikace
                 // edit rights.
                 foreach (ResitelUkolu resitelUkolu in data.Resitele)
                 {
-                    if (resitelUkolu.Resitel != null && data.Uzivatele.Count(x => x.Uzivatel.Oid == resitelUkolu.Resitel.Oid) == 0)
+                    if (resitelUkolu.Resitel != null && data.Uzivatele.Count(x => x.Uzivatel != null && x.Uzivatel.Oid == resitelUkolu.Resitel.Oid) == 0)
                         data.Uzivatele.Add(new UzivatelAktivity(data.Session) { Uzivatel = resitelUkolu.Resitel,PravoEditace = true});
                 }
 
