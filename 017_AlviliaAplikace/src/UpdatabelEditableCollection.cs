@@ -49,17 +49,28 @@ namespace Alvilia.Aplikace
         }
 
         /// <summary>
-        /// Adds subscribe to and removes unsubscribe from item PropertyChanged. Reset and Replace
-        /// change no handlers.
+        /// Clear raises a Reset without the old items, so their handlers are removed here first.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach(var obj in this)
+                if(obj is INotifyPropertyChanged)
+                    ((INotifyPropertyChanged)obj).PropertyChanged -= new PropertyChangedEventHandler(UpdatabelEditableCollection_PropertyChanged);
+            base.ClearItems();
+        }
+
+        /// <summary>
+        /// Adds and replaces subscribe to and removes and replaces unsubscribe from item
+        /// PropertyChanged. Reset changes no handlers here.
         /// </summary>
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
-            if(e.Action == NotifyCollectionChangedAction.Add)
+            if(e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
                 foreach(var obj in e.NewItems)
                     if(obj is INotifyPropertyChanged)
                         ((INotifyPropertyChanged)obj).PropertyChanged += new PropertyChangedEventHandler(UpdatabelEditableCollection_PropertyChanged);
             
-            if(e.Action == NotifyCollectionChangedAction.Remove)
+            if(e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
                 foreach(var obj in e.OldItems)
                     if(obj is INotifyPropertyChanged)
                         ((INotifyPropertyChanged)obj).PropertyChanged -= new PropertyChangedEventHandler(UpdatabelEditableCollection_PropertyChanged);
