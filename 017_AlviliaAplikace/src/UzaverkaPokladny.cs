@@ -114,8 +114,9 @@ namespace Alvilia.Aplikace
 
             // The fiscal year is chosen as the one whose span contains DatumOd. DatumDo plays no
             // part, so a range crossing into the next year still reads documents of the first year
-            // only.
-            int ucetniRokOid = new XPQuery<UcetniRok>(Session).Where(x => x.DatumOd <= DatumOd && x.DatumDo >= DatumOd).FirstOrDefault().Oid;
+            // only. Without such a year no document matches, so the balances and the summary
+            // come out empty.
+            int ucetniRokOid = new XPQuery<UcetniRok>(Session).Where(x => x.DatumOd <= DatumOd && x.DatumDo >= DatumOd).FirstOrDefault()?.Oid ?? 0;
 
             var evidence = new XPQuery<PokladniDoklad>(Session)
                 .Where(p => p.Pokladna.Oid == Pokladna.Oid && p.Rada.UcetniRok.Oid == ucetniRokOid && p.Datum.Date <= DatumDo.Date)
