@@ -34,9 +34,9 @@ namespace Alvilia.Aplikace
                         data.VycetkaZustatek = null;
                     }
 
-                    // A fresh count is created whenever the cash desk has a kind, even if the old
-                    // count already matched and was kept.
-                    if (data.Pokladna.DruhVycetky != null)
+                    // A fresh count is created when the cash desk has a kind and no matching
+                    // count was kept.
+                    if (data.Pokladna.DruhVycetky != null && data.VycetkaZustatek == null)
                     {
                         data.VycetkaZustatek = new Vycetka(data.Session);
                         data.VycetkaZustatek.DruhVycetky = data.Pokladna.DruhVycetky;
