@@ -250,9 +250,9 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                // Without a role of the logged-in user everyone counts as admin. This reads the
-                // logged-in user's role, not the Role of this instance.
-                return Role.RolePrihlasenehouzivatele == null || Role.RolePrihlasenehouzivatele.JeAdministrator;
+                // Without a role the user does not count as admin. This reads the Role of this
+                // instance.
+                return Role != null && Role.JeAdministrator;
             }
         }
 
