@@ -74,7 +74,9 @@ namespace Alvilia.Aplikace
                 foreach (var zakazka in session.Query<Zakazka>().Where(x => x.Vyrizuje != null))
                 {
                     // Adding to the association collection sets the Zakazka side of the new link.
-                    zakazka.Uzivatele.Add(new UzivatelZakazky(session) { Uzivatel = zakazka.Vyrizuje, Poradi = zakazka.Poradi });
+                    var vazba = new UzivatelZakazky(session) { Uzivatel = zakazka.Vyrizuje, Poradi = zakazka.Poradi };
+                    zakazka.Uzivatele.Add(vazba);
+                    vazba.Save();
                 }
             }
         }
