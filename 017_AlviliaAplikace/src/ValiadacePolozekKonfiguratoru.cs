@@ -34,9 +34,8 @@ namespace Alvilia.Aplikace
 
             if(e.Reason == IAXObjectChangedReasonEnum.Changed)
             {
-                // Konfigurator is dereferenced without a null check, while the next line uses ?.
-                // to allow for null.
-                data.Konfigurator.ForceObjectSaving();
+                // Konfigurator may be null, so both lines use ?. to allow for null.
+                data.Konfigurator?.ForceObjectSaving();
 
                 data.Konfigurator?.Produkt?.Values.SetValueInfo(nameof(Produkt.Konfigurator), data.Konfigurator, null);
             }
