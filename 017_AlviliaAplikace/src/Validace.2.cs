@@ -146,9 +146,10 @@ namespace Alvilia.Aplikace
         {
             if (!propertyInfo.CanWrite)
                 throw new ArgumentException($"Property '{propertyInfo.Name}' is read-only.");
-            // A null value fails here as well, because IsAssignableFrom(null) is false; null
-            // cannot be written through this method.
-            if (!propertyInfo.PropertyType.IsAssignableFrom(value?.GetType()))
+            // A null value passes only for reference and nullable property types.
+            if (value == null
+                ? propertyInfo.PropertyType.IsValueType && Nullable.GetUnderlyingType(propertyInfo.PropertyType) == null
+                : !propertyInfo.PropertyType.IsAssignableFrom(value.GetType()))
                 throw new ArgumentException($"Value is not assignable to property '{propertyInfo.Name}'.");
 
             if (instance is T instanceTyped)
