@@ -156,6 +156,9 @@ namespace Alvilia.Aplikace
 
                     return RightEnum.Write;
                 }
+                // Nor may anyone else rename a sub-order; the other fields follow the role's rights.
+                if (propertyName == nameof(Zakazka.Nazev) && z.Parent != null)
+                    return RightEnum.Read;
             }
 
 
