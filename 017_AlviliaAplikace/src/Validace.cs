@@ -43,9 +43,8 @@ public class ValidaceUzivatele : Validace<Uzivatel>
             if (data.PIN?.All(char.IsDigit) == false)
                 e.Error = "PIN musí obsahovat jen číslice".Translate();
 
-            // A null PIN is never counted as a duplicate, but an empty PIN can clash with another
-            // empty PIN.
-            if (data.Session.Query<Uzivatel>().Any(x => x.PIN == data.PIN && x.Oid != data.Oid && x.PIN != null))
+            // A null or empty PIN is never counted as a duplicate.
+            if (!string.IsNullOrEmpty(data.PIN) && data.Session.Query<Uzivatel>().Any(x => x.PIN == data.PIN && x.Oid != data.Oid && x.PIN != null))
                 e.Error = $"PIN '{data.PIN}' je již používán";
         }
     }
