@@ -62,7 +62,7 @@ namespace Alvilia.Aplikace
           if (data.Cena1 == 0 || (data.ZakazkovyList.SubjektProCeny != null && data.Cena1 == data.Cena1Vychozi))
           {
             //pokud legalne smazeme cenu (to muze nastat pouze pokud se vratime cenu z cenovych ploch na 0), odstranime cenu z DB, kde by se mohla bezet ve filtrovanych seznamech cen
-            if (e.Reason == IAXObjectChangedReasonEnum.Validated)
+            if (e.Reason == IAXObjectChangedReasonEnum.Validated && data.Produkt != null)
               data.ZakazkovyList.Ceny.Where(x => x.Produkt.Oid == data.Produkt.Oid && x.Cenik.Oid == data.ZakazkovyList.Cenik1.Oid && x.Subjekt == data.ZakazkovyList.SubjektProCeny)
                 .FirstOrDefault()?.Delete();
             // After a reset, Cena1 holds the default, so zapisceny updates an existing row (if one
@@ -76,7 +76,7 @@ namespace Alvilia.Aplikace
           if (data.Cena2 == 0 || (data.ZakazkovyList.SubjektProCeny != null && data.Cena2 == data.Cena2Vychozi))
           {
             //pokud legalne smazeme cenu (to muze nastat pouze pokud se vratime cenu z cenovych ploch na 0), odstranime cenu z DB, kde by se mohla bezet ve filtrovanych seznamech cen
-            if (e.Reason == IAXObjectChangedReasonEnum.Validated)
+            if (e.Reason == IAXObjectChangedReasonEnum.Validated && data.Produkt != null)
               data.ZakazkovyList.Ceny.Where(x => x.Produkt.Oid == data.Produkt.Oid && x.Cenik.Oid == data.ZakazkovyList.Cenik2.Oid && x.Subjekt == data.ZakazkovyList.SubjektProCeny)
                 .FirstOrDefault()?.Delete();
             data.Cena2 = data.Cena2Vychozi;
@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
           if (data.Cena3 == 0 || (data.ZakazkovyList.SubjektProCeny != null && data.Cena3 == data.Cena3Vychozi))
           {
             //pokud legalne smazeme cenu (to muze nastat pouze pokud se vratime cenu z cenovych ploch na 0), odstranime cenu z DB, kde by se mohla bezet ve filtrovanych seznamech cen
-            if (e.Reason == IAXObjectChangedReasonEnum.Validated)
+            if (e.Reason == IAXObjectChangedReasonEnum.Validated && data.Produkt != null)
               data.ZakazkovyList.Ceny.Where(x => x.Produkt.Oid == data.Produkt.Oid && x.Cenik.Oid == data.ZakazkovyList.Cenik3.Oid && x.Subjekt == data.ZakazkovyList.SubjektProCeny)
                 .FirstOrDefault()?.Delete();
             data.Cena3 = data.Cena3Vychozi;
@@ -100,7 +100,7 @@ namespace Alvilia.Aplikace
           if (data.Cena4 == 0 || (data.ZakazkovyList.SubjektProCeny != null && data.Cena4 == data.Cena4Vychozi))
           {
             //pokud legalne smazeme cenu (to muze nastat pouze pokud se vratime cenu z cenovych ploch na 0), odstranime cenu z DB, kde by se mohla bezet ve filtrovanych seznamech cen
-            if (e.Reason == IAXObjectChangedReasonEnum.Validated)
+            if (e.Reason == IAXObjectChangedReasonEnum.Validated && data.Produkt != null)
               data.ZakazkovyList.Ceny.Where(x => x.Produkt.Oid == data.Produkt.Oid && x.Cenik.Oid == data.ZakazkovyList.Cenik4.Oid && x.Subjekt == data.ZakazkovyList.SubjektProCeny)
                 .FirstOrDefault()?.Delete();
             data.Cena4 = data.Cena4Vychozi;
@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace
           if (data.Cena5 == 0 || (data.ZakazkovyList.SubjektProCeny != null && data.Cena5 == data.Cena5Vychozi))
           {
             //pokud legalne smazeme cenu (to muze nastat pouze pokud se vratime cenu z cenovych ploch na 0), odstranime cenu z DB, kde by se mohla bezet ve filtrovanych seznamech cen
-            if (e.Reason == IAXObjectChangedReasonEnum.Validated)
+            if (e.Reason == IAXObjectChangedReasonEnum.Validated && data.Produkt != null)
               data.ZakazkovyList.Ceny.Where(x => x.Produkt.Oid == data.Produkt.Oid && x.Cenik.Oid == data.ZakazkovyList.Cenik5.Oid && x.Subjekt == data.ZakazkovyList.SubjektProCeny)
                 .FirstOrDefault()?.Delete();
             data.Cena5 = data.Cena5Vychozi;
