@@ -249,10 +249,10 @@ namespace Alvilia.Aplikace
 				{
 					if (serie.Produkt?.Oid > 0)
 					{
-						// Only numeric numbers shorter than seven characters count, so generated
-						// numbers of 3000000 and up are ignored; max 41 gives 3000000, and with
+						// Only numeric numbers of at most seven characters count, so generated
+						// numbers of 3000000 and up are included; max 41 gives 3000000, and with
 						// none found it is also 3000000.
-						int i = Convert.ToInt32(serie.Session.ExecuteScalar(@"select max(convert(real,cislo)) as cislo from serie where len(cislo)<7 and isnumeric(cislo)=1 and produkt=@p0", new DevExpress.Xpo.DB.QueryParameterCollection(new DevExpress.Data.Filtering.OperandValue(serie.Produkt.Oid))) ?? 0);
+						int i = Convert.ToInt32(serie.Session.ExecuteScalar(@"select max(convert(real,cislo)) as cislo from serie where len(cislo)<=7 and isnumeric(cislo)=1 and produkt=@p0", new DevExpress.Xpo.DB.QueryParameterCollection(new DevExpress.Data.Filtering.OperandValue(serie.Produkt.Oid))) ?? 0);
 						i = Math.Max(3000000, i + 1);
 						rs = i.ToString();
 					}
