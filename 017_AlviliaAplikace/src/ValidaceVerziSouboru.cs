@@ -14,8 +14,8 @@ namespace Alvilia.Aplikace
             // their current version.
             if (e.IsPropertyChanged(nameof(VerzeSouboru.Soubor)))
             {
-                // Detaching a version leaves only the old file to update.
-                if (data.Soubor == null && e.OldValue is Soubor)
+                // Detaching or moving a version updates the old file.
+                if (e.OldValue is Soubor)
                 {
                     (e.OldValue as Soubor).AktualizujAktualniVerzi();
                 }
