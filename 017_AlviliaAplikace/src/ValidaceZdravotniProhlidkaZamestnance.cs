@@ -21,6 +21,8 @@ namespace Alvilia.Aplikace
 			base.OnChanged(data, e);
 			if ((e.Reason == IAXObjectChangedReasonEnum.UpdateOfData) && (e.PropertyName == "DatumAbsolvovani"))
 			{
+				if (data.Zamestnanec == null)
+					return;
 				var cetnost = data.Zamestnanec.CetnostLekarskeProhlidky;
 				if (cetnost > 0)
 				{
