@@ -195,8 +195,9 @@ namespace Alvilia.Aplikace
                 data.Zakazka = data.VykazPrace.Zakazka;
                 // Driver is the first work item of that report for this machine; with Stroj null
                 // the query cannot match, and with no match the driver becomes null.
-                data.Zamestnanec = new XPQuery<PohybPrace>(data.Session)
-                    .Where(x => x.VykazPrace.Oid == data.VykazPrace.Oid && x.Stroj.Oid == data.Stroj.Oid)
+                var stroj = data.Stroj;
+                data.Zamestnanec = stroj == null ? null : new XPQuery<PohybPrace>(data.Session)
+                    .Where(x => x.VykazPrace.Oid == data.VykazPrace.Oid && x.Stroj.Oid == stroj.Oid)
                     .Select(x => x.Zamestnanec)
                     .FirstOrDefault();
             }
