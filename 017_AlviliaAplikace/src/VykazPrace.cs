@@ -47,9 +47,13 @@ namespace Alvilia.Aplikace
         [PersistentAlias($"[<ZaznamDochazky>][Kdo.Oid == ^.Zamestnanec.Uzivatel.Oid and getdate(Cas) = ^.Datum and JePrichod].max(Cas)")]
         public DateTime? BoudaZacatek
         {
-            // Throws when the employee or the employee's user is null, because the lambda
-            // dereferences them while running in memory.
-            get { return Session.Query<ZaznamDochazky>().Where(x => x.Kdo.Oid == Zamestnanec.Uzivatel.Oid && x.Cas.Date == Datum && x.JePrichod).Max(x => (DateTime?)x.Cas); }
+            // Returns null when the employee or the employee's user is null, as the alias does.
+            get
+            {
+                var uzivatel = Zamestnanec?.Uzivatel;
+                if (uzivatel == null) return null;
+                return Session.Query<ZaznamDochazky>().Where(x => x.Kdo.Oid == uzivatel.Oid && x.Cas.Date == Datum && x.JePrichod).Max(x => (DateTime?)x.Cas);
+            }
         }
 
         [AXBindable("Bouda konec")]
@@ -58,7 +62,12 @@ namespace Alvilia.Aplikace
         {
             // The latest departure on the same date, with the same null behaviour as the start
             // time.
-            get { return Session.Query<ZaznamDochazky>().Where(x => x.Kdo.Oid == Zamestnanec.Uzivatel.Oid && x.Cas.Date == Datum && x.JeOdchod).Max(x => (DateTime?)x.Cas); }
+            get
+            {
+                var uzivatel = Zamestnanec?.Uzivatel;
+                if (uzivatel == null) return null;
+                return Session.Query<ZaznamDochazky>().Where(x => x.Kdo.Oid == uzivatel.Oid && x.Cas.Date == Datum && x.JeOdchod).Max(x => (DateTime?)x.Cas);
+            }
         }
 
         private Subdodavatel _Subdodavatel;
@@ -344,10 +353,9 @@ namespace Alvilia.Aplikace
 
                     modry = new(Session);
                     modry.Zapis = maxZapis;
-                    // The header is line 0 and its debit lines count up from 1. The counter resets
-                    // only when a new header is created, so returning to an earlier header
-                    // continues the numbering from the latest one. For example, rows on 1 May, 2
-                    // May and 1 May again give lines 1, 1 and 2.
+                    // The header is line 0 and its debit lines count up from 1, each taking the
+                    // next number after the highest line already under its header. For example,
+                    // rows on 1 May, 2 May and 1 May again give lines 1, 1 and 2.
                     modry.Radek = 0;
                     modry.Datum = ucetniDatum;
                     modry.Mena = mena;
@@ -369,7 +377,7 @@ namespace Alvilia.Aplikace
 
                 fialovy.Zapis = modry.Zapis;
                 fialovy.UcetniMesic = modry.UcetniMesic;
-                radek += 1;
+                radek = (UcetniZapisy.Where(x => x.Zapis == modry.Zapis).Max(x => (int?)x.Radek) ?? 0) + 1;
                 fialovy.Radek = radek;
                 fialovy.Datum = modry.Datum;
                 fialovy.Mena = mena;
@@ -516,7 +524,7 @@ namespace Alvilia.Aplikace
 
                     fialovy.Zapis = modry.Zapis;
                     fialovy.UcetniMesic = modry.UcetniMesic;
-                    radek += 1;
+                    radek = (UcetniZapisy.Where(x => x.Zapis == modry.Zapis).Max(x => (int?)x.Radek) ?? 0) + 1;
                     fialovy.Radek = radek;
                     fialovy.Datum = modry.Datum;
                     fialovy.Mena = mena;
