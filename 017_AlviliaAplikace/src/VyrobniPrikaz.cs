@@ -139,12 +139,12 @@ namespace Alvilia.Aplikace
             try
             {
                 // Loads chosen lines directly; here a bill of materials is not required, but the
-                // product must be a stock item and the line not yet done.
+                // product must be a stock item and the line neither done nor taken yet.
                 var radkyIds = KliceRadkuKNacteni.Select(x => x.Key).Cast<int>();
 
                 var radkyObjednavek = (from so in Session.Query<PozadavekNaProdukt>()
                                        where
-                                         radkyIds.Contains(so.Oid) && !so.Vybaveno
+                                         radkyIds.Contains(so.Oid) && !so.Vybaveno && so.VyrobaRadek == null
                                          && so.Produkt != null && so.Produkt.JeSkladovaPolozka //tohle asi není nutné, ale pro jistotu se s tím opatrujeme
                                        where so.PotvrzeneMnozstvi > 0
                                        orderby so.CisloRadku
@@ -188,8 +188,8 @@ namespace Alvilia.Aplikace
                     var novyRadek = new PozadavekNaProdukt(Session);
                     Vyrobky.Add(novyRadek);
 
-                    // The back link marks the order line as taken, so the first loading method
-                    // skips it next time.
+                    // The back link marks the order line as taken, so both loading methods skip
+                    // it next time.
                     radek.VyrobaRadek = novyRadek;
 
                     novyRadek.Sklad = radek.Sklad;
