@@ -30,22 +30,31 @@ namespace Alvilia.Aplikace
 
             base.OnChanged(data, e);
 
-            // This runs on every member change while the object is new, so DatumVzniku keeps
-            // moving to the latest edit until the first save.
+            // The base gives a new order a planned start of now. A new production order starts
+            // without one, so its first save yields Přijato unless a date is entered meanwhile.
+            if (e.Reason == IAXObjectChangedReasonEnum.ContainerBeforeNew && data.IsNew)
+            {
+                data.DatumZahajeniPlan = null;
+            }
+
+            // This runs on every member change while the object is new, but only fills in
+            // DatumVzniku and the centre while they are still unset.
             if (e.Reason == IAXObjectChangedReasonEnum.MemberChanged && data.IsNew)
             {
                 var stredisko = Role.RolePrihlasenehouzivatele?.Stredisko;
-                if (stredisko != null)
+                if (stredisko != null && data.Stredisko == null)
                 {
                     // The logged-in role's centre is re-fetched by Oid in this object's own
                     // Session, so the reference belongs to the same session as data.
                     data.Stredisko = data.Session.GetObjectByKey<Stredisko>(stredisko.Oid);
                 }
 
-                data.DatumVzniku = DateTime.Now;
-                // Any planned start entered before the first save is cleared here. A new order
-                // therefore reaches Save without a planned start and is computed as Přijato.
-                data.DatumZahajeniPlan = null;
+                if (data.DatumVzniku == default)
+                {
+                    data.DatumVzniku = DateTime.Now;
+                }
+                // Any planned start entered before the first save is kept, so the state on Save
+                // is computed from it.
                 
 
             }
