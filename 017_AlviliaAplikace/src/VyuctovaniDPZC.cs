@@ -178,6 +178,7 @@ namespace Alvilia.Aplikace
                 roz.Sl5 = Sl5;
                 roz.Sl8 = Sl8;
                 roz.Sl9 = Sl9;
+                roz.Sl11 = Sl11;
                 roz.Zalohy = Zalohy;
                 roz.Bonus = Bonus;
                 roz.RZDcelkem = RZDcelkem;
@@ -332,7 +333,7 @@ namespace Alvilia.Aplikace
                 // Column 3 is written only when it has a reference or a nonzero amount.
                 if (!string.IsNullOrWhiteSpace(r.Sl3a) || r.Sl3b != 0)
                 {
-                    vetaO.Add(new XAttribute("cj_dpzi03", r.Sl3a),
+                    vetaO.Add(new XAttribute("cj_dpzi03", r.Sl3a ?? ""),
                             new XAttribute("kc_dpzi03a", r.Sl3b));
                 }
 
@@ -354,8 +355,8 @@ namespace Alvilia.Aplikace
                            new XAttribute("uhrnprepl_c", r.Sl4));
             }
 
-            // The summary record is written only when the yearly row exists. Its Sl10 and Sl11 are
-            // not set by the recalculation, so their stored values are sent.
+            // The summary record is written only when the yearly row exists. Its Sl10 is not set
+            // by the recalculation, so its stored value is sent.
             var R = Radky.Where(x => x.Mesic == 13).FirstOrDefault();
             if (R != null)
             {
