@@ -255,7 +255,7 @@ public class VyuctovaniDVS : DatovyObjekt
             // Column 7 is written only when it has a reference or a non-zero amount, and then both
             // attributes go together.
             if (!string.IsNullOrWhiteSpace(r.Sl7a) || r.Sl7b != 0)
-                vO.Add(new XAttribute("kc_dpsi07", r.Sl7b), new XAttribute("cj_dpsi07", r.Sl7a));
+                vO.Add(new XAttribute("kc_dpsi07", r.Sl7b), new XAttribute("cj_dpsi07", r.Sl7a ?? ""));
 
             if (r.Sl9 != 0)
                 vO.Add(new XAttribute("kc_dpsi09", r.Sl9));
@@ -275,10 +275,10 @@ public class VyuctovaniDVS : DatovyObjekt
 
             // The total row writes the column 7 amount without a reference.
             if (r1.Sl7b != 0)
-                vS.Add(new XAttribute("kc_dpsi07", r1.Sl7b));
+                vS.Add(new XAttribute("s_kc_dpsi07", r1.Sl7b));
 
             if (r1.Sl9 != 0)
-                vS.Add(new XAttribute("kc_dpsi09", r1.Sl9));
+                vS.Add(new XAttribute("s_kc_dpsi09", r1.Sl9));
         }
 
         return pis;
