@@ -97,7 +97,7 @@ public class VyuctovaniDVSValidace(AXSpace dataSpace) : AXDataRule<VyuctovaniDVS
         }
 
         if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged)
-            if (!data.IsDeleted && e.PropertyName == nameof(VyuctovaniDVS.Rok))
+            if (!data.IsDeleted && e.PropertyName == nameof(VyuctovaniDVS.Rok) && data.Rok > 0)
             {
                 data.DatumOd = new DateTime(data.Rok, 1, 1);
                 data.DatumDo = data.DatumOd.AddYears(1).AddDays(-1);
