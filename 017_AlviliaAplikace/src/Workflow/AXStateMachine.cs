@@ -181,11 +181,14 @@ namespace Alvilia.Aplikace.Workflow
 
                     stavMemmber.SetValue(data, s);
 
-                    // Only the final state of a chain is logged; intermediate states are set but
-                    // never recorded.
-                    if (!ProjdiCestyWorkflow(data, s))
+                    // Each state is logged before moving on; the entry is dropped when the next
+                    // step reaches a state already logged in this run.
+                    var zaznam = new PrubehInstanceWorkFlow(data.Session) { Stav = DejKodStavu(s) };
+                    Prubeh.Add(zaznam);
+                    if (ProjdiCestyWorkflow(data, s))
                     {
-                        Prubeh.Add(new PrubehInstanceWorkFlow(data.Session) { Stav = DejKodStavu(s) });
+                        Prubeh.Remove(zaznam);
+                        data.Session.Delete(zaznam);
                     }
 
                     break;
