@@ -954,7 +954,7 @@ namespace Alvilia.Aplikace
             {
                 Account = uzivatelskyUcet.Url,
                 Order = objednavka.Url,
-                Category = Alvilia.Komunikace.GSMTasksAPI.TaskState.Assigned.ToString(),
+                Category = opakovanaUdrzba.TaskCategory.ToString(),
                 Orderer = klient.Url,
                 OrdererName = klient.Name,
                 Address = new()
@@ -1014,7 +1014,7 @@ namespace Alvilia.Aplikace
                 },
                 CreatedAt = DateTime.Now,
                 IsActive = opakovanaUdrzba.Aktivní ?? false,
-                Rrule = $"DTSTART;TZID=Europe/Prague:{datumZacatku}T000000\nRRULE:FREQ=DAILY;INTERVAL={interval};UNTIL={datumKonceni}T000000Z",
+                Rrule = $"DTSTART;TZID=Europe/Prague:{datumZacatku}T000000\nRRULE:FREQ=DAILY;INTERVAL={interval}" + (datumKonceni != null ? $";UNTIL={datumKonceni}T000000Z" : ""),
                 TasksData = new List<Alvilia.Komunikace.GSMTasksAPI.Tasks>()
                 {
                     task
@@ -2003,7 +2003,7 @@ namespace Alvilia.Aplikace
         /// Skutečná cena celkem
         /// </summary>
         [Torravio.Framework.AXBindable("Skutečný výnos celkem", "n2")]
-        [DevExpress.Xpo.PersistentAlias("CastkaVynosSkutecnostPrace+CastkaVynosSkutecnostProdukty+CastkaVynosSkutecnostJine+CastkaVynosSubdodavky+CastkaVynosSubdodavky")]
+        [DevExpress.Xpo.PersistentAlias("CastkaVynosSkutecnostPrace+CastkaVynosSkutecnostProdukty+CastkaVynosSkutecnostJine+CastkaVynosSubdodavky")]
         public decimal CastkaVynosSkutecnostCelkem
         {
             get { return AXEvaluateAlias<decimal>(); }
