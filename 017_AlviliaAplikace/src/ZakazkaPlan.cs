@@ -51,7 +51,7 @@ namespace Alvilia.Aplikace
         [AXBindable("Doba")]
         public TimeSpan? Doba
         {
-            get { return GetMemberValue<TimeSpan>(); }
+            get { return GetMemberValue<TimeSpan?>(); }
             set { SetMemberValue(value); }
         }
 
