@@ -41,6 +41,8 @@ public class ZakazkaRights : PravaKDatum
                     return RightEnum.Read;
                 return RightEnum.All;
             }
+            if (propertyName == "Nazev" && zakazka.Parent != null)
+                return RightEnum.Read;
         }
         return RightEnum.All;
     }
