@@ -160,7 +160,7 @@ namespace Alvilia.Aplikace
                 // subject (2). So if a list holds a general 100 and a customer price 90, the
                 // result is 90.
                 var cena1 = cenyVsech.Where(x => x.Cenik?.Oid == ceniky[i].Oid)
-                    .OrderBy(x => x.Subjekt?.Oid == subjektzakazky ? 0 : (x.Subjekt == null ? 2 : 1)).FirstOrDefault();
+                    .OrderBy(x => x.Subjekt == null ? 2 : (x.Subjekt.Oid == subjektzakazky ? 0 : 1)).FirstOrDefault();
                 if (cena1 != null)
                 {
                     cena = cena1.Cena;
