@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
             // 8 = 5.00. Validations are suspended so the intermediate value is not validated.
             if (e.Reason == IAXObjectChangedReasonEnum.CustomRuleDemand)
             {
-                if (data.DenniUvazek > 0 && data.DenniUvazek > 0)
+                if (data.TydenniUvazek > 0 && data.DenniUvazek > 0)
                 {
                     SuspendValidations();
                     data.TydenniUvazekDny = AXMath.Round(data.TydenniUvazek / data.DenniUvazek, 2);
