@@ -706,6 +706,10 @@ namespace Alvilia.Aplikace {
         /// The month last queried. It stays null until the first lookup.
         /// </summary>
         int? aktualniMesicGotten;
+        /// <summary>
+        /// The year last queried together with aktualniMesicGotten. It stays null until the first lookup.
+        /// </summary>
+        int? aktualniMesicRokGotten;
 
         [AXBindable("Aktuální měsíční údaje")]
         [NonPersistent]
@@ -713,15 +717,15 @@ namespace Alvilia.Aplikace {
         public ZamestnanecMesic AktualniMesicniUdaje
         {
             get {
-                // The record is fetched only when Mesic differs from the month last looked up and
-                // nothing is cached yet. Once a record is found, it stays cached even if Mesic or
-                // Rok change later. If no record is found, the next read with the same Mesic does
-                // not query again, because aktualniMesicGotten already holds that month.
-                if (aktualniMesicGotten != Mesic && _AktualniMesicniUdaje == null)
+                // The record is fetched when Mesic or Rok differs from the period last looked up.
+                // If no record is found, the next read with the same period does not query again,
+                // because aktualniMesicGotten and aktualniMesicRokGotten already hold that period.
+                if (aktualniMesicGotten != Mesic || aktualniMesicRokGotten != Rok)
                 {
-                    // The month is recorded before the query runs. An empty result then still
-                    // counts as "looked up" for this Mesic.
+                    // The period is recorded before the query runs. An empty result then still
+                    // counts as "looked up" for this period.
                     aktualniMesicGotten = Mesic;
+                    aktualniMesicRokGotten = Rok;
                     // The query matches on both Rok and Mesic. Mesic alone repeats every year, so
                     // it would match the wrong record. FirstOrDefault returns null when the
                     // employee has no card for that period.
@@ -731,7 +735,7 @@ namespace Alvilia.Aplikace {
                     TriggerPropertyChanged("AktualniMesicniUdaje");
                 }
                 return GetMemberValue<ZamestnanecMesic>("AktualniMesicniUdaje", ref _AktualniMesicniUdaje); }
-            set { SetMemberValue<ZamestnanecMesic>("AktualniMesicniUdaje", value, ref _AktualniMesicniUdaje); }
+            set { aktualniMesicGotten = Mesic; aktualniMesicRokGotten = Rok; SetMemberValue<ZamestnanecMesic>("AktualniMesicniUdaje", value, ref _AktualniMesicniUdaje); }
         }
 
         /// <summary>
@@ -749,9 +753,9 @@ namespace Alvilia.Aplikace {
             get
             {
                 // This follows the same rule as the monthly lookup. A ZamestnanecRok that has been
-                // found is kept until the setter replaces it. A miss is remembered for that Rok,
-                // so it is not queried again.
-                if (aktualniRokGotten != Rok && _AktualniRocniUdaje == null)
+                // found is kept until Rok changes or the setter replaces it. A miss is remembered
+                // for that Rok, so it is not queried again.
+                if (aktualniRokGotten != Rok)
                 {
                     aktualniRokGotten = Rok;
                     // The match is on employee and Rok only. FirstOrDefault yields null when no
@@ -761,7 +765,7 @@ namespace Alvilia.Aplikace {
                 }
                 return GetMemberValue<ZamestnanecRok>("AktualniRocniUdaje", ref _AktualniRocniUdaje); 
             }
-            set { SetMemberValue<ZamestnanecRok>("AktualniRocniUdaje", value, ref _AktualniRocniUdaje); }
+            set { aktualniRokGotten = Rok; SetMemberValue<ZamestnanecRok>("AktualniRocniUdaje", value, ref _AktualniRocniUdaje); }
         }
 
         [AXBindable("Vykazuje práci")]
