@@ -45,12 +45,14 @@ namespace Alvilia.Aplikace
                     data.Castka = data.DruhSlevy?.Castka ?? 0m;                   
                 }
 
-                // Setting the card copies its employee and year; that sets Rok, which runs
-                // doplnZamestnanecRok again and finds this card already matching.
+                // Setting the card copies its employee and year; those changes run
+                // doplnZamestnanecRok, so the chosen card is set back afterwards.
                 if(e.PropertyName == "ZamestnanecRok" && data.ZamestnanecRok != null)
                 {
-                    data.Zamestnanec = data.ZamestnanecRok.Zamestnanec;
-                    data.Rok = data.ZamestnanecRok.Rok;
+                    var zamestnanecRok = data.ZamestnanecRok;
+                    data.Zamestnanec = zamestnanecRok.Zamestnanec;
+                    data.Rok = zamestnanecRok.Rok;
+                    data.ZamestnanecRok = zamestnanecRok;
                 }
 
                 if(e.PropertyName == "Zamestnanec")
