@@ -867,8 +867,8 @@ namespace Alvilia.Aplikace
 
         public Prijemka dejPrijemkuProDatum(DateTime datum)
         {
-            // This does the same lookup as dejVydejkuProDatum, but there is no check for a missing
-            // division. The year match here compares whole DateTimes, not .Date.
+            // This does the same lookup as dejVydejkuProDatum, but a missing division is checked
+            // only before a new slip is made. The year match here compares whole DateTimes, not .Date.
             Prijemka prijemka = null;
 
             datum = datum.Date;
@@ -891,6 +891,7 @@ namespace Alvilia.Aplikace
 
             if (prijemka == null)
             {
+                if (Stredisko == null) return prijemka;
                 string kodRady = Stredisko.KodRadyPujcovnyPR;
 
                 var datainfoPR = SupervisorKlasikCore.DejDataInfo(typeof(Prijemka), Session);
@@ -947,6 +948,7 @@ namespace Alvilia.Aplikace
                 }
                 if (string.IsNullOrWhiteSpace(kodRady))
                 {
+                    if (Stredisko == null) return dodaciList;
                     kodRady = Stredisko.KodRadyPujcovnyDL;
                 }
 
@@ -984,6 +986,7 @@ namespace Alvilia.Aplikace
         {
             PokladniDoklad pokladniDoklad = null;
 
+            if (Stredisko == null) return pokladniDoklad;
             string kodRady = Stredisko.KodRadyPujcovnyPO;
 
             var datainfoPO = SupervisorKlasikCore.DejDataInfo(typeof(PokladniDoklad), Session);

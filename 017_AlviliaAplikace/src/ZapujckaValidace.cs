@@ -1855,7 +1855,7 @@ namespace Alvilia.Aplikace
                     }
                     if (string.IsNullOrWhiteSpace(kodRady))
                     {
-                        kodRady = zapujcka.Stredisko.KodRadyPujcovnyDL;
+                        kodRady = zapujcka.Stredisko?.KodRadyPujcovnyDL;
                     }
 
                     var datainfoDL = SupervisorKlasikCore.DejDataInfo(typeof(DodaciList), zapujcka.Session);
@@ -2071,7 +2071,7 @@ namespace Alvilia.Aplikace
                 }
                 if (string.IsNullOrWhiteSpace(kodRady))
                 {
-                    kodRady = zapujcka.Stredisko.KodRadyPujcovnyDL;
+                    kodRady = zapujcka.Stredisko?.KodRadyPujcovnyDL;
                 }
 
 
