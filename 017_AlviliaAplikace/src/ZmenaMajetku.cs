@@ -456,8 +456,9 @@ namespace Alvilia.Aplikace
             }
             catch (Exception e)
             {
-                // An unexpected exception adds its message to chyby but does not change OK.
+                // An unexpected exception adds its message to chyby and sets OK to false.
                 chyby += "Neočekávaná chyba - " + e.Message + Environment.NewLine;
+                OK = false;
             }
 
             return OK;
