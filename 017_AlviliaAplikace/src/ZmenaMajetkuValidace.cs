@@ -365,10 +365,11 @@ namespace Alvilia.Aplikace
                                     prvniRadkaOdpis.Zakazka = doklad.MajetekZ.NaZakazce;
                                     prvniRadkaOdpis.Stroj = doklad.MajetekZ.Stroj;
                                     prvniRadkaOdpis.DataRules.ResumeValidations();
-                                    prvniRadkaVstupkaDAN.DataRules.SuspendValidations();
+                                    prvniRadka.DataRules.SuspendValidations();
                                     // Residual value drops by the final depreciation, e.g. 5000
                                     // residual and 800 depreciation leave 4200.
                                     prvniRadka.Castka -= prvniRadkaOdpis.Castka;
+                                    prvniRadka.DataRules.ResumeValidations();
                                     jsouZmeny = true;
                                 }
                             }
