@@ -200,12 +200,13 @@ namespace Alvilia.Aplikace
             {
                 try
                 {
-
+                    bool nastartovano = false;
                     try
                     {
                         // If this save fails, the exception lands in the catch below, so the task
                         // body never runs.
                         NastartujUlohu(nazev);
+                        nastartovano = true;
 
                         await uloha(prubeh);
                     }
@@ -217,9 +218,10 @@ namespace Alvilia.Aplikace
                         prubeh.Chyba = e;
                         prubeh.UlohaProbehlaVPoradku = false;
                     }
-                    // Runs after both success and failure, so the record is closed even when the
-                    // task threw.
-                    UkonciUlohu(nazev, prubeh);
+                    // Runs once this run created its record, after both success and failure, so the
+                    // record is closed even when the task threw.
+                    if (nastartovano)
+                        UkonciUlohu(nazev, prubeh);
                 }
                 catch (Exception ex)
                 {
