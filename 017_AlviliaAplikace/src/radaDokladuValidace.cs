@@ -59,7 +59,7 @@ namespace Alvilia.Aplikace
             {
                 // On a new series with no numbers issued yet, CisloMax is set one below the start,
                 // so the first issued number equals CisloOd; e.g. CisloOd 1000 gives CisloMax 999.
-                if (data.IsNew && data.CisloMax == 0)
+                if (data.IsNew)
                 {
                     data.CisloMax = data.CisloOd - 1;
                 }
