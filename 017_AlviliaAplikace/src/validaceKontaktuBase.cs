@@ -24,7 +24,7 @@ namespace Alvilia.Aplikace
             {
                 foreach (var kontakt in data.Vazba.Kontakty)
                 {
-                    if (kontakt.GetType() == data.GetType() && kontakt != data)
+                    if (data.Vychozi == true && kontakt.GetType() == data.GetType() && kontakt != data)
                         kontakt.Vychozi = false;
                 }
                 data.Vazba.ResetCachedValues();
