@@ -62,13 +62,14 @@ namespace Alvilia.Aplikace
         public Uzivatel Uzivatel => Session.GetObjectByKey<Uzivatel>(UzivatelId);
 
         /// <summary>
-        /// CarovyKod is an auto-property that bypasses GetMemberValue/SetMemberValue, unlike the
+        /// CarovyKod goes through GetMemberValue/SetMemberValue, like the
         /// other members.
         /// </summary>
         [AXBindable("Čárový kód")]
         public string CarovyKod
         {
-            get; set;
+            get => GetMemberValue<string>();
+            set => SetMemberValue(value);
         }
 
         [AXBindable("Datum")]
