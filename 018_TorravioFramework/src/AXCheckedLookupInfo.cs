@@ -112,9 +112,9 @@ namespace Torravio.Framework {
                         if (save && SaveAfterChanged && co is IAXPersistentObject po) {
                             po.IsChanged = true;
                         }
-                    } else if (p is string) {
-                        // The text list is built but never written back, so string-typed
-                        // properties are not changed here.
+                    } else if (p is string || (p == null && co.GetType().GetProperty(propertyName)?.PropertyType == typeof(string))) {
+                        // The text list is built and written back as one comma-separated string,
+                        // also when the property is still empty.
                         List<string> str = new List<string>();
                         foreach (object t in checkedIDs) {
                             if (t != null && t is AXValue v) {
@@ -126,6 +126,7 @@ namespace Torravio.Framework {
                                 str.Add(t.ToString());
                             }
                         }
+                        co.SetValue(propertyName, string.Join(", ", str));
                     }
                     return;
                 }
