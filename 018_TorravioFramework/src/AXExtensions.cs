@@ -360,9 +360,8 @@ public static class AXExtensions {
         int x = Convert.ToInt32(intoRectangle.X);
         switch (alignment) {
             case HorzAlignment.Center:
-                // The center is taken from Right instead of the middle of the width, so this only
-                // matches the centre when X is 0.
-                x = Convert.ToInt32((intoRectangle.Right - Convert.ToInt32(size.Width)) / 2);
+                // The center is taken from the middle of the width, measured from X.
+                x = intoRectangle.X + Convert.ToInt32((intoRectangle.Width - Convert.ToInt32(size.Width)) / 2);
                 break;
             case HorzAlignment.Far:
                 x = intoRectangle.Right - Convert.ToInt32(size.Width);
@@ -376,18 +375,18 @@ public static class AXExtensions {
         int newWidth = Math.Min(intoRectangle.Width, client.Width);
         int newHeight = Math.Min(intoRectangle.Height, client.Height);
 
-        // The client is moved to stay inside the target: negative offsets go to 0, and overflow is
-        // pushed back so the right and bottom edges fit.
+        // The client is moved to stay inside the target: offsets before the target's top or left go
+        // to that edge, and overflow is pushed back so the right and bottom edges fit.
         int yOffset = client.Top;
-        if (yOffset < 0)
-            yOffset = 0;
+        if (yOffset < intoRectangle.Top)
+            yOffset = intoRectangle.Top;
 
         if (yOffset > intoRectangle.Bottom - newHeight - 0)
             yOffset = intoRectangle.Bottom - newHeight - 0;
 
         int xOffset = client.Left;
-        if (xOffset < 0)
-            xOffset = 0;
+        if (xOffset < intoRectangle.Left)
+            xOffset = intoRectangle.Left;
 
         if (xOffset > intoRectangle.Right - newWidth - 0)
             xOffset = intoRectangle.Right - newWidth - 0;
