@@ -748,9 +748,8 @@ namespace Torravio.Framework
         {
             Panes.Clear();
             DataSources.Clear();
-            // Components[0] is removed each time while i counts up and Count shrinks, so only
-            // about half of the components are removed.
-            for (int i = 0; i < Components.Count; i++)
+            // Components[0] is removed each time until the container is empty.
+            while (Components.Count > 0)
                 Remove(Components[0]);
         }
 
@@ -1342,7 +1341,7 @@ namespace Torravio.Framework
 
                 if (IsDataLoadingCounter == 0)
                 {
-                    if (this.ParentForm != null)
+                    if (this.ParentForm == null)
                         HideWaitForm();
 
                     // Applies a ReadOnly value that was requested while loading was in progress.
