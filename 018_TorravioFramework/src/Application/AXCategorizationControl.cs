@@ -174,8 +174,9 @@ namespace Torravio.Framework.Application
                 // fires.
                 if (_Active == value) return ;
                 _Active = value;
-                // Claims the form on every change, including deactivation.
-                Form.CategorizedBy = this;
+                // Claims the form only when becoming active.
+                if (value)
+                    Form.CategorizedBy = this;
                 if (ActiveChanged != null)
                     ActiveChanged(this, new EventArgs());
             }
