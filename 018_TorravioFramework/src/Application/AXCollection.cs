@@ -113,6 +113,7 @@ namespace Torravio.Framework.Application
                 }
                 catch (OperationCanceledException) when (cancellation.IsCancellationRequested)
                 {
+                    operation.Dispose();
                 }
                 catch (Exception e)
                 {
@@ -185,7 +186,7 @@ namespace Torravio.Framework.Application
                 AXSpace.AsyncOperation operation = DataSpace.BeginAsyncOperation();
                 try
                 {
-                    _ = await operation.FetchMoreIfLoadedAsync(loadCollection, cancellationToken).ConfigureAwait(false);
+                    _ = await operation.FetchMoreIfLoadedAsync(loadCollection, cancellationToken);
                     if (loadCollection.LoadedRecordsCount > 0)
                     {
                         Data = data;
