@@ -337,11 +337,12 @@
                               {
                                   Form.RequestValidation();
                                   // AddNew already creates the item through the binding list. The
-                                  // item is then passed to Add as well, with the insert events
-                                  // between the two calls.
+                                  // item is passed to Add only when the list does not hold it yet,
+                                  // with the insert events between the two calls.
                                   result = list.AddNew();
                                   OnBeforeDataInserted(this, new GridViewerDataManipulationEventArgs() { Data = result });
-                                  list.Add(result);
+                                  if (!list.Contains(result))
+                                      list.Add(result);
                                   OnAfterDataInserted(this, new GridViewerDataManipulationEventArgs() { Data = result });
                               }
                           }
@@ -586,9 +587,9 @@
               get
               {
                   ICollection<IAXDataDescription> result = new Collection<IAXDataDescription>();
-                  // SelectedObjects is enumerated without a null check whenever a data source is
-                  // present.
-                  if (DataSource != null)
+                  // SelectedObjects is enumerated when a data source is present and a selection
+                  // list has been assigned.
+                  if (DataSource != null && SelectedObjects != null)
                       foreach (var item in SelectedObjects)
                       {
                           var desc = DataSource.GetAXDataDescription(item);
