@@ -353,7 +353,7 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
     /// </summary>
     public void Load()
     {
-        if (this.IsInitialized && this.Form.IsInitialized)
+        if (this.IsInitialized && this.Form != null && this.Form.IsInitialized)
         {
             this._IsLoading = true;
             this.OnLoading();
