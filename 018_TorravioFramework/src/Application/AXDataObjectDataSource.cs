@@ -59,7 +59,7 @@ namespace Torravio.Framework.Application
                     && DataSource.DataSource != null
                     && DataSource.DataSource.Data is AXDataObject)
                 {
-                    ((AXDataObject)DataSource.DataSource.Data).CreateIfNull(DataSource.DataSource.FieldName);
+                    ((AXDataObject)DataSource.DataSource.Data).CreateIfNull(DataSource.FieldName);
                 }
 
                 // Rechecked after the grandparent step, because that step may have just filled
