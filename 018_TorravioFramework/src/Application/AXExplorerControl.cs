@@ -78,10 +78,10 @@ namespace Torravio.Framework.Application
 		public ExplorereSortEnum Sorting { get; set; }
 
         /// <summary>
-        /// Shares the "Sorting" binding name with Sorting, so a lookup by that name is ambiguous.
+        /// Sort direction, bound under its own name.
         /// </summary>
         [AXEnumSerializableAttribute]
-        [AXBindable("Sorting")]
+        [AXBindable("SortingOrder")]
         public ColumnSortOrder SortingOrder { get; set; }
 
         public enum ExplorereSortEnum
