@@ -60,8 +60,8 @@ namespace Torravio.Framework.Application
                 }
                 
                 // Strips "!Key" first and then any other "!", so "Firma!Key" becomes "Firma".
-                value = value.Replace("!Key", "");
-                value = value.Replace("!", "");
+                value = value?.Replace("!Key", "");
+                value = value?.Replace("!", "");
                 _FieldName = value;
                 // A non-empty path is normalized through the criteria parser into Expression,
                 // which also sets Name.
@@ -92,7 +92,7 @@ namespace Torravio.Framework.Application
                 SetMemberValue("Expression", value, ref _Expression);
                 // Name is the expression without spaces, so it stays in step with each Expression
                 // change.
-                Name = Expression.Replace(" ", "");
+                Name = Expression?.Replace(" ", "");
             }
         }
 
