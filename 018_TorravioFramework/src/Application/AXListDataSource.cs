@@ -476,7 +476,7 @@ namespace Torravio.Framework.Application
       {
         Navigated(this, e);
       }
-      else
+      else if (Collection != null)
       {
         // Without a focused item in the list nothing moves; Previous on the first or Next on the
         // last item is ignored by the range check.
