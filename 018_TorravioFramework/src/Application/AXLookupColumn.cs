@@ -150,7 +150,9 @@ namespace Torravio.Framework.Application
       var crit = CriteriaOperator.Clone(Criteria);
       if (CustomCriteria != null)
       {
-        CustomCriteria(this, new CustomCriteriaEventArgs() { Criteria = crit });
+        var args = new CustomCriteriaEventArgs() { Criteria = crit };
+        CustomCriteria(this, args);
+        crit = args.Criteria;
       }
       return crit;
     }
