@@ -556,7 +556,7 @@ namespace Torravio.Framework.Application
         {
             if (e.Reason == IAXObjectChangedReasonEnum.ObjectAdded)
             {
-                this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, this.Items as System.Collections.IList, 0));
+                this.OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             }
 
             if (e.Reason == IAXObjectChangedReasonEnum.ModificationReset)
