@@ -43,8 +43,8 @@ namespace Torravio.Framework.Application {
 				XPView view = new XPView(DataSpace,MemberMetadata.DataType);
 				// Groups by the date part of DateTimeFieldName; the true argument marks the
 				// property as a grouping property.
-				view.AddProperty("date", CriteriaOperator.Parse("GetDate(?)",DateTimeFieldName),true);
-				view.AddProperty("count", CriteriaOperator.Parse("Count(GetDate(?))", DateTimeFieldName));
+				view.AddProperty("date", new FunctionOperator(FunctionOperatorType.GetDate, new OperandProperty(DateTimeFieldName)),true);
+				view.AddProperty("count", new AggregateOperand(null, new FunctionOperator(FunctionOperatorType.GetDate, new OperandProperty(DateTimeFieldName)), Aggregate.Count, null));
 			}
 			return res;
 		}
