@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 namespace Torravio.Framework.Application {
@@ -35,17 +36,20 @@ namespace Torravio.Framework.Application {
 		public virtual object Decode(AXForm site,XElement root,Type toType) {
 			if(root.HasElements)
 				return root;
+			Type enumType = Nullable.GetUnderlyingType(toType) ?? toType;
+			if(enumType.IsEnum && !string.IsNullOrWhiteSpace(root.Value))
+				return Enum.Parse(enumType, root.Value);
 			if(!string.IsNullOrWhiteSpace(root.Value) && toType.IsNumeric()){
-				// Decimal points are changed to commas before conversion, because
-				// Convert.ChangeType uses the current culture.
-				root.Value = root.Value.Replace(".",",");
+				// Decimal commas are changed to points before conversion, because
+				// Convert.ChangeType uses the invariant culture.
+				root.Value = root.Value.Replace(",",".");
 			}
 			Type nullableType = Nullable.GetUnderlyingType(toType) ?? toType;
 			// A blank value gives null for nullable targets; for a non-nullable target the
 			// conversion of a blank value is attempted anyway.
 			if(nullableType!=toType && string.IsNullOrWhiteSpace(root.Value))
 				return null;
-			return Convert.ChangeType(root.Value, nullableType);
+			return Convert.ChangeType(root.Value, nullableType, CultureInfo.InvariantCulture);
 		}
 		/// <summary>
 		/// This method encodes value into the serializable string.
@@ -69,7 +73,7 @@ namespace Torravio.Framework.Application {
 						root.Add(x);
 					}
 				}
-			} else {
+			} else if(value!=null) {
 				root.SetValue(value);
 			}
 		}
