@@ -173,8 +173,9 @@ namespace Torravio.Framework.Application {
 		/// </summary>
 		/// <returns></returns>
 		public XElement GetXMLSerialization(SupervisorCore.UserTypeEnum forUserType) {
-			// Serializes the current state directly, even if the stored XML has not been loaded
-			// yet.
+			// Loads the stored XML first if it has not been loaded yet, then serializes the current state.
+			if(_Serialization!=null)
+				LoadIfNeeded();
 			OnBeforeSerialization(this,new EventArgs());
 			return ISerializableHelper.SerializeSetting(this, forUserType);
 		}
