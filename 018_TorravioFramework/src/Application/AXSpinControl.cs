@@ -31,10 +31,10 @@ namespace Torravio.Framework.Application
 		}
 
 		/// <summary>
-		/// The bindable name given here is "MaxValue" while the member is MinValue.
+		/// The bindable name given here is "MinValue", matching the member.
 		/// </summary>
 		[AXSerializable]
-		[AXBindable("MaxValue")]
+		[AXBindable("MinValue")]
 		public int MinValue
 		{
 			get
