@@ -370,9 +370,9 @@ namespace Torravio.Framework.Application
             base.OnDataSourceDataChanged();
             if (DataSource is AXViewDataSource)
             {
-                // Once any view type is chosen, fresh data on a view data source keeps server mode
-                // off, so it stays in line with the switch above.
-                if (ViewerControlType != AXViewerControlType.None)
+                // With a tree, calendar or pivot view, fresh data on a view data source keeps server
+                // mode off, so it stays in line with the switch above.
+                if (ViewerControlType == AXViewerControlType.Tree || ViewerControlType == AXViewerControlType.Calendar || ViewerControlType == AXViewerControlType.Pivot)
                     (DataSource as AXViewDataSource).EnableServerMode = false;
             }
         }
