@@ -49,7 +49,7 @@ namespace Torravio.Framework.Application
                 AXForm site = ((obj is IAXSerializableComponent) ? ((IAXFormProvider)obj).Form : null);
                 if (obj is AXForm)
                 {
-                    var serializeAllNode = el.Elements("SerializeAllPropertiesIncludedChildren").FirstOrDefault();
+                    var serializeAllNode = el.Elements("property").FirstOrDefault(x => (string)x.Attribute("name") == "SerializeAllPropertiesIncludedChildren");
                     if (serializeAllNode != null)
                     {
                         Account = Convert.ToBoolean(serializeAllNode.Value);
@@ -61,7 +61,7 @@ namespace Torravio.Framework.Application
                 }               
                 
                 bool serializeAllProps = false;
-                var serializeAllPropsNode = el.Elements("SerializeAllProperties").FirstOrDefault();
+                var serializeAllPropsNode = el.Elements("property").FirstOrDefault(x => (string)x.Attribute("name") == "SerializeAllProperties");
                 if (serializeAllPropsNode != null)
                 {
                     serializeAllProps = Convert.ToBoolean(serializeAllPropsNode.Value);
