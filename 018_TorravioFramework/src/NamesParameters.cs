@@ -47,12 +47,13 @@ namespace Torravio.Framework
                 // Enums are converted through int, so a stored "2" or 2 gives the member with
                 // value 2. Convert.ChangeType throws for a value such as "abc" that cannot become
                 // the target type.
-                if (typeof(T).IsEnum)
+                var targetType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                if (targetType.IsEnum)
                 {
                     value = Convert.ChangeType(value, typeof(int));
-                    return (T)Enum.ToObject(typeof(T), (int)value);
+                    return (T)Enum.ToObject(targetType, (int)value);
                 }
-                var changed = Convert.ChangeType(value, typeof(T));
+                var changed = Convert.ChangeType(value, targetType);
                 if (changed is T)
                     return (T)changed;
             }
