@@ -232,8 +232,8 @@ namespace Torravio.Framework
             if (Supervisor.TestBinding)
             {
                 bool close = false;
-                // Retries until the write succeeds and logs each failure, so a writer that keeps
-                // throwing, including a null LogWriter, keeps this loop running.
+                // Logs a failed write and gives up, so a writer that keeps throwing, including a
+                // null LogWriter, does not keep this loop running.
                 while (!close)
                 {
                     try
@@ -251,6 +251,7 @@ namespace Torravio.Framework
                     catch (Exception exc)
                     {
                         LogException(exc, LogSeverityEnum.Normal);
+                        close = true;
                     }
                 }
                 
@@ -425,8 +426,8 @@ namespace Torravio.Framework
 
         public static Image GetLargeImage(string name)
         {
-            // Reads from SmallImages, not LargeImages.
-            return SmallImages[name];
+            // Reads from LargeImages.
+            return LargeImages[name];
         }
 
         public static Image GetLargeImage(ImageTypeEnum imageType)
