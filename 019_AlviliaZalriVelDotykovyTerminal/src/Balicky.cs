@@ -52,9 +52,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         public void NactiBalicky()
         {
             layoutControl1.Root.Padding = new Padding(5);
-            // Nothing is built when there is no job order or it has no job list, so the previous
-            // buttons stay cleared only if DefineKeybordDimensions ran.
+            // Nothing is built when there is no job order or it has no job list; the previous
+            // buttons are cleared first in every case.
             var zakazka = (ParentForm as Form1)?.Zakazka;
+            layoutControl1.Clear();
             if (zakazka?.ZakazkovyList != null)
             {
                 int firma = zakazka.Odberatel?.Oid ?? 0;
@@ -89,6 +90,8 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                         pocetradku = 2;
                     if (list.Count > 8)
                         pocetsloupcu = 4;
+                    if (list.Count > 11)
+                        pocetradku = (list.Count + pocetsloupcu) / pocetsloupcu;
 
                     // This must run before the buttons are added, because it clears every item
                     // from the layout.
