@@ -40,6 +40,13 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             DatovyProstor<Prijemka> datovyProstorPK = new DatovyProstor<Prijemka>();
             DotykackaWinSupervisor.PrijemKostry = new DataHelperPrijemKostry();
             Prijemka pk = DotykackaWinSupervisor.PrijemKostry.Prijemka = datovyProstorPK.Session.GetObjectByKey<Prijemka>(oid); ;
+            if (pk == null)
+            {
+                // Nothing to edit: the helper is let go with its data space, so the caller has nothing to discard.
+                DotykackaWinSupervisor.PrijemKostry = null;
+                datovyProstorPK.Prerusit();
+                return false;
+            }
             DotykackaWinSupervisor.PrijemKostry.ParametrDezenu = datovyProstorPK.Query<ParametrProduktu>().FirstOrDefault(x => x.Kod == "profile");
             DotykackaWinSupervisor.PrijemKostry.Produkt = pk.PohybyProduktu.FirstOrDefault()?.Produkt;
             DotykackaWinSupervisor.PrijemKostry.Dezen = pk.PohybyProduktu.FirstOrDefault()?.Serie?.HodnotyParametru.FirstOrDefault()?.HodnotaVybrana;
@@ -60,9 +67,17 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             if (Prijemka != null)
             {
                 List<PohybProduktu> zpracovane = new List<PohybProduktu>();
-                ZapisPP(1, PocetKusuCyklusI, zpracovane);
-                ZapisPP(2, PocetKusuCyklusII, zpracovane);
-                ZapisPP(3, PocetKusuCyklusIII, zpracovane);
+                try
+                {
+                    ZapisPP(1, PocetKusuCyklusI, zpracovane);
+                    ZapisPP(2, PocetKusuCyklusII, zpracovane);
+                    ZapisPP(3, PocetKusuCyklusIII, zpracovane);
+                }
+                catch (InvalidOperationException ex)
+                {
+                    SupervisorCore.ShowException(ex);
+                    return false;
+                }
                 bool ulozil = DatovyProstor.Ulozit();
                 if (ulozil)
                 {
@@ -104,6 +119,8 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             //pro cyklus
             string chyba = null;
            BLSolrozo.DoplnPRoKostry(Prijemka,new List<DataProPrijemKosterSolrozo>() { new DataProPrijemKosterSolrozo() { Kostra = Produkt, Dezen = Dezen, PocetCyklu=cyklus, Kusu=pocet }}, ref chyba);
+            if (!string.IsNullOrEmpty(chyba))
+                throw new InvalidOperationException(chyba);
 
         }
 
