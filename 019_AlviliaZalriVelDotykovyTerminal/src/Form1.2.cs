@@ -218,7 +218,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                         {
                             int offset = 0;
                             if (Zakazka.Balicek?.Sada != null)
-                                PocetBalicku = DodaciList.PohybyProduktu.FirstOrDefault(x => x.Produkt.Oid == Zakazka.Balicek.Sada.Oid)?.Mnozstvi ?? 1;
+                                PocetBalicku = DodaciList.PohybyProduktu.FirstOrDefault(x => x.Produkt?.Oid == Zakazka.Balicek.Sada.Oid)?.Mnozstvi ?? 1;
                             else
                                 PocetBalicku = 1;
                             foreach (RadekZL zl in Zakazka.ZakazkovyList.Radky.Where(x => x.Produkt != null).OrderBy(x => x.Poradi))
@@ -291,7 +291,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                             foreach (var x in DodaciList.PohybyProduktu.Where(x => x.Produkt != null && !radky.Any(y => y.Produkt?.Oid == x.Produkt?.Oid)))
                             {
                                 PraceNaZakazce pzak = new PraceNaZakazce() { Produkt = x.Produkt, Nazev = x.Produkt.Nazev, Jednotka = x.Produkt.Jednotka.Kod, Mnozstvi = x.Mnozstvi, Strana = PraceNaZakazceStranaEnum.Jine };
-                                if (x.Produkt.Oid != Zakazka.Balicek?.Sada.Oid)
+                                if (x.Produkt.Oid != Zakazka.Balicek?.Sada?.Oid)
                                 {
                                     decimal nahr = x.CenaVynos;
                                     pzak.NastavCeny(new Tuple<decimal, bool>[] { new Tuple<decimal, bool>(nahr, false) });
@@ -300,9 +300,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                                     radky.Add(pzak);
                                 }
                             }
-                            // This replaces any discount set earlier with the discount on the
-                            // first work-group movement, or 0 when there is none.
-                            SlevaNaPraci = DodaciList.PohybyProduktu.FirstOrDefault(x => x.Produkt?.SkupinaSlevy?.Kod == Pneumatiky.KodSkupinyPrace)?.Sleva ?? 0.0f;
+                            // Unless the work discount is fixed, the discount on the first
+                            // work-group movement replaces the one set earlier, which stays when there is none.
+                            if (!PevnaSlevaNaPraci)
+                                SlevaNaPraci = DodaciList.PohybyProduktu.FirstOrDefault(x => x.Produkt?.SkupinaSlevy?.Kod == Pneumatiky.KodSkupinyPrace)?.Sleva ?? SlevaNaPraci;
 
                         }
                         this.Prace = radky;
