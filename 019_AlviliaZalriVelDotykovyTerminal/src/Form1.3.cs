@@ -83,9 +83,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             try
             {
                 await _workflow.DokoncilZL(DatovyProstorZL, Zakazka.Oid, zpusobuhrady);
-                // Clearing happens only after the workflow has finished the order; if it throws,
-                // or leaves its invoice unpaid on the terminal, the order stays loaded to retry.
-                if (faktura == null)
+                // Clearing happens only after the workflow has finished the order; if it throws, fails
+                // to save it (its changes are still pending) or leaves its invoice unpaid on the
+                // terminal, the order stays loaded to retry.
+                if (faktura == null && DatovyProstorZL?.ChangedObjectsExist != true)
                     VycistiZL();
             }
             catch (Exception ex)

@@ -118,6 +118,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                             }
                         }
                     }
+                    else
+                    {
+                        return;
+                    }
                     VycistiZL();
                     NavigateHome();
                     SupervisorCore.HideWaitForm();
