@@ -127,6 +127,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         public void ApplyFiler(CriteriaOperator criteria)
         {
             Filter = criteria;
+            Page = 0;
             SetData(GetQuery());
         }
 
