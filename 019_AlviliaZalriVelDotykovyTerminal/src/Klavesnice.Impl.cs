@@ -89,6 +89,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                 else
                 {
                     Grid?.SetPage(Convert.ToInt32(key.Text) - 1);
+                    return true;
                 } 
             }
             return false;
