@@ -90,7 +90,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             }
             set
             {
-                if (sleva == value)
+                if (sleva == value && Sleva == value)
                 {
                     return;
                 }
@@ -139,7 +139,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             }
             set
             {
-                if (cena == value)
+                if (cena == value && Cena == value)
                 {
                     return;
                 }
