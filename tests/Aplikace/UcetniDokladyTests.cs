@@ -98,6 +98,25 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        [Fact]
+        public void APercentOfTheHoursPerDayLinePaysThatPercentOfTheRate()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                // An 8-hour shift; 4 hours at a day rate of 1 000 and 50 % give 250.
+                var smena = new PracovniSmena(session) { ZakladniDobaOd = new DateTime(2026, 3, 2, 6, 0, 0), ZakladniDobaDo = new DateTime(2026, 3, 2, 14, 0, 0) };
+                var skupina = new SkupinaMzdovehoDokladu(session) { Smena = smena };
+                var radekFormulare = new MzdovyFormularRadek(session) { VypocistCastku = VariantaVypocetCastkyEnum.Proc_Hod_lom_uvazek_x_sazba };
+                var slozka = new MzdovaSlozka(session) { RadekFormulare = radekFormulare, Hodiny = 4m, Sazba = 1000m, Mnozstvi = 50m };
+                skupina.Radky.Add(slozka);
+
+                MzdovaSlozkaValidace.PrepoctiSkupinuDleFormulare(skupina);
+
+                Assert.Equal(250m, slozka.Castka);
+            }
+        }
+
         /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
         private sealed class Platforma : Supervisor
         {
