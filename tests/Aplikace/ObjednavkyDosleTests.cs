@@ -12,7 +12,7 @@ namespace Torravio.Tests.Aplikace
     /// <summary>
     /// Received orders in a session of the in-memory store: the quick e-mail of the order book fills the
     /// message the e-mail form has already created instead of adding a second one; the received orders'
-    /// report with its end date cleared.
+    /// report with its end date cleared; a row already ordered is not loaded into another issued order.
     /// </summary>
     [Collection("SupervisorCore")]
     public class ObjednavkyDosleTests
@@ -80,6 +80,34 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal("Informace o Vaší objednávce č. E-1042", zprava.Nazev);
                 Assert.Same(objednavka, zprava.VazbaNaDoklad);
                 Assert.True(zprava.OdeslatPresSMTPBranu);
+            }
+        }
+
+        [Fact]
+        public void ARowAlreadyOrderedIsNotLoadedIntoAnotherIssuedOrder()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                // The received order's row is already on an issued order.
+                var puvodni = new ObjednavkaVystavena(session);
+                var objednano = new PozadavekNaProdukt(session) { Text1 = "Montáž regálu OV-2", Pozadovano = 2 };
+                puvodni.PozadavkyNaProdukt.Add(objednano);
+                var dosla = new ObjednavkaDosla(session);
+                var radek = new PozadavekNaProdukt(session) { Text1 = "Montáž regálu OV-2", Mnozstvi = 2, ObjednanoRadek = objednano };
+                dosla.PozadavkyNaProdukt.Add(radek);
+                session.Save(new object[] { puvodni, objednano, dosla, radek });
+                oid = dosla.Oid;
+            }
+
+            using (var prostor = new DatovyProstor<ObjednavkaVystavena>())
+            {
+                var vystavena = new ObjednavkaVystavena(prostor.Session);
+                string chyba = null;
+                new ObjednavkaVystavenaValidace(prostor).NactiZObjednavekDoslych(vystavena, new[] { oid }, ref chyba);
+
+                Assert.Empty(vystavena.PozadavkyNaProdukt);
             }
         }
     }
