@@ -268,6 +268,25 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void ASupplementaryVatReturnTakesTheDifferenceToTheEarlierVersionAndKeepsALowerTax()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var puvodni = new PriznaniKDPH(session) { Rok = 2031, Obdobi = 3, Verze = 1, r1d = 5000m, r40dp = 1000m, r45dp = 300m };
+                session.Save(puvodni);
+                var dodatecne = new PriznaniKDPH(session) { Rok = 2031, Obdobi = 3, Verze = 2, KVerzi = 1, TypPriznani = TypPriznaniDPHEnum.Dodatečné, r1d = 4200m, r40dp = 1000m, r45dp = 500m };
+
+                dodatecne.RozdilVerzi();
+                dodatecne.PrepocistVykaz();
+
+                // Output tax 800 lower, deduction on line 45 200 higher: the return owes 1 000 less.
+                Assert.Equal((-800m, 200m), (dodatecne.r1d, dodatecne.r45dp));
+                Assert.Equal(-1000m, dodatecne.r66);
+            }
+        }
+
+        [Fact]
         public void AReceiptOfAnotherReceivedInvoiceIsRefusedAndStaysWithThatInvoice()
         {
             SupervisorCore.UseInMemoryDataStore = true;
