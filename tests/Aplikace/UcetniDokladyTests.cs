@@ -287,6 +287,18 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void ASeriesForTheNewYearCarriesAYearPrefixEndingInNine()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var rada = new RadaDokladu(session) { Rada = "R19", CisloOd = 190001, CisloDo = 199999 };
+
+                Assert.Equal(Tuple.Create(200001L, 209999L), RadaDokladu.dejCislaProNovyRok(rada));
+            }
+        }
+
+        [Fact]
         public void AReceiptOfAnotherReceivedInvoiceIsRefusedAndStaysWithThatInvoice()
         {
             SupervisorCore.UseInMemoryDataStore = true;
