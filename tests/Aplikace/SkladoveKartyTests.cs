@@ -38,5 +38,24 @@ namespace Torravio.Tests.Aplikace
                 Assert.Same(sklad.Skupina, karta.KartaSkupiny.SkupinaSkladu);
             }
         }
+
+        [Fact]
+        public void CardOfAProductWithNoOpenIssueRequestsRecalculatesToZeroOrdered()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var prostor = new DatovyProstor<SkladovaKarta>((string)null))
+            {
+                var session = prostor.Session;
+                var ms = new MaterialovaSkupina(session) { SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka };
+                var produkt = new Produkt(session) { Kod = "KARTA2", Nazev = "Matice M8", MS = ms };
+                var sklad = new Sklad(session) { Kod = "KARTA2", Skupina = new SkupinaSkladu(session) };
+                var karta = new SkladovaKarta(session) { Polozka = produkt, Sklad = sklad };
+
+                karta.PrepoctiZustatek();
+
+                Assert.Equal(0, karta.ObjednaneMnozstvi);
+                Assert.Equal(0, karta.RezervaceMnozstvi);
+            }
+        }
     }
 }
