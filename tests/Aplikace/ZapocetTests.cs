@@ -35,5 +35,29 @@ namespace Torravio.Tests.Aplikace
                 Assert.Contains(nalezene, x => x.Oid == oid);
             }
         }
+
+        [Fact]
+        public void LedgerItemClearedAndPickedAgainGetsALiveMovement()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            SupervisorCore.Proxy.AddType(typeof(RadekZapoctuValidace));
+            using (var prostor = new DatovyProstor<VzajemnyZapocet>((string)null))
+            {
+                var s = prostor.Session;
+                var prvni = new PolozkaSaldokonta(s) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_fakturace, VariabilniSymbol = "2026301", CastkaPredpis = 300m };
+                var druha = new PolozkaSaldokonta(s) { Druh = DruhPolozkySaldaEnum.Pohledávka_z_fakturace, VariabilniSymbol = "2026302", CastkaPredpis = 400m };
+                var radek = new RadekZapoctu(s);
+
+                radek.PolozkaSalda = prvni;
+                var puvodni = radek.PohybSaldokonta;
+                radek.PolozkaSalda = null;
+                radek.PolozkaSalda = druha;
+
+                Assert.True(puvodni.IsDeleted);
+                Assert.NotNull(radek.PohybSaldokonta);
+                Assert.False(radek.PohybSaldokonta.IsDeleted);
+                Assert.Same(druha, radek.PohybSaldokonta.PolozkaSalda);
+            }
+        }
     }
 }
