@@ -101,5 +101,24 @@ namespace Torravio.Tests.Aplikace
             var zapsany = Assert.Single(faktura.Radky);
             Assert.Equal(1200m, zapsany.Cena);
         }
+
+        [Fact]
+        public void TheEpcPaymentCodeCarriesTheIbanWithoutSpacesAndTheMessageAsPaymentText()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var s = SupervisorCore.GetSession())
+            {
+                var ucet = new BankovniUcet(s) { IBAN = "AT61 1904 3002 3457 3201" };
+                var mena = new Mena(s) { ISOKod = "EUR" };
+
+                string[] radky = SpolecneFunkce.DejEpcQrKodPlatby(ucet, "Dílna Rybář", "Záloha na regál", 120m, mena, "").Split('\n');
+
+                Assert.Equal("AT611904300234573201", radky[6]);
+                Assert.Equal("EUR120.00", radky[7]);
+                // Line 11 is the text the payer's bank shows; line 12 is a note to the payer's app.
+                Assert.Equal(11, radky.Length);
+                Assert.Equal("Záloha na regál", radky[10]);
+            }
+        }
     }
 }
