@@ -112,5 +112,19 @@ namespace Torravio.Tests.Aplikace
                 Assert.Contains("vyúčtování prodejkou", protokol.ToString());
             }
         }
+
+        [Fact]
+        public void AJobsActualRevenueCountsItsSubcontractingOnce()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakazka = new Zakazka(session) { Nazev = "Subdodávka jednou" };
+                var subdodavka = new PozadavekNaProdukt(session) { Zakazka = zakazka, Strana = DruhPrijemVydejEnum.Příjem, CastkaVynos = 800m };
+                session.Save(new object[] { zakazka, subdodavka });
+
+                Assert.Equal(800m, zakazka.CastkaVynosSkutecnostCelkem);
+            }
+        }
     }
 }
