@@ -464,5 +464,32 @@ namespace Torravio.Tests.Aplikace
                     DevExpress.Xpo.DB.AutoCreateOption.SchemaAlreadyExists, null);
             }
         }
+
+        [Fact]
+        public void LabourPostingNumbersTheLinesOfEachEntryWithoutRepeats()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var datum = new DateTime(2043, 4, 7);
+                var mesic = new UcetniMesic(session) { Typ = TypUcetnihoMesiceEnum.MěsíčníObrat, DatumOd = new DateTime(2043, 4, 1), DatumDo = new DateTime(2043, 4, 30) };
+                session.Save(mesic);
+                foreach (var kod in new[] { "699100", "599100" })
+                    if (!session.Query<Ucet>().Any(x => x.Kod == kod))
+                        session.Save(new Ucet(session) { Kod = kod, Nazev = kod });
+                var dilna = new Stredisko(session);
+                var sklad = new Stredisko(session);
+                var vykaz = new VykazPrace(session) { Datum = datum };
+                foreach (var stredisko in new[] { dilna, dilna, sklad, dilna })
+                    vykaz.PohybyPrace.Add(new PohybPrace(session) { Datum = datum, Zamestnanec = new Zamestnanec(session) { Stredisko = stredisko }, CastkaNaklad = 100m });
+                string chyby = "";
+
+                Assert.True(vykaz.ZuctujPraci(ref chyby), chyby);
+
+                // The workshop's entry numbers its lines 1, 2 and 3, although the store's entry came between.
+                var zapis = vykaz.UcetniZapisy.Single(x => x.Radek == 0 && x.Stredisko == dilna).Zapis;
+                Assert.Equal(new[] { 0, 1, 2, 3 }, vykaz.UcetniZapisy.Where(x => x.Zapis == zapis).Select(x => x.Radek).OrderBy(x => x));
+            }
+        }
     }
 }
