@@ -126,5 +126,18 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(800m, zakazka.CastkaVynosSkutecnostCelkem);
             }
         }
+
+        [Fact]
+        public void ARentalWithoutADivisionGivesNoReceiptSlipAndNoCashDocument()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zapujcka = new Zapujcka(session) { DatumZahajeni = new DateTime(2026, 9, 14) };
+
+                Assert.Null(zapujcka.dejPrijemkuProDatum(new DateTime(2026, 9, 15)));
+                Assert.Null(zapujcka.dejPokladniDoklad(new DateTime(2026, 9, 15)));
+            }
+        }
     }
 }
