@@ -65,5 +65,30 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(8f, smena.DenniFond);
             }
         }
+
+        [Fact]
+        public void AnEmployeesCurrentCardFollowsTheChosenMonthAndYear()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zam = new Zamestnanec(session) { Osoba = new Osoba(session) };
+                var brezen = new ZamestnanecMesic(session) { Zamestnanec = zam, Rok = 2031, Mesic = 3, DenniUvazek = 8 };
+                var duben = new ZamestnanecMesic(session) { Zamestnanec = zam, Rok = 2031, Mesic = 4, DenniUvazek = 6 };
+                var rok = new ZamestnanecRok(session) { Zamestnanec = zam, Rok = 2031 };
+                session.Save(new object[] { zam, zam.Osoba, brezen, duben, rok });
+
+                zam.Rok = 2031;
+                zam.Mesic = 3;
+                Assert.Same(brezen, zam.AktualniMesicniUdaje);
+                Assert.Same(rok, zam.AktualniRocniUdaje);
+
+                zam.Mesic = 4;
+                Assert.Equal(6m, zam.AktualniMesicniUdaje.DenniUvazek);
+                zam.Rok = 2032;
+                Assert.Null(zam.AktualniMesicniUdaje);
+                Assert.Null(zam.AktualniRocniUdaje);
+            }
+        }
     }
 }
