@@ -125,6 +125,21 @@ namespace Torravio.Tests.Terminal
             }
         }
 
+        /// <summary>"Přijmout kostru" with a piece but no casing chosen: the terminal says so and saves no receipt.</summary>
+        [Fact]
+        public void ACasingReceiptWithNoCasingChosenIsNotSaved()
+        {
+            using var terminal = new PrihlasenyTerminal("PrijemBezKostry");
+            Assert.True(DataHelperPrijemKostry.VyvorPrijemKostry());
+            var helper = DotykackaWinSupervisor.PrijemKostry;
+            helper.PocetKusuCyklusI = 1;
+            Assert.False(helper.Ulozit());
+
+            Assert.Equal("Není vybrána kostra.", terminal.Chyba);
+            using (var session = SupervisorCore.GetSession())
+                Assert.Empty(session.Query<Prijemka>().ToList());
+        }
+
         /// <summary>
         /// "Nová zakázka" → "Osobní": a new order from the sheet template; its work row priced from the sheet's price
         /// list A; "bez platby" finishes it: the order and its service delivery note are saved.
