@@ -189,6 +189,24 @@ namespace Torravio.Tests.Terminal
             }
         }
 
+        /// <summary>The walk-in customer's fixed discount on work stays on the order when its delivery note is loaded.</summary>
+        [Fact]
+        public void ACustomersFixedWorkDiscountStaysWhenTheDeliveryNoteIsLoaded()
+        {
+            using var terminal = new PrihlasenyTerminal("ZakazkaPevnaSleva");
+            using (var session = SupervisorCore.GetSession())
+            {
+                var skupina = new SkupinaSlevy(session) { Kod = Pneumatiky.KodSkupinyPrace, Nazev = "Práce" };
+                skupina.Save();
+                new SlevaProSubjekt(session) { Subjekt = session.Query<Firma>().Single(x => x.Ico == "00000000"), SkupinaSlevy = skupina, Sleva = 10 }.Save();
+            }
+            using var form = new Form1();
+            Assert.True(form.NactiZakazku(0, "Osobní"));
+            Assert.True(form.NactiDodak());
+            Assert.True(form.PevnaSlevaNaPraci);
+            Assert.Equal(10f, form.SlevaNaPraci);
+        }
+
         /// <summary>
         /// The finished order's work row at a 100 % discount: the order is still invoiced, with the row's discount.
         /// </summary>
