@@ -82,5 +82,18 @@ namespace Torravio.Tests.Aplikace
                 Assert.False(ObjednavkaDosla.ExistujeRadekKVybaveni(new[] { objednavka }, session));
             }
         }
+
+        [Fact]
+        public void ALineWithoutADocumentShowsItsOwnAmountInCrowns()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var pohyb = new PohybProduktu(session) { Mnozstvi = 2, CastkaVynos = 250m };
+
+                Assert.Equal(250m, pohyb.CastkaSDphKc);
+                Assert.Equal(250m, pohyb.VynosKc);
+            }
+        }
     }
 }
