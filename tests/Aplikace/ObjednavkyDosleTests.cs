@@ -110,5 +110,33 @@ namespace Torravio.Tests.Aplikace
                 Assert.Empty(vystavena.PozadavkyNaProdukt);
             }
         }
+
+        [Fact]
+        public void ARepricedKitSkipsItsClosedComponentWithNothingConfirmed()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var sada = new Produkt(session) { Kod = "SADA-UZ", Nazev = "Sada nářadí" };
+                var klic = new Produkt(session) { Kod = "KLIC-UZ", Nazev = "Klíč" };
+                var kladivo = new Produkt(session) { Kod = "KLADIVO-UZ", Nazev = "Kladivo" };
+                sada.PolozkyVSade.Add(new PolozkaSady(session) { Sada = sada, Polozka = klic, Mnozstvi = 1 });
+                sada.PolozkyVSade.Add(new PolozkaSady(session) { Sada = sada, Polozka = kladivo, Mnozstvi = 1 });
+                var objednavka = new ObjednavkaDosla(session);
+                var radekSady = new PozadavekNaProdukt(session) { Produkt = sada, Mnozstvi = 1, CenaVynos = 300m };
+                radekSady.RadekSady = radekSady;
+                var otevreny = new PozadavekNaProdukt(session) { Produkt = klic, Mnozstvi = 1, KoeficientPolozkySady = 1, RadekSady = radekSady };
+                var uzavreny = new PozadavekNaProdukt(session) { Produkt = kladivo, Mnozstvi = 1, KoeficientPolozkySady = 2, RadekSady = radekSady, Uzavreno = true };
+                objednavka.PozadavkyNaProdukt.Add(radekSady);
+                objednavka.PozadavkyNaProdukt.Add(otevreny);
+                objednavka.PozadavkyNaProdukt.Add(uzavreny);
+
+                new PozadavekNaProduktValidace(null).OnChanged(radekSady,
+                    new IAXObjectChangedEventArgs(radekSady, IAXObjectChangedReasonEnum.PropertyChanged, nameof(PozadavekNaProdukt.CenaVynos), 300m));
+
+                Assert.Equal(100m, otevreny.CenaVynos);
+                Assert.Equal(0m, uzavreny.CenaVynos);
+            }
+        }
     }
 }
