@@ -147,16 +147,8 @@ namespace Alvilia.Aplikace
                 if (propertyName == "CenaPlan")
                     return RightEnum.NoAccess;
 
-                if (z.Vyrizuje?.Oid == Uzivatel.OidPrihlasenehoUzivatele)
-                {
-                    // A sub-order takes its name from its parent, so the handler may not rename
-                    // it.
-                    if (propertyName == nameof(Zakazka.Nazev) && z.Parent != null)
-                        return RightEnum.Read;
-
-                    return RightEnum.Write;
-                }
-                // Nor may anyone else rename a sub-order; the other fields follow the role's rights.
+                // A sub-order takes its name from its parent, so neither its handler nor anyone
+                // else may rename it.
                 if (propertyName == nameof(Zakazka.Nazev) && z.Parent != null)
                     return RightEnum.Read;
             }

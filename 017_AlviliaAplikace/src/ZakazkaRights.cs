@@ -30,17 +30,7 @@ public class ZakazkaRights : PravaKDatum
 
             if (propertyName == "CenaPlan")
                 return RightEnum.None;
-            Uzivatel vyrizuje = zakazka.Vyrizuje;
-            int? nullable1 = vyrizuje != null ? new int?(vyrizuje.Oid) : new int?();
-            int oid = Uzivatel.OidPrihlasenehoUzivatele;
-            int? nullable2 = nullable1;
-            int valueOrDefault = oid;
-            if ((nullable2.GetValueOrDefault() == valueOrDefault ? (nullable2.HasValue ? 1 : 0) : 0) != 0)
-            {
-                if (propertyName == "Nazev" && zakazka.Parent != null)
-                    return RightEnum.Read;
-                return RightEnum.All;
-            }
+            // Neither the handler nor anyone else renames a sub-order.
             if (propertyName == "Nazev" && zakazka.Parent != null)
                 return RightEnum.Read;
         }
