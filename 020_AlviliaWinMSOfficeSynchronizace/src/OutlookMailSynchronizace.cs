@@ -132,7 +132,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                         // The Select is lazy, so trimming and lower-casing run again each time the
                         // list is enumerated.
                         blacklist = OutlookSchema.EmailyPouzeSoukrome.Split(new[] { Environment.NewLine },
-                            StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim().ToLower());
+                            StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim().ToLower()).Where(x => x.Length > 0);
                     }
                 }
                 return blacklist;
