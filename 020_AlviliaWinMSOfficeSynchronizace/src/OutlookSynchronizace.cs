@@ -439,7 +439,7 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                 var kr_us = new ContainsOperator("Uzivatele", new BinaryOperator("Uzivatel.Oid", Uzivatel.OidPrihlasenehoUzivatele) & new BinaryOperator("SynchronizovatOutlook", true));
                 // Already synchronised Oids are excluded; the list defaults to null when no value
                 // is passed.
-                var kr_bezJizSync = new NotOperator(new InOperator("Oid", bezJizSynchronovanych));
+                var kr_bezJizSync = bezJizSynchronovanych != null ? new NotOperator(new InOperator("Oid", bezJizSynchronovanych)) : null;
 
                 return new XPCollection<A>(DataSpace, kr_zmena & kr_us & kr_bezJizSync);
             }
