@@ -68,11 +68,11 @@ namespace Torravio.Framework
 
                 object oldValue = GetValue(propertyName);
 
-                // Converts only when the value's type differs from the property type after
-                // removing Nullable; null is passed through unconverted.
-                if (info.PropertyType?.ToBaseTypeIfNullable() != value?.GetType().ToBaseTypeIfNullable() && value != null)
+                // Converts only when the value is not assignable and its type differs from the
+                // property type after removing Nullable; null is passed through unconverted.
+                if (info.PropertyType?.ToBaseTypeIfNullable() != value?.GetType().ToBaseTypeIfNullable() && value != null && !info.PropertyType.IsInstanceOfType(value))
                 {
-                    value = Convert.ChangeType(value, info.PropertyType);
+                    value = Convert.ChangeType(value, info.PropertyType.ToBaseTypeIfNullable());
                 }
 
                 // A read-only property is not written, but the change event and
