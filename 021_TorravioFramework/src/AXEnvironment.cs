@@ -226,10 +226,13 @@ namespace Torravio.Framework
 			Dictionary<string, SelectStatementResultRow[]> inner;
 			// The query cache is checked first. It is keyed by the table name and the statement
 			// text.
-			if (CachedQueries.TryGetValue(table, out inner))
+			lock (CachedQueries)
 			{
-				if (inner.TryGetValue(query, out rows))
-					return rows;
+				if (CachedQueries.TryGetValue(table, out inner))
+				{
+					if (inner.TryGetValue(query, out rows))
+						return rows;
+				}
 			}
 
 			// try to get the data out of the cache
@@ -276,11 +279,14 @@ namespace Torravio.Framework
 		public void ClearCachedData(string table, ModificationStatement statement)
 		{
 			Dictionary<string, SelectStatementResultRow[]> inner;
-			if (CachedQueries.TryGetValue(table, out inner))
+			lock (CachedQueries)
 			{
-				// Any modification drops every cached query of the table, including those
-				// unaffected by the statement.
-				inner.Clear();
+				if (CachedQueries.TryGetValue(table, out inner))
+				{
+					// Any modification drops every cached query of the table, including those
+					// unaffected by the statement.
+					inner.Clear();
+				}
 			}
 
 			ICachedDataProvider dp;
