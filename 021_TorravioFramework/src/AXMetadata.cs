@@ -287,7 +287,7 @@ public abstract class AXMetadata{
     /// <summary>
     /// Markers "!Key" and "!" are removed before lookup, so "Customer!Key" and "Customer" resolve
     /// to the same member. Each dot segment is resolved against the metadata of the previous member
-    /// type.
+    /// type, or of its item type when that member is a collection.
     /// </summary>
     private static AXMemberInfo GetMemberRecursive(AXMetadata metadata, string propertyName){
         if (metadata == null){
@@ -304,7 +304,7 @@ public abstract class AXMetadata{
             var mi = metadata.GetMember(propertyName.Substring(0, propertyName.IndexOf(".")));
             if (mi != null){
                 return GetMemberRecursive(
-                    GetClassInfo(mi.MemberType),
+                    GetClassInfo(mi.IsList ? mi.CollectionType : mi.MemberType),
                     propertyName.Substring(propertyName.IndexOf(".") + 1));
             }
             return null;
