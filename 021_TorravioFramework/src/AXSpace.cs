@@ -608,7 +608,7 @@ namespace Torravio.Framework
 
         public void BeginTrackingChanges()
         {
-            _IsTrackingChanges++;
+            ResumeTrackingChanges();
         }
 
         /// <summary>
@@ -1613,10 +1613,10 @@ namespace Torravio.Framework
                     if (nextsavingsleep > 0)
                         Thread.Sleep(nextsavingsleep);
 
-                    // The retry passes no callback, so a caller's callback given to this call is
-                    // never invoked when a later attempt ends the save. Callbacks set through
-                    // SaveAsync still fire through savedCallback.
-                    return SaveInternal(performValidation, performWorkflows);
+                    // The retry passes the caller's callback on, so it is invoked when a later
+                    // attempt ends the save. Callbacks set through SaveAsync still fire through
+                    // savedCallback.
+                    return SaveInternal(performValidation, performWorkflows, callback);
                 }
                 else
                 {
