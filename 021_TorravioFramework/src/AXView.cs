@@ -22,7 +22,7 @@ public class AXView : IListServer, IList, ITypedList, IDisposable
     public Dictionary<string, (string, SortingDirection)> ColumnFilters = new();
 
     private readonly object _storageLock = new();
-    private Dictionary<string, Dictionary<string, string>> ColumnFilterValues = new();
+    private Dictionary<string, ILookup<string, object>> ColumnFilterValues = new();
     public int WantedIndex { get; set; } = -1;
 
     public bool IsLoading
@@ -681,8 +681,9 @@ public class AXView : IListServer, IList, ITypedList, IDisposable
                 view.AddProperty("group" + level, CriteriaOperator.Parse(group.Item1), true, true,
                     group.Item2 ? SortDirection.Descending : SortDirection.Ascending);
                 view.AddProperty("count", "Count()", false);
+                var summaryIndex = 0;
                 foreach (var sum in context.GroupSummaries)
-                    view.AddProperty("summary_" + sum.SummaryType, new AggregateOperand
+                    view.AddProperty("summary_" + summaryIndex++, new AggregateOperand
                     {
                         AggregateType = sum.SummaryType,
                         AggregatedExpression = sum.SummaryExpression
@@ -895,8 +896,7 @@ public class AXView : IListServer, IList, ITypedList, IDisposable
     {
         if (ColumnFilterValues.TryGetValue(column, out var filtervalues))
         {
-            values = values.Select(x => filtervalues.TryGetValue(x, out var v) ? v : x).ToArray();
-            criteria = new InOperator(column, values);
+            criteria = new InOperator(column, values.SelectMany(x => filtervalues.Contains(x) ? filtervalues[x] : new object[] { x }).ToArray());
             return true;
         }
 
@@ -948,10 +948,11 @@ public class AXView : IListServer, IList, ITypedList, IDisposable
 
             if (changed)
             {
-                // ToDictionary throws if two rows share the same first value.
+                // Rows that share the same first value are kept together, so a display value
+                // stands for all of its original values.
                 var dictionary = rows
                     .Where(x => x[0] != null)
-                    .ToDictionary(x => (string) x[0], x => (string) x[1]);
+                    .ToLookup(x => x[0].ToString(), x => x[1]);
 
                 if (ColumnFilterValues.ContainsKey(name2))
                     ColumnFilterValues[name2] = dictionary;
