@@ -237,7 +237,7 @@ namespace Torravio.Framework
                 else if (!AXExtensionsCore.ContainsPropery(this, "GUID.GUID"))
                     return null;
                 else
-                    return (Guid)GetValue("GUID.GUID", true);
+                    return (Guid?)GetValue("GUID.GUID", true);
             }
         }
         Guid? _GlobalKey;
