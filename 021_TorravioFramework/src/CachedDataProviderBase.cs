@@ -190,8 +190,8 @@ namespace Torravio.Framework
 
                 var ci = Data.GetObjectClassInfo();
                 // Records marked by Clear are refreshed before the query, so the rows read reflect
-                // the update. Only a batch of fewer than 20 is reloaded one by one, and the list
-                // is emptied either way.
+                // the update. A batch of fewer than 20 is reloaded one by one, a larger one by
+                // reloading the whole collection, and the list is emptied either way.
                 if (ObjectsToBeReloaded.Any())
                 {
                     if (ObjectsToBeReloaded.Count < 20)
@@ -200,6 +200,10 @@ namespace Torravio.Framework
                         {
                             Data.Session.Reload(obj);
                         }
+                    }
+                    else
+                    {
+                        Data.Reload();
                     }
                     ObjectsToBeReloaded.Clear();
                 }
