@@ -13,7 +13,7 @@ namespace Torravio.Framework
         Expression<Func<D, bool>> predicate(string key)
         {
             var parameter = Expression.Parameter(typeof(D));
-            return Expression.Lambda<Func<D, bool>>(Expression.Equal(Expression.Property(parameter, keyProperty), Expression.Constant(key)), parameter);
+            return Expression.Lambda<Func<D, bool>>(Expression.Equal(Expression.Call(Expression.Property(parameter, keyProperty), "ToUpper", null), Expression.Constant(key)), parameter);
         }
         private string keyProperty;
 
@@ -27,8 +27,8 @@ namespace Torravio.Framework
             D value = Find(key.ToUpper());
             if (value == null)
             {
-                // The query compares the stored property with the upper-cased key, so it finds
-                // stored values only when they are upper case.
+                // The query compares the upper-cased stored property with the upper-cased key, so it finds
+                // stored values in any case.
                 value = session.Query<D>().FirstOrDefault(predicate(key.ToUpper()));
                 if ((value == null) && createIfNotFound)
                 {
