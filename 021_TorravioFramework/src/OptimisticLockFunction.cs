@@ -16,13 +16,7 @@ namespace Torravio.Framework
 
         public object Evaluate(params object[] operands)
         {
-            var sb = new System.Text.StringBuilder();
-            foreach (string s in operands)
-            {
-                sb.Append(s);
-            }
-
-            return sb.ToString();
+            return OptimisticLock((XPBaseObject)operands[0]);
         }
 
         public string Name
