@@ -148,8 +148,7 @@ public class UrceniDat : IAXDataDescription
     bool captionset = false;
 
     /// <summary>
-    /// Without a caption this reads Data, so a reference built only from type and key needs a
-    /// record here.
+    /// Without a caption this reads Data when there is one; otherwise it shows type and key.
     /// </summary>
     public override string ToString()
     {
