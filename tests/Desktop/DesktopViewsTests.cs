@@ -97,6 +97,19 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
+        public void ALineOfSpacesInTheOutlookPrivateOnlyAddressesLeavesOtherSendersMailSynchronised()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using var session = SupervisorCore.GetSession();
+            // The mail schema's private-only addresses have a line of spaces between the two addresses.
+            var schema = new OutlookSchemaSynchronizace(session) { Nazev = "Pošta", EmailyPouzeSoukrome = "jana@doma.cz" + Environment.NewLine + "   " + Environment.NewLine + "petr@doma.cz" };
+            session.Save(schema);
+            var synchronizace = new Alvilia.Win.MSOfficeSynchronizace.OutlookMailSynchronizace(schema);
+            Assert.DoesNotContain(synchronizace.Blacklist, x => "novak@firma.cz".Contains(x));
+            Assert.Contains(synchronizace.Blacklist, x => "petr@doma.cz".Contains(x));
+        }
+
+        [Fact]
         public void TheAnnualTaxSettlementListsTheRecordsOfTheYearItShows()
         {
             using var desktop = new SpustenyDesktop();
