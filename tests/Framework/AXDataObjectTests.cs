@@ -29,6 +29,11 @@ namespace Torravio.Tests.Framework
     [Collection("SupervisorCore")]
     public class AXDataObjectTests
     {
+        private sealed class TestFiltr : AXBindableObjectBase
+        {
+            public decimal? Castka { get; set; }
+        }
+
         private static int SavedZakazka(string nazev, decimal cena)
         {
             using (var uow = SupervisorCore.GetSession2(null, DevExpress.Xpo.DB.AutoCreateOption.DatabaseAndSchema, null, true))
@@ -78,6 +83,16 @@ namespace Torravio.Tests.Framework
                 Assert.Equal(new[] { nameof(TestZakazka.CenaSDph) }, zakazka.GetPropertiesToBeCalculated(nameof(TestZakazka.Cena)).ToArray());
                 Assert.Empty(zakazka.GetPropertiesToBeCalculated(nameof(TestZakazka.Nazev)));
             }
+        }
+
+        [Fact]
+        public void ABindableObjectTakesAWholeNumberIntoItsNullableDecimal()
+        {
+            var filtr = new TestFiltr();
+
+            ((IAXBindableObject)filtr).SetValue(nameof(TestFiltr.Castka), 150);
+
+            Assert.Equal(150m, filtr.Castka);
         }
     }
 }
