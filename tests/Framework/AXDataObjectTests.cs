@@ -94,6 +94,20 @@ namespace Torravio.Tests.Framework
 
             Assert.Equal(150m, filtr.Castka);
         }
+
+        [Fact]
+        public void TheLazyIndexFindsAStoredRecordWhateverTheCaseOfTheKey()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            SavedZakazka("Výměna oken na chatě", 800m);
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zakazka = new LazyUniqueCaseInsensitiveIndex<TestZakazka>(nameof(TestZakazka.Nazev)).Find(session, "VÝMĚNA OKEN NA CHATĚ", false);
+
+                Assert.Equal("Výměna oken na chatě", zakazka?.Nazev);
+            }
+        }
     }
 }
 
