@@ -25,6 +25,20 @@ namespace Torravio.Tests.Framework
         public decimal CenaSDph => Cena * 1.21m;
     }
 
+    public class TestSmlouva
+    {
+        [AXBindable("Zakázky")]
+        public System.Collections.Generic.List<TestZakazka> Zakazky { get; } = new();
+    }
+
+    public class TestMetadata : AXMetadata
+    {
+        public TestMetadata(System.Type type) : base(type) { }
+        public override string KeywordsProperty => null;
+        public override System.Collections.Generic.List<PersistentAliasInfo> GetPersistentAliases() => null;
+        public override string LookupSerializationName => null;
+    }
+
     /// <summary>A data object of the framework tracks the changes of a loaded object against its stored values.</summary>
     [Collection("SupervisorCore")]
     public class AXDataObjectTests
@@ -107,6 +121,14 @@ namespace Torravio.Tests.Framework
 
                 Assert.Equal("Výměna oken na chatě", zakazka?.Nazev);
             }
+        }
+
+        [Fact]
+        public void AMaskIsFoundThroughACollectionMemberInTheItemsMetadata()
+        {
+            SupervisorCore.Proxy.AddMetaData(typeof(TestZakazka), new TestMetadata(typeof(TestZakazka)));
+
+            Assert.Equal("n2", new TestMetadata(typeof(TestSmlouva)).GetMask("Zakazky.Cena"));
         }
     }
 }
