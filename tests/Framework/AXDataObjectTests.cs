@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using Torravio.Framework.Business;
 using Xunit;
 
 namespace Torravio.Tests.Framework
@@ -37,6 +39,33 @@ namespace Torravio.Tests.Framework
         public override string KeywordsProperty => null;
         public override System.Collections.Generic.List<PersistentAliasInfo> GetPersistentAliases() => null;
         public override string LookupSerializationName => null;
+    }
+
+    public class TestZakazkaSVypadkem : AXDataObject
+    {
+        private string _Nazev;
+
+        public TestZakazkaSVypadkem(Session session) : base(session) { }
+
+        [Key(true)]
+        public int Oid { get; set; }
+
+        [AXBindable("Název")]
+        public string Nazev { get { return GetMemberValue<string>("Nazev", ref _Nazev); } set { SetMemberValue<string>("Nazev", value, ref _Nazev); } }
+
+        // The first write fails, as when the connection drops for a moment.
+        [NonPersistent]
+        public bool Vypadek { get; set; }
+
+        protected override void OnSaving()
+        {
+            if (Vypadek)
+            {
+                Vypadek = false;
+                throw new InvalidOperationException("Spojení bylo přerušeno.");
+            }
+            base.OnSaving();
+        }
     }
 
     /// <summary>A data object of the framework tracks the changes of a loaded object against its stored values.</summary>
@@ -129,6 +158,18 @@ namespace Torravio.Tests.Framework
             SupervisorCore.Proxy.AddMetaData(typeof(TestZakazka), new TestMetadata(typeof(TestZakazka)));
 
             Assert.Equal("n2", new TestMetadata(typeof(TestSmlouva)).GetMask("Zakazky.Cena"));
+        }
+
+        [Fact]
+        public void ASaveThatSucceedsOnItsRetryReportsSuccess()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var space = new AXBusinessObject();
+            space.SavingExceptionOccured += (_, e) => { e.TryToSaveAgain = true; e.NextSavingSpleepInterval = 1; };
+            space.AddObjectToSave(new TestZakazkaSVypadkem(space.Session) { Nazev = "Oprava plotu", Vypadek = true });
+
+            Assert.True(space.Save());
+            Assert.Null(space.Exception);
         }
     }
 }
