@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
 using Torravio.Framework;
 using Torravio.Framework.Business;
 using Xunit;
@@ -170,6 +172,24 @@ namespace Torravio.Tests.Framework
 
             Assert.True(space.Save());
             Assert.Null(space.Exception);
+        }
+
+        [Fact]
+        public void AFilterOnAColumnWithAFilterFieldKeepsEveryRowShowingTheCheckedValue()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            SavedZakazka("Výměna okapu", 317m);
+            SavedZakazka("Nátěr okapu", 317m);
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var view = new AXView(session, typeof(TestZakazka));
+                view.ColumnFilters["Nazev"] = ("Cena", SortingDirection.Ascending);
+                view.GetUniqueColumnValues(new OperandProperty("Nazev"), 0, null, true);
+
+                Assert.True(view.getfiltervalues("Nazev", new[] { "317" }, out var criteria));
+                Assert.Equal(2, new XPCollection<TestZakazka>(session, criteria).Count);
+            }
         }
     }
 }
