@@ -665,7 +665,7 @@ namespace Alvilia.Aplikace
                         // The image prepared for the web is preferred, and the original download
                         // is used only when preparation yields nothing. Empty streams are skipped.
                         // The web-size helper KomunikaceSFastcentrikem.UpravFotkuProWebSkia stands in
-                        // KomunikaceSFastcentrikem.4.cs, which stays out of the build; the stream is only
+                        // KomunikaceSFastcentrikem.ExportSkladu.cs, which stays out of the build; the stream is only
                         // checked for content here, so the original download serves.
                         var souborStream = await soubor.Stahnout();
                         if (souborStream == null || souborStream.Length == 0) continue;

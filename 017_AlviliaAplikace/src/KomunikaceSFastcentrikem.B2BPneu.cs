@@ -7,7 +7,7 @@ using DevExpress.Xpo;
 
 namespace Alvilia.Aplikace
 {
-    // The B2B pneu stock export of KomunikaceSFastcentrikem, kept apart from KomunikaceSFastcentrikem.4.cs
+    // The B2B pneu stock export of KomunikaceSFastcentrikem, kept apart from KomunikaceSFastcentrikem.ExportSkladu.cs
     // (which stays out of the build) because the catalogue form and ExportProduktu call it.
     public static partial class KomunikaceSFastcentrikem
     {
