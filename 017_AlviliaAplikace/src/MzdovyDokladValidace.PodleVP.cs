@@ -79,7 +79,7 @@ namespace Alvilia.Aplikace
             doklad.Skupiny.ResumeChangedEvents();
         }
 
-        /// <summary>Rest of a day of the attendance sheet; the members it shares with MzdovyDokladValidace.8.cs stand there.</summary>
+        /// <summary>Rest of a day of the attendance sheet; the members it shares with MzdovyDokladValidace.VPKumulovane.cs stand there.</summary>
         public partial class DenSichtovnice
         {
             public ZamestnanecDovolena Dovolena { get; set; }
@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
             public string chyba { get; set; }
         }
 
-        /// <summary>Rest of a detail of a day of the attendance sheet; the members it shares with MzdovyDokladValidace.8.cs stand there.</summary>
+        /// <summary>Rest of a detail of a day of the attendance sheet; the members it shares with MzdovyDokladValidace.VPKumulovane.cs stand there.</summary>
         public partial class DenSichtovniceDetail
         {
             public decimal Dny2 { get; set; }
