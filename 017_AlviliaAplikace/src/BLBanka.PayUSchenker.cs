@@ -6,7 +6,7 @@ using System.Linq;
 namespace Alvilia.Aplikace
 {
     /// <summary>
-    /// The PayU and Schenker breakdown readers, written for issue 6: nothing in the files
+    /// The PayU and Schenker breakdown readers: nothing in the files
     /// describes their CSV layouts, so both read a ';'-separated UTF-8 file whose header names the
     /// columns as the callers name the breakdown fields (Datum, Castka, VariabilniSymbol,
     /// IDBankovniTransakce, Text, Poznamka; the first two required).

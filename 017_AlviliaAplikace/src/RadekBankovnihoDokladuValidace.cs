@@ -11,7 +11,7 @@ namespace Alvilia.Aplikace
 	/// <summary>
 	/// Rules of a bank statement line: a variable symbol finds the open ledger item it pays, the
 	/// item gets a balance movement that follows the line amount, and a line that no longer
-	/// settles a ledger item loses both. Written for issue 6 from the statement imports (BLBanka)
+	/// settles a ledger item loses both. Written from the statement imports (BLBanka)
 	/// and the cash-line rules (RadekPokladnihoDokladuValidace).
 	/// </summary>
 	[AXProxy(typeof(RadekBankovnihoDokladu))]

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress XPO (not served here): members the framework's views (021 AXView, AXViewRecord)
-// and forms (018 AXForm) call that the stand-in did not have yet, added by the Torravio.Core work (issue 5):
+// and forms (018 AXForm) call that the stand-in did not have yet, added with Torravio.Core:
 // the grouped form of Session.SelectData, the IdList of a compound key and the reason of an object change.
 using System.Collections.Generic;
 using System.Linq;
