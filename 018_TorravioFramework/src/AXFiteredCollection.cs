@@ -5,7 +5,7 @@ namespace Torravio.Framework
     /// <summary>
     /// informace o tom, že jde o vyfiltrovanou kolekci
     /// </summary>
-    public class AXFiteredCollection : Attribute
+    public class AXFilteredCollection : Attribute
     {
         /// <summary>
         /// jaká je původní kolekce, pokud není dostupná pak null
@@ -15,7 +15,7 @@ namespace Torravio.Framework
         /// Attribute that marks a collection member as a filtered view; the argument names the
         /// source collection member and may be null.
         /// </summary>
-        public AXFiteredCollection(string originalCollection)
+        public AXFilteredCollection(string originalCollection)
         {
             OriginalCollectionMember = originalCollection;
         }

@@ -128,7 +128,7 @@ namespace Torravio.Framework
 
                 _Interaction = value;
 
-                OnIteractionChanged(value);
+                OnInteractionChanged(value);
             }
         }
 
@@ -153,7 +153,7 @@ namespace Torravio.Framework
 
         #endregion IAXaSyncProgressListener Members
 
-        protected virtual void OnIteractionChanged(AXInteraction interaction)
+        protected virtual void OnInteractionChanged(AXInteraction interaction)
         { }
 
 
@@ -1636,11 +1636,11 @@ namespace Torravio.Framework
             // creation and deletion of objects do not.
             if (e.Object is IAXDataDescription && e.Reason == ObjectChangeReason.PropertyChanged)
             {
-                UpdateControlsReacability();
+                UpdateControlsReachability();
             }
         }
 
-        public void UpdateControlsReacability()
+        public void UpdateControlsReachability()
         {
             // Reachability is refreshed only for a shown form whose layout is not suspended.
             if (IsShown && SuspendLayoutCounter == 0)

@@ -56,7 +56,7 @@ public static class AXExtensionsCore
     }
 
     /// <summary>Whether the object's class (its XPO class info, a view's columns, or its .NET type) has the member path.</summary>
-    public static bool ContainsPropery(this object obj, string path)
+    public static bool ContainsProperty(this object obj, string path)
     {
         if (obj == null || string.IsNullOrEmpty(path)) return false;
         if (obj is ViewRecord record)

@@ -247,14 +247,14 @@ public class AXSession : Session, IAXDataSpaceProvider
     /// Resolves a dotted path such as "Customer.Name" through reference members; when a segment is
     /// not a reference, looks up the whole remaining path on the current class.
     /// </summary>
-    XPMemberInfo GetMemeber(XPClassInfo ci, string propertyName)
+    XPMemberInfo GetMember(XPClassInfo ci, string propertyName)
     {
         if (propertyName.Contains("."))
         {
             XPClassInfo newCi = ci.GetMember(propertyName.GetFirstPathMember())?.ReferenceType;
             if (newCi != null)
             {
-                return GetMemeber(newCi, propertyName.Substring(propertyName.IndexOf('.') + 1));
+                return GetMember(newCi, propertyName.Substring(propertyName.IndexOf('.') + 1));
             }
         }
 
@@ -273,7 +273,7 @@ public class AXSession : Session, IAXDataSpaceProvider
             {
                 if (property.PropertyName != null)
                 {
-                    var member = GetMemeber(ci, property.PropertyName);
+                    var member = GetMember(ci, property.PropertyName);
                     // Throws NullReferenceException when the property path does not resolve.
                     if (member.IsAliased)
                     {

@@ -1297,7 +1297,7 @@ namespace Torravio.Framework
                 if (!workflow)
                     return SaveInternal(PerformValidations, false);
 
-                return SaveWithWorklow();
+                return SaveWithWorkflow();
             }
             else
             {
@@ -1318,7 +1318,7 @@ namespace Torravio.Framework
         /// ms, 5×200 ms, 5×500 ms, then 1 to 5 s, about 19.5 s in total. If that runs out, it
         /// returns false and sets a timeout exception.
         /// </summary>
-        private bool SaveWithWorklow()
+        private bool SaveWithWorkflow()
         {
             savingasync = true;
             savedasync = false;

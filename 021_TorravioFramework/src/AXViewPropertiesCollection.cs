@@ -47,7 +47,7 @@ namespace Torravio.Framework
                 if (isVisible[property] != visible)
                     isVisible[property] = visible;
 
-                if (AXExtensionsCore.ContainsPropery(this, property))
+                if (AXExtensionsCore.ContainsProperty(this, property))
                     this[property].Fetch = visible;
                 else if (visible && force)
                 {

@@ -234,7 +234,7 @@ namespace Torravio.Framework
                 // "GUID.GUID" column or is null when the view lacks it.
                 if (_GlobalKey.HasValue)
                     return _GlobalKey;
-                else if (!AXExtensionsCore.ContainsPropery(this, "GUID.GUID"))
+                else if (!AXExtensionsCore.ContainsProperty(this, "GUID.GUID"))
                     return null;
                 else
                     return (Guid?)GetValue("GUID.GUID", true);
@@ -253,7 +253,7 @@ namespace Torravio.Framework
             // A null name returns the whole value dictionary rather than one value.
             if (propertyName == null)
                 return Data;
-            else if (AXExtensionsCore.ContainsPropery(this, propertyName) && IsPropertyLoaded(propertyName))
+            else if (AXExtensionsCore.ContainsProperty(this, propertyName) && IsPropertyLoaded(propertyName))
                 return this[propertyName];
             else if (loadIfNotFound && !View.Session.IsObjectsLoading)
                 return View.Session.Evaluate(View.ObjectClassInfo.ClassType, CriteriaOperator.Parse(propertyName), new BinaryOperator(View.ObjectClassInfo.KeyProperty.Name, Key));

@@ -138,7 +138,7 @@ namespace Torravio.Framework
         /// For example, a join on mapping field "Owner" to a column mapped to "Name" gives
         /// "Owner.Name".
         /// </summary>
-        private CriteriaOperator GetMemberPropery(XPClassInfo ci, QueryOperand op, string alias, SelectStatement select)
+        private CriteriaOperator GetMemberProperty(XPClassInfo ci, QueryOperand op, string alias, SelectStatement select)
         {
             var columnName = op.ColumnName;
             if (alias != op.NodeAlias)
@@ -153,11 +153,11 @@ namespace Torravio.Framework
                     {
                         if (mOp.IsKey)
                         {
-                            return GetMemberPropery(ci, op, rqo.NodeAlias, select);
+                            return GetMemberProperty(ci, op, rqo.NodeAlias, select);
                         }
                         if (mOp.ReferenceType != null)
                         {
-                            var co = GetMemberPropery(mOp.ReferenceType, op, rqo.NodeAlias, select);
+                            var co = GetMemberProperty(mOp.ReferenceType, op, rqo.NodeAlias, select);
                             return CriteriaOperator.Parse(lqo.ColumnName + "." + co.LegacyToString());
                         }
                     }
@@ -221,7 +221,7 @@ namespace Torravio.Framework
                 {
                     if (column.Property is QueryOperand)
                     {
-                        sortingCollection2.Add(new SortProperty(GetMemberPropery(ci, (QueryOperand)column.Property, ((JoinNode)select).Alias, select), column.Direction));
+                        sortingCollection2.Add(new SortProperty(GetMemberProperty(ci, (QueryOperand)column.Property, ((JoinNode)select).Alias, select), column.Direction));
                     }
                 }
 

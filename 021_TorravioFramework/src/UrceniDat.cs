@@ -45,7 +45,7 @@ public class UrceniDat : IAXDataDescription
 
                 // A row that carries its own object type wins over the view's class, so rows of a
                 // mixed view map to their real types.
-                if (value.ContainsPropery( "ObjectType.Oid") && value["ObjectType.Oid"] is not null)
+                if (value.ContainsProperty( "ObjectType.Oid") && value["ObjectType.Oid"] is not null)
                 {
                     // When no registered type has this Oid, DataType keeps its earlier value.
                     int oid = (int)value["ObjectType.Oid"];
@@ -92,7 +92,7 @@ public class UrceniDat : IAXDataDescription
 
         if (Data is not null)
         {
-            if (Data.ContainsPropery(propertyName))
+            if (Data.ContainsProperty(propertyName))
             {       
                 // A failed read from the record falls through to loading the value from the data
                 // store when that is allowed.
@@ -155,7 +155,7 @@ public class UrceniDat : IAXDataDescription
         if (captionset)
             return Caption;
 
-        else if (Data.ContainsPropery("ThisString"))
+        else if (Data.ContainsProperty("ThisString"))
             return GetValue<string>("ThisString", null, true);
 
         else

@@ -120,9 +120,9 @@ namespace Alvilia.Aplikace.Forms
             return true;
         }
 
-        protected override void OnIteractionChanged(AXInteraction interaction)
+        protected override void OnInteractionChanged(AXInteraction interaction)
         {
-            base.OnIteractionChanged(interaction);
+            base.OnInteractionChanged(interaction);
             if (interaction is AkceDokladu)
             {
                 this.CaptionBase = "Tisk dokladu";

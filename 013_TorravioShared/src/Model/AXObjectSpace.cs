@@ -33,7 +33,7 @@ namespace Torravio.Shared.Model
         /// <summary>
         /// From here on each Get removes what it returns, so any one object comes out once.
         /// </summary>
-        public void StartSerilizingJustOneInstance() 
+        public void StartSerializingJustOneInstance() 
         {
             removeAfterGet = true;
         }

@@ -75,7 +75,7 @@ namespace Torravio.Shared.Model
         /// helpers recompute them from the address objects on each read.
         /// </summary>
         public string AddressCity => AxSubjectHelper.GetAddressCity(this);
-        public string AddressCountryCode => AxSubjectHelper.GetAddressContryCode(this);
+        public string AddressCountryCode => AxSubjectHelper.GetAddressCountryCode(this);
         public string AddressPostalCode => AxSubjectHelper.GetAddressPostalCode(this);
         public string AddressStreet => AxSubjectHelper.GetAddressStreet(this);
         public string AddressStreetNumber => AxSubjectHelper.GetAddressStreetNumber(this);

@@ -101,7 +101,7 @@ namespace Torravio.Shared.Model
         /// from the linked records by IAxSubject helpers.
         /// </summary>
         public String AddressCity => AxSubjectHelper.GetAddressCity(this);
-        public String AddressCountryCode => AxSubjectHelper.GetAddressContryCode(this);
+        public String AddressCountryCode => AxSubjectHelper.GetAddressCountryCode(this);
         public String AddressPostalCode => AxSubjectHelper.GetAddressPostalCode(this);
         public String AddressStreet => AxSubjectHelper.GetAddressStreet(this);
         public String AddressStreetNumber => AxSubjectHelper.GetAddressStreetNumber(this);

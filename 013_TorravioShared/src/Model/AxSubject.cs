@@ -138,8 +138,8 @@ public class AxSubject : AxDataObjectBase<IAxSubject>, IAxSubject
 
     public string AddressCountryCode {
         get {
-            // Calls GetAddressContryCode, spelled as the helper is declared.
-            return AxSubjectHelper.GetAddressContryCode(this);
+            // Calls GetAddressCountryCode.
+            return AxSubjectHelper.GetAddressCountryCode(this);
         }
     }
 

@@ -140,7 +140,7 @@ namespace Torravio.Win.Containers
             // deferred show logic runs.
             SupervisorCore.HideWaitForm();
 
-            AfterShownIternal();
+            AfterShownInternal();
 
             foreach (Controls.IAXPaneContainer pane in Panes) pane.UpdateReadOnly();
 
@@ -464,7 +464,7 @@ namespace Torravio.Win.Containers
         /// Settings are loaded before the show logic runs; the show steps run only once, not while
         /// a show is in progress, and not after disposal has begun.
         /// </summary>
-        internal void AfterShownIternal()
+        internal void AfterShownInternal()
         {
             AfterLoad();
 
@@ -566,7 +566,7 @@ namespace Torravio.Win.Containers
 
         private void Tick()
         {
-            AfterShownIternal();
+            AfterShownInternal();
         }
 
         private void timer_Tick(object sender, EventArgs e)

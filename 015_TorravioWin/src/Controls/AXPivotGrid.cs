@@ -800,7 +800,7 @@ namespace Torravio.Win.Controls
 		{
 			if (PivotControl != null)
 			{
-				PivotControl.UdateColumnsToAllPossible();
+				PivotControl.UpdateColumnsToAllPossible();
 				AddColumns(PivotControl.Columns, true);
 			}
 		}

@@ -309,7 +309,7 @@ namespace Torravio.Win.Controls
             ViewRecord rec = this.GetRow(e.Node.Id) as ViewRecord;
             if (rec != null)
             {
-                if (rec.ContainsPropery("Pripona"))
+                if (rec.ContainsProperty("Pripona"))
                 {
                     var p = (rec["Pripona"] as string);
                     if (p != null)

@@ -92,7 +92,7 @@ namespace Torravio.Framework.Application {
 		/// Makes sure every column the queryable source can offer exists, adding missing ones with
 		/// the name "pivot_" plus the field name, and refreshes the captions of all of them.
 		/// </summary>
-		public void UdateColumnsToAllPossible() {
+		public void UpdateColumnsToAllPossible() {
 			// Load first so the existing columns come from the serialized description; otherwise
 			// duplicates would be added beside columns that appear later.
 			LoadIfNeeded();

@@ -30,7 +30,7 @@ namespace Torravio.Shared.Model
     public static class AxSubjectHelper
     {
         public static string GetAddressCity(IAxSubject subject) => subject?.RegisteredAddress?.City;
-        public static string GetAddressContryCode(IAxSubject subject) => subject?.RegisteredAddress?.Country?.Code;
+        public static string GetAddressCountryCode(IAxSubject subject) => subject?.RegisteredAddress?.Country?.Code;
         public static string GetAddressPostalCode(IAxSubject subject) => subject?.RegisteredAddress?.PostalCode;
         public static string GetAddressStreet(IAxSubject subject) => AxPostalAddressHelper.GetStreetName(subject?.RegisteredAddress);
         public static string GetAddressStreetNumber(IAxSubject subject) => AxPostalAddressHelper.GetStreetNumber(subject?.RegisteredAddress);
