@@ -20,7 +20,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             InitializeComponent();
         }
 
-        public void DefineKeybordDimensions(int rowCount, int columnCount)
+        public void DefineKeyboardDimensions(int rowCount, int columnCount)
         {
             layoutControl1.BeginUpdate();
             layoutControl1.Clear();
@@ -95,7 +95,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
 
                     // This must run before the buttons are added, because it clears every item
                     // from the layout.
-                    DefineKeybordDimensions(pocetradku, pocetsloupcu);
+                    DefineKeyboardDimensions(pocetradku, pocetsloupcu);
 
                     // Oid -1 marks the no-package button. dejBalicek returns it when staff choose
                     // no package.

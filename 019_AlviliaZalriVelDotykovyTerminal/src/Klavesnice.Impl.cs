@@ -288,7 +288,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         /// Row definition is split on '|'. An empty segment leaves its column empty, so "|Y|X"
         /// starts at column 1.
         /// </summary>
-        public void DefineKeyoardRow(int row, string rowdef)
+        public void DefineKeyboardRow(int row, string rowdef)
         {
             layoutControl1.BeginUpdate();
             var keys = rowdef.Split('|');
@@ -303,7 +303,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         /// Clears all existing keys and table definitions before building the new grid. Column
         /// widths use integer division, so 11 columns get 9% each.
         /// </summary>
-        public void DefineKeybordDimensions(int rowCount, int columnCount)
+        public void DefineKeyboardDimensions(int rowCount, int columnCount)
         {
             MinimumSize = new Size(0, 0);
             MaximumSize = new Size(0, 0);
@@ -428,7 +428,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                     DefineKey(row, column, key, 1, span);
                 }
 
-                // Collected before DefineKeybordDimensions clears the layout, and disposed after
+                // Collected before DefineKeyboardDimensions clears the layout, and disposed after
                 // it, so no button is disposed while it is still registered in the layout.
                 foreach (Control item in layoutControl1.Controls)
                 {
@@ -439,7 +439,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                     }
                 }
                 FixedHeight = false;
-                DefineKeybordDimensions(5, 12);
+                DefineKeyboardDimensions(5, 12);
 
                 foreach (var item in toRemove)
                 {
@@ -584,10 +584,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         public void DefineKeyboard(int rowCount, int columnCount, string[] rows)
         {
             layoutControl1.BeginUpdate();
-            DefineKeybordDimensions(rowCount, columnCount);
+            DefineKeyboardDimensions(rowCount, columnCount);
             for (int i = 0; i < rows.Length; i++)
             {
-                DefineKeyoardRow(i, rows[i]);
+                DefineKeyboardRow(i, rows[i]);
             }
             layoutControl1.EndUpdate();
         }

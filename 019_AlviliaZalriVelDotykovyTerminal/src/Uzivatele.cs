@@ -28,7 +28,7 @@ public class Uzivatele : XtraUserControl
     /// Each size is 100 / count using integer division, so with 3 columns each gets 33 % and the
     /// percentages need not add up to 100. A count of zero would throw DivideByZeroException.
     /// </summary>
-    public void DefineKeybordDimensions(int rowCount, int columnCount)
+    public void DefineKeyboardDimensions(int rowCount, int columnCount)
     {
         this.layoutControl1.BeginUpdate();
 
@@ -59,7 +59,7 @@ public class Uzivatele : XtraUserControl
     /// </summary>
     public void NactiUzivatele()
     {
-        DefineKeybordDimensions(2, 4);
+        DefineKeyboardDimensions(2, 4);
 
         var uzivatele = this.DatovyProstor.Query<Alvilia.Aplikace.Uzivatel>()
             .Where(x => x.Role.Stredisko.Oid == Form1.Stredisko.Oid)
@@ -68,7 +68,7 @@ public class Uzivatele : XtraUserControl
 
         var uzivatelIndex = 0;
 
-        // The loop bounds must match the dimensions passed to DefineKeybordDimensions above.
+        // The loop bounds must match the dimensions passed to DefineKeyboardDimensions above.
         for (var rx = 0; rx < 2; rx++)
         {
             for (var cx = 0; cx < 4; cx++)
