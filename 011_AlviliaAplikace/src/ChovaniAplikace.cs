@@ -440,7 +440,7 @@ namespace Alvilia.Aplikace
 
             return null;
         }
-        public static IAXInteractive VytisknouttData(IAXInteractive fromControl, Type typu, params object[] args)
+        public static IAXInteractive VytisknoutData(IAXInteractive fromControl, Type typu, params object[] args)
         {
             // When the form's PredTiskem returns true, printing is cancelled and null is returned.
             if ((fromControl?.Form is FormData) && ((FormData)fromControl?.Form)?.PredTiskem() == true) return null;
@@ -452,9 +452,9 @@ namespace Alvilia.Aplikace
             return null;
         }
 
-        public static async Task<IAXInteractive> VytisknouttDataAsync(IAXInteractive fromControl, Type typu, params object[] args)
+        public static async Task<IAXInteractive> VytisknoutDataAsync(IAXInteractive fromControl, Type typu, params object[] args)
         {
-            // Same steps as VytisknouttData, including the PredTiskem check, but run on a
+            // Same steps as VytisknoutData, including the PredTiskem check, but run on a
             // thread-pool thread.
             return await Task.Run(() =>
             {

@@ -321,7 +321,7 @@ namespace Alvilia.Aplikace
 								kalkulace.Add(vstup);
 							}
 
-							BLMzdy.VypctiCistouMzduZamestnance(activeZam, vstupy, dok, mapaDruhu, odvodyMezd, true);
+							BLMzdy.VypoctiCistouMzduZamestnance(activeZam, vstupy, dok, mapaDruhu, odvodyMezd, true);
 
 							// The computed result lands in the first group of the temporary
 							// document; if no group was made only the inputs are shown.

@@ -202,7 +202,7 @@ namespace Alvilia.Aplikace
             IAXDataDescription lookupColumnDataObj = (vInterakci.Creator as AXLookupColumn)?.View.FocusedDataObject;
             if (lookupColumnDataObj is PozadavekNaProdukt)
             {
-                ObjednavkaVystavena.NastavSerriePodlePozadavkuNaProdukt(serie, (PozadavekNaProdukt)lookupColumnDataObj);
+                ObjednavkaVystavena.NastavSeriePodlePozadavkuNaProdukt(serie, (PozadavekNaProdukt)lookupColumnDataObj);
             }
 
             PohybProduktu pohyb = lookupColumnDataObj as PohybProduktu;

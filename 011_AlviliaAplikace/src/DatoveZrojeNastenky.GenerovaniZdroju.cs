@@ -20,7 +20,7 @@ using Alvilia.Komunikace.Core;
 
 using static Torravio.Framework.SupervisorCore;
 
-public static partial class DatoveZrojeNastenky
+public static partial class DatoveZdrojeNastenky
 {
 	public static Dictionary<string, object> Zdroje = new();
 

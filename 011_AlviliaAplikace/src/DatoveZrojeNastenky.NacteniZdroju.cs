@@ -13,7 +13,7 @@ using System.Windows.Forms;
 
 namespace Alvilia.Aplikace
 {
-    public static partial class DatoveZrojeNastenky
+    public static partial class DatoveZdrojeNastenky
     {
         public static object DejZdrojNastenky(string jmena)
         {

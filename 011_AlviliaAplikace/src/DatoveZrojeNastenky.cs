@@ -9,7 +9,7 @@ using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 
 namespace Alvilia.Aplikace
 {
-    public static partial class DatoveZrojeNastenky
+    public static partial class DatoveZdrojeNastenky
     {
         /// <summary>
         /// Starts false, so loading stays blocked until something sets this switch; it is shared by

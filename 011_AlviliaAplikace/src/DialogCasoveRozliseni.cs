@@ -88,7 +88,7 @@ namespace Alvilia.Aplikace
             textPocetDni.SetDataType(typeof(int));
             Add(textPocetDni);
             // Runs once after all controls exist, because it reads and sets their Enabled state.
-            nastavDefaltControls();
+            nastavDefaultControls();
         }
         private void DateEditPoDen_DataChanged(object sender, EventArgs e)
         {
@@ -183,7 +183,7 @@ namespace Alvilia.Aplikace
             base.OnLoading();
             nactihodnoty();
         }
-        public void nastavDefaltControls()
+        public void nastavDefaultControls()
         {
             MemoDataFieldProtokol.Enabled = false;
             // Monthly mode enables the month count and disables the year count. Yearly mode does
@@ -214,7 +214,7 @@ namespace Alvilia.Aplikace
 
         private void checkboxVyuctovat_DataChanged(object sender, EventArgs e)
         {
-            nastavDefaltControls();
+            nastavDefaultControls();
         }
 
         private void ButtonRozepsat_Clicked(object sender, EventArgs e)

@@ -402,7 +402,7 @@ namespace Alvilia.Aplikace
                         AXImportGlobalPayment importGlobalPayment = new AXImportGlobalPayment();
                         // Item1 is the parsed statement and Item2 holds the raw bytes that get
                         // attached to the created document.
-                        var setCert = await importGlobalPayment.GetTransactionGlobalPament(BU, datum);
+                        var setCert = await importGlobalPayment.GetTransactionGlobalPayment(BU, datum);
 
 
                         var vypisGP = setCert.Item1;

@@ -85,10 +85,10 @@ namespace Alvilia.Aplikace
 
         private void TlacitkoNactiZustatkyMobile_Clicked(object sender, EventArgs e)
         {
-            NactiZustakyZMobilu();
+            NactiZustatkyZMobilu();
         }
 
-        private void NactiZustakyZMobilu()
+        private void NactiZustatkyZMobilu()
         {
             InventuraZasob ik = this.Doklad;
             if (ik != null)

@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace
             set
             {
                 _RezimUpravyCen = value;
-                NastavSlouceTabulky();
+                NastavSloupceTabulky();
             }
         }
         public override void GenerujMenu()
@@ -766,7 +766,7 @@ namespace Alvilia.Aplikace
         /// The adjustment columns are shown only while the price-adjustment mode is on. Other
         /// columns are left as they are.
         /// </summary>
-        public void NastavSlouceTabulky()
+        public void NastavSloupceTabulky()
         {
             foreach (AXColumnBase column in TabulkaCen.Columns)
             {
@@ -783,7 +783,7 @@ namespace Alvilia.Aplikace
 
         /// <summary>
         /// Returns null when no viewer bound to CenyProduktu exists, or when its view is not a
-        /// grid. NastavSlouceTabulky would then fail on Columns.
+        /// grid. NastavSloupceTabulky would then fail on Columns.
         /// </summary>
         public AXGridViewControl TabulkaCen
         {

@@ -392,7 +392,7 @@ namespace Alvilia.Aplikace
 			var menu = new AXMenuItem(Form);
 			menu.Clicked += ZkopirovatMenuButton_Clicked;
 			menu.ImageVisibility = (AXControl.AXImageVisibilityEnum)255;
-			menu.Caption = Control is AXForm ? "Vytvořit kopii" : Cestina.DejTextKoppieDat(metadata);
+			menu.Caption = Control is AXForm ? "Vytvořit kopii" : Cestina.DejTextKopieDat(metadata);
 			menu.ImageName = "outlook%20inspired/paste";
 			menu.Enabled = true;
 			menu.BeginGroup = true;
@@ -437,8 +437,8 @@ namespace Alvilia.Aplikace
 							var m = new AXMenu(Form)
 							{
 								IsClickable = false,
-								Caption = Control is AXForm ? "Vytvořit kopii" : Cestina.DejTextKoppieDat(metada),
-								ClickableCaption = (Control is AXForm ? "Vytvořit kopii" : Cestina.DejTextKoppieDat(metada)) + " do řady",
+								Caption = Control is AXForm ? "Vytvořit kopii" : Cestina.DejTextKopieDat(metada),
+								ClickableCaption = (Control is AXForm ? "Vytvořit kopii" : Cestina.DejTextKopieDat(metada)) + " do řady",
 								ImageName = "outlook%20inspired/paste",
 								Enabled = true,
 								BeginGroup = true,
@@ -858,9 +858,9 @@ namespace Alvilia.Aplikace
 						if (vytisknout)
 						{
 							if (sDotazem)
-								ChovaniAplikace.VytisknouttData(Control, metada.DataType, new NamedParameter { Name = "sDotazem", Value = sDotazem }, new NamedParameter { Name = "rychlyTisk", Value = true }, new NamedParameter { Name = "show", Value = false });
+								ChovaniAplikace.VytisknoutData(Control, metada.DataType, new NamedParameter { Name = "sDotazem", Value = sDotazem }, new NamedParameter { Name = "rychlyTisk", Value = true }, new NamedParameter { Name = "show", Value = false });
 							else
-								ChovaniAplikace.VytisknouttData(Control, metada.DataType);
+								ChovaniAplikace.VytisknoutData(Control, metada.DataType);
 						}
 						else if (poslatemailem)
 						{

@@ -30,7 +30,7 @@ namespace Alvilia.Aplikace
         /// Přidání základních klíčových slov
         /// </summary>
         /// <param name="args"></param>
-        public void PridejZakldniKlicovaSlova(params Object[] args)
+        public void PridejZakladniKlicovaSlova(params Object[] args)
         {
             Nastaven = true;
             ks.AddRange(args);

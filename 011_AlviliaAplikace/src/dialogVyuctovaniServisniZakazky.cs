@@ -94,13 +94,13 @@ namespace Alvilia.Aplikace
 
             #endregion
 
-            this.nastavDefaltControls();
+            this.nastavDefaultControls();
 
 
 
         }
 
-        public void nastavDefaltControls()
+        public void nastavDefaultControls()
         {
             if (zakazka != null)
             {

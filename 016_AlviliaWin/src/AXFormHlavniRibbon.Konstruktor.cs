@@ -62,7 +62,7 @@ namespace Alvilia.Win
             ribbon.Manager.UseF10KeyForMenu = false;
             ribbon.Manager.UseAltKeyForMenu = false;
 
-            DatoveZrojeNastenky.IsLoadingEnabled = false;
+            DatoveZdrojeNastenky.IsLoadingEnabled = false;
 
             if (!SupervisorCore.IsRunByProgrammer)
             {

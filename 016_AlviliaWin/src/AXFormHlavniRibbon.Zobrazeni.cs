@@ -407,7 +407,7 @@ namespace Alvilia.Win
 
         private void AXFormHlavniRibbon_Shown1(object sender, EventArgs e)
         {
-            Alvilia.Aplikace.DatoveZrojeNastenky.IsLoadingEnabled = true;
+            Alvilia.Aplikace.DatoveZdrojeNastenky.IsLoadingEnabled = true;
             backgroundWorker2.RunWorkerAsync();
         }
 

@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
         /// Bankovniucet.Cislo must parse as a long merchant ID, otherwise the result is (null,
         /// null). The account's Token is used as the certificate series.
         /// </summary>
-        public async Task<(BLBankovniVypis? vypis, byte[]? xml)> GetTransactionGlobalPament(BankovniUcet bankovniUcet, DateTime odDne)
+        public async Task<(BLBankovniVypis? vypis, byte[]? xml)> GetTransactionGlobalPayment(BankovniUcet bankovniUcet, DateTime odDne)
         {
             long merchantId = 0;
             if(long.TryParse(bankovniUcet.Cislo, out merchantId))

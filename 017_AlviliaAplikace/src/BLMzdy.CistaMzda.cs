@@ -17,7 +17,7 @@ namespace Alvilia.Aplikace
         /// insurance base and employer amounts already booked, so calls for several employees in
         /// one period round the employer share cumulatively.
         /// </summary>
-        public static void VypctiCistouMzduZamestnance(Zamestnanec zam, List<MzdovaSlozka> slozky,
+        public static void VypoctiCistouMzduZamestnance(Zamestnanec zam, List<MzdovaSlozka> slozky,
             MzdovyDoklad MD, Dictionary<string, DruhMzdy> druhyMezd, OdvodyzMezd odvody, bool prubeznyVypocet = false)
         {
             // Marks each source document opened only for settlement. Items without a

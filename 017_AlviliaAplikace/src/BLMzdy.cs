@@ -324,7 +324,7 @@ namespace Alvilia.Aplikace
                                 // Employees without any input lines are skipped and not counted.
                                 if (vypoctoveSlozkyZam.Count > 0)
                                 {
-                                    VypctiCistouMzduZamestnance(zam.Key, vypoctoveSlozkyZam, md, Kody, odvodyzMezd, false);
+                                    VypoctiCistouMzduZamestnance(zam.Key, vypoctoveSlozkyZam, md, Kody, odvodyzMezd, false);
                                     ii++;
                                 }
                             }

@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
             public string TypSplaceni { get; set; }
             }
         
-        public static IEnumerable<CashFlowDTO> DejCaschFlow()
+        public static IEnumerable<CashFlowDTO> DejCashFlow()
             {
             // Each source is turned into a list while the session is open. The returned sequence
             // is lazy, but it only reads those in-memory lists after the session is disposed. Any
@@ -165,7 +165,7 @@ namespace Alvilia.Aplikace
             public bool Vyrovnana { get; set; }
             }
 
-        public static IEnumerable<CashFlow_newDTO> DejCaschFlow_new()
+        public static IEnumerable<CashFlow_newDTO> DejCashFlow_new()
             {
             using (Session session = SupervisorCore.GetSession())
                 {

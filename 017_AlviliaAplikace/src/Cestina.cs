@@ -750,9 +750,9 @@ namespace Alvilia.Aplikace
             return DejTextOpravyDat(dejzaklad(metadata));
         }
 
-        public static string DejTextKoppieDat(AXMetadata metadata)
+        public static string DejTextKopieDat(AXMetadata metadata)
         {
-            return DejTextKoppieDat(dejzaklad(metadata));
+            return DejTextKopieDat(dejzaklad(metadata));
         }
 
         public static string DejTextOpravyDat(string proNazev)
@@ -763,7 +763,7 @@ namespace Alvilia.Aplikace
             return string.Format("Opravit {0}", VysklonujPodstaneJmeno(proNazev, PadovaOtazkaEnum.KohoCo)?.ToFirstLower());
         }
 
-        public static string DejTextKoppieDat(string proNazev)
+        public static string DejTextKopieDat(string proNazev)
         {
             if (proNazev == null)
                 return "Vytvořit kopii";

@@ -165,7 +165,7 @@ namespace Alvilia.Aplikace
                 if (dl != null)
                     foreach (var id in KeysToPrrefetch)
                     {
-                        var res = await API.PrefechData(UrcujiciTypDatLogiky, id);
+                        var res = await API.PrefetchData(UrcujiciTypDatLogiky, id);
                         if (res != null)
                             dl.AddSelectResults(res);
                     }

@@ -63,11 +63,11 @@ namespace Alvilia.Aplikace
         public bool VynutitKontroluDPH { get; set; }
         public bool PriFakturaci;
 
-        public override AXWorkflowType DejWorflow(DatovyObjekt data)
+        public override AXWorkflowType DejWorkflow(DatovyObjekt data)
         {
             if (SupervisorKlasikCore.JeBrirovan)
                 return AXWorkflowType.DL1;
-            return base.DejWorflow(data);
+            return base.DejWorkflow(data);
         }
 
         /// <summary>

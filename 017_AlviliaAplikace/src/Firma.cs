@@ -483,7 +483,7 @@ namespace Alvilia.Aplikace
         protected override void NastavObjektyKlicovychSlov(PomocnikSVyberemKlicovychSlov e)
         {
             base.NastavObjektyKlicovychSlov(e);
-            e.PridejZakldniKlicovaSlova(Nazev, Ico);
+            e.PridejZakladniKlicovaSlova(Nazev, Ico);
             e.PridejDetailniKlicovaSlova(VychoziVazba);
         }
         #endregion      

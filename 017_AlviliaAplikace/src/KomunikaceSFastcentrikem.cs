@@ -232,7 +232,7 @@ namespace Alvilia.Aplikace
 		{
 			return code;
 		}
-		private static XNamespace DejNamespaceKategorieFastcentrink()
+		private static XNamespace DejNamespaceKategorieFastcentrik()
 		{
 			return "http://schemas.netdirect.cz/data/scl/Category";
 		}

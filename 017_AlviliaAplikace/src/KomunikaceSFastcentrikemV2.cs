@@ -251,7 +251,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Exportuje jeden produkt na FastCentrik
         /// </summary>
-        public static async Task<bool> ExportJednohoProdutkuAsync(int produktOid, int eshopOid)
+        public static async Task<bool> ExportJednohoProduktuAsync(int produktOid, int eshopOid)
         {
             return await ExecuteWithClientAsync(eshopOid, async (client) =>
                 await client.ExportProduktAsync(produktOid));
@@ -260,7 +260,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Aktualizuje skladovou zásobu pro jeden produkt
         /// </summary>
-        public static async Task<bool> AktualizujSkladProdutkuAsync(int produktOid, int eshopOid)
+        public static async Task<bool> AktualizujSkladProduktuAsync(int produktOid, int eshopOid)
         {
             return await ExecuteWithClientAsync(eshopOid, async (client) =>
                 await client.ExportSkladoveZasobyAsync(new[] { produktOid }));

@@ -95,7 +95,7 @@ namespace Alvilia.Aplikace
                 if (kategorie != SystemoveKategorieKontaktuEnum.Uživatelská_kategorie)
                 {
                     if (e.CollectionChangedType == XPCollectionChangedType.AfterAdd)
-                        AktualizujSytemovouKategorii(kategorie);
+                        AktualizujSystemovouKategorii(kategorie);
                     // Only the delivery and correspondence addresses are cleared on the owner when
                     // their category is removed; other system categories leave the owner field
                     // set.
@@ -114,7 +114,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// checks if contact's system category bool is set, and sets it correctly
         /// </summary>
-        public void AktualizujSytemovouKategorii(SystemoveKategorieKontaktuEnum k)
+        public void AktualizujSystemovouKategorii(SystemoveKategorieKontaktuEnum k)
         {
             if (Vazba != null)
             {

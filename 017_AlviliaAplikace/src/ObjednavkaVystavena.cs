@@ -246,7 +246,7 @@ public class ObjednavkaVystavena : Doklad
         }
     }
 
-    public static void NastavSerriePodlePozadavkuNaProdukt(Serie s, PozadavekNaProdukt pp)
+    public static void NastavSeriePodlePozadavkuNaProdukt(Serie s, PozadavekNaProdukt pp)
     {
         // Only a new series is filled, so an existing series keeps its product, number and note.
         if (s != null && s.IsNew && pp != null)

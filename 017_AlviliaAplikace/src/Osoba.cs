@@ -324,7 +324,7 @@ namespace Alvilia.Aplikace
             base.NastavObjektyKlicovychSlov(e);
             // Basic keywords come from the name parts and birth date, while the bindings feed only
             // the detailed set.
-            e.PridejZakldniKlicovaSlova(Titul, Jmeno, Prijmeni, DatumNarozeni);
+            e.PridejZakladniKlicovaSlova(Titul, Jmeno, Prijmeni, DatumNarozeni);
 
             e.PridejDetailniKlicovaSlova(Vazby.ToArray());
         }

@@ -211,7 +211,7 @@ namespace Alvilia.Aplikace
 		protected override void NastavObjektyKlicovychSlov(PomocnikSVyberemKlicovychSlov e)
 		{
 			base.NastavObjektyKlicovychSlov(e);
-			e.PridejZakldniKlicovaSlova(Misto, Nazev);
+			e.PridejZakladniKlicovaSlova(Misto, Nazev);
 			e.PridejDetailniKlicovaSlova(Firma, VychoziVazba);
 		}
 	}

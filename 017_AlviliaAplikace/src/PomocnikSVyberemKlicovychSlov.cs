@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace
         private bool Detailni { get; set; }
 
         /// <summary>Přidá základní členy mezi klíčové slova.</summary>
-        public void PridejZakldniKlicovaSlova(params Object[] args)
+        public void PridejZakladniKlicovaSlova(params Object[] args)
         {
             // Set even when args is empty.
             Nastaven = true;

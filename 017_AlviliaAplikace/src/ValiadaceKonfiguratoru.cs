@@ -4,9 +4,9 @@ using System.Collections.ObjectModel;
 namespace Alvilia.Aplikace
 {
     [AXProxy(typeof(Konfigurator))]
-    public class ValiadaceKonfiguratoru : Validace<Konfigurator>
+    public class ValidaceKonfiguratoru : Validace<Konfigurator>
     {
-        public ValiadaceKonfiguratoru(AXSpace dataSpace) : base(dataSpace)
+        public ValidaceKonfiguratoru(AXSpace dataSpace) : base(dataSpace)
         {
         }
 

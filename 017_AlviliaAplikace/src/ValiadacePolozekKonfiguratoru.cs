@@ -6,9 +6,9 @@ using System.Linq;
 namespace Alvilia.Aplikace
 {
     [AXProxy(typeof(PolozkaKonfiguratoru))]
-    internal class ValiadacePolozekKonfiguratoru : Validace<PolozkaKonfiguratoru>
+    internal class ValidacePolozekKonfiguratoru : Validace<PolozkaKonfiguratoru>
     {
-        public ValiadacePolozekKonfiguratoru(AXSpace dataSpace) : base(dataSpace)
+        public ValidacePolozekKonfiguratoru(AXSpace dataSpace) : base(dataSpace)
         {
         }
 

@@ -115,7 +115,7 @@ namespace Alvilia.Aplikace
         {
             if (data is DatovyObjekt typedData)
             {
-                var wf = DejWorflow(typedData);
+                var wf = DejWorkflow(typedData);
                 // Only an explicit workflow overrides the base definitions; BEZWORKFLOW means
                 // defer to the base.
                 if (wf != AXWorkflowType.BEZWORKFLOW)
@@ -126,7 +126,7 @@ namespace Alvilia.Aplikace
             return base.GetWorkflowDefinitions(data);
         }
 
-        public virtual AXWorkflowType DejWorflow(DatovyObjekt data)
+        public virtual AXWorkflowType DejWorkflow(DatovyObjekt data)
         {
             return AXWorkflowType.BEZWORKFLOW;
         }

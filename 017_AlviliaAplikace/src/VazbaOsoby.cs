@@ -442,7 +442,7 @@ namespace Alvilia.Aplikace
         protected override void NastavObjektyKlicovychSlov(PomocnikSVyberemKlicovychSlov e)
         {
             base.NastavObjektyKlicovychSlov(e);
-            e.PridejZakldniKlicovaSlova(Pozice, Funkce, Sidlo, Telefon1, Telefon2, Email, Web);
+            e.PridejZakladniKlicovaSlova(Pozice, Funkce, Sidlo, Telefon1, Telefon2, Email, Web);
             e.PridejDetailniKlicovaSlova(Podsubjekt, Nadsubjekt);
         }
 

@@ -1340,7 +1340,7 @@ namespace Alvilia.Aplikace.Forms
                 NamedParameter klicSestavyPar = new NamedParameter { Name = "klicVychoziSestavy", Value = this.DejKlicSestavy() };
                 NamedParameter podleKtereSestavyPar = new NamedParameter { Name = "pouzeNahled", Value = !this.LzeTisknoutData };
                 NamedParameter sDotamPar = new NamedParameter { Name = "sDotazem", Value = sDotazem };
-                IAXInteractive menu = ChovaniAplikace.VytisknouttData(this, this.DataType, rychlyTiskPar, pocetKopiiPar, nazevSestavyPar, klicSestavyPar, podleKtereSestavyPar, sDotamPar, new NamedParameter { Name = "show", Value = false });
+                IAXInteractive menu = ChovaniAplikace.VytisknoutData(this, this.DataType, rychlyTiskPar, pocetKopiiPar, nazevSestavyPar, klicSestavyPar, podleKtereSestavyPar, sDotamPar, new NamedParameter { Name = "show", Value = false });
                 if (menu is FormSestava && rychlyTisk == false)
                 {
                     ((FormSestava)menu).AsDialog = this is FormEditovatelneData;

@@ -362,12 +362,12 @@ namespace Alvilia.Aplikace.Forms
         #region TlacitkoPridat, TlacitkoUlozit
 
 
-        public delegate void ZadostOAkciHanlder(object sender, TypPraceSDatyEnum veStavu);
+        public delegate void ZadostOAkciHandler(object sender, TypPraceSDatyEnum veStavu);
 
         /// <summary>
         /// Asociuje na tlačítko a na navigační lištu.
         /// </summary>
-        public event ZadostOAkciHanlder ZadostOAkci;
+        public event ZadostOAkciHandler ZadostOAkci;
 
         protected AXMenuCheckBox TlacitkoOpravit;
         protected AXMenuCheckBox TlacitkoPoridit;

@@ -29,7 +29,7 @@ namespace Alvilia.Win.NSMajetek
             var cfg = SupervisorKlasikCore.Nastaveni;
             var varianta = cfg.VariantaUctovaniZasob;
 
-            NactiAkualniUzaverku();
+            NactiAktualniUzaverku();
             NastavPoctyZuctovanychDokladu();
 
             nastavControls();
@@ -40,7 +40,7 @@ namespace Alvilia.Win.NSMajetek
 
         }
 
-        private void NactiAkualniUzaverku()
+        private void NactiAktualniUzaverku()
         {
             // The form resumes the first closing in state Nova or Probihajici, and it creates one
             // only when none is open.

@@ -44,7 +44,7 @@ namespace Alvilia.Win.Sklady
                 uctujiSeZasoby = false;
             }
 
-            NactiAkualniUzaverku();
+            NactiAktualniUzaverku();
 
             NastavPoctyZuctovanychDokladu();
 
@@ -53,7 +53,7 @@ namespace Alvilia.Win.Sklady
 
         #endregion
 
-        private void NactiAkualniUzaverku()
+        private void NactiAktualniUzaverku()
         {
             // Only one closing is expected to be in progress or open at a time. If several match,
             // the first one the query returns is edited.

@@ -48,12 +48,12 @@ namespace Alvilia.Win.Sklady
 
             // Order matters. The closing must be loaded before counting, and counts must exist
             // before nastavControls, because button enablement reads them.
-            NactiAkualniUzaverku();
+            NactiAktualniUzaverku();
             NastavPoctyZuctovanychDokladu();
             nastavControls();
         }
 
-        private void NactiAkualniUzaverku()
+        private void NactiAktualniUzaverku()
         {
             // Only one open closing, in Uzaverka or Priprava, is expected; the first match is
             // used. If none is found, a new one is created.
@@ -340,7 +340,7 @@ namespace Alvilia.Win.Sklady
         private void simpleButtonZahajitCastecnaBlokace_Click(object sender, EventArgs e)
         {
             // Starting the partial block moves the closing from Priprava to Uzaverka. Lifting it
-            // moves it back, and both states are found by NactiAkualniUzaverku.
+            // moves it back, and both states are found by NactiAktualniUzaverku.
             uzaverka.Stav = StavUzaverkyZasobEnum.Probíhá;
             uzaverka.UzavrenaEditaceCastecne = true;
             UlozitOperaci("Nastavena částečná blokace zápisů","");

@@ -228,7 +228,7 @@ namespace Alvilia.Aplikace.Examples
         /// <summary>
         /// Ukázka 6: Hromadný export vybraných produktů
         /// </summary>
-        public static async Task ExportVybranychProdutkuAsync(int[] produktyOids)
+        public static async Task ExportVybranychProduktuAsync(int[] produktyOids)
         {
             // Unlike the stock update, an empty selection prints a message before returning.
             if (produktyOids == null || !produktyOids.Any())

@@ -291,7 +291,7 @@ namespace Alvilia.Komunikace
             return null;
         }
 
-        public static async Task<PrefetchedData> PrefechData(Type dataType, Object key)
+        public static async Task<PrefetchedData> PrefetchData(Type dataType, Object key)
         {
             if (APIUrl != null && key is Int32)
             {

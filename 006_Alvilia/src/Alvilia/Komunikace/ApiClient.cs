@@ -15,8 +15,8 @@ namespace Alvilia.Komunikace;
 
 public static class APIClient
 {
-	static APIClentFactory factory = new APIClentFactory();
-	static APIClentFactory Factory
+	static APIClientFactory factory = new APIClientFactory();
+	static APIClientFactory Factory
 	{
 		get { return factory; }
 	}
@@ -25,7 +25,7 @@ public static class APIClient
 	/// Clients are kept by name for the life of the process and reused; CreateClient returns null
 	/// for an unknown name instead of throwing.
 	/// </summary>
-	private class APIClentFactory : IHttpClientFactory
+	private class APIClientFactory : IHttpClientFactory
 	{
 		/// <summary>
 		/// The dictionary has no locking, so AddClient must not run at the same time as lookups.

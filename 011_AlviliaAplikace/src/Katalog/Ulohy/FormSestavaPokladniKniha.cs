@@ -97,7 +97,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             // Applies the initial variant only after pokladnaDefault and defaultRada have both
             // been resolved, so the enabled lookup starts with its default.
-            nastavContrlolsProVariantu(ZvolenaVarianta);
+            nastavControlsProVariantu(ZvolenaVarianta);
         }
 
         private void LookupControlPokladna_CustomCriteria(object sender, CustomCriteriaEventArgs e)
@@ -187,7 +187,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
         private void ComboVarianty_DataChanged(object sender, EventArgs e)
         {
-            nastavContrlolsProVariantu(ComboVarianty.Data.ToString());
+            nastavControlsProVariantu(ComboVarianty.Data.ToString());
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         /// cleared so it cannot affect DejData or DejObjektPopisu. Choosing the other variant
         /// restores the stored default.
         /// </summary>
-        private void nastavContrlolsProVariantu(string varianta)
+        private void nastavControlsProVariantu(string varianta)
         {
             if (varianta == "Pokladní kniha za řadu")
             {
