@@ -15,9 +15,9 @@ namespace Torravio.Win.Controls
     /// Button editor for grid cells. It opens the condition expression editor over ClassInfo's
     /// metadata and writes the result into the focused cell.
     /// </summary>
-    public class AXExpressionEditRepostitory : RepositoryItemButtonEdit
+    public class AXExpressionEditRepository : RepositoryItemButtonEdit
     {
-        public AXExpressionEditRepostitory()
+        public AXExpressionEditRepository()
         {
             this.ButtonClick += new ButtonPressedEventHandler(AXExpressionEdit_ButtonClick);
         }

@@ -553,9 +553,9 @@ namespace Torravio.Win.Controls
                     }
                 }
             }
-            if (this.ColumnEdit is AXRepositortyDateTime && this.AXColumn is AXDateTimeColumn)
+            if (this.ColumnEdit is AXRepositoryDateTime && this.AXColumn is AXDateTimeColumn)
             {
-                var ce = (AXRepositortyDateTime)this.ColumnEdit;
+                var ce = (AXRepositoryDateTime)this.ColumnEdit;
                 ce.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.DateTime;
 
                 ce.Mask.EditMask = AXColumn.GetMask();
@@ -627,19 +627,19 @@ namespace Torravio.Win.Controls
             }
         }
     }
-    public class AXRepositortyDateTime : RepositoryItemDateEdit
+    public class AXRepositoryDateTime : RepositoryItemDateEdit
     {
-        public AXRepositortyDateTime()
+        public AXRepositoryDateTime()
         {
 
-            this.KeyDown += AXRepositortyDateTime_KeyDown;
+            this.KeyDown += AXRepositoryDateTime_KeyDown;
         }
 
         /// <summary>
         /// The numeric keypad Decimal key also sends VK_SEPARATOR, so the date editor gets the
         /// separator key as well.
         /// </summary>
-        private void AXRepositortyDateTime_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void AXRepositoryDateTime_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.KeyCode == System.Windows.Forms.Keys.Decimal)
             {

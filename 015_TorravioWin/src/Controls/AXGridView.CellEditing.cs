@@ -178,10 +178,10 @@ namespace Torravio.Win.Controls
 					{
 						// A new expression editor is made for each request, because it carries the
 						// ClassInfo of that row.
-						AXExpressionEditRepostitory aXExpressionEditRepostitory = new AXExpressionEditRepostitory();
-						aXExpressionEditRepostitory.Provider = this;
-						aXExpressionEditRepostitory.ClassInfo = classInfo3;
-						e.RepositoryItem = aXExpressionEditRepostitory;
+						AXExpressionEditRepository aXExpressionEditRepository = new AXExpressionEditRepository();
+						aXExpressionEditRepository.Provider = this;
+						aXExpressionEditRepository.ClassInfo = classInfo3;
+						e.RepositoryItem = aXExpressionEditRepository;
 						return;
 					}
 				}

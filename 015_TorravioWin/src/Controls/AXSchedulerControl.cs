@@ -44,7 +44,7 @@ namespace Torravio.Win.Controls
         public void Init()
         {
             this.InitializeComponent();
-            Scheduler.PopupMenuShowing += AXShedulerControl_PopupMenuShowing;
+            Scheduler.PopupMenuShowing += AXSchedulerControl_PopupMenuShowing;
             Scheduler.OptionsView.NavigationButtons.Visibility = NavigationButtonVisibility.Always;
             Scheduler.CustomDrawAppointmentBackground += AXSchedulerControl_CustomDrawAppointmentBackground;
             Scheduler.WorkWeekView.AppointmentDisplayOptions.SnapToCellsMode = AppointmentSnapToCellsMode.Auto;
@@ -554,7 +554,7 @@ AppointmentFormEventArgs e)
 
 
 
-        private void AXShedulerControl_PopupMenuShowing(object sender, DevExpress.XtraScheduler.PopupMenuShowingEventArgs e)
+        private void AXSchedulerControl_PopupMenuShowing(object sender, DevExpress.XtraScheduler.PopupMenuShowingEventArgs e)
         {
             // The scheduler's default menu is discarded. The calendar control's items come first,
             // in their order, then the map, calendar print and activity report entries. Without a

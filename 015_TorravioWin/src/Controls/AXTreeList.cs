@@ -1770,7 +1770,7 @@ else if (p?.ToLower().StartsWith("dwg") == true)
 
                         if (col is AXDateTimeColumn)
                         {
-                            c.ColumnEdit = new AXRepositortyDateTime()
+                            c.ColumnEdit = new AXRepositoryDateTime()
                             {
                                 VistaDisplayMode = ((AXDateTimeColumn)col).IsWithTime ? DevExpress.Utils.DefaultBoolean.True : DevExpress.Utils.DefaultBoolean.False
                             };

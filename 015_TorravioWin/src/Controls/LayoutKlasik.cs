@@ -733,7 +733,7 @@ namespace Torravio.Win.Controls
                     try
                     {
                         item = new AXLayoutItemControl();
-                        ((AXLayoutItemControl)item).DataField = AXForm.GetDataFieldByMember(DragManager.DragDataSource, DragManager.DaragFieldName);
+                        ((AXLayoutItemControl)item).DataField = AXForm.GetDataFieldByMember(DragManager.DragDataSource, DragManager.DragFieldName);
                     }
                     catch (Exception ex)
                     {

@@ -17,7 +17,7 @@ namespace Torravio.Win.Dialogs
 
         IAXDataSource DragDataSource { get; }
 
-        string DaragFieldName { get; }
+        string DragFieldName { get; }
 
         void SetDragCursor(DragDropEffects effect);
     }
