@@ -648,11 +648,11 @@ public static class AplikaceHelper
 		// The settings cache is initialised first. When the logged-in user has no settings record
 		// yet, one is created with the company settings as its parent, marked as default, cached
 		// and saved.
-		Serializace? serializace = Serializace.CacheSerializaci.Where(x => x.Trida == NastaveniBase.TypSerialiazace && x.Uzivatel != null && x.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele).FirstOrDefault();
+		Serializace? serializace = Serializace.CacheSerializaci.Where(x => x.Trida == NastaveniBase.TypSerializace && x.Uzivatel != null && x.Uzivatel.Oid == Uzivatel.OidPrihlasenehoUzivatele).FirstOrDefault();
         if(serializace == null)
         {
 			Serializace.ZacniSledovatZmeny();
-			serializace = Serializace.DejNovouSerializaciObjektu("Uživatelské nastavení", NastaveniBase.TypSerialiazace);
+			serializace = Serializace.DejNovouSerializaciObjektu("Uživatelské nastavení", NastaveniBase.TypSerializace);
 			serializace.Uzivatel = Uzivatel.DejPrihlasenehoUzivatele(serializace.Session);
 			serializace.Vychozi = true;
 			serializace.Rodic = DejPodnikoveNastaveni();
@@ -669,10 +669,10 @@ public static class AplikaceHelper
 		Serializace.InicializaceSerializaci();
 		// Company settings are the record of the settings type that has no user. If none exists,
 		// one is created and cached but not saved here.
-		Serializace? serializace = Serializace.CacheSerializaci.Where(x => x.Trida == NastaveniBase.TypSerialiazace && x.Uzivatel == null).FirstOrDefault();
+		Serializace? serializace = Serializace.CacheSerializaci.Where(x => x.Trida == NastaveniBase.TypSerializace && x.Uzivatel == null).FirstOrDefault();
 		if (serializace == null)
 		{
-			serializace = Serializace.DejNovouSerializaciObjektu("Podnikové nastavení", NastaveniBase.TypSerialiazace);
+			serializace = Serializace.DejNovouSerializaciObjektu("Podnikové nastavení", NastaveniBase.TypSerializace);
 
 			Serializace.CacheSerializaci.Add(serializace);
 		}

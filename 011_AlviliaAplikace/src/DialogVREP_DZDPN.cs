@@ -83,17 +83,17 @@ namespace Alvilia.Aplikace
             }
 
             string podpisZam = HlavickoveUdaje.VariabilniSymbolSP;
-            string CentrlalniUlozisteCertPrivatni = string.Empty;
+            string CentralniUlozisteCertPrivatni = string.Empty;
 
             using (Session SX = SupervisorCore.GetSession())
             {
-                CentrlalniUlozisteCertPrivatni = SX.Query<CestaKSouboru>().Where(x => x.Kod == "komunikaceKomercniCertifikatPrivatni").FirstOrDefault()?.Cesta;
+                CentralniUlozisteCertPrivatni = SX.Query<CestaKSouboru>().Where(x => x.Kod == "komunikaceKomercniCertifikatPrivatni").FirstOrDefault()?.Cesta;
             }
 
             X509Certificate2 certifikat = null;
             X509Store store = new X509Store(StoreLocation.CurrentUser);
             // Without a saved choice the store is not searched and the message below is shown.
-            if (!string.IsNullOrEmpty(CentrlalniUlozisteCertPrivatni))
+            if (!string.IsNullOrEmpty(CentralniUlozisteCertPrivatni))
             {
                 store.Open(OpenFlags.ReadOnly);
                 X509Certificate2Collection svozistecertifikaty = store.Certificates;
@@ -110,7 +110,7 @@ namespace Alvilia.Aplikace
                     string certifikat1 = subjectParts.Where(x => x.Contains("CN")).FirstOrDefault()?.Split('=')[1] ?? cert.Subject;
                     string doBudeme = cert.NotAfter.ToString();
 
-                    if ((certifikat1 + ", " + zpracovatel + ", platnost do: " + doBudeme).Contains(CentrlalniUlozisteCertPrivatni))
+                    if ((certifikat1 + ", " + zpracovatel + ", platnost do: " + doBudeme).Contains(CentralniUlozisteCertPrivatni))
                     {
                         certifikat = cert;
                         break;

@@ -250,7 +250,7 @@ namespace Alvilia.Aplikace
             NastavDatumDoruceniZEmailu();
         }
 
-        private void DoplnUcet_cliked(object sender, EventArgs e)
+        private void DoplnUcet_clicked(object sender, EventArgs e)
         {
             if (FocusedDataObject is FakturaDosla fd)
             {
@@ -497,7 +497,7 @@ namespace Alvilia.Aplikace
         {
             base.GenerujMenu();
 
-            tlacitkoNactiUcetzMinuleFP = PridejTlacitkoAkce("DoplnUcet", this.DoplnUcet_cliked);
+            tlacitkoNactiUcetzMinuleFP = PridejTlacitkoAkce("DoplnUcet", this.DoplnUcet_clicked);
             tlacitkoNactiUcetzMinuleFP.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             tlacitkoNactiUcetzMinuleFP.ImageName = "Replace";
             tlacitkoNactiUcetzMinuleFP.Caption = "Načti účet podle předchozího dokladu";

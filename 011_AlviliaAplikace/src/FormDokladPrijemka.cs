@@ -334,17 +334,17 @@ namespace Alvilia.Aplikace
 
             // The first argument is a name; the caption shown to the user is set on the next
             // lines.
-            this.tlacITKODoplnCenuASlevu = this.PridejTlacitkoAkce("DoplnCeny", new EventHandler(this.doplnceny_cliked), null);
+            this.tlacITKODoplnCenuASlevu = this.PridejTlacitkoAkce("DoplnCeny", new EventHandler(this.doplnceny_clicked), null);
             this.tlacITKODoplnCenuASlevu.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacITKODoplnCenuASlevu.ImageName = "Replace";
             this.tlacITKODoplnCenuASlevu.Caption = "Doplň ceny a slevy podle historie";
 
-            this.tlacitkoDoplnVychoziLokaci = this.PridejTlacitkoAkce("DoplnLokaci", new EventHandler(this.doplnlokaci_cliked), null);
+            this.tlacitkoDoplnVychoziLokaci = this.PridejTlacitkoAkce("DoplnLokaci", new EventHandler(this.doplnlokaci_clicked), null);
             this.tlacitkoDoplnVychoziLokaci.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoDoplnVychoziLokaci.ImageName = "Home";
             this.tlacitkoDoplnVychoziLokaci.Caption = "Doplň výchozí lokaci";
 
-            this.tlacitkoImport = this.PridejTlacitkoAkce("tlacitkoImport", new EventHandler(this.import_cliked), null);
+            this.tlacitkoImport = this.PridejTlacitkoAkce("tlacitkoImport", new EventHandler(this.import_clicked), null);
             this.tlacitkoImport.ImageVisibility = AXControl.AXImageVisibilityEnum.Any;
             this.tlacitkoImport.ImageName = "Download";
             this.tlacitkoImport.Caption = "Import příjemky";
@@ -445,7 +445,7 @@ namespace Alvilia.Aplikace
 
 
 
-        private void import_cliked(object sender, EventArgs e)
+        private void import_clicked(object sender, EventArgs e)
         {
             try
             {
@@ -499,7 +499,7 @@ namespace Alvilia.Aplikace
             }
         }
 
-        private void doplnlokaci_cliked(object sender, EventArgs e)
+        private void doplnlokaci_clicked(object sender, EventArgs e)
         {
             Prijemka prjem = this.FocusedDataObject as Prijemka;
             if (prjem != null)
@@ -521,7 +521,7 @@ namespace Alvilia.Aplikace
                 prjem.PohybyProduktu.ResumeChangedEvents();
             }
         }
-        private void doplnceny_cliked(object sender, EventArgs e)
+        private void doplnceny_clicked(object sender, EventArgs e)
         {
             IAXDataDescription data = this.FocusedDataObject as IAXDataDescription;
 

@@ -53,7 +53,7 @@ namespace Alvilia.Aplikace
             // Kept in a field so the custom criteria handler can be attached; the handler replaces
             // the plain equality on the subject.
             podminkaNaSubjekt = this.Podminky.PridejPodminku<Subjekt>("DluznikSubjekt", "Subjekt", "Subjekt", VariantaPodminkySestavyEnum.Where);
-            podminkaNaSubjekt.CustomCriteria += FormSestavaSadloOperatvni_CustomCriteria;
+            podminkaNaSubjekt.CustomCriteria += FormSestavaSaldoOperativni_CustomCriteria;
 
             this.Podminky.PridejPodminku<string>("DluznikNazev", "NazevSubjektu", "Obchodní název", VariantaPodminkySestavyEnum.Where);
             // Filters through the subject's company record, so items whose subject has no company
@@ -105,7 +105,7 @@ namespace Alvilia.Aplikace
             this.Add(this.checkZalohy);
         }
 
-        private void FormSestavaSadloOperatvni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
+        private void FormSestavaSaldoOperativni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
             if (this.Podminky.JePodminkaVybrana("DluznikSubjekt"))
             {

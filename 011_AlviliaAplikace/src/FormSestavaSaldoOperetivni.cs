@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
             podminkaNaSubjekt = Podminky.PridejPodminku<Subjekt>("DluznikSubjekt", "PolozkaSalda.Subjekt", "Subjekt", VariantaPodminkySestavyEnum.Where);
             // The subject condition builds its own criteria in the handler below instead of a
             // plain comparison on PolozkaSalda.Subjekt.
-            podminkaNaSubjekt.CustomCriteria += FormSestavaSadloOperatvni_CustomCriteria;
+            podminkaNaSubjekt.CustomCriteria += FormSestavaSaldoOperativni_CustomCriteria;
             Podminky.PridejPodminku<string>("DluznikNazev", "PolozkaSalda.NazevSubjektu", "Obchodní název", VariantaPodminkySestavyEnum.Where);
             Podminky.PridejPodminku<string>("DluznikIco", "PolozkaSalda.Subjekt.Firma.Ico", "Ičo", VariantaPodminkySestavyEnum.Where);
             Podminky.PridejPodminku<DateTime>("DatumZapisu", "PolozkaSalda.DatumZapisu", "Ze dne", VariantaPodminkySestavyEnum.Where);
@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace
 
         }
 
-        private void FormSestavaSadloOperatvni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
+        private void FormSestavaSaldoOperativni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
             if (Podminky.JePodminkaVybrana("DluznikSubjekt"))
             {

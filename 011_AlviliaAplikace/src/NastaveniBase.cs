@@ -52,9 +52,9 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// A shared constant, so every settings subclass reports the same serialization type.
         /// </summary>
-        public static string TypSerialiazace => "NastaveniProgramu";
+        public static string TypSerializace => "NastaveniProgramu";
 
-        public string SerializationType => TypSerialiazace;
+        public string SerializationType => TypSerializace;
 
         #endregion
     }

@@ -50,7 +50,7 @@ namespace Alvilia.Win
 
                 if (this.aXControl.Form is FormNastenkaDochazky form)
                 {
-                    form.MenuItemClicked += Form_SelectedTabChaged;
+                    form.MenuItemClicked += Form_SelectedTabChanged;
                     form.Refreshdata += Form_Refreshdata;
                 }
 
@@ -65,7 +65,7 @@ namespace Alvilia.Win
         /// <summary>
         /// A shortcut button of the attendance board (its Tag is the task it stands for) opens that task.
         /// </summary>
-        private void Form_SelectedTabChaged(object sender, EventArgs e)
+        private void Form_SelectedTabChanged(object sender, EventArgs e)
         {
             if ((sender as AXMenuButton)?.Tag is IAXTask task)
                 AXFormHlavniRibbon.Naviguj(new IAXNavigationEventArgs { SelectedTask = task });

@@ -6,7 +6,7 @@ namespace Alvilia.Win
     /// One selectable row per allowed parameter value; HodnotaParametr must be set before Hodnota
     /// or Parametr is read.
     /// </summary>
-    public class GenerovaniVariatyProduktu
+    public class GenerovaniVariantyProduktu
     {
         public PripustnaHodnotaParametruProduktu HodnotaParametr { get; set; }
         public string Hodnota 

@@ -128,7 +128,7 @@ namespace Alvilia.Win
         void UpdateGrid()
         {
 
-            var list = new List<GenerovaniVariatyProduktu>();
+            var list = new List<GenerovaniVariantyProduktu>();
             var gv = gridView1;
             gv.BeginUpdate();
             gv.Columns.Clear();
@@ -146,7 +146,7 @@ namespace Alvilia.Win
             {
                 foreach (var hp in p.PripustneHodnoty)
                 {
-                    list.Add(new GenerovaniVariatyProduktu()
+                    list.Add(new GenerovaniVariantyProduktu()
                     {
                         HodnotaParametr = hp,
                         Zatrzeno = Produkt.Varianty.Any(y => y.HodnotyParametru.Any(x => x.HodnotaVybrana?.Oid == hp.Oid))
@@ -538,7 +538,7 @@ namespace Alvilia.Win
         {
             if (Produkt != null)
             {
-                if (gridView1.DataSource is List<GenerovaniVariatyProduktu> list)
+                if (gridView1.DataSource is List<GenerovaniVariantyProduktu> list)
                 {
 
                     // Rows are grouped by parameter so each addpar call adds one dimension to the

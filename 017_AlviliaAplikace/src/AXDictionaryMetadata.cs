@@ -123,7 +123,7 @@ namespace Alvilia.Aplikace
 			}
 			return strategie?.Strategie ?? di?.Strategie ??"";
 		}
-		private string NazevStrategieNacitniDat()
+		private string NazevStrategieNacitaniDat()
 		{
 			return Logika;
 		}
@@ -309,11 +309,11 @@ namespace Alvilia.Aplikace
 									// A record is created only when none matched or the match was
 									// found under a different name, so a fallback strategy of
 									// another logic is not overwritten.
-									if (oldstrategienacitani == null || oldstrategienacitani.Nazev != this.NazevStrategieNacitniDat())
+									if (oldstrategienacitani == null || oldstrategienacitani.Nazev != this.NazevStrategieNacitaniDat())
 									{
 										oldstrategienacitani = new Aplikace.StrategieNacitaniDat(StrategieSession)
 										{
-											Nazev = this.NazevStrategieNacitniDat()
+											Nazev = this.NazevStrategieNacitaniDat()
 										};
 										if (this.UrcujiciTypDatLogiky != null)
 										{

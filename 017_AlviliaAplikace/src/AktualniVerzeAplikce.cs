@@ -5,7 +5,7 @@ namespace Alvilia.Aplikace
     /// <summary>
     /// Glob\u00e1ln\u00ed prom\u011bnn\u00e1 \u00fadaj\u016f o aktu\u00e1ln\u00ed verzi aplikace
     /// </summary>
-    public static class AktualniVerzeAplikce
+    public static class AktualniVerzeAplikace
     {
         /// <summary>
         /// Four-part version: major 26, minor 10, build 10, revision 1430.

@@ -561,8 +561,8 @@ namespace Alvilia.Aplikace
                     {
                         // The minimum wage is scaled to the days in employment. For example, 10 of
                         // 30 days off gives 2/3 of MP.MinimalniMzda, rounded up.
-                        decimal PodilNaPracovaniDobe = (dniVMesici - dniPoMinimalniMzde) / dniVMesici;
-                        decimal NynijsiMimalniMzda = Math.Ceiling(MP.MinimalniMzda * PodilNaPracovaniDobe);
+                        decimal PodilNaPracovniDobe = (dniVMesici - dniPoMinimalniMzde) / dniVMesici;
+                        decimal NynijsiMimalniMzda = Math.Ceiling(MP.MinimalniMzda * PodilNaPracovniDobe);
                         decimal DoplatekDoMMZ = 0;
 
                         // A negative base counts as zero. The top-up is split by who pays: both

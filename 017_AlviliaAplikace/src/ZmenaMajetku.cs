@@ -57,22 +57,22 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                string LablelText = "";
+                string LabelText = "";
                 switch (DruhDokladu)
                 {
                     case DruhZmenovehoDokladuMajetkuEnum.Zařazení:
-                        LablelText = "Zařadit majetek";
+                        LabelText = "Zařadit majetek";
                         break;
                     case DruhZmenovehoDokladuMajetkuEnum.Technické_zhodnocení:
-                        LablelText = "Zhodnotit majetek";
+                        LabelText = "Zhodnotit majetek";
                         break;
                     case DruhZmenovehoDokladuMajetkuEnum.Oddělení:
-                        LablelText = "Z majetku";
+                        LabelText = "Z majetku";
                         break;
                     default:
                         break;
                 }
-                return LablelText;
+                return LabelText;
             }
         }
 
@@ -86,14 +86,14 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                string LablelText = "";
+                string LabelText = "";
 
                 if (DruhDokladu == DruhZmenovehoDokladuMajetkuEnum.Oddělení)
                 {
-                    LablelText = "Na majetek";
+                    LabelText = "Na majetek";
                 }
 
-                return LablelText;
+                return LabelText;
             }
         }
 

@@ -733,13 +733,13 @@ namespace Alvilia.Aplikace.Forms
                 }
                 if (_Tabulka != null)
                 {
-                    _Tabulka.SelectedDataObjectsChanged -= new EventHandler(_Tabulka_SelectedDataChaged);
+                    _Tabulka.SelectedDataObjectsChanged -= new EventHandler(_Tabulka_SelectedDataChanged);
                     _Tabulka.CustomDoubleClick -= _Tabulka_CustomDoubleClick;
                 }
                 _Tabulka = value;
                 if (_Tabulka != null)
                 {
-                    _Tabulka.SelectedDataObjectsChanged += new EventHandler(_Tabulka_SelectedDataChaged);
+                    _Tabulka.SelectedDataObjectsChanged += new EventHandler(_Tabulka_SelectedDataChanged);
                     _Tabulka.CustomDoubleClick += _Tabulka_CustomDoubleClick;
                     _Tabulka.ActAsLookUp = FormJakoHledacek;
                 }
@@ -759,7 +759,7 @@ namespace Alvilia.Aplikace.Forms
             }
         }
 
-        void _Tabulka_SelectedDataChaged(object sender, System.EventArgs e)
+        void _Tabulka_SelectedDataChanged(object sender, System.EventArgs e)
         {
             OnSelectedDataObjectsChanged();
         }

@@ -55,7 +55,7 @@ namespace Alvilia.Komunikace
         /// Control characters are swapped for readable tags before logging. A logging failure is
         /// reported and swallowed so that it never aborts a payment.
         /// </summary>
-        private void LogComunication(string message, string direction)
+        private void LogCommunication(string message, string direction)
         {
             try
             {
@@ -106,7 +106,7 @@ namespace Alvilia.Komunikace
             // Send request
             byte[] data = Encoding.GetEncoding(1250).GetBytes(requestStr);
             await _networkStream.WriteAsync(data, 0, data.Length);
-            LogComunication(requestStr,"Send");
+            LogCommunication(requestStr,"Send");
             
             GpeMessage? result = null;
             // The first reply must arrive within 15 s. After any confirmation or activity frame,
@@ -186,7 +186,7 @@ namespace Alvilia.Komunikace
                 }
                 // Just parse the response
                 var responseMsg = await completedTask;
-                LogComunication(responseMsg, "Recv");
+                LogCommunication(responseMsg, "Recv");
                 gpeResponse = GpeParser.Parse(responseMsg, transactionTime);
                 if (gpeResponse is GpeConfirmationResponse)
                 {
@@ -235,7 +235,7 @@ namespace Alvilia.Komunikace
             string ackRequestStr = ackRequest.Serialize();
             data = Encoding.GetEncoding(1250).GetBytes(ackRequestStr);
             await _networkStream.WriteAsync(data, 0,data.Length);
-            LogComunication(ackRequestStr, "Send");
+            LogCommunication(ackRequestStr, "Send");
 
             // Parse response
             if (gpeResponse is GpeErrorResponse) { 

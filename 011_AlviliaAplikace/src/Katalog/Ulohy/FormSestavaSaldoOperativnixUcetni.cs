@@ -37,7 +37,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             this.Add(dateControlKeDni);
 
             Podminky.PridejPodminku<string>("KodPolozky", "PolozkaSalda.Polozka", "Položka", VariantaPodminkySestavyEnum.Where, null);
-            Podminky.PridejPodminku<Subjekt>("DluznikSubjekt", "PolozkaSalda.Subjekt", "Subjekt", VariantaPodminkySestavyEnum.Where, null, null).CustomCriteria += this.FormSestavaSadloOperatvni_CustomCriteria;
+            Podminky.PridejPodminku<Subjekt>("DluznikSubjekt", "PolozkaSalda.Subjekt", "Subjekt", VariantaPodminkySestavyEnum.Where, null, null).CustomCriteria += this.FormSestavaSaldoOperativni_CustomCriteria;
             Podminky.PridejPodminku<string>("DluznikNazev", "PolozkaSalda.NazevSubjektu", "Obchodní název", VariantaPodminkySestavyEnum.Where, null);
             Podminky.PridejPodminku<string>("DluznikIco", "PolozkaSalda.Subjekt.Firma.Ico", "Ičo", VariantaPodminkySestavyEnum.Where, null);
             Podminky.PridejPodminku<DateTime>("DatumZapisu", "PolozkaSalda.DatumZapisu", "Ze dne", VariantaPodminkySestavyEnum.Where, null);
@@ -64,7 +64,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
         }
 
-        private void FormSestavaSadloOperatvni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
+        private void FormSestavaSaldoOperativni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
         {
             if (Podminky.JePodminkaVybrana("DluznikSubjekt"))
             {

@@ -36,7 +36,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 			Podminky.PridejPodminku<string>("KodPolozky", "Polozka", "Položka");
 			// The subject filter uses custom criteria so that it matches rows whose Subjekt or
 			// Subjekt.PravniSubjekt equals the chosen subject, not only the direct Subjekt.
-			Podminky.PridejPodminku<Subjekt>("DluznikSubjekt", "Subjekt", "Subjekt").CustomCriteria += FormSestavaSadloOperatvni_CustomCriteria;
+			Podminky.PridejPodminku<Subjekt>("DluznikSubjekt", "Subjekt", "Subjekt").CustomCriteria += FormSestavaSaldoOperativni_CustomCriteria;
 			Podminky.PridejPodminku<string>("DluznikNazev", "NazevSubjektu", "Obchodní název");
 			Podminky.PridejPodminku<string>("DluznikIco", "Subjekt.Firma.Ico", "Ičo");
 			Podminky.PridejPodminku<DateTime>("DatumZapisu", "DatumZapisu", "Ze dne");
@@ -61,7 +61,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 			SplatnostKeDni = DateTime.Today;
 		}
 
-		private void FormSestavaSadloOperatvni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
+		private void FormSestavaSaldoOperativni_CustomCriteria(object sender, CustomCriteriaEventArgs e)
 		{
 			if (Podminky.JePodminkaVybrana("DluznikSubjekt"))
 			{
