@@ -897,8 +897,7 @@ namespace Alvilia.Aplikace
             // note is trimmed, and null parts print as empty.
             string format = "{1}{2}{3}";
             object[] param = { Produkt?.Kod, Cislo, VyrobniCislo == null ? null : " vč. " + VyrobniCislo, Poznamka == null ? null : " (" + Poznamka.Trim() + ")" };
-            var ret = string.Format(format, param);
-            return ret;
+            return string.Format(format, param);
         }
 
         public override string DejDlouhyPopis()
@@ -907,8 +906,7 @@ namespace Alvilia.Aplikace
             // "Vrtačka" and Poznamka "x" give "S1 vč. V9 Vrtačka x".
             string format = "{1}{3} {0} {2}";
             object[] param = { Produkt?.Nazev, Cislo, Poznamka, VyrobniCislo == null ? null : " vč. " + VyrobniCislo };
-            var ret = string.Format(format, param);
-            return ret;
+            return string.Format(format, param);
         }
 
         public override List<object> DejObjektyKlicovychSlov(bool detailni = true)

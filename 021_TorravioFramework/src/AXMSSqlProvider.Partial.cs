@@ -45,8 +45,7 @@ namespace Torravio.Framework
         
         protected override System.Data.IDbCommand CreateCommand(Query query)
         {
-            var dbcommand = base.CreateCommand(query);
-            return dbcommand;
+            return base.CreateCommand(query);
 
         }
         /// <summary>

@@ -22,8 +22,7 @@ public class AXMSSqlProvider : MSSqlConnectionProvider{
 
     public bool RozhodniJeDatovySklad(string sqlfrom){
         // A FROM clause containing "ds_" in any case marks the query as a warehouse query.
-        var result = sqlfrom?.ToLower().Contains("ds_") == true;
-        return result;
+        return sqlfrom?.ToLower().Contains("ds_") == true;
     }
 
     public static bool CacheXPObjectTypeTable{ get; set; } = true;
@@ -40,8 +39,7 @@ public class AXMSSqlProvider : MSSqlConnectionProvider{
     }
 
     protected override IDbCommand CreateCommand(Query query){
-        var ret = base.CreateCommand(query);
-        return ret;
+        return base.CreateCommand(query);
     }
 
     public override string FormatTable(string schema, string tableName, string tableAlias){
