@@ -110,8 +110,8 @@ namespace Alvilia.Aplikace
 
         public override IEnumerable GetCategories()
         {
-            AXMetadata metaataData = SupervisorCore.GetMetadata(typeof(C));
-            if (metaataData != null)
+            AXMetadata metadataData = SupervisorCore.GetMetadata(typeof(C));
+            if (metadataData != null)
             {
                 var xPView = new XPView(DataSpace, typeof(C));
                 var suggestedRights = DataSpace.GetIAXObjectRights(typeof(C));
@@ -119,14 +119,14 @@ namespace Alvilia.Aplikace
                 xPView.Criteria = Criteria;
                 xPView.AddProperty("Oid", "Oid");
                 xPView.AddProperty("ThisString", "ThisString");
-                var clenPoradi = metaataData.GetMemberRecursive("Poradi");
+                var clenPoradi = metadataData.GetMemberRecursive("Poradi");
                 if (clenPoradi != null && clenPoradi.IsPersistent)
                 {
                     xPView.AddProperty("Poradi", "Poradi", false, false, SortDirection.Ascending);
                 }
-                if (metaataData.HasTreeStructure && !string.IsNullOrWhiteSpace(metaataData.TreeParentMember.Name))
+                if (metadataData.HasTreeStructure && !string.IsNullOrWhiteSpace(metadataData.TreeParentMember.Name))
                 {
-                    string parentOid = metaataData.TreeParentMember.Name + ".Oid";
+                    string parentOid = metadataData.TreeParentMember.Name + ".Oid";
                     xPView.AddProperty("ParentOid", parentOid);
                 }
 

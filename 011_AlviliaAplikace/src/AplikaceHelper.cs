@@ -312,7 +312,7 @@ public static class AplikaceHelper
 	/// Waiting is hidden before the folder dialog opens, so the dialog is not covered. Only Soubor
 	/// entries are downloaded, and files with no current version are skipped.
 	/// </summary>
-	public static void Stahnout(params IAXDataDescription?[] soboryNeboSlozky)
+	public static void Stahnout(params IAXDataDescription?[] souboryNeboSlozky)
 	{
         FolderBrowserDialog fbd = new FolderBrowserDialog();
         SupervisorCore.HideWaitForm();
@@ -321,7 +321,7 @@ public static class AplikaceHelper
             DirectoryInfo slozka = new DirectoryInfo(fbd.SelectedPath);
             using Session s = SupervisorCore.GetSession();
 
-			foreach (IAXDataDescription? ds in soboryNeboSlozky)
+			foreach (IAXDataDescription? ds in souboryNeboSlozky)
             {
                 if (ds.DataType == typeof(Soubor))
                 {
@@ -344,7 +344,7 @@ public static class AplikaceHelper
 
 					// The user is asked whether to open the file only when a single item is
 					// downloaded. The download is started without being awaited.
-					vs.StahnoutAsync(slozka.FullName, soboryNeboSlozky.Length > 1 ? DotazatSeNaOtevreniPoStahnutiEnum.Ne : DotazatSeNaOtevreniPoStahnutiEnum.Ano);
+					vs.StahnoutAsync(slozka.FullName, souboryNeboSlozky.Length > 1 ? DotazatSeNaOtevreniPoStahnutiEnum.Ne : DotazatSeNaOtevreniPoStahnutiEnum.Ano);
                 }
             }
 		}

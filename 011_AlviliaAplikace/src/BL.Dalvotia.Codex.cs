@@ -52,17 +52,17 @@ public static class BLDalvotia
         {
             string parametrExternalRecordId =
                 parametrXml.Attributes().FirstOrDefault(x => x.Name.LocalName == "sExternalRecordId")?.Value;
-            string paramterKod = parametrXml.Attributes().FirstOrDefault(x => x.Name.LocalName == "sCode")?.Value;
+            string parameterKod = parametrXml.Attributes().FirstOrDefault(x => x.Name.LocalName == "sCode")?.Value;
             // Takes the first Bodies child only; a missing Bodies makes body null and the next
             // line throws.
             XElement body = parametrXml.Elements().FirstOrDefault(x => x.Name.LocalName == "Bodies")?.Elements().First();
             string parametrNazev =
                 body.Attributes().FirstOrDefault(x => x.Name.LocalName == "sName")?.Value;
-            ParametrProduktu p = parametryProduktu.Find(paramterKod);
+            ParametrProduktu p = parametryProduktu.Find(parameterKod);
             if (p is null)
             {
-                p = new ParametrProduktu(d) { Kod = paramterKod };
-                parametryProduktu.Add(paramterKod, p);
+                p = new ParametrProduktu(d) { Kod = parameterKod };
+                parametryProduktu.Add(parameterKod, p);
                 
             }
 

@@ -2053,11 +2053,11 @@ namespace Alvilia.Aplikace
 				col2.Filter = null;
 				uow.CommitChanges();
 				var psrrs = Resources.psc;
-				foreach (var polzkaRadky in psrrs.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
+				foreach (var polozkaRadky in psrrs.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					// Column 1 is the postcode, 2 the name, 4 the district name and 5 the
 					// municipality.
-					var dadrp = polzkaRadky.Split(new string[] { "\t" }, StringSplitOptions.None);
+					var dadrp = polozkaRadky.Split(new string[] { "\t" }, StringSplitOptions.None);
 					i++;
 					var psk = new DS_Posta(uow);
 					psk.Psc = dadrp[1];

@@ -709,9 +709,9 @@ namespace Alvilia.Aplikace
                                 // начинаем ценики
                                 foreach (var prvek in cenikyVsloupcich)
                                 {
-                                    int sloupeceCeniku = prvek.Key;
+                                    int sloupceCeniku = prvek.Key;
                                     decimal lcCena = 0;
-                                    cell = worksheet.Cells[i, sloupeceCeniku].Value;
+                                    cell = worksheet.Cells[i, sloupceCeniku].Value;
                                     if (cell.IsNumeric)
                                     {
                                         // NumericValue is a double; converting to decimal can

@@ -455,7 +455,7 @@ namespace Alvilia.Aplikace
                 }
 
                 Ucet ucetMajetku = null;
-                Ucet ucetPorizni = null;
+                Ucet ucetPorizeni = null;
                 Ucet ucetOpravky = null;
                 Ucet ucetOdpisy = null;
                 Ucet ucetProdej = null;
@@ -464,7 +464,7 @@ namespace Alvilia.Aplikace
                     ucetMajetku = datovyProstor.Session.Query<Ucet>().FirstOrDefault(x => x.Kod == majetek.UcetMajetku);
 
                 if (!string.IsNullOrWhiteSpace(majetek.UcetPorizeni))
-                    ucetPorizni = datovyProstor.Session.Query<Ucet>().FirstOrDefault(x => x.Kod == majetek.UcetPorizeni);
+                    ucetPorizeni = datovyProstor.Session.Query<Ucet>().FirstOrDefault(x => x.Kod == majetek.UcetPorizeni);
 
                 if (!string.IsNullOrWhiteSpace(majetek.UcetOpravky))
                     ucetOpravky = datovyProstor.Session.Query<Ucet>().FirstOrDefault(x => x.Kod == majetek.UcetOpravky);
@@ -506,7 +506,7 @@ namespace Alvilia.Aplikace
                     OpravkyMesicneProcent = majetek.OdpisProcentoZaMesic,
 
                     Ucet = ucetMajetku,
-                    UcetPorizeni = ucetPorizni,
+                    UcetPorizeni = ucetPorizeni,
                     UcetOpravky = ucetOpravky,
                     UcetOdpisy = ucetOdpisy,
                     UcetProdej = ucetProdej

@@ -722,13 +722,13 @@ public partial class BLImporty
                                 zapis701dal.KurzMeny = Convert.ToSingle(lnKurz);
                             }
 
-                            int iRadkuSucet = 0;
+                            int iRadkuSoucet = 0;
                             // Line numbers continue from the highest MD line already in the same
                             // Zapis. The first line is 1, then 2, and so on.
-                            iRadkuSucet = ucetniDoklad.UcetniZapisy.Where(x => x.Strana == StranaObratuUctuEnum.MD && x.Zapis == zapis701dal.Zapis).Max(x => (int?)x.Radek) ?? 0;
+                            iRadkuSoucet = ucetniDoklad.UcetniZapisy.Where(x => x.Strana == StranaObratuUctuEnum.MD && x.Zapis == zapis701dal.Zapis).Max(x => (int?)x.Radek) ?? 0;
 
                             UcetniZapis zapis = new UcetniZapis(datovyProstor);
-                            zapis.Radek = iRadkuSucet + 1;
+                            zapis.Radek = iRadkuSoucet + 1;
                             zapis.Doklad = ucetniDoklad;
                             zapis.Zapis = zapis701dal.Zapis;
                             zapis.Datum = radaUD.UcetniRok.DatumOd;
@@ -795,11 +795,11 @@ public partial class BLImporty
                                 zapis701md.KurzMeny = Convert.ToSingle(lnKurz);
                             }
 
-                            int iRadkuSucet = 0;
-                            iRadkuSucet = ucetniDoklad.UcetniZapisy.Where(x => x.Strana == StranaObratuUctuEnum.Dal && x.Zapis == zapis701md.Zapis).Max(x => (int?)x.Radek) ?? 0;
+                            int iRadkuSoucet = 0;
+                            iRadkuSoucet = ucetniDoklad.UcetniZapisy.Where(x => x.Strana == StranaObratuUctuEnum.Dal && x.Zapis == zapis701md.Zapis).Max(x => (int?)x.Radek) ?? 0;
 
                             UcetniZapis zapis = new UcetniZapis(datovyProstor);
-                            zapis.Radek = iRadkuSucet + 1;
+                            zapis.Radek = iRadkuSoucet + 1;
                             zapis.Doklad = ucetniDoklad;
                             zapis.Zapis = zapis701md.Zapis;
                             zapis.Datum = radaUD.UcetniRok.DatumOd;

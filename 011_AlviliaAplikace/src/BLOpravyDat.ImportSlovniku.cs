@@ -60,21 +60,21 @@ public partial class BLOpravyDat
                     // and it has the same product and the same excise amount. This must run before
                     // item.SpotrebniDan is zeroed, because the comparison reads the original
                     // value.
-                    var faktruyVystaveneSpravne = session.Query<RadekFakturyVystavene>().Where(x =>
+                    var fakturyVystaveneSpravne = session.Query<RadekFakturyVystavene>().Where(x =>
                         x.Skupina.Podklad != null && x.Skupina.Podklad.Oid == item.Doklad.Oid &&
                         x.Produkt == item.Produkt && x.SpotrebniDan == item.SpotrebniDan).ToList();
                     
                     // Movements with no matching invoice line are written to the report without an
                     // invoice reference.
-                    if (faktruyVystaveneSpravne.Count() == 0)
+                    if (fakturyVystaveneSpravne.Count() == 0)
                     {
                         pocetZadny++;
                         radky += item.Doklad.ThisString + " sklad "+item.Sklad.Kod +" Dp "+ item.DP.Kod +" produkt "+ item.Produkt.ThisString + System.Environment.NewLine;
                     }
-                    else if (faktruyVystaveneSpravne.Count()==1)
+                    else if (fakturyVystaveneSpravne.Count()==1)
                     {
                         jeden++;
-                        var radek = faktruyVystaveneSpravne.FirstOrDefault();
+                        var radek = fakturyVystaveneSpravne.FirstOrDefault();
                         radky += radek.Faktura.ThisString + " - " + item.Doklad.ThisString + " sklad " + item.Sklad.Kod +
                                  " Dp " + item.DP.Kod + " produkt " + item.Produkt.ThisString + System.Environment.NewLine;
 
@@ -264,11 +264,11 @@ Parallel.ForEach(results.ResultSet.FirstOrDefault().Rows, parallelOptions, row =
         {
             // The program settings are stored as XML in the Serializace record named after the
             // NastaveniProgramu class and are deserialized by Load.
-            var vComdataSerizalizace = prostor.Query<Serializace>().FirstOrDefault(x => x.Trida == nameof(NastaveniProgramu));
+            var vComdataSerializace = prostor.Query<Serializace>().FirstOrDefault(x => x.Trida == nameof(NastaveniProgramu));
                 
             var nastaveni = new NastaveniProgramu()
             {
-                XMLSerialization = vComdataSerizalizace.XmlSerialization
+                XMLSerialization = vComdataSerializace.XmlSerialization
             };
                 
             nastaveni.Load();
@@ -352,7 +352,7 @@ Parallel.ForEach(results.ResultSet.FirstOrDefault().Rows, parallelOptions, row =
                     var TucnePismo = fields[22];
                     var SesikmePismo = fields[23];
                     var PodtrzenyText = fields[24];
-                    var PrechazejiciText = fields[25];
+                    var PredchazejiciText = fields[25];
                     var Ramecek = fields[26];
                     var Uzivatel = fields[27];
 
@@ -409,7 +409,7 @@ Parallel.ForEach(results.ResultSet.FirstOrDefault().Rows, parallelOptions, row =
                     prvek.Sikme = SikmyText == "Y" ? true : false;
                     prvek.Tucne = TucnePismo == "Y" ? true : false;
                     prvek.PodtrzeneS = PodtrzenyText == "Y" ? true : false;
-                    prvek.Presunuti = PrechazejiciText == "Y" ? true : false;
+                    prvek.Presunuti = PredchazejiciText == "Y" ? true : false;
                     prvek.Ramecek = Ramecek == "Y" ? true : false;
 
                     prostor.Save();

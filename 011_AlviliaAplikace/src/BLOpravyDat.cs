@@ -427,10 +427,10 @@ namespace Alvilia.Aplikace
 
                 // This query is evaluated after the first pass has saved, so it sees the movements
                 // created there.
-                var saldaFakturyDodavatelke = ds.Query<PolozkaSaldokonta>()
+                var saldaFakturyDodavatele = ds.Query<PolozkaSaldokonta>()
                     .Where(x => (x.JePohledavka || x.JeZavazek) && x.Vyrovnana && x.ZuctovanoDal != 0 && !x.JeDodana);
 
-                foreach (PolozkaSaldokonta polozka in saldaFakturyDodavatelke.ToList())
+                foreach (PolozkaSaldokonta polozka in saldaFakturyDodavatele.ToList())
                 {
                     decimal castka = polozka.CastkaZbyvaDodat;
                     // The side rules here are the reverse of those for the unpaid pass, so the

@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace
 		{
 			using (var S = SupervisorCore.GetSession())
 			{
-				var zaporneSkldoveKarty = new List<SkladovaKarta>();
+				var zaporneSkladoveKarty = new List<SkladovaKarta>();
 				var pocetZmenenychCen = 0;
 				var vanue = true;
 				var informace = (string?)null;
@@ -400,9 +400,9 @@ namespace Alvilia.Aplikace
 											// ends unsuccessful.
 											if (AXMath.Round(karta.ZustatekMnozstvi, 3) < 0)
 											{ // vymazal by se muj stav :(...dej jine zaporne
-												if (zaporneSkldoveKarty.Where(x => x.Polozka.Oid == karta.Polozka.Oid && x.Sklad.Oid == pohyb.Sklad.Oid).Count() == 0)
+												if (zaporneSkladoveKarty.Where(x => x.Polozka.Oid == karta.Polozka.Oid && x.Sklad.Oid == pohyb.Sklad.Oid).Count() == 0)
 												{
-													zaporneSkldoveKarty.Add(karta);
+													zaporneSkladoveKarty.Add(karta);
 												}
 											}
 											pohyb.Save();
@@ -583,9 +583,9 @@ namespace Alvilia.Aplikace
 											}
 											if (AXMath.Round(karta.ZustatekMnozstvi, 3) < 0)
 											{ // vymazal by se muj stav :(...dej jine zaporne
-												if (zaporneSkldoveKarty.Where(x => x.Polozka.Oid == karta.Polozka.Oid && x.Sklad.Oid == pohyb.Sklad.Oid).Count() == 0)
+												if (zaporneSkladoveKarty.Where(x => x.Polozka.Oid == karta.Polozka.Oid && x.Sklad.Oid == pohyb.Sklad.Oid).Count() == 0)
 												{
-													zaporneSkldoveKarty.Add(karta);
+													zaporneSkladoveKarty.Add(karta);
 												}
 											}
 										}
@@ -621,9 +621,9 @@ namespace Alvilia.Aplikace
 					{
 						excelSpravcePolotovaru.SaveDocument(jmenoSouboruProtokol, DocumentFormat.Xlsx);
 					}
-					if (zaporneSkldoveKarty.Count > 0)
+					if (zaporneSkladoveKarty.Count > 0)
 					{
-						foreach (var zSK in zaporneSkldoveKarty.OrderBy(x => x.Polozka.ThisString))
+						foreach (var zSK in zaporneSkladoveKarty.OrderBy(x => x.Polozka.ThisString))
 						{
 							informace += $"Výdej do mínusu: Produkt {zSK.Polozka.ThisString} Sklad {zSK.Sklad.ThisString}{Environment.NewLine}";
 						}

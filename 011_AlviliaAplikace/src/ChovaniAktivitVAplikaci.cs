@@ -297,14 +297,14 @@ namespace Alvilia.Aplikace
 					}.Then(x => x.Clicked += priorita_Clicked));
 					if (pravoEditace)
 					{
-						var menuKateorie = new AXMenu(tabulka.Form)
+						var menuKategorie = new AXMenu(tabulka.Form)
 						{
 							Caption = "Kategorie", Enabled = true, ShowMode = AXMenuItem.MenuShowModeEnum.QuickPreview
 						};
-						menu.Add(menuKateorie);
+						menu.Add(menuKategorie);
 						foreach (var data in KategorieDict)
 						{
-							menuKateorie.Items.Add(new AXMenuButton(tabulka.Form)
+							menuKategorie.Items.Add(new AXMenuButton(tabulka.Form)
 							{
 								Caption = data.Value.Item1, Enabled = true, SmallImage = data.Value.Item2,
 								Tag = new Tuple<IEnumerable<int>, int>(aktivity, data.Key)

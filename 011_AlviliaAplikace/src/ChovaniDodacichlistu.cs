@@ -2107,7 +2107,7 @@ namespace Alvilia.Aplikace
             }
         }
 
-        public static async Task TiskStiku(int oid)
+        public static async Task TiskStitku(int oid)
         {
             using var session = SupervisorCore.GetTSSession();
             try

@@ -218,7 +218,7 @@ namespace Alvilia.Aplikace
                         // Key for rows without a series: product, warehouse and location, with 0
                         // standing in for a missing warehouse or location. Rows with the same key
                         // from different counts are merged into one row.
-                        var domInvetury = new Dictionary<(int produktOid, int skladOid, int lokace), RadekInventuryZasob>();//radek ve výsledné inventuře podle skladu a lokace
+                        var domInventury = new Dictionary<(int produktOid, int skladOid, int lokace), RadekInventuryZasob>();//radek ve výsledné inventuře podle skladu a lokace
                         // Rows that carry a series are keyed by the series alone. Their warehouse
                         // and location do not split them.
                         var domlSeriei = new Dictionary<int, RadekInventuryZasob>();//radek ve výsledné inventuře podle serie
@@ -234,7 +234,7 @@ namespace Alvilia.Aplikace
                             {
                                 var skladOid = radek.Sklad?.Oid ?? 0;
                                 var lokaceOid = radek.Lokace?.Oid ?? 0;
-                                domInvetury[(produkt.Oid, skladOid, lokaceOid)] = radek;
+                                domInventury[(produkt.Oid, skladOid, lokaceOid)] = radek;
                             }
                         }
                         Sklad skladInventury = null;
@@ -327,7 +327,7 @@ namespace Alvilia.Aplikace
                                         var skladOid = radek.Sklad?.Oid ?? 0;
                                         var lokaceOid = radek.Lokace?.Oid ?? 0;
 
-                                        if (!domInvetury.TryGetValue((produkt.Oid,skladOid,lokaceOid), out var polozka))
+                                        if (!domInventury.TryGetValue((produkt.Oid,skladOid,lokaceOid), out var polozka))
                                         {
                                             polozka = new RadekInventuryZasob(space.Session)
                                             {
@@ -337,7 +337,7 @@ namespace Alvilia.Aplikace
                                                 Lokace = radek.Lokace,
                                                 CenaSklad = radek.CenaSklad
                                             };
-                                            domInvetury.Add((produkt.Oid, skladOid, lokaceOid), polozka);
+                                            domInventury.Add((produkt.Oid, skladOid, lokaceOid), polozka);
                                         }
                                         polozka.MnozstviEvidencni = radek.MnozstviEvidencni;
                                         polozka.MnozstviSkutecne += radek.MnozstviSkutecne;

@@ -1307,7 +1307,7 @@ namespace Alvilia.Aplikace
 
                                                         //vydání
                                                         string chyba = "";
-                                                        DruhPohybuPokladny druhVratkyJitiny = prostor.Session.GetObjectByKey<DruhPohybuPokladny>(Zapujcka.OidDPVydejJistiny);
+                                                        DruhPohybuPokladny druhVratkyJistiny = prostor.Session.GetObjectByKey<DruhPohybuPokladny>(Zapujcka.OidDPVydejJistiny);
 
                                                         PokladniDoklad pokladniDoklad = null;
                                                         var dokladJistiny = zapujcka.DokladyZapujcky.FirstOrDefault(x => x.DruhDokladu == DruhDokladuZapujckyEnum.Vratka_jistiny)?.Doklad;
@@ -1341,7 +1341,7 @@ namespace Alvilia.Aplikace
                                                                 pokladniDoklad.PravniSubjektJmeno = zapujcka.NazevOdberatele;
                                                                 RadekPokladnihoDokladu radek = new RadekPokladnihoDokladu(prostor.Session);
                                                                 pokladniDoklad.Radky.Add(radek);
-                                                                radek.DruhPohybu = druhVratkyJitiny;
+                                                                radek.DruhPohybu = druhVratkyJistiny;
                                                                 radek.Castka = castkaHotove;
                                                                 radek.Stredisko = zapujcka.Stredisko;
                                                                 radek.Zakazka = zapujcka;

@@ -370,13 +370,13 @@ namespace Alvilia.Aplikace
                     // The GroupJoin plus DefaultIfEmpty pairs act as left joins. Activities with
                     // no user or no linked object stay in, with nulls. An activity with 2 users
                     // and 3 links gives 6 rows.
-                    var sloceno = DataSpace.Query<Aktivita>().Where(x => x.Bezpecnost != Aktivita.PravaKAktiviteEnum.Soukromá).Select(x => new { Aktivita = x.Oid, Zacatel = x.DatumOd, Konec = x.DatumDo, x.Nazev, Kategorie = x.Kategorie.Nazev, Typ = x.GUID.DataInfo.Name }).ToList()
+                    var slouceno = DataSpace.Query<Aktivita>().Where(x => x.Bezpecnost != Aktivita.PravaKAktiviteEnum.Soukromá).Select(x => new { Aktivita = x.Oid, Zacatel = x.DatumOd, Konec = x.DatumDo, x.Nazev, Kategorie = x.Kategorie.Nazev, Typ = x.GUID.DataInfo.Name }).ToList()
                                          .GroupJoin(Uzivatele, a => a.Aktivita, u => u.Aktivita, (a, au) => new { a, au })
                                          .SelectMany(x => x.au.DefaultIfEmpty(), (a, u) => new { Aktivita = a.a, Uzivatel = u == null ? null : u.Uzivatel })
                                          .GroupJoin(Vazby, a => a.Aktivita.Aktivita, v => v.Aktivita, (a, av) => new { a, av })
                                          .SelectMany(x => x.av.DefaultIfEmpty(), (a, x) => new { a.a.Aktivita, a.a.Uzivatel, Objekt = new { Objekt = x == null ? null : x.Objekt, Typ = x == null ? null : x.Typ } });
 
-                    Zdroje.Add("Aktivity", sloceno);
+                    Zdroje.Add("Aktivity", slouceno);
                 }
                 if (jmena == "Bližící se události")
                 {

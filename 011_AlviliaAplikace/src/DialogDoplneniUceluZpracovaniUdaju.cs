@@ -189,15 +189,15 @@ namespace Alvilia.Aplikace
                 using (DatovyProstor space = new DatovyProstor())
                 {
                     int pocet = 0;
-                    int vybarnyPocet = 0;
+                    int vybranyPocet = 0;
 
                     
                     foreach (int oidSubjektu in listOid)
                     {
-                        vybarnyPocet++;
+                        vybranyPocet++;
                         // The total shown in the progress text comes from PocetVybarnychSubjektu,
                         // not from listOid, so the caller must set both consistently.
-                        SupervisorKlasikCore.ShowWaitWindow($"Zpracováno {vybarnyPocet}/{PocetVybarnychSubjektu} subjektů");
+                        SupervisorKlasikCore.ShowWaitWindow($"Zpracováno {vybranyPocet}/{PocetVybarnychSubjektu} subjektů");
                         var subjekt = space.Query<Subjekt>().Where(x => x.Oid == oidSubjektu).FirstOrDefault();
                         // Subjects that have been deleted in the meantime, or that do not have the
                         // GDPR flag, are skipped but still advance the progress counter.

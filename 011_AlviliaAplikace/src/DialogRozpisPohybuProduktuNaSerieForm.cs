@@ -238,15 +238,15 @@ namespace Alvilia.Aplikace
 					{
 						// Only the first issue-to-receipt link of the split line is copied, and
 						// only to rows that have no link yet.
-						PohybProduktu dodkladOd = proRadekDokladu.VazbyVydejeNaPrijmy.FirstOrDefault()?.Prijem;
-						if(dodkladOd != null)
+						PohybProduktu dokladOd = proRadekDokladu.VazbyVydejeNaPrijmy.FirstOrDefault()?.Prijem;
+						if(dokladOd != null)
 						{
 							VazbaRadkuPrevodky vaz = nov.VazbyVydejeNaPrijmy.FirstOrDefault();
 							if(vaz == null)
 							{
 								vaz = new VazbaRadkuPrevodky(doklad.Session);
 								nov.VazbyVydejeNaPrijmy.Add(vaz);
-								vaz.Prijem = dodkladOd;
+								vaz.Prijem = dokladOd;
 							}
 						}
 					}

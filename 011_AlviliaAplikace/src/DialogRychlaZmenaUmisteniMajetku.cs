@@ -194,7 +194,7 @@ namespace Alvilia.Aplikace
                             else
                             {
                                 var doklad = Doklad.Poridit(rada);
-                                if (!(doklad is Aplikace.ZmenaMajetku zmenaMajteku))
+                                if (!(doklad is Aplikace.ZmenaMajetku zmenaMajetku))
                                 {
                                     chybovaHlaska += $"Změnový doklad nejde vytvořit (neočekávána chyba){Environment.NewLine}";
                                 }
@@ -208,18 +208,18 @@ namespace Alvilia.Aplikace
 
                                     if (majetek.JeDrobny)
                                     {
-                                        zmenaMajteku.JeDrobny = true;
+                                        zmenaMajetku.JeDrobny = true;
                                     }
                                     else
                                     {
-                                        zmenaMajteku.JeDrobny = false;
+                                        zmenaMajetku.JeDrobny = false;
                                     }
 
-                                    zmenaMajteku.Popis = (txtboxPoznamka.Data)?.ToString();
+                                    zmenaMajetku.Popis = (txtboxPoznamka.Data)?.ToString();
 
 
                                     var radek = new RadekZmenaMajetku(datovyProstor);
-                                    zmenaMajteku.Radky.Add(radek);
+                                    zmenaMajetku.Radky.Add(radek);
                                     // Objects from the dialog session are reloaded by key into the
                                     // new data space, so the saved line refers only to objects of
                                     // the session that saves it.

@@ -374,7 +374,7 @@ namespace Alvilia.Aplikace
         }
         private void tlacitkoDoplnObaly_Clicked(object sender, EventArgs e)
         {
-            List<CursorObalyDL> cursoprObal = new List<CursorObalyDL>();
+            List<CursorObalyDL> cursorObal = new List<CursorObalyDL>();
 
             if (StavEditace == TypPraceSDatyEnum.Zalozeni || StavEditace == TypPraceSDatyEnum.Oprava)
             {
@@ -394,13 +394,13 @@ namespace Alvilia.Aplikace
                                 // is taken from the first product that names it, and later
                                 // products with a different size for the same packaging do not
                                 // change it.
-                                var cObal = cursoprObal.FirstOrDefault(x => x.Obal == obal.Obal);
+                                var cObal = cursorObal.FirstOrDefault(x => x.Obal == obal.Obal);
                                 if (cObal == null)
                                 {
                                     cObal = new CursorObalyDL();
                                     cObal.Obal = obal.Obal;
                                     cObal.MnozstviVObalu = obal.Mnozstvi;
-                                    cursoprObal.Add(cObal);
+                                    cursorObal.Add(cObal);
                                 }
                                 // The quantity of every receipt line that uses this packaging is
                                 // added up, so two products sharing one packaging give one summed
@@ -412,7 +412,7 @@ namespace Alvilia.Aplikace
 
 
 
-                    foreach (var itr in cursoprObal)
+                    foreach (var itr in cursorObal)
                     {
                         // If the receipt already has a line for this packaging, its quantity is
                         // overwritten rather than increased, so running the action again gives the

@@ -55,7 +55,7 @@ namespace Alvilia.Aplikace
                 int pocetExportovanych = (from x in predavky where x.DatumExportu != null select x).Count();
 
                 bool pokracovatVExportu = true;
-                bool pokracovatVExportuUPoloekVO = true;
+                bool pokracovatVExportuUPolozekVO = true;
                 // NO stops the export. YES also exports the earlier invoices. Any other answer
                 // keeps the default, which skips them in the loop below.
                 if (pocetExportovanych > 0)
@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace
                     }
                     else if (result == AXDialogResultEnum.YES) //započteme i dříve exportované doklady
                     {
-                        pokracovatVExportuUPoloekVO = false;
+                        pokracovatVExportuUPolozekVO = false;
                     }
                 }
 
@@ -89,7 +89,7 @@ namespace Alvilia.Aplikace
                     sess.BeginTransaction();
                     foreach (var ds in predavky)
                     {
-                        if (ds.DatumExportu != null && pokracovatVExportuUPoloekVO)
+                        if (ds.DatumExportu != null && pokracovatVExportuUPolozekVO)
                         {
                             continue; //již exportováno dříve
                         }

@@ -126,10 +126,10 @@ namespace Alvilia.Aplikace
 
             aCislaFaktur.Clear();
 
-            (int poccet, List<int> cisla) result = GetInvoiceCountAndNumbers(importniSoubor);
+            (int pocet, List<int> cisla) result = GetInvoiceCountAndNumbers(importniSoubor);
             aCislaFaktur = result.cisla;
 
-            txtPocetFakturVsouboru.Data = result.poccet;
+            txtPocetFakturVsouboru.Data = result.pocet;
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Alvilia.Aplikace
         /// The parameter is a file path or URI, not XML text, because XmlDocument.Load reads from a
         /// location.
         /// </summary>
-        public static (int poccet, List<int> cisla) GetInvoiceCountAndNumbers(string xmlContent)
+        public static (int pocet, List<int> cisla) GetInvoiceCountAndNumbers(string xmlContent)
         {
             var doc = new XmlDocument();
             doc.Load(xmlContent);

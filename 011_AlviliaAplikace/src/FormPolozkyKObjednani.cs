@@ -73,7 +73,7 @@ namespace Alvilia.Aplikace
 
                 // ------ 3. Krok
 
-                var poziadavky = produkty.SelectMany(x => x.Pozadavky).Where(y => !(y.Uzavreno) && y.DodanoRadek == null).OrderBy(x => x.Doklad.Datum).ThenBy(x => x.Doklad.Oid)
+                var pozadavky = produkty.SelectMany(x => x.Pozadavky).Where(y => !(y.Uzavreno) && y.DodanoRadek == null).OrderBy(x => x.Doklad.Datum).ThenBy(x => x.Doklad.Oid)
                     .Select(x => new { Produkt = x.Produkt.Oid, Sklad = (x.Sklad.SkladAvizo == null ? x.Sklad.Oid : x.Sklad.SkladAvizo.Oid), x.PotvrzeneMnozstvi, x.Strana, Dodavatel = x.Produkt.Dodavatel.ThisString }).ToList();
 
                 // Minimum stock levels are added as extra outgoing demands, so each warehouse is
@@ -81,7 +81,7 @@ namespace Alvilia.Aplikace
                 var sk = produkty.SelectMany(x => x.SkladoveZustatky).Where(x => x.MinimalniMnozstvi > 0).OrderBy(x => x.Sklad.Oid)
                     .Select(x => new { Produkt = x.Polozka.Oid, Sklad = (x.Sklad.SkladAvizo == null ? x.Sklad.Oid : x.Sklad.SkladAvizo.Oid), PotvrzeneMnozstvi = x.MinimalniMnozstvi, Strana = DruhPrijemVydejEnum.Výdej, Dodavatel = x.Polozka.Dodavatel.ThisString }).ToArray();
 
-                poziadavky.AddRange(sk);
+                pozadavky.AddRange(sk);
 
                 var naCeste = new Dictionary<int, double>();
                 var naCestePodleSkladu = new Dictionary<(int, int), double>();
@@ -119,7 +119,7 @@ namespace Alvilia.Aplikace
 
                 // ------ 5. Krok 
 
-                foreach (var pp in poziadavky.OrderBy(x => x.Produkt).ThenByDescending(x => x.Strana))
+                foreach (var pp in pozadavky.OrderBy(x => x.Produkt).ThenByDescending(x => x.Strana))
                 {
                     // Each card takes the supplier of the product, so a later demand for the same
                     // product overwrites it with the same value.

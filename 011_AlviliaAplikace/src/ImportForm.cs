@@ -67,7 +67,7 @@ namespace Alvilia.Aplikace
 
 		void winkks_Clicked(object sender, EventArgs e)
 		{
-			// Passing true takes the same seeding path as NaplnCisleniky.
+			// Passing true takes the same seeding path as NaplnCiselniky.
 			naplnciselniky(true);
 		}
 
@@ -104,7 +104,7 @@ namespace Alvilia.Aplikace
 		/// Seeds the starter lists without showing the form. A throwaway instance supplies the
 		/// DataSpace.
 		/// </summary>
-		public static void NaplnCisleniky()
+		public static void NaplnCiselniky()
 		{
 			ImportForm importForm = new ImportForm(null);
 

@@ -281,15 +281,15 @@ namespace Alvilia.Aplikace
                     zprava = kontrolaVyrazeni + Environment.NewLine + MemoDataFieldProtokol.Data?.ToString() + zprava;
                 }
             }
-            bool prokracovat = true;
+            bool pokracovat = true;
             if (!string.IsNullOrWhiteSpace(kontrolaVyrazeni))
             {
                 kontrolaVyrazeni = $"Kontrola dokladů vyřazení{Environment.NewLine}{kontrolaVyrazeni}";
                 zprava = kontrolaVyrazeni + Environment.NewLine + MemoDataFieldProtokol.Data?.ToString() + zprava;
-                prokracovat = SupervisorCore.ShowDialogMessage($"{kontrolaVyrazeni}{Environment.NewLine}{Environment.NewLine}Zúčtovat?", "Kontrola vyřazení", AXDialogButtons.YesNo, AXDialogIcons.Question) ==  AXDialogResultEnum.Yes;
+                pokracovat = SupervisorCore.ShowDialogMessage($"{kontrolaVyrazeni}{Environment.NewLine}{Environment.NewLine}Zúčtovat?", "Kontrola vyřazení", AXDialogButtons.YesNo, AXDialogIcons.Question) ==  AXDialogResultEnum.Yes;
 
             }
-            if (prokracovat)
+            if (pokracovat)
             {
                 // Counts are refreshed and the state is set to Odpisy only after the depreciation
                 // document is created successfully.

@@ -585,8 +585,8 @@ namespace Alvilia.Aplikace
                     this.Add(textFond);
                 }
 
-                var fondts = TimeSpan.FromHours((double)napocet.Fond);
-                textFond.Data = fondts;
+                var fonts = TimeSpan.FromHours((double)napocet.Fond);
+                textFond.Data = fonts;
 
                 if (textEvidovano == null)
                 {
@@ -678,7 +678,7 @@ namespace Alvilia.Aplikace
                 // previous month minus the month's reported time without "NV", plus hours carried
                 // into the next month. Example: fund 168 h, 10 h carried in, 150 h reported, 5 h
                 // carried out gives 168 - 10 - 150 + 5 = 13 h still to work.
-                var zbyva = fondts - zmpredmesic.PrevodHodin - napocet.VykazanoBezNV + zmtentomesic.PrevodHodin;
+                var zbyva = fonts - zmpredmesic.PrevodHodin - napocet.VykazanoBezNV + zmtentomesic.PrevodHodin;
                 // A negative remainder means a surplus. The caption switches to "surplus" and the
                 // value is shown as a positive span, so the field never displays a minus sign.
                 if (zbyva < TimeSpan.Zero)

@@ -175,7 +175,7 @@ namespace Alvilia.Aplikace
                                 // Stays false unless the user confirms overwriting, so by default
                                 // existing shifts in the range are passed through with the
                                 // overwrite flag off.
-                                bool prepisatSmeny = false;
+                                bool prepsatSmeny = false;
                                 string smenyPridavek = "";
                                 foreach (var item in pritomneSmeny)
                                 {
@@ -191,7 +191,7 @@ namespace Alvilia.Aplikace
                                         $"{smenyPridavek}{Environment.NewLine}Přepsat tyto směny dle zadané šablony?", caption: "Přepsát existující směny?", buttons: SupervisorCore.AXDialogButtons.YesNo);
                                     if (res == SupervisorCore.AXDialogResultEnum.Yes)
                                     {
-                                        prepisatSmeny = true;
+                                        prepsatSmeny = true;
                                     }
                                 }
 
@@ -235,7 +235,7 @@ namespace Alvilia.Aplikace
                                     // Counters are filled by the call with the number of new and
                                     // overwritten shifts for this employee only, reset to zero on
                                     // each pass.
-                                    BLMzdyZalnovio.RozepisSmeny(item, zacatek, konec, sablona, pracoviste, ref nove, ref prepsane, prepisatSmeny);
+                                    BLMzdyZalnovio.RozepisSmeny(item, zacatek, konec, sablona, pracoviste, ref nove, ref prepsane, prepsatSmeny);
                                     // Protocol is rebuilt on every run, replacing the previous one
                                     // in the memo.
                                     protokol += $"{item.ThisString} - {nove} nové, {prepsane} oprava{Environment.NewLine}";

@@ -38,7 +38,7 @@ namespace Alvilia.Win
         private Alvilia.Aplikace.TypPrichodOdchod typDochazkyLekar;
         private Alvilia.Aplikace.TypPrichodOdchod typDochazkySoukrome;
         private Alvilia.Aplikace.TypPrichodOdchod typDochazkySluzebka;
-        private string kontorolaHistorieTextChyby;
+        private string kontrolaHistorieTextChyby;
         private bool doplnitKonecSmeny = false;
         private Alvilia.Aplikace.PracovniSmena SmenaKDopolneniKonce;
         private bool doplnitZacateksmeny = false;
@@ -225,18 +225,18 @@ namespace Alvilia.Win
                         if (neucetniSmeny.Any())
                         {
                             this.kontrolaHistorieOK = false;
-                            this.kontorolaHistorieTextChyby = "Existují špatně výkázáne směny!" + Environment.NewLine + Environment.NewLine;
+                            this.kontrolaHistorieTextChyby = "Existují špatně výkázáne směny!" + Environment.NewLine + Environment.NewLine;
                             foreach (PracovniSmena kk in neucetniSmeny)
                             {
-                                this.kontorolaHistorieTextChyby = this.kontorolaHistorieTextChyby + kk?.ToString() + Environment.NewLine;
+                                this.kontrolaHistorieTextChyby = this.kontrolaHistorieTextChyby + kk?.ToString() + Environment.NewLine;
                             }
                         }
                         // Blocking also needs the flag on today's shift subject. Otherwise the
                         // error text is built but the form stays open.
                         if ((this.smena.Subjekt?.KontrolovatVykazanouDochazku ?? false) == true & this.kontrolaHistorieOK == false)
                         {
-                            this.kontorolaHistorieTextChyby = this.kontorolaHistorieTextChyby + Environment.NewLine + "Před dalším používáním docházky tyto směny opravte.";
-                            Torravio.Framework.SupervisorCore.ShowDialogMessage(this.kontorolaHistorieTextChyby, "", AXDialogButtons.OK, null);
+                            this.kontrolaHistorieTextChyby = this.kontrolaHistorieTextChyby + Environment.NewLine + "Před dalším používáním docházky tyto směny opravte.";
+                            Torravio.Framework.SupervisorCore.ShowDialogMessage(this.kontrolaHistorieTextChyby, "", AXDialogButtons.OK, null);
                             this.Close();
                             return;
                         }

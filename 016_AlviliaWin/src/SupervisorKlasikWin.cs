@@ -495,7 +495,7 @@ namespace Alvilia.Win
         // ignored for them.
         if (reportname == Alvilia.Aplikace.BalikobotPackage.NazevReportuStitku)
         {
-         await Alvilia.Aplikace.ChovaniDodacichlistu.TiskStiku(oid);
+         await Alvilia.Aplikace.ChovaniDodacichlistu.TiskStitku(oid);
         }
         else
         {

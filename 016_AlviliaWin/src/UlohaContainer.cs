@@ -403,14 +403,14 @@ namespace Alvilia.Win
         protected override void ShowBeacon(object sender, AXBeaconShowArgs e)
         {
             HideBeacon();
-            IAXDataDescription ddescription = e.Data as IAXDataDescription;
-            if (ddescription != null)
+            IAXDataDescription description = e.Data as IAXDataDescription;
+            if (description != null)
             {
                 IAXInteractive ai = sender as IAXInteractive;
-                var cinnost = ChovaniAplikace.DejChovaniDatVAplikaci(ddescription.DataType);
+                var cinnost = ChovaniAplikace.DejChovaniDatVAplikaci(description.DataType);
                 if (cinnost != null)
                 {
-                    DetailniNahledDat detail = cinnost.DejDetailDat(ai, ddescription.Key);
+                    DetailniNahledDat detail = cinnost.DejDetailDat(ai, description.Key);
                     if (detail != null)
                     {
                         AXBeaconClient beaconClient = new AXBeaconClient();

@@ -81,7 +81,7 @@ public class UlohaContainerWithRibbon : UlohaContainerWithBars {
 		UpdateSize();
 	}
 
-	public void UklazNahled() {
+	public void UkazNahled() {
 	}
 
 	public void UpdateSerialization() { Panes.ForEach(x => (x as AXPaneContainer)?.AXLayout?.Refresh()); }

@@ -2885,7 +2885,7 @@ namespace Alvilia.Aplikace
             MistoPlneniDPHEnum enumMistoPlneni = mist.Item1;
 
             string s = druhSazby?.Trim().Replace(" ", "");
-            if (!sazbaAdruh.TryGetValue(s, out var sazbaCislenik))
+            if (!sazbaAdruh.TryGetValue(s, out var sazbaCiselnik))
             {
                 logException += $"Nenalezen druh sazby DPH pro hodnotu '{druhSazby}'.\n";
                 return;
@@ -2894,7 +2894,7 @@ namespace Alvilia.Aplikace
 
             // 3) Filtrace platných skupin
             var skupinyFiltered = skupinyDph.Where(x =>
-                x.DruhSazby == sazbaCislenik &&
+                x.DruhSazby == sazbaCiselnik &&
                 x.MistoPlneni == enumMistoPlneni &&
                 x.NabizetProProdej &&
                 x.JePrenesenaDanovaPovinnost == pdp &&

@@ -890,7 +890,7 @@ namespace Alvilia.Aplikace
                                                      .Select(x => new
                                                      {
                                                          dph = x.Key,
-                                                         catska = x.Sum(y => y.CastkaVynos)
+                                                         castka = x.Sum(y => y.CastkaVynos)
                                                      }).ToList())
                                         {
                                             // Because zbyvasleva is negative and the group totals
@@ -898,11 +898,11 @@ namespace Alvilia.Aplikace
                                             // applies. The whole remainder then goes to the first
                                             // group, and the loop stops after that.
                                             decimal korekcedph =
-                                                zbyvasleva <= radekform.catska
+                                                zbyvasleva <= radekform.castka
                                                     ? zbyvasleva
                                                     : produkt == null
                                                         ? zbyvasleva
-                                                        : zbyvasleva - radekform.catska;
+                                                        : zbyvasleva - radekform.castka;
 
                                             if (kytka.SkupinaDPH == null)
                                             {

@@ -150,7 +150,7 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// ID záznamů, které se budou prefetchovat. Datové vrstvě se nepředávají, pouze pro Api.
         /// </summary>
-        public IList KeysToPrrefetch { get; set; }
+        public IList KeysToPrefetch { get; set; }
 
         /// <summary>
         /// Prefetch results come from the API one id at a time and are added to the data layer's
@@ -159,11 +159,11 @@ namespace Alvilia.Aplikace
         public override async Task Prefetch()
         {
 
-            if (UrcujiciTypDatLogiky != null && KeysToPrrefetch?.Count > 0)
+            if (UrcujiciTypDatLogiky != null && KeysToPrefetch?.Count > 0)
             {
                 var dl = DataLayer;
                 if (dl != null)
-                    foreach (var id in KeysToPrrefetch)
+                    foreach (var id in KeysToPrefetch)
                     {
                         var res = await API.PrefetchData(UrcujiciTypDatLogiky, id);
                         if (res != null)

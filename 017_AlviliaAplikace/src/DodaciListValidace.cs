@@ -1310,7 +1310,7 @@ namespace Alvilia.Aplikace
 
                         string cisloFaktury = null;
                         textChyby = null;
-                        int oidFakury = 0;
+                        int oidFaktury = 0;
                         // Only the first note of a group selects the accounting year. A null first
                         // note skips the group, and its items get a null note.
                         DodaciList DL = akceptovatelneDodaciLists[0];
@@ -1364,7 +1364,7 @@ namespace Alvilia.Aplikace
                                     if (space.Save(true))
                                     {
                                         cisloFaktury = faktura.ThisString;
-                                        oidFakury = faktura.Oid;
+                                        oidFaktury = faktura.Oid;
                                         vystavene.Add(faktura);
                                         oid++;
                                     }
@@ -1383,7 +1383,7 @@ namespace Alvilia.Aplikace
                             if (!String.IsNullOrWhiteSpace(cisloFaktury))
                             {
                                 zaFa.Faktura = cisloFaktury;
-                                zaFa.OidFaktury = oidFakury;
+                                zaFa.OidFaktury = oidFaktury;
                             }
                             else
                                 zaFa.Poznamka = textChyby;

@@ -508,9 +508,9 @@ namespace Alvilia.Aplikace
 
             //          Jméno a příjmení zákazníka                            Název firmy, IČO, kód státu DIČ, adresa, město, PSČ
 
-            string prjmeni = o.Attributes().FirstOrDefault(x => x.Name.LocalName == "user_prijmeni")?.Value?.Trim();
+            string prijmeni = o.Attributes().FirstOrDefault(x => x.Name.LocalName == "user_prijmeni")?.Value?.Trim();
             string jmeno = o.Attributes().FirstOrDefault(x => x.Name.LocalName == "user_jmeno")?.Value?.Trim();
-            string name = jmeno + " " + prjmeni;
+            string name = jmeno + " " + prijmeni;
 
             string company = o.Attributes().FirstOrDefault(x => x.Name.LocalName == "company")?.Value?.Trim();
             string ico = o.Attributes().FirstOrDefault(x => x.Name.LocalName == "ic")?.Value?.Trim();

@@ -273,13 +273,13 @@ namespace Alvilia.Aplikace
                                new XAttribute(XNamespace.Xmlns + "sql", sqlns.NamespaceName));
 
                     int poradi = 0;
-                    int mineuleRodic = 0;
+                    int minuleRodic = 0;
 
                     foreach (var produktvariantazbozi in variantyazbozi)
                     {
                         // The counter restarts at 1 for each new parent. The start value 0 never
                         // matches a stored parent Oid, so the first row also starts at 1.
-                        if (produktvariantazbozi.Rodic != mineuleRodic)
+                        if (produktvariantazbozi.Rodic != minuleRodic)
                         {
                             poradi = 1;
                         }
@@ -296,7 +296,7 @@ namespace Alvilia.Aplikace
 
                         root.Add(element);
 
-                        mineuleRodic = produktvariantazbozi.Rodic;
+                        minuleRodic = produktvariantazbozi.Rodic;
                     }
 
 

@@ -68,13 +68,13 @@ namespace Alvilia.Aplikace
                         );
                         // A null name or description gives a null attribute, which XElement skips,
                         // so the attribute is left out rather than written empty.
-                        var prloha = new XElement(tns + "Bodies", new XElement(tns + "Body",
+                        var priloha = new XElement(tns + "Bodies", new XElement(tns + "Body",
                                 new XAttribute("nVariantId", nVariantId), (x.Nazev == null ? null : new XAttribute("sName", x.Nazev)),
                                 (x.Popis == null ? null : new XAttribute("sDescription", x.Popis)),
                                 (x.AlternativniPopis == null
                                     ? null
                                     : new XAttribute("sAlternativeDescription", x.AlternativniPopis))));
-                        element.Add(prloha);
+                        element.Add(priloha);
                         if (pictures)
                         {
                             // The picture is a file that has a preview and sits in a photo-gallery

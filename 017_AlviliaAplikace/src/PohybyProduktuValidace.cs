@@ -20,9 +20,9 @@ namespace Alvilia.Aplikace {
         public override async void AfterSaved(IEnumerable<PohybProduktu> data, IEnumerable<IAXObject> allObjectsInTransaction) {
             base.AfterSaved(data, allObjectsInTransaction);
 
-            var skladskeObjedavky = data.Where(x => x.Produkt?.JeSkladovaPolozka??false).Select(x => x.Produkt.Oid).ToArray();
-            if (skladskeObjedavky.Length>0 && SupervisorKlasikCore.Nastaveni.AktualizovatStavyObjednavekPoZmenachVDokladech) {
-                await ObjednavkaDoslaValidace.AktualizujStavyObjenavekDoslych(skladskeObjedavky);
+            var skladskeObjednavky = data.Where(x => x.Produkt?.JeSkladovaPolozka??false).Select(x => x.Produkt.Oid).ToArray();
+            if (skladskeObjednavky.Length>0 && SupervisorKlasikCore.Nastaveni.AktualizovatStavyObjednavekPoZmenachVDokladech) {
+                await ObjednavkaDoslaValidace.AktualizujStavyObjenavekDoslych(skladskeObjednavky);
             }
         }
 

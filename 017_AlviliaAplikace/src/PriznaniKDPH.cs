@@ -402,7 +402,7 @@ namespace Alvilia.Aplikace {
                                                             p.SkupinaDPH != null && p.CekaNaSchvaleni == false);
 
             // The old copies are deleted before the loop so that Radky always mirrors exactly the
-            // rows of this build. dejCursorZuctovani and porvnaniNaAktualniRadkyDPH read these
+            // rows of this build. dejCursorZuctovani and porovnaniNaAktualniRadkyDPH read these
             // copies, not the ledger.
             Session.Delete(Radky);
             foreach (var item in radkyDPH) {
@@ -579,7 +579,7 @@ namespace Alvilia.Aplikace {
         /// same months. The current side does not filter on CekaNaSchvaleni, so rows waiting for
         /// approval appear as missing from the return.
         /// </summary>
-        public void porvnaniNaAktualniRadkyDPH() {          //Porovnani uložených vazeb na radky DPH s nově zjištěnými radky DPH
+        public void porovnaniNaAktualniRadkyDPH() {          //Porovnani uložených vazeb na radky DPH s nově zjištěnými radky DPH
 
             string sText="";
             // Without stored copies there is nothing to compare, and only a notice is shown.

@@ -232,9 +232,9 @@ namespace Alvilia.Aplikace
                         var sidlo = vazba?.Sidlo;
                         var adresa = vazba?.DodaciAdresa ?? sidlo;
                         string nazev = "";
-                        if (data.Odberatel is Osoba oosoba)
+                        if (data.Odberatel is Osoba osoba)
                         {
-                            nazev = oosoba.CeleJmeno;
+                            nazev = osoba.CeleJmeno;
                         }
                         else if (data.Odberatel is Pobocka objpobomcka)
                         {

@@ -141,7 +141,7 @@ namespace Torravio.Mobile.Views
 
                 discountAmountStackLayout.Children.Add(discountLabel);
 
-                Label finalPirce = new Label() { Style = (Style)Application.Current.Resources["gridnormal"], VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.Start };
+                Label finalPrice = new Label() { Style = (Style)Application.Current.Resources["gridnormal"], VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.Start };
 
                 // Each bound span is reached by its index right after it is added. Inserting or
                 // reordering spans shifts the indices 0, 2 and 4. The result reads price, space,
@@ -158,9 +158,9 @@ namespace Torravio.Mobile.Views
                 formattedString.Spans.Add(new Span() { Text = "/" });
                 formattedString.Spans.Add(new Span() { Style = (Style)Application.Current.Resources["gridnormal"] });
                 formattedString.Spans[4].SetBinding(Span.TextProperty, new Binding("Item.Mena"));
-                finalPirce.FormattedText = formattedString;
+                finalPrice.FormattedText = formattedString;
 
-                discountAmountStackLayout.Children.Add(finalPirce);
+                discountAmountStackLayout.Children.Add(finalPrice);
 
                 grid.Children.Add(discountAmountStackLayout);
 

@@ -1330,7 +1330,7 @@ namespace Alvilia.Aplikace.Forms
         /// get preview only; a non-quick report opens as a dialog, modal only for editable data
         /// forms.
         /// </summary>
-        private void VytiskoutAsync(bool rychlyTisk = false, int pocetKopii = 1, bool sDotazem = false)
+        private void VytisknoutAsync(bool rychlyTisk = false, int pocetKopii = 1, bool sDotazem = false)
         {
             if (!PredTiskem())
             {
@@ -1356,7 +1356,7 @@ namespace Alvilia.Aplikace.Forms
 
         public virtual void Vytisknout(bool rychlyTisk = false, int pocetKopii = 1, bool sDotazem = false)
         {
-            VytiskoutAsync(rychlyTisk, pocetKopii, sDotazem);
+            VytisknoutAsync(rychlyTisk, pocetKopii, sDotazem);
         }
 
         private void HledatMenuButton_Clicked(object sender, System.EventArgs e)

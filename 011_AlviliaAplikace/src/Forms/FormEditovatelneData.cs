@@ -863,7 +863,7 @@ namespace Alvilia.Aplikace.Forms
         {
             var classinfo = Collection?.ClassInfo;
             // Passes the keys to the data space so those records can be fetched ahead of time.
-            this.DatovyProstor.KeysToPrrefetch = proKlice;
+            this.DatovyProstor.KeysToPrefetch = proKlice;
             // Without a key property, nothing is loaded.
             if (classinfo?.KeyProperty != null)
                 Nacti(new DevExpress.Data.Filtering.InOperator(classinfo.KeyProperty.Name, proKlice), seStavem, async);

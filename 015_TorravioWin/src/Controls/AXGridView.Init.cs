@@ -326,7 +326,7 @@ namespace Torravio.Win.Controls
 			}
 		}
 
-		private void PopuppForm_Resize(object sender, EventArgs e)
+		private void PopupForm_Resize(object sender, EventArgs e)
 		{
 			if (!(sender is ExcelFilterPopupContainerForm excelFilterPopupContainerForm))
 			{

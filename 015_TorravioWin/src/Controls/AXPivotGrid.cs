@@ -373,10 +373,10 @@ namespace Torravio.Win.Controls
 			if (PivotControl.Cube != null)
 			{
 				this.OLAPDataProvider = OLAPDataProvider.Adomd;
-				string conectionString = SupervisorCore.ApplicationSupervisor.GetOLAPConnectionStringToCube(PivotControl.Cube);
-				if (!this.IsAsyncInProgress && this.OLAPConnectionString != conectionString)
+				string connectionString = SupervisorCore.ApplicationSupervisor.GetOLAPConnectionStringToCube(PivotControl.Cube);
+				if (!this.IsAsyncInProgress && this.OLAPConnectionString != connectionString)
 				{
-					this.SetOLAPConnectionStringAsync(conectionString);
+					this.SetOLAPConnectionStringAsync(connectionString);
 				}
 			}
 			

@@ -305,7 +305,7 @@ namespace Alvilia.Win.NSMajetek
                             var nMajetku = q.Count();
                             int nMajetkuAktualni = 0;
 
-                            int nMajetkuVypocteano = 0;
+                            int nMajetkuVypocteno = 0;
                             decimal celkovaCastka = 0;
 
                             foreach(var karta in q)
@@ -342,14 +342,14 @@ namespace Alvilia.Win.NSMajetek
 
                                         zmenovyDoklad.Radky.Add(drz);
                                         
-                                        nMajetkuVypocteano++;
+                                        nMajetkuVypocteno++;
                                         celkovaCastka += drz.Castka;
                                     }
                                 }
                             }
                             // The total is the sum of the row amounts created in this run only,
                             // not of the whole document.
-                            protokol += $"Vypočteny odpisy pro {nMajetkuVypocteano} karet, celkem {celkovaCastka} Kč{Environment.NewLine}";
+                            protokol += $"Vypočteny odpisy pro {nMajetkuVypocteno} karet, celkem {celkovaCastka} Kč{Environment.NewLine}";
                         }
                         else
                         {

@@ -149,7 +149,7 @@ namespace Alvilia.Aplikace.Examples
         /// <summary>
         /// Ukázka 4: Real-time synchronizace při změně produktu
         /// </summary>
-        public static async Task RealTimeAktualizaceProdutkuAsync(int produktOid)
+        public static async Task RealTimeAktualizaceProduktuAsync(int produktOid)
         {
             using (Session session = SupervisorCore.GetSession())
             {

@@ -331,11 +331,11 @@ namespace Alvilia.Aplikace.Feeds
                             }
                             else if (p.skupina != 0)
                             {
-                                var slevaProSkpuinu = slevyproskupiny.Where(x => x.Skupina == p.skupina).FirstOrDefault();
-                                if (slevaProSkpuinu != null)
+                                var slevaProSkupinu = slevyproskupiny.Where(x => x.Skupina == p.skupina).FirstOrDefault();
+                                if (slevaProSkupinu != null)
                                 {
-                                    if (slevaProSkpuinu.Sleva != 0)
-                                        cena = Math.Round(Convert.ToDecimal((Decimal)cena * (100M - slevaProSkpuinu.Sleva) / 100M), 2);
+                                    if (slevaProSkupinu.Sleva != 0)
+                                        cena = Math.Round(Convert.ToDecimal((Decimal)cena * (100M - slevaProSkupinu.Sleva) / 100M), 2);
                                 }
                                 else
                                 {

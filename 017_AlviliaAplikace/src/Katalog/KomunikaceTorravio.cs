@@ -39,7 +39,7 @@ namespace Alvilia.Aplikace.Katalog
                     var feedcatalog = await TorravioAPI.GetAvailableProductsAsync(ftpNastaveni?.Cesta);
                     var dodavatele = new string[] { "CZ11938111" };
 
-                    Dictionary<string, string> zaznamyProApliakci = new Dictionary<string, string>();
+                    Dictionary<string, string> zaznamyProAplikaci = new Dictionary<string, string>();
                     Dictionary<string, string> zaznamyProMazani = new Dictionary<string, string>();
 
                     for (int c = 0; c < dodavatele.Length; c++)
@@ -112,7 +112,7 @@ namespace Alvilia.Aplikace.Katalog
                                         zprava += "V katalogu bylo aktualizováno zboží s kódem " + item.code + Environment.NewLine;
                                         // A later feed item with the same code that matches
                                         // removes an earlier problem message for that code.
-                                        zaznamyProApliakci.Remove(item.code);
+                                        zaznamyProAplikaci.Remove(item.code);
                                     }
                                     else if (oidyProduktu.Count() > 1)
                                     {
@@ -120,18 +120,18 @@ namespace Alvilia.Aplikace.Katalog
                                         // Messages are keyed by code, so a repeated code leaves
                                         // only its last message. For example, 3 products with code
                                         // A give one line saying 3x.
-                                        zaznamyProApliakci[item.code] = zaznamProMazani;
+                                        zaznamyProAplikaci[item.code] = zaznamProMazani;
                                     }
                                     else
                                     {
                                         var zpravaNezalezeno = "V katalogu nebylo nalezno zboží s KodDodavatele " + item.code + Environment.NewLine;
-                                        zaznamyProApliakci[item.code] = zpravaNezalezeno;
+                                        zaznamyProAplikaci[item.code] = zpravaNezalezeno;
                                     }
                                 }
                                 else
                                 {
                                     var dostupnostKolecko = "V katalogu dostupností nebyla nalezena dostupnost Verdesign s kódem " + nelezenaDostupnost + Environment.NewLine;
-                                    zaznamyProApliakci[item.code] = dostupnostKolecko;
+                                    zaznamyProAplikaci[item.code] = dostupnostKolecko;
                                 }
                             }
 
@@ -148,14 +148,14 @@ namespace Alvilia.Aplikace.Katalog
 
                     // Problem messages come after the per-item update lines and after any unfound
                     // supplier lines.
-                    foreach (var item in zaznamyProApliakci)
+                    foreach (var item in zaznamyProAplikaci)
                         zprava += item.Value;
 
                     foreach (var item in zaznamyProMazani)
                         zprava += item.Value;
 
                     uow = null;
-                    zaznamyProApliakci = null;
+                    zaznamyProAplikaci = null;
                     zaznamyProMazani = null;
                 }
                 catch (Exception ex)

@@ -298,7 +298,7 @@ namespace Alvilia.Komunikace
             string no = loResult.GetDescendantValue("N");
             string psc = loResult.GetDescendantValue("PSC");
 
-            string adr = DejAdreasu(ulice, cp, co, nco, no, psc);
+            string adr = DejAdresu(ulice, cp, co, nco, no, psc);
             firma.AdresaTextem = adr;
           }
 
@@ -326,7 +326,7 @@ namespace Alvilia.Komunikace
     /// is "cp/co" when both exist, otherwise whichever one is present. When the street is blank,
     /// the part of the town is used in its place, and the part is then not repeated.
     /// </summary>
-    private static string DejAdreasu(string ulice, string cp, string co, string nco, string no, string psc)
+    private static string DejAdresu(string ulice, string cp, string co, string nco, string no, string psc)
     {
       string? cislo = null;
       if (string.IsNullOrWhiteSpace(cp) || string.IsNullOrWhiteSpace(co))
@@ -400,7 +400,7 @@ namespace Alvilia.Komunikace
             string obec = firma.GetDescendantValue("Nazev_obce");
             string psc = firma.GetDescendantValue("PSC");
 
-            string adr = DejAdreasu(ulice, cp, co, casti, obec, psc);
+            string adr = DejAdresu(ulice, cp, co, casti, obec, psc);
             ciselnikRow.AdresaTextem = adr;
           }
 

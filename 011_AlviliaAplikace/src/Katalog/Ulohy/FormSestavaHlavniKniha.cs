@@ -154,7 +154,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 			var mesicOd = (this.hledacekMesicOd.Data as UcetniMesic)?.Cislo ?? 1;
 			// When no "to" month is chosen, the range ends at today's calendar month, so in June
 			// with no selection the report covers months up to 6.
-			var messicDo = (this.hledacekMesicDo.Data as UcetniMesic)?.Cislo ?? DateTime.Now.Month;
+			var mesicDo = (this.hledacekMesicDo.Data as UcetniMesic)?.Cislo ?? DateTime.Now.Month;
 			#endregion
 
 			#region celkové obraty
@@ -168,7 +168,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                             // Filtr na rok 
                             .Where(a => a.UcetniMesic.UcetniRok.Oid == rokOid
                                     // a zároveň podmínka na měsíc do  
-                                    && a.UcetniMesic.Cislo <= messicDo
+                                    && a.UcetniMesic.Cislo <= mesicDo
                              )
                             .Select(a =>
                                 new {
@@ -232,8 +232,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 }
                             ).ToList();
                     // Every row carries three pairs: opening = entries in months before mesicOd,
-                    // turnover = entries from mesicOd to messicDo, closing = all entries up to
-                    // messicDo. With mesicOd 4 and messicDo 6, a March posting counts in opening
+                    // turnover = entries from mesicOd to mesicDo, closing = all entries up to
+                    // mesicDo. With mesicOd 4 and mesicDo 6, a March posting counts in opening
                     // and closing, a May posting in turnover and closing, so closing = opening +
                     // turnover on each side.
                     Data = raw;
@@ -249,7 +249,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         //Filtr na rok 
                         .Where(a => a.UcetniMesic.UcetniRok.Oid == rokOid
                                 // a zároveň podmínka na měsíc do  
-                                && a.UcetniMesic.Cislo <= messicDo)
+                                && a.UcetniMesic.Cislo <= mesicDo)
                         .Select(a =>
                         new {
                             ucet = a.Ucet,
@@ -299,7 +299,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     //GROUP JOIN
                     var raw2 = DejQuery()
                     .Where(obrat => obrat.UcetniMesic.UcetniRok.Oid == rokOid
-                            && obrat.UcetniMesic.Cislo <= messicDo)
+                            && obrat.UcetniMesic.Cislo <= mesicDo)
                     .GroupBy(obrat => obrat.Ucet)
                     .Select(g => new
                     {
@@ -338,7 +338,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     var raw3 = DejQuery()
                             .Where(obrat => obrat.UcetniMesic.UcetniRok.Oid == rokOid
                                     && obrat.UcetniMesic.Cislo >= mesicOd
-                                    && obrat.UcetniMesic.Cislo <= messicDo
+                                    && obrat.UcetniMesic.Cislo <= mesicDo
                                     ) // Filtr na rok a zároveň tyto podmínky na měsíc od / měsíc do
                             .Select(obrat => new
                             {

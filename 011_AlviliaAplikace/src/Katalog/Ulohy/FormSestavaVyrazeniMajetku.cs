@@ -113,8 +113,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
         {
             // The caption is null when no accounting year is chosen, so the report prints no year
             // line.
-            string periodPodepisu = (hledacekRok.Data as UcetniRok) is UcetniRok ? $"V roce {(hledacekRok.Data as UcetniRok).Nazev}" : null;
-            return new { Criteria = this.DejPopisCriteria(), Popisek = periodPodepisu };
+            string periodPodpisu = (hledacekRok.Data as UcetniRok) is UcetniRok ? $"V roce {(hledacekRok.Data as UcetniRok).Nazev}" : null;
+            return new { Criteria = this.DejPopisCriteria(), Popisek = periodPodpisu };
         }
     }
 }

@@ -116,7 +116,7 @@ public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
                     wshZaha[lastRow, 10].SetValue(0.0m);
                     wshZaha[lastRow, 11].SetValue(0.0m);
                     wshZaha[lastRow, 12].SetValue(0.0m);
-                    var zallohyPrij = 0.0m;
+                    var zalohyPrij = 0.0m;
                     // The setting chooses whether the paid amount is divided or multiplied by the
                     // exchange rate; a zero rate becomes 1 only in the dividing branch, so no
                     // division by zero happens there.
@@ -125,16 +125,16 @@ public partial class FormSestavaVysledovkaZakazek : FormSestavaTyp2<UcetniZapis>
                         // Advances are read from all advance invoices of the job, not limited by
                         // the chosen year or month, and are matched by job code rather than by
                         // Oid.
-                        zallohyPrij = DataSpace.Query<ZalohaVystavena>().
+                        zalohyPrij = DataSpace.Query<ZalohaVystavena>().
                         Where(x => x.Zakazka != null && x.Zakazka.Kod == zakazkaKod).
                         Sum(x => x.CastkaUhrazeno / Convert.ToDecimal(x.KurzMeny == 0.0f ? 1.0f : x.KurzMeny));
                     } else
                     {
-                        zallohyPrij = DataSpace.Query<ZalohaVystavena>().
+                        zalohyPrij = DataSpace.Query<ZalohaVystavena>().
                         Where(x => x.Zakazka != null && x.Zakazka.Kod == zakazkaKod).
                         Sum(x => x.CastkaUhrazeno * (Convert.ToDecimal(x.KurzMeny)));
                     }
-                    wshZaha[lastRow, 3].SetValue(zallohyPrij);
+                    wshZaha[lastRow, 3].SetValue(zalohyPrij);
                     wshZaha[lastRow, 4].SetValue(0.0m);
                 }
 

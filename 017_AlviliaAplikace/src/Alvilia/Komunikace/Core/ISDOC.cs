@@ -487,7 +487,7 @@ namespace Alvilia.Komunikace.Core
             }       
 
 
-            DateTime datumDoaplatekUcetni;
+            DateTime datumDoplatekUcetni;
             
             if (fakturaDosla.SubjektSidlo != null)
             {
@@ -528,14 +528,14 @@ namespace Alvilia.Komunikace.Core
             // Without a due date in the file, due date is today plus 14 days.
             if (invoice.PaymentMeans?.Payment?.Details?.PaymentDueDate == null)
             {
-                datumDoaplatekUcetni = DateTime.Now.Date.AddDays(14);
+                datumDoplatekUcetni = DateTime.Now.Date.AddDays(14);
             }
             else
             {
-                datumDoaplatekUcetni = invoice.PaymentMeans.Payment.Details.PaymentDueDate.Value;
+                datumDoplatekUcetni = invoice.PaymentMeans.Payment.Details.PaymentDueDate.Value;
             }
 
-            x1.DatumSplatnosti = datumDoaplatekUcetni;
+            x1.DatumSplatnosti = datumDoplatekUcetni;
 
             string cizimena = invoice.ForeignCurrencyCode ?? "";
 
