@@ -3,7 +3,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal;
 /// <summary>
 /// Selects what the numeric pad's entry is used for: a PIN or a discount.
 /// </summary>
-public enum NumerInputEnum
+public enum NumberInputEnum
 {
 	pin,
 	sleva

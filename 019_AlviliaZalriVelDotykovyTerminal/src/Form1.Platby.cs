@@ -33,7 +33,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                 UI.ActivateDocument(numberInputDocument);
                 if (numberInputDocument.Control is NumberInput input)
                 {
-                    input.Nastav(NumerInputEnum.pin, null);
+                    input.Nastav(NumberInputEnum.pin, null);
                     UI.ActivateContainer(flyout2);
                 }
             }
@@ -381,7 +381,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
 
 
 
-        public void ActivateNumpadFlyout(NumerInputEnum typ, object value, Action<object> afterOK)
+        public void ActivateNumpadFlyout(NumberInputEnum typ, object value, Action<object> afterOK)
         {
             UI.ActivateDocument(numberInputDocument);
             if (numberInputDocument.Control is NumberInput input)

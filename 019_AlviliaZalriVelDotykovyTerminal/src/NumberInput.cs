@@ -30,7 +30,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             cislo.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) Potvrdit(); };
         }
 
-        public NumerInputEnum Typ { get; private set; }
+        public NumberInputEnum Typ { get; private set; }
 
         /// <summary>The number typed (null when nothing or no number is typed).</summary>
         public object Value
@@ -40,13 +40,13 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
         }
 
         /// <summary>Prepares the pad for a PIN or a discount and the follow-up of the confirmed number.</summary>
-        public void Nastav(NumerInputEnum typ, Action<object> afterOK)
+        public void Nastav(NumberInputEnum typ, Action<object> afterOK)
         {
             Typ = typ;
             poPotvrzeni = afterOK;
-            popis.Text = typ == NumerInputEnum.pin ? "Zadejte PIN" : "Sleva v %";
-            cislo.Properties.UseSystemPasswordChar = typ == NumerInputEnum.pin;
-            if (typ == NumerInputEnum.pin)
+            popis.Text = typ == NumberInputEnum.pin ? "Zadejte PIN" : "Sleva v %";
+            cislo.Properties.UseSystemPasswordChar = typ == NumberInputEnum.pin;
+            if (typ == NumberInputEnum.pin)
                 cislo.Text = "";
             cislo.Focus();
         }
