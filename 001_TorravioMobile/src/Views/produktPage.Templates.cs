@@ -3,8 +3,9 @@ using Xamarin.Forms;
 namespace Torravio.Mobile.Views
 {
     /// <summary>
-    /// The cell templates of the grids that InitializeComponent (.2) builds: a cell's binding context
-    /// holds its row under Item, one of the rows ProduktViewModel loads (Zustatky, Pohyby, Serie).
+    /// The cell templates of the grids that InitializeComponent (produktPage.Komponenty.xaml.cs) builds:
+    /// a cell's binding context holds its row under Item, one of the rows ProduktViewModel loads (Zustatky,
+    /// Pohyby, Serie).
     /// </summary>
     public partial class produktPage
     {
