@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.Droid;
 using Torravio.Mobile.Services;
 using Xamarin.Forms;

@@ -1,5 +1,5 @@
 using Torravio.Framework;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.Views;
 using Alvilia.Aplikace;
@@ -46,7 +46,7 @@ namespace Torravio.Mobile
 
             // ShowCameraButton defaults to True in App.xaml and is turned off only when a barcode
             // reader service is registered.
-            if (DependencyService.Get<Torravio.Mobile.Componennts.IBarcodeReaderService>(DependencyFetchTarget.GlobalInstance) != null)
+            if (DependencyService.Get<Torravio.Mobile.Components.IBarcodeReaderService>(DependencyFetchTarget.GlobalInstance) != null)
             {
                 // Nastavíme false pouze pokud existuje injektovaný BarcodeReader service.
                 Resources["ShowCameraButton"] = false;

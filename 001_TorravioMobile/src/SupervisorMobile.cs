@@ -1,6 +1,6 @@
 using Acr.UserDialogs;
 using Torravio.Framework;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;

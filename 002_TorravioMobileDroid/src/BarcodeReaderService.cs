@@ -20,12 +20,12 @@ namespace Torravio.Mobile.Droid
         private string statusView;
         private string dataView;
 
-        protected virtual void OnBarcodeRead(Componennts.Barcode barcode)
+        protected virtual void OnBarcodeRead(Components.Barcode barcode)
         {
             BarcodeRead?.Invoke(barcode);
         }
 
-        public event Componennts.BarcodeReaDelegate BarcodeRead;
+        public event Components.BarcodeReadDelegate BarcodeRead;
 
 
         protected override void Dispose(bool disposing)
@@ -75,10 +75,10 @@ namespace Torravio.Mobile.Droid
         {
             try
             {
-                OnBarcodeRead(new Componennts.Barcode()
+                OnBarcodeRead(new Components.Barcode()
                 {
                     BarCodeTypeName = data.LabelType?.GetType().Name,
-                    BarcodeType = data.LabelType == ScanDataCollection.LabelType.Qrcode ? Componennts.Barcode.BarcodeEnum.QR : Componennts.Barcode.BarcodeEnum.OneD,
+                    BarcodeType = data.LabelType == ScanDataCollection.LabelType.Qrcode ? Components.Barcode.BarcodeEnum.QR : Components.Barcode.BarcodeEnum.OneD,
                     Code = data.Data
                 });
             }
@@ -91,10 +91,10 @@ namespace Torravio.Mobile.Droid
         {
             try
             {
-                OnBarcodeRead(new Componennts.Barcode()
+                OnBarcodeRead(new Components.Barcode()
                 {
                     BarCodeTypeName = "Rucni ctecka",
-                    BarcodeType = Guid.TryParse(data, out Guid id) ? Componennts.Barcode.BarcodeEnum.QR : Componennts.Barcode.BarcodeEnum.OneD,
+                    BarcodeType = Guid.TryParse(data, out Guid id) ? Components.Barcode.BarcodeEnum.QR : Components.Barcode.BarcodeEnum.OneD,
                     Code = data
                 });
             }
@@ -273,17 +273,17 @@ namespace Torravio.Mobile.Droid
     /// <summary>
     /// Exposes terminal scans to shared code and re-raises them on the UI thread.
     /// </summary>
-    public class BarcodeReaderService : Java.Lang.Object, Componennts.IBarcodeReaderService
+    public class BarcodeReaderService : Java.Lang.Object, Components.IBarcodeReaderService
     {
         private ZebraTerminal terminal { get; set; }
-        protected virtual void OnBarcodeRead(Componennts.Barcode barcode)
+        protected virtual void OnBarcodeRead(Components.Barcode barcode)
         {
             BarcodeRead?.Invoke(barcode);
         }
 
-        public event Componennts.BarcodeReaDelegate BarcodeRead;
+        public event Components.BarcodeReadDelegate BarcodeRead;
 
-        private void terminal_BarcodeRead(Componennts.Barcode barcode)
+        private void terminal_BarcodeRead(Components.Barcode barcode)
         {
             // Scanner and wedge callbacks can arrive off the UI thread, so the event is raised on
             // the main thread for Xamarin.Forms subscribers.

@@ -1,5 +1,5 @@
 using Android.OS;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Xamarin.Forms.Platform.Android;
 using AColor = Android.Graphics.Color;
 using FColor = Xamarin.Forms.Color;

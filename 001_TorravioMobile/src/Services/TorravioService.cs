@@ -1,5 +1,5 @@
 using Torravio.Framework;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.ViewModels;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;

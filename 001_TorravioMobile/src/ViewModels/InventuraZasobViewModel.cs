@@ -8,7 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Torravio.Framework;
 using Xamarin.Forms;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.Services;
 
 namespace Torravio.Mobile.ViewModels

@@ -1,5 +1,5 @@
 using Torravio.Framework;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.Services;
 using Alvilia.Aplikace;
 using System;

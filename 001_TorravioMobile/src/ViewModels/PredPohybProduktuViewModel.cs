@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Torravio.Framework;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.Views;
 using DevExpress.Xpo;

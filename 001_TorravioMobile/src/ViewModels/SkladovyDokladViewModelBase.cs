@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 using Torravio.Mobile.Services;
 using Xamarin.Forms;
 using ZXing;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;

@@ -14,7 +14,7 @@ using Xamarin.Forms;
 using System.Runtime.CompilerServices;
 using Xamarin.Essentials;
 using DevExpress.XamarinForms.CollectionView;
-using static Torravio.Mobile.Componennts.Barcode;
+using static Torravio.Mobile.Components.Barcode;
 
 namespace Torravio.Mobile.Views
 {

@@ -6,7 +6,7 @@ using ZXing;
 using ZXing.Mobile;
 using ZXing.Net.Mobile.Forms;
 using Alvilia.Aplikace;
-using static Torravio.Mobile.Componennts.Barcode;
+using static Torravio.Mobile.Components.Barcode;
 using Torravio.Mobile.Services;
 using Torravio.Framework;
 
@@ -59,19 +59,19 @@ namespace Torravio.Mobile.Views
                             {
                                 switch (result.BarcodeFormat)
                                 {
-                                    case BarcodeFormat.QR_CODE: await service.BarcodeRead(new Componennts.Barcode { BarcodeType = BarcodeEnum.QRCode, Code = result.Text });
+                                    case BarcodeFormat.QR_CODE: await service.BarcodeRead(new Components.Barcode { BarcodeType = BarcodeEnum.QRCode, Code = result.Text });
                                         break;
                                     case BarcodeFormat.UPC_A:
                                         // A UPC-A code gets a leading zero, so a 12-digit code
                                         // becomes a 13-digit EAN, for example "012345678905"
                                         // becomes "0012345678905".
-                                        await service.BarcodeRead(new Componennts.Barcode { BarcodeType = BarcodeEnum.EAN, Code = "0"+result.Text });
+                                        await service.BarcodeRead(new Components.Barcode { BarcodeType = BarcodeEnum.EAN, Code = "0"+result.Text });
                                         break;
                                     // UPC-E results are ignored.
                                     case BarcodeFormat.UPC_E:
                                         break;
                                     default:
-                                        await service.BarcodeRead(new Componennts.Barcode { BarcodeType = BarcodeEnum.EAN, Code = result.Text });
+                                        await service.BarcodeRead(new Components.Barcode { BarcodeType = BarcodeEnum.EAN, Code = result.Text });
                                         break;
                                 }
                             }

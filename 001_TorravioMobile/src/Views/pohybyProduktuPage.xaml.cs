@@ -1,4 +1,4 @@
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Torravio.Mobile.Services;
 using Torravio.Mobile.ViewModels;
 using Alvilia.Aplikace;

@@ -12,7 +12,7 @@ using Xamarin.Forms.Xaml;
 using DevExpress.XamarinForms.Core;
 using DevExpress.XamarinForms.Editors;
 using Acr.UserDialogs;
-using Torravio.Mobile.Componennts;
+using Torravio.Mobile.Components;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using DevExpress.XamarinForms.Navigation;

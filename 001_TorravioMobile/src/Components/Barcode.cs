@@ -1,4 +1,4 @@
-namespace Torravio.Mobile.Componennts
+namespace Torravio.Mobile.Components
 {
     /// <summary>
     /// One barcode read by a hardware reader or the camera: its text and its kind.

@@ -1,14 +1,14 @@
 using Xamarin.Forms;
 
-namespace Torravio.Mobile.Componennts
+namespace Torravio.Mobile.Components
 {
     /// <summary>
     /// Raised by a hardware reader for each barcode read.
     /// </summary>
-    public delegate void BarcodeReaDelegate(Barcode barcode);
+    public delegate void BarcodeReadDelegate(Barcode barcode);
     public interface IBarcodeReaderService
     {
-        event BarcodeReaDelegate BarcodeRead;
+        event BarcodeReadDelegate BarcodeRead;
         /// <summary>
         /// Pause and Resume bracket periods when reads should not be delivered.
         /// </summary>

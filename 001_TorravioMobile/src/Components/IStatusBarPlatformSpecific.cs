@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 
-namespace Torravio.Mobile.Componennts
+namespace Torravio.Mobile.Components
 {
     /// <summary>
     /// Platform hook that sets the native status bar colour.
