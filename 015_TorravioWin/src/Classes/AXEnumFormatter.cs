@@ -1,7 +1,7 @@
 using System;
 using Torravio.Framework;
 
-namespace Torravio.Win.Classses
+namespace Torravio.Win.Classes
 {
     /// <summary>
     /// Shows an enum value as its name divided into words, as the combo editors list enum items;

@@ -1,7 +1,7 @@
 using System;
 using Torravio.Framework;
 
-namespace Torravio.Win.Classses
+namespace Torravio.Win.Classes
 {
     /// <summary>
     /// Shows a time span in the long form the time-span editors display (hours over 24 kept, e.g.

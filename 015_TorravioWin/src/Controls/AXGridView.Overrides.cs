@@ -21,7 +21,7 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraPrinting;
 using Torravio.Framework;
 using Torravio.Framework.Application;
-using Torravio.Win.Classses;
+using Torravio.Win.Classes;
 using DevExpress.XtraEditors.Mask;
 
 namespace Torravio.Win.Controls

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Torravio.Graphics;
-using Torravio.Win.Classses;
+using Torravio.Win.Classes;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Linq.Helpers;

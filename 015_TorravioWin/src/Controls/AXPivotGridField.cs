@@ -3,7 +3,7 @@ namespace Torravio.Win.Controls {
 	using System.Collections.Generic;
 	using global::Torravio.Framework;
 	using global::Torravio.Framework.Application;
-    using global::Torravio.Win.Classses;
+    using global::Torravio.Win.Classes;
 	using DevExpress.Data;
 	using DevExpress.Utils;
 	using DevExpress.XtraPivotGrid.Data;

@@ -3,7 +3,7 @@ using Torravio.Framework;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Mask;
 using DevExpress.Utils;
-using Torravio.Win.Classses;
+using Torravio.Win.Classes;
 
 namespace Torravio.Win.Controls
 {

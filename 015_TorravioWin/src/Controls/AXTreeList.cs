@@ -13,7 +13,7 @@ using DevExpress.Xpo;
 using System.Drawing;
 using DevExpress.XtraRichEdit;
 using System.Text;
-using Torravio.Win.Classses;
+using Torravio.Win.Classes;
 using System;
 
 using Torravio.Framework;
