@@ -18,7 +18,7 @@ public class UcetValiadce : AXDataRule<Ucet>
     {
         base.OnChanged(data, e);
 
-        if (e.Reason == (IAXObjectChangedReasonEnum)8 && !data.IsDeleted)
+        if (e.Reason == IAXObjectChangedReasonEnum.PropertyChanged && !data.IsDeleted)
         {
             if (e.PropertyName == "Kod" && ((AXPersistentBase)data).IsNew && (!string.IsNullOrWhiteSpace(data.Kod) && data.Kod.Length >= 2))
                 data.Skupina = (from p in new XPQuery<UctovaSkupina>(((PersistentBase)data).Session)
@@ -27,7 +27,7 @@ public class UcetValiadce : AXDataRule<Ucet>
             if (e.PropertyName == "Skupina" && ((AXPersistentBase)data).IsNew && data.Skupina != null)
                 data.Typ = data.Skupina.TypUctu;
         }
-        if (e.Reason == (IAXObjectChangedReasonEnum)16 && e.PropertyName == null)
+        if (e.Reason == IAXObjectChangedReasonEnum.Validation && e.PropertyName == null)
         {
             e.Error = null;
             if (!((AXPersistentBase)data).IsNew)
