@@ -26,7 +26,7 @@ namespace Alvilia.Aplikace
 		private const string koduloziste = "komunikaceSP";
 
 		private int ZamestnanecCislo;
-		public Zamestnanec VybranyZamestanec;
+		public Zamestnanec VybranyZamestnanec;
 
 		public int OidZamestnance = 0;
 
@@ -147,8 +147,8 @@ namespace Alvilia.Aplikace
 
 				if (zam != null)
 				{
-					VybranyZamestanec = zam;
-					ZamestnanecHledacek.Data = VybranyZamestanec;
+					VybranyZamestnanec = zam;
+					ZamestnanecHledacek.Data = VybranyZamestnanec;
 					ZamestnanecHledacek.Update();
 				}
 			}

@@ -726,7 +726,7 @@ namespace Alvilia.Aplikace
                             // gives a window start of 2023-03-01. Records that begin before that
                             // day are not read.
                             RokZpet = new DateTime(zam.ZamestnanDo.Value.Year - 1, zam.ZamestnanDo.Value.Month, 1);
-                            var PracoviNeschopnosti = (from zn in this.DatovyProstor.Session.Query<ZamestnanecNemocenska>()
+                            var PracovniNeschopnosti = (from zn in this.DatovyProstor.Session.Query<ZamestnanecNemocenska>()
                                                        where (zn.Zamestnanec.OsobniCislo == this.ZamestnanecCislo) && zn.Datum >= RokZpet //stejne nema smysl probirat v zaznamech nemocenske, ktere jsou starsi jak rok
                                                        select new
                                                        {
@@ -734,7 +734,7 @@ namespace Alvilia.Aplikace
                                                        }
                               ).ToList();
 
-                            foreach (var item in PracoviNeschopnosti.Select((value, i) => new { value, i }))
+                            foreach (var item in PracovniNeschopnosti.Select((value, i) => new { value, i }))
                             {
                                 zam.Neschopnosti.Add(new PracovniNeschopnost()
                                 {
@@ -889,7 +889,7 @@ namespace Alvilia.Aplikace
                             }
 
                             RokZpet = new DateTime(zam.ZamestnanDo.Value.Year - 1, zam.ZamestnanDo.Value.Month, 1);
-                            var PracoviNeschopnosti = (from zn in this.DatovyProstor.Session.Query<ZamestnanecNemocenska>()
+                            var PracovniNeschopnosti = (from zn in this.DatovyProstor.Session.Query<ZamestnanecNemocenska>()
                                                        where (zn.Zamestnanec.OsobniCislo == this.ZamestnanecCislo) && zn.Datum >= RokZpet //stejne nema smysl probirat v zaznamech nemocenske, ktere jsou starsi jak rok
                                                        select new
                                                        {
@@ -897,7 +897,7 @@ namespace Alvilia.Aplikace
                                                        }
                               ).ToList();
 
-                            foreach (var item in PracoviNeschopnosti.Select((value, i) => new { value, i }))
+                            foreach (var item in PracovniNeschopnosti.Select((value, i) => new { value, i }))
                             {
                                 zam.Neschopnosti.Add(new PracovniNeschopnost()
                                 {

@@ -673,8 +673,8 @@ namespace Alvilia.Aplikace
                 // With concurrent employment, net pay and the tax base move to the other
                 // employee's new group as items 261 and 262. Tax, deductions, payout and sick-pay
                 // averages are not computed here in that case.
-                Zamestnanec souber = zam.SoubehZamestnani;
-                if (souber != null)
+                Zamestnanec soubeh = zam.SoubehZamestnani;
+                if (soubeh != null)
                 {
                     MS = new MzdovaSlozka(DP);
                     SMD_pausal.Radky.Add(MS);
@@ -683,7 +683,7 @@ namespace Alvilia.Aplikace
 
                     SkupinaMzdovehoDokladu SMD = new SkupinaMzdovehoDokladu(DP);
                     MD.Skupiny.Add(SMD);
-                    SMD.Zamestnanec = souber;
+                    SMD.Zamestnanec = soubeh;
 
                     MS = new MzdovaSlozka(DP);
                     SMD.Radky.Add(MS);

@@ -66,22 +66,22 @@ namespace Alvilia.Aplikace
             // 1. Vytvoříme pole pro všechny dny v měsíci
 
             int pocetDniVMesici = (datumDo - datumOd).Days + 1;
-            DenSichtovnice[] denSichtivniceArray = new DenSichtovnice[pocetDniVMesici];
+            DenSichtovnice[] denSichtovniceArray = new DenSichtovnice[pocetDniVMesici];
             for (int i = 0; i < pocetDniVMesici; i++)
             {
-                denSichtivniceArray[i] = new DenSichtovnice();
+                denSichtovniceArray[i] = new DenSichtovnice();
 
                 DateTime e = datumOd.AddDays(i);
-                denSichtivniceArray[i].Datum = e;
+                denSichtovniceArray[i].Datum = e;
                 // Weekends start as days off and all other days as working days. Step 4 can later
                 // turn only working days into holidays.
                 if (e.DayOfWeek == DayOfWeek.Saturday || e.DayOfWeek == DayOfWeek.Sunday)
                 {
-                    denSichtivniceArray[i].TypSmeny = TypSmenyZakladniDokladEnum.Volno;
+                    denSichtovniceArray[i].TypSmeny = TypSmenyZakladniDokladEnum.Volno;
                 }
                 else
                 {
-                    denSichtivniceArray[i].TypSmeny = TypSmenyZakladniDokladEnum.PracovniDen;
+                    denSichtovniceArray[i].TypSmeny = TypSmenyZakladniDokladEnum.PracovniDen;
                 }
             }
 
@@ -99,11 +99,11 @@ namespace Alvilia.Aplikace
             {
 
                 DateTime den = grp.Key;
-                DenSichtovnice denSichtivnice = denSichtivniceArray.Where(x => x.Datum == den).First();
+                DenSichtovnice denSichtovnice = denSichtovniceArray.Where(x => x.Datum == den).First();
 
-                if (denSichtivnice != null)
+                if (denSichtovnice != null)
                 {
-                    denSichtivnice.Pohybyprace = grp.ToList();
+                    denSichtovnice.Pohybyprace = grp.ToList();
                 }
                 else
                 {
@@ -134,7 +134,7 @@ namespace Alvilia.Aplikace
 
                 for (DateTime den = od; den <= dn; den = den.AddDays(1))
                 {
-                    DenSichtovnice den2 = denSichtivniceArray.Where(x => x.Datum == den).First();
+                    DenSichtovnice den2 = denSichtovniceArray.Where(x => x.Datum == den).First();
                     if (den2 != null)
                     {
                         den2.Kod = "N";
@@ -153,7 +153,7 @@ namespace Alvilia.Aplikace
             for (int x = 0; x < svatky.Length; x++)
             {
                 DateTime dateSvatek = svatky[x];
-                DenSichtovnice den2 = denSichtivniceArray.Where(x => x.Datum == dateSvatek).First();
+                DenSichtovnice den2 = denSichtovniceArray.Where(x => x.Datum == dateSvatek).First();
 
                 if (den2 != null)
                 {
@@ -170,7 +170,7 @@ namespace Alvilia.Aplikace
 
             }
 
-            foreach (DenSichtovnice den in denSichtivniceArray)
+            foreach (DenSichtovnice den in denSichtovniceArray)
             {
                 foreach (PohybPrace pohypPrace in den.Pohybyprace)
                 {

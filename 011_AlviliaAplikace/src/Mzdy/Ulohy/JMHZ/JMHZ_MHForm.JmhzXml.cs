@@ -570,7 +570,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
             // The total paid out is always written, even when it is zero. The exempt income and
             // employer contributions are added only when that total rounds to a non-zero crown
             // amount.
-            var zaokroulteno = MaNenuloveCeleKoruny(prijmy?.ZuctovanoCelkem);
+            var zaokrouhleno = MaNenuloveCeleKoruny(prijmy?.ZuctovanoCelkem);
 
             var element = new XElement(
                 JmhzFormNamespace + "prijmy",
@@ -579,7 +579,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     JmhzFormNamespace + "zuctovanoCelkem",
                     NaCeleKoruny(prijmy?.ZuctovanoCelkem)));
 
-            if (zaokroulteno)
+            if (zaokrouhleno)
             {
                 element.Add(VytvorVolitelnyNenulovyCeleCisloElement(
                     JmhzFormNamespace + "osvobozenoCelkem",
