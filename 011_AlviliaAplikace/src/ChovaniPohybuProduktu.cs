@@ -803,8 +803,8 @@ namespace Alvilia.Aplikace
     {
       if (sender is AXMenuItem sndr)
       {
-        FormDoklad formDokladm = sndr.Form as FormDoklad;
-        if (formDokladm.Doklad is Prevodka prevodka)
+        FormDoklad formDoklad = sndr.Form as FormDoklad;
+        if (formDoklad.Doklad is Prevodka prevodka)
         {
           var prijem = prevodka.Prijmy.FirstOrDefault();
 
@@ -821,8 +821,8 @@ namespace Alvilia.Aplikace
             using FormKonfiguratorKonfigurace form = new FormKonfiguratorKonfigurace();
             form.Run(sndr.Form.DataSpace, new NamedParameter() { Name = "serializace", Value = "prevodka" });
             form.ShowDeleteButton = false;
-            if (formDokladm.StavEditace == TypPraceSDatyEnum.Oprava ||
-              formDokladm.StavEditace == TypPraceSDatyEnum.Zalozeni)
+            if (formDoklad.StavEditace == TypPraceSDatyEnum.Oprava ||
+              formDoklad.StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
               form.OpravitNested(prevodka.Produkt.Konfigurator);
             }

@@ -518,11 +518,11 @@ namespace Alvilia.Aplikace
 					if (pp.Produkt != null)
 					{
 #pragma warning disable CS0612 // Type or member is obsolete
-						var paramet = new[] { new NamedParameter { Name = "serializace", Value = "prodeje" }, new NamedParameter { Name = "filtr", Value = new[] { new NamedParameter { Name = "produkt", Value = pp.Produkt.Oid } } } };
+						var parametry = new[] { new NamedParameter { Name = "serializace", Value = "prodeje" }, new NamedParameter { Name = "filtr", Value = new[] { new NamedParameter { Name = "produkt", Value = pp.Produkt.Oid } } } };
 #pragma warning restore CS0612 // Type or member is obsolete
 						// The result is cast with as and then used directly, so a different form
 						// type leads to a NullReferenceException.
-						FormNastenka nt = await new Nastenka().RunEx(paramet) as FormNastenka;
+						FormNastenka nt = await new Nastenka().RunEx(parametry) as FormNastenka;
 						nt.IsDialog = true;
 						nt.ShowDialog();
 					}

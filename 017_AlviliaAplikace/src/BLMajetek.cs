@@ -1174,14 +1174,14 @@ namespace Alvilia.Aplikace
                         int vse = zmenoveDoklady.Count();
                         foreach (ZmenaMajetku dok in zmenoveDoklady)
                         {
-                            bool proced = true;
+                            bool proceed = true;
                             dok.OtevrenJenKZuctovani = true;
                             string chyba = "";
                             // A document whose accounting month is already closed cannot be
                             // unposted. It counts as a failure and the run goes on.
                             if (dok.JeUzavrenUcetniMesic)
                             {
-                                proced = false;
+                                proceed = false;
                                 chyba = "Účetní měsíc již uzavřen";
                             }
                             else
@@ -1193,10 +1193,10 @@ namespace Alvilia.Aplikace
                                 }
                                 else
                                 {
-                                    proced = false;
+                                    proceed = false;
                                 }
                             }
-                            if (!proced)
+                            if (!proceed)
                             {
                                 sChyby += $"Doklad {dok.ThisString}:{chyba}{space.Exception?.Message}{Environment.NewLine}";
                                 space.Prerusit(false);

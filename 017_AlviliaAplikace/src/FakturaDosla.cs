@@ -806,7 +806,7 @@ namespace Alvilia.Aplikace
                     // in the last 60 days. They must be stock movements with no invoice yet.
                     // Document keys come newest first, with duplicates possible when a receipt has
                     // several movements.
-                    var pohoby = new XPQuery<PohybProduktu>(Session).Where(y =>
+                    var pohyby = new XPQuery<PohybProduktu>(Session).Where(y =>
                                          y.Doklad.Subjekt.Oid == Subjekt.Oid &&
                                          y.Produkt != null &&
                                          y.NeskladovyPohyb == false &&
@@ -814,9 +814,9 @@ namespace Alvilia.Aplikace
                                          y.Strana == DruhPrijemVydejEnum.Příjem == true &&
                                          y.Doklad.DatumPorizeni >= DateTime.Today.AddDays(-60)).OrderByDescending(y => y.Datum).ThenByDescending(y => y.Doklad.Oid).Select(y => y.Doklad.Oid).ToArray();
 
-                    if (pohoby != null)
+                    if (pohyby != null)
                     {
-                        NactiPohybyZNesparovanychPrijemek(pohoby);
+                        NactiPohybyZNesparovanychPrijemek(pohyby);
                     }
                 }
             }
