@@ -323,10 +323,10 @@ namespace Alvilia.Aplikace
             kontakts.Add(contact);
             contact.Add(new XElement("Prijmeni", "Novák"));
 
-            XElement subjekti = new XElement("Subjekty"); //RI-11 Rozšířit XML /IniTransfer/Odpady
-            body.Add(subjekti);
+            XElement subjekty = new XElement("Subjekty"); //RI-11 Rozšířit XML /IniTransfer/Odpady
+            body.Add(subjekty);
             XElement subject = new XElement("Subjekt", new XAttribute("Id", TEST)); //po novu
-            subjekti.Add(subject);
+            subjekty.Add(subject);
 
             XElement Sec = new XElement("SubjektTypCZPO");
             subject.Add(Sec);
@@ -389,7 +389,7 @@ namespace Alvilia.Aplikace
                 string uRegNo = skup.Max(x => x.Firma);
                 cis++;
                 XElement subs = new XElement("Subjekt", new XAttribute("Id", skup.Key));
-                subjekti.Add(subs);
+                subjekty.Add(subs);
 
                 // The element type is decided by the Subjekt of the first row only. All rows in
                 // the group share SubjektOid, so they refer to the same subject.

@@ -293,7 +293,7 @@ namespace Alvilia.Aplikace
                 var request = new HttpRequestMessage(HttpMethod.Post, "api/Uzivatele/UpravEany");
 
                 request.Content = JsonContent.Create(data);
-                var respons = await klient.SendAsync(request);
+                var response = await klient.SendAsync(request);
 
                 var qExport = s.Query<KodProduktuEshop>().Where(x => x.NahratHodnotu
                                                                      && x.Produkt.PoslednimExportovano != null && 
@@ -357,7 +357,7 @@ namespace Alvilia.Aplikace
                 var request = new HttpRequestMessage(HttpMethod.Post, "api/Uzivatele/UpravEany");
 
                 request.Content = JsonContent.Create(data);
-                var respons = await klient.SendAsync(request);
+                var response = await klient.SendAsync(request);
 
                 // The first condition requires PoslednimExportovano to be non-null, so the null
                 // branch inside the brackets never matches and products never exported before are

@@ -1787,9 +1787,9 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
         return new Version();
     }
 
-    static private string IntToString(int x, int lenght = 5)
+    static private string IntToString(int x, int length = 5)
     {
-        return x.ToString().Trim(lenght).PadLeft(5, '0');
+        return x.ToString().Trim(length).PadLeft(5, '0');
     }
 
     #endregion RegionName=NEUPLNE NUTNO, ALE CO SE POUZIVA NEPRISITE PREKOPIROVAT S VERZI
