@@ -11,7 +11,7 @@ namespace Alvilia.Aplikace
     /// </summary>
     public class NastaveniBase : AXSerializableBase, IAXPersistentSerializable, IAXSerializableBase
     {
-        #region Fileds
+        #region Fields
 
         private IAXSerialization _Serialization;
 

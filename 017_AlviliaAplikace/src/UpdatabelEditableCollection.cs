@@ -23,7 +23,7 @@ namespace Alvilia.Aplikace
     /// </summary>
     public class UpdatabelEditableCollection<T> : ObservableCollection<T>, IBindingList
     {
-        #region Iplementace IbindingList
+        #region Implementace IbindingList
         public bool AllowNew { get { return true; } }
 
         public bool AllowEdit { get { return true; } }

@@ -25,7 +25,7 @@ namespace Alvilia.Aplikace
 
         #endregion
 
-        #region AXDataRule overriden methods
+        #region AXDataRule overridden methods
 
         public override void OnChanged(RadaDokladu data, IAXObjectChangedEventArgs e)
         {

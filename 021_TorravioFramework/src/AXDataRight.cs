@@ -52,7 +52,7 @@ namespace Torravio.Framework
 		}
 
 		/// <summary>
-		/// Evaluates, whether an user has a right on the data object or a specific property. Could be overriden for cutom behavior.
+		/// Evaluates, whether an user has a right on the data object or a specific property. Could be overridden for cutom behavior.
 		/// Only evaluated when data is set or right is edit to avoid performance problems.
 		/// </summary>
 		/// <param name="rightType"></param>

@@ -44,7 +44,7 @@ namespace Torravio.Framework.Application {
 		}
 
 		/// <summary>
-		/// This component is not actual version. It is overriden by other one.
+		/// This component is not actual version. It is overridden by other one.
 		/// This conmponent is not serialized.
 		/// </summary>
 		public bool Overriden { get; set; }
@@ -395,7 +395,7 @@ namespace Torravio.Framework.Application {
 		}
 		/// <summary>
 		/// Returns the collection of properties which are applicable for serialization for userType and our application type.
-		/// Use this overriden type with extreme care.
+		/// Use this overridden type with extreme care.
 		/// </summary>
 		public IEnumerable<PropertyInfo> GetPropertiesForSerialization(SupervisorCore.UserTypeEnum forUserType) {
 			return SerializationInfo.PropertiesForSerialization(forUserType);

@@ -17,7 +17,7 @@ namespace Torravio.Framework.Application {
 		/// </summary>
 		public bool IsObsolete;
 		/// <summary>
-		///Indicates if a property has a right to be overriden.
+		///Indicates if a property has a right to be overridden.
 		/// </summary>
 		public bool CanBeOverriden=true;
 		public AXSerializableAttribute():base() { 

@@ -33,7 +33,7 @@ namespace Torravio.Framework.Application {
 			return SerializationInfo.PropertiesForSerialization(forUserType);
 		}
 		/// <summary>
-		/// This component is not actual version. It is overriden by other one.
+		/// This component is not actual version. It is overridden by other one.
 		/// This conmponent is not serialized.
 		/// </summary>
 		public bool Overriden { get; set; }
@@ -93,7 +93,7 @@ namespace Torravio.Framework.Application {
 		}
 		/// <summary>
 		/// E.g. on Grid is inner ribbon element, where Grid defines data source explicitly. But when its loaded with Ribbon, a Grid's datasource overrides Ribbon's one. 
-		/// LoadIfNeeded called by usage allows ribbon's DataSource to be overriden by Grids DataSource.
+		/// LoadIfNeeded called by usage allows ribbon's DataSource to be overridden by Grids DataSource.
 		/// Designed to be called by usage to avoid optimalization and control proper settings.
 		/// </summary>
 		public void LoadIfNeeded() {
@@ -161,7 +161,7 @@ namespace Torravio.Framework.Application {
 			return null;
 		}
 		/// <summary>
-		/// If overriden, you can hide some non-supported properties in disabled/incompleted state (e.g Text of DateTimeAxis)
+		/// If overridden, you can hide some non-supported properties in disabled/incompleted state (e.g Text of DateTimeAxis)
 		/// </summary>
 		/// <param name="propertyName"></param>
 		/// <returns></returns>

@@ -107,11 +107,11 @@ namespace Torravio.Framework.Application
                                     }
                                     else if (protprovpe.CanWrite)
                                     {
-                                        var overriden = XProperty.Attribute("Overriden") != null;
+                                        var overridden = XProperty.Attribute("Overriden") != null;
                                         // Marks the property as explicitly overridden only when
                                         // this object is not serializing everything anyway. The
                                         // two flag properties themselves are always marked.
-                                        if (((!Account && (!serializeAllProps || protprovpe.Name == "SerializeAllProperties")) || (protprovpe.Name == "SerializeAllPropertiesIncludedChildren")) && overriden)
+                                        if (((!Account && (!serializeAllProps || protprovpe.Name == "SerializeAllProperties")) || (protprovpe.Name == "SerializeAllPropertiesIncludedChildren")) && overridden)
                                         {
                                             obj.SerializationInfo[protprovpe.Name] = true;
                                         }
