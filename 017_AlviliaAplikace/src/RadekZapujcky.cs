@@ -27,7 +27,7 @@ namespace Alvilia.Aplikace
         private DateTime? _DatumPrijmu;
         private Sklad _SkladVratky;
         private decimal _DnyZapujcky;
-        private bool _NeprepiovatDny;
+        private bool _NeprepisovatDny;
         private decimal _FakturacniDobaZapujcky;
         private double _Zapujceno;
         private double _Vraceno;
@@ -379,11 +379,11 @@ namespace Alvilia.Aplikace
         {
             get
             {
-                return GetMemberValue(nameof(NeprepisovatDny), ref _NeprepiovatDny);
+                return GetMemberValue(nameof(NeprepisovatDny), ref _NeprepisovatDny);
             }
             set
             {
-                SetMemberValue(nameof(NeprepisovatDny), value, ref _NeprepiovatDny);
+                SetMemberValue(nameof(NeprepisovatDny), value, ref _NeprepisovatDny);
             }
         }
 

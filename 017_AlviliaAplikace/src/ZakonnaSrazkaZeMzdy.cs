@@ -106,15 +106,15 @@ namespace Alvilia.Aplikace
             get { return GetMemberValue(AXConst.ZAK_SRA_VARIABILNI_SYMBOL, ref _VariabilniSymbol); }
             set { SetMemberValue(AXConst.ZAK_SRA_VARIABILNI_SYMBOL, value, ref _VariabilniSymbol); }
         }
-        string _KonstatntniSymbol;
+        string _KonstantniSymbol;
         /// <summary>
         /// Konstantní symbol.
         /// </summary>
         [AXBindable(AXConst.ZAK_SRA_KONSTANTNI_SYMBOL)]
         public string KonstantniSymbol
         {
-            get { return GetMemberValue(AXConst.ZAK_SRA_KONSTANTNI_SYMBOL, ref _KonstatntniSymbol); }
-            set { SetMemberValue(AXConst.ZAK_SRA_KONSTANTNI_SYMBOL, value, ref _KonstatntniSymbol); }
+            get { return GetMemberValue(AXConst.ZAK_SRA_KONSTANTNI_SYMBOL, ref _KonstantniSymbol); }
+            set { SetMemberValue(AXConst.ZAK_SRA_KONSTANTNI_SYMBOL, value, ref _KonstantniSymbol); }
         }
         string _SpecifickySymbol;
         /// <summary>
