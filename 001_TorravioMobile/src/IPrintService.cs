@@ -8,6 +8,6 @@ namespace Torravio.Mobile
     public interface IPrintService
     {
         bool PrintImage(Stream img);
-        bool PrintPdfFile(Stream file, string filenName, bool label = false);
+        bool PrintPdfFile(Stream file, string fileName, bool label = false);
     }
 }

@@ -32,12 +32,12 @@ namespace Torravio.Logger
         public string DataVersion { get; set; }
         public Dictionary<string, object> AditionalProperties { get; set; }
 
-        public LoggerContext(string user, string database, string dataVersion, Dictionary<string, object> aditionalProperties = null)
+        public LoggerContext(string user, string database, string dataVersion, Dictionary<string, object> additionalProperties = null)
         {
             User = user;
             Database = database;
             DataVersion = dataVersion;
-            AditionalProperties = aditionalProperties;
+            AditionalProperties = additionalProperties;
         }
     }
 

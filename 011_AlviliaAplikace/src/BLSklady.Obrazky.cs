@@ -135,12 +135,12 @@ namespace Alvilia.Aplikace
         [GodFunction]
         public static void DoplnSerieInventuraFilip()
         {
-            var cisloDoklad = 250008;
+            var cisloDokladu = 250008;
             var keDni = new DateTime(2025, 1, 4);
 
             using var session = SupervisorCore.GetSession();
             var radkyInventury = session.Query<RadekInventuryZasob>()
-                .Where(x => x.Inventura.Cislo == cisloDoklad && x.Lokace == null)
+                .Where(x => x.Inventura.Cislo == cisloDokladu && x.Lokace == null)
                 .ToList();
 
             // Update RadekInventuryZasob s Lokace null - najdi lokace podle deterministického algoritmu

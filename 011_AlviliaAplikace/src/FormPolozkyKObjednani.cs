@@ -177,13 +177,13 @@ namespace Alvilia.Aplikace
         {
             // The same shortage test as the product query above, so the grid and the calculation
             // cover the same products.
-            var critetia = DevExpress.Xpo.XPQuery<SkladovaKarta>.TransformExpression((DevExpress.Xpo.Session)DataSpace, x => x.Polozka.Dodavatel != null 
+            var criteria = DevExpress.Xpo.XPQuery<SkladovaKarta>.TransformExpression((DevExpress.Xpo.Session)DataSpace, x => x.Polozka.Dodavatel != null 
                 && x.Sklad.VadyNedodelky == false 
                 && x.Polozka.JeSkladovaPolozka 
                 && x.Polozka.SkladoveZustatky.Where(y => y.Sklad.VadyNedodelky == false).Sum(y => y.ZustatekMnozstvi + y.NaCeste - y.MinimalniMnozstvi)
                     < (x.Polozka.Pozadavky.Any(y => y.Uzavreno != true && y.DodanoRadek == null) ? x.Polozka.Pozadavky.Where(y => y.Uzavreno != true && y.DodanoRadek == null).Sum(y => (int)y.Strana * -1 * y.PotvrzeneMnozstvi) : 0));
 
-            e.Criteria = (DevExpress.Data.Filtering.CriteriaOperator)critetia;
+            e.Criteria = (DevExpress.Data.Filtering.CriteriaOperator)criteria;
         }
 
         private void TlacitkoVytvorOV_Clicked(object sender, EventArgs e)

@@ -943,9 +943,9 @@ namespace Alvilia.Aplikace
         {
             if (sender is AXMenuItem)
             {
-                var polozk = (AXMenuItem)sender;
+                var polozka = (AXMenuItem)sender;
                 // Entries from an older menu instance are not in the current map and are ignored.
-                if (absence.ContainsKey(polozk))
+                if (absence.ContainsKey(polozka))
                 {
                     foreach (var selo in GridMesicniDochazky.Grid.SelectedObjects)
                     {
@@ -955,9 +955,9 @@ namespace Alvilia.Aplikace
                             // A full-day activity is generated when the day has no work movements
                             // yet, or when the chosen item is an absence. A caption containing
                             // "1/2 den" marks the half-day leave variant.
-                            if (pres.PohybyPrace.Count == 0 || absence[polozk].Absence)
+                            if (pres.PohybyPrace.Count == 0 || absence[polozka].Absence)
                             {
-                                new BLDochazka().GenerujVykazAbsence(pres, absence[polozk], vymazat: false, pulden: polozk.Caption.Contains("1/2 den"));
+                                new BLDochazka().GenerujVykazAbsence(pres, absence[polozka], vymazat: false, pulden: polozka.Caption.Contains("1/2 den"));
                             }
                             // When the day ends up with a single movement that has a work item,
                             // its duration is set to the daily fund if there is no attendance, or

@@ -58,12 +58,12 @@ namespace Alvilia.Win
         /// </summary>
         /// <param name="task">Task, na který se má ovládací prvek navigovat</param>
         /// <param name="serialization">Serialization, která se má aplikovat na task</param>
-        /// <param name="parametrers">Parametry, které se senou do tasku</param>
-        public void Navigate(IAXTask task, IAXSerialization serialization, string parametrers)
+        /// <param name="parameters">Parametry, které se senou do tasku</param>
+        public void Navigate(IAXTask task, IAXSerialization serialization, string parameters)
         {
             // With no subscriber, navigation is silently dropped.
             if (Navigated != null)
-                Navigated(this, new IAXNavigationEventArgs() { SelectedTask = task, SelectedSerialization = serialization, Parameters = parametrers });
+                Navigated(this, new IAXNavigationEventArgs() { SelectedTask = task, SelectedSerialization = serialization, Parameters = parameters });
         }
 
         private void AccordionControl1_ElementClick(object sender, ElementClickEventArgs e)

@@ -355,7 +355,7 @@ namespace Alvilia.Win
             {
                 // Only integer status keys with an entry in Barvy are recoloured. All others keep
                 // the default appearance.
-                if (appointment.Appointment.StatusKey is int statuus && Barvy.TryGetValue(statuus, out var col1))
+                if (appointment.Appointment.StatusKey is int status && Barvy.TryGetValue(status, out var col1))
                 {
                     appointment.Appearance.BackColor = col1;
                     appointment.Appearance.BorderColor = Color.Gray;

@@ -92,11 +92,11 @@ namespace Alvilia.Win
 
         public event IAXNavigationHandler Navigated;
 
-        public void Navigate(IAXTask task, IAXSerialization serialization, string parametrers)
+        public void Navigate(IAXTask task, IAXSerialization serialization, string parameters)
         {
 
             if (Navigated != null)
-                Navigated(this, new IAXNavigationEventArgs { SelectedTask = task, SelectedSerialization = serialization, Parameters = parametrers });
+                Navigated(this, new IAXNavigationEventArgs { SelectedTask = task, SelectedSerialization = serialization, Parameters = parameters });
         }
 
         /// <summary>

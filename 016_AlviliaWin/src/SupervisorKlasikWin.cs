@@ -898,9 +898,9 @@ namespace Alvilia.Win
             // when the export succeeds and returns a path.
             if (knowledge != null && knowledge.Subjekt != null && !knowledge.Subjekt.OdesilatFVBezISDOC)
             {
-              var certificat = Alvilia.Aplikace.AplikaceHelper.DejCertifikatPodpisu(Alvilia.Aplikace.Uzivatel.PrihlasenehyUzivatel);
+              var certifikat = Alvilia.Aplikace.AplikaceHelper.DejCertifikatPodpisu(Alvilia.Aplikace.Uzivatel.PrihlasenehyUzivatel);
               string pathxml = null;
-              if (Alvilia.Komunikace.Core.ISDOC.ExportFaktury(knowledge.Oid, out pathxml, certificat,
+              if (Alvilia.Komunikace.Core.ISDOC.ExportFaktury(knowledge.Oid, out pathxml, certifikat,
                 knowledge.Cislo.ToString(), null, null, knowledge) && pathxml != null)
               {
                 paths.Add(pathxml);

@@ -427,8 +427,8 @@ namespace Alvilia.Aplikace
                 // add objects to commit.
                 if (existingPrice == null || existingPrice.Cena != cena)
                 {
-                    var cenProduktu = existingPrice ?? new CenaProduktu(session.Session) { Produkt = produkt, CenikNaObdobi = cenik };
-                    cenProduktu.Cena = cena;
+                    var cenaProduktu = existingPrice ?? new CenaProduktu(session.Session) { Produkt = produkt, CenikNaObdobi = cenik };
+                    cenaProduktu.Cena = cena;
                 }
             }
         }
