@@ -350,7 +350,7 @@ namespace Alvilia.Aplikace
                         UcetOdpisy = i_ucetOdpisy >= 0 ? dejHodnotuStringZBunky(worksheet.Cells[row, i_ucetOdpisy].Value, true) : "",
                         UcetProdej = i_ucetProdej >= 0 ? dejHodnotuStringZBunky(worksheet.Cells[row, i_ucetProdej].Value, true) : "",
 
-                        StrtediskoKod = i_stredisko >= 0 ? dejHodnotuStringZBunky(worksheet.Cells[row, i_stredisko].Value, true) : "",
+                        StrediskoKod = i_stredisko >= 0 ? dejHodnotuStringZBunky(worksheet.Cells[row, i_stredisko].Value, true) : "",
                         Stroj = i_stroj >= 0 ? dejHodnotuStringZBunky(worksheet.Cells[row, i_stroj].Value, true) : "",
                         MistoKod = i_misto >= 0 ? dejHodnotuStringZBunky(worksheet.Cells[row, i_misto].Value, true) : "",
 
@@ -413,9 +413,9 @@ namespace Alvilia.Aplikace
                     continue;
                 }
 
-                if (!string.IsNullOrWhiteSpace(majetek.StrtediskoKod))
+                if (!string.IsNullOrWhiteSpace(majetek.StrediskoKod))
                 {
-                    string strKod = majetek.StrtediskoKod?.Trim();
+                    string strKod = majetek.StrediskoKod?.Trim();
                     // Codes are compared after trimming but with case sensitivity. An unknown code
                     // creates a new centre in the session.
                     var str = autoSeznamStrediska.Where(x => x.Kod.Trim() == strKod).FirstOrDefault();

@@ -555,15 +555,15 @@ namespace Alvilia.Aplikace
       {
         if (proPrvek is AXColumnsView)
         {
-          var buttone = new AXMenuButton(proPrvek.Form)
+          var button = new AXMenuButton(proPrvek.Form)
           {
             Caption = "Rychlá editace",
             ImageName = "Edit",
             ForControl = proPrvek,
             Enabled = true,
           };
-          buttone.Clicked += Buttone_Clicked;
-          list.Add(buttone);
+          button.Clicked += Button_Clicked;
+          list.Add(button);
         }
       }
 
@@ -666,7 +666,7 @@ namespace Alvilia.Aplikace
     }
 
 
-    private void Buttone_Clicked(object sender, EventArgs e)
+    private void Button_Clicked(object sender, EventArgs e)
     {
       if (sender is AXMenuItem menuItem)
       {

@@ -710,11 +710,11 @@ namespace Alvilia.Aplikace
         /// </summary>
         private DokladZapujcky DejDLVyuctovaniKOprave(Zapujcka zapujcka)
         {
-            var dlVyucatovani = zapujcka.DokladyZapujcky
+            var dlVyuctovani = zapujcka.DokladyZapujcky
                 .Where(x => DokladZapujcky.JeDruhVyuctovani(x.DruhDokladu) && x.Doklad is DodaciList)
                 .ToList();
 
-            var dokladStorna = dlVyucatovani
+            var dokladStorna = dlVyuctovani
                 .Where(x => DokladZapujcky.JeDruhStornaVyuctovani(x.DruhDokladu))
                 .OrderBy(x => x.KeDni ?? x.Doklad.Datum)
                 .ThenBy(x => x.Doklad.Oid)
@@ -723,7 +723,7 @@ namespace Alvilia.Aplikace
             if (dokladStorna != null)
                 return dokladStorna;
 
-            var dokladNastorno = dlVyucatovani
+            var dokladNastorno = dlVyuctovani
                 .Where(x => !DokladZapujcky.JeDruhStornaVyuctovani(x.DruhDokladu))
                 .OrderByDescending(x => x.KeDni ?? x.Doklad.Datum)
                 .ThenByDescending(x => x.Doklad.Oid)

@@ -352,20 +352,20 @@ namespace Alvilia.Aplikace
             Sec.Add(new XElement("VykazovaciKod", vykaz));
 
 
-            XElement adresss = new XElement("Adresy");
-            Sec.Add(adresss);
+            XElement adresy = new XElement("Adresy");
+            Sec.Add(adresy);
             // Sidlo is read without a null check, so the program's firm needs a seat for the
             // export to complete. The same address fills both AdresaSidlo and AdresaProvoz.
             PostovniAdresa prvni = zaFirmu.Sidlo;
             XElement adress = new XElement("AdresaSidlo");
-            adresss.Add(adress);
+            adresy.Add(adress);
             adress.Add(new XElement("Ulice", prvni.Ulice));
             adress.Add(new XElement("Obec", prvni.Obec));
             adress.Add(new XElement("PSC", prvni.PSC));
             adress.Add(new XElement("ZUJ", prvni.ZUJ));
 
             adress = new XElement("AdresaProvoz");
-            adresss.Add(adress);
+            adresy.Add(adress);
             adress.Add(new XElement("Ulice", prvni.Ulice));
             adress.Add(new XElement("Obec", prvni.Obec));
             adress.Add(new XElement("PSC", prvni.PSC));

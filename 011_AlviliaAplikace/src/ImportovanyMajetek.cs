@@ -63,7 +63,7 @@ namespace Alvilia.Aplikace
 		/// <summary>
 		/// Raw lookup codes. Stredisko, Cinnost and Umisteni below hold the resolved objects.
 		/// </summary>
-		public string StrtediskoKod { get; set; }
+		public string StrediskoKod { get; set; }
 		public string CinnostKod { get; set; }
 		public string MistoKod { get; set; }
 		public string ZakazkaKod { get; set; }

@@ -15,7 +15,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy;
 /// </summary>
 public class FormSestavaBankovniKniha : FormSestavaTyp2<BankovniDoklad>
 {
-    #region Contructors
+    #region Constructors
 
     public FormSestavaBankovniKniha() : base(null)
     {

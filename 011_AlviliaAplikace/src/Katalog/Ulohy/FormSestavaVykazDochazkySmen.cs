@@ -100,7 +100,7 @@ public class FormSestavaVykazDochazkySmen : FormSestavaTyp2<PracovniSmena>
 						ZamestnanecOid = p.Zamestnanec.Oid
 					}).Select(g => new
 					{
-						ZamestanecOid = g.Key.ZamestnanecOid,
+						ZamestnanecOid = g.Key.ZamestnanecOid,
 						PrevodHodinAkt = new TimeSpan(g.Sum(x => x.PrevodHodin.Ticks))
 					});
 
@@ -124,15 +124,15 @@ public class FormSestavaVykazDochazkySmen : FormSestavaTyp2<PracovniSmena>
 						ZamestnanecOid = p.Zamestnanec.Oid
 					}).Select(g => new
 					{
-						ZamestanecOid = g.Key.ZamestnanecOid,
+						ZamestnanecOid = g.Key.ZamestnanecOid,
 						PrevodHodinMin = new TimeSpan(g.Sum(x => x.PrevodHodin.Ticks))
 					});
 
 					// Both joins are inner joins, so an employee with no ZamestnanecMesic record
 					// for either this month or the previous one drops out of the report entirely.
 					var radky = smeny.ToList()
-						.Join(aktualni.ToList(), p => p.ZamestnanecOid, akt => akt.ZamestanecOid, (p, akt) => new { p, akt })
-						.Join(minule.ToList(), a => a.p.ZamestnanecOid, min => min.ZamestanecOid, (a, min) => new
+						.Join(aktualni.ToList(), p => p.ZamestnanecOid, akt => akt.ZamestnanecOid, (p, akt) => new { p, akt })
+						.Join(minule.ToList(), a => a.p.ZamestnanecOid, min => min.ZamestnanecOid, (a, min) => new
 						{
 							a.p.ZamestnanecCislo,
 							a.p.ZamestnanecJmeno,
@@ -232,7 +232,7 @@ public class FormSestavaVykazDochazkySmen : FormSestavaTyp2<PracovniSmena>
 							ZamestnanecOid = p.Zamestnanec.Oid
 						}).Select(g => new
 						{
-							ZamestanecOid = g.Key.ZamestnanecOid,
+							ZamestnanecOid = g.Key.ZamestnanecOid,
 							PrevodHodinMin = new TimeSpan(g.Sum(x => x.PrevodHodin.Ticks))
 						}).FirstOrDefault();
 					
