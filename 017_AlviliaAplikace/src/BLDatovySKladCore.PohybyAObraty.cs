@@ -1059,13 +1059,13 @@ namespace Alvilia.Aplikace
                     foreach (Stredisko row in new DevExpress.Xpo.XPCollection<Stredisko>(session, true))
                     {
                         kod = (row.Kod.Trim());
-                        if (!dicStrediska.TryGetValue(kod, out DS_Stredisko stredidko))
+                        if (!dicStrediska.TryGetValue(kod, out DS_Stredisko stredisko))
                         {
-                            stredidko = new DS_Stredisko(session);
-                            stredidko.Kod = kod;
-                            dicStrediska.Add(kod, stredidko);
+                            stredisko = new DS_Stredisko(session);
+                            stredisko.Kod = kod;
+                            dicStrediska.Add(kod, stredisko);
                         }
-                        stredidko.Nazev = row.Nazev;
+                        stredisko.Nazev = row.Nazev;
                     }
                     if (!dicStrediska.TryGetValue("", out DS_Stredisko stredisko1))
                     {

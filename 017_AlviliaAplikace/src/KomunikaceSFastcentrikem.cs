@@ -346,11 +346,11 @@ namespace Alvilia.Aplikace
 
             // The name match ignores case. Only the first matching category is expanded, so
             // duplicate names beyond the first are ignored.
-            var categorie = session.Query<KategorieProduktu>().Where(x => x.Nazev.ToUpper() == proRodice.ToUpper()).
+            var kategorie = session.Query<KategorieProduktu>().Where(x => x.Nazev.ToUpper() == proRodice.ToUpper()).
               Select(x=>x.Oid).ToArray();
-            if (categorie.Any())
+            if (kategorie.Any())
             {
-                DejPripustneKategorie(categorie.First(), pc);
+                DejPripustneKategorie(kategorie.First(), pc);
             }
             return pc;
             }

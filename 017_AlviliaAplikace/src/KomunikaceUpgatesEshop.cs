@@ -571,8 +571,8 @@ namespace Alvilia.Aplikace
                 var apiKey = string.Empty;
                 var idEshop = string.Empty;
                 var url = string.Empty;
-                using var osessin = SupervisorCore.GetSession();
-                var eshop = osessin.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Upgates && x.Exportovat).FirstOrDefault();
+                using var session = SupervisorCore.GetSession();
+                var eshop = session.Query<Eshop>().Where(x => x.Typ == EshopyEnum.Upgates && x.Exportovat).FirstOrDefault();
                 if (eshop != null)
                 {
                     apiKey = eshop.ApiUserName;
