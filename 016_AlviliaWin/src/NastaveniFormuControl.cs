@@ -17,7 +17,7 @@ namespace Alvilia.Win
             Controls.Add(propertyGrid);
         }
 
-        public IAXSerializable SerializabeControl
+        public IAXSerializable SerializableControl
         {
             get { return propertyGrid.SelectedObject as IAXSerializable; }
             set { propertyGrid.SelectedObject = value; }

@@ -2141,7 +2141,7 @@ namespace Alvilia.Win
 
           if (uc == null)
           {
-            uc = new NastaveniFormuControl() {SerializabeControl = serializable};
+            uc = new NastaveniFormuControl() {SerializableControl = serializable};
           }
 
           f.Controls.Add(uc);
