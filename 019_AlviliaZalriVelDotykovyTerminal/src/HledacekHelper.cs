@@ -124,7 +124,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             BaseCriteria = baseCriteria;
         }
 
-        public void ApplyFiler(CriteriaOperator criteria)
+        public void ApplyFilter(CriteriaOperator criteria)
         {
             Filter = criteria;
             Page = 0;

@@ -56,7 +56,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
                 q => q.Select(x => new { x.Oid, x.Cislo, x.Datum, Subjekt = x.Subjekt != null ? x.Subjekt.Popis : null, x.Popis }).ToList(),
                 true);
             helper = h;
-            hledej = h.ApplyFiler;
+            hledej = h.ApplyFilter;
         }
 
         private static CriteriaOperator Hledat(string text)

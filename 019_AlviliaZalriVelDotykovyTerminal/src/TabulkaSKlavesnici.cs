@@ -33,7 +33,7 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
             Controls.Add(Klavesnice);
             Helper = new HledacekHelper<T>(View, Klavesnice, BaseQuery, Filtr, Vyber, ZobrazovatKlavesnici);
             Klavesnice.Visible = ZobrazovatKlavesnici;
-            HledanyText.EditValueChanged += (s, e) => { Helper.Page = 0; Helper.ApplyFiler(string.IsNullOrWhiteSpace(HledanyText.Text) ? null : Hledat(HledanyText.Text.Trim())); };
+            HledanyText.EditValueChanged += (s, e) => { Helper.Page = 0; Helper.ApplyFilter(string.IsNullOrWhiteSpace(HledanyText.Text) ? null : Hledat(HledanyText.Text.Trim())); };
             View.ItemClick += (s, e) =>
             {
                 object radek = View.GetRow(e.Item.RowHandle);

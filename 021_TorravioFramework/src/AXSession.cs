@@ -198,7 +198,7 @@ public class AXSession : Session, IAXDataSpaceProvider
                 {
                     if (query.Criteria != null)
                     {
-                        List<CriteriaOperator> paramiters = new List<CriteriaOperator>()
+                        List<CriteriaOperator> parameters = new List<CriteriaOperator>()
                         {
                             (query.Criteria)
                         };
@@ -209,12 +209,12 @@ public class AXSession : Session, IAXDataSpaceProvider
                             {
                                 if (item is SortProperty itemProperty)
                                 {
-                                    paramiters.Add(itemProperty.Property);
+                                    parameters.Add(itemProperty.Property);
                                 }
                             }
                         }
 
-                        GetProperties(colums, query.ClassInfo, paramiters.ToArray());
+                        GetProperties(colums, query.ClassInfo, parameters.ToArray());
                     }
                 }
             }
