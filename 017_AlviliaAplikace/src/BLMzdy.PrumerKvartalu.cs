@@ -38,7 +38,7 @@ namespace Alvilia.Aplikace
             // name, odmesic is the last month of the range.
             int mesic = kvartal * 3 - 2;
             int odmesic = kvartal * 3;
-            IQueryable<MzdovaSlozka> mzdovaSlozky = dps.Query<MzdovaSlozka>()
+            IQueryable<MzdovaSlozka> mzdoveSlozky = dps.Query<MzdovaSlozka>()
                 .Where(
                     x => x.SkupinaDokladu != null
                          && x.SkupinaDokladu.Zamestnanec != null
@@ -47,11 +47,11 @@ namespace Alvilia.Aplikace
                          && x.SkupinaDokladu.Doklad.Mesic >= mesic
                          && x.SkupinaDokladu.Doklad.Mesic <= odmesic
                          );
-            if (mzdovaSlozky.Any())
+            if (mzdoveSlozky.Any())
             {
                 // Grouping by a constant folds every item into one group, so all five sums come
                 // back in a single row.
-                var totals = mzdovaSlozky
+                var totals = mzdoveSlozky
                     .GroupBy(x => 1)
                     .Select(s => new 
                     {

@@ -44,7 +44,7 @@ public static class ImportyEshopu
                 List<UnifiedOrderModel> objednavky =
                     NextisOrderConverter.ConvertFromCsvContent(soubor.Item2, true);
                 
-                ObjednavkaImporter.ImportOptions optioms = new ObjednavkaImporter.ImportOptions()
+                ObjednavkaImporter.ImportOptions options = new ObjednavkaImporter.ImportOptions()
                 {
                     CreateProducts = true,
                     ProductPairing = ProductPairing.ManufacturerCode
@@ -52,7 +52,7 @@ public static class ImportyEshopu
                 
                 // Each file is archived only after its orders are imported; if the import throws,
                 // the file stays in the FTP folder and is picked up again on the next run.
-                await ObjednavkaImporter.ImportOrdersAsync(objednavky,eshop,optioms);
+                await ObjednavkaImporter.ImportOrdersAsync(objednavky,eshop,options);
                 
                 FTP.PresunSouboryNaFTP(eshop.FTPServer,eshop.FTPFolder,eshop.FTPServerUserName,eshop.FTPServerPassword,[soubor.Item1], null, "archiv");
             }

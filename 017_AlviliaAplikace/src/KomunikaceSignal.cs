@@ -206,12 +206,12 @@ namespace Alvilia.Aplikace
         /// are then "100", false and 0.
         /// </summary>
         private static bool TryResolveKodProduktProSubjekt(Dictionary<string, DostupnostProduktu> dostupnosti, Dictionary<string, DostupnostProduktuProSubjekt> dostupnostiprosubjekt
-                    , Subjekt subjek, string dostupnostSignal, out DostupnostProduktu dostupnost
+                    , Subjekt subjekt, string dostupnostSignal, out DostupnostProduktu dostupnost
                     , out bool skladem, out double mnozstvi)
         {
             // A supplier-specific mapping for the raw feed value takes precedence over the
             // built-in rules below.
-            if (DostupnostProduktuProSubjekt.TryResolveKodProduktProSubjekt(dostupnostiprosubjekt, subjek, dostupnostSignal, null, out dostupnost, out skladem, out mnozstvi))
+            if (DostupnostProduktuProSubjekt.TryResolveKodProduktProSubjekt(dostupnostiprosubjekt, subjekt, dostupnostSignal, null, out dostupnost, out skladem, out mnozstvi))
                 return true;
 
             try

@@ -114,13 +114,13 @@ namespace Alvilia.Aplikace {
                                 // DenniUvazek comes from the employee's current month record (zm),
                                 // not from the group's ZamestnanecMesic or Smena used elsewhere.
                                 // When zm is missing, the value 0 skips the conversion.
-                                decimal dennyUvazek = zm?.DenniUvazek ?? 0.0m;
-                                if ((dennyUvazek > 0.0m)) {
+                                decimal denniUvazek = zm?.DenniUvazek ?? 0.0m;
+                                if ((denniUvazek > 0.0m)) {
                                     // Dny is only derived when the hours come to a whole or half
                                     // number of days, within 0.00001. Example: daily 8 h with 20 h
                                     // gives 2.5 days, which is taken; 19 h gives 2.375, which
                                     // leaves Dny untouched.
-                                    double dnyPodleHodin = ((double)(data.Hodiny) / (double)(dennyUvazek));
+                                    double dnyPodleHodin = ((double)(data.Hodiny) / (double)(denniUvazek));
                                     if (((dnyPodleHodin == System.Math.Floor(dnyPodleHodin)) 
                                                 || (System.Math.Abs((dnyPodleHodin 
                                                         - System.Math.Floor(dnyPodleHodin) - 0.5)) < 0.00001))) {
@@ -128,7 +128,7 @@ namespace Alvilia.Aplikace {
                                         if (((data.DruhMzdy != null) 
                                                     && data.DruhMzdy.Kod != "128")) {
                                             // Prescasy Sluzby nemaji dny
-                                            data.Dny = (data.Hodiny / dennyUvazek);
+                                            data.Dny = (data.Hodiny / denniUvazek);
                                         }
                                     }
                                 }

@@ -1225,14 +1225,14 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
             && (uzivatel == null ? x.Uzivatel == null : x.Uzivatel != null && x.Uzivatel.Name == uzivatel);
     }
 
-    static public Func<Serializace, bool> ExactWhereEx(string nazev, string trida, string varinta)
+    static public Func<Serializace, bool> ExactWhereEx(string nazev, string trida, string varianta)
     {
-        return ExactWhere(nazev, trida, varinta).Compile();
+        return ExactWhere(nazev, trida, varianta).Compile();
     }
 
-    static public Func<Serializace, bool> ExactWhereEx(string nazev, string trida, string varinta, bool podnikova, string uzivatel)
+    static public Func<Serializace, bool> ExactWhereEx(string nazev, string trida, string varianta, bool podnikova, string uzivatel)
     {
-        return ExactWhere(nazev, trida, varinta, podnikova, uzivatel).Compile();
+        return ExactWhere(nazev, trida, varianta, podnikova, uzivatel).Compile();
     }
 
     static public IQueryable<Serializace> DejSerializace(string trida, string varianta, string nazev, Session session = null)
@@ -1762,7 +1762,7 @@ public partial class Serializace : DatovyObjekt, IAXSerialization
 
     #endregion Version
 
-    private const int Lenght = 5;
+    private const int Length = 5;
 
     public static string VersionToString(Version v)
     {

@@ -129,12 +129,12 @@ namespace Alvilia.Aplikace.Core.Katalog
             SupervisorCore.LogEvent($"Aktualizace zboží PELVILIA {DateTime.Now}", log);
         }
 
-        static bool TryResolveKodProduktProSubjekt(Dictionary<string, DostupnostProduktu> dostupnosti, Dictionary<string, DostupnostProduktuProSubjekt> dostupnostiprosubjekt, Subjekt subjek, string dostupnostNazevPelvilia, out DostupnostProduktu dostupnost, out bool skladem, out double mnozstvi)
+        static bool TryResolveKodProduktProSubjekt(Dictionary<string, DostupnostProduktu> dostupnosti, Dictionary<string, DostupnostProduktuProSubjekt> dostupnostiprosubjekt, Subjekt subjekt, string dostupnostNazevPelvilia, out DostupnostProduktu dostupnost, out bool skladem, out double mnozstvi)
         {
 
             // A mapping configured for this supplier takes precedence over the fixed state names
             // below.
-            if (DostupnostProduktuProSubjekt.TryResolveKodProduktProSubjekt(dostupnostiprosubjekt, subjek, dostupnostNazevPelvilia, null, out dostupnost, out skladem, out mnozstvi))
+            if (DostupnostProduktuProSubjekt.TryResolveKodProduktProSubjekt(dostupnostiprosubjekt, subjekt, dostupnostNazevPelvilia, null, out dostupnost, out skladem, out mnozstvi))
             {
                 return true;
             }
