@@ -309,7 +309,7 @@ namespace Alvilia.Win
                         {
                             Produkt = x.Produkt.Nazev,
                             Url = x.Produkt.Url,
-                            Mnostvi = x.PotvrzeneMnozstvi,
+                            Mnozstvi = x.PotvrzeneMnozstvi,
                             Vaha = x.Produkt.VahaKg,
                         }).ToList();
                 }

@@ -8,11 +8,11 @@ namespace Alvilia.Win
     {
         public string Produkt { get; set; }
         public string Url { get; set; }
-        public double Mnostvi { get; set; }
+        public double Mnozstvi { get; set; }
         public double Vaha { get; set; }
         public double VahaCelkem 
         { 
-            get { return Mnostvi * Vaha; }
+            get { return Mnozstvi * Vaha; }
         }
     }
 }
