@@ -366,7 +366,7 @@ namespace Alvilia.Aplikace
                             {
                                 kpe = new KodProduktuEshop(cnn);
                                 kpe.Eshop = dicEshop.TryGetValue(kodEshop, out var eshopp) ? eshopp : null; ;
-                                kpe.Produkt = dicProdukt.TryGetValue(kodProduktu, out var produktt) ? produktt : null;
+                                kpe.Produkt = dicProdukt.TryGetValue(kodProduktu, out var produkt) ? produkt : null;
                                 kpe.IDEshop = Idesh;
                                 // A new link is kept only when shop, product and shop ID are all
                                 // set. Otherwise it is deleted from the session and logged, so the

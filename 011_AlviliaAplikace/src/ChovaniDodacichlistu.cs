@@ -1977,11 +1977,11 @@ namespace Alvilia.Aplikace
         {
             using (DatovyProstor dp = new DatovyProstor())
             {
-                IQueryable<FakturaVystavena> fakturyk = dp.Query<DodaciList>().Where(x => x.Balikobot.Any(y => y.StatusBalikobot == BalikoBotTrackStatuses.Transit) && !x.GUID.Aktivity.Any() && !x.Faktura.GUID.Aktivity.Any()).Select(x => x.Faktura);
-                var casddd = fakturyk.Count();
+                IQueryable<FakturaVystavena> faktury = dp.Query<DodaciList>().Where(x => x.Balikobot.Any(y => y.StatusBalikobot == BalikoBotTrackStatuses.Transit) && !x.GUID.Aktivity.Any() && !x.Faktura.GUID.Aktivity.Any()).Select(x => x.Faktura);
+                var casddd = faktury.Count();
                 // At most 1000 invoices are handled per run, and everything is committed once at
                 // the end.
-                foreach (FakturaVystavena fv in fakturyk.Take(1000))
+                foreach (FakturaVystavena fv in faktury.Take(1000))
                 {
                     EmailovaZprava emailovaZprava = new EmailovaZprava(dp);
                     emailovaZprava.Datum = DateTime.Now;

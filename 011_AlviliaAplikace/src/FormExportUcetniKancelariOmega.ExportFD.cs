@@ -223,13 +223,13 @@ namespace Alvilia.Aplikace
                         // names. sazba21 and dph15 both sum the Snizena rows, and sazba15 and
                         // dph21 both sum the Zakladni rows. The columns 22–27 depend on this
                         // pairing.
-                        decimal sazba21 = 0, sazba15 = 0, sazba10 = 0, sazbad0 = 0, dph15 = 0, dph21 = 0;
+                        decimal sazba21 = 0, sazba15 = 0, sazba10 = 0, sazba0 = 0, dph15 = 0, dph21 = 0;
 
                         // For EU place of supply, the whole base across all VAT rows goes into the
                         // zero-rate column, and no VAT amounts are filled in.
                         if (f.MistoPlneni == MistoPlneniDPHEnum.EU)
                         {
-                           sazbad0 = f.RadkyDPH.Sum(x=> x.ZakladCM);
+                           sazba0 = f.RadkyDPH.Sum(x=> x.ZakladCM);
                           
                         }
                         else
@@ -237,7 +237,7 @@ namespace Alvilia.Aplikace
                             sazba21 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Snížená_sazba).Sum(x => x.ZakladCM);
                             sazba15 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Základní_sazba).Sum(x => x.ZakladCM);
                             sazba10 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Druhá_snížená_Sazba).Sum(x => x.ZakladCM);
-                            sazbad0 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
+                            sazba0 = f.RadkyDPH.Where(x => x.SkupinaDPH.DruhSazby == DruhSazbyDPHEnum.Osvobozeno).Sum(x => x.ZakladCM);
                             // The VAT column is the deduction minus the liability per row. For
                             // example, a deduction of 210 with a liability of 0 gives 210, while a
                             // reverse-charge row with 210 on both sides gives 0.
@@ -248,7 +248,7 @@ namespace Alvilia.Aplikace
                         oz[22] = AXMath.Round(sazba15, 2).ToString();
                         oz[23] = AXMath.Round(sazba21, 2).ToString();
                         oz[24] = AXMath.Round(sazba10, 2).ToString();
-                        oz[25] = AXMath.Round(sazbad0, 2).ToString();
+                        oz[25] = AXMath.Round(sazba0, 2).ToString();
                         oz[26] = AXMath.Round(dph21, 2).ToString();
                         oz[27] = AXMath.Round(dph15, 2).ToString();
                         oz[28] = AXMath.Round(f.CastkaZaokrouhleni, 2).ToString(); //zaokrouhlovací rozdíl

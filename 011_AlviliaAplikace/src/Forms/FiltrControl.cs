@@ -558,10 +558,10 @@ namespace Alvilia.Aplikace.Forms
         public object GetParameter(String name)
         {
             // Returns the first control with that name, or null.
-            foreach (AXControl contoll in PanelParametru.Controls)
+            foreach (AXControl control in PanelParametru.Controls)
             {
-                if (contoll.Name == name)
-                    return ((AXDataComponent)contoll).Data;
+                if (control.Name == name)
+                    return ((AXDataComponent)control).Data;
             }
             return null;
         }

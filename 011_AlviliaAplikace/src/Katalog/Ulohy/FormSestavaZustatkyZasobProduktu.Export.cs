@@ -99,25 +99,25 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 break;
 
                             case "Castka":
-                                var decimall = property.GetValue(z);
+                                var hodnota = property.GetValue(z);
 
-                                if (!(decimall is decimal))
+                                if (!(hodnota is decimal))
                                 {
                                     break;
                                 }
 
                                 // Amount keeps two decimals, e.g. 1234.5 is written as "1234.50".
-                                item = new XElement("castka_skl", string.Format("{0:f2}", decimall).Replace(',', '.'));
+                                item = new XElement("castka_skl", string.Format("{0:f2}", hodnota).Replace(',', '.'));
                                 break;
 
                             case "Cena":
-                                decimall = property.GetValue(z);
+                                hodnota = property.GetValue(z);
 
-                                if (decimall is decimal)
+                                if (hodnota is decimal)
                                 {
                                     // Price keeps four decimals, e.g. 3.1 is written as "3.1000";
                                     // as with the amount, a non-decimal value omits the element.
-                                    item = new XElement("cena_skl", string.Format("{0:f4}", decimall).Replace(',', '.'));
+                                    item = new XElement("cena_skl", string.Format("{0:f4}", hodnota).Replace(',', '.'));
                                 }
 
                                 break;
