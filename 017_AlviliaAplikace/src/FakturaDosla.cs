@@ -348,16 +348,16 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// 4.7.2018 - Metoda pro načtení nespárovaných pohybů z PR do faktury dle IDček
         /// </summary>
-        /// <param name="KlicePrijemekKNacten"></param>
+        /// <param name="KlicePrijemekKNacteni"></param>
         /// <param name="chyba"></param>
         /// <returns></returns>
-        public bool NactiPohybyZPrijemek(IEnumerable<int> KlicePrijemekKNacten, ref string chyba)
+        public bool NactiPohybyZPrijemek(IEnumerable<int> KlicePrijemekKNacteni, ref string chyba)
         {
             bool result = false;
             var validace = DejValidace<FakturaDoslaValidace>();
             if (validace != null)
             {
-                result = validace.NactiPohybyZPrijemek(this, KlicePrijemekKNacten, ref chyba);
+                result = validace.NactiPohybyZPrijemek(this, KlicePrijemekKNacteni, ref chyba);
             }
             return result;
         }
