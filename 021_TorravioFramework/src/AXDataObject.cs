@@ -346,7 +346,7 @@ namespace Torravio.Framework {
                     if (member.IsAggregated) {
                         AXDataObject child = Activator.CreateInstance(member.MemberType, new object[] { into.Session }) as AXDataObject;
                         if (child != null) {
-                            into.SetMemberValue(member.Name, (object)child);
+                            into.SetMemberValue(member.Name, child);
                         }
                     } else if (!member.IsCollection && !member.IsKey && member.Name != "GUID" && HasUserRight(RightEnum.Read, member.Name) && into.HasUserRight(RightEnum.Write, member.Name)) {
                         into.SetMemberValue(member.Name, GetMemberValue(member.Name));

@@ -1040,7 +1040,7 @@ namespace Torravio.Framework
                                 if (e.PropertyName != null)
                                 {
                                     var idao = (AXDataObject)iaxo;
-                                    var classParam = Session.GetClassInfo((object)e.Data);
+                                    var classParam = Session.GetClassInfo(e.Data);
 
                                     foreach (var calculatedPropertyName in idao.GetPropertiesToBeCalculated(e.PropertyName))
                                         idao.TriggerPropertyChanged(calculatedPropertyName);

@@ -22,7 +22,7 @@ namespace Torravio.Framework
         {
             // Objects other than AXDataObject give null; the collection is looked up by this
             // member's name.
-            return (theObject as AXDataObject)?.GetCustomCollection<T>((string)base.Name);
+            return (theObject as AXDataObject)?.GetCustomCollection<T>(base.Name);
         }
     }
 }

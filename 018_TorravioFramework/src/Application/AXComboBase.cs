@@ -53,7 +53,7 @@ namespace Torravio.Framework.Application
                 if (selectedItem.GetValueOrDefault() == value.GetValueOrDefault() && selectedItem.HasValue == value.HasValue)
                     return;
                 this._SelectedItem = value;
-                this.OnSelectedIndexChanged((object)this, EventArgs.Empty);
+                this.OnSelectedIndexChanged(this, EventArgs.Empty);
             }
         }
 
@@ -85,10 +85,10 @@ namespace Torravio.Framework.Application
         {
             if (e.IsResetOrPropertyName("DataMemberInfo"))
             {
-                Type enumType = (Type)null;
+                Type enumType = null;
                 Type dataType = this.DataType;
                 bool isNullable = false;
-                if (dataType != (Type)null)
+                if (dataType != null)
                 {
                     if (dataType.IsEnum)
                         enumType = dataType;
@@ -104,7 +104,7 @@ namespace Torravio.Framework.Application
                 }
                 // Lists are cleared only when an enum was found; for other types the existing
                 // items stay.
-                if (enumType != (Type)null)
+                if (enumType != null)
                 {
                     this.Items.Clear();
                     this.ValueImages.Clear();
@@ -112,12 +112,12 @@ namespace Torravio.Framework.Application
                 // isNullable can be true without an enum, for example int?, and then an empty
                 // entry is appended to the kept items.
                 if (isNullable)
-                    this.Items.Add((object)"");
-                if (enumType != (Type)null)
+                    this.Items.Add("");
+                if (enumType != null)
                 {
                     foreach (Enum status in Enum.GetValues(enumType))
                     {
-                        this.Items.Add((object)status);
+                        this.Items.Add(status);
                         // Images are gathered only when DataSourceMetadata exists, with "noimage"
                         // for values lacking one; otherwise ValueImages stays empty while Items
                         // fills.

@@ -26,7 +26,7 @@ namespace Torravio.Framework.Application
     protected override void OnAXObjectChanged(object sender, IAXObjectChangedEventArgs e)
     {
       base.OnAXObjectChanged(sender, e);
-      if (!e.IsResetOrPropertyName("FieldName") || !(DataType != (Type) null))
+      if (!e.IsResetOrPropertyName("FieldName") || !(DataType != null))
         return;
       if (DataType.IsEnum)
         Items = EnumToList(DataType);

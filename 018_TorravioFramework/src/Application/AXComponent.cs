@@ -360,7 +360,7 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
             ISerializableHelper.SetUpObject((IAXSerializable)this, this._Serialization);
             this._IsLoaded = true;
             this._IsLoading = false;
-            this.OnAfterLoaded((object)this, EventArgs.Empty);
+            this.OnAfterLoaded(this, EventArgs.Empty);
         }
     }
 
@@ -369,7 +369,7 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
     protected virtual void OnAfterLoaded(object sender, EventArgs e)
     {
         EventHandler afterLoaded = this.AfterLoaded;
-        this.OnObjectChanged((object)this, new IAXObjectChangedEventArgs()
+        this.OnObjectChanged(this, new IAXObjectChangedEventArgs()
         {
             Data = (IAXBindableObject)this,
             Reason = IAXObjectChangedReasonEnum.AfterLoaded
@@ -424,7 +424,7 @@ public class AXComponent : Component, IAXComponent, IAXSerializableComponent,
         if (!this.IsLoaded)
             return this._Serialization;
         this.BeginUpdate();
-        this.OnBeforeSerialization((object)this, EventArgs.Empty);
+        this.OnBeforeSerialization(this, EventArgs.Empty);
         this.EndUpdate(false);
         this._IsBeingSerialized = true;
         XElement xmlSerialization = ISerializableHelper.SerializeSetting((IAXSerializableBase)this, forUserType);

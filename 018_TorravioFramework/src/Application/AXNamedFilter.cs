@@ -149,7 +149,7 @@ namespace Torravio.Framework.Application
             {
                 // Changes are compared by serialized text, so an equal criteria built anew causes
                 // no rebuild and no SetFilter call.
-                var serializedvalue = value != null ? value.Serialize() : (string)null;
+                var serializedvalue = value != null ? value.Serialize() : null;
                 if (serializedvalue != FilterString)
                 {
                     FilterString = serializedvalue;
