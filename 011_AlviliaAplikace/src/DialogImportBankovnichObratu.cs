@@ -127,7 +127,7 @@ namespace Alvilia.Aplikace
 
             checkJenID = new AXCheckBoxControl(this, nameof(checkJenID));
             checkJenID.Caption = "Pouze jeden obrat bez VS";
-            checkJenID.Data = (object)false;
+            checkJenID.Data = false;
             Add(checkJenID);
 
             textEditIdObratu = new AXTextDataField(this, nameof(textEditIdObratu));
@@ -153,7 +153,7 @@ namespace Alvilia.Aplikace
 
             checkVsechnyGPucty = new AXCheckBoxControl(this, nameof(checkVsechnyGPucty));
             checkVsechnyGPucty.Caption = "Importovat všechny GP účty";
-            checkVsechnyGPucty.Data = (object)false;
+            checkVsechnyGPucty.Data = false;
             Add(checkVsechnyGPucty);
 
             nastavControls();

@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace
 			// document.
 			int idDatainfoUD = SupervisorKlasikCore.DejKlicDataInfa(typeof(ObecnyUcetniDoklad));
 			rada = this.DatovyProstor.Query<RadaDokladu>().FirstOrDefault(x => x.UcetniRok.DatumOd<=melKeDni && x.UcetniRok.DatumDo>=melKeDni && x.TypDokladu.Oid== idDatainfoUD);
-			radaDokladyUctoLookUp.Data = (object)rada;
+			radaDokladyUctoLookUp.Data = rada;
 			radaDokladyUctoLookUp.Criteria = new BinaryOperator("TypDokladu.Oid", idDatainfoUD);
 			this.Add( radaDokladyUctoLookUp);
 

@@ -454,7 +454,7 @@ namespace Alvilia.Aplikace
 				}
 				// The folder is checked before any report runs, so a wrong path stops the whole
 				// batch without a partial export.
-				if (!Directory.Exists(((object)((AXDataComponent)NazevSouboru).Data).ToString()))
+				if (!Directory.Exists(((AXDataComponent)NazevSouboru).Data.ToString()))
 				{
 					SupervisorCore.ShowDialogMessage("Cesta pro uložení sestav neexistuje.", "", SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons.Warning);
 					return;

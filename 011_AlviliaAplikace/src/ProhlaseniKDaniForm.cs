@@ -1589,8 +1589,8 @@ namespace Alvilia.Aplikace
                     VybranyZamestnanec = retVal[0] as MujZamestnanec;
                     if (VybranyZamestnanec != null)
                     {
-                        datasource.Data = (object)VybranyZamestnanec;
-                        datasource2.Data = (object)VybranyZamestnanec.MujJinyPoplatnik;
+                        datasource.Data = VybranyZamestnanec;
+                        datasource2.Data = VybranyZamestnanec.MujJinyPoplatnik;
                             
                         DanovyNerezidentDatumNarozeni.Data = VybranyZamestnanec?.DatumNarozeni;
                         DanovyNerezident.Enabled = true;

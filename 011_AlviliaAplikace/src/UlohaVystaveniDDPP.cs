@@ -93,7 +93,7 @@ namespace Alvilia.Aplikace
             this.spinPocetVytiskuFV.Caption = "Počet výtisků";
             this.spinPocetVytiskuFV.Mask = "n0";
             this.spinPocetVytiskuFV.AlwaysEditable = true;
-            this.spinPocetVytiskuFV.Data = (int)0;
+            this.spinPocetVytiskuFV.Data = 0;
             // Kept at 0 and disabled until printing is first requested; see
             // CheckboxTiskFV_DataChanged.
             this.spinPocetVytiskuFV.Enabled = false;
@@ -152,7 +152,7 @@ namespace Alvilia.Aplikace
                     if (p == 0)
                     {
                         this.spinPocetVytiskuFV.Enabled = true;
-                        this.spinPocetVytiskuFV.Data = (int)1;
+                        this.spinPocetVytiskuFV.Data = 1;
                     }
                 }
             }

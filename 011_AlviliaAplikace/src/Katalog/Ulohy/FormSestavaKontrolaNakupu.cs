@@ -26,14 +26,14 @@ public class FormSestavaKontrolaNakupu : FormSestavaTyp2<Produkt>
         // Both range ends default to today, giving a one-day range until the user changes them.
         this.datetimeEditControlOd = new AXDateTimeDataField(this, "datetimeEditControlOdeDne") {
             Caption = "Ode dne",
-            Data = (object) DateTime.Now.Date,
+            Data = DateTime.Now.Date,
             Enabled = true
         };
         this.Add((System.ComponentModel.IComponent) this.datetimeEditControlOd);
         this.datetimeEditControlOd.DataChanged += new EventHandler(this.DatetimeEditControlOd_DataChanged);
         this.datetimeEditControlDo = new AXDateTimeDataField(this, "datetimeEditControlPoDen") {
             Caption = "Po den",
-            Data = (object) DateTime.Now.Date,
+            Data = DateTime.Now.Date,
             Enabled = true
         };
         this.Add((System.ComponentModel.IComponent) this.datetimeEditControlDo);
@@ -124,11 +124,11 @@ public class FormSestavaKontrolaNakupu : FormSestavaTyp2<Produkt>
             {
                 prijemkaOid = 0,
                 fakturaOid = 0,
-                prijemkaKod = (string) null,
+                prijemkaKod = null,
                 Datum = new DateTime?(),
-                fakturaKod = (string) null,
+                fakturaKod = null,
                 castka = new Decimal?(),
-                mena = (string) null
+                mena = null
             }, rPR => new
             {
                 prijemkaOid = 0,
@@ -147,7 +147,7 @@ public class FormSestavaKontrolaNakupu : FormSestavaTyp2<Produkt>
     /// Header object for the report carries the same two range dates the query used.
     /// </summary>
     public override object DejObjektPopisu() =>
-        (object) new { Popis = this.DejPopisCriteria(), DatumOd = (DateTime) this.datetimeEditControlOd.Data, DatumDo = (DateTime) this.datetimeEditControlDo.Data };
+        new { Popis = this.DejPopisCriteria(), DatumOd = (DateTime) this.datetimeEditControlOd.Data, DatumDo = (DateTime) this.datetimeEditControlDo.Data };
 
     public FormSestavaKontrolaNakupu()
       : base(null)

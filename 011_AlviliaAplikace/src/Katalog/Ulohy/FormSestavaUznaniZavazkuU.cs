@@ -111,7 +111,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
             // Data is cast to DateTime through object, so the field must hold a value. An empty
             // date would throw here, and also in DejObjektPopisu.
-            DateTime stavKeDni = (System.DateTime)(object)dateControlKeDni.Data;
+            DateTime stavKeDni = (System.DateTime)dateControlKeDni.Data;
 
 
 
@@ -278,8 +278,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             {
                 podminky = DejPopisCriteria(),
                 DoplnekText = memoPoznamka.Data.ToString(),
-                Keden = ((DateTime)(object)dateControlKeDni.Data).Date,
-                Odeslano = ((DateTime)(object)dateControlOdeslani.Data).Date
+                Keden = ((DateTime)dateControlKeDni.Data).Date,
+                Odeslano = ((DateTime)dateControlOdeslani.Data).Date
             };
             
             

@@ -135,7 +135,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 {
                     // Only a binary condition is rewritten. Any other criteria are left as the
                     // user set them.
-                    if ((object)e.Criteria is BinaryOperator bin)
+                    if (e.Criteria is BinaryOperator bin)
                     {
                         if (bin.OperatorType == BinaryOperatorType.NotEqual)
                         {

@@ -24,7 +24,7 @@ public partial class JMHZ_MHForm : FormSestavaTyp2<ZamestnanecMesic>
     {
         // The editor may hold null or a non-enum value; both give an empty submission-type code
         // and leave the header type unchanged.
-        var typ = ((object)((AXDataComponent)TypPodani).Data) as JMHZTypPodaniEnum?;
+        var typ = ((AXDataComponent)TypPodani).Data as JMHZTypPodaniEnum?;
         if (typ != null)
         {
             Hlavicka.TypPodani = (JMHZTypPodaniEnum)typ;

@@ -570,7 +570,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
         private async void ButtonExport_Clicked(object sender, EventArgs e)
         {
             // The target folder must be chosen and non-empty before anything is generated.
-            if (!(((object)NazevSouboru.Data) != null && ((object)NazevSouboru.Data).ToString().Length > 0))
+            if (!(NazevSouboru.Data != null && NazevSouboru.Data.ToString().Length > 0))
             {
                 SupervisorCore.ShowDialogMessage("Není vybrána cesta k souboru", "", AXDialogButtons.OK, AXDialogIcons.Exclamation);
                 return;
@@ -602,7 +602,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                 string fileName = "regzec_" + DateTime.Now.ToString("ddMMyyyy") + ".xml";
 
                 // The folder must already exist, because it is not created here.
-                if (!Directory.Exists(((object)NazevSouboru.Data)?.ToString()))
+                if (!Directory.Exists(NazevSouboru.Data?.ToString()))
                 {
                     SupervisorCore.ShowDialogMessage(
                         "Adresář pro uložení XML souborů neexistuje.",
@@ -613,7 +613,7 @@ namespace Alvilia.Aplikace.Mzdy.Ulohy.JMHZ
                     return;
                 }
 
-                string path = Path.Combine(((object)NazevSouboru.Data)?.ToString(), fileName);
+                string path = Path.Combine(NazevSouboru.Data?.ToString(), fileName);
 
                 // The file is saved and the ERP record is written before schema validation runs.
                 // An invalid XML therefore still leaves a saved file and a record marked as
