@@ -443,20 +443,20 @@ namespace Alvilia.Win
             gridControl3.DataSource = null;
             gridControl4.DataSource = null;
 
-            textEditDovolenaCelkem.EditValue = (object)null;
-            textEditDovolenaCerpana.EditValue = (object)null;
-            textEditDovKalendarNaplanovano.EditValue = (object)null;
-            textEditDovKalendarSchvaleno.EditValue = (object)null;
-            textEditDovKalendarNarok.EditValue = (object)null;
+            textEditDovolenaCelkem.EditValue = null;
+            textEditDovolenaCerpana.EditValue = null;
+            textEditDovKalendarNaplanovano.EditValue = null;
+            textEditDovKalendarSchvaleno.EditValue = null;
+            textEditDovKalendarNarok.EditValue = null;
             simpleButtonNaplanovatDovolenou.Enabled = false;
-            textEditFond.EditValue = (object)null;
-            textEditNadpracovano.EditValue = (object)null;
-            textEditPrevedeno.EditValue = (object)null;
+            textEditFond.EditValue = null;
+            textEditNadpracovano.EditValue = null;
+            textEditPrevedeno.EditValue = null;
             // Transfer is reset to 0, unlike the other fields, which are cleared to null.
-            textEditPrevest.EditValue = (object)0;
-            textEditVykazano.EditValue = (object)null;
-            textEditEvidovano.EditValue = (object)null;
-            textEditFond.EditValue = (object)null;
+            textEditPrevest.EditValue = 0;
+            textEditVykazano.EditValue = null;
+            textEditEvidovano.EditValue = null;
+            textEditFond.EditValue = null;
         }
 
         private System.ComponentModel.IContainer components;

@@ -294,7 +294,7 @@ namespace Alvilia.Win
                 }
 
                 this.labelControlZamestnanec.Text = zamestnanec.ToString();
-                timer.Interval = (int)(1000); // 1 Sec.
+                timer.Interval = 1000; // 1 Sec.
                 timer.Tick += timer_Tick;
                 timer.Start();
                 // This handler is added here, on top of the designer handler, so the Odchod button
@@ -581,7 +581,7 @@ namespace Alvilia.Win
                         DateTime editValue = (DateTime)this.timeEditUkonceni.EditValue;
                         // Only the hour and minute are kept, moved onto the date of the unfinished
                         // shift. So 17:30 entered today becomes 17:30 on that shift's day.
-                        this.timeEditUkonceni.EditValue = (DateTime)this.SmenaKDopolneniKonce.ZakladniDobaOd.Date.AddHours(editValue.Hour).AddMinutes(editValue.Minute);
+                        this.timeEditUkonceni.EditValue = this.SmenaKDopolneniKonce.ZakladniDobaOd.Date.AddHours(editValue.Hour).AddMinutes(editValue.Minute);
                     }
 
                     if (this.SmenaKDopolneniKonce == null || this.SmenaKDopolneniKonce.ZakladniDobaOd.Date != ((DateTime)this.timeEditUkonceni.EditValue).Date)

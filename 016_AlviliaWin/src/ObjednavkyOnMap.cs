@@ -245,7 +245,7 @@ namespace Alvilia.Win
             // GPS data and the change notification still run.
             if (lookUpEdit1.EditValue is int i)
             {
-                int oid = (int)i;
+                int oid = i;
                 VybranyRozvoz = (lookUpEdit1.Properties.DataSource as IEnumerable<Rozpis>)?.FirstOrDefault(x => x.Oid == oid);
             }
             NaplnGPS();
