@@ -78,7 +78,7 @@ public static class AiInvoiceConsistencyChecker
         Confidence = document.GetConfidence(path)
       })
       .Where(item => item.Confidence.HasValue && item.Confidence.Value < MinimumCriticalFieldConfidence)
-      .Select(item => (string)$"{item.Path} ({item.Confidence.Value:P0})")
+      .Select(item => $"{item.Path} ({item.Confidence.Value:P0})")
       .ToArray();
 
     if (untrustedCriticalFieldPaths.Length > 0)
@@ -90,7 +90,7 @@ public static class AiInvoiceConsistencyChecker
 
     if (ocrConfidencePercent.HasValue && ocrConfidencePercent.Value < MinimumOcrConfidencePercent)
     {
-      issues.Add((string)$"Průměrná jistota lokálního OCR je pouze {ocrConfidencePercent.Value:0.0} %.");
+      issues.Add($"Průměrná jistota lokálního OCR je pouze {ocrConfidencePercent.Value:0.0} %.");
     }
 
     return issues;

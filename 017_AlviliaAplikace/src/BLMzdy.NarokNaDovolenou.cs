@@ -21,7 +21,7 @@ namespace Alvilia.Aplikace
 
         private static void Vypocet(MujZamestnanec zamestnanec)
         {
-            int PocetTydnuDovolene = (int)zamestnanec.PocetTydnuDovolene;
+            int PocetTydnuDovolene = zamestnanec.PocetTydnuDovolene;
             decimal TydenniUvazek = 0;
             decimal DovKZapocteni = 0;
             decimal Start = 0;
@@ -33,7 +33,7 @@ namespace Alvilia.Aplikace
                 if (zamestnanec.MesicniUdaje[i].mesic != 0)
                 {
                     PrepocetVTydny = 0;
-                    TydenniUvazek = (decimal)zamestnanec.MesicniUdaje[i].tydenniUvazek;
+                    TydenniUvazek = zamestnanec.MesicniUdaje[i].tydenniUvazek;
                     // A month with zero weekly load would divide by zero, so any such month zeroes
                     // the whole entitlement and ends the calculation.
                     if (TydenniUvazek == 0)

@@ -96,7 +96,7 @@ namespace Alvilia.Aplikace
                     // The document number is fixed per quarter inside the series range, so a rerun
                     // finds the same document. With CisloOd 1000 and quarter 2 it is 1000 + 950 +
                     // 2 = 1952.
-                    long cisloDokladu = (long)rada.CisloOd + 950 + kvartal;
+                    long cisloDokladu = rada.CisloOd + 950 + kvartal;
 
                     MzdovyDoklad MD = (from a in ds.Query<MzdovyDoklad>()
                                        where a.Cislo == cisloDokladu && a.Rada.Oid == rada.Oid

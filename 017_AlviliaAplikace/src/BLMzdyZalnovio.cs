@@ -799,7 +799,7 @@ namespace Alvilia.Aplikace
                         // rounded up to hundreds, because adding 49 before rounding to hundreds
                         // acts as a ceiling.
                         if (zaklad < 100) zaklad = AXMath.Round(zaklad + (decimal)0.49, 0);
-                        else zaklad = AXMath.Round((zaklad + ((decimal)0.49m * 100)) / 100, 0) * 100;
+                        else zaklad = AXMath.Round((zaklad + (0.49m * 100)) / 100, 0) * 100;
 
                         // The yearly limit is divided by 12 to get a monthly limit.
                         var limitVyssiDan = mzdPar.LimitVyssiDan/12;

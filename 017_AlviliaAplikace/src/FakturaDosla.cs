@@ -1063,7 +1063,7 @@ namespace Alvilia.Aplikace
             // rate and the stored national amounts of the VAT lines. A non-zero gap is debited to
             // the exchange-loss account with the overhead centre and activity, and it is counted
             // into the debit total used by the final correction.
-            decimal korekceDPHKurzu = AXMath.Round((decimal)dphPovKurzNaNarCastka - (decimal)dphPovKurzNaNarCastkaCelem, 2);
+            decimal korekceDPHKurzu = AXMath.Round(dphPovKurzNaNarCastka - dphPovKurzNaNarCastkaCelem, 2);
             if (korekceDPHKurzu != 0)
             {
                 var bila = new UcetniZapis(Session);

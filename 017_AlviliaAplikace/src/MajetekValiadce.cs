@@ -162,7 +162,7 @@ namespace Alvilia.Aplikace
 
 						// Falls back to the current time, while the series year is taken from
 						// today.
-						DateTime datumZmeny = (DateTime)(data.DatumZmenyUmisteni ?? DateTime.Now);
+						DateTime datumZmeny = data.DatumZmenyUmisteni ?? DateTime.Now;
 
 						ZmenaMajetku zmena = zmenovyDoklad as ZmenaMajetku;
 

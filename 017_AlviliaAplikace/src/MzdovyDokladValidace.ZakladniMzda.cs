@@ -287,7 +287,7 @@ public partial class MzdovyDokladValidace : DokladValidace<MzdovyDoklad>
 
             {
                 casZacatkuMorsky = posledniNemocenska.Datum;
-                casKonceMorsky = posledniNemocenska.DatumDo != null ? (DateTime)posledniNemocenska.DatumDo : (DateTime)casVeryDo;
+                casKonceMorsky = posledniNemocenska.DatumDo != null ? (DateTime)posledniNemocenska.DatumDo : casVeryDo;
                 druhPodleTabulkyPosledni = skupinySeznam.Select(x => x.Value).Where(x => x.DruhNemocenske == posledniNemocenska.DruhDavky).FirstOrDefault();
                 pulDnePrvniPolozkou = false;
             }

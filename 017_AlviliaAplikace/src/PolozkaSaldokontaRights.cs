@@ -19,7 +19,7 @@ internal class PolozkaSaldokontaRights : PravaKDatum
     {
       // Users without the accounting right never see payroll payables; the extra condition is
       // ANDed onto the base type criteria.
-      if (!(bool) Role.RolePrihlasenehouzivatele.PravoUctovat)
+      if (!Role.RolePrihlasenehouzivatele.PravoUctovat)
         return base.GetTypeCriteria() & !(CriteriaOperator) new BinaryOperator("Druh", (object) DruhPolozkySaldaEnum.Závazek_z_mezd);
       return base.GetTypeCriteria();
     }

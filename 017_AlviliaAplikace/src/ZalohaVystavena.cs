@@ -621,7 +621,7 @@ namespace Alvilia.Aplikace
                                 // price is zero, in which case each component keeps its own price.
                                 if (pozadavek.RadekSady == pozadavek || pozadavek.RadekSady.CenaVynos == 0)
                                 {
-                                    novyRadek.Cena = (decimal)pozadavek.CenaVynos;
+                                    novyRadek.Cena = pozadavek.CenaVynos;
                                     novyRadek.Sleva = (float)pozadavek.Sleva;
                                     novyRadek.Sleva2 = (float)pozadavek.Sleva2;
                                     if (pozadavek.RadekSady == pozadavek)
@@ -638,7 +638,7 @@ namespace Alvilia.Aplikace
                             }
                             else
                             {
-                                novyRadek.Cena = (decimal)pozadavek.CenaVynos;
+                                novyRadek.Cena = pozadavek.CenaVynos;
                                 novyRadek.Sleva = (float)pozadavek.Sleva;
                                 novyRadek.Sleva2 = (float)pozadavek.Sleva2;
                                 novyRadek.Castka = pozadavek.CastkaVynos;

@@ -375,7 +375,7 @@ namespace Alvilia.Aplikace
         {
             if(data.PolozkaSalda != null) {
                 int pocetDnu;
-                if(data.ZpusobUhrady != null && (bool)data.ZpusobUhrady.JeUhradaHotoveKartou) {
+                if(data.ZpusobUhrady != null && data.ZpusobUhrady.JeUhradaHotoveKartou) {
                     pocetDnu = 0;
                 }
                 else if(data.Subjekt != null && data.Subjekt.Splatnost > 0) {

@@ -327,12 +327,12 @@ namespace Alvilia.Aplikace
 
                         if (pravniSubjekt != null)
                         {
-                            var limit = (decimal)pravniSubjekt.LimitPohledavek;
+                            var limit = pravniSubjekt.LimitPohledavek;
                             // A limit of zero on the legal entity means it falls back to the
                             // global limit. A result of zero or less after that disables the
                             // check.
                             if (limit == 0)
-                                limit = (decimal)SupervisorKlasikCore.Nastaveni.LimitPohledavek;
+                                limit = SupervisorKlasikCore.Nastaveni.LimitPohledavek;
 
                             if (limit > 0)
                             {
@@ -722,9 +722,9 @@ namespace Alvilia.Aplikace
                         var pravniSubjekt = data.Odberatel?.PravniSubjekt;
                         if (pravniSubjekt != null)
                         {
-                            var limit = (decimal)pravniSubjekt.LimitPohledavek;
+                            var limit = pravniSubjekt.LimitPohledavek;
                             if (limit == 0)
-                                limit = (decimal)SupervisorKlasikCore.Nastaveni.LimitPohledavek;
+                                limit = SupervisorKlasikCore.Nastaveni.LimitPohledavek;
 
                             if (limit > 0)
                             {
@@ -1613,7 +1613,7 @@ namespace Alvilia.Aplikace
 
                             if (radek.DatumVratky is DateTime dVraceni)
                             {
-                                var datumUcto = (DateTime)(radek.DatumZapujcky ?? odData);
+                                var datumUcto = radek.DatumZapujcky ?? odData;
 
                                 DateTime dtOd = datumUcto.Date;
 
