@@ -149,7 +149,7 @@ public partial class BLOpravyDat
                     {
                         // Only batches first moved in 2019 or earlier are folded into the "999"
                         // batch.
-                        if (((DateTime)minDatum).Year <= 2019)
+                        if (minDatum.Year <= 2019)
                         {
                             pocet += 1;
                             serieLocCount++;

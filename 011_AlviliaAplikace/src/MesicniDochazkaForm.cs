@@ -360,8 +360,8 @@ public class MesicniDochazkaForm : FormCiselnik<PracovniSmena>
         TimeSpan prevodpredchozi = zamestnanecMesicPredchozi == null ? TimeSpan.Zero : zamestnanecMesicPredchozi.PrevodHodin;
         // Label of the month the current carry-over moves into, one month after the record's
         // month.
-        String cas = zamestnanecMesic == null ? null : new DateTime((int)zamestnanecMesic.Rok, (int)zamestnanecMesic.Mesic, 1).AddMonths(1).ToString("MMMM yyyy");
-        String cil = zamestnanecMesicPredchozi == null ? null : new DateTime((int)zamestnanecMesicPredchozi.Rok, (int)zamestnanecMesicPredchozi.Mesic, 1).ToString("MMMM yyyy");
+        String cas = zamestnanecMesic == null ? null : new DateTime(zamestnanecMesic.Rok, zamestnanecMesic.Mesic, 1).AddMonths(1).ToString("MMMM yyyy");
+        String cil = zamestnanecMesicPredchozi == null ? null : new DateTime(zamestnanecMesicPredchozi.Rok, zamestnanecMesicPredchozi.Mesic, 1).ToString("MMMM yyyy");
         // Balance to report: previous carry-over minus current carry-over plus reported work
         // without NV minus fund.
         TimeSpan dan = (prevodpredchozi - prevod + dennisaldo - fond);

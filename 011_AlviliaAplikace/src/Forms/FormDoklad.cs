@@ -1511,7 +1511,7 @@ namespace Alvilia.Aplikace.Forms
             {
                 // When the Centered entry is false the form is always centered. Otherwise the base
                 // Centered value decides.
-                return !(bool)this.SerializationInfo["Centered"] ? true : base.Centered;
+                return !this.SerializationInfo["Centered"] ? true : base.Centered;
             }
         }
 

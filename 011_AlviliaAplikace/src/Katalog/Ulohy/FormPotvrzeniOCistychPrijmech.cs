@@ -23,8 +23,8 @@ public class FormPotvrzeniOCistychPrijmech : FormSestavaTyp2<ZamestnanecMzdovyLi
     /// Read once, when the form is constructed. These values are the defaults for the spin
     /// controls.
     /// </summary>
-    public int AktualniMesic = (int)SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
-    public int AktualniRok = (int)SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
+    public int AktualniMesic = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Mesic;
+    public int AktualniRok = SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezd.Rok;
     public FormPotvrzeniOCistychPrijmech()
         : base(null) { }
 
