@@ -17,7 +17,7 @@ namespace Torravio.Mobile.Components
         public static readonly BindableProperty DataProperty = BindableProperty.Create("Data", typeof(object), typeof(object), null, BindingMode.TwoWay, null, DataPropertyChanged);
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set
             {
                 SetValue(DataProperty, value);

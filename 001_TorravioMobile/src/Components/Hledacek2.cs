@@ -252,7 +252,7 @@ namespace Torravio.Mobile.Components
             {
                 Glyph = "\uf0da",
                 Size = 20,
-                FontFamily = (string)AwesomeFontFamilySolid
+                FontFamily = AwesomeFontFamilySolid
             };
             Entry.EndIcon = startIcon;
             Entry.IsLabelFloating = false;

@@ -317,7 +317,7 @@ namespace Torravio.Mobile.ViewModels
                         {
                             SupervisorMobile.ShowLoading("nalezeno více produktů ...");
                             SupervisorMobile.BeepFalse("");
-                            await HledejPodleCK((string)ck);
+                            await HledejPodleCK(ck);
                             return;
                         }
                     }
