@@ -40,8 +40,7 @@ namespace Torravio.Framework
             object val = obj.GetMemberValue("OptimisticLockField");
             if (val is int)
             {
-                int ret = (int)val;
-                return ret;
+                return (int)val;
             }
             return 0;
         }
