@@ -73,9 +73,9 @@ namespace Alvilia.Aplikace
             {
                 try
                 {
-                    // Only products whose MS has code "30" are tagged here. VC2 and the repricing
-                    // handle code "31".
-                    foreach (Produkt produkt in new XPQuery<Produkt>(uow).Where(x => x.MS != null  && x.MS.Kod == "30" ).ToList())
+                    // Only products whose MS has code "31" are tagged here, the same ones that VC2
+                    // and the repricing handle.
+                    foreach (Produkt produkt in new XPQuery<Produkt>(uow).Where(x => x.MS != null  && x.MS.Kod == "31" ).ToList())
                     {
                         uow.BeginTransaction();
                         produkt.DalsiCleneni = DalsiCleneniProduktu.Výrobní_čísla;

@@ -67,5 +67,25 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(new[] { "BC-1", "FV-1" }, polozky.Select(x => x.Polozka).OrderBy(x => x));
             }
         }
+
+        [Fact]
+        public void TheFirstStageGivesThePlaceholderSerialToTheProductsTheLaterStagesTake()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int produktOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ms = new MaterialovaSkupina(session) { Kod = "31", SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka };
+                var produkt = new Produkt(session) { Kod = "VC31", Nazev = "Stroj", MS = ms };
+                var pohyb = new PohybProduktu(session) { Produkt = produkt, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 2 };
+                session.Save(new object[] { ms, produkt, pohyb });
+                produktOid = produkt.Oid;
+            }
+
+            BLOpravyDat.VytvorPocatecniStavyVC1();
+
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal("PS000", new XPQuery<PohybProduktu>(session).Single(x => x.Produkt.Oid == produktOid).Serie?.Cislo);
+        }
     }
 }
