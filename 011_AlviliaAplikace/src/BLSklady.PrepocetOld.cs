@@ -190,15 +190,14 @@ namespace Alvilia.Aplikace
                         // Only movements with a warehouse take part. Movements without one never
                         // touch a card.
                         dtbPohyby.Criteria = new NullOperator("Sklad").Not();
-                        // Movements are replayed in document date order only when all products are
-                        // recalculated. With a key list no sorting is set, so the replay follows
-                        // the collection's default order.
-                        dtbPohyby.Sorting.Add(new SortProperty(CriteriaOperator.Parse("GetDate(Doklad.Datum)"), DevExpress.Xpo.DB.SortingDirection.Ascending));
                     }
                     else
                     {
                         dtbPohyby.Criteria = new NullOperator("Sklad").Not() & new InOperator("Produkt.Oid", KliceProduktuKPrepoctu);
                     }
+                    // Movements are replayed in document date order, for all products as for a
+                    // key list.
+                    dtbPohyby.Sorting.Add(new SortProperty(CriteriaOperator.Parse("GetDate(Doklad.Datum)"), DevExpress.Xpo.DB.SortingDirection.Ascending));
                     // The total is used only for the progress text.
                     int pocet = dtbPohyby.Count();
                     int radek = 0;

@@ -1,3 +1,4 @@
+using System;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;
 using Torravio.Framework;
@@ -40,6 +41,35 @@ namespace Torravio.Tests.Aplikace
             BLSklady.OpravSkladoveKarty(true, ref oprava, new[] { produktOid });
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal(5, session.GetObjectByKey<SkladovaKarta>(kartaOid).ZustatekMnozstvi);
+        }
+
+        [Fact]
+        public void TheSelectedItemsMovementsAreRepricedInDateOrder()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int produktOid, vydejOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ms = new MaterialovaSkupina(session) { SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka };
+                var produkt = new Produkt(session) { Kod = "PORADI1", Nazev = "Hmoždinka", MS = ms };
+                var sklad = new Sklad(session) { Kod = "PORADI", Skupina = new SkupinaSkladu(session) };
+                var dp = new DruhPohybuMaterialu(session) { Kod = "10" };
+                // The issue of 2 pieces on 2 February is entered before the receipt of 10 pieces for 1000 on 1 February.
+                var vydejka = new Vydejka(session) { Datum = new DateTime(2031, 2, 2) };
+                var vydej = new PohybProduktu(session) { Doklad = vydejka, Produkt = produkt, Sklad = sklad, DP = dp, Strana = DruhPrijemVydejEnum.Výdej, Mnozstvi = 2 };
+                var prijemka = new Prijemka(session) { Datum = new DateTime(2031, 2, 1) };
+                var prijem = new PohybProduktu(session) { Doklad = prijemka, Produkt = produkt, Sklad = sklad, DP = dp, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 10, CastkaNaklad = 1000m };
+                session.Save(new object[] { ms, produkt, sklad, dp, vydejka, vydej, prijemka, prijem });
+                produktOid = produkt.Oid;
+                vydejOid = vydej.Oid;
+            }
+
+            int pocetOprav = 0;
+            string chyby = null;
+            BLSklady.PrepoctiSkladoveCenyOld(ref pocetOprav, ref chyby, kliceProduktuKPrepoctu: new[] { produktOid });
+
+            using (var session = SupervisorCore.GetSession())
+                Assert.Equal(100m, session.GetObjectByKey<PohybProduktu>(vydejOid).CenaNaklad);
         }
     }
 }
