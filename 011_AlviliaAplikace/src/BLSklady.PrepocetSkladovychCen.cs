@@ -201,7 +201,7 @@ public partial class BLSklady
     {
         if (IsConnected)
         {
-            GET<string>("PrepoctiSkladoveCenyVybranychPolozek");
+            return GET<string>("PrepoctiSkladoveCenyVybranychPolozek", kliceProduktuKPrepoctu);
         }
         return PrepoctiSkladoveCenyCore("", "", "", kliceProduktuKPrepoctu)?.Message;
     }
@@ -211,7 +211,7 @@ public partial class BLSklady
     {
         if (IsConnected)
         {
-            GET<string>("PrepoctiSkladoveCenyVsechPolozek");
+            return GET<string>("PrepoctiSkladoveCenyVsechPolozek");
         }
         return (await PrepoctiSkladoveCeny()).TextLogu;
     }

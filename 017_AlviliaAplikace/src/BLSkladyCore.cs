@@ -373,12 +373,12 @@ namespace Alvilia.Aplikace
         [Api()]
         public static string PrepoctiSkladoveCenyVybranychPolozek(IEnumerable<int> kliceProduktuKPrepoctu)
         {
-            // When connected to the API, the server is notified first. Its reply is ignored and
-            // the recalculation still runs locally.
+            // When connected to the API, the recalculation runs on the server and its reply is
+            // returned.
             if (API.IsConnected)
             {
                 //info musi zaznit na serveru 
-                API.GET<string>("PrepoctiSkladoveCenyVybranychPolozek", Array.Empty<object>());
+                return API.GET<string>("PrepoctiSkladoveCenyVybranychPolozek", kliceProduktuKPrepoctu);
             }
 
             if (SupervisorKlasikCore.Nastaveni.VariantaPrepoctuSkladovychCen == PrepocetSkladovychCenVariantaEnum.Po_měsících)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;
 using Torravio.Framework;
@@ -70,6 +71,31 @@ namespace Torravio.Tests.Aplikace
 
             using (var session = SupervisorCore.GetSession())
                 Assert.Equal(100m, session.GetObjectByKey<PohybProduktu>(vydejOid).CenaNaklad);
+        }
+
+        [Fact]
+        public void ConnectedToTheServerTheSelectedItemsAreRecalculatedThereAndItsAnswerReturned()
+        {
+            using var server = new Torravio.Tests.Komunikace.LocalHttpServer(r => (200, "\"Přepočteno na serveru\""));
+            var apiUrl = Alvilia.Komunikace.API.APIUrl;
+            var sestava = typeof(BLSkladyCore).Assembly;
+            bool pridana = !SupervisorCore.LoadedAssemblies.Contains(sestava);
+            if (pridana)
+                SupervisorCore.LoadedAssemblies.Add(sestava);
+            Alvilia.Komunikace.API.APIUrl = server.BaseUrl;
+            try
+            {
+                Assert.Equal("Přepočteno na serveru", BLSkladyCore.PrepoctiSkladoveCenyVybranychPolozek(new[] { 42 }));
+                var pozadavek = server.Requests.Single();
+                Assert.Equal("/api/funkce?name=PrepoctiSkladoveCenyVybranychPolozek", pozadavek.PathAndQuery);
+                Assert.Contains("42", pozadavek.Body);
+            }
+            finally
+            {
+                Alvilia.Komunikace.API.APIUrl = apiUrl;
+                if (pridana)
+                    SupervisorCore.LoadedAssemblies.Remove(sestava);
+            }
         }
     }
 }
