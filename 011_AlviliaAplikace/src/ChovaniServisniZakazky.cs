@@ -44,7 +44,7 @@ namespace Alvilia.Aplikace
                 // chosen customer or that customer's legal subject. This covers contacts filed
                 // under a branch as well as under the company itself.
                 info.Criteria = new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Nadsubjekt)}.{nameof(Subjekt.Oid)}", o.Oid)
-                    | new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Nadsubjekt)}.{nameof(Subjekt.Oid)}", (o.PravniSubjekt).Oid);
+                    | new BinaryOperator($"{nameof(Subjekt.VychoziVazba)}.{nameof(VazbaOsoby.Nadsubjekt)}.{nameof(Subjekt.Oid)}", (o.PravniSubjekt)?.Oid);
             }
 
             if (jakoClen == nameof(ServisniZakazka.ZodpovednaOsoba) && data is ServisniZakazka sz)

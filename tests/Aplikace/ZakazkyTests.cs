@@ -139,5 +139,21 @@ namespace Torravio.Tests.Aplikace
                 Assert.Null(zapujcka.dejPokladniDoklad(new DateTime(2026, 9, 15)));
             }
         }
+
+        [Fact]
+        public void AServiceOrdersContactLookupOpensForABranchWithoutItsCompany()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var pobocka = new Pobocka(session) { Nazev = "Pobočka bez firmy" };
+                var zakazka = new ServisniZakazka(session) { Odberatel = pobocka };
+                var info = new HledacekInfo(null);
+
+                new ChovaniServisniZakazky().NastavHledacek(info, null, nameof(ServisniZakazka.ZastupceOdberatele), zakazka);
+
+                Assert.NotNull(info.Criteria);
+            }
+        }
     }
 }
