@@ -206,20 +206,19 @@ namespace Alvilia.Aplikace
         
             if (jakoClen == "SkupinaDPH" && data is RadekNabidky rad)
             {                
-                // Nabidka is dereferenced without a check, so a line without a quotation fails
-                // here.
+                // A line without a quotation is offered the domestic groups only.
                 Nabidka nabidka = rad.Nabidka;
 
                 info.Criteria = new BinaryOperator("NabizetProProdej", true);
                 // VAT groups must be offered for sale and match either the quotation's place of
                 // supply or the domestic one.
-                info.Criteria &= new BinaryOperator("MistoPlneni", nabidka.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Tuzemsko);
+                info.Criteria &= new BinaryOperator("MistoPlneni", nabidka?.MistoPlneni) | new BinaryOperator("MistoPlneni", MistoPlneniDPHEnum.Tuzemsko);
 
        
 
                 // For EU VAT registration the groups are further limited to the registration's
                 // country.
-                if (nabidka.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU && nabidka.RegistracekDPH != null)
+                if (nabidka?.MistoPlneni == MistoPlneniDPHEnum.Registrace_v_EU && nabidka.RegistracekDPH != null)
                 { 
                     info.Criteria &= new BinaryOperator("Zeme.Oid", nabidka.RegistracekDPH.Zeme?.Oid);
                 }

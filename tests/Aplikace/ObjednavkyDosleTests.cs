@@ -138,5 +138,20 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(0m, uzavreny.CenaVynos);
             }
         }
+
+        [Fact]
+        public void TheVatGroupLookupOpensOnAQuotationLineWithoutItsQuotation()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var radek = new RadekNabidky(session);
+                var info = new HledacekInfo(null);
+
+                new ChovaniRadkuNabidky().NastavHledacek(info, null, "SkupinaDPH", radek);
+
+                Assert.NotNull(info.Criteria);
+            }
+        }
     }
 }
