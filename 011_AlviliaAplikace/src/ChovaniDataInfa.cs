@@ -58,7 +58,7 @@ namespace Alvilia.Aplikace
                     if (vybrany.Key is int)
                     {
                         DataInfo prikaz = SupervisorKlasikCore.DejDataInfo((int)vybrany.Key);
-                        prikaz.ReloadEx();
+                        prikaz?.ReloadEx();
                         if (prikaz != null)
                         {
                             // The space is opened with SchemaOnly so that only table structure may
