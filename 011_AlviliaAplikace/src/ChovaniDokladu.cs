@@ -377,7 +377,7 @@ namespace Alvilia.Aplikace
 								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.KodVyrobce)).ToDictionary(x => x.KodVyrobce);
 								break;
 							case TypParovaniProduktuEnum.Nazev:
-								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.EAN)).ToDictionary(x => x.EAN);
+								dictionary = doklad.DatovyProstor.Query<Produkt>().Where(x => keys.Contains(x.Nazev)).ToDictionary(x => x.Nazev);
 								break;
 						}
 						notImportedProducts = new List<ImportedProduct>();

@@ -95,5 +95,40 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(250m, pohyb.VynosKc);
             }
         }
+
+        [Fact]
+        public void AReceiptImportedByATemplateMatchingByNameTakesTheNamedProduct()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var soubor = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(soubor, "<Products><Product><Nazev>Kladivo</Nazev><Mnozstvi>3</Mnozstvi></Product></Products>");
+            using (var session = SupervisorCore.GetSession())
+            {
+                session.Save(new Produkt(session) { Kod = "K1", Nazev = "Kladivo" });
+                session.Save(new SablonaImportuPrijmuDat(session) { TypDokladu = SupervisorKlasikCore.DejDataInfo(typeof(Prijemka), session), TypSouboru = TypSouboruImportuEnum.Xml,
+                    TypParovani = TypParovaniProduktuEnum.Nazev, ParovaciPole = "Nazev", PoleMnozstvi = "Mnozstvi" });
+            }
+            // The user picks the file in the open dialog: its name typed in "File name:", then Open.
+            var casovac = new System.Windows.Forms.Timer { Interval = 500 };
+            casovac.Tick += (s, e) =>
+            {
+                var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(x => x.Text == "Open");
+                if (dialog == null) return;
+                casovac.Stop();
+                dialog.Controls.OfType<System.Windows.Forms.ComboBox>().First(x => x.GetType() == typeof(System.Windows.Forms.ComboBox) && x.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDown).Text = soubor;
+                dialog.Controls.OfType<System.Windows.Forms.Button>().First(x => x.Text == "Open").PerformClick();
+            };
+            casovac.Start();
+            using (var prostor = new DatovyProstor<Prijemka>())
+            {
+                var prijemka = new Prijemka(prostor.Session);
+
+                Assert.True(ChovaniDokladu.ImportDokladu(prijemka));
+
+                var radek = Assert.Single(prijemka.PohybyProduktu);
+                Assert.Equal("Kladivo", radek.Produkt?.Nazev);
+                Assert.Equal(3, radek.Mnozstvi);
+            }
+        }
     }
 }
