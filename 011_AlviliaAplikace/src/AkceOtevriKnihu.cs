@@ -146,9 +146,8 @@ namespace Alvilia.Aplikace
                     RadaDokladu rada = sParametry.FirstOrDefault(x => x is RadaDokladu) as RadaDokladu;
                     if (rada != null)
                     {
-                        // FirstOrDefault returns null when no "inform" parameter exists, and
-                        // reading Value on it then throws. Callers that pass a long together with
-                        // a RadaDokladu must also pass "inform".
+                        // NamedParameter is a struct: without an "inform" parameter FirstOrDefault
+                        // gives an empty one, whose Value is null, and nothing is opened.
                         FormDoklad frm = sParametry.OfType<NamedParameter>().FirstOrDefault(x => x.Name == "inform").Value as FormDoklad;
                         if (frm != null)
                         {
