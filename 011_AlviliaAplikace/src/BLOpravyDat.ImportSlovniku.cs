@@ -179,7 +179,7 @@ public partial class BLOpravyDat
     {
         try
         {
-            var connectionStringVelrerel = "Data Source=sqlserver.example;Initial Catalog=velrerel_test;User ID=dbuser;Password=<password>; Connection Timeout=30";
+            var connectionStringVelrerel = Environment.GetEnvironmentVariable("TORRAVIO_VELREREL_CONNECTION_STRING") ?? throw new InvalidOperationException("TORRAVIO_VELREREL_CONNECTION_STRING neni nakonfigurovan.");
             var connectionProviderVelrerel = new DevExpress.Xpo.DB.MSSqlConnectionProvider(new Microsoft.Data.SqlClient.SqlConnection(connectionStringVelrerel), DevExpress.Xpo.DB.AutoCreateOption.None);
             using (var dataLayerVelrerel = new DevExpress.Xpo.SimpleDataLayer(connectionProviderVelrerel))
             {
