@@ -892,7 +892,7 @@ namespace Alvilia.Aplikace
                             using (var httpClient = new System.Net.Http.HttpClient())
                             {
 
-                                var bytes = await httpClient.GetByteArrayAsync("http://storage.example/zdrpoj/" + pdfNazev);
+                                var bytes = await httpClient.GetByteArrayAsync("https://storage.example/zdrpoj/" + pdfNazev);
                                 File.WriteAllBytes(nazevPripojenehoPDF, bytes);                               
                             }
                         }
@@ -998,7 +998,7 @@ namespace Alvilia.Aplikace
                         using (var httpClient = new System.Net.Http.HttpClient())
                         {
 
-                            var bytes = await httpClient.GetByteArrayAsync("http://storage.example/zdrpoj/" + pdfName);
+                            var bytes = await httpClient.GetByteArrayAsync("https://storage.example/zdrpoj/" + pdfName);
                             File.WriteAllBytes(nazevPripojenehoPDF, bytes);
                         }
                     }
