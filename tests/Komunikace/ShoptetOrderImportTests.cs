@@ -37,5 +37,22 @@ namespace Torravio.Tests.Komunikace
             Assert.Equal("27074358", order.InvoiceAddress.CompanyId);
             Assert.Null(order.DeliveryAddress);
         }
+
+        [Fact]
+        public void AProductImportsWarehouseWithoutANameWritesNoNameElement()
+        {
+            var shop = new ShoptetAPI.Shop
+            {
+                ShopItems = new System.Collections.Generic.List<ShoptetAPI.ShopItem>
+                {
+                    new ShoptetAPI.ShopItem { Code = "P-100", Stock = new ShoptetAPI.Stock { Warehouses = new System.Collections.Generic.List<ShoptetAPI.Warehouse> { new ShoptetAPI.Warehouse { Value = "5" } } } }
+                }
+            };
+
+            string xml = ShoptetAPI.CreateProductXml(shop);
+
+            Assert.Contains("<WAREHOUSES>", xml);
+            Assert.DoesNotContain("nil", xml);
+        }
     }
 }

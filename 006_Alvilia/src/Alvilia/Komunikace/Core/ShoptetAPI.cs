@@ -264,8 +264,8 @@ public static class ShoptetAPI
     public class Warehouse
     {
         [XmlElement("NAME")]
-        public double? Name { get; set; }
-        public bool ShouldSerializeAmount() => Name.HasValue;
+        public string Name { get; set; }
+        public bool ShouldSerializeName() => Name != null;
 
         [XmlElement("VALUE")]
         public string Value { get; set; }
