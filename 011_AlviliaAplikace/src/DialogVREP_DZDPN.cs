@@ -148,7 +148,7 @@ namespace Alvilia.Aplikace
 
             XmlDocument vreprodoumenty = BLKomunikaceMzdy.ToXmlDocument(dokument);
 
-            await BLKomunikaceMzdy.OdesliVREPZpravu(TypVREPZpravy.ZiskatSeznamDatoveSchranky, null, vreprodoumenty, null, "Dotaz na DPN " + datumOd + " až " + datumDo);
+            await BLKomunikaceMzdy.OdesliVREPZpravu(TypVREPZpravy.DZDPN, null, vreprodoumenty, null, "Dotaz na DPN " + datumOd + " až " + datumDo);
 
             this.Close(true);
         }
