@@ -159,11 +159,15 @@ namespace Alvilia.Aplikace
         {
             if (sender is AXRadioEdit)
             {
-                // Only index 1 changes the order; returning to index 0 leaves name order in place
-                // once chosen, and the default is whatever RazeniInventury already held.
+                // Index 1 sorts by name, any other index by code; the default is whatever
+                // RazeniInventury already held.
                 if (((AXRadioEdit)sender).SelectedIndex == 1)
                 {
                     RazeniInventury = RazeniInventuryEnum.Nazev;
+                }
+                else
+                {
+                    RazeniInventury = RazeniInventuryEnum.Kod;
                 }
             }
         }

@@ -79,6 +79,46 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
+        public void AnInventoryListedByCodeAfterTheNameOrderWasPickedAndLeftIsInTheCodesOrder()
+        {
+            using var desktop = new SpustenyDesktop();
+            DesktopSkladTests.Pripravit();
+            DesktopSkladTests.Uloz(desktop, "Příjemky", "Nový prijemka", 5);
+            // A second product on the receipt, its name before P-100's and its code after.
+            using (var session = SupervisorCore.GetSession())
+            {
+                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
+                    session.Save(new RadaDokladu(session)
+                    {
+                        Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
+                        TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
+                    });
+                var prijem = session.Query<PohybProduktu>().AsEnumerable().First(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL" && x.Doklad is Prijemka);
+                var hrebik = new Produkt(session) { Kod = "P-900", Nazev = "Hrebik", MS = prijem.Produkt.MS, Jednotka = prijem.Produkt.Jednotka };
+                var radek = new PohybProduktu(session) { Produkt = hrebik, Sklad = prijem.Sklad, DP = prijem.DP, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 3, CastkaNaklad = 30 };
+                prijem.Doklad.PohybyProduktu.Add(radek);
+                session.Save(new object[] { hrebik, radek });
+            }
+
+            // In the criteria dialog the name order picked, then the code order again; "Načti" loads the list.
+            var karta = Obsluha.Novy<FormDokladInventuraZasob>(desktop.Otevri("KnihaInventuraZasob"), typeof(InventuraZasob));
+            using (Obsluha.Stiskni("Načti", dialog =>
+            {
+                var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == dialog);
+                foreach (var razeni in new[] { "Dle skladu a názvu produktu", "Dle skladu a kódu produktu" })
+                {
+                    Prvky(okno).OfType<RadioButton>().Single(x => x.Text == razeni).PerformClick();
+                    Pumpuj(300);
+                }
+            }))
+                Klikni(karta, "Načíst soupis podle skladové evidence");
+            var radky = RadkyKarty(karta);
+            var produkty = Enumerable.Range(0, radky.RowCount).Select(x => radky.GetRowCellDisplayText(x, radky.Columns.Single(c => c.Caption == "Produkt" && c.Visible)))
+                .Where(x => x.StartsWith("P-100") || x.StartsWith("P-900")).ToList();
+            Assert.True(produkty.Count >= 2 && produkty.First().StartsWith("P-100"), string.Join(", ", produkty));
+        }
+
+        [Fact]
         public void TheAttendanceBoardShowsTheLeavingAsEnteredAndTheAbsencesPlanShowsTheAbsenceEnteredOnItsCard()
         {
             using var desktop = new SpustenyDesktop();
