@@ -218,11 +218,11 @@ namespace Alvilia.Aplikace
                                     if (!string.IsNullOrWhiteSpace(adr))
                                     {
                                         // The address is expected as "street, PSC town". Only
-                                        // values that split into exactly two comma-separated parts
-                                        // are used; any other shape leaves the office's address
-                                        // fields unchanged.
+                                        // values that split into exactly two comma-separated parts,
+                                        // the second of at least seven characters, are used; any
+                                        // other shape leaves the office's address fields unchanged.
                                         var arrAdr = adr.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
-                                        if (arrAdr.Length == 2)
+                                        if (arrAdr.Length == 2 && arrAdr[1].Length >= 7)
                                         {
                                             ulice = arrAdr[0].Trim();
 
