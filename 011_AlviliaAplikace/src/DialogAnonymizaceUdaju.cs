@@ -301,6 +301,18 @@ namespace Alvilia.Aplikace
                             doklad.Ico = CimPrepsatUdajeGDPR<string>(doklad.Ico);
                             doklad.DIC = CimPrepsatUdajeGDPR<string>(doklad.DIC);
                         }
+
+                        if ((bool)chkDokBU.Data)
+                        {
+                            if (doklad is FakturaDosla fd)
+                            {
+                                fd.CisloBU = CimPrepsatUdajeGDPR<string>(fd.CisloBU);
+                            }
+                            else if (doklad is ZalohaDosla zd)
+                            {
+                                zd.CisloBU = CimPrepsatUdajeGDPR<string>(zd.CisloBU);
+                            }
+                        }
                     }
                 }
 
