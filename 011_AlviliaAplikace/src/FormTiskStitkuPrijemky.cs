@@ -136,12 +136,9 @@ namespace Alvilia.Aplikace
             }
             var data = new UpdatabelCollection<DataProStitky>();
 
-            // This variable is declared outside the loop, so movements found for one item stay set
-            // for the next item. An item that sets no movements of its own still re-adds the
-            // previous item's rows.
-            IEnumerable<PohybProduktu> pohyby = null;
             foreach (var item in zdat)
             {
+                IEnumerable<PohybProduktu> pohyby = null;
                 if (item is IAXDataDescription description && description.Key is int oid)
                 {
                     if (description.DataType == typeof(Serie))
