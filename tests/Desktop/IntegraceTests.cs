@@ -279,6 +279,18 @@ namespace Torravio.Tests.Desktop
             Assert.Equal("60200", firma.Sidlo.PSC);
         }
 
+        /// <summary>The import settings' editor: its property grid stands above its "Uložit konfiguraci" button, so its last rows show.</summary>
+        [Fact]
+        public void TheImportSettingsEditorShowsItsGridAboveItsSaveButton()
+        {
+            using var editor = new Alvilia.Aplikace.Doklady.Ulohy.FormXmlConfigEditor(null, typeof(FakturaImportConfig));
+            editor.Show();
+            Pumpuj();
+            var mrizka = Prvky(editor).OfType<PropertyGrid>().Single();
+            var tlacitko = Prvky(editor).OfType<Button>().Single(x => x.Text == "Uložit konfiguraci");
+            Assert.True(mrizka.Bottom <= tlacitko.Top, $"{mrizka.Bounds} {tlacitko.Bounds}");
+        }
+
         [Fact]
         public void CompanyCardsDicJumpTellsThePayersStatus()
         {

@@ -163,8 +163,8 @@ namespace Alvilia.Aplikace.Doklady.Ulohy
             AutoScaleMode = AutoScaleMode.Dpi;
             ClientSize = new Size(600, 366);
             StartPosition = FormStartPosition.CenterParent;
-            Controls.Add(btnSave);
             Controls.Add(propertyGridControl1);
+            Controls.Add(btnSave);
             Margin = new Padding(2);
             Name = "FormXmlConfigEditor";
             Text = "FormXmlConfigEditor";
