@@ -169,8 +169,8 @@ public partial class FormDokladInventuraZasob
                 kriteria.VybranySklad = doklad.SkladInventury;
                 kriteria.odeDne = doklad.OdeDneInventury;
                 if (doklad.Radky.Any()) {
-                    // Only Cancel stops here; both Yes and No go on to delete the existing lines.
-                    if (SupervisorCore.ShowDialogMessage("Inventurni soupis již existuje. Přejete si jej vymazat a znovu vytvořit?", "Soupis existuje", AXDialogButtons.YesNoCancel, AXDialogIcons.Info) == AXDialogResultEnum.Cancel) {
+                    // Only Yes goes on to delete the existing lines; No and Cancel stop here.
+                    if (SupervisorCore.ShowDialogMessage("Inventurni soupis již existuje. Přejete si jej vymazat a znovu vytvořit?", "Soupis existuje", AXDialogButtons.YesNoCancel, AXDialogIcons.Info) != AXDialogResultEnum.Yes) {
                         return;
                     }
                     // Lines are deleted through the session before the dialog opens, so closing

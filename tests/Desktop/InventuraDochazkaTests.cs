@@ -16,6 +16,47 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class InventuraDochazkaTests
     {
+        /// <summary>The user's answer No to the program's question; then the desktop's own supervisor again.</summary>
+        private sealed class OdpovedNe : SupervisorKlasikWin
+        {
+            public SupervisorCore Puvodni;
+
+            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
+                SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.Ok, SupervisorCore.AXDialogIcons? icon = null)
+            {
+                SupervisorCore.PlatformSuperVisor = Puvodni;
+                return SupervisorCore.AXDialogResultEnum.No;
+            }
+        }
+
+        /// <summary>The list loaded again on an inventory that has one: No to deleting and recreating it keeps its lines.</summary>
+        [Fact]
+        public void AnInventorysListStaysWhenTheUserDeclinesToRecreateIt()
+        {
+            using var desktop = new SpustenyDesktop();
+            DesktopSkladTests.Pripravit();
+            DesktopSkladTests.Uloz(desktop, "Příjemky", "Nový prijemka", 5);
+            using (var session = SupervisorCore.GetSession())
+                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
+                    session.Save(new RadaDokladu(session)
+                    {
+                        Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
+                        TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
+                    });
+            var karta = Obsluha.Novy<FormDokladInventuraZasob>(desktop.Otevri("KnihaInventuraZasob"), typeof(InventuraZasob));
+            using (Obsluha.Stiskni("Načti"))
+                Klikni(karta, "Načíst soupis podle skladové evidence");
+            var radky = ((InventuraZasob)karta.FocusedDataObject).Radky.ToList();
+            Assert.NotEmpty(radky);
+
+            SupervisorCore.PlatformSuperVisor = new OdpovedNe { Puvodni = desktop.Program };
+            using (Obsluha.Stiskni("Načti"))
+                Klikni(karta, "Načíst soupis podle skladové evidence");
+            Pumpuj();
+            Assert.Same(desktop.Program, SupervisorCore.PlatformSuperVisor);
+            Assert.Equal(radky, ((InventuraZasob)karta.FocusedDataObject).Radky.ToList());
+        }
+
         [Fact]
         public void AnInventoryLoadsTheStockListAndItsCountGivesTheShortage()
         {
