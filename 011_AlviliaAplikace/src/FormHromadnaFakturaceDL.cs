@@ -356,7 +356,7 @@ namespace Alvilia.Aplikace
                             // Rows of one invoice share OidFaktury. Max of the email only picks
                             // one address per invoice for the grouping.
                             var faktury = this.DLkFakturaci
-                                .Where(x => x.OidFaktury > 0)
+                                .Where(x => x.OidFaktury > 0 && x.KodRadyFV == items)
                                 .GroupBy(item => item.OidFaktury)
                                 .Select(group => new
                                 {
