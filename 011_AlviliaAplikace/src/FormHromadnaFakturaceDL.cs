@@ -348,10 +348,10 @@ namespace Alvilia.Aplikace
                     {
                         foreach (var items in skupinyFaktur)
                         {
-                            // FakturovatDL gets all marked rows together with the current series
-                            // code, and it writes the invoice Oids back into the rows. The invoice
-                            // list below is read only after this call.
-                            validace.FakturovatDL(DLkToFaka, ref protokolString, false, items, datumVystaveni: datum);
+                            // FakturovatDL gets the marked rows of the current series code, and it
+                            // writes the invoice Oids back into the rows. The invoice list below is
+                            // read only after this call.
+                            validace.FakturovatDL(DLkToFaka.Where(x => ((VyberDLHromadnaFakturace)x).KodRadyFV == items).ToList(), ref protokolString, false, items, datumVystaveni: datum);
 
                             // Rows of one invoice share OidFaktury. Max of the email only picks
                             // one address per invoice for the grouping.
