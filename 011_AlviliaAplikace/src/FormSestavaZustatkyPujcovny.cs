@@ -31,7 +31,7 @@ namespace Alvilia.Aplikace
             this.datetimeEditControl.Data = DateTime.Now.Date;
             this.datetimeEditControl.Enabled = true;
 
-            // Radio choices for filtering by stock balance; DejData does not read this choice.
+            // Radio choices for filtering by stock balance, read by DejData.
             PridejRadio("omezeniDleZustatku", null, "Bez ohledu na zůstatek", "Nenulové zůstatky množství", "Nulové zůstatky");
 
             this.Add(this.datetimeEditControl);
@@ -61,18 +61,19 @@ namespace Alvilia.Aplikace
             // Only the date part is kept, so the time of the picker never cuts off documents
             // within the chosen day.
             DateTime keDni = ((DateTime)this.datetimeEditControl.Data).Date;
+            string omezeni = DejRadio("omezeniDleZustatku");
 
             switch (this.ZvolenaVarianta)
             {
                 case "Za produkt":
                     // Rows of a group count only up to the end of the chosen day, so a document
                     // dated later that day still counts. Groups whose stock and on-loan sums are
-                    // both zero are dropped here, before projection.
+                    // both zero are dropped or kept here, before projection, by the balance choice.
                     var queryNaProduktu = from p in DejQuery()
                                           where p.Sklad.JeSkladPujcovny && !p.NeskladovyPohyb && p.Produkt.JeSkladovaPolozka && p.Doklad.Datum.Date <= keDni
                                           group p by new { produktOid = p.Produkt.Oid, serieOid = p.Serie.Oid } into g
-                                          where g.Sum(x => (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
-                                              || g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0
+                                          where omezeni == "Bez ohledu na zůstatek" || (omezeni == "Nulové zůstatky") != (g.Sum(x => (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
+                                              || g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0)
                                           select g;
                     // Product and serial fields are the same for every row of a group, so Max only
                     // lifts that one value into the aggregate. Stock counts receipts (Strana 1) as
@@ -103,8 +104,8 @@ namespace Alvilia.Aplikace
                     var queryNaSklad = from p in DejQuery()
                                           where p.Sklad.JeSkladPujcovny && !p.NeskladovyPohyb && p.Produkt.JeSkladovaPolozka && p.Doklad.Datum.Date <= keDni
                                           group p by new { skladOid = p.Sklad.Oid, produktOid = p.Produkt.Oid, serieOid = p.Serie.Oid } into g
-                                          where g.Sum(x => (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
-                                              || g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0
+                                          where omezeni == "Bez ohledu na zůstatek" || (omezeni == "Nulové zůstatky") != (g.Sum(x => (int)x.Strana == 1 ? x.Mnozstvi : -x.Mnozstvi) != 0 
+                                              || g.Sum(x=> (int)x.Strana == -1 && x.DP != null && x.DP.JePrevod && x.Zakazka != null && !x.VazbyVydejeNaPrijmy.Any() ? x.Mnozstvi : 0) != 0)
                                           select g;
                     // Grouping also by warehouse splits one serial number into a row per
                     // warehouse, so per-warehouse rows of a product add up to its "Za produkt"

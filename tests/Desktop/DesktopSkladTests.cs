@@ -81,6 +81,36 @@ namespace Torravio.Tests.Desktop
             }
         }
 
+        /// <summary>Zůstatky půjčovny, "Za sklad, produkt": a product lent in and out of a rental warehouse is listed under "Nulové zůstatky", not under "Nenulové".</summary>
+        [Fact]
+        public void TheRentalBalancesReportListsAZeroBalanceWhenZeroBalancesAreChosen()
+        {
+            // Its own database: the receipt entered below, outside a series, stays out of the other tests' receipts.
+            using var desktop = new SpustenyDesktop("Pujcovna");
+            Pripravit();
+            using (var session = SupervisorCore.GetSession())
+            {
+                var sklad = new Sklad(session) { Kod = "PJ", Nazev = "Půjčovna", JeSkladPujcovny = true, Skupina = session.Query<SkupinaSkladu>().First() };
+                var produkt = session.Query<Produkt>().Single(x => x.Kod == "P-100");
+                var doklad = new Prijemka(session) { Datum = DateTime.Today };
+                session.Save(new object[]
+                {
+                    sklad, doklad, new PohybProduktu(session) { Doklad = doklad, Sklad = sklad, Produkt = produkt, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 1 },
+                    new PohybProduktu(session) { Doklad = doklad, Sklad = sklad, Produkt = produkt, Strana = DruhPrijemVydejEnum.Výdej, Mnozstvi = 1 },
+                });
+            }
+            var sestava = (FormSestava)desktop.Otevri("SestavaZustatkyPujcovny");
+            sestava.ZvolenaVarianta = "Za sklad, produkt";
+            var volba = Application.OpenForms.Cast<Form>().SelectMany(Prvky).OfType<Torravio.Win.Controls.AXRadioBoxEdit>().Single(x => x.Visible);
+            int Radku(int index)
+            {
+                volba.SelectedIndex = index;
+                Pumpuj(300);
+                return sestava.DejData().Cast<object>().Count(x => (string)x.GetType().GetProperty("SkladKod").GetValue(x) == "PJ");
+            }
+            Assert.Equal((0, 1), (Radku(1), Radku(2)));
+        }
+
         /// <summary>What the user enters before the jobs: this year with its receipt and issue series (the status bar's year), a
         /// warehouse in a group, the movement kinds 10 Příjem and 60 Výdej allowed for the goods group, a product, and the role's
         /// right to the series. Returns the product's stock.</summary>
