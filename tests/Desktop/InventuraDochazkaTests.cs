@@ -16,6 +16,17 @@ namespace Torravio.Tests.Desktop
     [Collection("SupervisorCore")]
     public class InventuraDochazkaTests
     {
+        /// <summary>The inventories' series of the year (Řady dokladů).</summary>
+        private static void PripravRaduInventur(DevExpress.Xpo.Session session)
+        {
+            if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
+                session.Save(new RadaDokladu(session)
+                {
+                    Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
+                    TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
+                });
+        }
+
         /// <summary>The user's answer No to the program's question; then the desktop's own supervisor again.</summary>
         private sealed class OdpovedNe : SupervisorKlasikWin
         {
@@ -37,12 +48,7 @@ namespace Torravio.Tests.Desktop
             DesktopSkladTests.Pripravit();
             DesktopSkladTests.Uloz(desktop, "Příjemky", "Nový prijemka", 5);
             using (var session = SupervisorCore.GetSession())
-                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
-                    session.Save(new RadaDokladu(session)
-                    {
-                        Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
-                        TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
-                    });
+                PripravRaduInventur(session);
             var karta = Obsluha.Novy<FormDokladInventuraZasob>(desktop.Otevri("KnihaInventuraZasob"), typeof(InventuraZasob));
             using (Obsluha.Stiskni("Načti"))
                 Klikni(karta, "Načíst soupis podle skladové evidence");
@@ -66,13 +72,7 @@ namespace Torravio.Tests.Desktop
             double zustatek;
             using (var session = SupervisorCore.GetSession())
             {
-                // The inventories' series of the year (Řady dokladů).
-                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
-                    session.Save(new RadaDokladu(session)
-                    {
-                        Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
-                        TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
-                    });
+                PripravRaduInventur(session);
                 zustatek = session.Query<SkladovaKarta>().Single(x => x.Polozka.Kod == "P-100" && x.Sklad.Kod == "HL").ZustatekMnozstvi;
             }
 
@@ -128,12 +128,7 @@ namespace Torravio.Tests.Desktop
             // A second product on the receipt, its name before P-100's and its code after.
             using (var session = SupervisorCore.GetSession())
             {
-                if (!session.Query<RadaDokladu>().Any(x => x.Rada == "IZ"))
-                    session.Save(new RadaDokladu(session)
-                    {
-                        Rada = "IZ", CisloOd = 1, CisloDo = 99999, UcetniRok = session.Query<UcetniRok>().Single(x => x.Rok == DateTime.Today.Year.ToString()),
-                        TypDokladu = session.GetObjectByKey<DataInfo>(SupervisorKlasikCore.UpdateDataInfo(typeof(InventuraZasob)))
-                    });
+                PripravRaduInventur(session);
                 var prijem = session.Query<PohybProduktu>().AsEnumerable().First(x => x.Produkt.Kod == "P-100" && x.Sklad.Kod == "HL" && x.Doklad is Prijemka);
                 var hrebik = new Produkt(session) { Kod = "P-900", Nazev = "Hrebik", MS = prijem.Produkt.MS, Jednotka = prijem.Produkt.Jednotka };
                 var radek = new PohybProduktu(session) { Produkt = hrebik, Sklad = prijem.Sklad, DP = prijem.DP, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 3, CastkaNaklad = 30 };
