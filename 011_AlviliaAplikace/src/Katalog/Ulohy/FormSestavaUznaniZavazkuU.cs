@@ -163,8 +163,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         ZeDne = p.Max(x => x.PolozkaSalda.DatumZapisu),
                         Splatna = p.Max(x => x.PolozkaSalda.DatumSplatnosti),
                         DatumUhrady = p.Max(x => x.PolozkaSalda.DatumUhrady),
-                        Doklad = p.Max(x => x.Doklad.ThisString),
-                        DokladCislo = p.Max(x => x.Doklad.Cislo)
+                        Doklad = p.Max(x => x.PolozkaSalda.Doklad.ThisString),
+                        DokladCislo = p.Max(x => x.PolozkaSalda.Doklad.Cislo)
                     }).ToList().Select(p =>
                     new {
                         p.PolozkaOid,
@@ -236,8 +236,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         ZeDne = p.Max(x => x.PolozkaSalda.DatumZapisu),
                         Splatna = p.Max(x => x.PolozkaSalda.DatumSplatnosti),
                         DatumUhrady = p.Max(x => x.PolozkaSalda.DatumUhrady),
-                        Doklad = p.Max(x => x.Doklad.ThisString),
-                        DokladCislo = p.Max(x => x.Doklad.Cislo)
+                        Doklad = p.Max(x => x.PolozkaSalda.Doklad.ThisString),
+                        DokladCislo = p.Max(x => x.PolozkaSalda.Doklad.Cislo)
                     }).ToList().Select(p =>
                     new {
                         p.PolozkaOid,
