@@ -70,7 +70,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 				// Each condition pairs a key, a property path and a caption; the last argument
 				// picks exact match (Where) or pattern match (Like) for the filter.
 				Podminky.PridejPodminku<Produkt>("Produkt", "Produkt", "Produkt", VariantaPodminkySestavyEnum.Where);
-				Podminky.PridejPodminku<DateTime>("ProduktNazev", "Nazev", "Název produktu", VariantaPodminkySestavyEnum.Where);
+				Podminky.PridejPodminku<string>("ProduktNazev", "Nazev", "Název produktu", VariantaPodminkySestavyEnum.Where);
 				Podminky.PridejPodminku<MaterialovaSkupina>("ProduktMS", "MS", "MS", VariantaPodminkySestavyEnum.Where);
 				Podminky.PridejPodminku<TypProduktu>("ProduktTyp", "Produkt.Typ", "Typ produktu", VariantaPodminkySestavyEnum.Where);
 				Podminky.PridejPodminku<Vyrobce>("Vyrobce", "Vyrobce", "Výrobce", VariantaPodminkySestavyEnum.Where);
