@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Katalog.Ulohy;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
@@ -11,6 +16,80 @@ namespace Torravio.Tests.Aplikace
     [Collection("SupervisorCore")]
     public class MajetekTests
     {
+        /// <summary>Hands a task its own form, as the desktop's supervisor does, and keeps the messages it shows.</summary>
+        private sealed class Platforma : Supervisor
+        {
+            public readonly List<string> Hlaseni = new List<string>();
+            protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "", SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons? icon = null)
+            {
+                Hlaseni.Add(message);
+                return SupervisorCore.AXDialogResultEnum.OK;
+            }
+        }
+
+        /// <summary>Runs a job with the set-up records saved, as the program's start and the role's login leave it.</summary>
+        private static async Task Spust(Func<Platforma, Task> uloha)
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int roleOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Účetní" };
+                role.Save();
+                roleOid = role.Oid;
+            }
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            var chovani = ChovaniAplikace.Chovani;
+            var nova = new Platforma();
+            SupervisorCore.PlatformSuperVisor = nova;
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                await uloha(nova);
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                ChovaniAplikace.Chovani = chovani;
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
+        }
+
+        [Fact]
+        public async Task PlannedDepreciationListsOnlyTheAssetsPlacedInServiceByTheChosenDay()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var znak = "PO-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var porizeni = new DruhZmenyMajetku(session) { Kod = "01", Nazev = "Pořízení", JeZarazeni = true,
+                    DruhZmenyUcetni = CastkaZmenyMajetkuEnum.Pořízení, DruhZmenyDanovy = CastkaZmenyMajetkuEnum.Pořízení };
+                var zaznamy = new List<object> { porizeni };
+                foreach (var (cislo, zarazeni) in new[] { (znak + "-L", new DateTime(2097, 1, 10)), (znak + "-C", new DateTime(2097, 6, 10)) })
+                {
+                    var majetek = new Majetek(session) { Cislo = cislo, Nazev = "Lis" };
+                    var radek = new RadekZmenaMajetku(session) { DruhZmeny = porizeni, Castka = 50000m, Mnozstvi = 1, DatumZmeny = zarazeni };
+                    majetek.Pohyby.Add(radek);
+                    zaznamy.AddRange(new object[] { majetek, radek });
+                }
+                session.Save(zaznamy.ToArray());
+            }
+
+            await Spust(async platforma =>
+            {
+                // The user sets "Ke dni" to the end of March, picks the tax variant and presses "Vybrat".
+                using var form = (FormSestavaPlanovaneOdpisyMajetku)await new SestavaPlanovaneOdpisyMajetku().RunEx();
+                form.Components.OfType<AXDateTimeDataField>().Single(c => c.Name == "datetimeEditControlPoDen").Data = new DateTime(2097, 3, 31);
+                form.ZvolenaVarianta = "Daňové odpisy";
+                form.VybratData();
+
+                var cisla = form.Data.Cast<object>().Select(x => (string)x.GetType().GetProperty("Cislo").GetValue(x)).Where(x => x.StartsWith(znak)).ToList();
+                Assert.Equal(new[] { znak + "-L" }, cisla);
+            });
+        }
+
         [Fact]
         public void AssetInputPriceTakesTheAccountingKindsAndLeavesTheTaxCorrectionToTheTaxPrice()
         {

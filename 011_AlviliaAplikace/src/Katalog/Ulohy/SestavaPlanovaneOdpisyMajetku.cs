@@ -105,12 +105,12 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     // The query is materialized before filtering because JeDlouhodoby is evaluated
                     // in memory on loaded objects.
                     result =  DejQuery().ToList()
-                    .Where(z => z.JeDlouhodoby)
+                    .Where(z => z.JeDlouhodoby && z.DatumZarazeni?.Date <= datum.Date)
                     .Select(z => new { z.Cislo, z.Nazev, UcetKod = (z.Ucet != null) ? z.Ucet.Kod : "", z.DatumZarazeni, z.OdpisovaSkupina, z.PlanOdpisyDanove }).ToList();                    
                     break;  
                 case "Účetní odpisy":
                     result = DejQuery().ToList()
-                   .Where(z => z.JeDlouhodoby)
+                   .Where(z => z.JeDlouhodoby && z.DatumZarazeni?.Date <= datum.Date)
                    .Select(z => new { z.Cislo, z.Nazev, UcetKod = (z.Ucet != null) ? z.Ucet.Kod : "", z.DatumZarazeni, z.OdpisovaSkupina, z.ZpusobUcetnichOdpisu, z.OpravkyMesicneProcent, z.OpravkyRocneProcent, z.OpravkyRocneProcent1rok, z.OpravkyPocetMesicu, z.PlanOdpisyUcetni }).ToList();
                     break;
             }
