@@ -159,12 +159,16 @@ namespace Alvilia.Aplikace
                 if (aktUcetniMesis != null)
                 {
                     // The next month is the earliest DatumOd strictly after the current month's
-                    // DatumOd; when none is found, Mesic becomes null and the protocol line
-                    // dereferences it.
+                    // DatumOd; when none is found, the closing stays on the current month.
                     var dalsiMesic = DatovyProstor.Query<UcetniMesic>()
                         .Where(x => x.DatumOd > aktUcetniMesis.DatumOd && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                         .OrderBy(x =>  x.DatumOd)
                         .FirstOrDefault();
+                    if (dalsiMesic == null)
+                    {
+                        SupervisorCore.ShowDialogMessage("Nenalezen další účetní měsíc", "", AXDialogButtons.OK, AXDialogIcons.Warning);
+                        return;
+                    }
 
                     uzaverka.Mesic = dalsiMesic;
                     uzaverka.Stav = StavUzaverkyMajetkuEnum.Otevřeno;
@@ -325,12 +329,17 @@ namespace Alvilia.Aplikace
                 if (aktUcetniMesis != null)
                 {
                     // The previous month is the one with the latest DatumDo among months starting
-                    // before the current one; when none is found, the protocol line dereferences a
-                    // null Mesic.
+                    // before the current one; when none is found, the closing stays on the current
+                    // month.
                     var predchoziMesic = DatovyProstor.Query<UcetniMesic>()
                         .Where(x => x.DatumOd < aktUcetniMesis.DatumOd && x.Typ == TypUcetnihoMesiceEnum.MěsíčníObrat)
                         .OrderByDescending(x => x.DatumDo)
                         .FirstOrDefault();
+                    if (predchoziMesic == null)
+                    {
+                        SupervisorCore.ShowDialogMessage("Nenalezen předchozí účetní měsíc", "", AXDialogButtons.OK, AXDialogIcons.Warning);
+                        return;
+                    }
 
                     uzaverka.Mesic = predchoziMesic;
                     uzaverka.Stav = StavUzaverkyMajetkuEnum.Probíhá_uzávěrka;

@@ -91,6 +91,58 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public async Task ClosingTheLastMonthOfTheDataKeepsTheClosingOnItInsteadOfCrashing()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var rok = new UcetniRok(session) { Rok = "2098", Nazev = "2098", DatumOd = new DateTime(2098, 1, 1), DatumDo = new DateTime(2098, 12, 31) };
+                var prosinec = new UcetniMesic(session) { UcetniRok = rok, Cislo = 12, Nazev = "Prosinec", Typ = TypUcetnihoMesiceEnum.MěsíčníObrat,
+                    DatumOd = new DateTime(2098, 12, 1), DatumDo = new DateTime(2098, 12, 31) };
+                // December's depreciation is created and nothing is left to post, so "Uzavřít" is offered.
+                var uzaverka = new UzaverkaMajetku(session) { Mesic = prosinec, Stav = Alvilia.Aplikace.StavUzaverkyMajetkuEnum.Probíhá_uzávěrka, VypoctenyOdpisy = true, Zuctovano = true };
+                session.Save(new object[] { rok, prosinec, uzaverka });
+            }
+
+            await Spust(async platforma =>
+            {
+                using var form = (MesicniZpracovaniMajetkuForm)await new MesicniZpracovaniMajetku().RunEx();
+                var uzavrit = form.Components.OfType<AXButtonDataField>().Single(c => c.Name == "buttonDalsiMesic");
+                Assert.True(uzavrit.Enabled);
+                uzavrit.Click();
+
+                Assert.Equal(12, form.Components.OfType<AXTextDataField>().Single(c => c.Name == "textBoxMesic").Data);
+                Assert.Contains("Nenalezen další účetní měsíc", platforma.Hlaseni);
+            });
+        }
+
+        [Fact]
+        public async Task SteppingBackFromTheFirstMonthOfTheDataKeepsTheClosingOnItInsteadOfCrashing()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var rok = new UcetniRok(session) { Rok = "1901", Nazev = "1901", DatumOd = new DateTime(1901, 1, 1), DatumDo = new DateTime(1901, 12, 31) };
+                var leden = new UcetniMesic(session) { UcetniRok = rok, Cislo = 1, Nazev = "Leden", Typ = TypUcetnihoMesiceEnum.MěsíčníObrat,
+                    DatumOd = new DateTime(1901, 1, 1), DatumDo = new DateTime(1901, 1, 31) };
+                // January's depreciation is not created yet, so "Návrat" is offered.
+                var uzaverka = new UzaverkaMajetku(session) { Mesic = leden, Stav = Alvilia.Aplikace.StavUzaverkyMajetkuEnum.Otevřeno };
+                session.Save(new object[] { rok, leden, uzaverka });
+            }
+
+            await Spust(async platforma =>
+            {
+                using var form = (MesicniZpracovaniMajetkuForm)await new MesicniZpracovaniMajetku().RunEx();
+                var navrat = form.Components.OfType<AXButtonDataField>().Single(c => c.Name == "buttonPredchoziMesic");
+                Assert.True(navrat.Enabled);
+                navrat.Click();
+
+                Assert.Equal(1, form.Components.OfType<AXTextDataField>().Single(c => c.Name == "textBoxMesic").Data);
+                Assert.Contains("Nenalezen předchozí účetní měsíc", platforma.Hlaseni);
+            });
+        }
+
+        [Fact]
         public void AssetInputPriceTakesTheAccountingKindsAndLeavesTheTaxCorrectionToTheTaxPrice()
         {
             SupervisorCore.UseInMemoryDataStore = true;
