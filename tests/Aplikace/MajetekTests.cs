@@ -11,7 +11,8 @@ using Xunit;
 namespace Torravio.Tests.Aplikace
 {
     /// <summary>
-    /// A fixed asset in a session of the in-memory store: its input prices from its change rows.
+    /// A fixed asset in a session of the in-memory store: its input prices from its change rows, and the asset
+    /// list report's tax balances.
     /// </summary>
     [Collection("SupervisorCore")]
     public class MajetekTests
@@ -160,6 +161,36 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(100000m, majetek.VstupniCena);
                 Assert.Equal(105000m, majetek.VstupniCenaDanova);
             }
+        }
+
+        [Fact]
+        public async Task TheTaxBalancesOfTheAssetListTakeATaxOnlyTechnicalAppreciationIntoTheInputPrice()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            string cislo = "M-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var session = SupervisorCore.GetSession())
+            {
+                // Acquisition in both views, and a technical appreciation that only the tax view knows.
+                var porizeni = new DruhZmenyMajetku(session) { Kod = "01", Nazev = "Pořízení", JeZarazeni = true,
+                    DruhZmenyUcetni = CastkaZmenyMajetkuEnum.Pořízení, DruhZmenyDanovy = CastkaZmenyMajetkuEnum.Pořízení };
+                var zhodnoceni = new DruhZmenyMajetku(session) { Kod = "22", Nazev = "Daňové technické zhodnocení",
+                    DruhZmenyUcetni = CastkaZmenyMajetkuEnum.Žádné, DruhZmenyDanovy = CastkaZmenyMajetkuEnum.Technické_zhodnocení };
+                var majetek = new Majetek(session) { Cislo = cislo, Nazev = "Soustruh" };
+                majetek.Pohyby.Add(new RadekZmenaMajetku(session) { DruhZmeny = porizeni, Castka = 100000m, Mnozstvi = 1, DatumZmeny = DateTime.Today.AddDays(-10) });
+                majetek.Pohyby.Add(new RadekZmenaMajetku(session) { DruhZmeny = zhodnoceni, Castka = 5000m, DatumZmeny = DateTime.Today.AddDays(-5) });
+                session.Save(new object[] { porizeni, zhodnoceni, majetek });
+                session.Save(majetek.Pohyby.Cast<object>().ToArray());
+            }
+
+            await Spust(async platforma =>
+            {
+                using var form = (FormSestavaSoupisMajetku)await new SestavaSoupisMajetku().RunEx();
+                form.ZvolenaVarianta = "Daňové zůstatky";
+                form.VybratData();
+
+                var radek = Assert.Single(form.Data.Cast<object>(), r => (string)r.GetType().GetProperty("InventarniCislo").GetValue(r) == cislo);
+                Assert.Equal(105000m, (decimal)radek.GetType().GetProperty("VstupniCena").GetValue(radek));
+            });
         }
     }
 }

@@ -287,7 +287,7 @@ public partial class FormSestavaSoupisMajetku : FormSestavaTyp2<RadekZmenaMajetk
 								   OdpisovaSkupinaNazev = g.Max((RadekZmenaMajetku x) => (x.Majetek.OdpisovaSkupina != null) ? x.Majetek.OdpisovaSkupina.Nazev : ""),
 								   Klasifikace = g.Max((RadekZmenaMajetku x) => (x.Majetek.Klasifikace != null) ? x.Majetek.Klasifikace.Kod : ""),
 								   KodSKP = g.Max((RadekZmenaMajetku x) => x.Majetek.SKP),
-								   VstupniCena = g.Sum((RadekZmenaMajetku x) => ((int)x.DruhZmeny.DruhZmenyDanovy == 1 || (int)x.DruhZmeny.DruhZmenyUcetni == 2) ? x.Castka : 0.0m),
+								   VstupniCena = g.Sum((RadekZmenaMajetku x) => ((int)x.DruhZmeny.DruhZmenyDanovy == 1 || (int)x.DruhZmeny.DruhZmenyDanovy == 2) ? x.Castka : 0.0m),
 								   Odpisy = g.Sum((RadekZmenaMajetku x) => ((int)x.DruhZmeny.DruhZmenyDanovy == 3) ? x.Castka : 0.0m),
 								   LetOdpisy = g.Sum((RadekZmenaMajetku x) => ((int)x.DruhZmeny.DruhZmenyDanovy == 3) ? ((int)x.LetOdpisovani) : 0m),
 								   CenaVyrazeni = g.Sum((RadekZmenaMajetku x) => ((int)x.DruhZmeny.DruhZmenyDanovy == 7) ? x.Castka : 0.0m),
