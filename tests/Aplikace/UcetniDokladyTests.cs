@@ -178,6 +178,51 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task TheLeaveBalanceListsOnlyTheEmployeesOfTheChosenCentre()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int roleOid;
+            string prijmeni = Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Mzdová účetní", PravoMzdy = true };
+                var prp = new DruhVydelecneCinnosti(session) { Kod = "PRP" };
+                var objekty = new System.Collections.Generic.List<object> { role, prp, new UzaverkaMezd(session) { Rok = DateTime.Today.Year, Mesic = DateTime.Today.Month } };
+                foreach (var kod in new[] { "DV-A", "DV-B" })
+                {
+                    var osoba = new Osoba(session) { Jmeno = kod, Prijmeni = prijmeni };
+                    var stredisko = new Stredisko(session) { Kod = kod };
+                    objekty.AddRange(new object[] { osoba, stredisko, new Zamestnanec(session) { Osoba = osoba, Stredisko = stredisko, VydelecnaCinnost = prp } });
+                }
+                session.Save(objekty);
+                roleOid = role.Oid;
+            }
+            NastaveniInstalaceCache.Zneplatni("UzaverkaMezd");
+            SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezdReset();
+            var (platforma, chovani) = (SupervisorCore.PlatformSuperVisor, ChovaniAplikace.Chovani);
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                using var form = (Alvilia.Aplikace.Katalog.Ulohy.FormSestavaCerpaniDovolene)await new Alvilia.Aplikace.Katalog.Ulohy.SestavaCerpaniDovolene().RunEx();
+                form.ZvolenaVarianta = "Zůstatek dovolené";
+                // The user ticks the "Středisko" condition and picks centre DV-A.
+                var podminka = form.Components.OfType<Alvilia.Aplikace.Forms.PodminkaSestavy<Stredisko>>().Single();
+                podminka.Vybrana = true;
+                podminka[0] = form.DataSpace.Query<Stredisko>().Single(x => x.Kod == "DV-A");
+                form.VybratData();
+
+                Assert.Equal(new[] { "DV-A" }, form.Data.Cast<BLMzdy.DovolenaZamestnance>().Where(x => x.Prijmeni == prijmeni).Select(x => x.Jmeno));
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                (SupervisorCore.PlatformSuperVisor, ChovaniAplikace.Chovani) = (platforma, chovani);
+            }
+        }
+
+        [Fact]
         public void ControlStatementPutsDocumentsUpTo10000WithVatIntoA5()
         {
             SupervisorCore.UseInMemoryDataStore = true;

@@ -8,12 +8,15 @@ using Torravio.Framework.Application;
 using static Torravio.Framework.SupervisorCore;
 using Alvilia.Aplikace.Forms;
 using DevExpress.Data.Filtering;
+using DevExpress.Data.Linq.Helpers;
 
 namespace Alvilia.Aplikace.Katalog.Ulohy;
 
 public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
 {
     //Podmínky sestavy
+    PodminkaSestavy<Zamestnanec>? podminkaZamestnanec;
+    PodminkaSestavy<Stredisko>? podminkaStredisko;
     PodminkaSestavy<DruhVydelecneCinnosti>? podminkaVydelecnaCinnost;
 
     //Controly
@@ -97,8 +100,8 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
         Add(JenDPPaDPC);
 
         //Nastavuji podmínky
-        Podminky.PridejPodminku<Zamestnanec>("Zamestnanec", "SkupinaDokladu.Zamestnanec", "Zaměstnanec", VariantaPodminkySestavyEnum.Where);
-        Podminky.PridejPodminku<Stredisko>("Stredisko", "SkupinaDokladu.Zamestnanec.Stredisko", "Středisko", VariantaPodminkySestavyEnum.Where);
+        podminkaZamestnanec = Podminky.PridejPodminku<Zamestnanec>("Zamestnanec", "SkupinaDokladu.Zamestnanec", "Zaměstnanec", VariantaPodminkySestavyEnum.Where);
+        podminkaStredisko = Podminky.PridejPodminku<Stredisko>("Stredisko", "SkupinaDokladu.Zamestnanec.Stredisko", "Středisko", VariantaPodminkySestavyEnum.Where);
         podminkaVydelecnaCinnost = Podminky.PridejPodminku<DruhVydelecneCinnosti>("VydelecnaCinnost", "SkupinaDokladu.Zamestnanec.VydelecnaCinnost", "Výdělečná činnost", VariantaPodminkySestavyEnum.Where);
         podminkaVydelecnaCinnost.Enabled = true;
         podminkaVydelecnaCinnost.CustomLookupCriteria += PodminkaVydelecnaCinnost_CustomCriteria;
@@ -367,6 +370,10 @@ public class FormSestavaCerpaniDovolene : FormSestavaTyp2<MzdovaSlozka>
                         query = query.Where(x => x.VydelecnaCinnost.Kod == "DPP" || x.VydelecnaCinnost.Kod == "DPČ");
                     }
 
+                    // The conditions name the payroll item's paths, so here they are applied to the
+                    // employee's own members; employee and centre compare by the number and code
+                    // that their value lists use.
+                    query = query.AppendWhere(new DevExpress.Data.Linq.CriteriaToExpressionConverter(), podminkaZamestnanec.DejCriteria("OsobniCislo", x => (x as Zamestnanec)?.OsobniCislo ?? x) & podminkaStredisko.DejCriteria("Stredisko.Kod", x => (x as Stredisko)?.Kod ?? x) & podminkaVydelecnaCinnost.DejCriteria("VydelecnaCinnost")) as IQueryable<Zamestnanec>;
 
                     var PomocnaPromenna = query
                         .Select(zam => zam)
