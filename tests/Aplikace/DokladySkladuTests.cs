@@ -1,18 +1,28 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Katalog.Ulohy;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
 {
     /// <summary>
     /// Stock documents in a session of the in-memory store: the cost of a disassembly split over its
-    /// receipts and the received-order lines still to dispatch.
+    /// receipts and the received-order lines still to dispatch; the stock posting check by product group.
     /// </summary>
     [Collection("SupervisorCore")]
     public class DokladySkladuTests
     {
+        /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
+        private sealed class Platforma : Supervisor
+        {
+            protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+        }
+
         private static PohybProduktu Prijem(Session session, Prevodka prevodka, PohybProduktu vydej, Produkt produkt, double mnozstvi)
         {
             var prijem = new PohybProduktu(session) { Produkt = produkt, Mnozstvi = mnozstvi };
@@ -128,6 +138,56 @@ namespace Torravio.Tests.Aplikace
                 var radek = Assert.Single(prijemka.PohybyProduktu);
                 Assert.Equal("Kladivo", radek.Produkt?.Nazev);
                 Assert.Equal(3, radek.Mnozstvi);
+            }
+        }
+
+        [Fact]
+        public async Task ThePostingCheckWithAProductGroupChosenListsOnlyThatGroupsAccount()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int roleOid;
+            string kod = Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (var session = SupervisorCore.GetSession())
+            {
+                // Today's receipt of two products of two groups, each group with its own stock account, not yet posted.
+                var role = new Role(session) { Nazev = "Sklad" };
+                var dp = new DruhPohybuMaterialu(session) { Kod = "10", Nazev = "Příjem", Strana = DruhPrijemVydejEnum.Příjem };
+                var prijemka = new Prijemka(session) { Datum = DateTime.Today };
+                var objekty = new System.Collections.Generic.List<object> { role, dp, prijemka };
+                foreach (var skupina in new[] { "A", "B" })
+                {
+                    var ucet = new Ucet(session) { Kod = skupina + kod, Nazev = skupina + kod };
+                    var ms = new MaterialovaSkupina(session) { Kod = skupina + kod, Ucet = ucet, SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka };
+                    var produkt = new Produkt(session) { Kod = skupina + kod, Nazev = skupina + kod, MS = ms };
+                    objekty.AddRange(new object[] { ucet, ms, produkt,
+                        new PohybProduktu(session) { Doklad = prijemka, Produkt = produkt, DP = dp, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 1, CastkaNaklad = 100m } });
+                }
+                session.Save(objekty);
+                SupervisorKlasikCore.DejDataInfo(typeof(Prijemka), session);
+                roleOid = role.Oid;
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            var chovani = ChovaniAplikace.Chovani;
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                using var form = (FormSestavaKontrolaZUctovaniZasob)await new SestavaKontrolaZUctovaniZasob().RunEx();
+                // The user ticks the "MS" condition and picks group A.
+                var podminka = form.Components.OfType<Alvilia.Aplikace.Forms.PodminkaSestavy<MaterialovaSkupina>>().Single();
+                podminka.Vybrana = true;
+                podminka[0] = form.DataSpace.Query<MaterialovaSkupina>().Single(x => x.Kod == "A" + kod);
+                form.VybratData();
+
+                Assert.Equal(new[] { "A" + kod }, form.Data.Cast<object>().Select(r => (string)r.GetType().GetProperty("Ucet").GetValue(r)).Where(x => x.EndsWith(kod)));
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                ChovaniAplikace.Chovani = chovani;
+                SupervisorCore.PlatformSuperVisor = platforma;
             }
         }
     }

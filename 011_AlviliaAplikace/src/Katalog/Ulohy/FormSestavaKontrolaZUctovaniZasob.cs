@@ -1,6 +1,8 @@
 using Torravio.Framework;
 using Torravio.Framework.Application;
 using Alvilia.Aplikace.Forms;
+using DevExpress.Data.Linq;
+using DevExpress.Data.Linq.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +14,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
     {
         private AXDateTimeDataField datetimeEditControlOd;
         private AXDateTimeDataField datetimeEditControlDo;
+        private PodminkaSestavy<MaterialovaSkupina> podminkaMS;
 
         public FormSestavaKontrolaZUctovaniZasob() : base(null)
         {
@@ -28,7 +31,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             datetimeEditControlDo = new AXDateTimeDataField(this, "datetimeEditControlPoDen") { Caption = "Po den", Data = DateTime.Now.Date, Enabled = true };
             Add(datetimeEditControlDo);
 
-            Podminky.PridejPodminku<MaterialovaSkupina>("ProduktMS", "Produkt.MS", "MS", VariantaPodminkySestavyEnum.Where);
+            podminkaMS = Podminky.PridejPodminku<MaterialovaSkupina>("ProduktMS", "Produkt.MS", "MS", VariantaPodminkySestavyEnum.Where);
 
             var typ = Podminky.PridejPodminku<DataInfo>("datainfo", "Doklad.Datainfo", "Typ dokladu", VariantaPodminkySestavyEnum.Where);
             typ.CustomLookupCriteria += typ_CustomLookupCriteria;
@@ -103,8 +106,10 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         var doklady1 = SupervisorKlasikCore.DejDataInfos().Where(x => x.ObjectDataType == typeof(Prijemka) || x.ObjectDataType == typeof(Vydejka) || x.ObjectDataType == typeof(DodaciList) || x.ObjectDataType == typeof(Prevodka)).Select(x => x.Oid).ToList();
                             // Keeps only movements whose product group has an account, because the
                             // group's account is the key that the ledger side is matched on.
-                            // Movements without one never take part in the comparison.
-                            var valoPredZarazeni2 = DataSpace.Query<PohybProduktu>().Where(x => x.Doklad != null && doklady1.Contains(x.Doklad.DataInfo.Oid) && x.Doklad.Datum >= datumOd && x.Doklad.Datum <= datumDo && x.Produkt != null && x.Produkt.MS != null && x.Produkt.MS.Ucet != null && x.DP != null)
+                            // Movements without one never take part in the comparison. The product
+                            // group and document type conditions limit both sides.
+                            var converter = new CriteriaToExpressionConverter();
+                            var valoPredZarazeni2 = (DataSpace.Query<PohybProduktu>().AppendWhere(converter, Podminky.CriteriaWhere) as IQueryable<PohybProduktu>).Where(x => x.Doklad != null && doklady1.Contains(x.Doklad.DataInfo.Oid) && x.Doklad.Datum >= datumOd && x.Doklad.Datum <= datumDo && x.Produkt != null && x.Produkt.MS != null && x.Produkt.MS.Ucet != null && x.DP != null)
                                 .GroupBy(p => new { dokladOid = p.Doklad.Oid, ucetOid = p.Produkt.MS.Ucet.Oid })
                                 .Select(pg => new
                                 {
@@ -118,9 +123,9 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                             // Only ledger accounts used by some product group are compared, so
                             // postings to other accounts on the same documents do not show up as
                             // differences.
-                            var ucty1 = DataSpace.Query<MaterialovaSkupina>().Where(x => x.Ucet != null).Select(x => x.Ucet.Oid).ToList();
+                            var ucty1 = (DataSpace.Query<MaterialovaSkupina>().AppendWhere(converter, podminkaMS.DejCriteria("Oid", x => (x as MaterialovaSkupina)?.Oid ?? x)) as IQueryable<MaterialovaSkupina>).Where(x => x.Ucet != null).Select(x => x.Ucet.Oid).ToList();
                         //uctoRO ro - ucetni obrat
-                        var uctoRO2 = DataSpace.Query<UcetniZapis>().Where(x => x.Doklad != null && ucty1.Contains(x.Ucet.Oid) && doklady1.Contains(x.Doklad.DataInfo.Oid) && x.Doklad.Datum >= datumOd && x.Doklad.Datum <= datumDo && x.Ucet != null)
+                        var uctoRO2 = (DataSpace.Query<UcetniZapis>().AppendWhere(converter, Podminky.DejCriteriaPodminky("datainfo")) as IQueryable<UcetniZapis>).Where(x => x.Doklad != null && ucty1.Contains(x.Ucet.Oid) && doklady1.Contains(x.Doklad.DataInfo.Oid) && x.Doklad.Datum >= datumOd && x.Doklad.Datum <= datumDo && x.Ucet != null)
                             .GroupBy(p => new { dokladOid = p.Doklad.Oid, ucetOid = p.Ucet.Oid })
                             .Select(pg => new
                             {
