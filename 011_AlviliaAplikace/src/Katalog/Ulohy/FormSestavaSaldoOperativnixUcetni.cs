@@ -52,7 +52,7 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             this.comboVariantaUhrazene.Items.Add("Uhrazené");
             this.comboVariantaUhrazene.Items.Add("Všechny");
             this.Add(comboVariantaUhrazene);
-            // Unpaid is the default selection; the value is passed to the footer description.
+            // Unpaid is the default selection; DejData filters by it and the footer names it.
             this.comboVariantaUhrazene.Data = "Neuhrazené";
 
             this.checkHotove = new AXCheckBoxControl(this, "checkHotove") { Caption = "Zahrnout hotovostni platby", Enabled = true, Checked = false };
@@ -121,6 +121,17 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 else
                 {
                     operativniQuery = operativniQuery.Where(x => x.JeZavazek);
+                }
+
+                // "Všechny" matches no case and leaves paid and unpaid items together.
+                switch (comboVariantaUhrazene.Data as string)
+                {
+                    case "Neuhrazené":
+                        operativniQuery = operativniQuery.Where(x => x.CastkaZbyvaUhradit != 0);
+                        break;
+                    case "Uhrazené":
+                        operativniQuery = operativniQuery.Where(x => x.CastkaZbyvaUhradit == 0);
+                        break;
                 }
 
                 // The item ids are materialised once and reused to restrict both the movement
