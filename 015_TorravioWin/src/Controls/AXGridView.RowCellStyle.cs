@@ -725,7 +725,7 @@ namespace Torravio.Win.Controls
                         var underlyingType = list.GetType().GetGenericArguments().FirstOrDefault();
                         if (typeof(AXDataObject).IsAssignableFrom(underlyingType))
                         {
-                            list.Add(Activator.CreateInstance(underlyingType, gridview.AXView.Viewer.Form.DataSpace.Session));
+                            list.Add(Activator.CreateInstance(underlyingType, gridview.AXView.Form.DataSpace.Session));
                         }
                         else
                         {
