@@ -60,6 +60,49 @@ namespace Torravio.Tests.Win
             }
         }
 
+        /// <summary>The platform answering Yes to the questions it asks.</summary>
+        private sealed class OdpovedAno : SupervisorWin
+        {
+            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
+                SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons? icon = null) => SupervisorCore.AXDialogResultEnum.Yes;
+        }
+
+        [Fact]
+        public void AYesToPrintingOnlyTheSelectedRowsPrintsOnlyThem()
+        {
+            SupervisorCore.PlatformSuperVisor = new OdpovedAno();
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zapocet = new VzajemnyZapocet(session);
+                zapocet.Radky.Add(new RadekZapoctu(session) { Castka = 450m, Poznamka = "Faktura 2026001" });
+                zapocet.Radky.Add(new RadekZapoctu(session) { Castka = 800m, Poznamka = "Dobropis 2026003" });
+                var form = new AXForm { DataSpace = new AXBusinessObject(session) };
+                var source = new AXDataObjectDataSource(form) { Data = zapocet };
+                var radky = new AXViewerControl(form) { Name = "Radky", FieldName = "Radky", DataSource = source };
+                radky.Views.Add(new AXGridViewControl(form, "Tabulka"));
+                radky.Grid.Columns.Add(new AXColumnBase(form, null) { FieldName = "Poznamka", Caption = "Poznámka", ColumnIndex = 0 });
+                form.Run();
+                var layout = new LayoutKlasik { AXSite = form, Dock = DockStyle.Fill };
+                var item = new AXLayoutItemControl { Name = AXLayoutItemControl.GetLayoutItemName(radky) };
+                layout.Root.AddItem(item);
+                item.DataField = radky;
+                var viewer = Assert.IsType<AXViewerControlWin>(item.Control);
+
+                using (var window = new XtraForm())
+                {
+                    window.Controls.Add(layout);
+                    window.Show();
+                    viewer.AfterShown();
+
+                    var view = Assert.IsType<AXGridView>(viewer.Grid.MainView);
+                    Desktop.SpustenyDesktop.KlikniVTabulce(viewer.Grid.Controls.OfType<DataGridView>().Single(), 0, "Tisk tabulky");
+
+                    Assert.True(view.OptionsPrint.PrintSelectedRowsOnly);
+                }
+            }
+        }
+
         [Fact]
         public void TheViewerOfAGalleryViewShowsTheRowsAsTilesCaptionedByTheirField()
         {

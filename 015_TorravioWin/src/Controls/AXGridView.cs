@@ -641,7 +641,7 @@ namespace Torravio.Win.Controls
         }
 
         /// <summary>
-        /// Cancel aborts; Yes prints all filtered and sorted rows; any other answer prints only the
+        /// Cancel aborts; No prints all filtered and sorted rows; any other answer prints only the
         /// selected rows.
         /// </summary>
         private void printtable()
@@ -652,14 +652,14 @@ namespace Torravio.Win.Controls
                 var v = ((Torravio.Framework.Application.AXColumnsView)AXView).Data as Torravio.Framework.AXView;
                 try
                 {
-                    // Reset first so a previous selected-only setting does not carry over to a Yes
+                    // Reset first so a previous selected-only setting does not carry over to a No
                     // answer.
                     this.OptionsPrint.PrintSelectedRowsOnly = false;
-                    if (response == Torravio.Framework.SupervisorCore.AXDialogResultEnum.Yes)
+                    if (response == Torravio.Framework.SupervisorCore.AXDialogResultEnum.No)
                     {
                         if ((v != null))
                         {
-                            // Called on Yes so that all filtered rows are available to the print
+                            // Called on No so that all filtered rows are available to the print
                             // before the preview builds.
                             this.DataController.GetAllFilteredAndSortedRows();
                         }
