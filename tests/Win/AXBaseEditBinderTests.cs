@@ -99,6 +99,21 @@ namespace Torravio.Tests.Win
         }
 
         [Fact]
+        public void ACheckBoxShowingItsOwnLabelKeepsItsCaptionInALayout()
+        {
+            var form = new AXForm();
+            var zaplaceno = new AXCheckBoxControl(form) { Name = "Zaplaceno", Caption = "Zaplaceno", ShowLabel = true };
+            form.Run(); // as its form container does
+            var layout = new LayoutKlasik { AXSite = form };
+            var item = new AXLayoutItemControl { Name = AXLayoutItemControl.GetLayoutItemName(zaplaceno) };
+            layout.Root.AddItem(item);
+            item.DataField = zaplaceno;
+
+            Assert.Equal("Zaplaceno", Assert.IsType<AXCheckBox>(item.Control).Text);
+            Assert.Equal("Zaplaceno", zaplaceno.Caption);
+        }
+
+        [Fact]
         public void AReadOnlyRightKeepsTheDataObjectUnchanged()
         {
             SupervisorCore.UseInMemoryDataStore = true;

@@ -37,6 +37,7 @@ namespace Torravio.Win.Controls
         private FontStyle _Bold;
         private bool _ReadOnly;
         private bool _AlwaysEditable;
+        private bool _SettingCaptionText;
         public bool test = false;
 
         // Summary:
@@ -113,11 +114,11 @@ namespace Torravio.Win.Controls
 
         /// <summary>
         /// Edits to the item caption flow back to the field, but only while the item is visible, so
-        /// hidden items cannot overwrite field captions.
+        /// hidden items cannot overwrite field captions; the text the item shows for the field is not written back.
         /// </summary>
         private void AXLayoutItemControl_TextChanged(object sender, EventArgs e)
         {
-            if (DataField != null&&Visible)
+            if (DataField != null&&Visible&&!_SettingCaptionText)
             {
                 DataField.Caption = Text;
             }
@@ -331,6 +332,7 @@ namespace Torravio.Win.Controls
         /// </summary>
         private void SetCaptionControlText()
         {
+            _SettingCaptionText = true;
             if (DataField is AXCaptionDataField)
             {
                 if (string.IsNullOrWhiteSpace(DataField.GetCaption()))
@@ -350,6 +352,7 @@ namespace Torravio.Win.Controls
             {
                 this.Text = ConvertToAXLetterStyle(DataField.GetCaption(), DataField.LetterStyle);
             }
+            _SettingCaptionText = false;
         }
 
 
