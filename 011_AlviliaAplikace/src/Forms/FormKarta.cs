@@ -610,15 +610,14 @@ namespace Alvilia.Aplikace.Forms
                         else
                             form.Tabulka.FocusedView.MovePrev();
 
-                        // In browsing state the record is shown with ZobrazData, and the OpravData
-                        // call below then runs as well, so both calls receive the same key. The
-                        // OpravData call also reads FocusedDataObject.Key without a null check,
-                        // unlike this one, so it depends on the grid still having a focused row
-                        // after the move.
+                        // In browsing state the record is shown with ZobrazData, in editing state
+                        // it is opened with OpravData; nothing opens when the grid has no focused
+                        // row after the move.
                         if (form.Tabulka.FocusedDataObject != null && veStavu == TypPraceSDatyEnum.Zobrazeni)
                             ChovaniAplikace.ZobrazData(DataType, DataType, form.Tabulka.FocusedDataObject.Key,
                                 new NamedParameter() { Name = "inform", Value = this });
-                        ChovaniAplikace.OpravData(DataType, DataType, form.Tabulka.FocusedDataObject.Key, new NamedParameter() { Name = "inform", Value = this });
+                        else if (form.Tabulka.FocusedDataObject != null)
+                            ChovaniAplikace.OpravData(DataType, DataType, form.Tabulka.FocusedDataObject.Key, new NamedParameter() { Name = "inform", Value = this });
                     }
                 }
             }
