@@ -150,7 +150,8 @@ namespace Alvilia.Aplikace.Forms
                     // value.
                     if (!result.Contains(converted)) result.Add(converted);
                 }
-                catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException || e is NotSupportedException)
+                catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException || e is NotSupportedException
+                    || e.InnerException is FormatException || e.InnerException is OverflowException)
                 {
                     throw new FormatException($"Hodnota „{value}“ není platná pro filtr typu {type.Name}. Hodnoty oddělujte středníkem.", e);
                 }
