@@ -104,9 +104,8 @@ namespace Alvilia.Aplikace
 
         private void buttonVseVratit_clicked(object sender, EventArgs e)
         {
-            // Ticking all rows is allowed only on a new protocol, although the button is also
-            // enabled in Edit mode.
-            if (StavEditace == TypPraceSDatyEnum.Zalozeni)
+            // Ticking all rows is allowed on a new protocol and while an existing one is edited.
+            if (StavEditace == TypPraceSDatyEnum.Oprava || StavEditace == TypPraceSDatyEnum.Zalozeni)
             {
                 var protokol = FocusedDataObject;
 
