@@ -19,7 +19,7 @@ namespace Alvilia.Aplikace
 
 		protected override object GetFormInternal()
 		{
-			return new ProhlaseniKDaniForm(this);
+			return new RozpisSmenForm(this);
 		}
 	}
 }

@@ -130,6 +130,14 @@ namespace Torravio.Tests.Desktop
             Assert.Empty(desktop.Program.Hlaseni);
         }
 
+        [Fact]
+        public void TheShiftScheduleTaskOpensTheShiftScheduleForm()
+        {
+            using var desktop = new SpustenyDesktop();
+            Assert.IsType<RozpisSmenForm>(desktop.Otevri("RozpisSmenUloha"));
+            Assert.Empty(desktop.Program.Hlaseni);
+        }
+
         private static Form DejOkno(AXForm form) =>
             Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == form);
     }
