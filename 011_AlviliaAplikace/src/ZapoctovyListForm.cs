@@ -617,10 +617,8 @@ namespace Alvilia.Aplikace
             }
 
 
-            // The form fields are reset before each report run. A value typed in earlier is
-            // therefore not carried into the data built below. HrubePoruseni is read from a
-            // checkbox that has just been cleared.
-            ClearGUI();
+            // The values typed in for the chosen employee are carried into the data built below.
+            var zadany = this.datasource.Data as MujZamestnanec;
 
             var przin = (this.ZamestnanecHledacek.Data as Zamestnanec);
             if (przin != null)
@@ -662,7 +660,11 @@ namespace Alvilia.Aplikace
                                            DruhPracovnihoPomeru = z.VydelecnaCinnost.Nazev,
                                            Funkce = z.Funkce,
                                            SnizenaPracovniSchopnost = z.DuchodOdeDne == null ? false : true,
-                                           HrubePoruseni = this.HrubePoruseniPredpisu.Checked
+                                           HrubePoruseni = this.HrubePoruseniPredpisu.Checked,
+                                           Kategorie_1 = zadany.Kategorie_1,
+                                           Kategorie_2 = zadany.Kategorie_2,
+                                           JinaSdeleni = zadany.JinaSdeleni,
+                                           ZavazkyZamestnance = zadany.ZavazkyZamestnance
                                        }).ToList().FirstOrDefault();
 
                             // Later steps dereference zam without checking for null, so an
@@ -844,7 +846,11 @@ namespace Alvilia.Aplikace
                                            DruhPracovnihoPomeru = z.VydelecnaCinnost.Nazev,
                                            Funkce = z.Funkce,
                                            SnizenaPracovniSchopnost = z.DuchodOdeDne == null ? false : true,
-                                           HrubePoruseni = this.HrubePoruseniPredpisu.Checked
+                                           HrubePoruseni = this.HrubePoruseniPredpisu.Checked,
+                                           Kategorie_1 = zadany.Kategorie_1,
+                                           Kategorie_2 = zadany.Kategorie_2,
+                                           JinaSdeleni = zadany.JinaSdeleni,
+                                           ZavazkyZamestnance = zadany.ZavazkyZamestnance
                                        }).ToList().FirstOrDefault();
 
                             if (zam != null)

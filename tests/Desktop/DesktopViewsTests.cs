@@ -138,6 +138,34 @@ namespace Torravio.Tests.Desktop
             Assert.Empty(desktop.Program.Hlaseni);
         }
 
+        [Fact]
+        public void TheLeavingCertificateCarriesTheCategoryTypedInForTheEmployee()
+        {
+            // Its own database: the payroll closing entered below stays out of the other tests.
+            using var desktop = new SpustenyDesktop("Zapocet");
+            // The role's payroll right, a payroll closing, the program's own company with its seat, and an employee who has left.
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = session.GetObjectByKey<Role>(Role.RolePrihlasenehouzivatele.Oid);
+                role.PravoMzdy = Role.RolePrihlasenehouzivatele.PravoMzdy = true;
+                var majitel = session.Query<Firma>().FirstOrDefault(x => x.Ico == SupervisorKlasikCore.IcoMajiteleLicence) ?? new Firma(session) { Nazev = "Zaměstnavatel s.r.o.", Ico = SupervisorKlasikCore.IcoMajiteleLicence };
+                majitel.VychoziVazba.Sidlo ??= new PostovniAdresa(session) { Obec = "Brno", Ulice = "Hlavní 1", PSC = "60200" };
+                var eva = new Osoba(session) { Jmeno = "Eva", Prijmeni = "Horáková", DatumNarozeni = new DateTime(1980, 5, 1) };
+                session.Save(new object[] { role, majitel, majitel.VychoziVazba, majitel.VychoziVazba.Sidlo, new UzaverkaMezd(session) { Rok = 2024, Mesic = 6 }, eva,
+                    new Zamestnanec(session) { Osoba = eva, DatumNastupu = new DateTime(2020, 1, 1), DatumUkonceni = new DateTime(2024, 6, 30) } });
+            }
+            NastaveniInstalaceCache.Zneplatni("UzaverkaMezd");
+            SupervisorKlasikCore.ProstrediUzivatele.AktualniUzaverkaMezdReset();
+            SupervisorKlasikCore.FirmaMajiteleLicence?.VychoziVazba?.Reload();
+
+            var list = Assert.IsType<ZapoctovyListForm>(desktop.Otevri("ZapoctovyList"));
+            list.ZvolenaVarianta = "Zápočtový list";
+            SpustenyDesktop.Vyber(list, "ZamestnanecHledacek", "Horáková");
+            SpustenyDesktop.Napis(list, "PrvniKategorie", "120");
+            var data = list.DejData().Cast<ZapoctovyListForm.MujZamestnanec>().Single();
+            Assert.Equal(120m, data.Kategorie_1);
+        }
+
         private static Form DejOkno(AXForm form) =>
             Application.OpenForms.OfType<AXFormHlavniRibbon>().First(x => x.ActivatedForm == form);
     }

@@ -342,9 +342,9 @@ namespace Torravio.Tests.Desktop
             return (hledacek, ((HledacekPopUpControl)hledacek.Properties.PopupControl).Grid);
         }
 
-        /// <summary>The card's lookup field.</summary>
+        /// <summary>The card's lookup field (a dialog's by its name).</summary>
         private static AXHledacekEdit Hledacek(AXForm karta, string pole) =>
-            Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<AXHledacekEdit>().Single(x => x.AXComponent?.FieldName == pole);
+            Prvky(Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == karta)).OfType<AXHledacekEdit>().Single(x => (x.AXComponent?.FieldName ?? x.AXComponent?.Name) == pole);
 
         /// <summary>The view of the card's grid of that field, else of its first grid (the rows).</summary>
         public static DevExpress.XtraGrid.Views.Grid.GridView RadkyKarty(AXForm karta, string pole = null)
