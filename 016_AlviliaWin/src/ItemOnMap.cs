@@ -4,14 +4,13 @@ using System;
 namespace Alvilia.Win
 {
    /// <summary>
-   /// One map point. Longitude and Latitude are whole numbers here, so any fractional degrees are
-   /// lost.
+   /// One map point, its Longitude and Latitude in degrees.
    /// </summary>
    public  class ItemOnMap
     {
         public int Oid { get; set; }
-        public int Longitude { get; set; }
-        public int Latitude { get; set; }
+        public double Longitude { get; set; }
+        public double Latitude { get; set; }
         public int? RozpisOid { get; set; }
         public double Vaha { get; set; }
         public string Popis { get; set; }
