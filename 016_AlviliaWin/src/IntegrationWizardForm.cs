@@ -503,6 +503,7 @@ public class IntegrationWizardForm : WinFormKlasik
                 serviceCode = _selectedProvider!.ServiceCode,
                 databaseName = SupervisorCore.DatabaseName,
                 connectionLabel = txtConnectionLabel.Text,
+                connectionGuid = ConnectionGuid,
                 jsonConfig = _selectedProvider.JsonConfig,
 
                 apiKey = txtApiKey.Text,
