@@ -77,6 +77,8 @@ using System.Xml.Linq;
 
                     foreach (var soubor in soubory)
                     {
+                        // What an earlier file left unsaved is dropped, so it is not saved with this file's order.
+                        prostor.Cancel();
                         try
                         {
                             var nazevSouboru = soubor.Item1;
