@@ -90,8 +90,8 @@ namespace Alvilia.Win
                 // to today.
                 DateTime start = schedulerControl1.ActiveView.ViewInfo?.VisibleIntervals.Start ?? DateTime.Today;
                 DateTime end = schedulerControl1.ActiveView.ViewInfo?.VisibleIntervals.End ?? DateTime.Today;
-                var reservations = SetCapacities(start, end, new DevExpress.Data.Filtering.BinaryOperator("Zapujcka.Oid", documentId));
-                updateActivities(reservations.ToArray());
+                // The balances are recounted from every reservation, not from the saved document's alone.
+                LoadData2(start, end);
                 schedulerControl1.Update();
             }
         }
