@@ -271,7 +271,7 @@ namespace Alvilia.Win
 
         private void Karta_Disposed(object sender, EventArgs e)
         {
-            if (sender is FormKarta karta)
+            if (sender is FormData karta)
             {
                 // Detaching both handlers stops the disposed form from keeping a reference to this
                 // control.
@@ -282,7 +282,7 @@ namespace Alvilia.Win
 
         private void Karta_PoUlozeni(object sender, EventArgs e)
         {
-            if (sender is FormKarta fkarta)
+            if (sender is FormData fkarta)
             {
                 // Only integer keys are refreshed. Any other key type is ignored.
                 if (fkarta.FocusedDataObject?.Key is int docid)

@@ -67,6 +67,45 @@ namespace Torravio.Tests.Desktop
             Assert.StartsWith("BAG-R Bagr", Seznam(rozvrh).Items.Cast<ListViewItem>().Single().SubItems[3].Text);
         }
 
+        [Fact]
+        public void SavingOneMachinesReservationKeepsTheOtherMachinesBookedDays()
+        {
+            // Its own database: the other test's series and reservation stay out of it.
+            using var desktop = new SpustenyDesktop("Rezervace");
+            Pripravit();
+            using (var prostor = new DatovyProstor())
+            {
+                new Produkt(prostor.Session) { Kod = "JER-B", Nazev = "Jeřáb", MS = prostor.Session.Query<MaterialovaSkupina>().Single(x => x.Kod == "PUJ") };
+                Assert.True(prostor.Save(), prostor.Exception?.ToString());
+            }
+            var okno = desktop.Program.HlavniOkno;
+            var rozvrh = Otevri(okno, desktop.BocniMenu);
+            var bagr = rozvrh.Resources.Values.Single(x => x.ProduktKod == "BAG-R").Id;
+            var jerab = rozvrh.Resources.Values.Single(x => x.ProduktKod == "JER-B").Id;
+            // A reservation on the excavator, saved; then one on the crane, chosen in the tree beside the timeline.
+            Rezervuj(rozvrh);
+            Assert.Equal(1d, rozvrh.GetUsage(bagr, DateTime.Today).Item1);
+            TreeView stroje = Prvky(rozvrh).OfType<DevExpress.XtraScheduler.UI.ResourcesTree>().Single();
+            stroje.SelectedNode = stroje.Nodes.Cast<TreeNode>().Single(x => x.Text.StartsWith("JER-B"));
+            Pumpuj();
+            Rezervuj(rozvrh);
+            Assert.Equal((1d, 1d), (rozvrh.GetUsage(bagr, DateTime.Today).Item1, rozvrh.GetUsage(jerab, DateTime.Today).Item1));
+        }
+
+        /// <summary>"Nová rezervace" on the scheduler for the machine chosen in the tree, and "Uložit a zavřít" on its card.</summary>
+        private static void Rezervuj(RezervaceConrol rozvrh)
+        {
+            var seznam = Seznam(rozvrh);
+            var okna = Application.OpenForms.OfType<AXFormHlavniRibbon>().ToList();
+            seznam.ContextMenuStrip.Show(seznam, new Point(40, 40));
+            seznam.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(x => x.Text == "Nová rezervace").PerformClick();
+            seznam.ContextMenuStrip.Close();
+            Pumpuj(2000);
+            var karta = Assert.IsType<KartaZapujckaForm>(Application.OpenForms.OfType<AXFormHlavniRibbon>().Except(okna).Single().ActivatedForm);
+            Klikni(karta, "Uložit a zavřít");
+            Pumpuj();
+        }
+
         private static ListView Seznam(RezervaceConrol rozvrh) => Prvky(rozvrh).OfType<SchedulerControl>().Single().Controls.OfType<ListView>().Single();
 
         /// <summary>The Rezervace menu item, and the user's click on the machine in the tree beside the timeline.</summary>
