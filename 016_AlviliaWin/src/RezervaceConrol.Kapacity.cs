@@ -259,7 +259,7 @@ namespace Alvilia.Win
             {
                 if (view.GetRow(e.Item.RowHandle) is Reservation reservation)
                 {
-                    if (ChovaniAplikace.ZobrazData(typeof(Zapujcka), reservation.DocumentId).Form is FormKarta karta)
+                    if (ChovaniAplikace.ZobrazData(typeof(Zapujcka), reservation.DocumentId).Form is FormData karta)
                     {
                         // Saving the record refreshes this screen for that document.
                         karta.PoUlozeni += Karta_PoUlozeni;
@@ -335,7 +335,7 @@ namespace Alvilia.Win
                 {
                     if (view.GetRow(e.RowHandle) is Reservation reservation)
                     {
-                        if (ChovaniAplikace.ZobrazData(typeof(Zapujcka), reservation.DocumentId).Form is FormKarta karta)
+                        if (ChovaniAplikace.ZobrazData(typeof(Zapujcka), reservation.DocumentId).Form is FormData karta)
                         {
                             karta.PoUlozeni += Karta_PoUlozeni;
                             karta.Disposed += Karta_Disposed;
