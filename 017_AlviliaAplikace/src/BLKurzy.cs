@@ -95,12 +95,12 @@ namespace Alvilia.Aplikace
 
                         datum = datum.AddDays(-1);
 
-                        // The walk runs backwards from poDen and also stops at the start of a
-                        // year. For example, poDen = 3 January and odeDne = 27 December handles
-                        // only 3, 2 and 1 January.
-                        if (datum < odeDne || datum.Year != odeDne.Year)
+                        // The walk runs backwards from poDen down to odeDne, across a year end
+                        // too. For example, poDen = 3 January and odeDne = 27 December handles
+                        // 3 January back to 27 December.
+                        if (datum < odeDne || datum.Year < odeDne.Year)
                         {
-                            // konec, pokud je datum před počátečním dnem nebo v jiném roce
+                            // konec, pokud je datum před počátečním dnem nebo v dřívějším roce
                             dale = false;
                         }
                     }
@@ -234,8 +234,7 @@ namespace Alvilia.Aplikace
         [GodFunction]
         static async public Task NactiKurzyCNB()
         {
-            // Loads the last seven days through today and logs the result; the year boundary rule
-            // can make the span shorter.
+            // Loads the last seven days through today and logs the result.
             string protokol = "OK. ";
 
             protokol += await NactiKurzyCNB(DateTime.Today.AddDays(-7), DateTime.Today);
