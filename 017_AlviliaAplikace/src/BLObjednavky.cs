@@ -668,9 +668,8 @@ namespace Alvilia.Aplikace
         {
             using (DatovyProstor DP = new DatovyProstor<ObjednavkaDosla>())
             {
-                // Takes the first shop record of any type, so the FTP settings used depend on
-                // which shop comes first.
-                Eshop EshopDalvotia = DP.Session.Query<Eshop>().FirstOrDefault();
+                // Takes the first shop record of the Dalvotia type, whose FTP holds the order files.
+                Eshop EshopDalvotia = DP.Session.Query<Eshop>().FirstOrDefault(x => x.Typ == EshopyEnum.Dalvotia);
 
                 if (Protokol == null) Protokol = "";
                 Mena Euro = DP.Session.GetObjectByKey<Mena>(Mena.OidNarodniMeny);

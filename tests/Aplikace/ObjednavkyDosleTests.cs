@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using Alvilia.Aplikace;
 using Alvilia.Aplikace.Katalog.Ulohy;
 using Torravio.Framework;
 using Torravio.Framework.Application;
+using Torravio.Tests.Komunikace;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
@@ -152,6 +155,35 @@ namespace Torravio.Tests.Aplikace
 
                 Assert.NotNull(info.Criteria);
             }
+        }
+
+        /// <summary>A shop of another type comes first: the Dalvotia import still reads the Dalvotia shop's FTP.</summary>
+        [Fact]
+        public void TheDalvotiaImportReadsTheDalvotiaShopsFtpWhenAnotherShopComesFirst()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var ftp = new TcpListener(IPAddress.Loopback, 0);
+            ftp.Start();
+            int pripojeni = 0;
+            _ = Task.Run(() => { while (true) { var klient = ftp.AcceptTcpClient(); pripojeni++; OrionEdiOrderImportTests.Obsluz(klient, new (string, string)[0]); } });
+            using (var session = SupervisorCore.GetSession())
+                session.Save(new object[]
+                {
+                    new Eshop(session) { Kod = "SHOP", Typ = EshopyEnum.Shoptet },
+                    new Eshop(session) { Kod = "DALV", Typ = EshopyEnum.Dalvotia, FTPServer = "127.0.0.1", FTPPort = ((IPEndPoint)ftp.LocalEndpoint).Port, FTPServerUserName = "dalvotia", FTPServerPassword = "heslo" },
+                });
+
+            string protokol = null;
+            try
+            {
+                BLObjednavky.ImportZEshopDalvotia(ref protokol);
+            }
+            finally
+            {
+                ftp.Stop();
+            }
+
+            Assert.Equal(1, pripojeni);
         }
     }
 }

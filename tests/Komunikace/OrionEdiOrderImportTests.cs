@@ -68,7 +68,7 @@ namespace Torravio.Tests.Komunikace
         }
 
         /// <summary>One FTP client: sign-in, folder listing and download in passive mode; any other command is refused.</summary>
-        private static void Obsluz(TcpClient klient, (string Nazev, string Obsah)[] soubory)
+        internal static void Obsluz(TcpClient klient, (string Nazev, string Obsah)[] soubory)
         {
             using var proud = klient.GetStream();
             var cti = new StreamReader(proud, Encoding.ASCII);
