@@ -418,7 +418,7 @@ namespace Alvilia.Aplikace
         }
         public static void RunBrowserWithLogin(string clientId, string clientSecret, string redirectUri, string state, string authorizationUrl = "https://login.kb.cz/autfe/ssologin")
         {
-            redirectUri = TorravioApiAddress + "/api/integrations/oauth/callback";
+            redirectUri = string.IsNullOrWhiteSpace(redirectUri) ? TorravioApiAddress + "/api/integrations/oauth/callback" : redirectUri;
              var url = $"{authorizationUrl}" +
       $"?response_type=code" +
       $"&scope=adaa" +
