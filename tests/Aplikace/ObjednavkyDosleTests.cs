@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Doklady.Workflows;
 using Alvilia.Aplikace.Katalog.Ulohy;
 using Torravio.Framework;
 using Torravio.Framework.Application;
@@ -184,6 +185,34 @@ namespace Torravio.Tests.Aplikace
             }
 
             Assert.Equal(1, pripojeni);
+        }
+
+        /// <summary>Gives the test the arrows of the deposit workflow of received orders.</summary>
+        private sealed class WorkflowOD2 : OD2
+        {
+            public bool Sipka(ObjednavkaDosla data, StavObjednavkyDosle zeStavu, StavObjednavkyDosle doStavu) => ExistujeSipka(data, zeStavu, doStavu);
+        }
+
+        /// <summary>
+        /// An approved order paid by deposit (ZAL) whose deposit invoice is still unpaid moves from approval to
+        /// the call to pay.
+        /// </summary>
+        [Fact]
+        public void AnApprovedDepositOrderWithAnUnpaidDepositInvoiceIsCalledToPay()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var schvaleni = new StavObjednavkyDosle(session) { Nazev = "Ke schválení", SystemovyStav = SystemoveStavyObjednavkyEnum.Schválení };
+                var vyzva = new StavObjednavkyDosle(session) { Nazev = "Vyzvat k zaplacení", SystemovyStav = SystemoveStavyObjednavkyEnum.VyzvaKZaplacení };
+                var zal = new ZpusobUhrady(session) { Kod = "ZAL" };
+                var objednavka = new ObjednavkaDosla(session) { ZpusobUhrady = zal, Schvaleno = true, Stav = schvaleni };
+                var salda = new PolozkaSaldokonta(session) { CastkaPredpis = 500m };
+                var zaloha = new ZalohaVystavena(session) { Objednavka = objednavka, PolozkaSalda = salda };
+                session.Save(new object[] { schvaleni, vyzva, zal, objednavka, salda, zaloha });
+
+                Assert.True(new WorkflowOD2().Sipka(objednavka, schvaleni, vyzva));
+            }
         }
     }
 }

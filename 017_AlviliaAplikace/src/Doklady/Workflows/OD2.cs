@@ -65,7 +65,7 @@ namespace Alvilia.Aplikace.Doklady.Workflows
             if (f == SystemoveStavyObjednavkyEnum.Schválení && jeZalohaMod && (data.ZalohovaFaktura?.CastkaZbyvaUhradit >= ck))
             {
                 if (t == SystemoveStavyObjednavkyEnum.VyzvaKZaplacení)
-                    return data.ZalohovaFaktura == null;                    
+                    return data.ZalohovaFaktura != null;                    
 
             }
             else if (f == SystemoveStavyObjednavkyEnum.Schválení && t == SystemoveStavyObjednavkyEnum.Kompletace)
