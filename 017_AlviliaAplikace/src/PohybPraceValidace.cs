@@ -600,9 +600,9 @@ namespace Alvilia.Aplikace
 				if (data.Ukol != null)
 				{
 					data.DatovyProstor.ForceObjectValidation(data.Ukol);
-					// The task's progress becomes the highest percentage on any of its lines. Max
-					// throws when the query returns no rows.
-					data.Ukol.Prubeh = data.Session.Query<PohybPrace>().Where(x => x.Ukol.Oid == data.Ukol.Oid && x.UkolSplnenoProcent != null).Max(x => x.UkolSplnenoProcent.Value);
+					// The task's progress becomes the highest percentage on any of its lines; with no
+					// such line it stays as it was.
+					data.Ukol.Prubeh = data.Session.Query<PohybPrace>().Where(x => x.Ukol.Oid == data.Ukol.Oid && x.UkolSplnenoProcent != null).Max(x => x.UkolSplnenoProcent) ?? data.Ukol.Prubeh;
 				}
 			}
 		}

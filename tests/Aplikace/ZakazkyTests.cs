@@ -155,5 +155,21 @@ namespace Torravio.Tests.Aplikace
                 Assert.NotNull(info.Criteria);
             }
         }
+
+        /// <summary>The first labour line of a task, with no line carrying a progress yet, keeps the task's progress.</summary>
+        [Fact]
+        public void ATasksFirstLineWithoutProgressKeepsTheTasksProgress()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var prostor = new DatovyProstor<PohybPrace>((string)null))
+            {
+                var ukol = new Ukol(prostor.Session) { Prubeh = 20 };
+                var pohyb = new PohybPrace(prostor.Session) { Ukol = ukol, UkolSplnenoProcent = null };
+
+                new PohybPraceValidace(prostor).OnChanged(pohyb, new IAXObjectChangedEventArgs(pohyb, IAXObjectChangedReasonEnum.PostInitialization));
+
+                Assert.Equal(20, ukol.Prubeh);
+            }
+        }
     }
 }
