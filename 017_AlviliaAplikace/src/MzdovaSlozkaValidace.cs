@@ -595,12 +595,11 @@ namespace Alvilia.Aplikace {
                             rdk.Castka = System.Math.Ceiling(castka);
                         }
                         else {
-                            // With a non-zero digit count this multiplies by DesMistZaokr itself
-                            // rather than by ten to that power, so DesMistZaokr = 2 gives
-                            // Ceiling(castka * 2) / 2, a half-unit step: 10.3 becomes 10.5.
-                            // DesMistZaokr = 0 is handled separately to avoid dividing by zero.
-                            rdk.Castka = (System.Math.Ceiling((castka * mfr.DesMistZaokr)) 
-                                        / mfr.DesMistZaokr);
+                            // With a non-zero digit count this multiplies by ten to that power,
+                            // so DesMistZaokr = 2 gives Ceiling(castka * 100) / 100: 10.301
+                            // becomes 10.31.
+                            rdk.Castka = (System.Math.Ceiling((castka * (decimal)System.Math.Pow(10, mfr.DesMistZaokr))) 
+                                        / (decimal)System.Math.Pow(10, mfr.DesMistZaokr));
                         }
                     }
                     else {
@@ -610,15 +609,14 @@ namespace Alvilia.Aplikace {
                             }
                             else {
                                 // Same scaling as the upward branch: DesMistZaokr = 2 gives
-                                // Floor(castka * 2) / 2, so 10.7 becomes 10.5. Zero is handled
-                                // above to avoid dividing by zero.
-                                rdk.Castka = (System.Math.Floor((castka * mfr.DesMistZaokr)) 
-                                            / mfr.DesMistZaokr);
+                                // Floor(castka * 100) / 100, so 10.709 becomes 10.70.
+                                rdk.Castka = (System.Math.Floor((castka * (decimal)System.Math.Pow(10, mfr.DesMistZaokr))) 
+                                            / (decimal)System.Math.Pow(10, mfr.DesMistZaokr));
                             }
                         }
                         else {
                             // Any rounding mode other than up or down falls through here, and
-                            // DesMistZaokr is used as a count of decimal places, unlike the two
+                            // DesMistZaokr is used as a count of decimal places, as in the two
                             // branches above.
                             rdk.Castka = AXMath.Round(castka, mfr.DesMistZaokr);
                         }

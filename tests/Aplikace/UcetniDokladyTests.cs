@@ -117,6 +117,25 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        /// <summary>A form line rounding up to two decimal places rounds to hundredths.</summary>
+        [Fact]
+        public void AFormLineRoundingUpToTwoPlacesRoundsToHundredths()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                // 50 % of 100.01 is 50.005, up to two places 50.01.
+                var skupina = new SkupinaMzdovehoDokladu(session);
+                var radekFormulare = new MzdovyFormularRadek(session) { VypocistCastku = VariantaVypocetCastkyEnum.Proc_Sazba, ZpusobZaokrouhleni = VariantaZaokrouhlenitCastkyEnum.Nahoru, DesMistZaokr = 2 };
+                var slozka = new MzdovaSlozka(session) { RadekFormulare = radekFormulare, Sazba = 100.01m, Mnozstvi = 50m };
+                skupina.Radky.Add(slozka);
+
+                MzdovaSlozkaValidace.PrepoctiSkupinuDleFormulare(skupina);
+
+                Assert.Equal(50.01m, slozka.Castka);
+            }
+        }
+
         /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
         private sealed class Platforma : Supervisor
         {
