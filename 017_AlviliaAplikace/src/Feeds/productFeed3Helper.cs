@@ -16,7 +16,7 @@ namespace Alvilia.Aplikace.Feeds
     {
         /// <summary>
         /// One entry per combination of subject, name, changedAfter and the four flags; entries are
-        /// never removed, and the list is shared by all callers without locking.
+        /// never removed, and the list is shared by all callers under a lock.
         /// </summary>
         private static List<FeedCacheItem> FeedCache = new List<FeedCacheItem>();
 
@@ -69,28 +69,32 @@ namespace Alvilia.Aplikace.Feeds
         public static FeedProduktu DejFeed(Guid? subjektguid = null, bool parameters = false, bool description = true, bool images = true, bool categories = false, string name = null, DateTime? zmenenyPoDatu = null, string filter = null, int top = 0)
         {
             // zkusime cache
-            var feedCacheItem = FeedCache.FirstOrDefault(x => x.name == name
-                && x.subjekt == subjektguid
-                && x.changedAfter == zmenenyPoDatu
-                && x.parameters == parameters
-                && x.images == images
-                && x.description == description
-                && x.categories == categories);
-
-            if (feedCacheItem == null)
+            FeedCacheItem feedCacheItem;
+            lock (FeedCache)
             {
-                feedCacheItem = new FeedCacheItem
-                {
-                    subjekt = subjektguid,
-                    name = name,
-                    parameters = parameters,
-                    images = images,
-                    description = description,
-                    categories = categories,
-                    changedAfter = zmenenyPoDatu
-                };
+                feedCacheItem = FeedCache.FirstOrDefault(x => x.name == name
+                    && x.subjekt == subjektguid
+                    && x.changedAfter == zmenenyPoDatu
+                    && x.parameters == parameters
+                    && x.images == images
+                    && x.description == description
+                    && x.categories == categories);
 
-                FeedCache.Add(feedCacheItem);
+                if (feedCacheItem == null)
+                {
+                    feedCacheItem = new FeedCacheItem
+                    {
+                        subjekt = subjektguid,
+                        name = name,
+                        parameters = parameters,
+                        images = images,
+                        description = description,
+                        categories = categories,
+                        changedAfter = zmenenyPoDatu
+                    };
+
+                    FeedCache.Add(feedCacheItem);
+                }
             }
 
             FeedProduktu feed = null;
