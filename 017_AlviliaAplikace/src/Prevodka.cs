@@ -489,10 +489,6 @@ namespace Alvilia.Aplikace
                 // packing locations. Any issue lines already on the document remain.
                 if (SupervisorKlasikCore.JeBrirovan)
                 {
-                    foreach(var deletePohyb in Prijmy.ToList())
-                    {
-                        deletePohyb.Delete();
-                    }
                     var radkyObj = Session.Query<PozadavekNaProdukt>().Where(x => x.Doklad.Oid == Klic && x.Produkt.JeSkladovaPolozka && x.PotvrzeneMnozstvi > 0).OrderBy(x=> x.CisloRadku);
                     var objednavka = radkyObj.FirstOrDefault()?.Doklad as ObjednavkaDosla;
                     if (objednavka != null)
@@ -503,6 +499,10 @@ namespace Alvilia.Aplikace
                         // adds no lines.
                         if (objednavka.BlokovaneCislo != null || objednavka.ZablokujKOprave())
                         {
+                            foreach(var deletePohyb in Prijmy.ToList())
+                            {
+                                deletePohyb.Delete();
+                            }
                             foreach (var radek in radkyObj.Where(x => x.Produkt != null))
                             {
                                 // Stock is taken from packing locations with a positive balance,

@@ -190,5 +190,33 @@ namespace Torravio.Tests.Aplikace
                 SupervisorCore.PlatformSuperVisor = platforma;
             }
         }
+
+        /// <summary>Loading an order with no confirmed rows into a packing transfer keeps its receipts.</summary>
+        [Fact]
+        public void APackingTransferKeepsItsReceiptsWhenTheOrderHasNoRowsToLoad()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var brirovan = SupervisorKlasikCore.JeBrirovan;
+            SupervisorKlasikCore.JeBrirovan = true;
+            try
+            {
+                using (var session = SupervisorCore.GetSession())
+                {
+                    var prevodka = new Prevodka(session);
+                    var prijem = new PohybProduktu(session) { Produkt = new Produkt(session) { Kod = "KRAB", Nazev = "Krabice" }, Mnozstvi = 2 };
+                    prevodka.Prijmy.Add(prijem);
+                    string chyba = null;
+
+                    prevodka.NactiPohybyZObjednavekDoslych(-1, ref chyba);
+
+                    Assert.False(prijem.IsDeleted);
+                    Assert.Contains(prijem, prevodka.Prijmy);
+                }
+            }
+            finally
+            {
+                SupervisorKlasikCore.JeBrirovan = brirovan;
+            }
+        }
     }
 }
