@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using DevExpress.Xpo;
 using Torravio.Framework;
 using Torravio.Framework.Core;
 
@@ -31,6 +32,13 @@ namespace Alvilia.Aplikace
 						// Drops the time part so the year spans whole days.
 						data.DatumOd = data.DatumOd.Date;
 						data.DatumDo = data.DatumDo.Date;
+						// A year overlapping another one is refused and gets no months.
+						var vice = data.Session.Query<UcetniRok>().FirstOrDefault(x => x != data && !(x.DatumOd.Date > data.DatumDo || x.DatumDo < data.DatumOd));
+						if (vice != null)
+						{
+							e.Error = string.Format("Konflikt období s rokem {0}", vice.ThisString);
+							return;
+						}
 						SupervisorCore.ShowWaitWindow("Zakládají se účetní měsíce", null);
 						// Accounting months are created before VAT months, with a wait window
 						// shown during each step.

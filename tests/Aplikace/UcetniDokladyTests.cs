@@ -555,5 +555,28 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(new[] { 0, 1, 2, 3 }, vykaz.UcetniZapisy.Where(x => x.Zapis == zapis).Select(x => x.Radek).OrderBy(x => x));
             }
         }
+
+        /// <summary>A new accounting year overlapping another is refused and gets no months.</summary>
+        [Fact]
+        public void AnAccountingYearOverlappingAnotherIsRefusedWithoutMonths()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            SupervisorCore.Proxy.AddType(typeof(UcetniRokValiadce));
+            using (var s = SupervisorCore.GetSession())
+            {
+                var role = new Role(s) { Nazev = "Účetní roky", JeAdministrator = true };
+                var uzivatel = new Uzivatel(s) { Name = "roky", Password = "heslo", Role = role };
+                s.Save(new object[] { new UcetniRok(s) { Rok = "61", Nazev = "2061", DatumOd = new DateTime(2061, 1, 1), DatumDo = new DateTime(2061, 12, 31) }, role, uzivatel });
+            }
+            Assert.True(new SupervisorKlasikCore().Login("roky", "heslo"));
+            using (var prostor = new DatovyProstor<UcetniRok>((string)null))
+            {
+                var rok = new UcetniRok(prostor.Session) { Rok = "61-62", Nazev = "2061/62", DatumOd = new DateTime(2061, 7, 1), DatumDo = new DateTime(2062, 6, 30) };
+
+                Assert.False(prostor.Save());
+                Assert.Contains("Konflikt období", prostor.Exception?.Message);
+                Assert.Empty(rok.UcetniMesice);
+            }
+        }
     }
 }
