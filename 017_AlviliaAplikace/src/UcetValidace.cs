@@ -43,13 +43,13 @@ namespace Alvilia.Aplikace
                         var kodSkupiny = data.Kod.Substring(0, 2);
                         data.Skupina = session.Query<UctovaSkupina>().FirstOrDefault(x => x.Kod == kodSkupiny);
                     }
-                    data.Typ = DejVychoziTypNovehoUctu(data.Kod);
+                    data.Typ = DejVychoziTypNovehoUctu(data.Kod, data.Skupina);
                 }
 
                 // Changing the group on a new account resets the type to the default from the
-                // code, overwriting any type chosen by hand.
+                // code and group, overwriting any type chosen by hand.
                 if (e.PropertyName == nameof(Ucet.Skupina) && ((AXPersistentBase)data).IsNew)
-                    data.Typ = DejVychoziTypNovehoUctu(data.Kod);
+                    data.Typ = DejVychoziTypNovehoUctu(data.Kod, data.Skupina);
             }
 
             // A null PropertyName marks validation of the whole object, as on save, not of a
@@ -96,17 +96,17 @@ namespace Alvilia.Aplikace
         /// <summary>
         /// Výchozí typ nového účtu podle první číslice kódu.
         /// </summary>
-        private static TypUctuEnum DejVychoziTypNovehoUctu(string kod)
+        private static TypUctuEnum DejVychoziTypNovehoUctu(string kod, UctovaSkupina skupina)
         {
             // Only the first character matters: codes starting with 5 are cost accounts and 6
-            // revenue accounts; anything else, including an empty code, is active.
+            // revenue accounts; anything else takes its group's type, or is active without a group.
             if (!string.IsNullOrEmpty(kod) && kod[0] == '5')
                 return TypUctuEnum.NákladovýDaňový;
 
             if (!string.IsNullOrEmpty(kod) && kod[0] == '6')
                 return TypUctuEnum.VýnosovýDaňový;
 
-            return TypUctuEnum.Aktivní;
+            return skupina?.TypUctu ?? TypUctuEnum.Aktivní;
         }
     }
 }

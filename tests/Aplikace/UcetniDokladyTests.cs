@@ -556,6 +556,33 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        /// <summary>Makes group 32 a liability group of the store.</summary>
+        private static void SkupinaZavazku()
+        {
+            using (var s = SupervisorCore.GetSession())
+            {
+                var skupina = s.Query<UctovaSkupina>().FirstOrDefault(x => x.Kod == "32") ?? new UctovaSkupina(s) { Kod = "32", Nazev = "Závazky krátkodobé" };
+                skupina.TypUctu = TypUctuEnum.Pasivní;
+                s.Save(skupina);
+            }
+        }
+
+        /// <summary>A new account of a liability group takes the group's type.</summary>
+        [Fact]
+        public void ANewAccountOfALiabilityGroupIsPassive()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            SupervisorCore.Proxy.AddType(typeof(UcetValidace));
+            SkupinaZavazku();
+            using (var prostor = new DatovyProstor<Ucet>((string)null))
+            {
+                var ucet = new Ucet(prostor.Session) { Kod = "321100" };
+
+                Assert.Equal("32", ucet.Skupina?.Kod);
+                Assert.Equal(TypUctuEnum.Pasivní, ucet.Typ);
+            }
+        }
+
         /// <summary>A new accounting year overlapping another is refused and gets no months.</summary>
         [Fact]
         public void AnAccountingYearOverlappingAnotherIsRefusedWithoutMonths()
