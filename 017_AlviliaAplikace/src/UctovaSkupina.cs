@@ -73,8 +73,9 @@ namespace Alvilia.Aplikace
         /// </summary>
         public static UctovaSkupina DejSkupinuPodleKodu(string kodSkupiny, Session session = null)
         {
-            // Returns null when no group has this code. The session default is null, so callers
-            // must always pass a session.
+            // Returns null when no group has this code. Without a session the default one is used.
+            if (session == null)
+                session = SupervisorCore.GetSession();
             return session.Query<UctovaSkupina>().Where(x => x.Kod == kodSkupiny).FirstOrDefault();
 
         }

@@ -583,6 +583,16 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        /// <summary>An account group is found by its code alone, without a session.</summary>
+        [Fact]
+        public void AnAccountGroupIsFoundByItsCodeAlone()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            SkupinaZavazku();
+
+            Assert.Equal("32", UctovaSkupina.DejSkupinuPodleKodu("32")?.Kod);
+        }
+
         /// <summary>A new accounting year overlapping another is refused and gets no months.</summary>
         [Fact]
         public void AnAccountingYearOverlappingAnotherIsRefusedWithoutMonths()
