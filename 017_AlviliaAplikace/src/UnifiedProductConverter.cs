@@ -72,16 +72,14 @@ namespace Alvilia.Aplikace
             // Kategorie
             if (produkt.Kategorie != null && session != null)
             {
-                // This looks up the product's e-shop code record again through the session, not
-                // the category itself. Category code and text therefore come from IDEshop and
-                // Nazev of that record, and only when the product has a category at all.
-                KodProduktuEshop kategorieZaznam = session.Query<KodProduktuEshop>()
-                    .FirstOrDefault(x => x.Produkt.Oid == produkt.Oid && x.Eshop.Oid == eshop.Oid);
+                // The product's main category is taken, or its first one when no main category
+                // is set. Category code and text come from Kod and Nazev of that category.
+                KategorieProduktu kategorieZaznam = produkt.HlavniKategorie ?? produkt.PrvniKategorie;
 
                 if (kategorieZaznam != null)
                 {
                     
-                    result.CategoryCode = kategorieZaznam.IDEshop;
+                    result.CategoryCode = kategorieZaznam.Kod;
                     result.CategoryText = kategorieZaznam.Nazev;
                 }
             }
