@@ -146,10 +146,10 @@ namespace Alvilia.Aplikace
                 var r = default(decimal);
 
                 // Runs a query on every read. It takes only wage type "340" components of this
-                // deduction for the same employee, newest Rok first, and returns the amount of the
+                // deduction for the same employee, newest Rok and Mesic first, and returns the amount of the
                 // first match.
                 var vyzivne = DatovyProstor.Query<MzdovaSlozka>().Where(x => x.Srazka == this && x.SkupinaDokladu.Zamestnanec == Zamestnanec
-                    && x.DruhMzdy.Kod == "340").OrderByDescending(x => x.SkupinaDokladu.Doklad.Rok).ThenByDescending(x => x.SkupinaDokladu.Doklad.Rok).FirstOrDefault();
+                    && x.DruhMzdy.Kod == "340").OrderByDescending(x => x.SkupinaDokladu.Doklad.Rok).ThenByDescending(x => x.SkupinaDokladu.Doklad.Mesic).FirstOrDefault();
 
                 // With no matching component the result is 0.
                 if (vyzivne != null)

@@ -615,5 +615,37 @@ namespace Torravio.Tests.Aplikace
                 Assert.Empty(rok.UcetniMesice);
             }
         }
+
+        /// <summary>
+        /// The maintenance arrears are the wage type 340 amount of the deduction's latest month.
+        /// </summary>
+        [Fact]
+        public void TheMaintenanceArrearsAreTheAmountOfTheDeductionsLatestMonth()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oidSrazky;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var zamestnanec = new Zamestnanec(session);
+                var nedoplatek = new DruhMzdy(session) { Kod = "340" };
+                var srazka = new ZamestnanecSrazka(session) { Zamestnanec = zamestnanec };
+                var objekty = new System.Collections.Generic.List<object> { zamestnanec, nedoplatek, srazka };
+                foreach (var (mesic, castka) in new[] { (1, 500m), (3, 1200m), (2, 800m) })
+                {
+                    var doklad = new MzdovyDoklad(session) { Rok = 2026, Mesic = mesic };
+                    var skupina = new SkupinaMzdovehoDokladu(session) { Zamestnanec = zamestnanec };
+                    doklad.Skupiny.Add(skupina);
+                    var slozka = new MzdovaSlozka(session) { DruhMzdy = nedoplatek, Castka = castka, Srazka = srazka };
+                    skupina.Radky.Add(slozka);
+                    objekty.AddRange(new object[] { doklad, skupina, slozka });
+                }
+                session.Save(objekty);
+                oidSrazky = srazka.Oid;
+            }
+            using (var prostor = new DatovyProstor<ZamestnanecSrazka>((string)null))
+            {
+                Assert.Equal(1200m, prostor.Session.GetObjectByKey<ZamestnanecSrazka>(oidSrazky).NedoplatekVyzivne);
+            }
+        }
     }
 }
