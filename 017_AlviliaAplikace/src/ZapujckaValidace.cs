@@ -231,7 +231,7 @@ namespace Alvilia.Aplikace
                             {
                                 // Takes the first person linked to the customer as the
                                 // representative.
-                                if (data.Session.Query<VazbaOsoby>().Where(x => x.Podsubjekt.Oid == ((Zakazka)data).Odberatel.Oid &&
+                                if (data.Session.Query<VazbaOsoby>().Where(x => x.Nadsubjekt.Oid == ((Zakazka)data).Odberatel.Oid &&
                                     x.Podsubjekt is Osoba).Select(x => x.Podsubjekt).FirstOrDefault() is Osoba o2)
                                 {
                                     data.ZastupceOdberatele = o2;

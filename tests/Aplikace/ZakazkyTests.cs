@@ -171,5 +171,26 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal(20, ukol.Prubeh);
             }
         }
+
+        /// <summary>
+        /// A company chosen as a rental's customer brings its linked person in as the representative.
+        /// </summary>
+        [Fact]
+        public void ACompanyCustomerBringsItsLinkedPersonInAsTheRepresentative()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var firma = new Firma(session) { Nazev = "Stavby Zápůjčka s.r.o." };
+                var jednatel = new Osoba(session);
+                session.Save(new object[] { firma, jednatel, new VazbaOsoby(session) { Nadsubjekt = firma, Podsubjekt = jednatel } });
+                var zapujcka = new Zapujcka(session) { Odberatel = firma };
+
+                new ZapujckaValidace(null).OnChanged(zapujcka,
+                    new IAXObjectChangedEventArgs(zapujcka, IAXObjectChangedReasonEnum.PropertyChanged, nameof(Zapujcka.Odberatel), firma));
+
+                Assert.Same(jednatel, zapujcka.ZastupceOdberatele);
+            }
+        }
     }
 }
