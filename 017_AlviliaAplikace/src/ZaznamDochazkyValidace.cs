@@ -40,7 +40,7 @@ namespace Alvilia.Aplikace
 					data.Cas = data.Smena.ZakladniDobaOd;
 			}
 
-			if ((e.Reason == IAXObjectChangedReasonEnum.UpdateOfData) && (e.PropertyName == "Typ") && (data.JePrichod))
+			if ((e.Reason == IAXObjectChangedReasonEnum.UpdateOfData) && (e.PropertyName == "Typ") && (e.NewValue is ZaznamDochazky.TypDochazkyEnum.Příchod))
 			{
 				data.TypDochazky = BLDochazka.DejTypSmeny(data.Session);
 			}

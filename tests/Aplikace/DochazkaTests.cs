@@ -90,5 +90,26 @@ namespace Torravio.Tests.Aplikace
                 Assert.Null(zam.AktualniRocniUdaje);
             }
         }
+
+        /// <summary>
+        /// A departure changed to an arrival takes the shift's attendance type.
+        /// </summary>
+        [Fact]
+        public void ADepartureChangedToAnArrivalTakesTheShiftsAttendanceType()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var typSmeny = BLDochazka.DejTypSmeny(session) ?? new TypPrichodOdchod(session) { Kod = BLDochazka.KodTypDochazky };
+                session.Save(typSmeny);
+                var zaznam = new ZaznamDochazky(session) { JeOdchod = true };
+
+                new ZaznamDochazkyValidace(null).OnChanged(zaznam,
+                    new IAXObjectChangedEventArgs(zaznam, IAXObjectChangedReasonEnum.UpdateOfData, "Typ", ZaznamDochazky.TypDochazkyEnum.Příchod));
+
+                Assert.True(zaznam.JePrichod);
+                Assert.Same(typSmeny, zaznam.TypDochazky);
+            }
+        }
     }
 }
