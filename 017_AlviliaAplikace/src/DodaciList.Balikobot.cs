@@ -55,7 +55,7 @@ namespace Alvilia.Aplikace
 				foreach (var vydejniMisto in dataProstor.Query<VydejniMisto>().Where(x => !string.IsNullOrEmpty(x.BalikobotAPIUserName)))
 				{
 					using BalikobotFactory bfactory = new(vydejniMisto);
-					// Only delivery notes created in the last 30 days are polled. Packages changed
+					// Only this dispatch point's delivery notes created in the last 30 days are polled. Packages changed
 					// within the last hour are skipped, so a package is queried at most about once
 					// an hour.
 					var oddata = DateTime.Now.AddDays(-30);
@@ -65,6 +65,7 @@ namespace Alvilia.Aplikace
 					// null or empty text status is always polled, whatever the enum says.
 					var balikobotPackages = dataProstor.Query<BalikobotPackage>().Where(
 						x => x.Doklad is DodaciList && ((DodaciList)x.Doklad).VyexportovanoPreprSpol && ((DateTime)x.Doklad.GUID.DatumZalozeni) > oddata &&
+						(x.Doklad.VydejniMisto ?? x.Doklad.Sablona.SkladHodnota.VydejniMisto) == vydejniMisto &&
 						(x.DatumZmenyStavu == null || (x.DatumZmenyStavu < limit)) && !string.IsNullOrEmpty(x.CarrierID)
 						&& (string.IsNullOrEmpty(x.Status) || (((int)x.StatusBalikobot != 1 && (int)x.StatusBalikobot != 3 && (int)x.StatusBalikobot != 4)))).GroupBy(x => x.CarrierBalikobot).ToList();
 

@@ -73,6 +73,30 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        /// <summary>A parcel sent from a second dispatch point is tracked once, with that point's own BalikoBot user.</summary>
+        [Fact]
+        public async Task AParcelIsTrackedWithItsOwnDispatchPointsUser()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            using var server = new LocalHttpServer(r => (200, "[]"));
+            BalikoBotClientFactory.ApiUrl = server.BaseUrl + "/";
+            NovyDodaciList();
+            var dl = NovyDodaciList();
+            using (var session = SupervisorCore.GetSession())
+            {
+                var odeslany = session.GetObjectByKey<DodaciList>(dl.Oid);
+                odeslany.VydejniMisto = new VydejniMisto(session) { BalikobotAPIUserName = "pobocka", BalikobotAPIPassword = "heslo2" };
+                odeslany.VyexportovanoPreprSpol = true;
+                var balik = new BalikobotPackage(session) { Doklad = odeslany, CarrierBalikobot = Carriers.GLS, CarrierID = "GLS-92", PackageID = 92 };
+                session.Save(new object[] { odeslany.VydejniMisto, odeslany, balik });
+            }
+
+            await DodaciList.AktualizaceStavuZasilekAsync();
+
+            var dotaz = Assert.Single(server.Requests, x => x.Body.Contains("GLS-92"));
+            Assert.Equal("Basic " + System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("pobocka:heslo2")), dotaz.Authorization);
+        }
+
         [Fact]
         public async Task AWithdrawalRefusedForOneParcelKeepsThatParcelAndTheNoteHandedOver()
         {
