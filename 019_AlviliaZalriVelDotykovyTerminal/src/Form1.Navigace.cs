@@ -85,10 +85,10 @@ namespace Alvilia.ZalriVel.DotykovyTerminal
 
         public void NavigujNaPrijemKostry(int? subjekt = null)
         {
-            // The subject is set only when the active document is a carcass intake. A null
-            // argument clears any earlier subject. This happens before the container switch, while
-            // that document is still active.
-            var pk = UI.ActiveDocument?.Control as PrijemKostry;
+            // The subject is set on the carcass intake's control, whichever document is active,
+            // once that control exists. A null argument clears any earlier subject. This happens
+            // before the container switch, which hands the subject to the intake.
+            var pk = PrijemKostryDocument.Control as PrijemKostry;
             if (pk != null)
             {
                 pk.SubjektOid = subjekt;

@@ -140,6 +140,22 @@ namespace Torravio.Tests.Terminal
                 Assert.Empty(session.Query<Prijemka>().ToList());
         }
 
+        /// <summary>The casing receipt opened from another page with a supplier: the receipt takes that supplier.</summary>
+        [Fact]
+        public void ACasingReceiptOpenedFromAnotherPageWithASupplierTakesIt()
+        {
+            using var terminal = new PrihlasenyTerminal("PrijemDodavatel");
+            int firma;
+            using (var session = SupervisorCore.GetSession())
+                firma = session.Query<Firma>().Single(x => x.Ico == "00000000").Oid;
+            using var form = new Form1();
+            form.NavigujNaPrijemKostry();
+            form.Adresar(null);
+            form.NavigujNaPrijemKostry(firma);
+
+            Assert.Equal(firma, DotykackaWinSupervisor.PrijemKostry.Prijemka.Subjekt?.Oid);
+        }
+
         /// <summary>
         /// "Nová zakázka" → "Osobní": a new order from the sheet template; its work row priced from the sheet's price
         /// list A; "bez platby" finishes it: the order and its service delivery note are saved.
