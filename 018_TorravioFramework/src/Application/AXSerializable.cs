@@ -205,13 +205,13 @@ namespace Torravio.Framework.Application {
 		[AXSerializable()]
 		public bool SerializeAllProperties {
 			get {
-				// A form that serializes all properties of its children overrides both the
-				// override and the local value.
-				if(Form!=null && Form.SerializeAllPropertiesIncludedChildren)
-					return true;
+				// The override comes first; a form that serializes all properties of its
+				// children then overrides the local value.
 				bool? overridden = GetSerializeAllProperties();
 				if(overridden.HasValue)
 					return overridden.Value;
+				if(Form!=null && Form.SerializeAllPropertiesIncludedChildren)
+					return true;
 				return _SerializeAllProperties;
 			}
 			set=>_SerializeAllProperties=value;
