@@ -98,9 +98,9 @@ namespace Alvilia.Aplikace
                         // The walk runs backwards from poDen down to odeDne, across a year end
                         // too. For example, poDen = 3 January and odeDne = 27 December handles
                         // 3 January back to 27 December.
-                        if (datum < odeDne || datum.Year < odeDne.Year)
+                        if (datum < odeDne)
                         {
-                            // konec, pokud je datum před počátečním dnem nebo v dřívějším roce
+                            // konec, pokud je datum před počátečním dnem
                             dale = false;
                         }
                     }

@@ -598,8 +598,8 @@ namespace Alvilia.Aplikace {
                             // With a non-zero digit count this multiplies by ten to that power,
                             // so DesMistZaokr = 2 gives Ceiling(castka * 100) / 100: 10.301
                             // becomes 10.31.
-                            rdk.Castka = (System.Math.Ceiling((castka * (decimal)System.Math.Pow(10, mfr.DesMistZaokr))) 
-                                        / (decimal)System.Math.Pow(10, mfr.DesMistZaokr));
+                            var rad = (decimal)System.Math.Pow(10, mfr.DesMistZaokr);
+                            rdk.Castka = System.Math.Ceiling(castka * rad) / rad;
                         }
                     }
                     else {
@@ -610,8 +610,8 @@ namespace Alvilia.Aplikace {
                             else {
                                 // Same scaling as the upward branch: DesMistZaokr = 2 gives
                                 // Floor(castka * 100) / 100, so 10.709 becomes 10.70.
-                                rdk.Castka = (System.Math.Floor((castka * (decimal)System.Math.Pow(10, mfr.DesMistZaokr))) 
-                                            / (decimal)System.Math.Pow(10, mfr.DesMistZaokr));
+                                var rad = (decimal)System.Math.Pow(10, mfr.DesMistZaokr);
+                                rdk.Castka = System.Math.Floor(castka * rad) / rad;
                             }
                         }
                         else {
