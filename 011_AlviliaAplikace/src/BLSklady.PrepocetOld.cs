@@ -456,13 +456,11 @@ namespace Alvilia.Aplikace
                                                     SkladovaKartaSkupiny ksk = dtbKartySkupiny.FirstOrDefault(x => x.Polozka == prijem.Produkt && x.SkupinaSkladu == prijem.Sklad.Skupina);//Pro nekonzistence
                                                     if (ksk == null)//Pro nekonzistence
                                                     {
-                                                        // This new group card is not added to the group card
-                                                        // collection, so the loop that saves group cards at
-                                                        // the end does not reach it.
                                                         ksk = new SkladovaKartaSkupiny(session);
                                                         ksk.SkupinaSkladu = prijem.Sklad.Skupina;
                                                         ksk.Polozka = prijem.Produkt;
                                                         ksk.ZustatekCastka = 0;
+                                                        dtbKartySkupiny.Add(ksk);
                                                     }
                                                     kartaPP.KartaSkupiny = ksk;
                                                 }
@@ -571,6 +569,7 @@ namespace Alvilia.Aplikace
                                                                     ksk.SkupinaSkladu = prijem.Sklad.Skupina;
                                                                     ksk.Polozka = prijem.Produkt;
                                                                     ksk.ZustatekCastka = 0;
+                                                                    dtbKartySkupiny.Add(ksk);
                                                                 }
                                                                 kartaPP.KartaSkupiny = ksk;
                                                             }

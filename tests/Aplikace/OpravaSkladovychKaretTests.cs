@@ -74,6 +74,45 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public void ATransferIntoAGroupWithoutAGroupCardSharesOneGroupCardWithTheGroupsOtherWarehouses()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int produktOid, skupinaOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var ms = new MaterialovaSkupina(session) { SystemovyDruhProduktu = DruhProduktuEnum.SkladováPoložka };
+                var produkt = new Produkt(session) { Kod = "PREVOD1", Nazev = "Šroub", MS = ms };
+                var skupina = new SkupinaSkladu(session);
+                var zdroj = new Sklad(session) { Kod = "PRVZ", Skupina = new SkupinaSkladu(session) };
+                var cil = new Sklad(session) { Kod = "PRVC", Skupina = skupina };
+                var dalsi = new Sklad(session) { Kod = "PRVD", Skupina = skupina };
+                var dp = new DruhPohybuMaterialu(session) { Kod = "10" };
+                // 10 pieces for 1000 come into the source, 2 of them go over to the group, and then 5 pieces for 600 come into its other warehouse.
+                var prijemka = new Prijemka(session) { Datum = new DateTime(2031, 3, 1) };
+                var prijem = new PohybProduktu(session) { Doklad = prijemka, Produkt = produkt, Sklad = zdroj, DP = dp, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 10, CastkaNaklad = 1000m };
+                var prevodka = new Prevodka(session) { Datum = new DateTime(2031, 3, 2) };
+                var vydej = new PohybProduktu(session) { Doklad = prevodka, Produkt = produkt, Sklad = zdroj, DP = dp, Strana = DruhPrijemVydejEnum.Výdej, Mnozstvi = 2 };
+                var prevedeno = new PohybProduktu(session) { Doklad = prevodka, Produkt = produkt, Sklad = cil, DP = dp, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 2 };
+                var vazba = new VazbaRadkuPrevodky(session) { Vydej = vydej, Prijem = prevedeno };
+                var prijemka2 = new Prijemka(session) { Datum = new DateTime(2031, 3, 3) };
+                var prijem2 = new PohybProduktu(session) { Doklad = prijemka2, Produkt = produkt, Sklad = dalsi, DP = dp, Strana = DruhPrijemVydejEnum.Příjem, Mnozstvi = 5, CastkaNaklad = 600m };
+                session.Save(new object[] { ms, produkt, skupina, zdroj, cil, dalsi, dp, prijemka, prijem, prevodka, vydej, prevedeno, vazba, prijemka2, prijem2 });
+                produktOid = produkt.Oid;
+                skupinaOid = skupina.Oid;
+            }
+
+            int pocetOprav = 0;
+            string chyby = null;
+            BLSklady.PrepoctiSkladoveCenyOld(ref pocetOprav, ref chyby, kliceProduktuKPrepoctu: new[] { produktOid });
+
+            using (var session = SupervisorCore.GetSession())
+            {
+                var kartySkupiny = session.Query<SkladovaKartaSkupiny>().Where(x => x.Polozka.Oid == produktOid && x.SkupinaSkladu.Oid == skupinaOid).ToList();
+                Assert.Equal(800m, Assert.Single(kartySkupiny).ZustatekCastka);
+            }
+        }
+
+        [Fact]
         public void ConnectedToTheServerTheSelectedItemsAreRecalculatedThereAndItsAnswerReturned()
         {
             using var server = new Torravio.Tests.Komunikace.LocalHttpServer(r => (200, "\"Přepočteno na serveru\""));
