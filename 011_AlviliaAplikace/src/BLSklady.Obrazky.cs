@@ -208,6 +208,7 @@ namespace Alvilia.Aplikace
 
                 using var httpClient = new System.Net.Http.HttpClient();
                 httpClient.Timeout = TimeSpan.FromMinutes(5);
+                int stazeno = 0;
 
                 foreach (var soubor in query)
                 {
@@ -291,6 +292,7 @@ namespace Alvilia.Aplikace
 
                         soubor.Save();
                         session.CommitTransaction();
+                        stazeno++;
                     }
                     catch (Exception ex)
                     {
@@ -301,8 +303,9 @@ namespace Alvilia.Aplikace
 
                 // A full batch suggests more rows may remain, so the method calls itself again.
                 // Each pass depends on the completed records having left the query. Records that
-                // keep failing stay external and are fetched again on every pass.
-                if (query.Length == top)
+                // are skipped or keep failing stay external, so a full batch in which none was
+                // completed ends the run.
+                if (query.Length == top && stazeno > 0)
                 {
                     await StahniExterniObrazky(top, directoryNameVia);
                 }

@@ -1,14 +1,19 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Alvilia.Aplikace;
+using Torravio.Framework;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
 {
     /// <summary>
     /// Stock rules that rest on plain numbers: the cost split of a disassembly, the serial numbers of
-    /// copied order lines and what the managed warehouse counts as available for an order.
+    /// copied order lines, what the managed warehouse counts as available for an order and when the
+    /// download of external images stops.
     /// </summary>
+    [Collection("SupervisorCore")]
     public class SkladyTests
     {
         [Fact]
@@ -72,6 +77,29 @@ namespace Torravio.Tests.Aplikace
 
             objednavka.skladBlokace = 3;
             Assert.Equal(new[] { 3 }, objednavka.skladyZeKterychLzeVybavitObjednavku.ToArray());
+        }
+
+        [Fact]
+        public void AFullBatchOfExternalImagesThatAreAllAlreadyDownloadedEndsTheDownload()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var slozka = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "obrazky-" + Guid.NewGuid());
+            using (var session = SupervisorCore.GetSession())
+            {
+                var soubor = new Soubor(session) { Nazev = "foto", Pripona = "jpg", Umisteni = Soubor.UmisteniSouboruEnum.URL };
+                var verze = new VerzeSouboru(session) { Soubor = soubor, Url = "http://localhost:9/foto.jpg" };
+                session.Save(new object[] { soubor, verze });
+                // The record's folder already holds its file from an earlier run.
+                var guidSlozka = System.IO.Path.Combine(slozka, verze.GUID.GUID.ToString());
+                System.IO.Directory.CreateDirectory(guidSlozka);
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(guidSlozka, "foto.jpg"), new byte[] { 1 });
+            }
+
+            var stahni = typeof(BLSklady).GetMethod("StahniExterniObrazky", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(int), typeof(string) }, null);
+            var beh = Task.Run(() => (Task)stahni.Invoke(null, new object[] { 1, slozka }));
+
+            Assert.True(beh.Wait(TimeSpan.FromSeconds(10)));
+            System.IO.Directory.Delete(slozka, true);
         }
     }
 }
