@@ -53,14 +53,14 @@ namespace Alvilia.Aplikace
 
                 var res = SupervisorCore.ShowDialogMessage($"FD - {count} dokladů již bylo vyexportováno dříve. Odeslat je znovu?", "Opakované odeslání", SupervisorCore.AXDialogButtons.YesNoCancel);
 
-                // No stops the whole export before any row is written. Yes and Cancel both
+                // Cancel stops the whole export before any row is written. Yes and No both
                 // continue, but they differ in which invoices are exported, as decided in the loop
                 // below.
-                if (res == SupervisorCore.AXDialogResultEnum.No)
+                if (res == SupervisorCore.AXDialogResultEnum.Cancel)
                 {
                     pokracovat = false;
                 }
-                else if (res == SupervisorCore.AXDialogResultEnum.Cancel)
+                else if (res == SupervisorCore.AXDialogResultEnum.Yes)
                 {
                     deleteItems = false;
                 }
@@ -83,8 +83,8 @@ namespace Alvilia.Aplikace
 
             foreach (var f in fak)
             {
-                // The re-export answer steers this test: Cancel clears deleteItems, so every
-                // selected invoice is exported, including ones already stamped. Yes keeps both
+                // The re-export answer steers this test: Yes clears deleteItems, so every
+                // selected invoice is exported, including ones already stamped. No keeps both
                 // flags true, so only invoices without DatumExportu are exported and already
                 // stamped ones are skipped silently.
                 if (!deleteItems || f.DatumExportu == null)

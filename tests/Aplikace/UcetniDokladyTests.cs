@@ -139,7 +139,10 @@ namespace Torravio.Tests.Aplikace
         /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
         private sealed class Platforma : Supervisor
         {
+            public SupervisorCore.AXDialogResultEnum Odpoved = SupervisorCore.AXDialogResultEnum.Cancel;
             protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+            protected override SupervisorCore.AXDialogResultEnum ShowDialogMessageInternal(string message, string caption = "",
+                SupervisorCore.AXDialogButtons buttons = SupervisorCore.AXDialogButtons.OK, SupervisorCore.AXDialogIcons? icon = null) => Odpoved;
         }
 
         [Fact]
@@ -455,6 +458,44 @@ namespace Torravio.Tests.Aplikace
             Assert.Single(export.Split('\n'), x => x.StartsWith("R01\t"));
             using (var session = SupervisorCore.GetSession())
                 Assert.NotNull(session.GetObjectByKey<FakturaDosla>(oid).DatumExportu);
+        }
+
+        [Fact]
+        public void OmegaExportSendsAReceivedInvoiceExportedBeforeAgainWhenTheUserAnswersYes()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var polozka = new PolozkaSaldokonta(session) { DatumSplatnosti = new DateTime(2043, 3, 3) };
+                var faktura = new FakturaDosla(session)
+                {
+                    Rada = new RadaDokladu(session) { Rada = "FDZ" }, Cislo = 9, Mena = new Mena(session) { Kod = "CZK" }, KurzMeny = 1,
+                    Datum = new DateTime(2043, 2, 17), JeZuctovan = true, MistoPlneni = MistoPlneniDPHEnum.Tuzemsko,
+                    PohybSaldokonta = new PohybSaldokonta(session) { PolozkaSalda = polozka }, DatumExportu = new DateTime(2043, 2, 20),
+                };
+                var zakladni = new SkupinaDPH(session) { Sazba = 21, DruhSazby = DruhSazbyDPHEnum.Základní_sazba };
+                faktura.RadkyDPH.Add(new RadekDPH(session) { SkupinaDPH = zakladni, ZakladCM = 1000m, ZakladKC = 1000m });
+                session.Save(new object[] { polozka, faktura.Rada, faktura.Mena, faktura.PohybSaldokonta, zakladni, faktura });
+                session.Save(faktura.RadkyDPH.ToList());
+                oid = faktura.Oid;
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            SupervisorCore.PlatformSuperVisor = new Platforma { Odpoved = SupervisorCore.AXDialogResultEnum.Yes };
+            try
+            {
+                string protokol = "";
+                var export = new FormExportUcetniKancelariOmega { dleVyberuzKnihy = true, listOid = new System.Collections.Generic.List<int> { oid } }
+                    .ExportFD(DateTime.MinValue, DateTime.MaxValue, ref protokol);
+
+                // "Odeslat je znovu?" answered Yes sends the invoice exported before once more.
+                Assert.Single(export.Split('\n'), x => x.StartsWith("R01\t"));
+            }
+            finally
+            {
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
         }
 
         [Fact]
