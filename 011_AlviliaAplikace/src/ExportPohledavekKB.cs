@@ -20,7 +20,7 @@ namespace Alvilia.Aplikace
     /// </summary>
     public class ExportPohledavekKB : FormSestavaTyp2<PolozkaSaldokonta>
     {
-        private List<int> _KlicePohledavekKNacteni;
+        private List<int> _KlicePohledavekKNacteni = new List<int>();
 
         /// <summary>
         /// Klíče pohledávek z knihy Saldokonta, kterých se má export týkat

@@ -499,6 +499,40 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task BankExportOfMarkedReceivablesOpenedWithoutMarkedRowsWritesAFileWithNoDebt()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var soubor = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".ckm");
+            int roleOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Účetní" };
+                role.Save();
+                roleOid = role.Oid;
+            }
+            var (platforma, chovani) = (SupervisorCore.PlatformSuperVisor, ChovaniAplikace.Chovani);
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                // The task is opened on its own, so no rows of the ledger book are passed; the user ticks "only marked".
+                using var form = (ExportPohledavekKB)await new ExportPohledavekKBTask().RunEx();
+                form.Components.OfType<Torravio.Framework.Application.AXTextDataField>().Single(c => c.Name == "TxtBoxJmenoSouboru").Data = soubor;
+                form.Components.OfType<Torravio.Framework.Application.AXCheckBoxControl>().Single(c => c.Name == "checkboxJenOznacene").Data = true;
+                form.Exportovat();
+
+                Assert.StartsWith("TO", System.IO.File.ReadAllLines(soubor)[1]);
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                (SupervisorCore.PlatformSuperVisor, ChovaniAplikace.Chovani) = (platforma, chovani);
+                System.IO.File.Delete(soubor);
+            }
+        }
+
+        [Fact]
         public void OpeningBalanceImportSumsThePrescriptionOfAnItemOverItsRows()
         {
             SupervisorCore.UseInMemoryDataStore = true;
