@@ -644,16 +644,21 @@ namespace Alvilia.Aplikace
                 ((AXDataComponent)Tabulka).Data = DLkFakturaci;
 
                 // The invoicing button and the grid are enabled only when at least one note was
-                // found.
+                // found. Otherwise the selection can be run again with other conditions.
                 if (DLkFakturaci.Count > 0)
                 {
                     ((AXComponent)ButtonVybrat).Enabled = false;
                     ((AXComponent)ButtonVystavit).Enabled = true;
                     ((AXComponent)Tabulka).Enabled = true;
                 }
+                else
+                {
+                    ((AXComponent)ButtonVybrat).Enabled = true;
+                }
             }
             catch (Exception ex)
             {
+                ((AXComponent)ButtonVybrat).Enabled = true;
                 SupervisorCore.ShowException(ex);
             }
             finally

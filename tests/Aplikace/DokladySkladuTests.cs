@@ -191,6 +191,44 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        [Fact]
+        public async Task SelectingDeliveryNotesForInvoicingCanBeRunAgainWhenNoneIsFound()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int oid, roleOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Fakturace" };
+                var odberatel = new Firma(session) { Nazev = "Bez DL" };
+                session.Save(new object[] { role, odberatel });
+                (oid, roleOid) = (odberatel.Oid, role.Oid);
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            var chovani = ChovaniAplikace.Chovani;
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                // The user picks a customer with no delivery note and presses "Vybrat DL k fakturaci".
+                using var form = (FormHromadnaFakturaceDL)await new UlohaHromadnaFakturaceDL().RunEx();
+                var podminka = form.Components.OfType<Alvilia.Aplikace.Forms.PodminkaSestavy<Subjekt>>().Single(c => c.Name == "Subjekt");
+                podminka.Vybrana = true;
+                podminka[0] = form.DataSpace.Session.GetObjectByKey<Subjekt>(oid);
+                var vybrat = form.Components.OfType<AXButtonDataField>().Single(c => c.Name == "ButtonVybrat");
+                vybrat.Click();
+
+                Assert.True(vybrat.Enabled);
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                ChovaniAplikace.Chovani = chovani;
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
+        }
+
         /// <summary>Loading an order with no confirmed rows into a packing transfer keeps its receipts.</summary>
         [Fact]
         public void APackingTransferKeepsItsReceiptsWhenTheOrderHasNoRowsToLoad()
