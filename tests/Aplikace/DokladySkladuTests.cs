@@ -229,6 +229,17 @@ namespace Torravio.Tests.Aplikace
             }
         }
 
+        [Fact]
+        public void SalesAnalysisByCompanyTypeReadsTheTypeOfTheBranchsCompany()
+        {
+            // The field mapping reads nothing of the form, so the source is taken without one.
+            var zdroj = (Alvilia.Aplikace.Forms.DSPohybProduktuQueryDs)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Alvilia.Aplikace.Forms.DSPohybProduktuQueryDs));
+            var pole = zdroj.GetFieldName("TypFirmy");
+
+            var alias = typeof(DS_PohybProduktu).GetProperty(pole).GetCustomAttributes(typeof(PersistentAliasAttribute), true).Cast<PersistentAliasAttribute>().Single();
+            Assert.Equal("Pobocka.Firma.TypFirmy.Nazev", alias.AliasExpression);
+        }
+
         /// <summary>Loading an order with no confirmed rows into a packing transfer keeps its receipts.</summary>
         [Fact]
         public void APackingTransferKeepsItsReceiptsWhenTheOrderHasNoRowsToLoad()

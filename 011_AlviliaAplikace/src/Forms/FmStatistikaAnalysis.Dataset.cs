@@ -53,8 +53,8 @@ namespace Alvilia.Aplikace.Forms
 				case "MS" : return "Polozka_MaterialovaSkupina_Nazev";
 				case "Typ" : return "Polozka_Typ1_Nazev";
 				case "Dp" : return "DruhPohybu_Nazev";
-				// TypFirmy maps to the same path as Dodavatel, so both produce the same values.
-				case "TypFirmy" : return "Polozka_Dodavatel_Nazev";
+				// TypFirmy resolves to the type of the branch's company, like Okres and Kraj.
+				case "TypFirmy" : return "Pobocka_Firma_TypFirmy_Nazev";
 				case "Cinnost" : return "Cinnost_Nazev";
 				case "RokPrubeh" : return "Datum_RokPrubezny";
 				case "Podkategorie2" : return "Polozka_Kategorie_Nazev";
