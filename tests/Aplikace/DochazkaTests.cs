@@ -1,6 +1,11 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Alvilia.Aplikace;
+using Alvilia.Aplikace.Forms;
+using Alvilia.Aplikace.Katalog.Ulohy;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
@@ -12,6 +17,60 @@ namespace Torravio.Tests.Aplikace
     [Collection("SupervisorCore")]
     public class DochazkaTests
     {
+        /// <summary>Hands a task its own form, as the desktop's supervisor does for an application task.</summary>
+        private sealed class Platforma : Supervisor
+        {
+            protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+        }
+
+        /// <summary>Two work records of one work type on one day; the work report task, both of its dates set to that
+        /// day, in the "Za druh práce" variant after "Vybrat": its rows of that work type.</summary>
+        private static async Task<object[]> RadkyZaDruhPrace(Uloha uloha)
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            var den = new DateTime(2093, 2, 3);
+            var kod = "MON-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            int roleOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Mistr" };
+                var montaz = new PolozkaPrace(session) { Kod = kod, Nazev = "Montáž" };
+                session.Save(new object[] { role, montaz,
+                    new PohybPrace(session) { Prace = montaz, Datum = den, Hodin = 2 },
+                    new PohybPrace(session) { Prace = montaz, Datum = den, Hodin = 3 } });
+                roleOid = role.Oid;
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            var chovani = ChovaniAplikace.Chovani;
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                using var form = (FormSestava)await uloha.RunEx();
+                foreach (var datum in form.Components.OfType<AXDateTimeDataField>())
+                    datum.Data = den;
+                form.ZvolenaVarianta = "Za druh práce";
+                form.VybratData();
+
+                return form.Data.Cast<object>().Where(r => (string)r.GetType().GetProperty("PraceKod").GetValue(r) == kod).ToArray();
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                ChovaniAplikace.Chovani = chovani;
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
+        }
+
+        [Fact]
+        public async Task TheWorkReportByWorkTypeSumsTheHoursOfEachWorkType()
+        {
+            var radek = Assert.Single(await RadkyZaDruhPrace(new SestavaVykazyPrace()));
+            Assert.Equal(5d, radek.GetType().GetProperty("Hodiny").GetValue(radek));
+        }
+
         [Fact]
         public void TheMonthsOverviewListsTheWholeDayActivitiesByCodeAndDay()
         {

@@ -245,6 +245,25 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     .ToList();
                     break;
 
+                case "Za druh práce":
+                    result = DejQuery().Where(p => p.Datum.Date >= datumOd.Date && p.Datum.Date <= datumDo.Date)
+                    .GroupBy(p => new
+                    {
+                        PraceOid = p.Prace.Oid
+                    })
+                    .Select(g => new
+                    {
+                        PraceKod = g.Max(x => x.Prace.Kod),
+                        PraceNazev = g.Max(x => x.Prace.Nazev),
+                        Dny = g.Sum(x => x.Dny),
+                        Hodiny = g.Sum(x => x.Hodin),
+                        Mnozstvi = g.Sum(x => x.Mnozstvi),
+                        CastkaNaklad = g.Sum(x => x.CastkaNaklad),
+                        CastkaVynos = g.Sum(x => x.CastkaVynos)
+                    })
+                    .ToList();
+                    break;
+
                 case "Za řádek dokladu":
                     // No grouping here: one output row per work record, with document, customer
                     // address, work type, order and machine fields flattened in.
