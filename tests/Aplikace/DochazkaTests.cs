@@ -72,6 +72,13 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public async Task TheSecondWorkReportByWorkTypeSumsTheHoursOfEachWorkType()
+        {
+            var radek = Assert.Single(await RadkyZaDruhPrace(new SestavaVykazyPrace2()));
+            Assert.Equal(5d, radek.GetType().GetProperty("Hodiny").GetValue(radek));
+        }
+
+        [Fact]
         public void TheMonthsOverviewListsTheWholeDayActivitiesByCodeAndDay()
         {
             SupervisorCore.UseInMemoryDataStore = true;

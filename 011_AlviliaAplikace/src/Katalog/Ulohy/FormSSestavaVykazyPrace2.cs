@@ -110,6 +110,27 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                                 }).ToList();
                     break;
 
+                case "Za druh práce":
+
+                    // One row per work type over the whole range, built like the job variant.
+                    vysledek = DejQuery().Where(p => p.Datum.Date >= datumOd.Date && p.Datum.Date <= datumDo.Date).GroupBy(p => new
+                    {
+                        PraceOid = p.Prace.Oid,
+                    })
+
+                                .Select(g => new
+                                {
+                                    PraceKod = g.Max(x => x.Prace.Kod),
+                                    PraceNazev = g.Max(x => x.Prace.Nazev),
+                                    Dny = g.Sum(x => x.Dny),
+                                    Hodiny = g.Sum(x => x.Hodin),
+                                    Mnozstvi = g.Sum(x => x.Mnozstvi),
+
+                                    CastkaNaklad = g.Sum(x => x.CastkaNaklad),
+                                    CastkaVynos = g.Sum(x => x.CastkaVynos),
+                                }).ToList();
+                    break;
+
                 case "Za řádek dokladu":
 
                     // No grouping here, so each statement line inside the date range becomes its
