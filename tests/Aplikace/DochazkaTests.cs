@@ -72,6 +72,13 @@ namespace Torravio.Tests.Aplikace
         }
 
         [Fact]
+        public async Task TheShiftReportByWorkTypeSumsTheHoursOfEachWorkType()
+        {
+            var radek = Assert.Single(await RadkyZaDruhPrace(new SestavaVykazySmen()));
+            Assert.Equal(5d, radek.GetType().GetProperty("Hodiny").GetValue(radek));
+        }
+
+        [Fact]
         public async Task TheSecondWorkReportByWorkTypeSumsTheHoursOfEachWorkType()
         {
             var radek = Assert.Single(await RadkyZaDruhPrace(new SestavaVykazyPrace2()));

@@ -364,8 +364,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
 
                 case "Za zakázku":
 
-                    // Only this variant and the line variant group or project on the query
-                    // directly, without loading the rows first. Rows are limited to the chosen
+                    // Only this variant, the work-type variant and the line variant group or
+                    // project on the query directly, without loading the rows first. Rows are limited to the chosen
                     // month only.
                     data = DejQuery().Where(p => p.Datum.Date >= ukaz.datumOd.Date && p.Datum.Date <= ukaz.datumDo.Date).GroupBy(p => new { ZakazkaOid = p.Zakazka.Oid }).Select(g => new
                     {
@@ -373,6 +373,21 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                         ZakazkaKod = g.Max(x => x.Zakazka.Kod),
                         ZakazkaNazev = g.Max(x => x.Zakazka.Nazev),
                         ZakazkaOdberatel = g.Max(x => x.Zakazka.NazevOdberatele),
+                        Dny = g.Sum(x => x.Dny),
+                        Hodiny = g.Sum(x => x.Hodin),
+                        Mnozstvi = g.Sum(x => x.Mnozstvi),
+                        CastkaNaklad = g.Sum(x => x.CastkaNaklad),
+                        CastkaVynos = g.Sum(x => x.CastkaVynos)
+                    }).ToList();
+
+                    break;
+
+                case "Za druh práce":
+
+                    data = DejQuery().Where(p => p.Datum.Date >= ukaz.datumOd.Date && p.Datum.Date <= ukaz.datumDo.Date).GroupBy(p => new { PraceOid = p.Prace.Oid }).Select(g => new
+                    {
+                        PraceKod = g.Max(x => x.Prace.Kod),
+                        PraceNazev = g.Max(x => x.Prace.Nazev),
                         Dny = g.Sum(x => x.Dny),
                         Hodiny = g.Sum(x => x.Hodin),
                         Mnozstvi = g.Sum(x => x.Mnozstvi),
