@@ -240,6 +240,41 @@ namespace Torravio.Tests.Aplikace
             Assert.Equal("Pobocka.Firma.TypFirmy.Nazev", alias.AliasExpression);
         }
 
+        /// <summary>The sales report handed a stock movement record, as a print of chosen records hands them, lists it.</summary>
+        [Fact]
+        public async Task TheSalesReportHandedARecordListsThatRecord()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int roleOid, oid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var role = new Role(session) { Nazev = "Sklad" };
+                var pohyb = new DS_PohybProduktu(session) { Mnozstvi = 4 };
+                session.Save(new object[] { role, pohyb });
+                roleOid = role.Oid;
+                oid = pohyb.Oid;
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            var chovani = ChovaniAplikace.Chovani;
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            ChovaniAplikace.Chovani = new ChovaniAplikace();
+            SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = roleOid;
+            try
+            {
+                using var form = (FormSestavyProdeju)await new SestavaProdeju().RunEx();
+                form.VemData(new[] { form.DataSpace.Session.GetObjectByKey<DS_PohybProduktu>(oid) });
+
+                Assert.Equal(new[] { oid }, form.DejData().Cast<DS_PohybProduktu>().Select(x => x.Oid));
+            }
+            finally
+            {
+                SupervisorKlasikCore.ProstrediUzivatele.OidPrihlaseneRole = -1;
+                ChovaniAplikace.Chovani = chovani;
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
+        }
+
         /// <summary>Loading an order with no confirmed rows into a packing transfer keeps its receipts.</summary>
         [Fact]
         public void APackingTransferKeepsItsReceiptsWhenTheOrderHasNoRowsToLoad()

@@ -35,7 +35,7 @@ namespace Alvilia.Aplikace.Forms
         public override XPBaseCollection VytvorDatovyZdroj()
         {
             // Loading is disabled so that criteria can be assigned before any query runs; DejData
-            // turns loading back on after setting them.
+            // and a top-level VemData turn loading back on after setting them.
             return new XPCollection<T>((Session)DataSpace) { LoadingEnabled = false };
         }
 

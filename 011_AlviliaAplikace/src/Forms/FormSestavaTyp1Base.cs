@@ -232,6 +232,7 @@ namespace Alvilia.Aplikace.Forms
                     {
                         string propName = DataSpace.Session.GetClassInfo(TypDat).KeyProperty.Name;
                         BaseData.Criteria = new InOperator(propName, klice);
+                        BaseData.LoadingEnabled = true;
                     }
                 }
 
