@@ -104,7 +104,8 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
             //Nastaveni promenne pro pouziti v LINQ nad polozkami
             var xmj = new
             {
-                stavKeDni = ((DateTime)this.dateControlKeDni.Data).Date
+                stavKeDni = ((DateTime)this.dateControlKeDni.Data).Date,
+                mzdove = this.checkMzdoveZavazky.Checked
             };
 
             IList data = null;
@@ -123,6 +124,16 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                     operativniQuery = operativniQuery.Where(x => x.JeZavazek);
                 }
 
+                if (!this.checkHotove.Checked)
+                {
+                    operativniQuery = operativniQuery.Where(x => x.ZpusobUhrady == null || !x.ZpusobUhrady.JeUhradaHotoveKartou);
+                }
+
+                if (!this.checkMzdoveZavazky.Checked)
+                {
+                    operativniQuery = operativniQuery.Where(x => x.Druh != TypPolozkySaldaEnum.InterniMzdovyZaznam);
+                }
+
                 // "Všechny" matches no case and leaves paid and unpaid items together.
                 switch (comboVariantaUhrazene.Data as string)
                 {
@@ -139,9 +150,9 @@ namespace Alvilia.Aplikace.Katalog.Ulohy
                 var polozky = operativniQuery.Select(p2 => p2.Oid).ToList();
 
                 // Movements are limited to the item ids already chosen, to items recorded on or
-                // before the chosen date, and to operational ledger items other than the internal
-                // payroll record and goods receipt kinds.
-                var operativniSaldaQuery = this.DataSpace.Query<PohybSaldokonta>().Where(p => p.PolozkaSalda.DatumZapisu.Date <= xmj.stavKeDni.Date && !p.PolozkaSalda.JeJineSaldo && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.InterniMzdovyZaznam && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.OdberTovaru && polozky.Contains(p.PolozkaSalda.Oid));
+                // before the chosen date, and to operational ledger items other than the goods
+                // receipt kind and, unless payroll is included, the internal payroll record kind.
+                var operativniSaldaQuery = this.DataSpace.Query<PohybSaldokonta>().Where(p => p.PolozkaSalda.DatumZapisu.Date <= xmj.stavKeDni.Date && !p.PolozkaSalda.JeJineSaldo && (xmj.mzdove || p.PolozkaSalda.Druh != TypPolozkySaldaEnum.InterniMzdovyZaznam) && p.PolozkaSalda.Druh != TypPolozkySaldaEnum.OdberTovaru && polozky.Contains(p.PolozkaSalda.Oid));
 
                 // The left join keeps items with no movement at all, so they still produce one
                 // grouped row, with their sums counting the empty movement as zero.
