@@ -175,6 +175,9 @@ namespace Alvilia.Aplikace
                             foreach (var item in new XPQuery<RadekZapujcky>(protokol.Session).Where(x => x.RadekProtokoluVraceni == null
                             && x.Zapujcka.Odberatel == protokol.Odberatel))
                             {
+                                // The query reads saved rows only, so rows already filled on this
+                                // protocol are skipped here.
+                                if (protokol.Radky.Any(x => x.RadekZapujcky == item)) continue;
                                 RadekProtokoluVraceni r = new RadekProtokoluVraceni(protokol.Session);
                                 protokol.Radky.Add(r);
                                 r.RadekZapujcky = item;

@@ -192,5 +192,50 @@ namespace Torravio.Tests.Aplikace
                 Assert.Same(jednatel, zapujcka.ZastupceOdberatele);
             }
         }
+
+        /// <summary>Hands a task its own form, as the desktop's supervisor does.</summary>
+        private sealed class Platforma : Supervisor
+        {
+            protected override AXForm GetFormInternal(AXFormTask task) => (task as Uloha)?.DejForm() as AXForm;
+        }
+
+        /// <summary>
+        /// A new return protocol with only a customer, filled twice before it is saved, takes each
+        /// unreturned loan row once.
+        /// </summary>
+        [Fact]
+        public async System.Threading.Tasks.Task FillingACustomersReturnProtocolTwiceBeforeSavingAddsEachLoanRowOnce()
+        {
+            SupervisorCore.UseInMemoryDataStore = true;
+            int firmaOid, radekOid;
+            using (var session = SupervisorCore.GetSession())
+            {
+                var firma = new Firma(session) { Nazev = "Půjčovna Vrácení s.r.o." };
+                var zapujcka = new Zapujcka(session) { Odberatel = firma };
+                var radek = new RadekZapujcky(session);
+                zapujcka.Radky.Add(radek);
+                session.Save(new object[] { firma, zapujcka, radek });
+                firmaOid = firma.Oid;
+                radekOid = radek.Oid;
+            }
+
+            var platforma = SupervisorCore.PlatformSuperVisor;
+            SupervisorCore.PlatformSuperVisor = new Platforma();
+            try
+            {
+                using var form = (kartaProtokolVraceniZapujckyForm)await new kartaProtokolVraceniZapujcky().RunEx();
+                var protokol = (ProtokolVraceniZapujcky)form.Poridit();
+                protokol.Odberatel = form.DataSpace.Session.GetObjectByKey<Firma>(firmaOid);
+                var doplnit = typeof(kartaProtokolVraceniZapujckyForm).GetMethod("buttonDoplnitVsechny_clicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                doplnit.Invoke(form, new object[] { null, EventArgs.Empty });
+                doplnit.Invoke(form, new object[] { null, EventArgs.Empty });
+
+                Assert.Single(protokol.Radky.Where(r => r.RadekZapujcky?.Oid == radekOid));
+            }
+            finally
+            {
+                SupervisorCore.PlatformSuperVisor = platforma;
+            }
+        }
     }
 }
