@@ -546,6 +546,7 @@ namespace Alvilia.Aplikace
                 mesicCaption.Caption = "Měsíc";
                 this.Add(mesicCaption);
             }
+            mesicCaption.Caption = Mesic.ToString("MMMM yyyy");
 
             // Shifts are filtered to a half-open range: from the first of the month up to, but not
             // including, the first of the next month. Midnight on the 1st of the next month is
@@ -554,10 +555,9 @@ namespace Alvilia.Aplikace
             SmenyDS.Criteria = new BinaryOperator("ZakladniDobaOd", od, BinaryOperatorType.GreaterOrEqual) & new BinaryOperator("ZakladniDobaOd",od.AddMonths(1), BinaryOperatorType.Less) & new BinaryOperator("Zamestnanec.Oid", Zamestnanec.Oid);
             SmenyDS.UpdateData();
 
-            // Summary fields and the month grid are created and filled only when the month has at
-            // least one shift. For an empty month they keep their previous values, or are never
-            // created.
-            if (SmenyDS.Count > 0)
+            // Summary fields and the month grid are created only when the month has at least one
+            // shift. Once created, they are refilled for every month, an empty one included.
+            if (SmenyDS.Count > 0 || textFond != null)
             {
                 napocet = new NapocetSmenZaMesic();
 
