@@ -120,5 +120,13 @@ namespace Torravio.Tests.Aplikace
                 Assert.Equal("Záloha na regál", radky[10]);
             }
         }
+
+        [Fact]
+        public void AFakturoidInvoiceLineWithAFractionalVatRateIsReadWithItsRate()
+        {
+            var radek = Newtonsoft.Json.JsonConvert.DeserializeObject<Alvilia.Komunikace.FakturoidInvoiceLineDto>("{\"name\":\"Konzultace\",\"quantity\":1.0,\"vat_rate\":20.5}");
+
+            Assert.Equal(20.5, radek.VatRate);
+        }
     }
 }

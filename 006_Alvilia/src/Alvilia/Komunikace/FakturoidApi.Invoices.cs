@@ -329,10 +329,10 @@ namespace Alvilia.Komunikace
         public decimal UnitPrice { get; set; }
 
         /// <summary>
-        /// Declared as int, so a fractional rate in the JSON would not fit this type.
+        /// Declared as double, so a fractional rate in the JSON fits and compares with the VAT groups' rates.
         /// </summary>
         [JsonProperty("vat_rate")]
-        public int VatRate { get; set; }
+        public double VatRate { get; set; }
 
         [JsonProperty("unit_price_without_vat")]
         public decimal UnitPriceWithoutVat { get; set; }
