@@ -107,5 +107,19 @@ namespace Torravio.Tests.Desktop
                 Assert.Contains(bunky, x => x.StartsWith("1770"));
             }
         }
+
+        [Fact]
+        public void ASubreportWhoseMasterHasOnlyAPlainDetailBandStillExports()
+        {
+            var hlavni = new DevExpress.XtraReports.UI.XtraReport();
+            hlavni.Bands.Add(new DevExpress.XtraReports.UI.DetailBand());
+            using (var podrizena = new AXReport { MasterReport = hlavni })
+            using (var pdf = new MemoryStream())
+            {
+                podrizena.ExportToPdf(pdf);
+
+                Assert.True(pdf.Length > 0);
+            }
+        }
     }
 }

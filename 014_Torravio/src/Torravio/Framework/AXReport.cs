@@ -167,14 +167,14 @@ namespace Torravio.Framework
         }
         /// <summary>
         /// For a subreport, takes the current row of the master's first DetailReportBand and builds
-        /// the data from that row alone; if the master has no such band this throws a null
-        /// reference exception.
+        /// the data from that row alone; if the master has no such band the subreport keeps its own
+        /// data.
         /// </summary>
         protected override void OnDataSourceDemanded(EventArgs e)
         {
-            if (MasterReport != null)
+            if (MasterReport?.Bands.FirstOrDefault(x => x is DevExpress.XtraReports.UI.DetailReportBand) is DevExpress.XtraReports.UI.DetailReportBand detailReport)
             {
-                object? jine = (MasterReport.Bands.FirstOrDefault(x => x is DevExpress.XtraReports.UI.DetailReportBand) as DevExpress.XtraReports.UI.DetailReportBand).GetCurrentRow();
+                object? jine = detailReport.GetCurrentRow();
                 object? datasource = SupervisorCore.ApplicationSupervisor?.GetReportDataStructure(new System.Collections.ArrayList { jine });
                 this.DataSource = datasource;
             }
