@@ -213,11 +213,14 @@ namespace Alvilia.Win.MSOfficeSynchronizace
                                 // ".." names are skipped.
                                 if (string.IsNullOrEmpty(nazevSouboru) || nazevSouboru == "." || nazevSouboru == "..")
                                     continue;
-                                // Files with the same name overwrite each other in the temp
-                                // folder.
-                                var cestaKSouboru = Path.Combine(SupervisorCore.PlatformSuperVisor.GetTempFolder(), nazevSouboru);
+                                // Each attachment gets its own folder under the temp folder, so files
+                                // with the same name do not overwrite each other before upload.
+                                var slozkaPrilohy = Path.Combine(SupervisorCore.PlatformSuperVisor.GetTempFolder(), Guid.NewGuid().ToString("N"));
+                                Directory.CreateDirectory(slozkaPrilohy);
+                                var cestaKSouboru = Path.Combine(slozkaPrilohy, nazevSouboru);
                                 priloha.SaveAsFile(cestaKSouboru);
                                 klasikObjekt.GUID.VytvorSlozkuObjektuPokudPotreba(true);
+                                klasikObjekt.PrilozSoubor(cestaKSouboru);
                             }
                             catch (Exception)
                             {

@@ -110,6 +110,52 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
+        public void AnIncomingMailsAttachmentIsAttachedToItsRecord()
+        {
+            using var desktop = new SpustenyDesktop();
+            using var prostor = new DatovyProstor<EmailovaZprava>();
+            var schema = new OutlookSchemaSynchronizace(prostor.Session) { Nazev = "Pošta", Uzivatel = prostor.Session.GetObjectByKey<Uzivatel>(Uzivatel.OidPrihlasenehoUzivatele) };
+            var zprava = new EmailovaZprava(prostor);
+            var posta = new Alvilia.Win.MSOfficeSynchronizace.OutlookMailSynchronizace(schema);
+
+            posta.SyncObjektu(zprava, new Posta(), SmerSynchronizaceEnum.from_torravio);
+
+            Assert.True(zprava.MaPrilohy);
+            Assert.Contains(zprava.GUID.Slozka.Soubory, x => x.Soubor.CelyNazev == "faktura.pdf");
+        }
+
+        /// <summary>An incoming Outlook mail from a supplier, with no recipients and the attachment faktura.pdf.</summary>
+        private class Posta : Microsoft.Office.Interop.Outlook.MailItem, Microsoft.Office.Interop.Outlook.Attachment
+        {
+            public string EntryID => "posta-1";
+            public string Subject { get; set; } = "Faktura";
+            public string Body { get; set; } = "";
+            public string HTMLBody { get; set; } = "<body>Faktura v příloze</body>";
+            public Microsoft.Office.Interop.Outlook.OlBodyFormat BodyFormat { get; set; }
+            public string To { get; set; }
+            public string SenderEmailAddress => "dodavatel@firma.cz";
+            public string ReplyRecipientNames => "";
+            public DateTime CreationTime => DateTime.Today;
+            public DateTime ReceivedTime => DateTime.Today;
+            public DateTime LastModificationTime => DateTime.Today;
+            public Microsoft.Office.Interop.Outlook.Recipients Recipients => new Seznam();
+            public Microsoft.Office.Interop.Outlook.Attachments Attachments => new Seznam(this);
+            public void Display(object modal = null) { }
+            public void Send() { }
+            public string FileName => "faktura.pdf";
+            public void SaveAsFile(string path) => System.IO.File.WriteAllText(path, "%PDF-1.4");
+        }
+
+        private class Seznam : List<object>, Microsoft.Office.Interop.Outlook.Attachments, Microsoft.Office.Interop.Outlook.Recipients
+        {
+            public Seznam(params object[] polozky) : base(polozky) { }
+            public Microsoft.Office.Interop.Outlook.Attachment Add(object source, object type, object position, object displayName) => null;
+            public Microsoft.Office.Interop.Outlook.Recipient this[object index] => null;
+            public Microsoft.Office.Interop.Outlook.Recipient Add(string name) => null;
+            public bool ResolveAll() => true;
+        }
+
+        [Fact]
         public void TheAnnualTaxSettlementListsTheRecordsOfTheYearItShows()
         {
             using var desktop = new SpustenyDesktop();
