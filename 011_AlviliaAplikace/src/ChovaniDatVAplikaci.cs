@@ -113,7 +113,7 @@ namespace Alvilia.Aplikace
                 // ParentObject only.
                 if (jakoClen != null && !fast)
                 {
-                    var md = Metadata.GetMemberMetadata(jakoClen);
+                    var md = Metadata?.GetMemberMetadata(jakoClen);
                     if (md != null)
                     {
                         var chovaniclena = ChovaniAplikace.DejChovaniDatVAplikaci(md.DataType);

@@ -3,6 +3,7 @@ using System.Linq;
 using Alvilia.Aplikace;
 using DevExpress.Xpo;
 using Torravio.Framework;
+using Torravio.Framework.Application;
 using Xunit;
 
 namespace Torravio.Tests.Aplikace
@@ -154,6 +155,18 @@ namespace Torravio.Tests.Aplikace
 
                 Assert.NotNull(info.Criteria);
             }
+        }
+
+        /// <summary>A lookup bound to a member opens under the behaviour of a plain row type, one that has no metadata.</summary>
+        [Fact]
+        public void ALookupBoundToAMemberOpensForAPlainRowType()
+        {
+            var hledacek = new AXLookUpControl(new AXForm()) { FieldName = nameof(ServisniZakazka.Odberatel) };
+            hledacek.SetDataType(typeof(Subjekt));
+
+            var info = new ChovaniDatVAplikaci { DataType = typeof(Alvilia.Aplikace.Katalog.Ulohy.RadekPlanuVyroby) }.DejHledacekInfo(hledacek, null);
+
+            Assert.IsType<HledacekInfo>(info);
         }
 
         /// <summary>The first labour line of a task, with no line carrying a progress yet, keeps the task's progress.</summary>
