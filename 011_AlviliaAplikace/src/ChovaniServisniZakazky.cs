@@ -224,8 +224,8 @@ namespace Alvilia.Aplikace
             if (((sender as AXMenuItem)?.Form is Forms.FormData formdata))
             {
                 // An order still being edited must be saved first. Answering No cancels the
-                // action. On Yes, the save is started and the document redisplays once it
-                // completes.
+                // action. On Yes, the save is started; once it completes, the document
+                // redisplays and the action goes on.
                 if (formdata is Forms.FormDoklad formedit && formedit.StavEditace != TypPraceSDatyEnum.Zobrazeni)
                 {
                     if (SupervisorKlasikCore.ShowDialogMessage($"Zakázka je ve stavu editace{System.Environment.NewLine}Uložit zakázku a vytvořit převodku?", "", AXDialogButtons.YesNo, AXDialogIcons.None) == AXDialogResultEnum.No)
@@ -233,12 +233,17 @@ namespace Alvilia.Aplikace
                         return;
                     }
 
-                    formedit.UlozitAsync(
+                    var ulozeniCeka = false;
+                    ulozeniCeka = !formedit.UlozitAsync(
                         (s, ee) =>
                         {
                             formedit.ZobrazitDoklad();
+                            if (ulozeniCeka)
+                                TlacitkoPrevodNaPujcovnu_Clicked(sender, e);
                         }
                         );
+                    if (ulozeniCeka)
+                        return;
                 }
 
                 // The order is read again through the global session by its key, so the checks
@@ -338,12 +343,17 @@ namespace Alvilia.Aplikace
                         return;
                     }
 
-                    formedit.UlozitAsync(
+                    var ulozeniCeka = false;
+                    ulozeniCeka = !formedit.UlozitAsync(
                         (s, ee) =>
                         {
                             formedit.ZobrazitDoklad();
+                            if (ulozeniCeka)
+                                TlacitkoPrevodNaServis_Clicked(sender, e);
                         }
                         );
+                    if (ulozeniCeka)
+                        return;
                 }
 
                 if (formdata.FocusedDataObject?.Key is int klic)
