@@ -444,13 +444,20 @@ namespace Alvilia.Aplikace
 					if (nemocenska != null)
 					{
 						// Cared-for person data is copied only for this benefit kind. For other
-						// kinds, these fields keep whatever values they held before this call.
+						// kinds, the person is the employee the benefit belongs to.
 						if (nemocenska.DruhDavky == DruhNemocenskeDavkyEnum.SPRODZETKU)
 						{
 							ZamestnanecJmeno = nemocenska.OsetrovanaOsobaJmenoOSE;
 							ZamestnanecPrijmeni = nemocenska.OsetrovanaOsobaPrijmeniOSE;
 							ZamestnanecEvidCislo = nemocenska.OsetrovanaOsobaRodneCisloOSE;
 							ZamestnanecDatumNarozeni = nemocenska.OsetrovanaOsobaDatumNarozeniOSE.HasValue ? nemocenska.OsetrovanaOsobaDatumNarozeniOSE.Value : DateTime.MinValue;
+						}
+						else
+						{
+							ZamestnanecJmeno = nemocenska.Zamestnanec.Osoba?.Jmeno;
+							ZamestnanecPrijmeni = nemocenska.Zamestnanec.Prijmeni;
+							ZamestnanecEvidCislo = nemocenska.Zamestnanec.RodneCislo;
+							ZamestnanecDatumNarozeni = nemocenska.Zamestnanec.DatumNarozeni.HasValue ? nemocenska.Zamestnanec.DatumNarozeni.Value : DateTime.MinValue;
 						}
 					}
 					else
