@@ -2053,9 +2053,9 @@ namespace Alvilia.Aplikace
                                         // The weight per package is the total stock item weight
                                         // divided by the package count. For example, 3 × 4 kg of
                                         // goods over 3 packages gives 4 kg each. PocetBaliku is
-                                        // first taken from the existing package rows, so the
-                                        // division relies on there being at least one.
-                                        var celkovahaKG = bal.Sum(x => x.Mnozstvi * x.Produkt.VahaKg) / dl.PocetBaliku;
+                                        // first taken from the existing package rows; without
+                                        // any, the whole weight counts as one package.
+                                        var celkovahaKG = bal.Sum(x => x.Mnozstvi * x.Produkt.VahaKg) / Math.Max(dl.PocetBaliku, 1);
                                         // Floor of 0.1 kg so that a document with no weighed goods
                                         // still has a positive weight.
                                         celkovahaKG = Math.Max(celkovahaKG, 0.1);
