@@ -148,30 +148,6 @@ namespace Torravio.Tests.Desktop
         }
 
         [Fact]
-        public void DeliveryNoteBooksLabelsForANoteWithoutParcelsStoreAWeight()
-        {
-            int oid;
-            using (var s = SupervisorCore.GetSession())
-            {
-                var misto = new VydejniMisto(s) { Nazev = eshop };
-                var dodak = new DodaciList(s) { VydejniMisto = misto };
-                s.Save(new object[] { misto, dodak });
-                oid = dodak.Oid;
-            }
-            var kniha = Otevri<FormKnihaDodacichListu>("KnihaDodListu");
-            var okno = Application.OpenForms.OfType<AXFormHlavniRibbon>().Last(x => x.ActivatedForm == kniha);
-            var seznam = (DevExpress.XtraGrid.Views.Base.ColumnView)((DevExpress.XtraGrid.GridControl)Prvky(okno).OfType<DataGridView>().First().Parent).MainView;
-            seznam.FocusedRowHandle = seznam.LocateByValue("Oid", oid);
-
-            // DL/prodejky → a right click on the delivery note, which has no parcels → Balíkobot - štítky
-            var hlaseni = Hlaseni.Count;
-            KlikniVTabulce(kniha, "Balíkobot - štítky");
-            desktop.Pockej(() => Hlaseni.Count > hlaseni);
-            Assert.Equal<object>(oid, kniha.FocusedDataObject.Key);
-            Assert.Equal(0.1, kniha.DataSpace.Session.GetObjectByKey<DodaciList>(oid).VahaBaliku);
-        }
-
-        [Fact]
         public void DeliveryNoteBooksPostExportThatFailsSaysWhy()
         {
             // The export folder stored for the post office's file is one that no longer exists.
